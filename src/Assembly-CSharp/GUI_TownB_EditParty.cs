@@ -1,0 +1,400 @@
+using System;
+using evrovel.unity;
+using Share;
+using UnityEngine;
+using Ls = ShareLanguageDB;
+
+
+public partial class GUI_TownB_EditParty : GUI_TownB_Contents
+{
+    [SerializeField]    UI			ui;
+    [SerializeField]    SysParam    sysParam = null;
+
+    [SerializeField]    GUI_TownB_PageIndicator  pageIndicator = null;
+
+    [SerializeField]    GUI_TownB_EditPartyProperties[]	partyProperties = null;
+
+    [SerializeField]    UIButton	bottomButton = null;
+
+
+    GUI_TownB_EditView<GUI_TownB_EditPartyProperties>[] editViews = new GUI_TownB_EditView<GUI_TownB_EditPartyProperties>[2];
+    int   mPage = 0;
+    int   mCurrentView = 0;
+    public int    requestPartyIdx = -1;
+
+
+    TroopsPartyInformation[]   parties;
+
+    bool  mSwapping = false;
+    CastleData  mCastleData = null;
+
+
+    public SysParam   sysParameter { get { return sysParam; } }
+
+    public int   page
+    {
+        get { return mPage; }
+        private set
+        {
+			if( isSwapping ) return;
+
+			int  punit = mPage;
+
+			if( mPage==0 || value==0 ) punit = 0;
+
+			int   mcountmax = parties.Length;
+
+			if( value  < 1       ) value = 1;
+			if( value  > mcountmax ) value = mcountmax;
+
+			if( mPage == value ) return;
+			mPage = value;
+
+			ui.indicatorLabel.khq = string.Format( "{0}/{1}", mPage, mcountmax );
+
+
+			ui.btPrevious.gameObject.SetActive( true );
+			ui.btNext.gameObject.SetActive( true );
+			if( mPage==1         ) ui.btPrevious.gameObject.SetActive( false );
+			if( mPage==mcountmax ) ui.btNext.gameObject.SetActive( false );
+
+			pageIndicator.ltv = mPage;
+
+
+			updateEditView( page-1, nextView );
+			if( punit != 0 )
+			{
+				GUI_TownB_EditView.Direction  mdirection;
+				if( punit < page ) mdirection = GUI_TownB_EditView.Direction.левый;
+				 else mdirection = GUI_TownB_EditView.Direction.правый;
+				
+				swapEditView( mdirection );
+			}
+        }
+    }
+
+    public int   partyIndex
+    {
+        get
+        {
+            return page-1;
+        }
+    }
+
+    int   currentView
+    {
+        get { return mCurrentView; }
+        set { mCurrentView = value%2; }
+    }
+
+    int   nextView
+    {
+        get { return (currentView+1)%2; }
+    }
+    
+    public bool   isSwapping
+    {
+        get
+        {
+            return mSwapping;
+        }
+        private set
+        {
+            mSwapping = value;
+        }
+    }
+
+    public CastleData   castleData
+    {
+        get
+        {
+            return mCastleData;
+        }
+        private set
+        {
+            mCastleData = value;
+        }
+    }
+
+
+	public void  show( int partyIdx, bool modified = false )
+	{
+        requestPartyIdx = partyIdx;
+
+        ࢷ.Open( GUIEnum.MainContents.EditParty );
+
+        if (modified == true)
+        {
+            ShareTroopsDB.ljp.ࡽ   =  true;
+        }
+        else
+        {
+            ShareTroopsDB.ljp.ࡽ   =  false;
+        }
+	}
+
+
+    void Start()
+    {
+        observeEvt();
+    }
+
+    protected override void showing()
+    {
+        refresh();
+    }
+
+    public override bool checkClose( out string title, out string message )
+    {
+		title = string.Empty;
+		message = string.Empty;
+
+        foreach( var mpartyinfo in parties )
+        {
+            var  mleader = mpartyinfo.GetTroopsData( 0 );
+            if (  mleader == null )
+            {
+				title = "リーダー武将がいません";
+				message = "リーダー武将をパーティーに入れて下さい。";
+                return false;
+            }
+
+			if  (  castleData.ࡳ  <  mpartyinfo.GetCost(-1)  ) 
+			{
+				 title = "コストオーバーです";
+				 message = "パーティーコストが上限コスト以下になるように\n武将を入れ替えてください。";
+				 return false;
+			}
+        }
+        return true;
+    }
+
+    public override bool  checkCloseAsync( System.Action<bool> onComplete )
+    {
+        GUI_ServerCommunicate.llm.lpp = true;
+        ShareTroopsDB.ljp.ApplyPartyAsync
+        (
+            ( tbarracks, tcode )=>
+            {
+                GUI_ServerCommunicate.llm.lpp = false;
+
+                if( tbarracks != SERVER_BARRACKS_CODE.SUCCESS || tcode != SERVER_CODE.SUCCESS )
+                {
+                    GUI_TownB_AlertBasic malert = GUI_TownB_AlertWindowEx.ࡥ.lpx.lqf;
+                    malert.ࢁ = ࢷ.ltc.ࣉ - 1;
+                    malert.showServerCommonError( (int)tbarracks, tcode, null );
+                    onComplete.Invoke( false );
+                }
+                else
+                {
+                    onComplete.Invoke( true );
+                }
+            }
+        );
+
+        return true;
+    }
+
+
+    public void onPrevious()
+    {
+        page--;
+    }
+
+    public void onNext()
+    {
+        page++;
+    }
+
+    public void exchangeTroops( TroopsData troops )
+    {
+        GUI_TownB_EditPartyProperties mpairinfo = editViews[currentView].lrs;
+
+        TroopsPartyInformation   ppartyinfo = ࡅparties( mpairinfo );
+
+        var  mparty = ppartyinfo;
+        int  mslot = mpairinfo.troopsIndex;
+        int  muid;
+        if( troops != null ) muid = troops.lju;
+        else muid = 0;
+        int  nextslot = mparty.SetTroopsUid( mslot, muid );
+        
+        mpairinfo.setTroopData( mpairinfo.troopsIndex, troops );
+        if( nextslot >= 0 )
+        {
+            troops = ppartyinfo.GetTroopsData( nextslot );
+            mpairinfo.setTroopData( nextslot, troops );
+        }
+        mpairinfo.refreshUiParameter();
+
+        ShareTroopsDB.ljp.ࡽ   =  true;
+    }
+
+    TroopsPartyInformation ࡅparties( GUI_TownB_EditPartyProperties properties )
+    {
+        return parties[ properties.partyidx ];
+    }
+
+    public void exchangeTroops( int uid )
+    {
+        ShareTroopsDB tservice = ShareTroopsDB.ljp;
+
+        TroopsData tdata = tservice.GetTroopsDataByUid( uid );
+
+        exchangeTroops( tdata );
+    }
+
+
+    public override void setupLayout( GUI_TownB_ContentsLayout layout, UIPanel panel )
+    {
+        var tguiwidget = GetComponent<UIWidget>();
+        tguiwidget.leftAnchor.target   = layout.ࢂ;
+        tguiwidget.rightAnchor.target  = layout.ࢂ;
+        tguiwidget.topAnchor.target    = layout.ࢂ;
+
+        tguiwidget = hgb.GetComponent<UIWidget>();
+        tguiwidget.leftAnchor.target  = layout.ࡺ;
+        tguiwidget.rightAnchor.target = layout.ࡺ;
+
+        tguiwidget = bottomButton.GetComponent<UIWidget>();
+        tguiwidget.leftAnchor.target  = layout.ࡺ;
+        tguiwidget.rightAnchor.target = layout.ࡺ;
+    }
+
+
+    void  observeEvt()
+    {
+        var maction = ShareAction.ࠆ;
+        var mGesture = GetComponent< kgGesture >();
+        if (mGesture != null)
+        {
+            mGesture.swipeEvt += (mDirection =>
+            {
+                if (GUI_TownB_Properties.llm.ࢩ == false) { return; }
+
+                if (mDirection == kgGesture.Direction.left)
+                {
+                    maction.GameAction( ACTION.TAP );
+                    onNext();
+                }
+                else if (mDirection== kgGesture.Direction.right)
+                {
+                    maction.GameAction(ACTION.TAP);
+                    onPrevious();
+                }
+            });
+
+        }
+
+        UIEventListener.Get( ui.btNext.gameObject )    .onClick		+= ( go )=> { onNext();     };
+        UIEventListener.Get( ui.btPrevious.gameObject ).onClick		+= ( go )=> { onPrevious(); };
+    }
+
+    void refresh()
+    {
+        loadPartyData();
+        setupPartyInfoPairList();
+    }
+
+    void loadPartyData()
+    {
+        var  mfactory = ShareFactoryDB.lbr;
+        var  mservice  = ShareTroopsDB.ljp;
+
+        castleData = mfactory.GetCastleData();
+        parties = mservice.GetParties();
+    }
+
+    void updateEditView(int partyIdx, int viewIdx)
+    {
+        GUI_TownB_EditPartyProperties property = editViews[viewIdx].lrs;
+
+        property.setPartyInfo(parties[partyIdx]);
+        property.лидер = castleData.ࢤ == partyIdx;
+    }
+
+    void setupPartyInfoPairList()
+    {
+        if (editViews[0] == null)
+        {
+            for (int tidx = 0; tidx != 2; ++tidx)
+            {
+                var tpairview = partyProperties[ tidx ];
+                tpairview.setupSimpleView();
+                tpairview.parent = this;
+                editViews[ tidx ] = new GUI_TownB_EditView<GUI_TownB_EditPartyProperties>( tpairview );
+            }
+        }
+
+        var   nowpartyIdx = 0;
+        if( 0 <= requestPartyIdx )
+        {
+            nowpartyIdx = requestPartyIdx;
+            requestPartyIdx = -1;
+        }
+        else
+        {
+            nowpartyIdx = castleData.ࢤ;
+        }
+        
+        updateEditView( nowpartyIdx, currentView );
+        editViews[nextView].hide();
+
+        var pcountmax = parties.Length;
+        pageIndicator.setup( pcountmax, 1 );
+        alignCenterPageToggles();
+
+        mPage = 0;
+        page = nowpartyIdx + 1;
+    }
+
+    void alignCenterPageToggles()
+    {
+        var   mgrid = pageIndicator.ltu;
+        var   mguiwidget = mgrid.GetComponent<UIWidget>();
+        var   mwidth = mgrid.akm * pageIndicator.ltw;
+        var   mleft = (int)(-mwidth / 2);
+
+        mleft += (int)(mgrid.akm/2);
+        mguiwidget.leftAnchor.absolute = mleft;
+    }
+
+    void swapEditView(GUI_TownB_EditView.Direction direction)
+    {
+        isSwapping = true;
+        GUI_TownB_Properties.llm.ࢩ = false;
+        ࢷ.ࢂ             = false;
+
+        var  mcurrentView = editViews[ currentView ];
+        mcurrentView.fadeout( direction, null );
+
+        var mnextView = editViews[ nextView ];
+        mnextView.fadein( direction, ()=>
+            {
+                ࢷ.ࢂ     = true;
+                GUI_TownB_Properties.llm.ࢩ = true;
+                isSwapping         = false;
+            }
+        );
+        ++currentView;
+    }
+
+
+    [Serializable]
+    partial class UI
+    {
+        public GameObject   partyView;
+
+        public UIButton     btPrevious;
+        public UIButton     btNext;
+    }
+
+    [Serializable]
+    public class SysParam
+    {
+        [SerializeField]
+        Color mCostOverColor = Color.red;
+
+        public Color   costOverColor   { get { return mCostOverColor; }  }
+    }
+}

@@ -1,0 +1,53 @@
+using evrovel.unity;
+using Share;
+using UnityEngine;
+using Ls = ShareLanguageDB;
+
+
+public partial class GUI_TownB_OffenseSkillInfoView : MonoBehaviour
+{
+    bool    mEnable;
+
+
+    public bool   Enableobject
+    {
+        get
+        {
+            return mEnable;
+        }
+        set
+        {
+            mEnable = value;
+            hhf.gameObject.SetActive( !mEnable );
+            ࡿ.gameObject.SetActive(  mEnable );
+        }
+    }
+
+
+    public void  setTroopsData( TroopsData troops )
+    {
+        if( troops != null )
+        {
+            var  mres = GUI_SpriteName.lpq;
+
+            hhg.ࡰ    = mres.GetTroopsSlotImage( troops.ljv );
+            hhh.ࡰ        = mres.GetUnitRarityNumber( troops.lkg.ࡑ );
+            hhi.ࡰ     = mres.GetAttackType(  troops.lkg.ࢣ );
+            hhj.ࡰ    = mres.GetElementType( troops.lkg.ࢬ );
+
+            var   mskill = troops.ࢆ.ࡷ;
+            ࡳ.khq            = mskill.ࡩ;
+            hhk.khq             = mskill.ࠤ;
+        }
+        else
+        {
+            hhg.ࡰ    = "none";
+            hhh.ࡰ        = "none";
+            hhi.ࡰ     = "none";
+            hhj.ࡰ    = "none";
+
+            ࡳ.khq               =  string.Empty;
+            hhk.khq    =  string.Empty;
+        }
+    }
+}

@@ -1,0 +1,71 @@
+using System;
+using Constant;
+using KillerQueen.Extension;
+using evrovel.unity;
+using Mathe = evrovel.unity.Primitive.Mathematics;
+using Primitive = evrovel.unity.Primitive;
+using Share;
+using UnityEngine;
+using Utils = evrovel.unity.Utils;
+
+public partial class GUI_TownB_ProductGuardian : GUI_TownB_PlantProductBase {
+    #region Unity Inspector
+    [SerializeField]
+    /// <summary> 単純ガーディアンコンポーネント. </summary>
+    GUI_TownB_GuardianSimpleView _simpleGuardianPrefab = null;
+    #endregion
+
+    /// <summary> 単純ガーディアンコンポーネント. </summary>
+    GUI_TownB_GuardianSimpleView _simpleGuardian = null;
+
+    /// <summary> ガーディアンの生産時間. </summary>
+    protected override CrystalParameterInformation.ProductTime productTime {
+        get {
+            return this.crystal.guardianProductTime;
+        }
+    }
+
+    public GUI_TownB_ProductGuardian() {}
+
+    /// <summary> 表示. </summary>
+    public void show(Share.CrystalParameterInformation crystal) {
+        if (crystal == null) {
+            throw new System.ArgumentNullException("crystal");
+        }
+
+        this.crystal = crystal;
+        this.parentController.Open(GUIEnum.MainContents.ProductGuardian);
+    }
+
+    protected override void showing() {
+        base.showing();
+        this._simpleGuardian.setCrystal(this.crystal);
+    }
+
+    #region Private In Methods
+    protected override void onProduct() {
+        GUI_ServerCommunicate.instance.loading = true;
+        ShareProduction.instance.StartGuardianProductionAsync(this.crystal.id, (code, apiCode) => {
+            GUI_ServerCommunicate.instance.loading = false;
+            if (code != SERVER_PLANT_CODE.NONE || apiCode != SERVER_CODE.NONE) {
+                ShareAction.instance.GameAction(ACTION.TAP, null);
+                var alert = GUI_TownB_AlertWindowEx.singleton.alertContainer.basicAlert;
+                alert.BtnIndex = this.parentController.container.index - 1;
+                alert.showServerCommonError((int)code, apiCode, null);
+            } else {
+                ShareAction.instance.GameAction(ACTION.START, "Crystal");
+                SingletonMonoBehaviour<GUI_TownB_Properties>.instance.BackTown(false);
+
+                this.parentController.Close(true);
+            }
+        });
+    }
+
+    protected override void setupSimpleView() {
+        base.setupSimpleView();
+
+        GameObject comp = NGUITools.AddChild(this._productGuardianConfirmLayer.gameObject, this._simpleGuardianPrefab.gameObject);
+        this._simpleGuardian = comp.GetComponent<GUI_TownB_GuardianSimpleView>();
+    }
+    #endregion
+}

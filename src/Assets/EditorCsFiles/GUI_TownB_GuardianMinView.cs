@@ -1,0 +1,23 @@
+using UnityEngine;
+
+
+public partial class GUI_TownB_GuardianMinView : MonoBehaviour
+{
+	public int depth{get{return GetComponent<UISprite>().depth;}set{var main = GetComponent<UISprite>();var diff = value - main.depth;main.depth+= diff; _mask.depth += diff ; _elemIcon.depth += diff;}
+}
+
+	public void setGuardian(Share.GuardianData data)
+	{
+		var names = GUI_SpriteName.instance;
+		_mask.spriteName = names.GetGuardianSlotImage(data.guardianNo);
+		_elemIcon.spriteName = names.GetElementType(data.status.element);
+	}
+
+	public void setGuardian(Share.GuardianInformation data)
+	{
+		if(data==null)return;
+		var names = GUI_SpriteName.instance;
+		_mask.spriteName = names.GetGuardianSlotImage(data.guardianNo);
+		_elemIcon.spriteName = names.GetElementType(data.element);
+	}
+}

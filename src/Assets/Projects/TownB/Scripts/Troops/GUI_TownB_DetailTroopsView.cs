@@ -1,0 +1,106 @@
+using UnityEngine;
+using System;
+using evrovel.unity;
+
+public partial class GUI_TownB_DetailTroopsView:MonoBehaviour{
+
+    [SerializeField]
+    Setup _setup;
+    [SerializeField]
+    UIProgressBar _scRequireProgress;
+
+    GUI_TownB_UnitSimpleView _simpleView;
+    Color _orgColor;
+
+    Action<Share.TroopsData> _longPressedEvt;
+    public event Action<Share.TroopsData> longPressedEvt{
+        add{ _longPressedEvt += value;}
+        remove{ _longPressedEvt -= value;}
+    }
+
+    #region public
+
+    public void setTroopsData(Share.TroopsData data, bool isSkip = false){    
+        _simpleView.setDataFromTroopsInfo (data);
+        var releaseTroops = data.TroopsReleaseInformation;
+        var grayColor = Utils.UILabelColorText(new Color32(0x50,0x40,0x1f,0));
+        var maxString = data.IsLimitExceed ? "最大" : data.CurrentLevel.ToString();
+        if (data.IsSpecial) {
+            var blueColor = Utils.UILabelColorText (Share.TroopsData.SPECIAL_COLOR);
+            _levelLabel.text = string.Format ("{0}{1}{2}[-]/{1}{3}[-][-]", grayColor, blueColor, maxString,data.LimitMaxLv);
+        } else {
+            _levelLabel.text = string.Format ("{0}{1}/{2}[-]", grayColor, maxString, data.LimitMaxLv);
+        }
+        var spInfo = releaseTroops.SpecialAttackParameterInformation;
+        if (spInfo != null && spInfo.SpecialAttackType != 0) {
+            _skillLvLabel.text = string.Format ("{0}/{1}", data.SkillLv, spInfo.UseSP);
+        } else {
+            _skillLvLabel.text = "--/--";
+        }
+
+        _attackLabel.text = string.Format("{0}{1}[-]", Utils. UILabelColorText (_orgColor), isSkip ? data.Attack : data.attackInsurance);
+        _sortieLabel.text = string.Format("{0}{1}[-]", Utils. UILabelColorText (_orgColor), isSkip ? data.SortieGauge : data.sortieGaugeInsurance);
+        if (!data.isMax) {
+            _restExpLabel.text = data.onceExp.ToString ();
+            var nextExp = ShareTroopsDB.Instance.GetTotalExpRequireNextLevelUp( data.CurrentLevel,data.TroopsRank, data.totalExp);
+            if (nextExp == 0) nextExp = 10000;
+            _scRequireProgress.value = 1.0f-(float)data.onceExp/(float)nextExp;
+        } else {
+            _restExpLabel.text = "--";
+            _scRequireProgress.value = 0;
+        }
+    }
+
+
+    public void setWeaponInfo(Share.WeaponParameterInformation info){
+        var troops = _simpleView.data as Share.TroopsData;
+        if( troops == null ){
+            return;
+        }    
+        setParameter (_attackLabel, troops.Attack,        troops.GetAttackWithWeapon (info));
+        setParameter (_sortieLabel, troops.SortieGauge,   troops.GetSortieGaugeWithWeapon (info));
+    }
+
+    void setParameter(UILabel label, int orgParam, int addParam){
+        var diff = addParam - orgParam;
+        var color = 0 < diff ? 
+            (Color)new Color32 (0,102,255,17) : 
+            (diff < 0 ? Color.red : _orgColor);
+        label.text = string.Format("{0}{1}　→　{2}{3}[-][-]", Utils. UILabelColorText (_orgColor), orgParam,Utils. UILabelColorText (color),addParam);
+    }
+    #endregion
+
+    #region private
+
+    void Awake(){
+        _orgColor = _attackLabel.color;
+        _attackLabel.color = Color.white;
+        _sortieLabel.color = Color.white;
+        setupSimpleView ();
+    }
+
+    void setupSimpleView(){
+        Utils.DestroyAllChildren (_setup.parentSimpleView);
+        _simpleView = NGUITools.AddChild (_setup.parentSimpleView.gameObject, _setup.prefab.gameObject).GetComponent<GUI_TownB_UnitSimpleView>();
+        _simpleView.name = _setup.prefab.name;
+        _simpleView.addDepth (5);
+        _simpleView.addButtonComponent ();
+        _simpleView.viewType = GUIEnum.UnitSimpleViewType.withWeapon;
+        observeEvt ();
+    }
+
+    void observeEvt(){
+        _simpleView.onLongPressed += (obj) => {
+            _longPressedEvt(obj.data as Share.TroopsData);
+        };
+    }
+
+    [Serializable]
+    class Setup{
+        public Transform parentSimpleView;
+        public GUI_TownB_UnitSimpleView prefab;
+    }
+    #endregion
+
+
+}

@@ -1,0 +1,15 @@
+namespace evrovel
+{
+	public static class Pair
+	{
+		public static Pair<T,U> New<T,U>( T _f, U _s )
+		{
+			return new Pair<T, U>( _f, _s );
+		}
+		
+		public static Pair<T,U>[] NewArr<T,U>( params Pair<T,U>[] _pairs )
+		{
+			return _pairs;
+		}
+	}
+}

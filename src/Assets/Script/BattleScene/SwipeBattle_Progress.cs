@@ -1,0 +1,978 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+using Rex;
+using GameData;
+using Share;
+
+/// <summary>
+/// スワイプバトル用クラス
+/// ゲーム進行系を管理する
+/// </summary>
+public partial class SwipeBattle : MonoBehaviour
+{
+	/// <summary>
+	/// ゲーム状態を設定
+	/// </summary>
+	/// <param name="stat">設定する進行状態</param>
+	public void GameSet(GameStat stat)
+	{
+		if (mGameStat == stat)
+		{
+			//同じなら何もしない
+			return;
+		}
+		mPrevGameStat = mGameStat;
+		//ほかの処理をする前にフラグをゲーム進行処理に変えておく
+		mGameStat = stat;
+
+		if(mGameStat != GameStat.Battle && mGameStat != GameStat.StartProduction)
+		{
+			if(EscapeButtonCol.enabled)
+			{
+				EscapeButtonCol.enabled = false;
+			}
+		}
+		else
+		{
+			if(!EscapeButtonCol.enabled)
+			{
+				EscapeButtonCol.enabled = true;
+			}
+		}
+		if(mGameStat == GameStat.GameOver)
+		{
+			GUI_Battle.mMenuWindowEnable = false;
+			GUI_Battle.mbShowTacticsWindow = false;
+			GUI_Battle.mbShowEmergencyTacticsWindow = false;
+
+			SoundPlayer sp = SingletonMonoBehaviour<SoundPlayer>.Instance;
+			sp.StopAllSE();
+
+		}
+		
+		if(RexOnlineProc.IsEnabled())
+		{
+			if(mGameStat == GameStat.GameOver || mGameStat == GameStat.GameOverShowed || mGameStat == GameStat.WaitForEscape)
+			{
+				if(!mbPreviewSearch && SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
+				{
+					SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.mbBlockUpdate = true;
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// ゲーム状態を取得
+	/// </summary>
+	/// <returns>ゲーム状態を返す</returns>
+	public GameStat GetGameStat()
+	{
+		return mGameStat;
+	}
+
+	/// <summary>
+	/// 次サーチボタン押下イベント
+	/// </summary>
+	public void OnClickNextSearchButton()
+	{
+		if(mLocalBattleController == null)
+		{
+			GUI_Battle.ShowNextSearchWidnow();
+		}
+	}
+
+	/// <summary>
+	///「次のサーチを進める」ボタン押下イベント
+	/// </summary>
+	public void OnClickAcceptNextSearchButton()
+	{
+		if(mcEpisodeData != null && !mcEpisodeData.IsDevelopmentMode())
+		{
+			GUI_Battle.mbShowNextSearchWindow = false;
+			GUI_Battle.mbShowNextSearchAnim = false;
+			GUI_Battle.mbNextSearchEnable = false;
+			GUI_Battle.HideNextSearchWidnow();
+			//GameStat.WaitLoadingの間に、GUI_Battleからの悪さを防ぎたい
+			GameSet(GameStat.WaitLoading);
+			if(!SingletonMonoBehaviour<RexStayProc>.Instance.enablePvPManual && RexOnlineProc.IsEnabled() && !mcEpisodeData.mbPreviewBattle)
+			{
+				StartCoroutine(PvPMachingCo());
+			}
+			else
+			{
+				mcEpisodeData.ChangeScene(RexStayProc.SceneType.Battle);
+			}
+		}
+	}
+
+	private IEnumerator PvPMachingCo()
+	{
+		//マッチング相手を変えるために別枠で呼び出す
+		RexOnlineProc.GetPvPMatchingData(PvpMatchingDataCallback);
+		bool checkOn = true;
+		while(checkOn)
+		{
+			yield return null;
+			if(mbMatchingReturn)
+			{
+				checkOn = false;
+			}
+		}
+		mcEpisodeData.ChangeScene(RexStayProc.SceneType.Battle);
+	}
+	/// <summary>
+	/// 相手コマンド確認ボタン押下イベント
+	/// </summary>
+	public void OnClickScoutButton()
+	{
+	}
+	private void PvpMatchingDataCallback(VersusDefenseTeamData data, SERVER_BATTLE_CODE battleCode, SERVER_CODE returnCode)
+	{
+		if (returnCode == SERVER_CODE.SUCCESS)
+		{
+			mbMatchingReturn = true;
+		}
+	}
+
+    /// <summary>
+    ///「戦況報告」ボタンを押下時イベント
+    /// </summary>
+    public void OnClickBattleCancelButton()
+    {
+		if(mLocalBattleController == null)
+		{
+	        GUI_Battle.ShowEscapePvPWindow();
+    	}
+
+    }
+
+	public void OnClickAcceptEscapePvP()
+	{
+		if(mcEpisodeData != null && !mcEpisodeData.IsDevelopmentMode())
+		{
+			GUI_Battle.HideEscapePvPWindow();
+			GUI_Battle.mbMenuButtonEnable = false;
+			if(!IsBattleEnded())
+			{
+				CalcLostPopulation();			//再起動や進行で生存判定が取れないので先に
+				SetEnableTacticsPowerUp(false);	//戦術維持防止
+				GameDataHolder.mPlayer.mSPReqreshDebuff = false;
+				GameSet(GameStat.WaitLoading);
+				BattleEndSetEndParam(4);
+				StartCoroutine(PvPEscapeCo());
+			}
+		}
+	}
+
+	private IEnumerator PvPEscapeCo()
+	{
+	    BattleEndPlayerSetParameter prm = new BattleEndPlayerSetParameter();
+	    prm.SetupBattleEndAsync();
+	    bool waitEnd = false;
+	    prm.StockWaitEnd( () => { waitEnd = true; } );
+	    while(!waitEnd)
+	    {
+	        yield return null;
+	    }
+		mcRexOnlineProc.PvpBattleEndAsync(Share.SERVER_BATTLE_CODE.LOSE, 
+		                                  mcPlayer.GetLimitCost() - mnLeftCost, 
+		                                  mcPlayer.mGiveUpCount,
+		                                  GetDamagePoint(0), GetDamagePoint(1),
+		                                  OnPvpResultAsyncCallBack, -1,
+		                                  mnBattleType,
+		                                  prm);
+		bWaitCallBack = true;
+		StartCoroutine("BattleEndSetEndTime");
+	}
+
+    #region 出撃部隊編成関係
+    /// <summary>
+    ///「出撃部隊編成」ボタン押下時イベント
+    /// </summary>
+    public void OnClickPartyChangeButton()
+    {
+		List<UnitBase> soldiers = GetUnitList(a => a.PlayerNumber == 0 && a.IsSoldier() && !a.IsEffectUnit());
+
+		if (soldiers.Count == 0 && !bFinishFlg && mLocalBattleController == null)
+		{
+			//変更
+			GameDataHolder.mPlayer.mBattlePointerTroopNo++;
+			if(GameDataHolder.mPlayer.mBattlePointerTroopNo >= ShareTroopsDB.Instance.GetParties().Length)
+			{
+				GameDataHolder.mPlayer.mBattlePointerTroopNo = 0;
+			}
+			GUI_Battle.mCurrentTroopNo = GameDataHolder.mPlayer.mBattlePointerTroopNo+1;
+			//再初期化
+			InitParty();
+			
+			//再計算
+			mnLeftCost = mLimitCost;
+			GUI_Battle.mCost = mnLeftCost;
+			
+			//部隊ひとつ分だけ配置
+			mbSortieSplit = false;
+			SetSortie(0);
+			ChangeSortieSplit();
+			
+			GUI_Battle.mbMenuButtonEnable = false;
+			GUI_Battle.mbLoadingEnabled = true;
+			
+			StartCoroutine(PartyChangeLoad());
+		}
+	}
+
+	private IEnumerator PartyChangeLoad()
+	{
+        NetPlayStatument.I.ReqOrdrSkillChange( Share.STRATEGY_DEPLOY_CODE.PARTY_CHANGE );
+		RefreshOrder();
+	    SendOrderWindow sow = SendOrderWindow.Instance;
+		sow.SendOrder(SENDORDER_TYPE.PARTY_CHANGE);
+
+		yield break;
+	}
+    #endregion
+
+	#region スカウト
+	public void OnClickScoutFirstLine()
+	{
+		SetScoutRampart(1);
+	}
+
+	public void OnClickScoutSecondLine()
+	{
+		SetScoutRampart(2);
+	}
+
+	public void OnClickScoutLastLine()
+	{
+		SetScoutRampart(3);
+	}
+
+	public void OnClickScoutCompleteButton()
+	{
+		EndScout();
+	}
+
+	private void StartScout()
+	{
+		if(mcEpisodeData != null && mcEpisodeData.mbPreviewBattle)
+		{
+	        GUI_Battle.mLayoutMode = GUI_BattleB_Properties.LAYOUT_MODE.PREVIEW_SCOUT;
+		}
+		else
+		{
+			GUI_Battle.mLayoutMode = GUI_BattleB_Properties.LAYOUT_MODE.PvP_SCOUT;
+		}
+        GUI_Battle.mbLayoutUpdate = true;
+
+		if (GetGameStat() != GameStat.TutorialExplain)
+		{
+			CameraScript.SetEnabled(true);
+		}
+		mBasePos = CameraScript.GetBasePos();
+		mZMax = CameraScript.MoveMaxZ;
+		mZMin = CameraScript.MoveMinZ;
+		SetScoutRampart(1);
+
+		mbScout = true;
+	}
+
+	private void UpdateScout()
+	{
+		if (mbScout || mGameStat == GameStat.StartProduction)
+		{
+			for (int i = 0; i < mScoutParamView.Length; i++)
+			{
+				if (mScoutParamView[i] != null)
+				{
+					mScoutParamView[i].UpdatePosition();
+				}
+			}
+
+			if(mcEpisodeData != null && mcEpisodeData.mbPreviewBattle)
+			{
+                for (int i = 0; i < mPreviewProtectionInfo.Length; i++)
+                {
+					if (mPreviewProtectionInfo[i] != null)
+					{
+						mPreviewProtectionInfo[i].UpdatePosition();
+					}
+	            }
+
+				if (mPreviewWallInfo != null)
+				{
+					mPreviewWallInfo.UpdatePosition();
+				}
+			}
+		}
+	}
+
+	private void EndScout()
+	{
+		if(mcEpisodeData != null && mcEpisodeData.mbPreviewBattle)
+		{
+	        GUI_Battle.mLayoutMode = GUI_BattleB_Properties.LAYOUT_MODE.PREVIEW_READY;
+		}
+		else
+		{
+			GUI_Battle.mLayoutMode = GUI_BattleB_Properties.LAYOUT_MODE.PvP_READY;
+		}
+        GUI_Battle.mbLayoutUpdate = true;
+		CameraScript.SetEnabled(false);
+		CameraScript.MoveMaxZ = mZMax;
+		CameraScript.MoveMinZ = mZMin;
+		CameraScript.SetPos(mBasePos);
+		CameraScript.ForceTouchEnd();
+		HideScoutParamView();
+		if(mcEpisodeData != null && mcEpisodeData.mbPreviewBattle)
+		{
+			for (int i = 0; i < 5; i++)
+		    {
+				mcPreviewDefenceGeneral[i].transform.position = new Vector3(0.0f, -1000.0f, 0.0f);
+				mcPreviewWallGeneral[i].transform.position = new Vector3(0.0f, -1000.0f, 0.0f);
+		    }
+			HidePreviewProtectionInfo();
+			HidePreviewWallInfo();
+		}
+		DestroyStandbyUnit();
+
+		mnUnitListStatusMode = 0;
+		mclCurrentSwipeRampart = null;
+
+		mbScout = false;
+		if(mLocalBattleController != null)
+		{
+			mLocalBattleController.StartCheck_ScoutEnd();
+		}
+	}
+
+	private void SetScoutRampart(int rampartNo)
+	{
+		if (mclCurrentSwipeRampart != null && mclCurrentSwipeRampart.RampartNo == rampartNo)
+		{
+			// 同じならなにもしない
+			return;
+		}
+
+		List<SwipeRampart> rampartList = GetRampartList();
+		foreach (SwipeRampart rampart in rampartList)
+		{
+			if (rampart.RampartNo == rampartNo)
+			{
+				mclCurrentSwipeRampart = rampart;
+				break;
+			}
+		}
+
+		SpawnStandbyUnit(rampartNo);
+
+		mclCurrentSwipeRampart.SetStationUnitEnable(true);
+		
+		HideScoutParamView();
+		// パラメータを取得・表示
+		InitScoutParamView(rampartNo);
+		
+		// カメラ移動範囲・現在位置を調整する
+		CameraScript.MoveMaxZ = mclCurrentSwipeRampart.StationUnitTransform.position.z + GetRampartOffset(4);
+		CameraScript.MoveMinZ = mclCurrentSwipeRampart.StationUnitTransform.position.z + GetRampartOffset(0);
+		Vector3 pos = CameraScript.GetBasePos();
+		pos.z = CameraScript.MoveMaxZ;
+		CameraScript.SetPos(pos);
+
+		if(mcEpisodeData != null && mcEpisodeData.mbPreviewBattle)
+		{
+		    for (int i = 0; i < 5; i++)
+		    {
+		    	mcPreviewDefenceGeneral[i].transform.position = new Vector3(0.0f, -1000.0f, 0.0f);
+				mcPreviewWallGeneral[i].transform.position = new Vector3(0.0f, -1000.0f, 0.0f);
+		        if (i < PvPEnemyParameters[mclCurrentSwipeRampart.RampartNo - 1].RampartGenerals.Length)
+		        {
+					bool isWallGeneral = false;
+		            ButtonParameter parame = PvPEnemyParameters[rampartNo - 1].RampartGenerals[i];
+		            GameData.GeneralParameter generalParam = mGameDatabase.GetGeneralParameter(parame.GeneralNo);
+		            if (generalParam != null)
+		            {
+		                DefenseSkillParameter skillParam = mGameDatabase.GetDefenseSkillParameter(generalParam.DefenseSkillNo);
+		                if (skillParam != null)
+		                {
+		                    for (int j = 0; j < skillParam.EffectParameter.Length; j++)
+		                    {
+		                        switch (skillParam.EffectParameter[j].EffectType)
+		                        {
+		                        case DEFENSE_SKILL_EFFECT_TYPE.MINE:
+		                        case DEFENSE_SKILL_EFFECT_TYPE.CAPTURE:
+		                        case DEFENSE_SKILL_EFFECT_TYPE.AMBUSH:
+		                            isWallGeneral = true;
+		                            break;
+		                        }
+		                    }
+		                }
+		            }
+					Vector3 mrPos = mclCurrentSwipeRampart.StationUnitTransform.position;
+					mrPos.z += GetRampartOffset(i);
+					if(isWallGeneral)
+					{
+						mcPreviewWallGeneral[i].transform.position = mrPos;
+					}
+					else
+					{
+						mcPreviewDefenceGeneral[i].transform.position = mrPos;
+					}
+		        }
+		    }
+		    
+		    HidePreviewProtectionInfo();
+		    InitPreviewProtectionInfo(rampartNo);
+		    
+			HidePreviewWallInfo();
+			InitPreviewWallInfo(rampartNo);
+		}
+	}
+
+	private void InitScoutParamView(int rampartNo)
+	{
+		SwipeRampart clOpRampart = null;
+		List<SwipeRampart> oplist = GetRampartList();
+		foreach (SwipeRampart poprampart in oplist)
+		{
+			if (poprampart.RampartNo == rampartNo)
+			{
+				clOpRampart = poprampart;
+				break;
+			}
+		}
+
+		for(int i = 0; i < mScoutParamView.Length; i++)
+		{
+			if(i >= PvPEnemyParameters[rampartNo - 1].RampartGenerals.Length)
+			{
+				break;
+			}
+
+			// パラメータ取得
+			ButtonParameter parame = PvPEnemyParameters[rampartNo - 1].RampartGenerals[i];
+			GameData.GeneralParameter generalParam = mGameDatabase.GetGeneralParameter(parame.GeneralNo);
+			if(generalParam == null)
+			{
+				continue;
+			}
+
+			// 表示座標決定
+            // パラメータを表示
+            Vector3 windowPos = clOpRampart.StationUnitTransform.position + new Vector3(0.0f, 2.0f, GetRampartOffset(i));
+            if (mScoutParamView[i] == null)
+            {
+				mScoutParamView[i] = GUI_Battle.AddScoutParamView(generalParam.Rarity, parame.Level, windowPos);
+            }
+            else
+            {
+				mScoutParamView[i].gameObject.SetActive(true);
+				mScoutParamView[i].mRarity = generalParam.Rarity;
+				mScoutParamView[i].mLevel = parame.Level;
+				mScoutParamView[i].mWindowPos = windowPos;
+            }
+
+			mScoutParamView[i].UpdatePosition();
+		}
+	}
+
+	private void HideScoutParamView()
+	{
+		for(int i = 0; i < mScoutParamView.Length; i++)
+		{
+			if (mScoutParamView[i] != null)
+			{
+				mScoutParamView[i].Hide();
+			}
+		}
+	}
+
+    private void InitPreviewProtectionInfo(int rampartNo)
+    {
+        SwipeRampart clOpRampart = null;
+        List<SwipeRampart> oplist = GetRampartList();
+        foreach (SwipeRampart poprampart in oplist)
+        {
+            if (poprampart.RampartNo == rampartNo)
+            {
+                clOpRampart = poprampart;
+                break;
+            }
+        }
+
+        for (int i = 0; i < mPreviewProtectionInfo.Length; i++)
+        {
+            if (i >= PvPEnemyParameters[rampartNo - 1].RampartGenerals.Length)
+            {
+                break;
+            }
+
+            // パラメータ取得
+            ButtonParameter parame = PvPEnemyParameters[rampartNo - 1].RampartGenerals[i];
+            GameData.GeneralParameter generalParam = mGameDatabase.GetGeneralParameter(parame.GeneralNo);
+            if (generalParam == null)
+            {
+                continue;
+            }
+
+            // 表示座標決定
+            // パラメータを表示
+            Vector3 windowPos = clOpRampart.StationUnitTransform.position + new Vector3(-15.0f, 2.0f, GetRampartOffset(i));
+
+            PlayerData.TroopsDataMini poptroops = new PlayerData.TroopsDataMini();
+            poptroops.TroopsNo = parame.GeneralNo;
+            poptroops.Level = parame.Level;
+            poptroops.LimitExceedCount = parame.LimitExceedCount;
+            TroopsData popdata = GameDataHolder.mPlayer.ConvertTroopsData(poptroops);
+
+            if (mPreviewProtectionInfo[i] == null)
+            {
+                mPreviewProtectionInfo[i] = GUI_Battle.AddPreviewProtectionInfo(popdata, i + 1, windowPos);
+            }
+            else
+            {
+                mPreviewProtectionInfo[i].gameObject.SetActive(true);
+				mPreviewProtectionInfo[i].mTroopsData = popdata;
+                mPreviewProtectionInfo[i].mPreviewNo = i + 1;
+                mPreviewProtectionInfo[i].mWindowPos = windowPos;
+            }
+
+            mPreviewProtectionInfo[i].UpdatePosition();
+        }
+    }
+
+    private void HidePreviewProtectionInfo()
+    {
+        for (int i = 0; i < mPreviewProtectionInfo.Length; i++)
+        {
+            if (mPreviewProtectionInfo[i] != null)
+            {
+                mPreviewProtectionInfo[i].Hide();
+            }
+        }
+    }
+
+    private void InitPreviewWallInfo(int rampartNo)
+    {
+        SwipeRampart clOpRampart = null;
+        List<SwipeRampart> oplist = GetRampartList();
+        foreach (SwipeRampart poprampart in oplist)
+        {
+            if (poprampart.RampartNo == rampartNo)
+            {
+                clOpRampart = poprampart;
+                break;
+            }
+        }
+
+		List<TroopsData> defList = new List<TroopsData>();
+		List<TroopsData> stationList = new List<TroopsData>();
+        for (int i = 0; i < PvPEnemyParameters[rampartNo - 1].RampartGenerals.Length; i++)
+        {
+			bool def = false;//防衛
+			bool stn = false;//駐留
+            // パラメータ取得
+            ButtonParameter parame = PvPEnemyParameters[rampartNo - 1].RampartGenerals[i];
+            GameData.GeneralParameter generalParam = mGameDatabase.GetGeneralParameter(parame.GeneralNo);
+            if (generalParam == null)
+            {
+                continue;
+            }
+			DefenseSkillParameter skillParam = mGameDatabase.GetDefenseSkillParameter(generalParam.DefenseSkillNo);
+			if(skillParam == null)
+			{
+				continue;
+			}
+			foreach(DefenseSkillEffectParameter cell in skillParam.EffectParameter)
+			{
+				if(cell.Target == DEFENSE_SKILL_TARGET.RAMPART)
+				{
+					if(cell.EffectType == DEFENSE_SKILL_EFFECT_TYPE.STATION_UNIT)
+					{
+						stn = true;
+					}
+					else
+					{
+						def = true;
+					}
+				}
+			}
+            // 表示座標決定
+            // パラメータを表示
+			if(def || stn)
+			{
+	            PlayerData.TroopsDataMini poptroops = new PlayerData.TroopsDataMini();
+	            poptroops.TroopsNo = parame.GeneralNo;
+	            poptroops.Level = parame.Level;
+				poptroops.LimitExceedCount = parame.LimitExceedCount;
+	            TroopsData popdata = GameDataHolder.mPlayer.ConvertTroopsData(poptroops);
+	            if (def)
+				{
+					defList.Add(popdata);
+				}
+				if (stn)
+				{
+					stationList.Add(popdata);
+				}
+	        }
+		}
+
+		if(defList.Count > 0 || stationList.Count > 0)
+		{
+	        Vector3 windowPos = clOpRampart.StationUnitTransform.position + new Vector3(0.0f, 2.0f, 0.0f);
+	
+	        if (mPreviewWallInfo == null)
+	        {
+	            mPreviewWallInfo = GUI_Battle.AddPreviewWallInfo(defList.ToArray(), stationList.ToArray(), windowPos);
+	        }
+	        else
+	        {
+	            mPreviewWallInfo.gameObject.SetActive(true);
+				mPreviewWallInfo.mDefTroopsData = defList.ToArray();
+	            mPreviewWallInfo.mStationUnitTroopsData = stationList.ToArray();
+	            mPreviewWallInfo.mWindowPos = windowPos;
+	        }
+	
+	        mPreviewWallInfo.UpdatePosition();
+	    }
+    }
+
+    private void HidePreviewWallInfo()
+    {
+		if (mPreviewWallInfo != null)
+        {
+			mPreviewWallInfo.Hide();
+		}
+	}
+
+	#endregion
+
+	#region 戦術関係
+	/// <summary>
+	/// 一括戦術ボタン押下イベント
+	/// </summary>
+	public void OnClickTacticsAllButton()
+	{
+		GameSet(GameStat.WaitCallBack);
+		BuyTacticsAsync(1, GUI_Battle.mAllTacticPrice, BuyTacticsAllCallBack);
+	}
+
+	public void BuyTacticsAllCallBack(bool connected)
+	{
+		if(RexOnlineProc.IsEnabled() && !mcEpisodeData.mbOfflineMode && SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
+		{
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.mbBlockUpdate = false;
+		}
+		if(connected)
+		{
+			GUI_Battle.StartTacticsAnimation("自軍強化 / SPチャージ");
+			StartCoroutine("AllTacticsAnimProc", 1.6f);	//戦術演出秒数
+		}
+		else
+		{
+			GameSet(GameStat.Battle);
+		}
+	}
+
+	private IEnumerator AllTacticsAnimProc(float waitSec)
+	{
+		//ここで戦術入手情報送信する
+		OrderInfo oi = new OrderInfo();
+		oi.Index = (int)GUI_Battle.mPrevTacticsMoveStr;
+		oi.Pow = waitSec;
+		List<OrderInfo> myOrderList = new List<OrderInfo>();
+		myOrderList.Add(oi);
+		RefreshOrder();
+		SendOrderWindow sow = SendOrderWindow.Instance;
+		sow.SendOrder(SENDORDER_TYPE.USE_TACTICS, DIRECTION.LEFT_TO_RIGHT, myOrderList);//戦術を使った
+		mMyPlayerData.powerup = 1;
+		
+		yield return new WaitForSeconds(waitSec);
+		
+		SetEnableTacticsPowerUp(true);
+		SetEnableSPCharge(true);
+
+		GameSet(GameStat.Battle);
+	}
+
+	/// <summary>
+	/// 索敵戦術ボタン押下イベント
+	/// </summary>
+	public void OnClickTacticsScoutButton()
+	{
+		if(mbUsedScoutTactics)
+		{
+			StartScout();
+		}
+		else
+		{
+			GameSet(GameStat.WaitCallBack);
+			BuyTacticsAsync(2, GUI_Battle.mScoutTacticPrice, BuyTacticsScoutCallBack);
+		}
+	}
+
+	public void BuyTacticsScoutCallBack(bool connected)
+	{
+		if(RexOnlineProc.IsEnabled() && !mcEpisodeData.mbOfflineMode && SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
+		{
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.mbBlockUpdate = false;
+		}
+		GameSet(GameStat.Battle);
+		if(connected)
+		{
+			//スカウト可能にしてタイマー開始
+			StartScout();
+
+			mbUsedScoutTactics = true;
+
+			GUI_Battle.mbBattleStartAllBuff = true;
+			SetBattleStartCount(mSendBattleStart + CommonData.BattleMoveReadySec);
+
+		}
+	}
+
+	public void OnClickTacticsPowerUpButton()
+	{
+		GameSet(GameStat.WaitCallBack);
+		BuyTacticsAsync(3, GUI_Battle.mPowerUpTacticPrice, BuyTacticsPowerUpCallBack);
+	}
+
+	public void BuyTacticsPowerUpCallBack(bool connected)
+	{
+		if(RexOnlineProc.IsEnabled() && !mcEpisodeData.mbOfflineMode && SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
+		{
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.mbBlockUpdate = false;
+		}
+		if(connected)
+		{
+			GUI_Battle.StartTacticsAnimation("自軍強化");
+			StartCoroutine("PowerUpTacticsAnimProc", 1.6f);	//戦術演出秒数
+		}
+		else
+		{
+			GameSet(GameStat.Battle);
+		}
+	}
+
+	private IEnumerator PowerUpTacticsAnimProc(float waitSec)
+	{
+		//テーブルからこの戦術の移動状態と対応文字列を取得
+		OrderInfo oi = new OrderInfo();
+		oi.Index = (int)GUI_Battle.mPrevTacticsMoveStr;
+		oi.Pow = waitSec;
+
+		List<OrderInfo> myOrderList = new List<OrderInfo>();
+		myOrderList.Add(oi);
+
+		RefreshOrder();
+
+		SendOrderWindow sow = SendOrderWindow.Instance;
+		sow.SendOrder(SENDORDER_TYPE.USE_TACTICS, DIRECTION.LEFT_TO_RIGHT, myOrderList);	//戦術を使った
+		mMyPlayerData.powerup = 1;
+
+		yield return new WaitForSeconds(waitSec);
+
+		SetEnableTacticsPowerUp(true);
+		GameSet(GameStat.Battle);
+	}
+
+	public void OnClickTacticsSPChargeButton()
+	{
+		GameSet(GameStat.WaitCallBack);
+		BuyTacticsAsync(4, GUI_Battle.mSPChargeTacticPrice, BuyTacticsSPChargeCallBack);
+	}
+
+	public void BuyTacticsSPChargeCallBack(bool connected)
+	{
+		if(RexOnlineProc.IsEnabled() && !mcEpisodeData.mbOfflineMode && SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
+		{
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.mbBlockUpdate = false;
+		}
+		if(connected)
+		{
+			GUI_Battle.StartTacticsAnimation("SPチャージ");
+			StartCoroutine("SPChargeTacticsAnimProc", 1.6f);	//戦術演出秒数
+		}
+		else
+		{
+			GameSet(GameStat.Battle);
+		}
+	}
+
+	private IEnumerator SPChargeTacticsAnimProc(float waitSec)
+	{
+		//テーブルからこの戦術の移動状態と対応文字列を取得
+		OrderInfo oi = new OrderInfo();
+		oi.Index = (int)GUI_Battle.mPrevTacticsMoveStr;
+		oi.Pow = waitSec;
+
+		List<OrderInfo> myOrderList = new List<OrderInfo>();
+		myOrderList.Add(oi);
+		RefreshOrder();
+
+		SendOrderWindow sow = SendOrderWindow.Instance;
+		mMyPlayerData.charge = 1;
+		sow.SendOrder(SENDORDER_TYPE.USE_TACTICS, DIRECTION.LEFT_TO_RIGHT, myOrderList);//戦術を使った
+
+		yield return new WaitForSeconds(waitSec);
+
+		SetEnableSPCharge(true);
+
+		GameSet(GameStat.Battle);
+	}
+
+	/// <summary>
+	/// 戦術情報送信
+	/// </summary>
+	/// <param name="kind">戦術種別 StrategyDeployCodeに同じ</param>
+	/// <param name="juwel">消費宝石数</param>
+	/// <param name="callback">通信完了時コールバック</param>
+	public void BuyTacticsAsync(int kind, int juwel, Action<bool> callback)
+	{
+		Share.SharePlayerData cPlayerData = SharePlayerDB.Instance.GetPlayerData();
+		
+		// 宝石が足りているかチェック
+		if (cPlayerData.IsLackJewel(juwel))
+		{
+			//宝石足りないのでキャンセル
+			callback(false);
+		}
+		else if(RexOnlineProc.IsEnabled() && !mcEpisodeData.mbOfflineMode)
+		{
+			if(SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
+			{
+				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.mbBlockUpdate = true;
+			}
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Battle_BuyStrategy(kind, callback));
+		}
+		else
+		{
+			// 宝石を引く
+			cPlayerData.SetJewel(cPlayerData.mJewel - juwel);
+			
+			callback(true);
+		}
+	}
+
+	private void SetEnableTacticsPowerUp(bool flag)
+	{
+		if (GameDataHolder.mPlayer.mIsTacticsUsePowerUp != flag)
+		{
+			if (flag)
+			{
+				for(int i = 0; i < mSoldierSkillStatus.Length; i++)
+				{
+					if(mRestoreParamView[i].mRestoreData != null)
+					{
+						AddSkillStatusIcon(i, SKILL_STATUS_ICON_TYPE.UP, 1000.0f);
+					}
+				}
+			}
+
+			GameDataHolder.mPlayer.mIsTacticsUsePowerUp = flag;
+		}
+	}
+
+	public float GetTacticsMulPower()
+	{
+		if (GameDataHolder.mPlayer.mIsTacticsUsePowerUp)
+		{
+			return TacticsMulPower;
+		}
+		return 1.0f;
+	}
+
+	private void SetEnableSPCharge(bool flag)
+	{
+		GameDataHolder.mPlayer.mSPReqreshDebuff = flag;
+
+		for(int i = 0; i < mRestoreParamView.Count; i++)
+		{
+			if(mRestoreParamView[i].mTroopsData != null)
+			{
+				int value = 0;
+				if(flag)
+				{
+					value = mRestoreParamView[i].mChargeDefault;
+					mSoldierSkillStatus[i].mSpdMul = 1.0f;
+					mSoldierSkillStatus[i].mEnableCostCharge = true;
+				}
+				else
+				{
+					value = 0;
+					mSoldierSkillStatus[i].mSpdMul = 0.0f;//スピード補正
+					mSoldierSkillStatus[i].mEnableCostCharge = false;
+				}
+
+				if(i == 0)
+				{
+					mnBenchChargeRate = value;
+				}
+				else
+				{
+					mnDeckChargeRate = value;
+				}
+			}
+		}
+	}
+	#endregion
+
+	public void OnClickPreviewWallButton()
+	{
+		StartScout();
+	}
+
+	public void OnClickPreviewPowerUpButton()
+	{
+		GUI_Battle.StartTacticsAnimation("自軍強化");
+		StartCoroutine("PowerUpTacticsAnimProc", 1.6f);	//戦術演出秒数
+	}
+
+	public void OnClickPreviewSPChargeButton()
+	{
+		GUI_Battle.StartTacticsAnimation("SPチャージ");
+		StartCoroutine("SPChargeTacticsAnimProc", 1.6f);	//戦術演出秒数
+	}
+
+	public void OnClickPreviewEndButton()
+	{
+		GUI_Battle.mbStartNextSearch = false;
+		GUI_Battle.mbMenuButtonEnable = false;
+		StartCoroutine("ChangeSceneToCity", 0.3f);//演出中にタッチできるようにしたので遅らせる
+	}
+
+	public void OnClickPreviewScoutCompleteButton()
+	{
+		EndScout();
+	}
+
+	public void OnClickPreviewEndCancelButton()
+	{
+		//戦術維持を切って出る
+		if(GetGameStat() == GameStat.PreviewResult)
+		{
+			GameDataHolder.mPlayer.mSPReqreshDebuff = false;
+			GameDataHolder.mPlayer.mIsTacticsUsePowerUp = false;
+			SetEnableTacticsPowerUp(false);//戦術維持防止
+			mcEpisodeData.ChangeScene(RexStayProc.SceneType.Battle);
+			GameSet(GameStat.WaitLoading);
+		}
+		else
+		{
+			OnPauseWindowResumeButton();
+		}
+		GUI_Battle.mbShowEmergencyTacticsWindow = false;
+	}
+
+	public void OnClickPreviewEndAcceptButton()
+	{
+		GUI_Battle.mbStartNextSearch = false;
+        GUI_Battle.mbShowEmergencyTacticsWindow = false;
+		GUI_Battle.mbMenuButtonEnable = false;
+		StartCoroutine("ChangeSceneToCity", 0.3f);//演出中にタッチできるようにしたので遅らせる
+	}
+}

@@ -1,0 +1,471 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public partial class SwipeBattle : MonoBehaviour
+{
+	private enum AUTO_CAMERA_PHASE
+	{
+		NONE = 0x0,
+		STANDBY = 0x1,
+		MOVE = 0x2
+	}
+
+	public enum BATTLE_TYPE
+	{
+		DRAGON,
+		TEAM
+	}
+
+	public struct WeaponCalcedParameter
+	{
+		public float BaseWeaponPower;
+
+		public float payloadWeaponPower;
+
+		public float baseAvertDamageRate;
+
+		public float payloadWeaponHit;
+
+		public float penetratingRate;
+
+		public float weaponImpact;
+
+		public int weaponType;
+
+		public int StateIconNo1;
+
+		public int StateIconNo2;
+
+		public float imageChangeTime1;
+
+		public float imageChangeTime2;
+
+		public float imageChangeTime3;
+	}
+
+	public struct PreInstancedObject
+	{
+		public bool isFree;
+
+		public GameObject instance;
+	}
+
+	public struct SkillStatusIconData
+	{
+		public Share.SKILL_STATUS_ICON_TYPE skillStatusIcon_type;
+
+		public float lifeTime;
+	}
+
+	public struct DefenseSkillEffect
+	{
+		public GameData.DEFENSE_SKILL_TARGET target;
+
+		public GameData.DEFENSE_SKILL_EFFECT_TYPE effectType;
+
+		public float value;
+
+		public float effectTime;
+
+		public float effectInterval;
+	}
+
+	public struct PassiveSkillEffect
+	{
+		public int no;
+
+		public GameData.OFFENSE_SKILL_TARGET target;
+
+		public float range;
+
+		public GameData.OFFENSE_SKILL_EFFECT_TYPE effectType;
+
+		public float effectTotalValue;
+
+		public float effectSingleValue;
+
+		public float effectTime;
+	}
+
+	public struct PlayerGeneralData
+	{
+		public int Index;
+
+		public GameData.GeneralParameter generalParameter;
+
+		public GameData.GeneralLevelParameter generalLevelParameter;
+
+		public GameData.SoldierParameter soldierParameter;
+
+		public GameData.ChargeSkillParameter chargeSkillParameter;
+
+		public GameData.OffenseSkillParameter offenseSkillParameter;
+
+		public GameData.DefenseSkillParameter defenseSkillParameter;
+
+		public GameData.SpecialAttackParameter specialAttackParameter;
+
+		public int hitPoint;
+
+		public ItemData.WeaponParam weaponParameter;
+
+		public WeaponCalcedParameter weaponCalcedParameter;
+
+		public GameObject[] weapons;
+
+		public GameObject[] weaponsGauge;
+
+		public Share.TroopsData mTroopData;
+
+		public Share.HelperTroopsData mHelperTroopData;
+	}
+
+	public enum HitEffectType
+	{
+		Hit01,
+		Hit02,
+		Hit03
+	}
+
+	public enum GameStat
+	{
+		None,
+		Start,
+		StartProduction,
+		Battle,
+		WaitCallBack,
+		SpecialAttack,
+		Win,
+		Lose,
+		WinSeq,
+		LoseSeq,
+		Escape,
+		WaitForEscape,
+		TimeOver,
+		GameOver,
+		GameOverShowed,
+		ClearTimeBonusCheck,
+		ClearTimeBonus,
+		LostPopulationBonusCheck,
+		LostPopulationBonus,
+		AllStageClearBonusCheck,
+		AllStageClearBonus,
+		OpenTechnicalQuestCheck,
+		OpenTechnicalQuest,
+		QuestClear,
+		FriendPoint,
+		PreviewResult,
+		TutorialExplain,
+		End,
+		Pause,
+		WaitLoading
+	}
+
+	/// <summary>
+	/// 破壊エフェクト用
+	/// </summary>
+	private struct DestroyEffectStruct
+	{
+		/// <summary>
+		/// 経過削除までの時間
+		/// </summary>
+		public float lifeTime;
+
+		public GameObject obj;
+	}
+
+	private struct HitEffectList
+	{
+		public Vector3 position;
+
+		public float destroyTimer;
+
+		public int type;
+	}
+
+	private IEnumerator WaitBattleStart(float waitTime)
+	{
+		GUI_Battle.isBattleStart = true;
+		yield return new WaitForSeconds(waitTime);
+		SetEnableTacticsPowerUp(true);
+		GameSet(GameStat.Battle);
+	}
+
+	private IEnumerator WaitAfterSpecialAttack(float waitTime)
+	{
+		GUI_Battle.isSpecialAttackEnd = true;
+		SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE("SE_109", false, true);
+		yield return new WaitForSeconds(waitTime);
+		SetEnableSPCharge(true);
+		GameSet(GameStat.Battle);
+	}
+
+	private IEnumerator CreatePreInstancedObjects(bool isDivide)
+	{
+		int createCount = 0;
+		for (int teamIndex = 0; teamIndex < mPreInstanceTeams.Count; teamIndex++)
+		{
+			if (mPreInstanceTeams[teamIndex].instancedList == null)
+			{
+				mPreInstanceTeams[teamIndex].instancedList = new List<PreInstancedObject>();
+			}
+			GameData.GeneralParameter generalParameter = mPreInstanceTeams[teamIndex].generalParameter;
+			for (int i = 0; i < mPreInstanceTeams[teamIndex].instanceCount; i++)
+			{
+				if (mPreInstanceTeams[teamIndex].instancedList.Count > i)
+				{
+					continue;
+				}
+				PreInstancedObject preInstanced = default(PreInstancedObject);
+				preInstanced.isFree = false;
+				preInstanced.instance = CreateTeamInstance(generalParameter, mPreInstanceTeams[teamIndex].teamParameter, new Vector3(0f, 100000f, 0f), false);
+				SkinnedMeshRenderer[] skinnedRenderers = preInstanced.instance.GetComponentsInChildren<SkinnedMeshRenderer>();
+				for (int j = 0; j < skinnedRenderers.Length; j++)
+				{
+					skinnedRenderers[j].enabled = false;
+				}
+				MeshRenderer[] meshRenderers = preInstanced.instance.GetComponentsInChildren<MeshRenderer>();
+				for (int j = 0; j < meshRenderers.Length; j++)
+				{
+					meshRenderers[j].enabled = false;
+				}
+				preInstanced.instance.GetComponent<SphereCollider>().enabled = false;
+				preInstanced.instance.GetComponent<SwipeTeam>().MemberSetEnabled(false);
+				mPreInstanceTeams[teamIndex].instancedList.Add(preInstanced);
+				mPreInstancedCount++;
+				if (isDivide)
+				{
+					createCount++;
+					if (createCount == PreInstanceCreateCount)
+					{
+						yield return 0;
+						createCount = 0;
+					}
+				}
+			}
+		}
+		GUI_Battle.isPreInstanceCreated = true;
+		GUI_Battle.isLoading = false;
+		yield return 0;
+	}
+
+	private IEnumerator ContinueBattle(float fadeTime)
+	{
+		Fade fade = ((Component)mFadePanel).GetComponent<Fade>();
+		fade.Standby();
+		fade.FadeIn(fadeTime);
+		yield return new WaitForSeconds(fadeTime);
+
+		mLastWaveTime = mLastWaveTime - (int)(mRemainTime * 1000d) + (int)(TimeLimit * 1000d);
+		Debug.Log("lastwave time " + mLastWaveTime);
+		mContinueTimeLimit += (int)(TimeLimit * 1000d) - (int)(mRemainTime * 1000d);
+		Debug.Log("cont limit " + mContinueTimeLimit);
+		mBattleRecord.elapsedTime = 0L;
+		mRemainTime = TimeLimit;
+		GUI_Battle.remainTime = (float)mRemainTime;
+		GUI_Battle.remainTimeColor = GetTimeLimitColor((float)mRemainTime);
+		SwipeKing king = GetKing();
+		king.SetHPGauge();
+		king.InitVitality(king.GetMaxVitality());
+		double previousPopulation = mPopulation + mSortiePopulation;
+		mPopulation = mStartPopulation;
+		SetLimitPopulation();
+		mSpentPopulation += mPopulation - previousPopulation;
+		GUI_Battle.population = (long)mPopulation;
+		mIsSortieLimit = false;
+		SetSortie(0f);
+		if (mUseSpecialAttacks.Count > 0)
+		{
+			List<UseSpecialAttack> endedSpecialAttacks = new List<UseSpecialAttack>();
+			foreach (UseSpecialAttack specialAttack in mUseSpecialAttacks)
+			{
+				specialAttack.ForceEnd();
+				endedSpecialAttacks.Add(specialAttack);
+			}
+			mUseSpecialAttacks = endedSpecialAttacks;
+			UpdateSpecialAttackEffect();
+			int iconCount = mShowSkillStatusIcons.Length;
+			for (int i = 0; i < iconCount; i++)
+			{
+				ShowSkillStatusIcon statusIcon = mShowSkillStatusIcons[i];
+				int dataCount = statusIcon.iconList.Count;
+				for (int j = 0; j < dataCount; j++)
+				{
+					RemoveSkillStatusIcon(i, statusIcon.iconList[j].skillStatusIcon_type);
+				}
+			}
+		}
+		List<UnitBase> units = GetUnitList(unit => !unit.IsEffectUnit());
+		foreach (UnitBase unit in units)
+		{
+			unit.ResetForContinue();
+		}
+		mForbiddenArea.ChangeForbiddenPosition(mForbiddenArea.basePoint.position, null, true);
+		fade.Standby();
+		fade.FadeOut(fadeTime);
+		SingletonMonoBehaviour<SoundPlayer>.Instance.StopBGM();
+		SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE(GetEnvironmentalSoundName(), true, true);
+		GameSet(GameStat.Battle);
+		mResultStep = 0;
+		mIsWin = false;
+		mIsLose = false;
+		mIsTimeProgress = true;
+		mIsEscape = false;
+		GUI_Battle.isTimerVisible = true;
+		mChargeCount = 0;
+		GUI_Battle.chargeCount = mChargeCount;
+		GUI_Battle.chargeGauge = 0f;
+		mChargeTime = 0f;
+		mChargeLevel = 0;
+		mChargeValue = 0f;
+		EndCharge(0);
+		mContinueCount++;
+		if (mSortiePopulation < MaxSortie)
+		{
+			mIsSortieLimit = false;
+		}
+		SetWinSeqTime();
+		yield return 0f;
+	}
+
+	private IEnumerator WaitReturnToCity()
+	{
+		while (!mIsReturnReady)
+		{
+			yield return null;
+		}
+		mStayProc.ChangeScene(RexStayProc.SceneType.City, 0, null);
+	}
+
+	private IEnumerator DisableEffect(DestroyEffectStruct effect)
+	{
+		if (effect.lifeTime > 0f)
+		{
+			yield return new WaitForSeconds(effect.lifeTime);
+		}
+		effect.obj.SetActive(false);
+		if (effect.obj.collider)
+		{
+			effect.obj.collider.enabled = false;
+		}
+	}
+
+	private IEnumerator DestroyEffect(DestroyEffectStruct effect)
+	{
+		float elapsedTime = 0f;
+		while (elapsedTime < effect.lifeTime)
+		{
+			if (IsTimeProgress())
+			{
+				elapsedTime += Time.deltaTime;
+			}
+			yield return 0;
+		}
+		Destroy(effect.obj);
+		yield return 0;
+	}
+
+	private IEnumerator HideBattleMessage(float showTime)
+	{
+		float elapsedTime = 0f;
+		while (elapsedTime < showTime)
+		{
+			if (IsTimeProgress())
+			{
+				elapsedTime += Time.deltaTime;
+			}
+			yield return 0;
+		}
+		GUI_Battle.isShowMessage = false;
+		yield return 0;
+	}
+
+	private IEnumerator ReturnToCity(float waitTime)
+	{
+		if (waitTime > 0f)
+		{
+			yield return new WaitForSeconds(waitTime);
+		}
+		if (mStayProc && !mStayProc.IsDevelopmentMode())
+		{
+			GameDataHolder.Instance.isBattleRetry = false;
+			GameDataHolder.Instance.isBattleContinue = false;
+			SetEnableTacticsPowerUp(false);
+			mStayProc.ChangeScene(RexStayProc.SceneType.City, 0, null);
+			GameSet(GameStat.WaitLoading);
+		}
+	}
+
+	private IEnumerator LoadUnitModels()
+	{
+		List<string> modelPaths = new List<string>();
+		if (isUsePreInstancedObject)
+		{
+			foreach (WaveManager waveManager in mWaveManagers)
+			{
+				for (int wave = 0; wave < waveManager.WaveParameters.Length; wave++)
+				{
+					List<SwipeSpawnPoint> spawnPoints = waveManager.GetSpawnPointList(wave + 1);
+					foreach (SwipeSpawnPoint spawnPoint in spawnPoints)
+					{
+						foreach (SwipeSpawnPoint.SpawnParameter spawnParameter in spawnPoint.SpawnParameters)
+						{
+							if (spawnParameter.UnitType == SwipeSpawnPoint.SPAWN_UNIT_TYPE.NORMAL || spawnParameter.UnitType == SwipeSpawnPoint.SPAWN_UNIT_TYPE.MIDDLE_BOSS)
+							{
+								bool isMiddleBoss = false;
+								if (spawnParameter.UnitType == SwipeSpawnPoint.SPAWN_UNIT_TYPE.MIDDLE_BOSS)
+								{
+									isMiddleBoss = true;
+								}
+								GameData.GeneralParameter generalParameter = mGameData.GetGeneralParameter(spawnParameter.ParameterNo);
+								GameData.SoldierParameter soldierParameter = mGameData.GetSoldierParameter(generalParameter.UnitType, 1, isMiddleBoss, generalParameter.ModelType);
+								if (!modelPaths.Contains("Models/2D/" + soldierParameter.GetModelName(generalParameter.ElementType)))
+								{
+									modelPaths.Add("Models/2D/" + soldierParameter.GetModelName(generalParameter.ElementType));
+								}
+							}
+							else if (spawnParameter.UnitType == SwipeSpawnPoint.SPAWN_UNIT_TYPE.AMBUSH)
+							{
+								GameData.AmbushParameter ambushParameter = mGameData.GetAmbushParameter(spawnParameter.ParameterNo);
+								int generalNo = ambushParameter.GeneralNo;
+								if (generalNo == 0)
+								{
+									generalNo = spawnParameter.generalNo;
+								}
+								GameData.GeneralParameter ambushGeneral = mGameData.GetGeneralParameter(generalNo);
+								GameData.SoldierParameter ambushSoldier = mGameData.GetSoldierParameter(ambushGeneral.UnitType, 1, false, ambushGeneral.ModelType);
+								if (!modelPaths.Contains("Models/2D/" + ambushSoldier.GetModelName(ambushGeneral.ElementType)))
+								{
+									modelPaths.Add("Models/2D/" + ambushSoldier.GetModelName(ambushGeneral.ElementType));
+								}
+							}
+						}
+					}
+				}
+			}
+			foreach (ButtonParameter buttonParameter in ButtonParameters)
+			{
+				GameData.GeneralParameter buttonGeneral = mGameData.GetGeneralParameter(buttonParameter.GeneralNo);
+				if (buttonGeneral != null)
+				{
+					GameData.SoldierParameter buttonSoldier = mGameData.GetSoldierParameter(buttonGeneral.UnitType, 0, false, buttonGeneral.ModelType);
+					if (!modelPaths.Contains("Models/2D/" + buttonSoldier.GetModelName(buttonGeneral.ElementType)))
+					{
+						modelPaths.Add("Models/2D/" + buttonSoldier.GetModelName(buttonGeneral.ElementType));
+					}
+				}
+			}
+			if (!modelPaths.Contains("Models/2D/0201_Knight_Mu"))
+			{
+				modelPaths.Add("Models/2D/0201_Knight_Mu");
+			}
+		}
+		if (modelPaths.Count > 0)
+		{
+			yield return SingletonMonoBehaviour<RexAssetBundle>.Instance.StartCoroutine(SingletonMonoBehaviour<RexAssetBundle>.Instance.LoadAsset(modelPaths.ToArray(), "2D", null, null, false, false));
+		}
+	}
+}

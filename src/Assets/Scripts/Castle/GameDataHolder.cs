@@ -1,0 +1,1492 @@
+using UnityEngine;
+using Share;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+public partial class GameDataHolder
+{
+	private const string INITIALIZE_OBJECT_NAME = "GameData";
+	private const string PLAYER_DATA_PREFAB_PATH = "GameData/PlayerDataPrefab";
+	private const string GAME_DATA_PREFAB_PATH = "GameData/GameDataPrefab";
+	private const string BOSS_DATA_PREFAB_PATH = "GameData/BossDataPrefab";
+
+	private static GameDataHolder instance = null;
+	private GameObject instanceObject = null;
+
+	public ChangedValuesStatus changedValues;			// 変更値反映状態
+
+	//---------------------------------------------------------------------------------------------
+
+	private DummyPlayerDB dummyPlayerDb = null;			// 次レベルまでの累積現在経験値（端末に保存しないように直接メモリにおく）
+	private DevelopValuesStatus developValues;			// 開発後の値
+
+	private long totalNextExp;							// 次のランクまでの総経験値
+	private long overflowPopulationNum = 0;				// オーバーフロー時の人口
+
+	private int beforeFriendPoint;						// 加算前のフレンドポイント
+
+	/// <summary>
+	/// ゲーム開始時のルール違反シールド情報
+	/// </summary>
+	private ShieldParameter ruleShield;
+
+	/// <summary>
+	/// 敵NPC選択にて戦う場合に利用するNPCId
+	/// </summary>
+	private int selectedNpcId = 0;
+
+	/// <summary>
+	/// NPCと戦ったステージIndex(ストーリー系除く)
+	/// </summary>
+	private int selectedStageIndex = 0;
+
+	/// <summary>
+	/// クエストボーナスデータ
+	/// </summary>
+	private QuestBonusData questBonus;
+
+	public DateTime restartPointTime;					// リスタートポイント用時刻
+	public DateTime sleepPointTime;						// スリープ時刻
+
+	private CityMain.DEVELOP_TOWN_MODE developTownMode;			// チュートリアルでの首都軍施設カメラ演出用モード
+	private CityMain.DEVELOP_TOWN_MODE developTownModeSelect;	// チュートリアルでの首都軍施設カメラ演出用モード仮想アクセサ
+
+	// PVPチュートリアル用の軍隊情報確保用 (桁は2桁(NGセキュリティ)で、1~)
+	private BackupTroopsPropeties backupTroopsBeforeRentalTroops;
+
+	/// <summary>
+	/// 未プレイ回数回復用の隊ごとのMAXゲームカウント
+	/// </summary>
+	private int[] recoveryplayMaxGameCount; 
+
+	private bool isRecoveryplayCheckSave;
+	
+	/// <summary>
+	/// PVP_LOSEのチュートリアルを表示したかどうか
+	/// </summary>
+	private bool hasPvpTutorialLoseFlag = false;
+
+	/// <summary>
+	/// 戦闘情報のドロップアイテム
+	/// </summary>
+	private List<int> beforeBattleFriendsDadals;
+
+	/// <summary>
+	/// 戦闘で入手した素材
+	/// </summary>
+	private List<DropItemData> materials;
+
+	/// <summary>
+	/// 合成で入手した素材
+	/// </summary>
+	private List<DropItemData> combineMaterials;
+
+	/// <summary>
+	/// 戦闘結果
+	/// </summary>
+	private ShareBattleResult battleResult;
+
+	/// <summary>
+	/// 戦闘ドロップ
+	/// </summary>
+	private List<DropItemData> battleDropItems;
+	
+	/// <summary>
+	/// 戦闘前のフレンド状態
+	/// </summary>
+	private List<int> beforeFriendBattleInfo;
+
+	private bool hasInit;
+	private bool hasInitialized;
+	private PlayerData playerData;
+	private GameData gameData;
+	private BossData bossData;
+	private bool isBattleStartTimeCastleRank;
+	private int battleStartTimeCastleRank;
+	private bool isMovingTutorialTown;
+	private int recoveryPlayCount;
+	private int pvNpcPromiseBattleWinCount;
+	private int pvNpcBattleLoseCount;
+	private bool isPvNpcBattleDraw;
+	private bool isPvpBattle;
+	private bool isPvNpcBattle;
+	private QUEST_TYPE saveQuestType;
+	private int saveQuestIndex;
+	private int saveQuestNo;
+	private bool isQuestBattle;
+	private bool isPvpTutorialLoseCount;
+	private int bindKinship;
+	private Share.HelperTroopsData selectedFriend;
+	private int debugEnemyTroopsId;
+	private int debugEnemyPartyIndex;
+	private VersusDefenseTeamData[] savePvPEnemyTeam;
+	private long savedLongValue;
+
+	/// <summary>
+	/// リスタートポイント
+	/// </summary>
+	public CityMain.RestartPoints isSelectRestart = CityMain.RestartPoints.None;
+
+	private GameDataHolder()
+	{
+		Awake();
+	}
+
+	/// <summary>
+	/// インスタンス
+	/// </summary>
+	public static GameDataHolder Instance
+	{
+		get
+		{
+			if (instance == null)
+			{
+				instance = new GameDataHolder();
+			}
+			return instance;
+		}
+	}
+
+	private void Awake()
+	{
+		LoadDataAll();
+	}
+	
+//---------------------------------------------------------------------------------------------
+
+	/// <summary>
+	/// データホルダーの初期化完了フラグ
+	/// </summary>
+	public bool IsInit
+	{
+		get
+		{
+			return hasInit;
+		}
+		
+		private set
+		{
+			hasInit = value;
+		}
+	}
+	
+	/// <summary>
+	/// データホルダーの初期化処理完了フラグ
+	/// </summary>
+	public bool IsInitialized
+	{
+		get
+		{
+			return hasInitialized;
+		}
+		
+		private set
+		{
+			hasInitialized = value;
+		}
+	}
+	
+	public GameObject InitializeInstanceObject
+	{
+		get
+		{
+			if(instanceObject == null) 
+			{
+				instanceObject = GameObject.Find(INITIALIZE_OBJECT_NAME);
+				if (instanceObject == null)
+				{
+					instanceObject = new GameObject(INITIALIZE_OBJECT_NAME);
+					UnityEngine.Object.DontDestroyOnLoad(instanceObject);
+				}
+			}
+			
+			return instanceObject;
+		}
+	}
+	
+	/// <summary>
+	/// プレイヤーデータ管理クラス
+	/// </summary>
+	public PlayerData PlayerData
+	{
+		get
+		{
+			return playerData;
+		}
+		
+		private set
+		{
+			playerData = value;
+		}
+	}
+
+	/// <summary>
+	/// プレイヤーデータは保存されているかどうか
+	/// </summary>
+	private bool IsSavedPlayerData
+	{
+		get
+		{
+			return PlayerData != null && PlayerData.IsSavedData;
+		}
+	}
+	
+	/// <summary>
+	/// クライアントの参照系が正しいかどうか
+	/// </summary>
+	private bool IsRelationRestored
+	{
+		get
+		{
+			if (GameData == null || BossData == null)
+			{
+				return false;
+			}
+			
+			return true;
+		}
+	}
+	
+	/// <summary>
+	/// ゲームデータ
+	/// </summary>
+	public GameData GameData
+	{
+		get
+		{
+			return gameData;
+		}
+		
+		private set
+		{
+			gameData = value;
+		}
+	}
+	
+	/// <summary>
+	/// ボスデータ
+	/// </summary>
+	public BossData BossData
+	{
+		get
+		{
+			return bossData;
+		}
+		
+		private set
+		{
+			bossData = value;
+		}
+	}
+	
+	/// <summary>
+	/// 共有データ管理
+	/// </summary>
+	private ShareFactoryDB ShareFactoryDB
+	{
+		get
+		{
+			return ShareFactoryDB.Instance;
+		}
+	}
+	
+	/// <summary>
+	/// 共有データプレイヤー管理
+	/// </summary>
+	private SharePlayerDB SharePlayerDB
+	{
+		get
+		{
+			return SharePlayerDB.Instance;
+		}
+	}
+
+	/// <summary>
+	/// 共有データ　軍隊
+	/// </summary>
+	private ShareTroopsDB ShareTroopsDB
+	{
+		get
+		{
+			return ShareTroopsDB.Instance;
+		}
+	}
+	
+	/// <summary>
+	/// 共有データ　防衛
+	/// </summary>
+	private ShareDefenseDB ShareDefenseDB
+	{
+		get
+		{
+			return ShareDefenseDB.Instance;
+		}
+	}
+	
+	/// <summary>
+	/// 共有データ　スキル
+	/// </summary>
+	private ShareSkillDB ShareSkillDB
+	{
+		get
+		{
+			return ShareSkillDB.Instance;
+		}
+	}
+
+	/// <summary>
+	/// 共有データ　クリスタル
+	/// </summary>
+	private ShareItemDB ShareCrystalDB
+	{
+		get
+		{
+			return ShareItemDB;
+		}
+	}
+	
+	/// <summary>
+	/// 共有データ　アイテム管理
+	/// </summary>
+	private ShareItemDB ShareItemDB
+	{
+		get
+		{
+			return ShareItemDB.Instance;
+		}
+	}
+	
+	/// <summary>
+	/// 共有データ　クエスト
+	/// </summary>
+	private ShareQuestDB ShareQuestDB
+	{
+		get
+		{
+			return ShareQuestDB.Instance;
+		}
+	}
+	
+	/// <summary>
+	/// 共有データ　ショップ
+	/// </summary>
+	public ShareShop ShareShop
+	{
+		get
+		{
+			return ShareShop.Instance;
+		}
+	}
+	
+	//---------------------------------------------------------------------------------------------
+
+	/// <summary>
+	/// シェアツールとして現在時刻を取得
+	/// </summary>
+	private static DateTime ShareNow
+	{
+		get
+		{
+			return ShareTime.Now;
+		}
+	}
+	
+	/// <summary>
+	/// 値を範囲内に収める
+	/// </summary>
+	public static long ClampLong(long a, long min, long b)
+	{
+		if (b < min)
+		{
+			long temp = b;
+			b = min;
+			min = temp;
+		}
+		return System.Math.Min(System.Math.Max(a, min), b);
+	}
+
+	/// <summary>
+	/// コメント
+	/// </summary>
+	public string Comment
+	{
+		get
+		{
+			return ShareFactoryDB.GetCastleData().comment;
+		}
+		
+		private set
+		{
+			if (string.IsNullOrEmpty(value))
+			{
+				value = DefaultComment;
+			}
+			
+			ShareFactoryDB.GetCastleData().comment = value;
+		}
+	}
+	
+	/// <summary>
+	/// デフォルトのコメント
+	/// </summary>
+	public string DefaultComment
+	{
+		get
+		{
+			return CommonData.DefaultComment;
+		}
+	}
+	
+	/// <summary>
+	/// 首都ランク
+	/// </summary>
+	public int CastleRank
+	{
+		get
+		{
+			return ShareFactoryDB.GetCastleData().castleRank;
+		}
+		
+		private set
+		{
+			ChangeRank(value);
+		}
+	}
+
+	/// <summary>
+	/// 戦闘開始時の首都ランク  バトル中人口回復でランクが変わるので代用
+	/// </summary>
+	public bool IsBattleStartTimeCastleRank
+	{
+		get
+		{
+			return isBattleStartTimeCastleRank;
+		}
+
+		set
+		{
+			isBattleStartTimeCastleRank = value;
+		}
+	}
+
+	/// <summary>
+	/// 戦闘開始時の首都ランク  バトル中人口回復でランクが変わるので代用
+	/// </summary>
+	public int BattleStartTimeCastleRank
+	{
+		get
+		{
+			return battleStartTimeCastleRank;
+		}
+
+		set
+		{
+			battleStartTimeCastleRank = value;
+		}
+	}
+
+	/// <summary>
+	/// 最大首都ランク
+	/// </summary>
+	public int MaxCastleRank
+	{
+		get
+		{
+			return ShareFactoryDB.GetMaxCastleRank();
+		}
+	}
+
+	/// <summary>
+	/// 次のランクまでの総経験値
+	/// </summary>
+	public long TotalNextExp
+	{
+		get
+		{
+			if (totalNextExp == 0)
+			{
+				totalNextExp = CalcTotalNextExp(MaxCastleRank, 1);
+			}
+
+			return totalNextExp;
+		}
+	}
+
+	/// <summary>
+	/// 現在の経験値
+	/// </summary>
+	public long TotalCurrentExp
+	{
+		get
+		{
+			return dummyPlayerDb.currentExp;
+		}
+		
+		private set
+		{
+			dummyPlayerDb.currentExp = ClampLong(value, 0, TotalNextExp);
+		}
+	}
+
+	/// <summary>
+	/// 首都の経験値
+	/// </summary>
+	public int CastleExp
+	{
+		get
+		{
+			return ShareFactoryDB.GetCastleData().exp;
+		}
+
+		private set
+		{
+			ShareFactoryDB.GetCastleData().exp = value;
+		}
+	}
+	
+	/// <summary>
+	/// 保存している人口数
+	/// </summary>
+	public long SavedPopulationNum
+	{
+		get
+		{
+			return ShareFactoryDB.GetCastleData().savePopulation;
+		}
+	}
+
+	/// <summary>
+	/// 人口数
+	/// </summary>
+	public long PopulationNum
+	{
+		get
+		{
+			return SharePlayerDB.GetPlayerData().population;
+		}
+
+		set
+		{
+			value = ClampLong(value, 0, TotalPopulationNum);
+			SharePlayerDB.GetPlayerData().SetPopulation(value);
+			changedValues.isChangedPopulation = true;
+		}
+	}
+
+	/// <summary>
+	/// オーバーフロー時の人口
+	/// </summary>
+	public long OverflowPopulationNum
+	{
+		get
+		{
+			if (overflowPopulationNum > 0)
+			{
+				return overflowPopulationNum;
+			}
+
+			return TotalPopulationNum;
+		}
+		
+		set
+		{
+			overflowPopulationNum = value;
+		}
+	}
+
+	/// <summary>
+	/// 総人数
+	/// </summary>
+	public long TotalPopulationNum
+	{
+		get
+		{
+			return ShareFactoryDB.GetCastleData().maxPopulation;
+		}
+		
+		set
+		{
+			developValues.totalPopulationNum = ClampMaxPopulationNum(value);
+			ChangeRank(CastleRank);
+		}
+	}
+
+	/// <summary>
+	/// 予備の人口数
+	/// </summary>
+	public long ReservePopulationNum
+	{
+		get
+		{
+			if (RexOnlineProc.IsEnabled())
+			{
+				return RS.Generic.OnlineCache.ReservePopulation;
+			}
+
+			return ShareFactoryDB.GetCastleData().reservePopulation;
+		}
+	}
+	
+	/// <summary>
+	/// 所持金
+	/// </summary>
+	public int PossessionGold
+	{
+		get
+		{
+			return SharePlayerDB.GetPlayerData().gold;
+		}
+		
+		set
+		{
+			value = Mathf.Clamp(value, 0, MaxGold);
+			SharePlayerDB.GetPlayerData().SetGold(value);
+		}
+	}
+	
+	/// <summary>
+	/// 所持金最大値
+	/// </summary>
+	public int MaxGold
+	{
+		get
+		{
+			return 999999999;
+		}
+	}
+	
+	/// <summary>
+	/// 金貨の売却ステップ用
+	/// </summary>
+	public int GoldSaleStep
+	{
+		get
+		{
+			return SharePlayerDB.GetPlayerData().goldSaleStep;
+		}
+	}
+
+	/// <summary>
+	/// 対人戦メダルの数 0,1,2,3
+	/// </summary>
+	public int PossessionVsMedal
+	{
+		get
+		{
+			return SharePlayerDB.GetPlayerData().vsMedal;
+		}
+		set
+		{
+			value = Mathf.Clamp(value, 0, 3);
+			SharePlayerDB.GetPlayerData().SetVsMedal(value);
+		}
+	}
+
+	/// <summary>
+	/// 対人戦メダルが有効かどうか
+	/// </summary>
+	public bool IsEnableVsMedal
+	{
+		get
+		{
+			return SharePlayerDB.GetPlayerData().isEnableVsMedal;
+		}
+	}
+
+	/// <summary>
+	/// フレンドポイント
+	/// </summary>
+	public int PossessionFriendPoint
+	{
+		get
+		{
+			return SharePlayerDB.GetPlayerData().friendPoint;
+		}
+		private set
+		{
+			SharePlayerDB.GetPlayerData().SetFriendPoint(value);
+		}
+	}
+	
+	/// <summary>
+	/// 加算フレンドポイント
+	/// </summary>
+	public int BindFriendPoint
+	{
+		set
+		{
+			beforeFriendPoint = value;
+			if(beforeFriendPoint > 0) //マイナス補正は用意してない
+			{
+				PossessionFriendPoint += beforeFriendPoint;
+			}
+			beforeFriendPoint = 0;
+		}
+	}
+	
+	/// <summary>
+	/// チュートリアル中かどうか
+	/// </summary>
+	public bool IsMovingTutorialTown
+	{
+		get
+		{
+			return isMovingTutorialTown;
+		}
+		set
+		{
+			isMovingTutorialTown = value;
+		}
+	}
+
+	/// <summary>
+	/// 兵舎レベル
+	/// </summary>
+	public int BarracksLevel
+	{
+		get
+		{
+			return ShareFactoryDB.GetBarracksData().level;
+		}
+		
+		private set
+		{
+			ShareFactoryDB.GetBarracksData().setData((Share.FactoryLevelInformation)ShareFactoryDB.GetBarracksLevelInfoByLevel(value));
+		}
+	}
+
+	/// <summary>
+	/// 後の演算用に保持しておく財宝数
+	/// </summary>
+	public int BindTreasure
+	{
+		get
+		{
+			return ShareFactoryDB.GetCastleData().bindTreasure;
+		}
+		set
+		{
+			developValues.treasure = ClampMaxCost(value);
+			if(developValues.treasure > 0)
+			{
+				ShareFactoryDB.GetCastleData().bindTreasure = developValues.treasure;
+			}
+		}
+	}
+	
+	/// <summary>
+	/// 後の演算用に保持しておく食料量
+	/// </summary>
+	public int BindFood
+	{
+		get
+		{
+			return ShareFactoryDB.GetCastleData().bindFood;
+		}
+	}
+	
+	/// <summary>
+	/// 後の演算用に保持しておく人口、人数
+	/// </summary>
+	public int BindPopulation
+	{
+		get
+		{
+			return ShareFactoryDB.GetCastleData().bindMorale;
+		}
+	}
+
+	/// <summary>
+	/// 農場レベル
+	/// </summary>
+	public int FarmLevel
+	{
+		get
+		{
+			return ShareFactoryDB.GetPlantData().level;
+		}
+		
+		private set
+		{
+			ShareFactoryDB.GetPlantData().setData((Share.FactoryLevelInformation)ShareFactoryDB.GetPlantLevelInfoByLevel(value));
+		}
+	}
+
+	/// <summary>
+	/// ゲートレベル
+	/// </summary>
+	public int GateLevel
+	{
+		get
+		{
+			return ShareFactoryDB.GetDefenseData().level;
+		}
+		
+		private set
+		{
+			ShareFactoryDB.GetDefenseData().setData( (Share.FactoryLevelInformation)ShareFactoryDB.GetDefenseLevelInfoByLevel(value));
+		}
+	}
+
+	/// <summary>
+	/// 所持財宝数
+	/// </summary>
+	public int PossessionTreasure
+	{
+		get
+		{
+			return ShareFactoryDB.GetCastleData().treasure;
+		}
+		set
+		{
+			developValues.possessionTreasure = ClampMaxCost(value);
+			if(developValues.possessionTreasure > 0)
+			{
+				ShareFactoryDB.GetCastleData().treasure = developValues.possessionTreasure;
+			}
+		}
+	}
+
+	/// <summary>
+	/// 未プレイ回数表示を回復するゲーム数
+	/// </summary>
+	public int RecoveryPlayCount
+	{
+		get
+		{
+			return recoveryPlayCount;
+		}
+		
+		set
+		{
+			recoveryPlayCount = value;
+		}
+	}
+	
+	/// <summary>
+	/// プレイではなく次元石の使用による未プレイ回数回復を行った時に、再度カウント用に引くカウント数
+	/// </summary>
+	public int CountAfterRecoveryUseCrystalCount
+	{
+		get
+		{
+			return RecoveryPlayCount - 1;
+		}
+	}
+
+	/// <summary>
+	/// NPCとおやくそく戦闘した勝利回数
+	/// </summary>
+	public int PvNpcPromiseBattleWinCount
+	{
+		get
+		{
+			return pvNpcPromiseBattleWinCount;
+		}
+		
+		set
+		{
+			pvNpcPromiseBattleWinCount = value;
+		}
+	}
+	
+	/// <summary>
+	/// NPCと敗北した数
+	/// </summary>
+	public int PvNpcBattleLoseCount
+	{
+		get
+		{
+			return pvNpcBattleLoseCount;
+		}
+		
+		set
+		{
+			pvNpcBattleLoseCount = value;
+		}
+	}
+	
+	public bool IsPvNpcBattleDraw
+	{
+		get
+		{
+			return isPvNpcBattleDraw;
+		}
+		
+		set
+		{
+			isPvNpcBattleDraw = value;
+		}
+	}
+
+	public bool IsPvpBattle
+	{
+		get
+		{
+			return isPvpBattle;
+		}
+		
+		set
+		{
+			isPvpBattle = value;
+		}
+	}
+
+	public bool IsPvNpcBattle
+	{
+		get
+		{
+			return isPvNpcBattle;
+		}
+		
+		set
+		{
+			isPvNpcBattle = value;
+		}
+	}
+	
+	public bool IsPvpTutorialLoseCount
+	{
+		get
+		{
+			return isPvpTutorialLoseCount;
+		}
+		private set
+		{
+			isPvpTutorialLoseCount = value;
+		}
+	}
+	
+	/// <summary>
+	/// クエスト種別
+	/// </summary>
+	public QUEST_TYPE QuestType
+	{
+		get
+		{
+			return saveQuestType;
+		}
+		
+		private set
+		{
+			saveQuestType = value;
+		}
+	}
+	
+	/// <summary>
+	/// クエストタイプ別で保持するステージインデックス
+	/// </summary>
+	public int QuestIndex
+	{
+		get
+		{
+			return saveQuestIndex;
+		}
+		
+		private set
+		{
+			saveQuestIndex = value;
+		}
+	}
+
+	/// <summary>
+	/// クエストタイプ別で保持するステージのクエストNo
+	/// </summary>
+	public int QuestNo
+	{
+		get
+		{
+			return saveQuestNo;
+		}
+		
+		private set
+		{
+			saveQuestNo = value;
+		}
+	}
+
+	public bool IsQuestBattle
+	{
+		get
+		{
+			return isQuestBattle;
+		}
+		
+		set
+		{
+			isQuestBattle = value;
+		}
+	}
+
+	/// <summary>
+	/// 敵NPC選択にて戦う場合に利用するNPCId
+	/// </summary>
+	public int SelectedNpcId
+	{
+		get
+		{
+			if (selectedNpcId == 0)
+			{
+				StageInformation stage = ShareQuestDB.GetStageInfoByNo(SelectedStageIndex);
+				if (stage != null)
+				{
+					selectedNpcId = stage.QuestNo;
+				}
+			}
+			
+			return selectedNpcId;
+		}
+
+		private set
+		{
+			selectedNpcId = value;
+		}
+	}
+
+	/// <summary>
+	/// 選択された戦闘ステージIndex  1~n
+	/// </summary>
+	public int SelectedStageIndex
+	{
+		get
+		{
+			if (selectedStageIndex == 0) 
+			{
+				selectedStageIndex = 1;
+			}
+
+			return selectedStageIndex;
+		}
+		
+		private set
+		{
+			selectedStageIndex = value;
+		}
+	}
+	
+	/// <summary>
+	/// クエストのボーナス情報
+	/// </summary>
+	public Share.QuestBonusData QuestBonus
+	{
+		get
+		{
+			return questBonus;
+		}
+		
+		set
+		{
+			if (value != null)
+			{
+				questBonus = value.Clone();
+			}
+			else
+			{
+				questBonus = value;
+			}
+		}
+	}
+	
+	/// <summary>
+	/// 親愛度値の保持
+	/// </summary>
+	public int BindKinship
+	{
+		get
+		{
+			return bindKinship;
+		}
+		
+		set
+		{
+			bindKinship = value;
+		}
+	}
+	
+	/// <summary>
+	/// 保持しているフレンド情報
+	/// </summary>
+	public Share.HelperTroopsData SelectedFriend
+	{
+		get
+		{
+			return selectedFriend;
+		}
+		
+		set
+		{
+			selectedFriend = value;
+		}
+	}
+
+	//--------------------------------------------------------------------------------------------------
+
+
+	/// <summary>
+	/// リスタートポイント情報を保持
+	/// </summary>
+	/// <param name="Point">ポイントNo</param>
+	/// <param name="RestartTime">リスタート時間</param>
+	public void SetCityRestart(  CityMain.RestartPoints Point, DateTime RestartTime )
+	{
+		isSelectRestart = Point;
+		restartPointTime = RestartTime;
+	}
+	
+	/// <summary>
+	/// 城を離れた時刻を記録する
+	/// </summary>
+	public void CitySleep()
+	{
+		sleepPointTime = ShareTime.Now;
+	}
+
+	//--------------------------------------------------------------------------------------------------
+
+	/// <summary>
+	/// 共有データのインスタンスを削除する。
+	/// </summary>
+	public void RemoveShareInstances()
+	{
+		IsInit				= false;
+		IsInitialized 		= false;
+		
+		//マスター情報等変更がある可能性があるものは実行後必ずシングルトン共通系を棄却していく
+		ShareFactoryDB	.RemoveInstance();
+		SharePlayerDB	.RemoveInstance();
+		ShareTroopsDB	.RemoveInstance();
+		ShareDefenseDB	.RemoveInstance();
+		ShareSkillDB	.RemoveInstance();
+		ShareItemDB		.RemoveInstance();
+		ShareQuestDB	.RemoveInstance();
+		ShareShop		.RemoveInstance();
+		ShareTutorial	.RemoveInstance();
+		ShareCombine	.RemoveInstance();
+		ShareFriendDB	.RemoveInstance();
+		ShareGacha		.RemoveInstance();
+		ShareInfoTextSet.RemoveInstance();
+		ShareMessageBox	.RemoveInstance();
+		ShareProduction	.RemoveInstance();
+		SharePvp		.RemoveInstance();
+	}
+
+	/// <summary>
+	/// リスタートポイント情報を初期化しておく
+	/// </summary>
+	public void RestartInit()
+	{
+		isSelectRestart = CityMain.RestartPoints.None;
+	}
+
+	//---------------------------------------------------------------------
+	/// <summary>
+	/// デバッグ用の敵パーティのインデックス
+	/// </summary>
+	public int DebugEnemyPartyIndex
+	{
+		get
+		{
+			return debugEnemyPartyIndex;
+		}
+		
+		set
+		{
+			debugEnemyPartyIndex = value;
+		}
+	}
+	
+	/// <summary>
+	/// デバッグ用の敵部隊
+	/// </summary>
+	public int DebugEnemyTroopsId
+	{
+		get
+		{
+			return debugEnemyTroopsId;
+		}
+		
+		set
+		{
+			debugEnemyTroopsId = value;
+		}
+	}
+	
+	/// <summary>
+	/// 配置防衛の保存状態
+	/// </summary>
+	private VersusDefenseTeamData[] PvPEnemyTeam
+	{
+		get
+		{
+			return savePvPEnemyTeam;
+		}
+		
+		set
+		{
+			savePvPEnemyTeam = value;
+		}
+	}
+	
+	//---------------------------------------------------------------------
+	/// <summary>
+	///  pvp敵数保持
+	/// </summary>
+	public int PvPEnemyTeamCount
+	{
+		get
+		{
+			if (PvPEnemyTeam != null && PvPEnemyTeam.Length > 0)
+			{
+				return PvPEnemyTeam.Length;
+			}
+			
+			return 0;
+		}
+	}
+
+	/// <summary>
+	/// 対人のデバッグ用の保持
+	/// </summary>
+	/// <param name="troopsIndex">部隊パーティのindex</param>
+	/// <param name="defenceIndex">防衛部隊保存対象index</param>
+	public void SetDebugPvPEnemyTeam(int troopsIndex, int defenceIndex = -1)
+	{
+		DebugEnemyTroopsId = troopsIndex;
+		if (defenceIndex < 0)
+		{
+			defenceIndex = 1;
+			if (PvPEnemyTeamCount > 0)
+			{
+				defenceIndex += PvPEnemyTeamCount;
+			}
+		}
+		
+		DebugEnemyPartyIndex = defenceIndex;
+	}
+	
+	//---------------------------------------------------------------
+	/// <summary>
+	/// 開発進捗
+	/// </summary>
+	public CityMain.DEVELOP_TOWN_MODE DevelopTownMode
+	{
+		get
+		{
+			return developTownMode;
+		}
+		set
+		{
+			developTownMode = value;
+			developTownModeSelect = value;
+		}
+	}
+
+	/// <summary>
+	/// 開発データを保持
+	/// </summary>
+	public bool IsDevelopTownMode
+	{
+		get
+		{
+			return !(DevelopTownMode == CityMain.DEVELOP_TOWN_MODE.NONE);
+		}
+	}
+
+	/// <summary>
+	/// 適用させるカメラ
+	/// </summary>
+	public CityMain.DEVELOP_TOWN_MODE DevelopTownModeSelect
+	{
+		get
+		{
+			return developTownModeSelect;
+		}
+		set
+		{
+			developTownModeSelect = value;
+		}
+	}
+
+	/// <summary>
+	/// 施設カメラのseqを切り替える
+	/// </summary>
+	public void NextDevelopTownMode()
+	{
+		if (!IsDevelopTownMode)
+		{
+			return;
+		}
+
+		int selStep = (int)DevelopTownModeSelect;
+		selStep = selStep + 1;
+		if (Enum.IsDefined(typeof(CityMain.DEVELOP_TOWN_MODE), selStep))
+		{
+			DevelopTownModeSelect = (CityMain.DEVELOP_TOWN_MODE)selStep;
+		}
+		else
+		{
+			DevelopTownModeSelect = DevelopTownMode;
+		}
+	}
+
+	public void Init()
+	{	
+		// データホルダー経由して初期化
+		LoadDataAll();
+
+		if (!IsInit)
+		{
+			UpdataShareData(true);
+			IsInit = true;
+		}
+		
+		DevelopTownMode = CityMain.DEVELOP_TOWN_MODE.NONE;
+	}
+
+	/// <summary>
+	/// ステップに応じたセットアップ
+	/// </summary>
+	/// <param name="blSkip"></param>
+	/// <param name="step"></param>
+	public void SetupNewGameData(bool blSkip = false, int step = 1) 
+	{
+		if (blSkip)
+		{
+			step = -1;
+		}
+		else
+		{
+			NewGameTutorialData  tutorialData = ShareTutorial.Instance.GetNewGameTutorialData();
+			PvpTutorialData		 pvpTutorialData = ShareTutorial.Instance.GetPvpTutorialData();
+			//進行ステップが変化したので近い値に調整
+			if(step >= 7)
+			{
+				step = 7;
+			}
+			else if(step >= 5)
+			{
+				step = 5;
+			}
+			else if(step >= 3)
+			{
+				step = 3;
+			}	
+			else
+			{
+				step = 1;
+			}
+			if (!RexOnlineProc.ConnectedSecond)
+			{
+				ShareFactoryDB.GetCastleData().comment = string.Empty;
+			}
+			else
+			{
+				Comment	 = Comment; // 元のコメント維持	
+			}
+
+			Share.SharePlayerData bufferPlayer  = SharePlayerDB.GetPlayerData();
+			int plaJwel = CommonData.ChargeInitialSetJewel;
+			if(plaJwel < 0)
+			{
+				plaJwel = 0;
+			}
+			bufferPlayer.SetJewel(plaJwel);
+			if (!IsEnableVsMedal)
+			{
+				PossessionVsMedal = 3;// PVPは有効化しておく
+				SharePlayerDB.GetPlayerData().UpdateRecoverDate();
+			}
+			tutorialData.bIsTutorialEnd = false;
+			if(3 <= step && step <= 7)
+			{
+				tutorialData.step = step;
+			}
+			else
+			{
+				tutorialData.step = 0;
+			}
+			pvpTutorialData.bIsTutorialEnd = false;
+			pvpTutorialData.isFirstPvpBattleWin = false;
+		}
+		SetupNewGameDataByStep(step, false);
+		if (!blSkip && step <= 3)
+		{
+				SetRentalTroopsData();
+		}
+	}
+
+	/// <summary>
+	///貸与部隊に切り替える
+	/// </summary>
+	/// <param name="blRecovery"></param>
+	public void SetRentalTroopsData( bool blRecovery = false)
+	{
+		//退避
+		ShareTroopsDB ShareTropsdb = ShareTroopsDB;
+		backupTroopsBeforeRentalTroops = new BackupTroopsPropeties(ShareTropsdb.GetDataSet(), ShareTropsdb.GetParties());
+
+		//貸与部隊のインストール
+		SetRentalTroopsParty(blRecovery);
+
+		if(!blRecovery)
+		{
+			//チュートリアル中であるフラグ
+			SelectedFriend = GetToturialHelper(true);
+		}
+		else
+		{
+			SelectedFriend = null; //念のため初期化しておく
+		}
+	}
+
+	/// <summary>
+	///通常部隊に切り替える
+	/// </summary>
+	/// <param name="blBack"></param>
+	public void ClearRentalTroopsData(bool blBack = false)
+	{
+		//貸与部隊の取り外し
+		if (backupTroopsBeforeRentalTroops != null)
+		{
+			//退避ポイントに戻す
+			ShareTroopsDB ShareTropsdb = ShareTroopsDB;
+			ShareTropsdb.dataSet = backupTroopsBeforeRentalTroops.dataSet;
+
+			//配置情報を消して
+			ResetTroopsPartyInfos();
+
+			//保存リストへ再登録
+			ExchangeTroopsPartyInfos(backupTroopsBeforeRentalTroops.troopsPartyInfos);
+
+			//保持していた退避部隊を解放
+			backupTroopsBeforeRentalTroops = null;
+		}
+		else
+		{
+			if (!RexOnlineProc.IsEnabled())
+			{
+				//初期化して貸与部隊へ切り替える
+				if (!blBack)
+				{
+					SetupTroopsAndDefenseByStep(3, false, 0L);
+                }
+				else
+                {
+					SetupTroopsAndDefenseByStep(10, false, 0L);
+                }
+			}
+		}
+
+
+	}
+
+	/// <summary>
+	/// ゲームの開始STEP進行
+	/// </summary>
+	/// <param name="step"></param>
+	public void SetupTownTutorialEnd(int step)
+	{
+		SetupNewGameDataByStep(step, true);
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class GUI_Tutorial_Object : MonoBehaviour
+{
+	public void Hide()
+	{
+		base.gameObject.SetActive(false);
+	}
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class GUI_TownB_TroopsCombine : GUI_TownB_Contents {
+  [SerializeField] UIButton bt_powerup;
+  [SerializeField] UIButton bt_evolution;
+
+  void Awake() {
+    var targetList = TownMain.getContents<GUI_TownB_TroopsList>();
+    var nextGUI = GUIEnum.MainContents.TroopsList;
+    UIEventListener.Get(bt_powerup.gameObject).onClick += (_) => {
+      targetList.listType = GUI_TownB_TroopsList.ListType.powerUpSrcSelect;
+      TownMain.Open(nextGUI);
+    };
+    UIEventListener.Get(bt_evolution.gameObject).onClick += (_) => {
+      targetList.listType = GUI_TownB_TroopsList.ListType.evolutionSrcSelect;
+      TownMain.Open(nextGUI);
+    };
+  }
+
+  public override void setupLayout (GUI_TownB_ContentsLayout _layout, UIPanel parentPanel) {
+    var widget = GetComponent<UIWidget>();
+    widget.topAnchor.target = _layout.CENTER;
+    widget.leftAnchor.target = parentPanel.transform;
+    widget.rightAnchor.target = parentPanel.transform;
+  }
+}

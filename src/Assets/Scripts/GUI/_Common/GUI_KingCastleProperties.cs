@@ -1,0 +1,65 @@
+using UnityEngine;
+
+[System.Serializable]
+public class GUI_KingCastleProperties
+{
+	[SerializeField] private int m_level;
+	[SerializeField] private int m_wood;
+	[SerializeField] private int m_stone;
+	[SerializeField] private int m_ore;
+	
+	[SerializeField] private GUI_TownB_ContentEventCount m_levelEC;
+	[SerializeField] private GUI_TownB_ContentEventCount m_woodEC;
+	[SerializeField] private GUI_TownB_ContentEventCount m_stoneEC;
+	[SerializeField] private GUI_TownB_ContentEventCount m_oreEC;
+	
+	public int level
+	{
+		get{ return m_level; }
+		set
+		{
+			m_level = value;
+			
+			if(m_levelEC != null)
+				m_levelEC.count = value;
+		}
+	}
+	
+	public int wood
+	{
+		get{ return m_wood; }
+		set
+		{
+			m_wood = value;
+			
+			if(m_woodEC != null)
+				m_woodEC.count = value;
+		}
+	}
+	
+	public int stone
+	{
+		get{ return m_stone; }
+		set
+		{
+			m_stone = value;
+			
+			if(m_stoneEC != null)
+				m_stoneEC.count = value;
+		}
+	}
+	
+	public int ore
+	{
+		get{ return m_ore; }
+		set
+		{
+			m_ore = value;
+			
+			if(m_oreEC != null)
+				m_oreEC.count = value;
+		}
+	}
+	
+	public GUI_KingCastleProperties(){}
+}

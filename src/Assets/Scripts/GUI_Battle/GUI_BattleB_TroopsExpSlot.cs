@@ -1,0 +1,111 @@
+using UnityEngine;
+
+public partial class GUI_BattleB_TroopsExpSlot : MonoBehaviour
+{
+	[SerializeField]
+	private UIProgressBar iconTroopsLevel;
+
+	public int slotIndex;
+
+	private GUI_BattleB_UnitSlot m_unitSlot;
+
+	private Share.TroopsData m_troopsData;
+
+	public ShareBattleResult.TroopsResult troopsResult
+	{
+		set
+		{
+			this.m_unitSlot = SingletonMonoBehaviour<GUI_BattleB_Properties>.instance.unitSlots[this.slotIndex];
+			this.m_troopsData = this.m_unitSlot.troopsData;
+			bool flag = this.m_troopsData == null;
+			this.iconTroopsSlot.spriteName = ((!flag) ? GUI_SpriteName.getInstance.GetTroopsSlotImage(this.m_troopsData.troopsInformation.troopsType) : "none");
+			this.iconElementType.spriteName = ((!flag) ? GUI_SpriteName.getInstance.GetElementType(this.m_troopsData.troopsInformation.elementType) : "none");
+			this.iconAttackIconType.spriteName = ((!flag) ? GUI_SpriteName.getInstance.GetAttackType(this.m_troopsData.troopsInformation.attackType) : "none");
+			this.iconTroopsRarity.spriteName = ((!flag) ? GUI_SpriteName.getInstance.GetUnitRarityNumber(this.m_troopsData.troopsInformation.rarityType) : "none");
+			this.troopsLevelVisible = (!flag && value.troopsLevel != null);
+			this.troopsLevel = ((!flag) ? value.troopsLevelUpResult : -1);
+			this.troopsExpusVisible = ((!flag) ? value.troopsExp : -1);
+			this.troopsExpPoint = ((!flag) ? value.useExpRate : -1f);
+		}
+	}
+
+	public Share.HelperTroopsData helperTroops
+	{
+		set
+		{
+			Share.TroopsInformation troopsInformation = value.troopsInformation;
+			this.iconTroopsSlot.spriteName = GUI_SpriteName.getInstance.GetTroopsSlotImage(troopsInformation.unitMaster.troopsImageId);
+			this.iconElementType.spriteName = GUI_SpriteName.getInstance.GetElementType(troopsInformation.unitMaster.elementType);
+			this.iconAttackIconType.spriteName = GUI_SpriteName.getInstance.GetAttackType(troopsInformation.unitMaster.attackType);
+			this.iconTroopsRarity.spriteName = GUI_SpriteName.getInstance.GetUnitRarityNumber(troopsInformation.unitMaster.rarity);
+			this.troopsLevel = value.level;
+		}
+	}
+
+	public int troopsLevel
+	{
+		set
+		{
+			if (value == -1)
+			{
+				this.labelDispTroopsLevel.enabled = false;
+			}
+			else
+			{
+				this.labelDispTroopsLevel.enabled = true;
+				this.labelDispTroopsLevel.text = "レベル:" + value;
+			}
+		}
+	}
+
+	public int troopsExpusVisible
+	{
+		set
+		{
+			if (this.labelTroopsExpUs == null)
+			{
+				return;
+			}
+			if (value == -1)
+			{
+				this.labelTroopsExpUs.enabled = false;
+			}
+			else
+			{
+				this.labelTroopsExpUs.enabled = true;
+				this.labelTroopsExpUs.text = "経験値:" + value;
+			}
+		}
+	}
+
+	public bool troopsLevelVisible
+	{
+		set
+		{
+			if (this.spriteTroopsLevel != null)
+			{
+				this.spriteTroopsLevel.enabled = value;
+			}
+		}
+	}
+
+	public float troopsExpPoint
+	{
+		set
+		{
+			if (this.iconTroopsLevel == null)
+			{
+				return;
+			}
+			if (value == -1f)
+			{
+				this.iconTroopsLevel.gameObject.SetActive(false);
+			}
+			else
+			{
+				this.iconTroopsLevel.gameObject.SetActive(true);
+				this.iconTroopsLevel.value = value;
+			}
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public partial class GUI_BattleB_UnitSlotActive : MonoBehaviour
+{
+	[SerializeField]
+	private TweenAlpha m_tweenAlpha;
+
+	private void Update()
+	{
+		this.sortieProgressBarEffect.alpha = this.m_tweenAlpha.value;
+	}
+}

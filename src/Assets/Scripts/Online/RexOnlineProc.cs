@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Xml;
+using Share;
+using UnityEngine;
+
+public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
+{
+	public static DateTime GetLastTime(DateTime clientTime)
+	{
+		if (ShareTime.ServerTime.CompareTo(clientTime) < 0)
+		{
+			return ShareTime.ServerTime;
+		}
+		return clientTime;
+	}
+
+	public static bool IsFriend(int userKey)
+	{
+		int findKey = userKey;
+		return dbo.Exists(delegate(int value)
+		{
+			return value == findKey;
+		});
+	}
+
+	private static TroopsData SafeGetTroopsData(int troopsNo)
+	{
+		if (troopsNo <= 0)
+		{
+			return null;
+		}
+		TroopsInformation troopsInfoByNo = ShareTroopsDB.Instance.GetTroopsInfoByNo(troopsNo);
+		if (troopsInfoByNo != null)
+		{
+			return new TroopsData(troopsNo);
+		}
+		return null;
+	}
+
+	public static bool IsPvpRankingOpen()
+	{
+		if (dbi && dbj >= ShareTime.ServerTime)
+		{
+			return true;
+		}
+		return false;
+	}
+
+	public static void SendTutorialCheckPoint(int _tutorialID)
+	{
+		if (IsEnabled())
+		{
+			singleton.StartCoroutine(Title_SendTutorialCheckPoint(_tutorialID, null));
+		}
+	}
+
+	public static bool CheckExpandFiles()
+	{
+		if (CheckExpandFile("a") && CheckExpandFile("b"))
+		{
+			return true;
+		}
+		return false;
+	}
+
+	private static bool CheckExpandFile(string suffix)
+	{
+		string text = (SharePathManager.Instance.GetTroopsImgPath() + "img_" + suffix + ".lst").Replace("file://", string.Empty);
+		if (File.Exists(text))
+		{
+			XmlDocument xmlDocument = new XmlDocument();
+			xmlDocument.XmlResolver = null;
+			string xml = string.Empty;
+			xml = File.ReadAllText(text);
+			xmlDocument.LoadXml(xml);
+			XmlNode documentElement = xmlDocument.DocumentElement;
+			XmlNodeList childNodes = documentElement.ChildNodes;
+			foreach (XmlNode item in childNodes)
+			{
+				string text2 = (SharePathManager.Instance.GetTroopsImgPath() + item.SelectSingleNode("FileName").InnerText).Replace("file://", string.Empty);
+				int num = int.Parse(item.SelectSingleNode("FileLengh").InnerText);
+				if (!File.Exists(text2))
+				{
+					return false;
+				}
+				FileInfo fileInfo = new FileInfo(text2);
+				if (fileInfo.Length != num)
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+		return false;
+	}
+
+	public static int Download_CheckFile()
+	{
+		int version = RS.Resource.GetVersion();
+		int resVer = RS.Save.getResVer();
+		int num = 0;
+		if (version == -1 || version != resVer)
+		{
+			num = 1;
+		}
+		if (!CheckExpandFiles())
+		{
+			num = 1;
+		}
+		return num;
+	}
+
+	public static void PreUpdateNewAll()
+	{
+		dca = true;
+		PreUpdateNewFlags(0);
+		PreUpdateNewFlags(1);
+		PreUpdateNewFlags(2);
+		PreUpdateNewFlags(3);
+		PreUpdateNewFlags(4);
+		PreUpdateNewFlags(5);
+	}
+
+	public static void PostUpdateNewAll()
+	{
+		if (dca)
+		{
+			PostUpdateNewFlags(0);
+			PostUpdateNewFlags(1);
+			PostUpdateNewFlags(2);
+			PostUpdateNewFlags(3);
+			PostUpdateNewFlags(4);
+			PostUpdateNewFlags(5);
+		}
+		dca = false;
+	}
+
+	private static void PreUpdateNewFlags(int flagNum)
+	{
+		switch (flagNum)
+		{
+		case 0:
+		{
+			dbw = new List<long>();
+			TroopsData[] dataSet2 = ShareTroopsDB.Instance.GetDataSet();
+			for (int j = 0; j < dataSet2.Length; j++)
+			{
+				dbw.Add(GetuIdx(dataSet2[j].uId, uIdxType.TROOPS));
+			}
+			break;
+		}
+		case 1:
+		{
+			ࡽ = new List<long>();
+			GuardianData[] guardianDataSet = ShareDefenseDB.Instance.GetGuardianDataSet();
+			for (int i = 0; i < guardianDataSet.Length; i++)
+			{
+				ࡽ.Add(GetuIdx(guardianDataSet[i].uId, uIdxType.GUARDIAN));
+			}
+			break;
+		}
+		case 2:
+			ࢣ = new List<long>(ࢵ.Keys);
+			break;
+		case 3:
+			dbx = new List<ItemStoreData>();
+			dbx.AddRange(ShareItemDB.Instance.GetWeaponStoreList());
+			break;
+		case 4:
+			dby = new List<ItemStoreData>();
+			dby.AddRange(ShareItemDB.Instance.GetWeaponMaterialStoreList());
+			break;
+		case 5:
+			dbz = new List<ItemStoreData>();
+			dbz.AddRange(ShareItemDB.Instance.GetEvolutionMaterialStoreList());
+			break;
+		}
+	}
+}

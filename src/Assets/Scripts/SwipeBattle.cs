@@ -1,0 +1,793 @@
+using UnityEngine;
+using System.Collections.Generic;
+using GameData;
+using System.IO;
+
+public partial class SwipeBattle : MonoBehaviour
+{
+	// スワイプ時の線のエフェクトのアクティブ状態を変更する
+	private void SetVisibleSwipeChargeEffect(CHARGE_COLOR_TYPE _type)
+	{
+        foreach (var AryObj in ChargeEffect)
+        {
+            for (int n = 0; n < AryObj.Length; ++n)
+            {
+                if (n == ((int)_type - 1))
+                {
+                    AryObj[n].transform.localScale = new Vector3(1f, 1f, 1f);
+                }
+                else
+                {
+                    AryObj[n].transform.localScale = new Vector3(0f, 0f, 0f);
+                }
+            }
+        }
+	}
+
+	// ポーズ設定
+	public void SetPause(bool _bFlag)
+	{
+		if( _bFlag && stat != GameStat.Pause ){
+			GameSet( GameStat.Pause );
+		}
+		else if( !_bFlag && stat == GameStat.Pause ){
+			GameSet( StatBack );
+		}
+	}
+	
+	
+	// リストの中のターゲットを解除
+	public void CheckRemoveAllTarget( UnitBase _target )
+	{
+		List<UnitBase> unitList = GetUnitList( null );
+		
+		foreach( UnitBase unit in unitList ){
+			unit.CheckRemoveTarget( _target );
+		}
+	}
+	
+	// 隊を死亡させる
+	public void DestroyTeam( UnitBase _team, bool _bDisable = false )
+	{
+		CheckRemoveAllTarget( _team );                      // 死んだユニットをターゲットしてるユニット全員のターゲットを解除
+		unitList.Remove( _team );                           // ユニットリストから削除
+		CheckSortieLimit();                                 // 出陣数を計算する
+		DeleteAllSpecialAttackParticle( _team.gameObject ); // パーティクルシステムにより削除
+		WaveManager waveManager = GetEnableWaveManager();
+		if( waveManager ){
+			waveManager.DestructionEndCheck();              // ウェーブ終了判定
+		}
+		bool bEnabled = false;
+		if( isUsePreInstancedObject && !_bDisable ){        // 消さずに残しておく機能が有効な場合
+			SwipeTeam team = _team as SwipeTeam;
+			// チャージエフェクト開放
+			team.DeleteChargeParticle();
+			// HPゲージ開放
+			team.DestroyHPGauge();
+			
+			// ミドルボスのトランスフォームを戻す
+			if( team.isMiddleBoss ){
+				team.ResetMiddleBossTransforms();
+			}
+			
+			if( team.PlayerNumber == 0 ){           // PlayerNumber＝敵は除外
+				stockNum--;
+			}
+			// リストの中から、使用中のＩＮＳＴＡＮＣＩＮＧを探し、データ上の使用中フラグを戻す
+			List<PreInstancedObject> preInstancedList = GetPreInstanedObjectList( team.data, team.PlayerNumber );
+			if( preInstancedList != null ){
+				for( int i = 0; i < preInstancedList.Count; i++ ){
+					if( preInstancedList[i].inst == _team.gameObject ){
+						PreInstancedObject instanceData = preInstancedList[i];
+						instanceData.isUse   = false;
+						preInstancedList[i] = instanceData;
+						
+						_team.transform.position = new Vector3( 0, 100000, 0 );     // 死んだ座標へ移動する
+						
+						SkinnedMeshRenderer[] skinnedMeshRendererList = _team.GetComponentsInChildren<SkinnedMeshRenderer>();
+						for( int n = 0; n < skinnedMeshRendererList.Length; n++ ){
+							skinnedMeshRendererList[n].enabled = false;                 // 非表示にする
+						}
+						
+						MeshRenderer[] meshRendererList = _team.GetComponentsInChildren<MeshRenderer>();
+						for( int n = 0; n < meshRendererList.Length; n++ ){
+							meshRendererList[n].enabled = false;                        // 非表示にする
+						}
+						
+						_team.GetComponent<SphereCollider>().enabled = false;           // 当たり判定無効
+						team.MemberSetEnabled( false );                                 // 人数リストの人数表示無効
+						
+						bEnabled = true;
+						break;
+					}
+				}
+			}
+		}
+		if( !bEnabled ){
+			Destroy( _team.gameObject );                        // 完全消去
+		}
+		teamCount--;                                        // ここまでの終了処理は終わったよ印
+	}
+	
+	// 味方の部隊を全員削除
+	public void DestroyTeamAll()
+	{
+		List<UnitBase> deathList = new List<UnitBase>();
+		foreach( UnitBase unit in unitList ){
+			SwipeTeam team = unit.GetComponent<SwipeTeam>();
+			if( team ){
+				team.TeamDisactivated();
+				deathList.Add( unit );
+			}
+		}
+		while( deathList.Count > 0 ){
+			DestroyTeam( deathList[0] );
+			deathList.RemoveAt( 0 );
+		}
+		UpdateSwipeEffect( false, Vector3.zero , false );// スワイプエフェクトを出す
+		UpdateSwipeChargeEffect( false, Vector3.zero );// チャージエフェクトの表示処理
+
+	}
+	
+	// ドロップアイテムのＵＩ表示開始
+	public void ShowDropItem( Share.DropItemData _item, Vector3 _pos, UnitBase _unit )
+	{
+		if( _item == null )
+			return;
+		
+		Share.DROP_ITEM itemType = Share.DROP_ITEM.GOLD;
+		
+		if( _item.isCharacter || _item.isNpc )
+		{
+			switch( _item.rarity )
+			{
+			case Share.RARITY.SR:
+			case Share.RARITY.UR:
+				itemType = Share.DROP_ITEM.MATERIAL_GORL;
+				break;
+			case Share.RARITY.R:
+				itemType = Share.DROP_ITEM.MATERIAL_SILVER;
+				break;
+			case Share.RARITY.N:
+			case Share.RARITY.HN:
+				itemType = Share.DROP_ITEM.MATERIAL_NORMAL;
+				break;
+			}
+		}
+		else if( _item.isWeapon )
+		{
+			switch( _item.rarity )
+			{
+			case Share.RARITY.SR:
+			case Share.RARITY.UR:
+				itemType = Share.DROP_ITEM.WEAPON_GOLD;
+				break;
+			case Share.RARITY.R:
+				itemType = Share.DROP_ITEM.WEAPON_SILVER;
+				break;
+			case Share.RARITY.N:
+			case Share.RARITY.HN:
+				itemType = Share.DROP_ITEM.WEAPON_NOAMAL;
+				break;
+			}
+		}
+		else if( _item.isSoldier )
+		{
+			switch( _item.rarity )
+			{
+			case Share.RARITY.SR:
+			case Share.RARITY.UR:
+				itemType = Share.DROP_ITEM.TROOPS_GOLD;
+				break;
+			case Share.RARITY.R:
+				itemType = Share.DROP_ITEM.TROOPS_SILVER;
+				break;
+			case Share.RARITY.N:
+			case Share.RARITY.HN:
+				itemType = Share.DROP_ITEM.TROOPS_NORMAL;
+				break;
+			}
+		}
+		else if( _item.isCrystal )
+		{
+			itemType = Share.DROP_ITEM.CRYSTAL;
+		}
+
+		GUI_BattleB_DropItem dropItemUI = GUI_Battle.AddDropItemPopup( itemType, _pos, DropAnimEnd );
+		dropItemList.Add( _item );
+		
+        if( battleData != null ) {
+            battleData.StartCheck_ItemDrop( dropItemUI, _unit);
+        }
+	}
+	
+	// ドロップアイテムＵＩ表示終了
+	private void DropAnimEnd()
+	{
+		Share.DropItemData _item = dropItemList[0];
+		
+		if( _item.gold > 0 ){
+			float adjustedGold = _item.gold * adjustDropGold;
+            if ( (GameDataHolder.Entity.battleQuestBonus != null) && 
+                (GameDataHolder.Entity.battleQuestBonus.type == Share.QUEST_BONUS_TYPE.GET_GOLD) )
+            {
+                adjustedGold *= GameDataHolder.Entity.battleQuestBonus.parameter;
+            }
+			GUI_Battle.getGold += (int)adjustedGold;
+		}else{
+			GUI_Battle.dropItemNum++;				// 表示可能数を上げて
+		}
+			
+		
+		GameData.Data_Table dataTable = GameDataHolder.Entity;
+		dataTable.AddDropItemDataList( _item );			// 持っていいよデータに入れる
+		dropItemList.RemoveAt( 0 );						// 今データは消して
+	}
+	
+	// ヒットエフェクト表示
+	public void ViewHitEffect( Vector3 _pos, float _fHitStopTime = 0.0f, int _type = 0 )
+	{
+		_pos.y -= HitEffect[_type].transform.position.y;
+		if( _fHitStopTime > 0.0f ){
+			HitEffectList data;
+			data.position = _pos;
+			data.time = _fHitStopTime;
+            data.type = _type;
+			hitEffectList.Add( data );
+		}else{
+			HitEffect[_type].Emit( _pos, Vector3.zero, HitEffect[_type].startSize, HitEffect[_type].startLifetime, HitEffect[_type].startColor );
+		}
+	}
+	
+	private void UpdateHitEffectOrder()
+	{
+		for( int i = hitEffectList.Count - 1; i >= 0; i-- ){
+			HitEffectList data = hitEffectList[i];
+			data.time -= Time.deltaTime;
+			if( data.time <= 0.0f ){
+				HitEffect[data.type].Emit( data.position, Vector3.zero, HitEffect[data.type].startSize, HitEffect[data.type].startLifetime, HitEffect[data.type].startColor );
+				hitEffectList.RemoveAt( i );
+			}else{
+				hitEffectList[i] = data;
+			}
+		}
+	}
+	
+	public void OnPauseButton()
+	{
+		if( !isEnableEscapeButton ){																		// 脱出ウィンドウ表示中でない場合
+			if( IsPvP() && !isFirstSwipe && !saveData.isPvpAuto && battleData == null ){			// マルチプレイ
+				if( !GUI_Battle.IsEscapePvPWindowVisible() ){
+					GUI_Battle.ShowEscapePvPWindow();													// 本当に脱出するかＧＵＩ
+				}
+			}else if( stat != GameStat.Pause ){														// ポーズ開始
+				GameSet( GameStat.Pause );
+				GUI_Battle.isPause = true;
+				GUIPause();
+				SoundPlayer.Instance.Pause();
+				CameraShakePause( true );
+				if( battleData != null ){
+					battleData.SetIconActive( false );
+				}
+			}else{																							// ポーズ解除
+				SetButtonActive( true );
+				GUI_Battle.isPause = false;
+				GameSet( StatBack );
+				GUIResume();
+				SoundPlayer.Instance.Resume();
+				CameraShakePause( false );
+				if( battleData != null ){
+					battleData.SetIconActive( true );
+				}
+			}
+		}
+	}
+	
+	public void SetApplicationPaused( bool isPaused )
+	{
+		Transform tf = GUI_Battle.transform.Find("Camera/Panel200/AnchorTopLeft/PauseButton");
+		if( tf != null ){
+			tf.gameObject.SendMessage("OnClick");
+		}
+	}
+	
+	public void OnPauseWindowEscapeButton()
+	{
+		GUI_Battle.isPause = false;
+		GUI_Battle.isEscapeWindow = true;
+		( EscapeButtonCol as BoxCollider ).enabled = false;			// 拡大防止
+		isEnableEscapeButton = true;								// 戦闘終了脱出ボタン有効
+	}
+	
+	public void OnPauseWindowResumeButton()
+	{
+		( EscapeButtonCol as BoxCollider ).enabled = true;
+		SetButtonActive( true );
+		GameSet( StatBack );
+		GUI_Battle.isPause = false;
+		GUIResume();
+		SoundPlayer.Instance.Resume();
+		if( battleData != null ){
+			battleData.SetIconActive( true );
+		}
+	}
+	
+	public void OnEscapeWindowEscapeButton()
+	{
+		GUI_Battle.isEscapeWindow = false;
+		isEnableEscapeButton = false;
+		if( !IsBattleEnded() ){
+			GameSet( GameStat.Escape );
+			if( IsPvP() ){
+				BattleEndSetEndParam( 3 );
+			}else{
+				BattleEndSetEndParam( 1 );
+			}
+		}
+	}
+	
+	public void OnEscapeWindowCloseButton()
+	{
+		GUI_Battle.isEscapeWindow = false;
+		GUI_Battle.isPause = true;
+		isEnableEscapeButton = false;
+		( EscapeButtonCol as BoxCollider ).enabled = true;
+	}
+
+	public void OnClickSoldierButton()
+	{
+		if( isEnableSoldierButton )
+		{
+			ChangeSortieSplit();
+		}
+	}
+	
+	// 指定された座標に一番近い自部隊を
+	public UnitBase GetNearestTeam( Vector3 _spawn, int _playerNumber, out float _fOutDist )
+	{
+		List<UnitBase> nearArray = GetUnitList( delegate (UnitBase _unit) {
+			return _unit.IsSoldier() && !_unit.IsDead() && _unit.PlayerNumber == _playerNumber;
+		} );
+		_fOutDist = 1000000.0f;
+		if( nearArray.Count > 0 ){									// 見つけた
+			float fNearDist = 1000000.0f;
+			int nNearNo = -1;
+			for( int i = 0; i < nearArray.Count; i++ ){
+				float fDist = CalcDist2D( _spawn, nearArray[i].transform.position );
+				if( fDist < fNearDist){
+					nNearNo = i;
+					fNearDist = fDist;
+				}
+			}
+			if( nNearNo != -1 ){
+				_fOutDist = fNearDist;
+				return nearArray[nNearNo];
+			}
+		}
+		return null;
+	}
+	
+	// 指定された座標に一番自部隊を
+	public UnitBase GetFarTeam( Vector3 _spawn )
+	{
+		if( _GetFarFunction == null ){
+			_GetFarFunction = delegate( UnitBase _unit ) {
+				return _unit.IsSoldier();
+			};
+		}
+		List<UnitBase> nearArray = GetUnitList( _GetFarFunction );
+		if( nearArray.Count > 0 ){									// 見つけた
+			float fNearDist = -1000000.0f;
+			int nNearNo = -1;
+			for( int i = 0; i < nearArray.Count; i++ ){
+				float fDist = CalcDist2D( _spawn, nearArray[i].transform.position );
+				if( fDist > fNearDist){
+					nNearNo = i;
+					fNearDist = fDist;
+				}
+			}
+			if( nNearNo != -1 ){
+				return nearArray[nNearNo];
+			}
+		}
+		return null;
+	}
+	
+	// ２Ｄ距離を取得
+	public float CalcDist2D( Vector3 _pos1, Vector3 _pos2 )
+	{
+		float fX = _pos2.x - _pos1.x;
+		float fZ = _pos2.z - _pos1.z;
+		return ( fX * fX + fZ * fZ );
+	}
+	
+	
+	public void ViewRopeBreakEffect( Vector3 _position )
+	{
+        _position.y += 0.5f;
+        RopeBreakEffect.Emit( _position, Vector3.zero, RopeBreakEffect.startSize, RopeBreakEffect.startLifetime, RopeBreakEffect.startColor );
+	}
+	
+	public GameObject ViewRopeShotEffect( Vector3 _position, Quaternion _rot )
+	{
+        return Instantiate( RopeShotEffect, _position, _rot ) as GameObject;
+	}
+	
+	// 城に一隊追加する
+	public GameObject SpawnStripTeam( Vector3 _pos, int _rampartCount = 0 )
+	{
+		return CreateTeam( 0, false, playerSoldierTypeDatas[_rampartCount], _pos, true );
+	}
+	
+	public void SetLockTeamControl( bool _bFlag )
+	{
+		isLockTeamControl = _bFlag;
+	}
+	
+	public bool IsLockTeamControl()
+	{
+		return isLockTeamControl;
+	}
+	
+	// 残り時間を取得
+	public float GetTimeRemain()
+	{
+		return (float)timeRemain;
+	}
+	
+	// 戦闘終了時の引数をチェック
+	public void BattleEndSetEndParam( int _result )
+	{
+		// bugfix #6792 手動開始時は戦闘終了時専用データ更新を無効にしてチート対策する。
+		if( saveData != null && !saveData.isManualStart )
+		{
+			// 味方隊数分回す
+			for( int i = 0; i < playerSoldierTypeDatas.Count; i++ ){
+				// 残り体力を取得する
+				if( playerSoldierTypeDatas[i].partyData != null ){
+					if( IsPvP() ){
+						fEndPvPParam.SetTroops( i, playerSoldierTypeDatas[i].partyData.trpId,
+												playerSoldierTypeDatas[i].partyData.virId,
+												playerSoldierTypeDatas[i].partyData.vir,
+                                                playerSoldierTypeDatas[i].partyData.unitCost,
+		                                        (playerSoldierTypeDatas[i].partyData.helperData == null ? (int)0 : playerSoldierTypeDatas[i].partyData.helperData.lastHpRate),
+                                            playerSoldierTypeDatas[i].partyData.removeCnt );
+					}else{
+						fEndParam.SetTroops( i, playerSoldierTypeDatas[i].partyData.trpId,
+												playerSoldierTypeDatas[i].partyData.virId,
+												playerSoldierTypeDatas[i].partyData.vir,
+                                            playerSoldierTypeDatas[i].partyData.unitCost,
+		                                        (playerSoldierTypeDatas[i].partyData.helperData == null ? (int)0 : playerSoldierTypeDatas[i].partyData.helperData.lastHpRate),
+                                            playerSoldierTypeDatas[i].partyData.removeCnt );
+					}
+				}
+			}
+			if( IsPvP() ){
+				// 一番最後に着せ替え兵士を記録する
+				if( RexOnlineProc.IsEnabled() && !saveData.isPvpAuto && !saveData.isManualStart ){
+					fEndPvPParam.gdgId = playerData.fourGdgId;
+				}
+				fEndPvPParam.plvId = GameDataHolder.Entity.pvp_plvId;
+			}else{
+				if( playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData != null ){
+					Share.HelperTroopsData helperData = GameDataHolder.Entity.GetSelectedHelper();
+					fEndParam.helpid = helperData.helperId;
+			        // bugfix #6976 助っ人が最初から元気な（HPが100%以上な）時にハイスコアの更新判定が行われないことへの対処
+					fEndParam.rest = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData.cvr;
+					fEndParam.vir = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].partyData.virId;
+			        fEndParam.vm = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].partyData.vir;
+					// bugfix #6838 素材加護武器を助っ人に装備させた場合正しくログが送信されていなかった対処
+					fEndParam.gdgId = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData.GdgId;
+                    fEndParam.lastHpRate = (playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].partyData.helperData == null ? (int)0 : playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].partyData.helperData.lastHpRate);
+
+					if( fEndParam.lastHpRate == 0 ){
+						fEndParam.lastHpRate = -1;
+					}
+					fEndParam.plvId = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData.plvId;
+				}
+			}
+
+			if( IsPvP() ){
+				for( int i = 0; i < playerSoldierTypeDatas.Count; i++ ){
+					if( playerSoldierTypeDatas[i].partyData != null ){
+						fEndPvPParam.fWaveCharaHp[waveNo-1].fm_chara[i].fm_trpId = playerSoldierTypeDatas[i].partyData.trpId;
+					}else{
+						fEndPvPParam.fWaveCharaHp[waveNo-1].fm_chara[i].fm_trpId = 0;
+					}
+				}
+				fEndPvPParam.fWaveCharaHp[waveNo-1].fm_castle_gauge = crystalMAXHp - (int)crystal.GetVitality();
+				crystalMAXHp = (int)crystal.GetVitality();
+				fEndPvPParam.fWaveCharaHp[waveNo-1].fm_time = battleTime_MAXMilliSecond - (int)(timeRemain*1000);
+				fEndPvPParam.fWaveCharaHp[waveNo-1].fm_result = ( _result == 1 ? 1 : 2 );
+				battleTime_MAXMilliSecond = (int)(timeRemain*1000);
+				fEndPvPParam.fWaveCharaHp[waveNo-1].fm_rampart_vitality = GetRampartVitality( waveNo );
+				fEndPvPParam.fm_clear_time = (int)(TimeLimit*1000) - (int)(timeRemain*1000);
+				fEndPvPParam.fm_result = _result;
+				fEndPvPParam.fm_castle_damage = (int)(crystal.GetMaxVitality() - crystal.GetVitality());
+				if( _result == 1 ){
+					fEndPvPParam.fm_win_count++;
+				}
+				if( !saveData.isPvpAuto && RexOnlineProc.IsEnabled() && !saveData.isManualStart ){	// サーバー接続するので
+					isBattleEndRecieved = false;
+					if( _result == 4 ){
+						fEndPvPParam.fm_win_count = 0;
+						RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.PvP_CancelBattle( playerData, fEndPvPParam, PvpEndResultCallback ));	// 戦闘中止送信
+					}else{
+						RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.PvP_EndBattle( playerData, fEndPvPParam, PvpEndResultCallback ));	// 戦闘終了送信
+					}
+				}else{
+					isBattleEndRecieved = true;
+				}
+			}else{
+				for( int i = 0; i < playerSoldierTypeDatas.Count; i++ ){
+					int cvr = 0;
+					if( playerSoldierTypeDatas[i].partyData != null ){
+						if( i == playerSoldierTypeDatas.Count - 1 ){
+							if( playerSoldierTypeDatas[i].helperPartyData != null ){
+								cvr = playerSoldierTypeDatas[i].helperPartyData.cvr;
+							} else {
+								cvr = 0;
+							}
+						} else {
+							cvr = playerSoldierTypeDatas[i].partyData.trpId;
+						}
+					}else{
+						cvr = 0;
+					}
+					fEndParam.fWaveCharaHp[waveNo-1].fm_chara[i].fm_hp = cvr;
+				}
+				fEndParam.fWaveCharaHp[waveNo-1].fm_castle_gauge = crystalMAXHp - (int)crystal.GetVitality(); 
+				crystalMAXHp =(int)crystal.GetVitality();
+				fEndParam.fWaveCharaHp[waveNo-1].fm_time = battleTime_MAXMilliSecond - (int)(timeRemain*1000); 
+				battleTime_MAXMilliSecond = (int)(timeRemain*1000);
+				Debug.Log( "wave time " + fEndParam.fWaveCharaHp[waveNo-1].fm_time + " " + (int)(TimeLimit*1000) + " " + (int)(timeRemain*1000) );
+				
+				fEndParam.fm_clear_time = (int)(TimeLimit*1000) - (int)(timeRemain*1000) + wave_ClearTimeLong;
+				Debug.Log("clear time "+fEndParam.fm_clear_time + " "+(int)(TimeLimit*1000) +" "+(int)(timeRemain*1000) + " "+wave_ClearTimeLong);
+				fEndParam.fm_result = _result;
+
+				if( RexOnlineProc.IsEnabled() ){							// サーバー接続するので
+					isBattleEndRecieved = false;
+					RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.Battle_EndBattle( fEndParam, BattleEndResultCallback ));	// 戦闘終了送信
+				}else{
+					isBattleEndRecieved = true;
+				}
+			}
+		}	
+	}
+	
+	// ダメージを加算
+	public void SetUnitDamage( int _team, int _val )
+	{
+		fEndPvPParam.fWaveCharaHp[waveNo-1].fm_chara[_team].fm_damage += _val;
+	}
+	
+	// 時間が進行中かどうか
+	public bool IsTimeProgress()
+	{
+		if( stat == GameStat.Battle && isFirstSwipe && !isLockTeamControl ){
+			return true;
+		}
+		return false;
+	}
+	
+	// GUIのポーズ設定
+	public void GUIPause()
+	{
+		isPauseGUI = true;
+	}
+	
+	public void GUIResume()
+	{
+		isPauseGUI = false;
+	}
+	
+	// ボスを生成
+	public GameObject CreateBoss( int _bossID, Vector3 _position )
+	{
+		BossData.BossParam param = bossData.GetBossParam( _bossID );
+		if( param != null ){
+			
+            GameObject bossObject = Instantiate(RexAssetBundle.Load(param.Model)) as GameObject;
+			bossObject.transform.position = _position;
+			SwipeBossBase swipeBossBase = bossObject.GetComponent<SwipeBossBase>();
+			swipeBossBase.SetBossID( _bossID );
+			InitBoss( swipeBossBase );
+			return bossObject;
+		}
+		return null;
+	}
+	
+	// ボスのリソース名取得
+	public string[] GetBossResourceName( int _bossID )
+	{
+		List<string> resourceList = new List<string>();
+		BossData.BossParam param = bossData.GetBossParam( _bossID );
+		if( param != null ){
+			resourceList.Add( param.Model );
+			resourceList.AddRange( GetBossElementMaterialAssetNameList( param.Model, param.ElementType, param.Variation ) );
+			return resourceList.ToArray();
+		}
+		return null;
+	}
+	
+	// ボスの属性毎のマテリアル取得
+	public string[] GetBossElementMaterialAssetNameList( string _modelPath, Share.ELEMENT_TYPE _element, int _variation )
+	{
+		List<string> aryList = new List<string>();
+		_modelPath = Path.GetFileName( _modelPath ).Substring(0,4);			// ボスＩＤ
+		// エフェクト側でアルベドを取得しない。モデル側でアルベドの表示を切り替える。
+		for( int i = 0; i < 2; i++ ){
+			string resourceName = "Models/3D/ElmMat/M_" + _modelPath + "_" + elementNameList[(int)_element+1] + (_variation+1).ToString("D2") + "_" + (i+1).ToString("D2");
+			aryList.Add( resourceName );
+		}
+		return aryList.ToArray();
+	}
+	
+	// 自部隊を生成( PlayerNumber==0でＦＡＬＳＥフラグのときは、カウンターに反映する )
+	public GameObject CreateTeam( int _nPlayerNo, bool _isSlave, PlayerGeneralData _generalData, Vector3 _pos, bool isKing = false, int rampartNo = 0 )
+	{
+		// 生成の引数を探す
+		GameData.GeneralParameter inGeneral = _generalData.general;
+		if( isKing ){
+			inGeneral = this.gameData.GetGeneralParameter(1);
+		}
+		GameData.GeneralLevelParameter inGeneralLevel = _generalData.generalLevel;
+		GameData.SoldierParameter inSoldier = this.gameData.GetSoldierParameter( inGeneral.UnitType, _nPlayerNo, _isSlave, inGeneral.ModelType );
+		GameObject spawnObject;
+		if( isUsePreInstancedObject && !isKing ){
+			spawnObject = GetTeamInstance( inGeneral, _nPlayerNo, _pos );
+		}else{
+			spawnObject = CreateTeamInstance( inGeneral, inSoldier, _pos, isKing );
+		}
+		if( spawnObject != null ){
+			teamCount++;											// 一応出現させた
+			if( _nPlayerNo == 0 && !isKing ){
+				stockNum++;
+			}
+            
+			SwipeTeam spawnTeam = spawnObject.GetComponent<SwipeTeam>();
+			spawnTeam.unitType = inGeneral.UnitType;
+			spawnTeam.PlayerNumber = _nPlayerNo;
+			spawnTeam.userPlate = GUI_Battle.unitPlate;
+
+            InitSoldierParameter(ref spawnTeam, inSoldier);
+			if( inGeneralLevel != null ){							// ボスの場合は代入しない
+				spawnTeam.data = inGeneral;								// 武将情報を入れる
+				spawnTeam.generalLv = inGeneralLevel.Level;				// 武将のレベル( スキルの種類を決める )
+				spawnTeam.MaxVitality = inGeneral.MaxVitality + inGeneralLevel.MaxVitalityAdd;
+				spawnTeam.AttackPower = inGeneral.Attack + inGeneralLevel.AttackAdd;
+				spawnTeam.RangeAttackPower = inGeneral.RangeAttack + inGeneralLevel.RangeAttackAdd;
+				spawnTeam.SoldierDefaultInTeam = inGeneralLevel.SoldierCount;
+				spawnTeam.targetType = inGeneral.TargetType;
+				spawnTeam.ElementType = inGeneral.ElementType;
+                if (IsPvP() && _nPlayerNo == 1) {   // bugfix #6987 マルチバトル攻めのとき防衛側の武将一人で兵士が居るときに、兵士も珠璣も体力増引き継ぎでＨＰが増えてしまっていた
+                    spawnTeam.MaxVitality += inGeneralLevel.DefenseMaxVitalityAdd;
+                }
+			}
+			if( spawnTeam.PlayerNumber == 0 ){							// 君
+				spawnTeam.AttackPower = _generalData.skill_kimi.Attack;			// 攻撃力（ 遠距離ダメージになるよ！ ）
+				spawnTeam.RangeAttackPower = _generalData.skill_kimi.RangeAttack;		// 近距離攻撃力
+				spawnTeam.MaxMoveSpeed = _generalData.skill_kimi.MaxMoveSpeed;
+				spawnTeam.MoveVelocity = _generalData.skill_kimi.MoveVelocity;
+				spawnTeam.ActionCount = _generalData.skill_kimi.ActionCount;
+				spawnTeam.ActionTime = _generalData.skill_kimi.ActionTime;
+				
+				spawnTeam.AttackRadius = _generalData.skill_kimi.AttackRadius;
+				spawnTeam.AttackRadiusSqr = spawnTeam.AttackRadius * spawnTeam.AttackRadius;
+				spawnTeam.RangeAttackRadius = _generalData.skill_kimi.RangeAttackRadius;
+				spawnTeam.RangeAttackRadiusSqr = spawnTeam.RangeAttackRadius * spawnTeam.RangeAttackRadius;
+                
+			}
+
+			if( _isSlave ){
+				spawnTeam.SetMemberCount( 1 );							// 隊人数を１人にする
+			}
+			if( _nPlayerNo == 1 && battleData != null && battleData.IsInvalidEnemyMove() ){	// 敵側 and ラストバトル and 敵移動無効
+				spawnTeam.MaxMoveSpeed = 0.0f;
+				spawnTeam.MoveVelocity = 0.0f;
+			}
+			spawnTeam.SpawnStat = SwipeTeam.TeamStat.Spawned;
+			spawnTeam.RampartNo = rampartNo;						// 場面担当の部隊かを入れる（マルチ戦の時判断材料になる）
+			spawnTeam.InitStat();									// リストの情報を初期化する
+
+			AddUnit( spawnTeam );
+						
+			if( spawnTeam.PlayerNumber == 0 ){										// チャージパーティクル生成処理をＣＯＲに渡す。
+				spawnTeam.StartCharge( chargeRelationData, commonData );	// チャージエフェクト
+			}
+			
+			///////////////////////////////////////////////////
+			// 作成すると同時に、常時付加効果が有効なら、付加させる
+			foreach( UseSpecialAttack attack in useSpecialAttackList ){
+				if( attack.IsEnd() ){
+					continue;
+				}
+				for( int j = 0; j < attack.parameter.EffectParameter.Length; j++ ){
+					GameData.SpecialAttackEffectParameter effect = attack.parameter.EffectParameter[j];
+					if( effect.Target == GameData.SPECIAL_ATTACK_TARGET.PLAYER_NEAR_KING || effect.Target == GameData.SPECIAL_ATTACK_TARGET.ENEMY_NEAR_KING ){
+						continue;
+					}
+					if( spawnTeam.IsSpecialAttackTargetUnit( effect ) ){
+						List<UnitBase> targetList = new List<UnitBase>();
+						targetList.Add( spawnTeam );
+						
+						float fEffectLostTime = attack.parameter.EffectTime - attack.elapsedTime;
+						ExecSpecialAttackEffect( targetList, attack, effect, fEffectLostTime, j );
+						AddSpecialAttackParticle( spawnTeam, attack, effect, fEffectLostTime, j );
+						
+					}
+				}
+			}
+			
+		}
+		if( _nPlayerNo == 1 && cameraFix && !IsTimeProgress() && GetGameStat() != SwipeBattle.GameStat.TutorialExplain ){	// 敵を召喚した始めて
+			cameraFix.ChangeForbiddenPosition( cameraFix.LEFT_Anchor.position, null, true );		// カメラの場所を変更
+			GetKing().InitPosition();								// 君の元に飛んで帰る
+		}
+		// ユニットの総数を計算する
+		if( _nPlayerNo == 0 ){
+			CheckSortieLimit();
+		}
+
+        return spawnObject;
+	}
+	
+	// 指定した武将、兵士ＩＤでゲームオブジェクトを作る
+	public GameObject CreateTeamInstance( GameData.GeneralParameter _generalData, GameData.SoldierParameter _soldierData, Vector3 _pos, bool _isKing = false )
+	{
+		GameObject spawnObject = null;
+		SwipeTeam spawnTeam = null;
+		if( _generalData == null || _soldierData == null ){		// 生成失敗
+			return null;
+		}
+		
+		if( _isKing ){						// 君！
+			string _modelPath;
+			if( saveData && saveData.selectedArea != -1 ){
+				_modelPath = "Models/2D/02" + saveData.selectedArea.ToString() + "1_Knight_Mu";
+			} else {
+				_modelPath = "Models/2D/0201_Knight_Mu";
+			}
+			spawnObject = (GameObject)Instantiate( RexAssetBundle.Load( _modelPath ) );
+		}else if( DebugKnightPref != null && _generalData.UnitType == Share.UNIT_TYPE.KNIGHT ){
+			spawnObject = (GameObject)Instantiate( DebugKnightPref );			// DEBUG！！ボタンを押したときは、別モデルを選択
+		}else if( DebugArcherPref != null && _generalData.UnitType == Share.UNIT_TYPE.ARCHER ){
+			spawnObject = (GameObject)Instantiate( DebugArcherPref );			// DEBUG！！ボタンを押したときは、別モデルを選択
+		}else if( DebugCavalryPref != null && _generalData.UnitType == Share.UNIT_TYPE.CAVALRY ){
+			spawnObject = (GameObject)Instantiate( DebugCavalryPref );			// DEBUG！！ボタンを押したときは、別モデルを選択
+		}else if( DebugTankPref != null && _generalData.UnitType == Share.UNIT_TYPE.TANK ){
+			spawnObject = (GameObject)Instantiate( DebugTankPref );			// DEBUG！！ボタンを押したときは、別モデルを選択
+		}else if( DebugHeavyTankPref != null && _generalData.UnitType == Share.UNIT_TYPE.HEAVY_TANK ){
+			spawnObject = (GameObject)Instantiate( DebugHeavyTankPref );			// DEBUG！！ボタンを押したときは、別モデルを選択
+		}else if( DebugBomberPref != null && _generalData.UnitType == Share.UNIT_TYPE.BOMBER ){
+			spawnObject = (GameObject)Instantiate( DebugBomberPref );			// DEBUG！！ボタンを押したときは、別モデルを選択
+		}else if( DebugWizardPref != null && _generalData.UnitType == Share.UNIT_TYPE.WIZARD ){
+			spawnObject = (GameObject)Instantiate( DebugWizardPref );			// DEBUG！！ボタンを押したときは、別モデルを選択
+		}else if( DebugGunnerPref != null && _generalData.UnitType == Share.UNIT_TYPE.GUNNER ){
+			spawnObject = (GameObject)Instantiate( DebugGunnerPref );			// DEBUG！！ボタンを押したときは、別モデルを選択
+		}else{															// 通常は、指定したモデル番号で生成する
+		    spawnObject = (GameObject)Instantiate(RexAssetBundle.Load("Models/2D/" + _soldierData.GetModelName(_generalData.ElementType)));
+		}
+
+		switch( _generalData.UnitType ){
+		case Share.UNIT_TYPE.KNIGHT:	spawnTeam = spawnObject.AddComponent<SwipeTeam_Knight>();break;
+		case Share.UNIT_TYPE.ARCHER:	spawnTeam = spawnObject.AddComponent<SwipeTeam_Archer>();break;
+		case Share.UNIT_TYPE.CAVALRY:	spawnTeam = spawnObject.AddComponent<SwipeTeam_Cavalry>();break;
+		case Share.UNIT_TYPE.TANK:	spawnTeam = spawnObject.AddComponent<SwipeTeam_Tank>();break;
+		case Share.UNIT_TYPE.HEAVY_TANK:	spawnTeam = spawnObject.AddComponent<SwipeTeam_HeavyTank>();break;
+		case Share.UNIT_TYPE.BOMBER:	spawnTeam = spawnObject.AddComponent<SwipeTeam_Bomber>();break;
+		case Share.UNIT_TYPE.WIZARD:	spawnTeam = spawnObject.AddComponent<SwipeTeam_Wizard>();break;
+		case Share.UNIT_TYPE.GUNNER:	spawnTeam = spawnObject.AddComponent<SwipeTeam_Gunner>();break;
+		}
+
+		if( spawnTeam != null ){			// 生成
+			spawnTeam.transform.position = _pos;
+			spawnTeam.transform.rotation = Quaternion.identity;
+			spawnTeam.unitType = _generalData.UnitType;
+			spawnTeam.PlayerNumber = _soldierData.PlayerNumber;
+		}
+		return spawnObject;
+	}
+
+}

@@ -1,0 +1,196 @@
+using UnityEngine;
+using System;
+
+
+public partial class GUI_TownB_GuardianSimpleView : GUI_TownB_SimpleView
+{
+	public const int HIGH = 440;
+	public const int WIDTH = 210;
+
+	[SerializeField]
+	Labels _labels;
+
+	[SerializeField]
+	InfoText _info;
+
+	private bool				_fIsLocked;
+
+	public bool					_fIsSlot1Visible;
+	public bool					_fIsSlot2Visible;
+
+	public bool					isLocked	{ get { return _fIsLocked; }  set {
+		_fIsLocked = value;
+		var color = _fIsLocked ? Color.gray : Color.white;
+
+		_stars.color = color;
+		_rigth_border.color = color;
+		_left_border.color = color;
+		
+		var widgets = _labels._root.GetComponentsInChildren<UIWidget>(true);
+		foreach(var widget in widgets)
+		{
+			widget.color = color;	
+		}
+		
+	}}
+
+	public bool					slot1_visible	{ get { return _fIsSlot1Visible; } set {
+		_fIsSlot1Visible = value;
+		_slot1_icon.gameObject.SetActive(_fIsSlot1Visible);
+	}}
+
+	public bool					slot2_visible	{ get { return _fIsSlot2Visible; } set {
+		_fIsSlot2Visible = value;
+		if(_slot2_icon != null)
+		{
+			_slot2_icon.gameObject.SetActive(_fIsSlot2Visible);
+		}
+	}}
+
+
+
+	#region public functions
+
+	public void setDataFromGuardianData(Share.GuardianData data)
+	{
+		_no_data_info.gameObject.SetActive(false);
+		_labels._root.gameObject.SetActive(true);
+
+		
+
+		_data = data;
+
+		if(data == null)
+		{
+			showInImage(false);
+			return;
+		}
+
+		showInImage();
+
+		_left_border.spriteName = GUI_SpriteName.Instance.GetGuardianSlotImage(data.kind);
+		_rigth_border.spriteName = GUI_SpriteName.Instance.GetElementType(data.param.element);
+
+		var at = data.param;
+		setHpAndAttack(at.hp, at.attack);
+
+		_labels._rightVal.text = getSpeedString(at.speed);
+	}
+
+	public void setCrystal(Share.CrystalParameterInformation data)
+	{
+		_no_data_info.gameObject.SetActive(true);
+		_labels._root.gameObject.SetActive(false);
+		
+		_left_border.spriteName = GUI_SpriteName.Instance.GetGuardianSlotImage(data.guardianKind);
+		_rigth_border.spriteName = GUI_SpriteName.Instance.GetElementType(data.param.element);
+		var title = data.param;
+		_no_data_info.text = string.Format("{0}", title.name);
+	}
+	
+
+	#endregion public functions
+
+
+
+	void setHpAndAttack(int hp, int attack)
+	{
+		_labels._leftVal.text = string.Format("{0}\n{1}", hp, attack );
+	}
+
+	string getSpeedString(float   speed)
+	{
+		var val = Mathf.RoundToInt(speed * 100);
+		if (val > 9999)
+		{
+			val = 9999;
+		}
+
+		return val.ToString();
+	}
+
+	void showInImage(bool isShow = true)
+	{
+		_left_border.enabled = isShow;
+		_labels._root.gameObject.SetActive(isShow);
+		_rigth_border.enabled = isShow;
+	}
+
+	void HideInImage()
+	{
+		showInImage(false);
+	}
+
+	#region Depth処理
+
+	override public void addDepth(int val)
+	{
+		base.addDepth(val);
+
+		_left_border.depth += val;
+		_rigth_border.depth += val;
+		_info._bg.depth += val;
+		_slot1_icon.depth += val;
+	}
+
+	#endregion
+
+
+	#region Info
+
+	public void	showInfoLabel(string s)
+	{
+		showInfoLabel(s, Color.white);
+	}
+	
+	public void	showInfoLabel(string s, Color color)
+	{
+		_info._bg.enabled  = false;
+		
+		_info._label.text = s;
+		_info._label.color = color;
+		_info._label.gameObject.SetActive(true);
+	}
+	
+	public void	showInfoLabelWithFrame(string s, int r_width = 46)
+	{
+		showInfoLabelWithFrame(s, Color.white, r_width);
+	}
+	
+	public void	showInfoLabelWithFrame(string s, Color color, int r_width = 46)
+	{
+		_info._bg.enabled  = true;
+		_info._bg.width = r_width;
+		
+		_info._label.text = s;
+		_info._label.color = color;
+		_info._label.gameObject.SetActive(true);
+	}
+	
+	
+	
+	public void	hideInfoLabel()
+	{
+		_info._bg.enabled = false;
+		_info._label.gameObject.SetActive(false);
+	}
+
+	#endregion Info
+
+
+
+	#region private class members
+
+	[System.Serializable]
+	partial class Labels
+	{
+		public GameObject _root;
+	}
+
+	[System.Serializable]
+	partial class InfoText
+	{
+	}
+
+	#endregion private class members
+}

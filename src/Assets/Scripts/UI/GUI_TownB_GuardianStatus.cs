@@ -1,0 +1,322 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using Extensions;
+using linq;
+using evrovel.unity;
+using evrovel.unity.linq;
+
+public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
+{
+    #region private class members
+
+    [System.Serializable]
+    partial class TitleInfo
+    {
+        public void setInfo(Share.GuardianInformation guardian)
+        {
+            name.text = guardian.name;
+            element.spriteName = GUI_SpriteName.Instance.GetElementType(guardian.element);
+        }
+    }
+
+    [System.Serializable]
+    partial class StatusInfo
+    {
+        public void setInfo(Share.GuardianInformation guardian)
+        {
+            img.spriteName = GUI_SpriteName.Instance.GetGuardianSlotImage(guardian.kind);
+            element.spriteName = GUI_SpriteName.Instance.GetElementType(guardian.element);
+
+            var data = guardian.model.param;
+            var withPlus = "{0}({1}{2})";
+            var plain = "{0}";
+            hp.text = string.Format(data.plusPoint != 0 ? withPlus : plain, data.hp, data.plusPoint >= 0 ? "+" : "-", data.plusPoint);
+            attack.text = string.Format(data.plusAttack != 0 ? withPlus : plain, data.attack, data.plusAttack >= 0 ? "+" : "-", data.plusAttack);
+            speed.text = string.Format(data.plusSpeed != 0 ? withPlus : plain,
+                         getSpeedString(data.speed), data.plusSpeed >= 0 ? "+" : "-", getSpeedString(data.plusSpeed));
+        }
+
+        string getSpeedString(float speed)
+        {
+            var val = Mathf.RoundToInt(speed * 100);
+            if (val > 9999)
+            {
+                val = 9999;
+            }
+
+            return val.ToString();
+        }
+    }
+
+    [System.Serializable]
+    partial class SkillInfo
+    {
+        public int skillIndex = 0;
+        public void setInfo(Share.GuardianInformation guardian)
+        {
+            var data = guardian.model.param.GetSkillParameterInformation(skillIndex);
+            if(data != null)
+            {
+                name.text = data.skill_name;
+                text.text = data.FormattedText(guardian.model.param.guardian_level);
+            }
+            else
+            {
+                name.text = "なし";
+                text.text = string.Empty;
+            }
+        }
+    }
+
+    #endregion private class members
+
+    [SerializeField]
+    TitleInfo _title;
+
+    [SerializeField]
+    GUI_TownB_Lock _lock;
+
+    [SerializeField]
+    StatusInfo _status;
+
+    [SerializeField]
+    Transform _model_parent;
+
+    [SerializeField]
+    SkillInfo[] _skill_info;
+
+    float _rotation_y = 0.0f;
+
+    SwipeBossBase _model_prefab = null;
+    Transform _model;
+    Vector3 _screen_touch_pos = Vector3.zero;
+    bool _is_dragging = false;
+    Share.GuardianInformation _guardian;
+
+    public Share.GuardianInformation guardian
+    {
+        get { return _guardian; }
+        set
+        {
+            _guardian = value;
+
+            _title.setInfo(_guardian);
+            _count.text = string.Format("{0}体所持", ShareDefenseDB.Instance.GetStoreNumOfGuardian(_guardian.kind));
+
+            _lock.locked = guardian.model.param.resist;
+
+            _status.setInfo(_guardian);
+
+            foreach(var skill in _skill_info)
+            {
+                skill.setInfo(_guardian);
+            }
+        }
+    }
+
+    public void            show(Share.GuardianData data, bool fIsVisibleLockButton = true)
+    {
+        if(data == null)
+        {
+            return;
+        }
+        _lock.gameObject.SetActive(fIsVisibleLockButton);
+
+        guardian = data.model;
+
+        ShareFlagDB.Instance.RemoveGuardianDataNewFlag(data.uid);
+
+        _content_view.Open(GUIEnum.MainContents.GuardianStatus);
+    }
+
+    #region override
+
+    IEnumerator delayCoroutine(System.Action action)
+    {
+        yield return null;
+
+        action();
+    }
+
+    #endregion override
+
+    public void setLayer(Transform parent, int layer)
+    {
+        parent.gameObject.layer = layer;
+
+        var childCount = parent.childCount;
+        for (var i = 0; i < childCount; i++)
+        {
+            var child = parent.GetChild(i);
+            setLayer(child, layer);
+        }
+    }
+
+    #region life cycle
+    public override void setupLayout(GUI_TownB_ContentsLayout layout, UIPanel parent)
+    {
+        var spr = _title.background;
+        spr.leftAnchor.target = layout.left_col;
+        spr.rightAnchor.target = layout.left_col;
+        spr.topAnchor.target = layout.left_col;
+        var pos = spr.transform.localPosition;
+        pos.z = -2000.0f;
+        spr.transform.localPosition = pos;
+
+        _scroller.rightAnchor.target = layout.right_col;
+        _scroller.bottomAnchor.target = layout.right_col;
+        _scroller.topAnchor.target = layout.right_col;
+        pos = _scroller.transform.localPosition;
+        pos.z = -2000.0f;
+        _scroller.transform.localPosition = pos;
+    }
+
+    void Start()
+    {
+        _lock.onClickedEvt += (bool isLock) =>
+        {
+            if(guardian == null)
+            {
+                return;
+            }
+            GUI_ServerCommunicate.Instance.visibleMistEffect = true;
+            ShareDefenseDB.Instance.LockGuardianAsync(guardian.model.uid, isLock, (result, ret) => {
+                GUI_ServerCommunicate.Instance.visibleMistEffect = false;
+                if(ret != Share.SERVER_CODE.SUCCESS)
+                {
+                    var alert = GUI_TownB_AlertWindowEx.Instance.alert.basic;
+                    alert.parent_depth = _content_view.panel.depth - 1;
+                    GUI_TownB_AlertWindowEx.Instance.parent_z_pos = -2000.0f;
+                    alert.showServerCommonError(0, ret, null);
+                    return;
+                }
+                _lock.updateLockState(result);
+            });
+        };
+    }
+
+    void OnEnable()
+    {
+        _screen_touch_pos = Input.mousePosition;
+
+        GUI_ServerCommunicate.Instance.transform.localPosition = new Vector3(0.0f, 0.0f, -2000.0f);
+
+        var l_p = _content_view.controller._city_editor.transform.localPosition;
+        l_p.z = -2000;
+        _content_view.controller._city_editor.transform.localPosition = l_p;
+    }
+
+    bool _is_start_rotation = false;
+
+    void Update()
+    {
+        if(!_is_start_rotation && _model != null)
+        {
+            StartCoroutine(delayCoroutine(() =>
+            {
+                _model.localPosition = Vector3.zero;
+                _model.localScale = Vector3.one;
+                _model.localRotation = Quaternion.Euler(Vector3.zero);
+            }));
+            _is_start_rotation = true;
+        }
+
+        if(_is_dragging == false)
+        {
+            if (_model != null)
+            {
+                if (Input.GetMouseButtonDown(0))
+                {
+                    _screen_touch_pos = Input.mousePosition;
+                }
+                if (Input.GetMouseButton(0))
+                {
+                    var diff = Input.mousePosition - _screen_touch_pos;
+                    _rotation_y -= diff.x / 10.0f;
+
+                    _model.localRotation = Quaternion.Euler(0.0f, _rotation_y, 0.0f);
+
+                    _screen_touch_pos = Input.mousePosition;
+                }
+            }
+        }
+    }
+
+    void OnDisable()
+    {
+        _is_start_rotation = false;
+        _lock.hideLabel();
+        _lock.gameObject.SetActive(true);
+
+        disposeModel();
+        GUI_ServerCommunicate.Instance.transform.localPosition = Vector3.zero;
+
+        var l_p = _content_view.controller._city_editor.transform.localPosition;
+        l_p.z = 0;
+        _content_view.controller._city_editor.transform.localPosition = l_p;
+    }
+
+    override protected  void showing()
+    {
+        loadModel();
+    }
+
+    #endregion life cycle
+
+    void loadModel()
+    {
+        _model_parent.gameObject.DestroyAllChildren();
+        _rotation_y = 0.0f;
+        _is_dragging = true;
+        GUI_TownB_Properties.Instance.dv_active = false;
+
+        ShareDefenseDB.Instance.LoadGuardianAssetAsync(_guardian.kind, (prefab) => {
+
+            _is_dragging = false;
+            GUI_TownB_Properties.Instance.dv_active = true;
+
+            _model_prefab = prefab;
+            _model = prefab.transform;
+
+            CityMain.setExitEvent(disposeModel);
+
+            var guardian_layer = LayerMask.NameToLayer("GUI");
+            setLayer(_model, guardian_layer);
+
+            _model.parent = _model_parent;
+
+            // ラインシェーダのサイズ調整
+            var mesh_body = _model.findFirstChild((t) => t.name == "Mesh_Body", true);
+            if (mesh_body != null)
+            {
+                var smr = mesh_body.GetComponent<SkinnedMeshRenderer>();
+                var materials = smr.materials;
+                var index = materials.kgIndexOf(material => System.Text.RegularExpressions.Regex.IsMatch(material.shader.name, "Guardian Line"));
+                if (0 <= index)
+                {
+                    var material = smr.materials[index];
+                    
+                    // ラインサイズを変更する
+                    material.SetFloat("_LineSize", 0.007f);
+
+                    // モデルにマテリアルを再設定
+                    smr.materials[index] = material;
+                }
+            }
+        });
+    }
+
+    void disposeModel()
+    {
+        if (_model_prefab != null)
+        {
+            GameObject.Destroy(_model_prefab.gameObject);
+            _model_prefab = null;
+            _model = null;
+        }
+
+        CityMain.setExitEvent(null);
+    }
+
+}

@@ -1,0 +1,485 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using evrovel.unity.linq;
+
+public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
+	
+	//--------------------------------------------------
+
+	[System.Serializable]
+	partial class SideContents
+	{
+		[SerializeField]
+		public UIButton _btPrevResult;
+		
+		[SerializeField]
+		public UIButton _btReward;
+
+		[SerializeField]
+		public GUI_TownB_PvpSelection _selection; //フィルタ群
+		
+		[SerializeField]
+		public GameObject[] _hideNotExecute;//ランキング期間外の場合に非表示にするゲームオブジェクト
+
+		[SerializeField]
+		public GameObject[] _hideMakingUp;//ランキング集計中の場合に非表示にするゲームオブジェクト
+
+		public void setExecute( bool value )
+		{
+			foreach(GameObject go in _hideNotExecute)
+			{
+				if( go == null ){
+					continue;
+				}
+				go.SetActive( value );
+			}
+		}
+		
+		public void setMakeUpState( bool value )
+		{
+			foreach(GameObject go in _hideMakingUp)
+			{
+				if( go == null ){
+					continue;
+				}
+				go.SetActive( !value );
+			}
+		}
+
+		public void setPeriod( System.DateTime sPeriod, System.DateTime ePeroid )
+		{
+			_period._text = string.Format( "ランキング期間：{0}/{1}～{2}/{3}まで",
+												sPeriod.Month,sPeriod.Day,
+												ePeroid.Month,ePeroid.Day );
+		}
+
+		[System.Serializable]
+		public class Filter
+		{
+			public UIButton _btShowSelection;
+		}
+	}
+	
+	[SerializeField]
+	SideContents _side;
+
+	//--------------------------------------------------
+
+	[System.Serializable]
+	partial class DataView
+	{
+		public UIButton _btHighOrder;
+		public UIButton _btLowOrder;
+
+		public kgRingScrollView _ringView;
+
+		public void resize()
+		{
+			float scale = (float)_layout._width / (float)_background._width;
+			_background.transform.localScale = new Vector3( scale, 1.0f, 1.0f );
+			_ringView._scale = new Vector3( scale, scale, 1.0f );
+		}
+		public void setExecute( bool value )
+		{
+			_btHighOrder.gameObject.SetActive( value );
+			_btLowOrder.gameObject.SetActive( value );
+			_background.gameObject.SetActive( value );
+			_ringView.gameObject.SetActive( value );
+			_message.gameObject.SetActive( !value );
+
+			_message._text = "ただいまランキング休止期間中です。";
+		}
+		
+		public void setMakeUpState( bool value )
+		{
+			_btHighOrder.gameObject.SetActive( !value );
+			_btLowOrder.gameObject.SetActive( !value );
+			_background.gameObject.SetActive( !value );
+			_ringView.gameObject.SetActive( !value );
+			_message.gameObject.SetActive( value );
+			
+			_message._text = "ただいまランキング集計中です。";
+		}
+	}
+	
+	[SerializeField]
+	DataView _data;
+	
+	//--------------------------------------------------
+
+	Share.PvpRankingInformation _info;
+	
+	Share.PvpRankingData[] _dataList;
+	Share.PvpRankingType _curType;
+	
+	Dictionary< int, Share.PvpGetRankingPostData > _dictPostData;
+	
+	int _masterTitle = 0;	//タイトルマスタ
+	int _rankBasisPoint = 0;//順位の開始
+
+	bool m_rankingMakeUp;
+	//--------------------------------------------------
+
+	public void showRanking()
+	{
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.ShowIconLoading = true;
+ 		SharePvp.it.GetPvpRankingInfoAsync( (info,list,my,code,enumCode)=>{
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.ShowIconLoading = false;
+			m_rankingMakeUp = false;
+			if( code == Share.SERVER_PVP_CODE.PVP_NOT_USER && enumCode == Share.SERVER_CODE.NO_ERROR ){
+				m_rankingMakeUp = true;
+			}else if( code != Share.SERVER_PVP_CODE.NO_ERROR || enumCode != Share.SERVER_CODE.NO_ERROR ){
+				GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.alert.commonAlert;
+				alert._tutorialHint = _mainContent._local.TownB_TutorialPanelOrder - 1;
+				alert.showServerCommonError( (int)code, enumCode );
+				return;
+			}
+			_info = info;
+			
+			_masterTitle = _info._blank;
+			_rankBasisPoint = my;
+			
+			_dataList = list;
+
+			_helpKey = _info._execute ? "ranking" : "rankingNotExec";
+			_mainContent.Open( GUIEnum.MainContents.Ranking );
+
+		});
+	}
+
+
+	public override void setupLayout( GUI_TownB_ContentsLayout screen, UIPanel clippingPanel )
+	{
+		this._side._layout.leftAnchor.target = screen._left;
+		this._side._layout.rightAnchor.target = screen._left;
+		this._side._layout.bottomAnchor.target = screen._left;
+		this._side._layout.topAnchor.target = screen._left;
+
+		this._data._layout.rightAnchor.target = screen._right;
+		this._data._layout.bottomAnchor.target = screen._right;
+		this._data._layout.topAnchor.target = screen._right;
+	}
+	
+	//--------------------------------------------------
+
+	// Use this for initialization
+	void Awake () {
+		observeEvt();
+	}
+
+	// Use this for initializationevent
+	IEnumerator Start () {
+		yield return null;
+		yield return null;
+		yield return null;
+		
+		_data.resize();
+		yield return null;
+
+		UIPanel panel = _data._ringView.GetComponent<UIPanel>();
+		panel.leftAnchor.target = null;
+		panel.rightAnchor.target = null;
+		panel.bottomAnchor.target = null;
+		panel.topAnchor.target = null;
+
+		//レイアウトが終わった後に座標をいじらないと意味が無い。かつ、データを貰った段階でVIEWを構築しないと
+		//変になる。仕方が無いので、ここに移動。
+		updateData( _dataList.kgIndexOf( (d)=>{ return d._base; } ) );
+	}
+
+	/// <summary>
+	/// Raises the showing event.
+	/// </summary>
+	protected override void showing()
+	{
+		_info.ResetParameter(); //毎回リセットしておく
+
+		if( !_info._execute )
+		{
+			//実施期間外
+			_side.setExecute(false);
+			_data.setExecute(false);
+
+			//前回のランキング情報が無い場合　前回のランキングの結果画像を非表示
+			_side._btPrevResult.gameObject.SetActive( !string.IsNullOrEmpty(_info._prevResultImgURL) );
+			return;
+		}
+		else	//PVP対象のランキング情報がある
+		{
+			if( m_rankingMakeUp )
+			{	//ランキング集計中
+				_side.setMakeUpState(true);
+				_data.setMakeUpState(true);
+				return;
+			}
+			else
+			{
+				_side.setExecute(true);
+				_data.setExecute(true);
+				_side.setMakeUpState(false);
+				_data.setMakeUpState(false);
+
+				//ランキングの開催期間を表示する
+				_side.setPeriod( _info._sPeriod, _info._ePeriod );
+		
+				//選択肢のテキスト入力
+				_side._selection.set( _info );
+
+				//isNotUserのキャッシュ作成
+				_dictPostData = new Dictionary<int, Share.PvpGetRankingPostData>();
+				foreach( Share.PvpRankingType type in _info._rankingTypes )
+				{
+					Share.PvpGetRankingPostData package = new Share.PvpGetRankingPostData();
+					package.titleId = _info._titleId;
+					package.rankingType = type._id;
+					package.selectType = type._selectType;
+					package.selectFilter = type._selectFilter;
+					
+					_dictPostData[ type._id ] = package;
+				}
+
+				//ランキングタイプのデフォルト値を見る
+				_curType = _info.GetDefaultRankingType();
+
+				//データの更新
+				updateData( _rankBasisPoint );
+			}
+		}
+			
+		//前回のランキング情報が無い場合　前回のランキングの結果画像を非表示
+		_side._btPrevResult.gameObject.SetActive( !string.IsNullOrEmpty(_info._prevResultImgURL) );
+			
+		if( _dataList.Length == 0 ){
+			showRankingSearchError();
+		}
+		
+	}
+
+	//--------------------------------------------------
+
+	void updateData( int manualSetNo = 0 ) {
+
+		_data._ringView._data_length = _dataList.Length;
+		_data._ringView.updatePosition( manualSetNo);
+	}
+
+	//--------------------------------------------------
+	
+
+	void observeEvt() {
+		//スクロールが動いたときのイベントを定義する
+		_data._ringView.updateWidgetsEvt += (i,list)=>{
+			
+			for( int ii = 0; ii < list.Length; ii++ )
+			{
+				Share.PvpRankingData data = _dataList[ i + ii ];
+				GUI_TownB_PvpRankingData widget = list[ ii ].GetComponent<GUI_TownB_PvpRankingData>();
+
+				widget.set( data );
+			}
+		};
+
+
+		//フィルタの選択時
+		_side._selection._notice.selectedEvt += ( select )=>
+		{
+			// 現在のランキングの選択SelectionのIndex
+			int selection = select;
+
+			//該当の要素の設定を取る
+			Share.PvpRankingType type = _info._rankingTypes[ selection ];
+						
+			if( _curType == type )
+			{
+				//いまと一緒だったら何もしない
+				_side._selection.hide();
+				return;
+			}
+			
+			//一時的なものにしてデータを取ってくる
+			Share.PvpGetRankingPostData data = _dictPostData[ type._id ];
+			data.nowPage = 0;
+		
+			onSearch(data, true, ()=>{
+			
+				//探して値をセットした後、データを更新する
+				_curType = type;
+			
+				_side._selection.changeType( selection );
+				
+				_side._selection.changeRanking();
+			});
+		};
+
+		//ランキングフィルタの選択
+		_side._selection._filter.selectedEvt += ( select )=>
+		{
+			// 現在のランキングフィルタの選択SelectionのIndex
+			int selection = select;
+			
+			//該当の要素の設定を取る
+			Share.PvpRankingFilter rank = _curType._filters[ selection ];
+			
+			Share.PvpGetRankingPostData data = _dictPostData[ _curType._id ];
+			data.filterId = rank._id;
+			data.fetchType = rank._fecthType;
+			
+			//置き換えた後の数値に更新する
+			data.nowPage = 0;
+			
+			onSearch(data, true, ()=>{
+			
+				//検索ばんとして値をセットした後、変更
+				_curType._selectedFilterIndex = selection;
+							
+				_side._selection.changeRanking();
+			});
+		};
+
+		//各フィルタの選択
+		_side._selection._selections.selectedEvt += (type, filter )=>{
+			
+			int sType = type;
+			int sFilter = filter;
+			
+			//該当の要素の設定を取る
+			Share.PvpFilter vf = _curType.GetFilter( sType, sFilter );
+			if( vf == null )
+			{
+				//範囲外の場合は何もしない
+				_side._selection.hide();
+				return;
+			}
+			
+			//一時的なものにしてデータを取ってくる
+			Share.PvpGetRankingPostData data = _dictPostData[ _curType._id ];
+			data.nowPage = 0;
+			data.selectType = sType;
+			data.selectFilter = vf._id;
+			
+			onSearch(data, false, ()=>{
+			
+				//探して値をセットした後、データを更新する
+				_curType.SetFilterScrollValue( sType, _side._selection._selections._scrollValue );
+				_curType.SetSelectedFilterIndex( sType, sFilter );
+
+				_side._selection.changeFilter();
+
+				_side._selection._selections.updateCheckMarkAndAfterHide();
+			});
+			
+		};
+
+
+
+		//ランキングの上位ボタン
+		UIEventListener.Get( _data._btHighOrder.gameObject ).onClick += (go)=>{
+
+			Share.PvpGetRankingPostData data = _dictPostData[ _curType._id ];
+			data.fetchType = Share.PVP_FETCH_TYPE.FREE;
+			data.nowPage = 1;
+			
+			onSearch(data, true, null);
+			
+		};
+		
+		//ランキングの下位ボタン
+		UIEventListener.Get( _data._btLowOrder.gameObject ).onClick += (go)=>{
+
+			Share.PvpGetRankingPostData data = _dictPostData[ _curType._id ];
+			data.fetchType = Share.PVP_FETCH_TYPE.FREE;
+			data.nowPage = 2;
+			
+			onSearch(data, true, null);
+		};
+
+		//前回のランキング時
+		UIEventListener.Get( _side._btPrevResult.gameObject ).onClick += (go)=>{
+
+			SingletonMonoBehaviour<GUI_TownB_Properties>.instance.showFullHtmlWindow( "前回のランキング結果", _info._prevResultImgURL );
+		};
+
+
+		UIEventListener.Get( _side._btReward.gameObject ).onClick += (go)=>{
+			GUI_TownB_MainContentController content = GUI_TownB_MainContentController.main;
+			content.getContents<GUI_TownB_Reward>().showReward( GUI_TownB_Reward.RewardType.ranking );
+		};
+		
+	}
+	
+	
+	//--------------------------------------------------
+
+	void onSearch( Share.PvpGetRankingPostData data, bool b, System.Action func = null )  {
+		bool hideSelect = b;
+		
+		//post用に代入をする
+		Share.PvpGetRankingPostData postdata = data;
+
+		//タイトルを入れる
+		postdata.master = _masterTitle;
+
+		//通信開始
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.ShowIconLoading = true;
+		SharePvp.it.GetPvpRankingDataAsync( postdata, (list,my,length,code,enumCode)=>{
+
+			//通信終了
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.ShowIconLoading = false;
+			
+			if(code != Share.SERVER_PVP_CODE.NO_ERROR || enumCode != Share.SERVER_CODE.NO_ERROR ){
+
+				ShareAction.Action.GameAction( Share.ACTION.TAP, null );
+				
+				GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.alert.commonAlert;
+				alert._tutorialHint = _side._selection._popup._hint + 1;
+				alert.showServerCommonError( (int)code, enumCode );
+
+				return;
+			}
+			ShareAction.Action.GameAction( Share.ACTION.SELECT, null );
+			
+			//結果を格納する
+			_masterTitle = my;
+			_rankBasisPoint = length;
+			
+			if( hideSelect )
+			{//コンボボックスを非表示にする
+				_side._selection.hide();
+			
+			}
+			
+			//配列がないときの設定
+			if( list.Length == 0 )
+			{
+				//ランキングの探索できません
+				if(postdata.fetchType == Share.PVP_FETCH_TYPE.FREE) {
+					showRankingSearchError();
+				}else{
+					_data.setMakeUpState(true);
+				}
+			}
+			else
+			{
+				_dataList = list;
+				_data.setMakeUpState(false);
+				//データの更新
+				updateData( length );
+			}
+
+			if( func != null ){
+				func();
+			}
+		});
+	}
+
+	void showRankingSearchError()
+	{
+		//絞込みの圏外警告
+		GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.alert.commonAlert;
+		alert._tutorialHint = _mainContent._local.TownB_TutorialPanelOrder - 1;
+		alert.show("ランキング圏外です","ランキング圏外のため\n順位サーチできません。");
+	}
+
+	//--------------------------------------------------
+}

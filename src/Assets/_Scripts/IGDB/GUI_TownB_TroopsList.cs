@@ -1,0 +1,1182 @@
+using evrovel.unity.linq;
+using Share;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
+{
+	public class SelectPartyInfo
+	{
+		private TroopsPartyInformation pInfo;
+		private int pos;
+
+		public TroopsPartyInformation pInfo_
+		{
+			get
+			{
+				return pInfo;
+			}
+			private set
+			{
+				pInfo = value;
+			}
+		}
+
+		public int pos_
+		{
+			get
+			{
+				return pos;
+			}
+			set
+			{
+				pos = value;
+			}
+		}
+
+		public bool isReserve
+		{
+			get
+			{
+				return pos_ == 0;
+			}
+		}
+
+		public void set(TroopsPartyInformation pInfo, int pos)
+		{
+			pInfo_ = pInfo;
+			pos_ = pos;
+		}
+
+		public int selectingUid()
+		{
+			return pInfo_.GetTroopsUid(pos_);
+		}
+	}
+
+	public class SelectDefenseInfo
+	{
+		private DefenseInformation defense;
+		private int id;
+		private int pos;
+
+		public DefenseInformation defenseInfo_
+		{
+			get
+			{
+				return defense;
+			}
+			private set
+			{
+				defense = value;
+			}
+		}
+
+		public int castleWallId
+		{
+			get
+			{
+				return id;
+			}
+			private set
+			{
+				id = value;
+			}
+		}
+
+		public int pos_
+		{
+			get
+			{
+				return pos;
+			}
+			private set
+			{
+				pos = value;
+			}
+		}
+
+		public CastleWallInformation castleWallInfo_
+		{
+			get
+			{
+				return defenseInfo_.GetCastelWallInfo(castleWallId);
+			}
+		}
+
+		public void set(DefenseInformation defense, int id, int pos)
+		{
+			defenseInfo_ = defense;
+			castleWallId = id;
+			pos_ = pos;
+		}
+
+		public int selectingUid()
+		{
+			return castleWallInfo_.GetTroopsUid(pos_);
+		}
+	}
+
+	private class HistoryData
+	{
+		private ListType listType;
+		private int sortType;
+		private float scrollViewY;
+
+		public ListType listType_
+		{
+			get
+			{
+				return listType;
+			}
+			private set
+			{
+				listType = value;
+			}
+		}
+
+		public int sortType_
+		{
+			get
+			{
+				return sortType;
+			}
+			private set
+			{
+				sortType = value;
+			}
+		}
+
+		public float scrollViewY_
+		{
+			get
+			{
+				return scrollViewY;
+			}
+			private set
+			{
+				scrollViewY = value;
+			}
+		}
+
+		public HistoryData(ListType listType, int sortType, float scrollViewY)
+		{
+			listType_ = listType;
+			sortType_ = sortType;
+			scrollViewY_ = scrollViewY;
+		}
+	}
+
+	public enum ListType
+	{
+		view,
+		partySelect,
+		defenseSelect,
+		powerUpSrcSelect,
+		evolutionSrcSelect,
+		combineSelect,
+		equipSelect,
+		cashOutSelect
+	}
+
+	[Serializable]
+	private partial class ConfirmSell
+	{
+		private const int fixedHeight = 550;
+
+		[SerializeField]
+		public int viewMergin = 3;
+
+		[SerializeField]
+		private GameObject mainPanelConfirmationOfSale;
+
+		[SerializeField]
+		private GUI_TownB_SmallUnitView smallUnitView;
+
+		[SerializeField]
+		private UIButton cancel;
+
+		[SerializeField]
+		private UIButton forward;
+
+		[SerializeField]
+		private UIButton close;
+
+		private GUI_TownB_SmallUnitView[] smallUnitViews;
+
+		private bool haveOverStarRare;
+
+		private bool useOverStarRareWeapon;
+
+		private int sellGold;
+
+		private Color defaultViewBackGroundColor;
+
+		public UIButton close_
+		{
+			get
+			{
+				return close;
+			}
+		}
+
+		public UISprite viewBackground_
+		{
+			get
+			{
+				return viewBackground;
+			}
+		}
+
+		public Color viewBackGroundColor_
+		{
+			set
+			{
+				viewBackground_.color = value;
+			}
+		}
+
+		public Color defaultViewBackGroundColor_
+		{
+			get
+			{
+				return defaultViewBackGroundColor;
+			}
+			private set
+			{
+				defaultViewBackGroundColor = value;
+			}
+		}
+
+		public void init()
+		{
+			defaultViewBackGroundColor_ = viewBackground_.color;
+			UIEventListener.Get(forward.gameObject).onClick += delegate
+			{
+				hide();
+			};
+			UIEventListener.Get(cancel.gameObject).onClick += delegate
+			{
+				hide();
+			};
+			UISprite closeSprite = close.GetComponent<UISprite>();
+			UISprite cancelSprite = cancel.GetComponent<UISprite>();
+			GUI_TownB_ShowBounding component = view.GetComponent<GUI_TownB_ShowBounding>();
+			component.onComplete += delegate
+			{
+				float alpha = view.alpha;
+				view.alpha = alpha - 0.01f;
+				view.alpha = alpha;
+				alpha = closeSprite.alpha;
+				closeSprite.alpha = alpha - 0.01f;
+				closeSprite.alpha = alpha;
+				alpha = cancelSprite.alpha;
+				cancelSprite.alpha = alpha - 0.01f;
+				cancelSprite.alpha = alpha;
+			};
+		}
+
+		public void show(bool is_show = true)
+		{
+			mainPanelConfirmationOfSale.gameObject.SetActive(is_show);
+		}
+
+		public void hide()
+		{
+			show(false);
+		}
+
+		public void setupView(TroopsData[] troopsDatas, int sellGold)
+		{
+			this.sellGold = sellGold;
+			int num = troopsDatas.Length;
+			setupView(num);
+			haveOverStarRare = false;
+			useOverStarRareWeapon = false;
+			for (int i = 0; i < num; i++)
+			{
+				TroopsData troopsData = troopsDatas[i];
+				smallUnitViews[i].setData(troopsData);
+				if (2 <= (int)troopsData.basicParameter.startCoefficient)
+				{
+					haveOverStarRare = true;
+				}
+				WeaponParameterInformation weapon = troopsData.weapon;
+				if (weapon != null && 2 <= (int)weapon.rarity)
+				{
+					useOverStarRareWeapon = true;
+				}
+			}
+			updateMsg();
+			show();
+		}
+
+		public void updateMsg()
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			stringBuilder.AppendFormat("{0:#,###0}ゴールドで\n武将を売却します。\n", sellGold);
+			if (haveOverStarRare && useOverStarRareWeapon)
+			{
+				stringBuilder.AppendLine("★３以上のレア武将、レア武具が含まれていますが");
+			}
+			else if (haveOverStarRare)
+			{
+				stringBuilder.AppendLine("★３以上のレア武将が含まれていますが");
+			}
+			else if (useOverStarRareWeapon)
+			{
+				stringBuilder.AppendLine("★３以上のレア武具が含まれていますが");
+			}
+			stringBuilder.Append("本当によろしいですか？");
+			text.text = stringBuilder.ToString();
+		}
+
+		public void setupView(int count)
+		{
+			evrovel.unity.Utils.DestroyAllChildren(viewTache);
+			smallUnitViews = new GUI_TownB_SmallUnitView[count];
+			UISprite component = smallUnitView.GetComponent<UISprite>();
+			int columns = 5;
+			for (int i = 0; i < count; i++)
+			{
+				GUI_TownB_SmallUnitView unitView = NGUITools.AddChild(viewTache.gameObject, smallUnitView.gameObject).GetComponent<GUI_TownB_SmallUnitView>();
+				unitView.name = smallUnitView.name + (i + 1).ToString();
+				Transform transform = unitView.transform;
+				Vector3 localPosition = transform.localPosition;
+				int column = i % columns;
+				localPosition.x += (float)((component.width + viewMergin) * column);
+				int usedColumns = Mathf.Min(count, columns);
+				localPosition.x -= (float)((usedColumns - 1) * (component.width / 2 + viewMergin / 2));
+				int row;
+				if (count <= columns)
+				{
+					row = 0;
+				}
+				else
+				{
+					row = i / columns;
+				}
+				if (columns < count)
+				{
+					localPosition.y = (float)(component.height / 2 + viewMergin);
+				}
+				localPosition.y -= (float)(row * (component.height + viewMergin));
+				transform.localPosition = localPosition;
+				smallUnitViews[i] = unitView;
+			}
+			if (count <= columns)
+			{
+				viewTache.pivot = UIWidget.Pivot.Center;
+				view.height = 550;
+			}
+			else
+			{
+				viewTache.pivot = UIWidget.Pivot.Bottom;
+				view.height = 550 + component.height;
+			}
+		}
+	}
+
+	[SerializeField]
+	private UIButtonScale scaleButtonOrder;
+
+	[SerializeField]
+	private kgRingScrollView scrollView;
+
+	[SerializeField]
+	private ConfirmSell viewConfirmSell;
+
+	private SelectPartyInfo selectParty = new SelectPartyInfo();
+
+	private SelectDefenseInfo selectDefense = new SelectDefenseInfo();
+
+	private Stack<HistoryData> listStates = new Stack<HistoryData>();
+
+	private TroopsData baseTroops;
+
+	private TroopsData targetTroops;
+
+	private IGUI_TownB_TroopsListView listView;
+
+	private ListType listType;
+
+	private int numTroops;
+
+	private int selectSortType;
+
+	private List<TroopsData> sellTroopsList;
+
+	private bool checkStatusBarFlag;
+
+	private TroopsData[] troops = null;
+
+	public bool showOrder
+	{
+		get
+		{
+			if (scaleButtonOrder == null)
+			{
+				return false;
+			}
+			return scaleButtonOrder.gameObject.activeSelf;
+		}
+		set
+		{
+			if (!(scaleButtonOrder == null))
+			{
+				scaleButtonOrder.gameObject.SetActive(value);
+			}
+		}
+	}
+
+	public ListType listType_
+	{
+		get
+		{
+			return listType;
+		}
+		set
+		{
+			listType = value;
+			switch (listType)
+			{
+			case ListType.view:
+			default:
+				base.title = "武将一覧";
+				currentCursor = "troopsView";
+				break;
+			case ListType.partySelect:
+				base.title = "武将選択";
+				currentCursor = "partySelect";
+				break;
+			case ListType.defenseSelect:
+				base.title = "武将選択";
+				currentCursor = "defenseSelect";
+				break;
+			case ListType.powerUpSrcSelect:
+				base.title = "強化武将選択";
+				currentCursor = "powerUpSrcSelect";
+				break;
+			case ListType.evolutionSrcSelect:
+				base.title = "進化武将選択";
+				currentCursor = "evolutionSrcSelect";
+				break;
+			case ListType.combineSelect:
+				base.title = "合成武将選択";
+				currentCursor = "combineSelect";
+				break;
+			case ListType.equipSelect:
+				base.title = "装備する武将選択";
+				currentCursor = "equipSrcSelect";
+				break;
+			case ListType.cashOutSelect:
+				base.title = "武将売却";
+				currentCursor = "sellTroops";
+				break;
+			}
+		}
+	}
+
+	private int numTroops_
+	{
+		get
+		{
+			return numTroops;
+		}
+		set
+		{
+			numTroops = value;
+			SharePlayerData playerData_ = SharePlayerDB._.GetPlayerData();
+			sideContents.troopsCount.@set("所持数", numTroops, playerData_.maxCountTroops);
+		}
+	}
+
+	public TroopsData[] troops_
+	{
+		get
+		{
+			return troops;
+		}
+		private set
+		{
+			troops = value;
+		}
+	}
+
+	public void showView()
+	{
+		listType_ = ListType.view;
+		currentState.Open(GUIEnum.MainContents.TroopsList);
+	}
+
+	public void showSelectParty(TroopsPartyInformation pInfo, int pos)
+	{
+		selectParty.set(pInfo, pos);
+		listType_ = ListType.partySelect;
+		currentState.Open(GUIEnum.MainContents.TroopsList);
+	}
+
+	public void showSelectDefense(int id, int pos)
+	{
+		DefenseInformation defenseInfo = ShareDefenseDB._.GetDefenseInfo();
+		selectDefense.set(defenseInfo, id, pos);
+		listType_ = ListType.defenseSelect;
+		currentState.Open(GUIEnum.MainContents.TroopsList);
+	}
+
+	public void showSelectCombine(TroopsData myself, TroopsData target)
+	{
+		if (listStates.Count == 0)
+		{
+			pushState();
+		}
+		targetTroops = target;
+		baseTroops = myself;
+		listType_ = ListType.combineSelect;
+		currentState.Open(GUIEnum.MainContents.TroopsList);
+	}
+
+	public void showEquipmentSelect()
+	{
+		listType_ = ListType.equipSelect;
+		currentState.Open(GUIEnum.MainContents.TroopsList);
+	}
+
+	public void showSelectCashOut()
+	{
+		listType_ = ListType.cashOutSelect;
+		currentState.Open(GUIEnum.MainContents.TroopsList);
+	}
+
+	public void pushState()
+	{
+		HistoryData item = new HistoryData(listType_, selectSortType, scrollView.scrollViewY);
+		listStates.Push(item);
+	}
+
+	public override void setupLayout(GUI_TownB_ContentsLayout layout, UIPanel parentPanel)
+	{
+		base.panel.leftAnchor.target = layout.container;
+		base.panel.rightAnchor.target = layout.container;
+		base.panel.topAnchor.target = layout.container;
+		UISprite component = scaleButtonOrder.GetComponent<UISprite>();
+		component.leftAnchor.target = layout.sideSelectButtonsContainer;
+		component.rightAnchor.target = layout.sideSelectButtonsContainer;
+	}
+
+	private void Awake()
+	{
+		observeEvt();
+	}
+
+	private IEnumerator Start()
+	{
+		viewConfirmSell.init();
+		yield return null;
+		yield return null;
+		yield return null;
+		int h = currentState.layout.playerStatus.height;
+		float scale = (float)h / (float)panel.height;
+		panel.transform.localScale = new Vector3(1f, scale, 1f);
+		scrollView.scaleVector = new Vector3(scale, scale, 1f);
+		yield return null;
+		UIPanel component = scrollView.GetComponent<UIPanel>();
+		component.leftAnchor.target = null;
+		component.rightAnchor.target = null;
+		component.bottomAnchor.target = null;
+		component.topAnchor.target = null;
+	}
+
+	private void OnEnable()
+	{
+		sideContents.troopsCount.show(true);
+		sideContents.sortSelect.show(true);
+		sideContents.sortSelect.onSelected += onSelected;
+		switch (listType_)
+		{
+		case ListType.partySelect:
+			sideContents.partyTarget.show(true);
+			break;
+		case ListType.defenseSelect:
+			sideContents.setY(sideContents.defenseTarget, 200f);
+			sideContents.defenseTarget.show(true);
+			break;
+		case ListType.powerUpSrcSelect:
+		case ListType.evolutionSrcSelect:
+		case ListType.combineSelect:
+			sideContents.playerInfo.showItems(GUI_TownB_SidePlayerDataInfo.DataType.gold);
+			sideContents.setY(sideContents.playerInfo, 95f);
+			break;
+		case ListType.equipSelect:
+			sideContents.playerInfo.showItems(GUI_TownB_SidePlayerDataInfo.DataType.jewelAndGold);
+			sideContents.setY(sideContents.playerInfo, 95f);
+			break;
+		case ListType.cashOutSelect:
+			sideContents.playerInfo.showItems(GUI_TownB_SidePlayerDataInfo.DataType.jewelAndGold);
+			sideContents.sellInfo.show("武将売却内容");
+			sideContents.setY(sideContents.playerInfo, 95f);
+			break;
+		}
+		if (listType_ == ListType.combineSelect)
+		{
+			sideContents.combineMaterials.troops = baseTroops;
+			sideContents.combineMaterials.show(true);
+		}
+		if (0 < listStates.Count && listType_ == listStates.Peek().listType_)
+		{
+			HistoryData historyData = listStates.Pop();
+			selectSortType = historyData.sortType_;
+			showing();
+			scrollView.updatePosition(historyData.scrollViewY_);
+		}
+		if (checkStatusBarFlag)
+		{
+			checkStatusBarFlag = false;
+			showing();
+		}
+	}
+
+	private void OnDisable()
+	{
+		sideContents.restoreY(sideContents.defenseTarget);
+		sideContents.restoreY(sideContents.playerInfo);
+		sideContents.hide();
+		sideContents.sortSelect.onSelected -= onSelected;
+	}
+
+	private void onSelected(int nextType)
+	{
+		selectSortType = nextType;
+		sort();
+	}
+
+	private ShareUtils.OrderInfo<TroopsData> orderInfo(SORT_TROOPS_TYPE type)
+	{
+		Func<TroopsData, object> f = null;
+		bool ascending = true;
+		switch (type)
+		{
+		case SORT_TROOPS_TYPE.RARITY:
+			f = ((TroopsData _) => _.basicParameter.startCoefficient);
+			break;
+		case SORT_TROOPS_TYPE.ELEMENT:
+			f = ((TroopsData _) => OrderVal.ToInt(_.basicParameter.element));
+			ascending = false;
+			break;
+		case SORT_TROOPS_TYPE.UNIT:
+			f = ((TroopsData _) => OrderVal.ToInt(_.basicParameter.category));
+			ascending = false;
+			break;
+		case SORT_TROOPS_TYPE.LEVEL:
+			f = ((TroopsData _) => _.level);
+			break;
+		case SORT_TROOPS_TYPE.COST:
+			f = ((TroopsData _) => _.basicParameter.trapCost);
+			break;
+		case SORT_TROOPS_TYPE.ATTACK:
+			f = ((TroopsData _) => _.atk);
+			break;
+		case SORT_TROOPS_TYPE.SORTIE_GAUGE:
+			f = ((TroopsData _) => _.supportFrequency);
+			break;
+		case SORT_TROOPS_TYPE.AVAILABILITY:
+			f = ((TroopsData _) => _.availabilityType);
+			break;
+		case SORT_TROOPS_TYPE.OFFENSE_SKILL:
+			f = delegate (TroopsData col_)
+			{
+				TroopsInformation enhanced_troop_info_ = col_.enhanced_troop_info_;
+				return enhanced_troop_info_.parameter.offenseSkillId;
+			};
+			ascending = false;
+			break;
+		case SORT_TROOPS_TYPE.DEFENSE_SKILL:
+			f = delegate (TroopsData col_)
+			{
+				TroopsInformation enhanced_troop_info_ = col_.enhanced_troop_info_;
+				return enhanced_troop_info_.parameter.defenseSkillId;
+			};
+			ascending = false;
+			break;
+		case SORT_TROOPS_TYPE.TROOPS_TYPE:
+			f = ((TroopsData _) => _.enhanced_troop_info_.parameter.troopsType);
+			ascending = false;
+			break;
+		}
+		return new ShareUtils.OrderInfo<TroopsData>(f, ascending);
+	}
+
+	private ShareUtils.OrderInfo<TroopsData>[] orders(IEnumerable<SORT_TROOPS_TYPE> list)
+	{
+		return list.Select((SORT_TROOPS_TYPE _) => orderInfo(_)).ToArray();
+	}
+
+	private void sort(bool updateScrollView = true)
+	{
+		if (listView == null)
+		{
+			return;
+		}
+		SORT_TROOPS_TYPE[] sortTypeArray = listView.sortTypeArray;
+		List<SORT_TROOPS_TYPE> list = sortTypeArray.Select((SORT_TROOPS_TYPE _) => _).ToList();
+		SORT_TROOPS_TYPE item = list[selectSortType];
+		list.RemoveAt(selectSortType);
+		list.Insert(0, item);
+		troops_ = ShareUtils.OrdersBy(troops_, orders(list)).ToArray();
+		if (updateScrollView)
+		{
+			scrollView.notifyUpdate();
+		}
+	}
+
+	private bool checkSelectedTroops(TroopsData selectTroops)
+	{
+		if (selectTroops == null)
+		{
+			return true;
+		}
+		int index = Array.IndexOf(troops_, selectTroops);
+		GUI_TownB_UnitSimpleView component = scrollView.getWidgetByItemIndex(index).GetComponent<GUI_TownB_UnitSimpleView>();
+		string alertMessage = string.Empty;
+		string alertDetail = string.Empty;
+		if (!listView.checkSelectTroops(component, out alertMessage, out alertDetail))
+		{
+			if (string.IsNullOrEmpty(alertMessage))
+			{
+				return false;
+			}
+			GUI_TownB_AlertBasic alertWindow = GUI_TownB_AlertWindowEx._.lv1Middle.popup;
+			alertWindow.priority = 1000;
+			alertWindow.show(alertMessage, alertDetail, null);
+			return false;
+		}
+		return true;
+	}
+
+	private string sortName(SORT_TROOPS_TYPE sortType)
+	{
+		switch (sortType)
+		{
+		case SORT_TROOPS_TYPE.RARITY:
+			return "レア度";
+		case SORT_TROOPS_TYPE.ELEMENT:
+			return "属性";
+		case SORT_TROOPS_TYPE.UNIT:
+			return "兵種";
+		case SORT_TROOPS_TYPE.LEVEL:
+			return "レベル";
+		case SORT_TROOPS_TYPE.COST:
+			return "コスト";
+		case SORT_TROOPS_TYPE.ATTACK:
+			return "攻撃力";
+		case SORT_TROOPS_TYPE.SORTIE_GAUGE:
+			return "出撃ゲージ量";
+		case SORT_TROOPS_TYPE.AVAILABILITY:
+			return "入手";
+		case SORT_TROOPS_TYPE.OFFENSE_SKILL:
+			return "攻撃特性";
+		case SORT_TROOPS_TYPE.DEFENSE_SKILL:
+			return "防衛特性";
+		case SORT_TROOPS_TYPE.TROOPS_TYPE:
+			return "タイプ";
+		default:
+			return string.Empty;
+		}
+	}
+
+	public override void prepare(bool isPop)
+	{
+		if (isPop && 0 < listStates.Count)
+		{
+			listType_ = listStates.Peek().listType_;
+		}
+		if (listType_ == ListType.evolutionSrcSelect && ShareCombine._.materialClass_isSee)
+		{
+			ShareCombine._.materialClass_isSee = false;
+			checkStatusBarFlag = true;
+		}
+	}
+
+	protected override void reset()
+	{
+		listStates.Clear();
+		selectSortType = 0;
+		scrollView.updatePosition(0f);
+	}
+
+	protected override void weakDispose()
+	{
+		listStates.Clear();
+		troops_ = null;
+	}
+
+	protected override void showing()
+	{
+		if (listView != null)
+		{
+			listView.Dispose();
+			listView = null;
+		}
+		troops_ = ShareTroopsDB._.GetDataSet();
+		switch (listType_)
+		{
+		case ListType.view:
+		default:
+			listView = new GUI_TownB_TroopsListView(GUIEnum.UnitSimpleViewType.normal);
+			break;
+		case ListType.partySelect:
+		{
+			GUI_TownB_SelectPartyTroopsListView partyListView = new GUI_TownB_SelectPartyTroopsListView(selectParty);
+			sideContents.partyTarget.@set(selectParty.pInfo_.partyName, partyListView.castleLevel, partyListView.defaultCost);
+			listView = partyListView;
+			break;
+		}
+		case ListType.defenseSelect:
+		{
+			GUI_TownB_SelectDefenseTroopsListView defenseListView = new GUI_TownB_SelectDefenseTroopsListView(selectDefense);
+			sideContents.defenseTarget.updateUi(selectDefense.castleWallId, selectDefense.pos_);
+			listView = defenseListView;
+			break;
+		}
+		case ListType.powerUpSrcSelect:
+			listView = new GUI_TownB_SelectPowerUpSrcListView(troops_);
+			break;
+		case ListType.evolutionSrcSelect:
+			listView = new GUI_TownB_SelectEvolutionSrcListView(troops_);
+			break;
+		case ListType.combineSelect:
+			listView = new GUI_TownB_SelectCombineTroopsListView(baseTroops);
+			troops_ = troops_.Where((TroopsData _) => _.uid != baseTroops.uid).ToArray();
+			break;
+		case ListType.equipSelect:
+			listView = new GUI_TownB_TroopsListView(GUIEnum.UnitSimpleViewType.withWeapon);
+			break;
+		case ListType.cashOutSelect:
+			sellTroopsList = new List<TroopsData>();
+			listView = new GUI_TownB_SelectSellTroopsListView(sellTroopsList);
+			sideContents.sellInfo.setSellTroops(null);
+			break;
+		}
+		if (listType_ == ListType.partySelect)
+		{
+			showOrder = !selectParty.isReserve;
+		}
+		else if (listType_ == ListType.defenseSelect)
+		{
+			showOrder = true;
+		}
+		else
+		{
+			showOrder = false;
+		}
+		if (listView == null)
+		{
+			return;
+		}
+		string[] array = listView.sortTypeArray.Select((SORT_TROOPS_TYPE _) => sortName(_)).ToArray();
+		sideContents.sortSelect.setSortText(array, selectSortType);
+		scrollView.numItem = troops_.Length;
+		int pos;
+		GUI_TownB_UnitSimpleView[] widgets;
+		scrollView.getAvailableWidget(out pos, out widgets);
+		for (int i = 0; i < widgets.Length; i++)
+		{
+			widgets[i].spaceNum = 0;
+			widgets[i].status = SELECT_ERROR.NONE;
+			widgets[i].hideInfoLabel();
+			widgets[i].removeButtionComponent();
+			widgets[i].selected = false;
+			widgets[i].isSelectedSoundPlay = false;
+		}
+		sort(false);
+		switch (listType_)
+		{
+		case ListType.partySelect:
+			adjustScrollPos(selectParty.selectingUid());
+			break;
+		case ListType.defenseSelect:
+			adjustScrollPos(selectDefense.selectingUid());
+			break;
+		case ListType.combineSelect:
+		{
+			int num = 0;
+			if (targetTroops != null)
+			{
+				num = targetTroops.uid;
+			}
+			if (!adjustScrollPos(num))
+			{
+				scrollView.updatePosition(scrollView.scrollViewY);
+			}
+			scrollView.refresh();
+			break;
+		}
+		}
+	}
+
+	public override void onShow()
+	{
+		numTroops_ = troops_.Length;
+		if (listType_ == ListType.cashOutSelect)
+		{
+			UIEventListener.Get(sideContents.sellInfo.troopsValue.gameObject).onClick += delegate
+			{
+				sideContents.sellInfo.setSellTroops(null);
+				sellTroopsList.Clear();
+				scrollView.notifyUpdate();
+			};
+			UIEventListener.Get(sideContents.sellInfo.troopsSellValue.gameObject).onClick += delegate
+			{
+				viewConfirmSell.setupView(sellTroopsList.ToArray(), sideContents.sellInfo.sellGold);
+			};
+		}
+		scrollView.notifyUpdate();
+		if (listType_ == ListType.evolutionSrcSelect)
+		{
+			int pos;
+			EDIT_TYPE editType = ShareCombine._.CheckCostOver(out pos);
+			if (editType != 0)
+			{
+				showCostOverAlert(pos, editType);
+			}
+		}
+	}
+
+	private bool adjustScrollPos(int uid)
+	{
+		int num = troops_.kgIndexOf((TroopsData _) => _.uid == uid);
+		if (0 <= num)
+		{
+			scrollView.updatePosition(num - scrollView.sizeOfRow * 3);
+			return true;
+		}
+		return false;
+	}
+
+	private void observeEvt()
+	{
+		scrollView.updateWidgetsEvt += delegate(int start, UIWidget[] widgets)
+		{
+			if (listView != null && troops_ != null)
+			{
+				TroopsData[] tp = troops_.Skip(start).Take(widgets.Length).ToArray();
+				UIWidget[] source = widgets;
+				listView.updateUi(selectSortType, tp, source.Select((UIWidget _) => _.GetComponent<GUI_TownB_UnitSimpleView>()).ToArray());
+			}
+		};
+		scrollView.onLongPressEvt += delegate(int index, UIWidget simpleUnitWidget)
+		{
+			TroopsData troops = troops_[index];
+			currentState.popup.fadeoutEvtAtOnce += delegate
+			{
+				GUI_TownB_UnitSimpleView component = simpleUnitWidget.GetComponent<GUI_TownB_UnitSimpleView>();
+				component.isSelectedSoundPlay = false;
+			};
+			if (listType_ != ListType.cashOutSelect)
+			{
+				pushState();
+			}
+			bool showButtons = true;
+			if (listType_ == ListType.cashOutSelect)
+			{
+				showButtons = !sellTroopsList.Any((TroopsData _) => _.uid == troops.uid);
+			}
+			else if (listType_ == ListType.combineSelect)
+			{
+				List<TroopsData> materialTroopsList_ = ShareCombine._.materialTroopsList_;
+				showButtons = !materialTroopsList_.Any((TroopsData _) => _.uid == troops.uid);
+			}
+			ShareAction._.GameAction(Share.ACTION.LONG_PRESS, null);
+			currentState.getContents<GUI_TownB_TroopsStatus>().Show(troops, showButtons);
+		};
+		scrollView.onClickEvt += delegate(int index, UIWidget target)
+		{
+			if (listType_ != ListType.view)
+			{
+				ShareAction._.GameAction(Share.ACTION.SELECT, null);
+				selectTroops(troops_[index], target.GetComponent<GUI_TownB_UnitSimpleView>());
+			}
+		};
+		UIEventListener.Get(scaleButtonOrder.gameObject).onClick += delegate
+		{
+			ShareAction._.GameAction(Share.ACTION.REMOVE, null);
+			selectTroops(null, null);
+		};
+		UIEventListener.Get(viewConfirmSell.close_.gameObject).onClick += delegate
+		{
+			SharePlayerData playerData = SharePlayerDB._.GetPlayerData();
+			if (999999999 < sideContents.sellInfo.sellGold + playerData.gold)
+			{
+				ShareAction._.GameAction(Share.ACTION.TAP, null);
+				viewConfirmSell.viewBackGroundColor_ = new Color32(0, 0, 0, 1);
+				System.Action restoreColor = delegate
+				{
+					viewConfirmSell.viewBackGroundColor_ = viewConfirmSell.defaultViewBackGroundColor_;
+				};
+				GUI_TownB_AlertConfirmBasic confirmWindow = GUI_TownB_AlertWindowEx._.lv1Middle.confirmPopup;
+				confirmWindow.window.onClose += restoreColor;
+				confirmWindow.priority = currentState.popup.depth - 1;
+				confirmWindow.showGoldOverConfirmWhenSell(delegate
+				{
+					sellProc();
+					restoreColor();
+				}, delegate
+				{
+					restoreColor();
+				});
+			}
+			else
+			{
+				sellProc();
+			}
+		};
+		UIEventListener.Get(viewConfirmSell.viewBackground_.gameObject).onClick += delegate
+		{
+			ShareAction._.GameAction(Share.ACTION.CLOSE, null);
+			viewConfirmSell.hide();
+		};
+	}
+
+	public void selectTroops(TroopsData selectTroops, GUI_TownB_UnitSimpleView targetBtn)
+	{
+		switch (listType_)
+		{
+		case ListType.partySelect:
+			if (checkSelectedTroops(selectTroops))
+			{
+				currentState.getContents<GUI_TownB_EditParty>().exchangeTroops(selectTroops);
+				currentState.Back(false);
+			}
+			break;
+		case ListType.defenseSelect:
+			if (checkSelectedTroops(selectTroops))
+			{
+				currentState.getContents<GUI_TownB_EditDefense>().exchangeTroops(selectTroops);
+				currentState.Back(false);
+			}
+			break;
+		case ListType.powerUpSrcSelect:
+			if (checkSelectedTroops(selectTroops))
+			{
+				GUI_TownB_ConfirmTroopsCombine confirmCombine = currentState.getContents<GUI_TownB_ConfirmTroopsCombine>();
+				confirmCombine.show(selectTroops);
+			}
+			break;
+		case ListType.evolutionSrcSelect:
+			if (checkSelectedTroops(selectTroops))
+			{
+				GUI_TownB_ConfirmTroopsEvolutionMaterial confirmEvolution = currentState.getContents<GUI_TownB_ConfirmTroopsEvolutionMaterial>();
+				confirmEvolution.show(selectTroops);
+			}
+			break;
+		case ListType.combineSelect:
+			if (targetBtn.status == SELECT_ERROR.NONE)
+			{
+				GUI_TownB_SelectCombineTroopsListView combineListView = listView as GUI_TownB_SelectCombineTroopsListView;
+				combineListView.selectTroopsUid(selectTroops, targetBtn);
+				sideContents.combineMaterials.refresh();
+			}
+			break;
+		case ListType.equipSelect:
+			if (targetBtn.status == SELECT_ERROR.NONE)
+			{
+				currentState.getContents<GUI_TownB_EquipmentWeapon>().show(selectTroops);
+			}
+			break;
+		case ListType.cashOutSelect:
+			if (targetBtn.status == SELECT_ERROR.NONE)
+			{
+				GUI_TownB_SelectSellTroopsListView sellListView = listView as GUI_TownB_SelectSellTroopsListView;
+				sellListView.selectTroops(selectTroops, targetBtn);
+				sideContents.sellInfo.setSellTroops(sellTroopsList.ToArray());
+			}
+			break;
+		}
+	}
+
+	private void sellProc()
+	{
+		GUI_ServerCommunicate._.isAPIProcessing = true;
+		ShareShop._.SellTroopsAsync(sellTroopsList.ToArray(), delegate(SERVER_CASTLE_CODE castleErrorCode, SERVER_CODE errorCode)
+		{
+			GUI_ServerCommunicate._.isAPIProcessing = false;
+			viewConfirmSell.hide();
+			if (castleErrorCode != 0 || errorCode != 0)
+			{
+				ShareAction._.GameAction(Share.ACTION.TAP, null);
+				GUI_TownB_AlertBasic alertWindow = GUI_TownB_AlertWindowEx._.lv1Middle.popup;
+				alertWindow.priority = currentState.popup.depth - 1;
+				alertWindow.showServerCommonError((int)castleErrorCode, errorCode, null);
+			}
+			else
+			{
+				ShareAction._.GameAction(Share.ACTION.OK, null);
+				showing();
+				onShow();
+				scrollView.updatePosition(scrollView.scrollViewY);
+			}
+		});
+	}
+
+	private void showCostOverAlert(int partyNum, EDIT_TYPE alertType)
+	{
+		int editParty_num = partyNum;
+		if ((alertType & EDIT_TYPE.PARTY) != 0)
+		{
+			if ((alertType & EDIT_TYPE.DEFENSE) != 0)
+			{
+				showDefenseCostOver(delegate
+				{
+					showPartyCostOver(editParty_num);
+				});
+			}
+			else
+			{
+				showPartyCostOver(editParty_num);
+			}
+		}
+		else if ((alertType & EDIT_TYPE.DEFENSE) != 0)
+		{
+			showDefenseCostOver();
+		}
+	}
+
+	private void showPartyCostOver(int partyNum)
+	{
+		int editParty_num = partyNum;
+		GUI_TownB_AlertBasic alertWindow = GUI_TownB_AlertWindowEx._.lv1Middle.popup;
+		alertWindow.priority = currentState.popup.depth - 1;
+		alertWindow.showPartyCostOver(delegate
+		{
+			pushState();
+			currentState.getContents<GUI_TownB_EditParty>().show(editParty_num, true);
+			currentState.popup.fadeoutEvtAtOnce += delegate
+			{
+				alertWindow.hide();
+			};
+		});
+	}
+
+	private void showDefenseCostOver(System.Action callback = null)
+	{
+		GUI_TownB_AlertBasic component = GUI_TownB_AlertWindowEx._.lv1Middle.popup;
+		ShareCombine._.defenseCostOverAlert = false;
+		component.priority = currentState.popup.depth - 1;
+		component.is_tap_anywhere = false;
+		component.playSE = false;
+		StringBuilder stringBuilder = new StringBuilder();
+		stringBuilder.AppendLine("防衛施設の城壁コストがオーバーしたため");
+		stringBuilder.AppendLine("進化した武将をはずしました。");
+		stringBuilder.Append("防衛施設の編成を見直してください。");
+		component.show("防衛施設コストオーバー", stringBuilder.ToString(), delegate
+		{
+			if (callback != null)
+			{
+				callback();
+			}
+		});
+	}
+}

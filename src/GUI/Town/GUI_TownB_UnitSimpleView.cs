@@ -1,0 +1,474 @@
+using UnityEngine;
+using System.Collections;
+using Share;
+using evrovel.unity;
+using System.Text;
+
+/// <summary>
+/// ユニットを表示するUI
+/// </summary>
+public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
+
+    //-----------------------------------------
+    //	変数
+    //-----------------------------------------
+    #region variable
+    //情報テキスト
+    [SerializeField]
+    InfoText infoText;
+
+    //下の文章を表示するフラグ
+    GUIEnum.UnitSimpleViewType viewType;
+
+	/// <summary>
+	/// レベル状態。
+	/// 0..強化後にレベルアップした箇所
+	/// 1..使用可能
+	/// 2..使用出来ないもの
+	/// </summary>
+	public int ࠆ;
+
+    //装備中マーク表示フラグ
+    public bool ࠐ;
+
+	/// <summary>
+	/// 閉じたアイコンのような表示を行う
+	/// </summary>
+	public bool irc;
+
+    /// <summary>
+    /// レベル
+    /// </summary>
+    int level;
+
+	/// <summary>
+	/// 本人の状態
+	/// </summary>
+	bool isOwned;
+
+    /// <summary>
+    /// コスト
+    /// </summary>
+    int cost;
+
+	bool isFlagged;
+    #endregion
+
+    //--------------------------------------------------------------------------------------------------
+    //	プロパティ
+    //--------------------------------------------------------------------------------------------------
+    #region property
+	public Share.UNIT_SLOT_TYPE ࡶ {
+		set {
+			ࠑ.gameObject.SetActive(value == Share.UNIT_SLOT_TYPE.LEADER);
+		}
+	}
+
+    /// <summary>
+    /// 下の文章を表示するフラグ
+    /// </summary>
+    public GUIEnum.UnitSimpleViewType ࡨ {
+        get { return viewType; }
+        set { viewType = value; updateUnderLabel(); }
+    }
+
+	/// <summary>
+	/// レベルの状態による色変え。
+	/// 0..強化後にレベルアップした箇所
+	/// 1..使用可能
+	/// 2..使用出来ないもの
+	/// </summary>
+	public int lvg {
+		get { return ࠆ; }
+		set {
+			ࠆ = value;
+			var c = Color.white;
+			switch(ࠆ)
+			{
+			case 0: 	c = Color.white; break;
+			case 1: 	c = Color.gray; break;
+			case 2: 	c = new Color32(64,64,64,255); break;
+			}
+			ࢶ.kfm = c;
+			iqy.kfm = c;
+			ࡥ.kfm = c;
+			ࢱ.kfm = c;
+			ࡔ.kfm = c;
+			ࢄ.kfm = c;
+			if (ࡀ ) 	ࡀ.kfm = c;
+			if (iqz) 	iqz.kfm = c;
+		}
+	}
+
+    /// <summary>
+    /// 装備中マーク表示フラグ
+    /// </summary>
+    public bool ࡄ {
+        get { return ࠐ; }
+        set { ࠐ = value; irb.gameObject.SetActive(ࠐ); }
+    }
+
+	/// <summary>
+	/// 閉じたアイコンのような表示を行う
+	/// </summary>
+	public bool ࡅ {
+		get { return irc; }
+		set { irc = value; if( iqz ) iqz.gameObject.SetActive( irc ); }
+	}
+    #endregion
+
+    //--------------------------------------------------------------------------------------------------
+    //	メソッド
+    //--------------------------------------------------------------------------------------------------
+    #region method
+    #region method :: initialize
+    #endregion
+
+    #region method :: external API
+    #region method :: external API :: public
+    /// <summary>
+    /// TroopsInfoからUnitSimpleDataを初期化する。
+    /// </summary>
+    /// <param name="troopsData">Troops data.</param>
+    public void setDataFromTroopsInfo(Share.TroopsData troopsData) {
+		lum = troopsData;
+		if (troopsData == null) 	{
+			ࡶ = Share.UNIT_SLOT_TYPE.NONE;
+			showInImage(false);
+			return;
+		}
+		isOwned = troopsData.ࡒ;
+
+		showInImage(true);
+		setTroopsParameter(troopsData.lkg);
+		setLevelAndCost(troopsData.ࡥ, troopsData.lkg.ࢹ);
+	}
+
+	/// <summary>
+	/// Set Troops Data.
+	/// </summary>
+	/// <param name="troopsData">Troops data.</param>
+	/// <param name="slotType">Slot type.</param>
+	public void setDataFromTroopsInfo(Share.TroopsData troopsData,Share.UNIT_SLOT_TYPE slotType) {
+		setDataFromTroopsInfo(troopsData);
+		if (troopsData == null) return;
+		ࡶ = slotType;
+	}
+
+    void setTroopsParameter(Share.TroopsParameterInformation parameter) {
+        var カードアイコン = GUI_SpriteName.lpq;
+
+        iqy.ࡰ = カードアイコン.GetTroopsSlotImage(parameter.ࡾ);
+        ࡔ.ࡰ = カードアイコン.GetElementType(parameter.ࢬ);
+        ࢱ.ࡰ = カードアイコン.GetAttackType(parameter.ࢣ);
+        ࡥ.ࡰ = カードアイコン.GetUnitRarityNumber(parameter.ࡑ);
+    }
+
+	/// <summary>
+	/// Set Only TroopsData.
+	/// </summary>
+	/// <param name="troopsData">Troops data.</param>
+	/// <param name="hideIcon">アイコンかくす</param>
+	public void setTroopsData(Share.TroopsData troopsData,bool hideIcon) {
+		setDataFromTroopsInfo(troopsData);
+		if (troopsData != null) {
+			if( hideIcon ) iqy.ࡰ = "unsure";
+			ࡥ.enabled = !hideIcon;
+			ࢱ.enabled = !hideIcon;
+			ࡔ.enabled = !hideIcon;
+		}
+	}
+    /// <summary>
+	/// Set Battle Data.
+	/// </summary>
+	/// <param name="troopsData">Troops data.</param>
+	public void setTroopsDataShowWeaponInfo(Share.TroopsData troopsData)
+    {
+        setDataFromTroopsInfo(troopsData);
+    }
+	#endregion
+
+	#region method :: external API :: public
+	/// <summary>
+	/// Set the level and cost.
+	/// </summary>
+	/// <param name="currentLevel">Current level.</param>
+	/// <param name="currentCost">Cost.</param>
+	public void setLevelAndCost(int currentLevel, int currentCost ) {
+        level = currentLevel;
+        cost = currentCost;
+        updateUnderLabel();
+    }
+	#endregion
+	#region method :: external API :: public
+	/// <summary>
+	/// Adds the depth.
+	/// </summary>
+	/// <param name="depth">Depth.</param>
+	public override void addDepth(int depth ) {
+		base.addDepth(depth);
+		ࠑ.ࡵ += depth;
+		iqy.ࡵ += depth;
+		ࢱ.ࡵ += depth;
+		ࡔ.ࡵ += depth;
+		ࡥ.ࡵ += depth;
+		irb.ࡵ += depth;
+	}
+
+	public override void setDepth(int newDepth) {
+		int dif = newDepth - ࢶ.ࡵ;
+		addDepth(dif);
+	}
+
+	/// <summary>
+	/// Shows the info label
+	/// </summary>
+	/// <param name="info">Info.</param>
+	public void showInfoLabel(string info){
+		showInfoLabel(info,Color.white);
+	}
+
+	/// <summary>
+	/// Shows the info label with color
+	/// </summary>
+	/// <param name="info">Info.</param>
+	/// <param name="color">Color.</param>
+	public void showInfoLabel(string info, Color color){
+		infoText._bg.enabled = false;
+		infoText._label.khq = info;
+		infoText._label.kfm = color;
+		infoText._label.gameObject.SetActive(true);
+	}
+
+	/// <summary>
+	/// Hides the info label.
+	/// </summary>
+	public void hideInfoLabel(){
+		infoText._bg.enabled = false;
+		infoText._label.gameObject.SetActive(false);
+	}
+
+	/// <summary>
+	/// Shows the info label with frame.
+	/// </summary>
+	/// <param name="info">Info.</param>
+	/// <param name="depth">Depth.</param>
+	public void showInfoLabelWithFrame(string info, int depth = 46){
+		showInfoLabelWithFrame(info,Color.white,depth);
+	}
+
+	/// <summary>
+	/// Shows the info label with frame.
+	/// </summary>
+	/// <param name="info">Info.</param>
+	/// <param name="color">Color.</param>
+	/// <param name="depth">Depth.</param>
+	public void showInfoLabelWithFrame(string info, Color color,int depth = 46){
+		infoText._bg.enabled = true;
+		infoText._bg.ࠔ = depth;
+		infoText._label.khq = info;
+		infoText._label.kfm = color;
+		infoText._label.gameObject.SetActive(true);
+	}
+
+	/// <summary>
+	/// Shows the rarity.
+	/// </summary>
+	public void showRarity() {
+		ࡥ.gameObject.SetActive(true);
+		ࡀ.gameObject.SetActive(false);
+	}
+
+    /// <summary>
+    /// Shows the parameter.
+    /// </summary>
+    /// <param name="param">Parameter.</param>
+    public void showParameter(int param) {
+		ࡥ.gameObject.SetActive(false);
+		ࡀ.gameObject.SetActive(true);
+		ࡀ.khq = param.ToString();
+    }
+
+	public void showParameter(string param) {
+		ࡥ.gameObject.SetActive(false);
+		ࡀ.gameObject.SetActive(true);
+		ࡀ.khq = param;
+	}
+    #endregion
+    #region method :: external API :: private
+	/// <summary>
+	/// 説明文画像を非表示にします
+	/// </summary>
+	/// <param name="visible">If set to <c>true</c> image in.</param>
+	void showInImage(bool visible = true){
+		iqy.enabled = visible;
+		ࡥ.enabled = visible;
+		ࢱ.enabled = visible;
+		ࡔ.enabled = visible;
+		ࢄ.enabled = visible;
+	}
+	
+	/// <summary>
+	/// 説明文画像を非表示にします
+	/// </summary>
+	void hideInImage(){
+		showInImage(false);
+	}
+
+    /// <summary>
+    /// 下の説明文更新
+    /// </summary>
+    void updateUnderLabel()
+    {
+		var troop = lum as TroopsData;
+		if((ࢄ == null)
+			||(troop == null)){
+			return;
+		}
+
+		string lvStr;
+		if( troop.ࡊ ) {
+			lvStr = "最大";
+		} else {
+			lvStr = level.ToString();
+		}
+
+		if(isOwned)	{
+			var green = TroopsData.ࢌ;
+			lvStr = string.Format("{0}{1}[-]", Utils.UILabelColorText(green),lvStr);
+		}
+
+		if( viewType == GUIEnum.UnitSimpleViewType.lvOnly )	{
+			ࢄ.khq = "レベル："+lvStr;
+		}
+		else if( viewType == GUIEnum.UnitSimpleViewType.merc )	{
+			var str = new StringBuilder();
+			str.AppendLine("レベル："+lvStr);
+			str.Append("コスト："+cost);
+			ࢄ.khq = str.ToString();
+		}
+        //ヘルパーとか
+        else if(viewType == GUIEnum.UnitSimpleViewType.helper  || viewType == GUIEnum.UnitSimpleViewType.withWeapon)
+        {
+            var str = new StringBuilder();
+            str.AppendLine("レベル："+lvStr);
+			if( troop == null || troop.lkd == null ) {
+				str.Append("装備なし");
+			}
+			else
+			{
+				str.Append( troop.lkd.ࢧ);
+			}
+            ࢄ.khq = str.ToString();
+        }
+		//		協力者ランキング用
+		else if( viewType == GUIEnum.UnitSimpleViewType.party ) {
+			var str = new StringBuilder();
+			str.AppendLine("レベル："+lvStr);
+			str.AppendLine("コスト："+cost);
+			var parameter = troop.ࢆ.ࡷ;
+			str.Append( (parameter == null ? string.Empty : parameter.ࡥ));
+			ࢄ.khq = str.ToString();
+		}
+		else if( viewType == GUIEnum.UnitSimpleViewType.defense ) {
+			var str = new StringBuilder();
+			str.AppendLine("レベル："+lvStr);
+			str.AppendLine("コスト："+cost);
+			var parameter = troop.ࢆ.lkj;
+			str.Append( (parameter == null ? string.Empty : parameter.lji));
+			ࢄ.khq = str.ToString();
+		}
+		//		PVP攻撃　コスト非表示
+		else if( viewType == GUIEnum.UnitSimpleViewType.pvpAttack ) {
+			var str = new StringBuilder();
+			str.AppendLine("レベル："+lvStr);
+			var parameter = troop.ࢆ.ࡷ;
+			str.Append( (parameter == null ? string.Empty : parameter.ࡥ));
+			ࢄ.khq = str.ToString();
+		}
+		//		PVP防御
+		else if( viewType == GUIEnum.UnitSimpleViewType.pvpDefense ) {
+			var str = new StringBuilder();
+			str.AppendLine("レベル："+lvStr);
+			var parameter = troop.ࢆ.lkj;
+			str.Append( (parameter == null ? string.Empty : parameter.lji));
+			ࢄ.khq = str.ToString();
+		}
+    }
+    #endregion
+    #endregion
+    #endregion
+
+    //-----------------------------------------
+    //	inner class
+    //-----------------------------------------
+    #region inner class
+    /// <summary>
+    /// Info text.
+    /// </summary>
+    [System.Serializable]
+    class InfoText {
+		/// <summary>
+		/// The label.
+		/// </summary>
+		public UILabel 			_label;
+
+		public UI2DSprite 	_bg;
+    }
+    #endregion
+}
+
+public partial class GUI_TownB_VSMedal : MonoBehaviour {
+	#region メッソド
+	#region メッソド :: 初期化
+    #endregion
+
+    #region メッソド :: 生命
+    private void OnEnable() {
+		SharePlayerDB.ࠆ.PlayerUpdateEvt += updateMedalInfo;
+		updateMedalInfo();
+		StartCoroutine( recoverVsMedalObserve() );
+    }
+
+    private void OnDisable() {
+		SharePlayerDB.ࠆ.PlayerUpdateEvt -= updateMedalInfo;
+	}
+
+	 private void updateMedalInfo( ) {
+		var currentPlayer = SharePlayerDB.ࠆ.GetPlayerData();
+		setVsMedalNum(currentPlayer.lfy);
+	}
+
+	private void setVsMedalNum(int medalNum) {
+		var max = 3;
+		for( var i = 0; i < max; ++i ) {
+			irg[i].ࡰ = GUI_SpriteName.lpq.GetVsMedalIcon( i+1 <= medalNum );
+		}
+
+		var show = (medalNum < max);
+		ࡓ.transform.parent.gameObject.SetActive( show );
+	}
+
+	/// <summary>
+	/// 残りVSメダル時間を表示する
+	/// </summary>
+	/// <returns>The VS medal observe.</returns>
+	IEnumerator recoverVsMedalObserve() {
+		SharePlayerData playerData = SharePlayerDB.ࠆ.GetPlayerData();
+		while( true ) {
+	        var diff = playerData.ࣆ - ShareTime.ࡌ;
+			var minutes = diff.Hours*60 + diff.Minutes;
+			var sec = diff.Seconds;
+			if( 100 <= minutes )
+			{
+				minutes = 99;
+				sec = 59;
+			}
+			ࡓ.khq = string.Format("{0:D2} : {1:D2}",minutes,sec);//残り時間
+
+			yield return new WaitForSeconds(0.1f);
+		}
+	}
+	#endregion
+	#endregion
+}

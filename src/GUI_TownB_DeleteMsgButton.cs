@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class GUI_TownB_DeleteMsgButton : GUI_TownB_SideContents
+{
+}

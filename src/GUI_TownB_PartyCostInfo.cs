@@ -1,0 +1,16 @@
+public class GUI_TownB_PartyCostInfo : GUI_TownB_SideContents
+{
+    public void set(int index, int catapultFreq, int cost)
+    {
+        costText.text = "パーティー" + (index + 1).ToString();
+        freqText.text = catapultFreq.ToString();
+        warningText.text = cost.ToString();
+    }
+
+    public override void setupLayout(GUI_TownB_ContentsLayout conLayout)
+    {
+        var sprite = GetComponent<UISprite>();
+        sprite.leftAnchor.target = conLayout.contentsTopBottom;
+        sprite.rightAnchor.target = conLayout.contentsTopBottom;
+    }
+}

@@ -1,0 +1,109 @@
+using System.Linq;
+using UnityEngine;
+using evrovel;
+
+public class GUI_TownB_PlantCrystalView : IGUI_TownB_ItemListView
+{
+	evrovel.Pair<string, int>[] tags;
+	Share.CrystalParameterInformation[] crystalParams;
+	int maxLevel;
+	object[] currentParams_;
+
+	public GUI_TownB_PlantCrystalView(
+	)
+	{
+		Share.PlantData plantData = ShareFactoryDB.instance.GetPlantData();
+
+		this.maxLevel = plantData.ask_max_level;
+	}
+
+	public evrovel.Pair<string, int>[] tagData
+	{
+		get
+		{
+			return this.tags;
+		}
+	}
+
+	public float collisionSize
+	{
+		get
+		{
+			return 25f;
+		}
+	}
+
+	public float cellHeight
+	{
+		get
+		{
+			return 19f;
+		}
+	}
+	
+	public object[] currentParams
+	{
+		get
+		{
+			return currentParams_;
+		}
+		private set
+		{
+			this.currentParams_ = value;
+		}
+	}
+
+	public void loadFromDB(
+	)
+	{
+		this.crystalParams = ShareItemDB.instance.GetCrystalList().ToArray().OrderByDescending((e) => e.required_lv).ThenBy((e) => e.crystal_id).ToArray();
+		this.currentParams = this.crystalParams;
+		this.tags = new evrovel.Pair<string, int>[] {
+			evrovel.Pair.New<string, int>("結晶", this.crystalParams.Length),
+		};
+	}
+
+	public void unload(
+	)
+	{
+		this.crystalParams = null;
+	}
+
+	public void showList(
+		int tag,
+		kgRingScrollView ringScrollView
+	)
+	{
+		int moveIndex;
+		GUI_TownB_ItemSimpleView[] widgets;
+		ringScrollView.getAvailableWidget<GUI_TownB_ItemSimpleView>(
+			out moveIndex,
+			out widgets
+		);
+		this.updateUi(
+			tag,
+			moveIndex,
+			widgets
+		);
+	}
+
+	public void updateUi(
+		int tag,
+		int index,
+		GUI_TownB_ItemSimpleView[] widgets
+		)
+	{
+		for (int index2 = 0; index2 < widgets.Length; index2++) {
+			int datIndex = index + index2;
+
+			GUI_TownB_ItemSimpleView widget = widgets[index2];
+			Share.CrystalParameterInformation param = this.crystalParams[datIndex];
+
+			widget.setCrystal(param);
+
+			bool isSatisfy = param.required_lv <= this.maxLevel;
+			widget.enableTouch = isSatisfy;
+			widget.select_error = isSatisfy ? Share.SELECT_ERROR.NONE : Share.SELECT_ERROR.CANT_EQUIP_FIELD_LV;
+		}
+	}
+}

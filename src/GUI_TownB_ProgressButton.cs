@@ -1,0 +1,315 @@
+using System;
+using System.Collections;
+using evrovel.unity;
+using evrovel.unity.ui;
+using Share;
+using UnityEngine;
+
+public partial class GUI_TownB_ProgressButton : MonoBehaviour
+{
+    public enum ProgressType
+    {
+        levelUp,
+        research
+    }
+
+    [SerializeField]
+    private FACTORY_TYPE type;
+
+    [SerializeField]
+    private ProgressType progressType;
+
+    [SerializeField]
+    private UIButton _subRush;
+
+    [SerializeField]
+    private GUI_TownB_ProgressTime progressTime;
+
+    [SerializeField]
+    private UIButton _rush;
+
+    private FactoryBaseData _data;
+
+    private int _requireJewel;
+
+    private bool isUpdateStop;
+
+    private IEnumerator _coroutine;
+
+    private Color appColor;
+
+    private GUI_TownB_AlertConfirmBuy _alertConfirmBuy;
+
+    private void Awake()
+    {
+        appColor = jewelLabel.color;
+        observeEvt();
+    }
+
+    private void OnEnable()
+    {
+        isUpdateStop = false;
+
+        if (_coroutine == null)
+        {
+            _coroutine = updateCoroutine();
+            StartCoroutine(_coroutine);
+        }
+        else
+        {
+            updateUi();
+        }
+
+    }
+
+    private void OnDisable()
+    {
+        _coroutine = null;
+    }
+
+    private IEnumerator updateCoroutine()
+    {
+        while (true)
+        {
+            if (isUpdateStop)
+            {
+                break;
+            }
+
+            if (_data == null)
+            {
+                yield return null;
+                continue;
+            }
+
+            updateUi();
+
+            yield return new WaitForSeconds(1f);
+        }
+    }
+
+    public void show()
+    {
+        GameObject selfObj = gameObject;
+
+        if (selfObj.activeSelf)
+        {
+            return;
+        }
+
+        selfObj.SetActive(true);
+    }
+
+    public void init(Share.FactoryBaseData data)
+    {
+        _data = data;
+    }
+
+    public void afterCompleteProc(FACTORY_TYPE fac, ProgressType type)
+    {
+        if (_alertConfirmBuy != null)
+        {
+            _alertConfirmBuy.hide(fac, type);
+        }
+
+        isUpdateStop = true;
+
+        gameObject.SetActive(false);
+    }
+
+    private void observeEvt()
+    {
+        var contents = GUI_TownB_AlertWindowEx.i.contents;
+        _alertConfirmBuy = contents.alertConfirmBuy;
+
+        var buttonAry = new UIButton[] { _subRush, _rush };
+
+        foreach (var button in buttonAry)
+        {
+            UIEventListener.Get(button.gameObject).onClick += (_) =>
+            {
+                jewelLabel.color = (Color)new Color32(0, 0, 0, 1);
+                System.Action OnComplete = () =>
+                {
+                    jewelLabel.color = this.appColor;
+                };
+                //デリゲートを確認画面に追加。
+                _alertConfirmBuy.alertWindow.onClose += OnComplete;
+                _alertConfirmBuy.show(type, progressType, _requireJewel, () =>
+                {
+                    switch (type)
+                    {
+                        case FACTORY_TYPE.BARRACKS:
+                            LevelUpBaracksUsingJewel();
+                            break;
+                        case FACTORY_TYPE.PLANT:
+                            {
+                                switch (progressType)
+                                {
+                                    case ProgressType.levelUp:
+                                        LevelUpPlantJewel();
+                                        break;
+                                    case ProgressType.research:
+                                        CompleteResearchJewel();
+                                        break;
+                                }
+                                break;
+                            }
+                        case FACTORY_TYPE.DEFENSE:
+                            LevelUpDefenseJewel();
+                            break;
+                    }
+
+                    jewelLabel.color = this.appColor;
+                }, OnComplete);
+            };
+        }
+    }
+
+    private void updateUi()
+    {
+        switch (progressType)
+        {
+            case ProgressType.levelUp:
+                {
+                    var compTime = _data.lvUpCompTime;
+                    progressTime.setTimeInfo(compTime, _data.savedLvUpTime);
+                    _requireJewel = ShareShop.i.GetFactoryLevelUpRequireJewel(_data.level);
+                    break;
+                }
+            case ProgressType.research:
+                {
+                    var plantData = _data as PlantData;
+                    progressTime.setTimeInfo(plantData.startTime, plantData.recipeProductionTime);
+                    _requireJewel = ShareShop.i.GetProductCompleteRequireJewel(plantData.curResearchLv);
+                    break;
+                }
+        }
+
+        subRushCost.text = "×" + _requireJewel;
+    }
+
+    private void LevelUpBaracksUsingJewel()
+    {
+        var shareFacility = ShareFactoryDB.i;
+
+        int requireJewelNum = ShareShop.i.GetFactoryLevelUpRequireJewel(_data.level);
+
+        if (!checkJewel(requireJewelNum))
+        {
+            return;
+        }
+
+        GUI_ServerCommunicate.i.youCallYouWill = true;
+        shareFacility.LevelUpBaracksUsingJewelAsync((localResult, serverResult) =>
+        {
+            GUI_ServerCommunicate.i.youCallYouWill = false;
+
+            _alertConfirmBuy.hide();
+
+            checkServerCode((int)localResult, serverResult);
+        });
+    }
+
+    private void LevelUpPlantJewel()
+    {
+        var factoryDB = ShareFactoryDB.i;
+
+        int requireJewelNum = ShareShop.i.GetFactoryLevelUpRequireJewel(_data.level);
+
+        if (!checkJewel(requireJewelNum))
+        {
+            return;
+        }
+
+        GUI_ServerCommunicate.i.youCallYouWill = true;
+        factoryDB.LevelUpPlantUsingJewelAsync((localResult, serverResult) =>
+        {
+            GUI_ServerCommunicate.i.youCallYouWill = false;
+
+            _alertConfirmBuy.hide();
+
+            checkServerCode((int)localResult, serverResult);
+        });
+    }
+
+    private void LevelUpDefenseJewel()
+    {
+        var factoryDB = ShareFactoryDB.i;
+
+        int requireJewelNum = ShareShop.i.GetFactoryLevelUpRequireJewel(_data.level);
+
+        if (!checkJewel(requireJewelNum))
+        {
+            return;
+        }
+
+        GUI_ServerCommunicate.i.youCallYouWill = true;
+        factoryDB.LevelUpDefenseUsingJewelAsync((localResult, serverResult) =>
+        {
+            GUI_ServerCommunicate.i.youCallYouWill = false;
+
+            _alertConfirmBuy.hide();
+
+            checkServerCode((int)localResult, serverResult);
+        });
+    }
+
+    private void CompleteResearchJewel()
+    {
+        var productDB = ShareProduction.i;
+        var plantData = ShareFactoryDB.i.GetPlantData();
+
+        int requireJewelNum = ShareShop.i.GetProductCompleteRequireJewel(plantData.curResearchLv);
+
+        if (!checkJewel(requireJewelNum))
+        {
+            return;
+        }
+
+        GUI_ServerCommunicate.i.youCallYouWill = true;
+        productDB.PlantEndUsingJewelAsync((localResult, serverResult) =>
+        {
+            GUI_ServerCommunicate.i.youCallYouWill = false;
+
+            _alertConfirmBuy.hide();
+
+            checkServerCode((int)localResult, serverResult);
+        });
+    }
+
+    private bool checkJewel(int reqCost)
+    {
+        var playerData = SharePlayerDB.i.GetPlayerData();
+
+        if (reqCost <= playerData.jewel)
+        {
+            return true;
+        }
+        else
+        {
+            GUI_TownB_AlertLackJewel lackJewel = GUI_TownB_AlertWindowEx.i.contents.alertLackJewel;
+            lackJewel.activeWindow = 1000;
+            lackJewel.show();
+        }
+
+        return false;
+    }
+
+    /// <summary>
+    /// サーバーからのエラーコードかチェック
+    /// </summary>
+    private void checkServerCode(int localResultCode, SERVER_CODE serverResultCode)
+    {
+        if (localResultCode == 0 && serverResultCode == 0)
+        {
+            ShareAction.i.GameAction(ACTION.BUY);
+            return;
+        }
+
+        ShareAction.i.GameAction(ACTION.TAP);
+        var alert = GUI_TownB_AlertWindowEx.i.contents.alertBasic;
+        alert.activeWindow = 1000;
+        alert.showServerCommonError(localResultCode, serverResultCode);
+    }
+}

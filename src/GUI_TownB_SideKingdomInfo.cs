@@ -1,0 +1,18 @@
+using UnityEngine;
+using Share;
+
+public partial class GUI_TownB_SideKingdomInfo : GUI_TownB_SideContents
+{
+    void OnEnable()
+    {
+        var castle = ShareFactoryDB.instance.GetCastleData();
+        this._levelLabel.text = castle.level.ToString();
+    }
+    public override void setupLayout(GUI_TownB_ContentsLayout layout)
+    {
+        var widget = this.GetComponent<UIWidget>();
+        widget.leftAnchor.target = layout.fitView;
+        widget.rightAnchor.target = layout.fitView;
+        widget.topAnchor.target = layout.fitView;
+    }
+}

@@ -1,0 +1,95 @@
+using System;
+using System.Linq;
+using evrovel;
+using Share;
+using UnityEngine;
+
+public partial class GUI_TownB_ResearchCompletion : MonoBehaviour
+{
+	[SerializeField]
+	private UIButton _okBtn;
+	private Color originColor;
+	private static Action _onOk;
+	private Action okCallback = () => {};
+	private int depth = 650;
+	private void Awake()
+    {
+        observeEvt();
+    }
+	public void show(Action a)
+	{
+		gameObject.SetActive(true);
+		okCallback = a;
+	}
+	public void hide()
+	{
+		gameObject.SetActive(false);
+        okCallback = null;
+	}
+	void observeEvt()
+	{
+        GUI_TownB_GetItem getItem = GUI_TownB_AlertWindowEx.Instance.windows.getItem;
+
+        UIEventListener.Get(_okBtn.gameObject).onClick += (GameObject _null) => {
+
+            ShareProduction sp = ShareProduction.Instance;
+            PlantData pd = ShareFactoryDB.Instance.GetPlantData();
+            originColor = okButton.defaultColor;
+            okButton.defaultColor = new Color32(0, 0, 0, 1);
+            
+            var titleText = "錬成結果";
+
+            if (pd.isGuardinaResearchType)
+            {
+                SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isCommunicating = true;
+                sp.GetProductedGuardianAsync((gd, plantCode, resultCode) =>
+                {
+                    SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isCommunicating = false;
+                    if (plantCode != SERVER_PLANT_CODE.NON || resultCode != SERVER_CODE.SUCCESS)
+                    {
+                        GUI_TownB_AlertBasic alt = GUI_TownB_AlertWindowEx.Instance.windows.alertBasic;
+                        alt.depth = 1000; //一番上にすると
+                        alt.showServerCommonError(0, resultCode, null);
+                        return;
+                    }
+                    getItem.depth = depth;
+                    getItem.show(titleText, gd._name, 1, onOk);
+                });
+            }
+            else
+            {
+                SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isCommunicating = true;
+                sp.GetProductedWeaponMaterialsAsync((array, plantCode, resultCode) =>
+                {
+                    SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isCommunicating = false;
+                    if (plantCode != SERVER_PLANT_CODE.NON || resultCode != SERVER_CODE.SUCCESS)
+                    {
+                        GUI_TownB_AlertBasic alt = GUI_TownB_AlertWindowEx.Instance.windows.alertBasic;
+                        alt.depth = 1000; //一番上にすると
+                        alt.showServerCommonError(0, resultCode, null);
+                        return;
+                    }
+
+                    Pair<ItemMaterialParameterInformation, int>[] data = array.Select(
+                        o => 
+                        {
+                            var dat = ShareItemDB.Instance.GetWeaponMaterialInfoByNo(o.first);
+                            return Pair.New(dat, o.second);
+                        }
+                        ).ToArray();
+
+                    getItem.depth = depth;
+                    getItem.show(titleText, data, onOk);
+                });
+            }
+        };
+	}
+	void onOk()
+	{
+		okButton.defaultColor = originColor;
+        if (okCallback != null)
+        {
+            okCallback();
+        }
+	}
+}

@@ -1,0 +1,30 @@
+/// <summary>
+/// クエストボタンのタイトル
+/// </summary>
+public partial class GUI_TownB_QuestTitle : GUI_TownB_QuestButton
+{
+    #region Method
+    private void Awake()
+    {
+        statusSprite.gameObject.SetActive(false);
+    }
+
+    public override Share.QUEST_TYPE questType
+    {
+        set
+        {
+            base.questType = value;
+
+            spriteName.spriteName = GUI_SpriteName.Instance.GetQuestIconType(value);
+
+            switch (value)
+            {
+                case Share.QUEST_TYPE.NORMAL: titleName.text = "ノーマルクエスト"; break;
+                case Share.QUEST_TYPE.TECHNICAL: titleName.text = "テクニカルクエスト"; break;
+                case Share.QUEST_TYPE.SPECIAL: titleName.text = "スペシャルクエスト"; break;
+                default: break;
+            }
+        }
+    }
+    #endregion
+}

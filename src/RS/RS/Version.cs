@@ -1,0 +1,13 @@
+using UnityEngine;
+using RS.SelvaTec;
+using MiniJSON;
+
+using Ionic.Zlib;
+
+namespace RS {
+	public class Version : ManagerBase<Version> {
+		public Version() {
+
+		}
+	}
+}

@@ -1,0 +1,50 @@
+using UnityEngine;
+
+public class RexStory_Prologue : MonoBehaviour
+{
+	private ScenarioScene scenarioScene;
+
+	private System.Collections.IEnumerator Start()
+	{
+		while (SingletonMonoBehaviour<RexStayProc>.llm.IsLoading())
+		{
+			yield return null;
+		}
+		if (SingletonMonoBehaviour<RexStayProc>.llm.ࢆ < 2)
+		{
+			GameDataHolder.klp.SetupNewGameData(false, 1);
+			scenarioScene = ((Component)this).gameObject.AddComponent<ScenarioScene>();
+			scenarioScene.SetScenarioNumber(1, PrologueCallback, true, ScenarioScene.ScenarioFade.E_END_TYPE_1, GUI_Novel_Properties.NOVEL_BACKGROUND.GACHA_HOLE);
+		}
+		else
+		{
+			PrologueEnd();
+		}
+	}
+
+	private void PrologueCallback(ScenarioScene.ScenarioStat stat)
+	{
+		if (stat == ScenarioScene.ScenarioStat.E_STAT_FINISH)
+		{
+			((Behaviour)scenarioScene).enabled = false;
+			scenarioScene = ((Component)this).gameObject.AddComponent<ScenarioScene>();
+			scenarioScene.SetStageTextNumber(1, Stage1Callback, true, ScenarioScene.ScenarioFade.E_END_TYPE_10, GUI_Novel_Properties.NOVEL_BACKGROUND.WORLD_MAP);
+		}
+	}
+
+	private void Stage1Callback(ScenarioScene.ScenarioStat stat)
+	{
+		if (stat == ScenarioScene.ScenarioStat.E_STAT_FINISH)
+		{
+			PrologueEnd();
+		}
+	}
+
+	private void PrologueEnd()
+	{
+		SingletonMonoBehaviour<RexStayProc>.llm.SetBattleMode(RexStayProc.RexBattleMode.Quest);
+		SingletonMonoBehaviour<RexStayProc>.llm.ࢆ++;
+		SingletonMonoBehaviour<RexStayProc>.llm.ChangeScene(RexStayProc.SceneType.Battle, 1);
+		RexOnlineProc.SendTutorialCheckPoint(101);
+	}
+}

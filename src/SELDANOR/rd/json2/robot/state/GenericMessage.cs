@@ -1,0 +1,42 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+namespace SELDANOR
+{
+  public class GenericMessage : JSONSupport
+  {
+    public GenericMessage(Dictionary<string,object> json)
+    {
+      base.Json = json;
+    }
+
+
+    public int NewMessageCnt
+    {
+      get
+      {
+        return getInt("newMessageCnt");
+      }
+    }    
+
+
+    public int NotReadMessageCnt
+    {
+      get
+      {
+        return getInt("notReadMessageCnt");
+      }
+    }    
+
+
+    public override string ToString()
+    {
+      string str = "msg {\n";
+
+      str += "  newMessageCnt:" + NewMessageCnt + "\n";
+
+      str += "}\n";
+      return str;
+    }
+  }
+}

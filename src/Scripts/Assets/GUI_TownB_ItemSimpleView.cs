@@ -1,0 +1,158 @@
+using UnityEngine;
+using System.Text;
+using Share;
+using evrovel.unity;
+
+public class GUI_TownB_ItemSimpleView : GUI_TownB_SimpleView
+{
+	[SerializeField] private GUI_TownB_ItemInfoViewS iax;			//!< アイテムの詳細情報
+	private bool isSelectedValue;
+
+	//------------------------------------------------------------
+	//!	選択されているか
+	//------------------------------------------------------------
+	public bool isSelected {
+		get { return isSelectedValue; }
+		set {
+			isSelectedValue = value;
+
+			// アイテムの詳細情報
+			iax.lvz = isSelectedValue;
+
+			// 背景色
+			ࢶ.kfm = isSelectedValue ? iax.ࢺ.ࠑ : iax.ࢺ.lwb;
+			
+			// 名前
+			iav.kfm = isSelectedValue ? Color.white : Color.gray;
+		}
+	}
+	
+	//! !< L_res ID
+	public int resId { get { return iax.lwa; } }
+	
+	//------------------------------------------------------------
+	// 表示情報入れ替え
+	//------------------------------------------------------------
+	public void setWeapon(WeaponParameterInformation weapon,SUCCESS_GRADE grade,int level, bool flag = true )
+	{
+		lum		= weapon;
+
+		iax.setWeapon(weapon, grade, level, flag );
+		iav.khq		= weapon.ࣇ;
+
+		setCondition(weapon);
+	}
+
+	public void setCrystal( CrystalParameterInformation crystal )
+	{
+		lum		= crystal;
+
+		iav.khq		= crystal.lev;
+		iax.setCrystal(crystal, true);
+
+		ࡺ.gameObject.SetActive(false);
+	}
+
+	public void setItemMaterial( ItemMaterialParameterInformation material, int count )
+	{
+		lum		= material;
+
+		iav.khq		= material.lem;
+		iax.setItemMaterial(material, count, true);
+
+		ࡺ.gameObject.SetActive(false);
+	}
+
+	public void setRecipe( WeaponRecipeParameterInformation recipe, bool flag )
+	{
+		lum = recipe;
+
+		var _outChronoReel = recipe.lfa;
+		iax.setRecipe(recipe, flag);
+		iav.khq = _outChronoReel.ࣇ;
+
+		setCondition(_outChronoReel);
+	}
+
+	public void setCondition( WeaponParameterInformation weapon )
+	{
+		ࡺ.gameObject.SetActive(true);
+
+		// 装備条件無しの場合
+		if( weapon.isNoCondition() ) {
+			for (var _outChronoReel = 0; _outChronoReel < 2; ++_outChronoReel) {
+				var _out = ࠒ[_outChronoReel];
+				if( _outChronoReel == 0 ) {
+					_out.gameObject.SetActive(true);
+					_out.khq = "装備条件：無し";
+				}
+				else {
+					_out.gameObject.SetActive(false);
+				}
+			}
+		}
+		else {
+			for (var _outChronoReel = 0; _outChronoReel < 2; ++_outChronoReel) {
+				var _out = weapon.ࢤ[_outChronoReel];
+				var _in = ࠒ[_outChronoReel];
+
+				if (_out.ࠐ == WEAPON_CONDITION_TYPE.NON) {
+					_in.gameObject.SetActive(false);
+				}
+				else {
+					_in.gameObject.SetActive(true);
+					var builder = new StringBuilder();
+					builder.AppendFormat("装備条件{0}：", _outChronoReel+1);
+					var outs = ShareTroopsDB.ljp;
+
+					switch (_out.ࠐ)
+					{
+						case WEAPON_CONDITION_TYPE.ELEMENT		: builder.Append(outs.ElementStr((ELEMENT_TYPE)_out.lek)); break;
+						case WEAPON_CONDITION_TYPE.ATTACK_TYPE	: builder.Append(outs.AttackIconStr((ATTACK_ICON_TYPE)_out.lek)); break;
+						case WEAPON_CONDITION_TYPE.TROOPS_TYPE	: builder.Append(outs.TroopsTypeStr((TROOPS_TYPE)_out.lek)); break;
+					}
+
+					_in.khq = builder.ToString();
+				}
+			}
+		}
+	}
+
+	public void setInfoText(string text)
+	{
+		// テキストが無い場合はデータ更新を行わない
+		if (string.IsNullOrEmpty(text))
+		{
+			iaw.gameObject.SetActive(false);
+			return;
+		}
+
+		// テキスト情報を入れ替える
+		iaw.gameObject.SetActive(true);
+		iaw.khq = text;
+	}
+
+	//------------------------------------------------------------
+	// 表示関連
+	//------------------------------------------------------------
+	public override void setDepth( int depth )
+	{
+		base.setDepth(depth);
+
+		iax.setDepth(depth+1);
+	}
+
+	public override void addDepth( int add )
+	{
+		base.addDepth(add);
+		
+		iax.setDepth(ࢶ.ࡵ+1);
+	}
+
+	public void addDepthWithFont( int add )
+	{
+		base.addDepth(add);
+		iav.ࡵ += add;
+		iax.addDepthWithFont(add);
+	}
+}

@@ -1,0 +1,79 @@
+using System;
+using UnityEngine;
+
+public class GUI_TownB_AlertItemDataOver : GUI_TownB_AlertContentBase
+{
+	[SerializeField]
+	private GUI_BasicButtonAnimation btnExpansion;
+
+	[SerializeField]
+	private GUI_BasicButtonAnimation btnSell;
+
+	private Action onClose;
+
+	public GUI_TownB_AlertItemDataOver()
+	{
+	}
+
+	public void showAlert(bool isLimitTroops = false, Action onClose = null)
+	{
+		this.onClose = onClose;
+		this.titleText = "アイテムの所持枠がいっぱいです";
+		this.alertRoot.isExpansion = isLimitTroops;
+		this.alertRoot.isButtonPositionUpdate = isLimitTroops;
+		this.show();
+	}
+
+	private void Awake()
+	{
+		this.observeEvt();
+	}
+
+	private void OnEnable()
+	{
+		this.btnExpansion.isActive = !this.isLimitTroopsFrame();
+	}
+
+	public override void closing()
+	{
+		base.closing();
+		if (this.onClose != null)
+		{
+			this.onClose();
+		}
+	}
+
+	private void observeEvt()
+	{
+		ShareAction instance = ShareAction.inst;
+		GUI_TownB_MainContentController mainContent = GUI_TownB_MainContentController.instance;
+		UIEventListener.Get(this.btnExpansion.gameObject).onClick += (GameObject go) =>
+		{
+			instance.GameAction(Share.ACTION.TAP, null);
+			mainContent.OpenShop(Share.SHOP_TYPE.EXPANSION_STORE_FRAME);
+			this.willHide();
+		};
+		UIEventListener.Get(this.btnSell.gameObject).onClick += (GameObject go) =>
+		{
+			instance.GameAction(Share.ACTION.TAP, null);
+			mainContent.getContents<GUI_TownB_ItemList>().showSelectCashOut();
+			this.willHide();
+		};
+	}
+
+	private bool isLimitTroopsFrame()
+	{
+		Share.SharePlayerData playerData = SharePlayerDB.inst.GetPlayerData();
+		ShareItemDB instance = ShareItemDB.instance;
+		return playerData.itemTotal >= instance.maxFrame;
+	}
+
+	private void willHide()
+	{
+		GUI_TownB_MainContentController instance = GUI_TownB_MainContentController.instance;
+		instance.contentControl.fadeoutEvtAtOnce += delegate
+		{
+			this.hide();
+		};
+	}
+}

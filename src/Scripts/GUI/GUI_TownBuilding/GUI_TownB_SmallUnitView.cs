@@ -1,0 +1,50 @@
+using UnityEngine;
+
+public class GUI_TownB_SmallUnitView : MonoBehaviour
+{
+	public void setData(Share.TroopsData troopsData)
+	{
+		GUI_SpriteName gUI_SpriteName = GUI_SpriteName.NOT_USE;
+		if (troopsData != null)
+		{
+			base.GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetTroopsSlotImage(troopsData.troopsSlot));
+			base.transform.Find("rare").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetUnitRarityNumber(troopsData.status.rarity));
+			base.transform.Find("type").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetAttackType(troopsData.status.offense_type));
+			base.transform.Find("element").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetElementType(troopsData.status.element));
+		}
+		else
+		{
+			base.GetComponent<UITexture>().mainTexture = Resources.Load<Texture>("none");
+			base.transform.Find("rare").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>("none");
+			base.transform.Find("type").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>("none");
+			base.transform.Find("element").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>("none");
+		}
+	}
+
+	public void setData(Share.TroopsInformation troopsInfo)
+	{
+		GUI_SpriteName gUI_SpriteName = GUI_SpriteName.NOT_USE;
+		if (troopsInfo != null)
+		{
+			base.GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetTroopsSlotImage(troopsInfo.status.thumbnail));
+			base.transform.Find("rare").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetUnitRarityNumber(troopsInfo.status.rarity));
+			base.transform.Find("type").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetAttackType(troopsInfo.status.offense_type));
+			base.transform.Find("element").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetElementType(troopsInfo.status.element));
+		}
+		else
+		{
+			base.GetComponent<UITexture>().mainTexture = Resources.Load<Texture>("none");
+			base.transform.Find("rare").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>("none");
+			base.transform.Find("type").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>("none");
+			base.transform.Find("element").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>("none");
+		}
+	}
+
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+	}
+}

@@ -1,0 +1,39 @@
+using UnityEngine;
+using System.Collections.Generic;
+using Ionic.Zlib;
+
+namespace RS
+{
+	public class PvPRewardListItem : JSONSupport
+	{
+
+		public PvPRewardListItem ( Dictionary<string, object> data )
+		{
+			this.data = data;
+		}
+
+		public int type{
+			get{
+				return getInt ("type");	
+			}
+		}
+
+		public int no{
+			get{
+				return getInt ("no");	
+			}
+		}
+
+		public int lvl{
+			get{
+				return getInt ("lvl");	
+			}
+		}
+
+		public int cnt{
+			get{
+				return getInt ("cnt");	
+			}
+		}
+	}
+}

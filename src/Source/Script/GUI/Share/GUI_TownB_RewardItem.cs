@@ -1,0 +1,185 @@
+using UnityEngine;
+using Share;
+using GUIEnum;
+
+//====================================================================================================
+///*!	@class	GUI_TownB_RewardItem
+//	@brief	ランキング報酬アイテム
+//*/
+//====================================================================================================
+public partial class GUI_TownB_RewardItem : MonoBehaviour
+{
+	#region フィールド
+	[SerializeField]
+	private Troops m_Troops;
+	#endregion
+
+	#region メソッド
+	// Public *********************
+
+
+	//! 報酬情報をセットする
+	public void setRewardItem( PvpRewardItem inItem )
+	{
+		switch( inItem.rewardType )
+		{
+		case PVP_REWARD_TYPE.TROOPS:
+			TroopsInformation troop_info = ShareTroopsDB.Instance.GetTroopsInfoByNo( inItem.Id );
+			setTroops( troop_info, inItem.num );
+			break;
+		case PVP_REWARD_TYPE.CRYSTAL:
+			GuardianInformation crystal_info = ShareDefenseDB.Instance.GetGuardianInfoByNo( inItem.Id );
+			setCrystal( crystal_info, inItem.crystalLv, inItem.num );
+			break;
+		case PVP_REWARD_TYPE.WEAPON:
+			WeaponParameterInformation weapon_info = ShareItemDB.Instance.GetWeaponParamInfoByNo( inItem.Id );
+			setWeapon( weapon_info, inItem.num );
+			break;
+		case PVP_REWARD_TYPE.GOLD:
+			setGold( inItem.num );
+			break;
+		case PVP_REWARD_TYPE.FRIENDPOINT:
+			setFriendPoint( inItem.num );
+			break;
+		case PVP_REWARD_TYPE.JEWEL:
+			setJewel( inItem.num );
+			break;
+		default:
+			setEmpty();
+			break;
+		}
+		mSpriteIcon.MakePixelPerfect();
+	}
+	
+	//! 何も無し
+	public void setEmpty()
+	{
+		m_Troops.hide();
+		mSpriteIcon.gameObject.SetActive( false );
+		mUnitRarity.gameObject.SetActive( false );
+		mNumber.gameObject.SetActive( false );
+	}
+
+	// Private ********************
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+
+	//! 部隊の情報を描画
+	void setTroops( TroopsInformation inTroops, int inNum )
+	{
+		m_Troops.show();
+		mSpriteIcon.gameObject.SetActive( false );
+		m_Troops.set( inTroops );
+		setRarity( inTroops.param.rarity );
+		setNum( inNum );
+	}
+
+	//! 結晶の情報を描画
+	void setCrystal( GuardianInformation inCrystal, int inLv, int inNum )
+	{
+		m_Troops.hide();
+		mSpriteIcon.gameObject.SetActive( true );
+		mSpriteIcon.spriteName = GUI_SpriteName.Instance.GetCrystalIcon( inCrystal.crystal );
+		mLevel.gameObject.SetActive( true );
+		mLevel.text = "Lv" + inLv;
+		setRarity( inCrystal.rarity );
+		setNum( inNum );
+	}
+
+	//! 武具の情報を描画
+	void setWeapon( WeaponParameterInformation inWeapon, int inNum )
+	{
+		m_Troops.hide();
+		mSpriteIcon.gameObject.SetActive( true );
+		mSpriteIcon.spriteName = GUI_SpriteName.Instance.GetWeaponIcon( inWeapon.weaponCategory );
+		mLevel.gameObject.SetActive( false );
+		setRarity( inWeapon.weaponRarity );
+		setNum( inNum );
+	}
+
+	//! ゴールドの情報を描画
+	void setGold( int inNum )
+	{
+		m_Troops.hide();
+		mSpriteIcon.gameObject.SetActive( true );
+		mSpriteIcon.spriteName = GUI_SpriteName.Instance.GetDropItemIcon( DROP_ITEM.GOLD );
+		mLevel.gameObject.SetActive( false );
+		mUnitRarity.gameObject.SetActive( false );
+		setNum( inNum );
+	}
+
+	void setFriendPoint( int inNum )
+	{
+		m_Troops.hide();
+		mSpriteIcon.gameObject.SetActive( true );
+		mSpriteIcon.spriteName = "LoginReward_01";
+		mLevel.gameObject.SetActive( false );
+		mUnitRarity.gameObject.SetActive( false );
+		setNum( inNum );
+	}
+
+	void setJewel( int inNum )
+	{
+		m_Troops.hide();
+		mSpriteIcon.gameObject.SetActive( true );
+		mSpriteIcon.spriteName = "LoginReward_02";
+		mLevel.gameObject.SetActive( false );
+		mUnitRarity.gameObject.SetActive( false );
+		setNum( inNum );
+	}
+
+	//! レアリティー
+	void setRarity( RARITY inRarity )
+	{
+		mUnitRarity.gameObject.SetActive( true );
+		mUnitRarity.spriteName = GUI_SpriteName.Instance.GetUnitRarityNumber( inRarity );
+	}
+
+	//! 個数
+	void setNum( int inNum, bool inMakeComma = true )
+	{
+		mNumber.gameObject.SetActive( true );
+		if( inMakeComma )
+		{
+			mNumber.text = "×" + inNum.ToString( "#,###0" );
+		}
+		else
+		{
+			mNumber.text = "×" + inNum;
+		}
+	}
+	#endregion
+
+	#region Nested
+	[System.Serializable]
+	partial class Troops
+	{
+		// Public *********************
+		//! セットする
+		public void set( TroopsInformation inInfo )
+		{
+			GUI_SpriteName sprite_name = GUI_SpriteName.Instance;
+			mSlot.spriteName	= sprite_name.GetTroopsSlotImage( inInfo.param.cardPosition );
+			mEntry.spriteName	= sprite_name.GetAttackType( inInfo.param.job );
+			mElement.spriteName	= sprite_name.GetElementType( inInfo.param.property );
+		}
+		//! 表示するか
+		public void show( bool inFlag = true )
+		{
+			mPart.gameObject.SetActive( inFlag );
+		}
+
+		//! 非表示
+		public void hide()
+		{
+			show( false );
+		}
+	}
+	#endregion
+}

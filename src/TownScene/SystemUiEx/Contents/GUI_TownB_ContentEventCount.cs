@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public partial class GUI_TownB_ContentEventCount : MonoBehaviour
+{
+	private int count	= 0;
+
+	public int eventCount
+	{
+		set {
+			count	= value;
+			if (value == 0) {
+				gameObject.SetActive(false);
+			} else {
+				gameObject.SetActive(true);
+				ࢪ.khq		= value.ToString();
+			}
+		}
+		get {
+			return count;
+		}
+	}
+}

@@ -1,0 +1,227 @@
+using UnityEngine;
+using System.Linq;
+using System.Collections.Generic;
+using System.Text;
+using Share;
+
+public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Contents
+{
+		[ SerializeField ] Setup							setup;
+		[ SerializeField ] GUI_TownB_TroopsSimpleStatus		currentStatus;
+		[ SerializeField ] GUI_TownB_TroopsSimpleStatus		evolvedStatus;
+		[ SerializeField ] UIButton							evolutionButton;
+
+		GUI_TownB_ItemInfoViewS[]							itemViews;
+		Share.TroopsData									troops;
+
+		TroopsInformation									evolutionInfo;
+		Color												defaultPriceColor;
+		EVOLUTION_TROOPS_STATE								evolutionState;
+
+		[ System.Serializable ]
+		partial class Setup
+		{
+				public GUI_TownB_UnitSimpleView				_unitPrefab;
+				public int									itemViewMergin = 2;
+		}
+
+		public void show(Share.TroopsData data)
+		{
+				troops	= data;
+				evolutionState	= ShareCombine.ࣀ.CheckCanEvolutionTroops(data);
+				if (evolutionState == EVOLUTION_TROOPS_STATE.NO_EVOLUTION) {
+						Debug.LogError("進化限界なので、確認画面の表示ができません。");
+						return;
+				}
+				controller.Open(GUIEnum.MainContents.ConfirmTroopsEvolutionMaterial);
+		}
+
+    void Awake()
+    {
+				defaultPriceColor		= ࢌ.kfm;
+				setupSimpleStateViews();
+				observeEvt();
+    }
+
+		void OnEnable()
+		{
+				side.ࠂ.showItems(GUI_TownB_SidePlayerDataInfo.DataType.gold);
+		}
+
+		void OnDisable()
+		{
+				side.hide();
+		}
+
+    protected override void showing()
+    {
+				refreshUI();
+    }
+
+		void refreshUI()
+		{
+				evolutionInfo = ShareTroopsDB.ljp.GetEvolutionTroopsInfo(troops.ljv);
+				currentStatus.setTroopsData(troops);
+				evolvedStatus.setEvolutionTroopsInfo(evolutionInfo, troops.ࡰ);
+
+				Share.ItemMaterialParameterInformation[] mats = evolutionInfo.GetEvolutionMaterials();
+				setupItemSimpleViews(mats.Length);
+				var itemDB = ShareItemDB.ldw;
+				var itemDic = mats
+						.Select(m => m.ࢸ)
+						.Distinct()
+						.Select(no => itemDB.GetEvolutionMaterialStoreByNo(no))
+						.ToDictionary(s => s.ࡇ, s => s.lea);
+				var stackItemDic = new Dictionary<int, int>(itemDic);
+				for (int i=0; i<mats.Length; i++) {
+						var v					= itemViews[i];
+						Share.ItemMaterialParameterInformation mat = mats[i];
+						v.setItemMaterial(mat, itemDic[mat.ࢸ], true);
+						int count				= stackItemDic[mat.ࢸ];
+						v.lvz					= 0 < count;
+						count--;
+						stackItemDic[mat.ࢸ]	= count;
+				}
+
+				int price				= evolutionInfo.ࡍ.lku;
+				ࢌ.khq	= price.ToString("#,###0");
+				
+				// 金欠の場合は赤くしておく
+				var pData				= SharePlayerDB.ࠆ.GetPlayerData();
+				ࢌ.kfm	= (pData.ࡉ < price) ? Color.red : defaultPriceColor;
+		}
+
+		void setupSimpleStateViews()
+		{
+				currentStatus.init(setup._unitPrefab);
+				evolvedStatus.init(setup._unitPrefab);
+		}
+
+		void setupItemSimpleViews(int num)
+		{
+				if (itemViews != null && itemViews.Length == num) {
+						return;
+				}
+
+				evrovel.unity.Utils.DestroyAllChildren(setup._bgItemViews);
+				itemViews = new GUI_TownB_ItemInfoViewS[num];
+				for (int i=0; i<num; i++) {
+						var bg		= NGUITools.AddChild(setup._bgItemViews.gameObject, setup._itemSimpleViewNoText.gameObject).GetComponent<UISprite>();
+						bg.name				= setup._itemSimpleViewNoText.name + (i + 1);
+						var view	= bg.GetComponentInChildren<GUI_TownB_ItemInfoViewS>();
+						view.setDepth(10);
+						var position			= bg.transform.localPosition;
+						var row				= i % 3;
+						position.y			-= bg.ࡉ * row + setup.itemViewMergin * row;
+						var maxRow				= (num < 3) ? (num - 1) : 2;
+						position.y			+= (bg.ࡉ + setup.itemViewMergin) / 2.0f * maxRow;
+						if (3 < num) {
+								if (i < 3) {
+										position.x		-= (bg.ࠔ + setup.itemViewMergin) / 2.0f;
+								} else {
+										position.x		+= (bg.ࠔ + setup.itemViewMergin) / 2.0f;
+								}
+						}
+						bg.transform.localPosition	= position;
+						itemViews[i]	= view;
+				}
+		}
+
+		void observeEvt()
+		{
+				var action	= ShareAction.ࠆ;
+				var main		= controller.getContents<GUI_TownB_TroopsStatus>();
+				currentStatus.ࢻ.onLongPressed	+= (view) => {
+						action.GameAction(ACTION.LONG_PRESS);
+						main.Show(view.lum as Share.TroopsData, true);
+				};
+				evolvedStatus.ࢻ.onLongPressed	+= (view) => {
+						if (evolvedStatus.lyc) {
+								return;
+						}
+						action.GameAction(ACTION.LONG_PRESS);
+						main.Show(view.lum as Share.TroopsData, true);
+				};
+				UIEventListener.Get(evolutionButton.gameObject).onClick += (go) => {
+						if (evolutionState == EVOLUTION_TROOPS_STATE.OK) {
+								evolution();
+						} else {
+								ShareAction.ࠆ.GameAction(ACTION.TAP);
+
+								var alert		= GUI_TownB_AlertWindowEx.ࡥ.lpx;
+								int back		= controller.ltc.ࣉ - 1;
+								var reason		= new StringBuilder();
+								switch (evolutionState) {
+								case EVOLUTION_TROOPS_STATE.LACK_MATERIAL:
+										alert.lqf.ࢁ	= back;
+										reason.AppendLine("進化合成に必要な");
+										reason.AppendLine("素材が不足しているため");
+										reason.Append("進化させることができません。");
+										alert.lqf.show("素材が足りません", reason.ToString(), null);
+										break;
+								case EVOLUTION_TROOPS_STATE.LACK_LEVEL:
+										alert.lqf.ࢁ	= back;
+										reason.AppendLine("武将を進化させるためには");
+										reason.Append("レベルを最大にする必要があります。");
+										alert.lqf.show("レベルが足りません", reason.ToString(), null);
+										break;
+								case EVOLUTION_TROOPS_STATE.LACK_GOLD:
+										alert.lqf.ࢁ	= back;
+										alert.lqf.showLackGold("進化合成", "進化させることができません。");
+										break;
+								}
+						}
+				};
+		}
+
+		void evolution()
+		{
+				GUI_ServerCommunicate.llm.lpp	= true;
+				ShareCombine.ࣀ.EvolutionAsync(troops, evolutionInfo, (result, barracksCode, serverCode) => {
+						GUI_ServerCommunicate.llm.lpp	= false;
+						if (barracksCode != SERVER_BARRACKS_CODE.OK || serverCode != SERVER_CODE.OK) {
+								ShareAction.ࠆ.GameAction(ACTION.TAP);
+								var act					= GUI_TownB_AlertWindowEx.ࡥ.lpx.lqf;
+								act.ࢁ					= controller.ltc.ࣉ - 1;
+								act.showServerCommonError((int)barracksCode, serverCode);
+								return;
+						}
+						showEvolution(result);
+				});
+		}
+
+		void showEvolution(TroopsData evolved)
+		{
+				setEnableBtEvent(false);
+				ShareAction.ࠆ.GameAction(ACTION.START, "Troops");
+				int no						= evolved.ljv;
+				RARITY rare				= evolved.lkg.ࡑ;
+				string name				= evolved.ࢆ.ࡍ.lkw;
+				SingletonMonoBehaviour<GachaOpen>.llm.Play(no, rare, name, null, () => {
+						setEnableBtEvent(true);
+						controller.Back(true);
+				});
+		}
+
+		void setEnableBtEvent(bool enable)
+		{
+				evolutionButton.collider.enabled		= enable;
+        var navi				= controller.ࡀ;
+        navi.ltq.collider.enabled		= enable;
+        navi.ࣂ.collider.enabled		= enable;
+				currentStatus.ࢻ.collider.enabled	= enable;
+				evolvedStatus.ࢻ.collider.enabled	= enable;
+		}
+
+		#region implements
+
+		public override void setupLayout(GUI_TownB_ContentsLayout layout, UIPanel panel)
+		{
+				var widget		= GetComponent<UIWidget>();
+				widget.topAnchor.target		= layout.middleTransform;
+				widget.leftAnchor.target	= layout.middleTransform;
+				widget.rightAnchor.target	= layout.middleTransform;
+		}
+
+		#endregion // implements
+}

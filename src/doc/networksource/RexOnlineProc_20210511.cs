@@ -1,0 +1,638 @@
+using Share;
+using RS;
+using LitJson;
+using Ionic.Zlib;
+using System;
+using System.Security.Cryptography;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// オンライン手続き管理クラス
+/// </summary> 
+public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
+{
+    /// <summary>
+    /// 出生報酬取得
+    /// </summary>
+    /// <param name="callback">コールバック</param>
+    static public IEnumerator GetBonus( Share.BonusNpcData data, System.Action< SERVER_CASTLE_CODE, SERVER_CODE, System.Action > callback )
+    {
+        var bonusType = 0;
+        if(data.type == BONUS_NPC_TYPE.FAIRY){
+            bonusType = (int)BONUS_TYPE.GOD_BLESS;
+        }
+        else{
+            bonusType = 0;
+        }
+        
+        SERVER_CASTLE_CODE server_result = SERVER_CASTLE_CODE.OK;     // サーバコード(ゲーム内)
+        SERVER_CODE server_code = SERVER_CODE.OK;                     // サーバコード(Code)
+        
+        while ( true )
+        {
+            // 処理開始
+            while (RexOnlineProc.busy)
+            {
+                yield return null;
+            }
+            RexOnlineProc.busy = true;
+            BonusNpc.getBounusNpc(RexOnlineProc.instance, bonusType);
+
+            while (!BonusNpc.isDone())
+            {
+                yield return null;
+            }
+
+            RexOnlineProc.busy = false;
+
+            if ( IsServerError() || BonusNpc.isError() )
+            {
+                if ( IsServerResultError( out server_code ) )
+                {
+                    server_result = (SERVER_CASTLE_CODE)server_code;
+                    server_code = SERVER_CODE.PROC_ERROR;
+                }
+                else if ( IsWebError() )
+                {
+                    server_result = SERVER_CASTLE_CODE.CONTACT_ERROR;
+                    server_code = SERVER_CODE.CANT_CONNECTION;
+                }
+                else
+                {
+                    server_result = (SERVER_CASTLE_CODE)BonusNpc.getErrorCode();
+                    server_code = SERVER_CODE.PROC_ERROR;
+                }
+                // 失敗ダイアログ表示
+                yield return RexOnlineProc.instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code, 2 ) );
+                if ( server_result == SERVER_CASTLE_CODE.CONTACT_ERROR || server_result == SERVER_CASTLE_CODE.MAINTENANCE_ERROR )
+                {
+                    server_result = SERVER_CASTLE_CODE.OK;
+                    server_code = SERVER_CODE.OK;
+                    continue;
+                }
+                if ( IsFatalError( (int)server_result ) )
+                {
+                    yield break;
+                }
+            }
+            else
+            {
+                SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
+                if(data.type == BONUS_NPC_TYPE.FAIRY){
+                    playerData.SetJewel(playerData.jewel + data.type_value);
+                }else if(data.type == BONUS_NPC_TYPE.BAKEBONE){
+                    if(data.btype == BONUS_TYPE.GOLD){
+                        playerData.SetGold(playerData.gold + data.type_value);
+                    }else if(data.btype == BONUS_TYPE.JEWEL){
+                    }else if(data.btype == BONUS_TYPE.CUT_PLANT_TIME){
+                    }
+                }
+            }
+            break;
+        }
+        if (callback != null)
+        {
+            callback( server_result, server_code,null);
+        }
+    }
+    
+    /// <summary>
+    /// ショップアイテム一覧取得
+    /// </summary>
+    /// <param name="callback">コールバック</param>
+    static public IEnumerator Shop_GetList( int heroId, int birth, System.Action< ShopItemData[], SERVER_CHARGE_CODE, SERVER_CODE > callback )
+    {        
+        SERVER_CHARGE_CODE server_result = SERVER_CHARGE_CODE.OK;     // サーバコード(ゲーム内)
+        SERVER_CODE server_code = SERVER_CODE.OK;                     // サーバコード(Code)
+
+        // 処理開始
+        while ( RexOnlineProc.busy )
+        {
+            yield return null;
+        }
+        RexOnlineProc.busy = true;
+        Shop.setRatingInfo( RexOnlineProc.instance, heroId, birth );
+
+        while ( !Shop.isDone() )
+        {
+            yield return null;
+        }
+
+        RexOnlineProc.busy = false;
+
+        if ( IsServerError() || Shop.isError() )
+        {
+            if ( IsServerResultError( out server_code ) )
+            {
+                server_result = (SERVER_CHARGE_CODE)server_code;
+                server_code = SERVER_CODE.PROC_ERROR;
+            }
+            else if ( IsWebError() )
+            {
+                server_result = SERVER_CHARGE_CODE.CONTACT_ERROR;
+                server_code = SERVER_CODE.CANT_CONNECTION;
+            }
+            else
+            {
+                server_result = (SERVER_CHARGE_CODE)Shop.getErrorCode();
+                server_code = SERVER_CODE.PROC_ERROR;
+            }
+            
+            _ongoingShopProc = false;
+            
+            // 失敗ダイアログ表示
+            if ( IsFatalError( (int)server_result ) )
+            {
+                yield return RexOnlineProc.instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code, 0 ) );
+            }
+            else
+            {
+                callback( null, server_result, server_code );
+            }
+        }
+        else
+        {
+            dirty = true;
+            shopheroId = heroId;
+            shopbirth = birth;
+            SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
+            // 新ショップからとりいそでいれておく
+            playerData.RegistBirth(heroId, birth);
+            // ジュエル情報を取得
+            yield return RexOnlineProc.instance.StartCoroutine( Shop_UpdateJewelInfos( callback ) );
+        }
+    }
+    
+    /// <summary>
+    /// ジュエル購入
+    /// </summary>
+    /// <param name="callback">コールバック</param>
+    static public IEnumerator Shop_BuyJewel( ShopItemData data, System.Action< SERVER_CHARGE_CODE, SERVER_CODE > callback )
+    {        
+        SERVER_CHARGE_CODE server_result = SERVER_CHARGE_CODE.OK;     // サーバコード(ゲーム内)
+        SERVER_CODE server_code = SERVER_CODE.OK;                     // サーバコード(Code)
+        bool resetflg = false;
+
+        while ( true )
+        {
+            // 処理開始
+            while ( RexOnlineProc.busy )
+            {
+                yield return null;
+            }
+            RexOnlineProc.busy = true;
+            Shop.buyJewel( RexOnlineProc.instance, data.gem );
+
+            while ( !Shop.isDone() )
+            {
+                yield return null;
+            }
+
+            RexOnlineProc.busy = false;
+
+            if ( IsServerError() || Shop.isError() )
+            {
+                if ( IsServerResultError( out server_code ) )
+                {
+                    server_result = (SERVER_CHARGE_CODE)server_code;
+                    server_code = SERVER_CODE.PROC_ERROR;
+                }
+                else if ( IsWebError() )
+                {
+                    server_result = SERVER_CHARGE_CODE.CONTACT_ERROR;
+                    server_code = SERVER_CODE.CANT_CONNECTION;
+                }
+                else
+                {
+                    server_result = (SERVER_CHARGE_CODE)Shop.getErrorCode();
+                    server_code = SERVER_CODE.PROC_ERROR;
+                }
+                // 失敗ダイアログ表示
+                if ( server_result == SERVER_CHARGE_CODE.NOT_SUPPORTED_ERROR )
+                {
+                    yield return RexOnlineProc.instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code, 0 ) );
+                    callback( SERVER_CHARGE_CODE.OK, SERVER_CODE.OK );
+                    yield break;
+                }
+                yield return RexOnlineProc.instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code, 2 ) );
+                if ( server_result == SERVER_CHARGE_CODE.CONTACT_ERROR || server_result == SERVER_CHARGE_CODE.MAINTENANCE_ERROR )
+                {
+                    server_result = SERVER_CHARGE_CODE.OK;
+                    server_code = SERVER_CODE.OK;
+                    continue;
+                }
+                if ( IsFatalError( (int)server_result ) )
+                {
+                    yield break;
+                }
+                break;
+            }
+
+            if( Shop.getErrorCode() == 200003) {
+                continue;
+            }
+            if( Shop.getErrorCode() == 200008) {//消費前に7日間限定プランが見つかったぱたーん
+                resetflg = true;
+            }else if( Shop.getErrorCode() == 200001) {//消費型じゃなかったぱたーん
+            }else{
+                bool isGetJewelComsumeBeforeError = false;
+                while ( true )
+                {
+                    while ( RexOnlineProc.busy )
+                    {
+                        yield return null;
+                    }
+                    RexOnlineProc.busy = true;
+                    Shop.buyJewelConsume( RexOnlineProc.instance, data.gem );
+                
+                    while ( !Shop.isDone() )
+                    {
+                        yield return null;
+                    }
+                
+                    RexOnlineProc.busy = false;
+                
+                    if ( IsServerError() || Shop.isError() )
+                    {
+                        if ( IsServerResultError( out server_code ) )
+                        {
+                            server_result = (SERVER_CHARGE_CODE)server_code;
+                            server_code = SERVER_CODE.PROC_ERROR;
+                        }
+                        else if ( IsWebError() )
+                        {
+                            server_result = SERVER_CHARGE_CODE.CONTACT_ERROR;
+                            server_code = SERVER_CODE.CANT_CONNECTION;
+                        }
+                        else
+                        {
+                            server_result = (SERVER_CHARGE_CODE)Shop.getErrorCode();
+                            server_code = SERVER_CODE.PROC_ERROR;
+                        }
+                        // 失敗ダイアログ表示
+                        yield return RexOnlineProc.instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code, 2 ) );
+                        if ( server_result == SERVER_CHARGE_CODE.CONTACT_ERROR || server_result == SERVER_CHARGE_CODE.MAINTENANCE_ERROR )
+                        {
+                            isGetJewelComsumeBeforeError = true;
+                            continue;
+                        }
+                        if ( IsFatalError( (int)server_result ) )
+                        {
+                            yield break;
+                        }
+                    }
+                    break;
+                }
+                resetflg = true;
+                // 2021/01/14 Partytrackにデータを送る
+                Partytrack.sendPayment(data.goods_id_number, 1, "JPY", (double)data.price);
+            }
+            break;
+        }
+
+        if(resetflg){
+            SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
+
+            while ( true )
+            {
+                while (RexOnlineProc.busy)
+                {
+                    yield return null;
+                }
+                RexOnlineProc.busy = true;
+
+
+                Generic.check(RexOnlineProc.instance, "jewel");
+                while (!RS.Generic.isDone())
+                {
+                    yield return null;
+                }
+                RexOnlineProc.busy = false;
+                if (IsServerError() || RS.Generic.isError())
+                {
+                    if (IsServerResultError(out server_code))
+                    {
+                        server_result = (SERVER_CHARGE_CODE)server_code;
+                        server_code = SERVER_CODE.PROC_ERROR;
+                    }
+                    else if (IsWebError())
+                    {
+                        server_result = SERVER_CHARGE_CODE.CONTACT_ERROR;
+                        server_code = SERVER_CODE.CANT_CONNECTION;
+                    }
+                    else
+                    {
+                        server_result = (SERVER_CHARGE_CODE)Generic.getErrorCode();
+                        server_code = SERVER_CODE.PROC_ERROR;
+                    }
+                    // 失敗ダイアログ表示
+                    yield return RexOnlineProc.instance.StartCoroutine(ShareErrorDialog((int)server_result, server_code, 2));
+                    if ( server_result == SERVER_CHARGE_CODE.CONTACT_ERROR || server_result == SERVER_CHARGE_CODE.MAINTENANCE_ERROR )
+                    {
+                        continue;
+                    }
+                    if ( IsFatalError( (int)server_result ) )
+                    {
+                        yield break;
+                    }
+                }
+                else
+                {
+                    ShareAction.instance.GameAction(ACTION.BUY, null);
+                    playerJewel = playerData.charge_jewel + data.price;
+
+
+                    playerData.SetJewel(Generic.result.castle_jewel, playerJewel);
+
+                    server_result = SERVER_CHARGE_CODE.OK;
+                    server_code = SERVER_CODE.OK;
+                }
+                break;
+            }
+        }
+        callback(server_result, server_code);
+    }
+
+    /// <summary>
+    /// 人口購入
+    /// </summary>
+    /// <param name="callback">コールバック</param>
+    static public IEnumerator Shop_BuyPopulation( ShopItemData data, ShareShop.ShopCallback callback )
+    {        
+        SERVER_SHOP_CODE server_result = SERVER_SHOP_CODE.OK;     // サーバコード(ゲーム内)
+        SERVER_CODE server_code = SERVER_CODE.OK;                 // サーバコード(Code)
+
+        while ( true )
+        {
+            // 処理開始
+            while ( RexOnlineProc.busy )
+            {
+                yield return null;
+            }
+            RexOnlineProc.busy = true;
+            Shop.buyPopulation( RexOnlineProc.instance, System.Convert.ToInt64(data.gem) );
+
+            while ( !Shop.isDone() )
+            {
+                yield return null;
+            }
+
+            RexOnlineProc.busy = false;
+
+            if ( IsServerError() || Shop.isError() )
+            {
+                if ( IsServerResultError( out server_code ) )
+                {
+                    server_result = (SERVER_SHOP_CODE)server_code;
+                    server_code = SERVER_CODE.PROC_ERROR;
+                }
+                else if ( IsWebError() )
+                {
+                    server_result = SERVER_SHOP_CODE.CONTACT_ERROR;
+                    server_code = SERVER_CODE.CANT_CONNECTION;
+                }
+                else
+                {
+                    server_result = (SERVER_SHOP_CODE)Shop.getErrorCode();
+                    server_code = SERVER_CODE.PROC_ERROR;
+                }
+                // 失敗ダイアログ表示
+                if ( server_result != SERVER_SHOP_CODE.BUY_POPULATION_OVER )
+                {
+                    yield return RexOnlineProc.instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code, 2 ) );
+                    if ( server_result == SERVER_SHOP_CODE.CONTACT_ERROR || server_result == SERVER_SHOP_CODE.MAINTENANCE_ERROR )
+                    {
+                        server_result = SERVER_SHOP_CODE.OK;
+                        server_code = SERVER_CODE.OK;
+                        continue;
+                    }
+                    if ( IsFatalError( (int)server_result ) )
+                    {
+                        yield break;
+                    }
+                }
+            }
+            else
+            {
+                Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
+                // トータル人口情報更新
+                playerData.SetJewel( (int)Shop.getBuyResult().castle_jewel );
+                playerData.SetPopulation( Shop.getBuyResult().total );
+            }
+            break;
+        }
+        
+        callback( server_result, server_code );
+    }
+    
+    /// <summary>
+    /// 武勲メダル枚数購入
+    /// </summary>
+    /// <param name="callback">コールバック</param>
+    static public IEnumerator Shop_BuyVsMedal( ShopItemData data, ShareShop.ShopCallback callback )
+    {        
+        SERVER_SHOP_CODE server_result = SERVER_SHOP_CODE.OK;     // サーバコード(ゲーム内)
+        SERVER_CODE server_code = SERVER_CODE.OK;                 // サーバコード(Code)
+
+        while ( true )
+        {
+            // 処理開始
+            while ( RexOnlineProc.busy )
+            {
+                yield return null;
+            }
+            RexOnlineProc.busy = true;
+            Shop.buyVsMedal( RexOnlineProc.instance,  System.Convert.ToInt64(data.gem) );
+
+            while ( !Shop.isDone() )
+            {
+                yield return null;
+            }
+
+            RexOnlineProc.busy = false;
+
+            if ( IsServerError() || Shop.isError() )
+            {
+                if ( IsServerResultError( out server_code ) )
+                {
+                    server_result = (SERVER_SHOP_CODE)server_code;
+                    server_code = SERVER_CODE.PROC_ERROR;
+                }
+                else if ( IsWebError() )
+                {
+                    server_result = SERVER_SHOP_CODE.CONTACT_ERROR;
+                    server_code = SERVER_CODE.CANT_CONNECTION;
+                }
+                else
+                {
+                    server_result = (SERVER_SHOP_CODE)Shop.getErrorCode();
+                    server_code = SERVER_CODE.PROC_ERROR;
+                }
+                // 失敗ダイアログ表示
+                if ( server_result != SERVER_SHOP_CODE.BUY_VS_MEDAL_OVER )
+                {
+                    yield return RexOnlineProc.instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code, 2 ) );
+                    if ( server_result == SERVER_SHOP_CODE.CONTACT_ERROR || server_result == SERVER_SHOP_CODE.MAINTENANCE_ERROR )
+                    {
+                        server_result = SERVER_SHOP_CODE.OK;
+                        server_code = SERVER_CODE.OK;
+                        continue;
+                    }
+                    if ( IsFatalError( (int)server_result ) )
+                    {
+                        yield break;
+                    }
+                }
+            }
+            else
+            {
+                Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
+                // 武勲メダル枚数更新
+                playerData.SetJewel( (int)Shop.getBuyResult().castle_jewel );
+                playerData.SetVsMedal((int)Shop.getBuyResult().vs_medal);
+            }
+            break;
+        }
+        
+        callback( server_result, server_code );
+    }
+
+    /// <summary>
+    /// 収納箱枠購入
+    /// </summary>
+    /// <param name="callback">コールバック</param>
+    static public IEnumerator Shop_BuyStoreFrame( ShopStoreFrameData data, ShareShop.ShopCallback callback )
+    {        
+        SERVER_SHOP_CODE server_result = SERVER_SHOP_CODE.OK;     // サーバコード(ゲーム内)
+        SERVER_CODE server_code = SERVER_CODE.OK;                 // サーバコード(Code)
+
+        while ( true )
+        {
+            // 処理開始
+            while ( RexOnlineProc.busy )
+            {
+                yield return null;
+            }
+            RexOnlineProc.busy = true;
+            Shop.buyBox( RexOnlineProc.instance, System.Convert.ToInt64(data.gem) );
+
+            while ( !Shop.isDone() )
+            {
+                yield return null;
+            }
+
+            RexOnlineProc.busy = false;
+
+            if ( IsServerError() || Shop.isError() )
+            {
+                if ( IsServerResultError( out server_code ) )
+                {
+                    server_result = (SERVER_SHOP_CODE)server_code;
+                    server_code = SERVER_CODE.PROC_ERROR;
+                }
+                else if ( IsWebError() )
+                {
+                    server_result = SERVER_SHOP_CODE.CONTACT_ERROR;
+                    server_code = SERVER_CODE.CANT_CONNECTION;
+                }
+                else
+                {
+                    server_result = (SERVER_SHOP_CODE)Shop.getErrorCode();
+                    server_code = SERVER_CODE.PROC_ERROR;
+                }
+
+                // 失敗ダイアログ表示
+                yield return RexOnlineProc.instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code, 2 ) );
+                if ( server_result == SERVER_SHOP_CODE.CONTACT_ERROR || server_result == SERVER_SHOP_CODE.MAINTENANCE_ERROR )
+                {
+                    server_result = SERVER_SHOP_CODE.OK;
+                    server_code = SERVER_CODE.OK;
+                    continue;
+                }
+                if ( IsFatalError( (int)server_result ) )
+                {
+                    yield break;
+                }
+            }
+            else
+            {
+                Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
+                // 収納箱枠情報更新
+                playerData.SetJewel( (int)Shop.getBuyResult().castle_jewel );
+                int num = Shop.getBuyResult().num;
+                switch( (ShopStoreFrameData.FRAME_TYPE)Shop.getBuyResult().frame_type )
+                {
+                    case ShopStoreFrameData.FRAME_TYPE.TROOPS:
+                        playerData.SetMaxTroopsStoreNum( num );
+                        break;
+                    case ShopStoreFrameData.FRAME_TYPE.GUARDIAN:
+                        playerData.SetMaxGuardianStoreNum( num );
+                        break;
+                    case ShopStoreFrameData.FRAME_TYPE.ITEM:
+                        playerData.SetMaxItemStoreNum( num );
+                        break;
+                }
+            }
+            break;
+        }
+        
+        callback( server_result, server_code );
+    }
+
+    /// <summary>
+    /// 駒売却
+    /// </summary>
+    /// <param name="callback">コールバック</param>
+    static public IEnumerator Shop_SellTroops( int castle_id, TroopsData[] datas, ShareShop.SellCallback callback )
+    {   
+        SERVER_CASTLE_CODE server_result = SERVER_CASTLE_CODE.OK;     // サーバコード(ゲーム内)
+        SERVER_CODE server_code = SERVER_CODE.OK;                     // サーバコード(Code)
+
+        // 処理開始
+        while ( RexOnlineProc.busy )
+        {
+            yield return null;
+        }
+        RexOnlineProc.busy = true;
+        Shop.sellTroops( RexOnlineProc.instance, castle_id, datas );
+
+        while ( !Shop.isDone() )
+        {
+            yield return null;
+        }
+
+        RexOnlineProc.busy = false;
+
+        if ( IsServerError() || Shop.isError() )
+        {
+            if ( IsServerResultError( out server_code ) )
+            {
+                server_result = (SERVER_CASTLE_CODE)server_code;
+                server_code = SERVER_CODE.PROC_ERROR;
+            }
+            else if ( IsWebError() )
+            {
+                server_result = SERVER_CASTLE_CODE.CONTACT_ERROR;
+                server_code = SERVER_CODE.CANT_CONNECTION;
+            }
+            else
+            {
+                server_result = (SERVER_CASTLE_CODE)Shop.getErrorCode();
+                server_code = SERVER_CODE.PROC_ERROR;
+            }
+
+            // 失敗ダイアログ表示
+            yield return RexOnlineProc.instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code ) );
+        }
+        else
+        {
+            Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
+            // ジュエル情報更新
+            playerData.SetJewelTotal( (int)Shop.getSellResult().castle_jewel );
+        }
+        
+        callback( server_result, server_code );
+    }
+}

@@ -1,0 +1,1710 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Collections;
+using System.Collections.Generic;
+using RS;
+using RS.SelvaTec;
+using RS.SelvaTec.Extensions;
+using UnityEngine;
+using Share;
+
+public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
+{
+	private const int CAMPAIGN_CODE_LENGTH = 10;
+
+	//! マルチプレイ版
+	public static bool isMultiPlayVersion;
+
+	//! 上限
+	public static int maxRating;
+
+	//! CESAランク再評価する日数
+	public static int evaluationOfDay;
+
+	//! CESAランク更新条件
+	public static int evaluationNum;
+
+	public static string infoURL;
+
+	public static string helpURL;
+
+	public static string ruleURL;
+
+	//! 法規情報の取得中
+	public static bool isInfoURL_proc;
+
+	private static DateTime lastServerTime;
+
+	public static int TitleChange;
+
+	public static int ResultId;
+
+	// Analyticsフラグの状態を取得中
+	public static bool isGetOption_Analytics;
+
+	public static DateTime serverDate;
+
+	// リフレッシュトークンの状態
+	public static bool isNewDeviceLogin;
+
+	//ポップアップ表示中
+	public static bool isDialog_NewDevice;
+
+	public static DateTime lastUpdateTime;
+
+	//! ゲームを開始する
+	public static bool isStartGame;
+
+	private static long lastRequestHash;
+
+	private static DateTime messageCheckTime;
+
+	private static DateTime shopCheckTime;
+
+	private static List<long> troopsUIdxList;
+	private static List<long> guardianUIdxList;
+	private static List<long> itemUIdxList;
+
+	private static List<ItemStoreData> itemStoreDataList;
+	private static List<ItemStoreData> weaponStoreDataList;
+	private static List<ItemStoreData> crystalStoreDataList;
+
+	private static int storeItemNum;
+
+	private static int storeItemMax;
+
+	//! Procが有効か
+	private static bool isEnabled = false;
+
+	//! 海外定額のCESAランク別制限額
+	public static cesaLimitList[] _cesaLimit = new cesaLimitList[ 0 ];
+
+	//! レーティング情報を取得済みか
+	public static bool isGetRatingInfo = false;
+
+	//! アプリストアURL
+	public static string applicationStoreURL =
+		"https://play.google.com/store/apps/details?id=com.example.app";
+
+	//! 自社プリペイドカードの購入URL
+	public static string payCardSalesURL = "http://www.publisher.example/legal/";
+
+	// 国と年齢を取ってきたかどうか
+	public static bool isResultCountry = false;
+
+	//! 前回のデータの取得時間
+	private static long BackupGetServerTimeHash = 0;
+
+	//! 多言語対応版か
+	public static bool isMultiLanguageVersion = false;
+
+	// クライアント識別コード
+	public static int clientCode = 0;
+
+	// ゲーム機器識別子
+	public static int appIdentifierCode = 0;
+
+	// アイテムID
+	private static List<int> rewardShopItemColIds = new List<int> ();
+
+	//! 年齢制限が取得済みか
+	public static bool isAgeStatus = false;
+
+	public static bool isGetPvpInfo = false;
+
+	public static bool isGetWorldBossInfo = false;
+
+	public static bool isGetRankingInfo = false;
+
+	public static bool isGetEventInfo = false;
+
+	public static string openingUrl = string.Empty;
+
+	public static int ResultCountry = 0;
+
+	private static bool isGetMessagePush = false;
+
+	private static int unReadMessageNum = 0;
+
+	// REFIDXがなければ取得に行く
+	private static Dictionary<long, int> deviTroopsList = new Dictionary<long, int>();
+	private static Dictionary<long, int> deviGuardianList = new Dictionary<long, int>();
+	private static Dictionary<long, int> deviItemList = new Dictionary<long, int>();
+	private static Dictionary<long, int> deviMessageList = new Dictionary<long, int>();
+
+	private static int localIndex = 0;
+
+	//! port checker実行済みか
+	private static bool isPortCheckExec = false;
+
+	private static bool isResultData = false;
+
+	private static bool isGetServerTime = false;
+
+	private static bool isGetPortTime = false;
+
+	public static string CountryCode {
+		get { return CommonData.CountryCode; }
+	}
+
+	public static string kyu {
+		get { return encodedkyu; }
+		private set { encodedkyu = value; }
+	}
+	private static string encodedkyu;
+	#region PvP
+
+	//! PvP情報取得し直し
+	private static bool isChangePlanProduct = false;
+
+	//! PvPの情報
+	public static PvpMatchingData pvpMatchingData = null;
+
+	public static PvpMatchingData.PlanProduct getPvPPlanProduct (int no)
+	{
+		if (pvpMatchingData != null)
+			return pvpMatchingData.getPlanInfo (no);
+		return null;
+	}
+
+	public static VersusDefenseTeamData getVersusDefenseTeamData ()
+	{
+		if (pvpMatchingData != null)
+			return pvpMatchingData.GetVersusDefenseTeamData ();
+		return null;
+	}
+	#endregion
+
+	// ProcがEnableされているかどうか
+	public static bool IsEnabled()
+	{
+		return isEnabled;
+	}
+
+	// ProcをEnableする（手動で呼ぶ必要がある）
+	public static void EnableOnlineProc()
+	{
+		isEnabled = true;
+	}
+
+	#region SingletonMonoBehaviour
+	//! 子クラスで初期化する
+	protected override void ChildAwake()
+	{
+		isEnabled = false;
+		
+		// ステータスの初期化
+		InitStates();
+
+		WebAPI.Initialize();
+
+		// Partytrack
+		Partytrack.start(0,
+			"PARTYTRACK_APP_KEY");
+
+	}
+	#endregion
+
+	// ステータスの初期化
+	public static void InitStates()
+	{
+		// 国コードを取得したか
+		isResultCountry = false;
+
+		// GetServerTime
+		BackupGetServerTimeHash = 0;
+
+		//! 多言語対応版か
+		isMultiLanguageVersion = false;
+
+		TitleChange = 1;
+
+		// Analyticsフラグの状態を取得
+		isGetOption_Analytics = false;
+
+		// リフレッシュトークンの状態を取得
+		isNewDeviceLogin = false;
+
+		//ポップアップ表示中
+		isDialog_NewDevice = true;
+
+		//! ゲームを開始する
+		isStartGame = false;
+
+		lastUpdateTime = ShareTime.DefaultTime;
+
+		// 法規情報のバージョン管理フラグ
+		isInfoURL_proc = false;
+
+		isChangePlanProduct = false;
+
+		isGetServerTime = false;
+
+		isGetPortTime = false;
+	}
+
+	// WEBエラーの判定用
+	private static bool IsWebError()
+	{
+		if( ( WebAPI.getErrorCode() == 0 )
+		&&	( WebAPI.isError() )
+		&&	( WebAPI.exception == null )
+		&&	( WebAPI.exception_text != string.Empty ) )
+		{
+			// HTTPステータスのエラーで「0 : ERR_NONE」のものはWEBエラー
+			return true;
+		}
+		return false;
+	}
+	// サーバエラーの判定用
+	private static bool IsServerError()
+	{
+		if( ( WebAPI.getResult() != 0 )
+		||	( ( WebAPI.isError() )
+		&&	  ( WebAPI.exception == null )
+		&&	  ( WebAPI.exception_text != string.Empty ) ) )
+		{
+			// Resultが「0 : OK」以外もしくはWebExceptionが返却されたらサーバエラー
+			return true;
+		}
+		return false;
+	}
+	// サーバ本体のエラーの種類を判断する
+	private static bool IsServerResultError( out SERVER_CODE errorType )
+	{
+		int hCheckServer = WebAPI.getResult();
+		errorType = SERVER_CODE.OK;
+
+		// Resultを判別する
+		if( ( (int)SERVER_RESULT.MAINTENANCE ) <= hCheckServer && ( (int)SERVER_RESULT.RES_NEW_VERSION >= hCheckServer ) )
+		{
+			switch( hCheckServer )
+			{
+			case (int)SERVER_RESULT.MAINTENANCE :		// メンテナンスから再ログイン
+				errorType = SERVER_CODE.MAINTENANCE_ERROR;
+				break;
+			case (int)SERVER_RESULT.APP_NEW_VERSION :	// アプリケーションが古い
+				errorType = SERVER_CODE.APP_NEW_VERSION;
+				break;
+			case ( int )SERVER_RESULT.RES_NEW_VERSION : // アセットバンドルが古い
+				errorType = SERVER_CODE.RES_NEW_VERSION;
+				break;
+			}
+			return true;
+		}
+		return false;
+	}
+
+	// ローカルにサーバから渡されたインデックスが存在するかを検証する
+	private static bool FindLocalIndex( int idx, uIdxType type )
+	{
+		switch( type )
+		{
+			case uIdxType.TROOPS:
+				if( deviTroopsList.ContainsValue( idx ) ) 
+				{
+					return true;
+				}
+				break;
+			case uIdxType.GUARDIAN:
+				if( deviGuardianList.ContainsValue( idx ) )
+				{
+					return true;
+				}
+				break;
+			case uIdxType.ITEM:
+				if( deviItemList.ContainsValue( idx ) )
+				{
+					return true;
+				}
+				break;
+			case uIdxType.MESSAGE:
+				if( deviMessageList.ContainsValue( idx ) )
+				{
+					return true;
+				}
+				break;
+		}
+		return false;
+	}
+
+	// uIdxに紐づいているローカルインデックス情報の存在確認結果を返却する
+	public static bool GetLocalIndex( long uIdx, out int index, uIdxType type )
+	{
+		index = 0;
+		switch( type )
+		{
+			case uIdxType.TROOPS:
+				return deviTroopsList.TryGetValue( uIdx, out index );
+			case uIdxType.GUARDIAN:
+				return deviGuardianList.TryGetValue( uIdx, out index );
+			case uIdxType.ITEM:
+				return deviItemList.TryGetValue( uIdx, out index );
+			case uIdxType.MESSAGE:
+				return deviMessageList.TryGetValue( uIdx, out index );
+			default:
+				return false;
+		}
+	}
+	//各タイプの存在をサーバから返却されたuIdxから割り出す
+	public static long GetuIdx( int index, uIdxType type )
+	{
+		int localIndex = index;
+		switch( type )
+		{
+			case uIdxType.TROOPS:
+				return deviTroopsList.FirstOrDefault( x => x.Value == localIndex ).Key;
+			case uIdxType.GUARDIAN:
+				return deviGuardianList.FirstOrDefault( x => x.Value == localIndex ).Key;
+			case uIdxType.ITEM:
+				return deviItemList.FirstOrDefault( x => x.Value == localIndex ).Key;
+			case uIdxType.MESSAGE:
+				return deviMessageList.FirstOrDefault( x => x.Value == localIndex ).Key;
+			default:
+				return 0;
+		}
+	}
+
+	// ローカルインデックスを作る
+	private static void NextLocalIndex( uIdxType type )
+	{
+		while( ( localIndex == 0 ) || FindLocalIndex( localIndex, type ) )
+		{
+			localIndex++;
+		}
+	}
+	// ローカルインデックスを参照する
+	public static int GetRefIndex( long uIdx, uIdxType type )
+	{
+		int refIndex = 0;
+		if( GetLocalIndex( uIdx, out refIndex, type ) )
+		{
+			return refIndex;
+		}
+
+		NextLocalIndex( type );
+		switch( type )
+		{
+			case uIdxType.TROOPS:
+				deviTroopsList.Add( uIdx, localIndex );
+				break;
+			case uIdxType.GUARDIAN:
+				deviGuardianList.Add( uIdx, localIndex );
+				break;
+			case uIdxType.ITEM:
+				deviItemList.Add( uIdx, localIndex );
+				break;
+			case uIdxType.MESSAGE:
+				deviMessageList.Add( uIdx, localIndex );
+				break;
+		}
+		return localIndex;
+	}
+
+	// 起動時処理
+	public static IEnumerator CheckGeneric( string DeviceToken
+		, int expecteTitle
+		, Action<SERVER_TITLE_CODE, SERVER_CODE> OnFinished )
+	{
+		// 初期ステータスを設定
+		isEnabled = false;
+
+		isPortCheckExec = false;
+		yield return null;
+
+		// Webリクエスト用のステータスの設定
+		WebAPI.Initialize();
+
+		//---------------------------------------------------
+		//  GetServerTime
+		//---------------------------------------------------
+		isGetServerTime = true;
+		yield return null;
+
+		isPortCheckExec = true;
+		yield return null;
+
+		long GetServerTimeHash	=	WebAPI.GetServerTime().result.hash;
+
+		if( BackupGetServerTimeHash == GetServerTimeHash )
+		{
+			SetTimeDifference( WebAPI.GetServerTime().result.current_date.date );
+		}
+		
+		isGetServerTime = false;
+		BackupGetServerTimeHash =	GetServerTimeHash;
+
+		//---------------------------------------------------
+		// SDKツールと親和性の高いデバイストークンの利用を試みる
+		//---------------------------------------------------
+		DeviceToken = WebAPI.WebView.DeviceToken;
+		if( string.IsNullOrEmpty( DeviceToken ) )
+		{
+			DeviceToken = ApplicationInfo.applicationVersion;
+		}
+
+		// 現在の認証モードと有効期限を取得
+		isGetOption_KeyChainMode = true;
+		WebAPI.Login_GetOption_KeyChainMode( DeviceToken );
+		while( isGetOption_KeyChainMode )
+		{
+			yield return null;
+		}
+		if( exception_Timeout || exception_WebNetwork )
+		{
+			OnFinished( ( SERVER_TITLE_CODE )expecteTitle, SERVER_CODE.NETWORK_ERROR );
+			yield break;
+		}
+		// ポートチェックの終了待ち
+		while( isPortCheckExec == false )
+		{
+			yield return null;
+		}
+
+		  // サーバ時刻を取得しなおしているか
+		while( isGetServerTime )
+		{
+			yield return null;
+		}
+
+		// サーバ時刻を利用して、クライアントの時刻を合わせる
+		ShareTime.UpdateSvTimeSpan();
+
+
+		//---------------------------------------------------
+		// 通信エラー：serverResult = 0  && isError = true
+		// タイトル遷移前ステータス取得API（GetOption.do）
+		//---------------------------------------------------
+		isGetOption_TitleChange = true;
+
+		// アプリバージョン、リソースバージョンチェック
+		// 決済情報の取得(CESAランク)
+		// タイトルの状態を取得
+		WebAPI.GetOption_TitleChange();
+		yield return null;
+		while( isGetOption_TitleChange )
+		{
+			yield return null;
+		}
+		if( exception_Timeout || exception_WebNetwork )
+		{
+			OnFinished( ( SERVER_TITLE_CODE )expecteTitle, SERVER_CODE.NETWORK_ERROR );
+			yield break;
+		}
+
+		// Analyticsフラグの状態を取得
+		WebAPI.GetOption_Analytics( ( int )AppInfo.APP_IDENTIFIER_PC );
+		yield return null;
+		while( isGetOption_Analytics )
+		{
+			yield return null;
+		}
+		if( exception_Timeout || exception_WebNetwork )
+		{
+			OnFinished( ( SERVER_TITLE_CODE )expecteTitle, SERVER_CODE.NETWORK_ERROR );
+			yield break;
+		}
+
+		// リフレッシュトークンの状態を取得
+		WebAPI.Reflash();
+		yield return null;
+		while( isNewDeviceLogin )
+		{
+			yield return null;
+		}
+		if( exception_Timeout || exception_WebNetwork )
+		{
+			OnFinished( ( SERVER_TITLE_CODE )expecteTitle, SERVER_CODE.NETWORK_ERROR );
+			yield break;
+		}
+
+
+		//---------------------------------------------------
+		// サーバ本体のエラーチェック
+		//---------------------------------------------------
+		// サーバのResultをチェック
+		SERVER_CODE code = SERVER_CODE.OK;
+		// サーバ本体エラーなので、どこで処理されても問題なし
+		if( WebAPI.getResult() != ( int )SERVER_RESULT.SYSTEM_OK )
+		{
+			IsServerResultError( out code );
+		}
+		if( code != SERVER_CODE.OK )
+		{
+			if( code == SERVER_CODE.MAINTENANCE_ERROR )
+			{
+				Native.CleanAllCache();
+			}
+			// それら以外は再起動を促すエラー
+			OnFinished( ( SERVER_TITLE_CODE )expecteTitle, code );
+			yield break;
+		}
+
+		//タイトル遷移チェック
+
+		// クライアント側の終了処理を通っていない場合は遷移先をReOpenにする
+		if(
+			( ( expecteTitle == ( int )SERVER_TITLE_CODE.INITIAL ) && ( TitleChange != ( int )SERVER_TITLE_CODE.OPENED ) ) ||
+			(
+				( expecteTitle != ( int )SERVER_TITLE_CODE.INITIAL ) &&
+				( TitleChange != expecteTitle ) &&
+				( TitleChange != ( int )SERVER_TITLE_CODE.RE_OPENED )
+				)
+		)
+		{
+			// 再起動要請
+			OnFinished( ( SERVER_TITLE_CODE )expecteTitle, SERVER_CODE.RE_BOOT_REQUIRE );
+			yield break;
+		}
+
+		if( serverResult == ( int )SERVER_RESULT_CHARGE_TYPE.OVERSEAS )
+		{
+			// CESAランク取得
+			ShopPrice[] cesaLimitList =
+				new ShopPrice[System.Math.Min( evaluationNum, ShareShop.inRangeProductMaxByCesaRate[evaluationNum].prices.Length )];
+			for( int i = 0; i < System.Math.Min( evaluationNum, ShareShop.inRangeProductMaxByCesaRate[evaluationNum].prices.Length ); i++ )
+			{
+				Native.dbgLog( "数字" + i + "の内容は、" + evaluationNum + "で" + evaluationRatingList[i] );
+				cesaLimitList[i] = new ShopPrice( ShareShop.inRangeProductMaxByCesaRate[evaluationNum].prices[i], evaluationRatingList[i] );
+			}
+
+			//端末の通貨種別取得
+			CurrencySymbol.Symbols currencySymbol = ( CurrencySymbol.Symbols )( Native.GetCurrencySymbol() );
+			if( CurrencySymbol.symbolList.ContainsKey( currencySymbol ) )
+			{
+				string currency = CurrencySymbol.symbolList[currencySymbol];
+				Native.dbgLog( "currency" + currency );
+				SetRatingInfo( serverResult != ( int )SERVER_RESULT_CHARGE_TYPE.JAPAN );
+			}
+			else
+			{
+				Native.dbgLog( serverResult + "通貨の取得に失敗してるかも" + Native.GetCurrencySymbol() );
+			}
+			
+		}
+		//日本扱い
+		isIabLogin = false;
+		
+		//UserAccount:追加端末ログイン（リフレッシュトークン）
+		if( isNewDeviceLogin )
+		{
+			Native.AgencyConnectLogoutRequest();
+			yield break;
+		}
+
+		// 年齢制限中
+		isAgeStatus = false;
+		if( isAgeLimit )
+		{
+			isAgeStatus = true;
+		}
+
+		//数秒待機
+		yield return new WaitForSeconds( 1 );
+
+		//！　通信バック処理
+		if( WebAPI.isError() )
+		{
+			OnFinished( ( SERVER_TITLE_CODE )expecteTitle, SERVER_CODE.NETWORK_ERROR );	// 接続エラーxx
+			yield break;
+		}
+		else if( WebAPI.getErrorCode() == RS.SelvaTec.WebAPI.ERR_NONE )
+		{
+			OnFinished( (SERVER_TITLE_CODE)strDataTitleChange, code );
+			yield break;
+		}
+		else
+		{
+			// 各種エラー処理
+			code = SERVER_CODE.NETWORK_ERROR;
+			ResultId = serverResult;
+			//! エラーフラグの立ったリクエスト情報を出力する
+			if( CheckError.isExistError )
+			{
+				CheckError.JudgeConnect( CheckError.type.STARTGAME );
+			}
+			OnFinished( ( SERVER_TITLE_CODE )expecteTitle, code );
+		}
+		yield break;
+	}
+
+	private static void SetTimeDifference( long longServerNowTime )
+	{
+		//! ShareTimeのデータ挿入
+		ShareTime.SetSvTimeSpan( UnixTimeToSystemDate( longServerNowTime ) );
+	}
+
+	public static void SetRatingInfo( bool _isMultiPlayVersion )
+	{
+		isGetRatingInfo = true;
+
+		//! マルチプレイヤー版か否か
+		isMultiPlayVersion = _isMultiPlayVersion;
+
+		if( isMultiPlayVersion )
+		{
+			// 上限
+			maxRating = Shop.getProductListResult().maxRating;
+
+			// CESAランク再評価する日数
+			evaluationOfDay = Shop.getProductListResult().evaluationOfDay;
+
+			// CESAランク更新条件
+			evaluationNum = Shop.getProductListResult().evaluationNum;
+		}
+		else
+		{
+			isMultiPlayVersion = false;
+
+			// 上限
+			maxRating = 0;
+
+			// CESAランク更新条件までの返却ターン(結果請求でのみ利用)
+			evaluationOfDay = 0;
+
+			// CESAランク更新条件
+			evaluationNum = 0;
+		}
+
+		// 制限リスト
+		if( Shop.getProductListResult().cesaLimitListNum > 0 )
+		{
+			_cesaLimit = new cesaLimitList[Shop.getProductListResult().cesaLimitListNum];
+			for( int i = 0; i < Shop.getProductListResult().cesaLimitListNum; ++i )
+			{
+				_cesaLimit[i] = new cesaLimitList( Shop.getProductListResult().cesaLimitList( i ).range, Shop.getProductListResult().cesaLimitList( i ).value );
+			}
+		}
+	}
+
+	//! 現在の購入金額だとショップ購入できる上限JPY額
+	public static int GetCesaLimit( int price )
+	{
+		//!海外は既存処理を外れる
+		for( int i = 0; i < _cesaLimit.Length; ++i )
+		{
+			if( price < _cesaLimit[i].range )
+			{
+				return _cesaLimit[i].limit;
+			}
+		}
+		return -1;
+	}
+
+	#region API CommonFunction
+	public static IEnumerator SetupPlayerProperties( Action<SERVER_CODE> doProc = null )
+	{
+		//---------------------------------------------------
+		//  Common処理
+		//---------------------------------------------------
+		yield return null;
+		if (doProc != null)
+			doProc ((SERVER_CODE)exception_ReturnParam);
+	}
+
+	//URLスキーム情報の取得
+	public static IEnumerator GetInfoURL( Action<SERVER_CODE> doProc = null )
+	{
+		//更新フラグ
+		isInfoURL_proc = true;
+		yield return new WaitForEndOfFrame();
+
+		//リクエスト
+		WebAPI.GetInfo_URL();
+
+		//レスポンス待ち
+		while( isInfoURL_proc )
+		{
+			yield return null;
+		}
+
+		if (doProc != null)
+			doProc ((SERVER_CODE)exception_ReturnParam);
+	}
+
+	// タウンランクアップ
+	public static IEnumerator CheckTownLevelUp( Action<SERVER_CODE> doProc = null )
+	{
+		//! データ更新してきました
+		is_AttributePlayerStatus = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// タウンランクアップのチェック
+		// プレイヤーのステータス取得API（Attribute_PlayerStatus.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( is_AttributePlayerStatus )
+		{
+			yield return null;
+		}
+
+		// 返却処理
+		if( doProc != null )
+			doProc( ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	/// <summary>
+	/// 兵士のステータス更新を行う
+	/// </summary>
+	/// <param name="doProc">成否</param>
+	public static IEnumerator UpdateTroops( Action<SERVER_CODE> doProc = null )
+	{
+		//! データ更新してきました
+		isTroopsStatus = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 兵士の一覧取得API（Troops.do）
+		//---------------------------------------------------
+		yield return null;
+
+		while( isTroopsStatus )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// 進化素材リストの更新
+	public static IEnumerator UpdateEvolutionMaterials( Action<SERVER_CODE> doProc = null )
+	{
+		//! データ更新してきました
+		isMaterial = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 進化素材取得API（EvolutionMaterial.do）
+		//---------------------------------------------------
+		yield return null;
+
+		while( isMaterial )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// ガーディアン
+	public static IEnumerator UpdateGuardians( Action<SERVER_CODE> doProc = null )
+	{
+		//! データ更新してきました
+		isGuardianStatus = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// ガーディアンの一覧取得API（Guardians.do）
+		//---------------------------------------------------
+		yield return null;
+
+		while( isGuardianStatus )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// クリスタル
+	public static IEnumerator UpdateCrystals( Action<SERVER_CODE> doProc = null, bool isGetAfter = true )
+	{
+		//! データ更新してきました
+		isCrystalStatus = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// クリスタルの一覧取得API（Crystals.do）
+		//---------------------------------------------------
+		yield return null;
+
+		while( isCrystalStatus )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// 武器
+	public static IEnumerator UpdateWeapons( Action<SERVER_CODE> doProc = null )
+	{
+		//! データ更新してきました
+		isWeaponStatus = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 武器の一覧取得API（Weapons.do）
+		//---------------------------------------------------
+		yield return null;
+
+		while( isWeaponStatus )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// Weapon素材リストの取得
+	public static IEnumerator UpdateWeaponMaterials( Action<SERVER_CODE> doProc = null )
+	{
+		//! データ更新してきました
+		isWeaponMaterial = true;
+
+		//---------------------------------------------------
+		// Weapon素材取得API（WeaponMaterial.do）
+		//---------------------------------------------------
+		yield return null;
+
+		while( isWeaponMaterial )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// 攻撃パーティの更新
+	public static IEnumerator UpdateOffenseParty( Action<SERVER_CODE> doProc = null )
+	{
+		//! データ更新してきました
+		isAttributeSortie = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// プレイヤーの部隊編成情報取得API（Attribute_Sortie.do）
+		//---------------------------------------------------
+		yield return null;
+
+		while( isAttributeSortie )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// 防御パーティの更新
+	public static IEnumerator UpdateDefenseParty( Action<SERVER_CODE> doProc = null )
+	{
+		//! データ更新してきました
+		isAttributeDefense = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// プレイヤーの防衛編成情報取得API（Attribute_Defense.do）
+		//---------------------------------------------------
+		yield return null;
+
+		while( isAttributeDefense )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// インベントリの情報を更新
+	public static IEnumerator UpdateInventories( Action<SERVER_CODE> doProc = null )
+	{
+		//! データ更新してきました
+		isAttributeBackpack = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// インベントリのアイテム一覧取得API（Attribute_Backpack.do）
+		//---------------------------------------------------
+		yield return null;
+
+		while( isAttributeBackpack )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( ( SERVER_CODE )exception_ReturnParam );
+	}
+	#endregion
+
+	#region 兵舎
+
+	// 編成パーティ取得
+	public static IEnumerator Troops_ApplyParty( Action<SERVER_BARRACKS_CODE, SERVER_CODE> doProc )
+	{
+		//! データ更新してきました
+		isAttributeSortie = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 攻撃部隊編成更新API（Attribute_Sortie.do）
+		//---------------------------------------------------
+		yield return null;
+
+		while( isAttributeSortie )
+		{
+			yield return null;
+		}
+
+		// パーティ情報
+		if( doProc != null )
+			doProc( ( SERVER_BARRACKS_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	public static IEnumerator Troops_PowerUp( TroopsData baseTroop, List<TroopsData> materials, Share.Action<TroopsData[], SUCCESS_GRADE, int, GUI_TownB_TroopsCombineResult.TroopsLevelUpData[], int, SERVER_BARRACKS_CODE, SERVER_CODE> doProc )
+	{
+		//! データ更新してきました
+		is_CombineTroops = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 兵士の合成API（Troops_Combine.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( is_CombineTroops )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( combineResult_CombineResult, ( SUCCESS_GRADE )combineResult_GrandeResult, combineResult_DisRemaining, combineResult_levelUp, combineResult_CombineLimitBreak, ( SERVER_BARRACKS_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// 兵士進化
+	public static IEnumerator Troops_Evolution( TroopsData troopData, TroopsInformation material, Action<TroopsData, SERVER_BARRACKS_CODE, SERVER_CODE> doProc )
+	{
+		//! データ更新してきました
+		isEvolution = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 兵士の進化API（Evolution.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( isEvolution )
+		{
+			yield return null;
+		}
+
+		// 処理結果
+		if( doProc != null )
+			doProc( evolutedTroopID, ( SERVER_BARRACKS_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// 兵士装備
+	public static IEnumerator Troops_Equip( TroopsData troopData, WeaponParameterInformation weaponData, Action<SERVER_BARRACKS_CODE, SERVER_CODE> doProc )
+	{
+		//! データ更新してきました
+		is_EquipmentWeapon = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 兵士の装備API（Weapons_Equipment.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( is_EquipmentWeapon )
+		{
+			yield return null;
+		}
+
+		// 処理結果
+		if( doProc != null )
+			doProc( ( SERVER_BARRACKS_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// 兵士装備解除
+	public static IEnumerator Troops_UnEquip( TroopsData troopData, Action<SERVER_BARRACKS_CODE, SERVER_CODE> doProc )
+	{
+		//! データ更新してきました
+		is_UnEquipmentWeapon = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 兵士の装備解除API（Weapons_Unequipment.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( is_UnEquipmentWeapon )
+		{
+			yield return null;
+		}
+		// 処理結果
+		if( doProc != null )
+			doProc( ( SERVER_BARRACKS_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
+	}
+	#endregion
+
+	#region 砦
+	// 編成パーティ取得
+	public static IEnumerator Defense_ApplyDefense( Action<SERVER_DEFENSE_CODE, SERVER_CODE> doProc = null, long setID = 0 )
+	{
+		//! データ更新してきました
+		isDefenseSortie = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 防衛配置更新API（Attribute_Defense.do）
+		//---------------------------------------------------
+		yield return null;
+
+		while( isDefenseSortie )
+		{
+			yield return null;
+		}
+
+		// パーティ情報
+		if( doProc != null )
+			doProc( ( SERVER_DEFENSE_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
+	}
+	#endregion
+
+	#region ショップ
+
+	// ジュエル情報の取得
+	public static IEnumerator Shop_UpdateJewelInfos( Action<ShopItemData[], SERVER_CHARGE_CODE, SERVER_CODE> doProc )
+	{
+		ShopItemData[] jewelInfos = null;
+
+		//! データ更新してきました
+		is_productList_Charge = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// ジュエル・人口のショップリスト取得API（ProductList_Charge.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( is_productList_Charge )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( jewelInfos, ( SERVER_CHARGE_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	public static IEnumerator Shop_UpdatePopulationInfos( Action<ShopItemData[], SERVER_SHOP_CODE, SERVER_CODE> doProc = null )
+	{
+		//! データ更新してきました
+		is_productList_Population = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 人口ショップのリストの取得API（ProductList_Population.do）
+		//---------------------------------------------------
+		yield return null;
+
+		while( is_productList_Population )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( productList_Population, ( SERVER_SHOP_CODE )productList_OutputReason_Population, ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// コロシアムメダル
+	public static IEnumerator Shop_UpdateVsMedalInfos( Action<ShopItemData[], SERVER_SHOP_CODE, SERVER_CODE> doProc )
+	{
+		//! データ更新してきました
+		is_productList_Medal = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// コロシアムメダルのリストの取得API（ProductList_Medal.do）
+		//---------------------------------------------------
+		yield return null;
+
+		while( is_productList_Medal )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( productList_Medal, ( SERVER_SHOP_CODE )productList_OutputReason_Medal, ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// 拡張ストア枠
+	public static IEnumerator Shop_UpdateExpansionStoreFrameInfos( Action<ShopItemData[], SERVER_SHOP_CODE, SERVER_CODE> doProc )
+	{
+		//! データ更新してきました
+		is_productList_Fair = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 販売リストの取得API（ProductList_Fair.do）
+		//---------------------------------------------------
+		yield return null;
+
+		while( is_productList_Fair )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( productList_Fair, ( SERVER_SHOP_CODE )productList_OutputReason_Fair, ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// 輸送品取得
+	public static IEnumerator Shop_GetBonusNPCList( Action<SERVER_CASTLE_CODE, SERVER_CODE> doProc )
+	{
+		//! データ更新してきました
+		is_Town = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 輸送品の取得API（Town.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( is_Town )
+		{
+			yield return null;
+		}
+
+		// 処理結果
+		if( doProc != null )
+			doProc( ( SERVER_CASTLE_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// 輸送品購入
+	public static IEnumerator Shop_BuyFromSpecialSell( BonusNpcData data, Action<SERVER_CASTLE_CODE, SERVER_CODE> doProc )
+	{
+		//! データ更新してきました
+		isBonusNPCExchangeNPCItem = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 輸送品の交換API（BonusNPCExchangeNPCItem.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( isBonusNPCExchangeNPCItem )
+		{
+			yield return null;
+		}
+
+		// 処理結果
+		if( doProc != null )
+			doProc( ( SERVER_CASTLE_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// 輸送品ボーナス受け取り処理
+	public static IEnumerator Shop_GetBonusNpcBonus( BonusNpcData data, Action<SERVER_CASTLE_CODE, SERVER_CODE, Action> succsessAction, Action fiualedAction )
+	{
+		//! データ更新してきました
+		isBonusNPCGetbonus = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 輸送品ボーナス受け取りAPI（BonusNPCGetbonus.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( isBonusNPCGetbonus )
+		{
+			yield return null;
+		}
+
+		// 処理結果
+		if( succsessAction != null )
+			succsessAction( ( SERVER_CASTLE_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam, fiualedAction );
+	}
+
+	// 人口回復アイテム登録
+	public static IEnumerator Shop_RegistBirth( int uIdx, int itemID, Action<ShopItemData[], SERVER_CHARGE_CODE, SERVER_CODE> doProc )
+	{
+		//! データ更新してきました
+		isBirth = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 人口回復アイテム登録API（Birth.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( isBirth )
+		{
+			yield return null;
+		}
+
+		// 処理結果
+		if( doProc != null )
+			doProc( productList_Charge, ( SERVER_CHARGE_CODE )birthResult_OutputReason, ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// ジュエル購入
+	public static IEnumerator Shop_BuyJewel( ShopItemData data, Action<SERVER_CHARGE_CODE, SERVER_CODE> doProc )
+	{
+		//! データ更新してきました
+		isCharge = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 購入登録API（Charge.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( isCharge )
+		{
+			yield return null;
+		}
+
+		// 処理結果
+		if( doProc != null )
+			doProc( ( SERVER_CHARGE_CODE )chargeResult_OutputReason, ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// 人口購入
+	public static IEnumerator Shop_BuyPopulation( ShopItemData data, ShareShop.ShopCallback doProc )
+	{
+		//! データ更新してきました
+		isShopPurchase = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// ショップ購入API（ShopPurchase.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( isShopPurchase )
+		{
+			yield return null;
+		}
+
+		// 処理結果
+		if( doProc != null )
+			doProc( ( SHOP_RESULT )exception_ReturnParam );
+	}
+
+	// メダル購入
+	public static IEnumerator Shop_BuyVSMedal( ShopItemData data, ShareShop.ShopCallback doProc )
+	{
+		//! データ更新してきました
+		isShopPurchase = true;
+		yield return null;
+
+		//---------------------------------------------------
+		//コロシアムストア一括購入API（BothWinnerPurchase.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( isShopPurchase )
+		{
+			yield return null;
+		}
+
+		// 処理結果
+		if( doProc != null )
+			doProc( ( SHOP_RESULT )exception_ReturnParam );
+	}
+
+	// 拡張ストア口一括購入
+	public static IEnumerator Shop_BuyExpansionStore( ShopStoreFrameData data, ShareShop.ShopCallback doProc )
+	{
+		//! データ更新してきました
+		isStoreFramePurchase = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// ストア枠一括購入API（StoreFramePurchase.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( isStoreFramePurchase )
+		{
+			yield return null;
+		}
+
+		// 処理結果
+		if( doProc != null )
+			doProc( ( SHOP_RESULT )exception_ReturnParam );
+	}
+
+	// 売却
+	public static IEnumerator Shop_SellTroops( TroopsData[] datas, ShareShop.SellCallback doProc )
+	{
+		//! データ更新してきました
+		isSell = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 売却API（Sell.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( isSell )
+		{
+			yield return null;
+		}
+
+		// 処理結果
+		if( doProc != null )
+			doProc( ( SHOP_RESULT )exception_ReturnParam, refundType, refundCount, refundNum );
+	}
+
+	public static IEnumerator Shop_SellGuardian( GuardianData[] datas, ShareShop.SellCallback doProc )
+	{
+		//! データ更新してきました
+		isSell = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 売却API（Sell.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( isSell )
+		{
+			yield return null;
+		}
+
+		// 処理結果
+		if( doProc != null )
+			doProc( ( SHOP_RESULT )exception_ReturnParam, refundType, refundCount, refundNum );
+	}
+
+	public static IEnumerator Shop_SellItem( WeaponParameterInformation data, int count, ShareShop.SellCallback doProc )
+	{
+		//! データ更新してきました
+		isSell = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 売却API（Sell.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( isSell )
+		{
+			yield return null;
+		}
+
+		// 処理結果
+		if( doProc != null )
+			doProc( ( SHOP_RESULT )exception_ReturnParam, refundType, refundCount, refundNum );
+	}
+
+	public static IEnumerator Shop_SellItem( CrystalParameterInformation datas, ShareShop.SellCallback doProc )
+	{
+		//! データ更新してきました
+		isSell = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 売却API（Sell.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( isSell )
+		{
+			yield return null;
+		}
+
+		// 処理結果
+		if( doProc != null )
+			doProc( ( SHOP_RESULT )exception_ReturnParam, refundType, refundCount, refundNum );
+	}
+
+	public static IEnumerator Shop_SellItem( ItemMaterialParameterInformation data, int count, ShareShop.SellCallback doProc )
+	{
+		//! データ更新してきました
+		isSell = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 売却API（Sell.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( isSell )
+		{
+			yield return null;
+		}
+
+		// 処理結果
+		if( doProc != null )
+			doProc( ( SHOP_RESULT )exception_ReturnParam, refundType, refundCount, refundNum );
+	}
+	#endregion
+
+	#region メッセージボックス
+	// 受信箱取得
+	public static IEnumerator MessageBox_GetMessage( Action<MessageData[], SERVER_CODE> doProc )
+	{
+		//! データ更新してきました
+		isGetMessageList = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// メッセージBOXの一覧取得API（MessageList.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( isGetMessageList )
+		{
+			yield return null;
+		}
+
+		for( int i = 0; i < MessageList.Length; ++i )
+		{
+			MessageBox_SetRefIndex( MessageList[i].uIdx );
+		}
+
+		// 処理結果
+		if( doProc != null )
+			doProc( MessageList, ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// htmlファイル名生成
+	private static string MakeMessageBoxHtmlFileName( string uIdx )
+	{
+		return "mbox_" + uIdx + ".html";
+	}
+
+	// htmlファイル作成
+	private static void CreateMessageBoxHtmlFile( string filename, string content )
+	{
+		string html = "<html><body style=\"background-color: rgb( 227, 195, 124 ); font-family: 'Josefin Slab','ヒラギノ角ゴ Pro W3','Hiragino Kaku Gothic Pro','メイリオ',Meiryo,'ＭＳ Ｐゴシック',sans-serif;\">"
+			+ "<style type=\"text/css\">"
+			+ "@media screen and (min-device-width: 700px){body{ font-size: 16px }}"
+			+ "@media screen and (max-device-width: 699px){body{ font-size: 10px }}"
+			+ "</style>"
+			+ content
+			+ "</body></html>";
+		
+		string dl_path = Path.Combine( SharePathManager.DocumentPath.GetMBoxPath(), filename );
+		StreamWriter sw = new StreamWriter( dl_path, false, Encoding.UTF8 );
+		sw.Write( html );
+		sw.Close();
+	}
+
+	// メッセージ既読化
+	public static IEnumerator MessageBox_SetRead( List<int> list, Action<SERVER_CODE> doProc )
+	{
+		//! データ更新してきました
+		is_SetReadMessageBoxStatus = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// メッセージBOXの既読化API（SetReadMessageBoxStatus.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( is_SetReadMessageBoxStatus )
+		{
+			yield return null;
+		}
+
+		// 処理結果
+		if( doProc != null )
+			doProc( ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// メッセージの追加情報を取得
+	public static IEnumerator MessageBox_GetAppendData( int tab, MessageData message, Action<int, SERVER_CASTLE_CODE, SERVER_CODE> doProc )
+	{
+		//! データ更新してきました
+		isGetMessage = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// メッセージの添付情報取得API（Message.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( isGetMessage )
+		{
+			yield return null;
+		}
+
+		// 処理結果
+		if( doProc != null )
+			doProc( tab, ( SERVER_CASTLE_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// メッセージを削除
+	public static IEnumerator MessageBox_Delete( List<MessageData> list, List<int> list_id, Action<List<int>, SERVER_CODE, Action<SERVER_CODE>> successAction, Action<SERVER_CODE> failedAction )
+	{
+		//! データ更新してきました
+		is_MessageReceiptStatus = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// メッセージ削除API（MessageReceiptStatus.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( is_MessageReceiptStatus )
+		{
+			yield return null;
+		}
+
+		// 処理結果
+		if( ( ( SERVER_CODE )exception_ReturnParam == SERVER_CODE.OK ) )
+		{
+			for( int i = 0; i < list.Count; ++i )
+			{
+				list[i].DeleteMessageBoxHtmlFile();
+				MessageList = MessageList.Where( ( val, idx ) => val != list[i] ).ToArray();
+			}
+			// 各画面で削除してもらう
+			successAction( list_id, ( SERVER_CODE )exception_ReturnParam, failedAction );
+		}
+		else
+		{
+			// 処理結果
+			if( failedAction != null )
+				failedAction( ( SERVER_CODE )exception_ReturnParam );
+		}
+	}
+
+	public static int GetUnReadMessages()
+	{
+		return unReadMessageNum;
+	}
+
+	/// <summary>
+	/// メッセージBOXの未読確認API
+	/// </summary>
+	/// <param name="doProc">成否、未読メッセージ数</param>
+	public static IEnumerator MessageBox_GetUnRead( Action<int, SERVER_CODE> doProc = null )
+	{
+		//! データ更新してきました
+		isGetMessageList = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// メッセージ一覧取得API（MessageList.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( isGetMessageList )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( MessageList.Where( x => x.readFlag == (int)MessageStatus.UNREAD ).Count(), ( SERVER_CODE )exception_ReturnParam );
+	}
+	#endregion
+
+	#region その他
+	/// <summary>
+	/// ジュエル情報取得
+	/// </summary>
+	/// <param name="doProc">成否、取得ジュエル数、取得ジュエルボーナス数</param>
+	public static IEnumerator Others_JewelDetail( Action<int, int, SERVER_CHARGE_CODE, SERVER_CODE> doProc )
+	{
+		//! データ更新してきました
+		is_JewelDetail = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// ジュエル情報の取得API（JewelDetail.do）
+		//---------------------------------------------------
+		yield return null;
+
+		while( is_JewelDetail )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( JewelDetail_JewelNum, JewelDetail_JewelBonusNum, (SERVER_CHARGE_CODE)chargeResult_OutputReason, ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	/// <summary>
+	/// キャンペーンコード処理
+	/// </summary>
+	/// <param name="doProc">成否、アイテムリスト、有効検証結果</param>
+	public static IEnumerator Others_CampaignCode( string code, Action<ReceivedItemInformation[], SERVER_FRIEND_CODE, SERVER_CODE> doProc )
+	{
+		//! データ更新してきました
+		isCampaignCode = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// キャンペーンコードの処理API（CampainCode.do）
+		//---------------------------------------------------
+		yield return null;
+
+		while( isCampaignCode )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( Campaign_ItemList, ( SERVER_FRIEND_CODE )campaignResult , ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	/// <summary>
+	/// 招待コード処理
+	/// </summary>
+	/// <param name="doProc">成否、招待結果</param>
+	public static IEnumerator Others_InviteCode( int uIdx, Action<FriendData, SERVER_FRIEND_CODE, SERVER_CODE> doProc )
+	{
+		//! データ更新してきました
+		isInvite_Friend = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 招待コードを通知する API (Invite_Friend.do)
+		//---------------------------------------------------
+		yield return null;
+
+		while( isInvite_Friend )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( resInviteFriend, ( Share.SERVER_FRIEND_CODE )inviteResult, ( SERVER_CODE )exception_ReturnParam );
+	}
+	#endregion
+
+	// UNIX時間をローカル時刻に変換する
+	public static DateTime UnixTimeToSystemDate( long unixTime )
+	{
+		return new DateTime( 1970, 1, 1, 0, 0, 0, DateTimeKind.Utc ).AddSeconds( unixTime ).ToLocalTime();
+	}
+}
