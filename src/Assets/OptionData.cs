@@ -41,7 +41,7 @@ public static class OptionData
 	{
 		PlayerPrefs.SetFloat(KEY_STR[(int)OPTION_KEY.BGM_VOL], vol);
 		PlayerPrefs.Save();
-		SoundPlayer.m_Instance.SetBGMMasterVolume(vol);
+		SoundPlayer.Instance.SetBGMMasterVolume(vol);
 	}
 
 	public static float GetBGMVol()
@@ -66,7 +66,7 @@ public static class OptionData
 	public static void SetBGMVolDefault()
 	{
 		SetBGMVol(DEFAULT_VOL_BGM);
-		SoundPlayer.m_Instance.SetBGMMasterVolume(DEFAULT_VOL_BGM);
+		SoundPlayer.Instance.SetBGMMasterVolume(DEFAULT_VOL_BGM);
 	}
 
 	///SE用音量
@@ -74,7 +74,7 @@ public static class OptionData
 	{
 		PlayerPrefs.SetFloat(KEY_STR[(int)OPTION_KEY.SE_VOL], vol);
 		PlayerPrefs.Save();
-		SoundPlayer.m_Instance.SetSEMasterVolume(vol);
+		SoundPlayer.Instance.SetSEMasterVolume(vol);
 	}
 	
 	public static float GetSEVol()
@@ -99,7 +99,7 @@ public static class OptionData
 	public static void SetSEVolDefault()
 	{
 		SetSEVol(DEFAULT_VOL_SE);
-		SoundPlayer.m_Instance.SetSEMasterVolume(DEFAULT_VOL_SE);
+		SoundPlayer.Instance.SetSEMasterVolume(DEFAULT_VOL_SE);
 	}
 
     ///プッシュ通知ON/OFFの保存
@@ -127,4 +127,14 @@ public static class OptionData
         SetPushNotification(DEFAULT_ON_PUSH);
     }
 
+}
+
+//===============================================================================
+//	オプションの保存キー (KEY_STR の添字)
+//===============================================================================
+public enum OPTION_KEY
+{
+	BGM_VOL = 0,
+	SE_VOL = 1,
+	PUSH_NOTIFICATION = 2,
 }

@@ -28,6 +28,21 @@ public partial class kgSlider : MonoBehaviour {
 	/// </summary>
 	[SerializeField] private UIButton bakDown;
 
+	/// <summary>
+	/// スライダーの背景
+	/// </summary>
+	[SerializeField] private UISprite slider_BG;
+
+	/// <summary>
+	/// つまみ
+	/// </summary>
+	[SerializeField] private UISprite cursor;
+
+	/// <summary>
+	/// ゲージ
+	/// </summary>
+	[SerializeField] private UISlider slider_slider;
+
 	
 	/// <summary>
 	/// 現在値

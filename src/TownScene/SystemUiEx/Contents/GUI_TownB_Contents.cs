@@ -14,7 +14,7 @@ public class GUI_TownB_Contents : MonoBehaviour
 		// プロパティ.
 		//--------------------------------------------
     public GUI_TownB_MainContentController							controller	{ get { return contentController; } }
-    public GUI_TownB_MainContentSide								side	{ get { return controller.lta; } }
+    public GUI_TownB_MainContentSide								side	{ get { return controller.side; } }
 
     public string													title
 		{

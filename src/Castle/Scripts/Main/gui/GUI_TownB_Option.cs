@@ -30,6 +30,8 @@ public partial class GUI_TownB_Option : GUI_TownB_Contents
         }
 
         private bool m_isActive;            // Push 通知が ON、OFF か。
+
+        private UISprite m_activeObj;       // ON、OFF の選択中表示。
     }
 
 		////////////////////////////////////////
@@ -46,6 +48,9 @@ public partial class GUI_TownB_Option : GUI_TownB_Contents
 
     [SerializeField]
     private UIButton m_pushNotifyOffBt = null;  // Push 通知を OFF にするボタン。
+
+    [SerializeField]
+    private UILabel m_iosNotifyOffMessage = null;  // Push 通知 OFF 時の iOS 向けメッセージ。
 
     private BtInfo m_pushNotifyOnBtInfo;      // Push 通知を ON にするボタンの情報。
 
@@ -66,8 +71,9 @@ public partial class GUI_TownB_Option : GUI_TownB_Contents
 
     void Start()
     {
-        m_bgmVol.m_value = OptionData.GetBGMVol();
-        m_seVol.m_value = OptionData.GetSEVol();
+        m_bgmVol.value = OptionData.GetBGMVol();
+        m_seVol.value = OptionData.GetSEVol();
+        changePushNotification(OptionData.GetPushNotification());
     }
 
 		////////////////////////////////////////
@@ -84,6 +90,11 @@ public partial class GUI_TownB_Option : GUI_TownB_Contents
         {
             OptionData.SetSEVol(val);
         };
+
+        m_pushNotifyOnBtInfo = new BtInfo(m_pushNotifyOnBt);
+        m_pushNotifyOffBtInfo = new BtInfo(m_pushNotifyOffBt);
+        EventDelegate.Add(m_pushNotifyOnBt.onClick, () => changePushNotification(true));
+        EventDelegate.Add(m_pushNotifyOffBt.onClick, () => changePushNotification(false));
     }
 
 

@@ -12,4 +12,16 @@ namespace evrovel
 			return _pairs;
 		}
 	}
+
+	public class Pair<T,U>
+	{
+		public T first;
+		public U second;
+
+		public Pair( T _f, U _s )
+		{
+			first = _f;
+			second = _s;
+		}
+	}
 }

@@ -15,4 +15,18 @@ namespace evrovel
 			return _pairs;
 		}
 	}
+
+	public class kgTriple<T,U,V>
+	{
+		public T first;
+		public U second;
+		public V third;
+
+		public kgTriple( T _f, U _s, V _t )
+		{
+			first = _f;
+			second = _s;
+			third = _t;
+		}
+	}
 }

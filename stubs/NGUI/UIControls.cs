@@ -1,0 +1,47 @@
+// Stand-in for the NGUI user-interface plug-in's controls and helpers: UIProgressBar, UISlider, NGUIMath, NGUITools.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIProgressBar : MonoBehaviour
+{
+	public static UIProgressBar current;
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+	public UIWidget foregroundWidget, backgroundWidget;
+	float _value = 1f;
+	public float value
+	{
+		get => _value;
+		set { float v = Mathf.Clamp01(value); if (v == _value) return; _value = v; current = this; EventDelegate.Execute(onChange); current = null; }
+	}
+	public float alpha = 1f;
+}
+
+public class UISlider : UIProgressBar
+{
+	/// <summary>The length of the slider's track, in its local units.</summary>
+	public float Y => backgroundWidget != null ? backgroundWidget.width : 100f;
+}
+
+public static class NGUIMath
+{
+	public static Bounds CalculateRelativeWidgetBounds(Transform relativeTo, Transform content)
+	{
+		UIWidget w = content.GetComponent<UIWidget>();
+		Vector3 center = relativeTo.InverseTransformPoint(content.position);
+		return new Bounds(center, w != null ? new Vector3(w.width, w.height, 0) : Vector3.zero);
+	}
+}
+
+public static class NGUITools
+{
+	public static GameObject AddChild(GameObject parent) => AddChild(parent, (GameObject)null);
+	public static GameObject AddChild(GameObject parent, GameObject prefab)
+	{
+		GameObject go = prefab != null ? Object.Instantiate(prefab) : new GameObject();
+		if (parent != null) go.transform.SetParent(parent.transform, false);
+		return go;
+	}
+	public static T AddChild<T>(GameObject parent) where T : Component => AddChild(parent).AddComponent<T>();
+	public static void SetActive(GameObject go, bool state) { if (go != null) go.SetActive(state); }
+	public static void Destroy(Object o) { if (o != null) Object.Destroy(o); }
+}

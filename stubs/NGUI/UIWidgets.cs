@@ -1,0 +1,65 @@
+// Stand-in for the NGUI user-interface plug-in's widgets: UIRect, UIWidget, UILabel, UISprite, UITexture, UIPanel, UIRoot.
+using UnityEngine;
+
+public abstract class UIRect : MonoBehaviour
+{
+	public class AnchorPoint
+	{
+		public Transform target;
+		public float relative, absolute;
+	}
+	public AnchorPoint leftAnchor = new AnchorPoint(), rightAnchor = new AnchorPoint(), topAnchor = new AnchorPoint(), bottomAnchor = new AnchorPoint();
+	public virtual float alpha { get; set; } = 1f;
+	public UIPanel panel => GetComponentInParent<UIPanel>();
+	public void SetAnchor(Transform t) { leftAnchor.target = rightAnchor.target = topAnchor.target = bottomAnchor.target = t; }
+	public void ResetAnchors() { }
+	public void UpdateAnchors() { }
+}
+
+public class UIWidget : UIRect
+{
+	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+	public Color color = Color.white;
+	public int width = 100, height = 100, depth;
+	public Pivot pivot = Pivot.Center;
+	public override float alpha { get => color.a; set => color.a = value; }
+	public Vector2 localSize => new Vector2(width, height);
+	public void MarkAsChanged() { }
+	public virtual void MakePixelPerfect() { }
+	public void SetDimensions(int w, int h) { width = w; height = h; }
+}
+
+public class UILabel : UIWidget
+{
+	public string text = "";
+	public int fontSize = 16;
+	public bool supportEncoding = true;
+}
+
+public class UISprite : UIWidget
+{
+	public string spriteName = "";
+	public UIAtlas atlas;
+	public float fillAmount = 1f;
+}
+
+public class UITexture : UIWidget
+{
+	public Texture mainTexture;
+}
+
+public class UIPanel : UIRect
+{
+	public int depth;
+	public override float alpha { get; set; } = 1f;
+	public void Refresh() { }
+}
+
+public class UIRoot : MonoBehaviour
+{
+	public int manualHeight = 1136;
+	public float pixelSizeAdjustment => 1f;
+}
+
+public class UIAtlas : MonoBehaviour { }
+public class UIFont : MonoBehaviour { }

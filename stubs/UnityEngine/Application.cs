@@ -1,0 +1,172 @@
+// Stand-in for the Unity engine's Application, Time, Debug, PlayerPrefs and Screen.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+	public enum SystemLanguage { Japanese = 22, English = 10, Unknown = 42 }
+	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+	public static class Application
+	{
+		/// <summary>Folders the host sets before the first scene loads.</summary>
+		public static string persistentDataPath = "", temporaryCachePath = "", streamingAssetsPath = "", dataPath = "";
+		public static RuntimePlatform platform = RuntimePlatform.Android;
+		public static bool isEditor => false;
+		public static bool isPlaying => true;
+		public static bool isMobilePlatform => true;
+		public static int targetFrameRate = 30;
+		public static bool runInBackground;
+		public static string version = "1.0.0";
+		public static string bundleIdentifier = "";
+		public static SystemLanguage systemLanguage = SystemLanguage.Japanese;
+		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		/// <summary>The URLs the game asked the device to open, last one last.</summary>
+		public static readonly List<string> openedURLs = new List<string>();
+		public static void OpenURL(string url) { openedURLs.Add(url); Debug.Log("OpenURL " + url); }
+		public static void Quit() { Debug.Log("Application.Quit"); }
+		public static bool HasProLicense() => true;
+
+		/// <summary>Builds the root objects of a scene; the host sets it. Engine scenes are not part of the scripts.</summary>
+		public static Action<string> sceneBuilder;
+		public static string loadedLevelName { get; private set; } = "";
+		public static bool isLoadingLevel { get; private set; }
+
+		public static void LoadLevel(string name) => Load(name, false);
+		public static void LoadLevelAdditive(string name) => Load(name, true);
+		public static AsyncOperation LoadLevelAsync(string name) => LoadAsync(name, false);
+		public static AsyncOperation LoadLevelAdditiveAsync(string name) => LoadAsync(name, true);
+
+		static AsyncOperation LoadAsync(string name, bool additive)
+		{
+			AsyncOperation op = new AsyncOperation();
+			isLoadingLevel = true;
+			Action a = null;
+			a = () => { EngineLoop.frameActions.Remove(a); Load(name, additive); op.isDone = true; };
+			EngineLoop.frameActions.Add(a);
+			return op;
+		}
+
+		static void Load(string name, bool additive)
+		{
+			if (!additive)
+			{
+				foreach (GameObject go in GameObject.roots.ToArray())
+					if (!go.keepOnLoad) go.DestroyNow();
+				loadedLevelName = name;
+				Time.timeSinceLevelLoad = 0;
+			}
+			sceneBuilder?.Invoke(name);
+			isLoadingLevel = false;
+		}
+	}
+
+	public static class Time
+	{
+		public static float time { get; private set; }
+		public static float deltaTime { get; private set; }
+		public static float unscaledTime { get; private set; }
+		public static float unscaledDeltaTime { get; private set; }
+		public static float realtimeSinceStartup => unscaledTime;
+		public static float timeSinceLevelLoad { get; internal set; }
+		public static float smoothDeltaTime => deltaTime;
+		public static float fixedDeltaTime = 0.02f;
+		public static float timeScale = 1f;
+		public static int frameCount { get; private set; }
+		internal static void Advance(float step)
+		{
+			frameCount++;
+			unscaledDeltaTime = step; unscaledTime += step;
+			deltaTime = step * timeScale; time += deltaTime; timeSinceLevelLoad += deltaTime;
+		}
+		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = timeSinceLevelLoad = 0; frameCount = 0; timeScale = 1; }
+	}
+
+	public static class Debug
+	{
+		/// <summary>Where the log goes; the host may point it elsewhere.</summary>
+		public static TextWriter log = Console.Error;
+		public static bool isDebugBuild => true;
+		public static void Log(object message) => log.WriteLine(message);
+		public static void Log(object message, Object context) => Log(message);
+		public static void LogWarning(object message) => log.WriteLine("Warning: " + message);
+		public static void LogWarning(object message, Object context) => LogWarning(message);
+		public static void LogError(object message) => log.WriteLine("Error: " + message);
+		public static void LogError(object message, Object context) => LogError(message);
+		public static void LogException(Exception e) => log.WriteLine("Exception: " + e);
+		public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
+		public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
+		public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
+		public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
+		public static void Assert(bool condition, object message) { if (!condition) LogError(message); }
+		public static void Break() { }
+		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
+	}
+
+	/// <summary>Keeps its values in a file under Application.persistentDataPath.</summary>
+	public static class PlayerPrefs
+	{
+		static Dictionary<string, JsonElement> values;
+		static string loadedFrom;
+		static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+
+		static Dictionary<string, JsonElement> Values
+		{
+			get
+			{
+				if (values == null || loadedFrom != FilePath)
+				{
+					loadedFrom = FilePath;
+					values = File.Exists(FilePath)
+						? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath))
+						: new Dictionary<string, JsonElement>();
+				}
+				return values;
+			}
+		}
+		static void Set(string key, object v) { Values[key] = JsonSerializer.SerializeToElement(v); Save(); }
+		public static void SetInt(string key, int v) => Set(key, v);
+		public static void SetFloat(string key, float v) => Set(key, v);
+		public static void SetString(string key, string v) => Set(key, v);
+		public static int GetInt(string key) => GetInt(key, 0);
+		public static int GetInt(string key, int d) => Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? (int)e.GetDouble() : d;
+		public static float GetFloat(string key) => GetFloat(key, 0f);
+		public static float GetFloat(string key, float d) => Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? (float)e.GetDouble() : d;
+		public static string GetString(string key) => GetString(key, "");
+		public static string GetString(string key, string d) => Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : d;
+		public static bool HasKey(string key) => Values.ContainsKey(key);
+		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
+		public static void DeleteAll() { Values.Clear(); Save(); }
+		public static void Save()
+		{
+			if (values == null) return;
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(FilePath)));
+			File.WriteAllText(FilePath, JsonSerializer.Serialize(values));
+		}
+		/// <summary>Forgets what it read, so the next call reads the file again (a new start of the player).</summary>
+		public static void Reload() { values = null; }
+	}
+
+	public static class Screen
+	{
+		public static int width = 640, height = 1136;
+		public static float dpi = 326;
+		public static bool fullScreen = true;
+		public static int sleepTimeout;
+	}
+
+	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+
+	public static class SystemInfo
+	{
+		public static string deviceUniqueIdentifier = "0000-stand-in-device";
+		public static string deviceModel = "Stand-in";
+		public static string operatingSystem = "Android OS 4.4";
+		public static string deviceName = "Stand-in";
+		public static int systemMemorySize = 2048;
+	}
+}

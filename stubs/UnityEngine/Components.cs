@@ -1,0 +1,68 @@
+// Stand-in for the Unity engine's built-in components: cameras, audio, renderers, colliders. They keep their state and draw or play nothing.
+namespace UnityEngine
+{
+	public struct Bounds
+	{
+		public Vector3 center, size;
+		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+		public Vector3 extents => size * 0.5f;
+		public Vector3 min => center - extents;
+		public Vector3 max => center + extents;
+	}
+
+	public struct RaycastHit
+	{
+		public Vector3 point;
+		public Collider collider;
+	}
+
+	public class Camera : Behaviour
+	{
+		public static Camera main => Object.FindObjectOfType<Camera>();
+		public float orthographicSize = 1f, fieldOfView = 60f, depth;
+		public bool orthographic = true;
+		public Color backgroundColor;
+		public int cullingMask = -1;
+		public Vector3 ScreenToWorldPoint(Vector3 p) => transform.TransformPoint(new Vector3((p.x - Screen.width / 2f) / Screen.height * 2f * orthographicSize, (p.y - Screen.height / 2f) / Screen.height * 2f * orthographicSize, p.z));
+		public Vector3 WorldToScreenPoint(Vector3 p) { Vector3 l = transform.InverseTransformPoint(p); return new Vector3(l.x / (2f * orthographicSize) * Screen.height + Screen.width / 2f, l.y / (2f * orthographicSize) * Screen.height + Screen.height / 2f, l.z); }
+	}
+
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1f, pitch = 1f, time;
+		public bool loop, mute, playOnAwake = true;
+		public bool isPlaying { get; private set; }
+		public void Play() { isPlaying = clip != null; }
+		public void Stop() { isPlaying = false; time = 0; }
+		public void Pause() { isPlaying = false; }
+		public void PlayOneShot(AudioClip c) { }
+		public void PlayOneShot(AudioClip c, float v) { }
+	}
+
+	public class Collider : Component { public bool enabled = true; }
+	public class BoxCollider : Collider { public Vector3 center, size = Vector3.one; }
+
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public struct Touch
+	{
+		public Vector2 position, deltaPosition;
+		public TouchPhase phase;
+		public int fingerId;
+	}
+
+	/// <summary>No device input reaches the stand-in: taps come through the UI's touch messages.</summary>
+	public static class Input
+	{
+		public static int touchCount => 0;
+		public static Vector3 mousePosition;
+		public static bool multiTouchEnabled = true;
+		public static Touch GetTouch(int i) => new Touch();
+		public static bool GetMouseButton(int b) => false;
+		public static bool GetMouseButtonDown(int b) => false;
+		public static bool GetMouseButtonUp(int b) => false;
+		public static bool GetKeyDown(KeyCode k) => false;
+		public static bool GetKey(KeyCode k) => false;
+	}
+	public enum KeyCode { None = 0, Escape = 27, Space = 32 }
+}

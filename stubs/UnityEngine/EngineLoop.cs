@@ -1,0 +1,286 @@
+// Stand-in for the Unity engine's player loop: component life cycle (Awake, OnEnable, Start, Update, LateUpdate,
+// OnDisable, OnDestroy), coroutines, Invoke and deferred Destroy, run one frame at a time by the host.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	internal class MonoBehaviourState { public bool awoken, enabledCalled, started; }
+
+	public class YieldInstruction { }
+	public class WaitForSeconds : YieldInstruction { internal readonly float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
+	public class WaitForSecondsRealtime : WaitForSeconds { public WaitForSecondsRealtime(float seconds) : base(seconds) { } }
+	public class WaitForEndOfFrame : YieldInstruction { }
+	public class WaitForFixedUpdate : YieldInstruction { }
+	public abstract class CustomYieldInstruction : IEnumerator
+	{
+		public abstract bool keepWaiting { get; }
+		public object Current => null;
+		public bool MoveNext() => keepWaiting;
+		public void Reset() { }
+	}
+	public class WaitUntil : CustomYieldInstruction { readonly Func<bool> p; public WaitUntil(Func<bool> p) { this.p = p; } public override bool keepWaiting => !p(); }
+	public class WaitWhile : CustomYieldInstruction { readonly Func<bool> p; public WaitWhile(Func<bool> p) { this.p = p; } public override bool keepWaiting => p(); }
+
+	public sealed class Coroutine : YieldInstruction
+	{
+		internal MonoBehaviour owner;
+		internal IEnumerator routine;
+		internal string methodName;
+		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		internal bool done, endOfFrame;
+		internal Func<bool> ready;
+	}
+
+	public class AsyncOperation : YieldInstruction
+	{
+		public bool isDone { get; internal set; }
+		public float progress => isDone ? 1f : 0f;
+		public bool allowSceneActivation = true;
+		public int priority;
+	}
+
+	public static class EngineLoop
+	{
+		/// <summary>The fixed time step of one frame, in seconds.</summary>
+		public static float step = 1f / 30f;
+		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+		static readonly List<Coroutine> coroutines = new List<Coroutine>();
+		static readonly List<(MonoBehaviour owner, string name, float time, float repeat)> invokes = new List<(MonoBehaviour, string, float, float)>();
+		static readonly List<(Object obj, float time)> destroys = new List<(Object, float)>();
+		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+		internal static readonly List<Task> pending = new List<Task>();
+		internal static readonly List<Action> frameActions = new List<Action>();
+
+		/// <summary>Runs one frame: Start, Update, Invoke, coroutines, LateUpdate, end of frame and Destroy.</summary>
+		public static void Frame()
+		{
+			pending.RemoveAll(t => t.IsCompleted);
+			if (pending.Count > 0) Task.WaitAny(pending.ToArray(), (int)(step * 1000));
+			Time.Advance(step);
+			foreach (Action a in frameActions.ToArray()) a();
+			foreach (MonoBehaviour mb in behaviours.ToArray())
+				if (mb.isActiveAndEnabled && mb.state.awoken && !mb.state.started && !mb.destroyed)
+				{
+					mb.state.started = true;
+					Call(mb, "Start");
+				}
+			foreach (MonoBehaviour mb in behaviours.ToArray())
+				if (mb.state.started && mb.isActiveAndEnabled && !mb.destroyed) Call(mb, "Update");
+			foreach (var inv in invokes.ToArray())
+			{
+				if (inv.time > Time.time || !invokes.Contains(inv)) continue;
+				invokes.Remove(inv);
+				if (inv.owner.destroyed) continue;
+				if (inv.repeat >= 0) invokes.Add((inv.owner, inv.name, inv.time + Math.Max(inv.repeat, step), inv.repeat));
+				Call(inv.owner, inv.name);
+			}
+			ResumeCoroutines(false);
+			foreach (MonoBehaviour mb in behaviours.ToArray())
+				if (mb.state.started && mb.isActiveAndEnabled && !mb.destroyed) Call(mb, "LateUpdate");
+			ResumeCoroutines(true);
+			foreach (var d in destroys.ToArray())
+				if (d.time <= Time.time) { destroys.Remove(d); d.obj.DestroyNow(); }
+		}
+
+		/// <summary>Runs frames for the given number of seconds of game time.</summary>
+		public static void Run(float seconds)
+		{
+			int frames = Math.Max(1, (int)Math.Round(seconds / step));
+			for (int i = 0; i < frames; i++) Frame();
+		}
+
+		/// <summary>Destroys every object and clears the loop, as a new start of the player.</summary>
+		public static void Reset()
+		{
+			foreach (GameObject go in GameObject.roots.ToArray()) go.DestroyNow();
+			behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); frameActions.Clear();
+			Time.Reset();
+		}
+
+		static void ResumeCoroutines(bool endOfFrame)
+		{
+			foreach (Coroutine co in coroutines.ToArray())
+			{
+				if (co.done || co.endOfFrame != endOfFrame) continue;
+				if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) { co.done = true; coroutines.Remove(co); continue; }
+				bool ready;
+				try { ready = co.ready(); }
+				catch (Exception e) { Debug.LogException(e); ready = true; }
+				if (ready) Step(co);
+			}
+		}
+
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		{
+			Coroutine co = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+			if (routine == null) { co.done = true; return co; }
+			co.stack.Push(routine);
+			coroutines.Add(co);
+			Step(co);
+			return co;
+		}
+
+		static void Step(Coroutine co)
+		{
+			while (!co.done)
+			{
+				IEnumerator top = co.stack.Peek();
+				bool moved;
+				try { moved = top.MoveNext(); }
+				catch (Exception e) { Debug.LogException(e); moved = false; co.stack.Clear(); }
+				if (!moved)
+				{
+					if (co.stack.Count > 0) co.stack.Pop();
+					if (co.stack.Count == 0) { co.done = true; coroutines.Remove(co); }
+					continue;
+				}
+				object y = top.Current;
+				if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { co.stack.Push(nested); continue; }
+				co.endOfFrame = y is WaitForEndOfFrame;
+				int frame = Time.frameCount;
+				float until = y is WaitForSeconds w ? Time.time + w.seconds : 0;
+				co.ready = y switch
+				{
+					WaitForSeconds _ => () => Time.time >= until - 1e-4f,
+					WaitForEndOfFrame _ => () => true,
+					Coroutine c => () => c.done,
+					CustomYieldInstruction c => () => !c.keepWaiting,
+					AsyncOperation op => () => op.isDone,
+					_ => () => Time.frameCount > frame,
+				};
+				return;
+			}
+		}
+
+		internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> which)
+		{
+			foreach (Coroutine co in coroutines.ToArray())
+				if (co.owner == (object)owner && which(co)) { co.done = true; coroutines.Remove(co); }
+		}
+
+		internal static void Invoke(MonoBehaviour owner, string name, float time, float repeat) => invokes.Add((owner, name, Time.time + time, repeat));
+		internal static void CancelInvoke(MonoBehaviour owner, string name) => invokes.RemoveAll(i => i.owner == (object)owner && (name == null || i.name == name));
+		internal static bool IsInvoking(MonoBehaviour owner, string name) => invokes.Any(i => i.owner == (object)owner && (name == null || i.name == name));
+
+		internal static void ScheduleDestroy(Object o, float t)
+		{
+			if (o is GameObject || o is Component) destroys.Add((o, Time.time + t));
+			else o.DestroyNow();
+		}
+
+		internal static MethodInfo FindMethod(Type type, string name)
+		{
+			if (methods.TryGetValue((type, name), out MethodInfo m)) return m;
+			for (Type t = type; t != null && m == null; t = t.BaseType)
+				m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+					.Where(x => x.Name == name && x.GetParameters().Length <= 1).OrderBy(x => x.GetParameters().Length).FirstOrDefault();
+			return methods[(type, name)] = m;
+		}
+
+		static void Call(MonoBehaviour mb, string name)
+		{
+			MethodInfo m = FindMethod(mb.GetType(), name);
+			if (m == null || m.GetParameters().Length != 0) return;
+			try
+			{
+				object r = m.Invoke(mb, null);
+				if (r is IEnumerator e) StartCoroutine(mb, e, null);
+			}
+			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+		}
+
+		static int fillDepth;
+
+		/// <summary>Creates an object as a scene holds it: as Unity fills serialized references from the scene, each null
+		/// serialized field of a Component or GameObject type gets a new child holding it (arrays and lists empty), before Awake.</summary>
+		public static T CreateSceneObject<T>(string name = null) where T : Component => (T)CreateSceneObject(typeof(T), name);
+		public static Component CreateSceneObject(Type type, string name = null)
+		{
+			fillDepth++;
+			try { return new GameObject(name ?? type.Name).AddComponent(type); }
+			finally { fillDepth--; }
+		}
+
+		static void Fill(Component c)
+		{
+			if (fillDepth > 5) return;
+			fillDepth++;
+			try
+			{
+				for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsNotSerialized || f.IsInitOnly || f.GetValue(c) != null) continue;
+						Type ft = f.FieldType;
+						if (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract))
+						{
+							GameObject go = new GameObject(f.Name);
+							go.transform.SetParent(c.transform, false);
+							f.SetValue(c, ft == typeof(GameObject) ? go : ft == typeof(Transform) ? go.transform : (object)go.AddComponent(ft));
+						}
+						else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+						else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
+					}
+			}
+			finally { fillDepth--; }
+		}
+
+		internal static void Added(Component c)
+		{
+			if (!(c is MonoBehaviour mb)) return;
+			mb.state = new MonoBehaviourState();
+			behaviours.Add(mb);
+			if (fillDepth > 0) Fill(mb);
+			int depth = fillDepth;
+			fillDepth = 0;
+			try { if (mb.gameObject.activeInHierarchy) Activate(mb); }
+			finally { fillDepth = depth; }
+		}
+
+		static void Activate(MonoBehaviour mb)
+		{
+			if (!mb.state.awoken) { mb.state.awoken = true; Call(mb, "Awake"); }
+			if (mb.enabled && !mb.state.enabledCalled && mb.gameObject.activeInHierarchy && !mb.destroyed) { mb.state.enabledCalled = true; Call(mb, "OnEnable"); }
+		}
+
+		static void Deactivate(MonoBehaviour mb)
+		{
+			if (mb.state.enabledCalled) { mb.state.enabledCalled = false; Call(mb, "OnDisable"); }
+		}
+
+		internal static void ActiveChanged(GameObject go, bool active)
+		{
+			foreach (GameObject g in go.SelfAndDescendants().ToArray())
+			{
+				if (g.activeInHierarchy != active) continue;
+				foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToArray())
+				{
+					if (mb.state == null) continue;
+					if (active) Activate(mb);
+					else { Deactivate(mb); StopCoroutines(mb, c => true); }
+				}
+			}
+		}
+
+		internal static void EnabledChanged(Behaviour b)
+		{
+			if (!(b is MonoBehaviour mb) || mb.state == null || !mb.gameObject.activeInHierarchy) return;
+			if (mb.enabled) Activate(mb); else Deactivate(mb);
+		}
+
+		internal static void Removed(Component c, bool wasActive)
+		{
+			if (!(c is MonoBehaviour mb) || mb.state == null) return;
+			if (wasActive) Deactivate(mb);
+			if (mb.state.awoken) Call(mb, "OnDestroy");
+			StopCoroutines(mb, co => true);
+			CancelInvoke(mb, null);
+			behaviours.Remove(mb);
+		}
+	}
+}
