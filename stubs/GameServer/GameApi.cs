@@ -1,0 +1,404 @@
+// Stand-in for the game's server: accounts in memory and the game-api calls of login, first setup and data download.
+using System;
+using System.Collections.Generic;
+using System.Text.Json;
+
+namespace GameServer
+{
+	public class Account
+	{
+		public string Uuid;
+		public int PublicUserId;
+		public string AccessToken;
+		public string UserName = string.Empty;
+		public int HomeTownAreaNo;
+		public int LivingAreaNo;
+		public int TutorialStep;
+		public bool IsSetUserName;
+		public bool IsTurnGacha;
+		public bool IsSetHomeTownArea;
+		public bool IsSetLivingArea;
+		public bool IsMakeUserInit;
+		public int GachaTroopsNo;
+		public long Jewel;
+		public int BarracksLvl;
+		public int PlantLvl;
+		public int DefenseLvl;
+		public int ItemMax;
+		public int TroopsMax;
+		public int GuardianMax;
+		public int OffensePartyMax;
+		public DateTime LastLogin;
+		public bool IsLoginToday;
+		public int ConsecutiveDays;
+		public int CumulativeDays;
+		// the player's troops, guardians, items, parties ... by chkGeneric section; none until an API in scope adds some
+		public Dictionary<string, List<object>> Lists = new Dictionary<string, List<object>>();
+	}
+
+	public class GameApi
+	{
+		// codes of WebAPI._ErrorMapping
+		public const int ERR_SYSTEM = 990101;
+		public const int ERR_VALIDATION = 990102;
+		public const int ERR_TAMPER = 990105;
+		public const int ERR_SESSION = 990106;
+		public const int ERR_NONCE = 990112;
+		public const int ERR_BRIDGE = 110201;
+		public const int ERR_ACNT_BRIDGE = 110401;
+		public const int ERR_ACNT_EXISTS = 110403;
+		public const int ERR_TOKEN_BRIDGE = 110501;
+		public const int ERR_TOKEN_NO_USER = 110502;
+
+		private static readonly string[] ListSections = { "troops", "guardian", "crystal", "weapon", "weaponMaterial", "evolutionMaterial", "ticket", "feed", "offenseParty", "defenseParty" };
+
+		private readonly object sync = new object();
+
+		private readonly string baseUrl;
+
+		private readonly string resListUrl;
+
+		private readonly HashSet<string> issuedUuids = new HashSet<string>();
+
+		// native token -> the UUID it was issued for ("" for getNativeToken, which is sent without one)
+		private readonly Dictionary<string, string> nativeTokens = new Dictionary<string, string>();
+
+		// native session id -> UUID
+		private readonly Dictionary<string, string> nativeSessions = new Dictionary<string, string>();
+
+		private readonly Dictionary<string, Account> byUuid = new Dictionary<string, Account>();
+
+		private readonly Dictionary<string, Account> byToken = new Dictionary<string, Account>();
+
+		private int nextPublicUserId = 100001;
+
+		public GameApi(string baseUrl, string resListUrl)
+		{
+			this.baseUrl = baseUrl;
+			this.resListUrl = resListUrl;
+		}
+
+		// the sign-in bridge's gateway.native.session.create {UUID, deviceType, nativeToken}
+		public Dictionary<string, object> CreateNativeSession(Dictionary<string, JsonElement> p)
+		{
+			lock (sync)
+			{
+				string uuid = Str(p, "UUID");
+				string token = Str(p, "nativeToken");
+				string owner;
+				if (string.IsNullOrEmpty(uuid) || token == null || !nativeTokens.TryGetValue(token, out owner) || (owner != string.Empty && owner != uuid))
+				{
+					return Answer(ERR_BRIDGE);
+				}
+				nativeTokens.Remove(token);
+				string sessionId = NewId();
+				nativeSessions[sessionId] = uuid;
+				return Answer(0, "nativeSessionId", sessionId, "sharedSecurityKey", NewId());
+			}
+		}
+
+		public Dictionary<string, object> Call(string name, string accessToken, Dictionary<string, JsonElement> p)
+		{
+			lock (sync)
+			{
+				switch (name)
+				{
+				case "getUUID":
+					string uuid = NewId();
+					issuedUuids.Add(uuid);
+					return Answer(0, "uuid", uuid, "nativeToken", NewToken(uuid));
+				case "getNativeToken":
+					return Answer(0, "nativeToken", NewToken(string.Empty));
+				case "makeUserAcnt":
+					return MakeUserAcnt(p);
+				case "getAccessToken":
+					return GetAccessToken(p);
+				case "getResListFileURL":
+					return Answer(0, "resListFileURL", resListUrl);
+				case "getTransferInfo":
+				case "getBridgeRegInfo":
+				case "setUserProfile":
+				case "setTutorialStep":
+				case "makeUserInit":
+				case "chkGeneric":
+					break;
+				default:
+					return Answer(ERR_SYSTEM);
+				}
+				Account account;
+				if (accessToken == null || !byToken.TryGetValue(accessToken, out account))
+				{
+					return Answer(ERR_SESSION);
+				}
+				switch (name)
+				{
+				case "getTransferInfo":
+					return Answer(0, "uuid", account.Uuid, "bridgeTransferUrl", baseUrl + "native/transfer?uuid=" + account.Uuid);
+				case "getBridgeRegInfo":
+					return Answer(0, "bridgeRegUrl", baseUrl + "native/regist?uuid={UUID}");
+				case "setUserProfile":
+					return SetUserProfile(account, p);
+				case "setTutorialStep":
+					long? step = Num(p, "tutorialStepNo");
+					if (step == null)
+					{
+						return Answer(ERR_VALIDATION);
+					}
+					account.TutorialStep = (int)step;
+					return Answer(0);
+				case "makeUserInit":
+					MakeUserInit(account);
+					return Answer(0);
+				default:
+					return ChkGeneric(account, p);
+				}
+			}
+		}
+
+		private Dictionary<string, object> MakeUserAcnt(Dictionary<string, JsonElement> p)
+		{
+			string uuid = TakeSession(p);
+			if (uuid == null || !issuedUuids.Contains(uuid))
+			{
+				return Answer(ERR_ACNT_BRIDGE);
+			}
+			if (byUuid.ContainsKey(uuid))
+			{
+				return Answer(ERR_ACNT_EXISTS);
+			}
+			Account account = new Account();
+			account.Uuid = uuid;
+			account.PublicUserId = nextPublicUserId++;
+			byUuid[uuid] = account;
+			Login(account);
+			return Answer(0, "accessToken", account.AccessToken);
+		}
+
+		private Dictionary<string, object> GetAccessToken(Dictionary<string, JsonElement> p)
+		{
+			string uuid = TakeSession(p);
+			Account account;
+			if (uuid == null)
+			{
+				return Answer(ERR_TOKEN_BRIDGE);
+			}
+			if (!byUuid.TryGetValue(uuid, out account))
+			{
+				return Answer(ERR_TOKEN_NO_USER);
+			}
+			Login(account);
+			return Answer(0, "accessToken", account.AccessToken,
+				"isSetUserName", account.IsSetUserName, "isTurnGacha", account.IsTurnGacha, "isSetHomeTownArea", account.IsSetHomeTownArea,
+				"isSetLivingArea", account.IsSetLivingArea, "isMakeUserInit", account.IsMakeUserInit, "userName", account.UserName,
+				"gachaTroopsNo", account.GachaTroopsNo, "homeTownAreaNo", account.HomeTownAreaNo, "livingAreaNo", account.LivingAreaNo);
+		}
+
+		private string TakeSession(Dictionary<string, JsonElement> p)
+		{
+			string sessionId = Str(p, "nativeSessionId");
+			string uuid;
+			if (sessionId == null || !nativeSessions.TryGetValue(sessionId, out uuid))
+			{
+				return null;
+			}
+			nativeSessions.Remove(sessionId);
+			return uuid;
+		}
+
+		// a new access token each login; the first login of a day counts for the login bonus days
+		private void Login(Account account)
+		{
+			if (account.AccessToken != null)
+			{
+				byToken.Remove(account.AccessToken);
+			}
+			account.AccessToken = NewId();
+			byToken[account.AccessToken] = account;
+			DateTime today = DateTime.Now.Date;
+			account.IsLoginToday = account.LastLogin.Date != today;
+			if (account.IsLoginToday)
+			{
+				account.ConsecutiveDays = (account.LastLogin.Date == today.AddDays(-1)) ? account.ConsecutiveDays + 1 : 1;
+				account.CumulativeDays++;
+			}
+			account.LastLogin = DateTime.Now;
+		}
+
+		// registType 1: name, 2: home town area, 3: living area, 4: all three (RS.User.setName/setHomeTown/setlivingArea/setProfile)
+		private Dictionary<string, object> SetUserProfile(Account account, Dictionary<string, JsonElement> p)
+		{
+			long type = Num(p, "registType") ?? 0;
+			string userName = Str(p, "userName") ?? string.Empty;
+			int home = (int)(Num(p, "homeTownAreaNo") ?? 0);
+			int living = (int)(Num(p, "livingAreaNo") ?? 0);
+			bool setName = type == 1 || type == 4;
+			bool setHome = type == 2 || type == 4;
+			bool setLiving = type == 3 || type == 4;
+			if (!setName && !setHome && !setLiving)
+			{
+				return Answer(ERR_VALIDATION);
+			}
+			if (setName && userName.Trim().Length == 0)
+			{
+				return Answer(110701);
+			}
+			if (setHome && home <= 0)
+			{
+				return Answer(110702);
+			}
+			if (setLiving && living <= 0)
+			{
+				return Answer(110703);
+			}
+			if (setName)
+			{
+				account.UserName = userName;
+				account.IsSetUserName = true;
+			}
+			if (setHome)
+			{
+				account.HomeTownAreaNo = home;
+				account.IsSetHomeTownArea = true;
+			}
+			if (setLiving)
+			{
+				account.LivingAreaNo = living;
+				account.IsSetLivingArea = true;
+			}
+			return Answer(0);
+		}
+
+		// the town is founded: facilities at level 1 and the first slot sizes
+		private static void MakeUserInit(Account account)
+		{
+			if (account.IsMakeUserInit)
+			{
+				return;
+			}
+			account.IsMakeUserInit = true;
+			account.BarracksLvl = 1;
+			account.PlantLvl = 1;
+			account.DefenseLvl = 1;
+			account.ItemMax = 50;
+			account.TroopsMax = 50;
+			account.GuardianMax = 20;
+			account.OffensePartyMax = 5;
+		}
+
+		// commands: section names separated by commas; the answer holds one object per section, under its name
+		private Dictionary<string, object> ChkGeneric(Account account, Dictionary<string, JsonElement> p)
+		{
+			string commands = Str(p, "commands");
+			if (string.IsNullOrEmpty(commands))
+			{
+				return Answer(ERR_VALIDATION);
+			}
+			Dictionary<string, object> answer = Answer(0);
+			foreach (string command in commands.Split(','))
+			{
+				string section = command.Trim();
+				Dictionary<string, object> value = Section(account, section);
+				if (value == null)
+				{
+					return Answer(ERR_VALIDATION);
+				}
+				answer[section] = value;
+			}
+			return answer;
+		}
+
+		private static Dictionary<string, object> Section(Account account, string section)
+		{
+			if (Array.IndexOf(ListSections, section) >= 0)
+			{
+				List<object> list;
+				if (!account.Lists.TryGetValue(section, out list))
+				{
+					list = new List<object>();
+				}
+				Dictionary<string, object> value = Obj("listCnt", list.Count, "list", list);
+				if (section == "offenseParty")
+				{
+					value["mainPartyNo"] = list.Count > 0 ? 1 : 0;
+				}
+				return value;
+			}
+			switch (section)
+			{
+			case "basic":
+				// facility levels; no level-up or production is running (flags 0, end times 0)
+				return Obj("barracks", account.BarracksLvl, "barracksFlg", 0, "barracksLvCost", 0L,
+					"plant", account.PlantLvl, "plantFlg", 0, "plantLvcost", 0L, "defense", account.DefenseLvl, "defenseFlg", 0, "defenseLvCost", 0L,
+					"plantCrystal", 0, "plantCrystalFlg", 0L, "plantCoin", 0L, "plantCoinFlg", 0);
+			case "jewel":
+				return Obj("castle_jewel", account.Jewel);
+			case "pvp":
+				return Obj("lastRankingURL", string.Empty, "defenseNewCnt", 0, "isTutorialDone", 0);
+			case "friend":
+				return Obj();
+			case "msg":
+				return Obj("newMessageCnt", 0, "notReadMessageCnt", 0);
+			case "helper":
+				return Obj("friendsUsedHelperNum", 0, "nonFriendsUsedHelperNum", 0, "friendPt", 0);
+			case "profile":
+				return Obj("publicUserId", account.PublicUserId, "userName", account.UserName,
+					"homeTownArea", account.HomeTownAreaNo, "livingArea", account.LivingAreaNo);
+			case "info":
+				return Obj("url", string.Empty);
+			case "loginBonus":
+				return Obj("isLogin", account.IsLoginToday ? 1 : 0, "consecutiveDays", account.ConsecutiveDays, "cumulativeDays", account.CumulativeDays,
+					"consecutiveBonusFriendPt", 0, "consecutiveBonusGold", 0, "consecutiveBonusJewel", 0,
+					"cumulativeBonusFriendPt", 0, "cumulativeBonusGold", 0, "cumulativeBonusJewel", 0,
+					"consecutiveListCnt", 0, "consecutiveList", new List<object>());
+			case "slot":
+				return Obj("itemMax", account.ItemMax, "troopsMax", account.TroopsMax, "guardianMax", account.GuardianMax, "offensePartyMax", account.OffensePartyMax);
+			case "setting":
+				return Obj("showPrivilegeUI", 0);
+			default:
+				return null;
+			}
+		}
+
+		public static Dictionary<string, object> Answer(int result, params object[] pairs)
+		{
+			Dictionary<string, object> answer = Obj(pairs);
+			answer["result"] = result;
+			return answer;
+		}
+
+		private static Dictionary<string, object> Obj(params object[] pairs)
+		{
+			Dictionary<string, object> answer = new Dictionary<string, object>();
+			for (int i = 0; i + 1 < pairs.Length; i += 2)
+			{
+				answer[(string)pairs[i]] = pairs[i + 1];
+			}
+			return answer;
+		}
+
+		private string NewToken(string uuid)
+		{
+			string token = NewId();
+			nativeTokens[token] = uuid;
+			return token;
+		}
+
+		private static string NewId()
+		{
+			return Guid.NewGuid().ToString("N");
+		}
+
+		private static string Str(Dictionary<string, JsonElement> p, string key)
+		{
+			JsonElement e;
+			return (p.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.String) ? e.GetString() : null;
+		}
+
+		private static long? Num(Dictionary<string, JsonElement> p, string key)
+		{
+			JsonElement e;
+			long n;
+			return (p.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.Number && e.TryGetInt64(out n)) ? n : (long?)null;
+		}
+	}
+}
