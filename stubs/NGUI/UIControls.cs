@@ -1,4 +1,4 @@
-// Stand-in for the NGUI user-interface plug-in's controls and helpers: UIProgressBar, UISlider, NGUIMath, NGUITools.
+// Stand-in for the NGUI user-interface plug-in's controls and helpers: UIProgressBar, UISlider, UIScrollBar, UIScrollView, NGUIMath, NGUITools.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -20,6 +20,16 @@ public class UISlider : UIProgressBar
 {
 	/// <summary>The length of the slider's track, in its local units.</summary>
 	public float Y => backgroundWidget != null ? backgroundWidget.width : 100f;
+}
+
+public class UIScrollBar : UIProgressBar { }
+
+public class UIScrollView : MonoBehaviour
+{
+	public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
+	public Movement movement = Movement.Horizontal;
+	public UIProgressBar horizontalScrollBar, verticalScrollBar;
+	public void UpdatePosition() { }
 }
 
 public static class NGUIMath

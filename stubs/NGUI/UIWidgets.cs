@@ -51,6 +51,9 @@ public class UITexture : UIWidget
 public class UIPanel : UIRect
 {
 	public int depth;
+	public Vector4 baseClipRegion;
+	public float width => baseClipRegion.z;
+	public float height => baseClipRegion.w;
 	public override float alpha { get; set; } = 1f;
 	public void Refresh() { }
 }

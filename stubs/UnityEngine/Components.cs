@@ -40,6 +40,19 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip c, float v) { }
 	}
 
+	public class Renderer : Component
+	{
+		public bool enabled = true;
+		public Material sharedMaterial;
+		public Material material { get => sharedMaterial; set => sharedMaterial = value; }
+	}
+	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
+	public class Mesh : Object { }
+	public class ParticleSystem : Component
+	{
+		public float startSpeed = 5f, startSize = 1f, gravityModifier;
+	}
+
 	public class Collider : Component { public bool enabled = true; }
 	public class BoxCollider : Collider { public Vector3 center, size = Vector3.one; }
 

@@ -253,6 +253,7 @@ namespace UnityEngine
 		public Transform transform => gameObject.transform;
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
 		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+		public Renderer renderer => GetComponent<Renderer>();
 		internal MonoBehaviourState state;
 
 		internal object CloneComponent()

@@ -79,8 +79,8 @@ public class kgGesture : MonoBehaviour {
 	/// <param name="diretions">Diretions.</param>
 	public void removeListener (System.Action handler, params Direction[] diretions) {
 		int index = listGestureListener.FindIndex(o =>
-		                                           o.item2 == handler
-		                                           && sameGesture(o.item1, diretions)
+		                                           o.second == handler
+		                                           && sameGesture(o.first, diretions)
 		                                           );
 		if (index < 0) {
 			return;
@@ -104,7 +104,7 @@ public class kgGesture : MonoBehaviour {
 	/// </summary>
 	/// <param name="directions">ジェスチャー</param>
 	public void removeListener (params Direction[] directions) {
-		listGestureListener = listGestureListener.Where(o => ! sameGesture(o.item1, directions)).ToList();
+		listGestureListener = listGestureListener.Where(o => ! sameGesture(o.first, directions)).ToList();
 	}
 
 
@@ -201,8 +201,8 @@ public class kgGesture : MonoBehaviour {
 		var listListeners = new List<Pair<Direction[], System.Action>>(listGestureListener);
 		var _gestures = gestures.ToArray();
 
-		foreach (var pair in listListeners.Where(o => sameGesture(o.item1, _gestures))) {
-			pair.item2();
+		foreach (var pair in listListeners.Where(o => sameGesture(o.first, _gestures))) {
+			pair.second();
 		}
 	}
 

@@ -65,6 +65,15 @@ public partial class kgRingScrollView : MonoBehaviour
     [SerializeField]
     Vector2 _viewportBlankSize;    // 表示領域の余白
 
+    [SerializeField]
+    UIWidget _widget;       // 複製元のウィジェット
+
+    List<UIWidget> _widgets = new List<UIWidget>();     // 生成したウィジェット
+
+    UIWidget _sizeWidget;   // スクロールの基準になるサイズのウィジェット
+
+    UIWidget _wigetPresedOnLasthit;     // 押下中のウィジェット
+
     int _count;         // 表示するウィジェットの数
 
     int _idx = 1;       // 生成したウィジェットの通し番号
