@@ -199,10 +199,11 @@ namespace UnityEngine
 		/// <summary>Creates an object as a scene holds it: as Unity fills serialized references from the scene, each null
 		/// serialized field of a Component or GameObject type gets a new child holding it (arrays and lists empty), before Awake.</summary>
 		public static T CreateSceneObject<T>(string name = null) where T : Component => (T)CreateSceneObject(typeof(T), name);
-		public static Component CreateSceneObject(Type type, string name = null)
+		public static Component CreateSceneObject(Type type, string name = null) => AddSceneComponent(new GameObject(name ?? type.Name), type);
+		internal static Component AddSceneComponent(GameObject go, Type type)
 		{
 			fillDepth++;
-			try { return new GameObject(name ?? type.Name).AddComponent(type); }
+			try { return go.AddComponent(type); }
 			finally { fillDepth--; }
 		}
 
@@ -210,24 +211,32 @@ namespace UnityEngine
 		{
 			if (fillDepth > 5) return;
 			fillDepth++;
-			try
-			{
-				for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					{
-						if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsNotSerialized || f.IsInitOnly || f.GetValue(c) != null) continue;
-						Type ft = f.FieldType;
-						if (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract))
-						{
-							GameObject go = new GameObject(f.Name);
-							go.transform.SetParent(c.transform, false);
-							f.SetValue(c, ft == typeof(GameObject) ? go : ft == typeof(Transform) ? go.transform : (object)go.AddComponent(ft));
-						}
-						else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
-						else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
-					}
-			}
+			try { FillFields(c, c.transform); }
 			finally { fillDepth--; }
+		}
+
+		static void FillFields(object o, Transform parent)
+		{
+			for (Type t = o.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsNotSerialized || f.IsInitOnly || f.GetValue(o) != null) continue;
+					Type ft = f.FieldType;
+					if (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract))
+					{
+						GameObject go = new GameObject(f.Name);
+						go.transform.SetParent(parent, false);
+						f.SetValue(o, ft == typeof(GameObject) ? go : ft == typeof(Transform) ? go.transform : (object)go.AddComponent(ft));
+					}
+					else if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
+					else if (ft.IsClass && ft.IsSerializable && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+					{
+						object v = Activator.CreateInstance(ft, true);
+						f.SetValue(o, v);
+						FillFields(v, parent);
+					}
+				}
 		}
 
 		internal static void Added(Component c)

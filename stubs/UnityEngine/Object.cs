@@ -96,6 +96,8 @@ namespace UnityEngine
 		internal static readonly List<GameObject> roots = new List<GameObject>();
 		internal readonly List<Component> components = new List<Component>();
 		internal bool keepOnLoad;
+		/// <summary>A prefab loaded as an asset: not in the scene; GetComponent adds the asked component, filled as a scene fills it.</summary>
+		internal bool isAsset;
 		bool _activeSelf = true;
 		public string tag = "Untagged";
 		public int layer;
@@ -114,7 +116,7 @@ namespace UnityEngine
 		public GameObject gameObject => this;
 		public bool activeSelf => _activeSelf;
 		public bool active { get => activeInHierarchy; set => SetActive(value); }
-		public bool activeInHierarchy => _activeSelf && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+		public bool activeInHierarchy => _activeSelf && !destroyed && !isAsset && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 		public bool isStatic;
 
 		public void SetActive(bool value)
@@ -146,7 +148,8 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-		public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
+		public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed)
+			?? (isAsset && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract ? EngineLoop.AddSceneComponent(this, type) : null);
 		public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
 		public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
 		public T GetComponentInChildren<T>() => GetComponentsInChildren<T>(false).FirstOrDefault();

@@ -2,6 +2,10 @@ using UnityEngine;
 
 public partial class GUI_TitleB_ConfirmAgreeAlert : GUI_TitleB_ContentBase {
 
+	[SerializeField] UISprite _windowFrame;
+	[SerializeField] UIButton _btWindowClose;
+	[SerializeField] UISprite _windowBg;
+
 	// Use this for initialization
 	void Awake () {
 		observeEvt ();
@@ -17,7 +21,7 @@ public partial class GUI_TitleB_ConfirmAgreeAlert : GUI_TitleB_ContentBase {
 			var iObj = tapObj;
 			UIEventListener.Get(iObj).onClick += ( GameObject cmp ) =>{
 				if(_windowBg.gameObject == iObj){
-					ShareAction.Instance.GameAction(evrovel.Share.ACTION.CLOSE);
+					ShareAction.Instance.GameAction(Share.ACTION.CLOSE);
 				}
 				hide();
 			};

@@ -1,5 +1,4 @@
 using UnityEngine;
-using kg.Share;
 
 public class GUI_TitleB_ContentBase : MonoBehaviour {
 

@@ -24,6 +24,7 @@ public partial class GUI_TitleB_Title : GUI_TitleB_ContentBase {
 		
 		public UIButton _btCancel;
 		public UIButton _btRepair;
+		public GameObject _window;
 		
 		public void show(bool isShow = true)
 		{
@@ -64,7 +65,7 @@ public partial class GUI_TitleB_Title : GUI_TitleB_ContentBase {
 		GameObject containerObj = gameObject;
 		UIEventListener.Get(containerObj).onClick += ( GameObject cmp ) =>{
 			
-			ShareAction.Instance.GameAction(evrovel.Share.ACTION.TAP);
+			ShareAction.Instance.GameAction(Share.ACTION.TAP);
 			_onTappedTitle();
 		};
 

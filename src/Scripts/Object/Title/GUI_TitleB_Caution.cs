@@ -11,6 +11,7 @@ public class GUI_TitleB_Caution : GUI_TitleB_ContentBase
     public float afterShowSecWaitToHide { get { return 5f;  } }//!< showを実行して、このmember秒後にonSkipを実行します
 
     #region private
+    [SerializeField] UIButton _btSkip;
     IEnumerator _timer;
     #endregion private
 
@@ -40,7 +41,7 @@ public class GUI_TitleB_Caution : GUI_TitleB_ContentBase
     {
 		UIEventListener.Get(this._btSkip.gameObject).onClick += _go =>
 		{
-			ShareAction.instance.GameAction(Share.ACTION.TAP);
+			ShareAction.Instance.GameAction(Share.ACTION.TAP);
 
 			this.onSkip();
 			StopCoroutine(this._timer);

@@ -87,6 +87,7 @@ public partial class GUI_TitleB_ConfirmAgree : GUI_TitleB_ContentBase
         public UIButton _btOk;
         public UIButton _btCancel;
         public UIButton _btClose;
+        public UIWidget _emptyArea;
         public Confirm(){}
 
         public void show(bool isShow=true)

@@ -9,6 +9,10 @@ public partial class GUI_LoadB : MonoBehaviour
 	[SerializeField] private UIProgressBar m_progressBar;
 	[SerializeField] private GameObject m_bgNoteParts;
 	[SerializeField] private GameObject m_updateInfo;
+	[SerializeField] private UISprite m_EventReceiver;
+	[SerializeField] private GameObject m_basicParts;
+	[SerializeField] private GameObject m_progressParts;
+	[SerializeField] private UILabel m_labelCount;
 	
 	private int m_basePriority;
 	private int m_defBasePriority;

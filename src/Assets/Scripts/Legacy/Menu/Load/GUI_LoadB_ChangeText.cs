@@ -5,6 +5,8 @@ using UnityEngine;
 public partial class GUI_LoadB_ChangeText : MonoBehaviour
 {
 	[SerializeField] private float m_delayTime;
+	[SerializeField] private UILabel labelTitle;
+	[SerializeField] private UILabel labelMessage;
 
 	string[] m_TextArray;		// 文言一覧
 	int m_selectedIndex;	// 選択された値

@@ -1,11 +1,11 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using UI.BF.TownB;
 
 public partial class GUI_TownB_Fade : MonoBehaviour
 {
 	private UIPanel m_Panel;
+	private UISprite m_Sprite;
 	private System.Action fadeoutAtOnceEvt;
 
 	public event System.Action fadeoutEvtAtOnce

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// ユーザー操作の受付を切り替える。
+/// </summary>
+public class GUI_UserActionEventSetting : MonoBehaviour
+{
+	/// <summary>
+	/// タッチの受付を切り替える。受け付けない間、UI カメラはイベントを送らない。
+	/// </summary>
+	public static void SetUseAction(bool isUse)
+	{
+		foreach (UICamera uiCamera in FindObjectsOfType<UICamera>())
+		{
+			uiCamera.enabled = isUse;
+		}
+	}
+}

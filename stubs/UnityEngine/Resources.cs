@@ -1,0 +1,33 @@
+// Stand-in for the Unity engine's Resources: the game ships no assets here, so a prefab loads as a blank placeholder
+// (GetComponent on it adds the asked component, filled as a scene fills it) and other assets as blank ones.
+using System;
+
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		public static Object Load(string path) => Load(path, typeof(GameObject));
+		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+		public static Object Load(string path, Type type)
+		{
+			string name = path.Substring(path.LastIndexOf('/') + 1);
+			if (type == typeof(GameObject) || type == typeof(Object)) return Placeholder(name);
+			if (typeof(Component).IsAssignableFrom(type)) return Placeholder(name).GetComponent(type);
+			Object asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type)
+				: type == typeof(Texture2D) || type == typeof(Texture) ? new Texture2D(1, 1) : (Object)Activator.CreateInstance(type, true);
+			asset.name = name;
+			return asset;
+		}
+
+		/// <summary>A blank prefab: an object outside the scene, cloned by Instantiate.</summary>
+		public static GameObject Placeholder(string name)
+		{
+			GameObject go = new GameObject(name) { isAsset = true };
+			GameObject.roots.Remove(go);
+			return go;
+		}
+
+		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true };
+		public static void UnloadAsset(Object asset) { }
+	}
+}
