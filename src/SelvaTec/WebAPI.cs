@@ -118,6 +118,13 @@ namespace RS.SelvaTec
 
 		private static string _tmpNonce;
 
+		public static string SharedSecurityKey = string.Empty;
+
+		public enum ErrorStatus
+		{
+			WRITE_DATA = 9
+		}
+
 		public static Hashtable _ErrorMapping = new Hashtable
 		{
 			{
@@ -1189,6 +1196,13 @@ namespace RS.SelvaTec
 		private static IEnumerator POST(string url, Dictionary<string, object> param = null, Dictionary<string, string> headers = null)
 		{
 			byte[] sendData = null;
+			ManagerBase<WebAPI>.mDone = false;
+			ManagerBase<WebAPI>.mError = false;
+			ManagerBase<WebAPI>.mErrorCode = 0;
+			if (headers != null)
+			{
+				headers["X-MUGENAI-requestname"] = Path.GetFileName(url);
+			}
 			if (param != null)
 			{
 				string json = JSONSupport.toJson(param);
@@ -1236,6 +1250,8 @@ namespace RS.SelvaTec
 					_Result = JSONSupport.getHashInt(hashData, "result");
 					if (_Result != 0)
 					{
+						WebAPI.setError(_Result);
+						_ResponseData = null;
 						if (_Result == 990108)
 						{
 							Banner.CreateQueueBanner(new Banner.QueueData
@@ -1316,6 +1332,7 @@ namespace RS.SelvaTec
 				}
 				yield return new WaitForSeconds(0f);
 			}
+			ManagerBase<WebAPI>.mDone = true;
 		}
 
 		public static double getResponseKeyDouble(string key)
@@ -1457,6 +1474,9 @@ namespace RS.SelvaTec
 		private static IEnumerator GET(string url, Dictionary<string, string> headers = null)
 		{
 			byte[] sendData = null;
+			ManagerBase<WebAPI>.mDone = false;
+			ManagerBase<WebAPI>.mError = false;
+			ManagerBase<WebAPI>.mErrorCode = 0;
 			WWW www = new WWW(url, sendData, headers);
 			if (Common._DEBUG)
 			{
@@ -1468,6 +1488,8 @@ namespace RS.SelvaTec
 				if (www.isDone)
 				{
 					string responseText = www.text;
+					_Message = responseText;
+					_Content = www.bytes;
 					if (Common._DEBUG)
 					{
 						Debug.Log("WebAPIIRESPONSE:" + responseText);
@@ -1482,6 +1504,7 @@ namespace RS.SelvaTec
 				}
 				yield return new WaitForSeconds(0f);
 			}
+			ManagerBase<WebAPI>.mDone = true;
 		}
 
 		public static void getNativeSessionID(MonoBehaviour parent, string UUID, string nativeToken)

@@ -8,27 +8,27 @@ namespace RS
 	{
 		public static HelperList getHelperListResult()
 		{
-			return new HelperList(WebAPI.responseData);
+			return new HelperList(WebAPI.ResponseData);
 		}
 
 		public static QuestList getQuestListResult()
 		{
-			return new QuestList(WebAPI.responseData);
+			return new QuestList(WebAPI.ResponseData);
 		}
 
 		public static DropItemList getStartBattleResult()
 		{
-			return new DropItemList(WebAPI.responseData);
+			return new DropItemList(WebAPI.ResponseData);
 		}
 
 		public static BattleResult getEndBattleResult()
 		{
-			return new BattleResult(WebAPI.responseData);
+			return new BattleResult(WebAPI.ResponseData);
 		}
 
 		public static continueBattleResult getContinueBattleResult()
 		{
-			return new continueBattleResult(WebAPI.responseData);
+			return new continueBattleResult(WebAPI.ResponseData);
 		}
 
 		public static void getHelperList(MonoBehaviour mb)
@@ -113,12 +113,12 @@ namespace RS
 
 		public static MachtPvPPlayer getMatchPvpPlayerResult()
 		{
-			return new MachtPvPPlayer(WebAPI.responseData);
+			return new MachtPvPPlayer(WebAPI.ResponseData);
 		}
 
 		public static PvPBattleResult getPvPBattleResult()
 		{
-			return new PvPBattleResult(WebAPI.responseData);
+			return new PvPBattleResult(WebAPI.ResponseData);
 		}
 
 		public static int getNtcStrategyResult()
@@ -128,22 +128,22 @@ namespace RS
 
 		public static PvPHistory getPvpHistResult()
 		{
-			return new PvPHistory(WebAPI.responseData);
+			return new PvPHistory(WebAPI.ResponseData);
 		}
 
 		public static PvPRanking getPvpRankingResult()
 		{
-			return new PvPRanking(WebAPI.responseData);
+			return new PvPRanking(WebAPI.ResponseData);
 		}
 
 		public static PvPRankingDetail getPvpRankingDetailResult()
 		{
-			return new PvPRankingDetail(WebAPI.responseData);
+			return new PvPRankingDetail(WebAPI.ResponseData);
 		}
 
 		public static makeInitGuardianResult getMakeInitGuardianResult()
 		{
-			return new makeInitGuardianResult(WebAPI.responseData);
+			return new makeInitGuardianResult(WebAPI.ResponseData);
 		}
 
 		public static void matchPvpPlayer(MonoBehaviour behaviour)

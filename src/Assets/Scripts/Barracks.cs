@@ -36,15 +36,15 @@ namespace RS {
 		}
 
 		public static SynthResult getSynthTroopsResult() {
-			return new SynthResult(RS.SelvaTec.WebAPI.ࢀ);
+			return new SynthResult(RS.SelvaTec.WebAPI.ResponseData);
 		}
 
 		public static EvoResult getEvoTroopsResult() {
-			return new EvoResult(RS.SelvaTec.WebAPI.ࢀ);
+			return new EvoResult(RS.SelvaTec.WebAPI.ResponseData);
 		}
 
 		public static GenWeaponResult getGenWeaponResult() {
-			return new GenWeaponResult(RS.SelvaTec.WebAPI.ࢀ);
+			return new GenWeaponResult(RS.SelvaTec.WebAPI.ResponseData);
 		}
 
 		public static void startLvlUp(MonoBehaviour MonoBehaviour) {

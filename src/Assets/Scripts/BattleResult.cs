@@ -6,7 +6,7 @@ namespace RS {
 	public class BattleResult : JSONSupport {
 
 		public BattleResult(Dictionary<string, object> a){
-			_dictionary = a;
+			m_dict = a;
 		}
 
 		// 獲得フレンドポイント
@@ -54,7 +54,7 @@ namespace RS {
 	public class BattleTroopsResultListItem : JSONSupport {
 
 		public BattleTroopsResultListItem(Dictionary<string, object> a){
-			_dictionary = a;
+			m_dict = a;
 		}
 
 		// ユーザ部隊番号

@@ -6,7 +6,7 @@ namespace RS {
 	public class DropItemList : JSONSupport {
 
 		public DropItemList(Dictionary<string, object> a){
-			_dictionary = a;
+			m_dict = a;
 		}
 
 		// ドロップアイテムリスト取得数
@@ -34,7 +34,7 @@ namespace RS {
 	public class DropItemListItem : JSONSupport {
 
 		public DropItemListItem(Dictionary<string, object> a){
-			_dictionary = a;
+			m_dict = a;
 		}
 
 		// ウェーブ番号

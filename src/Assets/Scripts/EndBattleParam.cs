@@ -6,7 +6,7 @@ namespace RS {
 	public class EndBattleParam : JSONSupport {
 
 		public EndBattleParam(Dictionary<string, object> a){
-			_dictionary = a;
+			m_dict = a;
 		}
 
 		public EndBattleParam(long consumePopulation, long consumePopulationContinued, int clearTime, int endType, int helperPublicUserId, long uTroopsIdx, int helperTroopsNo, int helperTroopsLvl, int helperTroopsSpSkillLvl, int helperTroopsWeaponNo, int helperTroopsLimitBreakCnt, List<WavePlayDataListItem> wavePlayDataList, List<TroopsListItem> troopsList){
@@ -18,22 +18,22 @@ namespace RS {
 			for(int i=0; i<troopsList.Count; i++){
 				tmptroopsList.Add(troopsList[i].getDictionary());
 			}
-			_dictionary = new Dictionary<string, object>();
-			_dictionary.Add("consumePopulation", consumePopulation);
-			_dictionary.Add("consumePopulationContinued", consumePopulationContinued);
-			_dictionary.Add("clearTime", (long)clearTime);
-			_dictionary.Add("endType", (long)endType);
-			_dictionary.Add("helperPublicUserId", (long)helperPublicUserId);
-			_dictionary.Add("uTroopsIdx", uTroopsIdx);
-			_dictionary.Add("helperTroopsNo", (long)helperTroopsNo);
-			_dictionary.Add("helperTroopsLvl", (long)helperTroopsLvl);
-			_dictionary.Add("helperTroopsSpSkillLvl", (long)helperTroopsSpSkillLvl);
-			_dictionary.Add("helperTroopsWeaponNo", (long)helperTroopsWeaponNo);
-			_dictionary.Add("helperTroopsLimitBreakCnt", (long)helperTroopsLimitBreakCnt);
-			_dictionary.Add("wavePlayDataListCnt", (long)tmpwavePlayDataList.Count);
-			_dictionary.Add("wavePlayDataList", tmpwavePlayDataList);
-			_dictionary.Add("troopsListCnt", (long)tmptroopsList.Count);
-			_dictionary.Add("troopsList", tmptroopsList);
+			m_dict = new Dictionary<string, object>();
+			m_dict.Add("consumePopulation", consumePopulation);
+			m_dict.Add("consumePopulationContinued", consumePopulationContinued);
+			m_dict.Add("clearTime", (long)clearTime);
+			m_dict.Add("endType", (long)endType);
+			m_dict.Add("helperPublicUserId", (long)helperPublicUserId);
+			m_dict.Add("uTroopsIdx", uTroopsIdx);
+			m_dict.Add("helperTroopsNo", (long)helperTroopsNo);
+			m_dict.Add("helperTroopsLvl", (long)helperTroopsLvl);
+			m_dict.Add("helperTroopsSpSkillLvl", (long)helperTroopsSpSkillLvl);
+			m_dict.Add("helperTroopsWeaponNo", (long)helperTroopsWeaponNo);
+			m_dict.Add("helperTroopsLimitBreakCnt", (long)helperTroopsLimitBreakCnt);
+			m_dict.Add("wavePlayDataListCnt", (long)tmpwavePlayDataList.Count);
+			m_dict.Add("wavePlayDataList", tmpwavePlayDataList);
+			m_dict.Add("troopsListCnt", (long)tmptroopsList.Count);
+			m_dict.Add("troopsList", tmptroopsList);
 		}
 	}
 
@@ -41,7 +41,7 @@ namespace RS {
 	public class WavePlayDataListItem : JSONSupport {
 
 		public WavePlayDataListItem(Dictionary<string, object> a){
-			_dictionary = a;
+			m_dict = a;
 		}
 
 		public WavePlayDataListItem(int wave, int waveTime, int spSkillCnt, int friendSpSkillCnt, int kingHp, List<TroopsConsumePopulationListItem> troopsConsumePopulationList){
@@ -49,14 +49,14 @@ namespace RS {
 			for(int i=0; i<troopsConsumePopulationList.Count; i++){
 				tmptroopsConsumePopulationList.Add(troopsConsumePopulationList[i].getDictionary());
 			}
-			_dictionary = new Dictionary<string, object>();
-			_dictionary.Add("wave", (long)wave);
-			_dictionary.Add("waveTime", (long)waveTime);
-			_dictionary.Add("spSkillCnt", (long)spSkillCnt);
-			_dictionary.Add("friendSpSkillCnt", (long)friendSpSkillCnt);
-			_dictionary.Add("kingHp", (long)kingHp);
-			_dictionary.Add("troopsConsumePopulationListCnt", (long)tmptroopsConsumePopulationList.Count);
-			_dictionary.Add("troopsConsumePopulationList", tmptroopsConsumePopulationList);
+			m_dict = new Dictionary<string, object>();
+			m_dict.Add("wave", (long)wave);
+			m_dict.Add("waveTime", (long)waveTime);
+			m_dict.Add("spSkillCnt", (long)spSkillCnt);
+			m_dict.Add("friendSpSkillCnt", (long)friendSpSkillCnt);
+			m_dict.Add("kingHp", (long)kingHp);
+			m_dict.Add("troopsConsumePopulationListCnt", (long)tmptroopsConsumePopulationList.Count);
+			m_dict.Add("troopsConsumePopulationList", tmptroopsConsumePopulationList);
 		}
 	}
 
@@ -64,13 +64,13 @@ namespace RS {
 	public class TroopsConsumePopulationListItem : JSONSupport {
 
 		public TroopsConsumePopulationListItem(Dictionary<string, object> a){
-			_dictionary = a;
+			m_dict = a;
 		}
 
 		public TroopsConsumePopulationListItem(long uTroopsIdx, long troopsConsumePopulation){
-			_dictionary = new Dictionary<string, object>();
-			_dictionary.Add("uTroopsIdx", uTroopsIdx);
-			_dictionary.Add("troopsConsumePopulation", troopsConsumePopulation);
+			m_dict = new Dictionary<string, object>();
+			m_dict.Add("uTroopsIdx", uTroopsIdx);
+			m_dict.Add("troopsConsumePopulation", troopsConsumePopulation);
 		}
 	}
 
@@ -78,17 +78,17 @@ namespace RS {
 	public class TroopsListItem : JSONSupport {
 
 		public TroopsListItem(Dictionary<string, object> a){
-			_dictionary = a;
+			m_dict = a;
 		}
 
 		public TroopsListItem(long uTroopsIdx, int troopsNo, int troopsLvl, int troopsSpSkillLvl, int troopsWeaponNo, int troopsLimitBreakCnt){
-			_dictionary = new Dictionary<string, object>();
-			_dictionary.Add("uTroopsIdx", uTroopsIdx);
-			_dictionary.Add("troopsNo", (long)troopsNo);
-			_dictionary.Add("troopsLvl", (long)troopsLvl);
-			_dictionary.Add("troopsSpSkillLvl", (long)troopsSpSkillLvl);
-			_dictionary.Add("troopsWeaponNo", (long)troopsWeaponNo);
-			_dictionary.Add("troopsLimitBreakCnt", (long)troopsLimitBreakCnt);
+			m_dict = new Dictionary<string, object>();
+			m_dict.Add("uTroopsIdx", uTroopsIdx);
+			m_dict.Add("troopsNo", (long)troopsNo);
+			m_dict.Add("troopsLvl", (long)troopsLvl);
+			m_dict.Add("troopsSpSkillLvl", (long)troopsSpSkillLvl);
+			m_dict.Add("troopsWeaponNo", (long)troopsWeaponNo);
+			m_dict.Add("troopsLimitBreakCnt", (long)troopsLimitBreakCnt);
 		}
 	}
 }

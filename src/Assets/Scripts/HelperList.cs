@@ -6,7 +6,7 @@ namespace RS {
 	public class HelperList : JSONSupport {
 
 		public HelperList(Dictionary<string, object> a){
-			_dictionary = a;
+			m_dict = a;
 		}
 
 		// ヘルパーリスト取得数
@@ -24,7 +24,7 @@ namespace RS {
 	public class HelperListItem : JSONSupport {
 
 		public HelperListItem(Dictionary<string, object> a){
-			_dictionary = a;
+			m_dict = a;
 		}
 
 		// 公開ユーザID

@@ -6,7 +6,7 @@ namespace RS {
 	public class QuestList : JSONSupport {
 
 		public QuestList(Dictionary<string, object> a){
-			_dictionary = a;
+			m_dict = a;
 		}
 
 		// 通常クエスト数
@@ -44,7 +44,7 @@ namespace RS {
 	public class QuestListItem : JSONSupport {
 
 		public QuestListItem(Dictionary<string, object> a){
-			_dictionary = a;
+			m_dict = a;
 		}
 
 		// クエスト No
@@ -102,7 +102,7 @@ namespace RS {
 	public class QuestStageListItem : JSONSupport {
 
 		public QuestStageListItem(Dictionary<string, object> a){
-			_dictionary = a;
+			m_dict = a;
 		}
 
 		// ステージ No

@@ -88,7 +88,7 @@ public class HTMLView : WebViewObject
 		if ( baseUrl.IndexOf( "mbox_" ) == 0 || baseUrl.IndexOf( "mainte_" ) == 0 )
 		{
 			// fileの場合はPersistentDataPathのDynamicHTMLの下を見て無ければResourcesフォルダから読み込む
-			string tmpPath = global::SharePathManager.Instance.GetMBoxPath() + baseUrl;
+			string tmpPath = global::SharePathManager.instance.GetMBoxPath() + baseUrl;
 
 			// 明示的にネットから読み込まれたなら、そちらを使用する
 			if ( File.Exists(tmpPath) )
@@ -101,7 +101,7 @@ public class HTMLView : WebViewObject
 		}
 		else
 		{
-			string tmpPath = global::SharePathManager.Instance.GetHTMLFilePath() + baseUrl;
+			string tmpPath = global::SharePathManager.instance.GetHTMLFilePath() + baseUrl;
 
 			// 明示的にネットから読み込まれたなら、そちらを使用する
 			if ( File.Exists(tmpPath) )
@@ -119,7 +119,7 @@ public class HTMLView : WebViewObject
 		txt = System.Text.Encoding.UTF8.GetString(assets.bytes);
 
 		// baseURLをローカルでホストに保存する
-		actualPath = SharePathManager.Instance.persistentDataPath + "/HTML/" + baseUrl;
+		actualPath = SharePathManager.instance.BasePath + "/HTML/" + baseUrl;
 		StreamWriter writer = new StreamWriter(actualPath, false, Encoding.UTF8);
 		writer.Write(txt);
 		writer.Close();

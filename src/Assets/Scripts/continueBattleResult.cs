@@ -6,7 +6,7 @@ namespace RS {
 	public class continueBattleResult : JSONSupport {
 
 		public continueBattleResult(Dictionary<string, object> a){
-			_dictionary = a;
+			m_dict = a;
 		}
 
 		// 残ジュエル

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using MiniJSON;
 
@@ -101,6 +102,28 @@ namespace RS {
 				return null;
 			}
 			return (Dictionary<string, object>)list[index];
+		}
+		public static int getDictionaryInt(Dictionary<string, object> dict, string key) { 
+			return getInt(dict, key);
+		}
+		public static string toJson(Dictionary<string, object> dict) { 
+			return Json.Serialize(dict);
+		}
+		public static Hashtable jsonToHash(ref string json) { 
+			Dictionary<string, object> dict = Json.Deserialize(json) as Dictionary<string, object>;
+			return (dict == null) ? new Hashtable() : new Hashtable(dict);
+		}
+		public static int getHashInt(Hashtable hash, string key) { 
+			if (hash == null || hash[key] == null) {
+				return 0;
+			}
+			return (int)(long)hash[key];
+		}
+		public static void setDictionaryValues(ref Dictionary<string, object> dict, object values) { 
+			dict = new Dictionary<string, object>();
+			foreach (DictionaryEntry entry in (IDictionary)values) {
+				dict[(string)entry.Key] = entry.Value;
+			}
 		}
 		//===========================
 		public override string ToString()

@@ -124,13 +124,13 @@ namespace RS {
 						strUUID = WebAPI.getResponseKeyString("uuid"); 
 						strNativeToken = WebAPI.getResponseKeyString("nativeToken");
 
-						WebAPI.TempUUID = strUUID;
+						WebAPI._UUID = strUUID;
 						Debug.Log("getUUID:ok");
 						},
 						()=> {
 						Debug.Log("getUUID:error" + getErrorCode());
-						Debug.Log(WebAPI.Log);
-						Debug.Log(WebAPI.Response);
+						Debug.Log(WebAPI.Message);
+						Debug.Log(WebAPI.ResponseData);
 
 						});				
 				if (WebAPI.isError() == true) {
@@ -160,7 +160,7 @@ namespace RS {
 				while (WebAPI.isDone() == false) yield return null;
 
 				NextCoroutine(()=> {
-						WebAPI.AccessToken = WebAPI.getResponseKeyString("accessToken"); 
+						WebAPI._AccessToken = WebAPI.getResponseKeyString("accessToken"); 
 						Debug.Log("makeUserAcnt:ok");
 						},
 						()=> {
@@ -174,7 +174,7 @@ namespace RS {
 				}
 				Save.setUUID(strUUID);
 			} else {
-				WebAPI.TempUUID = strUUID;
+				WebAPI._UUID = strUUID;
 				WebAPI.getNativeToken(org);
 				while (WebAPI.isDone() == false) yield return null;
 				NextCoroutine(()=> {
@@ -210,7 +210,7 @@ namespace RS {
 				while (WebAPI.isDone() == false) yield return null;
 
 				NextCoroutine(()=> {
-						WebAPI.AccessToken	= WebAPI.getResponseKeyString("accessToken"); 
+						WebAPI._AccessToken	= WebAPI.getResponseKeyString("accessToken"); 
 						m_isBRIDGEReg 	= false;
 						m_isSetUserName = WebAPI.getResponseKeyBool("isSetUserName");
 						m_isTurnGacha	= WebAPI.getResponseKeyBool("isTurnGacha");
@@ -225,7 +225,7 @@ namespace RS {
 						()=> {	
 						if (WebAPI.getErrorCode() == 110502) {
 							Save.clrUUID();//次回はUUIDを送らずに新規登録
-							WebAPI.TempUUID = string.Empty;
+							WebAPI._UUID = string.Empty;
 						}
 						mError = true;
 						mErrorCode = WebAPI.getErrorCode();
@@ -243,7 +243,7 @@ namespace RS {
 
 			PostCoroutine(()=> {
 					string strUrl = WebAPI.getResponseKeyString("bridgeRegUrl");
-					strUrl = strUrl.Replace("{UUID}", WebAPI.TempUUID);
+					strUrl = strUrl.Replace("{UUID}", WebAPI._UUID);
 					m_strTransferUrl = strUrl;
 			}, null
 			);
@@ -257,7 +257,7 @@ namespace RS {
 				string	strUuId = WebAPI.getResponseKeyString("uuid");
 				string	strUrl = WebAPI.getResponseKeyString("bridgeTransferUrl");
 				Save.setUUID(strUuId);
-				WebAPI.TempUUID = strUuId;
+				WebAPI._UUID = strUuId;
 				m_strTransferUrl = strUrl;
 			});
 		}

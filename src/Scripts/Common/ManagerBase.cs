@@ -1,8 +1,8 @@
-using SELDANOR.SelvaTec;
+using RS.SelvaTec;
 using System;
 using UnityEngine;
 
-namespace SELDANOR
+namespace RS
 {
     public class ManagerBase< T > where T : class, new()
     {

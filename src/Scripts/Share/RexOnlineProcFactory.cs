@@ -22,11 +22,11 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             serverCode = SERVER_BARRACKS_CODE.OK;
 
             // 同期リクエストを投げる
-            while (_weatherProcessing)
+            while (busy)
             {
                 yield return null;
             }
-            _weatherProcessing = true;
+            busy = true;
 
             Barracks.skipLvlUp(SingletonMonoBehaviour<RexOnlineProc>.Instance);
 
@@ -34,7 +34,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             {
                 yield return null;
             }
-            _weatherProcessing = false;
+            busy = false;
 
             if (!RexOnlineProc.IsServerError() && 
                 !ManagerBase<Barracks>.isError())
@@ -115,11 +115,11 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             serverCode = SERVER_DEFENSE_CODE.OK;
 
             // 同期リクエストを投げる
-            while (_weatherProcessing)
+            while (busy)
             {
                 yield return null;
             }
-            _weatherProcessing = true;
+            busy = true;
 
             Defense.startLvlUp(SingletonMonoBehaviour<RexOnlineProc>.Instance);
 
@@ -127,7 +127,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             {
                 yield return null;
             }
-            _weatherProcessing = false;
+            busy = false;
 
             if (!RexOnlineProc.IsServerError() && 
                 !ManagerBase<Defense>.isError())
@@ -209,11 +209,11 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             serverCode = SERVER_DEFENSE_CODE.OK;
 
             // 同期リクエストを投げる
-            while (_weatherProcessing)
+            while (busy)
             {
                 yield return null;
             }
-            _weatherProcessing = true;
+            busy = true;
 
             Defense.skipLvlUp(SingletonMonoBehaviour<RexOnlineProc>.Instance);
 
@@ -221,7 +221,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             {
                 yield return null;
             }
-            _weatherProcessing = false;
+            busy = false;
 
             if (!RexOnlineProc.IsServerError() && 
                 !ManagerBase<Defense>.isError())
@@ -302,11 +302,11 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             serverCode = SERVER_PLANT_CODE.OK;
 
             // 同期リクエストを投げる
-            while (_weatherProcessing)
+            while (busy)
             {
                 yield return null;
             }
-            _weatherProcessing = true;
+            busy = true;
 
             Plant.startLvlUp(SingletonMonoBehaviour<RexOnlineProc>.Instance);
 
@@ -314,7 +314,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             {
                 yield return null;
             }
-            _weatherProcessing = false;
+            busy = false;
 
             if (!RexOnlineProc.IsServerError() && 
                 !ManagerBase<Plant>.isError())
@@ -398,11 +398,11 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             serverCode = SERVER_PLANT_CODE.OK;
 
             // 同期リクエストを投げる
-            while (_weatherProcessing)
+            while (busy)
             {
                 yield return null;
             }
-            _weatherProcessing = true;
+            busy = true;
 
             Plant.skipLvlUp(SingletonMonoBehaviour<RexOnlineProc>.Instance);
 
@@ -410,7 +410,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             {
                 yield return null;
             }
-            _weatherProcessing = false;
+            busy = false;
 
             if (!RexOnlineProc.IsServerError() && 
                 !ManagerBase<Plant>.isError())
@@ -491,11 +491,11 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             serverCode = SERVER_PLANT_CODE.OK;
 
             // 同期リクエストを投げる
-            while (_weatherProcessing)
+            while (busy)
             {
                 yield return null;
             }
-            _weatherProcessing = true;
+            busy = true;
 
             Plant.startProduct(SingletonMonoBehaviour<RexOnlineProc>.Instance, crystalParamInfo.Id, crystalParamInfo.Level, (int)EQUIP_ITEM_TYPE.ARMOR);
 
@@ -503,7 +503,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             {
                 yield return null;
             }
-            _weatherProcessing = false;
+            busy = false;
 
             if (!RexOnlineProc.IsServerError() && 
                 !ManagerBase<Plant>.isError())
@@ -593,11 +593,11 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             serverCode = SERVER_PLANT_CODE.OK;
 
             // 同期リクエストを投げる
-            while (_weatherProcessing)
+            while (busy)
             {
                 yield return null;
             }
-            _weatherProcessing = true;
+            busy = true;
 
             Plant.startProduct(SingletonMonoBehaviour<RexOnlineProc>.Instance, crystalParamInfo.Id, crystalParamInfo.Level, (int)EQUIP_ITEM_TYPE.GUARDIAN);
 
@@ -605,7 +605,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             {
                 yield return null;
             }
-            _weatherProcessing = false;
+            busy = false;
 
             if (!RexOnlineProc.IsServerError() && 
                 !ManagerBase<Plant>.isError())
@@ -694,19 +694,19 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             serverCode = SERVER_PLANT_CODE.OK;
 
             // 同期リクエストを投げる
-            while (_weatherProcessing)
+            while (busy)
             {
                 yield return null;
             }
-            _weatherProcessing = true;
+            busy = true;
 
-            Plant.skipLvlUp(SingletonMonoBehaviour<RexOnlineProc>.Instance);
+            Plant.skipProduct(SingletonMonoBehaviour<RexOnlineProc>.Instance);
 
             while (!ManagerBase<Plant>.isDone())
             {
                 yield return null;
             }
-            _weatherProcessing = false;
+            busy = false;
 
             if (!RexOnlineProc.IsServerError() && 
                 !ManagerBase<Plant>.isError())

@@ -1,6 +1,5 @@
 using Share;
 using RS;
-using LitJson;
 using Ionic.Zlib;
 using System;
 using System.Security.Cryptography;
@@ -38,7 +37,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                 yield return null;
             }
             RexOnlineProc.busy = true;
-            BonusNpc.getBounusNpc(RexOnlineProc.instance, bonusType);
+            BonusNpc.getBounusNpc(RexOnlineProc.Instance, bonusType);
 
             while (!BonusNpc.isDone())
             {
@@ -65,7 +64,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                     server_code = SERVER_CODE.PROC_ERROR;
                 }
                 // 失敗ダイアログ表示
-                yield return RexOnlineProc.instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code, 2 ) );
+                yield return RexOnlineProc.Instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code, 2 ) );
                 if ( server_result == SERVER_CASTLE_CODE.CONTACT_ERROR || server_result == SERVER_CASTLE_CODE.MAINTENANCE_ERROR )
                 {
                     server_result = SERVER_CASTLE_CODE.OK;
@@ -113,7 +112,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             yield return null;
         }
         RexOnlineProc.busy = true;
-        Shop.setRatingInfo( RexOnlineProc.instance, heroId, birth );
+        Shop.setRatingInfo( RexOnlineProc.Instance, heroId, birth );
 
         while ( !Shop.isDone() )
         {
@@ -145,7 +144,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             // 失敗ダイアログ表示
             if ( IsFatalError( (int)server_result ) )
             {
-                yield return RexOnlineProc.instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code, 0 ) );
+                yield return RexOnlineProc.Instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code, 0 ) );
             }
             else
             {
@@ -161,7 +160,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             // 新ショップからとりいそでいれておく
             playerData.RegistBirth(heroId, birth);
             // ジュエル情報を取得
-            yield return RexOnlineProc.instance.StartCoroutine( Shop_UpdateJewelInfos( callback ) );
+            yield return RexOnlineProc.Instance.StartCoroutine( Shop_UpdateJewelInfos( callback ) );
         }
     }
     
@@ -183,7 +182,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                 yield return null;
             }
             RexOnlineProc.busy = true;
-            Shop.buyJewel( RexOnlineProc.instance, data.gem );
+            Shop.buyJewel( RexOnlineProc.Instance, data.gem );
 
             while ( !Shop.isDone() )
             {
@@ -212,11 +211,11 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                 // 失敗ダイアログ表示
                 if ( server_result == SERVER_CHARGE_CODE.NOT_SUPPORTED_ERROR )
                 {
-                    yield return RexOnlineProc.instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code, 0 ) );
+                    yield return RexOnlineProc.Instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code, 0 ) );
                     callback( SERVER_CHARGE_CODE.OK, SERVER_CODE.OK );
                     yield break;
                 }
-                yield return RexOnlineProc.instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code, 2 ) );
+                yield return RexOnlineProc.Instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code, 2 ) );
                 if ( server_result == SERVER_CHARGE_CODE.CONTACT_ERROR || server_result == SERVER_CHARGE_CODE.MAINTENANCE_ERROR )
                 {
                     server_result = SERVER_CHARGE_CODE.OK;
@@ -245,7 +244,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                         yield return null;
                     }
                     RexOnlineProc.busy = true;
-                    Shop.buyJewelConsume( RexOnlineProc.instance, data.gem );
+                    Shop.buyJewelConsume( RexOnlineProc.Instance, data.gem );
                 
                     while ( !Shop.isDone() )
                     {
@@ -272,7 +271,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                             server_code = SERVER_CODE.PROC_ERROR;
                         }
                         // 失敗ダイアログ表示
-                        yield return RexOnlineProc.instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code, 2 ) );
+                        yield return RexOnlineProc.Instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code, 2 ) );
                         if ( server_result == SERVER_CHARGE_CODE.CONTACT_ERROR || server_result == SERVER_CHARGE_CODE.MAINTENANCE_ERROR )
                         {
                             isGetJewelComsumeBeforeError = true;
@@ -304,7 +303,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                 RexOnlineProc.busy = true;
 
 
-                Generic.check(RexOnlineProc.instance, "jewel");
+                Generic.check(RexOnlineProc.Instance, "jewel");
                 while (!RS.Generic.isDone())
                 {
                     yield return null;
@@ -328,7 +327,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                         server_code = SERVER_CODE.PROC_ERROR;
                     }
                     // 失敗ダイアログ表示
-                    yield return RexOnlineProc.instance.StartCoroutine(ShareErrorDialog((int)server_result, server_code, 2));
+                    yield return RexOnlineProc.Instance.StartCoroutine(ShareErrorDialog((int)server_result, server_code, 2));
                     if ( server_result == SERVER_CHARGE_CODE.CONTACT_ERROR || server_result == SERVER_CHARGE_CODE.MAINTENANCE_ERROR )
                     {
                         continue;
@@ -372,7 +371,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                 yield return null;
             }
             RexOnlineProc.busy = true;
-            Shop.buyPopulation( RexOnlineProc.instance, System.Convert.ToInt64(data.gem) );
+            Shop.buyPopulation( RexOnlineProc.Instance, System.Convert.ToInt64(data.gem) );
 
             while ( !Shop.isDone() )
             {
@@ -401,7 +400,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                 // 失敗ダイアログ表示
                 if ( server_result != SERVER_SHOP_CODE.BUY_POPULATION_OVER )
                 {
-                    yield return RexOnlineProc.instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code, 2 ) );
+                    yield return RexOnlineProc.Instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code, 2 ) );
                     if ( server_result == SERVER_SHOP_CODE.CONTACT_ERROR || server_result == SERVER_SHOP_CODE.MAINTENANCE_ERROR )
                     {
                         server_result = SERVER_SHOP_CODE.OK;
@@ -444,7 +443,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                 yield return null;
             }
             RexOnlineProc.busy = true;
-            Shop.buyVsMedal( RexOnlineProc.instance,  System.Convert.ToInt64(data.gem) );
+            Shop.buyVsMedal( RexOnlineProc.Instance,  System.Convert.ToInt64(data.gem) );
 
             while ( !Shop.isDone() )
             {
@@ -473,7 +472,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                 // 失敗ダイアログ表示
                 if ( server_result != SERVER_SHOP_CODE.BUY_VS_MEDAL_OVER )
                 {
-                    yield return RexOnlineProc.instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code, 2 ) );
+                    yield return RexOnlineProc.Instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code, 2 ) );
                     if ( server_result == SERVER_SHOP_CODE.CONTACT_ERROR || server_result == SERVER_SHOP_CODE.MAINTENANCE_ERROR )
                     {
                         server_result = SERVER_SHOP_CODE.OK;
@@ -516,7 +515,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                 yield return null;
             }
             RexOnlineProc.busy = true;
-            Shop.buyBox( RexOnlineProc.instance, System.Convert.ToInt64(data.gem) );
+            Shop.buyBox( RexOnlineProc.Instance, System.Convert.ToInt64(data.gem) );
 
             while ( !Shop.isDone() )
             {
@@ -544,7 +543,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                 }
 
                 // 失敗ダイアログ表示
-                yield return RexOnlineProc.instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code, 2 ) );
+                yield return RexOnlineProc.Instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code, 2 ) );
                 if ( server_result == SERVER_SHOP_CODE.CONTACT_ERROR || server_result == SERVER_SHOP_CODE.MAINTENANCE_ERROR )
                 {
                     server_result = SERVER_SHOP_CODE.OK;
@@ -596,7 +595,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             yield return null;
         }
         RexOnlineProc.busy = true;
-        Shop.sellTroops( RexOnlineProc.instance, castle_id, datas );
+        Shop.sellTroops( RexOnlineProc.Instance, castle_id, datas );
 
         while ( !Shop.isDone() )
         {
@@ -624,7 +623,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             }
 
             // 失敗ダイアログ表示
-            yield return RexOnlineProc.instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code ) );
+            yield return RexOnlineProc.Instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code ) );
         }
         else
         {

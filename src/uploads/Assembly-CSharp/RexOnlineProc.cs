@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using RS;
 using RS.SelvaTec;
-using RS.SelvaTec.Extensions;
 using UnityEngine;
 using Share;
 
@@ -77,6 +76,9 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 
 	//! Procが有効か
 	private static bool isEnabled = false;
+
+	//! 通信処理中か
+	public static bool busy = false;
 
 	//! 海外定額のCESAランク別制限額
 	public static cesaLimitList[] _cesaLimit = new cesaLimitList[ 0 ];
@@ -1258,52 +1260,6 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 			doProc( productList_Charge, ( SERVER_CHARGE_CODE )birthResult_OutputReason, ( SERVER_CODE )exception_ReturnParam );
 	}
 
-	// ジュエル購入
-	public static IEnumerator Shop_BuyJewel( ShopItemData data, Action<SERVER_CHARGE_CODE, SERVER_CODE> doProc )
-	{
-		//! データ更新してきました
-		isCharge = true;
-		yield return null;
-
-		//---------------------------------------------------
-		// 購入登録API（Charge.do）
-		//---------------------------------------------------
-		yield return null;
-
-		//! データ更新してきました
-		while( isCharge )
-		{
-			yield return null;
-		}
-
-		// 処理結果
-		if( doProc != null )
-			doProc( ( SERVER_CHARGE_CODE )chargeResult_OutputReason, ( SERVER_CODE )exception_ReturnParam );
-	}
-
-	// 人口購入
-	public static IEnumerator Shop_BuyPopulation( ShopItemData data, ShareShop.ShopCallback doProc )
-	{
-		//! データ更新してきました
-		isShopPurchase = true;
-		yield return null;
-
-		//---------------------------------------------------
-		// ショップ購入API（ShopPurchase.do）
-		//---------------------------------------------------
-		yield return null;
-
-		//! データ更新してきました
-		while( isShopPurchase )
-		{
-			yield return null;
-		}
-
-		// 処理結果
-		if( doProc != null )
-			doProc( ( SHOP_RESULT )exception_ReturnParam );
-	}
-
 	// メダル購入
 	public static IEnumerator Shop_BuyVSMedal( ShopItemData data, ShareShop.ShopCallback doProc )
 	{
@@ -1508,7 +1464,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 			+ content
 			+ "</body></html>";
 		
-		string dl_path = Path.Combine( SharePathManager.DocumentPath.GetMBoxPath(), filename );
+		string dl_path = Path.Combine( SharePathManager.instance.GetMBoxPath(), filename );
 		StreamWriter sw = new StreamWriter( dl_path, false, Encoding.UTF8 );
 		sw.Write( html );
 		sw.Close();

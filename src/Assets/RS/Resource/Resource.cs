@@ -188,7 +188,7 @@ namespace RS
 				Action act = (()=>
 				{
 					// deserialize resList
-					mResListReceipt = WebAPI.mRecvMessage;
+					mResListReceipt = WebAPI.Message;
 					Deserialize();
 					PostCoroutine();
 				});
@@ -355,13 +355,13 @@ namespace RS
 				{
 					try
 					{
-						fileStream.Write(WebAPI.mMessageByte, 0, WebAPI.mMessageByte.Length);
-						Debug.Log (" filestreeam write ok ["+WebAPI.mMessageByte.Length+"]");
+						fileStream.Write(WebAPI.Content, 0, WebAPI.Content.Length);
+						Debug.Log (" filestreeam write ok ["+WebAPI.Content.Length+"]");
 					}
 					catch(Exception e)
 					{
 						Debug.Log (e.ToString());
-						WebAPI.setError(WebAPI.ErrorStatus.WRITE_DATA);
+						WebAPI.setError((int)WebAPI.ErrorStatus.WRITE_DATA);
 					}
 				}
 				if (success != null)
@@ -415,26 +415,26 @@ namespace RS
 				Action finished = (()=>
 				{
 					mDownloadedSection++;
-					mDownloadedSum += WebAPI.mMessageByte.Length;
+					mDownloadedSum += WebAPI.Content.Length;
 
 					using (var fileStream = new FileStream(fileName, FileMode.Append, FileAccess.Write))
 					{
 						if (numOfParts > 1 && i == 0)
 						{
-							for(int bi=1;bi<WebAPI.mMessageByte.Length;bi++)
+							for(int bi=1;bi<WebAPI.Content.Length;bi++)
 							{
-								WebAPI.mMessageByte[bi] ^= WebAPI.mMessageByte[0];
+								WebAPI.Content[bi] ^= WebAPI.Content[0];
 							}
 						}
 						try
 						{
-							fileStream.Write(WebAPI.mMessageByte, 0, WebAPI.mMessageByte.Length);
-							Debug.Log (" filestreeam write ok ["+WebAPI.mMessageByte.Length+"]");
+							fileStream.Write(WebAPI.Content, 0, WebAPI.Content.Length);
+							Debug.Log (" filestreeam write ok ["+WebAPI.Content.Length+"]");
 						}
 						catch(Exception e)
 						{
 							Debug.Log (e.ToString());
-							WebAPI.setError(WebAPI.ErrorStatus.WRITE_DATA);
+							WebAPI.setError((int)WebAPI.ErrorStatus.WRITE_DATA);
 						}
 					}
 				});

@@ -7,6 +7,18 @@ using UnityEngine;
 
 public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 {
+	private static List<int> dbo = new List<int>();
+
+	private static bool dbi;
+
+	private static DateTime dbj;
+
+	private static bool dca;
+
+	private static List<ItemStoreData> dby;
+
+	private static List<ItemStoreData> dbz;
+
 	public static DateTime GetLastTime(DateTime clientTime)
 	{
 		if (ShareTime.ServerTime.CompareTo(clientTime) < 0)
@@ -52,7 +64,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	{
 		if (IsEnabled())
 		{
-			singleton.StartCoroutine(Title_SendTutorialCheckPoint(_tutorialID, null));
+			Instance.StartCoroutine(Title_SendTutorialCheckPoint(_tutorialID, null));
 		}
 	}
 
@@ -67,7 +79,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 
 	private static bool CheckExpandFile(string suffix)
 	{
-		string text = (SharePathManager.Instance.GetTroopsImgPath() + "img_" + suffix + ".lst").Replace("file://", string.Empty);
+		string text = (SharePathManager.instance.GetTroopsImgPath() + "img_" + suffix + ".lst").Replace("file://", string.Empty);
 		if (File.Exists(text))
 		{
 			XmlDocument xmlDocument = new XmlDocument();
@@ -79,7 +91,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 			XmlNodeList childNodes = documentElement.ChildNodes;
 			foreach (XmlNode item in childNodes)
 			{
-				string text2 = (SharePathManager.Instance.GetTroopsImgPath() + item.SelectSingleNode("FileName").InnerText).Replace("file://", string.Empty);
+				string text2 = (SharePathManager.instance.GetTroopsImgPath() + item.SelectSingleNode("FileName").InnerText).Replace("file://", string.Empty);
 				int num = int.Parse(item.SelectSingleNode("FileLengh").InnerText);
 				if (!File.Exists(text2))
 				{
@@ -143,30 +155,30 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		{
 		case 0:
 		{
-			dbw = new List<long>();
+			troopsUIdxList = new List<long>();
 			TroopsData[] dataSet2 = ShareTroopsDB.Instance.GetDataSet();
 			for (int j = 0; j < dataSet2.Length; j++)
 			{
-				dbw.Add(GetuIdx(dataSet2[j].uId, uIdxType.TROOPS));
+				troopsUIdxList.Add(GetuIdx(dataSet2[j].uId, uIdxType.TROOPS));
 			}
 			break;
 		}
 		case 1:
 		{
-			ࡽ = new List<long>();
+			guardianUIdxList = new List<long>();
 			GuardianData[] guardianDataSet = ShareDefenseDB.Instance.GetGuardianDataSet();
 			for (int i = 0; i < guardianDataSet.Length; i++)
 			{
-				ࡽ.Add(GetuIdx(guardianDataSet[i].uId, uIdxType.GUARDIAN));
+				guardianUIdxList.Add(GetuIdx(guardianDataSet[i].uId, uIdxType.GUARDIAN));
 			}
 			break;
 		}
 		case 2:
-			ࢣ = new List<long>(ࢵ.Keys);
+			itemUIdxList = new List<long>(deviItemList.Keys);
 			break;
 		case 3:
-			dbx = new List<ItemStoreData>();
-			dbx.AddRange(ShareItemDB.Instance.GetWeaponStoreList());
+			weaponStoreDataList = new List<ItemStoreData>();
+			weaponStoreDataList.AddRange(ShareItemDB.Instance.GetWeaponStoreList());
 			break;
 		case 4:
 			dby = new List<ItemStoreData>();

@@ -8,7 +8,7 @@ namespace RS
 	{
 		public PvPPointRewardListItem ( Dictionary<string, object> data )
 		{
-			this.data = data;
+			this.m_dict = data;
 		}
 
 		/// <summary>

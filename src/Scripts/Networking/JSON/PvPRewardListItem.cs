@@ -9,7 +9,7 @@ namespace RS
 
 		public PvPRewardListItem ( Dictionary<string, object> data )
 		{
-			this.data = data;
+			this.m_dict = data;
 		}
 
 		public int type{

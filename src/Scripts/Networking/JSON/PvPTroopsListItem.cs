@@ -8,7 +8,7 @@ namespace RS
 	{
 		public PvPTroopsListItem ( Dictionary<string, object> data )
 		{
-			this.data = data;
+			this.m_dict = data;
 		}
 
 		/// <summary>
@@ -34,7 +34,7 @@ namespace RS
 			data.Add ("troopsSpAttackLvl", (long)troopsSpAttackLvl );
 			data.Add ("troopsWeaponNo", (long)troopsWeaponNo );
 			data.Add ("troopsLimitBreakCnt", (long)troopsLimitBreakCnt );
-			this.data=data;
+			this.m_dict = data;
 		}
 	}
 }

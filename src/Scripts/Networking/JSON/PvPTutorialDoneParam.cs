@@ -9,7 +9,7 @@ namespace RS
 	{
 		public PvPTutorialDoneParam ( Dictionary<string, object> data )
 		{
-			this.data = data;
+			this.m_dict = data;
 		}
 		public PvPTutorialDoneParam ( List<PvPTutorialDoneWaveListParam> waveList )
 				{
@@ -18,9 +18,9 @@ namespace RS
 						tempWaveList.Add( waveList[i].getDictionary() );
 					}
 			
-					data = new Dictionary<string, object> ();
-					data.Add ( "waveListCnt", (long)tempWaveList.Count );					
-					data.Add ( "waveList", tempWaveList );					
+					m_dict = new Dictionary<string, object> ();
+					m_dict.Add ( "waveListCnt", (long)tempWaveList.Count );					
+					m_dict.Add ( "waveList", tempWaveList );					
 				}
 	}
 }

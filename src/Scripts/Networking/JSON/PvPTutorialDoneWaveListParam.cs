@@ -8,17 +8,17 @@ namespace RS
 	{
 		public PvPTutorialDoneWaveListParam ( Dictionary<string, object> data )
 		{
-			this.data = data;
+			this.m_dict = data;
 		}
 		public PvPTutorialDoneWaveListParam ( int type, long uIdx1, long uIdx2, long uIdx3, long uIdx4, long uIdx5 )
 		{			
-			data = new Dictionary<string, object> ();
-			data.Add ( "type", (long)type );					
-			data.Add ( "uIdx1", uIdx1 );					
-			data.Add ( "uIdx2", uIdx2 );					
-			data.Add ( "uIdx3", uIdx3 );					
-			data.Add ( "uIdx4", uIdx4 );					
-			data.Add ( "uIdx5", uIdx5 );					
+			m_dict = new Dictionary<string, object> ();
+			m_dict.Add ( "type", (long)type );					
+			m_dict.Add ( "uIdx1", uIdx1 );					
+			m_dict.Add ( "uIdx2", uIdx2 );					
+			m_dict.Add ( "uIdx3", uIdx3 );					
+			m_dict.Add ( "uIdx4", uIdx4 );					
+			m_dict.Add ( "uIdx5", uIdx5 );					
 		}
 	}
 }

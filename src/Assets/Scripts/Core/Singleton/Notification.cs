@@ -156,7 +156,7 @@ namespace RS
 
 	public class GuardianInfo : JSONSupport
 	{
-		public GuardianInfo( Dictionary<string, object> _json ) { body = _json; }
+		public GuardianInfo( Dictionary<string, object> _json ) { m_dict = _json; }
 
 		public int bossNo { get { return getInt("bossNo"); } }
 		public int attack { get { return getInt("attack"); } }
@@ -170,13 +170,13 @@ namespace RS
 	}
 	public class GuardianSkill : JSONSupport
 	{
-		public GuardianSkill( Dictionary<string, object> _json ) { body = _json; }
+		public GuardianSkill( Dictionary<string, object> _json ) { m_dict = _json; }
 
 		public int skillNo { get { return getInt("skillNo"); } }
 	}
 	public class WeaponMaterialInfo : JSONSupport
 	{
-		public WeaponMaterialInfo( Dictionary<string, object> _json ) { body = _json; }
+		public WeaponMaterialInfo( Dictionary<string, object> _json ) { m_dict = _json; }
 
 		public int listCnt { get { return getInt("listCnt"); } }
 		public WeaponMaterialItem list( int i )
@@ -186,7 +186,7 @@ namespace RS
 	}
 	public class WeaponMaterialItem : JSONSupport
 	{
-		public WeaponMaterialItem( Dictionary<string, object> _json ) { body = _json; }
+		public WeaponMaterialItem( Dictionary<string, object> _json ) { m_dict = _json; }
 
 		public int weaponMaterialNo { get { return getInt("weaponMaterialNo"); } }
 		public int cnt { get { return getInt("cnt"); } }
@@ -226,11 +226,11 @@ namespace RS
 		/// <summary>
 		/// 守護獣情報
 		/// </summary>
-		public static GuardianInfo getGuardianInfoResult(){ return new GuardianInfo(SelvaTec.WebAPI.ret); }
+		public static GuardianInfo getGuardianInfoResult(){ return new GuardianInfo(SelvaTec.WebAPI.ResponseData); }
 		/// <summary>
 		/// 武器素材情報
 		/// </summary>
-		public static WeaponMaterialInfo getWeaponMaterialInfoResult(){ return new WeaponMaterialInfo(SelvaTec.WebAPI.ret); }
+		public static WeaponMaterialInfo getWeaponMaterialInfoResult(){ return new WeaponMaterialInfo(SelvaTec.WebAPI.ResponseData); }
 		
 		/// <summary>
 		/// 惑星展開：レベル進化開始
@@ -372,7 +372,7 @@ namespace RS
 
 	public class MachtPvPPlayer : JSONSupport
 	{
-		public MachtPvPPlayer( Dictionary<string, object> _json ) { body = _json; }
+		public MachtPvPPlayer( Dictionary<string, object> _json ) { m_dict = _json; }
 		public long pvpId { get { return getLong("pvpId"); } }
 		public int limitTime { get { return getInt("limitTime"); } }
 		public int publicUserId { get { return getInt("publicUserId"); } }

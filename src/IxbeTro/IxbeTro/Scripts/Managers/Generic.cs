@@ -1,10 +1,9 @@
-using SELDANOR;
-using SELDANOR.SelvaTec;
+using RS.SelvaTec;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace SELDANOR
+namespace RS
 {
     public class Generic : ManagerBase<Generic>
     {
@@ -140,13 +139,13 @@ namespace SELDANOR
         // Chk Generic Key.
         private static bool chkKey( string pKey )
         {
-            if ( !WebAPI.mGeneric.ContainsKey( pKey ) )
+            if ( !WebAPI.ResponseData.ContainsKey( pKey ) )
             {
                 Debug.Log( "generic[" + pKey + "] not found" );
                 return false;
             }
 
-            if ( WebAPI.mGeneric[ pKey ] == null )
+            if ( WebAPI.ResponseData[ pKey ] == null )
             {
                 Debug.Log( "generic[" + pKey + "] is null" );
                 return false;
@@ -158,7 +157,7 @@ namespace SELDANOR
         // get Generic Dictionary value.
         private static Dictionary< string, object > getKey( string pKey )
         {
-            return ( Dictionary< string, object > )WebAPI.mGeneric[ pKey ];
+            return ( Dictionary< string, object > )WebAPI.ResponseData[ pKey ];
         }
 
         // -- request --------------------------------------------------------------------------------

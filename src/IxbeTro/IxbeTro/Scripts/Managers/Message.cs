@@ -1,11 +1,10 @@
-using SELDANOR;
-using SELDANOR.SelvaTec;
+using RS.SelvaTec;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
 
-namespace SELDANOR
+namespace RS
 {
     // --- MessageListInfo -----------------------------------------------------------------------
 
@@ -13,7 +12,7 @@ namespace SELDANOR
     {
         public MessageList( Dictionary< string, object > pDic )
         {
-            mDic = pDic;
+            m_dict = pDic;
         }
 
         // messageListCnt
@@ -36,7 +35,7 @@ namespace SELDANOR
     {
         public MessageListItem( Dictionary< string, object > pDic )
         {
-            mDic = pDic;
+            m_dict = pDic;
         }
 
         // messageNo
@@ -134,7 +133,7 @@ namespace SELDANOR
             }
             PostCoroutine( () =>
             {
-                Message.mMessageList = new MessageList( WebAPI.mGeneric );
+                Message.mMessageList = new MessageList( WebAPI.ResponseData );
             } );
         }
 

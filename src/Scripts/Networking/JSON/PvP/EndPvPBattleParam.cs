@@ -11,7 +11,7 @@ namespace RS
 		
 		public EndPvPBattleParam ( Dictionary<string, object> data )
 		{
-			this.data = data;
+			this.m_dict = data;
 		}
 		public EndPvPBattleParam ( long pvpId, int publicUserId, int uPartyIdx, int pvpResult, int clearTime, int kingHpTotal, long consumePopulation,
 			int destructWallCnt, List<PvPWavePlayDataListItem> wavePlayDataList, List<PvPTroopsListItem> troopsList )
@@ -27,19 +27,19 @@ namespace RS
 						tempTroopsList.Add( troopsList[i].getDictionary() );
 					}
 			
-					data = new Dictionary<string, object> ();
-					data.Add ( "pvpId", pvpId );					
-					data.Add ( "publicUserId", (long)publicUserId );					
-					data.Add ( "uPartyIdx", (long)uPartyIdx );					
-					data.Add ( "pvpResult", (long)pvpResult );					
-					data.Add ( "clearTime", (long)clearTime );					
-					data.Add ( "kingHpTotal", (long)kingHpTotal );					
-					data.Add ( "consumePopulation", consumePopulation );					
-					data.Add ( "destructWallCnt", (long)destructWallCnt );					
-					data.Add ( "wavePlayDataListCnt", (long)tempWavePlayDataList.Count );					
-					data.Add ( "wavePlayDataList", tempWavePlayDataList );					
-					data.Add ( "troopsListCnt", (long)tempTroopsList.Count );					
-					data.Add ( "troopsList", tempTroopsList );					
+					m_dict = new Dictionary<string, object> ();
+					m_dict.Add ( "pvpId", pvpId );					
+					m_dict.Add ( "publicUserId", (long)publicUserId );					
+					m_dict.Add ( "uPartyIdx", (long)uPartyIdx );					
+					m_dict.Add ( "pvpResult", (long)pvpResult );					
+					m_dict.Add ( "clearTime", (long)clearTime );					
+					m_dict.Add ( "kingHpTotal", (long)kingHpTotal );					
+					m_dict.Add ( "consumePopulation", consumePopulation );					
+					m_dict.Add ( "destructWallCnt", (long)destructWallCnt );					
+					m_dict.Add ( "wavePlayDataListCnt", (long)tempWavePlayDataList.Count );					
+					m_dict.Add ( "wavePlayDataList", tempWavePlayDataList );					
+					m_dict.Add ( "troopsListCnt", (long)tempTroopsList.Count );					
+					m_dict.Add ( "troopsList", tempTroopsList );					
 		}
 	}
 }

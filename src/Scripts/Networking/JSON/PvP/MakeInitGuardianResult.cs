@@ -11,7 +11,7 @@ namespace RS
 	{
 		public makeInitGuardianResult ( Dictionary<string, object> data )
 		{
-			this.data = data;
+			this.m_dict = data;
 		}
 
 		/// <summary>

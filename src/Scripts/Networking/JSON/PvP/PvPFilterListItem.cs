@@ -8,7 +8,7 @@ namespace RS
 	{
 		public PvPFilterListItem ( Dictionary<string, object> data )
 		{
-			this.data = data;
+			this.m_dict = data;
 		}
 		
 		/// <summary>

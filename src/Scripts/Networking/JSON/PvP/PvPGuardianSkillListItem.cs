@@ -8,7 +8,7 @@ namespace RS
 	{
 		public PvPGuardianSkillListItem ( Dictionary<string, object> data )
 		{
-			this.data = data;
+			this.m_dict = data;
 		}
 
 		/// <summary>
@@ -23,7 +23,7 @@ namespace RS
 			
 			Dictionary<string, object> data = new Dictionary<string, object>();
 			data.Add ("skillNo", (long)skillNo );
-			this.data=data;
+			this.m_dict = data;
 		}
 
 		/// <summary>

@@ -10,7 +10,7 @@ namespace RS
 		
 		public PvPHistListItem ( Dictionary<string, object> data )
 		{
-			this.data = data;
+			this.m_dict = data;
 		}
 		
 		public long pvpId{

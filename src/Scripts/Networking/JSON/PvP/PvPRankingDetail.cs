@@ -8,7 +8,7 @@ namespace RS
 	{
 		public PvPRankingDetail ( Dictionary<string, object> data )
 		{
-			this.data = data;
+			this.m_dict = data;
 		}
 		
 		

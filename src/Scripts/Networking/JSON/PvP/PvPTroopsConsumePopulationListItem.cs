@@ -8,7 +8,7 @@ namespace RS
 	{
 		public PvPTroopsConsumePopulationListItem ( Dictionary<string, object> data )
 		{
-			this.data = data;
+			this.m_dict = data;
 		}
 		
 		/// <summary>
@@ -25,7 +25,7 @@ namespace RS
 			data.Add ("uTroopsIdx", uTroopsIdx );
 			data.Add ("troopsConsumePopulation", troopsConsumePopulation );
 			data.Add ("troopsDamage", (long)troopsDamage );
-			this.data=data;
+			this.m_dict = data;
 		}
 		
 	}

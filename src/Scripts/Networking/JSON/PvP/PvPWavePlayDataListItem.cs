@@ -9,7 +9,7 @@ namespace RS
 	{
 		public PvPWavePlayDataListItem ( Dictionary<string, object> data )
 		{
-			this.data = data;
+			this.m_dict = data;
 		}
 
 		public PvPWavePlayDataListItem( int waveTime, int spAttackCnt, int kingHp, int type, int troopsNo1, int troopsLvl1,
@@ -33,46 +33,46 @@ namespace RS
 				tempGuardianSkillList.Add( guardianSkillList[i].getDictionary() );
 			}
 			
-			data = new Dictionary<string, object> ();
-			data.Add ( "waveTime", (long)waveTime );					
-			data.Add ( "spAttackCnt", (long)spAttackCnt );					
-			data.Add ( "kingHp", (long)kingHp );					
-			data.Add ( "type", (long)type );					
-			data.Add ( "troopsNo1", (long)troopsNo1 );					
-			data.Add ( "troopsLvl1", (long)troopsLvl1 );					
-			data.Add ( "troopsSpSkillLvl1", (long)troopsSpSkillLvl1 );					
-			data.Add ( "troopsWeaponNo1", (long)troopsWeaponNo1 );					
-			data.Add ( "troopsLimitBreakCnt1", (long)troopsLimitBreakCnt1 );					
-			data.Add ( "troopsNo2", (long)troopsNo2 );					
-			data.Add ( "troopsLvl2", (long)troopsLvl2 );					
-			data.Add ( "troopsSpSkillLvl2", (long)troopsSpSkillLvl2 );					
-			data.Add ( "troopsWeaponNo2", (long)troopsWeaponNo2 );					
-			data.Add ( "troopsLimitBreakCnt2", (long)troopsLimitBreakCnt2 );					
-			data.Add ( "troopsNo3", (long)troopsNo3 );					
-			data.Add ( "troopsLvl3", (long)troopsLvl3 );					
-			data.Add ( "troopsSpSkillLvl3", (long)troopsSpSkillLvl3 );					
-			data.Add ( "troopsWeaponNo3", (long)troopsWeaponNo3 );					
-			data.Add ( "troopsLimitBreakCnt3", (long)troopsLimitBreakCnt3 );					
-			data.Add ( "troopsNo4", (long)troopsNo4 );					
-			data.Add ( "troopsLvl4", (long)troopsLvl4 );					
-			data.Add ( "troopsSpSkillLvl4", (long)troopsSpSkillLvl4 );					
-			data.Add ( "troopsWeaponNo4", (long)troopsWeaponNo4 );					
-			data.Add ( "troopsLimitBreakCnt4", (long)troopsLimitBreakCnt4 );					
-			data.Add ( "troopsNo5", (long)troopsNo5 );					
-			data.Add ( "troopsLvl5", (long)troopsLvl5 );					
-			data.Add ( "troopsSpSkillLvl5", (long)troopsSpSkillLvl5 );					
-			data.Add ( "troopsWeaponNo5", (long)troopsWeaponNo5 );					
-			data.Add ( "troopsLimitBreakCnt5", (long)troopsLimitBreakCnt5 );					
-			data.Add ( "guardianBossNo", (long)guardianBossNo );					
-			data.Add ( "guardianAttack", (long)guardianAttack );					
-			data.Add ( "guardianHp", (long)guardianHp );					
-			data.Add ( "guardianSpeed", (long)guardianSpeed );					
-			data.Add ( "wallHp", (long)wallHp );					
-			data.Add ( "waveResult", (long)waveResult );					
-			data.Add ( "troopsConsumePopulationListCnt", (long)tempTroopsConsumePopulationList.Count );					
-			data.Add ( "troopsConsumePopulationList", tempTroopsConsumePopulationList );					
-			data.Add ( "guardianSkillListCnt", (long)tempGuardianSkillList.Count );					
-			data.Add ( "guardianSkillList", tempGuardianSkillList );									
+			m_dict = new Dictionary<string, object> ();
+			m_dict.Add ( "waveTime", (long)waveTime );					
+			m_dict.Add ( "spAttackCnt", (long)spAttackCnt );					
+			m_dict.Add ( "kingHp", (long)kingHp );					
+			m_dict.Add ( "type", (long)type );					
+			m_dict.Add ( "troopsNo1", (long)troopsNo1 );					
+			m_dict.Add ( "troopsLvl1", (long)troopsLvl1 );					
+			m_dict.Add ( "troopsSpSkillLvl1", (long)troopsSpSkillLvl1 );					
+			m_dict.Add ( "troopsWeaponNo1", (long)troopsWeaponNo1 );					
+			m_dict.Add ( "troopsLimitBreakCnt1", (long)troopsLimitBreakCnt1 );					
+			m_dict.Add ( "troopsNo2", (long)troopsNo2 );					
+			m_dict.Add ( "troopsLvl2", (long)troopsLvl2 );					
+			m_dict.Add ( "troopsSpSkillLvl2", (long)troopsSpSkillLvl2 );					
+			m_dict.Add ( "troopsWeaponNo2", (long)troopsWeaponNo2 );					
+			m_dict.Add ( "troopsLimitBreakCnt2", (long)troopsLimitBreakCnt2 );					
+			m_dict.Add ( "troopsNo3", (long)troopsNo3 );					
+			m_dict.Add ( "troopsLvl3", (long)troopsLvl3 );					
+			m_dict.Add ( "troopsSpSkillLvl3", (long)troopsSpSkillLvl3 );					
+			m_dict.Add ( "troopsWeaponNo3", (long)troopsWeaponNo3 );					
+			m_dict.Add ( "troopsLimitBreakCnt3", (long)troopsLimitBreakCnt3 );					
+			m_dict.Add ( "troopsNo4", (long)troopsNo4 );					
+			m_dict.Add ( "troopsLvl4", (long)troopsLvl4 );					
+			m_dict.Add ( "troopsSpSkillLvl4", (long)troopsSpSkillLvl4 );					
+			m_dict.Add ( "troopsWeaponNo4", (long)troopsWeaponNo4 );					
+			m_dict.Add ( "troopsLimitBreakCnt4", (long)troopsLimitBreakCnt4 );					
+			m_dict.Add ( "troopsNo5", (long)troopsNo5 );					
+			m_dict.Add ( "troopsLvl5", (long)troopsLvl5 );					
+			m_dict.Add ( "troopsSpSkillLvl5", (long)troopsSpSkillLvl5 );					
+			m_dict.Add ( "troopsWeaponNo5", (long)troopsWeaponNo5 );					
+			m_dict.Add ( "troopsLimitBreakCnt5", (long)troopsLimitBreakCnt5 );					
+			m_dict.Add ( "guardianBossNo", (long)guardianBossNo );					
+			m_dict.Add ( "guardianAttack", (long)guardianAttack );					
+			m_dict.Add ( "guardianHp", (long)guardianHp );					
+			m_dict.Add ( "guardianSpeed", (long)guardianSpeed );					
+			m_dict.Add ( "wallHp", (long)wallHp );					
+			m_dict.Add ( "waveResult", (long)waveResult );					
+			m_dict.Add ( "troopsConsumePopulationListCnt", (long)tempTroopsConsumePopulationList.Count );					
+			m_dict.Add ( "troopsConsumePopulationList", tempTroopsConsumePopulationList );					
+			m_dict.Add ( "guardianSkillListCnt", (long)tempGuardianSkillList.Count );					
+			m_dict.Add ( "guardianSkillList", tempGuardianSkillList );									
 		}
 	}
 }

@@ -8,7 +8,7 @@ using System.Collections.Generic;
  */
 public class ProductList : JSONSupport{
 	public ProductList( Dictionary<string, object> json ){
-		m_json = json;
+		m_dict = json;
 	}
 	//productListCnt [Int]
 	public int productListCnt{ get{ return getInt("productListCnt"); } }
@@ -35,7 +35,7 @@ public class ProductList : JSONSupport{
  */
 public class ProductListItem : JSONSupport {
 	public ProductListItem( Dictionary<string, object> json ){
-		m_json = json;
+		m_dict = json;
 	}
 
 	//productId [Int]
@@ -67,7 +67,7 @@ public class ProductListItem : JSONSupport {
  */
 public class CesaLimitListItem : JSONSupport {
 	public CesaLimitListItem( Dictionary<string, object> json ){
-		m_json = json;
+		m_dict = json;
 	}
 	//age [Int]
 	public int age{ get{ return getInt("age"); } }
@@ -80,7 +80,7 @@ public class CesaLimitListItem : JSONSupport {
  */
 public class RatingInfo : JSONSupport{
 	public RatingInfo( Dictionary<string, object> json ){
-		m_json = json;
+		m_dict = json;
 	}
 	//birthYear [Int]
 	public int birthYear{ get{ return getInt("birthYear"); } }
@@ -95,7 +95,7 @@ public class RatingInfo : JSONSupport{
  */
 public class ChargeInfo : JSONSupport{
 	public ChargeInfo( Dictionary<string, object> json){
-		m_json = json;
+		m_dict = json;
 	}
 	//hasJewel [Long] *
 	public int hasJewel{ get{ return getInt("hasJewel"); } }
@@ -110,7 +110,7 @@ public class ChargeInfo : JSONSupport{
  */
 public class BuyResult : JSONSupport{
 	public BuyResult( Dictionary<string, object> json ){
-		m_json = json;
+		m_dict = json;
 	}
 	//gold [Long]
 	public long gold{ get{ return getLong("gold"); } }

@@ -2,13 +2,13 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-namespace SELDANOR
+namespace RS
 {
   public class GenericDefenseParty : JSONSupport
   {
     public GenericDefenseParty(Dictionary<string,object> json)
     {
-      base.Json = json;
+      base.m_dict = json;
     }
 
 
@@ -51,7 +51,7 @@ namespace SELDANOR
   {
     public GenericDefensePartyListItem(Dictionary<string,object> json)
     {
-      base.Json = json;
+      base.m_dict = json;
     }
 
 

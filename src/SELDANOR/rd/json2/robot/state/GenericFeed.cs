@@ -1,13 +1,13 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-namespace SELDANOR
+namespace RS
 {
   public class GenericFeed : JSONSupport
   {
     public GenericFeed(Dictionary<string,object> json)
     {
-      base.Json = json;
+      base.m_dict = json;
     }
 
 
@@ -50,7 +50,7 @@ namespace SELDANOR
   {
     public GenericFeedListItem(Dictionary<string,object> json)
     {
-      base.Json = json;
+      base.m_dict = json;
     }
 
 

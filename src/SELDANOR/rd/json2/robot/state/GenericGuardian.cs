@@ -1,13 +1,13 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-namespace SELDANOR
+namespace RS
 {
   public class GenericGuardian : JSONSupport
   {
     public GenericGuardian(Dictionary<string,object> json)
     {
-      base.Json = json;
+      base.m_dict = json;
     }
 
 
@@ -51,7 +51,7 @@ namespace SELDANOR
   {
     public GenericGuardianListItem(Dictionary<string,object> json)
     {
-      base.Json = json;
+      base.m_dict = json;
     }
 
 
@@ -164,7 +164,7 @@ namespace SELDANOR
   {
     public GenericGuardianSkillListItem(Dictionary<string,object> json)
     {
-      base.Json = json;
+      base.m_dict = json;
     }
 
 

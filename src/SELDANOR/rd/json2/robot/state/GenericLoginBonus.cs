@@ -1,13 +1,13 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-namespace SELDANOR
+namespace RS
 {
   public class GenericLoginBonus : JSONSupport
   {
     public GenericLoginBonus(Dictionary<string,object> json)
     {
-      base.Json = json;
+      base.m_dict = json;
     }
 
 
@@ -140,7 +140,7 @@ namespace SELDANOR
   {
     public GenericConsecutiveListItem(Dictionary<string,object> json)
     {
-      base.Json = json;
+      base.m_dict = json;
     }
 
 

@@ -1,13 +1,13 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-namespace SELDANOR
+namespace RS
 {
   public class GenericOffenseParty : JSONSupport
   {
     public GenericOffenseParty(Dictionary<string,object> json)
     {
-      base.Json = json;
+      base.m_dict = json;
     }
 
 
@@ -60,7 +60,7 @@ namespace SELDANOR
   {
     public GenericOffensePartyListItem(Dictionary<string,object> json)
     {
-      base.Json = json;
+      base.m_dict = json;
     }
 
 

@@ -1,13 +1,13 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-namespace SELDANOR
+namespace RS
 {
   public class GenericProfile : JSONSupport
   {
     public GenericProfile(Dictionary<string,object> json)
     {
-      base.Json = json;
+      base.m_dict = json;
     }
 
 
