@@ -1254,14 +1254,11 @@ namespace RS.SelvaTec
 						_ResponseData = null;
 						if (_Result == 990108)
 						{
-							Banner.CreateQueueBanner(new Banner.QueueData
-							{
-								Text = Localization.Get("I10586"),
-								OnDecide = delegate
+							if (GUI_AlertBasic.Object != null)
+							GUI_AlertBasic.Object.show(string.Empty, Localization.Get("I10586"), delegate
 								{
 									Common.openBRIDGE(bReset: true);
-								}
-							});
+								});
 							break;
 						}
 						if (_Result == 990106)
@@ -1269,18 +1266,11 @@ namespace RS.SelvaTec
 							_PSession = string.Empty;
 							Common._PSession = string.Empty;
 						}
-						Banner.CreateQueueBanner(new Banner.QueueData
-						{
-							Text = WebAPI.getErrorString(_Result),
-							OnClose = delegate
+						if (GUI_AlertBasic.Object != null)
+						GUI_AlertBasic.Object.show(string.Empty, WebAPI.getErrorString(_Result), delegate
 							{
 								if (_Result == 990103)
 								{
-									if (Singleton<Main>.Instance._LoadForceUpdateObj != null)
-									{
-										UnityEngine.Object.Destroy(Singleton<Main>.Instance._LoadForceUpdateObj);
-										Singleton<Main>.Instance._LoadForceUpdateObj = null;
-									}
 									if (Common.UPDATE_URL != string.Empty)
 									{
 										Application.OpenURL(Common.UPDATE_URL);
@@ -1288,18 +1278,17 @@ namespace RS.SelvaTec
 								}
 								else if (_Result == 990110)
 								{
-									new GameObject("AppVerUpChecker").AddComponent<AppVerUpChecker>();
+									Application.OpenURL(Common.UPDATE_URL);
 								}
 								else if (_Result == 990111)
 								{
-									new GameObject("ResVerUpChecker").AddComponent<ResVerUpChecker>();
+									Common.RebootApp();
 								}
 								else
 								{
 									Common.RebootApp();
 								}
-							}
-						});
+							});
 					}
 					else
 					{
@@ -1319,7 +1308,7 @@ namespace RS.SelvaTec
 							{
 								Dictionary<string, object> dictionary = new Dictionary<string, object>();
 								JSONSupport.setDictionaryValues(ref dictionary, list[0]);
-								PopupWindowCriaSystemUI.OpenLvUp(JSONSupport.getDictionaryInt(dictionary, "level"));
+								if (GUI_AlertBasic.Object != null) GUI_AlertBasic.Object.show("レベルアップ", "Lv." + JSONSupport.getDictionaryInt(dictionary, "level"));
 							}
 						}
 					}

@@ -51,6 +51,7 @@ public class UITexture : UIWidget
 public class UIPanel : UIRect
 {
 	public int depth;
+	public int basePriority;
 	public override float alpha { get; set; } = 1f;
 	public void Refresh() { }
 }

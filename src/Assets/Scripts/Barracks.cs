@@ -103,7 +103,7 @@ namespace RS {
 
 		private static IEnumerator setOffensePartyCoroutine(MonoBehaviour MonoBehaviour) {
 			PreCoroutine();
-			SelvaTec.WebAPI.setOffenseParty(MonoBehaviour, partyList.getList(), partyList.ࡴ);
+			SelvaTec.WebAPI.setOffenseParty(MonoBehaviour, partyList.getList(), partyList.mainPartyNo);
 
 			while(SelvaTec.WebAPI.isDone() == false) yield return null;
 			PostCoroutine();

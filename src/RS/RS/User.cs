@@ -155,7 +155,7 @@ namespace RS {
 				WebAPI.SharedSecurityKey = strSharedSecurityKey;
 
 				Debug.Log("getNativeSessionID:ok");
-				string strNotificationSts = Notification.Ready;
+				string strNotificationSts = Notification.RegistrationId;
 				WebAPI.makeUserAcnt(org, strNativeSessionId, strNotificationSts);
 				while (WebAPI.isDone() == false) yield return null;
 
@@ -205,7 +205,7 @@ namespace RS {
 				WebAPI.SharedSecurityKey = strSharedSecurityKey;
 
 				Debug.Log("getNativeSessionID:ok");
-				string strNotificationSts = Notification.Ready;
+				string strNotificationSts = Notification.RegistrationId;
 				WebAPI.getAccessToken(org, strNativeSessionId , strNotificationSts);
 				while (WebAPI.isDone() == false) yield return null;
 

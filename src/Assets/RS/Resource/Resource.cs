@@ -215,7 +215,7 @@ namespace RS
 			List<ResourceFile> downloadFileList = new List<ResourceFile>();
 			for(int i=0;i<mResourceFileList.Count;i++)
 			{
-				string fileName = Path.GetFileName(mResourceFileList[i].mResName);
+				string fileName = Path.GetFileName(mResourceFileList[i].resourcePath);
 				string fileNameOrg = fileName.Substring(0,fileName.IndexOf("."));
 				fileName = fileName.Remove(0,fileName.IndexOf(".")+1);
 				string resPathOrg = fileName.Substring(0,fileName.IndexOf("."));
@@ -234,26 +234,26 @@ namespace RS
 						// check hash
 						byte[] bytes = File.ReadAllBytes(fileName);
 						string hashstr = Encryption.MD5Encode(bytes);
-						if (mResourceFileList[i].mResHash != hashstr)
+						if (mResourceFileList[i].hash != hashstr)
 						{
 							isnew = true;
-							Debug.Log ("hash check error [" + fileName + "]:" + mResourceFileList[i].mResHash + "/" + hashstr);
+							Debug.Log ("hash check error [" + fileName + "]:" + mResourceFileList[i].hash + "/" + hashstr);
 						}
 					}
 
-					mDownloadSumLength += mResourceFileList[i].mFileSize;
+					mDownloadSumLength += mResourceFileList[i].resourceSize;
 					if (isnew == false)
 					{
-						mDownloadedSum += mResourceFileList[i].mFileSize;
+						mDownloadedSum += mResourceFileList[i].resourceSize;
 					}
 				}
 
 				if (isnew == true)
 				{
 					downloadFileList.Add(mResourceFileList[i]);
-					if (mResourceFileList[i].mNumOfParts > 0)
+					if (mResourceFileList[i].revised_resourceStatus > 0)
 					{
-						mDownloadCount += mResourceFileList[i].mNumOfParts;
+						mDownloadCount += mResourceFileList[i].revised_resourceStatus;
 					}
 					else
 					{
@@ -273,7 +273,7 @@ namespace RS
 			string resurl = mResListFileURL.Substring(0,pos) + "/resFile";
 			for (int i=0;i<downloadFileList.Count;i++)
 			{
-				string fileName = Path.GetFileName(downloadFileList[i].mResName);
+				string fileName = Path.GetFileName(downloadFileList[i].resourcePath);
 				fileName = fileName.Remove(0,fileName.IndexOf(".")+1);
 				string resPathOrg = fileName.Substring(0,fileName.IndexOf("."));
 				fileName = resOutPutFolder + "/" + resPathOrg + "/" + fileName.Remove(0,fileName.IndexOf(".")+1);
@@ -287,12 +287,12 @@ namespace RS
 
 				bool ascop_done = false;
 				int  ascop_error = 0;
-				mb.StartCoroutine(getDownloadFileCoroutine2(mb, resurl+downloadFileList[i].mResName, downloadFileList[i].mNumOfParts, fileName, (()=>{
+				mb.StartCoroutine(getDownloadFileCoroutine2(mb, resurl+downloadFileList[i].resourcePath, downloadFileList[i].revised_resourceStatus, fileName, (()=>{
 					if (File.Exists(fileName) == true)
 					{
 						try
 						{
-							File.SetLastWriteTime(fileName, new DateTime(downloadFileList[i].mFileTime));
+							File.SetLastWriteTime(fileName, new DateTime(downloadFileList[i].resourceCreate));
 
 							Debug.Log (" SetLastWriteTime ok");
 

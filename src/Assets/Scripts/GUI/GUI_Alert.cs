@@ -9,6 +9,10 @@ public partial class GUI_AlertBasic : MonoBehaviour
     [SerializeField] UIButton m_buttonClose;
     [SerializeField] UIButton m_buttonEvent;
 
+    [SerializeField] UILabel labelTitle;
+    [SerializeField] UILabel labelMessage;
+    [SerializeField] UIWidget m_EventReceiver;
+
     public bool IsShowable
     {
         get { return m_isShowable; }

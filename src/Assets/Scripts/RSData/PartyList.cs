@@ -3,7 +3,6 @@ using System.Collections.Generic;
 namespace RS
 {
     using UnityEngine;
-    using Http;
     
     /// <summary>
     /// パーティーリストデータ
@@ -17,7 +16,7 @@ namespace RS
         /// <param name="dic"></param>
         public PartyList(Dictionary<string, object> dic)
         {
-            crk = dic;
+            m_dict = dic;
         }
 
         /// <summary>
@@ -27,10 +26,10 @@ namespace RS
         /// <param name="party"></param>
         public PartyList(GenericOffenseParty party)
         {
-            this.crk = new Dictionary<string, object>()
+            this.m_dict = new Dictionary<string, object>()
             {
-                { "mainPartyNo", (long)party.mainPartyNo },
-                { "partyListCnt", (long)party.partyListCnt },
+                { "mainPartyNo", (long)party.MainPartyNo },
+                { "partyListCnt", (long)party.ListCnt },
                 { "partyList", JSONSupport.getList(party.getDictionary(), "list")}
             };
         }
@@ -69,12 +68,12 @@ namespace RS
         public void addParty( PartyListItem obj )
         {
             this.getList("partyList").Add(obj.getDictionary());
-            this.crk["partyListCnt"] = (long)this.getList("partyList").Count; 
+            this.m_dict["partyListCnt"] = (long)this.getList("partyList").Count; 
         }
         public void deleteParty( int no )
         {
             this.getList("partyList").RemoveAt(no);
-            this.crk["partyListCnt"] = (long)this.getList("partyList").Count; 
+            this.m_dict["partyListCnt"] = (long)this.getList("partyList").Count; 
         }
         public List<object> getList()
         {
@@ -82,7 +81,7 @@ namespace RS
         }
         public void setMainPartyNo( int setinfo )
         {
-            this.crk["mainPartyNo"] = (long)setinfo;
+            this.m_dict["mainPartyNo"] = (long)setinfo;
         }
     }
 
@@ -92,12 +91,12 @@ namespace RS
     {
         public PartyListItem(Dictionary<string, object> dic)
         {
-            crk = dic;
+            m_dict = dic;
         }
 
         public PartyListItem(int partyId, long leaderUTroopsIdx, long subUTroopsIdx1, long subUTroopsIdx2, long subUTroopsIdx3, long subUTroopsIdx4)
         {
-            this.crk = new Dictionary<string, object>()
+            this.m_dict = new Dictionary<string, object>()
             {
                 { "partyId", (long)partyId },
                 { "leaderUTroopsIdx", leaderUTroopsIdx },
@@ -119,7 +118,7 @@ namespace RS
             }
             set
             {
-                this.crk["partyId"] = (long)value;
+                this.m_dict["partyId"] = (long)value;
             }
         }
         /// <summary>
@@ -202,7 +201,7 @@ namespace RS
     {
         public SynthResult(Dictionary<string, object> dic)
         {
-            crk = dic;
+            m_dict = dic;
         }
 
         /// <summary>
@@ -285,7 +284,7 @@ namespace RS
     {
         public EvoResult(Dictionary<string, object> dic)
         {
-            crk = dic;
+            m_dict = dic;
         }
 
         /// <summary>
@@ -357,7 +356,7 @@ namespace RS
     {
         public GenWeaponResult(Dictionary<string, object> dic)
         {
-            crk = dic;
+            m_dict = dic;
         }
 
         /// <summary>

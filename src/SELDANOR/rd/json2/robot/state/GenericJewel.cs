@@ -1,0 +1,13 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+namespace RS
+{
+  public class GenericJewel : JSONSupport
+  {
+    public GenericJewel(Dictionary<string,object> json)
+    {
+      base.m_dict = json;
+    }
+  }
+}

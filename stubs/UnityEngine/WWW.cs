@@ -1,0 +1,105 @@
+// Stand-in for UnityEngine.WWW: a real HTTP GET or POST through HttpClient, polled through isDone; hosts can be pointed elsewhere (a test's server on 127.0.0.1).
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public class WWW : IDisposable
+	{
+		static readonly HttpClient client = new HttpClient();
+
+		/// <summary>Host (as in a URL) to "scheme://host:port" to send its requests to instead, like a hosts file.</summary>
+		public static readonly Dictionary<string, string> hosts = new Dictionary<string, string>();
+
+		readonly Task<HttpResponseMessage> request;
+		byte[] body;
+		string failure;
+
+		public string url { get; private set; }
+
+		public WWW(string url) : this(url, null, null) { }
+
+		public WWW(string url, byte[] postData) : this(url, postData, null) { }
+
+		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		{
+			this.url = url;
+			Uri uri = new Uri(url);
+			string target;
+			if (hosts.TryGetValue(uri.Host, out target))
+			{
+				uri = new Uri(target + uri.PathAndQuery);
+			}
+			HttpRequestMessage message = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, uri);
+			if (postData != null)
+			{
+				message.Content = new ByteArrayContent(postData);
+			}
+			if (headers != null)
+			{
+				foreach (KeyValuePair<string, string> h in headers)
+				{
+					if (h.Key == "Content-Type")
+					{
+						if (message.Content != null) message.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+					}
+					else
+					{
+						message.Headers.TryAddWithoutValidation(h.Key, h.Value);
+					}
+				}
+			}
+			request = client.SendAsync(message);
+		}
+
+		public bool isDone
+		{
+			get
+			{
+				if (!request.IsCompleted) return false;
+				Finish();
+				return true;
+			}
+		}
+
+		void Finish()
+		{
+			if (body != null || failure != null) return;
+			if (request.IsFaulted || request.IsCanceled)
+			{
+				failure = request.Exception != null ? request.Exception.GetBaseException().Message : "canceled";
+				body = new byte[0];
+				return;
+			}
+			HttpResponseMessage response = request.Result;
+			body = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
+			if (!response.IsSuccessStatusCode) failure = (int)response.StatusCode + " " + response.ReasonPhrase;
+		}
+
+		public byte[] bytes
+		{
+			get
+			{
+				request.Wait();
+				Finish();
+				return body;
+			}
+		}
+
+		public string text => System.Text.Encoding.UTF8.GetString(bytes);
+
+		public string error
+		{
+			get
+			{
+				request.ContinueWith(_ => { }).Wait();
+				Finish();
+				return failure;
+			}
+		}
+
+		public void Dispose() { }
+	}
+}
