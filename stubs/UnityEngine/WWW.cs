@@ -52,6 +52,7 @@ namespace UnityEngine
 				}
 			}
 			request = client.SendAsync(message);
+			EngineLoop.pending.Add(request);
 		}
 
 		public bool isDone
