@@ -118,6 +118,13 @@ namespace RS.SelvaTec
 
 		private static string _tmpNonce;
 
+		public static string SharedSecurityKey = string.Empty;
+
+		public enum ErrorStatus
+		{
+			WRITE_DATA = 9
+		}
+
 		public static Hashtable _ErrorMapping = new Hashtable
 		{
 			{
@@ -1189,6 +1196,13 @@ namespace RS.SelvaTec
 		private static IEnumerator POST(string url, Dictionary<string, object> param = null, Dictionary<string, string> headers = null)
 		{
 			byte[] sendData = null;
+			ManagerBase<WebAPI>.mDone = false;
+			ManagerBase<WebAPI>.mError = false;
+			ManagerBase<WebAPI>.mErrorCode = 0;
+			if (headers != null)
+			{
+				headers["X-MUGENAI-requestname"] = Path.GetFileName(url);
+			}
 			if (param != null)
 			{
 				string json = JSONSupport.toJson(param);
@@ -1236,16 +1250,15 @@ namespace RS.SelvaTec
 					_Result = JSONSupport.getHashInt(hashData, "result");
 					if (_Result != 0)
 					{
+						WebAPI.setError(_Result);
+						_ResponseData = null;
 						if (_Result == 990108)
 						{
-							Banner.CreateQueueBanner(new Banner.QueueData
-							{
-								Text = Localization.Get("I10586"),
-								OnDecide = delegate
+							if (GUI_AlertBasic.Object != null)
+							GUI_AlertBasic.Object.show(string.Empty, Localization.Get("I10586"), delegate
 								{
 									Common.openBRIDGE(bReset: true);
-								}
-							});
+								});
 							break;
 						}
 						if (_Result == 990106)
@@ -1253,18 +1266,11 @@ namespace RS.SelvaTec
 							_PSession = string.Empty;
 							Common._PSession = string.Empty;
 						}
-						Banner.CreateQueueBanner(new Banner.QueueData
-						{
-							Text = WebAPI.getErrorString(_Result),
-							OnClose = delegate
+						if (GUI_AlertBasic.Object != null)
+						GUI_AlertBasic.Object.show(string.Empty, WebAPI.getErrorString(_Result), delegate
 							{
 								if (_Result == 990103)
 								{
-									if (Singleton<Main>.Instance._LoadForceUpdateObj != null)
-									{
-										UnityEngine.Object.Destroy(Singleton<Main>.Instance._LoadForceUpdateObj);
-										Singleton<Main>.Instance._LoadForceUpdateObj = null;
-									}
 									if (Common.UPDATE_URL != string.Empty)
 									{
 										Application.OpenURL(Common.UPDATE_URL);
@@ -1272,18 +1278,17 @@ namespace RS.SelvaTec
 								}
 								else if (_Result == 990110)
 								{
-									new GameObject("AppVerUpChecker").AddComponent<AppVerUpChecker>();
+									Application.OpenURL(Common.UPDATE_URL);
 								}
 								else if (_Result == 990111)
 								{
-									new GameObject("ResVerUpChecker").AddComponent<ResVerUpChecker>();
+									Common.RebootApp();
 								}
 								else
 								{
 									Common.RebootApp();
 								}
-							}
-						});
+							});
 					}
 					else
 					{
@@ -1303,7 +1308,7 @@ namespace RS.SelvaTec
 							{
 								Dictionary<string, object> dictionary = new Dictionary<string, object>();
 								JSONSupport.setDictionaryValues(ref dictionary, list[0]);
-								PopupWindowCriaSystemUI.OpenLvUp(JSONSupport.getDictionaryInt(dictionary, "level"));
+								if (GUI_AlertBasic.Object != null) GUI_AlertBasic.Object.show("レベルアップ", "Lv." + JSONSupport.getDictionaryInt(dictionary, "level"));
 							}
 						}
 					}
@@ -1316,6 +1321,7 @@ namespace RS.SelvaTec
 				}
 				yield return new WaitForSeconds(0f);
 			}
+			ManagerBase<WebAPI>.mDone = true;
 		}
 
 		public static double getResponseKeyDouble(string key)
@@ -1457,6 +1463,9 @@ namespace RS.SelvaTec
 		private static IEnumerator GET(string url, Dictionary<string, string> headers = null)
 		{
 			byte[] sendData = null;
+			ManagerBase<WebAPI>.mDone = false;
+			ManagerBase<WebAPI>.mError = false;
+			ManagerBase<WebAPI>.mErrorCode = 0;
 			WWW www = new WWW(url, sendData, headers);
 			if (Common._DEBUG)
 			{
@@ -1468,6 +1477,8 @@ namespace RS.SelvaTec
 				if (www.isDone)
 				{
 					string responseText = www.text;
+					_Message = responseText;
+					_Content = www.bytes;
 					if (Common._DEBUG)
 					{
 						Debug.Log("WebAPIIRESPONSE:" + responseText);
@@ -1482,6 +1493,7 @@ namespace RS.SelvaTec
 				}
 				yield return new WaitForSeconds(0f);
 			}
+			ManagerBase<WebAPI>.mDone = true;
 		}
 
 		public static void getNativeSessionID(MonoBehaviour parent, string UUID, string nativeToken)

@@ -1,16 +1,29 @@
-// Stand-in for the Unity engine's Resources: the game ships no assets here, so a prefab loads as a blank placeholder
-// (GetComponent on it adds the asked component, filled as a scene fills it) and other assets as blank ones.
+// Stand-in for the Unity engine's Resources: a text asset is read from a file under Resources.root; the game ships no
+// other assets here, so a prefab loads as a blank placeholder (GetComponent on it adds the asked component, filled as a
+// scene fills it) and other assets as blank ones.
 using System;
+using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
 	public static class Resources
 	{
-		public static Object Load(string path) => Load(path, typeof(GameObject));
+		/// <summary>The folder that stands for the merged Resources folders.</summary>
+		public static string root = "Resources";
+
+		public static Object Load(string path) => Load(path, typeof(Object));
 		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 		public static Object Load(string path, Type type)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
+			if (type == typeof(TextAsset) || type == typeof(Object))
+			{
+				string dir = Path.Combine(root, Path.GetDirectoryName(path) ?? string.Empty);
+				string file = Directory.Exists(dir) ? Directory.GetFiles(dir, name + ".*").FirstOrDefault() : null;
+				if (file != null) return new TextAsset { bytes = File.ReadAllBytes(file), name = name };
+				if (type == typeof(TextAsset)) return null;
+			}
 			if (type == typeof(GameObject) || type == typeof(Object)) return Placeholder(name);
 			if (typeof(Component).IsAssignableFrom(type)) return Placeholder(name).GetComponent(type);
 			Object asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type)

@@ -36,15 +36,15 @@ namespace RS {
 		}
 
 		public static SynthResult getSynthTroopsResult() {
-			return new SynthResult(RS.SelvaTec.WebAPI.ࢀ);
+			return new SynthResult(RS.SelvaTec.WebAPI.ResponseData);
 		}
 
 		public static EvoResult getEvoTroopsResult() {
-			return new EvoResult(RS.SelvaTec.WebAPI.ࢀ);
+			return new EvoResult(RS.SelvaTec.WebAPI.ResponseData);
 		}
 
 		public static GenWeaponResult getGenWeaponResult() {
-			return new GenWeaponResult(RS.SelvaTec.WebAPI.ࢀ);
+			return new GenWeaponResult(RS.SelvaTec.WebAPI.ResponseData);
 		}
 
 		public static void startLvlUp(MonoBehaviour MonoBehaviour) {
@@ -103,7 +103,7 @@ namespace RS {
 
 		private static IEnumerator setOffensePartyCoroutine(MonoBehaviour MonoBehaviour) {
 			PreCoroutine();
-			SelvaTec.WebAPI.setOffenseParty(MonoBehaviour, partyList.getList(), partyList.ࡴ);
+			SelvaTec.WebAPI.setOffenseParty(MonoBehaviour, partyList.getList(), partyList.mainPartyNo);
 
 			while(SelvaTec.WebAPI.isDone() == false) yield return null;
 			PostCoroutine();
