@@ -51,6 +51,7 @@ public class UITexture : UIWidget
 public class UIPanel : UIRect
 {
 	public int depth;
+	public int basePriority;
 	public Vector4 baseClipRegion;
 	public float width => baseClipRegion.z;
 	public float height => baseClipRegion.w;

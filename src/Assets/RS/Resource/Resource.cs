@@ -188,7 +188,7 @@ namespace RS
 				Action act = (()=>
 				{
 					// deserialize resList
-					mResListReceipt = WebAPI.mRecvMessage;
+					mResListReceipt = WebAPI.Message;
 					Deserialize();
 					PostCoroutine();
 				});
@@ -215,7 +215,7 @@ namespace RS
 			List<ResourceFile> downloadFileList = new List<ResourceFile>();
 			for(int i=0;i<mResourceFileList.Count;i++)
 			{
-				string fileName = Path.GetFileName(mResourceFileList[i].mResName);
+				string fileName = Path.GetFileName(mResourceFileList[i].resourcePath);
 				string fileNameOrg = fileName.Substring(0,fileName.IndexOf("."));
 				fileName = fileName.Remove(0,fileName.IndexOf(".")+1);
 				string resPathOrg = fileName.Substring(0,fileName.IndexOf("."));
@@ -234,26 +234,26 @@ namespace RS
 						// check hash
 						byte[] bytes = File.ReadAllBytes(fileName);
 						string hashstr = Encryption.MD5Encode(bytes);
-						if (mResourceFileList[i].mResHash != hashstr)
+						if (mResourceFileList[i].hash != hashstr)
 						{
 							isnew = true;
-							Debug.Log ("hash check error [" + fileName + "]:" + mResourceFileList[i].mResHash + "/" + hashstr);
+							Debug.Log ("hash check error [" + fileName + "]:" + mResourceFileList[i].hash + "/" + hashstr);
 						}
 					}
 
-					mDownloadSumLength += mResourceFileList[i].mFileSize;
+					mDownloadSumLength += mResourceFileList[i].resourceSize;
 					if (isnew == false)
 					{
-						mDownloadedSum += mResourceFileList[i].mFileSize;
+						mDownloadedSum += mResourceFileList[i].resourceSize;
 					}
 				}
 
 				if (isnew == true)
 				{
 					downloadFileList.Add(mResourceFileList[i]);
-					if (mResourceFileList[i].mNumOfParts > 0)
+					if (mResourceFileList[i].revised_resourceStatus > 0)
 					{
-						mDownloadCount += mResourceFileList[i].mNumOfParts;
+						mDownloadCount += mResourceFileList[i].revised_resourceStatus;
 					}
 					else
 					{
@@ -273,7 +273,7 @@ namespace RS
 			string resurl = mResListFileURL.Substring(0,pos) + "/resFile";
 			for (int i=0;i<downloadFileList.Count;i++)
 			{
-				string fileName = Path.GetFileName(downloadFileList[i].mResName);
+				string fileName = Path.GetFileName(downloadFileList[i].resourcePath);
 				fileName = fileName.Remove(0,fileName.IndexOf(".")+1);
 				string resPathOrg = fileName.Substring(0,fileName.IndexOf("."));
 				fileName = resOutPutFolder + "/" + resPathOrg + "/" + fileName.Remove(0,fileName.IndexOf(".")+1);
@@ -287,12 +287,12 @@ namespace RS
 
 				bool ascop_done = false;
 				int  ascop_error = 0;
-				mb.StartCoroutine(getDownloadFileCoroutine2(mb, resurl+downloadFileList[i].mResName, downloadFileList[i].mNumOfParts, fileName, (()=>{
+				mb.StartCoroutine(getDownloadFileCoroutine2(mb, resurl+downloadFileList[i].resourcePath, downloadFileList[i].revised_resourceStatus, fileName, (()=>{
 					if (File.Exists(fileName) == true)
 					{
 						try
 						{
-							File.SetLastWriteTime(fileName, new DateTime(downloadFileList[i].mFileTime));
+							File.SetLastWriteTime(fileName, new DateTime(downloadFileList[i].resourceCreate));
 
 							Debug.Log (" SetLastWriteTime ok");
 
@@ -355,13 +355,13 @@ namespace RS
 				{
 					try
 					{
-						fileStream.Write(WebAPI.mMessageByte, 0, WebAPI.mMessageByte.Length);
-						Debug.Log (" filestreeam write ok ["+WebAPI.mMessageByte.Length+"]");
+						fileStream.Write(WebAPI.Content, 0, WebAPI.Content.Length);
+						Debug.Log (" filestreeam write ok ["+WebAPI.Content.Length+"]");
 					}
 					catch(Exception e)
 					{
 						Debug.Log (e.ToString());
-						WebAPI.setError(WebAPI.ErrorStatus.WRITE_DATA);
+						WebAPI.setError((int)WebAPI.ErrorStatus.WRITE_DATA);
 					}
 				}
 				if (success != null)
@@ -415,26 +415,26 @@ namespace RS
 				Action finished = (()=>
 				{
 					mDownloadedSection++;
-					mDownloadedSum += WebAPI.mMessageByte.Length;
+					mDownloadedSum += WebAPI.Content.Length;
 
 					using (var fileStream = new FileStream(fileName, FileMode.Append, FileAccess.Write))
 					{
 						if (numOfParts > 1 && i == 0)
 						{
-							for(int bi=1;bi<WebAPI.mMessageByte.Length;bi++)
+							for(int bi=1;bi<WebAPI.Content.Length;bi++)
 							{
-								WebAPI.mMessageByte[bi] ^= WebAPI.mMessageByte[0];
+								WebAPI.Content[bi] ^= WebAPI.Content[0];
 							}
 						}
 						try
 						{
-							fileStream.Write(WebAPI.mMessageByte, 0, WebAPI.mMessageByte.Length);
-							Debug.Log (" filestreeam write ok ["+WebAPI.mMessageByte.Length+"]");
+							fileStream.Write(WebAPI.Content, 0, WebAPI.Content.Length);
+							Debug.Log (" filestreeam write ok ["+WebAPI.Content.Length+"]");
 						}
 						catch(Exception e)
 						{
 							Debug.Log (e.ToString());
-							WebAPI.setError(WebAPI.ErrorStatus.WRITE_DATA);
+							WebAPI.setError((int)WebAPI.ErrorStatus.WRITE_DATA);
 						}
 					}
 				});
