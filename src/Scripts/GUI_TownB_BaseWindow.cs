@@ -9,6 +9,10 @@ public partial class GUI_TownB_BaseWindow : MonoBehaviour
 	
 	[SerializeField]
 	protected UIEventTrigger	closeBoxButton	;
+
+	/// <summary>ウィンドウの枠</summary>
+	[SerializeField]
+	protected UIWidget		windowWidget	= null;
 	
 	// Use this for initialization
 	void Start ()

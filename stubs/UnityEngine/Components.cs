@@ -78,4 +78,10 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode k) => false;
 	}
 	public enum KeyCode { None = 0, Escape = 27, Space = 32 }
+
+	/// <summary>The immediate-mode debug GUI: nothing is drawn, so no button is ever pressed.</summary>
+	public static class GUI
+	{
+		public static bool Button(Rect position, string text) => false;
+	}
 }

@@ -6,6 +6,12 @@ public class GUI_TownB_AlertWindow : GUI_TownB_BaseWindow
 	[SerializeField]
 	private UIButton yAcceptButton;
 
+	[SerializeField]
+	private UILabel yLabelTitle;
+
+	[SerializeField]
+	private UILabel yLabelMessages;
+
 	private List<EventDelegate> mAcceptEvents;
 
 	private int mOriginalPanelDepth = -1;

@@ -9,6 +9,9 @@ public partial class GUI_TownB_Animation : MonoBehaviour
 	[SerializeField]
 	private Transform[] prefs;
 
+	[SerializeField]
+	private GameObject[] nodes;
+
 	private float userToWorldScaleValue;
 
 	private float startDistance = 640f;

@@ -771,4 +771,30 @@ namespace Share
         EXPERIENCE_BRIGHT,
         EXPERIENCE_DARK,
     }
+
+    /// <summary>
+    /// 地域（1～47 は ShareFactoryDB.GetAreaNames の都道府県）
+    /// </summary>
+    public enum AREA
+    {
+        NONE,
+    }
+
+    public enum ATTACK_ICON_TYPE
+    {
+        NONE = -1,
+        SWORD,
+        CAVALRY,
+        BOW,
+        GUN,
+        MAGIC,
+        BOMB,
+        ARMS,
+    }
+
+    public enum WEAPON_ADVANTAGE_TYPE
+    {
+        ATTACK,
+        SORTIE_GAUGE,
+    }
 }

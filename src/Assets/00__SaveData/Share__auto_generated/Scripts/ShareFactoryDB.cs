@@ -249,7 +249,7 @@ public class ShareFactoryDB
 			playerData.SetGold( playerData.ࡉ - barracksData.ࢉ );
 
 			//クライアントタイマー開始直前にセットするように変更
-			DateTime now = ShareTime.ࡌ;
+			DateTime now = ShareTime.Now;
 
 			barracksData.StartLevelUp(now + barracksData.lcl);
 			action( Share.SERVER_BARRACKS_CODE.OK, Share.SERVER_CODE.OK );
@@ -336,7 +336,7 @@ public class ShareFactoryDB
 			Share.SharePlayerData playerData = SharePlayerDB.ࠆ.GetPlayerData();
 			Share.PlantData plantData = GetPlantData();
 			//クライアントタイマー開始直前にセットするように変更
-			DateTime now = ShareTime.ࡌ;
+			DateTime now = ShareTime.Now;
 			playerData.SetGold( playerData.ࡉ - plantData.ࢉ );
 			plantData.StartLevelUp(now + plantData.lcl);
 			action( Share.SERVER_PLANT_CODE.OK, Share.SERVER_CODE.OK );
@@ -443,7 +443,7 @@ public class ShareFactoryDB
 			Share.SharePlayerData playerData = SharePlayerDB.ࠆ.GetPlayerData();
 			Share.DefenseData defenseData = GetDefenseData();
 			//クライアントタイマー開始直前にセットするように変更
-			DateTime now = ShareTime.ࡌ;
+			DateTime now = ShareTime.Now;
 			playerData.SetGold( playerData.ࡉ - defenseData.ࢉ );
 			defenseData.StartLevelUp(now + defenseData.lcl);
 			action( Share.SERVER_DEFENSE_CODE.OK, Share.SERVER_CODE.OK );
