@@ -45,3 +45,13 @@ public static class NGUITools
 	public static void SetActive(GameObject go, bool state) { if (go != null) go.SetActive(state); }
 	public static void Destroy(Object o) { if (o != null) Object.Destroy(o); }
 }
+
+public class UIInput : MonoBehaviour
+{
+	public static UIInput current;
+	public string value = "";
+	public List<EventDelegate> onSubmit = new List<EventDelegate>(), onChange = new List<EventDelegate>();
+	public UILabel label;
+	/// <summary>What the keyboard's return key does: hands the text to the onSubmit list.</summary>
+	public void Submit() { current = this; EventDelegate.Execute(onSubmit); current = null; }
+}

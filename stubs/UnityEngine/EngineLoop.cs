@@ -200,7 +200,7 @@ namespace UnityEngine
 		/// serialized field of a Component or GameObject type gets a new child holding it (arrays and lists empty), before Awake.</summary>
 		public static T CreateSceneObject<T>(string name = null) where T : Component => (T)CreateSceneObject(typeof(T), name);
 		public static Component CreateSceneObject(Type type, string name = null) => AddSceneComponent(new GameObject(name ?? type.Name), type);
-		internal static Component AddSceneComponent(GameObject go, Type type)
+		public static Component AddSceneComponent(GameObject go, Type type)
 		{
 			fillDepth++;
 			try { return go.AddComponent(type); }

@@ -1,0 +1,37 @@
+// The host example's console: `tap NAME`, `type TEXT`, `wait SECONDS`, `quit`; the screen is printed whenever it changes.
+using System;
+using System.Globalization;
+using UnityEngine;
+
+public static class Program
+{
+	public static void Main(string[] args)
+	{
+		Debug.log = Console.Error;
+		GameHost host = new GameHost(args.Length > 0 ? args[0] : "player-data");
+		host.Wait(1f);
+		Show(host);
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			string[] parts = line.Trim().Split(new[] { ' ' }, 2);
+			string arg = parts.Length > 1 ? parts[1] : "";
+			switch (parts[0])
+			{
+				case "tap": if (!host.Tap(arg)) Console.WriteLine("no button " + arg); break;
+				case "type": if (!host.Type(arg)) Console.WriteLine("no input field"); break;
+				case "wait": host.Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+				case "quit": return;
+				case "": break;
+				default: Console.WriteLine("commands: tap NAME, type TEXT, wait SECONDS, quit"); break;
+			}
+			Show(host);
+		}
+	}
+
+	static void Show(GameHost host)
+	{
+		string screen = host.ScreenIfChanged();
+		if (screen != null) Console.WriteLine("---- screen ----" + Environment.NewLine + screen);
+	}
+}
