@@ -14,7 +14,7 @@ public partial class GUI_LoadB_ChangeText : MonoBehaviour
 	bool m_isRandom = true;
 	int m_randomIndex = -1;
 
-	void OnDiable()
+	void OnDisable()
 	{
 		// 非表示になったらルーチンを切る。
 		m_UpdateCoroutine = null;
@@ -26,6 +26,7 @@ public partial class GUI_LoadB_ChangeText : MonoBehaviour
 		m_isRandom = isRandom;
 		if (labelTitle != null)
 			labelTitle.text = title;
+		if (m_UpdateCoroutine != null) StopCoroutine(m_UpdateCoroutine);
 		m_UpdateCoroutine = updateCoroutine();
 		StartCoroutine(m_UpdateCoroutine);
 	}
