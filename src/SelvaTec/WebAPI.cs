@@ -1365,9 +1365,10 @@ namespace RS.SelvaTec
 			ManagerBase<WebAPI>.mDone = false;
 			ManagerBase<WebAPI>.mError = false;
 			ManagerBase<WebAPI>.mErrorCode = 0;
-			_gameAPIPath = "http://game-server.example/game-api/";
-			_gameAPIPathSSL = "https://game-server.example/game-api/";
-			_NativeSessionAPIPath = "https://psg.sqex-bridge.jp/native/session/";
+			string server = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+			_gameAPIPath = (server ?? "http://game-server.example/") + "game-api/";
+			_gameAPIPathSSL = (server != null) ? server + "ssl/game-api/" : "https://game-server.example/game-api/";
+			_NativeSessionAPIPath = (server ?? "https://psg.sqex-bridge.jp/") + "native/session/";
 			_ResVer = Save.getResVer();
 			_PSession = string.Empty;
 			_CampaignCode = string.Empty;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.WWW: a real HTTP GET or POST through HttpClient, polled through isDone; hosts can be pointed elsewhere (a test's server on 127.0.0.1).
+// Stand-in for UnityEngine.WWW: a real HTTP GET or POST through HttpClient, polled through isDone.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -9,9 +9,6 @@ namespace UnityEngine
 	public class WWW : IDisposable
 	{
 		static readonly HttpClient client = new HttpClient();
-
-		/// <summary>Host (as in a URL) to "scheme://host:port" to send its requests to instead, like a hosts file.</summary>
-		public static readonly Dictionary<string, string> hosts = new Dictionary<string, string>();
 
 		readonly Task<HttpResponseMessage> request;
 		byte[] body;
@@ -26,13 +23,7 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;
-			Uri uri = new Uri(url);
-			string target;
-			if (hosts.TryGetValue(uri.Host, out target))
-			{
-				uri = new Uri(target + uri.PathAndQuery);
-			}
-			HttpRequestMessage message = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, uri);
+			HttpRequestMessage message = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
 			if (postData != null)
 			{
 				message.Content = new ByteArrayContent(postData);

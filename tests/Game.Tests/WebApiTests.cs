@@ -26,9 +26,8 @@ public class WebApiTests
 	static MonoBehaviour Start(string baseUrl)
 	{
 		Player.NewStart();
+		System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", baseUrl);
 		WebAPI.Initialize();
-		WWW.hosts["game-server.example"] = baseUrl;
-		WWW.hosts["psg.sqex-bridge.jp"] = baseUrl;
 		return new GameObject("online").AddComponent<Host>();
 	}
 
@@ -45,7 +44,7 @@ public class WebApiTests
 		srv.Start(FreePort());
 		try
 		{
-			MonoBehaviour mb = Start(srv.BaseUrl.TrimEnd('/'));
+			MonoBehaviour mb = Start(srv.BaseUrl);
 			User.Login(mb);
 			Wait(User.isDone);
 			Assert.False(User.isError());
@@ -87,7 +86,7 @@ public class WebApiTests
 		});
 		try
 		{
-			MonoBehaviour mb = Start("http://127.0.0.1:" + port);
+			MonoBehaviour mb = Start("http://127.0.0.1:" + port + "/");
 			WebAPI._UUID = "uuid-1";
 			WebAPI._AccessToken = "token-1";
 			Barracks.InitLvlup(1, true, 100);
