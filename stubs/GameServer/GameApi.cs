@@ -1,4 +1,4 @@
-// Stand-in for the game's server: accounts in memory and the game-api calls of login, first setup and data download.
+// Stand-in for the game's server: accounts in memory and the game-api calls of login, first setup, data download and a purchase's end.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -49,6 +49,7 @@ namespace GameServer
 		public const int ERR_ACNT_EXISTS = 110403;
 		public const int ERR_TOKEN_BRIDGE = 110501;
 		public const int ERR_TOKEN_NO_USER = 110502;
+		public const int ERR_CHARGE_NO_TRAN = 200302;
 
 		private static readonly string[] ListSections = { "troops", "guardian", "crystal", "weapon", "weaponMaterial", "evolutionMaterial", "ticket", "feed", "offenseParty", "defenseParty" };
 
@@ -72,10 +73,21 @@ namespace GameServer
 
 		private int nextPublicUserId = 100001;
 
+		// the store's receipts of purchases paid, with the jewels each buys; none unless a test pays one
+		private readonly Dictionary<string, long> paidReceipts = new Dictionary<string, long>();
+
 		public GameApi(string baseUrl, string resListUrl)
 		{
 			this.baseUrl = baseUrl;
 			this.resListUrl = resListUrl;
+		}
+
+		public void SetPaid(string receiptData, long jewel)
+		{
+			lock (sync)
+			{
+				paidReceipts[receiptData] = jewel;
+			}
 		}
 
 		// the sign-in bridge's gateway.native.session.create {UUID, deviceType, nativeToken}
@@ -121,6 +133,7 @@ namespace GameServer
 				case "setTutorialStep":
 				case "makeUserInit":
 				case "chkGeneric":
+				case "chargeEnd":
 					break;
 				default:
 					return Answer(ERR_SYSTEM);
@@ -149,6 +162,8 @@ namespace GameServer
 				case "makeUserInit":
 					MakeUserInit(account);
 					return Answer(0);
+				case "chargeEnd":
+					return ChargeEnd(account, p);
 				default:
 					return ChkGeneric(account, p);
 				}
@@ -188,9 +203,15 @@ namespace GameServer
 			}
 			Login(account);
 			return Answer(0, "accessToken", account.AccessToken,
-				"isSetUserName", account.IsSetUserName, "isTurnGacha", account.IsTurnGacha, "isSetHomeTownArea", account.IsSetHomeTownArea,
-				"isSetLivingArea", account.IsSetLivingArea, "isMakeUserInit", account.IsMakeUserInit, "userName", account.UserName,
+				"isSetUserName", Flag(account.IsSetUserName), "isTurnGacha", Flag(account.IsTurnGacha), "isSetHomeTownArea", Flag(account.IsSetHomeTownArea),
+				"isSetLivingArea", Flag(account.IsSetLivingArea), "isMakeUserInit", Flag(account.IsMakeUserInit), "userName", account.UserName,
 				"gachaTroopsNo", account.GachaTroopsNo, "homeTownAreaNo", account.HomeTownAreaNo, "livingAreaNo", account.LivingAreaNo);
+		}
+
+		// the client reads a flag as a number, not zero for true (JSONSupport.getBool)
+		private static int Flag(bool value)
+		{
+			return value ? 1 : 0;
 		}
 
 		private string TakeSession(Dictionary<string, JsonElement> p)
@@ -266,6 +287,20 @@ namespace GameServer
 				account.IsSetLivingArea = true;
 			}
 			return Answer(0);
+		}
+
+		// a receipt the store has not been paid for is unpaid: no transaction; a paid one is credited once
+		private Dictionary<string, object> ChargeEnd(Account account, Dictionary<string, JsonElement> p)
+		{
+			string receipt = Str(p, "receiptData") ?? string.Empty;
+			long jewel;
+			if (!paidReceipts.TryGetValue(receipt, out jewel))
+			{
+				return Answer(ERR_CHARGE_NO_TRAN);
+			}
+			paidReceipts.Remove(receipt);
+			account.Jewel += jewel;
+			return Answer(0, "jewel", jewel, "jewelTotal", account.Jewel);
 		}
 
 		// the town is founded: facilities at level 1 and the first slot sizes

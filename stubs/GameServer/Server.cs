@@ -48,6 +48,12 @@ namespace GameServer
 			thread.Start();
 		}
 
+		// the store is paid for the purchase with this receipt (a test's own call)
+		public void SetPaid(string receiptData, long jewel)
+		{
+			api.SetPaid(receiptData, jewel);
+		}
+
 		public void Stop()
 		{
 			listener.Close();

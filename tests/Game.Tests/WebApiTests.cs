@@ -12,9 +12,9 @@ using Xunit;
 /// <summary>WebAPI's requests and replies as the RS managers use them, against a server on 127.0.0.1.</summary>
 public class WebApiTests
 {
-	class Host : MonoBehaviour { }
+	internal class Host : MonoBehaviour { }
 
-	static int FreePort()
+	internal static int FreePort()
 	{
 		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
 		l.Start();
@@ -23,7 +23,7 @@ public class WebApiTests
 		return port;
 	}
 
-	static MonoBehaviour Start(string baseUrl)
+	internal static MonoBehaviour Start(string baseUrl)
 	{
 		Player.NewStart();
 		System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", baseUrl);
@@ -31,7 +31,7 @@ public class WebApiTests
 		return new GameObject("online").AddComponent<Host>();
 	}
 
-	static void Wait(System.Func<bool> done)
+	internal static void Wait(System.Func<bool> done)
 	{
 		for (int i = 0; i < 2000 && !done(); i++) EngineLoop.Frame();
 		Assert.True(done());

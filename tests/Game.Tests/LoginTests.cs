@@ -1,0 +1,94 @@
+extern alias server;
+using System.IO;
+using RS;
+using RS.SelvaTec;
+using UnityEngine;
+using Xunit;
+using static WebApiTests;
+
+/// <summary>The title's login chain and a purchase left unsent, against the game-server stand-in.</summary>
+public class LoginTests
+{
+	// GameTitle.UserLogin: notification, login, then the in-app billing
+	static void TitleLogin(MonoBehaviour mb)
+	{
+		RS.Notification.Init(mb);
+		Wait(RS.Notification.isDone);
+		User.Login(mb);
+		Wait(User.isDone);
+		Assert.False(User.isError());
+		Shop.initPurchase(mb, "YOUR_GOOGLE_PLAY_LICENSE_KEY");
+		Wait(Shop.isDone);
+	}
+
+	[Fact]
+	public void FirstSetupIsReadBackTrueOnTheNextLogin()
+	{
+		server::GameServer.Server srv = new server::GameServer.Server();
+		srv.Start(FreePort());
+		try
+		{
+			MonoBehaviour mb = Start(srv.BaseUrl);
+			TitleLogin(mb);
+			Assert.False(Shop.isError());
+			Player.Restart();
+			mb = new GameObject("online").AddComponent<Host>();
+			TitleLogin(mb);
+			Assert.False(User.isSetUserName());
+			Assert.False(User.isMakeUserInit());
+
+			User.setName(mb, "Alice");
+			Wait(User.isDone);
+			User.setHomeTown(mb, 3);
+			Wait(User.isDone);
+			User.setlivingArea(mb, 5);
+			Wait(User.isDone);
+			User.makeUserInit(mb);
+			Wait(User.isDone);
+			Assert.False(User.isError());
+
+			TitleLogin(mb);
+			Assert.True(User.isSetUserName());
+			Assert.Equal("Alice", User.UserName());
+			Assert.True(User.isSetHomeTownAre());
+			Assert.True(User.isSetLivingArea());
+			Assert.True(User.isMakeUserInit());
+		}
+		finally
+		{
+			srv.Stop();
+		}
+	}
+
+	[Fact]
+	public void PurchaseLeftUnsentIsRefusedWithItsTextUntilTheStoreIsPaid()
+	{
+		server::GameServer.Server srv = new server::GameServer.Server();
+		srv.Start(FreePort());
+		try
+		{
+			MonoBehaviour mb = Start(srv.BaseUrl);
+			GUI_AlertBasic alert = EngineLoop.CreateSceneObject<GUI_AlertBasic>();
+			TitleLogin(mb);
+			Save.setPurchasesInfo("1", "receipt-1", "purchase-1", "signature-1");
+
+			Shop.initPurchase(mb, "YOUR_GOOGLE_PLAY_LICENSE_KEY");
+			Wait(Shop.isDone);
+			Assert.True(Shop.isError());
+			Assert.Equal(200302, Shop.getErrorCode());
+			Assert.Equal("トランザクションなしエラー", alert.transform.Find("labelMessage").GetComponent<UILabel>().text);
+			Assert.True(Save.chkPurchasesInfo());
+
+			srv.SetPaid("receipt-1", 100);
+			Shop.initPurchase(mb, "YOUR_GOOGLE_PLAY_LICENSE_KEY");
+			Wait(Shop.isDone);
+			Assert.False(Shop.isError());
+			Assert.Equal(100, WebAPI.getResponseKeyInt("jewelTotal"));
+			Assert.False(Save.chkPurchasesInfo());
+		}
+		finally
+		{
+			srv.Stop();
+		}
+	}
+}
