@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using static WebApiTests;
 
-/// <summary>The title's login chain and a purchase left unsent, against the game-server stand-in.</summary>
+/// <summary>The title's login chain, a purchase left unsent, and the data download, against the game-server stand-in.</summary>
 public class LoginTests
 {
 	// GameTitle.UserLogin: notification, login, then the in-app billing
@@ -85,6 +85,39 @@ public class LoginTests
 			Assert.False(Shop.isError());
 			Assert.Equal(100, WebAPI.getResponseKeyInt("jewelTotal"));
 			Assert.False(Save.chkPurchasesInfo());
+		}
+		finally
+		{
+			srv.Stop();
+		}
+	}
+
+	[Fact]
+	public void ResourcesAreFetchedByMd5AndACorruptedFileAgain()
+	{
+		server::GameServer.Server srv = new server::GameServer.Server();
+		srv.Start(FreePort());
+		try
+		{
+			MonoBehaviour mb = Start(srv.BaseUrl);
+			RS.Resource.Initialize();
+			RS.Resource.getResList(mb);
+			Wait(RS.Resource.isDone);
+			Assert.False(RS.Resource.isError());
+			Assert.Equal(4, RS.Resource.ResourceFileList.Count);
+			RS.Resource.getResourceDownload(mb);
+			Wait(RS.Resource.isDone);
+			ResourceFile image = RS.Resource.ResourceFileList.Find(f => f.resourcePath.EndsWith("img_a_0001.dat"));
+			string path = Path.Combine(Application.persistentDataPath, "TroopsImages", "img_a_0001.dat");
+			Assert.Equal(image.hash, Encryption.MD5Encode(File.ReadAllBytes(path)));
+
+			File.WriteAllBytes(path, new byte[] { 1, 2, 3 });
+			RS.Resource.getResourceDownload(mb);
+			Wait(RS.Resource.isDone);
+			Assert.False(RS.Resource.isError());
+			Assert.Equal(image.hash, Encryption.MD5Encode(File.ReadAllBytes(path)));
+			Assert.Equal(image.revised_resourceStatus, RS.Resource.DownloadCount);
+			Assert.Equal(4, RS.Resource.Downloaded);
 		}
 		finally
 		{

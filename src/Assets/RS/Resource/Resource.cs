@@ -261,7 +261,7 @@ namespace RS
 					}
 				}
 
-				if (File.Exists(fileName) == true)
+				if (isnew == false && File.Exists(fileName) == true)
 				{
 					mDownloaded++;
 				}
@@ -297,7 +297,6 @@ namespace RS
 							Debug.Log (" SetLastWriteTime ok");
 
 							mDownloaded++;
-							ascop_done = true;
 							Debug.Log ("download:[" + (i+1) + "/" + downloadFileList.Count + "]" + fileName + " ok");
 						}
 						catch(Exception e)
@@ -309,6 +308,7 @@ namespace RS
 					{
 						Debug.Log (" download file not found:"+fileName);
 					}
+					ascop_done = true;
 				}), (()=>{
 					ascop_done = true;
 					ascop_error = 1;
