@@ -12,9 +12,9 @@ using Xunit;
 /// <summary>WebAPI's requests and replies as the RS managers use them, against a server on 127.0.0.1.</summary>
 public class WebApiTests
 {
-	class Host : MonoBehaviour { }
+	internal class Host : MonoBehaviour { }
 
-	static int FreePort()
+	internal static int FreePort()
 	{
 		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
 		l.Start();
@@ -23,16 +23,15 @@ public class WebApiTests
 		return port;
 	}
 
-	static MonoBehaviour Start(string baseUrl)
+	internal static MonoBehaviour Start(string baseUrl)
 	{
 		Player.NewStart();
+		System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", baseUrl);
 		WebAPI.Initialize();
-		WWW.hosts["game-server.example"] = baseUrl;
-		WWW.hosts["psg.sqex-bridge.jp"] = baseUrl;
 		return new GameObject("online").AddComponent<Host>();
 	}
 
-	static void Wait(System.Func<bool> done)
+	internal static void Wait(System.Func<bool> done)
 	{
 		for (int i = 0; i < 2000 && !done(); i++) EngineLoop.Frame();
 		Assert.True(done());
@@ -45,7 +44,7 @@ public class WebApiTests
 		srv.Start(FreePort());
 		try
 		{
-			MonoBehaviour mb = Start(srv.BaseUrl.TrimEnd('/'));
+			MonoBehaviour mb = Start(srv.BaseUrl);
 			User.Login(mb);
 			Wait(User.isDone);
 			Assert.False(User.isError());
@@ -87,7 +86,7 @@ public class WebApiTests
 		});
 		try
 		{
-			MonoBehaviour mb = Start("http://127.0.0.1:" + port);
+			MonoBehaviour mb = Start("http://127.0.0.1:" + port + "/");
 			WebAPI._UUID = "uuid-1";
 			WebAPI._AccessToken = "token-1";
 			Barracks.InitLvlup(1, true, 100);
