@@ -94,8 +94,8 @@ public class NewFlag
     public void Save()
     {
         XmlSerializer serializer = new XmlSerializer(typeof(NewFlag));
-        Debug.Log("save path : " + SharePathManager.path.AppBuildDir.Replace("file://", string.Empty) + "newflag.xml");
-        using (var sw = new StreamWriter(SharePathManager.path.AppBuildDir.Replace("file://", string.Empty) + "newflag.xml", false, new UTF8Encoding(false)))
+        Debug.Log("save path : " + SharePathManager.instance.BasePath.Replace("file://", string.Empty) + "/newflag.xml");
+        using (var sw = new StreamWriter(SharePathManager.instance.BasePath.Replace("file://", string.Empty) + "/newflag.xml", false, new UTF8Encoding(false)))
         {
             serializer.Serialize(sw, this);
             sw.Close();
@@ -107,7 +107,7 @@ public class NewFlag
         XmlSerializer serializer = new XmlSerializer(typeof(NewFlag));
         NewFlag param = null;
 
-        string path = SharePathManager.path.AppBuildDir.Replace("file://", string.Empty) + "newflag.xml";
+        string path = SharePathManager.instance.BasePath.Replace("file://", string.Empty) + "/newflag.xml";
 
         if (File.Exists(path))
         {
@@ -133,7 +133,7 @@ public class NewFlag
 
     public static void Remove()
     {
-        string path = SharePathManager.path.AppBuildDir.Replace("file://", string.Empty) + "newflag.xml";
+        string path = SharePathManager.instance.BasePath.Replace("file://", string.Empty) + "/newflag.xml";
 
         if (File.Exists(path))
         {

@@ -35,6 +35,7 @@ public class UICamera : MonoBehaviour
 {
 	public static RaycastHit lastHit;
 	public static Camera mainCamera => Camera.main;
+	public static Camera lastCamera => Camera.main;
 	public static GameObject selectedObject, hoveredObject;
 	public static Vector3 lastTouchPosition;
 }

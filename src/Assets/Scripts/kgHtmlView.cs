@@ -6,6 +6,9 @@ public partial class kgHtmlView : MonoBehaviour
 {
 	private HTMLView _html;
 
+	[SerializeField]
+	private UIWidget browserRect;
+
 	void OnDisable()
 	{
 		close();
