@@ -63,4 +63,5 @@ public class UIRoot : MonoBehaviour
 }
 
 public class UIAtlas : MonoBehaviour { }
+public class UISpriteAnimation : MonoBehaviour { }
 public class UIFont : MonoBehaviour { }

@@ -118,6 +118,7 @@ namespace UnityEngine
 		public bool active { get => activeInHierarchy; set => SetActive(value); }
 		public bool activeInHierarchy => _activeSelf && !destroyed && !isAsset && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 		public bool isStatic;
+		public Collider collider => GetComponent<Collider>();
 
 		public void SetActive(bool value)
 		{

@@ -1,0 +1,17 @@
+using System.IO;
+using Xunit;
+
+public class AssetTests
+{
+	[Fact]
+	public void TextDownloadedIntoItsBundleFolderIsReadInsteadOfTheBuiltInAsset()
+	{
+		string dir = Player.NewStart();
+		Directory.CreateDirectory(Path.Combine(dir, "Information"));
+		File.WriteAllText(Path.Combine(dir, "Information", "infoTextSet.txt"), "# talk\nGreet\tHello\n\tWelcome back\n");
+		RexAssetBundle.RemoveAllAssets();
+		ShareInfoTextSet.RemoveInstance();
+
+		Assert.Equal(new[] { "Hello", "Welcome back" }, ShareInfoTextSet.Instance["Greet"]);
+	}
+}
