@@ -66,4 +66,5 @@ public class UIRoot : MonoBehaviour
 }
 
 public class UIAtlas : MonoBehaviour { }
+public class UISpriteAnimation : MonoBehaviour { }
 public class UIFont : MonoBehaviour { }
