@@ -1,6 +1,5 @@
 using UnityEngine;
 using Share;
-using SWS;
 using System;
 
 /// <summary>

@@ -1144,7 +1144,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
 
             // リスト表示位置を更新
             listViewNumber = tab;
-            ringScrollView.maxValue = view.data[listViewNumber].second;
+            ringScrollView.maxValue = view.tagData[listViewNumber].second;
 
             // 表示位置を更新
             float saveRate = 0.0f;
@@ -1255,8 +1255,8 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
         // 棚のサイズをデータによって決める
         ringScrollView.itemSize =
             new Vector2(
-                view.colNum,
-                view.itemDefaultHeight);
+                view.collisionSize,
+                view.cellHeight);
     }
 
     /// <summary>
@@ -1284,7 +1284,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
         contents.transform.localScale = Vector3.one;
 
         // サイズを下に伸ばす
-        contents.height = (int)(impossible.y + view.itemDefaultHeight);
+        contents.height = (int)(impossible.y + view.cellHeight);
 
         // サイズ変更
         var rate = (float)mainController.layout.screen.height / (float)contents.height;
@@ -1313,8 +1313,8 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
 
         // タブにテキストを割り当てる
         mainMenu.subStickTab.setTabText(
-            view.data.Select((item) => item.first).ToArray(),
-            view.data.Select((item) => item.second.ToString()).ToArray(),
+            view.tagData.Select((item) => item.first).ToArray(),
+            view.tagData.Select((item) => item.second.ToString()).ToArray(),
             listViewNumber);
 
 

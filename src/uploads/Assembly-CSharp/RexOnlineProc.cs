@@ -13,6 +13,15 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 {
 	private const int CAMPAIGN_CODE_LENGTH = 10;
 
+	//! サーバー管理番号(uIdx)の種類
+	public enum uIdxType
+	{
+		TROOPS,
+		GUARDIAN,
+		ITEM,
+		MESSAGE,
+	}
+
 	//! マルチプレイ版
 	public static bool isMultiPlayVersion;
 

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
-using WWWRex;
 
 /// <summary>
 /// 共通ユーティリティ

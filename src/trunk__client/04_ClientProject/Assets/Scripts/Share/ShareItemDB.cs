@@ -2,7 +2,6 @@ using System.Linq;
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using SmartPhone;
 using Share;
 using evrovel;
 using evrovel.unity.linq;
