@@ -308,6 +308,33 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		return false;
 	}
 
+	// 続行できないエラーか (メンテナンス以外のシステムエラー 990xxx : タイトルからやり直す)
+	public static bool IsFatalError( int errorCode )
+	{
+		return ( ( int )SERVER_CODE.SYSTEM_ERROR <= errorCode ) && ( errorCode <= ( int )SERVER_CODE.ILLEGAL_NANCE_ERROR )
+			&& ( errorCode != ( int )SERVER_CODE.MAINTENANCE_ERROR );
+	}
+
+	// 通信エラーのダイアログを表示して閉じるまで待つ
+	// level : 0 = 致命的, 1 = メンテナンス (どちらも閉じたらタイトルへ), 2 = 再試行できるエラー
+	public static IEnumerator ShareErrorDialog( int errorCode, SERVER_CODE serverCode, int level = 2, bool reboot = true, bool wait = true )
+	{
+		bool closed = false;
+		GUI_AlertBasic alert = GUI_AlertBasic.Object;
+		if( alert != null )
+		{
+			alert.showServerCommonError( errorCode, serverCode, () => closed = true );
+			while( wait && !closed )
+			{
+				yield return null;
+			}
+		}
+		if( reboot && ( level < 2 || IsFatalError( errorCode ) ) )
+		{
+			Common.RebootApp();
+		}
+	}
+
 	// ローカルにサーバから渡されたインデックスが存在するかを検証する
 	private static bool FindLocalIndex( int idx, uIdxType type )
 	{
@@ -1313,29 +1340,6 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		// 処理結果
 		if( doProc != null )
 			doProc( ( SHOP_RESULT )exception_ReturnParam );
-	}
-
-	// 売却
-	public static IEnumerator Shop_SellTroops( TroopsData[] datas, ShareShop.SellCallback doProc )
-	{
-		//! データ更新してきました
-		isSell = true;
-		yield return null;
-
-		//---------------------------------------------------
-		// 売却API（Sell.do）
-		//---------------------------------------------------
-		yield return null;
-
-		//! データ更新してきました
-		while( isSell )
-		{
-			yield return null;
-		}
-
-		// 処理結果
-		if( doProc != null )
-			doProc( ( SHOP_RESULT )exception_ReturnParam, refundType, refundCount, refundNum );
 	}
 
 	public static IEnumerator Shop_SellGuardian( GuardianData[] datas, ShareShop.SellCallback doProc )
