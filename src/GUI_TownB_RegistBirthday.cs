@@ -77,7 +77,7 @@ public partial class GUI_TownB_RegistBirthday : MonoBehaviour
         // 「あとで」ボタン
         UIEventListener.Get(this._back_BT.gameObject).onClick += (a) =>
         {
-            hideFirstAlert();
+            this.onCancelEvt_();
         };
         // 「OK」ボタン
         UIEventListener.Get(this._ok_BT.gameObject).onClick += (_) =>

@@ -24,7 +24,7 @@ public class RexStory_Prologue : MonoBehaviour
 
 	private void PrologueCallback(ScenarioScene.ScenarioStat stat)
 	{
-		if (stat == ScenarioScene.ScenarioStat.E_STAT_FINISH)
+		if (stat == ScenarioScene.ScenarioStat.E_Finished)
 		{
 			((Behaviour)scenarioScene).enabled = false;
 			scenarioScene = ((Component)this).gameObject.AddComponent<ScenarioScene>();
@@ -34,7 +34,7 @@ public class RexStory_Prologue : MonoBehaviour
 
 	private void Stage1Callback(ScenarioScene.ScenarioStat stat)
 	{
-		if (stat == ScenarioScene.ScenarioStat.E_STAT_FINISH)
+		if (stat == ScenarioScene.ScenarioStat.E_Finished)
 		{
 			PrologueEnd();
 		}

@@ -57,10 +57,10 @@ public partial class GUI_TownB_AlertConfirmBuy : GUI_TownB_AlertContentBase {
 		StringBuilder sb = new StringBuilder ();
 		string wordValue,wordValue2;
 		this.getWords (shopType,out wordValue , out  wordValue2);
-		int neededJewel = shopItemData.jewel ;
+		int neededJewel = shopItemData.price ;
 		sb.Append (charaWValue);
 		sb.AppendLine (this.getRequireJwewlMsg( neededJewel));
-		sb.AppendFormat ("{0}を{1}{2}[-]{3}回復しますか？", wordValue,charaBlue , shopItemData.value , wordValue2);
+		sb.AppendFormat ("{0}を{1}{2}[-]{3}回復しますか？", wordValue,charaBlue , shopItemData.addAmount , wordValue2);
 		sb.Append ("[-]");
 
 		int hasJewel = SharePlayerDB.instance.GetPlayerData ().jewel;
@@ -81,16 +81,16 @@ public partial class GUI_TownB_AlertConfirmBuy : GUI_TownB_AlertContentBase {
 		cancelButtonLabel.text = "やめる";
 
 		StringBuilder sb = new StringBuilder ();
-		int neededJewel = shopStoreFrame.jewelSum ;
+		int neededJewel = shopStoreFrame.price ;
 		sb.Append (charaWValue);
 		sb.AppendLine (this.getRequireJwewlMsg( neededJewel));
-		sb.AppendFormat ("{0}の所持枠を{1}{2}[-]個拡張しますか？", this.getWord(shopStoreFrame) , charaBlue , shopStoreFrame.valueSum );
+		sb.AppendFormat ("{0}の所持枠を{1}{2}[-]個拡張しますか？", this.getWord(shopStoreFrame) , charaBlue , shopStoreFrame.addAmount );
 		sb.Append ("[-]");
 
 		int hasJewel = SharePlayerDB.instance.GetPlayerData ().jewel;
 		this.charaWValue_hasCoin.text = this.getHasJewelMsg (hasJewel);
 		this.infoMsg.text = sb.ToString ();
-		this.requireJewelMsg.text = string.Concat( "×",shopStoreFrame.ItemCountText);
+		this.requireJewelMsg.text = string.Concat( "×",neededJewel.ToString( "#,###0"));
 		this.showLackJewelMsg (false);
 
 		this.onClickOkAct = onClickOkAct;
@@ -204,7 +204,7 @@ public partial class GUI_TownB_AlertConfirmBuy : GUI_TownB_AlertContentBase {
 	}
 
 	public string getWord(Share.ShopStoreFrameData data){
-		switch (data.frameType) {
+		switch (data.m_frameType) {
 		case Share.ShopStoreFrameData.FRAME_TYPE.TROOPS:				return "武将";
 		case Share.ShopStoreFrameData.FRAME_TYPE.ITEM:			return "アイテム";
 		case Share.ShopStoreFrameData.FRAME_TYPE.GUARDIAN:			return "ガーディアン";

@@ -257,7 +257,7 @@ public class DataDownload : MonoBehaviour {
 
     void TutorialCallback( ScenarioScene.ScenarioStat stat )
     {
-        if (stat == ScenarioScene.ScenarioStat.END) {
+        if (stat == ScenarioScene.ScenarioStat.E_Finished) {
             this.flagParam = true;
         }
     }

@@ -341,7 +341,7 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
         {
             var widget = _recycleScrollView.getWidgetByItemIndex(_lastHitIndex).GetComponent<GUI_TownB_ShopItemData>();
 
-            if (widget.isAttenValue)
+            if (widget.isHold)
             {
                 var window = GUI_TownB_AlertWindowEx.Instance.UiAlertWindow._Alert;
                 window._pointDepth = 1000;
@@ -364,7 +364,7 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
                 }
                 return;
             }
-            else if (widget.atLackJewel)
+            else if (widget.isLock)
             {
                 var window = GUI_TownB_AlertWindowEx.Instance.UiAlertWindow._Alert;
                 window._pointDepth = 1000;

@@ -46,7 +46,7 @@ public class GUI_TownB_ShopPopulationList : IGUI_TownB_ShopList
         var playerData = SharePlayerDB.Instance.GetPlayerData();
         var castleData = ShareFactoryDB.Instance.GetCastleData();
 
-        var addPopulation = ShareShop.Instance.GetPopulationNumByRate(itemData.popularity);
+        var addPopulation = ShareShop.Instance.GetPopulationNumByRate(itemData.addAmount);
         if (castleData.PopulationMax < playerData.population + addPopulation)
         {
             var window = GUI_TownB_AlertWindowEx.Instance.UiAlertWindow._Alert;

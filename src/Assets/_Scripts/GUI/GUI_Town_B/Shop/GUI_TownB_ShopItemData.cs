@@ -97,7 +97,7 @@ public partial class GUI_TownB_ShopItemData : MonoBehaviour
         shopType = SHOP_TYPE.JEWEL;
 
         var pdata = SharePlayerDB.instance.GetPlayerData();
-        bool isOver = 999999 < (pdata.haveJewel + a_data.tgtAmount);
+        bool isOver = 999999 < (pdata.haveJewel + a_data.addAmount);
         updateCanSelect(isOver, false);
 
         //  値段
@@ -125,8 +125,8 @@ public partial class GUI_TownB_ShopItemData : MonoBehaviour
         shopType = SHOP_TYPE.GOLD;
 
         var pdata = SharePlayerDB.instance.GetPlayerData();
-        bool isOver = 999999999 < (pdata.haveGold + a_data.tgtAmount);
-        bool isLack = pdata.haveJewel < a_data.needAmount;
+        bool isOver = 999999999 < (pdata.haveGold + a_data.addAmount);
+        bool isLack = pdata.haveJewel < a_data.price;
         updateCanSelect(isOver, isLack);
 
         //  値段
@@ -155,14 +155,14 @@ public partial class GUI_TownB_ShopItemData : MonoBehaviour
 
         int hateJewelNum = 0;
         long getTgtValue = 0;
-        ShareShop.instance.PopulationRateToJewel(a_data.tgtAmount, 
+        ShareShop.instance.PopulationRateToJewel(a_data.addAmount, 
             out hateJewelNum, out getTgtValue);
 
-        hateJewelNum = a_data.needAmount;
+        hateJewelNum = a_data.price;
 
         //  上限チェック
         bool isOver = getTgtValue == 0 ||
-           (a_data.tgtAmount < 100 &&
+           (a_data.addAmount < 100 &&
            a_maxTgtValue < a_tgtValue + getTgtValue);
 
         var pdata = SharePlayerDB.instance.GetPlayerData();
@@ -198,8 +198,8 @@ public partial class GUI_TownB_ShopItemData : MonoBehaviour
         shopType = SHOP_TYPE.VS_MEDAL;
 
         var pdata = SharePlayerDB.instance.GetPlayerData();
-        var isLack = pdata.haveJewel < a_data.needAmount;
-        bool isOver = 3 < (pdata.haveVSMedalNum + a_data.tgtAmount);
+        var isLack = pdata.haveJewel < a_data.price;
+        bool isOver = 3 < (pdata.haveVSMedalNum + a_data.addAmount);
         updateCanSelect(isOver, isLack);
 
         //  値段
@@ -228,21 +228,21 @@ public partial class GUI_TownB_ShopItemData : MonoBehaviour
         shopType = SHOP_TYPE.EXPANSION_STORE_FRAME;
 
         var pdata = SharePlayerDB.instance.GetPlayerData();
-        var isLack = pdata.haveJewel < a_data.needAmount;
+        var isLack = pdata.haveJewel < a_data.price;
         bool isOver = false;
         string targetText = string.Empty;
         switch (a_data.m_frameType)
         {
             case ShopStoreFrameData.FRAME_TYPE.TROOPS:
-                isOver = ShareTroopsDB.instance.m_frameNum < (a_haveNum + a_data.tgtAmount);
+                isOver = ShareTroopsDB.instance.m_frameNum < (a_haveNum + a_data.addAmount);
                 targetText = "武将";
                 break;
             case ShopStoreFrameData.FRAME_TYPE.ITEM:
-                isOver = ShareItemDB.instance.m_frameNum < (a_haveNum + a_data.tgtAmount);
+                isOver = ShareItemDB.instance.m_frameNum < (a_haveNum + a_data.addAmount);
                 targetText = "アイテム";
                 break;
             case ShopStoreFrameData.FRAME_TYPE.GUARDIAN:
-                isOver = ShareDefenseDB.instance.m_maxFrameNum < (a_haveNum + a_data.tgtAmount);
+                isOver = ShareDefenseDB.instance.m_maxFrameNum < (a_haveNum + a_data.addAmount);
                 targetText = "ガーディアン";
                 break;
             default:

@@ -19,7 +19,7 @@ public class GUI_TownB_ShopJewelList : IGUI_TownB_ShopList
     /// <summary>
     /// データセットの取得
     /// </summary>
-    public Share.ShopItemData[] dataSet { get { return m_jewelItemList; } }
+    public Share.ShopItemData[] _ShopItems { get { return m_jewelItemList; } }
 
     /// <summary>
     /// 宝石リストの書き換え
@@ -35,9 +35,9 @@ public class GUI_TownB_ShopJewelList : IGUI_TownB_ShopList
         var iss = ShareShop.instance;
         //  購入制限を上回らないもののみ
         int limitNum = iss.GetLimitPurchasedAmount();
-        if (0 <= limitNum)
+        if (0 < limitNum)
         {
-            m_jewelItemList = m_jewelItemList.Where(a => (pdata.jewelBuyNum + a.needAmount) <= limitNum).ToArray();
+            m_jewelItemList = m_jewelItemList.Where(a => (pdata.jewelBuyNum + a.price) <= limitNum).ToArray();
         }
     }
 
@@ -77,7 +77,7 @@ public class GUI_TownB_ShopJewelList : IGUI_TownB_ShopList
 			return;
 		}
 		// 課金時　上限以内なら続ける
-		if (0 < limitNum && limitNum < pdata.jewelBuyNum + chooseitem.needAmount) {
+		if (0 < limitNum && limitNum < pdata.jewelBuyNum + chooseitem.price) {
 			alert.m_AlertDepth = 1000;
 			alert.showShopError (Share.SERVER_CHARGE_CODE.CHARGE_START_PUARCHASED_AMOUNT_OVER);
 			onExitAlert ();

@@ -1,0 +1,51 @@
+// Stand-in for the Unity engine's legacy Animation, AnimationClip and Animator: they keep the clip or state asked for and play no time, so a clip ends as soon as it starts.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class AnimationClip : Object
+	{
+		public float length;
+	}
+
+	public class Animation : Behaviour
+	{
+		public WrapMode wrapMode;
+		public AnimationClip clip;
+		readonly Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
+
+		public bool isPlaying => false;
+		public bool IsPlaying(string name) => false;
+		public void AddClip(AnimationClip c, string name) { clips[name] = c; }
+		public AnimationClip GetClip(string name) { AnimationClip c; return clips.TryGetValue(name, out c) ? c : null; }
+		public bool Play() => clip != null;
+		public bool Play(string name) => GetClip(name) != null;
+		public void PlayQueued(string name) { Play(name); }
+		public void CrossFade(string name) { Play(name); }
+		public void CrossFade(string name, float fadeLength) { Play(name); }
+		public void CrossFadeQueued(string name, float fadeLength) { Play(name); }
+		public void Stop() { }
+		public void Stop(string name) { }
+		public void Sample() { }
+	}
+
+	public struct AnimatorStateInfo
+	{
+		internal string name;
+		public bool IsName(string n) => name == n;
+	}
+
+	public class Animator : Behaviour
+	{
+		public float speed = 1f;
+		string state;
+		public void Play(string stateName) { state = stateName; }
+		public void Play(string stateName, int layer, float normalizedTime) { state = stateName; }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { name = state };
+	}
+
+	public class MeshRenderer : Renderer
+	{
+		public Bounds bounds => new Bounds(transform.position, Vector3.zero);
+	}
+}
