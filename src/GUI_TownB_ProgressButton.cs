@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using evrovel.unity;
-using evrovel.unity.ui;
 using Share;
 using UnityEngine;
 

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Share;
-using RS.Generic;
 
 /// <summary>
 /// 街の施設 研究所

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Linq;
-using Cute;
 
 // NPCの真ん中で表示される、妖精.
 public class CityFairy : CityCharButton
@@ -18,7 +17,7 @@ public class CityFairy : CityCharButton
         }
         set
         {
-            KeepNpcStat = (int)value;
+            AppearNo = (int)value;
             if (fairyObject != null)
             {
                 fairyObject._BonusNpcStat = value;
@@ -37,11 +36,11 @@ public class CityFairy : CityCharButton
 	{
 		get
 		{
-			if( rootObject == null  )
+			if( _CachedTransform == null  )
 			{
-				rootObject = mine; //配置物を自分に
+				_CachedTransform = transform; //配置物を自分に
 			}
-			Transform trans = rootObject;
+			Transform trans = _CachedTransform;
 			Vector3 pos = trans.position;
 			pos.y +=  1.0f;
 			return pos;
@@ -100,7 +99,7 @@ public class CityFairy : CityCharButton
     public override void ButtonChildClick()
     {
 		// テストコマンドのガン無視.
-		if(isNeedPressInit && NpcInitData == CityMain.DEVELOP_TOWN_MODE.NPC_TEST)
+		if(isPreview && CharMode == CityMain.DEVELOP_TOWN_MODE.NPC_TEST)
 		{
 			return;
 		}
