@@ -194,7 +194,7 @@ public class CityNpcBonus : MonoBehaviour
 			Share.BONUS_NPC_TYPE bonusType = bonusData.bonusType;
 			if (bonusType == Share.BONUS_NPC_TYPE.NORMAL)
 			{
-				switch (bonusData.TypeId)
+				switch (bonusData.KindOfBonus)
 				{
 				case Share.BONUS_TYPE.PRODUCTION_GRADE_RATE_UP:
 				case Share.BONUS_TYPE.CUT_PLANT_TIME:
@@ -335,7 +335,7 @@ public class CityNpcBonus : MonoBehaviour
 			SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.hideBonusInfo();
 			this.StopBonusInformationTimeCount();
 			npcInfo.IsShowInfo = false;
-			switch (npcInfo.TypeId)
+			switch (npcInfo.KindOfBonus)
 			{
 			case Share.BONUS_TYPE.GOLD:
 			default:

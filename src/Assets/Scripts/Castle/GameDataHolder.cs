@@ -1451,7 +1451,7 @@ public partial class GameDataHolder
 		{
 			//退避ポイントに戻す
 			ShareTroopsDB ShareTropsdb = ShareTroopsDB;
-			ShareTropsdb.dataSet = backupTroopsBeforeRentalTroops.dataSet;
+			ShareTropsdb.dataSets = backupTroopsBeforeRentalTroops.dataSet;
 
 			//配置情報を消して
 			ResetTroopsPartyInfos();

@@ -276,7 +276,7 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
                 Share.BonusNpcData[] list = ShareShop.Instance.GetBonusNpcInfos();
                 for (int i = 0; i < list.Length; i++)
                 {
-                    switch (list[i].Type)
+                    switch (list[i].bonusType)
                     {
                         case Share.BONUS_NPC_TYPE.FAIRY:
                             {
@@ -297,7 +297,7 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
                             break;
                         case Share.BONUS_NPC_TYPE.NORMAL:
                             {
-                                if (list[i].IsSet && list[i].Status == Share.BONUS_STATUS.UNTAKEN)
+                                if (list[i].IsSet && list[i].BonusStatus == Share.BONUS_STATUS.UNTAKEN)
                                 {//未獲得
                                     int NewNpcNo = GetNewBonusTargetNo();
                                     if (NewNpcNo > 0)
@@ -305,7 +305,7 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
                                         SetNpcBonus(NewNpcNo);
                                     }
                                 }
-                                else if (list[i].Status == Share.BONUS_STATUS.DOING && ServerTime < list[i].Period)
+                                else if (list[i].BonusStatus == Share.BONUS_STATUS.DOING && ServerTime < list[i].Period)
                                 {//獲得中
                                     int NewNpcNo = GetNewBonusTargetNo();
                                     if (NewNpcNo > 0)
@@ -337,8 +337,8 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
                 StatusUpdating = General;
             }
         }
-        CityPeddler.NpcStatus = PeddlerNpcStatus;
-        CityFairy.NpcStatus = FairyNpcStatus;
+        CityPeddler.bonusNpcStat = PeddlerNpcStatus;
+        CityFairy.Type = FairyNpcStatus;
     }
 
     public void CreateMovePointDummys()
@@ -727,7 +727,7 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
             Share.BonusNpcData[] list = ShareShop.Instance.GetBonusNpcInfos();
             for (int i = 0; i < list.Length; i++)
             {
-                if (list[i].Type == npcType)
+                if (list[i].bonusType == npcType)
                 {
                     info = list[i];
                     break;
@@ -760,7 +760,7 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
     public void UpdateBonusNpcDataByType(Share.BONUS_NPC_TYPE npcType, Share.BonusNpcData bonusNpcData)
     {
         if (bonusNpcData == null ||
-            npcType != bonusNpcData.Type)
+            npcType != bonusNpcData.bonusType)
         {
             return;
         }
@@ -846,17 +846,17 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
     {
         if (!CityPeddler.Fade)
         {
-            CityPeddler.NpcStatus = CityNpcBonus.NpcStat.Pleased;
+            CityPeddler.bonusNpcStat = CityNpcBonus.NpcStat.Pleased;
             yield return new WaitForSeconds(1.0f * 4);
         }
 
         //消去開始
-        CityPeddler.NpcStatus = CityNpcBonus.NpcStat.Disappear;
+        CityPeddler.bonusNpcStat = CityNpcBonus.NpcStat.Disappear;
         StartCoroutine("PeddlerDisAppear2Coroutine");
         yield return new WaitForSeconds(1.0f * 3); //フェード
-        if (CityPeddler.NpcStatus == CityNpcBonus.NpcStat.Disappear)
+        if (CityPeddler.bonusNpcStat == CityNpcBonus.NpcStat.Disappear)
         {
-            CityPeddler.NpcStatus = CityNpcBonus.NpcStat.None;
+            CityPeddler.bonusNpcStat = CityNpcBonus.NpcStat.None;
             StopCoroutine("PeddlerDisAppear2Coroutine");
         }
     }
@@ -869,9 +869,9 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
             yield return null;
         }
 
-        if (CityPeddler.NpcStatus == CityNpcBonus.NpcStat.Disappear)
+        if (CityPeddler.bonusNpcStat == CityNpcBonus.NpcStat.Disappear)
         {
-            CityPeddler.NpcStatus = CityNpcBonus.NpcStat.None;
+            CityPeddler.bonusNpcStat = CityNpcBonus.NpcStat.None;
             StopCoroutine("PeddlerDisAppearCoroutine");
         }
     }
@@ -898,7 +898,7 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
 
     public void StartFairyTimeCount()
     {
-        if (!StatusUpdating || CityFairy.NpcStatus != CityNpcBonus.NpcStat.None)
+        if (!StatusUpdating || CityFairy.Type != CityNpcBonus.NpcStat.None)
         {//開始中ならなにもしない
             return;
         }
@@ -969,12 +969,12 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
         }
 
         //消去開始
-        CityFairy.NpcStatus = CityNpcBonus.NpcStat.Disappear;
+        CityFairy.Type = CityNpcBonus.NpcStat.Disappear;
         StartCoroutine("FairyDisAppear2Coroutine");
         yield return new WaitForSeconds(1.0f * 3); //フェード
-        if (CityFairy.NpcStatus == CityNpcBonus.NpcStat.Disappear)
+        if (CityFairy.Type == CityNpcBonus.NpcStat.Disappear)
         {
-            CityFairy.NpcStatus = CityNpcBonus.NpcStat.None;
+            CityFairy.Type = CityNpcBonus.NpcStat.None;
             StopCoroutine("FairyDisAppear2Coroutine");
         }
     }
@@ -987,9 +987,9 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
             yield return null;
         }
 
-        if (CityFairy.NpcStatus == CityNpcBonus.NpcStat.Disappear)
+        if (CityFairy.Type == CityNpcBonus.NpcStat.Disappear)
         {
-            CityFairy.NpcStatus = CityNpcBonus.NpcStat.None;
+            CityFairy.Type = CityNpcBonus.NpcStat.None;
             StopCoroutine("FairyDisAppearCoroutine");
         }
     }
@@ -1121,7 +1121,7 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
                 break;
         }
 
-        data.Status = status;
+        data.BonusStatus = status;
 
         return data;
     }
@@ -1175,14 +1175,14 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
 
     public void DevelopuSetup()
     {
-        if (CityPeddler.NpcStatus == CityNpcBonus.NpcStat.None)
+        if (CityPeddler.bonusNpcStat == CityNpcBonus.NpcStat.None)
         {
-            CityPeddler.NpcStatus = CityNpcBonus.NpcStat.Normal;
+            CityPeddler.bonusNpcStat = CityNpcBonus.NpcStat.Normal;
         }
 
-        if (CityFairy.NpcStatus == CityNpcBonus.NpcStat.None)
+        if (CityFairy.Type == CityNpcBonus.NpcStat.None)
         {
-            CityFairy.NpcStatus = CityNpcBonus.NpcStat.Normal;
+            CityFairy.Type = CityNpcBonus.NpcStat.Normal;
         }
     }
 }
