@@ -2,7 +2,6 @@ using System;
 using evrovel.unity;
 using Share;
 using UnityEngine;
-using Ls = ShareLanguageDB;
 
 
 public partial class GUI_TownB_EditParty : GUI_TownB_Contents

@@ -2,7 +2,6 @@ using System;
 using evrovel.unity;
 using Share;
 using UnityEngine;
-using Ls = ShareLanguageDB;
 
 
 public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
@@ -192,10 +191,10 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
             SpecialAttackParameterInfomation pskill = pinfo.lki;
             if( pskill != null )
             {
-                labels.skillName.khq		= pskill.ࠐ;
+                labels.skillName.khq		= pskill.name;
                 labels.skillLevel.khq		= leaderTroops.ࡰ.ToString();
                 labels.skillCombo.khq		= pinfo.ࢱ.ࣀ.ToString();
-                labels.skillDescription.khq	= pskill.ࡩ;
+                labels.skillDescription.khq	= pskill.info;
             }
             else
             {

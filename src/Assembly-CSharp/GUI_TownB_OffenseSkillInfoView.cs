@@ -1,7 +1,6 @@
 using evrovel.unity;
 using Share;
 using UnityEngine;
-using Ls = ShareLanguageDB;
 
 
 public partial class GUI_TownB_OffenseSkillInfoView : MonoBehaviour

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Text;
-using kg.Share;
+using Share;
 
 public partial class GUI_TownB_AlertBasic : GUI_TownB_AlertContentBase {
 

@@ -4,15 +4,8 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using Share;
-using JsonMapping;
-using GUIEnum;
+using static GUIEnum;
 using evrovel.unity;
-using evrovel.unity.networking;
-using evrovel.unity.resourceManager;
-using VS;
-using GameExtensions;
-using EI7seasUtility;
-using AsyncProcess;
 
 
 /// <summary>

@@ -1,12 +1,6 @@
 using UnityEngine;
 using evrovel.unity;
-using evrovel.unity.networking;
-using JsonMapping;
 using Share;
-using GameExtensions;
-using VS;
-using GUIEnum;
-using EI7seasUtility;
 
 /// <summary>
 /// 町内B 簡易部隊ステータス情報.

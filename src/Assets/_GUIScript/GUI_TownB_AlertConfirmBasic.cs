@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Text;
-using kg.Share;
 
 public partial class GUI_TownB_AlertConfirmBasic : GUI_TownB_AlertContentBase {
 

@@ -265,7 +265,7 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 	/// <param name="depth">Depth.</param>
 	public void showInfoLabelWithFrame(string info, Color color,int depth = 46){
 		infoText._bg.enabled = true;
-		infoText._bg.ࠔ = depth;
+		infoText._bg.depth = depth;
 		infoText._label.khq = info;
 		infoText._label.kfm = color;
 		infoText._label.gameObject.SetActive(true);

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Share;
-using Master;
 
 public class GUI_TownB_SortieConfirm : MonoBehaviour
 {
@@ -123,10 +122,10 @@ public class GUI_TownB_SortieConfirm : MonoBehaviour
 		partyContentsHidden.SetHelperData(properties.selectedHelperTroopsData.troopsData);
 
 		for (int i = 0; i < partyMarkToggles.Length; i++) {
-			int tmp = partyMarkToggles[i].defaultSelected;
-			partyMarkToggles[i].defaultSelected = 0;
-			partyMarkToggles[i].selected = (i == SelectedNum);
-			partyMarkToggles[i].defaultSelected = tmp;
+			int tmp = partyMarkToggles[i].group;
+			partyMarkToggles[i].group = 0;
+			partyMarkToggles[i].value = (i == SelectedNum);
+			partyMarkToggles[i].group = tmp;
 			
 			partyMarkToggles[i].gameObject.SetActive(i < troopsPartyNum);
 		}
@@ -222,7 +221,7 @@ public class GUI_TownB_SortieConfirm : MonoBehaviour
         
         partyContentsShowing.partyIndex = "パーティー" + (selectedIndex + 1);
         
-        partyMarkToggles[SelectedNum].selected = true;
+        partyMarkToggles[SelectedNum].value = true;
         
         partyContentsShowing.onClickEditButton = () => {
             mainContent.enabledTouch = false;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Master;
 using Share;
 
 public partial class GUI_TownB_StageButton : MonoBehaviour {

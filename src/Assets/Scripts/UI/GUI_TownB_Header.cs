@@ -1,6 +1,4 @@
 using UnityEngine;
-using Extensions.Devolopers;
-using Extensions;
 
 public partial class GUI_TownB_Header : MonoBehaviour
 {

@@ -1,4 +1,3 @@
-using evrovel.unity.linq;
 using Share;
 using System;
 using System.Collections;
@@ -720,7 +719,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		{
 			return;
 		}
-		SORT_TROOPS_TYPE[] sortTypeArray = listView.sortTypeArray;
+		SORT_TROOPS_TYPE[] sortTypeArray = listView.sortTypes;
 		List<SORT_TROOPS_TYPE> list = sortTypeArray.Select((SORT_TROOPS_TYPE _) => _).ToList();
 		SORT_TROOPS_TYPE item = list[selectSortType];
 		list.RemoveAt(selectSortType);
@@ -876,7 +875,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		{
 			return;
 		}
-		string[] array = listView.sortTypeArray.Select((SORT_TROOPS_TYPE _) => sortName(_)).ToArray();
+		string[] array = listView.sortTypes.Select((SORT_TROOPS_TYPE _) => sortName(_)).ToArray();
 		sideContents.sortSelect.setSortText(array, selectSortType);
 		scrollView.numItem = troops_.Length;
 		int pos;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Linq;
-using evrovel.unity.linq;
 
 public class GUI_TownB_SelectPartyTroopsListView : GUI_TownB_TroopsListView
 {
@@ -43,7 +42,7 @@ public class GUI_TownB_SelectPartyTroopsListView : GUI_TownB_TroopsListView
 	public GUI_TownB_SelectPartyTroopsListView(GUI_TownB_TroopsList.SelectPartyInfo info)
 		: base(GUIEnum.UnitSimpleViewType.party)
 	{
-		sortKeyList = new Share.SORT_TROOPS_TYPE[10]
+		sortTypes = new Share.SORT_TROOPS_TYPE[10]
 		{
 			Share.SORT_TROOPS_TYPE.RARITY,
 			Share.SORT_TROOPS_TYPE.ELEMENT,

@@ -368,7 +368,7 @@ public partial class GUI_TownB_TroopsStatus :
 		if( ( spAtk != null ) && ( spAtk.skillLevel > 0 ) ){
 			_spSkillName.text   = spAtk.name;
 			_spSkillInfo.text   = spAtk.info;
-			_spSkillLevel.text     = String.Format( "{0}/{1}", level, spAtk.maxLevel );
+			_spSkillLevel.text     = String.Format( "{0}/{1}", level, spAtk.SkillLevelMax );
 			_spSkillRecast.text = spAtk.GetRecastComboCountByLevel( level ).ToString();
 		} else {
 			_spSkillName.text   = "なし";
@@ -437,7 +437,7 @@ public partial class GUI_TownB_TroopsStatus :
 		Combo = Soldier.combo;
 
 		//----- 必殺技 -----
-		setSpSkill( this.TroopsInfo.specialAttack, troopsData.level );
+		setSpSkill( this.TroopsInfo.specialAttack, troopsData.SkillLevel );
 
 		//----- 攻撃スキル -----
 		Share.OffenseSkillParameterInfomation offense = this.TroopsInfo.offenseSkill;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using evrovel.unity.linq;
 using System.Linq;
 using SelectError = Share.SELECT_ERROR;
 

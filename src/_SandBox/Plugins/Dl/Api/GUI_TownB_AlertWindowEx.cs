@@ -165,6 +165,8 @@ public partial class GUI_TownB_AlertWindowEx : MonoBehaviour
 
 		[Content("GetItemList.prefab", "26_GetItemList")]
 		[SerializeField]
+		private GUI_TownB_GetItem				alert_GetItemList;
+
 		public GUI_TownB_AlertBasic alertBasic
 		{
 			get { return this.alert_Basic; }
