@@ -8,7 +8,6 @@ using System.Security.Cryptography;
 using System.Xml.Serialization;
 using UnityEngine;
 using Share;
-using SyrilioSearchItemSortInLocal;
 
 public class ShareDefenseDB {
 

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Extensions;
-using linq;
 using evrovel.unity;
 using evrovel.unity.linq;
 

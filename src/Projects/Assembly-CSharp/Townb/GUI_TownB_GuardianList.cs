@@ -227,7 +227,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 		}
 
 		// ソート項目リスト.
-		string[] sortItems = _status.tables.Select(a => sortName(a)).ToArray();
+		string[] sortItems = _status.sortTypes.Select(a => sortName(a)).ToArray();
 		_orderOption.sortTable.setSortText(sortItems, _sortIndex);
 
 		// 表示件数.
@@ -339,7 +339,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 		}
 
 		// 先頭以外も含めたソート配列で.
-		var types = _status.tables.ToList();
+		var types = _status.sortTypes.ToList();
 		var type = types[_sortIndex];
 		types.RemoveAt(_sortIndex);
 		types.Insert(0, type);

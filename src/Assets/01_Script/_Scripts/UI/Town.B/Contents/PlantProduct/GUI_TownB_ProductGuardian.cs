@@ -1,9 +1,5 @@
 using System;
-using Constant;
-using KillerQueen.Extension;
 using evrovel.unity;
-using Mathe = evrovel.unity.Primitive.Mathematics;
-using Primitive = evrovel.unity.Primitive;
 using Share;
 using UnityEngine;
 using Utils = evrovel.unity.Utils;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using evrovel.unity;
-using evrovel.unity.ng.util;
 using Share;
 using UnityEngine;
 
