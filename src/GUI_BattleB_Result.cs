@@ -530,7 +530,7 @@ public partial class GUI_BattleB_Result : MonoBehaviour
             if (i < getWeapons.Length)
             {
                 this.itemViewSsForWeapon[i].transform.parent.gameObject.SetActive(true);
-                this.itemViewSsForWeapon[i].setWeapon(getWeapons[i].data, getWeapons[i].num, getWeapons[i].isNew, true);
+                this.itemViewSsForWeapon[i].setWeapon(getWeapons[i].data, getWeapons[i].grade, getWeapons[i].num, getWeapons[i].isNew);
             }
             else
             {

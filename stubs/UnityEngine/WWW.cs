@@ -82,6 +82,8 @@ namespace UnityEngine
 
 		public string text => System.Text.Encoding.UTF8.GetString(bytes);
 
+		public AssetBundle assetBundle => error == null ? new AssetBundle { bytes = bytes } : null;
+
 		public string error
 		{
 			get

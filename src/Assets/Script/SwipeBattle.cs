@@ -19,12 +19,12 @@ public partial class SwipeBattle : MonoBehaviour
 				}
 
 				// Progress of the effect
-				SoldierBlackBoard[effect.SideId].EffectProgress = 1f - effect.Time / effect.Param.EffectTime;
+				SoldierBlackBoard[effect.SkillIndex].EffectProgress = 1f - effect.Time / effect.SpecialAttack.EffectTime;
 
 				// If the special attack is over, change to the previous state, otherwise keep it
 				if (effect.IsEnd())
 				{
-					foreach (GameData.SpecialAttackEffectParameter param in effect.Param.EffectParameter)
+					foreach (GameData.SpecialAttackEffectParameter param in effect.SpecialAttack.EffectParameter)
 					{
 						// Target identification
 						List<UnitBase> list = GetSpecialAttackTargetList(param);
@@ -61,8 +61,8 @@ public partial class SwipeBattle : MonoBehaviour
 					}
 
 					// End of time measurement
-					SoldierBlackBoard[effect.SideId].EffectProgress = 0f;
-					SoldierBlackBoard[effect.SideId].isDrawEffect = false;
+					SoldierBlackBoard[effect.SkillIndex].EffectProgress = 0f;
+					SoldierBlackBoard[effect.SkillIndex].isDrawEffect = false;
 
 					if (effect.IsLeader())
 					{
@@ -100,7 +100,7 @@ public partial class SwipeBattle : MonoBehaviour
 	// Add special attack effect particles
 	public void AddSpecialAttackParticle(UnitBase unit, UseSpecialAttack effect, GameData.SpecialAttackEffectParameter param, float wait, int index)
 	{
-		PlayerGeneralData p = PlayerGeneral[effect.SideId];
+		PlayerGeneralData p = PlayerGeneral[effect.SkillIndex];
 
 		if (unit.IsBoss())
 		{

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GameData;
+using static GameData;
 using System.IO;
 
 public partial class SwipeBattle : MonoBehaviour
@@ -703,8 +703,8 @@ public partial class SwipeBattle : MonoBehaviour
 				if( attack.IsEnd() ){
 					continue;
 				}
-				for( int j = 0; j < attack.parameter.EffectParameter.Length; j++ ){
-					GameData.SpecialAttackEffectParameter effect = attack.parameter.EffectParameter[j];
+				for( int j = 0; j < attack.SpecialAttack.EffectParameter.Length; j++ ){
+					GameData.SpecialAttackEffectParameter effect = attack.SpecialAttack.EffectParameter[j];
 					if( effect.Target == GameData.SPECIAL_ATTACK_TARGET.PLAYER_NEAR_KING || effect.Target == GameData.SPECIAL_ATTACK_TARGET.ENEMY_NEAR_KING ){
 						continue;
 					}
@@ -712,7 +712,7 @@ public partial class SwipeBattle : MonoBehaviour
 						List<UnitBase> targetList = new List<UnitBase>();
 						targetList.Add( spawnTeam );
 						
-						float fEffectLostTime = attack.parameter.EffectTime - attack.elapsedTime;
+						float fEffectLostTime = attack.Time;
 						ExecSpecialAttackEffect( targetList, attack, effect, fEffectLostTime, j );
 						AddSpecialAttackParticle( spawnTeam, attack, effect, fEffectLostTime, j );
 						

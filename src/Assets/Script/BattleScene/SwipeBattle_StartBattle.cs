@@ -1,7 +1,5 @@
 using UnityEngine;
-using GameData;
 using Share;
-using Rex;
 
 /// <summary>
 /// スワイプバトル用クラス

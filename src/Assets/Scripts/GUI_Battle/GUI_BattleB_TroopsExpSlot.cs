@@ -22,7 +22,7 @@ public partial class GUI_BattleB_TroopsExpSlot : MonoBehaviour
 			this.iconElementType.spriteName = ((!flag) ? GUI_SpriteName.getInstance.GetElementType(this.m_troopsData.troopsInformation.elementType) : "none");
 			this.iconAttackIconType.spriteName = ((!flag) ? GUI_SpriteName.getInstance.GetAttackType(this.m_troopsData.troopsInformation.attackType) : "none");
 			this.iconTroopsRarity.spriteName = ((!flag) ? GUI_SpriteName.getInstance.GetUnitRarityNumber(this.m_troopsData.troopsInformation.rarityType) : "none");
-			this.troopsLevelVisible = (!flag && value.troopsLevel != null);
+			this.troopsLevelVisible = (!flag && value.levelUpTroopsInfo != null);
 			this.troopsLevel = ((!flag) ? value.troopsLevelUpResult : -1);
 			this.troopsExpusVisible = ((!flag) ? value.troopsExp : -1);
 			this.troopsExpPoint = ((!flag) ? value.useExpRate : -1f);

@@ -203,7 +203,7 @@ namespace Share
         public bool viewFlag { get { return this._viewFlag; } }
 
         /// <summary>称号IDに対応する部隊情報</summary>
-        [NonSerialized]
+        [System.NonSerialized]
         private TroopsInformation _leaderTroops;
         /// <summary>
         /// 称号IDに対応する部隊情報
