@@ -3,8 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using Rex;
-using GameData;
+using static GameData;
 using Share;
 
 /// <summary>
@@ -974,5 +973,25 @@ public partial class SwipeBattle : MonoBehaviour
         GUI_Battle.mbShowEmergencyTacticsWindow = false;
 		GUI_Battle.mbMenuButtonEnable = false;
 		StartCoroutine("ChangeSceneToCity", 0.3f);//演出中にタッチできるようにしたので遅らせる
+	}
+
+	/// <summary>
+	/// 武将ボタン(出撃・配置する武将)のパラメータ
+	/// </summary>
+	[Serializable]
+	public class ButtonParameter
+	{
+		public int GeneralNo;
+		public int Level;
+		public int LimitExceedCount;
+	}
+
+	/// <summary>
+	/// PvP防衛側の城壁ごとの配置武将
+	/// </summary>
+	[Serializable]
+	public class PvPDefenseParameter
+	{
+		public ButtonParameter[] RampartGenerals;
 	}
 }

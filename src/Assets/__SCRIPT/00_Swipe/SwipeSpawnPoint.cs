@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using GameData;
 using System;
 
 public class SwipeSpawnPoint : MonoBehaviour

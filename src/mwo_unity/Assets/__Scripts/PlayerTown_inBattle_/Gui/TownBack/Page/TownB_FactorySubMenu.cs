@@ -1,4 +1,3 @@
-using HD.UI;
 using UnityEngine;
 using Share;
 
