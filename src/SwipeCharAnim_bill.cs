@@ -27,7 +27,11 @@ public class SwipeCharAnimBill : SwipeCharAnim
         0,  //Attack06
         0,  //Attack07
         0,  //Attack08
-        4   //Vanish
+        4,  //Vanish
+        0,  //Pause
+        0,  //UnPause
+        0,  //Liedown
+        0   //Strip
     };
 
 	// Use this for initialization

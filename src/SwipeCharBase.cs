@@ -198,7 +198,7 @@ public class SwipeCharBase : UnitBase
 
         if (PlayerNumber == 1 && data.reflasheCombo == true)
         {
-			battleScript.AddCombo(gameObject, oldVitality, Vitality <= 0, data.target);
+			battleScript.AddCombo(gameObject, oldVitality, oldVitality - data.Vitality <= 0, data.target);
         }
 
         if (Vitality > 0)

@@ -187,7 +187,7 @@ public class SwipeTeam_HeavyTank : SwipeTeam
 			int attack_count = Mathf.Clamp( icon_count, 0, BULLET_ICON_MAX );
 			icon.count = attack_count - 1;
 
-			GameMap.GUI_Battle.UpdateBulletIcon( icon, pos );
+			GameMap.GUI_Battle.UpdateBulletIcon( icon, pos + new Vector3( 0, HP_GAUGE_OFFSET, 0 ) );
 		}
 	}
 

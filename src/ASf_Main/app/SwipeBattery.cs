@@ -280,7 +280,7 @@ public class SwipeBattery : SwipeCharBase
             {
                 float MinDist = 1000000f;
                 UnitBase TargetUnit = GetNearEnemy(out MinDist);
-                if (TargetUnit != null && MinDist <= AttackRadiusSqr + TargetUnit.UnitRadius)
+                if (TargetUnit != null && MinDist <= AttackRadiusSqr + TargetUnit.UnitRadiusSqr)
                 {
                     TargetPos = TargetUnit.m_Transform.position;
                     RotationTargetPos = TargetPos;
@@ -669,7 +669,7 @@ public class SwipeBattery : SwipeCharBase
                 if (eulerAngles.y <= 90f || 270f <= eulerAngles.y)
                 {
                     float CalcDistance = AppMain.CalcDist2D(m_Transform.position, TargetUnitList[i].m_Transform.position);
-                    if (CalcDistance < MinDistance && InvalidAttackRadiusSqr < CalcDistance + TargetUnitList[i].UnitRadius)
+                    if (CalcDistance < MinDistance && InvalidAttackRadiusSqr < CalcDistance + TargetUnitList[i].UnitRadiusSqr)
                     {
                         MinIndex = i;
                         MinDistance = CalcDistance;

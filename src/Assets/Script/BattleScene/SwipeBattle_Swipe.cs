@@ -224,6 +224,7 @@ public partial class SwipeBattle : MonoBehaviour
 					effects[i] = Instantiate(prefab, pos, Quaternion.identity) as GameObject;
 				}
 				mSwipeChargeEffectList.Add(effects);
+				mbChargeEffectReleased = false;
 			}
 			else
 			{

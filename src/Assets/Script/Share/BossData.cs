@@ -314,7 +314,7 @@ public class BossData : MonoBehaviour {
 					break;
 					
 				case Share.GUARDIAN_SKILL_TYPE.RECOVER:
-					recoverValue = skillParam.SkillValue0;
+					recoverValue += skillParam.SkillValue0;
 					restart += skillParam.SkillValue1;
 					break;
 					

@@ -1,4 +1,4 @@
-public static class GUIEnum
+namespace GUIEnum
 {
 	// 街のメインコンテンツ (番号はプレハブのスクリプト名と同じ)
 	public enum MainContents

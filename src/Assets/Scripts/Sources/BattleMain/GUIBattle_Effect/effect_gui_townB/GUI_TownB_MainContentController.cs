@@ -492,7 +492,7 @@ public class GUI_TownB_MainContentController : MonoBehaviour
 	{
 		get
 		{
-			return _buttons.town != null && (bool)_buttons.town.GetComponent<Collider>();
+			return _buttons.town != null && _buttons.town.GetComponent<Collider>().enabled;
 		}
 		set
 		{
@@ -569,7 +569,7 @@ public class GUI_TownB_MainContentController : MonoBehaviour
 
 	public void Open(GUIEnum.MainContents content)
 	{
-		if (!isOpening)
+		if (!isOpening && isOpenEnabled)
 		{
 			isOpening = true;
 			if (isOpenEnabled)
