@@ -173,14 +173,14 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
                 {
                     var compTime = _data.lvUpCompTime;
                     progressTime.setTimeInfo(compTime, _data.savedLvUpTime);
-                    _requireJewel = ShareShop.i.GetFactoryLevelUpRequireJewel(_data.level);
+                    _requireJewel = ShareShop.Instance.GetFactoryLevelUpRequireJewel(_data.level);
                     break;
                 }
             case ProgressType.research:
                 {
                     var plantData = _data as PlantData;
                     progressTime.setTimeInfo(plantData.startTime, plantData.recipeProductionTime);
-                    _requireJewel = ShareShop.i.GetProductCompleteRequireJewel(plantData.curResearchLv);
+                    _requireJewel = ShareShop.Instance.GetProductCompleteRequireJewel(plantData.curResearchLv);
                     break;
                 }
         }
@@ -192,7 +192,7 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
     {
         var shareFacility = ShareFactoryDB.i;
 
-        int requireJewelNum = ShareShop.i.GetFactoryLevelUpRequireJewel(_data.level);
+        int requireJewelNum = ShareShop.Instance.GetFactoryLevelUpRequireJewel(_data.level);
 
         if (!checkJewel(requireJewelNum))
         {
@@ -214,7 +214,7 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
     {
         var factoryDB = ShareFactoryDB.i;
 
-        int requireJewelNum = ShareShop.i.GetFactoryLevelUpRequireJewel(_data.level);
+        int requireJewelNum = ShareShop.Instance.GetFactoryLevelUpRequireJewel(_data.level);
 
         if (!checkJewel(requireJewelNum))
         {
@@ -236,7 +236,7 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
     {
         var factoryDB = ShareFactoryDB.i;
 
-        int requireJewelNum = ShareShop.i.GetFactoryLevelUpRequireJewel(_data.level);
+        int requireJewelNum = ShareShop.Instance.GetFactoryLevelUpRequireJewel(_data.level);
 
         if (!checkJewel(requireJewelNum))
         {
@@ -259,7 +259,7 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
         var productDB = ShareProduction.i;
         var plantData = ShareFactoryDB.i.GetPlantData();
 
-        int requireJewelNum = ShareShop.i.GetProductCompleteRequireJewel(plantData.curResearchLv);
+        int requireJewelNum = ShareShop.Instance.GetProductCompleteRequireJewel(plantData.curResearchLv);
 
         if (!checkJewel(requireJewelNum))
         {

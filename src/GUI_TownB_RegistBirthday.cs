@@ -128,7 +128,7 @@ public partial class GUI_TownB_RegistBirthday : MonoBehaviour
     {
         GUI_ServerCommunicate.instance.shouldAvoidEvent = true;
 
-        ShareShop.instance.RegistBirthAsync(this.month, this.day, (_result, code, _serverCode) =>
+        ShareShop.Instance.RegistBirthAsync(this.month, this.day, (_result, code, _serverCode) =>
         {
             GUI_ServerCommunicate.instance.shouldAvoidEvent = false;
             if (code != SERVER_CHARGE_CODE.SUCCESS || _serverCode != SERVER_CODE.SUCCESS)

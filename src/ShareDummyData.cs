@@ -206,4 +206,43 @@ public class ShareDummyData
 		}
 		return from.AddSeconds(UnityEngine.Random.Range(0f, 1f) * (to - from).TotalSeconds);
 	}
+
+	/// <summary>聖霊石の商品(ショップのデータが読めない時の見本)</summary>
+	public static ShopItemData[] GetDummyShopJewelInfos()
+	{
+		return new ShopItemData[] {
+			new ShopItemData("1", "聖霊石 10個", 10, 120),
+			new ShopItemData("2", "聖霊石 55個", 55, 600),
+			new ShopItemData("3", "聖霊石 115個", 115, 1200),
+		};
+	}
+
+	/// <summary>人口回復の商品(最大人口の何%か)</summary>
+	public static ShopItemData[] GetDummyShopPopulationInfos()
+	{
+		return new ShopItemData[] {
+			new ShopItemData("1", "", 10, 1),
+			new ShopItemData("2", "", 50, 5),
+			new ShopItemData("3", "", 100, 10),
+		};
+	}
+
+	/// <summary>VSメダルの商品</summary>
+	public static ShopItemData[] GetDummyShopVsMedalInfos()
+	{
+		return new ShopItemData[] {
+			new ShopItemData("1", "", 1, 5),
+			new ShopItemData("2", "", 3, 15),
+		};
+	}
+
+	/// <summary>保有枠拡張の商品</summary>
+	public static ShopStoreFrameData[] GetDummyShopExpansionStoreInfos()
+	{
+		return new ShopStoreFrameData[] {
+			new ShopStoreFrameData("1", "兵士の保有枠", ShopStoreFrameData.FRAME_TYPE.TROOPS, 5, 10),
+			new ShopStoreFrameData("2", "アイテムの保有枠", ShopStoreFrameData.FRAME_TYPE.ITEM, 5, 10),
+			new ShopStoreFrameData("3", "ガーディアンの保有枠", ShopStoreFrameData.FRAME_TYPE.GUARDIAN, 5, 10),
+		};
+	}
 }

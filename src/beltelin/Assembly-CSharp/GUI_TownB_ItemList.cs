@@ -463,7 +463,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
         /// <param name="num">売却アイテムの個数</param>
         void setSellItem(WeaponParameterInformation weapon, int num) {
             // 販売する金額
-            unitSellGold = ShareShop.get.GetGoldSellItem(weapon);
+            unitSellGold = ShareShop.Instance.GetGoldSellItem(weapon);
 
             // 売却アイテムの表示
             itemInfo.setWeapon(weapon, weapon.level, num, true);
@@ -479,7 +479,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
         /// <param name="crystal">売却アイテム</param>
         void setSellItem(CrystalParameterInformation crystal) {
             // 販売する金額
-            unitSellGold = ShareShop.get.GetGoldSellItem(crystal);
+            unitSellGold = ShareShop.Instance.GetGoldSellItem(crystal);
 
             //売却アイテムの表示
             itemInfo.setCrystal(crystal, true);
@@ -502,7 +502,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
         /// <param name="num"></param>
         void setSellItem(ItemMaterialParameterInformation material, int num) {
             // 販売する金額
-            unitSellGold = ShareShop.get.GetGoldSellItem(material);
+            unitSellGold = ShareShop.Instance.GetGoldSellItem(material);
 
             // 売却アイテムの表示
             itemInfo.setItemMaterial(material, num, true);
@@ -1470,7 +1470,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
     void sellProc() {
         SingletonMonoBehaviour<GUI_ServerCommunicate>.get.IsCommunication = true;
 
-        var shop = ShareShop.get;
+        var shop = ShareShop.Instance;
         var item = sellNumPanel.sellItem;
         var num = sellNumPanel.sellNum;
 

@@ -1099,7 +1099,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 	private void sellProc()
 	{
 		GUI_ServerCommunicate._.isAPIProcessing = true;
-		ShareShop._.SellTroopsAsync(sellTroopsList.ToArray(), delegate(SERVER_CASTLE_CODE castleErrorCode, SERVER_CODE errorCode)
+		ShareShop.Instance.SellTroopsAsync(sellTroopsList.ToArray(), delegate(SERVER_CASTLE_CODE castleErrorCode, SERVER_CODE errorCode)
 		{
 			GUI_ServerCommunicate._.isAPIProcessing = false;
 			viewConfirmSell.hide();

@@ -238,7 +238,7 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
 
             case Share.RECEIVED_ITEM_TYPE.JEWEL:
                 {
-                    if (!ShareShop.instance.IsOverJewel(msgData.itemNum))
+                    if (!ShareShop.Instance.IsOverJewel(msgData.itemNum))
                     {
                         return true;
                     }
@@ -251,7 +251,7 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
 
             case Share.RECEIVED_ITEM_TYPE.GOLD:
                 {
-                    if (!ShareShop.instance.IsOverGold(msgData.itemNum))
+                    if (!ShareShop.Instance.IsOverGold(msgData.itemNum))
                     {
                         return true;
                     }

@@ -473,7 +473,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 	void sellProc()
 	{
 		SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isCommunicating = true;
-		ShareShop.instance.SellGuardianAsync(_sell.ToArray(), (castleCode, serverCode) => {
+		ShareShop.Instance.SellGuardianAsync(_sell.ToArray(), (castleCode, serverCode) => {
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isCommunicating = false;
 			_confirmSellView.hide();
 

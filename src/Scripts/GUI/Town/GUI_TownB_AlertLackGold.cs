@@ -50,7 +50,7 @@ public partial class GUI_TownB_AlertLackGold : GUI_TownB_AlertContentBase
 				return;
 			}
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.inst.isActiveLoader = true;
-			ShareShop.instance.BuyLackGoldAsync(this.lackGold, new ShareShop.ShopCallback(this.goldErrCB));
+			ShareShop.Instance.BuyLackGoldAsync(this.lackGold, new ShareShop.ShopCallback(this.goldErrCB));
 		};
 	}
 
@@ -78,7 +78,7 @@ public partial class GUI_TownB_AlertLackGold : GUI_TownB_AlertContentBase
 	{
 		this.titleText = "ゴールドが足りません";
 		Share.SharePlayerData playerData = SharePlayerDB.inst.GetPlayerData();
-		this.requireJewel = ShareShop.instance.GoldToJewel(this.lackGold);
+		this.requireJewel = ShareShop.Instance.GoldToJewel(this.lackGold);
 		StringBuilder stringBuilder = new StringBuilder();
 		stringBuilder.AppendFormat("聖霊石 {0:#,###0}個で\n", this.requireJewel);
 		stringBuilder.AppendFormat("不足分のゴールド {0:#,###0} を購入しますか？", this.lackGold);

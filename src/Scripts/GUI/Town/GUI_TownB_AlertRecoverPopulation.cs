@@ -31,8 +31,8 @@ public partial class GUI_TownB_AlertRecoverPopulation : GUI_TownB_AlertContentBa
 		this.onShowAlert = _onShowAlert;
 		this.titleText = "人口が足りません";
 		long rateValue;
-		ShareShop.instance.PopulationRateToJewel(100, out this.needMakeupCost, out rateValue);
-		this.needMakeupCost = ShareShop.instance.GetMaxPopulationPrice();
+		ShareShop.Instance.PopulationRateToJewel(100, out this.needMakeupCost, out rateValue);
+		this.needMakeupCost = ShareShop.Instance.GetMaxPopulationPrice();
 		StringBuilder stringBuilder = new StringBuilder();
 		stringBuilder.Append(this.textColorGeneral);
 		stringBuilder.AppendFormat("{0}聖霊石{1:#,###0}個[-]で\n", this.textColorHighlight, this.needMakeupCost);
@@ -75,7 +75,7 @@ public partial class GUI_TownB_AlertRecoverPopulation : GUI_TownB_AlertContentBa
 				return;
 			}
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.inst.isActiveLoader = true;
-			ShareShop.instance.BuyPopulationMaxAsync((Share.SERVER_SHOP_CODE shopCode, Share.SERVER_CODE serverCode) => {
+			ShareShop.Instance.BuyPopulationMaxAsync((Share.SERVER_SHOP_CODE shopCode, Share.SERVER_CODE serverCode) => {
 				SingletonMonoBehaviour<GUI_ServerCommunicate>.inst.isActiveLoader = false;
 				if (shopCode != Share.SERVER_SHOP_CODE.SUCCESS || serverCode != Share.SERVER_CODE.SUCCESS)
 				{

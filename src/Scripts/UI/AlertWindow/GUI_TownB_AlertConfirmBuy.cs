@@ -252,7 +252,7 @@ public partial class GUI_TownB_AlertConfirmBuy : GUI_TownB_AlertContentBase {
 		Share.SharePlayerData  playerData = SharePlayerDB.instance.GetPlayerData ();
 		string tytleMsg = "人口が足りません" ;
 		this.titleText = tytleMsg;
-		int nextCost = ShareShop.instance.GetMaxPopulationPrice();
+		int nextCost = ShareShop.Instance.GetMaxPopulationPrice();
 
 		StringBuilder sb = new StringBuilder ();
 		sb.Append (charaWValue);
@@ -274,7 +274,7 @@ public partial class GUI_TownB_AlertConfirmBuy : GUI_TownB_AlertContentBase {
 		this.onClickOkAct = () => {
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isTouchEnable = true;
 
-			ShareShop.instance.BuyPopulationMaxAsync((re_shopCode , re_errorCode )=>{
+			ShareShop.Instance.BuyPopulationMaxAsync((re_shopCode , re_errorCode )=>{
 				SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isTouchEnable = false;
 				this.reset();
 				if (re_shopCode != Share.SERVER_SHOP_CODE.NONE || re_errorCode != Share.SERVER_CODE.NONE){

@@ -237,7 +237,7 @@ public partial class GUI_TownB_Peddler : MonoBehaviour
 
                     // ネットワーク通信中を有効にする。
                     GUI_ServerCommunicate.instance.m_isActive = true;
-                    ShareShop.instance.BuyFromSpecialSellAsync(m_bonusNpcData, (castleErrorCode, serverErrorCode) =>
+                    ShareShop.Instance.BuyFromSpecialSellAsync(m_bonusNpcData, (castleErrorCode, serverErrorCode) =>
                         {
                             GUI_ServerCommunicate.instance.m_isActive = false;
                             if (castleErrorCode != Share.SERVER_CASTLE_CODE.NONE || serverErrorCode != Share.SERVER_CODE.SUCCESS)

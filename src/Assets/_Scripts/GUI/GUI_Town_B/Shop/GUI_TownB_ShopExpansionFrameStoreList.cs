@@ -81,7 +81,7 @@ public class GUI_TownB_ShopExpansionFrameStoreList : IGUI_TownB_ShopList
         {
             //  購入してOKならサーバ更新
             GUI_ServerCommunicate.instance.is_nonConnection = true;
-            ShareShop.instance.BuyExpansionStoreAsync(item, (shop_err, err) =>
+            ShareShop.Instance.BuyExpansionStoreAsync(item, (shop_err, err) =>
             {
                 GUI_ServerCommunicate.instance.is_nonConnection = false;
                 if (shop_err == SERVER_SHOP_CODE.OK && err == SERVER_CODE.OK)

@@ -46,7 +46,7 @@ public class GUI_TownB_ShopGoldList : IGUI_TownB_ShopList
         {
             //  購入してOKならサーバ更新
             GUI_ServerCommunicate.instance.is_nonConnection = true;
-            ShareShop.instance.BuyGoldAsync(item, (shop_err, err) =>
+            ShareShop.Instance.BuyGoldAsync(item, (shop_err, err) =>
             {
                 GUI_ServerCommunicate.instance.is_nonConnection = false;
                 if (shop_err != Share.SERVER_SHOP_CODE.OK ||

@@ -155,7 +155,7 @@ public partial class GUI_TownB_ShopItemData : MonoBehaviour
 
         int hateJewelNum = 0;
         long getTgtValue = 0;
-        ShareShop.instance.PopulationRateToJewel(a_data.addAmount, 
+        ShareShop.Instance.PopulationRateToJewel(a_data.addAmount, 
             out hateJewelNum, out getTgtValue);
 
         hateJewelNum = a_data.price;
