@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
-using SwipeBattle;
 
 //-----------------------------------------------------------------------------
 /// <summary>
@@ -369,7 +368,7 @@ public class RexStayProc : SingletonMonoBehaviour<RexStayProc>
                 GameObject go = GameObject.Find("SwipeBattle");
                 if (go != null)
                 {
-                    SwipeBattle.SwipeBattle sp = go.GetComponent<SwipeBattle.SwipeBattle>();
+                    SwipeBattle sp = go.GetComponent<SwipeBattle>();
                     if (sp != null)
                     {
                         if (sp.LoadFinished)
@@ -425,7 +424,7 @@ public class RexStayProc : SingletonMonoBehaviour<RexStayProc>
         GameObject go = GameObject.Find("SwipeBattle");
         if (go != null)
         {
-            SwipeBattle.SwipeBattle sp = go.GetComponent<SwipeBattle.SwipeBattle>();
+            SwipeBattle sp = go.GetComponent<SwipeBattle>();
             if (sp != null)
             {
                 sp.SetPause(bPause);
@@ -837,10 +836,10 @@ public class RexStayProc : SingletonMonoBehaviour<RexStayProc>
                 GameObject go = GameObject.Find("SwipeBattle");
                 if (go != null)
                 {
-                    SwipeBattle.SwipeBattle sp = go.GetComponent<SwipeBattle.SwipeBattle>();
+                    SwipeBattle sp = go.GetComponent<SwipeBattle>();
                     if (sp != null)
                     {
-                        if (sp.LoadFinished && sp.IsSetPauseWindow && sp.GetGameStat() == SwipeBattle.SwipeBattle.GameStat.Battle)
+                        if (sp.LoadFinished && sp.IsSetPauseWindow && sp.GetGameStat() == SwipeBattle.GameStat.Battle)
                         {
                             sp.SetApplicationPaused(pause);
                         }

@@ -49,7 +49,7 @@ public class GameTitle : MonoBehaviour
 			this.m_fade.delayFadeOut(2.0f, m_fadeTime_Normal, Color.white, () => {
 				this.m_signature.hide();
 				int terms = PlayerPrefs.GetInt("Terms");
-				if (terms == 0) this.m_confirmAgree.show(RexOnlineProc.gb_mustShowTerm);
+				if (terms == 0) this.m_confirmAgree.show("file://" + SharePathManager.instance.GetHTMLFilePath() + "TermsOfUse");
 				else this.m_caution.show();
 				this.m_fade.fadeIn(m_fadeTime_Normal, null);
 			});
@@ -137,7 +137,7 @@ public class GameTitle : MonoBehaviour
 	private void Agreement_onTappedBtClose()
 	{
 		this.m_agreement.hide();
-		this.m_confirmAgree.show(true);
+		this.m_confirmAgree.show("file://" + SharePathManager.instance.GetHTMLFilePath() + "TermsOfUse");
 	}
 	
 	private void Coution_onSkip()

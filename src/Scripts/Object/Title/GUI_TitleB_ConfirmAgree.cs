@@ -9,6 +9,8 @@ public partial class GUI_TitleB_ConfirmAgree : GUI_TitleB_ContentBase
     //下段のボタン
     [SerializeField] UIButton _btAgree;
     [SerializeField] UIButton _btCaution; 
+    //利用規約を読むボタン
+    [SerializeField] UIButton _btAgreement;
 
     //同意しませんウィンドウ
     [SerializeField] GUI_TitleB_ConfirmAgreeAlert _agreeAlert;
@@ -76,6 +78,10 @@ public partial class GUI_TitleB_ConfirmAgree : GUI_TitleB_ContentBase
         UIEventListener.Get(this._btCaution.gameObject).onClick += _go =>
         {
             this._agreeAlert.show();
+        };
+        UIEventListener.Get(this._btAgreement.gameObject).onClick += _go =>
+        {
+            this.onTappedBtAgreement();
         };
     }
     #endregion private methods
