@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine's legacy Animation, AnimationClip and Animator: they keep the clip or state asked for and play no time, so a clip ends as soon as it starts.
+// Stand-in for the Unity engine's legacy Animation (its clips and their AnimationStates), AnimationClip, Animator and MeshRenderer: they keep the clip or state asked for and play no time, so a clip ends as soon as it starts.
+using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,15 +9,18 @@ namespace UnityEngine
 		public float length;
 	}
 
-	public class Animation : Behaviour
+	public class Animation : Behaviour, IEnumerable
 	{
 		public WrapMode wrapMode;
 		public AnimationClip clip;
 		readonly Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
+		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 
 		public bool isPlaying => false;
 		public bool IsPlaying(string name) => false;
-		public void AddClip(AnimationClip c, string name) { clips[name] = c; }
+		public void AddClip(AnimationClip c, string name) { clips[name] = c; states[name] = new AnimationState(name); }
+		public AnimationState this[string name] { get { AnimationState st; return states.TryGetValue(name, out st) ? st : null; } }
+		public IEnumerator GetEnumerator() => states.Values.GetEnumerator();
 		public AnimationClip GetClip(string name) { AnimationClip c; return clips.TryGetValue(name, out c) ? c : null; }
 		public bool Play() => clip != null;
 		public bool Play(string name) => GetClip(name) != null;
