@@ -12,7 +12,7 @@ public class GUI_TownB_PlantCrystalView : IGUI_TownB_ItemListView
 	public GUI_TownB_PlantCrystalView(
 	)
 	{
-		Share.PlantData plantData = ShareFactoryDB.instance.GetPlantData();
+		Share.PlantData plantData = ShareFactoryDB.Instance.GetPlantData();
 
 		this.maxLevel = plantData.ask_max_level;
 	}
@@ -56,7 +56,7 @@ public class GUI_TownB_PlantCrystalView : IGUI_TownB_ItemListView
 	public void loadFromDB(
 	)
 	{
-		this.crystalParams = ShareItemDB.instance.GetCrystalList().ToArray().OrderByDescending((e) => e.required_lv).ThenBy((e) => e.crystal_id).ToArray();
+		this.crystalParams = ShareItemDB.Instance.GetCrystalList().ToArray().OrderByDescending((e) => e.required_lv).ThenBy((e) => e.crystal_id).ToArray();
 		this.currentParams = this.crystalParams;
 		this.tags = new evrovel.Pair<string, int>[] {
 			evrovel.Pair.New<string, int>("結晶", this.crystalParams.Length),

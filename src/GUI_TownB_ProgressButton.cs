@@ -118,7 +118,7 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
 
     private void observeEvt()
     {
-        var contents = GUI_TownB_AlertWindowEx.i.contents;
+        var contents = GUI_TownB_AlertWindowEx.Instance.contents;
         _alertConfirmBuy = contents.alertConfirmBuy;
 
         var buttonAry = new UIButton[] { _subRush, _rush };
@@ -190,7 +190,7 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
 
     private void LevelUpBaracksUsingJewel()
     {
-        var shareFacility = ShareFactoryDB.i;
+        var shareFacility = ShareFactoryDB.Instance;
 
         int requireJewelNum = ShareShop.i.GetFactoryLevelUpRequireJewel(_data.level);
 
@@ -212,7 +212,7 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
 
     private void LevelUpPlantJewel()
     {
-        var factoryDB = ShareFactoryDB.i;
+        var factoryDB = ShareFactoryDB.Instance;
 
         int requireJewelNum = ShareShop.i.GetFactoryLevelUpRequireJewel(_data.level);
 
@@ -234,7 +234,7 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
 
     private void LevelUpDefenseJewel()
     {
-        var factoryDB = ShareFactoryDB.i;
+        var factoryDB = ShareFactoryDB.Instance;
 
         int requireJewelNum = ShareShop.i.GetFactoryLevelUpRequireJewel(_data.level);
 
@@ -256,8 +256,8 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
 
     private void CompleteResearchJewel()
     {
-        var productDB = ShareProduction.i;
-        var plantData = ShareFactoryDB.i.GetPlantData();
+        var productDB = ShareProduction.Instance;
+        var plantData = ShareFactoryDB.Instance.GetPlantData();
 
         int requireJewelNum = ShareShop.i.GetProductCompleteRequireJewel(plantData.curResearchLv);
 
@@ -279,7 +279,7 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
 
     private bool checkJewel(int reqCost)
     {
-        var playerData = SharePlayerDB.i.GetPlayerData();
+        var playerData = SharePlayerDB.instance.GetPlayerData();
 
         if (reqCost <= playerData.jewel)
         {
@@ -287,7 +287,7 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
         }
         else
         {
-            GUI_TownB_AlertLackJewel lackJewel = GUI_TownB_AlertWindowEx.i.contents.alertLackJewel;
+            GUI_TownB_AlertLackJewel lackJewel = GUI_TownB_AlertWindowEx.Instance.contents.alertLackJewel;
             lackJewel.activeWindow = 1000;
             lackJewel.show();
         }
@@ -307,7 +307,7 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
         }
 
         ShareAction.i.GameAction(ACTION.TAP);
-        var alert = GUI_TownB_AlertWindowEx.i.contents.alertBasic;
+        var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
         alert.activeWindow = 1000;
         alert.showServerCommonError(localResultCode, serverResultCode);
     }

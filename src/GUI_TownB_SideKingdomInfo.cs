@@ -5,7 +5,7 @@ public partial class GUI_TownB_SideKingdomInfo : GUI_TownB_SideContents
 {
     void OnEnable()
     {
-        var castle = ShareFactoryDB.instance.GetCastleData();
+        var castle = ShareFactoryDB.Instance.GetCastleData();
         this._levelLabel.text = castle.level.ToString();
     }
     public override void setupLayout(GUI_TownB_ContentsLayout layout)

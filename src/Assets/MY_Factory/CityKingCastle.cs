@@ -5,7 +5,7 @@ public class CityKingCastle : CityFactoryBase
 {
 	public override IEnumerator FactoryInit( string[] value_path = null )
 	{
-		TYPE = Share.FACTORY_TYPE.KING_CASTLE;
+		FactoryType = Share.FACTORY_TYPE.KING_CASTLE;
 		
 		yield return StartCoroutine( base.FactoryInit() );
 	}

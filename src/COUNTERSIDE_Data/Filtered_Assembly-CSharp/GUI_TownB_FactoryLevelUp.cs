@@ -161,7 +161,7 @@ public partial class GUI_TownB_FactoryLevelUp : GUI_TownB_Contents
 	protected override void showing()
 	{
 		this.xCastleData = ShareFactoryDB.Instance.GetCastleData();
-		this.xPlayerData = SharePlayerDB.Instance.GetPlayerData();
+		this.xPlayerData = SharePlayerDB.instance.GetPlayerData();
 		this.updateUi();
 	}
 
@@ -216,7 +216,7 @@ public partial class GUI_TownB_FactoryLevelUp : GUI_TownB_Contents
 			else
 			{
 				ShareAction.Instance.GameAction(ACTION.START, "LevelUp");
-				GUI_TownB_MainContentController.Instance.Back(false);
+				GUI_TownB_MainContentController.instance.Back(false);
 			}
 		});
 	}

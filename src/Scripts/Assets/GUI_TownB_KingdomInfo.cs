@@ -56,7 +56,7 @@ public partial class GUI_TownB_KingdomInfo : GUI_TownB_Contents
 	private void Start()
 	{
 		// 王宮情報取得
-		castleData = ShareFactoryDB.lbr.GetCastleData();
+		castleData = ShareFactoryDB.Instance.GetCastleData();
 		
 		playerName		= castleData.ࡕ;					// プレイヤー名を取得する
 		livingArea	= castleData.lcf;		// 活動地域エリア
@@ -82,19 +82,19 @@ public partial class GUI_TownB_KingdomInfo : GUI_TownB_Contents
 		var _out = onClosed;
 		
 		// ローディング画面を表示する
-		GUI_ServerCommunicate.llm.lpp = true;
+		GUI_ServerCommunicate.Instance.lpp = true;
 
 		// プロフィール情報の上書き
-		ShareFactoryDB.lbr.UpdateCastleDataAsync (
+		ShareFactoryDB.Instance.UpdateCastleDataAsync (
 			ibc.ࡰ,			// プレイヤー名
 			livingArea,		// 活動地域
 			homeTownArea,		// 本拠地所在地
 			(titleCode,serverCode) => 
 			{
 				// ローディング画面を非表示にする
-				GUI_ServerCommunicate.llm.lpp = false;
+				GUI_ServerCommunicate.Instance.lpp = false;
 
-				GUI_TownB_AlertBasic _outChronoReel = GUI_TownB_AlertWindowEx.ࡥ.lpx.lqf;
+				GUI_TownB_AlertBasic _outChronoReel = GUI_TownB_AlertWindowEx.Instance.lpx.lqf;
 				_outChronoReel.ࢁ = 650;
 
 				// サーバー側のエラー
@@ -197,7 +197,7 @@ public partial class GUI_TownB_KingdomInfo : GUI_TownB_Contents
 	//------------------------------------------------------------
 	private void showChangeAreaAlert()
 	{
-		var _outChronoReel = GUI_TownB_AlertWindowEx.ࡥ.lpx.lqf;
+		var _outChronoReel = GUI_TownB_AlertWindowEx.Instance.lpx.lqf;
 		_outChronoReel.ࢁ = 650;
 		_outChronoReel.show("地域の設定を変更しました", "地域の設定は\n次回ランキング開始時に有効になります。");
 	}

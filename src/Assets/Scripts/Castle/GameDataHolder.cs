@@ -298,7 +298,7 @@ public partial class GameDataHolder
 	{
 		get
 		{
-			return SharePlayerDB.Instance;
+			return SharePlayerDB.instance;
 		}
 	}
 
@@ -309,7 +309,7 @@ public partial class GameDataHolder
 	{
 		get
 		{
-			return ShareTroopsDB.Instance;
+			return ShareTroopsDB.inst;
 		}
 	}
 	
@@ -320,7 +320,7 @@ public partial class GameDataHolder
 	{
 		get
 		{
-			return ShareDefenseDB.Instance;
+			return ShareDefenseDB.ins;
 		}
 	}
 	
@@ -1357,8 +1357,8 @@ public partial class GameDataHolder
 		}
 		else
 		{
-			NewGameTutorialData  tutorialData = ShareTutorial.Instance.GetNewGameTutorialData();
-			PvpTutorialData		 pvpTutorialData = ShareTutorial.Instance.GetPvpTutorialData();
+			NewGameTutorialData  tutorialData = ShareTutorial.NowInstance.GetNewGameTutorialData();
+			PvpTutorialData		 pvpTutorialData = ShareTutorial.NowInstance.GetPvpTutorialData();
 			//進行ステップが変化したので近い値に調整
 			if(step >= 7)
 			{

@@ -382,7 +382,7 @@ public class CityMain : MonoBehaviour
 		get
 		{
 			// プレイヤーデータに保存されているスコアと、増えて行ってるスコアの合算を返す
-			long score = GameDataHolder.GameDataStatic.TownScore;	// 本体
+			long score = GameDataHolder.Instance.TownScore;	// 本体
 			
 			// 端数加算分が0以上で継続している
 			if (this._PopulationBuffer > 0)
@@ -394,7 +394,7 @@ public class CityMain : MonoBehaviour
 		}
 		private set
 		{
-			GameDataHolder.GameDataStatic.TownScore = value;
+			GameDataHolder.Instance.TownScore = value;
 		}
 	}
 	
@@ -405,11 +405,11 @@ public class CityMain : MonoBehaviour
 	{
 		get
 		{
-			return GameDataHolder.GameDataStatic.TownExtraScore;
+			return GameDataHolder.Instance.TownExtraScore;
 		}
 		private set
 		{
-			GameDataHolder.GameDataStatic.TownExtraScore = value;
+			GameDataHolder.Instance.TownExtraScore = value;
 		}
 	}
 	
@@ -432,7 +432,7 @@ public class CityMain : MonoBehaviour
 	{
 		get
 		{
-			return GameDataHolder.GameDataStatic.RestartPoint;
+			return GameDataHolder.Instance.RestartPoint;
 		}
 	}
 
@@ -456,12 +456,12 @@ public class CityMain : MonoBehaviour
 	{
 		get
 		{
-			return GameDataHolder.GameDataStatic.DevelopMode;
+			return GameDataHolder.Instance.DevelopMode;
 		}
 		
 		set
 		{
-			GameDataHolder.GameDataStatic.DevelopMode = value;
+			GameDataHolder.Instance.DevelopMode = value;
 		}
 	}
 
@@ -469,7 +469,7 @@ public class CityMain : MonoBehaviour
 	{
 		get
 		{
-			return GameDataHolder.GameDataStatic.IsDevelopmentMode;
+			return GameDataHolder.Instance.IsDevelopmentMode;
 		}
 	}
 
@@ -504,8 +504,8 @@ public class CityMain : MonoBehaviour
 	{
 		if (this.IsUseTutorialGUI() && !this.IsTutorialCalncelled)
 		{
-			var newGameTut = ShareTutorial.Instance.GetNewGameTutorialData();
-			var pvpTut = ShareTutorial.Instance.GetPvpTutorialData();
+			var newGameTut = ShareTutorial.NowInstance.GetNewGameTutorialData();
+			var pvpTut = ShareTutorial.NowInstance.GetPvpTutorialData();
 			bool sceneChaned = (SingletonMonoBehaviour<RexStayProc>.Instance._TipsIndex >= 9);
 			newGameTut.IsTutorial = !sceneChaned;
 			pvpTut.IsStarted = sceneChaned;
@@ -565,7 +565,7 @@ public class CityMain : MonoBehaviour
 
 		this.CheckTutorialMode();
 
-		GameDataHolder gd = GameDataHolder.GameDataStatic;
+		GameDataHolder gd = GameDataHolder.Instance;
 		gd.Init();
 		if (!_Rex)
 		{
@@ -588,7 +588,7 @@ public class CityMain : MonoBehaviour
 			yield return SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Battle_GetHelperInfo(
 				(Share.HelperTroopsData[] serverHelpers, Share.SERVER_CODE code) => 
 				{
-					ShareTroopsDB.Instance.HelperTroopDatas = serverHelpers;
+					ShareTroopsDB.inst.HelperTroopDatas = serverHelpers;
 				}
 			));
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.EnableConnectAnimation = false;
@@ -597,7 +597,7 @@ public class CityMain : MonoBehaviour
 		// キャンペーン中かどうかでその他メニューを切り替える
 		if (RexOnlineProc.IsEnabled())
 		{
-			GUI_TownB_MainContentController uiMain = GUI_TownB_MainContentController.Instance;
+			GUI_TownB_MainContentController uiMain = GUI_TownB_MainContentController.instance;
 			if (RexOnlineProc.IsCampaignOpen)
 			{
 				uiMain.mainMenu.GetOtherSubMenu().setDefaultMenu();
@@ -649,7 +649,7 @@ public class CityMain : MonoBehaviour
 		{
 			SingletonMonoBehaviour<SoundPlayer>.Instance.PlayBGM("BGM_002", true);
 			this._CityStat = CityStat.Start;
-			GameDataHolder.GameDataStatic.IsEndBattle = false;
+			GameDataHolder.Instance.IsEndBattle = false;
 			if (NPCMGR.IsFairyEnabled)
 			{
 				NPCMGR.StartFairyTimeCount();
@@ -838,7 +838,7 @@ public class CityMain : MonoBehaviour
 
 					if (costOverPartyIndex == -1)
 					{
-						GUI_TownB_MainContentController.Instance.getContents<GUI_TownB_Inbox>().showInbox();
+						GUI_TownB_MainContentController.instance.getContents<GUI_TownB_Inbox>().showInbox();
 						this._IsFirstGoToTown = true;
 					}
 				}
@@ -906,12 +906,12 @@ public class CityMain : MonoBehaviour
 				// 再生していない BGM を新たに再生する
 				SingletonMonoBehaviour<SoundPlayer>.Instance.PlayBGM("BGM_002", true);
 			}
-			GameDataHolder.GameDataStatic.IsEndBattle = false;
+			GameDataHolder.Instance.IsEndBattle = false;
 			if (this._CityStart != RestartPoints.None && _Rex && !_Rex.IsDevelopmentMode())
 			{
 				// 前回からの経過時間分の人口を加算
 				System.DateTime NOW = ShareTime.Now;	
-				System.DateTime lastUpdateTime = GameDataHolder.GameDataStatic.Local_SaveLoad;
+				System.DateTime lastUpdateTime = GameDataHolder.Instance.Local_SaveLoad;
 				System.TimeSpan span = (NOW - lastUpdateTime);
 				
 				float addPopationTime = (float)(span.TotalSeconds);
@@ -930,7 +930,7 @@ public class CityMain : MonoBehaviour
 			}
 			else if (IsTutorial && !IsFinishFirstScenario)
 			{
-				Share.NewGameTutorialData tutorialData = ShareTutorial.Instance.GetNewGameTutorialData();
+				Share.NewGameTutorialData tutorialData = ShareTutorial.NowInstance.GetNewGameTutorialData();
 				if (tutorialData.EndTutorialRestIndex != TipsIndex)
 				{
 					enableClearStageTalk = true;
@@ -1081,7 +1081,7 @@ public class CityMain : MonoBehaviour
 					CityFactoryBase cityBase;
 
 					// 施設判定用
-					if (this.FocusFactoryObject != null && this.CheckToutchFactory(target, out cityBase) && cityBase.Type == this.FocusFactoryObject.Type)
+					if (this.FocusFactoryObject != null && this.CheckToutchFactory(target, out cityBase) && cityBase.FactoryType == this.FocusFactoryObject.FactoryType)
 					{
 						ShareAction.Instance.GameAction(Share.ACTION.TAP);
 						cityBase.Click(IsLongTouch);
@@ -1391,7 +1391,7 @@ public class CityMain : MonoBehaviour
 	{
 		foreach (CityFactoryBase fact in _FactoryList)
 		{
-			switch (fact.Type)
+			switch (fact.FactoryType)
 			{
 			case Share.FACTORY_TYPE.KING_CASTLE:
 				fact.ShortTouchedClickEvt += () => 
@@ -1399,7 +1399,7 @@ public class CityMain : MonoBehaviour
 					if (this.IsEnableDevelopmentMode)
 					{
 						// プロデュースレベル変更
-						GameDataHolder.GameDataStatic.NextDevelopTownMode();
+						GameDataHolder.Instance.NextDevelopTownMode();
 						
 						if (NPCMGR != null)
 						{
@@ -1433,7 +1433,7 @@ public class CityMain : MonoBehaviour
 				fact.ShortTouchedClickEvt += () =>
 				{
 					if(!_reloadStageData){
-						GameDataHolder.GameDataStatic.ChangeWorldMapAllOpenStage (true);
+						GameDataHolder.Instance.ChangeWorldMapAllOpenStage (true);
 						UpdateWorldMap (false);
 						_reloadStageData = true;
 					}
@@ -1472,7 +1472,7 @@ public class CityMain : MonoBehaviour
 	public CityFactoryBase GetFactoryInstanse(Share.FACTORY_TYPE factoryType)
 	{
 		Share.FACTORY_TYPE value = factoryType;
-		return this._FactoryList.FirstOrDefault((value2) => value2.Type == value);
+		return this._FactoryList.FirstOrDefault((value2) => value2.FactoryType == value);
 	}
 	
 	/// <summary>
@@ -1499,7 +1499,7 @@ public class CityMain : MonoBehaviour
 			
 			default:
 				CityFactoryBase factory = buf.AddComponent<CityFactoryBase>();
-				factory.Type = type;
+				factory.FactoryType = type;
 				return factory;
 			}
 		}
@@ -1574,7 +1574,7 @@ public class CityMain : MonoBehaviour
 			}
 		}
 		
-		GameDataHolder.GameDataStatic.LocalTownScore = this.TownScore;
+		GameDataHolder.Instance.LocalTownScore = this.TownScore;
 	}
 	#endregion ScoreCalc
 	
@@ -1587,7 +1587,7 @@ public class CityMain : MonoBehaviour
 	{
 		if (GUI_Town == null)	return;
 		
-		GameDataHolder gd = GameDataHolder.GameDataStatic;
+		GameDataHolder gd = GameDataHolder.Instance;
 		// フィールドに出発するボタンに関数を登録
 		EventDelegate.Add (GUI_Town.sortieStartButton,	OnClickQuestBattleStartConfirmButton);
 		// 対戦に出発するボタンに関数を登録
@@ -1690,8 +1690,8 @@ public class CityMain : MonoBehaviour
 			return;
 		}
 		
-		GameDataHolder gd = GameDataHolder.GameDataStatic;
-		Share.SharePlayerData playerData = SharePlayerDB.Instance.GetPlayerData();
+		GameDataHolder gd = GameDataHolder.Instance;
+		Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 		if (!gd.TrainingVsGiveUp && playerData.ConsecutiveVsStartTime <= ShareTime.Now)
 		{
 			playerData.RecoverVsMedal();	// 回復時間を満たしたので回復させる
@@ -1728,7 +1728,7 @@ public class CityMain : MonoBehaviour
 			return;
 		}
 
-		GameDataHolder gd = GameDataHolder.GameDataStatic;
+		GameDataHolder gd = GameDataHolder.Instance;
 
 		// 行くぜステージ
 		gd.SetSelectStage(GUI_Town._selectedQuestCategory, GUI_Town.selectedQuestIndex, GUI_Town.selectedStageIndex, true);
@@ -1752,16 +1752,16 @@ public class CityMain : MonoBehaviour
 	// 選択中のステージ番号
 	int _checkSelectStageIndex
 	{
-		get { return GameDataHolder.GameDataStatic.StageNo; }
+		get { return GameDataHolder.Instance.StageNo; }
 	}
 	public void OnClickVersusBattleStartConfirmButton()
 	{
 		if(this._CityStat == CityStat.End){
 			return;
 		}
-		GameDataHolder gd = GameDataHolder.GameDataStatic;
+		GameDataHolder gd = GameDataHolder.Instance;
 		gd.InitSelectStage(false);
-		gd.IsFirstPushStartButton = GameDataHolder.GameDataStatic._ExceptVsTutorial_Start;
+		gd.IsFirstPushStartButton = GameDataHolder.Instance._ExceptVsTutorial_Start;
 		gd.SelectedHelperTroopData = null;	// VSでは使わないので消しておく
 		this._CityStat = CityStat.End;
 		
@@ -1780,13 +1780,13 @@ public class CityMain : MonoBehaviour
 		if(this._CityStat == CityStat.End){
 			return;
 		}
-		GameDataHolder gd = GameDataHolder.GameDataStatic;
+		GameDataHolder gd = GameDataHolder.Instance;
 		gd.InitSelectStage(false);
-		gd.IsFirstPushStartButton = GameDataHolder.GameDataStatic._ExceptVsTutorial_Start;
+		gd.IsFirstPushStartButton = GameDataHolder.Instance._ExceptVsTutorial_Start;
 		gd.SelectedHelperTroopData = null;	// プレビューでは使わないので消しておく
 		this._CityStat = CityStat.End;
 		
-		bool isFirstDefenceTest = ShareDefenseDB.Instance.ExistsDefenseTestTeamData;
+		bool isFirstDefenceTest = ShareDefenseDB.ins.ExistsDefenseTestTeamData;
 		if (isFirstDefenceTest)
 		{
 			GUI_Town._IsVisibleGUI = false;
@@ -1821,7 +1821,7 @@ public class CityMain : MonoBehaviour
 	{
 		if (waitFrame == 0)
 		{
-			GUI_TownB_MainContentController.Instance.getContents<GUI_TownB_Versus>().showSearchWaitWindow(true);
+			GUI_TownB_MainContentController.instance.getContents<GUI_TownB_Versus>().showSearchWaitWindow(true);
 			
 			this._isNotHit = false;
 			RexOnlineProc._HasNotHit = false;
@@ -1831,16 +1831,16 @@ public class CityMain : MonoBehaviour
 			{
 				yield return null;
 			}
-			GUI_TownB_MainContentController.Instance.getContents<GUI_TownB_Versus>().showSearchWaitWindow(false);
+			GUI_TownB_MainContentController.instance.getContents<GUI_TownB_Versus>().showSearchWaitWindow(false);
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.EnableConnectAnimation = false;
 		}
 		
 		//----------------------------------------------------- 対戦開始の演出
-		GUI_TownB_MainContentController.Instance.fadeInLayer_black.fadeout(0.1f);
+		GUI_TownB_MainContentController.instance.fadeInLayer_black.fadeout(0.1f);
 		
 		yield return new WaitForSeconds(0.2f);
 	
-		GUI_TownB_MainContentController.Instance.getContents<GUI_TownB_Versus>().disposeBanner();
+		GUI_TownB_MainContentController.instance.getContents<GUI_TownB_Versus>().disposeBanner();
 		
 		//----------------------------------------------------- 当たったのでバトルへ
 		StartBattle(-1);
@@ -1857,7 +1857,7 @@ public class CityMain : MonoBehaviour
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.EnableConnectAnimation = false;
 			if (code == SERVER_BATTLE_CODE.MATCH_PVP_NONE)
 			{
-				GUI_TownB_MainContentController.Instance.getContents<GUI_TownB_Versus>().showSearchWaitWindow(false);
+				GUI_TownB_MainContentController.instance.getContents<GUI_TownB_Versus>().showSearchWaitWindow(false);
 				
 				GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.Alert.AlertBasic;
 				alert._alertPriority = 10000;
@@ -1865,8 +1865,8 @@ public class CityMain : MonoBehaviour
 			}
 			else
 			{
-				GUI_TownB_MainContentController.Instance.fadeInLayer_black.fadeout(0.1f);
-				GUI_TownB_MainContentController.Instance.getContents<GUI_TownB_Versus>().disposeBanner();
+				GUI_TownB_MainContentController.instance.fadeInLayer_black.fadeout(0.1f);
+				GUI_TownB_MainContentController.instance.getContents<GUI_TownB_Versus>().disposeBanner();
 			}
 		}
 	}
@@ -1881,7 +1881,7 @@ public class CityMain : MonoBehaviour
 	{
 		this._CityStat = CityStat.End;
 		
-		GameDataHolder.GameDataStatic.IsEndBattle = true;
+		GameDataHolder.Instance.IsEndBattle = true;
 		
 		if (this._Rex && !this._Rex.IsDevelopmentMode())
 		{
@@ -1900,12 +1900,12 @@ public class CityMain : MonoBehaviour
 					
 					startPoint = RestartPoints.Defense;
 					
-					var uiMain = GUI_TownB_MainContentController.Instance;
+					var uiMain = GUI_TownB_MainContentController.instance;
 					var versus = uiMain.getContents<GUI_TownB_EditDefense>();
-					GameDataHolder.GameDataStatic.DebugDefenseTestTrys = versus._Data;
+					GameDataHolder.Instance.DebugDefenseTestTrys = versus._Data;
 				}
 				sceneId = 3;
-				GameDataHolder.GameDataStatic.SegmentId = 0;
+				GameDataHolder.Instance.SegmentId = 0;
 			}
 			else if (stageNo == 0)
 			{
@@ -1915,14 +1915,14 @@ public class CityMain : MonoBehaviour
 			}
 			else
 			{
-				Share.StageInformation selectedStage = ShareQuestDB.Instance.GetStageInfoByNo(GameDataHolder.GameDataStatic.StageNo);
+				Share.StageInformation selectedStage = ShareQuestDB.Instance.GetStageInfoByNo(GameDataHolder.Instance.StageNo);
 				sceneId = (selectedStage != null) ? selectedStage.StageDataNo : 1;	// データが無い時は１固定
 				if (sceneId < 1)
 				{
 					sceneId = 1;
 				}
 				
-				GameDataHolder.GameDataStatic.ClearNewStageNo(stageNo);
+				GameDataHolder.Instance.ClearNewStageNo(stageNo);
 				
 				consumePopuration = selectedStage.Population;
 			}
@@ -1967,7 +1967,7 @@ public class CityMain : MonoBehaviour
 			{
 				now = now.AddSeconds((double)-this._nonAddIntTime);
 			}
-			GameDataHolder.GameDataStatic.SetCityRestart(startPoint, now);
+			GameDataHolder.Instance.SetCityRestart(startPoint, now);
 
 			if (this._PopulationBuffer > 0)
 			{
@@ -1976,9 +1976,9 @@ public class CityMain : MonoBehaviour
 			}
 
 			// ステージで消費する人口を差し引く
-			GameDataHolder.GameDataStatic.LocalTownScore -= consumePopuration;
-			if (GameDataHolder.GameDataStatic.LocalTownScore < 0) {
-				GameDataHolder.GameDataStatic.LocalTownScore = 0;
+			GameDataHolder.Instance.LocalTownScore -= consumePopuration;
+			if (GameDataHolder.Instance.LocalTownScore < 0) {
+				GameDataHolder.Instance.LocalTownScore = 0;
 			}
 		}
 		else
@@ -1986,7 +1986,7 @@ public class CityMain : MonoBehaviour
 			// シーン遷移を通らない場合はローカルステートを直接書き換える
 			this._CityStat = CityStat.Start;
 
-			GameDataHolder.GameDataStatic.IsEndBattle = false;
+			GameDataHolder.Instance.IsEndBattle = false;
 
 			if (this._PopulationBuffer > 0)
 			{
@@ -1998,12 +1998,12 @@ public class CityMain : MonoBehaviour
 			// クリアしていたら、行くことが出来るステージが増えているかもしれないので反映
 			if (!this._reloadStageData && stageNo > 0)
 			{
-				bool clearStage = GameDataHolder.GameDataStatic.SetClearStageNo(stageNo);
+				bool clearStage = GameDataHolder.Instance.SetClearStageNo(stageNo);
 				
-				int[] stageNos = GameDataHolder.GameDataStatic.GetNormalStageNosByClearStageNo(stageNo);
+				int[] stageNos = GameDataHolder.Instance.GetNormalStageNosByClearStageNo(stageNo);
 				if(stageNos.Length > 0 || clearStage){
 					if (stageNos.Length > 0) {
-						GameDataHolder.GameDataStatic.SetOpenStageNos(stageNos);
+						GameDataHolder.Instance.SetOpenStageNos(stageNos);
 					}
 					UpdateWorldMap (false);
 				}
@@ -2036,7 +2036,7 @@ public class CityMain : MonoBehaviour
 			QuestParameterData.MessegeTimingParam messege = this._MessageData;
 			if (messege != null)
 			{
-				if (IsEnableDevelopmentMode || !GameDataHolder.GameDataStatic.IsClearStage(this._checkSelectStageIndex))
+				if (IsEnableDevelopmentMode || !GameDataHolder.Instance.IsClearStage(this._checkSelectStageIndex))
 				{
 					textNo = messege.GetStegeTextNo(false);
 				}
@@ -2109,7 +2109,7 @@ public class CityMain : MonoBehaviour
 				return false;
 			}
 			
-			return GameDataHolder.GameDataStatic.IsClearStage(this._checkSelectStageIndex) && !GameDataHolder.GameDataStatic.IsRepeatClear;
+			return GameDataHolder.Instance.IsClearStage(this._checkSelectStageIndex) && !GameDataHolder.Instance.IsRepeatClear;
 		}
 	}
 
@@ -2391,10 +2391,10 @@ public class CityMain : MonoBehaviour
 			return;
 		}
 		
-		Share.HelperTroopsData[] helpers = ShareTroopsDB.Instance.GetHelpers();
+		Share.HelperTroopsData[] helpers = ShareTroopsDB.inst.GetHelpers();
 		if (!RexOnlineProc.IsEnabled() || IsTutorial)
 		{
-			helpers = ShareTroopsDB.Instance.GetAnyHelpers(10);
+			helpers = ShareTroopsDB.inst.GetAnyHelpers(10);
 		}
 		this.GUI_Town.ShowWorldMap(false, helpers, true);
 	}
@@ -2407,7 +2407,7 @@ public class CityMain : MonoBehaviour
 		if (isUpdateQuestType)
 		{
 			// 対象のリストを設定
-			Share.QUEST_TYPE questType = GameDataHolder.GameDataStatic.FocusQuestType;
+			Share.QUEST_TYPE questType = GameDataHolder.Instance.FocusQuestType;
 			Share.QuestData[] focusQuests = worldMapData.GetQuests(questType);
 			if (focusQuests == null || focusQuests.Length == 0)
 			{
@@ -2441,7 +2441,7 @@ public class CityMain : MonoBehaviour
 	
 	void ShowAfterPreviewDefenense()
 	{
-		int focus = GameDataHolder.GameDataStatic.DefenseFocusIndex;
+		int focus = GameDataHolder.Instance.DefenseFocusIndex;
 		GUI_Town.ShowDefenseContent(focus);
 	}
 	#endregion Share_function
@@ -2545,23 +2545,23 @@ public class CityMain : MonoBehaviour
 
 	bool IsFinishFirstScenario
 	{
-		get { return ShareTutorial.Instance.GetNewGameTutorialData().IsFinished; }
-		set { ShareTutorial.Instance.GetNewGameTutorialData().IsFinished = value; }
+		get { return ShareTutorial.NowInstance.GetNewGameTutorialData().IsFinished; }
+		set { ShareTutorial.NowInstance.GetNewGameTutorialData().IsFinished = value; }
 	}
 	bool IsFinishedPvpTutorialForPlayerData
 	{
-		get { return ShareTutorial.Instance.GetPvpTutorialData().IsUnlocked; }
-		set { ShareTutorial.Instance.GetPvpTutorialData().IsUnlocked = value; }
+		get { return ShareTutorial.NowInstance.GetPvpTutorialData().IsUnlocked; }
+		set { ShareTutorial.NowInstance.GetPvpTutorialData().IsUnlocked = value; }
 	}
 	bool IsFinishedPvpTutorial
 	{
-		get { return ShareTutorial.Instance.GetPvpTutorialData().IsFinishedPrologue; }
-		set { ShareTutorial.Instance.GetPvpTutorialData().IsFinishedPrologue = value; }
+		get { return ShareTutorial.NowInstance.GetPvpTutorialData().IsFinishedPrologue; }
+		set { ShareTutorial.NowInstance.GetPvpTutorialData().IsFinishedPrologue = value; }
 	}
 	bool IsTutorialCalncelled
 	{
-		get { return ShareTutorial.Instance.GetPvpTutorialData().IsCancelled; }
-		set { ShareTutorial.Instance.GetPvpTutorialData().IsCancelled = value; }
+		get { return ShareTutorial.NowInstance.GetPvpTutorialData().IsCancelled; }
+		set { ShareTutorial.NowInstance.GetPvpTutorialData().IsCancelled = value; }
 	}
 
 	/// <summary>
@@ -2569,7 +2569,7 @@ public class CityMain : MonoBehaviour
 	/// </summary>
 	void CheckTutorialMode()
 	{
-		GameDataHolder gd = GameDataHolder.GameDataStatic;
+		GameDataHolder gd = GameDataHolder.Instance;
 		if (!RexOnlineProc.IsEnabled() && TipsIndex > 0)
 		{
 			int restIndex = TipsIndex;
@@ -2669,8 +2669,8 @@ public class CityMain : MonoBehaviour
 		{
 			if (TownTutorialProc == null)
 			{
-				Share.NewGameTutorialData newGameTut = ShareTutorial.Instance.GetNewGameTutorialData();
-				Share.PvpTutorialData pvpTut = ShareTutorial.Instance.GetPvpTutorialData();
+				Share.NewGameTutorialData newGameTut = ShareTutorial.NowInstance.GetNewGameTutorialData();
+				Share.PvpTutorialData pvpTut = ShareTutorial.NowInstance.GetPvpTutorialData();
 				bool sceneChaned = (SingletonMonoBehaviour<RexStayProc>.Instance._TipsIndex >= 9);
 				newGameTut.IsTutorial = !sceneChaned;
 				pvpTut.IsStarted = sceneChaned;
@@ -2689,8 +2689,8 @@ public class CityMain : MonoBehaviour
 	/// </summary>
 	void UpdatePlayteDataInTutorial()
 	{
-		GameDataHolder gd = GameDataHolder.GameDataStatic;
-		Share.NewGameTutorialData tutorialData = ShareTutorial.Instance.GetNewGameTutorialData();
+		GameDataHolder gd = GameDataHolder.Instance;
+		Share.NewGameTutorialData tutorialData = ShareTutorial.NowInstance.GetNewGameTutorialData();
 		int jewel = 0;
 
 		switch (TipsIndex)
@@ -2709,7 +2709,7 @@ public class CityMain : MonoBehaviour
 		// 5:素材確認
 		case 5:
 			{
-				ShareTroopsDB troopsDB = ShareTroopsDB.Instance;
+				ShareTroopsDB troopsDB = ShareTroopsDB.inst;
 				gd.CheckTutorialQuestGetTroopUids();
 				int tutorialTroopsUid = tutorialData.QuestGetTroopsUid;
 				
@@ -2794,7 +2794,7 @@ public class CityMain : MonoBehaviour
 		// チュートリアルで消費する分のジュエルを補填する
 		if (TipsIndex > 0 && jewel > 0)
 		{
-			Share.SharePlayerData playerData = SharePlayerDB.Instance.GetPlayerData();
+			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			int currentJewel = playerData.Jewel;
 			playerData.SetJewel(currentJewel + jewel);
 		}
@@ -2875,13 +2875,13 @@ public class CityMain : MonoBehaviour
 		{
 		// 9:VS説明
 		case 9:
-			GameDataHolder.GameDataStatic.SetRentalTroopsData(true);
+			GameDataHolder.Instance.SetRentalTroopsData(true);
 			break;
 
 		default:
 			if (0 < endTutorialRestIndex && endTutorialRestIndex < 11)
 			{
-				GameDataHolder.GameDataStatic.SetupTownTutorialEnd(endTutorialRestIndex);
+				GameDataHolder.Instance.SetupTownTutorialEnd(endTutorialRestIndex);
 			}
 			break;
 		}
@@ -2893,7 +2893,7 @@ public class CityMain : MonoBehaviour
 		if (!IsTutorialCalncelled)
 		{
 			IsTutorialCalncelled = true;
-			GameDataHolder.GameDataStatic.PvpTutorialCanceled();
+			GameDataHolder.Instance.PvpTutorialCanceled();
 		}
 		IsTutorial = false;
 	}
@@ -2915,7 +2915,7 @@ public class CityMain : MonoBehaviour
 		{
 			if (IsTutorial)
 			{
-				GUI_TownB_MainContentController.Instance.Open(GUIEnum.MainContents.Versus);
+				GUI_TownB_MainContentController.instance.Open(GUIEnum.MainContents.Versus);
 			}
 			else if (this.IsTutorialCalncelled)
 			{
@@ -2954,7 +2954,7 @@ public class CityMain : MonoBehaviour
 		if (o == null)
 		{
 			// チュートリアルテキストを表示する座標用のオブジェクトがないので、途中取得
-			GUI_TownB_MainContentController parent = GUI_TownB_MainContentController.Instance;
+			GUI_TownB_MainContentController parent = GUI_TownB_MainContentController.instance;
 			switch (targetType)
 			{
 			case TownTutorial.TARGET_LIST.SELECT_GAHA_MENU:
@@ -3436,7 +3436,7 @@ public class CityMain : MonoBehaviour
 			GameObject o = data.Obj;
 			string method = data.MethodName;
 			int checkNo = 0;		// 任意の値を利用して判定を行う
-			GUI_TownB_MainContentController uiManager = GUI_TownB_MainContentController.Instance;
+			GUI_TownB_MainContentController uiManager = GUI_TownB_MainContentController.instance;
 			
 			Ray _ray = this.GUICamera.ScreenPointToRay(this._FirstTouchPosition);
 			switch (data.TapTarget)

@@ -203,7 +203,7 @@ public class CityPlant : CityFactoryBase
 	private ProductMode CheckStartMode()
 	{
 		// サーバーから開始状態
-		var factoryDB = ShareFactoryDB.lbr;
+		var factoryDB = ShareFactoryDB.Instance;
 		var plantData = factoryDB.GetPlantData();
 		var mode = ProductMode.Nomal;
 
@@ -230,7 +230,7 @@ public class CityPlant : CityFactoryBase
 
 		if (CurrentProductMode == ProductMode.Guardian_Start || CurrentProductMode == ProductMode.WeaponMaterial_Start)
 		{
-			SingletonMonoBehaviour<RexStayProc>.llm.StartCoroutine(CrystalActiveCoroutine());
+			SingletonMonoBehaviour<RexStayProc>.Instance.StartCoroutine(CrystalActiveCoroutine());
 		}
 		else
 		{
@@ -253,7 +253,7 @@ public class CityPlant : CityFactoryBase
 	/// <returns>The crystal active coroutine.</returns>
 	private IEnumerator CrystalActiveCoroutine()
 	{
-		while (SingletonMonoBehaviour<RexAssetBundle>.llm.IsLoading())
+		while (SingletonMonoBehaviour<RexAssetBundle>.Instance.IsLoading())
 			yield return null;
 
 		CrystalIndex = 0;
@@ -291,7 +291,7 @@ public class CityPlant : CityFactoryBase
 	/// </summary>
 	public void StartResearch()
 	{
-		var factoryDB = ShareFactoryDB.lbr;
+		var factoryDB = ShareFactoryDB.Instance;
 		Share.PlantData plantData = factoryDB.GetPlantData();
 
 		if (CurrentProductMode != ProductMode.Nomal)
@@ -319,7 +319,7 @@ public class CityPlant : CityFactoryBase
 	{
 		get
 		{
-			var factoryDB = ShareFactoryDB.lbr;
+			var factoryDB = ShareFactoryDB.Instance;
 			Share.PlantData plantData = factoryDB.GetPlantData();
 			return plantData.ࡿ;
 		}
@@ -338,7 +338,7 @@ public class CityPlant : CityFactoryBase
 			{
                 PlantWarkingGroup.Next(true);
                 CurrentProductMode = (ProductMode)PlantWarkingGroup.kjf;
-                SingletonMonoBehaviour<SoundPlayer>.llm.PlaySE_UI(57);
+                SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE_UI(57);
                 break;
 			}
 		}
@@ -373,12 +373,12 @@ public class CityPlant : CityFactoryBase
 		if (RexOnlineProc.IsEnabled() == true)
 		{
 			// オンライン
-			SingletonMonoBehaviour<RexOnlineProc>.llm.StartCoroutine(RexOnlineProc.CheckTownLevelUp((x) => { PlantResearchCompleteCallback(x); }));
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.CheckTownLevelUp((x) => { PlantResearchCompleteCallback(x); }));
 		}
 		else
 		{
 			// オフライン
-			var factoryDB = ShareFactoryDB.lbr;
+			var factoryDB = ShareFactoryDB.Instance;
 			factoryDB.NotifyCompletePlantResearch();
 		}
 	}
@@ -387,7 +387,7 @@ public class CityPlant : CityFactoryBase
 	{
 		if (code == SERVER_CODE.SUCCESS && RS.Generic.ࡲ.krg == 2)
 		{
-			var factoryDB = ShareFactoryDB.lbr;
+			var factoryDB = ShareFactoryDB.Instance;
 			factoryDB.NotifyCompletePlantResearch();
 		}
 	}
@@ -398,7 +398,7 @@ public class CityPlant : CityFactoryBase
 	/// <returns><c>true</c>超えている, <c>false</c> そうでない</returns>
 	bool CheckResearchEndTime()
 	{
-		var factoryDB = ShareFactoryDB.lbr;
+		var factoryDB = ShareFactoryDB.Instance;
 		Share.PlantData plantData = factoryDB.GetPlantData();
 
 		switch (CurrentProductMode)
@@ -410,7 +410,7 @@ public class CityPlant : CityFactoryBase
 				var hasResearch = (plantData.lco == true || plantData.lcp == true);
 				if (hasResearch)
 				{
-					var tutorial = ShareTutorial.ࢠ;
+					var tutorial = ShareTutorial.NowInstance;
 					if (tutorial.GetNewGameTutorialData().ࣆ == false)
 						return false;
 

@@ -52,7 +52,7 @@ namespace Share
             this.guardianNo;
 
         public GuardianInformation guardianInfo =>
-            ShareDefenseDB.instance.GetGuardianInfoByNo(this.guardianNo);
+            ShareDefenseDB.ins.GetGuardianInfoByNo(this.guardianNo);
 
         public PERSONALITY plant =>
             this._Personality;
@@ -69,7 +69,7 @@ namespace Share
                     return null;
                 }
                 int[] materials = this.materials;
-                return materials.Select<int, ItemMaterialParameterInformation>(no => ShareItemDB.instance.GetWeaponMaterialInfoByNo(no)).ToArray<ItemMaterialParameterInformation>();
+                return materials.Select<int, ItemMaterialParameterInformation>(no => ShareItemDB.Instance.GetWeaponMaterialInfoByNo(no)).ToArray<ItemMaterialParameterInformation>();
             }
         }
 
@@ -111,7 +111,7 @@ namespace Share
             ShareUtils.ToTimeString(this.makeTimeSpan, productTimeText);
 
         public int requireFactoryLevel =>
-            ShareFactoryDB.instance.GetEnablePlantLevel(this.productCategory);
+            ShareFactoryDB.Instance.GetEnablePlantLevel(this.productCategory);
 
         [Serializable]
         public class ProductTime

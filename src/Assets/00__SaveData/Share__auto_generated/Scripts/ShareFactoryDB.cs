@@ -135,7 +135,7 @@ public class ShareFactoryDB
 		Action<Share.SERVER_TITLE_CODE, Share.SERVER_CODE> action ) {
 
 		if(RexOnlineProc.IsEnabled()) {
-			SingletonMonoBehaviour<RexOnlineProc>.llm.StartCoroutine(
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(
 				RexOnlineProc.Factory_UpdateCastleData(name, area, area2, action) );
 		} else {
 			action( Share.SERVER_TITLE_CODE.OK, Share.SERVER_CODE.OK );
@@ -242,9 +242,9 @@ public class ShareFactoryDB
 	public void StartLevelUpBarracksAsync(Action<Share.SERVER_BARRACKS_CODE, Share.SERVER_CODE> action)
 	{
 		if(RexOnlineProc.IsEnabled()) {
-			SingletonMonoBehaviour<RexOnlineProc>.llm.StartCoroutine( RexOnlineProc.Factory_StartLevelUpBarracks(action) );
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine( RexOnlineProc.Factory_StartLevelUpBarracks(action) );
 		} else {
-			Share.SharePlayerData playerData = SharePlayerDB.ࠆ.GetPlayerData();
+			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			Share.BarracksData barracksData = GetBarracksData();
 			playerData.SetGold( playerData.ࡉ - barracksData.ࢉ );
 
@@ -261,9 +261,9 @@ public class ShareFactoryDB
 	public void LevelUpBaracksUsingJewelAsync( Action<Share.SERVER_BARRACKS_CODE, Share.SERVER_CODE> action)
 	{
 		if(RexOnlineProc.IsEnabled()) {
-			SingletonMonoBehaviour<RexOnlineProc>.llm.StartCoroutine( RexOnlineProc.Factory_LevelUpBarracksUsingJewel(action) );
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine( RexOnlineProc.Factory_LevelUpBarracksUsingJewel(action) );
 		} else {
-			Share.SharePlayerData playerData = SharePlayerDB.ࠆ.GetPlayerData();
+			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			Share.BarracksData barracksData = GetBarracksData(); 
 			//要必要なジュエル数を調べる
 			int jewel = ShareShop.ࡃ.GetFactoryLevelUpRequireJewel(barracksData.ࡕ);
@@ -330,10 +330,10 @@ public class ShareFactoryDB
 	public void LevelUpPlantAsync(Action<Share.SERVER_PLANT_CODE, Share.SERVER_CODE> action)
 	{
 		//研究所制限対策
-		if( !SingletonMonoBehaviour<RexStayProc>.llm.ࠊ && RexOnlineProc.IsEnabled()) {
-			SingletonMonoBehaviour<RexOnlineProc>.llm.StartCoroutine(RexOnlineProc.Factory_LevelUpPlant(action));
+		if( !SingletonMonoBehaviour<RexStayProc>.Instance.ࠊ && RexOnlineProc.IsEnabled()) {
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Factory_LevelUpPlant(action));
 		} else {
-			Share.SharePlayerData playerData = SharePlayerDB.ࠆ.GetPlayerData();
+			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			Share.PlantData plantData = GetPlantData();
 			//クライアントタイマー開始直前にセットするように変更
 			DateTime now = ShareTime.Now;
@@ -348,10 +348,10 @@ public class ShareFactoryDB
 	public void LevelUpPlantUsingJewelAsync( Action<Share.SERVER_PLANT_CODE, Share.SERVER_CODE> action)
 	{
 		//研究所制限対策
-		if( !SingletonMonoBehaviour<RexStayProc>.llm.ࠊ && RexOnlineProc.IsEnabled()) {
-			SingletonMonoBehaviour<RexOnlineProc>.llm.StartCoroutine( RexOnlineProc.Factory_LevelUpPlantUsingJewel(action) );
+		if( !SingletonMonoBehaviour<RexStayProc>.Instance.ࠊ && RexOnlineProc.IsEnabled()) {
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine( RexOnlineProc.Factory_LevelUpPlantUsingJewel(action) );
 		} else {
-			Share.SharePlayerData playerData = SharePlayerDB.ࠆ.GetPlayerData();
+			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			Share.PlantData plantData = GetPlantData();
 			//要必要なジュエル数を調べる
 			int jewel = ShareShop.ࡃ.GetFactoryLevelUpRequireJewel(plantData.ࡕ);
@@ -438,9 +438,9 @@ public class ShareFactoryDB
 	public void LevelUpDefenseAsync(Action<Share.SERVER_DEFENSE_CODE, Share.SERVER_CODE> action)
 	{
 		if(RexOnlineProc.IsEnabled()) {
-			SingletonMonoBehaviour<RexOnlineProc>.llm.StartCoroutine(RexOnlineProc.Factory_LevelUpDefense(action));
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Factory_LevelUpDefense(action));
 		} else {
-			Share.SharePlayerData playerData = SharePlayerDB.ࠆ.GetPlayerData();
+			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			Share.DefenseData defenseData = GetDefenseData();
 			//クライアントタイマー開始直前にセットするように変更
 			DateTime now = ShareTime.Now;
@@ -454,10 +454,10 @@ public class ShareFactoryDB
 	//ジュエル防衛レベルアップ
 	public void LevelUpDefenseUsingJewelAsync( Action<Share.SERVER_DEFENSE_CODE, Share.SERVER_CODE> action)
 	{
-		if(!SingletonMonoBehaviour<RexStayProc>.llm.ࠊ && RexOnlineProc.IsEnabled()) {
-			SingletonMonoBehaviour<RexOnlineProc>.llm.StartCoroutine( RexOnlineProc.Factory_LevelUpDefenseUsingJewel(action) );
+		if(!SingletonMonoBehaviour<RexStayProc>.Instance.ࠊ && RexOnlineProc.IsEnabled()) {
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine( RexOnlineProc.Factory_LevelUpDefenseUsingJewel(action) );
 		} else {
-			Share.SharePlayerData playerData = SharePlayerDB.ࠆ.GetPlayerData();
+			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			Share.DefenseData defenseData = GetDefenseData();
 
 			//要必要なジュエル数を調べる

@@ -112,7 +112,7 @@ public class CityFactoryBase : CityCharButton
     {
         get
         {
-            var gameData = GameDataHolder.instance;
+            var gameData = GameDataHolder.Instance;
             switch (FactoryType)
             {
                 case Share.FACTORY_TYPE.BARRACKS: return gameData.barracksLevel;
@@ -148,7 +148,7 @@ public class CityFactoryBase : CityCharButton
     {
         get
         {
-            ShareFactoryDB shareFactoryDB = ShareFactoryDB.instance;
+            ShareFactoryDB shareFactoryDB = ShareFactoryDB.Instance;
             switch (FactoryType)
             {
                 case Share.FACTORY_TYPE.BARRACKS: return shareFactoryDB.GetBarracksData().FactoryMaxLevel;
@@ -196,12 +196,12 @@ public class CityFactoryBase : CityCharButton
     {
         get
         {
-            var shareFactoryDB = ShareFactoryDB.instance;
+            var shareFactoryDB = ShareFactoryDB.Instance;
             bool isTimeWaiting = false;
 
             switch (FactoryType)
             {
-                case Share.FACTORY_TYPE.KING_CASTLE:           isTimeWaiting = GameDataHolder.instance.isLevelUpWaiting;                      break;
+                case Share.FACTORY_TYPE.KING_CASTLE:           isTimeWaiting = GameDataHolder.Instance.isLevelUpWaiting;                      break;
 
                 case Share.FACTORY_TYPE.BARRACKS: isTimeWaiting = shareFactoryDB.GetBarracksData().isLevelUpWaiting; break;
                 case Share.FACTORY_TYPE.PLANT:    isTimeWaiting = shareFactoryDB.GetPlantData().isLevelUpWaiting;    break;
@@ -219,7 +219,7 @@ public class CityFactoryBase : CityCharButton
     {
         get
         {
-            if (GameDataHolder.instance.isRestoreLevelUping) { return true; }
+            if (GameDataHolder.Instance.isRestoreLevelUping) { return true; }
             if (isExecutingGuidePage && !_isExecutingGuidePage || isPauseNovel) { return true; }
 
             return false;
@@ -512,7 +512,7 @@ public class CityFactoryBase : CityCharButton
     /// </summary>
     private int CheckMaxLevel()
     {
-        var shareFactoryDB = ShareFactoryDB.instance;
+        var shareFactoryDB = ShareFactoryDB.Instance;
         int maxLevel = FIRST_LEVEL + 1;
         int castleLevel = shareFactoryDB.GetMaxCastleRank();
         switch (FactoryType)
@@ -627,7 +627,7 @@ public class CityFactoryBase : CityCharButton
             return;
         }
 
-        var shareFactoryDB = ShareFactoryDB.instance;
+        var shareFactoryDB = ShareFactoryDB.Instance;
         switch (FactoryType)
         {
             case Share.FACTORY_TYPE.KING_CASTLE:
@@ -678,7 +678,7 @@ public class CityFactoryBase : CityCharButton
         {
             if (RS.Generic.TownLevelUpRes.barracksSuccess == 0)
             {
-                ShareFactoryDB.instance.NotifyCompleteBarracksLevelUp(RS.Generic.TownLevelUpRes.barracksLevel);
+                ShareFactoryDB.Instance.NotifyCompleteBarracksLevelUp(RS.Generic.TownLevelUpRes.barracksLevel);
             }
         }
     }
@@ -692,7 +692,7 @@ public class CityFactoryBase : CityCharButton
         {
             if (RS.Generic.TownLevelUpRes.plantSuccess == 0)
             {
-                ShareFactoryDB.instance.NotifyCompletePlantLevelUp(RS.Generic.TownLevelUpRes.plantLevel);
+                ShareFactoryDB.Instance.NotifyCompletePlantLevelUp(RS.Generic.TownLevelUpRes.plantLevel);
             }
         }
     }
@@ -706,7 +706,7 @@ public class CityFactoryBase : CityCharButton
         {
             if (RS.Generic.TownLevelUpRes.defenseSuccess == 0)
             {
-                ShareFactoryDB.instance.NotifyCompleteDefenseLevelUp(RS.Generic.TownLevelUpRes.defenseLevel);
+                ShareFactoryDB.Instance.NotifyCompleteDefenseLevelUp(RS.Generic.TownLevelUpRes.defenseLevel);
             }
         }
     }
@@ -722,7 +722,7 @@ public class CityFactoryBase : CityCharButton
             DateTime endDateTime = currentDateTime;
             if (GetLevelUpEndTime(out endDateTime))
             {
-                if (!ShareTutorial.instance.GetNewGameTutorialData().isEndMst01Tutorial) {
+                if (!ShareTutorial.NowInstance.GetNewGameTutorialData().isEndMst01Tutorial) {
                     return false;
                 }
                 TimeSpan countdown = endDateTime - currentDateTime;
@@ -751,7 +751,7 @@ public class CityFactoryBase : CityCharButton
             return true;
         }
 
-        var shareFactoryDB = ShareFactoryDB.instance;
+        var shareFactoryDB = ShareFactoryDB.Instance;
         switch (FactoryType)
         {
             case Share.FACTORY_TYPE.BARRACKS: endlevelUpTime = shareFactoryDB.GetBarracksData().LevelUpEndTime; return true;
@@ -780,12 +780,12 @@ public class CityFactoryBase : CityCharButton
                 case Share.FACTORY_TYPE.KING_CASTLE:
                     var levelNo = FactoryGrade - 1;
 
-                    if (GameDataHolder.instance.normalLevelCache > 0) { levelNo = GameDataHolder.instance.normalLevelCache; }
-                    GameDataHolder.instance.isLevelUpWaiting = false;
-                    GameDataHolder.instance.normalLevelCache = 0;
+                    if (GameDataHolder.Instance.normalLevelCache > 0) { levelNo = GameDataHolder.Instance.normalLevelCache; }
+                    GameDataHolder.Instance.isLevelUpWaiting = false;
+                    GameDataHolder.Instance.normalLevelCache = 0;
 
                     if (isPreview && isDevelopment) { break; }
-                    var shareFactoryDB = ShareFactoryDB.instance;
+                    var shareFactoryDB = ShareFactoryDB.Instance;
                     var castleInformation = shareFactoryDB.GetCastleRankInfoByRank(levelNo);
                     int storedOilMax = castleInformation != null ? castleInformation.storedOilMax : 0;
                     if (storedOilMax == 0 || storedOilMax == gradeNo) { isDirectLevelUp = false; }

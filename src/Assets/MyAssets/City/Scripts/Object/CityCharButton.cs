@@ -127,12 +127,24 @@ public class CityCharButton : CityCharBase
 	/// <param name="isLongTouch">長押しか</param>
 	public void Click(bool isLongTouch)
 	{
-		if (!isLongTouch)
+		if (isLongTouch)
+		{
+			if (LongTouchedClick()) { return; }
+		}
+		else
 		{
 			if (ShortTouchedClickEvt != null) { ShortTouchedClickEvt(); }
 			if (ShortTouchedClick()) { return; }
 		}
 		ButtonChildClick();
+	}
+
+	/// <summary>
+	/// 長押し時の処理. true なら ButtonChildClick を呼ばない
+	/// </summary>
+	public virtual bool LongTouchedClick()
+	{
+		return false;
 	}
 
 	/// <summary>

@@ -140,7 +140,7 @@ public class CityCrystal : CityCharGroup
 					Index = 0;
 				}
 			}
-			RexAssetBundle.instance.StartCoroutine( Init(GetPrefabPaths()) );
+			RexAssetBundle.Instance.StartCoroutine( Init(GetPrefabPaths()) );
 			return true;
 		}
 		else
@@ -158,7 +158,7 @@ public class CityCrystal : CityCharGroup
 					Index = update;
 				}
 			}
-			RexAssetBundle.instance.StartCoroutine( Init(GetPrefabPaths()) );
+			RexAssetBundle.Instance.StartCoroutine( Init(GetPrefabPaths()) );
 			return true;
 		}
 	}
@@ -221,7 +221,7 @@ public class CityCrystal : CityCharGroup
 			Share.GUARDIAN_TYPE gt = Share.GUARDIAN_TYPE.GREAT_DRAGON;
 			Share.ELEMENT_TYPE et = Share.ELEMENT_TYPE.FIRE;
 			int position = 0;
-			ShareDefenseDB db = ShareDefenseDB.instance;
+			ShareDefenseDB db = ShareDefenseDB.ins;
         //ガーディアンの必要なデータ
 			//空のデータはNoが0
 			Share.GuardianInformation guardian = (mainGuardianNo>0)? db.GetGuardianInfoByNo(mainGuardianNo):null;

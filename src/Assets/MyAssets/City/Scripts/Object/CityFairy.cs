@@ -24,7 +24,7 @@ public class CityFairy : CityCharButton
                 if (value == CityNpcBonus.NpcStat.None)
                 {
                     // 妖精の種別に応じた効果が登録されているか調べ、
-                    Share.BonusNpcData bonus = SingletonMonoBehaviour<CityNpcManager>.instance.GetCurrentBonus(Share.BONUS_NPC_TYPE.FAIRY);
+                    Share.BonusNpcData bonus = SingletonMonoBehaviour<CityNpcManager>.Instance.GetCurrentBonus(Share.BONUS_NPC_TYPE.FAIRY);
                     // 登録されていれば表示する
                     fairyObject.SetBonus(bonus);
                 }
@@ -75,7 +75,7 @@ public class CityFairy : CityCharButton
         fairyObject.Init();
 
 		fairyObject.BonusAppealEvt += delegate {    // 宣伝用の妖精だったら、
-			SingletonMonoBehaviour<CityNpcManager>.instance.StopFairyDisAppear();
+			SingletonMonoBehaviour<CityNpcManager>.Instance.StopFairyDisAppear();
 		};
 
         // ウィンドウを開く
@@ -85,13 +85,13 @@ public class CityFairy : CityCharButton
         };
         fairyObject.GetBonusEvt += delegate
         {
-            SingletonMonoBehaviour<CityNpcManager>.instance.StartFairyDisAppear(false);
+            SingletonMonoBehaviour<CityNpcManager>.Instance.StartFairyDisAppear(false);
         };
 
         // 期限が切れたら
         fairyObject.TimeUpEvt += delegate
         {
-            SingletonMonoBehaviour<CityNpcManager>.instance.StartFairyDisAppear(true);
+            SingletonMonoBehaviour<CityNpcManager>.Instance.StartFairyDisAppear(true);
         };
         fairyObject.onChlickBallon = this.ButtonChildClick;
     }

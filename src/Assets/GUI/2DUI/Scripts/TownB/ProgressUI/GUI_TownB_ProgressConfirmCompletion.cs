@@ -118,7 +118,7 @@ public partial class GUI_TownB_ProgressConfirmCompletion : MonoBehaviour
 
         lbExplain.text = exp;
 
-        var playerData = SharePlayerDB.Instance.GetPlayerData();
+        var playerData = SharePlayerDB.instance.GetPlayerData();
         
         System.Text.StringBuilder sb = new System.Text.StringBuilder();
         sb.AppendFormat("聖霊石{0:#,###0}個で\n", jewelCnt);

@@ -34,13 +34,13 @@ public partial class GUI_TownB_ProgressTime : MonoBehaviour
     //---------------------------------------------------------------------------------
     public void setTimeInfo(System.DateTime a, System.TimeSpan b )
 	{
-        if (!isInit && !ShareTutorial.Instance.GetNewGameTutorialData().isEnd)
+        if (!isInit && !ShareTutorial.NowInstance.GetNewGameTutorialData().isEnd)
             return;
 
         System.DateTime nowTime = ShareTime.Now;
 
         //チュートリアルがまだだったら、日付が来なくとも１秒進むようにする
-        if (!ShareTutorial.Instance.GetNewGameTutorialData().isEnd)
+        if (!ShareTutorial.NowInstance.GetNewGameTutorialData().isEnd)
             a = nowTime + b;
 
         System.TimeSpan remainTime = a - nowTime;

@@ -38,7 +38,7 @@ public abstract partial class GUI_TownB_PlantProductBase : GUI_TownB_Contents {
 
     protected virtual void OnEnable() {
         this.upper_bar_status.statusBar.show(true);
-        var list = ShareItemDB.instance.GetCrystalList();
+        var list = ShareItemDB.Instance.GetCrystalList();
         this.upper_bar_status.tabBar.setTabText(new string[] { "結晶" }, new string[] {
             list.Count.ToString() }, 0);
         this.upper_bar_status.tabBar.show(true);
