@@ -255,6 +255,8 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 		}
 	}
 
+	public bool IsUpdateDisplay { get; set; }
+
 	public bool displayEnable
 	{
 		get

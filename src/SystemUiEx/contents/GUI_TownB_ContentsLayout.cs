@@ -2,6 +2,10 @@ using UnityEngine;
 
 public partial class GUI_TownB_ContentsLayout : MonoBehaviour
 {
+    [SerializeField] private UIWidget	hmg;	// ヘッダー.
+    [SerializeField] private UIWidget	hmh;	// 中央.
+    [SerializeField] private UIWidget	hmi;	// フッター.
+
     public Transform  headerTransform { get { return hmg.transform; } }
 		public Transform  middleTransform { get { return hmh.transform; } }
     public Transform  footerTransform { get { return hmi.transform; } }

@@ -22,6 +22,11 @@ public class GUI_TownB_Contents : MonoBehaviour
         set { contentTitle = value; }
     }
 
+    public string													currentType
+		{
+        get { return GetType().Name; }
+    }
+
     public string													subTitle
 		{
         get { return contentSubTitle; }

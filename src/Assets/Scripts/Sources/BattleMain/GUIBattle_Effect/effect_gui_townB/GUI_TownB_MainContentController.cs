@@ -510,7 +510,7 @@ public class GUI_TownB_MainContentController : MonoBehaviour
 	{
 		_contents.execContent(delegate(GUI_TownB_Contents a)
 		{
-			a.needInitialize = true;
+			a.isDisposable = true;
 		});
 	}
 
@@ -589,8 +589,8 @@ public class GUI_TownB_MainContentController : MonoBehaviour
 		{
 			if (!getContents(contents).checkClose(out title, out msg))
 			{
-				GUI_TownB_AlertBasic basic = GUI_TownB_AlertWindowEx.instance.response.basic;
-				basic.priority = 1000;
+				GUI_TownB_AlertBasic basic = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+				basic.thisWindow.panelDepth = 1000;
 				basic.show(title, msg, null);
 				return;
 			}
@@ -642,7 +642,7 @@ public class GUI_TownB_MainContentController : MonoBehaviour
 		_navigate.Clear();
 		_contents.execContent(delegate(GUI_TownB_Contents a)
 		{
-			a.needInitialize = true;
+			a.isDisposable = true;
 		});
 		base.gameObject.SetActive(false);
 	}
@@ -662,7 +662,7 @@ public class GUI_TownB_MainContentController : MonoBehaviour
 
 	public void OpenFactoryLevelUp(Share.FACTORY_TYPE type)
 	{
-		_contents._factoryLevelUp.factoryType = type;
+		_contents._factoryLevelUp.Type = type;
 		Open(GUIEnum.MainContents.FactoryLevelUp);
 	}
 
@@ -672,7 +672,7 @@ public class GUI_TownB_MainContentController : MonoBehaviour
 		{
 			if (playSE)
 			{
-				ShareAction.instance.GameAction(Share.ACTION.CLOSE);
+				ShareAction.Instance.GameAction(Share.ACTION.CLOSE);
 			}
 			Close();
 		}
@@ -680,15 +680,15 @@ public class GUI_TownB_MainContentController : MonoBehaviour
 		{
 			if (playSE)
 			{
-				ShareAction.instance.GameAction(Share.ACTION.BACK);
+				ShareAction.Instance.GameAction(Share.ACTION.BACK);
 			}
 			GUIEnum.MainContents mainContents = _contentsStack.Peek();
 			string title;
 			string msg;
 			if (!getContents(mainContents).checkClose(out title, out msg))
 			{
-				GUI_TownB_AlertBasic basic = GUI_TownB_AlertWindowEx.instance.response.basic;
-				basic.priority = 1000;
+				GUI_TownB_AlertBasic basic = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+				basic.thisWindow.panelDepth = 1000;
 				basic.show(title, msg, null);
 				return;
 			}
@@ -741,10 +741,10 @@ public class GUI_TownB_MainContentController : MonoBehaviour
 			if (_contentsStack.Count == 0 || content != _contentsStack.Peek())
 			{
 				_contentsStack.Push(content);
-				_navigate.Push(_currentContents.navigateTitle);
+				_navigate.Push(_currentContents.title);
 			}
 			_currentContents.prepare(playEffect);
-			_currentContents.show(isOpen: true);
+			_currentContents.show(true);
 			if (!playEffect)
 			{
 				_currentContents.preShow();
@@ -754,7 +754,7 @@ public class GUI_TownB_MainContentController : MonoBehaviour
 				_navigate.Pop();
 			}
 			_currentContents.onShow();
-			_info.infoText = ShareInfoTextSet.instance[_currentContents.currentType];
+			_info.texts = ShareInfoTextSet.Instance[_currentContents.currentType];
 			_fade.fadeIn(0.1f);
 			isOpening = false;
 		});
