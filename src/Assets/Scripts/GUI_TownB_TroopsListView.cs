@@ -4,7 +4,7 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using Share;
-using static GUIEnum;
+using GUIEnum;
 using evrovel.unity;
 
 

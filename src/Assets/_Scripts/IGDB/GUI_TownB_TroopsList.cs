@@ -1,3 +1,4 @@
+using evrovel.unity.linq;
 using Share;
 using System;
 using System.Collections;

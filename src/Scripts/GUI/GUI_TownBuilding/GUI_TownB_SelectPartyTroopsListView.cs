@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Linq;
+using evrovel.unity.linq;
 
 public class GUI_TownB_SelectPartyTroopsListView : GUI_TownB_TroopsListView
 {

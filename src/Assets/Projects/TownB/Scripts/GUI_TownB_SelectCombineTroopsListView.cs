@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using evrovel.unity.linq;
 using System.Linq;
 using SelectError = Share.SELECT_ERROR;
 
