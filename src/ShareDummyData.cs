@@ -127,7 +127,7 @@ public class ShareDummyData
 	{
 		var candidates = new List<ReceivedItemInformation>();
 		if (troops != null && troops.Length > 0) {
-			candidates.Add(new ReceivedItemInformation(RECEIVED_ITEM_TYPE.TROOPS, troops[UnityEngine.Random.Range(0, troops.Length)].No, 1, 0));
+			candidates.Add(new ReceivedItemInformation(RECEIVED_ITEM_TYPE.TROOPS, troops[UnityEngine.Random.Range(0, troops.Length)].ParamInfo.No, 1, 0));
 		}
 		if (weapons != null && weapons.Length > 0) {
 			candidates.Add(new ReceivedItemInformation(RECEIVED_ITEM_TYPE.WEAPON, weapons[UnityEngine.Random.Range(0, weapons.Length)].id, 1, 0));
@@ -193,7 +193,7 @@ public class ShareDummyData
 		DateTime now = DateTime.Now;
 		return new FriendData(UnityEngine.Random.Range(100000, 1000000), DUMMY_NAMES[UnityEngine.Random.Range(0, DUMMY_NAMES.Length)],
 			UnityEngine.Random.Range(1, 100), GenDummyDateTime(now.Year, 1, 1, now.Year, now.Month, now.Day),
-			troop.No, UnityEngine.Random.Range(1, 100), 0, 0, UnityEngine.Random.Range(0, 2) == 1, weaponId);
+			troop.ParamInfo.No, UnityEngine.Random.Range(1, 100), 0, 0, UnityEngine.Random.Range(0, 2) == 1, weaponId);
 	}
 
 	/// <summary>二つの日付の間のランダムな日時</summary>

@@ -80,10 +80,10 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         }
 
         // コスト分のジュエルを減らす
-        SharePlayerData playerData = SharePlayerDB.Instance.GetPlayerData();
+        SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
         BarracksData barracksData = ShareFactoryDB.Instance.GetBarracksData();       
-        int jewel = ShareShop.Instance.GetFactoryLevelUpRequireJewel(barracksData.LevelUpEndTime - ShareTime.Now);
-        playerData.SetJewel(playerData.Jewel - jewel);
+        int jewel = ShareShop.Instance.GetFactoryLevelUpRequireJewel(barracksData.LevelUpEndTime);
+        playerData.SetJewel(playerData.jewel - jewel);
 
         // 完了処理
         ShareFactoryDB.Instance.NotifyCompleteBarracksLevelUp(Barracks.getLevel());
@@ -171,11 +171,11 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             callback(serverCode, serverResult);
             yield break;
         }
-        SharePlayerData playerData = SharePlayerDB.Instance.GetPlayerData();
+        SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
         var defenseData = ShareFactoryDB.Instance.GetDefenseData();
 
         // コスト分のゴールドを減らす
-        playerData.SetGold(playerData.Gold - defenseData.LevelUpCost);
+        playerData.SetGold(playerData.gold - defenseData.LevelUpCost);
 
         DateTime levelupTime    = RexOnlineProc.UnixTimeToSystemDate(Defense.getLevelUpTime());
         defenseData.StartLevelUp(levelupTime);
@@ -267,10 +267,10 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         }
 
         // コスト分のジュエルを減らす
-        SharePlayerData playerData = SharePlayerDB.Instance.GetPlayerData();      
+        SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();      
         DefenseData defenseData = ShareFactoryDB.Instance.GetDefenseData();
-        int jewel = ShareShop.Instance.GetFactoryLevelUpRequireJewel(defenseData.LevelUpEndTime - ShareTime.Now);
-        playerData.SetJewel(playerData.Jewel - jewel);
+        int jewel = ShareShop.Instance.GetFactoryLevelUpRequireJewel(defenseData.LevelUpEndTime);
+        playerData.SetJewel(playerData.jewel - jewel);
 
         // 完了処理
         ShareFactoryDB.Instance.NotifyCompleteDefenseLevelUp(Defense.getLevel());
@@ -359,12 +359,12 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             yield break;
         }
 
-        SharePlayerData playerData = SharePlayerDB.Instance.GetPlayerData();
+        SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
         var plantData = ShareFactoryDB.Instance.GetPlantData();
 
         DateTime levelupTime    = RexOnlineProc.UnixTimeToSystemDate(Plant.getLevelUpTime());
 
-        playerData.SetGold(playerData.Gold - plantData.LevelUpCost);
+        playerData.SetGold(playerData.gold - plantData.LevelUpCost);
 
         plantData.StartLevelUp(levelupTime);
 
@@ -456,10 +456,10 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         }
 
         // コスト分のジュエルを減らす
-        SharePlayerData playerData = SharePlayerDB.Instance.GetPlayerData();
+        SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
         var plantData = ShareFactoryDB.Instance.GetPlantData();     
-        int jewel = ShareShop.Instance.GetFactoryLevelUpRequireJewel(plantData.LevelUpEndTime - ShareTime.Now);
-        playerData.SetJewel(playerData.Jewel - jewel);
+        int jewel = ShareShop.Instance.GetFactoryLevelUpRequireJewel(plantData.LevelUpEndTime);
+        playerData.SetJewel(playerData.jewel - jewel);
 
         // 完了処理
         ShareFactoryDB.Instance.NotifyCompletePlantLevelUp(Plant.getLevel());
@@ -752,10 +752,10 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         }
 
         // コスト分のジュエルを減らす
-        SharePlayerData playerData = SharePlayerDB.Instance.GetPlayerData();
+        SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
         var plantData = ShareFactoryDB.Instance.GetPlantData();
-        int jewel = ShareShop.Instance.GetFactoryLevelUpRequireJewel(plantData.LevelUpEndTime - ShareTime.Now);
-        playerData.SetJewel(playerData.Jewel - jewel);
+        int jewel = ShareShop.Instance.GetFactoryLevelUpRequireJewel(plantData.LevelUpEndTime);
+        playerData.SetJewel(playerData.jewel - jewel);
 
         // 完了処理
         ShareFactoryDB.Instance.NotifyCompletePlantLevelUp(Plant.getLevel());

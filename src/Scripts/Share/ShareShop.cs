@@ -13,24 +13,6 @@ public class ShareShop
 	public delegate void ShopCallback(SERVER_SHOP_CODE shopCode, SERVER_CODE serverCode);
 	public delegate void SellCallback(SERVER_CASTLE_CODE castleCode, SERVER_CODE serverCode);
 
-	/// <summary>CESAランクごとの購入上限額の並び</summary>
-	public class ProductMaxByCesaRate
-	{
-		public int[] prices;
-
-		public ProductMaxByCesaRate(params int[] prices)
-		{
-			this.prices = prices;
-		}
-	}
-
-	/// <summary>評価数ごとの購入上限額(円)</summary>
-	public static ProductMaxByCesaRate[] inRangeProductMaxByCesaRate = {
-		new ProductMaxByCesaRate(),
-		new ProductMaxByCesaRate(5000),
-		new ProductMaxByCesaRate(5000, 10000),
-	};
-
 	/// <summary>サーバーから限度額が届かない時の年齢別の月の購入上限(16歳未満5千円、20歳未満1万円)</summary>
 	private static readonly cesaLimitList[] DEFAULT_CESA_LIMIT = {
 		new cesaLimitList(16, 5000),

@@ -12,6 +12,14 @@ using UnityEngine;
 /// </summary> 
 public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 {
+    // ショップの処理中か
+    static bool _ongoingShopProc = false;
+    // ショップのリストを取り直す必要があるか
+    static bool dirty = false;
+    // 登録した生年月
+    static int shopheroId = 0;
+    static int shopbirth = 0;
+
     /// <summary>
     /// 出生報酬取得
     /// </summary>
@@ -19,8 +27,8 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
     static public IEnumerator GetBonus( Share.BonusNpcData data, System.Action< SERVER_CASTLE_CODE, SERVER_CODE, System.Action > callback )
     {
         var bonusType = 0;
-        if(data.type == BONUS_NPC_TYPE.FAIRY){
-            bonusType = (int)BONUS_TYPE.GOD_BLESS;
+        if(data.bonusType == BONUS_NPC_TYPE.FAIRY){
+            bonusType = (int)BONUS_NPC_TYPE.FAIRY;
         }
         else{
             bonusType = 0;
@@ -79,13 +87,13 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             else
             {
                 SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
-                if(data.type == BONUS_NPC_TYPE.FAIRY){
-                    playerData.SetJewel(playerData.jewel + data.type_value);
-                }else if(data.type == BONUS_NPC_TYPE.BAKEBONE){
-                    if(data.btype == BONUS_TYPE.GOLD){
-                        playerData.SetGold(playerData.gold + data.type_value);
-                    }else if(data.btype == BONUS_TYPE.JEWEL){
-                    }else if(data.btype == BONUS_TYPE.CUT_PLANT_TIME){
+                if(data.bonusType == BONUS_NPC_TYPE.FAIRY){
+                    playerData.SetJewel(playerData.jewel + data.Value1);
+                }else if(data.bonusType == BONUS_NPC_TYPE.NORMAL){
+                    if(data.KindOfBonus == BONUS_TYPE.GOLD){
+                        playerData.SetGold(playerData.gold + data.Value1);
+                    }else if(data.KindOfBonus == BONUS_TYPE.JEWEL){
+                    }else if(data.KindOfBonus == BONUS_TYPE.CUT_PLANT_TIME){
                     }
                 }
             }
@@ -182,7 +190,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                 yield return null;
             }
             RexOnlineProc.busy = true;
-            Shop.buyJewel( RexOnlineProc.Instance, data.gem );
+            Shop.buyJewel( RexOnlineProc.Instance, int.Parse(data.goods_id_number) );
 
             while ( !Shop.isDone() )
             {
@@ -244,7 +252,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                         yield return null;
                     }
                     RexOnlineProc.busy = true;
-                    Shop.buyJewelConsume( RexOnlineProc.Instance, data.gem );
+                    Shop.buyJewelConsume( RexOnlineProc.Instance, int.Parse(data.goods_id_number) );
                 
                     while ( !Shop.isDone() )
                     {
@@ -304,12 +312,12 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 
 
                 Generic.check(RexOnlineProc.Instance, "jewel");
-                while (!RS.Generic.isDone())
+                while (!Generic.isDone())
                 {
                     yield return null;
                 }
                 RexOnlineProc.busy = false;
-                if (IsServerError() || RS.Generic.isError())
+                if (IsServerError() || Generic.isError())
                 {
                     if (IsServerResultError(out server_code))
                     {
@@ -340,10 +348,10 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                 else
                 {
                     ShareAction.instance.GameAction(ACTION.BUY, null);
-                    playerJewel = playerData.charge_jewel + data.price;
+                    int playerJewel = playerData.puarchase_amount + data.price;
 
 
-                    playerData.SetJewel(Generic.result.castle_jewel, playerJewel);
+                    playerData.SetJewel(Generic.Jewel.castle_jewel, playerJewel);
 
                     server_result = SERVER_CHARGE_CODE.OK;
                     server_code = SERVER_CODE.OK;
@@ -371,7 +379,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                 yield return null;
             }
             RexOnlineProc.busy = true;
-            Shop.buyPopulation( RexOnlineProc.Instance, System.Convert.ToInt64(data.gem) );
+            Shop.buyPopulation( RexOnlineProc.Instance, System.Convert.ToInt64(data.goods_id_number) );
 
             while ( !Shop.isDone() )
             {
@@ -417,8 +425,8 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             {
                 Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
                 // トータル人口情報更新
-                playerData.SetJewel( (int)Shop.getBuyResult().castle_jewel );
-                playerData.SetPopulation( Shop.getBuyResult().total );
+                playerData.SetJewel( (int)Shop.getBuyResult().jewelTotal );
+                playerData.SetPopulation( Shop.getBuyResult().populationTotal );
             }
             break;
         }
@@ -443,7 +451,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                 yield return null;
             }
             RexOnlineProc.busy = true;
-            Shop.buyVsMedal( RexOnlineProc.Instance,  System.Convert.ToInt64(data.gem) );
+            Shop.buyVsMedal( RexOnlineProc.Instance,  System.Convert.ToInt64(data.goods_id_number) );
 
             while ( !Shop.isDone() )
             {
@@ -489,8 +497,8 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             {
                 Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
                 // 武勲メダル枚数更新
-                playerData.SetJewel( (int)Shop.getBuyResult().castle_jewel );
-                playerData.SetVsMedal((int)Shop.getBuyResult().vs_medal);
+                playerData.SetJewel( (int)Shop.getBuyResult().jewelTotal );
+                playerData.SetVsMedal((int)Shop.getBuyResult().vsMedalTotal);
             }
             break;
         }
@@ -515,7 +523,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                 yield return null;
             }
             RexOnlineProc.busy = true;
-            Shop.buyBox( RexOnlineProc.Instance, System.Convert.ToInt64(data.gem) );
+            Shop.buyBox( RexOnlineProc.Instance, System.Convert.ToInt64(data.goods_id_number) );
 
             while ( !Shop.isDone() )
             {
@@ -559,9 +567,9 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             {
                 Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
                 // 収納箱枠情報更新
-                playerData.SetJewel( (int)Shop.getBuyResult().castle_jewel );
-                int num = Shop.getBuyResult().num;
-                switch( (ShopStoreFrameData.FRAME_TYPE)Shop.getBuyResult().frame_type )
+                playerData.SetJewel( (int)Shop.getBuyResult().jewelTotal );
+                int num = Shop.getBuyResult().cnt;
+                switch( (ShopStoreFrameData.FRAME_TYPE)Shop.getBuyResult().boxType )
                 {
                     case ShopStoreFrameData.FRAME_TYPE.TROOPS:
                         playerData.SetMaxTroopsStoreNum( num );
@@ -595,16 +603,18 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             yield return null;
         }
         RexOnlineProc.busy = true;
-        Shop.sellTroops( RexOnlineProc.Instance, castle_id, datas );
+        Sell.ClearSellList();
+        foreach ( TroopsData troops in datas ) Sell.AddSellListTroops( GetuIdx( troops.Uid, uIdxType.TROOPS ) );
+        Sell.sell( RexOnlineProc.Instance );
 
-        while ( !Shop.isDone() )
+        while ( !Sell.isDone() )
         {
             yield return null;
         }
 
         RexOnlineProc.busy = false;
 
-        if ( IsServerError() || Shop.isError() )
+        if ( IsServerError() || Sell.isError() )
         {
             if ( IsServerResultError( out server_code ) )
             {
@@ -618,7 +628,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             }
             else
             {
-                server_result = (SERVER_CASTLE_CODE)Shop.getErrorCode();
+                server_result = (SERVER_CASTLE_CODE)Sell.getErrorCode();
                 server_code = SERVER_CODE.PROC_ERROR;
             }
 
@@ -628,8 +638,8 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         else
         {
             Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
-            // ジュエル情報更新
-            playerData.SetJewelTotal( (int)Shop.getSellResult().castle_jewel );
+            // ゴールド情報更新
+            playerData.SetGold( Sell.getGoldResult() );
         }
         
         callback( server_result, server_code );

@@ -259,10 +259,8 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	// WEBエラーの判定用
 	private static bool IsWebError()
 	{
-		if( ( WebAPI.getErrorCode() == 0 )
-		&&	( WebAPI.isError() )
-		&&	( WebAPI.exception == null )
-		&&	( WebAPI.exception_text != string.Empty ) )
+		if( ( WebAPI.getResult() == 0 )
+		&&	( WebAPI.isError() ) )
 		{
 			// HTTPステータスのエラーで「0 : ERR_NONE」のものはWEBエラー
 			return true;
@@ -273,9 +271,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	private static bool IsServerError()
 	{
 		if( ( WebAPI.getResult() != 0 )
-		||	( ( WebAPI.isError() )
-		&&	  ( WebAPI.exception == null )
-		&&	  ( WebAPI.exception_text != string.Empty ) ) )
+		||	( WebAPI.isError() ) )
 		{
 			// Resultが「0 : OK」以外もしくはWebExceptionが返却されたらサーバエラー
 			return true;
@@ -289,17 +285,17 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		errorType = SERVER_CODE.OK;
 
 		// Resultを判別する
-		if( ( (int)SERVER_RESULT.MAINTENANCE ) <= hCheckServer && ( (int)SERVER_RESULT.RES_NEW_VERSION >= hCheckServer ) )
+		if( ( (int)SERVER_CODE.MAINTENANCE_ERROR ) <= hCheckServer && ( (int)SERVER_CODE.RES_NEW_VERSION >= hCheckServer ) )
 		{
 			switch( hCheckServer )
 			{
-			case (int)SERVER_RESULT.MAINTENANCE :		// メンテナンスから再ログイン
+			case (int)SERVER_CODE.MAINTENANCE_ERROR :		// メンテナンスから再ログイン
 				errorType = SERVER_CODE.MAINTENANCE_ERROR;
 				break;
-			case (int)SERVER_RESULT.APP_NEW_VERSION :	// アプリケーションが古い
+			case (int)SERVER_CODE.APP_NEW_VERSION :	// アプリケーションが古い
 				errorType = SERVER_CODE.APP_NEW_VERSION;
 				break;
-			case ( int )SERVER_RESULT.RES_NEW_VERSION : // アセットバンドルが古い
+			case ( int )SERVER_CODE.RES_NEW_VERSION : // アセットバンドルが古い
 				errorType = SERVER_CODE.RES_NEW_VERSION;
 				break;
 			}
@@ -441,233 +437,6 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		return localIndex;
 	}
 
-	// 起動時処理
-	public static IEnumerator CheckGeneric( string DeviceToken
-		, int expecteTitle
-		, Action<SERVER_TITLE_CODE, SERVER_CODE> OnFinished )
-	{
-		// 初期ステータスを設定
-		isEnabled = false;
-
-		isPortCheckExec = false;
-		yield return null;
-
-		// Webリクエスト用のステータスの設定
-		WebAPI.Initialize();
-
-		//---------------------------------------------------
-		//  GetServerTime
-		//---------------------------------------------------
-		isGetServerTime = true;
-		yield return null;
-
-		isPortCheckExec = true;
-		yield return null;
-
-		long GetServerTimeHash	=	WebAPI.GetServerTime().result.hash;
-
-		if( BackupGetServerTimeHash == GetServerTimeHash )
-		{
-			SetTimeDifference( WebAPI.GetServerTime().result.current_date.date );
-		}
-		
-		isGetServerTime = false;
-		BackupGetServerTimeHash =	GetServerTimeHash;
-
-		//---------------------------------------------------
-		// SDKツールと親和性の高いデバイストークンの利用を試みる
-		//---------------------------------------------------
-		DeviceToken = WebAPI.WebView.DeviceToken;
-		if( string.IsNullOrEmpty( DeviceToken ) )
-		{
-			DeviceToken = ApplicationInfo.applicationVersion;
-		}
-
-		// 現在の認証モードと有効期限を取得
-		isGetOption_KeyChainMode = true;
-		WebAPI.Login_GetOption_KeyChainMode( DeviceToken );
-		while( isGetOption_KeyChainMode )
-		{
-			yield return null;
-		}
-		if( exception_Timeout || exception_WebNetwork )
-		{
-			OnFinished( ( SERVER_TITLE_CODE )expecteTitle, SERVER_CODE.NETWORK_ERROR );
-			yield break;
-		}
-		// ポートチェックの終了待ち
-		while( isPortCheckExec == false )
-		{
-			yield return null;
-		}
-
-		  // サーバ時刻を取得しなおしているか
-		while( isGetServerTime )
-		{
-			yield return null;
-		}
-
-		// サーバ時刻を利用して、クライアントの時刻を合わせる
-		ShareTime.UpdateSvTimeSpan();
-
-
-		//---------------------------------------------------
-		// 通信エラー：serverResult = 0  && isError = true
-		// タイトル遷移前ステータス取得API（GetOption.do）
-		//---------------------------------------------------
-		isGetOption_TitleChange = true;
-
-		// アプリバージョン、リソースバージョンチェック
-		// 決済情報の取得(CESAランク)
-		// タイトルの状態を取得
-		WebAPI.GetOption_TitleChange();
-		yield return null;
-		while( isGetOption_TitleChange )
-		{
-			yield return null;
-		}
-		if( exception_Timeout || exception_WebNetwork )
-		{
-			OnFinished( ( SERVER_TITLE_CODE )expecteTitle, SERVER_CODE.NETWORK_ERROR );
-			yield break;
-		}
-
-		// Analyticsフラグの状態を取得
-		WebAPI.GetOption_Analytics( ( int )AppInfo.APP_IDENTIFIER_PC );
-		yield return null;
-		while( isGetOption_Analytics )
-		{
-			yield return null;
-		}
-		if( exception_Timeout || exception_WebNetwork )
-		{
-			OnFinished( ( SERVER_TITLE_CODE )expecteTitle, SERVER_CODE.NETWORK_ERROR );
-			yield break;
-		}
-
-		// リフレッシュトークンの状態を取得
-		WebAPI.Reflash();
-		yield return null;
-		while( isNewDeviceLogin )
-		{
-			yield return null;
-		}
-		if( exception_Timeout || exception_WebNetwork )
-		{
-			OnFinished( ( SERVER_TITLE_CODE )expecteTitle, SERVER_CODE.NETWORK_ERROR );
-			yield break;
-		}
-
-
-		//---------------------------------------------------
-		// サーバ本体のエラーチェック
-		//---------------------------------------------------
-		// サーバのResultをチェック
-		SERVER_CODE code = SERVER_CODE.OK;
-		// サーバ本体エラーなので、どこで処理されても問題なし
-		if( WebAPI.getResult() != ( int )SERVER_RESULT.SYSTEM_OK )
-		{
-			IsServerResultError( out code );
-		}
-		if( code != SERVER_CODE.OK )
-		{
-			if( code == SERVER_CODE.MAINTENANCE_ERROR )
-			{
-				Native.CleanAllCache();
-			}
-			// それら以外は再起動を促すエラー
-			OnFinished( ( SERVER_TITLE_CODE )expecteTitle, code );
-			yield break;
-		}
-
-		//タイトル遷移チェック
-
-		// クライアント側の終了処理を通っていない場合は遷移先をReOpenにする
-		if(
-			( ( expecteTitle == ( int )SERVER_TITLE_CODE.INITIAL ) && ( TitleChange != ( int )SERVER_TITLE_CODE.OPENED ) ) ||
-			(
-				( expecteTitle != ( int )SERVER_TITLE_CODE.INITIAL ) &&
-				( TitleChange != expecteTitle ) &&
-				( TitleChange != ( int )SERVER_TITLE_CODE.RE_OPENED )
-				)
-		)
-		{
-			// 再起動要請
-			OnFinished( ( SERVER_TITLE_CODE )expecteTitle, SERVER_CODE.RE_BOOT_REQUIRE );
-			yield break;
-		}
-
-		if( serverResult == ( int )SERVER_RESULT_CHARGE_TYPE.OVERSEAS )
-		{
-			// CESAランク取得
-			ShopPrice[] cesaLimitList =
-				new ShopPrice[System.Math.Min( evaluationNum, ShareShop.inRangeProductMaxByCesaRate[evaluationNum].prices.Length )];
-			for( int i = 0; i < System.Math.Min( evaluationNum, ShareShop.inRangeProductMaxByCesaRate[evaluationNum].prices.Length ); i++ )
-			{
-				Native.dbgLog( "数字" + i + "の内容は、" + evaluationNum + "で" + evaluationRatingList[i] );
-				cesaLimitList[i] = new ShopPrice( ShareShop.inRangeProductMaxByCesaRate[evaluationNum].prices[i], evaluationRatingList[i] );
-			}
-
-			//端末の通貨種別取得
-			CurrencySymbol.Symbols currencySymbol = ( CurrencySymbol.Symbols )( Native.GetCurrencySymbol() );
-			if( CurrencySymbol.symbolList.ContainsKey( currencySymbol ) )
-			{
-				string currency = CurrencySymbol.symbolList[currencySymbol];
-				Native.dbgLog( "currency" + currency );
-				SetRatingInfo( serverResult != ( int )SERVER_RESULT_CHARGE_TYPE.JAPAN );
-			}
-			else
-			{
-				Native.dbgLog( serverResult + "通貨の取得に失敗してるかも" + Native.GetCurrencySymbol() );
-			}
-			
-		}
-		//日本扱い
-		isIabLogin = false;
-		
-		//UserAccount:追加端末ログイン（リフレッシュトークン）
-		if( isNewDeviceLogin )
-		{
-			Native.AgencyConnectLogoutRequest();
-			yield break;
-		}
-
-		// 年齢制限中
-		isAgeStatus = false;
-		if( isAgeLimit )
-		{
-			isAgeStatus = true;
-		}
-
-		//数秒待機
-		yield return new WaitForSeconds( 1 );
-
-		//！　通信バック処理
-		if( WebAPI.isError() )
-		{
-			OnFinished( ( SERVER_TITLE_CODE )expecteTitle, SERVER_CODE.NETWORK_ERROR );	// 接続エラーxx
-			yield break;
-		}
-		else if( WebAPI.getErrorCode() == RS.SelvaTec.WebAPI.ERR_NONE )
-		{
-			OnFinished( (SERVER_TITLE_CODE)strDataTitleChange, code );
-			yield break;
-		}
-		else
-		{
-			// 各種エラー処理
-			code = SERVER_CODE.NETWORK_ERROR;
-			ResultId = serverResult;
-			//! エラーフラグの立ったリクエスト情報を出力する
-			if( CheckError.isExistError )
-			{
-				CheckError.JudgeConnect( CheckError.type.STARTGAME );
-			}
-			OnFinished( ( SERVER_TITLE_CODE )expecteTitle, code );
-		}
-		yield break;
-	}
-
 	private static void SetTimeDifference( long longServerNowTime )
 	{
 		//! ShareTimeのデータ挿入
@@ -738,26 +507,6 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		//  Common処理
 		//---------------------------------------------------
 		yield return null;
-		if (doProc != null)
-			doProc ((SERVER_CODE)exception_ReturnParam);
-	}
-
-	//URLスキーム情報の取得
-	public static IEnumerator GetInfoURL( Action<SERVER_CODE> doProc = null )
-	{
-		//更新フラグ
-		isInfoURL_proc = true;
-		yield return new WaitForEndOfFrame();
-
-		//リクエスト
-		WebAPI.GetInfo_URL();
-
-		//レスポンス待ち
-		while( isInfoURL_proc )
-		{
-			yield return null;
-		}
-
 		if (doProc != null)
 			doProc ((SERVER_CODE)exception_ReturnParam);
 	}

@@ -30,8 +30,8 @@ namespace Share
         PRODUCTION_GRADE_RATE_UP = 4,
         POWERUP_GRADE_RATE_UP = 5,
         CUT_PLANT_TIME = 6,
-        EVOLUTION_MATERIAL = 0,
-        JEWEL = 0,
+        EVOLUTION_MATERIAL = 7,
+        JEWEL = 8,
     }
 
     public enum CHARGE_STATUS_ICON_TYPE
@@ -373,6 +373,8 @@ namespace Share
     public enum SERVER_BARRACKS_CODE
     {
         OK = 0,
+        ERROR_SERVER = 2,  // 通信できない (SERVER_CODE.CANT_CONNECTION)
+        ERROR_SERVER_BUSY = 990104,  // サーバーがメンテナンス中 (SERVER_CODE.MAINTENANCE_ERROR)
         START_LEVEL_UP_LACK_RANK = 130101,
         START_LEVEL_UP_WORKING = 130104,
         SKIP_LEVEL_UP_NOT_WAIT = 130201,
@@ -425,6 +427,8 @@ namespace Share
     public enum SERVER_CASTLE_CODE
     {
         OK = 0,
+        CONTACT_ERROR = 2,  // 通信できない (SERVER_CODE.CANT_CONNECTION)
+        MAINTENANCE_ERROR = 990104,  // メンテナンス中 (SERVER_CODE.MAINTENANCE_ERROR)
         SELL_NOT_HAVE_ITEM = 120101,
         SELL_USED_TROOPS_PUT_IN_DEFENSE = 120109,
         GACHA_LACK_POINT = 121101,
@@ -437,6 +441,8 @@ namespace Share
     public enum SERVER_CHARGE_CODE
     {
         OK = 0,
+        CONTACT_ERROR = 2,  // 通信できない (SERVER_CODE.CANT_CONNECTION)
+        MAINTENANCE_ERROR = 990104,  // メンテナンス中 (SERVER_CODE.MAINTENANCE_ERROR)
         CANCEL = 200001,
         NOT_SUPPORTED_ERROR = 200002,
         PURCHASE_ERROR = 200003,
@@ -459,6 +465,8 @@ namespace Share
     public enum SERVER_CODE
     {
         OK = 0,
+        NETWORK_ERROR = 11,  // 接続できない・タイムアウト
+        RE_BOOT_REQUIRE = 12,  // 再起動が必要
         PROC_ERROR = 1,
         CANT_CONNECTION = 2,
         NOT_FOUND = 3,
@@ -486,6 +494,8 @@ namespace Share
     public enum SERVER_DEFENSE_CODE
     {
         OK = 0,
+        ERROR_SERVER = 2,  // 通信できない (SERVER_CODE.CANT_CONNECTION)
+        ERROR_SERVER_BUSY = 990104,  // サーバーがメンテナンス中 (SERVER_CODE.MAINTENANCE_ERROR)
         START_LEVEL_UP_LACK_RANK = 150101,
         START_LEVEL_UP_MAX_LEVEL = 150103,
         SKIP_LEVEL_UP_NOT_WAIT = 150201,
@@ -536,6 +546,8 @@ namespace Share
     public enum SERVER_PLANT_CODE
     {
         OK = 0,
+        ERROR_SERVER = 2,  // 通信できない (SERVER_CODE.CANT_CONNECTION)
+        ERROR_SERVER_BUSY = 990104,  // サーバーがメンテナンス中 (SERVER_CODE.MAINTENANCE_ERROR)
         START_LEVEL_UP_LACK_RANK = 140101,
         START_LEVEL_UP_MAX_LEVEL = 140103,
         SKIP_LEVEL_UP_NOT_WAIT = 140201,
@@ -556,6 +568,8 @@ namespace Share
     public enum SERVER_SHOP_CODE
     {
         OK = 0,
+        CONTACT_ERROR = 2,  // 通信できない (SERVER_CODE.CANT_CONNECTION)
+        MAINTENANCE_ERROR = 990104,  // メンテナンス中 (SERVER_CODE.MAINTENANCE_ERROR)
         BUY_GOLD_OVER = 180201,
         BUY_GOLD_LACK_JEWEL = 180202,
         BUY_GOLD_TIMEOUT = 180205,

@@ -9,5 +9,13 @@ namespace RS
     {
       base.m_dict = json;
     }
+
+    public int castle_jewel
+    {
+      get
+      {
+        return getInt("castle_jewel");
+      }
+    }
   }
 }
