@@ -79,6 +79,10 @@ public class RexStayProc : SingletonMonoBehaviour<RexStayProc>
     private bool m_bPrologueWasWatched = false;
     private bool m_bIsRetryFromBattle = false;
     private bool m_bIsConditionBattleDL = false;
+    private bool m_bIsNewGame = false;
+    private bool m_bIsTutorial = false;
+    public bool b_isGotoReload = false;                 // タイトルから進行途中の画面へ戻る
+    public static bool gb_isGoToTitleOnce = false;      // タイトル画面を一度表示した
 
     //---------------------------------------------------------
     // TrueRexStay データホルダー
@@ -154,12 +158,12 @@ public class RexStayProc : SingletonMonoBehaviour<RexStayProc>
 
     private BossData boss_data
     {
-        get { return GameDataHolder.Instance.m_bossData; }
+        get { return GameDataHolder.Instance.BossData; }
     }
 
     private GameData game_data
     {
-        get { return GameDataHolder.Instance.mGameData; }
+        get { return GameDataHolder.Instance.GameData; }
     }
     private GameData myGameData
     {
@@ -231,6 +235,24 @@ public class RexStayProc : SingletonMonoBehaviour<RexStayProc>
     {
         get { return m_bIsConditionBattleDL; }
         set { m_bIsConditionBattleDL = value; }
+    }
+
+    /// <summary>
+    /// 新規ゲーム開始からのチュートリアル中か
+    /// </summary>
+    public bool IsNewGame
+    {
+        get { return m_bIsNewGame; }
+        set { m_bIsNewGame = value; }
+    }
+
+    /// <summary>
+    /// チュートリアルモード中か
+    /// </summary>
+    public bool IsTutorial
+    {
+        get { return m_bIsTutorial; }
+        set { m_bIsTutorial = value; }
     }
 
     /// <summary>
@@ -608,7 +630,7 @@ public class RexStayProc : SingletonMonoBehaviour<RexStayProc>
                 {
                     if (GUI_ServerCommunicate.Instance != null)
                     {
-                        GUI_ServerCommunicate.Instance.IsShow = true;
+                        GUI_ServerCommunicate.Instance.communicating = true;
                     }
                     RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.Battle_StartBattle((Share.SERVER_BATTLE_CODE code, Share.SERVER_CODE ret, Action<Share.SERVER_BATTLE_CODE, Share.SERVER_CODE> calbak) =>
                     {
@@ -641,7 +663,7 @@ public class RexStayProc : SingletonMonoBehaviour<RexStayProc>
             {
                 if (GUI_ServerCommunicate.Instance != null)
                 {
-                    GUI_ServerCommunicate.Instance.IsShow = true;
+                    GUI_ServerCommunicate.Instance.communicating = true;
                 }
 
                 RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.SetupPlayerProperties(result =>
@@ -689,7 +711,7 @@ public class RexStayProc : SingletonMonoBehaviour<RexStayProc>
     {
         if (GUI_ServerCommunicate.Instance != null)
         {
-            GUI_ServerCommunicate.Instance.IsShow = false;
+            GUI_ServerCommunicate.Instance.communicating = false;
         }
         if (code != Share.SERVER_CODE.OK)
         {
@@ -796,7 +818,7 @@ public class RexStayProc : SingletonMonoBehaviour<RexStayProc>
         yield return ( StartCoroutine(RexAssetBundle.Instance.LoadAsset("GameData/BossDataPrefab", "GameData", null, null) ) );        // ボスデータのプレハブ.
         yield return ( StartCoroutine(RexAssetBundle.Instance.LoadAsset("GameData/CommonDataAsset", "GameData", null, null) ) );        // コモンデータのアセット.
         yield return ( StartCoroutine(RexAssetBundle.Instance.LoadAsset("Information/AvailableLetters", "Information", null, null) ) );        // アルファベットアセット.
-        yield return ( StartCoroutine(GUI_AssetBundle.Instance.UpdateTroopsIconAtlas(m_multiTroopsIconAtlas, null, null, true) ) );         // モンスターアイコンアトラスを取得.
+        yield return ( StartCoroutine(GUI_AssetBundle.instance.UpdateTroopsIconAtlas(m_multiTroopsIconAtlas, null, null, true) ) );         // モンスターアイコンアトラスを取得.
 
 
         // ゲームデータを初期化.
@@ -866,8 +888,8 @@ public class RexStayProc : SingletonMonoBehaviour<RexStayProc>
                             }
                             else
                             {
-                                DateTime curServerTime = ShareTime.ServerCurrentTime;
-                                DateTime idleServerTime = GameDataHolder.Instance.mIdleStartTime;
+                                DateTime curServerTime = Share.ShareTime.Now;
+                                DateTime idleServerTime = GameDataHolder.Instance.sleepPointTime;
 
                                 TimeSpan span = curServerTime - idleServerTime;
 
@@ -901,7 +923,7 @@ public class RexStayProc : SingletonMonoBehaviour<RexStayProc>
                 {
                     GameDataHolder gdh = GameDataHolder.Instance;
                     // スタミナ. PopulationMax + Populationの回復時間(5分前通知).
-                    timeout = (long)gdh.GetMaxPoputaionRemainingTime().TotalMilliseconds - (1000 * 60 * 5);
+                    timeout = (long)SharePlayerDB.instance.GetMaxPoputaionRemainingTime().TotalMilliseconds - (1000 * 60 * 5);
                     if( timeout > (1000 * 60 * 10) )
                     {
                         timeout += RS.Common.GetUnixTimeMSecNow();
@@ -909,11 +931,11 @@ public class RexStayProc : SingletonMonoBehaviour<RexStayProc>
                         id = RS.Notification.setLocalNotification(timeout, title, alertBody, alertBody);
                         RS.Save.setKV("NotificationPopulationMax", id);
                     }
-                    Debug.Log("Population:" + gdh.mGameData.m_nPopulation + "(" + gdh.m_nRecoveryPopulation + ")/" + gdh.mGameData.m_nMaxPopulation);
-                    Debug.Log("PopulationMax:" + gdh.GetMaxPoputaionRemainingTime());
+                    Debug.Log("Population:" + gdh.PopulationNum + "(" + gdh.ReservePopulationNum + ")/" + gdh.TotalPopulationNum);
+                    Debug.Log("PopulationMax:" + SharePlayerDB.instance.GetMaxPoputaionRemainingTime());
 
                     // メダル.
-                    if( !gdh.mGameData.IsMaxVsMedal() )
+                    if( !SharePlayerDB.instance.GetPlayerData().vs_medals_over )
                     {
                         timeout = (long)gdh.GetMaxMedalNumRemainingTime().TotalMilliseconds - (1000 * 60 * 5);
                         if (timeout > (1000 * 60 * 10))

@@ -6,13 +6,13 @@ public class RexStory_Prologue : MonoBehaviour
 
 	private System.Collections.IEnumerator Start()
 	{
-		while (SingletonMonoBehaviour<RexStayProc>.llm.IsLoading())
+		while (SingletonMonoBehaviour<RexStayProc>.Instance.IsLoading())
 		{
 			yield return null;
 		}
-		if (SingletonMonoBehaviour<RexStayProc>.llm.ࢆ < 2)
+		if (SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep < 2)
 		{
-			GameDataHolder.klp.SetupNewGameData(false, 1);
+			GameDataHolder.Instance.SetupNewGameData(false, 1);
 			scenarioScene = ((Component)this).gameObject.AddComponent<ScenarioScene>();
 			scenarioScene.SetScenarioNumber(1, PrologueCallback, true, ScenarioScene.ScenarioFade.E_END_TYPE_1, GUI_Novel_Properties.NOVEL_BACKGROUND.GACHA_HOLE);
 		}
@@ -42,9 +42,9 @@ public class RexStory_Prologue : MonoBehaviour
 
 	private void PrologueEnd()
 	{
-		SingletonMonoBehaviour<RexStayProc>.llm.SetBattleMode(RexStayProc.RexBattleMode.Quest);
-		SingletonMonoBehaviour<RexStayProc>.llm.ࢆ++;
-		SingletonMonoBehaviour<RexStayProc>.llm.ChangeScene(RexStayProc.SceneType.Battle, 1);
+		SingletonMonoBehaviour<RexStayProc>.Instance.SetBattleMode(RexStayProc.RexBattleMode.Quest);
+		SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep++;
+		SingletonMonoBehaviour<RexStayProc>.Instance.ChangeScene(RexStayProc.SceneType.Battle, 1);
 		RexOnlineProc.SendTutorialCheckPoint(101);
 	}
 }

@@ -72,10 +72,10 @@ public class GameTitle : MonoBehaviour
 			}
 			
 			// 汎用データ
-			if(GameDataHolder.deleteShareInstanceInClearCache != null)
+			if(GameDataHolder.Instance != null)
 			{
-				GameDataHolder.deleteShareInstanceInClearCache.RemoveShareInstances();
-				GameDataHolder.deleteShareInstanceInClearCache.RestartInit();
+				GameDataHolder.Instance.RemoveShareInstances();
+				GameDataHolder.Instance.RestartInit();
 				var gameData = GameObject.Find("GameData");	// HACK: バッドプラクティス
 				if(gameData != null) DestroyImmediate(gameData, true);
 			}
@@ -111,7 +111,7 @@ public class GameTitle : MonoBehaviour
 		this.m_newVesion.onTappedBtUpdate += this.ConfirmVersionUp;
 		
 		bNewGame = false;
-		SingletonMonoBehaviour<RexStayProc>.Instance.app_Paused = false;
+		RexStayProc.s_bPause = false;
 		
 		m_bGotoNewgame = true;
 	}
@@ -146,7 +146,7 @@ public class GameTitle : MonoBehaviour
 			this.m_caution.hide();
 			
 			// データを消している場合は修復ボタンを非表示にする
-			if(SingletonMonoBehaviour<RexStayProc>.Instance.ezmNextSceneType == 0)
+			if(SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep == 0)
 			{
 				this.m_title.hideDataRepairButton();
 				this.m_dataRepairGroupObj.SetActive(false);
@@ -336,8 +336,8 @@ public class GameTitle : MonoBehaviour
 				if(RS.Save.chkKV("UserTransfer"))
 				{
 					RS.Save.clrKV("UserTransfer");
-					if(SingletonMonoBehaviour<RexStayProc>.Instance.ezmNextSceneType < 9)
-						SingletonMonoBehaviour<RexStayProc>.Instance.ezmNextSceneType = 9;
+					if(SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep < 9)
+						SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep = 9;
 				}
 				
 				// チュートリアル等の関係でここでインアプリは初期化しておく
@@ -390,14 +390,14 @@ public class GameTitle : MonoBehaviour
 		RexOnlineProc.gb_isSetLivingArea = RS.User.isSetLivingArea();
 		RexOnlineProc.gb_shareIsFirstLvup = RS.User.isMakeUserInit();
 		
-        if (RexOnlineProc.gb_shareIsFirstLvup && SingletonMonoBehaviour<RexStayProc>.Instance.ezmNextSceneType < 9)
+        if (RexOnlineProc.gb_shareIsFirstLvup && SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep < 9)
         {
-            SingletonMonoBehaviour<RexStayProc>.Instance.ezmNextSceneType = 9;
+            SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep = 9;
         }
 		
 		// 追加ダウンロード
 		if (RexOnlineProc.Download_CheckFile() != 0) {
-			if (SingletonMonoBehaviour<RexStayProc>.Instance.ezmNextSceneType > 8 || RexOnlineProc.gb_shareIsFirstLvup == true) {	// すでにゲーム開始済み
+			if (SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep > 8 || RexOnlineProc.gb_shareIsFirstLvup == true) {	// すでにゲーム開始済み
 				// 修復処理
 				this.Title_onTappedBtDataRepair();
 				return;
@@ -406,13 +406,13 @@ public class GameTitle : MonoBehaviour
 		
 		if (RS.User.isTurnGacha() == true && RS.User.isMakeUserInit() == false)
 		{
-			if (SingletonMonoBehaviour<RexStayProc>.Instance.ezmNextSceneType < 3) {
-				SingletonMonoBehaviour<RexStayProc>.Instance.ezmNextSceneType = 3;
+			if (SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep < 3) {
+				SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep = 3;
 				SingletonMonoBehaviour<RexStayProc>.Instance.b_isGotoReload = true;
 			}
 			
 			// 中断していたらダウンロード画面へ
-			if (SingletonMonoBehaviour<RexStayProc>.Instance.ezmNextSceneType == 8) {
+			if (SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep == 8) {
 				StartCoroutine(Continue2ndDownload());
 			}
 			else {
@@ -421,8 +421,8 @@ public class GameTitle : MonoBehaviour
 		}
 		else  if (RS.User.isMakeUserInit() == true)
 		{
-			if(SingletonMonoBehaviour<RexStayProc>.Instance.ezmNextSceneType < 9) {
-				SingletonMonoBehaviour<RexStayProc>.Instance.ezmNextSceneType = 9;
+			if(SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep < 9) {
+				SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep = 9;
 			}
 			
 			SingletonMonoBehaviour<RexStayProc>.Instance.b_isGotoReload = false;
@@ -434,7 +434,7 @@ public class GameTitle : MonoBehaviour
 				StartCoroutine(ContinueGameStart());
 			}
 		}
-		else if (RS.User.isTurnGacha() == false && RS.User.isSetUserName() == false && SingletonMonoBehaviour<RexStayProc>.Instance.ezmNextSceneType > 0) {
+		else if (RS.User.isTurnGacha() == false && RS.User.isSetUserName() == false && SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep > 0) {
 			StartCoroutine (PrologueStart ());
 		}
 		else {
@@ -458,10 +458,10 @@ public class GameTitle : MonoBehaviour
 
 	private IEnumerator PrologueStart()
 	{
-		SingletonMonoBehaviour<RexStayProc>.Instance.ezmNextSceneType = 0;
+		SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep = 0;
 		yield return StartCoroutine(SingletonMonoBehaviour<RexStayProc>.Instance.LoadGameDataAsset());
 		SingletonMonoBehaviour<RexStayProc>.Instance.b_isGotoReload = true;
-		GameDataHolder.deleteShareInstanceInClearCache.SetupStandaloneShareData();
+		GameDataHolder.Instance.SetupStandaloneShareData();
 		yield return StartCoroutine(SingletonMonoBehaviour<RexStayProc>.Instance.SoundPlayerChangeCo(true));
 		SingletonMonoBehaviour<RexStayProc>.Instance.ChangeScene(RexStayProc.SceneType.Prologue, 0, null);
 	}

@@ -1142,6 +1142,23 @@ public partial class GameDataHolder
 		sleepPointTime = ShareTime.Now;
 	}
 
+	/// <summary>
+	/// バトルメダルが最大数まで回復するまでの時間
+	/// </summary>
+	public TimeSpan GetMaxMedalNumRemainingTime()
+	{
+		Share.SharePlayerData playerData = SharePlayerDB.GetPlayerData();
+		TimeSpan ret = TimeSpan.Zero;
+		if (!playerData.vs_medals_over)
+		{
+			// 次の1枚は回復予定時刻まで、残りは1枚ごとの回復時間
+			ret = playerData.vs_medal_store_endtime - ShareNow;
+			if (ret < TimeSpan.Zero) ret = TimeSpan.Zero;
+			for (int i = playerData.vs_medal + 1; i < 3; i++) ret += playerData.vs_medal_store_time;
+		}
+		return ret;
+	}
+
 	//--------------------------------------------------------------------------------------------------
 
 	/// <summary>

@@ -42,7 +42,7 @@ public class DataDownload : MonoBehaviour {
             yield return null;
         }
 
-        if(!SingletonMonoBehaviour<RexStayProc>.Instance.isDownloadFromTitle && SingletonMonoBehaviour<RexStayProc>.Instance.prologueLevel == 8 && !flagUpdateTutorial) {
+        if(!SingletonMonoBehaviour<RexStayProc>.Instance.IsConditionBattleDL && SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep == 8 && !flagUpdateTutorial) {
             // アラートを消す
             GameObject obj = GUI_AlertBasic.Instance.gameObject.transform.root.gameObject;
             obj.SetActive(false);
@@ -87,7 +87,7 @@ public class DataDownload : MonoBehaviour {
             this.tutorialProperties.gameObject.SetActive(false);
             this.guiLoadB.gameObject.SetActive(true);
 
-        } else if (SingletonMonoBehaviour<RexStayProc>.Instance.prologueLevel == 0 || SingletonMonoBehaviour<RexStayProc>.Instance.isDownloadFromTitle)
+        } else if (SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep == 0 || SingletonMonoBehaviour<RexStayProc>.Instance.IsConditionBattleDL)
         {
             this.guiLoadB.gameObject.SetActive(false);
             this.flagParam = false;
@@ -102,9 +102,9 @@ public class DataDownload : MonoBehaviour {
             this.guiLoadB.gameObject.SetActive(true);
         }
 
-        if( SingletonMonoBehaviour<RexStayProc>.Instance.isDownloadFromTitle || SingletonMonoBehaviour<RexStayProc>.Instance.prologueLevel == 0 || SingletonMonoBehaviour<RexStayProc>.Instance.prologueLevel >= 8 )
+        if( SingletonMonoBehaviour<RexStayProc>.Instance.IsConditionBattleDL || SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep == 0 || SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep >= 8 )
         {
-            if( SingletonMonoBehaviour<RexStayProc>.Instance.prologueLevel == 8 && !SingletonMonoBehaviour<RexStayProc>.Instance.isDownloadFromTitle && !flagUpdateTutorial ) {
+            if( SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep == 8 && !SingletonMonoBehaviour<RexStayProc>.Instance.IsConditionBattleDL && !flagUpdateTutorial ) {
                 this.guiLoadB.showProgress(
                     "更新データのダウンロード中",
                     new string[] { "", ".", "..", "..." },
@@ -128,12 +128,12 @@ public class DataDownload : MonoBehaviour {
             }
 
             List<string> bundlePackageNames = new List<string>();
-            if ( flagUpdateTutorial || (SingletonMonoBehaviour<RexStayProc>.Instance.isDownloadFromTitle && SingletonMonoBehaviour<RexStayProc>.Instance.prologueLevel > 8 ))
+            if ( flagUpdateTutorial || (SingletonMonoBehaviour<RexStayProc>.Instance.IsConditionBattleDL && SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep > 8 ))
             {
                 bundlePackageNames.Add("A");
                 bundlePackageNames.Add("B");
             }
-            else if (SingletonMonoBehaviour<RexStayProc>.Instance.prologueLevel == 8 ) {
+            else if (SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep == 8 ) {
                 bundlePackageNames.Add("A");
                 bundlePackageNames.Add("B");
             } else {
@@ -152,7 +152,7 @@ public class DataDownload : MonoBehaviour {
             yield return StartCoroutine(SingletonMonoBehaviour<RexAssetBundle>.Instance.CopyHTMLFolder());
 
             //生まれ住むエリア決定
-            if (!SingletonMonoBehaviour<RexStayProc>.Instance.isDownloadFromTitle && (SingletonMonoBehaviour<RexStayProc>.Instance.prologueLevel == 8 || SingletonMonoBehaviour<RexStayProc>.Instance.prologueLevel == 3)) {
+            if (!SingletonMonoBehaviour<RexStayProc>.Instance.IsConditionBattleDL && (SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep == 8 || SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep == 3)) {
                 this.guiLoadB.gameObject.SetActive(false);
                 this.tutorialProperties.gameObject.SetActive(true);
 
@@ -208,32 +208,32 @@ public class DataDownload : MonoBehaviour {
             }
         }
 
-        if (SingletonMonoBehaviour<RexStayProc>.Instance.isDownloadFromTitle) {
+        if (SingletonMonoBehaviour<RexStayProc>.Instance.IsConditionBattleDL) {
             SingletonMonoBehaviour<SoundPlayer>.Instance.FadeOutBGM(0.5f);
             SingletonMonoBehaviour<RexStayProc>.Instance.ChangeScene( RexStayProc.SceneType.Title, 0, null );
         }
         else if (!RexOnlineProc.isUserCreated && !RexOnlineProc.isDataRestored) {
-            SingletonMonoBehaviour<RexStayProc>.Instance.prologueLevel = 0;
+            SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep = 0;
             yield return StartCoroutine(SingletonMonoBehaviour<RexStayProc>.Instance.LoadGameDataAsset());
-            SingletonMonoBehaviour<RexStayProc>.Instance.isNewGame = true;
+            SingletonMonoBehaviour<RexStayProc>.Instance.IsNewGame = true;
             GameDataHolder.Instance.SetupStandaloneShareData();
             yield return StartCoroutine(SingletonMonoBehaviour<RexStayProc>.Instance.SoundPlayerChangeCo(true));
             SingletonMonoBehaviour<RexStayProc>.Instance.ChangeScene( RexStayProc.SceneType.Prologue, 0, null );
         }
-        else if (SingletonMonoBehaviour<RexStayProc>.Instance.prologueLevel < 8) {
+        else if (SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep < 8) {
             yield return StartCoroutine(SingletonMonoBehaviour<RexStayProc>.Instance.LoadGameDataAsset());
-            SingletonMonoBehaviour<RexStayProc>.Instance.isNewGame = true;
+            SingletonMonoBehaviour<RexStayProc>.Instance.IsNewGame = true;
             GameDataHolder.Instance.SetupStandaloneShareData();
             yield return StartCoroutine(SingletonMonoBehaviour<RexStayProc>.Instance.SoundPlayerChangeCo(true));
             GameDataHolder.Instance.SetupTutorialStatus();
-            GameDataHolder.Instance.SetupNewGameData(false, SingletonMonoBehaviour<RexStayProc>.Instance.prologueLevel);
+            GameDataHolder.Instance.SetupNewGameData(false, SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep);
             SingletonMonoBehaviour<RexStayProc>.Instance.ChangeScene( RexStayProc.SceneType.City, 0, null );
         }
         else {
-            if (SingletonMonoBehaviour<RexStayProc>.Instance.prologueLevel < 9) {
-                SingletonMonoBehaviour<RexStayProc>.Instance.prologueLevel++;
+            if (SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep < 9) {
+                SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep++;
             }
-            SingletonMonoBehaviour<RexStayProc>.Instance.isNewGame = false;
+            SingletonMonoBehaviour<RexStayProc>.Instance.IsNewGame = false;
             StartCoroutine(ContinueGameStart());
         }
     }
