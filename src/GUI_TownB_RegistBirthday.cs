@@ -126,16 +126,16 @@ public partial class GUI_TownB_RegistBirthday : MonoBehaviour
     /// </summary>
     private void registBirthday()
     {
-        GUI_ServerCommunicate.instance.shouldAvoidEvent = true;
+        GUI_ServerCommunicate.Instance.communicating = true;
 
         ShareShop.instance.RegistBirthAsync(this.month, this.day, (_result, code, _serverCode) =>
         {
-            GUI_ServerCommunicate.instance.shouldAvoidEvent = false;
-            if (code != SERVER_CHARGE_CODE.SUCCESS || _serverCode != SERVER_CODE.SUCCESS)
+            GUI_ServerCommunicate.Instance.communicating = false;
+            if (code != SERVER_CHARGE_CODE.OK || _serverCode != SERVER_CODE.OK)
             {
                 ShareAction.instance.GameAction(ACTION.TAP);
-                GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.instance.alert.net_back;
-                alert.priority = GUI_TownB_AlertWindowEx.Priority.FRONT;
+                GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+                alert.thisWindow.panelDepth = 1000;
                 alert.showServerCommonError((int)(code), _serverCode, () =>
                 {
                    this.onCancelEvt_();

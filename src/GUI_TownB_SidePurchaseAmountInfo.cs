@@ -48,8 +48,8 @@ public partial class GUI_TownB_SidePurchaseAmountInfo : GUI_TownB_SideContents
     public override void setupLayout(GUI_TownB_ContentsLayout layout)
     {
         var background = this.GetComponent<UISprite>();
-        background.leftAnchor.target = layout.fitView;
-        background.rightAnchor.target = layout.fitView;
+        background.leftAnchor.target = layout.middleTransform;
+        background.rightAnchor.target = layout.middleTransform;
     }
     /// <summary>
     /// 初期化

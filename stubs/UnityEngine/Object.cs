@@ -38,6 +38,7 @@ namespace UnityEngine
 			if (o) EngineLoop.ScheduleDestroy(o, t);
 		}
 		public static void DestroyImmediate(Object o) { if (o) o.DestroyNow(); }
+		public static void DestroyImmediate(Object o, bool allowDestroyingAssets) => DestroyImmediate(o);
 		public static void DestroyObject(Object o) => Destroy(o);
 		internal virtual void DestroyNow() { destroyed = true; }
 

@@ -55,16 +55,16 @@ public partial class GUI_TownB_Gacha : GUI_TownB_Contents
 	public void showGacha()
 	{
 		if( ShareTroopsDB.instance.IsStoreOverTroopsData() == true ) {
-			var alert = GUI_TownB_AlertWindowEx.instance.alerts.TroopsOver;
+			var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertTroopsDataOver;
 			alert._originActiveWindowLayer = frame.windowLayer.current - 1;
 			alert.showAlert(true, null);
 			return;
 		}
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isServerCommunicating = true;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 		ShareGacha.instance.GetGacaDataAsync(delegate(Share.GachaData[] allGacha, Share.SERVER_CODE code) {
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isServerCommunicating = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 			if(allGacha == null) {
-				var alert = GUI_TownB_AlertWindowEx.instance.alerts.Basic;
+				var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
 				alert.showServerCommonError(0, code, null);
 				return;
 			}
@@ -80,11 +80,11 @@ public partial class GUI_TownB_Gacha : GUI_TownB_Contents
 
 	public override void setupLayout(GUI_TownB_ContentsLayout layout, UIPanel root)
 	{
-		_tmp.topAnchor.target = layout.top;
-		_tmp.leftAnchor.target = layout.top;
-		_tmp.rightAnchor.target = layout.top;
-		_eventLabel.leftAnchor.target = layout.contentArea;
-		_eventLabel.rightAnchor.target = layout.contentArea;
+		_tmp.topAnchor.target = layout.headerTransform;
+		_tmp.leftAnchor.target = layout.headerTransform;
+		_tmp.rightAnchor.target = layout.headerTransform;
+		_eventLabel.leftAnchor.target = layout.middleTransform;
+		_eventLabel.rightAnchor.target = layout.middleTransform;
 
 	}
 
@@ -221,16 +221,16 @@ public partial class GUI_TownB_Gacha : GUI_TownB_Contents
 
 	void confirmExecGacha(Share.GachaData gachaData, int num)
 	{
-		var confirm = GUI_TownB_AlertWindowEx.instance.alerts.CnfirmGacha;
+		var confirm = GUI_TownB_AlertWindowEx.Instance.contents.alertConfirmGacha;
 		confirm._originActiveWindowLayer = frame.windowLayer.current - 1;
 		confirm.showConfirmGacha(gachaData, num, delegate() {
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isServerCommunicating = true;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 			ShareGacha.instance.ExecGachaAsync(gachaData, num, delegate(Share.TurnGachaData[] acquireData, Share.ReceivedItemInformation[] receivedData, Share.SERVER_CASTLE_CODE castleCode, Share.SERVER_CODE code) {
-				SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isServerCommunicating = false;
-				if(castleCode != Share.SERVER_CASTLE_CODE.NONE || code != Share.SERVER_CODE.NONE) {
+				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
+				if(castleCode != Share.SERVER_CASTLE_CODE.OK || code != Share.SERVER_CODE.OK) {
 					confirm.hide();
 					ShareAction.instance.GameAction(Share.ACTION.TAP, null);
-					var alert = GUI_TownB_AlertWindowEx.instance.alerts.Basic;
+					var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
 					alert._originActiveWindowLayer = frame.windowLayer.current - 1;
 					alert.showServerCommonError((int)castleCode, code, null);
 					return;
@@ -270,7 +270,7 @@ public partial class GUI_TownB_Gacha : GUI_TownB_Contents
 		gachaResult.closeEvt+=(()=>{
 			if( ShareTroopsDB.instance.IsStoreOverTroopsData() == true ) {
 				frame.Close(false);
-				var alert = GUI_TownB_AlertWindowEx.instance.alerts.TroopsOver;
+				var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertTroopsDataOver;
 				alert.showAlert(true, null);
 			}
 		});

@@ -470,7 +470,7 @@ public class GameTitle : MonoBehaviour
 	// エラー表示用
 	private void ShowAlertWindow(string title, string message, Action callback=null)
 	{
-		GUI_AlertBasic.Instance.show(title, message, callback);
+		GUI_AlertBasic.Object.show(title, message, callback);
 	}
 	
 	public void ShowServerErrWindow(int ErrCode, Share.SERVER_CODE Kind, Action callback=null)
@@ -520,7 +520,7 @@ public class GameTitle : MonoBehaviour
 		}
 		else {
 			// 共通エラー
-			GUI_AlertBasic.Instance.showServerCommonError(ErrCode, Kind, callback);
+			GUI_AlertBasic.Object.showServerCommonError(ErrCode, Kind, callback);
 		}
 	}
 	

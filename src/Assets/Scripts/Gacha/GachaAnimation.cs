@@ -196,7 +196,7 @@ public class GachaAnimation : SingletonMonoBehaviour<GachaAnimation>
 				
 				if (frag)
 				{
-					if(_selectedGacha == Share.GACHA_TYPE.NORMAL)
+					if(_selectedGacha == Share.GACHA_TYPE.FRIEND)
 					{
 						_movieStarter.gameObject.SetActive(true);
 					}
@@ -227,15 +227,15 @@ public class GachaAnimation : SingletonMonoBehaviour<GachaAnimation>
 		_data = recieved;
 		__isMultiple = _data.Length > 1;
 
-		_UI_one_W.material = _selectedGacha == Share.GACHA_TYPE.NORMAL ? _UI_one_W_mat : _UI_one_Y_N_mat;
+		_UI_one_W.material = _selectedGacha == Share.GACHA_TYPE.FRIEND ? _UI_one_W_mat : _UI_one_Y_N_mat;
 
-		_UI_one_Y.material = _selectedGacha == Share.GACHA_TYPE.NORMAL ? _UI_one_Y_mat : _UI_ten_Y_mat;
+		_UI_one_Y.material = _selectedGacha == Share.GACHA_TYPE.FRIEND ? _UI_one_Y_mat : _UI_ten_Y_mat;
 
-		_UI_one_Y_N.material = _selectedGacha == Share.GACHA_TYPE.NORMAL ? _UI_UI_ten_R_mat : _UI_UI_ten_BL_mat;
+		_UI_one_Y_N.material = _selectedGacha == Share.GACHA_TYPE.FRIEND ? _UI_UI_ten_R_mat : _UI_UI_ten_BL_mat;
 		
-		_UI_ten_Y.material = _selectedGacha == Share.GACHA_TYPE.NORMAL ? _UI_one_P_mat : _UI_ten_G_mat;
+		_UI_ten_Y.material = _selectedGacha == Share.GACHA_TYPE.FRIEND ? _UI_one_P_mat : _UI_ten_G_mat;
 		
-		_UI_ten_R.material = _selectedGacha == Share.GACHA_TYPE.NORMAL ? _UI_ten_R_mat : _UI_ten_B_mat;
+		_UI_ten_R.material = _selectedGacha == Share.GACHA_TYPE.FRIEND ? _UI_ten_R_mat : _UI_ten_B_mat;
 		
 		_movieStarter.gameObject.SetActive(false);
 		_movieEnder.gameObject.SetActive(false);

@@ -49,15 +49,15 @@ public partial class GUI_TownB_AlertLackGold : GUI_TownB_AlertContentBase
 				this.alertRoot.townB.alertLackJewel.show(null, null);
 				return;
 			}
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.inst.isActiveLoader = true;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 			ShareShop.instance.BuyLackGoldAsync(this.lackGold, new ShareShop.ShopCallback(this.goldErrCB));
 		};
 	}
 
 	private void goldErrCB(Share.SERVER_SHOP_CODE shopCode, Share.SERVER_CODE serverCode)
 	{
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.inst.isActiveLoader = false;
-		if (shopCode != Share.SERVER_SHOP_CODE.SUCCESS || serverCode != Share.SERVER_CODE.SUCCESS)
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
+		if (shopCode != Share.SERVER_SHOP_CODE.OK || serverCode != Share.SERVER_CODE.OK)
 		{
 			this.alertRoot.townB.sysCommunicate.showServerCommonError((int)shopCode, serverCode, null);
 			return;

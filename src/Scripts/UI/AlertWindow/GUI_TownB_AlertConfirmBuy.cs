@@ -272,12 +272,12 @@ public partial class GUI_TownB_AlertConfirmBuy : GUI_TownB_AlertContentBase {
 		this.requireJewelMsg.text = string.Concat("×", nextCost.ToString( "#,###0"));
 
 		this.onClickOkAct = () => {
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isTouchEnable = true;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 
 			ShareShop.instance.BuyPopulationMaxAsync((re_shopCode , re_errorCode )=>{
-				SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isTouchEnable = false;
+				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 				this.reset();
-				if (re_shopCode != Share.SERVER_SHOP_CODE.NONE || re_errorCode != Share.SERVER_CODE.NONE){
+				if (re_shopCode != Share.SERVER_SHOP_CODE.OK || re_errorCode != Share.SERVER_CODE.OK){
 					this.onClickOkAct = null;
 
 					this.thisWindow.window.allControlManager.showServerCommonError(re_shopCode , re_errorCode);

@@ -182,7 +182,7 @@ public partial class GUI_TownB_GachaResult : MonoBehaviour
         }
         else
         {
-            GUI_TownB_GetItem recentlyGetItemWindow = GUI_TownB_AlertWindowEx.BaseInstance.mainContentsWindowEx.mRecentlyGetItemWindow;
+            GUI_TownB_GetItem recentlyGetItemWindow = GUI_TownB_AlertWindowEx.Instance.contents.alertLoginBonusItem;
             recentlyGetItemWindow.mCurrency = 1000;
             recentlyGetItemWindow.show(RECEIVED_ITEM_VIEW_TYPE.GACHA, "おまけ獲得", this.mBonusItems, new Action(this.Close));
         }

@@ -69,9 +69,9 @@ public partial class GUI_TownB_SideSellInfo : GUI_TownB_SideContents {
 	}
 
     public override void setupLayout(GUI_TownB_ContentsLayout layout){
-        _box.leftAnchor.target = layout.centerAnchor;
-        _box.rightAnchor.target = layout.centerAnchor;
-        _box.bottomAnchor.target = layout.centerAnchor;
+        _box.leftAnchor.target = layout.middleTransform;
+        _box.rightAnchor.target = layout.middleTransform;
+        _box.bottomAnchor.target = layout.middleTransform;
     }
 
     void OnDisable(){

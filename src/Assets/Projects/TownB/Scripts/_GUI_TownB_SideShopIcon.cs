@@ -35,8 +35,8 @@ public partial class GUI_TownB_SideShopIcon : GUI_TownB_SideContents {
     }
 
     public override void setupLayout(GUI_TownB_ContentsLayout layout){
-        _sprite.leftAnchor.target = layout.centerAnchor;
-        _sprite.rightAnchor.target = layout.centerAnchor;
+        _sprite.leftAnchor.target = layout.middleTransform;
+        _sprite.rightAnchor.target = layout.middleTransform;
     }
 
 }

@@ -44,7 +44,7 @@ public class DataDownload : MonoBehaviour {
 
         if(!SingletonMonoBehaviour<RexStayProc>.Instance.IsConditionBattleDL && SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep == 8 && !flagUpdateTutorial) {
             // アラートを消す
-            GameObject obj = GUI_AlertBasic.Instance.gameObject.transform.root.gameObject;
+            GameObject obj = GUI_AlertBasic.Object.gameObject.transform.root.gameObject;
             obj.SetActive(false);
 
             yield return this.StartCoroutine(SingletonMonoBehaviour<RexAssetBundle>.Instance.LoadAsset("Tutorial/GUI_Tutorial_Prefab", "Tutorial", null, null, false, false, false, false));
@@ -91,8 +91,8 @@ public class DataDownload : MonoBehaviour {
         {
             this.guiLoadB.gameObject.SetActive(false);
             this.flagParam = false;
-            GUI_AlertBasic.Instance.isShowButtonAni = false;
-            GUI_AlertBasic.Instance.show( "ダウンロードの確認", "ダウンロードするデータ量が大きいため\nWi-Fi環境でのダウンロードをおすすめします。\n「ＯＫ」をタップすると\nダウンロードを開始します。", okCB );
+            GUI_AlertBasic.Object.isShowButtonAni = false;
+            GUI_AlertBasic.Object.show( "ダウンロードの確認", "ダウンロードするデータ量が大きいため\nWi-Fi環境でのダウンロードをおすすめします。\n「ＯＫ」をタップすると\nダウンロードを開始します。", okCB );
 
             while(this.flagParam == false) {
                 yield return null;
@@ -122,7 +122,7 @@ public class DataDownload : MonoBehaviour {
             this.serverCode = Share.SERVER_CODE.PROC_ERROR;
             yield return this.StartCoroutine(RexOnlineProc.Download_Start(dlstartCB));
 
-            if( this.serverCode != Share.SERVER_CODE.SUCCESS )
+            if( this.serverCode != Share.SERVER_CODE.OK )
             {
                 yield break;
             }
@@ -142,7 +142,7 @@ public class DataDownload : MonoBehaviour {
             this.serverCode = Share.SERVER_CODE.PROC_ERROR;
             yield return this.StartCoroutine(RexOnlineProc.Download_Data(bundlePackageNames.ToArray(), progDB, dlstartCB));
 
-            if ( this.serverCode != Share.SERVER_CODE.SUCCESS )
+            if ( this.serverCode != Share.SERVER_CODE.OK )
             {
                 yield break;
             }

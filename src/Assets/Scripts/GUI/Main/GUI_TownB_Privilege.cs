@@ -82,21 +82,21 @@ public class GUI_TownB_Privilege : GUI_TownB_Contents
 
 	private void observeEvt()
 	{
-		var windowManagere = GUI_TownB_AlertWindowEx.instance.alerts;
-		var mainAlert = windowManagere.mainAlert;
+		var windowManagere = GUI_TownB_AlertWindowEx.Instance.contents;
+		var mainAlert = windowManagere.alertBasic;
 
 		m_DraftInputCode.onSubmit += (code) =>
 		{
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isIndicate = true;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 
 			var shareItemDB = ShareItemDB.instance;
 			shareItemDB.CampaignCodeAsync(code, (tempItemInfo, fcode, ecode) =>
 			{
-				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isIndicate = false;
+				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 
-				mainAlert.depthInMin = 651;
+				mainAlert.thisWindow.panelDepth = 651;
 
-				if (ecode != SERVER_CODE.NONE)
+				if (ecode != SERVER_CODE.OK)
 				{
 					mainAlert.showServerCommonError((int)fcode, ecode);
 					return;
@@ -108,8 +108,8 @@ public class GUI_TownB_Privilege : GUI_TownB_Contents
 					return;
 				}
 
-				var getItemWindow = GUI_TownB_AlertWindowEx.instance.alerts.mainAlert_GetItem;
-				getItemWindow.depthInMin = 651;
+				var getItemWindow = GUI_TownB_AlertWindowEx.Instance.contents.alertLoginBonusItem;
+				getItemWindow.thisWindow.panelDepth = 651;
 				getItemWindow.show(
 					RECEIVED_ITEM_VIEW_TYPE.CAMPAIGN,
 					"送信完了",
@@ -126,15 +126,15 @@ public class GUI_TownB_Privilege : GUI_TownB_Contents
 		{
 			var fnum = System.Convert.ToInt32(code);
 
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isIndicate = true;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 			var shareFriendDB = ShareFriendDB.instance;
 			shareFriendDB.InviteinvaitAsync(fnum, (friendData, fcode, ecode) =>
 			{
-				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isIndicate = false;
+				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 
-				mainAlert.depthInMin = 651;
+				mainAlert.thisWindow.panelDepth = 651;
 
-				if (ecode != SERVER_CODE.NONE)
+				if (ecode != SERVER_CODE.OK)
 				{
 					mainAlert.showServerCommonError((int)fcode, ecode);
 					return;
@@ -224,7 +224,7 @@ public class GUI_TownB_Privilege : GUI_TownB_Contents
 		thisWidget.leftAnchor.target = parent.transform;
 		thisWidget.rightAnchor.target = parent.transform;
 
-		thisWidget.topAnchor.target = layout.lt;
+		thisWidget.topAnchor.target = layout.headerTransform;
 	}
 
 	public string getCodeErrorStr(SERVER_FRIEND_CODE code)

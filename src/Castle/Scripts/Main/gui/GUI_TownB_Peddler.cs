@@ -205,16 +205,16 @@ public partial class GUI_TownB_Peddler : MonoBehaviour
                 Share.ITEM_TYPE.EVOLUTION_MATERIAL, m_material.paramItemNo, m_recieve);
             if (isStoreOver)
             {
-                GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.instance.m_contents.m_basicAlert;
-                alert.m_topFromWindow = m_maxTimeUp + 1;
+                GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+                alert.thisWindow.panelDepth = m_maxTimeUp + 1;
                 alert.show("所持数が限界です", "アイテムの最大所持数を超えてしまうため\nこれ以上購入することはできません。",
                     gotoBuyAlertCallback);
                 return;
             }
 
-            GUI_TownB_AlertConfirmBuy alertWindow = GUI_TownB_AlertWindowEx.instance.m_contents.m_buyAlertConfirm;
-            alertWindow.m_topFromWindow = m_maxTimeUp;
-            alertWindow.m_window.onClose += gotoBuyAlertCallback;
+            GUI_TownB_AlertConfirmBuy alertWindow = GUI_TownB_AlertWindowEx.Instance.contents.alertConfirmBuy;
+            alertWindow.thisWindow.panelDepth = m_maxTimeUp;
+            alertWindow.thisWindow.onClose += gotoBuyAlertCallback;
 
             alertWindow.show(m_material, m_recieve, m_jewel, () =>
                 {
@@ -224,9 +224,9 @@ public partial class GUI_TownB_Peddler : MonoBehaviour
                     if (plData.jewel < m_jewel)
                     {
                         action.GameAction(Share.ACTION.TAP);
-                        GUI_TownB_AlertLackJewel lackAlert = GUI_TownB_AlertWindowEx.instance.m_contents.m_lackOfJewel;
-                        lackAlert.m_topFromWindow = m_maxTimeUp + 1;
-                        lackAlert.m_window.onClose += gotoBuyAlertCallback;
+                        GUI_TownB_AlertLackJewel lackAlert = GUI_TownB_AlertWindowEx.Instance.contents.alertLackJewel;
+                        lackAlert.thisWindow.panelDepth = m_maxTimeUp + 1;
+                        lackAlert.thisWindow.onClose += gotoBuyAlertCallback;
 
                         lackAlert.show(gotoBuyAlertCallback, gotoBuyAlertCallback);
                         return;
@@ -236,14 +236,14 @@ public partial class GUI_TownB_Peddler : MonoBehaviour
                     m_dummy.color = m_dmyClr;
 
                     // ネットワーク通信中を有効にする。
-                    GUI_ServerCommunicate.instance.m_isActive = true;
+                    GUI_ServerCommunicate.Instance.communicating = true;
                     ShareShop.instance.BuyFromSpecialSellAsync(m_bonusNpcData, (castleErrorCode, serverErrorCode) =>
                         {
-                            GUI_ServerCommunicate.instance.m_isActive = false;
-                            if (castleErrorCode != Share.SERVER_CASTLE_CODE.NONE || serverErrorCode != Share.SERVER_CODE.SUCCESS)
+                            GUI_ServerCommunicate.Instance.communicating = false;
+                            if (castleErrorCode != Share.SERVER_CASTLE_CODE.OK || serverErrorCode != Share.SERVER_CODE.OK)
                             {
-                                GUI_TownB_AlertBasic alertWnd = GUI_TownB_AlertWindowEx.instance.m_contents.m_basicAlert;
-                                alertWnd.m_topFromWindow = 150;
+                                GUI_TownB_AlertBasic alertWnd = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+                                alertWnd.thisWindow.panelDepth = 150;
                                 alertWnd.showServerCommonError((int)castleErrorCode, serverErrorCode);
                             }
                             else
@@ -282,13 +282,13 @@ public partial class GUI_TownB_Peddler : MonoBehaviour
 
     private void timeUpProc()
     {
-        GUI_TownB_AlertWindowEx.Contents alertCnts = GUI_TownB_AlertWindowEx.instance.m_contents;
-        alertCnts.m_buyAlertConfirm.hide();
+        GUI_TownB_AlertWindowEx.Contents alertCnts = GUI_TownB_AlertWindowEx.Instance.contents;
+        alertCnts.alertConfirmBuy.hide();
         hide();
 
-        GUI_TownB_AlertBasic alert = alertCnts.m_basicAlert;
-        alert.m_topFromWindow = m_maxTimeUp;
-        alert.m_window.onClose += m_onTimeUpInScene;
+        GUI_TownB_AlertBasic alert = alertCnts.alertBasic;
+        alert.thisWindow.panelDepth = m_maxTimeUp;
+        alert.thisWindow.onClose += m_onTimeUpInScene;
         alert.show("セール終了", "今回のスペシャルセールは終了しました。", m_onTimeUpInScene);
     }
 }

@@ -62,18 +62,18 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
 
     public override void setupLayout(GUI_TownB_ContentsLayout layout, UIPanel panel)
     {
-        _scrollRegion.leftAnchor.target = layout._leftPadding;
-        _scrollRegion.rightAnchor.target = layout._leftPadding;
-        _scrollRegion.bottomAnchor.target = layout._leftPadding;
-        _scrollRegion.topAnchor.target = layout._leftPadding;
+        _scrollRegion.leftAnchor.target = layout.middleTransform;
+        _scrollRegion.rightAnchor.target = layout.middleTransform;
+        _scrollRegion.bottomAnchor.target = layout.middleTransform;
+        _scrollRegion.topAnchor.target = layout.middleTransform;
 
         var sprite = _sPurAmountInfo.GetComponent<UISprite>();
-        sprite.leftAnchor.target = layout._content;
-        sprite.rightAnchor.target = layout._content;
+        sprite.leftAnchor.target = layout.middleTransform;
+        sprite.rightAnchor.target = layout.middleTransform;
 
-        _lawBts._root.leftAnchor.target = layout._content;
-        _lawBts._root.rightAnchor.target = layout._content;
-        _lawBts._root.bottomAnchor.target = layout._content;
+        _lawBts._root.leftAnchor.target = layout.middleTransform;
+        _lawBts._root.rightAnchor.target = layout.middleTransform;
+        _lawBts._root.bottomAnchor.target = layout.middleTransform;
     }
 
     public void showList(Share.SHOP_TYPE shopType)
@@ -90,14 +90,14 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
             return;
         }
 
-        SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.IsBlocked = true;
+        SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
         ShareShop.Instance.GetShopItemListAsync(shopType, (itemList, errShop, err) =>
         {
-            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.IsBlocked = false;
-            if (errShop != Share.SERVER_SHOP_CODE.NONE || err != Share.SERVER_CODE.NONE)
+            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
+            if (errShop != Share.SERVER_SHOP_CODE.OK || err != Share.SERVER_CODE.OK)
             {
-                var window = GUI_TownB_AlertWindowEx.Instance.UiAlertWindow._Alert;
-                window._pointDepth = _MainRootGUI._Fade.depth - 1;
+                var window = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+                window.thisWindow.panelDepth = _MainRootGUI._Fade.depth - 1;
                 window.showServerCommonError((int)errShop, err);
                 return;
             }
@@ -152,36 +152,36 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
 
     private void showJewelList()
     {
-        SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.IsBlocked = true;
+        SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
         ShareShop.Instance.GetJewelItemListAsync((itemList, errCharge, err) =>
         {
-            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.IsBlocked = false;
+            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
             beenRegistedBirth = true;
-            if (errCharge == Share.SERVER_CHARGE_CODE.UNREGIST_BIRTH && err == Share.SERVER_CODE.NONE)
+            if (errCharge == Share.SERVER_CHARGE_CODE.UNREGIST_BIRTH && err == Share.SERVER_CODE.OK)
             {
                 // 生年月日登録をしていない
                 this.beenRegistedBirth = false;
             }
             else
             {
-                if (errCharge == Share.SERVER_CHARGE_CODE.NOT_SUPPORTED_ERROR && err == Share.SERVER_CODE.NONE)
+                if (errCharge == Share.SERVER_CHARGE_CODE.NOT_SUPPORTED_ERROR && err == Share.SERVER_CODE.OK)
                 {
                     // サポート対象外のデバイスだった場合
                     return;
                 }
 
-                if (errCharge == Share.SERVER_CHARGE_CODE.NO_PRODUCT && err == Share.SERVER_CODE.NONE)
+                if (errCharge == Share.SERVER_CHARGE_CODE.NO_PRODUCT && err == Share.SERVER_CODE.OK)
                 {
                     // 取得できるアイテムがない場合は画面を表示する
                 }
                 else
                 {
                     // ひとまず通信エラーにして抜けることにする
-                    if (errCharge != Share.SERVER_CHARGE_CODE.NONE ||
-                       err != Share.SERVER_CODE.NONE)
+                    if (errCharge != Share.SERVER_CHARGE_CODE.OK ||
+                       err != Share.SERVER_CODE.OK)
                     {
-                        var window = GUI_TownB_AlertWindowEx.Instance.UiAlertWindow._Alert;
-                        window._pointDepth = _MainRootGUI._Fade.depth - 1;
+                        var window = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+                        window.thisWindow.panelDepth = _MainRootGUI._Fade.depth - 1;
                         window.showServerCommonError((int)errCharge, err);
                         return;
                     }
@@ -343,8 +343,8 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
 
             if (widget.isHold)
             {
-                var window = GUI_TownB_AlertWindowEx.Instance.UiAlertWindow._Alert;
-                window._pointDepth = 1000;
+                var window = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+                window.thisWindow.panelDepth = 1000;
 
                 switch (_ShopType)
                 {
@@ -366,8 +366,8 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
             }
             else if (widget.isLock)
             {
-                var window = GUI_TownB_AlertWindowEx.Instance.UiAlertWindow._Alert;
-                window._pointDepth = 1000;
+                var window = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+                window.thisWindow.panelDepth = 1000;
                 switch (_ShopType)
                 {
                     case Share.SHOP_TYPE.GOLD:

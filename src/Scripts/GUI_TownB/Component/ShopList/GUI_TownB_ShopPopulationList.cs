@@ -49,30 +49,30 @@ public class GUI_TownB_ShopPopulationList : IGUI_TownB_ShopList
         var addPopulation = ShareShop.Instance.GetPopulationNumByRate(itemData.addAmount);
         if (castleData.PopulationMax < playerData.population + addPopulation)
         {
-            var window = GUI_TownB_AlertWindowEx.Instance.UiAlertWindow._Alert;
-            window._pointDepth = 1000;
+            var window = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+            window.thisWindow.panelDepth = 1000;
             window.showShopError(Share.SERVER_SHOP_CODE.BUY_POPULATION_OVER);
             evt();
             return;
         }
 
-        var windowConfirm = GUI_TownB_AlertWindowEx.Instance.UiAlertWindow._Conf;
-        windowConfirm._pointDepth = 1000;
+        var windowConfirm = GUI_TownB_AlertWindowEx.Instance.contents.alertConfirmBuy;
+        windowConfirm.thisWindow.panelDepth = 1000;
         windowConfirm.show(itemData, Share.SHOP_TYPE.POPULATION,
         () =>
         {
-            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.IsBlocked = true;
+            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
             ShareShop.Instance.BuyPopulationAsync(itemData, (code, err) =>
             {
-                SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.IsBlocked = false;
+                SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 
-                if (code != Share.SERVER_SHOP_CODE.NONE ||
-                   err != Share.SERVER_CODE.NONE)
+                if (code != Share.SERVER_SHOP_CODE.OK ||
+                   err != Share.SERVER_CODE.OK)
                 {
                     ShareAction.Instance.GameAction(Share.ACTION.TAP);
 
-                    var window = GUI_TownB_AlertWindowEx.Instance.UiAlertWindow._Alert;
-                    window._pointDepth = 1000;
+                    var window = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+                    window.thisWindow.panelDepth = 1000;
 
                     if (code == Share.SERVER_SHOP_CODE.BUY_POPULATION_OVER)
                     {

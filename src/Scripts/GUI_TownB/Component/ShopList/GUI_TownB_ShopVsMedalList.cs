@@ -34,23 +34,23 @@ public class GUI_TownB_ShopVsMedalList : IGUI_TownB_ShopList
         var evt = refreshEvt;
         var itemData = data[index];
         
-        var windowConfirm = GUI_TownB_AlertWindowEx.Instance.UiAlertWindow._Conf;
-        windowConfirm._pointDepth = 1000;
+        var windowConfirm = GUI_TownB_AlertWindowEx.Instance.contents.alertConfirmBuy;
+        windowConfirm.thisWindow.panelDepth = 1000;
         windowConfirm.show(itemData, Share.SHOP_TYPE.VS_MEDAL,
         () =>
         {
-            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.IsBlocked = true;
+            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
             ShareShop.Instance.BuyVsMedalAsync(itemData, (code, err) =>
             {
-                SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.IsBlocked = false;
+                SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 
-                if (code != Share.SERVER_SHOP_CODE.NONE ||
-                   err != Share.SERVER_CODE.NONE)
+                if (code != Share.SERVER_SHOP_CODE.OK ||
+                   err != Share.SERVER_CODE.OK)
                 {
                     ShareAction.Instance.GameAction(Share.ACTION.TAP);
 
-                    var window = GUI_TownB_AlertWindowEx.Instance.UiAlertWindow._Alert;
-                    window._pointDepth = 1000;
+                    var window = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+                    window.thisWindow.panelDepth = 1000;
 
                     if (code == Share.SERVER_SHOP_CODE.BUY_VS_MEDAL_OVER)
                     {

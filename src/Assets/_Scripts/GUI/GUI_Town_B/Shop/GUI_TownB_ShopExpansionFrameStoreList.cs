@@ -74,16 +74,16 @@ public class GUI_TownB_ShopExpansionFrameStoreList : IGUI_TownB_ShopList
         var onCompleted = onExitAlert;
         var item = m_storeList[a_selectedIndex];
 
-        var alert = GUI_TownB_AlertWindowEx.instance.m_WindowScripts.m_AlertConfirmBuy;
+        var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertConfirmBuy;
         //  確認画面
-        alert.m_AlertDepth = 1000;
+        alert.thisWindow.panelDepth = 1000;
         alert.show(item, () =>
         {
             //  購入してOKならサーバ更新
-            GUI_ServerCommunicate.instance.is_nonConnection = true;
+            GUI_ServerCommunicate.Instance.communicating = true;
             ShareShop.instance.BuyExpansionStoreAsync(item, (shop_err, err) =>
             {
-                GUI_ServerCommunicate.instance.is_nonConnection = false;
+                GUI_ServerCommunicate.Instance.communicating = false;
                 if (shop_err == SERVER_SHOP_CODE.OK && err == SERVER_CODE.OK)
                 {
                     //  正常に通信できたら、アクション
@@ -93,8 +93,8 @@ public class GUI_TownB_ShopExpansionFrameStoreList : IGUI_TownB_ShopList
                 else
                 {
                     ShareAction.instance.GameAction(ACTION.TAP);
-                    var errAlert = GUI_TownB_AlertWindowEx.instance.m_WindowScripts.m_AlertBasic;
-                    errAlert.m_AlertDepth = 1000;
+                    var errAlert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+                    errAlert.thisWindow.panelDepth = 1000;
                     errAlert.showServerCommonError((int)shop_err, err, () =>
                     {
                         onCompleted();

@@ -68,33 +68,33 @@ public class GUI_TownB_ShopJewelList : IGUI_TownB_ShopList
 		Share.SharePlayerData pdata = SharePlayerDB.instance.GetPlayerData();
 
 
-        var alert = GUI_TownB_AlertWindowEx.instance.m_WindowScripts.m_AlertBasic;
+        var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
 		// 所持聖霊石の上限を超える場合は購入不可
 		if (999999 < pdata.haveJewel + chooseitem.addAmount) {
-			alert.m_AlertDepth = 1000;
+			alert.thisWindow.panelDepth = 1000;
 			alert.showShopError (Share.SERVER_CHARGE_CODE.CHARGE_START_JEWEL_OVER);
 			onExitAlert ();
 			return;
 		}
 		// 課金時　上限以内なら続ける
 		if (0 < limitNum && limitNum < pdata.jewelBuyNum + chooseitem.price) {
-			alert.m_AlertDepth = 1000;
+			alert.thisWindow.panelDepth = 1000;
 			alert.showShopError (Share.SERVER_CHARGE_CODE.CHARGE_START_PUARCHASED_AMOUNT_OVER);
 			onExitAlert ();
 			return;
 		}
 		// 課金開始
-        GUI_ServerCommunicate.instance.is_nonConnection = true;
+        GUI_ServerCommunicate.Instance.communicating = true;
         iss.BuyJewelAsync(chooseitem,
            (shop_err,err) =>
            {
-               GUI_ServerCommunicate.instance.is_nonConnection = false;
-               if (shop_err != Share.SERVER_CHARGE_CODE.CHARGE_COMPLETION ||
+               GUI_ServerCommunicate.Instance.communicating = false;
+               if (shop_err != Share.SERVER_CHARGE_CODE.OK ||
                     err != Share.SERVER_CODE.OK)
                {
                    ShareAction.instance.GameAction(Share.ACTION.TAP);
-                    var errAlert = GUI_TownB_AlertWindowEx.instance.m_WindowScripts.m_AlertBasic;
-                    errAlert.m_AlertDepth = 1000;
+                    var errAlert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+                    errAlert.thisWindow.panelDepth = 1000;
                     errAlert.showServerCommonError((int)shop_err, err, () =>
                     {
                         onExitAlert();

@@ -45,16 +45,16 @@ public partial class GUI_TownB_JewelCheck : GUI_TownB_Contents
 	// 表示
 	public void showDisplay()
 	{
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isIndicate = true;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 
 		ShareShop shareShop = ShareShop.instance;
 		shareShop.GetJewelDetailAsync( ( purchased_temp, free_temp, fcode, ecode ) =>
 		{
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isIndicate = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 
-			if( fcode != SERVER_CHARGE_CODE.OK || ecode != SERVER_CODE.NONE )
+			if( fcode != SERVER_CHARGE_CODE.OK || ecode != SERVER_CODE.OK )
 			{
-				GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.instance.alerts.mainAlert;
+				GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
 				alert.showServerCommonError( (int)fcode, ecode );
 				return;
 			}

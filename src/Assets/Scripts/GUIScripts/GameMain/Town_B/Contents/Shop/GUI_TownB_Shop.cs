@@ -39,7 +39,7 @@ public class GUI_TownB_Shop : GUI_TownB_Contents
     btClickListener(_vsMedalButton, Share.SHOP_TYPE.VS_MEDAL);
     btClickListener(_expansionButton, Share.SHOP_TYPE.EXPANSION_STORE_FRAME);
     UIEventListener.Get(_unavailableButton.gameObject).onClick += delegate(UnityEngine.GameObject go) {
-      GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.ࡥ.lpx.lqf;
+      GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
       alert.ࢁ = ࢷ.ltc.ࣉ - 1;
       alert.show("処理が未実装です", "現在利用できません。", (Action)null);
     };
