@@ -128,12 +128,12 @@ public partial class GUI_TownB_RegistBirthday : MonoBehaviour
     {
         GUI_ServerCommunicate.Instance.communicating = true;
 
-        ShareShop.instance.RegistBirthAsync(this.month, this.day, (_result, code, _serverCode) =>
+        ShareShop.Instance.RegistBirthAsync(this.month, this.day, (_result, code, _serverCode) =>
         {
             GUI_ServerCommunicate.Instance.communicating = false;
             if (code != SERVER_CHARGE_CODE.OK || _serverCode != SERVER_CODE.OK)
             {
-                ShareAction.instance.GameAction(ACTION.TAP);
+                ShareAction.Instance.GameAction(ACTION.TAP);
                 GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
                 alert.thisWindow.panelDepth = 1000;
                 alert.showServerCommonError((int)(code), _serverCode, () =>
@@ -144,7 +144,7 @@ public partial class GUI_TownB_RegistBirthday : MonoBehaviour
             else
             {
                 // 登録完了
-                ShareAction.instance.GameAction(ACTION.OK);
+                ShareAction.Instance.GameAction(ACTION.OK);
                 this.hide();
                 this.onRegistCompleteEvt_(_result);
             }

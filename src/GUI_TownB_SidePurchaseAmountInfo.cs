@@ -20,7 +20,7 @@ public partial class GUI_TownB_SidePurchaseAmountInfo : GUI_TownB_SideContents
             return;
         }
         this._remainLabel.text = p_data.rmb.ToString("#,###0") + "円";
-        var limit = ShareShop.instance.GetLimitPurchasedAmount(p_data.vip);
+        var limit = ShareShop.Instance.GetLimitPurchasedAmount(p_data.vip);
         if (limit < 0)
         {
             this.hide();

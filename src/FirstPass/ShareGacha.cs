@@ -112,10 +112,10 @@ public class ShareGacha {
         else {
             if( SingletonMonoBehaviour<RexStayProc>.Instance.IsNewGame ) {
                 // チュートリアルプレイにガチャを引かせない
-                Share.NewGameTutorialData newGameTutorialData = ShareTutorial.Instance.GetNewGameTutorialData();
+                Share.NewGameTutorialData newGameTutorialData = ShareTutorial.NowInstance.GetNewGameTutorialData();
                 int turnGachaTroopsNo = 0;
                 Share.RARITY turnGachaTroopsRarity = Share.RARITY.R;
-                Share.TroopsData turnGachaTroopsData = ShareTroopsDB.Instance.GetTroopsDataByUid( newGameTutorialData.FirstTroopsUserID );
+                Share.TroopsData turnGachaTroopsData = ShareTroopsDB.inst.GetTroopsDataByUid( newGameTutorialData.DefaultTroopsUid(0) );
                 if( turnGachaTroopsData != null ) {
                     turnGachaTroopsNo = turnGachaTroopsData.No;
                     turnGachaTroopsRarity = turnGachaTroopsData.TroopsInfo.Rarity;
@@ -141,13 +141,13 @@ public class ShareGacha {
             }
 
             Share.TurnGachaData[] a_turnGachaData = Enumerable.Range( 0, a_gachaNum ).Select( _ => {
-                Share.TroopsInformation a_troopsInfo = ShareTroopsDB.Instance.GetAnyRareTroopsInfo( a_minRarity, a_maxRarity, true );
+                Share.TroopsInformation a_troopsInfo = ShareTroopsDB.inst.GetAnyRareTroopsInfo( a_minRarity, a_maxRarity, true );
                 bool a_isEquipWeapon = UnityEngine.Random.Range( 0, 2 ) == 1;
                 return new Share.TurnGachaData( a_troopsInfo.BaseData.Id, a_troopsInfo.BaseData.Rarity, a_isEquipWeapon, 0 );
             } ).ToArray();
 
             Share.ReceivedItemInformation[] a_newReceivedItemInfo = Enumerable.Range( 0, UnityEngine.Random.Range( 1, 6 ) ).Select( _ => {
-                return ShareDummyData.GenDummyReceivedItemInfo( ShareTroopsDB.Instance.GetInfos(), ShareDefenseDB.Instance.GetGuardianInfos(), ShareItemDB.Instance.GetWeaponParamInfos(), ShareItemDB.Instance.GetWeaponMaterialParamInfos(), ShareItemDB.Instance.GetEvolutionMaterialParamInfos() );
+                return ShareDummyData.GenDummyReceivedItemInfo( ShareTroopsDB.inst.GetInfos(), ShareDefenseDB.ins.GetGuardianInfos(), ShareItemDB.Instance.GetWeaponParamInfos(), ShareItemDB.Instance.GetWeaponMaterialParamInfos(), ShareItemDB.Instance.GetEvolutionMaterialParamInfos() );
             } ).ToArray();
 
             a_newReceivedItemInfo = Share.ReceivedItemInformation.Sort( a_newReceivedItemInfo );

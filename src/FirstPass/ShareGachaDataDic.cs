@@ -128,7 +128,7 @@ namespace Share {
         public TroopsInformation TroopsInfo {
             get {
                 if( m_troopsInfo == null ) {
-                    m_troopsInfo = ShareTroopsDB.Instance.GetTroopsInfoByNo( TroopsNo );
+                    m_troopsInfo = ShareTroopsDB.inst.GetTroopsInfoByNo( TroopsNo );
                 }
                 return m_troopsInfo;
             }

@@ -54,14 +54,14 @@ public partial class GUI_TownB_Gacha : GUI_TownB_Contents
 
 	public void showGacha()
 	{
-		if( ShareTroopsDB.instance.IsStoreOverTroopsData() == true ) {
+		if( ShareTroopsDB.inst.IsStoreOverTroopsData() == true ) {
 			var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertTroopsDataOver;
 			alert._originActiveWindowLayer = frame.windowLayer.current - 1;
 			alert.showAlert(true, null);
 			return;
 		}
 		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
-		ShareGacha.instance.GetGacaDataAsync(delegate(Share.GachaData[] allGacha, Share.SERVER_CODE code) {
+		ShareGacha.Instance.GetGacaDataAsync(delegate(Share.GachaData[] allGacha, Share.SERVER_CODE code) {
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 			if(allGacha == null) {
 				var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
@@ -225,17 +225,17 @@ public partial class GUI_TownB_Gacha : GUI_TownB_Contents
 		confirm._originActiveWindowLayer = frame.windowLayer.current - 1;
 		confirm.showConfirmGacha(gachaData, num, delegate() {
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
-			ShareGacha.instance.ExecGachaAsync(gachaData, num, delegate(Share.TurnGachaData[] acquireData, Share.ReceivedItemInformation[] receivedData, Share.SERVER_CASTLE_CODE castleCode, Share.SERVER_CODE code) {
+			ShareGacha.Instance.ExecGachaAsync(gachaData, num, delegate(Share.TurnGachaData[] acquireData, Share.ReceivedItemInformation[] receivedData, Share.SERVER_CASTLE_CODE castleCode, Share.SERVER_CODE code) {
 				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 				if(castleCode != Share.SERVER_CASTLE_CODE.OK || code != Share.SERVER_CODE.OK) {
 					confirm.hide();
-					ShareAction.instance.GameAction(Share.ACTION.TAP, null);
+					ShareAction.Instance.GameAction(Share.ACTION.TAP, null);
 					var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
 					alert._originActiveWindowLayer = frame.windowLayer.current - 1;
 					alert.showServerCommonError((int)castleCode, code, null);
 					return;
 				}
-				ShareAction.instance.GameAction(Share.ACTION.OK, null);
+				ShareAction.Instance.GameAction(Share.ACTION.OK, null);
 				StartGacha(acquireData, receivedData, delegate() {
 					confirm.hide();
 				});
@@ -249,18 +249,18 @@ public partial class GUI_TownB_Gacha : GUI_TownB_Contents
 		_gachaResults = _acquireData;
 		this._receivedItemInfos = _receivedItemInfos;
 
-		GachaAnimation animation = SingletonMonoBehaviour<GachaAnimation>.instance;
+		GachaAnimation animation = SingletonMonoBehaviour<GachaAnimation>.Instance;
 		if (animation == null)
 			return;
 
 		startGachaEvt();
 		animation.Play(_lastGachaType, _gachaResults, EndGacha, callback);
-		SingletonMonoBehaviour<GUI_TownB_Properties>.instance.isScrollEnabled = false;
+		SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isScrollEnabled = false;
 	}
 
 	void EndGacha()
 	{
-		SingletonMonoBehaviour<GUI_TownB_Properties>.instance.isScrollEnabled = true;
+		SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isScrollEnabled = true;
 		frame.createAnimation.PlayGachaResult(_lastGachaType, _gachaResults, _receivedItemInfos);
 	}
 
@@ -268,7 +268,7 @@ public partial class GUI_TownB_Gacha : GUI_TownB_Contents
 	{
 		var gachaResult = frame.createAnimation.GetGachaResult();
 		gachaResult.closeEvt+=(()=>{
-			if( ShareTroopsDB.instance.IsStoreOverTroopsData() == true ) {
+			if( ShareTroopsDB.inst.IsStoreOverTroopsData() == true ) {
 				frame.Close(false);
 				var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertTroopsDataOver;
 				alert.showAlert(true, null);

@@ -15,7 +15,7 @@ public partial class GUI_TownB_QuestTitle : GUI_TownB_QuestButton
         {
             base.questType = value;
 
-            spriteName.spriteName = GUI_SpriteName.Instance.GetQuestIconType(value);
+            spriteName.spriteName = GUI_SpriteName.instance.GetQuestIconType(value);
 
             switch (value)
             {

@@ -10,6 +10,34 @@ namespace Share
 		[SerializeField]
 		private int initTroopsGroupIndex;
 
+		// 進行中のステップ
+		public int step{
+			set { stepInside = value; }
+			get { return stepInside; }
+		}
+		private int stepInside;
+
+		// チュートリアル終了済み
+		public bool IsFinished{
+			set { isFinishedInside = value; }
+			get { return isFinishedInside; }
+		}
+		private bool isFinishedInside;
+
+		// チュートリアル中にガチャを引いた回数
+		public int GachaPlayCount{
+			set { gachaPlayCountInside = value; }
+			get { return gachaPlayCountInside; }
+		}
+		private int gachaPlayCountInside;
+
+		// チュートリアルを中断した時のステップ
+		public int EndTutorialRestIndex{
+			set { endTutorialRestIndexInside = value; }
+			get { return endTutorialRestIndexInside; }
+		}
+		private int endTutorialRestIndexInside;
+
 		public bool modeTutorial{
 			set { modeTutorialInside = value; }
 			get { return modeTutorialInside; }

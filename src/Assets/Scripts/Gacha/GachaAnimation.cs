@@ -262,8 +262,8 @@ public class GachaAnimation : SingletonMonoBehaviour<GachaAnimation>
 			_defTargetFrameRate = Application.targetFrameRate;
 			Application.targetFrameRate = -1;
 
-			SingletonMonoBehaviour<GUI_TownB_Properties>.instance.gameObject.SetActive(false);
-			SingletonMonoBehaviour<GUI_TownB_Properties>.instance.isInGacha = false;
+			SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.gameObject.SetActive(false);
+			SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isInGacha = false;
 			enableSwitch.SetActive(true);
 			_fade.FadeIn( 0.2f, delegate() {
 				_isCameraAttached = true;
@@ -394,7 +394,7 @@ public class GachaAnimation : SingletonMonoBehaviour<GachaAnimation>
 
 	IEnumerator PullingUp()
 	{
-		SingletonMonoBehaviour<SoundPlayer>.instance.PlaySE("SE_031_throw", false, true);
+		SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE("SE_031_throw", false, true);
 		
 		Animation wrapAnim = null;
 		if(_sound_materials != null)
@@ -411,12 +411,12 @@ public class GachaAnimation : SingletonMonoBehaviour<GachaAnimation>
 		_p_curtain.Emit(1);
 
 		StartCoroutine(Wait(delegate() {
-			SingletonMonoBehaviour<SoundPlayer>.instance.PlaySE("SE_031_hit", false, true);
+			SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE("SE_031_hit", false, true);
 		}, 0.5f));
 
 		string se_name = __isMultiple ? "SE_036" : "SE_035";
 		StartCoroutine(Wait(delegate() {
-			SingletonMonoBehaviour<SoundPlayer>.instance.PlaySE(se_name, false, true);
+			SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE(se_name, false, true);
 		}, 2.0f));
 
 		float startEffect = __isMultiple ? _delayTime02_2 : _delayTime02;
@@ -428,7 +428,7 @@ public class GachaAnimation : SingletonMonoBehaviour<GachaAnimation>
 			_fade.FadeOut( endEffect, Color.white, delegate() {
 				Application.targetFrameRate = _defTargetFrameRate;
 
-					SingletonMonoBehaviour<GUI_TownB_Properties>.instance.gameObject.SetActive(true);
+					SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.gameObject.SetActive(true);
 				wrapAnim.transform.parent.gameObject.SetActive(false);
 				if(_onComplete != null) _onComplete();
 				enableSwitch.SetActive(false);

@@ -15,11 +15,11 @@ public class GUI_TownB_SelectSellTroopsListView : GUI_TownB_TroopsListView
 	{
 		sellTroopsList = sellList;
 		cursorViewList = new GUI_TownB_UnitSimpleView[10];
-		Share.TroopsPartyInformation[] parties = ShareTroopsDB.instance.GetParties();
+		Share.TroopsPartyInformation[] parties = ShareTroopsDB.inst.GetParties();
 		IEnumerable<int> enumerable = parties.SelectMany((Share.TroopsPartyInformation party) => party.GetTroopsUids())
 			.Distinct()
 			.Where((int uid) => uid != 0);
-		Share.DefenseInformation defenseInfo = ShareDefenseDB.instance.GetDefenseInfo();
+		Share.DefenseInformation defenseInfo = ShareDefenseDB.ins.GetDefenseInfo();
 		IEnumerable<int> enumerable2 = defenseInfo.Where((Share.CastleWallInformation wall) => wall != null && !wall.isDestroyed)
 			.SelectMany((Share.CastleWallInformation wall) => wall.GetTroopsUids())
 			.Distinct()

@@ -34,7 +34,7 @@ public partial class GUI_TownB_AlertLackGold : GUI_TownB_AlertContentBase
 
 	private void Start()
 	{
-		ShareAction instance = ShareAction.inst;
+		ShareAction instance = ShareAction.Instance;
 		UIEventListener.Get(this.btnNo.gameObject).onClick += (GameObject go) =>
 		{
 			instance.GameAction(Share.ACTION.CANCEL, null);
@@ -43,14 +43,14 @@ public partial class GUI_TownB_AlertLackGold : GUI_TownB_AlertContentBase
 		UIEventListener.Get(this.btnYes.gameObject).onClick += (GameObject go) =>
 		{
 			instance.GameAction(Share.ACTION.OK, null);
-			Share.SharePlayerData playerData = SharePlayerDB.inst.GetPlayerData();
+			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			if (playerData.gem < this.requireJewel)
 			{
 				this.alertRoot.townB.alertLackJewel.show(null, null);
 				return;
 			}
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
-			ShareShop.instance.BuyLackGoldAsync(this.lackGold, new ShareShop.ShopCallback(this.goldErrCB));
+			ShareShop.Instance.BuyLackGoldAsync(this.lackGold, new ShareShop.ShopCallback(this.goldErrCB));
 		};
 	}
 
@@ -77,8 +77,8 @@ public partial class GUI_TownB_AlertLackGold : GUI_TownB_AlertContentBase
 	private void setMsg()
 	{
 		this.titleText = "ゴールドが足りません";
-		Share.SharePlayerData playerData = SharePlayerDB.inst.GetPlayerData();
-		this.requireJewel = ShareShop.instance.GoldToJewel(this.lackGold);
+		Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
+		this.requireJewel = ShareShop.Instance.GoldToJewel(this.lackGold);
 		StringBuilder stringBuilder = new StringBuilder();
 		stringBuilder.AppendFormat("聖霊石 {0:#,###0}個で\n", this.requireJewel);
 		stringBuilder.AppendFormat("不足分のゴールド {0:#,###0} を購入しますか？", this.lackGold);

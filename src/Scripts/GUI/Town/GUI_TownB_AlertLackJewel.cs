@@ -32,7 +32,7 @@ public class GUI_TownB_AlertLackJewel : GUI_TownB_AlertContentBase
 	private void Start()
 	{
 		GUI_TownB_AlertLackJewel self = this;
-		ShareAction instance = ShareAction.inst;
+		ShareAction instance = ShareAction.Instance;
 		UIEventListener.Get(this.btnNo.gameObject).onClick += (GameObject go) =>
 		{
 			instance.GameAction(Share.ACTION.CANCEL, null);

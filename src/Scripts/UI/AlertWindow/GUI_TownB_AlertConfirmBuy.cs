@@ -252,7 +252,7 @@ public partial class GUI_TownB_AlertConfirmBuy : GUI_TownB_AlertContentBase {
 		Share.SharePlayerData  playerData = SharePlayerDB.instance.GetPlayerData ();
 		string tytleMsg = "人口が足りません" ;
 		this.titleText = tytleMsg;
-		int nextCost = ShareShop.instance.GetMaxPopulationPrice();
+		int nextCost = ShareShop.Instance.GetMaxPopulationPrice();
 
 		StringBuilder sb = new StringBuilder ();
 		sb.Append (charaWValue);
@@ -274,7 +274,7 @@ public partial class GUI_TownB_AlertConfirmBuy : GUI_TownB_AlertContentBase {
 		this.onClickOkAct = () => {
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 
-			ShareShop.instance.BuyPopulationMaxAsync((re_shopCode , re_errorCode )=>{
+			ShareShop.Instance.BuyPopulationMaxAsync((re_shopCode , re_errorCode )=>{
 				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 				this.reset();
 				if (re_shopCode != Share.SERVER_SHOP_CODE.OK || re_errorCode != Share.SERVER_CODE.OK){
@@ -312,7 +312,7 @@ public partial class GUI_TownB_AlertConfirmBuy : GUI_TownB_AlertContentBase {
 		UIEventListener.Get (this.cancelButton.gameObject).onClick += (obj) => 
 		{
 			this.hide();
-			ShareAction.instance.GameAction(Share.ACTION.CANCEL);
+			ShareAction.Instance.GameAction(Share.ACTION.CANCEL);
 
 			Action cancel = this.onClickCancelAct;
 			this.reset ();
@@ -338,7 +338,7 @@ public partial class GUI_TownB_AlertConfirmBuy : GUI_TownB_AlertContentBase {
 		UIEventListener.Get (this.lackJewelButton.gameObject).onClick += (obj) => 
 		{
 			
-			ShareAction.instance.GameAction(Share.ACTION.OK);
+			ShareAction.Instance.GameAction(Share.ACTION.OK);
 
 			GUI_TownB_MainContentController ctrl = GUI_TownB_MainContentController.instance;
 			ctrl.OpenShop(Share.SHOP_TYPE.JEWEL);

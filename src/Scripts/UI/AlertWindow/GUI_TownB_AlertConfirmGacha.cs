@@ -124,7 +124,7 @@ public partial class GUI_TownB_AlertConfirmGacha : GUI_TownB_AlertContentBase {
 	}
 	private void observeEvt(){
 
-		ShareAction sActionInstance = ShareAction.instance;
+		ShareAction sActionInstance = ShareAction.Instance;
 
 		UIEventListener.Get (this.okButton.gameObject).onClick += (obj) => 
 		{

@@ -49,7 +49,7 @@ public partial class GUI_TownB_GachaWindow : MonoBehaviour
     {
         if (!string.IsNullOrEmpty(this.mGachaData.bannerImageURL))
         {
-            ShareAction.instance.GameAction(Share.ACTION.TAP, null);
+            ShareAction.Instance.GameAction(Share.ACTION.TAP, null);
             SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.showFullHtmlWindow("イベント情報", this.mGachaData.bannerImageURL, null);
         }
     }
@@ -63,7 +63,7 @@ public partial class GUI_TownB_GachaWindow : MonoBehaviour
     {
         GachaData _data = data;
         this.mBanner.visible = false;
-        IEnumerator coroutine = ShareGacha.instance.GetBannerAsync(_data, delegate (AssetBundle _assetBundle) {
+        IEnumerator coroutine = ShareGacha.Instance.GetBannerAsync(_data, delegate (AssetBundle _assetBundle) {
             if (this.mGachaData.gachaManageId == _data.gachaManageId)
             {
                 this.mBanner.update(this.mGachaData.bannerImageTextureData, string.Empty);

@@ -89,7 +89,7 @@ public class GUI_TownB_Privilege : GUI_TownB_Contents
 		{
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 
-			var shareItemDB = ShareItemDB.instance;
+			var shareItemDB = ShareItemDB.Instance;
 			shareItemDB.CampaignCodeAsync(code, (tempItemInfo, fcode, ecode) =>
 			{
 				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
@@ -127,7 +127,7 @@ public class GUI_TownB_Privilege : GUI_TownB_Contents
 			var fnum = System.Convert.ToInt32(code);
 
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
-			var shareFriendDB = ShareFriendDB.instance;
+			var shareFriendDB = ShareFriendDB.Instance;
 			shareFriendDB.InviteinvaitAsync(fnum, (friendData, fcode, ecode) =>
 			{
 				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;

@@ -75,7 +75,7 @@ public partial class GUI_TownB_PrivilegeCompletionWindow : MonoBehaviour
 
 		UIEventListener.Get(m_CheckVillageButton.gameObject).onClick += (go) =>
 		{
-			ShareAction.instance.GameAction(ACTION.CLOSE);
+			ShareAction.Instance.GameAction(ACTION.CLOSE);
 			this.hide();
 		};
 	}

@@ -138,7 +138,7 @@ public partial class GUI_TownB_Peddler : MonoBehaviour
 
         m_bonusNpcData = peddlerData;
 
-        m_material = ShareItemDB.instance.GetEvolutionMaterialInfoByNo(peddlerData.paramItemNo);
+        m_material = ShareItemDB.Instance.GetEvolutionMaterialInfoByNo(peddlerData.paramItemNo);
         m_recieve = peddlerData.num;
         m_recieveLabel.text = string.Format(ms_recieveFmt, m_recieve);
 
@@ -174,7 +174,7 @@ public partial class GUI_TownB_Peddler : MonoBehaviour
     /// </summary>
     private void observeEvt()
     {
-        ShareAction action = ShareAction.instance;
+        ShareAction action = ShareAction.Instance;
         // 閉じる。
         UIEventListener.Get(m_closeButton.gameObject).onClick += (go) =>
         {
@@ -201,7 +201,7 @@ public partial class GUI_TownB_Peddler : MonoBehaviour
             };
 
             /*--   所持数オーバーチェック   --*/
-            bool isStoreOver = ShareItemDB.instance.IsStoreOverItemData(
+            bool isStoreOver = ShareItemDB.Instance.IsStoreOverItemData(
                 Share.ITEM_TYPE.EVOLUTION_MATERIAL, m_material.paramItemNo, m_recieve);
             if (isStoreOver)
             {
@@ -237,7 +237,7 @@ public partial class GUI_TownB_Peddler : MonoBehaviour
 
                     // ネットワーク通信中を有効にする。
                     GUI_ServerCommunicate.Instance.communicating = true;
-                    ShareShop.instance.BuyFromSpecialSellAsync(m_bonusNpcData, (castleErrorCode, serverErrorCode) =>
+                    ShareShop.Instance.BuyFromSpecialSellAsync(m_bonusNpcData, (castleErrorCode, serverErrorCode) =>
                         {
                             GUI_ServerCommunicate.Instance.communicating = false;
                             if (castleErrorCode != Share.SERVER_CASTLE_CODE.OK || serverErrorCode != Share.SERVER_CODE.OK)

@@ -246,7 +246,7 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
             _sPurAmountInfo.show(false);
             return;
         }
-        var playerData = SharePlayerDB.Instance.GetPlayerData();
+        var playerData = SharePlayerDB.instance.GetPlayerData();
         var show = playerData.registedBirth && playerData.age < 20;
         _sPurAmountInfo.show(show);
     }
@@ -280,7 +280,7 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
             // 未成年ならリスト表示ではなく強制的にアラートを出す
             if (_ShopType == Share.SHOP_TYPE.JEWEL)
             {
-                var data = SharePlayerDB.Instance.GetPlayerData();
+                var data = SharePlayerDB.instance.GetPlayerData();
                 if (data.age < 20)
                 {
                     action.GameAction(Share.ACTION.SELECT);

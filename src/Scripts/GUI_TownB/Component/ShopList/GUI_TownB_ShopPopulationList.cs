@@ -19,7 +19,7 @@ public class GUI_TownB_ShopPopulationList : IGUI_TownB_ShopList
 
     public void refreshParameter()
     {
-        var playerData = SharePlayerDB.Instance.GetPlayerData();
+        var playerData = SharePlayerDB.instance.GetPlayerData();
         playerPopulationNum = playerData.population;
         var factoryData = ShareFactoryDB.Instance.GetCastleData();
         castlePopulationMaxNum = factoryData.PopulationMax;
@@ -43,7 +43,7 @@ public class GUI_TownB_ShopPopulationList : IGUI_TownB_ShopList
         var evt = refreshEvt;
         var itemData = data[index];
 
-        var playerData = SharePlayerDB.Instance.GetPlayerData();
+        var playerData = SharePlayerDB.instance.GetPlayerData();
         var castleData = ShareFactoryDB.Instance.GetCastleData();
 
         var addPopulation = ShareShop.Instance.GetPopulationNumByRate(itemData.addAmount);

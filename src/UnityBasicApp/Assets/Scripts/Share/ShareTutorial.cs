@@ -88,7 +88,7 @@ public class ShareTutorial
 	public bool IsTownTutorialMode()
 	{
 		return ( 
-			GetNewGameTutorialData().IsNowTutorial ||
-			GetPvpTutorialData().IsEnable );
+			GetNewGameTutorialData().modeTutorial ||
+			GetPvpTutorialData().IsStarted );
 	}
 }

@@ -32,9 +32,9 @@ public class GUI_TownB_ShopExpansionFrameStoreList : IGUI_TownB_ShopList
     {
         // 最大数取得
         m_maxFrameList = new Dictionary<ShopStoreFrameData.FRAME_TYPE, int>();
-        m_maxFrameList[ShopStoreFrameData.FRAME_TYPE.TROOPS] = ShareTroopsDB.instance.GetDataSetNum();
-        m_maxFrameList[ShopStoreFrameData.FRAME_TYPE.ITEM] = ShareItemDB.instance.GetAllStoresFrameNum();
-        m_maxFrameList[ShopStoreFrameData.FRAME_TYPE.GUARDIAN] = ShareDefenseDB.instance.GetGuardianDataSetNum();
+        m_maxFrameList[ShopStoreFrameData.FRAME_TYPE.TROOPS] = ShareTroopsDB.inst.GetDataSetNum();
+        m_maxFrameList[ShopStoreFrameData.FRAME_TYPE.ITEM] = ShareItemDB.Instance.GetAllStoresFrameNum();
+        m_maxFrameList[ShopStoreFrameData.FRAME_TYPE.GUARDIAN] = ShareDefenseDB.ins.GetGuardianDataSetNum();
     }
 
     public void unload()
@@ -81,18 +81,18 @@ public class GUI_TownB_ShopExpansionFrameStoreList : IGUI_TownB_ShopList
         {
             //  購入してOKならサーバ更新
             GUI_ServerCommunicate.Instance.communicating = true;
-            ShareShop.instance.BuyExpansionStoreAsync(item, (shop_err, err) =>
+            ShareShop.Instance.BuyExpansionStoreAsync(item, (shop_err, err) =>
             {
                 GUI_ServerCommunicate.Instance.communicating = false;
                 if (shop_err == SERVER_SHOP_CODE.OK && err == SERVER_CODE.OK)
                 {
                     //  正常に通信できたら、アクション
-                    ShareAction.instance.GameAction(ACTION.BUY);
+                    ShareAction.Instance.GameAction(ACTION.BUY);
                     onExitAlert();
                 }
                 else
                 {
-                    ShareAction.instance.GameAction(ACTION.TAP);
+                    ShareAction.Instance.GameAction(ACTION.TAP);
                     var errAlert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
                     errAlert.thisWindow.panelDepth = 1000;
                     errAlert.showServerCommonError((int)shop_err, err, () =>

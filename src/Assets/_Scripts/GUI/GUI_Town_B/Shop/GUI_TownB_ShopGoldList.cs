@@ -46,7 +46,7 @@ public class GUI_TownB_ShopGoldList : IGUI_TownB_ShopList
         {
             //  購入してOKならサーバ更新
             GUI_ServerCommunicate.Instance.communicating = true;
-            ShareShop.instance.BuyGoldAsync(item, (shop_err, err) =>
+            ShareShop.Instance.BuyGoldAsync(item, (shop_err, err) =>
             {
                 GUI_ServerCommunicate.Instance.communicating = false;
                 if (shop_err != Share.SERVER_SHOP_CODE.OK ||

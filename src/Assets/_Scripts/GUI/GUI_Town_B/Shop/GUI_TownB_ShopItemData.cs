@@ -155,7 +155,7 @@ public partial class GUI_TownB_ShopItemData : MonoBehaviour
 
         int hateJewelNum = 0;
         long getTgtValue = 0;
-        ShareShop.instance.PopulationRateToJewel(a_data.addAmount, 
+        ShareShop.Instance.PopulationRateToJewel(a_data.addAmount, 
             out hateJewelNum, out getTgtValue);
 
         hateJewelNum = a_data.price;
@@ -234,15 +234,15 @@ public partial class GUI_TownB_ShopItemData : MonoBehaviour
         switch (a_data.m_frameType)
         {
             case ShopStoreFrameData.FRAME_TYPE.TROOPS:
-                isOver = ShareTroopsDB.instance.m_frameNum < (a_haveNum + a_data.addAmount);
+                isOver = ShareTroopsDB.inst.m_frameNum < (a_haveNum + a_data.addAmount);
                 targetText = "武将";
                 break;
             case ShopStoreFrameData.FRAME_TYPE.ITEM:
-                isOver = ShareItemDB.instance.m_frameNum < (a_haveNum + a_data.addAmount);
+                isOver = ShareItemDB.Instance.m_frameNum < (a_haveNum + a_data.addAmount);
                 targetText = "アイテム";
                 break;
             case ShopStoreFrameData.FRAME_TYPE.GUARDIAN:
-                isOver = ShareDefenseDB.instance.m_maxFrameNum < (a_haveNum + a_data.addAmount);
+                isOver = ShareDefenseDB.ins.m_maxFrameNum < (a_haveNum + a_data.addAmount);
                 targetText = "ガーディアン";
                 break;
             default:

@@ -32,7 +32,7 @@ public class GUI_TownB_ShopJewelList : IGUI_TownB_ShopList
     public void refreshParameter()
     {
         Share.SharePlayerData pdata = SharePlayerDB.instance.GetPlayerData();
-        var iss = ShareShop.instance;
+        var iss = ShareShop.Instance;
         //  購入制限を上回らないもののみ
         int limitNum = iss.GetLimitPurchasedAmount();
         if (0 < limitNum)
@@ -62,7 +62,7 @@ public class GUI_TownB_ShopJewelList : IGUI_TownB_ShopList
     {
 		//   エラー時はこの時点で確認し、リターン
 		Share.ShopItemData chooseitem = m_jewelItemList [a_selectedIndex];
-		var iss = ShareShop.instance;
+		var iss = ShareShop.Instance;
 		// 制限数を取得、０以下は無制限
 		int limitNum = iss.GetLimitPurchasedAmount();
 		Share.SharePlayerData pdata = SharePlayerDB.instance.GetPlayerData();
@@ -92,7 +92,7 @@ public class GUI_TownB_ShopJewelList : IGUI_TownB_ShopList
                if (shop_err != Share.SERVER_CHARGE_CODE.OK ||
                     err != Share.SERVER_CODE.OK)
                {
-                   ShareAction.instance.GameAction(Share.ACTION.TAP);
+                   ShareAction.Instance.GameAction(Share.ACTION.TAP);
                     var errAlert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
                     errAlert.thisWindow.panelDepth = 1000;
                     errAlert.showServerCommonError((int)shop_err, err, () =>

@@ -81,7 +81,7 @@ public partial class GUI_TownB_DataMoveConfirm : MonoBehaviour
 
 		UIEventListener.Get( m_CloseButton.gameObject ).onClick += ( ( go ) =>
 		{
-			ShareAction.instance.GameAction( ACTION.CLOSE );
+			ShareAction.Instance.GameAction( ACTION.CLOSE );
 			this.hide();
 		} );
 	

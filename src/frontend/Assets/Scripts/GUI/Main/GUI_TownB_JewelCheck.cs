@@ -47,7 +47,7 @@ public partial class GUI_TownB_JewelCheck : GUI_TownB_Contents
 	{
 		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 
-		ShareShop shareShop = ShareShop.instance;
+		ShareShop shareShop = ShareShop.Instance;
 		shareShop.GetJewelDetailAsync( ( purchased_temp, free_temp, fcode, ecode ) =>
 		{
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
