@@ -272,12 +272,12 @@ public partial class GUI_TownB_AlertConfirmBuy : GUI_TownB_AlertContentBase {
 		this.requireJewelMsg.text = string.Concat("×", nextCost.ToString( "#,###0"));
 
 		this.onClickOkAct = () => {
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isTouchEnable = true;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 
 			ShareShop.Instance.BuyPopulationMaxAsync((re_shopCode , re_errorCode )=>{
-				SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isTouchEnable = false;
+				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 				this.reset();
-				if (re_shopCode != Share.SERVER_SHOP_CODE.NONE || re_errorCode != Share.SERVER_CODE.NONE){
+				if (re_shopCode != Share.SERVER_SHOP_CODE.OK || re_errorCode != Share.SERVER_CODE.OK){
 					this.onClickOkAct = null;
 
 					this.thisWindow.window.allControlManager.showServerCommonError(re_shopCode , re_errorCode);
@@ -312,7 +312,7 @@ public partial class GUI_TownB_AlertConfirmBuy : GUI_TownB_AlertContentBase {
 		UIEventListener.Get (this.cancelButton.gameObject).onClick += (obj) => 
 		{
 			this.hide();
-			ShareAction.instance.GameAction(Share.ACTION.CANCEL);
+			ShareAction.Instance.GameAction(Share.ACTION.CANCEL);
 
 			Action cancel = this.onClickCancelAct;
 			this.reset ();
@@ -338,7 +338,7 @@ public partial class GUI_TownB_AlertConfirmBuy : GUI_TownB_AlertContentBase {
 		UIEventListener.Get (this.lackJewelButton.gameObject).onClick += (obj) => 
 		{
 			
-			ShareAction.instance.GameAction(Share.ACTION.OK);
+			ShareAction.Instance.GameAction(Share.ACTION.OK);
 
 			GUI_TownB_MainContentController ctrl = GUI_TownB_MainContentController.instance;
 			ctrl.OpenShop(Share.SHOP_TYPE.JEWEL);
