@@ -212,6 +212,7 @@ public partial class GUI_TownB_FactoryLevelUp : GUI_TownB_Contents
 				ShareAction.Instance.GameAction(ACTION.TAP, null);
 				GUI_TownB_AlertBasic alertBasic = GUI_TownB_AlertWindowEx.Instance.Windows.BasicAlert;
 				alertBasic.Depth = GameSetting.Instance.MaxDepth - 1;
+				alertBasic.showServerCommonError(resultCode, resCode, null);
 			}
 			else
 			{
@@ -278,7 +279,7 @@ public partial class GUI_TownB_FactoryLevelUp : GUI_TownB_Contents
 		this.yLackOfArea.text = this.xFactoryData.mRequiredArea.ToString();
 		this.yLackOfGold.text = this.xFactoryData.mGold.ToString("#,###0");
 		this.yUpgradeTimeLabel.text = ShareUtils.ToTimeString(this.xFactoryData.mUpgradeTime, this.abTimeFormat);
-		this.isLackOfArea = (this.xCastleData.Area < this.xFactoryData.mRequiredArea);
+		this.isLackOfArea = (this.xCastleData.Rank < this.xFactoryData.mRequiredArea);
 		this.isLackOfGold = (this.xPlayerData.Gold < this.xFactoryData.mGold);
 		this.enableBtLevelUp(!this.isLackOfGold && !this.isLackOfArea);
 		if (this.Type == FACTORY_TYPE.BARRACKS)

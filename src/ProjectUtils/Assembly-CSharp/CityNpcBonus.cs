@@ -371,7 +371,7 @@ public class CityNpcBonus : MonoBehaviour
 			break;
 		case Share.BONUS_NPC_TYPE.PEDDLER:
 			this.ShowPedderWindow();
-			action = Share.ACTION.TAP;
+			ShareAction.Instance.GameAction(Share.ACTION.TAP, null);
 			break;
 		default:
 			ShareAction.Instance.GameAction(action, null);

@@ -808,7 +808,7 @@ public class CityMain : MonoBehaviour
 				if (RS.Generic.helper.count > 0)
 				{
 					this._isShowingInfo = true;
-					this.GUI_Town.ShowHelperInfo(RS.Generic.helper.helpers, RS.Generic.helper.friendPoint, RS.Generic.helper.count, this.InfoCallback);
+					this.GUI_Town.ShowHelperInfo(RS.Generic.helper.helpers, RS.Generic.helper.count, RS.Generic.helper.friendPoint, this.InfoCallback);
 					while (this._isShowingInfo)
 					{
 						yield return null;
@@ -1567,7 +1567,7 @@ public class CityMain : MonoBehaviour
 		// 人口数が+になれば決まった数でストップ
 		if (this._PopulationBuffer > 0)
 		{
-			if ((this.TownScore + this._PopulationBuffer) >= this.TownNeedScore)
+			if (this.TownScore >= this.TownNeedScore)
 			{
 				this.TownScore = this.TownNeedScore;
 				this._PopulationBuffer = 0;
@@ -1924,7 +1924,7 @@ public class CityMain : MonoBehaviour
 				
 				GameDataHolder.Instance.ClearNewStageNo(stageNo);
 				
-				consumePopuration = selectedStage.Population;
+				consumePopuration = (selectedStage != null) ? selectedStage.Population : 0;
 			}
 			
 			if (!isFirstDefenceTest && RexOnlineProc.IsEnabled())

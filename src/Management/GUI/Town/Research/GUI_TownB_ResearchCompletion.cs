@@ -34,8 +34,8 @@ public partial class GUI_TownB_ResearchCompletion : MonoBehaviour
 
             ShareProduction sp = ShareProduction.Instance;
             PlantData pd = ShareFactoryDB.Instance.GetPlantData();
-            originColor = okButton.defaultColor;
-            okButton.defaultColor = new Color32(0, 0, 0, 1);
+            originColor = _okBtn.defaultColor;
+            _okBtn.defaultColor = new Color32(0, 0, 0, 1);
             
             var titleText = "錬成結果";
 
@@ -49,7 +49,7 @@ public partial class GUI_TownB_ResearchCompletion : MonoBehaviour
                     {
                         GUI_TownB_AlertBasic alt = GUI_TownB_AlertWindowEx.Instance.windows.alertBasic;
                         alt.depth = 1000; //一番上にすると
-                        alt.showServerCommonError(0, resultCode, null);
+                        alt.showServerCommonError(0, resultCode, () => _okBtn.defaultColor = originColor);
                         return;
                     }
                     getItem.depth = depth;
@@ -66,7 +66,7 @@ public partial class GUI_TownB_ResearchCompletion : MonoBehaviour
                     {
                         GUI_TownB_AlertBasic alt = GUI_TownB_AlertWindowEx.Instance.windows.alertBasic;
                         alt.depth = 1000; //一番上にすると
-                        alt.showServerCommonError(0, resultCode, null);
+                        alt.showServerCommonError(0, resultCode, () => _okBtn.defaultColor = originColor);
                         return;
                     }
 
@@ -86,7 +86,7 @@ public partial class GUI_TownB_ResearchCompletion : MonoBehaviour
 	}
 	void onOk()
 	{
-		okButton.defaultColor = originColor;
+		_okBtn.defaultColor = originColor;
         if (okCallback != null)
         {
             okCallback();

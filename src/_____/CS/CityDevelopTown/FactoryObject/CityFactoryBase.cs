@@ -496,7 +496,7 @@ public class CityFactoryBase : CityCharButton
         FactoryMaxLevel = CheckMaxLevel();
         if (level < 1)
         {
-            FactoryGrade = GetStartLevel();
+            level = FactoryGrade = GetStartLevel();
             if (isDevelopment) { level = FIRST_LEVEL; }
         }
         return (level = Mathf.Clamp(level, 1, FactoryMaxLevel));

@@ -950,7 +950,7 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
     public void StartFairyDisAppear(bool fade)
     {
         CityFairy.Fade = fade;
-        StopCoroutine("FairyDisAppearTimeCountCoroutine");
+        StopCoroutine("FairyTimeCountCoroutine");
         StartCoroutine("FairyDisAppearCoroutine");
     }
 
