@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameData;
 
 /// <summary>
 /// スワイプバトル用クラス
@@ -225,6 +224,7 @@ public partial class SwipeBattle : MonoBehaviour
 					effects[i] = Instantiate(prefab, pos, Quaternion.identity) as GameObject;
 				}
 				mSwipeChargeEffectList.Add(effects);
+				mbChargeEffectReleased = false;
 			}
 			else
 			{
