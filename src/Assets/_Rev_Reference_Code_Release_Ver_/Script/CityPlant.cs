@@ -77,7 +77,7 @@ public class CityPlant : CityFactoryBase
 
 		set { mCrystal = value; }
 	}
-    public int CrystalIndex { get { return Crystal.kjf; } private set { Crystal.kjf = value; } }
+    public int CrystalIndex { get { return Crystal.ActiveIndex; } private set { Crystal.ActiveIndex = value; } }
 
 	/// <summary>
 	/// ファクトリー処理
@@ -99,7 +99,7 @@ public class CityPlant : CityFactoryBase
 	/// <returns>The init.</returns>
 	public override IEnumerator FactoryInit(string[] prefabPaths = null)
 	{
-		ࢬ = Share.FACTORY_TYPE.PLANT;
+		FactoryType = Share.FACTORY_TYPE.PLANT;
 		yield return StartCoroutine(base.FactoryInit(GetPlantWarkingPrefabPaths()));
 	}
 
@@ -124,9 +124,9 @@ public class CityPlant : CityFactoryBase
 	{
 		PlantWarkingGroup.GroupInit(GetPlantWarkingPrefabPaths());
 
-		if (PlantWarkingGroup.kje > 0)
+		if (PlantWarkingGroup.ChildCount > 0)
 		{
-			var validObjects = from a in PlantWarkingGroup.ࠇ where a != null select a;
+			var validObjects = from a in PlantWarkingGroup.activeChildren where a != null select a;
 			foreach (var obj in validObjects.ToArray())
 				AddButtonList(obj);
 		}
@@ -161,7 +161,7 @@ public class CityPlant : CityFactoryBase
 		{
 			mProductCompleteEffectObj = obj.AddComponent<CityFactoryLevelUpEffect>(); //エフェクトの追加
 			mProductCompleteEffectObj.SetEffectPath(GetLevelUpEffectPath(2));
-			mProductCompleteEffectObj.ࡄ = true; // 研究完了エフェクトルール
+			mProductCompleteEffectObj.RequestEnd = true; // 研究完了エフェクトルール
 		}
 	}
 
@@ -226,7 +226,7 @@ public class CityPlant : CityFactoryBase
 	{
 		mProductBeforeMode = CurrentProductMode;
 		mProductMode = mode;
-		PlantWarkingGroup.kjf = (int)CurrentProductMode;
+		PlantWarkingGroup.ActiveIndex = (int)CurrentProductMode;
 
 		if (CurrentProductMode == ProductMode.Guardian_Start || CurrentProductMode == ProductMode.WeaponMaterial_Start)
 		{
@@ -337,7 +337,7 @@ public class CityPlant : CityFactoryBase
 			case ProductMode.Guardian_Start:
 			{
                 PlantWarkingGroup.Next(true);
-                CurrentProductMode = (ProductMode)PlantWarkingGroup.kjf;
+                CurrentProductMode = (ProductMode)PlantWarkingGroup.ActiveIndex;
                 SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE_UI(57);
                 break;
 			}
@@ -355,8 +355,8 @@ public class CityPlant : CityFactoryBase
 			case ProductMode.WeaponMaterial_End:
 			case ProductMode.Guardian_End:
 			{
-				PlantWarkingGroup.kjf = 0;
-                CurrentProductMode = (ProductMode)PlantWarkingGroup.kjf;
+				PlantWarkingGroup.ActiveIndex = 0;
+                CurrentProductMode = (ProductMode)PlantWarkingGroup.ActiveIndex;
 				break;
 			}
 		}
@@ -441,9 +441,9 @@ public class CityPlant : CityFactoryBase
 			case ProductMode.Nomal:
 			{
 				if (mProductBeforeMode == ProductMode.Guardian_End)
-					PlantWarkingGroup.kjf = 1;
+					PlantWarkingGroup.ActiveIndex = 1;
 				else
-					PlantWarkingGroup.kjf = 3;
+					PlantWarkingGroup.ActiveIndex = 3;
 				break;
 			}
 			// 武器素材研究中 & 護衛獣研究中
@@ -458,13 +458,13 @@ public class CityPlant : CityFactoryBase
 			// 護衛獣研究終了
 			case ProductMode.Guardian_End:
 			{
-				PlantWarkingGroup.kjf = 0;
+				PlantWarkingGroup.ActiveIndex = 0;
 				break;
 			}
 		}
 
 		mProductBeforeMode = CurrentProductMode;
-		CurrentProductMode = (ProductMode)PlantWarkingGroup.kjf;
+		CurrentProductMode = (ProductMode)PlantWarkingGroup.ActiveIndex;
 
 		if (CurrentProductMode == ProductMode.Guardian_End || CurrentProductMode == ProductMode.WeaponMaterial_End)
 		{
@@ -475,7 +475,7 @@ public class CityPlant : CityFactoryBase
                 bdy.StartEffect();
             }
 		}
-		Debug.Log("Product Mode:" + CurrentProductMode + " / Crystal Index:" + CrystalIndex + " / Crystal Model Index:" + Crystal.ࢦ);
+		Debug.Log("Product Mode:" + CurrentProductMode + " / Crystal Index:" + CrystalIndex + " / Crystal Model Index:" + Crystal.Index);
 	}
 
     /// <summary>
@@ -492,6 +492,6 @@ public class CityPlant : CityFactoryBase
 
         InitCrystal(-1);
         CrystalIndex = crystalIndex;
-        Debug.Log("Change Crystal Model Index:" + Crystal.ࢦ);
+        Debug.Log("Change Crystal Model Index:" + Crystal.Index);
     }
 }

@@ -378,7 +378,7 @@ public class CityFactoryBase : CityCharButton
         {
             _levelUpEffectObject = effectObject.AddComponent<CityFactoryLevelUpEffect>();
             _levelUpEffectObject.SetEffectPath(GetLevelUpEffectPath(1));
-            _levelUpEffectObject.isAutoHide = true;
+            _levelUpEffectObject.RequestEnd = true;
         }
     }
 
