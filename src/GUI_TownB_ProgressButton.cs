@@ -199,10 +199,10 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
             return;
         }
 
-        GUI_ServerCommunicate.i.youCallYouWill = true;
+        GUI_ServerCommunicate.Instance.communicating = true;
         shareFacility.LevelUpBaracksUsingJewelAsync((localResult, serverResult) =>
         {
-            GUI_ServerCommunicate.i.youCallYouWill = false;
+            GUI_ServerCommunicate.Instance.communicating = false;
 
             _alertConfirmBuy.hide();
 
@@ -221,10 +221,10 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
             return;
         }
 
-        GUI_ServerCommunicate.i.youCallYouWill = true;
+        GUI_ServerCommunicate.Instance.communicating = true;
         factoryDB.LevelUpPlantUsingJewelAsync((localResult, serverResult) =>
         {
-            GUI_ServerCommunicate.i.youCallYouWill = false;
+            GUI_ServerCommunicate.Instance.communicating = false;
 
             _alertConfirmBuy.hide();
 
@@ -243,10 +243,10 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
             return;
         }
 
-        GUI_ServerCommunicate.i.youCallYouWill = true;
+        GUI_ServerCommunicate.Instance.communicating = true;
         factoryDB.LevelUpDefenseUsingJewelAsync((localResult, serverResult) =>
         {
-            GUI_ServerCommunicate.i.youCallYouWill = false;
+            GUI_ServerCommunicate.Instance.communicating = false;
 
             _alertConfirmBuy.hide();
 
@@ -266,10 +266,10 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
             return;
         }
 
-        GUI_ServerCommunicate.i.youCallYouWill = true;
+        GUI_ServerCommunicate.Instance.communicating = true;
         productDB.PlantEndUsingJewelAsync((localResult, serverResult) =>
         {
-            GUI_ServerCommunicate.i.youCallYouWill = false;
+            GUI_ServerCommunicate.Instance.communicating = false;
 
             _alertConfirmBuy.hide();
 

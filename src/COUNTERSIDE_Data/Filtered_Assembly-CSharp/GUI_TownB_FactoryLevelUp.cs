@@ -203,11 +203,11 @@ public partial class GUI_TownB_FactoryLevelUp : GUI_TownB_Contents
 
 	private void startLevelUp()
 	{
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.IsBlocking = true;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 		this.startLevelUpCommonProc(delegate(int resultCode, SERVER_CODE resCode)
 		{
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.IsBlocking = false;
-			if (resultCode != 0 || resCode != SERVER_CODE.SUCCESS)
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
+			if (resultCode != 0 || resCode != SERVER_CODE.OK)
 			{
 				ShareAction.Instance.GameAction(ACTION.TAP, null);
 				GUI_TownB_AlertBasic alertBasic = GUI_TownB_AlertWindowEx.Instance.Windows.BasicAlert;
@@ -240,7 +240,7 @@ public partial class GUI_TownB_FactoryLevelUp : GUI_TownB_Contents
 			});
 			break;
 		default:
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.IsBlocking = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 			break;
 		case FACTORY_TYPE.BARRACKS:
 			instance.StartLevelUpBarracksAsync(delegate(SERVER_BARRACKS_CODE resultCode, SERVER_CODE structResult)

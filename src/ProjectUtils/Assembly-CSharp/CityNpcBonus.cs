@@ -177,7 +177,7 @@ public class CityNpcBonus : MonoBehaviour
 			};
 			peddlerWindow.onBuy += delegate(Share.SERVER_CASTLE_CODE castle, Share.SERVER_CODE err)
 			{
-				if (this._NpcInfo.bonusType == Share.BONUS_NPC_TYPE.PEDDLER && castle == Share.SERVER_CASTLE_CODE.SUCCESS && err == Share.SERVER_CODE.SUCCESS)
+				if (this._NpcInfo.bonusType == Share.BONUS_NPC_TYPE.PEDDLER && castle == Share.SERVER_CASTLE_CODE.OK && err == Share.SERVER_CODE.OK)
 				{
 					this._IsBalloon = false;
 					this.GetBonusCallback();
@@ -299,7 +299,7 @@ public class CityNpcBonus : MonoBehaviour
 		}
 		if (RexOnlineProc.IsEnabled())
 		{
-			SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.IsInputEnabled = false;
+			SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.lockControls = true;
 			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(this.NpcBonusExec(onFinished));
 		}
 		else
@@ -310,16 +310,16 @@ public class CityNpcBonus : MonoBehaviour
 
 	private IEnumerator NpcBonusExec(Action onFinished)
 	{
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.IsCommunicating = true;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 		yield return SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Shop_GetBonusNpcBonus(this._NpcInfo, new Action<Share.SERVER_CASTLE_CODE, Share.SERVER_CODE, Action>(this.NpcBonusCallback), onFinished));
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.IsCommunicating = false;
-		SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.IsInputEnabled = true;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
+		SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.lockControls = false;
 		yield break;
 	}
 
 	private void NpcBonusCallback(Share.SERVER_CASTLE_CODE castleCode, Share.SERVER_CODE serverCode, Action onFinished)
 	{
-		if (castleCode == Share.SERVER_CASTLE_CODE.SUCCESS)
+		if (castleCode == Share.SERVER_CASTLE_CODE.OK)
 		{
 			this.ShowBonusAndExec(onFinished);
 		}
@@ -345,7 +345,7 @@ public class CityNpcBonus : MonoBehaviour
 			case Share.BONUS_TYPE.PRODUCTION_GRADE_RATE_UP:
 				if (npcInfo.BonusStatus != Share.BONUS_STATUS.DOING)
 				{
-					DateTime d = ShareTime.Now;
+					DateTime d = Share.ShareTime.Now;
 					DateTime endDate = d.Add(CommonData.BONUS_NPC_PLANT_TIME);
 					npcInfo.StartBonusEffect(endDate);
 				}
@@ -356,7 +356,7 @@ public class CityNpcBonus : MonoBehaviour
 			case Share.BONUS_TYPE.CUT_PLANT_TIME:
 				if (npcInfo.BonusStatus != Share.BONUS_STATUS.DOING)
 				{
-					DateTime d2 = ShareTime.Now;
+					DateTime d2 = Share.ShareTime.Now;
 					DateTime endDate2 = d2.Add(CommonData.BONUS_NPC_PLANT_TIME);
 					npcInfo.StartBonusEffect(endDate2);
 				}

@@ -82,7 +82,7 @@ public partial class GUI_TownB_KingdomInfo : GUI_TownB_Contents
 		var _out = onClosed;
 		
 		// ローディング画面を表示する
-		GUI_ServerCommunicate.Instance.lpp = true;
+		GUI_ServerCommunicate.Instance.communicating = true;
 
 		// プロフィール情報の上書き
 		ShareFactoryDB.Instance.UpdateCastleDataAsync (
@@ -92,14 +92,14 @@ public partial class GUI_TownB_KingdomInfo : GUI_TownB_Contents
 			(titleCode,serverCode) => 
 			{
 				// ローディング画面を非表示にする
-				GUI_ServerCommunicate.Instance.lpp = false;
+				GUI_ServerCommunicate.Instance.communicating = false;
 
 				GUI_TownB_AlertBasic _outChronoReel = GUI_TownB_AlertWindowEx.Instance.lpx.lqf;
 				_outChronoReel.ࢁ = 650;
 
 				// サーバー側のエラー
-				if (serverCode != SERVER_CODE.SUCCESS || titleCode != SERVER_TITLE_CODE.SUCCESS) {
-					if( serverCode != SERVER_CODE.SUCCESS ) {
+				if (serverCode != SERVER_CODE.OK || titleCode != SERVER_TITLE_CODE.OK) {
+					if( serverCode != SERVER_CODE.OK ) {
 						_outChronoReel.showServerCommonError(( int )titleCode, serverCode, null);
 
 						// 表示を戻す
@@ -108,7 +108,7 @@ public partial class GUI_TownB_KingdomInfo : GUI_TownB_Contents
 						// クローズ処理終了
 						_out( false );
 					}
-					else if( titleCode != SERVER_TITLE_CODE.SUCCESS ) {
+					else if( titleCode != SERVER_TITLE_CODE.OK ) {
 						// 使用不可文字がある場合
 						switch( titleCode ){
 							case SERVER_TITLE_CODE.PROFILE_INCLUDE_NG_LETTER_IN_USER_NAME:

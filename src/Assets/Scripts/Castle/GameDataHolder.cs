@@ -747,7 +747,7 @@ public partial class GameDataHolder
 	{
 		get
 		{
-			return ShareFactoryDB.GetBarracksData().level;
+			return ShareFactoryDB.GetBarracksData().Level;
 		}
 		
 		private set
@@ -804,7 +804,7 @@ public partial class GameDataHolder
 	{
 		get
 		{
-			return ShareFactoryDB.GetPlantData().level;
+			return ShareFactoryDB.GetPlantData().Level;
 		}
 		
 		private set
@@ -820,7 +820,7 @@ public partial class GameDataHolder
 	{
 		get
 		{
-			return ShareFactoryDB.GetDefenseData().level;
+			return ShareFactoryDB.GetDefenseData().Level;
 		}
 		
 		private set

@@ -583,7 +583,7 @@ public class CityMain : MonoBehaviour
 		
 		if (this._CityStart == RestartPoints.QuestList && RexOnlineProc.IsEnabled() && (!_Rex.IsTutorial || (_Rex.IsTutorial && this.IsFinishedPvpTutorialForPlayerData && this.TipsIndex == 9)))
 		{
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.EnableConnectAnimation = true;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 			yield return SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Battle_GetQuestInfo(this.LoadQuestCallback));
 			yield return SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Battle_GetHelperInfo(
 				(Share.HelperTroopsData[] serverHelpers, Share.SERVER_CODE code) => 
@@ -591,7 +591,7 @@ public class CityMain : MonoBehaviour
 					ShareTroopsDB.inst.HelperTroopDatas = serverHelpers;
 				}
 			));
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.EnableConnectAnimation = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 		}
 
 		// キャンペーン中かどうかでその他メニューを切り替える
@@ -1800,9 +1800,9 @@ public class CityMain : MonoBehaviour
 	[System.Diagnostics.DebuggerHidden]
 	IEnumerator PreviewApplyCo()
 	{
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.EnableConnectAnimation = true;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 		yield return StartCoroutine(RexOnlineProc.Defense_ApplyDefense(this.PreviewCB, 0L));
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.EnableConnectAnimation = false;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 	}
 	void PreviewCB(Share.SERVER_DEFENSE_CODE errCode, Share.SERVER_CODE responseCode)
 	{
@@ -1825,14 +1825,14 @@ public class CityMain : MonoBehaviour
 			
 			this._isNotHit = false;
 			RexOnlineProc._HasNotHit = false;
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.EnableConnectAnimation = true;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.PvP_Matching(this.PvpMatchingDataCallback));
 			while (!this._isNotHit)
 			{
 				yield return null;
 			}
 			GUI_TownB_MainContentController.instance.getContents<GUI_TownB_Versus>().showSearchWaitWindow(false);
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.EnableConnectAnimation = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 		}
 		
 		//----------------------------------------------------- 対戦開始の演出
@@ -1854,7 +1854,7 @@ public class CityMain : MonoBehaviour
 		}
 		else
 		{
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.EnableConnectAnimation = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 			if (code == SERVER_BATTLE_CODE.MATCH_PVP_NONE)
 			{
 				GUI_TownB_MainContentController.instance.getContents<GUI_TownB_Versus>().showSearchWaitWindow(false);
@@ -2361,7 +2361,7 @@ public class CityMain : MonoBehaviour
 		// 通信コードが返ったらコネクトアニメーションは終了する
 		if (SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
 		{
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.EnableConnectAnimation = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 		}
 		
 		if (Code != Share.SERVER_CODE.OK)

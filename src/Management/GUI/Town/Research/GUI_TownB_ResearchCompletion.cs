@@ -41,11 +41,11 @@ public partial class GUI_TownB_ResearchCompletion : MonoBehaviour
 
             if (pd.isGuardinaResearchType)
             {
-                SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isCommunicating = true;
+                SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
                 sp.GetProductedGuardianAsync((gd, plantCode, resultCode) =>
                 {
-                    SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isCommunicating = false;
-                    if (plantCode != SERVER_PLANT_CODE.NON || resultCode != SERVER_CODE.SUCCESS)
+                    SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
+                    if (plantCode != SERVER_PLANT_CODE.NON || resultCode != SERVER_CODE.OK)
                     {
                         GUI_TownB_AlertBasic alt = GUI_TownB_AlertWindowEx.Instance.windows.alertBasic;
                         alt.depth = 1000; //一番上にすると
@@ -58,11 +58,11 @@ public partial class GUI_TownB_ResearchCompletion : MonoBehaviour
             }
             else
             {
-                SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isCommunicating = true;
+                SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
                 sp.GetProductedWeaponMaterialsAsync((array, plantCode, resultCode) =>
                 {
-                    SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isCommunicating = false;
-                    if (plantCode != SERVER_PLANT_CODE.NON || resultCode != SERVER_CODE.SUCCESS)
+                    SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
+                    if (plantCode != SERVER_PLANT_CODE.NON || resultCode != SERVER_CODE.OK)
                     {
                         GUI_TownB_AlertBasic alt = GUI_TownB_AlertWindowEx.Instance.windows.alertBasic;
                         alt.depth = 1000; //一番上にすると

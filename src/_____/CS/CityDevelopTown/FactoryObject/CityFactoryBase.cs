@@ -63,7 +63,7 @@ public class CityFactoryBase : CityCharButton
         {
             if (value < 0) { value = 0; }
             _levelUpTime = value;
-            if (_levelUpTime > 0) { _levelUpEndTime = ShareTime.currentDateTime.AddSeconds(_levelUpTime); }
+            if (_levelUpTime > 0) { _levelUpEndTime = Share.ShareTime.Now.AddSeconds(_levelUpTime); }
         }
     }
     /// <summary>
@@ -115,10 +115,10 @@ public class CityFactoryBase : CityCharButton
             var gameData = GameDataHolder.Instance;
             switch (FactoryType)
             {
-                case Share.FACTORY_TYPE.BARRACKS: return gameData.barracksLevel;
-                case Share.FACTORY_TYPE.PLANT: return gameData.plantLevel;
-                case Share.FACTORY_TYPE.DEFENSE: return gameData.defenseLevel;
-                case Share.FACTORY_TYPE.KING_CASTLE: default: return gameData.castleLevel;
+                case Share.FACTORY_TYPE.BARRACKS: return gameData.BarracksLevel;
+                case Share.FACTORY_TYPE.PLANT: return gameData.FarmLevel;
+                case Share.FACTORY_TYPE.DEFENSE: return gameData.GateLevel;
+                case Share.FACTORY_TYPE.KING_CASTLE: default: return gameData.CastleRank;
             }
         }
     }
@@ -203,9 +203,9 @@ public class CityFactoryBase : CityCharButton
             {
                 case Share.FACTORY_TYPE.KING_CASTLE:           isTimeWaiting = GameDataHolder.Instance.isLevelUpWaiting;                      break;
 
-                case Share.FACTORY_TYPE.BARRACKS: isTimeWaiting = shareFactoryDB.GetBarracksData().isLevelUpWaiting; break;
-                case Share.FACTORY_TYPE.PLANT:    isTimeWaiting = shareFactoryDB.GetPlantData().isLevelUpWaiting;    break;
-                case Share.FACTORY_TYPE.DEFENSE:  isTimeWaiting = shareFactoryDB.GetDefenseData().isLevelUpWaiting;  break;
+                case Share.FACTORY_TYPE.BARRACKS: isTimeWaiting = shareFactoryDB.GetBarracksData().IsLevelUp; break;
+                case Share.FACTORY_TYPE.PLANT:    isTimeWaiting = shareFactoryDB.GetPlantData().IsLevelUp;    break;
+                case Share.FACTORY_TYPE.DEFENSE:  isTimeWaiting = shareFactoryDB.GetDefenseData().IsLevelUp;  break;
             }
 
             return isTimeWaiting;
@@ -518,21 +518,21 @@ public class CityFactoryBase : CityCharButton
         switch (FactoryType)
         {
             case Share.FACTORY_TYPE.BARRACKS:
-                foreach (Share.BarracksLevelInformation barracksLevelInformation in shareFactoryDB.GetBarracksLevelInfos().Where(_ => _.level <= castleLevel))
+                foreach (Share.BarracksLevelInformation barracksLevelInformation in shareFactoryDB.GetBarracksLevelInfos().Where(_ => _.Level <= castleLevel))
                 {
                     if (maxLevel < barracksLevelInformation.upgradeLevel) { maxLevel = barracksLevelInformation.upgradeLevel; }
                 }
                 break;
 
             case Share.FACTORY_TYPE.PLANT:
-                foreach (Share.PlantLevelInformation plantLevelInformation in shareFactoryDB.GetPlantLevelInfos().Where(_ => _.level <= castleLevel))
+                foreach (Share.PlantLevelInformation plantLevelInformation in shareFactoryDB.GetPlantLevelInfos().Where(_ => _.Level <= castleLevel))
                 {
                     if (maxLevel < plantLevelInformation.upgradeLevel) { maxLevel = plantLevelInformation.upgradeLevel; }
                 }
                 break;
 
             case Share.FACTORY_TYPE.DEFENSE:
-                foreach (Share.DefenseLevelInformation defenseLevelInformation in shareFactoryDB.GetDefenseLevelInfos().Where(_ => _.level <= castleLevel))
+                foreach (Share.DefenseLevelInformation defenseLevelInformation in shareFactoryDB.GetDefenseLevelInfos().Where(_ => _.Level <= castleLevel))
                 {
                     if (maxLevel < defenseLevelInformation.upgradeLevel) { maxLevel = defenseLevelInformation.upgradeLevel; }
                 }
@@ -674,7 +674,7 @@ public class CityFactoryBase : CityCharButton
     /// </summary>
     private void BarracksLevelUpCompleteCallback(Share.SERVER_CODE result)
     {
-        if (result == Share.SERVER_CODE.SERVER_OK)
+        if (result == Share.SERVER_CODE.OK)
         {
             if (RS.Generic.TownLevelUpRes.barracksSuccess == 0)
             {
@@ -688,7 +688,7 @@ public class CityFactoryBase : CityCharButton
     /// </summary>
     private void PlantLevelUpCompleteCallback(Share.SERVER_CODE result)
     {
-        if (result == Share.SERVER_CODE.SERVER_OK)
+        if (result == Share.SERVER_CODE.OK)
         {
             if (RS.Generic.TownLevelUpRes.plantSuccess == 0)
             {
@@ -702,7 +702,7 @@ public class CityFactoryBase : CityCharButton
     /// </summary>
     private void DefenseLevelUpCompleteCallback(Share.SERVER_CODE result)
     {
-        if (result == Share.SERVER_CODE.SERVER_OK)
+        if (result == Share.SERVER_CODE.OK)
         {
             if (RS.Generic.TownLevelUpRes.defenseSuccess == 0)
             {
@@ -718,11 +718,11 @@ public class CityFactoryBase : CityCharButton
     {
         if (_lastFactoryState == FactoryState.Start || _lastFactoryState == FactoryState.LeveUpping)
         {
-            DateTime currentDateTime = ShareTime.currentDateTime;
+            DateTime currentDateTime = Share.ShareTime.Now;
             DateTime endDateTime = currentDateTime;
             if (GetLevelUpEndTime(out endDateTime))
             {
-                if (!ShareTutorial.NowInstance.GetNewGameTutorialData().isEndMst01Tutorial) {
+                if (ShareTutorial.NowInstance.GetNewGameTutorialData().modeTutorial) {
                     return false;
                 }
                 TimeSpan countdown = endDateTime - currentDateTime;
@@ -747,18 +747,18 @@ public class CityFactoryBase : CityCharButton
                 endlevelUpTime = _levelUpEndTime;
                 return true;
             }
-            endlevelUpTime = ShareTime.currentDateTime;
+            endlevelUpTime = Share.ShareTime.Now;
             return true;
         }
 
         var shareFactoryDB = ShareFactoryDB.Instance;
         switch (FactoryType)
         {
-            case Share.FACTORY_TYPE.BARRACKS: endlevelUpTime = shareFactoryDB.GetBarracksData().LevelUpEndTime; return true;
-            case Share.FACTORY_TYPE.PLANT: endlevelUpTime = shareFactoryDB.GetPlantData().LevelUpEndTime; return true;
-            case Share.FACTORY_TYPE.DEFENSE: endlevelUpTime = shareFactoryDB.GetDefenseData().LevelUpEndTime; return true;
+            case Share.FACTORY_TYPE.BARRACKS: endlevelUpTime = Share.ShareTime.Now + shareFactoryDB.GetBarracksData().LevelUpEndTime; return true;
+            case Share.FACTORY_TYPE.PLANT: endlevelUpTime = Share.ShareTime.Now + shareFactoryDB.GetPlantData().LevelUpEndTime; return true;
+            case Share.FACTORY_TYPE.DEFENSE: endlevelUpTime = Share.ShareTime.Now + shareFactoryDB.GetDefenseData().LevelUpEndTime; return true;
             default :
-                endlevelUpTime = ShareTime.currentDateTime;
+                endlevelUpTime = Share.ShareTime.Now;
                 return false;
         }
     }

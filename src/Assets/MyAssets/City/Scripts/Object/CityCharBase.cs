@@ -110,6 +110,11 @@ public class CityCharBase : MonoBehaviour
 	/// <summary>
 	/// 読み込んだプレハブを親の下に生成する. 読み込まれていなければ null
 	/// </summary>
+	public static GameObject SpawnPrefabInstance(string path, GameObject parent)
+	{
+		return SpawnPrefabInstance(path, (parent != null) ? parent.transform : null);
+	}
+
 	public static GameObject SpawnPrefabInstance(string path, Transform parent)
 	{
 		GameObject prefab = RexAssetBundle.Load(path) as GameObject;

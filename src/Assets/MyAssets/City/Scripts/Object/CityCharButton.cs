@@ -30,7 +30,7 @@ public class CityCharButton : CityCharBase
 	/// </summary>
 	public bool isPreview
 	{
-		get { return CharMode != CityMain.DEVELOP_TOWN_MODE.NONE; }
+		get { return GameDataHolder.Instance.IsDevelopTownMode; }
 	}
 
 	/// <summary>
@@ -38,7 +38,7 @@ public class CityCharButton : CityCharBase
 	/// </summary>
 	public CityMain.DEVELOP_TOWN_MODE CharMode
 	{
-		get { return GameDataHolder.Instance.DevelopMode; }
+		get { return GameDataHolder.Instance.DevelopTownMode; }
 	}
 
 	/// <summary>

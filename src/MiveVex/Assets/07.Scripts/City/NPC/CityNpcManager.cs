@@ -116,7 +116,7 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
             {
                 return new int[0];
             }
-            return (NpcList.Select(a => a.NpcNo)).ToArray();
+            return (NpcList.Select(a => a.No)).ToArray();
         }
     }   
 
@@ -233,7 +233,7 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
         TownNpcData npcData = TownNpcData.LoadAsset();
         if (npcData != null)
         {
-            NpcSettings = npcData.NpcSettings;
+            NpcSettings = npcData.npcProperties;
         }
 
         yield return StartCoroutine(CityPeddler.Init(null));
@@ -272,7 +272,7 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
             GameDataHolder gameDataHolder = GameDataHolder.Instance;
             if (RexOnlineProc.IsEnabled())
             {
-                DateTime ServerTime = ShareTime.NowTime;
+                DateTime ServerTime = Share.ShareTime.Now;
                 Share.BonusNpcData[] list = ShareShop.Instance.GetBonusNpcInfos();
                 for (int i = 0; i < list.Length; i++)
                 {
@@ -346,13 +346,13 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
         for (int i = 0, npcCount = NpcList.Count; i < npcCount; i++ )
         {
             CityNpc villager = NpcList[i];
-            if (villager.IsMovePointDummy)
+            if (villager.IsExhibition)
             {
                 continue;
             }
 
-            TownNpcData.NpcParameter Params = villager.SpawnParams;
-            if (!Params.UseMovePoint)
+            TownNpcData.NpcParameter Params = villager.Parameter;
+            if (!Params.HasMovePoints)
             {
                 continue;
             }
@@ -376,7 +376,7 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
         {
             if (npcsVisible != value)
             {
-                foreach( var obj in NpcList.Where(a => a.IsMovePointDummy).Select(a => a.gameObject).ToArray())
+                foreach( var obj in NpcList.Where(a => a.IsExhibition).Select(a => a.gameObject).ToArray())
                 {
                     obj.SetActive(value);
                 }
@@ -406,7 +406,7 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
         TownNpcData data = TownNpcData.LoadAsset();
         if (data != null)
         {
-            SpawnNpcs(data.NpcParameters, true);
+            SpawnNpcs(data.NpcParameterList, true);
         }
     }
 
@@ -453,7 +453,7 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
         Vector3 SpawnPosition = Param.Position;
         Vector3 SpawnRotation = Param.Rotation;
 
-        if( MoveNo >= 0 && Param.UseMovePoint && MoveNo < Param.MovePoints.Length )
+        if( MoveNo >= 0 && Param.HasMovePoints && MoveNo < Param.MovePoints.Length )
         {
             TownNpcData.MovePointParam MovePointParam = Param.MovePoints[MoveNo];
             if (MovePointParam.IsSet && !MovePointParam.UseStartPositon)
@@ -660,7 +660,7 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
             if (!RexOnlineProc.IsEnabled())
             {
                 //Dummy End
-                int NewNpcNo = GetNewBonusTargetNo(npc.NpcNo);
+                int NewNpcNo = GetNewBonusTargetNo(npc.No);
                 if (NewNpcNo > 0)
                 {
                     SetNpcBonus(NewNpcNo);
@@ -691,12 +691,12 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
     {
         int ExNo = ex;
 
-        if (NpcList.Count(c => (c.BonusStatus == CityNpcBonus.NpcStat.Pleased)) > 0)
+        if (NpcList.Count(c => (c.BonusNpcStat == CityNpcBonus.NpcStat.Pleased)) > 0)
         {//全員兜被りなら、抽選しない
             return 0;
         }
 
-        int[] npcNos = NpcList.Where(a => (a.IsFreeStatus)).Select(a => a.NpcNo).ToArray();
+        int[] npcNos = NpcList.Where(a => (!a.IsBonusActive)).Select(a => a.No).ToArray();
         if (ExNo > 0)
         {//いま光ってるのだけ除外する
             npcNos = npcNos.Where(a => (a != ExNo)).ToArray();
@@ -711,7 +711,7 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
     {
         int NpcNo = newTargetNpcNo;
 
-        CityNpc Npc = NpcList.FirstOrDefault(a => a.NpcNo == NpcNo);
+        CityNpc Npc = NpcList.FirstOrDefault(a => a.No == NpcNo);
         if (Npc != null)
         {
             Npc.SetBonus();
@@ -810,7 +810,7 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
             Share.BonusNpcData currentBonus = PeddlerBonusNpcBonus;
             if (currentBonus != null && currentBonus.IsSet)
             {
-                TimeSpan remaintime = currentBonus.Period - ShareTime.NowTime;
+                TimeSpan remaintime = currentBonus.Period - Share.ShareTime.Now;
                 if (remaintime <= TimeSpan.Zero)
                 {//ボーナス時間終了
                     CityPeddler.TimeUp();
@@ -927,7 +927,7 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
         if (currentBonus != null)
         {
             currentBonus.IsSet = false;
-            DateTime ServerTime = ShareTime.NowTime;
+            DateTime ServerTime = Share.ShareTime.Now;
             DateTime EndTime = currentBonus.Period;
 
             TimeSpan remaintime = (EndTime - ServerTime);
@@ -1024,7 +1024,7 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
             }
             else
             {
-                TimeSpan remaintime = currentBonus.Period - ShareTime.NowTime;
+                TimeSpan remaintime = currentBonus.Period - Share.ShareTime.Now;
                 TimeSpan forcedClosingTime = CommonData.NpcBonusTime;
                 if (remaintime > forcedClosingTime)
                 {
@@ -1086,8 +1086,8 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
     {
         Share.BonusNpcData data = null;
 
-        DateTime dtS = ShareTime.NowTime.Add(CommonData.NpcBonusTime);
-        DateTime dtE = ShareTime.NowTime.AddHours(6.0);
+        DateTime dtS = Share.ShareTime.Now.Add(CommonData.NpcBonusTime);
+        DateTime dtE = Share.ShareTime.Now.AddHours(6.0);
 
         int btype = ShareUtils.GetAny
         (
@@ -1130,8 +1130,8 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
     {
         Share.BonusNpcData data = null;
 
-        DateTime dtS = ShareTime.NowTime.AddSeconds(60);
-        DateTime dtE = ShareTime.NowTime.AddHours(6.0);
+        DateTime dtS = Share.ShareTime.Now.AddSeconds(60);
+        DateTime dtE = Share.ShareTime.Now.AddHours(6.0);
 
         int mon = ShareUtils.GetAny(100, 200, 300, 400, 500);
         data = new Share.BonusNpcData(mon, dtS, dtE);
@@ -1142,8 +1142,8 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
     {
         Share.BonusNpcData data = null;
 
-        DateTime dtS = ShareTime.NowTime.AddMinutes(30);
-        DateTime dtE = ShareTime.NowTime.AddHours(6.0);
+        DateTime dtS = Share.ShareTime.Now.AddMinutes(30);
+        DateTime dtE = Share.ShareTime.Now.AddHours(6.0);
 
         int itemNo = 1;
         int num = ShareUtils.GetAny(1, 1, 2, 2, 2, 6);
