@@ -24,6 +24,7 @@ namespace UnityEngine
 		public Color backgroundColor;
 		public int cullingMask = -1;
 		public Vector3 ScreenToWorldPoint(Vector3 p) => transform.TransformPoint(new Vector3((p.x - Screen.width / 2f) / Screen.height * 2f * orthographicSize, (p.y - Screen.height / 2f) / Screen.height * 2f * orthographicSize, p.z));
+		public Ray ScreenPointToRay(Vector3 p) => new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0)), transform.forward);
 		public Vector3 WorldToScreenPoint(Vector3 p) { Vector3 l = transform.InverseTransformPoint(p); return new Vector3(l.x / (2f * orthographicSize) * Screen.height + Screen.width / 2f, l.y / (2f * orthographicSize) * Screen.height + Screen.height / 2f, l.z); }
 	}
 
@@ -60,8 +61,36 @@ namespace UnityEngine
 		public bool IsAlive(bool withChildren = true) => _playing && _hasParticles;
 	}
 
-	public class Collider : Component { public bool enabled = true; }
-	public class BoxCollider : Collider { public Vector3 center, size = Vector3.one; }
+	public class Collider : Component
+	{
+		public bool enabled = true;
+		public virtual bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
+	}
+	public class BoxCollider : Collider
+	{
+		public Vector3 center, size = Vector3.one;
+		public override bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+		{
+			hitInfo = new RaycastHit();
+			if (!enabled || !gameObject.activeInHierarchy) return false;
+			// slab test in the box's own space
+			Vector3 o = transform.InverseTransformPoint(ray.origin) - center, d = transform.InverseTransformPoint(ray.origin + ray.direction) - center - o;
+			float near = float.NegativeInfinity, far = float.PositiveInfinity;
+			float[] oo = { o.x, o.y, o.z }, dd = { d.x, d.y, d.z }, hh = { size.x / 2, size.y / 2, size.z / 2 };
+			for (int i = 0; i < 3; i++)
+			{
+				if (Mathf.Abs(dd[i]) < 1e-6f) { if (oo[i] < -hh[i] || oo[i] > hh[i]) return false; continue; }
+				float t1 = (-hh[i] - oo[i]) / dd[i], t2 = (hh[i] - oo[i]) / dd[i];
+				near = Mathf.Max(near, Mathf.Min(t1, t2)); far = Mathf.Min(far, Mathf.Max(t1, t2));
+			}
+			if (near > far || far < 0) return false;
+			Vector3 point = transform.TransformPoint(o + d * Mathf.Max(near, 0) + center);
+			if (Vector3.Distance(ray.origin, point) > maxDistance) return false;
+			hitInfo.point = point;
+			hitInfo.collider = this;
+			return true;
+		}
+	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch

@@ -152,7 +152,7 @@ public class CityNpc : CityCharBase
 				result = 0;
 			}
 			int num = result;
-			if (num != 0 && !SingletonMonoBehaviour<CityNpcManager>.Instance.IsMessageEnabled)
+			if (num != 0 && !SingletonMonoBehaviour<CityNpcManager>.Instance.ShowNpcTextBalloon)
 			{
 				num = 0;
 			}

@@ -456,12 +456,12 @@ public class CityMain : MonoBehaviour
 	{
 		get
 		{
-			return GameDataHolder.Instance.DevelopMode;
+			return GameDataHolder.Instance.DevelopTownMode;
 		}
 		
 		set
 		{
-			GameDataHolder.Instance.DevelopMode = value;
+			GameDataHolder.Instance.DevelopTownMode = value;
 		}
 	}
 
@@ -469,7 +469,7 @@ public class CityMain : MonoBehaviour
 	{
 		get
 		{
-			return GameDataHolder.Instance.IsDevelopmentMode;
+			return GameDataHolder.Instance.IsDevelopTownMode;
 		}
 	}
 
@@ -569,11 +569,11 @@ public class CityMain : MonoBehaviour
 		gd.Init();
 		if (!_Rex)
 		{
-			gd.CurrentDevelopMode = DEVELOP_TOWN_MODE.DEVELOP_TOWN_STANBY;
+			gd.DevelopTownMode = DEVELOP_TOWN_MODE.DEVELOP_TOWN_STANBY;
 		}
 		else if (_Rex && _Rex.IsDevelopmentMode())
 		{
-			gd.CurrentDevelopMode = DEVELOP_TOWN_MODE.DEVELOP_TOWN;
+			gd.DevelopTownMode = DEVELOP_TOWN_MODE.DEVELOP_TOWN;
 		}
 		gd.ClearBattleResult();
 		gd.IsEndBattle = true;
@@ -1184,7 +1184,7 @@ public class CityMain : MonoBehaviour
 		}
 		
 		CityNpc o = this.NPCMGR.SpawnNewNpc(pos, Vector3.zero);
-		int id = o ? o.ParameterId : 0;
+		int id = o ? o.No : 0;
 		return id;
 	}
 	/// <summary>

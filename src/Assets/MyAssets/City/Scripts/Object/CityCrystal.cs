@@ -226,11 +226,11 @@ public class CityCrystal : CityCharGroup
 			//空のデータはNoが0
 			Share.GuardianInformation guardian = (mainGuardianNo>0)? db.GetGuardianInfoByNo(mainGuardianNo):null;
         //空のデータ以外なら
-			if(guardian != null && guardian.RANK!=0)
+			if(guardian != null && guardian.RareList!=0)
 			{
-				gt = (Share.GUARDIAN_TYPE)guardian.VARIATION;//gtに対象の型の番号を入れる
-				et = (Share.ELEMENT_TYPE)guardian.ELEMENT;
-				position = guardian.COLOR;
+				gt = (Share.GUARDIAN_TYPE)guardian.guardianType;//gtに対象の型の番号を入れる
+				et = (Share.ELEMENT_TYPE)guardian.element;
+				position = guardian.variationNumber;
 			}
 			//クリスタルの指定がPrefabで入っている励磁は
 			//その番号を使う

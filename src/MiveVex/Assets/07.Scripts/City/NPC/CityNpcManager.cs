@@ -44,6 +44,19 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
     }
     private TownNpcData.NpcSettingsProperties npcSettings;
 
+    /// <summary>
+    /// 妖精が出ているか
+    /// </summary>
+    public bool IsFairyEnabled
+    {
+        get { return CityFairy.Type != CityNpcBonus.NpcStat.None; }
+    }
+
+    /// <summary>
+    /// NPCをタッチできるか（住人テストモードでは切る）
+    /// </summary>
+    public bool IsEnableTouch { get; set; } = true;
+
     public bool ShowNpcTextBalloon
     {
         get { return NpcSettings != null ? NpcSettings.ShowTextBalloon : false; }
@@ -625,6 +638,7 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
     #region TouchClick
     public NpcType CheckTouchNpc(GameObject touchObject, out CityCharBase touchNpc)
     {
+        if (!IsEnableTouch) { touchNpc = null; return NpcType.None; }
         GameObject obj = touchObject;
         if (IsPeddlerButton(obj))
         {
