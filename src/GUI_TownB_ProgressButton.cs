@@ -27,6 +27,12 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
     [SerializeField]
     private UIButton _rush;
 
+    [SerializeField]
+    private UILabel jewelLabel;
+
+    [SerializeField]
+    private UILabel subRushCost;
+
     private FactoryBaseData _data;
 
     private int _requireJewel;
@@ -173,14 +179,14 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
                 {
                     var compTime = _data.lvUpCompTime;
                     progressTime.setTimeInfo(compTime, _data.savedLvUpTime);
-                    _requireJewel = ShareShop.i.GetFactoryLevelUpRequireJewel(_data.level);
+                    _requireJewel = ShareShop.Instance.GetFactoryLevelUpRequireJewel(_data.level);
                     break;
                 }
             case ProgressType.research:
                 {
                     var plantData = _data as PlantData;
                     progressTime.setTimeInfo(plantData.startTime, plantData.recipeProductionTime);
-                    _requireJewel = ShareShop.i.GetProductCompleteRequireJewel(plantData.curResearchLv);
+                    _requireJewel = ShareShop.Instance.GetProductCompleteRequireJewel(plantData.curResearchLv);
                     break;
                 }
         }
@@ -192,7 +198,7 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
     {
         var shareFacility = ShareFactoryDB.Instance;
 
-        int requireJewelNum = ShareShop.i.GetFactoryLevelUpRequireJewel(_data.level);
+        int requireJewelNum = ShareShop.Instance.GetFactoryLevelUpRequireJewel(_data.level);
 
         if (!checkJewel(requireJewelNum))
         {
@@ -214,7 +220,7 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
     {
         var factoryDB = ShareFactoryDB.Instance;
 
-        int requireJewelNum = ShareShop.i.GetFactoryLevelUpRequireJewel(_data.level);
+        int requireJewelNum = ShareShop.Instance.GetFactoryLevelUpRequireJewel(_data.level);
 
         if (!checkJewel(requireJewelNum))
         {
@@ -236,7 +242,7 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
     {
         var factoryDB = ShareFactoryDB.Instance;
 
-        int requireJewelNum = ShareShop.i.GetFactoryLevelUpRequireJewel(_data.level);
+        int requireJewelNum = ShareShop.Instance.GetFactoryLevelUpRequireJewel(_data.level);
 
         if (!checkJewel(requireJewelNum))
         {
@@ -259,7 +265,7 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
         var productDB = ShareProduction.Instance;
         var plantData = ShareFactoryDB.Instance.GetPlantData();
 
-        int requireJewelNum = ShareShop.i.GetProductCompleteRequireJewel(plantData.curResearchLv);
+        int requireJewelNum = ShareShop.Instance.GetProductCompleteRequireJewel(plantData.curResearchLv);
 
         if (!checkJewel(requireJewelNum))
         {
@@ -302,11 +308,11 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
     {
         if (localResultCode == 0 && serverResultCode == 0)
         {
-            ShareAction.i.GameAction(ACTION.BUY);
+            ShareAction.Instance.GameAction(ACTION.BUY);
             return;
         }
 
-        ShareAction.i.GameAction(ACTION.TAP);
+        ShareAction.Instance.GameAction(ACTION.TAP);
         var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
         alert.activeWindow = 1000;
         alert.showServerCommonError(localResultCode, serverResultCode);

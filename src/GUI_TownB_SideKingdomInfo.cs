@@ -3,10 +3,13 @@ using Share;
 
 public partial class GUI_TownB_SideKingdomInfo : GUI_TownB_SideContents
 {
+    [SerializeField]
+    UILabel _levelLabel;
+
     void OnEnable()
     {
         var castle = ShareFactoryDB.Instance.GetCastleData();
-        this._levelLabel.text = castle.level.ToString();
+        this._levelLabel.text = castle.Rank.ToString();
     }
     public override void setupLayout(GUI_TownB_ContentsLayout layout)
     {

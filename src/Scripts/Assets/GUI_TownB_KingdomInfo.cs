@@ -231,7 +231,7 @@ public partial class GUI_TownB_KingdomInfo : GUI_TownB_Contents
 		UIEventListener.Get(ibc.gameObject ).onClick += ( go ) => {
 			// 名前を戻す
 			ibc.ࡰ = playerName;
-			ShareAction.ࠆ.GameAction( Share.ACTION.TAP );
+			ShareAction.Instance.GameAction( Share.ACTION.TAP );
 		};
 	}
 	#endregion	// player name

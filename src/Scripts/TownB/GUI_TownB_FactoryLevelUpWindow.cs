@@ -7,6 +7,8 @@ using UnityEngine;
 public class GUI_TownB_FactoryLevelUpWindow : GUI_TownB_BaseWindow 
 {
 	#region MonoBehaviour Member.
+	[SerializeField]
+	UILabel labelTitle;
 		
 	#endregion
 

@@ -1640,11 +1640,11 @@ public class CityMain : MonoBehaviour
 		// ここで初期値を設定
 		GUI_FactoryProperties factoryProperty = GUI_Town.factoryProperties;
 		factoryProperty.kingCastle.NewFriendEventCount = 0;
-		factoryProperty.kingCastle.Lv = 0;
+		factoryProperty.kingCastle.level = 0;
 		factoryProperty.kingCastle.TreasureEventLv = 0;
 		factoryProperty.kingCastle.TreasureEventCount = 0;
-		factoryProperty.barracks.Lv = 0;
-		factoryProperty.plant.Lv = 0;
+		factoryProperty.barracks.level = 0;
+		factoryProperty.plant.level = 0;
 
 		bool showAfterBattleWorldMap = false;
 		if (_Rex && !_Rex.IsDevelopmentMode() && this._CityStart != RestartPoints.None)

@@ -266,7 +266,7 @@ public class ShareFactoryDB
 			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			Share.BarracksData barracksData = GetBarracksData(); 
 			//要必要なジュエル数を調べる
-			int jewel = ShareShop.ࡃ.GetFactoryLevelUpRequireJewel(barracksData.ࡕ);
+			int jewel = ShareShop.Instance.GetFactoryLevelUpRequireJewel(barracksData.ࡕ);
 			
 			int new_level = barracksData.lci + 1;
 			
@@ -354,7 +354,7 @@ public class ShareFactoryDB
 			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			Share.PlantData plantData = GetPlantData();
 			//要必要なジュエル数を調べる
-			int jewel = ShareShop.ࡃ.GetFactoryLevelUpRequireJewel(plantData.ࡕ);
+			int jewel = ShareShop.Instance.GetFactoryLevelUpRequireJewel(plantData.ࡕ);
 			
 			int new_level = plantData.lci + 1;
 			
@@ -461,7 +461,7 @@ public class ShareFactoryDB
 			Share.DefenseData defenseData = GetDefenseData();
 
 			//要必要なジュエル数を調べる
-			int jewel = ShareShop.ࡃ.GetFactoryLevelUpRequireJewel(defenseData.ࡕ);
+			int jewel = ShareShop.Instance.GetFactoryLevelUpRequireJewel(defenseData.ࡕ);
 						
 			int new_level = defenseData.lci + 1;
 			

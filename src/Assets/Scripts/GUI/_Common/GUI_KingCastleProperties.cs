@@ -21,7 +21,7 @@ public class GUI_KingCastleProperties
 			m_level = value;
 			
 			if(m_levelEC != null)
-				m_levelEC.count = value;
+				m_levelEC.eventCount = value;
 		}
 	}
 	
@@ -33,7 +33,7 @@ public class GUI_KingCastleProperties
 			m_wood = value;
 			
 			if(m_woodEC != null)
-				m_woodEC.count = value;
+				m_woodEC.eventCount = value;
 		}
 	}
 	
@@ -45,7 +45,7 @@ public class GUI_KingCastleProperties
 			m_stone = value;
 			
 			if(m_stoneEC != null)
-				m_stoneEC.count = value;
+				m_stoneEC.eventCount = value;
 		}
 	}
 	
@@ -57,7 +57,7 @@ public class GUI_KingCastleProperties
 			m_ore = value;
 			
 			if(m_oreEC != null)
-				m_oreEC.count = value;
+				m_oreEC.eventCount = value;
 		}
 	}
 	

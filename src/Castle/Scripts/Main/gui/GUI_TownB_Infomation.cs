@@ -33,6 +33,12 @@ public partial class GUI_TownB_Infomation : GUI_TownB_Contents
     private UIButtonScale m_cancelBtn2 = null;  // キャンセルボタン2。
 
     [SerializeField]
+    private UIButtonScale m_dmyOk = null;       // ダミーOK ボタン。
+
+    [SerializeField]
+    private GameObject m_confirmWindow = null;  // 確認用のウィンドウ。
+
+    [SerializeField]
     private string m_noticeTabUrl = null;       // お知らせページのURL。
 
     [SerializeField]
@@ -74,7 +80,7 @@ public partial class GUI_TownB_Infomation : GUI_TownB_Contents
 
     private void observeEvt()
     {
-        ShareAction action = ShareAction.instance;
+        ShareAction action = ShareAction.Instance;
         // 外部外部サイトへ遷移ボタン。
         UIEventListener.Get(m_okBtn.gameObject).onClick += delegate(GameObject btnObj)
         {

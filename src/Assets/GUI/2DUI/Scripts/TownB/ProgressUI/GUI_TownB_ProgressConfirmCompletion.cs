@@ -9,6 +9,10 @@ public partial class GUI_TownB_ProgressConfirmCompletion : MonoBehaviour
     [SerializeField] private UIButtonScale cancel;
     [SerializeField] private UIButtonScale complete;
     [SerializeField] private UIButtonScale completeOverlap; //完了と被りボタン
+    [SerializeField] private UIButtonScale cancelOverlap;
+    [SerializeField] private UILabel lbExplain;
+    [SerializeField] private UILabel lbDesc;
+    [SerializeField] private UILabel lbJewelCnt;
 
     private Share.FACTORY_TYPE facType;
     private GUI_TownB_ProgressButton.ProgressType prType;

@@ -10,6 +10,9 @@ public partial class GUI_TownB_ProgressTime : MonoBehaviour
     [SerializeField]
     UIProgressBar progressBar;
 
+    [SerializeField]
+    UILabel lbTime;
+
     Share.FactoryBaseData baseData;
     GUI_TownB_ProgressButton.ProgressType pType;
 

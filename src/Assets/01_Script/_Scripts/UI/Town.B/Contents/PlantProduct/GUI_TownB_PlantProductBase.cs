@@ -11,6 +11,15 @@ public abstract partial class GUI_TownB_PlantProductBase : GUI_TownB_Contents {
     [SerializeField]
     /// <summary> 増産ボタン. </summary>
     UIButton _productButton = null;
+    [SerializeField]
+    /// <summary> 生産時間. </summary>
+    UILabel _productTime = null;
+    [SerializeField]
+    /// <summary> 単純クリスタル情報を置く層. </summary>
+    UIWidget _cardDetailBasicLayer = null;
+    [SerializeField]
+    /// <summary> 単純クリスタル情報のプレハブ. </summary>
+    GUI_TownB_ItemInfoViewS _simpleCrystalPrefab = null;
     #endregion
 
     /// <summary> 単純クリスタル情報. </summary>
@@ -52,7 +61,7 @@ public abstract partial class GUI_TownB_PlantProductBase : GUI_TownB_Contents {
     protected virtual void observeEvt() {
         //戻るボタン.
         UIEventListener.Get(this._returnButton.gameObject).onClick += (gameObject) => {
-            parentController.Back(false);
+            controller.Back(false);
         };
 
         //増産ボタン.
