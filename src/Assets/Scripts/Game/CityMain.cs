@@ -506,7 +506,7 @@ public class CityMain : MonoBehaviour
 		{
 			var newGameTut = ShareTutorial.NowInstance.GetNewGameTutorialData();
 			var pvpTut = ShareTutorial.NowInstance.GetPvpTutorialData();
-			bool sceneChaned = (SingletonMonoBehaviour<RexStayProc>.Instance._TipsIndex >= 9);
+			bool sceneChaned = (SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep >= 9);
 			newGameTut.IsTutorial = !sceneChaned;
 			pvpTut.IsStarted = sceneChaned;
 			
@@ -2514,7 +2514,7 @@ public class CityMain : MonoBehaviour
 		{
 			if (_Rex != null)
 			{
-				return _Rex._TipsIndex;
+				return _Rex.TutorialStep;
 			}
 		
 			return 0;
@@ -2523,7 +2523,7 @@ public class CityMain : MonoBehaviour
 		{
 			if (_Rex != null)
 			{
-				_Rex._TipsIndex = value;
+				_Rex.TutorialStep = value;
 			}
 		}
 	}
@@ -2671,7 +2671,7 @@ public class CityMain : MonoBehaviour
 			{
 				Share.NewGameTutorialData newGameTut = ShareTutorial.NowInstance.GetNewGameTutorialData();
 				Share.PvpTutorialData pvpTut = ShareTutorial.NowInstance.GetPvpTutorialData();
-				bool sceneChaned = (SingletonMonoBehaviour<RexStayProc>.Instance._TipsIndex >= 9);
+				bool sceneChaned = (SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep >= 9);
 				newGameTut.IsTutorial = !sceneChaned;
 				pvpTut.IsStarted = sceneChaned;
 			}
