@@ -53,15 +53,15 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
         private set
         {
             _productWeaponNo = value;
-            _weaponReceipInfo = ShareItemDB.i.GetWeaponRecipeInfoByNo(_productWeaponNo);
+            _weaponReceipInfo = ShareItemDB.Instance.GetWeaponRecipeInfoByNo(_productWeaponNo);
         }
     }
 
     public void show(int _no)
     {
-        if (ShareFlagDB.i.IsNewRecipe(_no))
+        if (ShareFlagDB.instance.IsNewRecipe(_no))
         {
-            ShareFlagDB.i.SetShowDetailRecipe(_no);
+            ShareFlagDB.instance.SetShowDetailRecipe(_no);
         }
 
         productWeaponNo = _no;
@@ -101,7 +101,7 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
     private void refreshUI()
     {
         // 武器
-        var weaponPair = ShareItemDB.i.GetWeaponStorePairByNo(_weaponReceipInfo.productionWeaponNo, SUCCESS_GRADE.NORMAL);
+        var weaponPair = ShareItemDB.Instance.GetWeaponStorePairByNo(_weaponReceipInfo.productionWeaponNo, SUCCESS_GRADE.NORMAL);
         weaponSimpleView.setWeapon(weaponPair.Key, weaponPair.Value.possesionTotal, weaponPair.Value.possesionAppend, false);
 
         refreshRequireMaterialsUI();
@@ -110,7 +110,7 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
 
     private void refreshRequireMaterialsUI()
     {
-        var itemDB = ShareItemDB.i;
+        var itemDB = ShareItemDB.Instance;
         int[] mats = _weaponReceipInfo.materialNoAry;
 
         ItemMaterialParameterInformation[] peraMatAry = mats
@@ -160,7 +160,7 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
     private void refreshGoldText()
     {
         //適した色を探します
-        var playerData = SharePlayerDB.i.GetPlayerData();
+        var playerData = SharePlayerDB.instance.GetPlayerData();
         var gold = playerData == null ? 0 : playerData.gold;
         var color = gold >= _weaponReceipInfo.needGold ? appColor : Color.red;
 
@@ -171,24 +171,24 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
 
     private void observeEvt()
     {
-        var alert = GUI_TownB_AlertWindowEx.i.contents;
+        var alert = GUI_TownB_AlertWindowEx.Instance.contents;
         int window = contents.panel.depth - 1;
         UIEventListener.Get(produceButton.gameObject).onClick += (_) =>
         {
             int checkDetail;
-            Share.SERVER_BARRACKS_CODE result = ShareProduction.i.CheckWeaponProduction(productWeaponNo, out checkDetail);
+            Share.SERVER_BARRACKS_CODE result = ShareProduction.Instance.CheckWeaponProduction(productWeaponNo, out checkDetail);
 
             switch (result)
             {
                 // 素材不足
                 case SERVER_BARRACKS_CODE.GEN_WEAPON_LACK_MATERIAL:
-                    ShareAction.i.GameAction(ACTION.TAP);
+                    ShareAction.Instance.GameAction(ACTION.TAP);
                     alert.alertBasic.activeWindow = window;
                     alert.alertBasic.show("素材が足りません", "この武具の生産に必要な\n素材が不足しているため\n生産することができません。", (Action)null);
                     break;
                 //　ゴールド不足
                 case SERVER_BARRACKS_CODE.GEN_WEAPON_LACK_GOLD:
-                    ShareAction.i.GameAction(ACTION.TAP);
+                    ShareAction.Instance.GameAction(ACTION.TAP);
                     alert.alertBasic.activeWindow = window;
                     alert.alertBasic.showLackGold("この武具の生産", "生産することができません。");
                     break;
@@ -202,7 +202,7 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
     private void produce()
     {
         GUI_ServerCommunicate.i.youCallYouWill = true;
-        ShareProduction.i.ProduceWeaponAsync(productWeaponNo, (weapon, grade, localResult, serverResult) =>
+        ShareProduction.Instance.ProduceWeaponAsync(productWeaponNo, (weapon, grade, localResult, serverResult) =>
         {
             GUI_ServerCommunicate.i.youCallYouWill = false;
 
@@ -223,7 +223,7 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
 
     private void showProduce(Share.WeaponParameterInformation weapon, Share.SUCCESS_GRADE grade)
     {
-        ShareAction.i.GameAction(ACTION.START, "Weapon");
+        ShareAction.Instance.GameAction(ACTION.START, "Weapon");
         contents.createAnimation.PlayWeaponCreate(listItemmat.ToArray(), weapon, grade,
             () =>
             {

@@ -58,7 +58,7 @@ public class GUI_TownB_SelectEquipmentView : IGUI_TownB_ItemListView
 	public void loadFromDB(
 	)
 	{
-		ShareItemDB sharedItemDB = ShareItemDB.instance;
+		ShareItemDB sharedItemDB = ShareItemDB.Instance;
 
 		this.weapons = sharedItemDB.ConvertItemLimitedInFrame<Share.WeaponParameterInformation>(sharedItemDB.GetWeaponStorePairs());
 		this.weapons_atk = this.weapons.Where((e) => e.first.type == Share.WEAPON_TYPE.ATTACK).ToArray();

@@ -65,7 +65,7 @@ public class GUI_TownB_WeaponRecipeView : IGUI_TownB_ItemListView
 	)
 	{
 		this.weaponCreateFlag = new Dictionary<int, bool>();
-		ShareItemDB sharedItemDB = ShareItemDB.instance;
+		ShareItemDB sharedItemDB = ShareItemDB.Instance;
 
 		// ソートする
 		this.weaponRecipeParams = sharedItemDB.GetAvailableWeaponRecipe().OrdersBy(this.sortInfos).ToArray();

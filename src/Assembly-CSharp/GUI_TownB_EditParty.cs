@@ -124,11 +124,11 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
 
         if (modified == true)
         {
-            ShareTroopsDB.ljp.ࡽ   =  true;
+            ShareTroopsDB.inst.ࡽ   =  true;
         }
         else
         {
-            ShareTroopsDB.ljp.ࡽ   =  false;
+            ShareTroopsDB.inst.ࡽ   =  false;
         }
 	}
 
@@ -171,7 +171,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
     public override bool  checkCloseAsync( System.Action<bool> onComplete )
     {
         GUI_ServerCommunicate.llm.lpp = true;
-        ShareTroopsDB.ljp.ApplyPartyAsync
+        ShareTroopsDB.inst.ApplyPartyAsync
         (
             ( tbarracks, tcode )=>
             {
@@ -226,7 +226,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
         }
         mpairinfo.refreshUiParameter();
 
-        ShareTroopsDB.ljp.ࡽ   =  true;
+        ShareTroopsDB.inst.ࡽ   =  true;
     }
 
     TroopsPartyInformation ࡅparties( GUI_TownB_EditPartyProperties properties )
@@ -236,7 +236,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
 
     public void exchangeTroops( int uid )
     {
-        ShareTroopsDB tservice = ShareTroopsDB.ljp;
+        ShareTroopsDB tservice = ShareTroopsDB.inst;
 
         TroopsData tdata = tservice.GetTroopsDataByUid( uid );
 
@@ -263,7 +263,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
 
     void  observeEvt()
     {
-        var maction = ShareAction.ࠆ;
+        var maction = ShareAction.Instance;
         var mGesture = GetComponent< kgGesture >();
         if (mGesture != null)
         {
@@ -297,8 +297,8 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
 
     void loadPartyData()
     {
-        var  mfactory = ShareFactoryDB.lbr;
-        var  mservice  = ShareTroopsDB.ljp;
+        var  mfactory = ShareFactoryDB.Instance;
+        var  mservice  = ShareTroopsDB.inst;
 
         castleData = mfactory.GetCastleData();
         parties = mservice.GetParties();

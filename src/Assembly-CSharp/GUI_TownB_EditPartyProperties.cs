@@ -146,7 +146,7 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
 
     public void refreshUiParameter()
     {
-        ShareTroopsDB   mTroopsService = ShareTroopsDB.ljp;
+        ShareTroopsDB   mTroopsService = ShareTroopsDB.inst;
 
         int cost  = partyInfo.GetCost(-1);
         
@@ -219,7 +219,7 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
         UIEventListener.Get( btLeader.gameObject ).onClick		+= leaderSetEvent;
         UIEventListener.Get( btRandom.gameObject ).onClick    += rundamEditEvent;
 
-        var maction = ShareAction.ࠆ;
+        var maction = ShareAction.Instance;
 
 
         leaderView.onClick        += ( view )=>
@@ -321,20 +321,20 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
         castleData.ࢤ		       =  partyidx;
         лидер            =  true;
 
-        ShareTroopsDB.ljp.ࡽ   =  true;
+        ShareTroopsDB.inst.ࡽ   =  true;
     }
     
     void rundamEditEvent( GameObject go )
     {
         if( !gameObject.activeSelf ) return;
 
-        ShareTroopsDB.ljp.RandomEditPartyInfo(partyidx);
+        ShareTroopsDB.inst.RandomEditPartyInfo(partyidx);
 
-        var info = ShareTroopsDB.ljp.GetPartyByIndex(partyidx);
+        var info = ShareTroopsDB.inst.GetPartyByIndex(partyidx);
 
         setPartyInfo( info );
 
-        ShareTroopsDB.ljp.ࡽ   =  true;
+        ShareTroopsDB.inst.ࡽ   =  true;
     }
 
 

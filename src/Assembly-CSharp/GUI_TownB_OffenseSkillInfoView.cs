@@ -27,7 +27,7 @@ public partial class GUI_TownB_OffenseSkillInfoView : MonoBehaviour
     {
         if( troops != null )
         {
-            var  mres = GUI_SpriteName.lpq;
+            var  mres = GUI_SpriteName.instance;
 
             hhg.ࡰ    = mres.GetTroopsSlotImage( troops.ljv );
             hhh.ࡰ        = mres.GetUnitRarityNumber( troops.lkg.ࡑ );

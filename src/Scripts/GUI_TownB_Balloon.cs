@@ -77,7 +77,7 @@ public class GUI_TownB_Balloon : MonoBehaviour
 	/// <returns>座標計算の結果</returns>
 	private Vector3 GetPixelSizeAdjustmentScreenPosition(Vector3 worldPosition)
 	{
-		var UIRoot			= SingletonMonoBehaviour<GUI_TownB_Properties>.instance.GetUIRoot();
+		var UIRoot			= SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.GetUIRoot();
 		var ViewPosition	= Camera.main.WorldToScreenPoint(worldPosition);
 		var CanvasScale		= UIRoot.pixelSizeAdjustment;
 

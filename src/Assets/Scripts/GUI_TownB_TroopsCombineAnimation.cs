@@ -92,7 +92,7 @@ public partial class GUI_TownB_TroopsCombineAnimation : MonoBehaviour
 			}
 
 			// 合成からスタートする動画を再生
-			StartCoroutine(GUI_AssetBundle.Instance.GetTroopsImg(afterTroopsData.troopsId, delegate(Texture2D mainTex, Texture2D alphaTex)
+			StartCoroutine(GUI_AssetBundle.instance.GetTroopsImg(afterTroopsData.troopsId, delegate(Texture2D mainTex, Texture2D alphaTex)
 			{
 				StartTroopsCombine(beforeTroopsData, mainTex, alphaTex);
 			}, delegate(string message)
@@ -130,7 +130,7 @@ public partial class GUI_TownB_TroopsCombineAnimation : MonoBehaviour
 		{
 			var slot = arrTroopsCombineSlot[i];
 			slot.gameObject.SetActive(true);
-			slot.spriteName = GUI_SpriteName.Instance.GetTroopsSlotImage(beforeTroopsData[i].masterData.troopsType);
+			slot.spriteName = GUI_SpriteName.instance.GetTroopsSlotImage(beforeTroopsData[i].masterData.troopsType);
 			tranTroopsCombineIcon[i] = slot.transform;
 			tranTroopsCombineCircle[i] = arrTroopsCombineNewTroopsEffect[i].transform;
 		}

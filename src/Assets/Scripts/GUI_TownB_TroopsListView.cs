@@ -46,9 +46,9 @@ public class GUI_TownB_TroopsListView : IDisposable , IGUI_TownB_TroopsListView 
         };
 
         // 現在編成中の部隊番号.
-		TroopsPartyInformation[] partiesInfo = ShareTroopsDB.instance.GetParties();
+		TroopsPartyInformation[] partiesInfo = ShareTroopsDB.inst.GetParties();
         // 城壁の情報.
-        DefenseInformation defenseInfo = ShareDefenseDB.instance.GetDefenseInfo();
+        DefenseInformation defenseInfo = ShareDefenseDB.ins.GetDefenseInfo();
 
         // 多重for文を回避
         IEnumerable<int> partiesAllIDInfo = partiesInfo
@@ -111,7 +111,7 @@ public class GUI_TownB_TroopsListView : IDisposable , IGUI_TownB_TroopsListView 
             case SORT_TROOPS_TYPE.TROOPS_TYPE:
                 // 兵科を表示する.
                 box.showParameter(
-                    ShareTroopsDB.instance.TroopsTypeStr(data.troopsInfo.unitInfo.ltID));
+                    ShareTroopsDB.inst.TroopsTypeStr(data.troopsInfo.unitInfo.ltID));
                 break;
             }
 

@@ -102,7 +102,7 @@ public partial class GUI_TownB_AlertConfirmBasic : GUI_TownB_AlertContentBase {
 		set{ 
 			_cancelBtColor = value;
 			UISprite uisp = _btCancel.GetComponent<UISprite> ();
-			uisp.spriteName = GUI_SpriteName.Instance.GetButtonIcon (GUIEnum.ButtonSize.M, _cancelBtColor);
+			uisp.spriteName = GUI_SpriteName.instance.GetButtonIcon (GUIEnum.ButtonSize.M, _cancelBtColor);
 		}
 		get { return _cancelBtColor; }
 	}

@@ -156,7 +156,7 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 	}
 
     void setTroopsParameter(Share.TroopsParameterInformation parameter) {
-        var カードアイコン = GUI_SpriteName.lpq;
+        var カードアイコン = GUI_SpriteName.instance;
 
         iqy.ࡰ = カードアイコン.GetTroopsSlotImage(parameter.ࡾ);
         ࡔ.ࡰ = カードアイコン.GetElementType(parameter.ࢬ);
@@ -425,24 +425,24 @@ public partial class GUI_TownB_VSMedal : MonoBehaviour {
 
     #region メッソド :: 生命
     private void OnEnable() {
-		SharePlayerDB.ࠆ.PlayerUpdateEvt += updateMedalInfo;
+		SharePlayerDB.instance.PlayerUpdateEvt += updateMedalInfo;
 		updateMedalInfo();
 		StartCoroutine( recoverVsMedalObserve() );
     }
 
     private void OnDisable() {
-		SharePlayerDB.ࠆ.PlayerUpdateEvt -= updateMedalInfo;
+		SharePlayerDB.instance.PlayerUpdateEvt -= updateMedalInfo;
 	}
 
 	 private void updateMedalInfo( ) {
-		var currentPlayer = SharePlayerDB.ࠆ.GetPlayerData();
+		var currentPlayer = SharePlayerDB.instance.GetPlayerData();
 		setVsMedalNum(currentPlayer.lfy);
 	}
 
 	private void setVsMedalNum(int medalNum) {
 		var max = 3;
 		for( var i = 0; i < max; ++i ) {
-			irg[i].ࡰ = GUI_SpriteName.lpq.GetVsMedalIcon( i+1 <= medalNum );
+			irg[i].ࡰ = GUI_SpriteName.instance.GetVsMedalIcon( i+1 <= medalNum );
 		}
 
 		var show = (medalNum < max);
@@ -454,7 +454,7 @@ public partial class GUI_TownB_VSMedal : MonoBehaviour {
 	/// </summary>
 	/// <returns>The VS medal observe.</returns>
 	IEnumerator recoverVsMedalObserve() {
-		SharePlayerData playerData = SharePlayerDB.ࠆ.GetPlayerData();
+		SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 		while( true ) {
 	        var diff = playerData.ࣆ - ShareTime.ࡌ;
 			var minutes = diff.Hours*60 + diff.Minutes;

@@ -103,7 +103,7 @@ public class GUI_TownB_ItemSimpleView : GUI_TownB_SimpleView
 					_in.gameObject.SetActive(true);
 					var builder = new StringBuilder();
 					builder.AppendFormat("装備条件{0}：", _outChronoReel+1);
-					var outs = ShareTroopsDB.ljp;
+					var outs = ShareTroopsDB.inst;
 
 					switch (_out.ࠐ)
 					{

@@ -145,7 +145,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 	void unEquipWeaponProc()
 	{
 		int				BattleLevel	    = mainContentsPtr.mainMenuParam.userBattleLevel - 1;
-		var		alertContents			= GUI_TownB_AlertWindowEx.instance.contents;
+		var		alertContents			= GUI_TownB_AlertWindowEx.Instance.contents;
 		var		info					= this.baseTroopData.weaponInfo;
 
 		if( this.baseTroopData.weaponInfo == null ) {
@@ -156,7 +156,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 		}
 
 		//アイテム所持数オーバー
-		if( ShareItemDB.instance.IsStoreOverItemData() ){
+		if( ShareItemDB.Instance.IsStoreOverItemData() ){
 			var	alert			= alertContents.itemCapacityOver;
 			alert.battleLevel	= mainContentsPtr.mainMenuParam.userBattleLevel - 1;
 			alert.showAlert( true );
@@ -223,7 +223,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 	
 	void EquipWeaponProc()
 	{
-		var alertContents 		= GUI_TownB_AlertWindowEx.instance.contents;
+		var alertContents 		= GUI_TownB_AlertWindowEx.Instance.contents;
 		int battleLevel 		= mainContentsPtr.mainMenuParam.userBattleLevel - 1;
 
 		//武具選択チェック
@@ -289,7 +289,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 	{
 		
 		//通信中
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isCommunicating = true;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isCommunicating = true;
 
 		Share.WeaponParameterInformation	info	= itemViewPrevious.itemData as Share.WeaponParameterInformation;
 
@@ -318,14 +318,14 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 	{
 		ShareAction.instance.GameAction( Share.ACTION.OK, null );
 		//ボタンを使用不可
-		SingletonMonoBehaviour<GUI_TownB_Properties>.instance.isButtonUse = false;
+		SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isButtonUse = false;
 		//新しく持ってくる装備を上にしておく
 		itemViewPrevious.addDepthWithFont( 1000 );
 		//あわせて親をItemListにする
 		this.emptyItemView.gameObject.SetActive( true );
 		itemViewPrevious.transform.parent	= this.labelsRoot.transform;
 		//ボタンを使用不可
-		SingletonMonoBehaviour<GUI_TownB_Properties>.instance.isButtonUse	= false;
+		SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isButtonUse	= false;
 		//今装備しているので、装備予定のところに持ってくる
 		iTween.MoveTo( itemViewPrevious.gameObject, iTween.Hash(
 			"x"			, 0,
@@ -335,7 +335,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 			"time"		, 1.0f,
 			"oncomplete", new System.Action( delegate() {
 			//元の武具
-			SingletonMonoBehaviour<GUI_TownB_Properties>.instance.isButtonUse = true;
+			SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isButtonUse = true;
 			itemViewPrevious.addDepthWithFont( -1000 );
 			GUI_TownB_ItemSimpleView item			= this.itemViewNow;
 			this.itemViewNow						= this.itemViewPrevious;
@@ -345,7 +345,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 			itemViewPrevious.transform.localPosition= Vector3.zero;
 			this.m_JewelDefferent					= 0;
 			itemViewPrevious.itemData				= null;
-			SingletonMonoBehaviour<GUI_TownB_Properties>.instance.isButtonUse		= true;
+			SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isButtonUse		= true;
 
 			this.indicatorUnEquipWeapon.gameObject.SetActive( false );
 			this.detailTroopsView.setTroopsData( this.baseTroopData, true );
@@ -357,7 +357,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 	
 	void onEquiptWeapon()
 	{
-		SingletonMonoBehaviour<GUI_TownB_Properties>.instance.isButtonUse = true;
+		SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isButtonUse = true;
 		itemViewPrevious.addDepthWithFont( -1000 );
 		GUI_TownB_ItemSimpleView item			= this.itemViewNow;
 		this.itemViewNow						= this.itemViewPrevious;
@@ -367,7 +367,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 		itemViewPrevious.transform.localPosition= Vector3.zero;
 		this.m_JewelDefferent					= 0;
 		itemViewPrevious.itemData				= null;
-		SingletonMonoBehaviour<GUI_TownB_Properties>.instance.isButtonUse		= true;
+		SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isButtonUse		= true;
 
 		this.indicatorUnEquipWeapon.gameObject.SetActive( false );
 		this.detailTroopsView.setTroopsData( this.baseTroopData, true );

@@ -148,7 +148,7 @@ public class GUI_TownB_CreateAnimation : MonoBehaviour
 		TurnGachaData[] GetRandomGachaData()
 		{
 				return Enumerable.Range(0, 11).Select((i) => {
-						var troop	= ShareTroopsDB.ljp.GetAnyRareTroopsInfo(RARITY.N, RARITY.UR, true);
+						var troop	= ShareTroopsDB.inst.GetAnyRareTroopsInfo(RARITY.N, RARITY.UR, true);
 						bool isNew = UnityEngine.Random.Range(0, 2) == 1;
 						return new TurnGachaData(troop.ࢭ.ࡾ, troop.ࢭ.ࡑ, isNew, 0);
 				}).ToArray();

@@ -106,7 +106,7 @@ public class GUI_TownB_SortieConfirm : MonoBehaviour
 		gesture.enabled  = true;
 		selectedNum       = -1;
 		
-		troopsPartyInforamtions = ShareTroopsDB.Instance.GetParties();
+		troopsPartyInforamtions = ShareTroopsDB.inst.GetParties();
 		troopsPartyNum          = troopsPartyInforamtions.Length;
 		SelectedNum             = ShareFactoryDB.Instance.GetCastleData().selectedTroopsPartyIndex;
 
@@ -205,7 +205,7 @@ public class GUI_TownB_SortieConfirm : MonoBehaviour
     
     void SetPartyData(int selectedIndex) {
         
-        var troopsDB        = ShareTroopsDB.Instance;
+        var troopsDB        = ShareTroopsDB.inst;
         var selectedPartyIn = troopsPartyInforamtions[SelectedNum];
         
         TroopsData[] troopsDataList = new TroopsData[5];

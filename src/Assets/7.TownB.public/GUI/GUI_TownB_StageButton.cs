@@ -19,7 +19,7 @@ public partial class GUI_TownB_StageButton : MonoBehaviour {
     #region property
     public int completeStatus {
         set {
-            questStatus.spriteId = GUI_SpriteName.Instance.GetQuestStatus (value);
+            questStatus.spriteId = GUI_SpriteName.instance.GetQuestStatus (value);
         }
     }
     
@@ -48,7 +48,7 @@ public partial class GUI_TownB_StageButton : MonoBehaviour {
     
     public ELEMENT_TYPE elementType {
         set {
-            elementTypeSprite.spriteId = GUI_SpriteName.Instance.GetElementType(value);
+            elementTypeSprite.spriteId = GUI_SpriteName.instance.GetElementType(value);
         }
     }
     

@@ -541,7 +541,7 @@ public class ShareTroopsDB
 			.Select(i => i.uid).ToArray());
 		
 		// 削除する部隊のNEWフラグも削除する
-		ShareFlagDB.inst.RemoveTroosDataNewFlag(troopsData);
+		ShareFlagDB.instance.RemoveTroosDataNewFlag(troopsData);
 	}
 
 
@@ -550,21 +550,21 @@ public class ShareTroopsDB
 	// NOTE:ローカル側ではUIのボタン表示処理で使用しているのみ。
 	public bool IsFullTroopsData()
 	{
-		int troopsMaxNum = SharePlayerDB.inst.GetPlayerData().troopsMax;
+		int troopsMaxNum = SharePlayerDB.instance.GetPlayerData().troopsMax;
 		return ( troopsMaxNum <= GetDataSetNum() );
 	}
 	// サーバー側で、所有上限よりも多い部隊を持っているか問い合わせ
 	// NOTE:ローカル側ではUIのボタン表示処理で使用しているのみ。
 	public bool IsStoreOverTroopsData()
 	{
-		int troopsMaxNum = SharePlayerDB.inst.GetPlayerData().troopsMax;
+		int troopsMaxNum = SharePlayerDB.instance.GetPlayerData().troopsMax;
 		return ( troopsMaxNum < GetDataSetNum() );
 	}
 	// サーバー側で、所有上限よりも多い部隊を持っているか問い合わせ
 	// NOTE:ローカル側ではUIのボタン表示処理で使用しているのみ。
 	public bool IsStoreOverTroopsData(int num)
 	{
-		int troopsMaxNum = SharePlayerDB.inst.GetPlayerData().troopsMax;
+		int troopsMaxNum = SharePlayerDB.instance.GetPlayerData().troopsMax;
 		return (troopsMaxNum < GetDataSetNum() + num);
 	}
 
@@ -586,7 +586,7 @@ public class ShareTroopsDB
 		else
 		{
 			// 作成したそれぞれに必用な部隊数を参照し、それぞれ用意する。
-			var castleData = ShareFactoryDB.inst.GetCastleData();
+			var castleData = ShareFactoryDB.Instance.GetCastleData();
 			parties = Enumerable.Range(0, castleData.troopsPartyMax)
 				.Select(r => new TroopsPartyInformation(r)).ToArray();
 		}
@@ -693,7 +693,7 @@ public class ShareTroopsDB
 	{
 		if(party == null){ return;}
 		
-		CastleData castleData = ShareFactoryDB.inst.GetCastleData();
+		CastleData castleData = ShareFactoryDB.Instance.GetCastleData();
 		TroopsData[] troopsDataSets = GetDataSet();
 		
 		int maxNum = (int)PARTY_TROOPS_INDEX.MAX;
@@ -894,7 +894,7 @@ public class ShareTroopsDB
 	public HelperTroopsData[] GetAnyHelpers(int num)
 	{
 		// まず別配列に乱重みで纏められているか確認される。
-		turnLogHelpers = GameDataHolder.inst.GetAnyHelpers(num);
+		turnLogHelpers = GameDataHolder.Instance.GetAnyHelpers(num);
 		if(turnLogHelpers == null)
 		{
 			var datas = GetHelpers();

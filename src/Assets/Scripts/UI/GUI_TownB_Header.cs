@@ -62,12 +62,12 @@ public partial class GUI_TownB_Header : MonoBehaviour
 
 	void UpdatePopulation()
 	{
-		var player = SharePlayerDB.Instance.GetPlayerData();
+		var player = SharePlayerDB.instance.GetPlayerData();
 		var castle = ShareFactoryDB.Instance.GetCastleData();
 
 		_rank_number.text = string.Format("{0:#,###0}", player.rank) + "/" + string.Format("{0:#,###0}", castle.castleLevel);
 		_rank_number.AssumeNaturalSize();
-		_citylevelup_timevalue.text = ShareUtils.ToTimeString(SharePlayerDB.Instance.GetMaxPoputaionRemainingTime());
+		_citylevelup_timevalue.text = ShareUtils.ToTimeString(SharePlayerDB.instance.GetMaxPoputaionRemainingTime());
 	}
 
 	public void	OnPressRank()

@@ -489,7 +489,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		set
 		{
 			numTroops = value;
-			SharePlayerData playerData_ = SharePlayerDB._.GetPlayerData();
+			SharePlayerData playerData_ = SharePlayerDB.instance.GetPlayerData();
 			sideContents.troopsCount.@set("所持数", numTroops, playerData_.maxCountTroops);
 		}
 	}
@@ -521,7 +521,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 
 	public void showSelectDefense(int id, int pos)
 	{
-		DefenseInformation defenseInfo = ShareDefenseDB._.GetDefenseInfo();
+		DefenseInformation defenseInfo = ShareDefenseDB.ins.GetDefenseInfo();
 		selectDefense.set(defenseInfo, id, pos);
 		listType_ = ListType.defenseSelect;
 		currentState.Open(GUIEnum.MainContents.TroopsList);
@@ -748,7 +748,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 			{
 				return false;
 			}
-			GUI_TownB_AlertBasic alertWindow = GUI_TownB_AlertWindowEx._.lv1Middle.popup;
+			GUI_TownB_AlertBasic alertWindow = GUI_TownB_AlertWindowEx.Instance.lv1Middle.popup;
 			alertWindow.priority = 1000;
 			alertWindow.show(alertMessage, alertDetail, null);
 			return false;
@@ -820,7 +820,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 			listView.Dispose();
 			listView = null;
 		}
-		troops_ = ShareTroopsDB._.GetDataSet();
+		troops_ = ShareTroopsDB.inst.GetDataSet();
 		switch (listType_)
 		{
 		case ListType.view:
@@ -989,34 +989,34 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 				List<TroopsData> materialTroopsList_ = ShareCombine._.materialTroopsList_;
 				showButtons = !materialTroopsList_.Any((TroopsData _) => _.uid == troops.uid);
 			}
-			ShareAction._.GameAction(Share.ACTION.LONG_PRESS, null);
+			ShareAction.Instance.GameAction(Share.ACTION.LONG_PRESS, null);
 			currentState.getContents<GUI_TownB_TroopsStatus>().Show(troops, showButtons);
 		};
 		scrollView.onClickEvt += delegate(int index, UIWidget target)
 		{
 			if (listType_ != ListType.view)
 			{
-				ShareAction._.GameAction(Share.ACTION.SELECT, null);
+				ShareAction.Instance.GameAction(Share.ACTION.SELECT, null);
 				selectTroops(troops_[index], target.GetComponent<GUI_TownB_UnitSimpleView>());
 			}
 		};
 		UIEventListener.Get(scaleButtonOrder.gameObject).onClick += delegate
 		{
-			ShareAction._.GameAction(Share.ACTION.REMOVE, null);
+			ShareAction.Instance.GameAction(Share.ACTION.REMOVE, null);
 			selectTroops(null, null);
 		};
 		UIEventListener.Get(viewConfirmSell.close_.gameObject).onClick += delegate
 		{
-			SharePlayerData playerData = SharePlayerDB._.GetPlayerData();
+			SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			if (999999999 < sideContents.sellInfo.sellGold + playerData.gold)
 			{
-				ShareAction._.GameAction(Share.ACTION.TAP, null);
+				ShareAction.Instance.GameAction(Share.ACTION.TAP, null);
 				viewConfirmSell.viewBackGroundColor_ = new Color32(0, 0, 0, 1);
 				System.Action restoreColor = delegate
 				{
 					viewConfirmSell.viewBackGroundColor_ = viewConfirmSell.defaultViewBackGroundColor_;
 				};
-				GUI_TownB_AlertConfirmBasic confirmWindow = GUI_TownB_AlertWindowEx._.lv1Middle.confirmPopup;
+				GUI_TownB_AlertConfirmBasic confirmWindow = GUI_TownB_AlertWindowEx.Instance.lv1Middle.confirmPopup;
 				confirmWindow.window.onClose += restoreColor;
 				confirmWindow.priority = currentState.popup.depth - 1;
 				confirmWindow.showGoldOverConfirmWhenSell(delegate
@@ -1035,7 +1035,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		};
 		UIEventListener.Get(viewConfirmSell.viewBackground_.gameObject).onClick += delegate
 		{
-			ShareAction._.GameAction(Share.ACTION.CLOSE, null);
+			ShareAction.Instance.GameAction(Share.ACTION.CLOSE, null);
 			viewConfirmSell.hide();
 		};
 	}
@@ -1147,7 +1147,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 	private void showPartyCostOver(int partyNum)
 	{
 		int editParty_num = partyNum;
-		GUI_TownB_AlertBasic alertWindow = GUI_TownB_AlertWindowEx._.lv1Middle.popup;
+		GUI_TownB_AlertBasic alertWindow = GUI_TownB_AlertWindowEx.Instance.lv1Middle.popup;
 		alertWindow.priority = currentState.popup.depth - 1;
 		alertWindow.showPartyCostOver(delegate
 		{
@@ -1162,7 +1162,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 
 	private void showDefenseCostOver(System.Action callback = null)
 	{
-		GUI_TownB_AlertBasic component = GUI_TownB_AlertWindowEx._.lv1Middle.popup;
+		GUI_TownB_AlertBasic component = GUI_TownB_AlertWindowEx.Instance.lv1Middle.popup;
 		ShareCombine._.defenseCostOverAlert = false;
 		component.priority = currentState.popup.depth - 1;
 		component.is_tap_anywhere = false;

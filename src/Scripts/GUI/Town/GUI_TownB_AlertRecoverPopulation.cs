@@ -39,7 +39,7 @@ public partial class GUI_TownB_AlertRecoverPopulation : GUI_TownB_AlertContentBa
 		stringBuilder.Append("人口を全回復しますか？");
 		stringBuilder.Append("[-]");
 		this.infoMsg.text = stringBuilder.ToString();
-		Share.SharePlayerData playerData = SharePlayerDB.inst.GetPlayerData();
+		Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 		this.capacityMsg.text = string.Format("{0}聖霊石を {1}{2:#,###0}[-]個所持しています。[-]", this.textColorGeneral, this.textColorHighlight, playerData.gem);
 		this.setRequireJewelLabel();
 		this.show();
@@ -68,13 +68,13 @@ public partial class GUI_TownB_AlertRecoverPopulation : GUI_TownB_AlertContentBa
 		};
 		UIEventListener.Get(this.btnYes.gameObject).onClick += (GameObject go) =>
 		{
-			Share.SharePlayerData playerData = SharePlayerDB.inst.GetPlayerData();
+			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			if (playerData.gem < this.needMakeupCost)
 			{
 				this.alertRoot.townB.alertLackJewel.show(null, null);
 				return;
 			}
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.inst.isActiveLoader = true;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isActiveLoader = true;
 			ShareShop.instance.BuyPopulationMaxAsync((Share.SERVER_SHOP_CODE shopCode, Share.SERVER_CODE serverCode) => {
 				SingletonMonoBehaviour<GUI_ServerCommunicate>.inst.isActiveLoader = false;
 				if (shopCode != Share.SERVER_SHOP_CODE.SUCCESS || serverCode != Share.SERVER_CODE.SUCCESS)

@@ -62,7 +62,7 @@ public class GUI_SpriteName
     /// <param name="guardianId"></param>
     public string GetGuardianSlotImage(int guardianId)
     {
-		ShareDefenseDB db = ShareDefenseDB.instance;
+		ShareDefenseDB db = ShareDefenseDB.ins;
         
         Share.GuardianInformation information = (guardianId > 0) ? db.GetGuardianInfoByNo(guardianId) : null;
         if (information != null)
@@ -542,7 +542,7 @@ public class GUI_SpriteName
 	public string GetWeaponMaterialIcon(int selectNo)
     {
         // 新型 は個別設定
-        Share.ItemMaterialParameterInformation infoMaterialParam = ShareItemDB.instance.GetWeaponMaterialInfoByNo(selectNo);
+        Share.ItemMaterialParameterInformation infoMaterialParam = ShareItemDB.Instance.GetWeaponMaterialInfoByNo(selectNo);
         if ((infoMaterialParam != null)
         &&  !string.IsNullOrEmpty(infoMaterialParam.icon) )
         {

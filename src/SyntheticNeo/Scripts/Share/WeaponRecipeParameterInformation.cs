@@ -49,7 +49,7 @@ namespace Share
             {
                 if ((this._RecipeCrystal == null) || (this._RecipeCrystal.id != this.crystalNo))
                 {
-                    this._RecipeCrystal = ShareItemDB.instance.GetWeaponParamInfoByNo(this.crystalNo);
+                    this._RecipeCrystal = ShareItemDB.Instance.GetWeaponParamInfoByNo(this.crystalNo);
                 }
                 return this._RecipeCrystal;
             }

@@ -60,13 +60,13 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 
 		void refreshUI()
 		{
-				evolutionInfo = ShareTroopsDB.ljp.GetEvolutionTroopsInfo(troops.ljv);
+				evolutionInfo = ShareTroopsDB.inst.GetEvolutionTroopsInfo(troops.ljv);
 				currentStatus.setTroopsData(troops);
 				evolvedStatus.setEvolutionTroopsInfo(evolutionInfo, troops.ࡰ);
 
 				Share.ItemMaterialParameterInformation[] mats = evolutionInfo.GetEvolutionMaterials();
 				setupItemSimpleViews(mats.Length);
-				var itemDB = ShareItemDB.ldw;
+				var itemDB = ShareItemDB.Instance;
 				var itemDic = mats
 						.Select(m => m.ࢸ)
 						.Distinct()
@@ -87,7 +87,7 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 				ࢌ.khq	= price.ToString("#,###0");
 				
 				// 金欠の場合は赤くしておく
-				var pData				= SharePlayerDB.ࠆ.GetPlayerData();
+				var pData				= SharePlayerDB.instance.GetPlayerData();
 				ࢌ.kfm	= (pData.ࡉ < price) ? Color.red : defaultPriceColor;
 		}
 
@@ -129,7 +129,7 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 
 		void observeEvt()
 		{
-				var action	= ShareAction.ࠆ;
+				var action	= ShareAction.Instance;
 				var main		= controller.getContents<GUI_TownB_TroopsStatus>();
 				currentStatus.ࢻ.onLongPressed	+= (view) => {
 						action.GameAction(ACTION.LONG_PRESS);
@@ -146,9 +146,9 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 						if (evolutionState == EVOLUTION_TROOPS_STATE.OK) {
 								evolution();
 						} else {
-								ShareAction.ࠆ.GameAction(ACTION.TAP);
+								ShareAction.Instance.GameAction(ACTION.TAP);
 
-								var alert		= GUI_TownB_AlertWindowEx.ࡥ.lpx;
+								var alert		= GUI_TownB_AlertWindowEx.Instance.lpx;
 								int back		= controller.ltc.ࣉ - 1;
 								var reason		= new StringBuilder();
 								switch (evolutionState) {
@@ -193,11 +193,11 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 		void showEvolution(TroopsData evolved)
 		{
 				setEnableBtEvent(false);
-				ShareAction.ࠆ.GameAction(ACTION.START, "Troops");
+				ShareAction.Instance.GameAction(ACTION.START, "Troops");
 				int no						= evolved.ljv;
 				RARITY rare				= evolved.lkg.ࡑ;
 				string name				= evolved.ࢆ.ࡍ.lkw;
-				SingletonMonoBehaviour<GachaOpen>.llm.Play(no, rare, name, null, () => {
+				SingletonMonoBehaviour<GachaOpen>.Instance.Play(no, rare, name, null, () => {
 						setEnableBtEvent(true);
 						controller.Back(true);
 				});

@@ -61,7 +61,7 @@ public partial class GUI_TownB_TroopsStatus :
 						_conditionTags[i].text = "装備条件" + ( i + 1 ) + "：";
 					
 						UILabel condition    = _conditions[i];
-						ShareTroopsDB db = ShareTroopsDB.Instance;
+						ShareTroopsDB db = ShareTroopsDB.inst;
 						switch( cond.type ){
 						case WEAPON_CONDITION_TYPE.ELEMENT:
 							condition.text = "属性：" + db.ElementStr( (ELEMENT_TYPE) cond.value );
@@ -118,7 +118,7 @@ public partial class GUI_TownB_TroopsStatus :
 	/// <summary> シルエットのアトラス </summary>
 	public UIAtlas Atlas	{ set{ _silhouette.atlas = value; } }
 	public Share.ELEMENT_TYPE Element	{ set{
-		string image = GUI_SpriteName.Instance.GetElementType( value );
+		string image = GUI_SpriteName.instance.GetElementType( value );
 		_elements[0].spriteName = image;
 		_elements[1].spriteName = image;
 	} }
@@ -144,8 +144,8 @@ public partial class GUI_TownB_TroopsStatus :
 		else             { _speed.text = orgVal.ToString(); }
 	} }
 	public Share.ATTACK_ICON_TYPE AttackType	{ set{
-		_attackType.spriteName = GUI_SpriteName.Instance.GetAttackType( value );
-		_type      .text = ShareTroopsDB.Instance.AttackIconStr( value );
+		_attackType.spriteName = GUI_SpriteName.instance.GetAttackType( value );
+		_type      .text = ShareTroopsDB.inst.AttackIconStr( value );
 	}}
 	public Int32	GachaScore	{ set{ if( 0 < value ) { _gachaScore.text     = value.ToString(); } else { _gachaScore.text     = "--"; } }}
 	public Int32 Combo	    { set{ _combo     .text     = value.ToString(); } }
@@ -157,7 +157,7 @@ public partial class GUI_TownB_TroopsStatus :
 	//-------------------------------------------
 	private TroopsInformation TroopsInfo { get{ return _troopsInfo; } set{ _troopsInfo = value; SetValue();
 		//戦士所持数の表示を更新
-		_storeNum.text = String.Format( "{0}体所持", ShareTroopsDB.Instance.GetStoreNumOfTroops(_troopsInfo.troops.NO) );
+		_storeNum.text = String.Format( "{0}体所持", ShareTroopsDB.inst.GetStoreNumOfTroops(_troopsInfo.troops.NO) );
 		
 		if( _lock != null ){
 		_lock.isLocked = TroopsInfo.troopsData.isLocked;
@@ -184,8 +184,8 @@ public partial class GUI_TownB_TroopsStatus :
 		_lock.gameObject.SetActive(showLockTool);
 
 		//===== 新規戦士データなら、New取得フラグを解除する =====
-		if( ShareFlagDB.Instance.IsNewTroopsData( troopsData.TroopsDataNo ) == true ){
-			ShareFlagDB.Instance.RemoveTroosDataNewFlag( troopsData.TroopsDataNo );
+		if( ShareFlagDB.instance.IsNewTroopsData( troopsData.TroopsDataNo ) == true ){
+			ShareFlagDB.instance.RemoveTroosDataNewFlag( troopsData.TroopsDataNo );
 		}
 
 		this.TroopsInfo = troopsData.troopsInformation;
@@ -248,7 +248,7 @@ public partial class GUI_TownB_TroopsStatus :
 					return;
 				}
 				GUI_ServerCommunicate.Instance.isWait= true;
-				ShareTroopsDB.Instance.LockTroopsAsync( 
+				ShareTroopsDB.inst.LockTroopsAsync( 
 					this.TroopsInfo.troopsData.TroopsDataNo, isUnlock,
 					( result, serverCode ) => {
 						GUI_ServerCommunicate.Instance.isWait = false;
@@ -384,7 +384,7 @@ public partial class GUI_TownB_TroopsStatus :
 	{
 		//----- アイコン設定 -----
 		{
-			String imageName = GUI_SpriteName.Instance.GetTroopsSlotImage( this.TroopsInfo.troops.NO );
+			String imageName = GUI_SpriteName.instance.GetTroopsSlotImage( this.TroopsInfo.troops.NO );
 			_icon.spriteName = imageName;
 		}
 		
@@ -402,7 +402,7 @@ public partial class GUI_TownB_TroopsStatus :
 		No = Soldier.NO;
 
 		//----- タイプ -----
-		_troopsType.text      = "タイプ：" + ShareTroopsDB.Instance.TroopsTypeStr( this.TroopsInfo.detail.type );
+		_troopsType.text      = "タイプ：" + ShareTroopsDB.inst.TroopsTypeStr( this.TroopsInfo.detail.type );
 
 		//----- キャラクタ名 -----
 		CharaName = Prestige.name;
@@ -466,7 +466,7 @@ public partial class GUI_TownB_TroopsStatus :
 		_wait   .gameObject.SetActive( true );
 
 		// キャラクター画像をロード
-		_loadRoutine = GUI_AssetBundle.Instance.GetTroopsImg( this.TroopsInfo.troops.NO, ( tex, outlineTex ) => {
+		_loadRoutine = GUI_AssetBundle.instance.GetTroopsImg( this.TroopsInfo.troops.NO, ( tex, outlineTex ) => {
 			_textures.Add( tex );
 			_textures.Add( outlineTex );
 			CityMain.setExitEvent( disposeTroopsImageTexture );
@@ -561,7 +561,7 @@ public partial class GUI_TownB_TroopsStatus :
 		_dbg.noLabel.text       = "No." + newNO.ToString();
 		_ID.text        = "No." + newNO.ToString( "D4" );
 
-		string imageName = GUI_SpriteName.Instance.GetTroopsSlotImage( newNO );
+		string imageName = GUI_SpriteName.instance.GetTroopsSlotImage( newNO );
 		_icon.spriteName   = imageName;
 
 		//------------------------
@@ -573,7 +573,7 @@ public partial class GUI_TownB_TroopsStatus :
 		GUI_TownB_Properties.Instance.isCreating = false;
 		
 		// キャラクター画像をロード
-		_loadRoutine = GUI_AssetBundle.Instance.GetTroopsImg( newNO, ( tex, outlineTex ) => {
+		_loadRoutine = GUI_AssetBundle.instance.GetTroopsImg( newNO, ( tex, outlineTex ) => {
 
 
 			GUI_TownB_Properties.Instance.isCreating = true;// トークン作成処理を再開してもよい

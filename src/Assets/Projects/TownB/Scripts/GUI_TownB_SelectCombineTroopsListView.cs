@@ -17,10 +17,10 @@ public class GUI_TownB_SelectCombineTroopsListView: GUI_TownB_TroopsListView{
         _combinedUnitViews = new GUI_TownB_UnitSimpleView[5];
 
         //編成に使われている武将を表示しないように。
-        var trougesparty = ShareTroopsDB.Instance.GetParties ();
+        var trougesparty = ShareTroopsDB.inst.GetParties ();
         var filteredUids =  trougesparty.SelectMany (x =>  x.GetTroopsUids() ) .Distinct () .Where (x => x != 0);
 
-        var defDef = ShareDefenseDB.Instance.GetDefenseInfo ();
+        var defDef = ShareDefenseDB.ins.GetDefenseInfo ();
 
         var defDef2 = defDef .Where (x => x != null && !x.isLock)
                                 .SelectMany (x => x.GetTroopsUids())

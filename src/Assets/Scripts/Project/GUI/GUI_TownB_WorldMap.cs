@@ -146,7 +146,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 	{
 		get
 		{
-			return SingletonMonoBehaviour<GUI_TownB_Properties>.llm;
+			return SingletonMonoBehaviour<GUI_TownB_Properties>.Instance;
 		}
 	}
 
@@ -363,7 +363,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 				if (!list.Contains(num))
 				{
 					UISprite component = CurrentMapPoints[num].GetComponent<UISprite>();
-					component.ࡰ = GUI_SpriteName.lpq.GetWorldIconType(questData.worldType);
+					component.ࡰ = GUI_SpriteName.instance.GetWorldIconType(questData.worldType);
 					if (num <= CurrentMapPoints.Length - 1)
 					{
 						CurrentMapPoints[num].gameObject.SetActive(true);
@@ -646,14 +646,14 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 			int stageIndex = component.stageIndex;
 			TownProperties.lub = stageIndex;
 			Share.StageData stageData = CurrentQuests[CurrentQuestIndex].stages[stageIndex];
-			Share.SharePlayerData playerData = SharePlayerDB.ࠆ.GetPlayerData();
+			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			if (stageData.population <= playerData.lfx)
 			{
 				helperSelect.gameObject.SetActive(true);
 			}
 			else
 			{
-				GUI_TownB_AlertConfirmBuy confirmBuy = GUI_TownB_AlertWindowEx.ࡥ.lpx.ࡂ;
+				GUI_TownB_AlertConfirmBuy confirmBuy = GUI_TownB_AlertWindowEx.Instance.lpx.ࡂ;
 				confirmBuy.showRecoverPopulation(delegate
 				{
 					helperSelect.gameObject.SetActive(true);
@@ -696,11 +696,11 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 	{
 		if (CurrentQuests[CurrentQuestIndex].IsTimeOver())
 		{
-			GUI_TownB_Fade fade = GUI_TownB_MainContentController.lsx.ltc;
+			GUI_TownB_Fade fade = GUI_TownB_MainContentController.instance.ltc;
 			StringBuilder stringBuilder = new StringBuilder();
 			stringBuilder.AppendLine("このクエストは");
 			stringBuilder.AppendLine("現在プレイすることができません。");
-			GUI_TownB_AlertWindowEx.ࡥ.lpx.lqf.show("開催期間外です", stringBuilder.ToString(), delegate
+			GUI_TownB_AlertWindowEx.Instance.lpx.lqf.show("開催期間外です", stringBuilder.ToString(), delegate
 			{
 				SingletonMonoBehaviour<GUI_ServerCommunicate>.llm.lpp = true;
 				ShareQuestDB.ࠊ.GetWorldMapDataAsync(delegate(Share.WorldMapData worldMapData, Share.SERVER_CODE serverCode)
@@ -830,7 +830,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 		get
 		{
 			string result = string.Empty;
-			result = GUI_SpriteName.lpq.GetQuestIconType(QuestType);
+			result = GUI_SpriteName.instance.GetQuestIconType(QuestType);
 			return result;
 		}
 	}

@@ -273,7 +273,7 @@ namespace Share
 			get	{	
 					if ( m_trpInfo == null )
 					{
-						m_trpInfo = ShareTroopsDB.NowInstance.GetTroopsInfoByNo(Assist);
+						m_trpInfo = ShareTroopsDB.inst.GetTroopsInfoByNo(Assist);
 					}
 					return m_trpInfo;	
 				

@@ -152,7 +152,7 @@ namespace Share
 			get {
 				if ( m_levelInfo == null )
 				{
-					m_levelInfo = ShareTroopsDB.NowInstance.GetLevelParameterInfo(TroopsParam.LevelType , Level);
+					m_levelInfo = ShareTroopsDB.inst.GetLevelParameterInfo(TroopsParam.LevelType , Level);
 				}
 				return m_levelInfo;
 			}
@@ -303,7 +303,7 @@ namespace Share
 						return m_weaponParam;
 					}
 					
-					m_weaponParam = ShareItemDB.NowInstance.GetWeaponParamInfoByNo(TownWeaponNo);
+					m_weaponParam = ShareItemDB.Instance.GetWeaponParamInfoByNo(TownWeaponNo);
 					
 					return m_weaponParam;
 				}
@@ -366,7 +366,7 @@ namespace Share
 			get	{	
 					if ( m_trpInfo == null )
 					{
-						m_trpInfo = ShareTroopsDB.NowInstance.GetTroopsInfoByNo(No);
+						m_trpInfo = ShareTroopsDB.inst.GetTroopsInfoByNo(No);
 						
 						if ( m_trpInfo == null )
 						{
@@ -461,7 +461,7 @@ namespace Share
 		/// </summary>
 		public void EquipWeapon( int eqWeaponNo )
 		{
-			WeaponParameterInformation weaponParam = ShareItemDB.NowInstance.GetWeaponParamInfoByNo(eqWeaponNo);
+			WeaponParameterInformation weaponParam = ShareItemDB.Instance.GetWeaponParamInfoByNo(eqWeaponNo);
 			
 			EquipWeapon(weaponParam);
 		}

@@ -134,7 +134,7 @@ namespace Share
 			{
 				return new ItemMaterialParameterInformation[0];	
 			}
-			ShareItemDB itemDB = ShareItemDB.NowInstance;
+			ShareItemDB itemDB = ShareItemDB.Instance;
 			return 
 				(from materialNo in evolutionMaterialNos
 				 orderby materialNo
@@ -415,7 +415,7 @@ namespace Share
 		public TroopsData GetTroopsLevel1Data()
 		{
 			return 
-				ShareTroopsDB.NowInstance.GetTroopsLevel1DataByNo(No);
+				ShareTroopsDB.inst.GetTroopsLevel1DataByNo(No);
 		}
 		
 		

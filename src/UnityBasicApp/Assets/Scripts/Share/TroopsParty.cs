@@ -201,7 +201,7 @@ namespace Share
 		
 		public void GetSortieGaugeWithSkill( out int sortieGauge, out bool isAvailableCost )
 		{
-			GameDataHolder.NowInstance.GetSortieGaugeInParty(this, out sortieGauge, out isAvailableCost);
+			GameDataHolder.Instance.GetSortieGaugeInParty(this, out sortieGauge, out isAvailableCost);
 		}
 
 		/// <summary>
@@ -232,7 +232,7 @@ namespace Share
 		/// </summary>
 		public TroopsData GetTroopsData(int partyIndex){
 			int uid					= GetTroopsUid(partyIndex);
-			return ShareTroopsDB.NowInstance.GetTroopsDataByUid(uid);
+			return ShareTroopsDB.inst.GetTroopsDataByUid(uid);
 		}		
 		
 		/// <summary>

@@ -40,18 +40,18 @@ public class ShareProduction
 
 	public void ProduceWeaponAsync(int recipeNo, Action<WeaponParameterInformation, SUCCESS_GRADE, SERVER_BARRACKS_CODE, SERVER_CODE> action)
 	{
-		if (SingletonMonoBehaviour<RexStayProc>.instance.IsShareStay == false
+		if (SingletonMonoBehaviour<RexStayProc>.Instance.IsShareStay == false
 			&&RexOnlineProc.IsEnabled())
 		{
 			// オンライン
-			SingletonMonoBehaviour<RexOnlineProc>.instance.StartCoroutine(RexOnlineProc.Product_ProduceWeapon(recipeNo, action));
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Product_ProduceWeapon(recipeNo, action));
 		}
 		else
 		{
 			// WeaponRecipe weaponMaterial の消費 加工（生産）に必要なものは weaponMaterialStore の消費と等価
 			// Gold消費
 			// MakeWeapon
-			var db = SharePlayerDB.Instance;
+			var db = SharePlayerDB.instance;
 			var idb = ShareItemDB.Instance;
 			var data = db.GetPlayerData();
 			var weaponRecipePara = idb.GetWeaponRecipeInfoByNo(recipeNo);
@@ -106,7 +106,7 @@ public class ShareProduction
 		}
 
 		//お金足りてるか
-		shortOfGold = recipe.RequiredGold - SharePlayerDB.Instance.GetPlayerData().Gold;
+		shortOfGold = recipe.RequiredGold - SharePlayerDB.instance.GetPlayerData().Gold;
 		if(shortOfGold > 0)
 		{
 			return SERVER_BARRACKS_CODE.GEN_WEAPON_LACK_GOLD;
@@ -128,7 +128,7 @@ public class ShareProduction
 		// オンライン
 		if (RexOnlineProc.IsEnabled() )
 		{
-			SingletonMonoBehaviour<RexOnlineProc>.instance.StartCoroutine(RexOnlineProc.Product_StartGuardianProduction(crystalNo, action));
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Product_StartGuardianProduction(crystalNo, action));
 		}
 		// オフライン
 		else
@@ -153,13 +153,13 @@ public class ShareProduction
 		// オンライン
 		if (RexOnlineProc.IsEnabled())
 		{
-			SingletonMonoBehaviour<RexOnlineProc>.instance.StartCoroutine(RexOnlineProc.Product_GetProductedGuardian(action));
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Product_GetProductedGuardian(action));
 		}
 		// オフライン
 		else
 		{
 			var plantData = ShareFactoryDB.Instance.GetPlantData();
-			var guardianInfo = ShareDefenseDB.Instance.GetGuardianInfoByNo(plantData.CrystalNo);
+			var guardianInfo = ShareDefenseDB.ins.GetGuardianInfoByNo(plantData.CrystalNo);
 			var param = new GuardianParameterInformation(guardianInfo.No, guardianInfo.MaxHp, guardianInfo.MaxAttack, guardianInfo.MaxMoveSpeed, guardianInfo.AttackRange, false, new int[4], GuardianAdjustmentInformation.NewRand(), GUARDIAN_TYPE.GP);
 			var slotNo = 0;
 			var data = new GuardianData(slotNo, guardianInfo.Name, param);
@@ -230,7 +230,7 @@ public class ShareProduction
 		if (guardianParam == null)
 		{
 			// 最大
-			var db = ShareDefenseDB.Instance;
+			var db = ShareDefenseDB.ins;
 			var info = db.GetGuardianInfoByNo(guardianNo);
 			hp2 = info.MaxHp;
 			attack2 = info.MaxAttack;
@@ -420,9 +420,9 @@ public class ShareProduction
 	public void StartWeaponMaterialsProductionAsync(int crystalNo, Action<SERVER_PLANT_CODE, SERVER_CODE> action)
 	{
 		// オンライン
-		if (!SingletonMonoBehaviour<RexStayProc>.instance.IsShareStay && RexOnlineProc.IsEnabled())
+		if (!SingletonMonoBehaviour<RexStayProc>.Instance.IsShareStay && RexOnlineProc.IsEnabled())
 		{
-			SingletonMonoBehaviour<RexOnlineProc>.instance.StartCoroutine(RexOnlineProc.Product_StartWeaponMaterialsProduction(crystalNo, action));
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Product_StartWeaponMaterialsProduction(crystalNo, action));
 		}
 		// オフライン
 		else
@@ -446,14 +446,14 @@ public class ShareProduction
 	public void PlantEndUsingJewelAsync(Action<Share.SERVER_PLANT_CODE, Share.SERVER_CODE> action)
 	{
 		// オンライン
-		if (!SingletonMonoBehaviour<RexStayProc>.instance.IsShareStay && RexOnlineProc.IsEnabled())
+		if (!SingletonMonoBehaviour<RexStayProc>.Instance.IsShareStay && RexOnlineProc.IsEnabled())
 		{
-			SingletonMonoBehaviour<RexOnlineProc>.instance.StartCoroutine(RexOnlineProc.Product_PlantEndUsingJewel(action));
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Product_PlantEndUsingJewel(action));
 		}
 		// オフライン
 		else
 		{
-			var player = SharePlayerDB.Instance.GetPlayerData();
+			var player = SharePlayerDB.instance.GetPlayerData();
 			var plantData = ShareFactoryDB.Instance.GetPlantData();
 			var requireJewel = ShareShop.Instance.GetProductCompleteRequireJewel(plantData.RemainingTime);
 			player.SetJewel(player.Jewel - requireJewel);
@@ -466,9 +466,9 @@ public class ShareProduction
 	public void GetProductedWeaponMaterialsAsync(Action<Pair<int, int>[], SERVER_PLANT_CODE, SERVER_CODE> action)
 	{
 		// オンライン
-		if (!SingletonMonoBehaviour<RexStayProc>.instance.IsShareStay && RexOnlineProc.IsEnabled())
+		if (!SingletonMonoBehaviour<RexStayProc>.Instance.IsShareStay && RexOnlineProc.IsEnabled())
 		{
-			SingletonMonoBehaviour<RexOnlineProc>.instance.StartCoroutine(RexOnlineProc.Product_GetProductedWeaponMaterials(action));
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Product_GetProductedWeaponMaterials(action));
 		}
 		// オフライン
 		else

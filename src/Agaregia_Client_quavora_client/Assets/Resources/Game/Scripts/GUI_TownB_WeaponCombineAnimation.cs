@@ -116,7 +116,7 @@ public partial class GUI_TownB_WeaponCombineAnimation : MonoBehaviour
             _materialViews = new Transform[_materials.Length];
             for (int i = 0; i < _materials.Length; ++i){
                 _matItemViews[i].gameObject.SetActive(true);
-                _matItemViews[i].spriteName = GUI_SpriteName.Instance.GetWeaponMaterialIcon(_materials[i].itemKindID);
+                _matItemViews[i].spriteName = GUI_SpriteName.instance.GetWeaponMaterialIcon(_materials[i].itemKindID);
                 _matItemViews[i].MakePixelPerfect();
                 _materialViews[i] = _matItemViews[i].transform;
             }

@@ -42,7 +42,7 @@ public partial class GUI_TownB_DetailTroopsView:MonoBehaviour{
         _sortieLabel.text = string.Format("{0}{1}[-]", Utils. UILabelColorText (_orgColor), isSkip ? data.SortieGauge : data.sortieGaugeInsurance);
         if (!data.isMax) {
             _restExpLabel.text = data.onceExp.ToString ();
-            var nextExp = ShareTroopsDB.Instance.GetTotalExpRequireNextLevelUp( data.CurrentLevel,data.TroopsRank, data.totalExp);
+            var nextExp = ShareTroopsDB.inst.GetTotalExpRequireNextLevelUp( data.CurrentLevel,data.TroopsRank, data.totalExp);
             if (nextExp == 0) nextExp = 10000;
             _scRequireProgress.value = 1.0f-(float)data.onceExp/(float)nextExp;
         } else {

@@ -70,7 +70,7 @@ public partial class GUI_TownB_OtherSubMenu : GUI_TownB_SubMenu
 	protected override void OnEnable()
 	{
 		base.OnEnable();
-        isRegisteredBridge = SharePlayerDB.ࠆ.IsRegisted_BRIDGE();
+        isRegisteredBridge = SharePlayerDB.instance.IsRegisted_BRIDGE();
         updateBtDataMoveView();
 		grid.Reposition();
 	}
@@ -197,7 +197,7 @@ public partial class GUI_TownB_OtherSubMenu : GUI_TownB_SubMenu
 		UIEventListener.Get(btDataMove.gameObject).onClick += (go) =>
 		{
 			if( isRegisteredBridge ) {
-				var window = GUI_TownB_AlertWindowEx.ࡥ.lpx.lqf;
+				var window = GUI_TownB_AlertWindowEx.Instance.lpx.lqf;
 				window.ࢁ = 150;
 				window.ࢺ = false;
 				window.show( "BRIDGEに登録済み", "BRIDGEに登録済みです。\nデータはバックアップされています。", null );

@@ -68,7 +68,7 @@ public class GUI_TownB_AlertTroopsDataOver : GUI_TownB_AlertContentBase {
 			ShareAction.Instance.GameAction(Share.ACTION.TAP);
 			
 			// ショップ（あふれる:Frame)画面を開く
-			GUI_TownB_MainContentController.Instance.OpenShop( Share.SHOP_TYPE.EXPANSION_STORE_FRAME );
+			GUI_TownB_MainContentController.instance.OpenShop( Share.SHOP_TYPE.EXPANSION_STORE_FRAME );
 			
 			willHide();
 		};
@@ -78,12 +78,12 @@ public class GUI_TownB_AlertTroopsDataOver : GUI_TownB_AlertContentBase {
 			ShareAction.Instance.GameAction(Share.ACTION.TAP);
 
 			// 整理モードを設定する
-			var lds_troopsList = GUI_TownB_MainContentController.Instance.getContents<GUI_TownB_TroopsList>();
+			var lds_troopsList = GUI_TownB_MainContentController.instance.getContents<GUI_TownB_TroopsList>();
 			lds_troopsList.listType = GUI_TownB_TroopsList.ListType.powerUpSrcSelect;
 
 			// 武将一覧を開く
 			var tgtCt = GUIEnum.MainContents.TroopsList;
-			GUI_TownB_MainContentController.Instance.Open( tgtCt );
+			GUI_TownB_MainContentController.instance.Open( tgtCt );
 
 			willHide();
 		};
@@ -91,7 +91,7 @@ public class GUI_TownB_AlertTroopsDataOver : GUI_TownB_AlertContentBase {
 		// 除名ボタン
 		UIEventListener.Get(btnExclusion.gameObject).onClick += delegate (GameObject go) {
 			ShareAction.Instance.GameAction(Share.ACTION.TAP);
-			GUI_TownB_MainContentController.Instance.getContents<GUI_TownB_TroopsList>().showSelectCashOut();
+			GUI_TownB_MainContentController.instance.getContents<GUI_TownB_TroopsList>().showSelectCashOut();
 
 			willHide();
 		};
@@ -101,14 +101,14 @@ public class GUI_TownB_AlertTroopsDataOver : GUI_TownB_AlertContentBase {
 	// 現在の所持数が最大かどうか
 	private bool	isLimitTroopsFrame()
 	{
-		Share.SharePlayerData lo_playerData = SharePlayerDB.Instance.GetPlayerData();
-		return ( ShareTroopsDB.Instance.maxTroopsCount <= lo_playerData.CharCount) ? true : false;
+		Share.SharePlayerData lo_playerData = SharePlayerDB.instance.GetPlayerData();
+		return ( ShareTroopsDB.inst.maxTroopsCount <= lo_playerData.CharCount) ? true : false;
 	}
 	
 	
 	private void	willHide()
 	{
-		var lds_contents = GUI_TownB_MainContentController.Instance;
+		var lds_contents = GUI_TownB_MainContentController.instance;
 		lds_contents.fader.fadeoutEvtAtOnce += delegate {
 			hide();
 		};
