@@ -214,7 +214,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
         var  mparty = ppartyinfo;
         int  mslot = mpairinfo.troopsIndex;
         int  muid;
-        if( troops != null ) muid = troops.lju;
+        if( troops != null ) muid = troops.Uid;
         else muid = 0;
         int  nextslot = mparty.SetTroopsUid( mslot, muid );
         

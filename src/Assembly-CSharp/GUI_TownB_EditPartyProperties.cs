@@ -170,7 +170,7 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
 
         if( leaderTroops != null )
         {
-            TroopsInformation pinfo = mTroopsService.GetTroopsInfoByNo( leaderTroops.lkg.ࡾ );
+            TroopsInformation pinfo = mTroopsService.GetTroopsInfoByNo( leaderTroops.TroopsParam.No );
 
             Int32 totalTemp;
             Boolean isAden;
@@ -188,11 +188,11 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
                 labels.gauge.kfm = defaultColor;
             }
 
-            SpecialAttackParameterInfomation pskill = pinfo.lki;
+            SpecialAttackParameterInfomation pskill = pinfo.SpecialAttack;
             if( pskill != null )
             {
                 labels.skillName.khq		= pskill.name;
-                labels.skillLevel.khq		= leaderTroops.ࡰ.ToString();
+                labels.skillLevel.khq		= leaderTroops.SkillLevel.ToString();
                 labels.skillCombo.khq		= pinfo.ࢱ.ࣀ.ToString();
                 labels.skillDescription.khq	= pskill.info;
             }

@@ -29,12 +29,12 @@ public partial class GUI_TownB_OffenseSkillInfoView : MonoBehaviour
         {
             var  mres = GUI_SpriteName.instance;
 
-            hhg.ࡰ    = mres.GetTroopsSlotImage( troops.ljv );
-            hhh.ࡰ        = mres.GetUnitRarityNumber( troops.lkg.ࡑ );
-            hhi.ࡰ     = mres.GetAttackType(  troops.lkg.ࢣ );
-            hhj.ࡰ    = mres.GetElementType( troops.lkg.ࢬ );
+            hhg.ࡰ    = mres.GetTroopsSlotImage( troops.No );
+            hhh.ࡰ        = mres.GetUnitRarityNumber( troops.TroopsParam.Rarity );
+            hhi.ࡰ     = mres.GetAttackType(  troops.TroopsParam.AttackIcon );
+            hhj.ࡰ    = mres.GetElementType( troops.TroopsParam.Element );
 
-            var   mskill = troops.ࢆ.ࡷ;
+            var   mskill = troops.TroopsInfo.OffenseSkill;
             ࡳ.khq            = mskill.ࡩ;
             hhk.khq             = mskill.ࠤ;
         }

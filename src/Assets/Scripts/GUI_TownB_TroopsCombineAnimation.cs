@@ -50,7 +50,7 @@ public partial class GUI_TownB_TroopsCombineAnimation : MonoBehaviour
 	{
 		get
 		{
-			return _uiRoot._resolutionRate;
+			return _uiRoot.pixelSizeAdjustment;
 		}
 	}
 
@@ -92,7 +92,7 @@ public partial class GUI_TownB_TroopsCombineAnimation : MonoBehaviour
 			}
 
 			// 合成からスタートする動画を再生
-			StartCoroutine(GUI_AssetBundle.instance.GetTroopsImg(afterTroopsData.troopsId, delegate(Texture2D mainTex, Texture2D alphaTex)
+			StartCoroutine(GUI_AssetBundle.instance.GetTroopsImg(afterTroopsData.No, delegate(Texture2D mainTex, Texture2D alphaTex)
 			{
 				StartTroopsCombine(beforeTroopsData, mainTex, alphaTex);
 			}, delegate(string message)

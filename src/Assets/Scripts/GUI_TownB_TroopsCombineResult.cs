@@ -382,22 +382,22 @@ public partial class GUI_TownB_TroopsCombineResult : MonoBehaviour
 		{
 			if (_outputCount > 0)
 			{
-				prev = "[0066FF]" + strPrev + "[-]→" + "[0066FF]" + strCur + "[-]" + " / " + "[0066FF]" + _troopsData._maxLevel + "[-]";
+				prev = "[0066FF]" + strPrev + "[-]→" + "[0066FF]" + strCur + "[-]" + " / " + "[0066FF]" + _troopsData.LimitExceedMaxLevel + "[-]";
 			}
 			else
 			{
-				prev = "[0066FF]" + strPrev + "[-]" + " / " + "[0066FF]" + _troopsData._maxLevel + "[-]";
+				prev = "[0066FF]" + strPrev + "[-]" + " / " + "[0066FF]" + _troopsData.LimitExceedMaxLevel + "[-]";
 			}
 		}
 		else
 		{
 			if (_outputCount > 0)
 			{
-				prev = strPrev + "→" + "[0066FF]" + strCur + "[-]" + " / " + _troopsData._maxLevel;
+				prev = strPrev + "→" + "[0066FF]" + strCur + "[-]" + " / " + _troopsData.LimitExceedMaxLevel;
 			}
 			else
 			{
-				prev = strCur + " / " + _troopsData._maxLevel;
+				prev = strCur + " / " + _troopsData.LimitExceedMaxLevel;
 			}
 		}
 		

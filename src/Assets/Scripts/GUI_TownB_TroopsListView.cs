@@ -90,7 +90,7 @@ public class GUI_TownB_TroopsListView : IDisposable , IGUI_TownB_TroopsListView 
 			TroopsData data = troopsInfo[i];
 
             box.setDataFromTroopsInfo( data);
-			box.isNew = ShareFlagDB.instance.IsNewTroopsData (data.troops_uid);
+			box.isNew = ShareFlagDB.instance.IsNewTroopsData (data.Uid);
 
 			switch( sortTypes[listIndex] ) {
 			default:
@@ -105,13 +105,13 @@ public class GUI_TownB_TroopsListView : IDisposable , IGUI_TownB_TroopsListView 
 
 			case SORT_TROOPS_TYPE.SORTIE_GAUGE:
                 // 出撃ゲージ.
-                box.showParameter(data.sortieGage);
+                box.showParameter(data.TownSortieGauge);
 				break;
 
             case SORT_TROOPS_TYPE.TROOPS_TYPE:
                 // 兵科を表示する.
                 box.showParameter(
-                    ShareTroopsDB.inst.TroopsTypeStr(data.troopsInfo.unitInfo.ltID));
+                    ShareTroopsDB.inst.TroopsTypeStr(data.TroopsInfo.unitInfo.ltID));
                 break;
             }
 
@@ -124,7 +124,7 @@ public class GUI_TownB_TroopsListView : IDisposable , IGUI_TownB_TroopsListView 
             // 武器選択時の場合.
             if (viewType == UnitSimpleViewType.withWeapon) {
                 // 使用中の部隊か.
-                bool isEquip = _equipTroopsUid.Any(v => v == data.troops_uid);
+                bool isEquip = _equipTroopsUid.Any(v => v == data.Uid);
                 if (isEquip) {
                     // 所属キャラの場合, 使用中表示.
                     box.showInfoLabelWithFrame( "使用中" , Color.red , 92 );

@@ -31,7 +31,7 @@ public partial class GUI_TownB_TroopsSimpleStatus : MonoBehaviour {
 
         simpleView.setDataFromTroopsInfo( data );
 
-		setTroopsParameter (data , data.SortieGage , true );
+		setTroopsParameter (data , data.TownSortieGauge , true );
     }
 
     /// <summary>
@@ -101,7 +101,7 @@ public partial class GUI_TownB_TroopsSimpleStatus : MonoBehaviour {
 			string max_text = (data.isMaxHpUp) ? "{1}{2}[-]" : "{2}";
 			cost_str += max_text + "[-]";
 
-			string lv_str = (data.isMaxTroopsLv) ? "最大" : data.level.ToString();
+			string lv_str = (data.IsLevelMax) ? "最大" : data.Level.ToString();
 
 			_stateLabel_Atk.text =
 				string.Format (cost_str,lv_str, inc_color16, data.DispHp );
@@ -109,11 +109,11 @@ public partial class GUI_TownB_TroopsSimpleStatus : MonoBehaviour {
 			_stateLabel_Atk.text =
                 // ここは値を表示するのみ.
 
-				string.Format("{0}{1}/{2}[-]" , cost_color16 , data.level , data.kindInfo.lv_max );
+				string.Format("{0}{1}/{2}[-]" , cost_color16 , data.Level , data.kindInfo.lv_max );
 		}
 
 		// 必殺技ゲージ情報を作る.
-		var gageInfo = data.troopsInfo.unitInfo.specialAttackInfo;
+		var gageInfo = data.TroopsInfo.unitInfo.specialAttackInfo;
         if( gageInfo != null && gageInfo.turnCount != 0 ) {
 			_stateLabel_GageCount.text = string.Format("{0}/{1}" , currentGage , gageInfo.reqAttackPoint );
 		} else {

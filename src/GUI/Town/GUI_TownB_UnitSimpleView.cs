@@ -140,8 +140,8 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 		isOwned = troopsData.ࡒ;
 
 		showInImage(true);
-		setTroopsParameter(troopsData.lkg);
-		setLevelAndCost(troopsData.ࡥ, troopsData.lkg.ࢹ);
+		setTroopsParameter(troopsData.TroopsParam);
+		setLevelAndCost(troopsData.Level, troopsData.TroopsParam.LeaderPoint);
 	}
 
 	/// <summary>
@@ -158,10 +158,10 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
     void setTroopsParameter(Share.TroopsParameterInformation parameter) {
         var カードアイコン = GUI_SpriteName.instance;
 
-        iqy.ࡰ = カードアイコン.GetTroopsSlotImage(parameter.ࡾ);
-        ࡔ.ࡰ = カードアイコン.GetElementType(parameter.ࢬ);
-        ࢱ.ࡰ = カードアイコン.GetAttackType(parameter.ࢣ);
-        ࡥ.ࡰ = カードアイコン.GetUnitRarityNumber(parameter.ࡑ);
+        iqy.ࡰ = カードアイコン.GetTroopsSlotImage(parameter.No);
+        ࡔ.ࡰ = カードアイコン.GetElementType(parameter.Element);
+        ࢱ.ࡰ = カードアイコン.GetAttackType(parameter.AttackIcon);
+        ࡥ.ࡰ = カードアイコン.GetUnitRarityNumber(parameter.Rarity);
     }
 
 	/// <summary>
@@ -235,8 +235,8 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 	/// <param name="color">Color.</param>
 	public void showInfoLabel(string info, Color color){
 		infoText._bg.enabled = false;
-		infoText._label.khq = info;
-		infoText._label.kfm = color;
+		infoText._label.text = info;
+		infoText._label.color = color;
 		infoText._label.gameObject.SetActive(true);
 	}
 
@@ -266,8 +266,8 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 	public void showInfoLabelWithFrame(string info, Color color,int depth = 46){
 		infoText._bg.enabled = true;
 		infoText._bg.depth = depth;
-		infoText._label.khq = info;
-		infoText._label.kfm = color;
+		infoText._label.text = info;
+		infoText._label.color = color;
 		infoText._label.gameObject.SetActive(true);
 	}
 
@@ -327,7 +327,7 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 		}
 
 		string lvStr;
-		if( troop.ࡊ ) {
+		if( troop.IsLevelMax ) {
 			lvStr = "最大";
 		} else {
 			lvStr = level.ToString();
@@ -352,12 +352,12 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
         {
             var str = new StringBuilder();
             str.AppendLine("レベル："+lvStr);
-			if( troop == null || troop.lkd == null ) {
+			if( troop == null || troop.TownWeaponParam == null ) {
 				str.Append("装備なし");
 			}
 			else
 			{
-				str.Append( troop.lkd.ࢧ);
+				str.Append( troop.TownWeaponParam.ࢧ);
 			}
             ࢄ.khq = str.ToString();
         }
@@ -366,7 +366,7 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 			var str = new StringBuilder();
 			str.AppendLine("レベル："+lvStr);
 			str.AppendLine("コスト："+cost);
-			var parameter = troop.ࢆ.ࡷ;
+			var parameter = troop.TroopsInfo.OffenseSkill;
 			str.Append( (parameter == null ? string.Empty : parameter.ࡥ));
 			ࢄ.khq = str.ToString();
 		}
@@ -374,7 +374,7 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 			var str = new StringBuilder();
 			str.AppendLine("レベル："+lvStr);
 			str.AppendLine("コスト："+cost);
-			var parameter = troop.ࢆ.lkj;
+			var parameter = troop.TroopsInfo.DefenseSkill;
 			str.Append( (parameter == null ? string.Empty : parameter.lji));
 			ࢄ.khq = str.ToString();
 		}
@@ -382,7 +382,7 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 		else if( viewType == GUIEnum.UnitSimpleViewType.pvpAttack ) {
 			var str = new StringBuilder();
 			str.AppendLine("レベル："+lvStr);
-			var parameter = troop.ࢆ.ࡷ;
+			var parameter = troop.TroopsInfo.OffenseSkill;
 			str.Append( (parameter == null ? string.Empty : parameter.ࡥ));
 			ࢄ.khq = str.ToString();
 		}
@@ -390,7 +390,7 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 		else if( viewType == GUIEnum.UnitSimpleViewType.pvpDefense ) {
 			var str = new StringBuilder();
 			str.AppendLine("レベル："+lvStr);
-			var parameter = troop.ࢆ.lkj;
+			var parameter = troop.TroopsInfo.DefenseSkill;
 			str.Append( (parameter == null ? string.Empty : parameter.lji));
 			ࢄ.khq = str.ToString();
 		}

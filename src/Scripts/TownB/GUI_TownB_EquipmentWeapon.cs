@@ -83,9 +83,9 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 	{
 		this.indicatorUnEquipWeapon.gameObject.SetActive( false );
 		this.detailTroopsView.setTroopsData( this.baseTroopData, true );
-		if( this.baseTroopData.weaponInfo != null && this.baseTroopData.weaponInfo.weaponId != 0 ) {
-			Share.WeaponParameterInformation	info = this.baseTroopData.weaponInfo;
-			this.itemViewNow.setWeapon( this.baseTroopData.weaponInfo );
+		if( this.baseTroopData.TownWeaponParam != null && this.baseTroopData.TownWeaponParam.weaponId != 0 ) {
+			Share.WeaponParameterInformation	info = this.baseTroopData.TownWeaponParam;
+			this.itemViewNow.setWeapon( this.baseTroopData.TownWeaponParam );
 			this.itemViewNow.show( true );
 			int needJewel		= ShareCombine.instance.GetRequireJewelUnEquipWeapon( info );
 			labelUnEquipWeaponJewel.text	= "×" + needJewel.ToString( "#,###0" );
@@ -146,9 +146,9 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 	{
 		int				BattleLevel	    = mainContentsPtr.mainMenuParam.userBattleLevel - 1;
 		var		alertContents			= GUI_TownB_AlertWindowEx.Instance.contents;
-		var		info					= this.baseTroopData.weaponInfo;
+		var		info					= this.baseTroopData.TownWeaponParam;
 
-		if( this.baseTroopData.weaponInfo == null ) {
+		if( this.baseTroopData.TownWeaponParam == null ) {
 			GUI_TownB_AlertBasic	alert	= alertContents.onOkOnly;
 			alert.battleLevel	= BattleLevel;
 			alert.show( "武具を装備していません", "武具を装備していないため\nはずすことはできません。", null );
@@ -256,7 +256,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 		}
 
 		//上書きチェック
-		if( this.baseTroopData.weaponId !=	0 ){
+		if( this.baseTroopData.TownWeaponNo !=	0 ){
 
 			//効果音追加
 			ShareAction.instance.GameAction( Share.ACTION.TAP, null );

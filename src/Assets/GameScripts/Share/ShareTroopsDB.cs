@@ -237,7 +237,7 @@ public class ShareTroopsDB
 	public TroopsInformation GetTroopsInfoByNo(int no)
 	{
 		var tmpNo = no;
-		return GetInfos().FirstOrDefault(a => a != null && a.baseParameterPage.No == tmpNo);
+		return GetInfos().FirstOrDefault(a => a != null && a.ParamInfo.No == tmpNo);
 	}
 
 	// 進化先部隊情報を返す。
@@ -266,7 +266,7 @@ public class ShareTroopsDB
 	public TroopsData GetTroopsLevel1DataByNo(int no)
 	{
 		var tmpNo = no;
-		return GetLevel1DataSet().FirstOrDefault(a => a != null && a.no == tmpNo);
+		return GetLevel1DataSet().FirstOrDefault(a => a != null && a.No == tmpNo);
 	}
 
 
@@ -307,7 +307,7 @@ public class ShareTroopsDB
 	public TroopsData GetTroopsDataByUid(int uid)
 	{
 		var tmpUid = uid;
-		return GetDataSet().FirstOrDefault(a => a != null && a.uid == tmpUid);
+		return GetDataSet().FirstOrDefault(a => a != null && a.Uid == tmpUid);
 	}
 
 	// 条件に合致して、かつ先頭の部隊データ等を返す。
@@ -315,7 +315,7 @@ public class ShareTroopsDB
 	{
 		if( pred == null )
 		{
-			pred = ( a => a != null && a.uid != 0);
+			pred = ( a => a != null && a.Uid != 0);
 		}
 		return GetDataSet().FirstOrDefault(pred);
 	}
@@ -325,7 +325,7 @@ public class ShareTroopsDB
 	{
 		var infos = (pred == null) ? 
 			GetInfos() : GetInfos().Where(pred).ToArray();
-		return infos.Select(r => r.baseParameterPage.No).ToArray();
+		return infos.Select(r => r.ParamInfo.No).ToArray();
 	}
 
 	// 条件にあう部隊の保持数を返す。
@@ -335,7 +335,7 @@ public class ShareTroopsDB
 		
 		foreach( TroopsData data in GetDataSet())
 		{
-			if(data.troopsParameter.No == troopsNo)
+			if(data.TroopsParam.No == troopsNo)
 			{
 				count++;
 			}
@@ -378,19 +378,19 @@ public class ShareTroopsDB
 		var info = (no > 0) ? 
 			GetTroopsInfoByNo(no) : null;
 
-		if( info == null || info.baseParameterPage == null)
+		if( info == null || info.ParamInfo == null)
 		{
 			return 0;
 		}
 
 		// 最高レベルに達しているか確認。
-		var maxLv = info.baseParameterPage.GetMaxLevelByLimitExceedCount(limitExceedCount);
+		var maxLv = info.ParamInfo.GetMaxLevelByLimitExceedCount(limitExceedCount);
 		if (lv >= maxLv)
 		{
 			return 0;
 		}
 
-		var lvType = info.baseParameterPage.levelType;
+		var lvType = info.ParamInfo.LevelType;
 		return GetTotalExpRequireNextLevelUp(lv, lvType, true);
 	}
 
@@ -442,19 +442,19 @@ public class ShareTroopsDB
 		var info = (no > 0) ? 
 			GetTroopsInfoByNo(no) : null;
 		
-		if( info == null || info.baseParameterPage == null)
+		if( info == null || info.ParamInfo == null)
 		{
 			return 0;
 		}
 		
 		// 最高レベルに達しているか確認。
-		var maxLv = info.baseParameterPage.GetMaxLevelByLimitExceedCount(limitExceedCount);
+		var maxLv = info.ParamInfo.GetMaxLevelByLimitExceedCount(limitExceedCount);
 		if (srcLv >= maxLv)
 		{
 			return 0;
 		}
 		
-		var lvType = info.baseParameterPage.levelType;
+		var lvType = info.ParamInfo.LevelType;
 
 		for (var lv = (srcLv + 1); lv <= dstLv; lv++)
 		{
@@ -483,13 +483,13 @@ public class ShareTroopsDB
 			totalExp = 0;
 		}
 		
-		var maxLv = troopsData.maxLevel;
-		var curLv = troopsData.level;
+		var maxLv = troopsData.LimitExceedMaxLevel;
+		var curLv = troopsData.Level;
 		var nextLv = curLv + 1;
 		// デフォルト値として一旦レベルの上限に到達しているとして処理。
 		
 		var limitTotalExp = SumTotalExpRequireLevelUp(
-			troopsData.no, troopsData.limitExceedCount, maxLv, 1);
+			troopsData.No, troopsData.LimitExceedCount, maxLv, 1);
 
 		// 保持可能な限界を超えていないか調査。
 		if (totalExp > limitTotalExp)
@@ -500,7 +500,7 @@ public class ShareTroopsDB
 		// 次のレベルの累計を探す。
 		long nextLevelUpTotalExp = 
 			SumTotalExpRequireLevelUp(
-				troopsData.no, troopsData.limitExceedCount, nextLv, 1);
+				troopsData.No, troopsData.LimitExceedCount, nextLv, 1);
 		
 		// 現在の累計経験値を超えているなら、超えている限り繰り返し。
 		while (totalExp >= nextLevelUpTotalExp && curLv < maxLv)
@@ -519,7 +519,7 @@ public class ShareTroopsDB
 
 			// 次のレベルの累計を探す。
 			nextLevelUpTotalExp = 
-				SumTotalExpRequireLevelUp(troopsData.no, troopsData.limitExceedCount, nextLv, 1);
+				SumTotalExpRequireLevelUp(troopsData.No, troopsData.LimitExceedCount, nextLv, 1);
 		}
 		
 		// 見つかったなら、次のレベルアップに必要な経験値を求めて返す。
@@ -532,13 +532,13 @@ public class ShareTroopsDB
 	public void DeleteTroopsData(int[] dstUids)
 	{
 		dataSets = GetDataSet().Where(a => 
-			!dstUids.Any(r => r == a.uid)).ToArray();
+			!dstUids.Any(r => r == a.Uid)).ToArray();
 	}
 
 	public void DeleteTroopsData(TroopsData[] troopsData)
 	{
 		DeleteTroopsData(troopsData
-			.Select(i => i.uid).ToArray());
+			.Select(i => i.Uid).ToArray());
 		
 		// 削除する部隊のNEWフラグも削除する
 		ShareFlagDB.instance.RemoveTroosDataNewFlag(troopsData);
@@ -654,7 +654,7 @@ public class ShareTroopsDB
 				return;
 
 			}
-			troopsData.lock_state = edLock;
+			troopsData.IsLocked = edLock;
 
 			cb(edLock, SERVER_CODE.OK);
 		}
@@ -718,7 +718,7 @@ public class ShareTroopsDB
 			
 			var troopsData = troopsDataSet[i];
 			// パーティ情報の更新を行う。レベル公開情報は捨象。
-			party.SetTroopsUid(i, troopsData.uid);
+			party.SetTroopsUid(i, troopsData.Uid);
 		}
 	}
 
@@ -772,10 +772,10 @@ public class ShareTroopsDB
 		{
 			foreach(var uid in onceUIDs)
 			{
-				var data = dataSets.FirstOrDefault(r => r.uid == uid);
+				var data = dataSets.FirstOrDefault(r => r.Uid == uid);
 				if( data == null ){ continue; }
 
-				var parameter = data.troopsParameter;
+				var parameter = data.TroopsParam;
 				elementTypeList.Remove(parameter.element);
 				elementTypeList.Add(parameter.element);
 				attackIconTypeList.Remove(parameter.attackIconType);
@@ -796,12 +796,12 @@ public class ShareTroopsDB
 
 					Func<TroopsData, bool> troopsDataPred = (a) => 
 					{
-						if( a.troopsParameter.element != tmpElement ){ return false; }
-						if( a.troopsParameter.attackIconType != tmpAttackIcon ){ return false; }
-						if( onceUIDs.Any(r => r == a.uid) ){ return false; }
+						if( a.TroopsParam.Element != tmpElement ){ return false; }
+						if( a.TroopsParam.AttackIcon != tmpAttackIcon ){ return false; }
+						if( onceUIDs.Any(r => r == a.Uid) ){ return false; }
 
 						// 不損計算分処理。
-						var troopsAge = a.troopsParameter.editPoint;
+						var troopsAge = a.TroopsParam.LeaderPoint;
 						var tmpSum = tmpIoAge + troopsAge;// 計算用に仮決定で足してみる。
 						// 保存不可。
 						if (tmpSum > limitAge) { return false; }
@@ -812,11 +812,11 @@ public class ShareTroopsDB
 					var selectTroops = SelectRandomEditTroopsData(dataSets, troopsDataPred, o_orderBy);
 					if( selectTroops == null ){ continue; }
 
-					var age = selectTroops.troopsParameter.editPoint;
+					var age = selectTroops.TroopsParam.LeaderPoint;
 					
 					// 採用処理。
 					results.Add(selectTroops);
-					onceUIDs.Add(selectTroops.uid);
+					onceUIDs.Add(selectTroops.Uid);
 					ioAge += age;
 					
 					// とりあえず見つかったので、前に回し、次も必要なら全体の部隊から探すようにしておく。
@@ -865,8 +865,8 @@ public class ShareTroopsDB
 	{
 		return new ShareUtils.OrderInfo<TroopsData>[]
 		{
-			new ShareUtils.OrderInfo<TroopsData>(a => a.level, true),
-			new ShareUtils.OrderInfo<TroopsData>(a => a.troopsParameter.rarity, true)
+			new ShareUtils.OrderInfo<TroopsData>(a => a.Level, true),
+			new ShareUtils.OrderInfo<TroopsData>(a => a.TroopsParam.Rarity, true)
 		};
 	}
 
@@ -958,10 +958,10 @@ public class ShareTroopsDB
 			var anyInfo = ShareUtils.GetAnyRandom(GetInfos(), 1)[0];
 			
 			// 最大レベルが0
-			if (isZeroLimit && anyInfo.baseParameterPage.maxLevel == 0) { continue; }
+			if (isZeroLimit && anyInfo.ParamInfo.LevelMax == 0) { continue; }
 			
-			if (rLow > anyInfo.baseParameterPage.rarity) { continue; }
-			if (anyInfo.baseParameterPage.rarity > rHigh) { continue; }
+			if (rLow > anyInfo.ParamInfo.Rarity) { continue; }
+			if (anyInfo.ParamInfo.Rarity > rHigh) { continue; }
 			
 			foundInfo = anyInfo;
 			

@@ -300,11 +300,11 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 			{
 				TroopsData troopsData = troopsDatas[i];
 				smallUnitViews[i].setData(troopsData);
-				if (2 <= (int)troopsData.basicParameter.startCoefficient)
+				if (2 <= (int)troopsData.TroopsParam.startCoefficient)
 				{
 					haveOverStarRare = true;
 				}
-				WeaponParameterInformation weapon = troopsData.weapon;
+				WeaponParameterInformation weapon = troopsData.TownWeaponParam;
 				if (weapon != null && 2 <= (int)weapon.rarity)
 				{
 					useOverStarRareWeapon = true;
@@ -660,24 +660,24 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		switch (type)
 		{
 		case SORT_TROOPS_TYPE.RARITY:
-			f = ((TroopsData _) => _.basicParameter.startCoefficient);
+			f = ((TroopsData _) => _.TroopsParam.startCoefficient);
 			break;
 		case SORT_TROOPS_TYPE.ELEMENT:
-			f = ((TroopsData _) => OrderVal.ToInt(_.basicParameter.element));
+			f = ((TroopsData _) => OrderVal.ToInt(_.TroopsParam.Element));
 			ascending = false;
 			break;
 		case SORT_TROOPS_TYPE.UNIT:
-			f = ((TroopsData _) => OrderVal.ToInt(_.basicParameter.category));
+			f = ((TroopsData _) => OrderVal.ToInt(_.TroopsParam.category));
 			ascending = false;
 			break;
 		case SORT_TROOPS_TYPE.LEVEL:
-			f = ((TroopsData _) => _.level);
+			f = ((TroopsData _) => _.Level);
 			break;
 		case SORT_TROOPS_TYPE.COST:
-			f = ((TroopsData _) => _.basicParameter.trapCost);
+			f = ((TroopsData _) => _.TroopsParam.trapCost);
 			break;
 		case SORT_TROOPS_TYPE.ATTACK:
-			f = ((TroopsData _) => _.atk);
+			f = ((TroopsData _) => _.AttackWithWeapon);
 			break;
 		case SORT_TROOPS_TYPE.SORTIE_GAUGE:
 			f = ((TroopsData _) => _.supportFrequency);
@@ -689,7 +689,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 			f = delegate (TroopsData col_)
 			{
 				TroopsInformation enhanced_troop_info_ = col_.enhanced_troop_info_;
-				return enhanced_troop_info_.parameter.offenseSkillId;
+				return enhanced_troop_info_.ParamInfo.offenseSkillId;
 			};
 			ascending = false;
 			break;
@@ -697,7 +697,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 			f = delegate (TroopsData col_)
 			{
 				TroopsInformation enhanced_troop_info_ = col_.enhanced_troop_info_;
-				return enhanced_troop_info_.parameter.defenseSkillId;
+				return enhanced_troop_info_.ParamInfo.defenseSkillId;
 			};
 			ascending = false;
 			break;
@@ -849,7 +849,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 			break;
 		case ListType.combineSelect:
 			listView = new GUI_TownB_SelectCombineTroopsListView(baseTroops);
-			troops_ = troops_.Where((TroopsData _) => _.uid != baseTroops.uid).ToArray();
+			troops_ = troops_.Where((TroopsData _) => _.Uid != baseTroops.Uid).ToArray();
 			break;
 		case ListType.equipSelect:
 			listView = new GUI_TownB_TroopsListView(GUIEnum.UnitSimpleViewType.withWeapon);
@@ -905,7 +905,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 			int num = 0;
 			if (targetTroops != null)
 			{
-				num = targetTroops.uid;
+				num = targetTroops.Uid;
 			}
 			if (!adjustScrollPos(num))
 			{
@@ -947,7 +947,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 
 	private bool adjustScrollPos(int uid)
 	{
-		int num = troops_.kgIndexOf((TroopsData _) => _.uid == uid);
+		int num = troops_.kgIndexOf((TroopsData _) => _.Uid == uid);
 		if (0 <= num)
 		{
 			scrollView.updatePosition(num - scrollView.sizeOfRow * 3);
@@ -982,12 +982,12 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 			bool showButtons = true;
 			if (listType_ == ListType.cashOutSelect)
 			{
-				showButtons = !sellTroopsList.Any((TroopsData _) => _.uid == troops.uid);
+				showButtons = !sellTroopsList.Any((TroopsData _) => _.Uid == troops.Uid);
 			}
 			else if (listType_ == ListType.combineSelect)
 			{
 				List<TroopsData> materialTroopsList_ = ShareCombine._.materialTroopsList_;
-				showButtons = !materialTroopsList_.Any((TroopsData _) => _.uid == troops.uid);
+				showButtons = !materialTroopsList_.Any((TroopsData _) => _.Uid == troops.Uid);
 			}
 			ShareAction.Instance.GameAction(Share.ACTION.LONG_PRESS, null);
 			currentState.getContents<GUI_TownB_TroopsStatus>().Show(troops, showButtons);

@@ -89,7 +89,7 @@ public class GUI_TownB_SelectPartyTroopsListView : GUI_TownB_TroopsListView
 		{
 			GUI_TownB_UnitSimpleView gUI_TownB_UnitSimpleView = view[i];
 			Share.TroopsData troopsData = newTroopsList[i];
-			int num2 = selectedTroopsUids.kgIndexOf((int uid) => uid == troopsData.uid);
+			int num2 = selectedTroopsUids.kgIndexOf((int uid) => uid == troopsData.Uid);
 			if (0 <= num2)
 			{
 				gUI_TownB_UnitSimpleView.showInfoLabelWithFrame(infoText(num2), Color.red, 120);
@@ -112,7 +112,7 @@ public class GUI_TownB_SelectPartyTroopsListView : GUI_TownB_TroopsListView
 				selectedUnitView[num3] = null;
 				gUI_TownB_UnitSimpleView.hideInfoLabel();
 			}
-			if (MaxCost - SlotCost - troopsData.status.cost < 0)
+			if (MaxCost - SlotCost - troopsData.TroopsParam.LeaderPoint < 0)
 			{
 				gUI_TownB_UnitSimpleView.selectState = 1;
 				gUI_TownB_UnitSimpleView.selectErrorType = Share.SELECT_ERROR.COST_OVER;

@@ -8,7 +8,7 @@ public class GUI_TownB_SelectPowerUpSrcListView : GUI_TownB_TroopsListView
 	public GUI_TownB_SelectPowerUpSrcListView(Share.TroopsData[] troopsList)
 		: base(GUIEnum.UnitSimpleViewType.normal)
 	{
-		limitTroopsUids = troopsList.Where(t => !t.CanPowerUp()).Select(t => t.uid).ToArray();
+		limitTroopsUids = troopsList.Where(t => !t.CanPowerUp()).Select(t => t.Uid).ToArray();
 	}
 
 	public override void updateUi(int limit, Share.TroopsData[] newTroopsList, GUI_TownB_UnitSimpleView[] view)
@@ -19,13 +19,13 @@ public class GUI_TownB_SelectPowerUpSrcListView : GUI_TownB_TroopsListView
 		{
 			GUI_TownB_UnitSimpleView gUI_TownB_UnitSimpleView = view[i];
 			Share.TroopsData troopsData = newTroopsList[i];
-			if (limitTroopsUids.Any((int uid) => uid == troopsData.uid))
+			if (limitTroopsUids.Any((int uid) => uid == troopsData.Uid))
 			{
 				gUI_TownB_UnitSimpleView.selectState = 1;
 				gUI_TownB_UnitSimpleView.showInfoLabel("強化限界");
 				gUI_TownB_UnitSimpleView.selectErrorType = Share.SELECT_ERROR.LIMIT_POWER_UP;
 			}
-			else if (usedTroopsUids.Any((int uid) => uid == troopsData.uid))
+			else if (usedTroopsUids.Any((int uid) => uid == troopsData.Uid))
 			{
 				gUI_TownB_UnitSimpleView.selectState = 0;
 				gUI_TownB_UnitSimpleView.showInfoLabelWithFrame("使用中", Color.red, 92);

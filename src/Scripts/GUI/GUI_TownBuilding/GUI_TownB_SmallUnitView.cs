@@ -7,10 +7,10 @@ public class GUI_TownB_SmallUnitView : MonoBehaviour
 		GUI_SpriteName gUI_SpriteName = GUI_SpriteName.NOT_USE;
 		if (troopsData != null)
 		{
-			base.GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetTroopsSlotImage(troopsData.troopsSlot));
-			base.transform.Find("rare").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetUnitRarityNumber(troopsData.status.rarity));
-			base.transform.Find("type").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetAttackType(troopsData.status.offense_type));
-			base.transform.Find("element").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetElementType(troopsData.status.element));
+			base.GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetTroopsSlotImage(troopsData.No));
+			base.transform.Find("rare").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetUnitRarityNumber(troopsData.TroopsParam.Rarity));
+			base.transform.Find("type").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetAttackType(troopsData.TroopsParam.AttackIcon));
+			base.transform.Find("element").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetElementType(troopsData.TroopsParam.Element));
 		}
 		else
 		{

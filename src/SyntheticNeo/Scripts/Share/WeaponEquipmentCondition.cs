@@ -53,13 +53,13 @@ namespace Share
             switch (this.type)
             {
                 case WEAPON_CONDITION_TYPE.ELEMENT:
-                    return (this.no == ((int) troops.attackParam.element));
+                    return (this.no == ((int) troops.ParamInfo.Element));
 
                 case WEAPON_CONDITION_TYPE.ATTACK_TYPE:
-                    return (this.no == ((int) troops.attackParam.iconType));
+                    return (this.no == ((int) troops.ParamInfo.AttackIcon));
 
                 case WEAPON_CONDITION_TYPE.TROOPS_TYPE:
-                    return (this.no == ((int) troops.basicParam.troopsType));
+                    return (this.no == ((int) troops.DetailInfo.TroopsType));
             }
             return true;
         }

@@ -60,9 +60,9 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 
 		void refreshUI()
 		{
-				evolutionInfo = ShareTroopsDB.inst.GetEvolutionTroopsInfo(troops.ljv);
+				evolutionInfo = ShareTroopsDB.inst.GetEvolutionTroopsInfo(troops.No);
 				currentStatus.setTroopsData(troops);
-				evolvedStatus.setEvolutionTroopsInfo(evolutionInfo, troops.ࡰ);
+				evolvedStatus.setEvolutionTroopsInfo(evolutionInfo, troops.SkillLevel);
 
 				Share.ItemMaterialParameterInformation[] mats = evolutionInfo.GetEvolutionMaterials();
 				setupItemSimpleViews(mats.Length);
@@ -83,7 +83,7 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 						stackItemDic[mat.ࢸ]	= count;
 				}
 
-				int price				= evolutionInfo.ࡍ.lku;
+				int price				= evolutionInfo.DetailInfo.lku;
 				ࢌ.khq	= price.ToString("#,###0");
 				
 				// 金欠の場合は赤くしておく
@@ -194,9 +194,9 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 		{
 				setEnableBtEvent(false);
 				ShareAction.Instance.GameAction(ACTION.START, "Troops");
-				int no						= evolved.ljv;
-				RARITY rare				= evolved.lkg.ࡑ;
-				string name				= evolved.ࢆ.ࡍ.lkw;
+				int no						= evolved.No;
+				RARITY rare				= evolved.TroopsParam.Rarity;
+				string name				= evolved.TroopsInfo.DetailInfo.lkw;
 				SingletonMonoBehaviour<GachaOpen>.Instance.Play(no, rare, name, null, () => {
 						setEnableBtEvent(true);
 						controller.Back(true);

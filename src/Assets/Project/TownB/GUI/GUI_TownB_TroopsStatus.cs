@@ -27,7 +27,7 @@ public partial class GUI_TownB_TroopsStatus :
 				_text.gameObject.SetActive( true );
 				_rarity.gameObject.SetActive( true );
 				_name.text        = weapon.name;
-				_text.text        = weapon.text;
+				_text.text        = weapon.description;
 				_rarity.rightAnchor.absolute = 49 * ( ( int )weapon.rarity + 1 );
 				setCondition( weapon );
 			}
@@ -51,7 +51,7 @@ public partial class GUI_TownB_TroopsStatus :
 				}
 			}else{
 				for( Int32 i = 0 ; i < 2 ; ++i ){
-					WeaponEquipmentCondition cond = weapon.conditions[i];
+					WeaponEquipmentCondition cond = weapon.conditionEx[i];
 					if( cond.type == WEAPON_CONDITION_TYPE.NONE ) {
 						//条件なしの場合、項目を非表示にする
 						_conditionTags[i].gameObject.SetActive( false );
@@ -64,15 +64,15 @@ public partial class GUI_TownB_TroopsStatus :
 						ShareTroopsDB db = ShareTroopsDB.inst;
 						switch( cond.type ){
 						case WEAPON_CONDITION_TYPE.ELEMENT:
-							condition.text = "属性：" + db.ElementStr( (ELEMENT_TYPE) cond.value );
+							condition.text = "属性：" + db.ElementStr( (ELEMENT_TYPE) cond.no );
 							break;
 
 						case WEAPON_CONDITION_TYPE.ATTACK_TYPE:
-							condition.text = "兵種：" + db.AttackIconStr( (ATTACK_ICON_TYPE) cond.value );
+							condition.text = "兵種：" + db.AttackIconStr( (ATTACK_ICON_TYPE) cond.no );
 							break;
 						
 						case WEAPON_CONDITION_TYPE.TROOPS_TYPE:
-							condition.text = "タイプ：" + db.TroopsTypeStr( (TROOPS_TYPE) cond.value );
+							condition.text = "タイプ：" + db.TroopsTypeStr( (TROOPS_TYPE) cond.no );
 							break;
 						}
 					}
@@ -129,17 +129,17 @@ public partial class GUI_TownB_TroopsStatus :
 		_rarity.width = ( 49 * ( ( int )value + 1 ) );
 	} }
 	public Int32	Hp	{ set{
-		Int32 orgVal = TroopsInfo.troopsData.hp;
+		Int32 orgVal = TroopsInfo.TroopsData.hp;
 		if( value != 0 ) { _hp.text    = String.Format( "{0}(+{1})", orgVal, value ); }
 		else             { _hp.text    = orgVal.ToString(); }
 	} }
 	public Int32	Atk	{ set{
-		Int32 orgVal = TroopsInfo.troopsData.atk;
+		Int32 orgVal = TroopsInfo.TroopsData.AttackWithWeapon;
 		if( value != 0 ) { _atk.text   = String.Format( "{0}(+{1})", orgVal, value ); }
 		else             { _atk.text   = orgVal.ToString(); }
 	} }
 	public Int32	Speed	{ set{
-		Int32 orgVal = TroopsInfo.troopsData.speed;
+		Int32 orgVal = TroopsInfo.TroopsData.speed;
 		if( value != 0 ) { _speed.text = String.Format( "{0}(+{1})", orgVal, value ); }
 		else             { _speed.text = orgVal.ToString(); }
 	} }
@@ -157,17 +157,17 @@ public partial class GUI_TownB_TroopsStatus :
 	//-------------------------------------------
 	private TroopsInformation TroopsInfo { get{ return _troopsInfo; } set{ _troopsInfo = value; SetValue();
 		//戦士所持数の表示を更新
-		_storeNum.text = String.Format( "{0}体所持", ShareTroopsDB.inst.GetStoreNumOfTroops(_troopsInfo.troops.NO) );
+		_storeNum.text = String.Format( "{0}体所持", ShareTroopsDB.inst.GetStoreNumOfTroops(_troopsInfo.ParamInfo.No) );
 		
 		if( _lock != null ){
-		_lock.isLocked = TroopsInfo.troopsData.isLocked;
+		_lock.isLocked = TroopsInfo.TroopsData.isLocked;
 		}
 	}}
 	//-------------------------------------------
 	public Boolean ShowTroopsDataOutsideTown( Share.TroopsData troopsData )
 	//-------------------------------------------
 	{
-		TroopsInformation troopsInfo = troopsData.troopsInformation;
+		TroopsInformation troopsInfo = troopsData.TroopsInfo;
 		if( troopsInfo == null ){
 			return false;
 		}
@@ -184,11 +184,11 @@ public partial class GUI_TownB_TroopsStatus :
 		_lock.gameObject.SetActive(showLockTool);
 
 		//===== 新規戦士データなら、New取得フラグを解除する =====
-		if( ShareFlagDB.instance.IsNewTroopsData( troopsData.TroopsDataNo ) == true ){
-			ShareFlagDB.instance.RemoveTroosDataNewFlag( troopsData.TroopsDataNo );
+		if( ShareFlagDB.instance.IsNewTroopsData( troopsData.Uid ) == true ){
+			ShareFlagDB.instance.RemoveTroosDataNewFlag( troopsData.Uid );
 		}
 
-		this.TroopsInfo = troopsData.troopsInformation;
+		this.TroopsInfo = troopsData.TroopsInfo;
 		_flowManager.Open( GUIEnum.MainContents.TroopsStatus );
 	}
 	//-------------------------------------------
@@ -200,7 +200,7 @@ public partial class GUI_TownB_TroopsStatus :
 			_silhouetteCloser.gameObject.SetActive( true );
 		}
 
-		this.TroopsInfo = troopsData.troopsInformation;
+		this.TroopsInfo = troopsData.TroopsInfo;
 		_flowManager.Open( GUIEnum.MainContents.TroopsStatus );
 	}
 
@@ -249,7 +249,7 @@ public partial class GUI_TownB_TroopsStatus :
 				}
 				GUI_ServerCommunicate.Instance.isWait= true;
 				ShareTroopsDB.inst.LockTroopsAsync( 
-					this.TroopsInfo.troopsData.TroopsDataNo, isUnlock,
+					this.TroopsInfo.TroopsData.Uid, isUnlock,
 					( result, serverCode ) => {
 						GUI_ServerCommunicate.Instance.isWait = false;
 
@@ -384,31 +384,31 @@ public partial class GUI_TownB_TroopsStatus :
 	{
 		//----- アイコン設定 -----
 		{
-			String imageName = GUI_SpriteName.instance.GetTroopsSlotImage( this.TroopsInfo.troops.NO );
+			String imageName = GUI_SpriteName.instance.GetTroopsSlotImage( this.TroopsInfo.ParamInfo.No );
 			_icon.spriteName = imageName;
 		}
 		
-		TroopsData troopsData = this.TroopsInfo.troopsData;
-		TroopsParameterInformation Soldier = this.TroopsInfo.troops;
-		TroopsDetailParameterInformation Prestige = this.TroopsInfo.detail;
+		TroopsData troopsData = this.TroopsInfo.TroopsData;
+		TroopsParameterInformation Soldier = this.TroopsInfo.ParamInfo;
+		TroopsDetailParameterInformation Prestige = this.TroopsInfo.DetailInfo;
 		
 		//----- 攻撃方法 -----
-		AttackType = Soldier.attackType;
+		AttackType = Soldier.AttackIcon;
 		
 		//----- 属性 -----
-		Element = Soldier.element;
+		Element = Soldier.Element;
 
 		//----- NO -----
-		No = Soldier.NO;
+		No = Soldier.No;
 
 		//----- タイプ -----
-		_troopsType.text      = "タイプ：" + ShareTroopsDB.inst.TroopsTypeStr( this.TroopsInfo.detail.type );
+		_troopsType.text      = "タイプ：" + ShareTroopsDB.inst.TroopsTypeStr( this.TroopsInfo.DetailInfo.TroopsType );
 
 		//----- キャラクタ名 -----
 		CharaName = Prestige.name;
 
 		//----- レア度(星表示) -----
-		Rarity = Soldier.rarity;
+		Rarity = Soldier.Rarity;
 
 		//----- スタミナ -----
 		String tmp = evrovel.unity.Utils.UILabelColorText( new Color32(0x50, 0x40, 0x1f, 0) );
@@ -437,10 +437,10 @@ public partial class GUI_TownB_TroopsStatus :
 		Combo = Soldier.combo;
 
 		//----- 必殺技 -----
-		setSpSkill( this.TroopsInfo.specialAttack, troopsData.SkillLevel );
+		setSpSkill( this.TroopsInfo.SpecialAttack, troopsData.SkillLevel );
 
 		//----- 攻撃スキル -----
-		Share.OffenseSkillParameterInfomation offense = this.TroopsInfo.offenseSkill;
+		Share.OffenseSkillParameterInfomation offense = this.TroopsInfo.OffenseSkill;
 		if( ( offense != null ) && ( offense.skillLevel > 0 ) ){
 			OffenseSkillName = offense.name;
 			OffenseSkillInfo = offense.info;
@@ -450,7 +450,7 @@ public partial class GUI_TownB_TroopsStatus :
 		}
 
 		//----- 防御スキル -----
-		Share.DefenseSkillParameterInfomation defense = this.TroopsInfo.defenseSkill;
+		Share.DefenseSkillParameterInfomation defense = this.TroopsInfo.DefenseSkill;
 		if( ( defense != null ) && ( defense.skillLevel > 0 ) ){
 			DefenseSkillName = defense.name;
 			DefenseSkillInfo = defense.info;
@@ -460,13 +460,13 @@ public partial class GUI_TownB_TroopsStatus :
 		}
 
 		//----- 武器装備 -----
-		setWeapon( troopsData.weapon );
+		setWeapon( troopsData.TownWeaponParam );
 		
 		_silhouette.gameObject.SetActive( false );	//シルエットを非表示(キャラクター画像に切り替えるエフェクトに使う)
 		_wait   .gameObject.SetActive( true );
 
 		// キャラクター画像をロード
-		_loadRoutine = GUI_AssetBundle.instance.GetTroopsImg( this.TroopsInfo.troops.NO, ( tex, outlineTex ) => {
+		_loadRoutine = GUI_AssetBundle.instance.GetTroopsImg( this.TroopsInfo.ParamInfo.No, ( tex, outlineTex ) => {
 			_textures.Add( tex );
 			_textures.Add( outlineTex );
 			CityMain.setExitEvent( disposeTroopsImageTexture );
@@ -485,7 +485,7 @@ public partial class GUI_TownB_TroopsStatus :
 		
 		//dbg
 		if( _dbg.isShowDbg == true ){
-			_dbg.currentNo = this.TroopsInfo.troops.NO;
+			_dbg.currentNo = this.TroopsInfo.ParamInfo.No;
 		}
 	}
 

@@ -82,19 +82,19 @@ public class GUI_TownB_SelectCombineTroopsListView: GUI_TownB_TroopsListView{
                 simple.selectFlg = 0;
                 simple.selectError = SelectError.NONE;
 
-                if( _useTroopsUids.Any(a=> a == troops.uid) ){
+                if( _useTroopsUids.Any(a=> a == troops.Uid) ){
                     simple.selectFlg = 1;
                     simple.showInfoLabelWithFrame ("使用中",Color.red,92);
                     simple.selectError = SelectError.USED;
-                }else if( troops.isGurantee ){
+                }else if( troops.IsLocked ){
                     simple.selectFlg = 1;
                     simple.showInfoLabel ("保護");
                     simple.selectError = SelectError.USED;
-                }else if( _baseData.CanLimitExceed (troops.TroopsRank)){
+                }else if( _baseData.CanLimitExceed (troops.No)){
                     simple.showInfoLabel ("限界突破",Color.cyan);
-                } else if( _baseData.CanSkillLevelUp(troops.TroopsReleaseInformation)){
+                } else if( _baseData.CanSkillLevelUp(troops.TroopsInfo)){
                     simple.showInfoLabel ("SPアップ",Color.green);
-                } else if (_baseData.isMax) {
+                } else if (_baseData.IsPowerUpMax) {
                     simple.selectFlg = 1;
                     simple.showInfoLabel ("選択不可");
                     simple.selectError = SelectError.COMPOSITION;

@@ -6,7 +6,7 @@ public class GUI_TownB_SelectEvolutionSrcListView : GUI_TownB_TroopsListView{
     Dictionary<int,Share.EVOLUTION_TROOPS_STATE> _canEvolutionLst;
     public GUI_TownB_SelectEvolutionSrcListView(Share.TroopsData[] troopsLst) : base (GUIEnum.UnitSimpleViewType.normal){
         var ins = ShareCombine.Instance;
-        _canEvolutionLst = troopsLst.ToDictionary (a => a.uid, a => ins.CheckCanEvolutionTroops (a));
+        _canEvolutionLst = troopsLst.ToDictionary (a => a.Uid, a => ins.CheckCanEvolutionTroops (a));
     }
 
     public override void updateUi(int cnt, Share.TroopsData[] data, GUI_TownB_UnitSimpleView[] view){
@@ -15,7 +15,7 @@ public class GUI_TownB_SelectEvolutionSrcListView : GUI_TownB_TroopsListView{
         for (int i = 0; i < len; i++) {
             var simpleView = view [i];
             var troopsData = data [i];
-            var evoState = _canEvolutionLst [troopsData.uid];
+            var evoState = _canEvolutionLst [troopsData.Uid];
             if( evoState == Share.EVOLUTION_TROOPS_STATE.NO_EVOLUTION){
                 simpleView.selectFlg = 2;
                 simpleView.showInfoLabel("進化限界");
@@ -27,7 +27,7 @@ public class GUI_TownB_SelectEvolutionSrcListView : GUI_TownB_TroopsListView{
                 if (evoState == Share.EVOLUTION_TROOPS_STATE.LACK_MATERIAL) {
                     simpleView.selectFlg = 1;
                 }
-                if (_useTroopsUids.Any (a => a == troopsData.uid)) {
+                if (_useTroopsUids.Any (a => a == troopsData.Uid)) {
                     simpleView.showInfoLabelWithFrame ("使用中", Color.red, 92);
                 }
             }

@@ -220,7 +220,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 		}
 		questScrollView.ResetPosition();
 		hiddenPanelPosition = shownPanelPosition;
-		hiddenPanelPosition.x = -Screen.width / 2 * Root.ࡁ - 500f;
+		hiddenPanelPosition.x = -Screen.width / 2 * Root.pixelSizeAdjustment - 500f;
 		questListPanel.localPosition = hiddenPanelPosition;
 		mapObject.SetActive(true);
 		playerMarker.localPosition = new Vector3((float)Screen.width * 0.25f, (float)(-(float)Screen.height), 0f);
@@ -292,7 +292,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 		float num = x + (zoomInScale.x - x) * zoom;
 		mapRoot.localScale = new Vector3(num, num, 1f);
 		Vector3 vector = -CurrentMapPoints[CurrentMapPointIndex].localPosition;
-		vector.x += (float)Screen.width * 0.25f * Root.ࡁ;
+		vector.x += (float)Screen.width * 0.25f * Root.pixelSizeAdjustment;
 		mapRoot.localPosition = Vector3.Lerp(Vector3.zero, vector, zoom);
 	}
 
@@ -363,7 +363,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 				if (!list.Contains(num))
 				{
 					UISprite component = CurrentMapPoints[num].GetComponent<UISprite>();
-					component.ࡰ = GUI_SpriteName.instance.GetWorldIconType(questData.worldType);
+					component.spriteName = GUI_SpriteName.instance.GetWorldIconType(questData.worldType);
 					if (num <= CurrentMapPoints.Length - 1)
 					{
 						CurrentMapPoints[num].gameObject.SetActive(true);
@@ -392,7 +392,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 		select button).ToArray<GUI_TownB_QuestButton>();
 		questScrollView.enabled = true;
 		questScrollView.ResetPosition();
-		questScrollBar.ࡴ = 0f;
+		questScrollBar.value = 0f;
 		questScrollView.enabled = questScrollView.ࢫ;
 		questScrollBar.gameObject.SetActive(questScrollView.enabled);
 		OnDragFinishedQuestScrollView();
@@ -450,7 +450,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 		}
 		stageScrollView.enabled = true;
 		stageScrollView.ResetPosition();
-		stageScrollBar.ࡴ = 0f;
+		stageScrollBar.value = 0f;
 		stageScrollView.enabled = stageScrollView.ࢫ;
 		stageScrollBar.gameObject.SetActive(stageScrollView.enabled);
 		OnDragFinishedStageScrollView();
@@ -533,7 +533,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 			iTween.EaseType.easeOutSine
 		}));
 		target *= -1f;
-		target.x += (float)Screen.width * 0.25f * Root.ࡁ;
+		target.x += (float)Screen.width * 0.25f * Root.pixelSizeAdjustment;
 		iTween.MoveTo(mapRoot.gameObject, iTween.Hash(new object[]
 		{
 			"position",
@@ -559,7 +559,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 		UIWidget[] componentsInChildren = button.GetComponentsInChildren<UIWidget>();
 		foreach (UIWidget uiwidget in componentsInChildren)
 		{
-			uiwidget.kfm = (button.kdk ? button.kdl : button.ࢯ);
+			uiwidget.color = (button.isEnabled ? button.defaultColor : button.disabledColor);
 		}
 	}
 
@@ -591,7 +591,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 	{
 		CheckTimeOverQuest(delegate
 		{
-			UIButton button = UIButton.ajl;
+			UIButton button = UIButton.current;
 			GUI_TownB_QuestButton component = button.GetComponent<GUI_TownB_QuestButton>();
 			TownProperties.lua = component.questIndex;
 			MoveMap(CurrentMapPoints[CurrentMapPointIndex].localPosition);
@@ -641,7 +641,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 	{
 		CheckTimeOverQuest(delegate
 		{
-			UIButton button = UIButton.ajl;
+			UIButton button = UIButton.current;
 			GUI_TownB_StageButton component = button.GetComponent<GUI_TownB_StageButton>();
 			int stageIndex = component.stageIndex;
 			TownProperties.lub = stageIndex;
@@ -677,8 +677,8 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 	void OnDragFinishedQuestScrollView()
 	{
 		bool canScroll = questScrollView.ࢫ;
-		bool flag = canScroll && questScrollBar.ࡴ > 0f;
-		bool flag2 = canScroll && questScrollBar.ࡴ < 1f;
+		bool flag = canScroll && questScrollBar.value > 0f;
+		bool flag2 = canScroll && questScrollBar.value < 1f;
 		ࡔ.gameObject.SetActive(flag);
 		itr.gameObject.SetActive(flag2);
 	}
@@ -686,8 +686,8 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 	void OnDragFinishedStageScrollView()
 	{
 		bool canScroll = stageScrollView.ࢫ;
-		bool flag = canScroll && stageScrollBar.ࡴ > 0f;
-		bool flag2 = canScroll && stageScrollBar.ࡴ < 1f;
+		bool flag = canScroll && stageScrollBar.value > 0f;
+		bool flag2 = canScroll && stageScrollBar.value < 1f;
 		ࢃ.gameObject.SetActive(flag);
 		its.gameObject.SetActive(flag2);
 	}

@@ -318,7 +318,7 @@ namespace Share
 					SUCCESS_GRADE missileGrade = SUCCESS_GRADE.NORMAL;
 					if ( m_weaponParam != null )
 					{
-						missileGrade = m_weaponParam.MissileGrade;
+						missileGrade = m_weaponParam.successGrade;
 					}
 					return missileGrade;
 				}
@@ -478,7 +478,7 @@ namespace Share
 				return ;
 			}
 			
-			m_weaponNo = weaponParam.No;
+			m_weaponNo = weaponParam.id;
 			m_weaponParam = weaponParam;
 		}
 		/// <summary>

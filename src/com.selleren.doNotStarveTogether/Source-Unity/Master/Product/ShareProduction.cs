@@ -65,7 +65,7 @@ public class ShareProduction
 			if (tutData.IsFinished == false) {
 				weaponNo = TutorialData.GetTutorialWeaponNo(out material);
 				weaponPara = Share.ShareItemDB.Instance.GetWeaponParamInfoByNo(weaponNo);
-				success = weaponPara.SuccessGrade;
+				success = weaponPara.successGrade;
 				action(weaponPara, success, Share.SERVER_BARRACKS_CODE.OK, Share.SERVER_CODE.OK);
 			}
 			else {

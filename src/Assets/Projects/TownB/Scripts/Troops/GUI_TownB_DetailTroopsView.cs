@@ -22,27 +22,27 @@ public partial class GUI_TownB_DetailTroopsView:MonoBehaviour{
 
     public void setTroopsData(Share.TroopsData data, bool isSkip = false){    
         _simpleView.setDataFromTroopsInfo (data);
-        var releaseTroops = data.TroopsReleaseInformation;
+        var releaseTroops = data.TroopsInfo;
         var grayColor = Utils.UILabelColorText(new Color32(0x50,0x40,0x1f,0));
-        var maxString = data.IsLimitExceed ? "最大" : data.CurrentLevel.ToString();
+        var maxString = data.IsLevelMax ? "最大" : data.Level.ToString();
         if (data.IsSpecial) {
             var blueColor = Utils.UILabelColorText (Share.TroopsData.SPECIAL_COLOR);
-            _levelLabel.text = string.Format ("{0}{1}{2}[-]/{1}{3}[-][-]", grayColor, blueColor, maxString,data.LimitMaxLv);
+            _levelLabel.text = string.Format ("{0}{1}{2}[-]/{1}{3}[-][-]", grayColor, blueColor, maxString,data.LimitExceedMaxLevel);
         } else {
-            _levelLabel.text = string.Format ("{0}{1}/{2}[-]", grayColor, maxString, data.LimitMaxLv);
+            _levelLabel.text = string.Format ("{0}{1}/{2}[-]", grayColor, maxString, data.LimitExceedMaxLevel);
         }
         var spInfo = releaseTroops.SpecialAttackParameterInformation;
         if (spInfo != null && spInfo.SpecialAttackType != 0) {
-            _skillLvLabel.text = string.Format ("{0}/{1}", data.SkillLv, spInfo.UseSP);
+            _skillLvLabel.text = string.Format ("{0}/{1}", data.SkillLevel, spInfo.UseSP);
         } else {
             _skillLvLabel.text = "--/--";
         }
 
-        _attackLabel.text = string.Format("{0}{1}[-]", Utils. UILabelColorText (_orgColor), isSkip ? data.Attack : data.attackInsurance);
-        _sortieLabel.text = string.Format("{0}{1}[-]", Utils. UILabelColorText (_orgColor), isSkip ? data.SortieGauge : data.sortieGaugeInsurance);
-        if (!data.isMax) {
+        _attackLabel.text = string.Format("{0}{1}[-]", Utils. UILabelColorText (_orgColor), isSkip ? data.AttackWithWeapon : data.attackInsurance);
+        _sortieLabel.text = string.Format("{0}{1}[-]", Utils. UILabelColorText (_orgColor), isSkip ? data.TownSortieGauge : data.sortieGaugeInsurance);
+        if (!data.IsLevelMax) {
             _restExpLabel.text = data.onceExp.ToString ();
-            var nextExp = ShareTroopsDB.inst.GetTotalExpRequireNextLevelUp( data.CurrentLevel,data.TroopsRank, data.totalExp);
+            var nextExp = ShareTroopsDB.inst.GetTotalExpRequireNextLevelUp( data.Level,data.No, data.LimitExceedCount);
             if (nextExp == 0) nextExp = 10000;
             _scRequireProgress.value = 1.0f-(float)data.onceExp/(float)nextExp;
         } else {
@@ -57,8 +57,8 @@ public partial class GUI_TownB_DetailTroopsView:MonoBehaviour{
         if( troops == null ){
             return;
         }    
-        setParameter (_attackLabel, troops.Attack,        troops.GetAttackWithWeapon (info));
-        setParameter (_sortieLabel, troops.SortieGauge,   troops.GetSortieGaugeWithWeapon (info));
+        setParameter (_attackLabel, troops.AttackWithWeapon,        troops.GetAttackWithWeapon (info));
+        setParameter (_sortieLabel, troops.TownSortieGauge,   troops.GetSortieGaugeWithWeapon (info));
     }
 
     void setParameter(UILabel label, int orgParam, int addParam){

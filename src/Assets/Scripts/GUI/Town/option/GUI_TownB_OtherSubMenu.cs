@@ -59,8 +59,8 @@ public partial class GUI_TownB_OtherSubMenu : GUI_TownB_SubMenu
 	protected override void Awake()
 	{
 		base.Awake();
-		defaultColor = btDataMove.kdl;
-		disabledColor = btDataMove.ࢯ;
+		defaultColor = btDataMove.defaultColor;
+		disabledColor = btDataMove.disabledColor;
 		hoverColor = btDataMove.ࢢ;
 		pressedColor = btDataMove.ࢲ;
 		ien = btDataMove.findComponentInChildren<UILabel>();
@@ -174,13 +174,13 @@ public partial class GUI_TownB_OtherSubMenu : GUI_TownB_SubMenu
 	/// </summary>
 	private void updateBtDataMoveView()
 	{
-		btDataMove.kdl = isRegisteredBridge ? disabledColor : defaultColor;
+		btDataMove.defaultColor = isRegisteredBridge ? disabledColor : defaultColor;
 		btDataMove.ࢢ = isRegisteredBridge ? disabledColor : hoverColor;
 		btDataMove.ࢲ = isRegisteredBridge ? disabledColor : pressedColor;
 		btDataMove.UpdateColor( true, true );
 
 		var label = btDataMove.GetComponentInChildren<UILabel>();
-		label.kfm = isRegisteredBridge ? disabledColor : defaultColor;
+		label.color = isRegisteredBridge ? disabledColor : defaultColor;
 
 		var ani = btDataMove.GetComponent<GUI_BasicButtonAnimation>();
 		ani.CacheColor();
