@@ -201,16 +201,16 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
 
     private void produce()
     {
-        GUI_ServerCommunicate.i.youCallYouWill = true;
+        GUI_ServerCommunicate.Instance.communicating = true;
         ShareProduction.Instance.ProduceWeaponAsync(productWeaponNo, (weapon, grade, localResult, serverResult) =>
         {
-            GUI_ServerCommunicate.i.youCallYouWill = false;
+            GUI_ServerCommunicate.Instance.communicating = false;
 
             // サーバーエラー
             if (localResult != 0 || serverResult != 0)
             {
-                ShareAction.i.GameAction(ACTION.TAP);
-                var alert = GUI_TownB_AlertWindowEx.i.contents.alertBasic;
+                ShareAction.Instance.GameAction(ACTION.TAP);
+                var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
                 alert.showServerCommonError((int)localResult, serverResult);
                 return;
             }

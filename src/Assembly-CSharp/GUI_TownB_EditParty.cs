@@ -170,17 +170,17 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
 
     public override bool  checkCloseAsync( System.Action<bool> onComplete )
     {
-        GUI_ServerCommunicate.llm.lpp = true;
+        GUI_ServerCommunicate.Instance.communicating = true;
         ShareTroopsDB.inst.ApplyPartyAsync
         (
             ( tbarracks, tcode )=>
             {
-                GUI_ServerCommunicate.llm.lpp = false;
+                GUI_ServerCommunicate.Instance.communicating = false;
 
                 if( tbarracks != SERVER_BARRACKS_CODE.SUCCESS || tcode != SERVER_CODE.SUCCESS )
                 {
-                    GUI_TownB_AlertBasic malert = GUI_TownB_AlertWindowEx.ࡥ.lpx.lqf;
-                    malert.ࢁ = ࢷ.ltc.ࣉ - 1;
+                    GUI_TownB_AlertBasic malert = GUI_TownB_AlertWindowEx.Instance.contents.lqf;
+                    malert.thisWindow.panelDepth = ࢷ.ltc.ࣉ - 1;
                     malert.showServerCommonError( (int)tbarracks, tcode, null );
                     onComplete.Invoke( false );
                 }
@@ -269,7 +269,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
         {
             mGesture.swipeEvt += (mDirection =>
             {
-                if (GUI_TownB_Properties.llm.ࢩ == false) { return; }
+                if (GUI_TownB_Properties.Instance.ࢩ == false) { return; }
 
                 if (mDirection == kgGesture.Direction.left)
                 {
@@ -361,7 +361,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
     void swapEditView(GUI_TownB_EditView.Direction direction)
     {
         isSwapping = true;
-        GUI_TownB_Properties.llm.ࢩ = false;
+        GUI_TownB_Properties.Instance.ࢩ = false;
         ࢷ.ࢂ             = false;
 
         var  mcurrentView = editViews[ currentView ];
@@ -371,7 +371,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
         mnextView.fadein( direction, ()=>
             {
                 ࢷ.ࢂ     = true;
-                GUI_TownB_Properties.llm.ࢩ = true;
+                GUI_TownB_Properties.Instance.ࢩ = true;
                 isSwapping         = false;
             }
         );

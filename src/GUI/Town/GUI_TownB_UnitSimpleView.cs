@@ -367,7 +367,7 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 			str.AppendLine("レベル："+lvStr);
 			str.AppendLine("コスト："+cost);
 			var parameter = troop.TroopsInfo.OffenseSkill;
-			str.Append( (parameter == null ? string.Empty : parameter.ࡥ));
+			str.Append( (parameter == null ? string.Empty : parameter.name));
 			ࢄ.khq = str.ToString();
 		}
 		else if( viewType == GUIEnum.UnitSimpleViewType.defense ) {
@@ -375,7 +375,7 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 			str.AppendLine("レベル："+lvStr);
 			str.AppendLine("コスト："+cost);
 			var parameter = troop.TroopsInfo.DefenseSkill;
-			str.Append( (parameter == null ? string.Empty : parameter.lji));
+			str.Append( (parameter == null ? string.Empty : parameter.name));
 			ࢄ.khq = str.ToString();
 		}
 		//		PVP攻撃　コスト非表示
@@ -383,7 +383,7 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 			var str = new StringBuilder();
 			str.AppendLine("レベル："+lvStr);
 			var parameter = troop.TroopsInfo.OffenseSkill;
-			str.Append( (parameter == null ? string.Empty : parameter.ࡥ));
+			str.Append( (parameter == null ? string.Empty : parameter.name));
 			ࢄ.khq = str.ToString();
 		}
 		//		PVP防御
@@ -391,7 +391,7 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 			var str = new StringBuilder();
 			str.AppendLine("レベル："+lvStr);
 			var parameter = troop.TroopsInfo.DefenseSkill;
-			str.Append( (parameter == null ? string.Empty : parameter.lji));
+			str.Append( (parameter == null ? string.Empty : parameter.name));
 			ࢄ.khq = str.ToString();
 		}
     }

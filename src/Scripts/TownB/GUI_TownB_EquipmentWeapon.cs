@@ -149,27 +149,27 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 		var		info					= this.baseTroopData.TownWeaponParam;
 
 		if( this.baseTroopData.TownWeaponParam == null ) {
-			GUI_TownB_AlertBasic	alert	= alertContents.onOkOnly;
-			alert.battleLevel	= BattleLevel;
+			GUI_TownB_AlertBasic	alert	= alertContents.alertBasic;
+			alert.thisWindow.panelDepth	= BattleLevel;
 			alert.show( "武具を装備していません", "武具を装備していないため\nはずすことはできません。", null );
 			return;
 		}
 
 		//アイテム所持数オーバー
 		if( ShareItemDB.Instance.IsStoreOverItemData() ){
-			var	alert			= alertContents.itemCapacityOver;
-			alert.battleLevel	= mainContentsPtr.mainMenuParam.userBattleLevel - 1;
+			var	alert			= alertContents.alertItemDataOver;
+			alert.thisWindow.panelDepth	= mainContentsPtr.mainMenuParam.userBattleLevel - 1;
 			alert.showAlert( true );
 			return;
 		}
 
 		//武具を外す確認
 		int needJewel		= ShareCombine.instance.GetRequireJewelUnEquipWeapon( info );
-		alertContents.condirmItem.battleLevel	= BattleLevel;
-		alertContents.condirmItem.showConofirmUnEquipWeapon( needJewel
+		alertContents.alertConfirmBuy.thisWindow.panelDepth	= BattleLevel;
+		alertContents.alertConfirmBuy.showConofirmUnEquipWeapon( needJewel
 			, delegate() {
 				//通信中
-				SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isCommunicating = true;
+				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isCommunicating = true;
 				ShareCombine.instance.UnEquipWeaponAsync( this.baseTroopData
 					, delegate( Share.SERVER_BARRACKS_CODE barrackCode, Share.SERVER_CODE serverCode ) {
 						//通信終了
@@ -232,8 +232,8 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 			//効果音追加
 			ShareAction.instance.GameAction( Share.ACTION.TAP, null );
 
-			alertContents.onOkOnly.battleLevel	= battleLevel;
-			alertContents.onOkOnly.show(
+			alertContents.alertBasic.thisWindow.panelDepth	= battleLevel;
+			alertContents.alertBasic.show(
 				"武具を選択してください",
 				"装備する武具が選択されていません。\n武具を選択してから\n「装備する」をタップしてください。",
 				null
@@ -247,8 +247,8 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 			//効果音追加
 			ShareAction.instance.GameAction( Share.ACTION.TAP, null );
 
-			alertContents.onOkOnly.battleLevel	= battleLevel;
-			alertContents.onOkOnly.showLackGold(
+			alertContents.alertBasic.thisWindow.panelDepth	= battleLevel;
+			alertContents.alertBasic.showLackGold(
 				"この武具の装備",
 				"装備することができません。"
 			);
@@ -268,9 +268,9 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 			message.Append( "上書きされた武具はなくなります。" );
 			string equip = "装備する";
 			string cancel = "やめる";
-			alertContents.equipItem.battleLevel = battleLevel;
-			alertContents.equipItem.isOk = true;
-			alertContents.equipItem.show(
+			alertContents.alertConfirmBasic.thisWindow.panelDepth = battleLevel;
+			alertContents.alertConfirmBasic.isOk = true;
+			alertContents.alertConfirmBasic.show(
 				title, message.ToString(),
 				equip, cancel,
 				delegate(){
@@ -289,7 +289,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 	{
 		
 		//通信中
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isCommunicating = true;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 
 		Share.WeaponParameterInformation	info	= itemViewPrevious.itemData as Share.WeaponParameterInformation;
 

@@ -776,10 +776,10 @@ public class ShareTroopsDB
 				if( data == null ){ continue; }
 
 				var parameter = data.TroopsParam;
-				elementTypeList.Remove(parameter.element);
-				elementTypeList.Add(parameter.element);
-				attackIconTypeList.Remove(parameter.attackIconType);
-				attackIconTypeList.Add(parameter.attackIconType);
+				elementTypeList.Remove(parameter.Element);
+				elementTypeList.Add(parameter.Element);
+				attackIconTypeList.Remove(parameter.AttackIcon);
+				attackIconTypeList.Add(parameter.AttackIcon);
 			}
 		}
 

@@ -748,8 +748,8 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 			{
 				return false;
 			}
-			GUI_TownB_AlertBasic alertWindow = GUI_TownB_AlertWindowEx.Instance.lv1Middle.popup;
-			alertWindow.priority = 1000;
+			GUI_TownB_AlertBasic alertWindow = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+			alertWindow.thisWindow.panelDepth = 1000;
 			alertWindow.show(alertMessage, alertDetail, null);
 			return false;
 		}
@@ -1016,9 +1016,9 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 				{
 					viewConfirmSell.viewBackGroundColor_ = viewConfirmSell.defaultViewBackGroundColor_;
 				};
-				GUI_TownB_AlertConfirmBasic confirmWindow = GUI_TownB_AlertWindowEx.Instance.lv1Middle.confirmPopup;
-				confirmWindow.window.onClose += restoreColor;
-				confirmWindow.priority = currentState.popup.depth - 1;
+				GUI_TownB_AlertConfirmBasic confirmWindow = GUI_TownB_AlertWindowEx.Instance.contents.alertConfirmBasic;
+				confirmWindow.thisWindow.onClose += restoreColor;
+				confirmWindow.thisWindow.panelDepth = currentState.popup.depth - 1;
 				confirmWindow.showGoldOverConfirmWhenSell(delegate
 				{
 					sellProc();
@@ -1099,7 +1099,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 
 	private void sellProc()
 	{
-		GUI_ServerCommunicate._.isAPIProcessing = true;
+		GUI_ServerCommunicate.Instance.communicating = true;
 		ShareShop._.SellTroopsAsync(sellTroopsList.ToArray(), delegate(SERVER_CASTLE_CODE castleErrorCode, SERVER_CODE errorCode)
 		{
 			GUI_ServerCommunicate._.isAPIProcessing = false;
@@ -1147,8 +1147,8 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 	private void showPartyCostOver(int partyNum)
 	{
 		int editParty_num = partyNum;
-		GUI_TownB_AlertBasic alertWindow = GUI_TownB_AlertWindowEx.Instance.lv1Middle.popup;
-		alertWindow.priority = currentState.popup.depth - 1;
+		GUI_TownB_AlertBasic alertWindow = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+		alertWindow.thisWindow.panelDepth = currentState.popup.depth - 1;
 		alertWindow.showPartyCostOver(delegate
 		{
 			pushState();
@@ -1162,9 +1162,9 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 
 	private void showDefenseCostOver(System.Action callback = null)
 	{
-		GUI_TownB_AlertBasic component = GUI_TownB_AlertWindowEx.Instance.lv1Middle.popup;
+		GUI_TownB_AlertBasic component = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
 		ShareCombine._.defenseCostOverAlert = false;
-		component.priority = currentState.popup.depth - 1;
+		component.thisWindow.panelDepth = currentState.popup.depth - 1;
 		component.is_tap_anywhere = false;
 		component.playSE = false;
 		StringBuilder stringBuilder = new StringBuilder();

@@ -4,7 +4,7 @@ public class GUI_TownB_SmallUnitView : MonoBehaviour
 {
 	public void setData(Share.TroopsData troopsData)
 	{
-		GUI_SpriteName gUI_SpriteName = GUI_SpriteName.NOT_USE;
+		GUI_SpriteName gUI_SpriteName = GUI_SpriteName.instance;
 		if (troopsData != null)
 		{
 			base.GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetTroopsSlotImage(troopsData.No));
@@ -23,7 +23,7 @@ public class GUI_TownB_SmallUnitView : MonoBehaviour
 
 	public void setData(Share.TroopsInformation troopsInfo)
 	{
-		GUI_SpriteName gUI_SpriteName = GUI_SpriteName.NOT_USE;
+		GUI_SpriteName gUI_SpriteName = GUI_SpriteName.instance;
 		if (troopsInfo != null)
 		{
 			base.GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetTroopsSlotImage(troopsInfo.status.thumbnail));

@@ -74,7 +74,7 @@ public partial class GUI_TownB_AlertRecoverPopulation : GUI_TownB_AlertContentBa
 				this.alertRoot.townB.alertLackJewel.show(null, null);
 				return;
 			}
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isActiveLoader = true;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 			ShareShop.instance.BuyPopulationMaxAsync((Share.SERVER_SHOP_CODE shopCode, Share.SERVER_CODE serverCode) => {
 				SingletonMonoBehaviour<GUI_ServerCommunicate>.inst.isActiveLoader = false;
 				if (shopCode != Share.SERVER_SHOP_CODE.SUCCESS || serverCode != Share.SERVER_CODE.SUCCESS)

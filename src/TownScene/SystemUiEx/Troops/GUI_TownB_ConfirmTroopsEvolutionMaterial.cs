@@ -148,26 +148,26 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 						} else {
 								ShareAction.Instance.GameAction(ACTION.TAP);
 
-								var alert		= GUI_TownB_AlertWindowEx.Instance.lpx;
+								var alert		= GUI_TownB_AlertWindowEx.Instance.contents;
 								int back		= controller.ltc.ࣉ - 1;
 								var reason		= new StringBuilder();
 								switch (evolutionState) {
 								case EVOLUTION_TROOPS_STATE.LACK_MATERIAL:
-										alert.lqf.ࢁ	= back;
+										alert.alertBasic.ࢁ	= back;
 										reason.AppendLine("進化合成に必要な");
 										reason.AppendLine("素材が不足しているため");
 										reason.Append("進化させることができません。");
-										alert.lqf.show("素材が足りません", reason.ToString(), null);
+										alert.alertBasic.show("素材が足りません", reason.ToString(), null);
 										break;
 								case EVOLUTION_TROOPS_STATE.LACK_LEVEL:
-										alert.lqf.ࢁ	= back;
+										alert.alertBasic.ࢁ	= back;
 										reason.AppendLine("武将を進化させるためには");
 										reason.Append("レベルを最大にする必要があります。");
-										alert.lqf.show("レベルが足りません", reason.ToString(), null);
+										alert.alertBasic.show("レベルが足りません", reason.ToString(), null);
 										break;
 								case EVOLUTION_TROOPS_STATE.LACK_GOLD:
-										alert.lqf.ࢁ	= back;
-										alert.lqf.showLackGold("進化合成", "進化させることができません。");
+										alert.alertBasic.ࢁ	= back;
+										alert.alertBasic.showLackGold("進化合成", "進化させることができません。");
 										break;
 								}
 						}
@@ -176,7 +176,7 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 
 		void evolution()
 		{
-				GUI_ServerCommunicate.llm.lpp	= true;
+				GUI_ServerCommunicate.Instance.communicating	= true;
 				ShareCombine.ࣀ.EvolutionAsync(troops, evolutionInfo, (result, barracksCode, serverCode) => {
 						GUI_ServerCommunicate.llm.lpp	= false;
 						if (barracksCode != SERVER_BARRACKS_CODE.OK || serverCode != SERVER_CODE.OK) {

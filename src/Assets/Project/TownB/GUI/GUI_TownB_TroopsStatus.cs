@@ -13,6 +13,11 @@ public partial class GUI_TownB_TroopsStatus :
 	[Serializable] private partial class WeaponInfo
 	{
 		public GameObject _conditionsRoot;
+		public UILabel     _name;
+		public UILabel     _text;
+		public UISprite    _rarity;
+		public UILabel[]   _conditionTags;
+		public UILabel[]   _conditions;
 
 		//-------------------------------------------
 		public void setWeapon( WeaponParameterInformation weapon )
@@ -91,6 +96,8 @@ public partial class GUI_TownB_TroopsStatus :
 		public UIButton    rightButton	;
 		public UIInput     input		;
 		public Int32[]     troopsNos	;
+		public UIWidget    dbgRoot	;
+		public UILabel     noLabel	;
 		[NonSerialized] public Int32       currentNo	;
 		[NonSerialized] public Int32       currentIndex	;
 
@@ -104,6 +111,34 @@ public partial class GUI_TownB_TroopsStatus :
 	[SerializeField] GUI_TownB_Lock _lock                              ;
 	[SerializeField] BoxCollider   _silhouetteCloser                    = null;
 	[SerializeField] Dbg           _dbg                     ;
+	[SerializeField] UISprite      _silhouette              ;
+	[SerializeField] UISprite[]    _elements                ;
+	[SerializeField] UISprite      _icon                    ;
+	[SerializeField] UISprite      _rarity                  ;
+	[SerializeField] UISprite      _attackType              ;
+	[SerializeField] UILabel       _ID                      ;
+	[SerializeField] UILabel       _type                    ;
+	[SerializeField] UILabel       _troopsType              ;
+	[SerializeField] UILabel       _tribeSkill              ;
+	[SerializeField] UILabel       _hp                      ;
+	[SerializeField] UILabel       _atk                     ;
+	[SerializeField] UILabel       _speed                   ;
+	[SerializeField] UILabel       _stamina                 ;
+	[SerializeField] UILabel       _gachaScore              ;
+	[SerializeField] UILabel       _combo                   ;
+	[SerializeField] UILabel       _storeNum                ;
+	[SerializeField] UILabel       _spSkillName             ;
+	[SerializeField] UILabel       _spSkillInfo             ;
+	[SerializeField] UILabel       _spSkillLevel            ;
+	[SerializeField] UILabel       _spSkillRecast           ;
+	[SerializeField] UILabel       _offenseSkillName        ;
+	[SerializeField] UILabel       _offenseSkillInfo        ;
+	[SerializeField] UILabel       _defenseSkillName        ;
+	[SerializeField] UILabel       _defenseSkillInfo        ;
+	[SerializeField] UIWidget      _tags                    ;
+	[SerializeField] UIWidget      _TroopsSilhouette        ;
+	[SerializeField] UIWidget      _market                  ;
+	[SerializeField] UIWidget      _wait                    ;
 
 	//============================================================
 	// Variables.
@@ -189,7 +224,7 @@ public partial class GUI_TownB_TroopsStatus :
 		}
 
 		this.TroopsInfo = troopsData.TroopsInfo;
-		_flowManager.Open( GUIEnum.MainContents.TroopsStatus );
+		controller.Open( GUIEnum.MainContents.TroopsStatus );
 	}
 	//-------------------------------------------
 	public void ShowActing( Share.TroopsData troopsData ) { if( troopsData == null ){ return; }
@@ -201,7 +236,7 @@ public partial class GUI_TownB_TroopsStatus :
 		}
 
 		this.TroopsInfo = troopsData.TroopsInfo;
-		_flowManager.Open( GUIEnum.MainContents.TroopsStatus );
+		controller.Open( GUIEnum.MainContents.TroopsStatus );
 	}
 
 	//-------------------------------------------
@@ -247,15 +282,15 @@ public partial class GUI_TownB_TroopsStatus :
 				if( this.TroopsInfo == null ){
 					return;
 				}
-				GUI_ServerCommunicate.Instance.isWait= true;
+				GUI_ServerCommunicate.Instance.communicating= true;
 				ShareTroopsDB.inst.LockTroopsAsync( 
 					this.TroopsInfo.TroopsData.Uid, isUnlock,
 					( result, serverCode ) => {
-						GUI_ServerCommunicate.Instance.isWait = false;
+						GUI_ServerCommunicate.Instance.communicating = false;
 
 						if( serverCode != SERVER_CODE.NONE ){
-							GUI_TownB_AlertBasic alertBasic= GUI_TownB_AlertWindowEx.Instance.alerts.basic;
-							alertBasic.backDepth= _flowManager.flow.depth - 1;
+							GUI_TownB_AlertBasic alertBasic= GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+							alertBasic.thisWindow.panelDepth= controller.panel.depth - 1;
 							alertBasic.showServerCommonError( 0, serverCode, null );
 						} else {
 							_lock.updateLockState( result );
@@ -270,7 +305,7 @@ public partial class GUI_TownB_TroopsStatus :
 			//-----------------------------------
 			UIEventListener.Get( _silhouetteCloser.gameObject ).onClick += ( GameObject sender ) => {
 				ShareAction.Instance.GameAction( ACTION.CLOSE, null );
-				_flowManager.Back(true);
+				controller.Back(true);
 			};
 		}
 		//-----------------------------------

@@ -227,7 +227,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 		stageListPanel.gameObject.SetActive(true);
 		stageListPanel.localPosition = hiddenPanelPosition;
 		CurrentMap.SetActive(true);
-		Share.WorldMapData worldMapData = ShareQuestDB.ࠊ.GetWorldMapData();
+		Share.WorldMapData worldMapData = ShareQuestDB.Instance.GetWorldMapData();
 		Share.QuestData[] technicalQuests = worldMapData.technicalQuests;
 		Share.QuestData[] specialQuests = worldMapData.specialQuests;
 		technicalQuestButton.gameObject.SetActive(technicalQuests != null && technicalQuests.Length > 0);
@@ -653,7 +653,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 			}
 			else
 			{
-				GUI_TownB_AlertConfirmBuy confirmBuy = GUI_TownB_AlertWindowEx.Instance.lpx.ࡂ;
+				GUI_TownB_AlertConfirmBuy confirmBuy = GUI_TownB_AlertWindowEx.Instance.contents.alertConfirmBuy;
 				confirmBuy.showRecoverPopulation(delegate
 				{
 					helperSelect.gameObject.SetActive(true);
@@ -700,7 +700,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 			StringBuilder stringBuilder = new StringBuilder();
 			stringBuilder.AppendLine("このクエストは");
 			stringBuilder.AppendLine("現在プレイすることができません。");
-			GUI_TownB_AlertWindowEx.Instance.lpx.lqf.show("開催期間外です", stringBuilder.ToString(), delegate
+			GUI_TownB_AlertWindowEx.Instance.contents.alertBasic.show("開催期間外です", stringBuilder.ToString(), delegate
 			{
 				SingletonMonoBehaviour<GUI_ServerCommunicate>.llm.lpp = true;
 				ShareQuestDB.ࠊ.GetWorldMapDataAsync(delegate(Share.WorldMapData worldMapData, Share.SERVER_CODE serverCode)
@@ -736,7 +736,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 		get
 		{
 			Share.QuestData[] result = null;
-			Share.WorldMapData worldMapData = ShareQuestDB.ࠊ.GetWorldMapData();
+			Share.WorldMapData worldMapData = ShareQuestDB.Instance.GetWorldMapData();
 			switch (QuestType)
 			{
 			case Share.QUEST_TYPE.NORMAL:

@@ -93,7 +93,7 @@ namespace Share
 		/// </summary>
 		public SpecialAttackParameterInfomation SpecialAttack {
 			get	{
-				return ShareSkillDB.NowInstance.GetSpecialParamInfoByNo(m_detailInfo.SpecialAttackNo);	
+				return ShareSkillDB.Instance.GetSpecialParamInfoByNo(m_detailInfo.SpecialAttackNo);	
 				}
 			set{
 				m_detailInfo.SpecialAttackNo = value.No;					
@@ -105,7 +105,7 @@ namespace Share
 		/// </summary>
 		public OffenseSkillParameterInfomation OffenseSkill {
  			get {
-				return ShareSkillDB.NowInstance.GetOffenseParamInfoByNo(m_detailInfo.OffenseSkillNo);	
+				return ShareSkillDB.Instance.GetOffenseParamInfoByNo(m_detailInfo.OffenseSkillNo);	
 				}
 			set {
 				m_detailInfo.OffenseSkillNo = value.OffenseSkillNo;					
@@ -117,7 +117,7 @@ namespace Share
 		/// </summary>
 		public DefenseSkillParameterInfomation DefenseSkill {
 			get	{
-				return ShareSkillDB.NowInstance.GetDefenseParamInfoByNo(m_detailInfo.DefenseSkillNo);	
+				return ShareSkillDB.Instance.GetDefenseParamInfoByNo(m_detailInfo.DefenseSkillNo);	
 				}
 			set	{
 				m_detailInfo.DefenseSkillNo = value.No;					

@@ -61,7 +61,7 @@ public class ShareProduction
 			var material = 0;
 			Share.WeaponParameterInformation weaponPara;
 			var success = new Share.SUCCESS_GRADE();
-			var tutData = ShareTutorial.Instance.GetNewGameTutorialData();
+			var tutData = ShareTutorial.NowInstance.GetNewGameTutorialData();
 			if (tutData.IsFinished == false) {
 				weaponNo = TutorialData.GetTutorialWeaponNo(out material);
 				weaponPara = Share.ShareItemDB.Instance.GetWeaponParamInfoByNo(weaponNo);

@@ -197,7 +197,7 @@ public partial class GUI_TownB_OtherSubMenu : GUI_TownB_SubMenu
 		UIEventListener.Get(btDataMove.gameObject).onClick += (go) =>
 		{
 			if( isRegisteredBridge ) {
-				var window = GUI_TownB_AlertWindowEx.Instance.lpx.lqf;
+				var window = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
 				window.ࢁ = 150;
 				window.ࢺ = false;
 				window.show( "BRIDGEに登録済み", "BRIDGEに登録済みです。\nデータはバックアップされています。", null );

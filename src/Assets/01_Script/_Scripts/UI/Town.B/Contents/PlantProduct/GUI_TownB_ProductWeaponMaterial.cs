@@ -72,7 +72,7 @@ public class GUI_TownB_ProductWeaponMaterial : GUI_TownB_PlantProductBase {
     }
 
     protected override void onProduct() {
-        GUI_ServerCommunicate.instance.loading = true;
+        GUI_ServerCommunicate.Instance.communicating = true;
         ShareProduction.instance.StartWeaponMaterialsProductionAsync(this.crystal.id, (code, apiCode) => {
             GUI_ServerCommunicate.instance.loading = false;
             if (code != SERVER_PLANT_CODE.NONE || apiCode != SERVER_CODE.NONE) {
