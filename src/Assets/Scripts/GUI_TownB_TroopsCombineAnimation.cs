@@ -332,7 +332,7 @@ public partial class GUI_TownB_TroopsCombineAnimation : MonoBehaviour
 			sealObj.SetActive(true);
 
 			++index;
-			bool looping = !(index + 1 == seals.Length);
+			bool looping = !(index == seals.Length);
 
 			iTween.ScaleTo(sealObj, iTween.Hash(
 				"scale", Vector3.one,
