@@ -66,7 +66,7 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
 
         productWeaponNo = _no;
 
-        contents.Open(GUIEnum.MainContents.ProductWeapon);
+        controller.Open(GUIEnum.MainContents.ProductWeapon);
     }
 
     private void Awake()
@@ -83,14 +83,14 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
 
     private void OnEnable()
     {
-        alertLayout.sidePlayerDataInfo.showItems(GUI_TownB_SidePlayerDataInfo.DataType.gold);
-        alertLayout.setY(alertLayout.sidePlayerDataInfo, 0.0f);
+        side.PlayerDataInfo.showItems(GUI_TownB_SidePlayerDataInfo.DataType.gold);
+        side.setY(side.PlayerDataInfo, 0.0f);
     }
 
     private void OnDisable()
     {
-        alertLayout.restoreY(alertLayout.sidePlayerDataInfo);
-        alertLayout.hide();
+        side.restoreY(side.PlayerDataInfo);
+        side.hide();
     }
 
     protected override void showing()
@@ -172,7 +172,7 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
     private void observeEvt()
     {
         var alert = GUI_TownB_AlertWindowEx.Instance.contents;
-        int window = contents.panel.depth - 1;
+        int window = controller.panel.depth - 1;
         UIEventListener.Get(produceButton.gameObject).onClick += (_) =>
         {
             int checkDetail;
@@ -224,13 +224,13 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
     private void showProduce(Share.WeaponParameterInformation weapon, Share.SUCCESS_GRADE grade)
     {
         ShareAction.Instance.GameAction(ACTION.START, "Weapon");
-        contents.createAnimation.PlayWeaponCreate(listItemmat.ToArray(), weapon, grade,
+        controller.createAnimation.PlayWeaponCreate(listItemmat.ToArray(), weapon, grade,
             () =>
             {
                 produceCompleteEvt();
                 if (ShareItemDB.i.IsStoreOverItemData())
                 {
-                    contents.Close(false);
+                    controller.Close(false);
                     var alert = GUI_TownB_AlertWindowEx.i.contents.alertItemDataOver;
                     alert.showAlert(true);
                 }

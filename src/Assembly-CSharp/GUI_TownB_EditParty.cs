@@ -120,7 +120,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
 	{
         requestPartyIdx = partyIdx;
 
-        ࢷ.Open( GUIEnum.MainContents.EditParty );
+        controller.Open( GUIEnum.MainContents.EditParty );
 
         if (modified == true)
         {
@@ -177,10 +177,10 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
             {
                 GUI_ServerCommunicate.Instance.communicating = false;
 
-                if( tbarracks != SERVER_BARRACKS_CODE.SUCCESS || tcode != SERVER_CODE.SUCCESS )
+                if( tbarracks != SERVER_BARRACKS_CODE.OK || tcode != SERVER_CODE.OK )
                 {
                     GUI_TownB_AlertBasic malert = GUI_TownB_AlertWindowEx.Instance.contents.lqf;
-                    malert.thisWindow.panelDepth = ࢷ.ltc.ࣉ - 1;
+                    malert.thisWindow.panelDepth = controller.fade.depth - 1;
                     malert.showServerCommonError( (int)tbarracks, tcode, null );
                     onComplete.Invoke( false );
                 }
@@ -362,7 +362,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
     {
         isSwapping = true;
         GUI_TownB_Properties.Instance.ࢩ = false;
-        ࢷ.ࢂ             = false;
+        controller.ࢂ             = false;
 
         var  mcurrentView = editViews[ currentView ];
         mcurrentView.fadeout( direction, null );
@@ -370,7 +370,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
         var mnextView = editViews[ nextView ];
         mnextView.fadein( direction, ()=>
             {
-                ࢷ.ࢂ     = true;
+                controller.ࢂ     = true;
                 GUI_TownB_Properties.Instance.ࢩ = true;
                 isSwapping         = false;
             }

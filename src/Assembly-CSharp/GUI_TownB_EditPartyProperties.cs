@@ -226,7 +226,7 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
         { 
             maction.GameAction( ACTION.TAP );
             troopsIndex = 0;      // リーダーが０。
-            mParent.ࢷ.getContents< GUI_TownB_TroopsList >().showSelectParty( partyInfo, 0 );
+            mParent.controller.getContents< GUI_TownB_TroopsList >().showSelectParty( partyInfo, 0 );
         };
 
         leaderView.onLongPressed  +=( view )=>
@@ -234,7 +234,7 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
             if( leaderTroops == null ) return;
 
             maction.GameAction( ACTION.LONG_PRESS );
-            mParent.ࢷ.getContents< GUI_TownB_TroopsStatus >().Show( leaderTroops ,true);
+            mParent.controller.getContents< GUI_TownB_TroopsStatus >().Show( leaderTroops ,true);
         };
 
 
@@ -246,7 +246,7 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
             { 
                 maction.GameAction( ACTION.TAP );
                 troopsIndex = mindex+1; // リーダー以外は、１〜
-                mParent.ࢷ.getContents< GUI_TownB_TroopsList >().showSelectParty( partyInfo, troopsIndex );
+                mParent.controller.getContents< GUI_TownB_TroopsList >().showSelectParty( partyInfo, troopsIndex );
             };
 
             mview.onLongPressed  +=( view )=>
@@ -254,7 +254,7 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
 				if( subTroops[ mindex ]  == null ) return;
 
 				maction.GameAction( ACTION.LONG_PRESS );
-				mParent.ࢷ.getContents< GUI_TownB_TroopsStatus >().Show( subTroops[ mindex ] , true );
+				mParent.controller.getContents< GUI_TownB_TroopsStatus >().Show( subTroops[ mindex ] , true );
             };
         }
 

@@ -93,7 +93,7 @@ public partial class GUI_TownB_AlertBasic : GUI_TownB_AlertContentBase {
 	public void showShopError(SERVER_CHARGE_CODE shopCharge)//サーバ側エラー
 	{
 		
-		if( shopCharge == SERVER_CHARGE_CODE.CHARGE_START_OK ){
+		if( shopCharge == SERVER_CHARGE_CODE.OK ){
 			return;
 		}
 

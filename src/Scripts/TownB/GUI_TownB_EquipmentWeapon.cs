@@ -33,7 +33,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 	public void show( Share.TroopsData basetroopsData )
 	{
 		baseTroopData	= basetroopsData;
-		mainContentsPtr.Open( GUIEnum.MainContents.EquipmentWeapon );
+		controller.Open( GUIEnum.MainContents.EquipmentWeapon );
 	}
 
 	public void selectWeapon( Share.WeaponParameterInformation WeaponInfo )
@@ -51,7 +51,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 			jewelOut = 0;
 		}
 		this.detailTroopsView.setWeaponInfo( WeaponInfo );
-		mainContentsPtr.Back( true );
+		controller.Back( true );
 	}
 
 	public override void setupLayout( GUI_TownB_ContentsLayout layout, UIPanel panel )
@@ -124,7 +124,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 		//兵舎部隊詳細長押し
 		this.detailTroopsView.longPressedEvt += delegate( Share.TroopsData defaultData ){
 			action.GameAction( Share.ACTION.LONG_PRESS, null );
-			mainContentsPtr.getContents<GUI_TownB_TroopsStatus>().Show( defaultData, true );
+			controller.getContents<GUI_TownB_TroopsStatus>().Show( defaultData, true );
 		};
 		//武具タップ
 		UIEventListener.Get( this.itemViewsRoot.gameObject ).onClick += delegate( GameObject go ) {
@@ -144,7 +144,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 	
 	void unEquipWeaponProc()
 	{
-		int				BattleLevel	    = mainContentsPtr.mainMenuParam.userBattleLevel - 1;
+		int				BattleLevel	    = controller.mainMenuParam.userBattleLevel - 1;
 		var		alertContents			= GUI_TownB_AlertWindowEx.Instance.contents;
 		var		info					= this.baseTroopData.TownWeaponParam;
 
@@ -158,7 +158,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 		//アイテム所持数オーバー
 		if( ShareItemDB.Instance.IsStoreOverItemData() ){
 			var	alert			= alertContents.alertItemDataOver;
-			alert.thisWindow.panelDepth	= mainContentsPtr.mainMenuParam.userBattleLevel - 1;
+			alert.thisWindow.panelDepth	= controller.mainMenuParam.userBattleLevel - 1;
 			alert.showAlert( true );
 			return;
 		}
@@ -224,7 +224,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 	void EquipWeaponProc()
 	{
 		var alertContents 		= GUI_TownB_AlertWindowEx.Instance.contents;
-		int battleLevel 		= mainContentsPtr.mainMenuParam.userBattleLevel - 1;
+		int battleLevel 		= controller.mainMenuParam.userBattleLevel - 1;
 
 		//武具選択チェック
 		if( this.itemViewPrevious.itemData == null ){

@@ -490,7 +490,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		{
 			numTroops = value;
 			SharePlayerData playerData_ = SharePlayerDB.instance.GetPlayerData();
-			sideContents.troopsCount.@set("所持数", numTroops, playerData_.maxCountTroops);
+			side.StoreInfo.@set("所持数", numTroops, playerData_.maxCountTroops);
 		}
 	}
 
@@ -509,14 +509,14 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 	public void showView()
 	{
 		listType_ = ListType.view;
-		currentState.Open(GUIEnum.MainContents.TroopsList);
+		controller.Open(GUIEnum.MainContents.TroopsList);
 	}
 
 	public void showSelectParty(TroopsPartyInformation pInfo, int pos)
 	{
 		selectParty.set(pInfo, pos);
 		listType_ = ListType.partySelect;
-		currentState.Open(GUIEnum.MainContents.TroopsList);
+		controller.Open(GUIEnum.MainContents.TroopsList);
 	}
 
 	public void showSelectDefense(int id, int pos)
@@ -524,7 +524,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		DefenseInformation defenseInfo = ShareDefenseDB.ins.GetDefenseInfo();
 		selectDefense.set(defenseInfo, id, pos);
 		listType_ = ListType.defenseSelect;
-		currentState.Open(GUIEnum.MainContents.TroopsList);
+		controller.Open(GUIEnum.MainContents.TroopsList);
 	}
 
 	public void showSelectCombine(TroopsData myself, TroopsData target)
@@ -536,19 +536,19 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		targetTroops = target;
 		baseTroops = myself;
 		listType_ = ListType.combineSelect;
-		currentState.Open(GUIEnum.MainContents.TroopsList);
+		controller.Open(GUIEnum.MainContents.TroopsList);
 	}
 
 	public void showEquipmentSelect()
 	{
 		listType_ = ListType.equipSelect;
-		currentState.Open(GUIEnum.MainContents.TroopsList);
+		controller.Open(GUIEnum.MainContents.TroopsList);
 	}
 
 	public void showSelectCashOut()
 	{
 		listType_ = ListType.cashOutSelect;
-		currentState.Open(GUIEnum.MainContents.TroopsList);
+		controller.Open(GUIEnum.MainContents.TroopsList);
 	}
 
 	public void pushState()
@@ -578,7 +578,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		yield return null;
 		yield return null;
 		yield return null;
-		int h = currentState.layout.playerStatus.height;
+		int h = controller.layout.playerStatus.height;
 		float scale = (float)h / (float)panel.height;
 		panel.transform.localScale = new Vector3(1f, scale, 1f);
 		scrollView.scaleVector = new Vector3(scale, scale, 1f);
@@ -592,38 +592,38 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 
 	private void OnEnable()
 	{
-		sideContents.troopsCount.show(true);
-		sideContents.sortSelect.show(true);
-		sideContents.sortSelect.onSelected += onSelected;
+		side.StoreInfo.show(true);
+		side.SortInfo.show(true);
+		side.SortInfo.onSelected += onSelected;
 		switch (listType_)
 		{
 		case ListType.partySelect:
-			sideContents.partyTarget.show(true);
+			side.partyTarget.show(true);
 			break;
 		case ListType.defenseSelect:
-			sideContents.setY(sideContents.defenseTarget, 200f);
-			sideContents.defenseTarget.show(true);
+			side.setY(side.defenseTarget, 200f);
+			side.defenseTarget.show(true);
 			break;
 		case ListType.powerUpSrcSelect:
 		case ListType.evolutionSrcSelect:
 		case ListType.combineSelect:
-			sideContents.playerInfo.showItems(GUI_TownB_SidePlayerDataInfo.DataType.gold);
-			sideContents.setY(sideContents.playerInfo, 95f);
+			side.PlayerDataInfo.showItems(GUI_TownB_SidePlayerDataInfo.DataType.gold);
+			side.setY(side.PlayerDataInfo, 95f);
 			break;
 		case ListType.equipSelect:
-			sideContents.playerInfo.showItems(GUI_TownB_SidePlayerDataInfo.DataType.jewelAndGold);
-			sideContents.setY(sideContents.playerInfo, 95f);
+			side.PlayerDataInfo.showItems(GUI_TownB_SidePlayerDataInfo.DataType.jewelAndGold);
+			side.setY(side.PlayerDataInfo, 95f);
 			break;
 		case ListType.cashOutSelect:
-			sideContents.playerInfo.showItems(GUI_TownB_SidePlayerDataInfo.DataType.jewelAndGold);
-			sideContents.sellInfo.show("武将売却内容");
-			sideContents.setY(sideContents.playerInfo, 95f);
+			side.PlayerDataInfo.showItems(GUI_TownB_SidePlayerDataInfo.DataType.jewelAndGold);
+			side.sellInfo.show("武将売却内容");
+			side.setY(side.PlayerDataInfo, 95f);
 			break;
 		}
 		if (listType_ == ListType.combineSelect)
 		{
-			sideContents.combineMaterials.troops = baseTroops;
-			sideContents.combineMaterials.show(true);
+			side.CombineInfo.troops = baseTroops;
+			side.CombineInfo.show(true);
 		}
 		if (0 < listStates.Count && listType_ == listStates.Peek().listType_)
 		{
@@ -641,10 +641,10 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 
 	private void OnDisable()
 	{
-		sideContents.restoreY(sideContents.defenseTarget);
-		sideContents.restoreY(sideContents.playerInfo);
-		sideContents.hide();
-		sideContents.sortSelect.onSelected -= onSelected;
+		side.restoreY(side.defenseTarget);
+		side.restoreY(side.PlayerDataInfo);
+		side.hide();
+		side.SortInfo.onSelected -= onSelected;
 	}
 
 	private void onSelected(int nextType)
@@ -830,14 +830,14 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		case ListType.partySelect:
 		{
 			GUI_TownB_SelectPartyTroopsListView partyListView = new GUI_TownB_SelectPartyTroopsListView(selectParty);
-			sideContents.partyTarget.@set(selectParty.pInfo_.partyName, partyListView.castleLevel, partyListView.defaultCost);
+			side.partyTarget.@set(selectParty.pInfo_.partyName, partyListView.castleLevel, partyListView.defaultCost);
 			listView = partyListView;
 			break;
 		}
 		case ListType.defenseSelect:
 		{
 			GUI_TownB_SelectDefenseTroopsListView defenseListView = new GUI_TownB_SelectDefenseTroopsListView(selectDefense);
-			sideContents.defenseTarget.updateUi(selectDefense.castleWallId, selectDefense.pos_);
+			side.defenseTarget.updateUi(selectDefense.castleWallId, selectDefense.pos_);
 			listView = defenseListView;
 			break;
 		}
@@ -857,7 +857,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		case ListType.cashOutSelect:
 			sellTroopsList = new List<TroopsData>();
 			listView = new GUI_TownB_SelectSellTroopsListView(sellTroopsList);
-			sideContents.sellInfo.setSellTroops(null);
+			side.sellInfo.setSellTroops(null);
 			break;
 		}
 		if (listType_ == ListType.partySelect)
@@ -877,7 +877,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 			return;
 		}
 		string[] array = listView.sortTypes.Select((SORT_TROOPS_TYPE _) => sortName(_)).ToArray();
-		sideContents.sortSelect.setSortText(array, selectSortType);
+		side.SortInfo.setSortText(array, selectSortType);
 		scrollView.numItem = troops_.Length;
 		int pos;
 		GUI_TownB_UnitSimpleView[] widgets;
@@ -922,13 +922,13 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		numTroops_ = troops_.Length;
 		if (listType_ == ListType.cashOutSelect)
 		{
-			UIEventListener.Get(sideContents.sellInfo.troopsValue.gameObject).onClick += delegate
+			UIEventListener.Get(side.sellInfo.troopsValue.gameObject).onClick += delegate
 			{
 				sideContents.sellInfo.setSellTroops(null);
 				sellTroopsList.Clear();
 				scrollView.notifyUpdate();
 			};
-			UIEventListener.Get(sideContents.sellInfo.troopsSellValue.gameObject).onClick += delegate
+			UIEventListener.Get(side.sellInfo.troopsSellValue.gameObject).onClick += delegate
 			{
 				viewConfirmSell.setupView(sellTroopsList.ToArray(), sideContents.sellInfo.sellGold);
 			};
@@ -970,7 +970,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		scrollView.onLongPressEvt += delegate(int index, UIWidget simpleUnitWidget)
 		{
 			TroopsData troops = troops_[index];
-			currentState.popup.fadeoutEvtAtOnce += delegate
+			controller.fade.fadeoutEvtAtOnce += delegate
 			{
 				GUI_TownB_UnitSimpleView component = simpleUnitWidget.GetComponent<GUI_TownB_UnitSimpleView>();
 				component.isSelectedSoundPlay = false;
@@ -990,7 +990,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 				showButtons = !materialTroopsList_.Any((TroopsData _) => _.Uid == troops.Uid);
 			}
 			ShareAction.Instance.GameAction(Share.ACTION.LONG_PRESS, null);
-			currentState.getContents<GUI_TownB_TroopsStatus>().Show(troops, showButtons);
+			controller.getContents<GUI_TownB_TroopsStatus>().Show(troops, showButtons);
 		};
 		scrollView.onClickEvt += delegate(int index, UIWidget target)
 		{
@@ -1008,7 +1008,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		UIEventListener.Get(viewConfirmSell.close_.gameObject).onClick += delegate
 		{
 			SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
-			if (999999999 < sideContents.sellInfo.sellGold + playerData.gold)
+			if (999999999 < side.sellInfo.sellGold + playerData.gold)
 			{
 				ShareAction.Instance.GameAction(Share.ACTION.TAP, null);
 				viewConfirmSell.viewBackGroundColor_ = new Color32(0, 0, 0, 1);
@@ -1018,7 +1018,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 				};
 				GUI_TownB_AlertConfirmBasic confirmWindow = GUI_TownB_AlertWindowEx.Instance.contents.alertConfirmBasic;
 				confirmWindow.thisWindow.onClose += restoreColor;
-				confirmWindow.thisWindow.panelDepth = currentState.popup.depth - 1;
+				confirmWindow.thisWindow.panelDepth = controller.fade.depth - 1;
 				confirmWindow.showGoldOverConfirmWhenSell(delegate
 				{
 					sellProc();
@@ -1047,28 +1047,28 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		case ListType.partySelect:
 			if (checkSelectedTroops(selectTroops))
 			{
-				currentState.getContents<GUI_TownB_EditParty>().exchangeTroops(selectTroops);
-				currentState.Back(false);
+				controller.getContents<GUI_TownB_EditParty>().exchangeTroops(selectTroops);
+				controller.Back(false);
 			}
 			break;
 		case ListType.defenseSelect:
 			if (checkSelectedTroops(selectTroops))
 			{
-				currentState.getContents<GUI_TownB_EditDefense>().exchangeTroops(selectTroops);
-				currentState.Back(false);
+				controller.getContents<GUI_TownB_EditDefense>().exchangeTroops(selectTroops);
+				controller.Back(false);
 			}
 			break;
 		case ListType.powerUpSrcSelect:
 			if (checkSelectedTroops(selectTroops))
 			{
-				GUI_TownB_ConfirmTroopsCombine confirmCombine = currentState.getContents<GUI_TownB_ConfirmTroopsCombine>();
+				GUI_TownB_ConfirmTroopsCombine confirmCombine = controller.getContents<GUI_TownB_ConfirmTroopsCombine>();
 				confirmCombine.show(selectTroops);
 			}
 			break;
 		case ListType.evolutionSrcSelect:
 			if (checkSelectedTroops(selectTroops))
 			{
-				GUI_TownB_ConfirmTroopsEvolutionMaterial confirmEvolution = currentState.getContents<GUI_TownB_ConfirmTroopsEvolutionMaterial>();
+				GUI_TownB_ConfirmTroopsEvolutionMaterial confirmEvolution = controller.getContents<GUI_TownB_ConfirmTroopsEvolutionMaterial>();
 				confirmEvolution.show(selectTroops);
 			}
 			break;
@@ -1077,13 +1077,13 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 			{
 				GUI_TownB_SelectCombineTroopsListView combineListView = listView as GUI_TownB_SelectCombineTroopsListView;
 				combineListView.selectTroopsUid(selectTroops, targetBtn);
-				sideContents.combineMaterials.refresh();
+				side.CombineInfo.refresh();
 			}
 			break;
 		case ListType.equipSelect:
 			if (targetBtn.status == SELECT_ERROR.NONE)
 			{
-				currentState.getContents<GUI_TownB_EquipmentWeapon>().show(selectTroops);
+				controller.getContents<GUI_TownB_EquipmentWeapon>().show(selectTroops);
 			}
 			break;
 		case ListType.cashOutSelect:
@@ -1091,7 +1091,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 			{
 				GUI_TownB_SelectSellTroopsListView sellListView = listView as GUI_TownB_SelectSellTroopsListView;
 				sellListView.selectTroops(selectTroops, targetBtn);
-				sideContents.sellInfo.setSellTroops(sellTroopsList.ToArray());
+				side.sellInfo.setSellTroops(sellTroopsList.ToArray());
 			}
 			break;
 		}
@@ -1148,12 +1148,12 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 	{
 		int editParty_num = partyNum;
 		GUI_TownB_AlertBasic alertWindow = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
-		alertWindow.thisWindow.panelDepth = currentState.popup.depth - 1;
+		alertWindow.thisWindow.panelDepth = controller.fade.depth - 1;
 		alertWindow.showPartyCostOver(delegate
 		{
 			pushState();
-			currentState.getContents<GUI_TownB_EditParty>().show(editParty_num, true);
-			currentState.popup.fadeoutEvtAtOnce += delegate
+			controller.getContents<GUI_TownB_EditParty>().show(editParty_num, true);
+			controller.fade.fadeoutEvtAtOnce += delegate
 			{
 				alertWindow.hide();
 			};
@@ -1164,7 +1164,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 	{
 		GUI_TownB_AlertBasic component = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
 		ShareCombine._.defenseCostOverAlert = false;
-		component.thisWindow.panelDepth = currentState.popup.depth - 1;
+		component.thisWindow.panelDepth = controller.fade.depth - 1;
 		component.is_tap_anywhere = false;
 		component.playSE = false;
 		StringBuilder stringBuilder = new StringBuilder();

@@ -149,7 +149,7 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 								ShareAction.Instance.GameAction(ACTION.TAP);
 
 								var alert		= GUI_TownB_AlertWindowEx.Instance.contents;
-								int back		= controller.ltc.ࣉ - 1;
+								int back		= controller.fade.depth - 1;
 								var reason		= new StringBuilder();
 								switch (evolutionState) {
 								case EVOLUTION_TROOPS_STATE.LACK_MATERIAL:

@@ -288,7 +288,7 @@ public partial class GUI_TownB_TroopsStatus :
 					( result, serverCode ) => {
 						GUI_ServerCommunicate.Instance.communicating = false;
 
-						if( serverCode != SERVER_CODE.NONE ){
+						if( serverCode != SERVER_CODE.OK ){
 							GUI_TownB_AlertBasic alertBasic= GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
 							alertBasic.thisWindow.panelDepth= controller.panel.depth - 1;
 							alertBasic.showServerCommonError( 0, serverCode, null );

@@ -696,7 +696,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 	{
 		if (CurrentQuests[CurrentQuestIndex].IsTimeOver())
 		{
-			GUI_TownB_Fade fade = GUI_TownB_MainContentController.instance.ltc;
+			GUI_TownB_Fade fade = GUI_TownB_MainContentController.instance.fade;
 			StringBuilder stringBuilder = new StringBuilder();
 			stringBuilder.AppendLine("このクエストは");
 			stringBuilder.AppendLine("現在プレイすることができません。");

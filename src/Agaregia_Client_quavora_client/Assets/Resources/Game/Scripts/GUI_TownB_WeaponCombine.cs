@@ -19,14 +19,14 @@ public class GUI_TownB_WeaponCombine : GUI_TownB_Contents
         UIButton swicthButton = transform.findComponentInChildren<UIButton>("EquipmentButton");
         UIEventListener.Get(swicthButton.gameObject).onClick += delegate(GameObject go)
         {
-            itemTownMain.getContents<GUI_TownB_TroopsList>().showEquipmentSelect();
+            controller.getContents<GUI_TownB_TroopsList>().showEquipmentSelect();
         };
 
         // 製作ボタン
         swicthButton = transform.findComponentInChildren<UIButton>("ProductionButton");
         UIEventListener.Get(swicthButton.gameObject).onClick += delegate(GameObject go)
         {
-            itemTownMain.getContents<GUI_TownB_ItemList>().showSelectRecipe();
+            controller.getContents<GUI_TownB_ItemList>().showSelectRecipe();
         };
     }
     #endregion

@@ -109,7 +109,7 @@ public class GUI_TownB_AlertTroopsDataOver : GUI_TownB_AlertContentBase {
 	private void	willHide()
 	{
 		var lds_contents = GUI_TownB_MainContentController.instance;
-		lds_contents.fader.fadeoutEvtAtOnce += delegate {
+		lds_contents.fade.fadeoutEvtAtOnce += delegate {
 			hide();
 		};
 	}

@@ -28,7 +28,7 @@ public class GUI_TownB_ProductWeaponMaterial : GUI_TownB_PlantProductBase {
         }
 
         this.crystal = crystal;
-        this.parentController.Open(GUIEnum.MainContents.ProductWeaponMaterial);
+        this.controller.Open(GUIEnum.MainContents.ProductWeaponMaterial);
     }
     #endregion
 
