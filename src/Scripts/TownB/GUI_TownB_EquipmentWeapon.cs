@@ -33,7 +33,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 	public void show( Share.TroopsData basetroopsData )
 	{
 		baseTroopData	= basetroopsData;
-		mainContentsPtr.Open( GUIEnum.MainContents.EquipmentWeapon );
+		controller.Open( GUIEnum.MainContents.EquipmentWeapon );
 	}
 
 	public void selectWeapon( Share.WeaponParameterInformation WeaponInfo )
@@ -51,7 +51,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 			jewelOut = 0;
 		}
 		this.detailTroopsView.setWeaponInfo( WeaponInfo );
-		mainContentsPtr.Back( true );
+		controller.Back( true );
 	}
 
 	public override void setupLayout( GUI_TownB_ContentsLayout layout, UIPanel panel )
@@ -83,9 +83,9 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 	{
 		this.indicatorUnEquipWeapon.gameObject.SetActive( false );
 		this.detailTroopsView.setTroopsData( this.baseTroopData, true );
-		if( this.baseTroopData.weaponInfo != null && this.baseTroopData.weaponInfo.weaponId != 0 ) {
-			Share.WeaponParameterInformation	info = this.baseTroopData.weaponInfo;
-			this.itemViewNow.setWeapon( this.baseTroopData.weaponInfo );
+		if( this.baseTroopData.TownWeaponParam != null && this.baseTroopData.TownWeaponParam.weaponId != 0 ) {
+			Share.WeaponParameterInformation	info = this.baseTroopData.TownWeaponParam;
+			this.itemViewNow.setWeapon( this.baseTroopData.TownWeaponParam );
 			this.itemViewNow.show( true );
 			int needJewel		= ShareCombine.instance.GetRequireJewelUnEquipWeapon( info );
 			labelUnEquipWeaponJewel.text	= "×" + needJewel.ToString( "#,###0" );
@@ -124,7 +124,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 		//兵舎部隊詳細長押し
 		this.detailTroopsView.longPressedEvt += delegate( Share.TroopsData defaultData ){
 			action.GameAction( Share.ACTION.LONG_PRESS, null );
-			mainContentsPtr.getContents<GUI_TownB_TroopsStatus>().Show( defaultData, true );
+			controller.getContents<GUI_TownB_TroopsStatus>().Show( defaultData, true );
 		};
 		//武具タップ
 		UIEventListener.Get( this.itemViewsRoot.gameObject ).onClick += delegate( GameObject go ) {
@@ -144,32 +144,32 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 	
 	void unEquipWeaponProc()
 	{
-		int				BattleLevel	    = mainContentsPtr.mainMenuParam.userBattleLevel - 1;
-		var		alertContents			= GUI_TownB_AlertWindowEx.instance.contents;
-		var		info					= this.baseTroopData.weaponInfo;
+		int				BattleLevel	    = controller.mainMenuParam.userBattleLevel - 1;
+		var		alertContents			= GUI_TownB_AlertWindowEx.Instance.contents;
+		var		info					= this.baseTroopData.TownWeaponParam;
 
-		if( this.baseTroopData.weaponInfo == null ) {
-			GUI_TownB_AlertBasic	alert	= alertContents.onOkOnly;
-			alert.battleLevel	= BattleLevel;
+		if( this.baseTroopData.TownWeaponParam == null ) {
+			GUI_TownB_AlertBasic	alert	= alertContents.alertBasic;
+			alert.thisWindow.panelDepth	= BattleLevel;
 			alert.show( "武具を装備していません", "武具を装備していないため\nはずすことはできません。", null );
 			return;
 		}
 
 		//アイテム所持数オーバー
-		if( ShareItemDB.instance.IsStoreOverItemData() ){
-			var	alert			= alertContents.itemCapacityOver;
-			alert.battleLevel	= mainContentsPtr.mainMenuParam.userBattleLevel - 1;
+		if( ShareItemDB.Instance.IsStoreOverItemData() ){
+			var	alert			= alertContents.alertItemDataOver;
+			alert.thisWindow.panelDepth	= controller.mainMenuParam.userBattleLevel - 1;
 			alert.showAlert( true );
 			return;
 		}
 
 		//武具を外す確認
 		int needJewel		= ShareCombine.instance.GetRequireJewelUnEquipWeapon( info );
-		alertContents.condirmItem.battleLevel	= BattleLevel;
-		alertContents.condirmItem.showConofirmUnEquipWeapon( needJewel
+		alertContents.alertConfirmBuy.thisWindow.panelDepth	= BattleLevel;
+		alertContents.alertConfirmBuy.showConofirmUnEquipWeapon( needJewel
 			, delegate() {
 				//通信中
-				SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isCommunicating = true;
+				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isCommunicating = true;
 				ShareCombine.instance.UnEquipWeaponAsync( this.baseTroopData
 					, delegate( Share.SERVER_BARRACKS_CODE barrackCode, Share.SERVER_CODE serverCode ) {
 						//通信終了
@@ -223,8 +223,8 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 	
 	void EquipWeaponProc()
 	{
-		var alertContents 		= GUI_TownB_AlertWindowEx.instance.contents;
-		int battleLevel 		= mainContentsPtr.mainMenuParam.userBattleLevel - 1;
+		var alertContents 		= GUI_TownB_AlertWindowEx.Instance.contents;
+		int battleLevel 		= controller.mainMenuParam.userBattleLevel - 1;
 
 		//武具選択チェック
 		if( this.itemViewPrevious.itemData == null ){
@@ -232,8 +232,8 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 			//効果音追加
 			ShareAction.instance.GameAction( Share.ACTION.TAP, null );
 
-			alertContents.onOkOnly.battleLevel	= battleLevel;
-			alertContents.onOkOnly.show(
+			alertContents.alertBasic.thisWindow.panelDepth	= battleLevel;
+			alertContents.alertBasic.show(
 				"武具を選択してください",
 				"装備する武具が選択されていません。\n武具を選択してから\n「装備する」をタップしてください。",
 				null
@@ -247,8 +247,8 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 			//効果音追加
 			ShareAction.instance.GameAction( Share.ACTION.TAP, null );
 
-			alertContents.onOkOnly.battleLevel	= battleLevel;
-			alertContents.onOkOnly.showLackGold(
+			alertContents.alertBasic.thisWindow.panelDepth	= battleLevel;
+			alertContents.alertBasic.showLackGold(
 				"この武具の装備",
 				"装備することができません。"
 			);
@@ -256,7 +256,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 		}
 
 		//上書きチェック
-		if( this.baseTroopData.weaponId !=	0 ){
+		if( this.baseTroopData.TownWeaponNo !=	0 ){
 
 			//効果音追加
 			ShareAction.instance.GameAction( Share.ACTION.TAP, null );
@@ -268,9 +268,9 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 			message.Append( "上書きされた武具はなくなります。" );
 			string equip = "装備する";
 			string cancel = "やめる";
-			alertContents.equipItem.battleLevel = battleLevel;
-			alertContents.equipItem.isOk = true;
-			alertContents.equipItem.show(
+			alertContents.alertConfirmBasic.thisWindow.panelDepth = battleLevel;
+			alertContents.alertConfirmBasic.isOk = true;
+			alertContents.alertConfirmBasic.show(
 				title, message.ToString(),
 				equip, cancel,
 				delegate(){
@@ -289,7 +289,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 	{
 		
 		//通信中
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isCommunicating = true;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 
 		Share.WeaponParameterInformation	info	= itemViewPrevious.itemData as Share.WeaponParameterInformation;
 
@@ -318,14 +318,14 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 	{
 		ShareAction.instance.GameAction( Share.ACTION.OK, null );
 		//ボタンを使用不可
-		SingletonMonoBehaviour<GUI_TownB_Properties>.instance.isButtonUse = false;
+		SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isButtonUse = false;
 		//新しく持ってくる装備を上にしておく
 		itemViewPrevious.addDepthWithFont( 1000 );
 		//あわせて親をItemListにする
 		this.emptyItemView.gameObject.SetActive( true );
 		itemViewPrevious.transform.parent	= this.labelsRoot.transform;
 		//ボタンを使用不可
-		SingletonMonoBehaviour<GUI_TownB_Properties>.instance.isButtonUse	= false;
+		SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isButtonUse	= false;
 		//今装備しているので、装備予定のところに持ってくる
 		iTween.MoveTo( itemViewPrevious.gameObject, iTween.Hash(
 			"x"			, 0,
@@ -335,7 +335,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 			"time"		, 1.0f,
 			"oncomplete", new System.Action( delegate() {
 			//元の武具
-			SingletonMonoBehaviour<GUI_TownB_Properties>.instance.isButtonUse = true;
+			SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isButtonUse = true;
 			itemViewPrevious.addDepthWithFont( -1000 );
 			GUI_TownB_ItemSimpleView item			= this.itemViewNow;
 			this.itemViewNow						= this.itemViewPrevious;
@@ -345,7 +345,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 			itemViewPrevious.transform.localPosition= Vector3.zero;
 			this.m_JewelDefferent					= 0;
 			itemViewPrevious.itemData				= null;
-			SingletonMonoBehaviour<GUI_TownB_Properties>.instance.isButtonUse		= true;
+			SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isButtonUse		= true;
 
 			this.indicatorUnEquipWeapon.gameObject.SetActive( false );
 			this.detailTroopsView.setTroopsData( this.baseTroopData, true );
@@ -357,7 +357,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 	
 	void onEquiptWeapon()
 	{
-		SingletonMonoBehaviour<GUI_TownB_Properties>.instance.isButtonUse = true;
+		SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isButtonUse = true;
 		itemViewPrevious.addDepthWithFont( -1000 );
 		GUI_TownB_ItemSimpleView item			= this.itemViewNow;
 		this.itemViewNow						= this.itemViewPrevious;
@@ -367,7 +367,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 		itemViewPrevious.transform.localPosition= Vector3.zero;
 		this.m_JewelDefferent					= 0;
 		itemViewPrevious.itemData				= null;
-		SingletonMonoBehaviour<GUI_TownB_Properties>.instance.isButtonUse		= true;
+		SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isButtonUse		= true;
 
 		this.indicatorUnEquipWeapon.gameObject.SetActive( false );
 		this.detailTroopsView.setTroopsData( this.baseTroopData, true );
