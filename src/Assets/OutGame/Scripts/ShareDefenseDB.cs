@@ -309,7 +309,7 @@ public class ShareDefenseDB {
 	//!< ガーディアンにセットするアセットとアニメーションをロードする
 	public void LoadGuardianAssetAsync(int _guardianNo, Action<SwipeBossBase> _cb) {
 
-		BossData.BossParam param = GameDataHolder.sGameData.sBossParameter.GetBossParam(_guardianNo);
+		BossData.BossParam param = GameDataHolder.Instance.BossData.GetBossParam(_guardianNo);
 		if (param == null) { return; }
 
 		//!< ガーディアンのパス

@@ -1,0 +1,24 @@
+using UnityEngine;
+
+/// <summary>
+/// ボスの攻撃の当たり判定. 有効な間だけコライダーを有効にする.
+/// </summary>
+public class SwipeBossAttackHit : MonoBehaviour
+{
+    private Collider hitCollider;
+
+    /// <summary>
+    /// 当たり判定の有効・無効を切り替える
+    /// </summary>
+    public void SetAttackEnabled(bool isEnabled)
+    {
+        if (hitCollider == null)
+        {
+            hitCollider = GetComponent<Collider>();
+        }
+        if (hitCollider != null)
+        {
+            hitCollider.enabled = isEnabled;
+        }
+    }
+}
