@@ -81,7 +81,7 @@ public partial class GUI_TownB_SidePlayerDataInfo : GUI_TownB_SideContents
 
 
         // 人口アップゲージ
-        var castle = ShareFactoryDB.instance.GetCastleData();
+        var castle = ShareFactoryDB.Instance.GetCastleData();
         var populationMaxVal = castle.nextPop;
         var percentVal = 0.0;
         if (populationMaxVal > 0)

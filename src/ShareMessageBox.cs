@@ -113,7 +113,7 @@ public class ShareMessageBox {
 	public void GetMessageAsync (Action<MessageData[], Share.SERVER_CODE> callback)
 	{
 		if (RexOnlineProc.IsEnabled ()) {
-			SingletonMonoBehaviour<RexOnlineProc>.instance.StartCoroutine (RexOnlineProc.MessageBox_GetMessage (callback));
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine (RexOnlineProc.MessageBox_GetMessage (callback));
 			
 		} else {
 			// 空だったらダミーメッセージ作成
@@ -137,7 +137,7 @@ public class ShareMessageBox {
 	public void SetMessageReadAsync (List<int> readList, Action<SERVER_CODE> callback)
 	{
 		if (RexOnlineProc.IsEnabled ()) {
-			SingletonMonoBehaviour<RexOnlineProc>.instance.StartCoroutine (RexOnlineProc.MessageBox_SetRead (readList, callback));
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine (RexOnlineProc.MessageBox_SetRead (readList, callback));
 			readList.Clear ();
 		} else {
 			callback.Invoke (SERVER_CODE.OK);
@@ -166,7 +166,7 @@ public class ShareMessageBox {
 		}
 		
 		if (RexOnlineProc.IsEnabled ()) {
-			SingletonMonoBehaviour<RexOnlineProc>.instance.StartCoroutine (RexOnlineProc.MessageBox_Delete (
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine (RexOnlineProc.MessageBox_Delete (
 					log, 
 					removeList,
 					DeleteMessageListCallback,
@@ -218,7 +218,7 @@ public class ShareMessageBox {
 	public void GetAppendDataAsync (int id, Action<int, SERVER_CASTLE_CODE, SERVER_CODE> callback)
 	{
 		if (RexOnlineProc.IsEnabled ()) {
-			SingletonMonoBehaviour<RexOnlineProc>.instance.StartCoroutine (
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine (
 				RexOnlineProc.MessageBox_GetAppendData (
 					id,
 					GetItemType (id),

@@ -112,7 +112,7 @@ public partial class GUI_TownB_ItemInfoViewS : MonoBehaviour
     /// </summary>
     public void setCrystal(int id, int lv, int num)
     {
-        Share.GuardianInformation parameter = ShareDefenseDB.instance.GetGuardianInfoByNo(id);
+        Share.GuardianInformation parameter = ShareDefenseDB.ins.GetGuardianInfoByNo(id);
         itemId = parameter.guardianNo;
         _itemName.text = parameter.name + "の結晶";
         storeNum = num;

@@ -16,7 +16,7 @@ public class GUI_TownB_SelectSellGuardianListView : GUI_TownB_GuardianListView
 	{
 		selectedGuardians = guardianArray;
 		_selectedViews = new GUI_TownB_GuardianSimpleView[4];
-		var info = ShareDefenseDB.instance.GetDefenseInfo();
+		var info = ShareDefenseDB.ins.GetDefenseInfo();
 		_usedUid = info.GetGuardianUid();
 	}
 

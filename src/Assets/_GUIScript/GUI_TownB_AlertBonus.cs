@@ -58,7 +58,7 @@ public partial class GUI_TownB_AlertBonus : GUI_TownB_AlertContentBase {
 		_onClosed = onClosed;
 
 		_bonusTBTrans.gameObject.SetActive (true);
-		_tbBonus.spriteName = GUI_SpriteName.Instance.GetGoldIcon ();
+		_tbBonus.spriteName = GUI_SpriteName.instance.GetGoldIcon ();
 		_tbBonus.MakePixelPerfect ();
 		_tbNum.text = string.Format ("×{0:#,###0}", gold);
 		
@@ -79,7 +79,7 @@ public partial class GUI_TownB_AlertBonus : GUI_TownB_AlertContentBase {
 		_onClosed = onClosed;
 		
 		_bonusTBTrans.gameObject.SetActive (true);
-		_tbBonus.spriteName = GUI_SpriteName.Instance.GetJewelIcon();
+		_tbBonus.spriteName = GUI_SpriteName.instance.GetJewelIcon();
 		_tbBonus.MakePixelPerfect ();
 		_tbNum.text = string.Format ("×{0:#,###0}", stones);
 		

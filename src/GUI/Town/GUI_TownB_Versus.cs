@@ -120,7 +120,7 @@ public partial class GUI_TownB_Versus : GUI_TownB_Contents {
 				()=>{confirm.hide();}
 			);
         } else {
-            EventDelegate.Execute(SingletonMonoBehaviour<GUI_TownB_Properties>.llm.ࡱ);
+            EventDelegate.Execute(SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.ࡱ);
         }
     }
     #endregion
@@ -321,7 +321,7 @@ public partial class GUI_TownB_Versus : GUI_TownB_Contents {
 		if (string.IsNullOrEmpty(url)) {
 			return;
 		}
-		SingletonMonoBehaviour<GUI_TownB_Properties>.llm.showFullHtmlWindow("イベント情報",url,null);
+		SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.showFullHtmlWindow("イベント情報",url,null);
 	}
 
 	void changeBanner(Direction dir, float time = 0.15f) {

@@ -73,7 +73,7 @@ namespace Share
 		/// </summary>
 		public GuardianInformation GuardianInfo {
 			get{ 
-				GuardianInformation info = ShareDefenseDB.Instance.GetGuardianInfoByNo(this.no);
+				GuardianInformation info = ShareDefenseDB.ins.GetGuardianInfoByNo(this.no);
 				if( info != null ){
 					info.GuardianData = this;
 				}

@@ -230,12 +230,12 @@ namespace Share {
 					}
 				}
 				else if( wall_datas[i].Type==1 ) {
-					GuardianInformation guardianInfo = ShareDefenseDB.Instance.GetGuardianInfoByNo( MarkNo );
+					GuardianInformation guardianInfo = ShareDefenseDB.ins.GetGuardianInfoByNo( MarkNo );
 					int[] skillNos = new int[GuardianSkills.Length];
 					for( int j=0; j<GuardianSkills.Length; ++j ) {
 						skillNos[j] = GuardianSkills[j].SkillNo;
 					}
-					GuardianAdjustmentInformation adjInfo = GameDataHolder.NowGameDataHolder.GameMasterDB.GetGuardianAdjustmentInfoFromSkills( skillNos );
+					GuardianAdjustmentInformation adjInfo = GameDataHolder.Instance.GameMasterDB.GetGuardianAdjustmentInfoFromSkills( skillNos );
 					GuardianParameterInformation paramInfo = new GuardianParameterInformation( guardianInfo.ElementType, guardianInfo.BaseHp+MarkPoint, guardianInfo.BaseAtk+MarkVariationNo, guardianInfo.BaseDef+(float)MarkDegree, guardianInfo.Personality, false, skillNos, adjInfo, guardianInfo.GuardianType );
 					wall.Guardian = new GuardianData( Led, MarkNo, paramInfo );
 				}

@@ -240,7 +240,7 @@ namespace Share
 		/// <param name="defInfo">DefInfo引数指定時はこちらを優先して自身の防衛壁データとして設定.</param>
 		public void SetMyData( DefenseInformation defInfo = null ){
 
-			ShareDefenseDB shareDefenseDB = ShareDefenseDB.Instance;
+			ShareDefenseDB shareDefenseDB = ShareDefenseDB.ins;
 
 			if( defInfo == null ){
 

@@ -43,7 +43,7 @@ public class ShareFriendDB {
                 RexOnlineProc.Friend_GetFriendInfo( a_cb ) );
         }
         else {
-            Share.TroopsInformation[] a_troopsInfos = ShareTroopsDB.Instance.GetInfos();
+            Share.TroopsInformation[] a_troopsInfos = ShareTroopsDB.inst.GetInfos();
             Share.CastleRankInformation a_castleRankInfo = ShareFactoryDB.Instance.GetCastleData().GetRankingInfo();
 
             int a_rankMax = ( a_castleRankInfo != null ) ? a_castleRankInfo.FriendTotalLimit : 100;
@@ -95,7 +95,7 @@ public class ShareFriendDB {
 
     // フレンドの検索
     public void SearchFriendAsyc(int a_friendCode, Action<Share.FriendData, Share.SERVER_FRIEND_CODE, Share.SERVER_CODE> a_cb) {
-        Share.SharePlayerData a_player = SharePlayerDB.Instance.GetPlayerData();
+        Share.SharePlayerData a_player = SharePlayerDB.instance.GetPlayerData();
         if( a_player.FriendCode == a_friendCode ) {
             a_cb( null, Share.SERVER_FRIEND_CODE.SEARCH_SELF, Share.SERVER_CODE.OK );
             return;
@@ -106,7 +106,7 @@ public class ShareFriendDB {
                 RexOnlineProc.Friend_SearchFriend( a_friendCode, a_cb ) );
         }
         else {
-            Share.FriendData a_data = ShareDummyData.GenDummyFriendData( ShareTroopsDB.Instance.GetInfos(), null );
+            Share.FriendData a_data = ShareDummyData.GenDummyFriendData( ShareTroopsDB.inst.GetInfos(), null );
             Share.SERVER_FRIEND_CODE a_code = Share.SERVER_FRIEND_CODE.OK;
             if( a_data == null ) {
                 a_code = Share.SERVER_FRIEND_CODE.SEARCH_NOT_EXIST;
@@ -138,7 +138,7 @@ public class ShareFriendDB {
             int dummyLevel = UnityEngine.Random.Range( 1, 1000 );
             DateTime a_endTime = ShareTime.Now;
             DateTime dummyDateTime = ShareDummyData.GenDummyDateTime( a_endTime.Year, 1, 1, a_endTime.Year, a_endTime.Month, a_endTime.Day - 1 );
-            Share.TroopsInformation dummyUnitData = ShareTroopsDB.Instance.GetAnyTroopsInfo();
+            Share.TroopsInformation dummyUnitData = ShareTroopsDB.inst.GetAnyTroopsInfo();
             int dummyUnitId = dummyUnitData.BaseData.Id;
             int dummyLimitOver = UnityEngine.Random.Range( 1, dummyUnitData.BaseData.MaxLimitOver + 1 );
             int dummyTitleNo = UnityEngine.Random.Range( 0, 11 );
@@ -182,12 +182,12 @@ public class ShareFriendDB {
 
     // フレンドポイントが最大値に達しているかどうか
     public bool IsFullFriendPoint() {
-        return ShareFriendDB.FRIEND_POINT_LIMIT <= SharePlayerDB.Instance.GetPlayerData().FriendPoint;
+        return ShareFriendDB.FRIEND_POINT_LIMIT <= SharePlayerDB.instance.GetPlayerData().FriendPoint;
     }
 
     // フレンドポイントが変動した場合に最大値を超えるかどうか
     public bool IsOverFriendPoint(int a_value) {
-        return ShareFriendDB.FRIEND_POINT_LIMIT < SharePlayerDB.Instance.GetPlayerData().FriendPoint + a_value;
+        return ShareFriendDB.FRIEND_POINT_LIMIT < SharePlayerDB.instance.GetPlayerData().FriendPoint + a_value;
     }
 
     // フレンドポイントの最大値

@@ -94,7 +94,7 @@ namespace Share {
         public TroopsInformation TroopsInfo {
             get {
                 if( m_unitInfo != null ) return m_unitInfo;
-                m_unitInfo = ShareTroopsDB.Instance.GetTroopsInfoByNo( UnitId );
+                m_unitInfo = ShareTroopsDB.inst.GetTroopsInfoByNo( UnitId );
                 return m_unitInfo;
             }
         }

@@ -144,7 +144,7 @@ public class ShareDefenseDB {
 		var guardianUid = wallData.guardianUid;
 
 		troopsDataSet = new TroopsData[CastleWallInformation.TOP_TROOPS_NUM];
-		var troopsDB = ShareTroopsDB.ins;
+		var troopsDB = ShareTroopsDB.inst;
 		if (wallData.isGuardian) {
 			troopsDataSet = null;
 			guardianData = GetGuardianDataByUid(guardianUid);
@@ -161,7 +161,7 @@ public class ShareDefenseDB {
 	public void LockGuardianAsync(int _uid, bool _lock, Action<bool, SERVER_CODE> _cb) {
 		if (RexOnlineProc.IsEnabled())
 		{
-			SingletonMonoBehaviour<RexOnlineProc>.inst.StartCoroutine(RexOnlineProc.Defense_LockGuardian(_uid, _lock, _cb));
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Defense_LockGuardian(_uid, _lock, _cb));
 		}
 		else
 		{
@@ -188,30 +188,30 @@ public class ShareDefenseDB {
 	}
 
 	public void DeleteGuardianData(GuardianData[] _removeGuardians) {
-		ShareFlagDB.ins.RemoveGuardianDataNewFlag(_removeGuardians);
+		ShareFlagDB.instance.RemoveGuardianDataNewFlag(_removeGuardians);
 		DeleteGuardianData((from i in _removeGuardians select i.uid).ToArray());
 	}
 
 	public bool IsFullGuardianData() {
-		var storeGuardianNum = SharePlayerDB.ins.GetPlayerData().userGuardianMax;
+		var storeGuardianNum = SharePlayerDB.instance.GetPlayerData().userGuardianMax;
 		return GetGuardianDataSetNum() >= storeGuardianNum;
 	}
 	
 	public bool IsStoreOverGuardianData() {
-		var storeGuardianNum = SharePlayerDB.ins.GetPlayerData().userGuardianMax;
+		var storeGuardianNum = SharePlayerDB.instance.GetPlayerData().userGuardianMax;
 		return GetGuardianDataSetNum() > storeGuardianNum;
 	}
 
 	public bool IsStoreOverGuardianData(int _appendNum) {
-		var storeGuardianNum = SharePlayerDB.ins.GetPlayerData().userGuardianMax;
+		var storeGuardianNum = SharePlayerDB.instance.GetPlayerData().userGuardianMax;
 		return GetGuardianDataSetNum() > (storeGuardianNum - _appendNum);
 	}
 
 	#region[SendServer]
 	//!< サーバーへデフェンス送信
 	public void ApplyDefenseAsync(Action<SERVER_DEFENSE_CODE, SERVER_CODE> _cb) {
-		if(!SingletonMonoBehaviour<RexStayProc>.inst.isBossStayMode && m_isAddBossGuardian && RexOnlineProc.IsEnabled()) {
-			SingletonMonoBehaviour<RexOnlineProc>.inst.StartCoroutine(RexOnlineProc.Defense_ApplyDefense(_cb));
+		if(!SingletonMonoBehaviour<RexStayProc>.Instance.isBossStayMode && m_isAddBossGuardian && RexOnlineProc.IsEnabled()) {
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Defense_ApplyDefense(_cb));
 		}
 		else {
 			_cb(SERVER_DEFENSE_CODE.OK, SERVER_CODE.OK);
@@ -238,7 +238,7 @@ public class ShareDefenseDB {
 	public void RandomEditDefenseInfo(DefenseInformation _defenseInfo, int _guardianUid = 0, int _guardianWallNo = -1) {
 		if (_defenseInfo == null) { return; }
 
-		var troopsDB = ShareTroopsDB.ins;
+		var troopsDB = ShareTroopsDB.inst;
 		//!< 所持の全兵器
 		var AllTroopsSet = troopsDB.GetDataSet();
 
@@ -259,7 +259,7 @@ public class ShareDefenseDB {
 			}
 		}
 
-		var castleData = ShareFactoryDB.ins.GetCastleData();
+		var castleData = ShareFactoryDB.Instance.GetCastleData();
 		var checkCost = castleData.cost;
 		var cost = 0;
 		var ignoreUids = new List<int>();
@@ -317,7 +317,7 @@ public class ShareDefenseDB {
 		paramPaths.Add(param.Model);
 		paramPaths.AddRange(GetBossElementMaterialAssetNameList(param.Model, param.ElementType, param.Variation));
 
-		SingletonMonoBehaviour<RexAssetBundle>.inst.StartCoroutine(
+		SingletonMonoBehaviour<RexAssetBundle>.Instance.StartCoroutine(
 			LoadGuardianAssetCo(param.ElementType, param.Variation,
 				paramPaths.ToArray(), (swipeBoss) =>
 				{
@@ -328,8 +328,8 @@ public class ShareDefenseDB {
 	//!< アセットを借りて設定する
 	private IEnumerator LoadGuardianAssetCo(ELEMENT_TYPE _elementType, int _variationNo, string[] _prefabAssetPaths, Action<SwipeBossBase> _cb)
 	{
-		yield return SingletonMonoBehaviour<RexAssetBundle>.inst.StartCoroutine(
-			SingletonMonoBehaviour<RexAssetBundle>.inst.LoadAsset(_prefabAssetPaths, null));
+		yield return SingletonMonoBehaviour<RexAssetBundle>.Instance.StartCoroutine(
+			SingletonMonoBehaviour<RexAssetBundle>.Instance.LoadAsset(_prefabAssetPaths, null));
 		GameObject bossPrefabObj = UnityEngine.Object.Instantiate(RexAssetBundle.Load(_prefabAssetPaths[0])) as GameObject;
 		SwipeBossBase swipeBoss = bossPrefabObj.GetComponent<SwipeBossBase>();
 
@@ -341,7 +341,7 @@ public class ShareDefenseDB {
 
 		_cb(swipeBoss);
 
-		SingletonMonoBehaviour<RexStayProc>.inst.StartCoroutine(GuardianAnimCo(swipeBoss.transform.Find("Pos01").animation));
+		SingletonMonoBehaviour<RexStayProc>.Instance.StartCoroutine(GuardianAnimCo(swipeBoss.transform.Find("Pos01").animation));
 	}
 
 	//!< ガーディアンを動かす

@@ -68,8 +68,8 @@ public partial class GUI_TownB_GuardianSimpleView : GUI_TownB_SimpleView
 
 		showInImage();
 
-		_left_border.spriteName = GUI_SpriteName.Instance.GetGuardianSlotImage(data.kind);
-		_rigth_border.spriteName = GUI_SpriteName.Instance.GetElementType(data.param.element);
+		_left_border.spriteName = GUI_SpriteName.instance.GetGuardianSlotImage(data.kind);
+		_rigth_border.spriteName = GUI_SpriteName.instance.GetElementType(data.param.element);
 
 		var at = data.param;
 		setHpAndAttack(at.hp, at.attack);
@@ -82,8 +82,8 @@ public partial class GUI_TownB_GuardianSimpleView : GUI_TownB_SimpleView
 		_no_data_info.gameObject.SetActive(true);
 		_labels._root.gameObject.SetActive(false);
 		
-		_left_border.spriteName = GUI_SpriteName.Instance.GetGuardianSlotImage(data.guardianKind);
-		_rigth_border.spriteName = GUI_SpriteName.Instance.GetElementType(data.param.element);
+		_left_border.spriteName = GUI_SpriteName.instance.GetGuardianSlotImage(data.guardianKind);
+		_rigth_border.spriteName = GUI_SpriteName.instance.GetElementType(data.param.element);
 		var title = data.param;
 		_no_data_info.text = string.Format("{0}", title.name);
 	}

@@ -14,7 +14,7 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
         public void setInfo(Share.GuardianInformation guardian)
         {
             name.text = guardian.name;
-            element.spriteName = GUI_SpriteName.Instance.GetElementType(guardian.element);
+            element.spriteName = GUI_SpriteName.instance.GetElementType(guardian.element);
         }
     }
 
@@ -23,8 +23,8 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
     {
         public void setInfo(Share.GuardianInformation guardian)
         {
-            img.spriteName = GUI_SpriteName.Instance.GetGuardianSlotImage(guardian.kind);
-            element.spriteName = GUI_SpriteName.Instance.GetElementType(guardian.element);
+            img.spriteName = GUI_SpriteName.instance.GetGuardianSlotImage(guardian.kind);
+            element.spriteName = GUI_SpriteName.instance.GetElementType(guardian.element);
 
             var data = guardian.model.param;
             var withPlus = "{0}({1}{2})";
@@ -100,7 +100,7 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
             _guardian = value;
 
             _title.setInfo(_guardian);
-            _count.text = string.Format("{0}体所持", ShareDefenseDB.Instance.GetStoreNumOfGuardian(_guardian.kind));
+            _count.text = string.Format("{0}体所持", ShareDefenseDB.ins.GetStoreNumOfGuardian(_guardian.kind));
 
             _lock.locked = guardian.model.param.resist;
 
@@ -123,7 +123,7 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
 
         guardian = data.model;
 
-        ShareFlagDB.Instance.RemoveGuardianDataNewFlag(data.uid);
+        ShareFlagDB.instance.RemoveGuardianDataNewFlag(data.uid);
 
         _content_view.Open(GUIEnum.MainContents.GuardianStatus);
     }
@@ -179,7 +179,7 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
                 return;
             }
             GUI_ServerCommunicate.Instance.visibleMistEffect = true;
-            ShareDefenseDB.Instance.LockGuardianAsync(guardian.model.uid, isLock, (result, ret) => {
+            ShareDefenseDB.ins.LockGuardianAsync(guardian.model.uid, isLock, (result, ret) => {
                 GUI_ServerCommunicate.Instance.visibleMistEffect = false;
                 if(ret != Share.SERVER_CODE.SUCCESS)
                 {
@@ -269,7 +269,7 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
         _is_dragging = true;
         GUI_TownB_Properties.Instance.dv_active = false;
 
-        ShareDefenseDB.Instance.LoadGuardianAssetAsync(_guardian.kind, (prefab) => {
+        ShareDefenseDB.ins.LoadGuardianAssetAsync(_guardian.kind, (prefab) => {
 
             _is_dragging = false;
             GUI_TownB_Properties.Instance.dv_active = true;

@@ -123,9 +123,9 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 
 	public void showRanking()
 	{
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.ShowIconLoading = true;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.ShowIconLoading = true;
  		SharePvp.it.GetPvpRankingInfoAsync( (info,list,my,code,enumCode)=>{
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.ShowIconLoading = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.ShowIconLoading = false;
 			m_rankingMakeUp = false;
 			if( code == Share.SERVER_PVP_CODE.PVP_NOT_USER && enumCode == Share.SERVER_CODE.NO_ERROR ){
 				m_rankingMakeUp = true;
@@ -397,7 +397,7 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 		//前回のランキング時
 		UIEventListener.Get( _side._btPrevResult.gameObject ).onClick += (go)=>{
 
-			SingletonMonoBehaviour<GUI_TownB_Properties>.instance.showFullHtmlWindow( "前回のランキング結果", _info._prevResultImgURL );
+			SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.showFullHtmlWindow( "前回のランキング結果", _info._prevResultImgURL );
 		};
 
 
@@ -421,11 +421,11 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 		postdata.master = _masterTitle;
 
 		//通信開始
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.ShowIconLoading = true;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.ShowIconLoading = true;
 		SharePvp.it.GetPvpRankingDataAsync( postdata, (list,my,length,code,enumCode)=>{
 
 			//通信終了
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.ShowIconLoading = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.ShowIconLoading = false;
 			
 			if(code != Share.SERVER_PVP_CODE.NO_ERROR || enumCode != Share.SERVER_CODE.NO_ERROR ){
 

@@ -100,7 +100,7 @@ namespace Share
 			if (UID <= 0) {
 				return null;
 			}
-			return ShareTroopsDB.ins.GetTroopsDataByUid(UID);
+			return ShareTroopsDB.inst.GetTroopsDataByUid(UID);
 		}
 
 		//!< 兵器データのセットを返す

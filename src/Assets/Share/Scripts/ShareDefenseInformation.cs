@@ -37,7 +37,7 @@ namespace Share
 		public int wallCnLevel {
 			get {
 				if(formationLevel <= 0) {
-					var defData = ShareFactoryDB.ins.GetDefenseData();
+					var defData = ShareFactoryDB.Instance.GetDefenseData();
 					return defData.factionLv;
 				}
 				return formationLevel;
@@ -45,7 +45,7 @@ namespace Share
 		}
 
 		//!< 領主の所持金　城壁のRPに作用
-		public int castleCost { get { return ShareFactoryDB.ins.GetCastleData().cost; } }
+		public int castleCost { get { return ShareFactoryDB.Instance.GetCastleData().cost; } }
 		#endregion[Properties]
 
 		// 指定の城壁格納兵器データを返す

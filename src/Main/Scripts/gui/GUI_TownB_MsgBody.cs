@@ -68,7 +68,7 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
         };
 
         // 添付物受け取り。
-        GUI_TownB_GetItem itemReceiveWindow = GUI_TownB_AlertWindowEx.instance.m_contents.m_itemReceiveAlert;
+        GUI_TownB_GetItem itemReceiveWindow = GUI_TownB_AlertWindowEx.Instance.m_contents.m_itemReceiveAlert;
         Action onCloseItemReceiveCallback = null;
         onCloseItemReceiveCallback = () =>
         {
@@ -94,14 +94,14 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
                 }
 
                 // アイテム受け取り通信中をアクティブにする。
-                GUI_ServerCommunicate.instance.m_isActive = true;
+                GUI_ServerCommunicate.Instance.m_isActive = true;
                 ShareMessageBox.instance.GetAppendDataAsync(m_message.identificationNo, (resultValue, castleErrorCode, serverErrorCode) =>
                     {
                         // アイテム受け取り通信中を非アクティブにする。
-                        GUI_ServerCommunicate.instance.m_isActive = false;
+                        GUI_ServerCommunicate.Instance.m_isActive = false;
                         if (castleErrorCode != Share.SERVER_CASTLE_CODE.NONE || serverErrorCode != Share.SERVER_CODE.SUCCESS)
                         {
-                            GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.instance.m_contents.m_basicAlert;
+                            GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.m_contents.m_basicAlert;
                             alert.m_topFromWindow = GUI_TownB_MainContentController.instance.m_startupInfomation.m_mainContentsLayer - 1;
                             
                             showOtherWindowBefore();
@@ -123,7 +123,7 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
             else
             {
                 // ポップアップ表示。削除してよいか尋ねる。
-                GUI_TownB_AlertConfirmBasic alertWindow = GUI_TownB_AlertWindowEx.instance.m_contents.m_basicAlertConfirm;
+                GUI_TownB_AlertConfirmBasic alertWindow = GUI_TownB_AlertWindowEx.Instance.m_contents.m_basicAlertConfirm;
                 alertWindow.m_topFromWindow = 650;
                 alertWindow.m_titleColor = GUIEnum.ButtonColor.deepRed;
                 alertWindow.m_isCancelable = false;
@@ -163,7 +163,7 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
         {
             case Share.RECEIVED_ITEM_TYPE.TROOPS:
                 {
-                    if (!ShareTroopsDB.instance.IsStoreOverTroopsData(1))
+                    if (!ShareTroopsDB.inst.IsStoreOverTroopsData(1))
                     {
                         return true;
                     }
@@ -182,7 +182,7 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
 
             case Share.RECEIVED_ITEM_TYPE.WEAPON:
                 {
-                    if (!ShareItemDB.instance.IsStoreOverItemData(Share.ITEM_TYPE.WEAPON,
+                    if (!ShareItemDB.Instance.IsStoreOverItemData(Share.ITEM_TYPE.WEAPON,
                         msgData.itemInterchangeKey, msgData.itemNum))
                     {
                         return true;
@@ -196,7 +196,7 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
 
             case Share.RECEIVED_ITEM_TYPE.CRYSTAL:
                 {
-                    if (!ShareItemDB.instance.IsStoreOverItemData(Share.ITEM_TYPE.CRYSTAL,
+                    if (!ShareItemDB.Instance.IsStoreOverItemData(Share.ITEM_TYPE.CRYSTAL,
                         0, msgData.itemNum))
                     {
                         return true;
@@ -210,7 +210,7 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
 
             case Share.RECEIVED_ITEM_TYPE.WEAPON_MATERIAL:
                 {
-                    if (!ShareItemDB.instance.IsStoreOverItemData(Share.ITEM_TYPE.WEAPON_MATERIAL,
+                    if (!ShareItemDB.Instance.IsStoreOverItemData(Share.ITEM_TYPE.WEAPON_MATERIAL,
                         msgData.itemInterchangeKey, msgData.itemNum))
                     {
                         return true;
@@ -224,7 +224,7 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
 
             case Share.RECEIVED_ITEM_TYPE.EVOLUTION_MATERIAL:
                 {
-                    if (!ShareItemDB.instance.IsStoreOverItemData(Share.ITEM_TYPE.EVOLUTION_MATERIAL,
+                    if (!ShareItemDB.Instance.IsStoreOverItemData(Share.ITEM_TYPE.EVOLUTION_MATERIAL,
                         msgData.itemInterchangeKey, msgData.itemNum))
                     {
                         return true;
@@ -264,7 +264,7 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
 
             case Share.RECEIVED_ITEM_TYPE.FRIEND_POINT:
                 {
-                    if (!ShareFriendDB.instance.IsOverFriendPoint(msgData.itemNum))
+                    if (!ShareFriendDB.Instance.IsOverFriendPoint(msgData.itemNum))
                     {
                         return true;
                     }
@@ -279,7 +279,7 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
                 break;
         }
 
-        GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.instance.m_contents.m_basicAlert;
+        GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.m_contents.m_basicAlert;
         alert.m_topFromWindow = GUI_TownB_MainContentController.instance.m_startupInfomation.m_mainContentsLayer - 1;
 
         StringBuilder errorMsgBodySB = new StringBuilder();

@@ -81,7 +81,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 	/// <param name="selectIndex">何番目をガーディアンに選択するか</param>
 	public void showSelectDefense(int selectIndex)
 	{
-		var defenseInfo = ShareDefenseDB.instance.GetDefenseInfo();
+		var defenseInfo = ShareDefenseDB.ins.GetDefenseInfo();
 		_selectDefense.set(defenseInfo, selectIndex);
 
 		typeList = ListType.defenseSelect;
@@ -202,7 +202,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 			_status.Dispose();
 			_status = null;
 		}
-		_guardianDataSet = ShareDefenseDB.instance.GetGuardianDataSet();
+		_guardianDataSet = ShareDefenseDB.ins.GetGuardianDataSet();
 
 		_haveNum = _guardianDataSet.Length;
 		// 持っているガーディアンがいない場合.
@@ -375,7 +375,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 			_status.updateUi(_sortIndex, guardians, simpleViews);
 		};
 
-		var action = ShareAction.instance;
+		var action = ShareAction.Instance;
 
 		_scrollView.onLongPressEvt += (index, widget) => {
 			var w = widget;
@@ -433,7 +433,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 			var player = SharePlayerDB.instance.GetPlayerData();
 			if( 999999999 < (_orderOption.sellTable.plusGold + player.gold)){
 				// SE変更
-				ShareAction.instance.GameAction(Share.ACTION.TAP);
+				ShareAction.Instance.GameAction(Share.ACTION.TAP);
 				// 売却ウィンドウのグレーアウト
 				_confirmSellView.excangeColor = new Color32(0, 0, 0, 1);
 
@@ -443,7 +443,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 				};
 
 				// 「売却すると999999999ゴールドを超えます」画面
-				var confirm = GUI_TownB_AlertWindowEx.instance.alert.goldOverConfirm;
+				var confirm = GUI_TownB_AlertWindowEx.Instance.alert.goldOverConfirm;
 				confirm.window.onClose += recovery;
 				confirm.depth = _townMain.pathParam.alertDepth - 1;
 				confirm.showGoldOverConfirmWhenSell(
@@ -460,7 +460,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 		};
 
 		UIEventListener.Get(_confirmSellView.windowFrame.gameObject).onClick += (go) => { // 確認:キャンセル
-			ShareAction.instance.GameAction(Share.ACTION.CLOSE);
+			ShareAction.Instance.GameAction(Share.ACTION.CLOSE);
 			_confirmSellView.hide();
 		};
 	}
@@ -472,20 +472,20 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 	/// </summary>
 	void sellProc()
 	{
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isCommunicating = true;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isCommunicating = true;
 		ShareShop.instance.SellGuardianAsync(_sell.ToArray(), (castleCode, serverCode) => {
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isCommunicating = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isCommunicating = false;
 			_confirmSellView.hide();
 
 			if(castleCode != 0 || serverCode != 0){ // エラー
-				ShareAction.instance.GameAction(Share.ACTION.TAP);
-				var alert = GUI_TownB_AlertWindowEx.instance.alert.commonError;
+				ShareAction.Instance.GameAction(Share.ACTION.TAP);
+				var alert = GUI_TownB_AlertWindowEx.Instance.alert.commonError;
 				alert.depth = _townMain.pathParam.alertDepth - 1;
 				alert.showServerCommonError((int)castleCode, serverCode, null);
 				return;
 			}
 
-			ShareAction.instance.GameAction(Share.ACTION.OK);
+			ShareAction.Instance.GameAction(Share.ACTION.OK);
 			showing();
 			onShow();
 			_scrollView.updatePosition(_scrollView.scrollPosition);

@@ -81,28 +81,28 @@ public partial class GUI_TownB_AlertGetItemListItem : MonoBehaviour
 			}
 			case Share.RECEIVED_ITEM_TYPE.WEAPON:
 			{
-				Share.WeaponParameterInformation weaponParamInfoByNo = ShareItemDB.instance.GetWeaponParamInfoByNo(item.no);
+				Share.WeaponParameterInformation weaponParamInfoByNo = ShareItemDB.Instance.GetWeaponParamInfoByNo(item.no);
 				itemName = weaponParamInfoByNo.weaponName;
 				this.setWeapon(weaponParamInfoByNo);
 				break;
 			}
 			case Share.RECEIVED_ITEM_TYPE.CRYSTAL:
 			{
-				Share.GuardianInformation guardianInfoByNo = ShareDefenseDB.instance.GetGuardianInfoByNo(item.no);
+				Share.GuardianInformation guardianInfoByNo = ShareDefenseDB.ins.GetGuardianInfoByNo(item.no);
 				itemName = string.Format("{0}の結晶", guardianInfoByNo.troopsName);
 				this.setCrystal(guardianInfoByNo, item.information);
 				break;
 			}
 			case Share.RECEIVED_ITEM_TYPE.WEAPON_MATERIAL:
 			{
-				Share.ItemMaterialParameterInformation weaponMaterialInfoByNo = ShareItemDB.instance.GetWeaponMaterialInfoByNo(item.no);
+				Share.ItemMaterialParameterInformation weaponMaterialInfoByNo = ShareItemDB.Instance.GetWeaponMaterialInfoByNo(item.no);
 				itemName = weaponMaterialInfoByNo.name;
 				this.setWeaponMaterial(weaponMaterialInfoByNo);
 				break;
 			}
 			case Share.RECEIVED_ITEM_TYPE.EVOLUTION_MATERIAL:
 			{
-				Share.ItemMaterialParameterInformation evolutionMaterialInfoByNo = ShareItemDB.instance.GetEvolutionMaterialInfoByNo(item.no);
+				Share.ItemMaterialParameterInformation evolutionMaterialInfoByNo = ShareItemDB.Instance.GetEvolutionMaterialInfoByNo(item.no);
 				itemName = evolutionMaterialInfoByNo.name;
 				this.setEvolutionMaterial(evolutionMaterialInfoByNo);
 				break;
@@ -156,7 +156,7 @@ public partial class GUI_TownB_AlertGetItemListItem : MonoBehaviour
 	{
 		this.troops.hide();
 		this.icon.gameObject.SetActive(true);
-		this.icon.spriteName = GUI_SpriteName.inst.GetCrystalIcon(info.spriteName);
+		this.icon.spriteName = GUI_SpriteName.instance.GetCrystalIcon(info.spriteName);
 		this.deleteIcon.gameObject.SetActive(true);
 		this.deleteIcon.text = string.Concat("Lv", lvHP);
 		this.setRarity(info.rarity);
@@ -166,7 +166,7 @@ public partial class GUI_TownB_AlertGetItemListItem : MonoBehaviour
 	{
 		this.troops.hide();
 		this.icon.gameObject.SetActive(true);
-		this.icon.spriteName = GUI_SpriteName.inst.GetWeaponIcon(info.spriteName);
+		this.icon.spriteName = GUI_SpriteName.instance.GetWeaponIcon(info.spriteName);
 		this.deleteIcon.gameObject.SetActive(false);
 		this.setRarity(info.rarity);
 	}
@@ -175,7 +175,7 @@ public partial class GUI_TownB_AlertGetItemListItem : MonoBehaviour
 	{
 		this.troops.hide();
 		this.icon.gameObject.SetActive(true);
-		this.icon.spriteName = GUI_SpriteName.inst.GetWeaponMaterialIcon(info.spriteName);
+		this.icon.spriteName = GUI_SpriteName.instance.GetWeaponMaterialIcon(info.spriteName);
 		this.deleteIcon.gameObject.SetActive(false);
 		this.setRarity(info.rarity);
 	}
@@ -184,7 +184,7 @@ public partial class GUI_TownB_AlertGetItemListItem : MonoBehaviour
 	{
 		this.troops.hide();
 		this.icon.gameObject.SetActive(true);
-		this.icon.spriteName = GUI_SpriteName.inst.GetEvolutionMaterialIcon(info.spriteName);
+		this.icon.spriteName = GUI_SpriteName.instance.GetEvolutionMaterialIcon(info.spriteName);
 		this.deleteIcon.gameObject.SetActive(false);
 		this.setRarity(info.rarity);
 	}
@@ -219,7 +219,7 @@ public partial class GUI_TownB_AlertGetItemListItem : MonoBehaviour
 	private void setRarity(Share.RARITY rare)
 	{
 		this.rarityBG.gameObject.SetActive(true);
-		this.rarityBG.spriteName = GUI_SpriteName.inst.GetUnitRarityNumber(rare);
+		this.rarityBG.spriteName = GUI_SpriteName.instance.GetUnitRarityNumber(rare);
 	}
 
 	private void setNum(int num, bool commaFormat = true)
@@ -244,7 +244,7 @@ public partial class GUI_TownB_AlertGetItemListItem : MonoBehaviour
 
 		public void set(Share.TroopsInformation info)
 		{
-			GUI_SpriteName spriteNames = GUI_SpriteName.inst;
+			GUI_SpriteName spriteNames = GUI_SpriteName.instance;
 			this.slotBG.spriteName = spriteNames.GetTroopsSlotImage(info.basic.personality);
 			this.attackType.spriteName = spriteNames.GetAttackType(info.basic.weaponCategory);
 			this.elementType.spriteName = spriteNames.GetElementType(info.basic.element);

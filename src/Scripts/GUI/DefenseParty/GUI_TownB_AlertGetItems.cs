@@ -74,7 +74,7 @@ public partial class GUI_TownB_AlertGetItems : GUI_TownB_AlertContentBase
 		};
 		UIEventListener.Get(this.okBtnS.gameObject).onClick += (GameObject go) =>
 		{
-			ShareAction.inst.GameAction(Share.ACTION.CLOSE, null);
+			ShareAction.Instance.GameAction(Share.ACTION.CLOSE, null);
 			if (this.onClose != null)
 			{
 				this.onClose();

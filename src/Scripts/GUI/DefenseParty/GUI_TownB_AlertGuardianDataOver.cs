@@ -45,7 +45,7 @@ public class GUI_TownB_AlertGuardianDataOver : GUI_TownB_AlertContentBase
 
 	private void observeEvt()
 	{
-		ShareAction instance = ShareAction.inst;
+		ShareAction instance = ShareAction.Instance;
 		GUI_TownB_MainContentController mainContent = GUI_TownB_MainContentController.instance;
 		UIEventListener.Get(this.btnExpansion.gameObject).onClick += (GameObject go) =>
 		{
@@ -63,8 +63,8 @@ public class GUI_TownB_AlertGuardianDataOver : GUI_TownB_AlertContentBase
 
 	private bool isLimitTroopsFrame()
 	{
-		Share.SharePlayerData playerData = SharePlayerDB.inst.GetPlayerData();
-		ShareDefenseDB instance = ShareDefenseDB.instance;
+		Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
+		ShareDefenseDB instance = ShareDefenseDB.ins;
 		return playerData.unitTotal >= instance.maxFrame;
 	}
 

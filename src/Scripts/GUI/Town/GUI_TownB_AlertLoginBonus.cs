@@ -71,11 +71,11 @@ public partial class GUI_TownB_AlertLoginBonus : GUI_TownB_AlertContentBase
 			bonusIcon.iconIndex = i + 1;
 			bonusIcon.isGotoday = i <= (bonusDateNum - 1) % bonusIcons.Length;
 		}
-		SingletonMonoBehaviour<GUI_TownB_Properties>.inst.isNotFadeoutProc = false;
+		SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isNotFadeoutProc = false;
 		this.closeBtn.gameObject.SetActive(false);
 		bonusIcons[(bonusDateNum - 1) % bonusIcons.Length].PlayGetAnim(delegate
 		{
-			SingletonMonoBehaviour<GUI_TownB_Properties>.inst.isNotFadeoutProc = true;
+			SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isNotFadeoutProc = true;
 			this.closeBtn.gameObject.SetActive(true);
 		});
 		string str = string.Empty;
@@ -113,7 +113,7 @@ public partial class GUI_TownB_AlertLoginBonus : GUI_TownB_AlertContentBase
 	{
 		UIEventListener.Get(this.closeBtn.gameObject).onClick += (GameObject go) =>
 		{
-			ShareAction.inst.GameAction(Share.ACTION.CLOSE, null);
+			ShareAction.Instance.GameAction(Share.ACTION.CLOSE, null);
 			this.hide();
 		};
 	}

@@ -182,12 +182,12 @@ public partial class GUI_TownB_GetItem : GUI_TownB_AlertContentBase
 			switch(itemInfo.ItemType)
 			{
 			case Share.RECEIVED_ITEM_TYPE.TROOPS:
-				Share.TroopsInformation troopsInfo = ShareTroopsDB.instance.GetTroopsInfoByNo(itemInfo.ItemNo);
+				Share.TroopsInformation troopsInfo = ShareTroopsDB.inst.GetTroopsInfoByNo(itemInfo.ItemNo);
 				show(_info, troopsInfo, itemInfo.Count, _closeCallback);
 				break;
 
 			case Share.RECEIVED_ITEM_TYPE.WEAPON:
-				Share.WeaponParameterInformation weaponInfo = ShareItemDB.instance.GetWeaponParamInfoByNo(itemInfo.ItemNo);
+				Share.WeaponParameterInformation weaponInfo = ShareItemDB.Instance.GetWeaponParamInfoByNo(itemInfo.ItemNo);
 				show(_info, weaponInfo, itemInfo.Count, _closeCallback);
 				break;
 
@@ -196,12 +196,12 @@ public partial class GUI_TownB_GetItem : GUI_TownB_AlertContentBase
 				break;
 
 			case Share.RECEIVED_ITEM_TYPE.WEAPON_MATERIAL:
-				Share.ItemMaterialParameterInformation weaponMaterialInfo = ShareItemDB.instance.GetWeaponMaterialInfoByNo(itemInfo.ItemNo);
+				Share.ItemMaterialParameterInformation weaponMaterialInfo = ShareItemDB.Instance.GetWeaponMaterialInfoByNo(itemInfo.ItemNo);
 				show(_info, weaponMaterialInfo, itemInfo.Count, _closeCallback);
 				break;
 
 			case Share.RECEIVED_ITEM_TYPE.EVOLUTION_MATERIAL:
-				Share.ItemMaterialParameterInformation evolutionMaterialInfo = ShareItemDB.instance.GetEvolutionMaterialInfoByNo(itemInfo.ItemNo);
+				Share.ItemMaterialParameterInformation evolutionMaterialInfo = ShareItemDB.Instance.GetEvolutionMaterialInfoByNo(itemInfo.ItemNo);
 				show(_info, evolutionMaterialInfo, itemInfo.Count, _closeCallback);
 				break;
 
@@ -309,7 +309,7 @@ public partial class GUI_TownB_GetItem : GUI_TownB_AlertContentBase
 		GUI_TownB_ItemInfoViewS itemInfoView = addItemInfoView(_itemIconView);
 		itemInfoView.setCrystal(_guardianId, _crystallAmount, -1);
 
-		Share.GuardianInformation guardianInfo	= ShareDefenseDB.instance.GetGuardianInfoByNo(_guardianId);
+		Share.GuardianInformation guardianInfo	= ShareDefenseDB.ins.GetGuardianInfoByNo(_guardianId);
 		string itemName							= string.Format("{0}の結晶", guardianInfo.Name);
 
 		UIWidget widget		= itemInfoView.GetComponent<UIWidget>();

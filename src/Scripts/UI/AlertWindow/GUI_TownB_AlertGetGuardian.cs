@@ -39,7 +39,7 @@ public partial class GUI_TownB_AlertGetGuardian :GUI_TownB_AlertContentBase {
 	
 	private void observeEvt(){
 		UIEventListener.Get (okButton.gameObject).onClick += delegate(GameObject theButtonSprite) {
-			ShareAction.instance.GameAction(Share.ACTION.CLOSE);
+			ShareAction.Instance.GameAction(Share.ACTION.CLOSE);
 			if(onClickOkAct != null){
 				onClickOkAct.Invoke ();
 				this.onClickOkAct = null;

@@ -151,7 +151,7 @@ public partial class GUI_TownB_PvpDefenseDetail : MonoBehaviour {
 				//長押し.
 				kgUIEventListener.Get(simpleView.gameObject).addLongPressedEvt(0.3f, (go, isPressed) => {
 					if (isPressed) {
-						ShareAction.instance.GameAction(Share.ACTION.LONG_PRESS, null);
+						ShareAction.Instance.GameAction(Share.ACTION.LONG_PRESS, null);
 						troopsStatusController.Show(simpleView.data as Share.TroopsData, false);
 					}
 				}, true);
@@ -159,7 +159,7 @@ public partial class GUI_TownB_PvpDefenseDetail : MonoBehaviour {
 
 			kgUIEventListener.Get(this._simpleGuardian.gameObject).addLongPressedEvt(0.3f, (gameObject, isPressed) => {
 				if (isPressed) {
-					ShareAction.instance.GameAction(Share.ACTION.LONG_PRESS, null);
+					ShareAction.Instance.GameAction(Share.ACTION.LONG_PRESS, null);
 					guardianStatusController.show(this._simpleGuardian.data as Share.GuardianData, false);
 				}
 			}, false);

@@ -41,7 +41,7 @@ public partial class GUI_TownB_PvpRankingData : MonoBehaviour {
 	public void set(PvpRankingData data) {
 		this.toggleState = data.isMyData;
 		this._ranking.ranking = data.ranking;
-		this._troops.set(data.troopsInformations, ShareFriendDB.instance.IsFriend(data.playerId));
+		this._troops.set(data.troopsInformations, ShareFriendDB.Instance.IsFriend(data.playerId));
 		this._power.text = data.power.ToString();
 		this._playerName.text = data.playerName;
 		this._level.text = data.level.ToString();

@@ -24,11 +24,11 @@ public partial class GUI_TownB_RewardItem : MonoBehaviour
 		switch( inItem.rewardType )
 		{
 		case PVP_REWARD_TYPE.TROOPS:
-			TroopsInformation troop_info = ShareTroopsDB.Instance.GetTroopsInfoByNo( inItem.Id );
+			TroopsInformation troop_info = ShareTroopsDB.inst.GetTroopsInfoByNo( inItem.Id );
 			setTroops( troop_info, inItem.num );
 			break;
 		case PVP_REWARD_TYPE.CRYSTAL:
-			GuardianInformation crystal_info = ShareDefenseDB.Instance.GetGuardianInfoByNo( inItem.Id );
+			GuardianInformation crystal_info = ShareDefenseDB.ins.GetGuardianInfoByNo( inItem.Id );
 			setCrystal( crystal_info, inItem.crystalLv, inItem.num );
 			break;
 		case PVP_REWARD_TYPE.WEAPON:
@@ -85,7 +85,7 @@ public partial class GUI_TownB_RewardItem : MonoBehaviour
 	{
 		m_Troops.hide();
 		mSpriteIcon.gameObject.SetActive( true );
-		mSpriteIcon.spriteName = GUI_SpriteName.Instance.GetCrystalIcon( inCrystal.crystal );
+		mSpriteIcon.spriteName = GUI_SpriteName.instance.GetCrystalIcon( inCrystal.crystal );
 		mLevel.gameObject.SetActive( true );
 		mLevel.text = "Lv" + inLv;
 		setRarity( inCrystal.rarity );
@@ -97,7 +97,7 @@ public partial class GUI_TownB_RewardItem : MonoBehaviour
 	{
 		m_Troops.hide();
 		mSpriteIcon.gameObject.SetActive( true );
-		mSpriteIcon.spriteName = GUI_SpriteName.Instance.GetWeaponIcon( inWeapon.weaponCategory );
+		mSpriteIcon.spriteName = GUI_SpriteName.instance.GetWeaponIcon( inWeapon.weaponCategory );
 		mLevel.gameObject.SetActive( false );
 		setRarity( inWeapon.weaponRarity );
 		setNum( inNum );
@@ -108,7 +108,7 @@ public partial class GUI_TownB_RewardItem : MonoBehaviour
 	{
 		m_Troops.hide();
 		mSpriteIcon.gameObject.SetActive( true );
-		mSpriteIcon.spriteName = GUI_SpriteName.Instance.GetDropItemIcon( DROP_ITEM.GOLD );
+		mSpriteIcon.spriteName = GUI_SpriteName.instance.GetDropItemIcon( DROP_ITEM.GOLD );
 		mLevel.gameObject.SetActive( false );
 		mUnitRarity.gameObject.SetActive( false );
 		setNum( inNum );
@@ -138,7 +138,7 @@ public partial class GUI_TownB_RewardItem : MonoBehaviour
 	void setRarity( RARITY inRarity )
 	{
 		mUnitRarity.gameObject.SetActive( true );
-		mUnitRarity.spriteName = GUI_SpriteName.Instance.GetUnitRarityNumber( inRarity );
+		mUnitRarity.spriteName = GUI_SpriteName.instance.GetUnitRarityNumber( inRarity );
 	}
 
 	//! 個数
@@ -164,7 +164,7 @@ public partial class GUI_TownB_RewardItem : MonoBehaviour
 		//! セットする
 		public void set( TroopsInformation inInfo )
 		{
-			GUI_SpriteName sprite_name = GUI_SpriteName.Instance;
+			GUI_SpriteName sprite_name = GUI_SpriteName.instance;
 			mSlot.spriteName	= sprite_name.GetTroopsSlotImage( inInfo.param.cardPosition );
 			mEntry.spriteName	= sprite_name.GetAttackType( inInfo.param.job );
 			mElement.spriteName	= sprite_name.GetElementType( inInfo.param.property );

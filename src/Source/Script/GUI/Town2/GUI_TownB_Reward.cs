@@ -16,11 +16,11 @@ public class GUI_TownB_Reward : GUI_TownB_Contents
 	public void showReward( RewardType inType )
 	{
 		var reward_type = inType;
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isWaiting = true;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isWaiting = true;
 
 		SharePvp.Instance.GetPvpRankingInfoAsync( ( inPvpRankingInfo, inPvpRankingDataList, inResult, inCode, inTaskCode ) =>
 		{
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isWaiting = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isWaiting = false;
 			if( ( inCode != SERVER_PVP_CODE.PVP_NOT_USER && inCode != 0 ) || inTaskCode != 0 )
 			{
 				GUI_TownB_AlertBasic alertBasic = GUI_TownB_AlertWindowEx.Instance.alerts.basicAlert;

@@ -57,7 +57,7 @@ public class SharePvp
 		Share.BannerData[] result = new Share.BannerData[bannerCount];
 		for (int bannerIndex = 0, max = bannerCount; bannerIndex < max; ++bannerIndex)
 		{
-			string url = string.Format("{0}vs_{1:D4}.unity3d", SharePathManager.Instance.GetPvpBannerPath(), bannerIndex + 1);
+			string url = string.Format("{0}vs_{1:D4}.unity3d", SharePathManager.instance.GetPvpBannerPath(), bannerIndex + 1);
 			Debug.Log("pvp banner : " + url);
 			var www = new WWW(url);
 			yield return www;
@@ -75,7 +75,7 @@ public class SharePvp
 	{
 		if (RexOnlineProc.IsEnabled())
 		{
-			RexOnlineProc.instance.StartCoroutine(RexOnlineProc.PvP_GetHistories(action));
+			RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.PvP_GetHistories(action));
 		}
 		else
 		{
@@ -101,7 +101,7 @@ public class SharePvp
 	{
 		if (RexOnlineProc.IsEnabled())
 		{
-			RexOnlineProc.instance.StartCoroutine(RexOnlineProc.PvP_GetPvpRankingInfo(action));
+			RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.PvP_GetPvpRankingInfo(action));
 		}
 		else if (_shareDummyData != null)
 		{
@@ -141,7 +141,7 @@ public class SharePvp
 	{
 		if (RexOnlineProc.IsEnabled())
 		{
-			RexOnlineProc.instance.StartCoroutine(RexOnlineProc.PvP_GetPvpRankingData(postData, action));
+			RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.PvP_GetPvpRankingData(postData, action));
 		}
 		else if (_shareDummyData != null)
 		{
@@ -205,7 +205,7 @@ public class SharePvp
 	{
 		if (RexOnlineProc.IsEnabled())
 		{
-			RexOnlineProc.instance.StartCoroutine(RexOnlineProc.PvP_SetPvpStatus(type, action));
+			RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.PvP_SetPvpStatus(type, action));
 		}
 		else
 		{

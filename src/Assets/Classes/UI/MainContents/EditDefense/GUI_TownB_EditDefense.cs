@@ -131,7 +131,7 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
 		_shareAct.Open( GUIEnum.MainContents.EditDefense );
 
         // 作戦編成の編集フラグを未編集へ
-        ShareDefenseDB.Instance.isDirty = false;
+        ShareDefenseDB.ins.isDirty = false;
     }
 
     public override void setupLayout(GUI_TownB_ContentsLayout layout, UIPanel panel)
@@ -197,7 +197,7 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
     {
         // コストを満たしているので配置設定を反映して、エラーは無さそうなので成功コールバック
         GUI_ServerCommunicate.Instance.isLock = true;
-        ShareDefenseDB.Instance.ApplyDefenseAsync( 
+        ShareDefenseDB.ins.ApplyDefenseAsync( 
             delegate(Share.SERVER_DEFENSE_CODE defenseCode, Share.SERVER_CODE serverCode)
             {
                 GUI_ServerCommunicate.Instance.isLock = false;
@@ -248,7 +248,7 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
         // 重複したので入れ替える
         if (sameSlotIndex >= 0)
         {
-            Share.TroopsData dupTroops = ShareTroopsDB.Instance.GetTroopsDataByUid(castleWallInfo.GetTroopsUid(sameSlotIndex));
+            Share.TroopsData dupTroops = ShareTroopsDB.inst.GetTroopsDataByUid(castleWallInfo.GetTroopsUid(sameSlotIndex));
             prop.setTroopsData(sameSlotIndex, dupTroops);
             mm.exchangeTroops(dupTroops, sameSlotIndex);
         }
@@ -257,7 +257,7 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
         prop.setHp(_defenseInfo._castleHp, hp);
 
         // 作戦編成の編集フラグを編集に
-        ShareDefenseDB.Instance.isDirty = true;
+        ShareDefenseDB.ins.isDirty = true;
     }
 
     /// <summary>
@@ -279,7 +279,7 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
         mm.exchangeGurdian(guardian._masterId);
 
         // 作戦編成の編集フラグを編集に
-        ShareDefenseDB.Instance.isDirty = true;
+        ShareDefenseDB.ins.isDirty = true;
     }
 
     #endregion Event-Method
@@ -299,7 +299,7 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
     /// </summary>
     private void loadDefenseData()
     {
-        ShareDefenseDB db = ShareDefenseDB.Instance;
+        ShareDefenseDB db = ShareDefenseDB.ins;
         _defenseInfo = (Share.DefenseInformation)db.GetDefenseInfo();
     }
 
@@ -331,7 +331,7 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
     /// <param name="wallIndex">防衛ライン番号</param>
     private void updateMiniMap(int wallIndex)
     {
-        ShareTroopsDB ts = ShareTroopsDB.Instance;
+        ShareTroopsDB ts = ShareTroopsDB.inst;
         Share.CastleWallInformation castleWallInfo = _defenseInfo.GetCastelWallInfo(wallIndex);
         // 武将インデクス
         int[] troopsUids = castleWallInfo.GetTroopsUids();
@@ -345,7 +345,7 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
             }).ToArray();
         }
 
-        Share.GuardianData guardian = ShareDefenseDB.Instance.GetGuardianDataByUid(castleWallInfo._guardianMasterUid);
+        Share.GuardianData guardian = ShareDefenseDB.ins.GetGuardianDataByUid(castleWallInfo._guardianMasterUid);
         int guardianIndex = guardian != null ? guardian._masterId : 0;
 
         _miniViews[wallIndex].SetDataNo(troopsIds, guardianIndex);
@@ -442,12 +442,12 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
         UIEventListener.Get(_buttons.autoSetting.gameObject).onClick += delegate(GameObject go)
         {
             // ランダムに編成
-            ShareDefenseDB.Instance.RandomEditDefenseInfo();
+            ShareDefenseDB.ins.RandomEditDefenseInfo();
             refresh(pageNo);
             _uiTownB_Properties.underLineSlider.updateUi();
 
             // dirtyフラグを編集済みに
-            ShareDefenseDB.Instance.isDirty = true;
+            ShareDefenseDB.ins.isDirty = true;
         };
         // プレビューボタン
         UIEventListener.Get(_buttons.preview.gameObject).onClick += delegate(GameObject go)
@@ -504,6 +504,6 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
         _uiTownB_Properties.underLineSlider.showUnderLine(pageNo - 1);
 
         // 作戦編成の編集フラグを編集に
-        ShareDefenseDB.Instance.isDirty = true;
+        ShareDefenseDB.ins.isDirty = true;
     }
 }

@@ -129,7 +129,7 @@ public class GUI_TownB_EditDefenseProperties : MonoBehaviour
         }
 
         // 防衛HPを設定
-        Share.DefenseInformation defense = ShareDefenseDB.Instance.GetDefenseInfo();
+        Share.DefenseInformation defense = ShareDefenseDB.ins.GetDefenseInfo();
         int hp = defense.GetCastleWallAdditionHp(info.uid);
         setHp(defense._castleHp, hp);
     }

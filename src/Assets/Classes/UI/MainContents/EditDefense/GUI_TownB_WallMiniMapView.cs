@@ -44,7 +44,7 @@ public partial class GUI_TownB_WallMiniMapView : MonoBehaviour {
         else
         {
             _defenseGroup.gameObject.SetActive(false);
-            _guardianMarker.spriteName = GUI_SpriteName.Instance.GetGuardianSlotImage(guardianNo);
+            _guardianMarker.spriteName = GUI_SpriteName.instance.GetGuardianSlotImage(guardianNo);
             _guardianMarker.gameObject.SetActive(true);
         }
     }
@@ -60,7 +60,7 @@ public partial class GUI_TownB_WallMiniMapView : MonoBehaviour {
     /// <param name="guardianIndex">守護御武将番号</param>
     public void exchangeGurdian(int guardianIndex)
     {
-        _guardianMarker.spriteName = GUI_SpriteName.Instance.GetGuardianSlotImage(guardianIndex);
+        _guardianMarker.spriteName = GUI_SpriteName.instance.GetGuardianSlotImage(guardianIndex);
     }
 
     [System.Serializable]
@@ -102,7 +102,7 @@ public partial class GUI_TownB_WallMiniMapView : MonoBehaviour {
         {
             if (no > 0)
             {
-                imgSprite.spriteName = GUI_SpriteName.Instance.GetTroopsSlotImage(no);
+                imgSprite.spriteName = GUI_SpriteName.instance.GetTroopsSlotImage(no);
             }
             show(no > 0);
         }

@@ -42,7 +42,7 @@ public partial class GUI_TownB_Inbox : GUI_TownB_Contents
 
 			if ( ecode != SERVER_CODE.NONE )
 			{
-				GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.instance.alerts.mainAlert;
+				GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.alerts.mainAlert;
 				alert.showServerCommonError( 0, ecode );
 				return;
 			}
@@ -101,7 +101,7 @@ public partial class GUI_TownB_Inbox : GUI_TownB_Contents
 
 				if (ecode2 != SERVER_CODE.NONE)
 				{
-					GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.instance.alerts.mainAlert;
+					GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.alerts.mainAlert;
 					alert.depthInMin = m_ContentsController.contentsPanel.depth - 1;
 
 					alert.showServerCommonError(0, ecode2);
@@ -154,9 +154,9 @@ public partial class GUI_TownB_Inbox : GUI_TownB_Contents
 				if (ecode != SERVER_CODE.NONE)
 				{
 
-					ShareAction.instance.GameAction( ACTION.TAP );
+					ShareAction.Instance.GameAction( ACTION.TAP );
 
-					GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.instance.alerts.mainAlert;
+					GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.alerts.mainAlert;
 					alert.depthInMin = m_ContentsController.contentsPanel.depth - 1;
 
 					alert.showServerCommonError(0, ecode);
@@ -186,7 +186,7 @@ public partial class GUI_TownB_Inbox : GUI_TownB_Contents
                     OnDeleteCallback();
                 }
                 
-                ShareAction.instance.GameAction( ACTION.REMOVE );
+                ShareAction.Instance.GameAction( ACTION.REMOVE );
 
 				refresh();
 			});
@@ -209,7 +209,7 @@ public partial class GUI_TownB_Inbox : GUI_TownB_Contents
 
 		m_Scroll.onClickEvt += (i, w) => 
 		{
-			ShareAction.instance.GameAction( ACTION.SELECT );
+			ShareAction.Instance.GameAction( ACTION.SELECT );
 
 			//詳細情報表示
 			m_MsgBody.show( this.m_Messages[ i ] );
@@ -269,7 +269,7 @@ public partial class GUI_TownB_Inbox : GUI_TownB_Contents
 			}
 		}
 
-		GUI_TownB_AlertConfirmBasic alert1 = GUI_TownB_AlertWindowEx.instance.alerts.confirm;
+		GUI_TownB_AlertConfirmBasic alert1 = GUI_TownB_AlertWindowEx.Instance.alerts.confirm;
 		alert1.depthInMin = 650;
 		alert1.colorType = GUIEnum.ButtonColor.deepRed;
 		alert1.close_flag = false;
@@ -298,7 +298,7 @@ public partial class GUI_TownB_Inbox : GUI_TownB_Contents
 		{
 			string text = "削除出来る確認済みのメッセージはありません。";
 
-			GUI_TownB_AlertWindowEx.instance.alerts.mainAlert.show(
+			GUI_TownB_AlertWindowEx.Instance.alerts.mainAlert.show(
 				title,
 				text,
 				null );

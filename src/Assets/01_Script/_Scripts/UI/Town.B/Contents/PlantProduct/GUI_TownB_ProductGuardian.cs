@@ -40,17 +40,17 @@ public partial class GUI_TownB_ProductGuardian : GUI_TownB_PlantProductBase {
 
     #region Private In Methods
     protected override void onProduct() {
-        GUI_ServerCommunicate.instance.loading = true;
-        ShareProduction.instance.StartGuardianProductionAsync(this.crystal.id, (code, apiCode) => {
-            GUI_ServerCommunicate.instance.loading = false;
+        GUI_ServerCommunicate.Instance.loading = true;
+        ShareProduction.Instance.StartGuardianProductionAsync(this.crystal.id, (code, apiCode) => {
+            GUI_ServerCommunicate.Instance.loading = false;
             if (code != SERVER_PLANT_CODE.NONE || apiCode != SERVER_CODE.NONE) {
-                ShareAction.instance.GameAction(ACTION.TAP, null);
+                ShareAction.Instance.GameAction(ACTION.TAP, null);
                 var alert = GUI_TownB_AlertWindowEx.singleton.alertContainer.basicAlert;
                 alert.BtnIndex = this.parentController.container.index - 1;
                 alert.showServerCommonError((int)code, apiCode, null);
             } else {
-                ShareAction.instance.GameAction(ACTION.START, "Crystal");
-                SingletonMonoBehaviour<GUI_TownB_Properties>.instance.BackTown(false);
+                ShareAction.Instance.GameAction(ACTION.START, "Crystal");
+                SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.BackTown(false);
 
                 this.parentController.Close(true);
             }

@@ -123,7 +123,7 @@ public class GUI_TownB_PvpSelection : MonoBehaviour {
 	void observeEvt() {
 		//背景をタップして消えるようにする.
 		UIEventListener.Get(this._fade.gameObject).onClick += (gameObject) => {
-			ShareAction.instance.GameAction(Share.ACTION.CLOSE);
+			ShareAction.Instance.GameAction(Share.ACTION.CLOSE);
 			this.hide();
 		};
 	}

@@ -32,10 +32,10 @@ public partial class GUI_TownB_Versus_History : GUI_TownB_Contents
     
   public void showHistory()
   {
-    SingletonMonoBehaviour<GUI_ServerCommunicate>.llm.lpp = true;
+    SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.lpp = true;
     SharePvp.lgf.GetHistoriesAsync(delegate(PvpHistoryData[] defenseHistories, PvpHistoryData[] attackHistories, SERVER_CODE code)
     {
-      SingletonMonoBehaviour<GUI_ServerCommunicate>.llm.lpp = false;
+      SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.lpp = false;
       if (code != 0)
       {
         GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.ࡥ.lpx.lqf;

@@ -79,7 +79,7 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
 		set
 		{
 			_friendCount = value;
-			var castleData = ShareFactoryDB.instance.GetCastleData();
+			var castleData = ShareFactoryDB.Instance.GetCastleData();
 
 			var rankingData = castleData.GetRankingInfo();
 
@@ -112,7 +112,7 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
 	{
 		get
 		{
-			var rankingData = ShareFactoryDB.instance.GetCastleData().GetRankingInfo();
+			var rankingData = ShareFactoryDB.Instance.GetCastleData().GetRankingInfo();
 
 			return rankingData.friendMax <= friendCount;
 		}
@@ -123,10 +123,10 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
 	public void showFriend()
 	{
 		// フレンドデータを取得
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isLoading = true;
-		ShareFriendDB.instance.GetFriendInfoAsync((friendDatas,friendRequestDatas, code) =>
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = true;
+		ShareFriendDB.Instance.GetFriendInfoAsync((friendDatas,friendRequestDatas, code) =>
 		{
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isLoading = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = false;
 			if (code != SERVER_CODE.OK)
 			{
 				showServerErrorAlert(code);
@@ -252,7 +252,7 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
 	{
 		friendCount = _friends.Count;
 
-        ShareFriendDB.instance.SetStatusFriendAsync(code=>{});
+        ShareFriendDB.Instance.SetStatusFriendAsync(code=>{});
 
         bool isEmpty = _friends.Count == 0;
 		_viewFriendNullLabel.gameObject.SetActive(isEmpty);
@@ -403,7 +403,7 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
 
 			infoView.setOnDelete(() =>
 			{
-				var info = GUI_TownB_AlertWindowEx.instance.infoAlert.fAlert;
+				var info = GUI_TownB_AlertWindowEx.Instance.infoAlert.fAlert;
 				info.closeDepth= userInterface.canvasDcontrModel.middle - 1;
 
 				switch (_showType)
@@ -429,13 +429,13 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
 			{
 				if (isFriendOver)
 				{
-					var alert = GUI_TownB_AlertWindowEx.instance.infoAlert.basicAlert;
+					var alert = GUI_TownB_AlertWindowEx.Instance.infoAlert.basicAlert;
 					alert.closeDepth = userInterface.canvasDcontrModel.middle-1;
 					alert.show("フレンドがいっぱいです", "フレンド人数が上限に達しているため\nこれ以上フレンド登録することはできません。");
 				}
 				else
 				{
-					var info = GUI_TownB_AlertWindowEx.instance.infoAlert.fAlert;
+					var info = GUI_TownB_AlertWindowEx.Instance.infoAlert.fAlert;
 					info.closeDepth = userInterface.canvasDcontrModel.middle-1;
 					info.ShowFriendApproval(infoView.friendData,()=>
 					{
@@ -561,7 +561,7 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
     void showServerErrorAlert(SERVER_CODE code)
     {
 
-        var alert = GUI_TownB_AlertWindowEx.instance.infoAlert.basicAlert;
+        var alert = GUI_TownB_AlertWindowEx.Instance.infoAlert.basicAlert;
         alert.closeDepth = 1000;
         alert.showServerCommonError(0, code);
     }
@@ -598,18 +598,18 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
     /// <summary>フレンド申請一括削除</summary>
     public void OnClickAllDeleteButton()
     {
-        var alert = GUI_TownB_AlertWindowEx.instance.infoAlert.confirmAlert;
+        var alert = GUI_TownB_AlertWindowEx.Instance.infoAlert.confirmAlert;
         alert.closeDepth = 1000;
         alert.buttonColor = GUIEnum.ButtonColor.deepRed;
         alert.isOnlyCloseButton = false;
         alert.show("まとめて削除の確認", "全てのユーザーからのフレンド申請を削除します。\n削除したフレンド申請は元に戻せませんが\n本当によろしいですか？", "削除する", "やめる", () =>
         {
-            SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isLoading = true;
-            ShareFriendDB.instance.RejectFriendAsync(_friendRequests.ToArray(), (code, result) =>
+            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = true;
+            ShareFriendDB.Instance.RejectFriendAsync(_friendRequests.ToArray(), (code, result) =>
             {
-                SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isLoading = false;
+                SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = false;
                 if (ShowErrorDialog(code, result)) { return; }
-                ShareAction.instance.GameAction(ACTION.REMOVE);
+                ShareAction.Instance.GameAction(ACTION.REMOVE);
             	_friendRequests.Clear();
                 showFriendAcceptList();
             });
@@ -620,7 +620,7 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
     /// <summary>フレンド検索ボタン</summary>
     public void OnClickSearchButton()
     {
-        var alert = GUI_TownB_AlertWindowEx.instance.infoAlert.basicAlert;
+        var alert = GUI_TownB_AlertWindowEx.Instance.infoAlert.basicAlert;
         alert.closeDepth = 1000;
 
         // IDが未記入の場合は警告を表示して終了
@@ -631,10 +631,10 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
         }
 
         int searchUserId = int.Parse(_inputFriendID.value.Replace(",", string.Empty));
-        SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isLoading = true;
-        ShareFriendDB.instance.SearchFriendAsyc(searchUserId, (friendData, result,code) =>
+        SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = true;
+        ShareFriendDB.Instance.SearchFriendAsyc(searchUserId, (friendData, result,code) =>
         {
-            SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isLoading = false;
+            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = false;
             switch (result)
             {
                 // 検索したIDが存在しない場合
@@ -649,7 +649,7 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
                 default:
                     if (ShowErrorDialog(result, code)) { return; }
 
-                    var info = GUI_TownB_AlertWindowEx.instance.infoAlert.fAlert;
+                    var info = GUI_TownB_AlertWindowEx.Instance.infoAlert.fAlert;
                     info.closeDepth = userInterface.canvasDcontrModel.middle - 1;
 
 
@@ -669,7 +669,7 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
     public void OnClickCopyButton()
     {
         ClipBoard.Copy(this._myIDArea.text);
-        var alert = GUI_TownB_AlertWindowEx.instance.infoAlert.basicAlert;
+        var alert = GUI_TownB_AlertWindowEx.Instance.infoAlert.basicAlert;
         alert.closeDepth = 1000;
         alert.show("コピー完了", "ユーザーIDをコピーしました。");
     }
@@ -680,32 +680,32 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
     /// <param name="data">申請を承ボタン</param>
     void AcceptApproval(FriendData data)
     {
-        SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isLoading = true;
-        ShareFriendDB.instance.AcceptFriendAsync(data, (result, code) =>
+        SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = true;
+        ShareFriendDB.Instance.AcceptFriendAsync(data, (result, code) =>
         {
-            SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isLoading = false;
+            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = false;
 
-            var alert = GUI_TownB_AlertWindowEx.instance.infoAlert.basicAlert;
+            var alert = GUI_TownB_AlertWindowEx.Instance.infoAlert.basicAlert;
             alert.closeDepth = 1000;
 
             switch (result)
             {
                 // 自分がフレンド上限数に達している場合
                 case SERVER_FRIEND_CODE.ACCEPT_OVER_LIMIT:
-                    ShareAction.instance.GameAction(ACTION.TAP);
+                    ShareAction.Instance.GameAction(ACTION.TAP);
                     alert.show("フレンドがいっぱいです", "フレンド人数が上限に達しているため\nこれ以上フレンド登録することはできません。");
                     break;
 
                 // 相手がフレンド上限数に達している場合
                 case SERVER_FRIEND_CODE.ACCEPT_OVER_LIMIT_OTHER:
-                    ShareAction.instance.GameAction(ACTION.TAP);
+                    ShareAction.Instance.GameAction(ACTION.TAP);
                     alert.show("相手のフレンドがいっぱいです", "相手のフレンド人数が上限に達しているため\nフレンド登録できませんでした。");
                     break;
 
                 default:
                     if (ShowErrorDialog(result, code)) { return; }
 
-                    ShareAction.instance.GameAction(ACTION.OK);
+                    ShareAction.Instance.GameAction(ACTION.OK);
 
                     _friends.Add(data);
                     _friendRequests.Remove(data);
@@ -735,13 +735,13 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
     /// <param name="data">申請を承・削除ボタン</param>
     void AcceptApprovalDelete(FriendData data)
     {
-        SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isLoading = true;
-        ShareFriendDB.instance.RejectFriendAsync(new[] { data }, (result, code) =>
+        SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = true;
+        ShareFriendDB.Instance.RejectFriendAsync(new[] { data }, (result, code) =>
         {
-            SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isLoading = false;
+            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = false;
             if (ShowErrorDialog(result, code)) { return; }
 
-            ShareAction.instance.GameAction(ACTION.REMOVE);
+            ShareAction.Instance.GameAction(ACTION.REMOVE);
 
             _friendRequests.Remove(data);
             showFriendAcceptList();
@@ -754,13 +754,13 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
     /// <param name="frindData">削除ボタン</param>
     void AcceptDelete(FriendData frindData)
     {
-        SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isLoading = true;
-        ShareFriendDB.instance.DeleteFriendAsync(frindData, (result,code) =>
+        SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = true;
+        ShareFriendDB.Instance.DeleteFriendAsync(frindData, (result,code) =>
         {
-            SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isLoading = false;
+            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = false;
             if (ShowErrorDialog(result,code)) { return; }
 
-            ShareAction.instance.GameAction(ACTION.REMOVE);
+            ShareAction.Instance.GameAction(ACTION.REMOVE);
 
             _friends.Remove(frindData);
             showFriendViewList();
@@ -773,13 +773,13 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
     /// <param name="data">フレンド申請ボタン</param>
     void AcceptRequest(FriendData data)
     {
-        SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isLoading = true;
-        ShareFriendDB.instance.ApplyFriendAsync(data.uid, (result,code) =>
+        SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = true;
+        ShareFriendDB.Instance.ApplyFriendAsync(data.uid, (result,code) =>
         {
-            var alert = GUI_TownB_AlertWindowEx.instance.infoAlert.basicAlert;
+            var alert = GUI_TownB_AlertWindowEx.Instance.infoAlert.basicAlert;
             alert.closeDepth = 1000;
 
-            SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isLoading = false;
+            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = false;
             switch (result)
             {
                 // フレンド（申請者）がフレンド上限数に達している場合
@@ -805,7 +805,7 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
                 default:
                     if (ShowErrorDialog(result, code)) { return; }
 
-                    ShareAction.instance.GameAction(ACTION.OK);
+                    ShareAction.Instance.GameAction(ACTION.OK);
 
                     alert.show("フレンド申請しました", "フレンド申請が完了しました。");
                     _inputFriendID.value = string.Empty;
@@ -823,8 +823,8 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
             return false;
         }
 
-        ShareAction.instance.GameAction(ACTION.TAP);
-        var alert = GUI_TownB_AlertWindowEx.instance.infoAlert.basicAlert;
+        ShareAction.Instance.GameAction(ACTION.TAP);
+        var alert = GUI_TownB_AlertWindowEx.Instance.infoAlert.basicAlert;
         alert.closeDepth = 1000;
         alert.showServerCommonError((int)resultData, serverCode);
 
