@@ -9,6 +9,15 @@ public partial class GUI_TownB_ItemInfoViewS : MonoBehaviour
 	[SerializeField]
 	private Col _col;
 
+	[SerializeField] UISprite _bg;
+	[SerializeField] UISprite _subBg;
+	[SerializeField] UISprite _icon;
+	[SerializeField] UISprite _new;
+	[SerializeField] UILabel _itemName;
+	[SerializeField] UILabel _lvLabel;
+	[SerializeField] UILabel _numLabel;
+	[SerializeField] UILabel _subTitle;
+
 	/// <summary>
 	/// 点灯状態
 	/// </summary>

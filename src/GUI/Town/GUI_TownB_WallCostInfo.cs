@@ -33,11 +33,11 @@ public partial class GUI_TownB_WallCostInfo : GUI_TownB_SideContents {
 		foreach (var value in costinfomation) {
 			UILabel costlabel = isi[value.kze];
 			if (value.ࡶ) {
-				costlabel.khq = "ガーディアン";
+				costlabel.text = "ガーディアン";
 			}else if (value.kze == poseid) {
-				costlabel.khq = value.GetCost(crystalid).ToString();
+				costlabel.text = value.GetCost(crystalid).ToString();
 			}else{
-				costlabel.khq = value.GetCost(-1).ToString();
+				costlabel.text = value.GetCost(-1).ToString();
 			}
 		}
 		var sumcost = costinfomation.GetCost(poseid,crystalid);
@@ -45,7 +45,7 @@ public partial class GUI_TownB_WallCostInfo : GUI_TownB_SideContents {
 		lvi = info.lce < sumcost;
 		var costtext = sumcost.ToString();
 		if(lvi) costtext = string.Format("{0}{1}[-]",Utils.UILabelColorText(Color.red),sumcost);
-		isk.khq = string.Format("{0}{1} / {2}[-]",Utils.UILabelColorText(_originalcolor), costtext, info.lce);
+		isk.text = string.Format("{0}{1} / {2}[-]",Utils.UILabelColorText(_originalcolor), costtext, info.lce);
 		showUnderLine(poseid);
 	}
 	

@@ -3,10 +3,11 @@ using evrovel.unity;
 
 public partial class GUI_TownB_StoreInfo : GUI_TownB_SideContents {
 	[SerializeField] private Color fullColor = Color.red;
+	[SerializeField] private UILabel countLabel;
 	
 	public void set(string label, int curCnt, int maxCnt) {
 		Color col = maxCnt < curCnt ? fullColor : Color.white;
-		countLabel.txt = string.Format("{0}： {1}{2}[-] / {3}"
+		countLabel.text = string.Format("{0}： {1}{2}[-] / {3}"
 			, label
 			, Utils.UILabelColorText(col)
 			, curCnt

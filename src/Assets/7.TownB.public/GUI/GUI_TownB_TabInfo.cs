@@ -16,6 +16,9 @@ public partial class GUI_TownB_TabInfo : GUI_TownB_SideContents {
 	partial class BtTab {
 		public UIButton bt;
 		private bool _selected;
+		private UISprite spr;
+		private UILabel label;
+		private UILabel labelNum;
 		
 		public BtTab(UIButton b) {
 			bt = b;
@@ -35,8 +38,8 @@ public partial class GUI_TownB_TabInfo : GUI_TownB_SideContents {
 		public void setText(
 			string       lTxt,
 			string       rTxt  = "") {
-			label.txt    = lTxt;
-			labelNum.txt = rTxt;
+			label.text    = lTxt;
+			labelNum.text = rTxt;
 		}
 	}
 	
@@ -81,7 +84,7 @@ public partial class GUI_TownB_TabInfo : GUI_TownB_SideContents {
 			prefBt.name = "TabButton" + i;
 			
 			///ボタンの文字列をセット
-			prefBt.transform.findComponentInChildren<UILabel>(false).txt = name;
+			prefBt.transform.findComponentInChildren<UILabel>(false).text = name;
 			tabBtList[i] = new BtTab(prefBt.GetComponent<UIButton>());
 			
 			//コールバックをセット

@@ -15,6 +15,18 @@ public partial class GUI_TownB_BonusInfo : MonoBehaviour {
 	[SerializeField]
 	private Transform _adjustTransform;
 
+	/// <summary>ウインドウ</summary>
+	[SerializeField]
+	private UIWidget _window;
+
+	/// <summary>状態テキスト</summary>
+	[SerializeField]
+	private UILabel _stateLabel;
+
+	/// <summary>残り時間</summary>
+	[SerializeField]
+	private UILabel _remainTimeLabel;
+
 	/// <summary>表示を切り替えるGameObject</summary>
 	private GameObject _gameObject;
 
@@ -47,7 +59,7 @@ public partial class GUI_TownB_BonusInfo : MonoBehaviour {
 	public void show(string stateText ,System.TimeSpan remainTime){
 		_gameObject.gameObject.SetActive(true);
 		_stateLabel.text 		= stateText;
-		_remainTimeLabel.text 	= string.Format("残り時間 {0:D2}:{1:D2}", remainTime.Minutes, remainTime.Seconds);
+		_remainTimeLabel.text 	= string.Format("残り時間 {0:D2}:{1:D2}", (int)remainTime.TotalMinutes, remainTime.Seconds);
 	}
 
 	/// <summary>生産表示</summary>

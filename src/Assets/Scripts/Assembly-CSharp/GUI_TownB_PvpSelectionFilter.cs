@@ -11,6 +11,9 @@ public partial class GUI_TownB_PvpSelectionFilter : MonoBehaviour
     [SerializeField]
     kgRingScrollView _filterScrollView;
 
+    [SerializeField]
+    UIWidget _showView;
+
     #region covenant
     public event System.Action<int,int> selectedEvt = (a,b) => { };
     #endregion
@@ -121,6 +124,7 @@ public partial class GUI_TownB_PvpSelectionFilter : MonoBehaviour
     partial class FilterUI
     {
         public UIButton _btShowFilterView;
+        public UIWidget _root;
 
         public void show(bool isShow = true)
         {

@@ -15,6 +15,12 @@ public partial class GUI_TownB_PvpSelectionRanking : MonoBehaviour
     [SerializeField]
     kgRingScrollView _scrollView;
 
+    [SerializeField]
+    UIWidget _showView;
+
+    [SerializeField]
+    UILabel _selectedLabel;
+
     public event System.Action<int> selectedEvt = _ => { };
     
     int _selectIndex;

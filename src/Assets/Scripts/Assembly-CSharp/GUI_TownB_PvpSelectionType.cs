@@ -19,6 +19,12 @@ public partial class GUI_TownB_PvpSelectionType : MonoBehaviour
     [SerializeField]
     UIButton buttonSelectItem;
 
+    [SerializeField]
+    UIWidget _showView;
+
+    [SerializeField]
+    UILabel _selectedLabel;
+
     public event System.Action<int> selectedEvt = _ => { };
 
     int _selectIndex;

@@ -13,6 +13,13 @@ public partial class GUI_TownB_GuardianSimpleView : GUI_TownB_SimpleView
 	[SerializeField]
 	InfoText _info;
 
+	[SerializeField] UISprite _stars;
+	[SerializeField] UISprite _left_border;
+	[SerializeField] UISprite _rigth_border;
+	[SerializeField] UISprite _slot1_icon;
+	[SerializeField] UISprite _slot2_icon;
+	[SerializeField] UILabel _no_data_info;
+
 	private bool				_fIsLocked;
 
 	public bool					_fIsSlot1Visible;
@@ -185,11 +192,15 @@ public partial class GUI_TownB_GuardianSimpleView : GUI_TownB_SimpleView
 	partial class Labels
 	{
 		public GameObject _root;
+		public UILabel _leftVal;
+		public UILabel _rightVal;
 	}
 
 	[System.Serializable]
 	partial class InfoText
 	{
+		public UISprite _bg;
+		public UILabel _label;
 	}
 
 	#endregion private class members

@@ -49,7 +49,7 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 
 		public void setPeriod( System.DateTime sPeriod, System.DateTime ePeroid )
 		{
-			_period._text = string.Format( "ランキング期間：{0}/{1}～{2}/{3}まで",
+			_period.text = string.Format( "ランキング期間：{0}/{1}～{2}/{3}まで",
 												sPeriod.Month,sPeriod.Day,
 												ePeroid.Month,ePeroid.Day );
 		}
@@ -88,7 +88,7 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 			_ringView.gameObject.SetActive( value );
 			_message.gameObject.SetActive( !value );
 
-			_message._text = "ただいまランキング休止期間中です。";
+			_message.text = "ただいまランキング休止期間中です。";
 		}
 		
 		public void setMakeUpState( bool value )
@@ -99,7 +99,7 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 			_ringView.gameObject.SetActive( !value );
 			_message.gameObject.SetActive( value );
 			
-			_message._text = "ただいまランキング集計中です。";
+			_message.text = "ただいまランキング集計中です。";
 		}
 	}
 	

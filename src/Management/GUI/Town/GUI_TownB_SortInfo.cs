@@ -30,6 +30,11 @@ public partial class GUI_TownB_SortInfo : GUI_TownB_SideContents
     [SerializeField]
     private UIGrid elementGrid;
     /// <summary>
+    /// 中身の外側（押すと閉じる）
+    /// </summary>
+    [SerializeField]
+    private UIWidget mask;
+    /// <summary>
     /// ソートの種類
     /// </summary>
     string[] sortNames;

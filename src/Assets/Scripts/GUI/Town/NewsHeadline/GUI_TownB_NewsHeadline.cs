@@ -24,7 +24,7 @@ public partial class GUI_TownB_NewsHeadline : MonoBehaviour
             return;
         }
 
-        iea.khq = string.Join("\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000", properties.luf);
+        iea.text = string.Join("\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000", properties.luf);
         iea.MakePixelPerfect();
         scrollRoot.localPosition = Vector3.right * clipRange.z * 0.5f;
     }

@@ -72,10 +72,10 @@ public partial class GUI_TownB_VersusHistoryDetail : GUI_TownB_Contents
     public void set(PvpHistoryData data)
     {
       CastleData castleData = ShareFactoryDB.lbr.GetCastleData();
-      _vsNameLabel.khq = string.Format("{0}の{1}", castleData.ࡕ, (data.ࢯ == PVP_TYPE.DEFENSE) ? "防衛戦" : "攻城戦");
-      _rankingPointLabel.khq = ((0 <= data.lgj) ? "+" : string.Empty) + data.lgj.ToString("#,###0");
+      _vsNameLabel.text = string.Format("{0}の{1}", castleData.ࡕ, (data.ࢯ == PVP_TYPE.DEFENSE) ? "防衛戦" : "攻城戦");
+      _rankingPointLabel.text = ((0 <= data.lgj) ? "+" : string.Empty) + data.lgj.ToString("#,###0");
       DateTime date = data.lgk;
-      _dateLabel.khq = string.Format("{0:D2}/{1:D2} {2:D2}：{3:D2}", date.Month, date.Day, date.Hour, date.Minute);
+      _dateLabel.text = string.Format("{0:D2}/{1:D2} {2:D2}：{3:D2}", date.Month, date.Day, date.Hour, date.Minute);
     }
   }
     
@@ -91,21 +91,21 @@ public partial class GUI_TownB_VersusHistoryDetail : GUI_TownB_Contents
       int num;
       if (pvpType == PVP_TYPE.DEFENSE)
       {
-        _rankLabel.khq = data.lgm.ToString();
+        _rankLabel.text = data.lgm.ToString();
         num = data.ࠌ;
       }
       else
       {
-        _rankLabel.khq = data.lgl.ToString();
+        _rankLabel.text = data.lgl.ToString();
         num = data.lgn;
       }
       if (0 < num)
       {
-        _rankingLabel.khq = string.Concat(num.ToString("#,###0"), "位");
+        _rankingLabel.text = string.Concat(num.ToString("#,###0"), "位");
       }
       else
       {
-        _rankingLabel.khq = "--位";
+        _rankingLabel.text = "--位";
       }
     }
 
@@ -116,8 +116,8 @@ public partial class GUI_TownB_VersusHistoryDetail : GUI_TownB_Contents
       _you.gameObject.SetActive(isYou);
       string resultString = data.GetResultString(isYou);
       Color32 resultColor = data.GetResultColor(isYou);
-      _resultLabel.khq = string.Format("{0}{1}[-]", Utils.UILabelColorText(resultColor), resultString);
-      _nameLabel.khq = ((!isYou) ? data.lgh : ShareFactoryDB.lbr.GetCastleData ().ࡕ);
+      _resultLabel.text = string.Format("{0}{1}[-]", Utils.UILabelColorText(resultColor), resultString);
+      _nameLabel.text = ((!isYou) ? data.lgh : ShareFactoryDB.lbr.GetCastleData ().ࡕ);
     }
   }
     
@@ -159,22 +159,22 @@ public partial class GUI_TownB_VersusHistoryDetail : GUI_TownB_Contents
     public override void set(PvpHistoryData data)
     {
       base.set(data);
-      jii.khq = ((!data.lgo) ? "×" : "○");
-      ࢱ.khq = ((!data.lgp) ? "×" : "○");
-      jij.khq = ((!data.lgq) ? "×" : "○");
-      ࠔ.khq = string.Concat(data.lgr / 1000, "秒");
-      jik.khq = string.Concat(data.ࠔ, "%");
-      ࠃ.khq = string.Concat(data.ࠤ, "%");
+      jii.text = ((!data.lgo) ? "×" : "○");
+      ࢱ.text = ((!data.lgp) ? "×" : "○");
+      jij.text = ((!data.lgq) ? "×" : "○");
+      ࠔ.text = string.Concat(data.lgr / 1000, "秒");
+      jik.text = string.Concat(data.ࠔ, "%");
+      ࠃ.text = string.Concat(data.ࠤ, "%");
       TroopsData leader = data.ࡓ[0];
       _leaderView.setDataFromTroopsInfo(leader);
       _leaderView.ࡶ = UNIT_SLOT_TYPE.LEADER;
       SpecialAttackParameterInfomation specialAttack = leader.ࢆ.lki;
-      ࠁ.khq = string.Empty;
-      ࠋ.khq = string.Empty;
+      ࠁ.text = string.Empty;
+      ࠋ.text = string.Empty;
       if (specialAttack != null)
       {
-        ࠁ.khq = specialAttack.ࠐ;
-        ࠋ.khq = specialAttack.ࡩ;
+        ࠁ.text = specialAttack.ࠐ;
+        ࠋ.text = specialAttack.ࡩ;
       }
       for (int i = 0; i < 4; i++)
       {

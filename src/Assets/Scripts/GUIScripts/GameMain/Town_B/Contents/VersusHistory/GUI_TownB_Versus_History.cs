@@ -203,7 +203,7 @@ public partial class GUI_TownB_Versus_History : GUI_TownB_Contents
         set
         {
           _count = value;
-          jji.khq = _labelPrefix + " " + _count;
+          jji.text = _labelPrefix + " " + _count;
         }
       }
 
