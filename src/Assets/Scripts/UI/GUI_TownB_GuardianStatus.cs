@@ -11,6 +11,8 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
     [System.Serializable]
     partial class TitleInfo
     {
+        public UILabel name;
+        public UISprite element;
         public void setInfo(Share.GuardianInformation guardian)
         {
             name.text = guardian.name;
@@ -21,6 +23,11 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
     [System.Serializable]
     partial class StatusInfo
     {
+        public UISprite img;
+        public UISprite element;
+        public UILabel hp;
+        public UILabel attack;
+        public UILabel speed;
         public void setInfo(Share.GuardianInformation guardian)
         {
             img.spriteName = GUI_SpriteName.instance.GetGuardianSlotImage(guardian.kind);
@@ -29,10 +36,10 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
             var data = guardian.model.param;
             var withPlus = "{0}({1}{2})";
             var plain = "{0}";
-            hp.text = string.Format(data.plusPoint != 0 ? withPlus : plain, data.hp, data.plusPoint >= 0 ? "+" : "-", data.plusPoint);
-            attack.text = string.Format(data.plusAttack != 0 ? withPlus : plain, data.attack, data.plusAttack >= 0 ? "+" : "-", data.plusAttack);
+            hp.text = string.Format(data.plusPoint != 0 ? withPlus : plain, data.hp, data.plusPoint >= 0 ? "+" : "-", Mathf.Abs(data.plusPoint));
+            attack.text = string.Format(data.plusAttack != 0 ? withPlus : plain, data.attack, data.plusAttack >= 0 ? "+" : "-", Mathf.Abs(data.plusAttack));
             speed.text = string.Format(data.plusSpeed != 0 ? withPlus : plain,
-                         getSpeedString(data.speed), data.plusSpeed >= 0 ? "+" : "-", getSpeedString(data.plusSpeed));
+                         getSpeedString(data.speed), data.plusSpeed >= 0 ? "+" : "-", getSpeedString(Mathf.Abs(data.plusSpeed)));
         }
 
         string getSpeedString(float speed)
@@ -50,6 +57,8 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
     [System.Serializable]
     partial class SkillInfo
     {
+        public UILabel name;
+        public UILabel text;
         public int skillIndex = 0;
         public void setInfo(Share.GuardianInformation guardian)
         {
@@ -83,6 +92,12 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
 
     [SerializeField]
     SkillInfo[] _skill_info;
+
+    [SerializeField]
+    UILabel _count;
+
+    [SerializeField]
+    UIWidget _scroller;
 
     float _rotation_y = 0.0f;
 
@@ -125,7 +140,7 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
 
         ShareFlagDB.instance.RemoveGuardianDataNewFlag(data.uid);
 
-        _content_view.Open(GUIEnum.MainContents.GuardianStatus);
+        controller.Open(GUIEnum.MainContents.GuardianStatus);
     }
 
     #region override
@@ -184,7 +199,7 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
                 if(ret != Share.SERVER_CODE.SUCCESS)
                 {
                     var alert = GUI_TownB_AlertWindowEx.Instance.alert.basic;
-                    alert.parent_depth = _content_view.panel.depth - 1;
+                    alert.parent_depth = controller.panel.depth - 1;
                     GUI_TownB_AlertWindowEx.Instance.parent_z_pos = -2000.0f;
                     alert.showServerCommonError(0, ret, null);
                     return;
@@ -200,9 +215,9 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
 
         GUI_ServerCommunicate.Instance.transform.localPosition = new Vector3(0.0f, 0.0f, -2000.0f);
 
-        var l_p = _content_view.controller._city_editor.transform.localPosition;
+        var l_p = controller.controller._city_editor.transform.localPosition;
         l_p.z = -2000;
-        _content_view.controller._city_editor.transform.localPosition = l_p;
+        controller.controller._city_editor.transform.localPosition = l_p;
     }
 
     bool _is_start_rotation = false;
@@ -250,9 +265,9 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
         disposeModel();
         GUI_ServerCommunicate.Instance.transform.localPosition = Vector3.zero;
 
-        var l_p = _content_view.controller._city_editor.transform.localPosition;
+        var l_p = controller.controller._city_editor.transform.localPosition;
         l_p.z = 0;
-        _content_view.controller._city_editor.transform.localPosition = l_p;
+        controller.controller._city_editor.transform.localPosition = l_p;
     }
 
     override protected  void showing()

@@ -25,6 +25,12 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 		[SerializeField]
 		public GameObject[] _hideMakingUp;//ランキング集計中の場合に非表示にするゲームオブジェクト
 
+		[SerializeField]
+		public UILabel _period;
+
+		[SerializeField]
+		public UIWidget _layout;
+
 		public void setExecute( bool value )
 		{
 			foreach(GameObject go in _hideNotExecute)
@@ -73,10 +79,13 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 		public UIButton _btLowOrder;
 
 		public kgRingScrollView _ringView;
+		public UIWidget _layout;
+		public UISprite _background;
+		public UILabel _message;
 
 		public void resize()
 		{
-			float scale = (float)_layout._width / (float)_background._width;
+			float scale = (float)_layout.width / (float)_background.width;
 			_background.transform.localScale = new Vector3( scale, 1.0f, 1.0f );
 			_ringView._scale = new Vector3( scale, scale, 1.0f );
 		}
@@ -131,7 +140,7 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 				m_rankingMakeUp = true;
 			}else if( code != Share.SERVER_PVP_CODE.NO_ERROR || enumCode != Share.SERVER_CODE.NO_ERROR ){
 				GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.alert.commonAlert;
-				alert._tutorialHint = _mainContent._local.TownB_TutorialPanelOrder - 1;
+				alert._tutorialHint = controller._local.TownB_TutorialPanelOrder - 1;
 				alert.showServerCommonError( (int)code, enumCode );
 				return;
 			}
@@ -143,7 +152,7 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 			_dataList = list;
 
 			_helpKey = _info._execute ? "ranking" : "rankingNotExec";
-			_mainContent.Open( GUIEnum.MainContents.Ranking );
+			controller.Open( GUIEnum.MainContents.Ranking );
 
 		});
 	}
@@ -440,7 +449,6 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 			ShareAction.Action.GameAction( Share.ACTION.SELECT, null );
 			
 			//結果を格納する
-			_masterTitle = my;
 			_rankBasisPoint = length;
 			
 			if( hideSelect )
@@ -477,7 +485,7 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 	{
 		//絞込みの圏外警告
 		GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.alert.commonAlert;
-		alert._tutorialHint = _mainContent._local.TownB_TutorialPanelOrder - 1;
+		alert._tutorialHint = controller._local.TownB_TutorialPanelOrder - 1;
 		alert.show("ランキング圏外です","ランキング圏外のため\n順位サーチできません。");
 	}
 

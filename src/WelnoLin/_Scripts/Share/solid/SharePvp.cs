@@ -122,8 +122,8 @@ public class SharePvp
 			}
 			else
 			{
-				filterRankingData = _shareDummyData.pvpRankingData.Skip(selfRankingPvpIndex + 1 - 70).Take(selfRankingPvpIndex + 1 + 30).ToArray();
-				selfRankingIndex = selfRankingPvpIndex;
+				filterRankingData = _shareDummyData.pvpRankingData.Skip(selfRankingPvpIndex + 1 - 70).Take(100).ToArray();
+				selfRankingIndex = selfRankingPvpIndex - Mathf.Max(0, selfRankingPvpIndex + 1 - 70);
 			}
 			action(_shareDummyData.pvpRankingInformation, filterRankingData, selfRankingIndex, pvpCode, Share.SERVER_CODE.OK);
 		}

@@ -33,6 +33,12 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
     GUI_TownB_PageIndicator _indicator;
     [SerializeField]
     private Buttons _buttons;
+    [SerializeField]
+    UIWidget _wallInfoPanel;
+    [SerializeField]
+    UIWidget _editArea;
+    [SerializeField]
+    GUI_TownB_Properties _uiTownB_Properties;
     Share.DefenseInformation _defenseInfo;
 
     /// <summary>
@@ -128,7 +134,7 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
     public void show(int no)
     {
         _wallNo = no;
-		_shareAct.Open( GUIEnum.MainContents.EditDefense );
+		controller.Open( GUIEnum.MainContents.EditDefense );
 
         // 作戦編成の編集フラグを未編集へ
         ShareDefenseDB.ins.isDirty = false;

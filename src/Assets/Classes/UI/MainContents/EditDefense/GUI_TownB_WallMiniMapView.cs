@@ -10,6 +10,8 @@ public partial class GUI_TownB_WallMiniMapView : MonoBehaviour {
     bool _isActive;
     [SerializeField]
     Transform _defenseGroup;
+    [SerializeField]
+    UISprite _guardianMarker;
 
     public bool isActive
     {
@@ -66,6 +68,9 @@ public partial class GUI_TownB_WallMiniMapView : MonoBehaviour {
     [System.Serializable]
     private class Unit
     {
+        public UISprite imgSprite;
+        UISprite indexBgSprite;
+        UILabel indexLabel;
         public Unit(UISprite sprite)
         {
             imgSprite = sprite;
