@@ -34,6 +34,8 @@ public class UILabel : UIWidget
 	public string text = "";
 	public int fontSize = 16;
 	public bool supportEncoding = true;
+	public Color effectColor = Color.black;
+	public int spacingX;
 }
 
 public class UISprite : UIWidget

@@ -10,6 +10,9 @@ public partial class GUI_TownB_AlertBonus : GUI_TownB_AlertContentBase {
 	
 	[SerializeField] GameObject _bonusTBTrans;
 	[SerializeField] UIButton _btBG;
+	[SerializeField] UISprite _tbBonus;
+	[SerializeField] UILabel _tbNum;
+	[SerializeField] UILabel _btTBMsg;
 	
 
 	// Use this for initialization
@@ -31,7 +34,7 @@ public partial class GUI_TownB_AlertBonus : GUI_TownB_AlertContentBase {
 	protected override void show ()
 	{
 		base.show (WIDTH, HEIGHT);	
-		_alertTitle = "ボーナス獲得";
+		titleText = "ボーナス獲得";
 	}
 
 

@@ -16,6 +16,10 @@ public partial class GUI_TownB_Info : MonoBehaviour {
 	[SerializeField]	private	BoxCollider	infoIconCollider;					//インフォメーションアイコン部分
 	[SerializeField]	private	BoxCollider	collision;					//コリジョン
 	[SerializeField]	private	bool			isEventText;				//イベント限定文言指定
+	[SerializeField]	private	UILabel[]		labels;						//情報を表示するラベル
+	[SerializeField]	private	UILabel			indexLabel;					//番号
+	[SerializeField]	private	UISprite		arrow;						//矢印
+	[SerializeField]	private	UIWidget		collisionWidget;			//コリジョンの範囲
 	private	bool			textChanged;					//表示文　変
 	private	evrovel.unity.kgCoroutineDelay	coroutineDelay;
 	private	int		textIndex;							//文字のインデックス

@@ -136,7 +136,7 @@ public class ShareFriendDB {
             int dummyFriendCode = UnityEngine.Random.Range( 0, 1000 );
             string dummyName = "フレンド";
             int dummyLevel = UnityEngine.Random.Range( 1, 1000 );
-            DateTime a_endTime = ShareTime.Now;
+            DateTime a_endTime = Share.ShareTime.Now;
             DateTime dummyDateTime = ShareDummyData.GenDummyDateTime( a_endTime.Year, 1, 1, a_endTime.Year, a_endTime.Month, a_endTime.Day - 1 );
             Share.TroopsInformation dummyUnitData = ShareTroopsDB.inst.GetAnyTroopsInfo();
             int dummyUnitId = dummyUnitData.BaseData.Id;

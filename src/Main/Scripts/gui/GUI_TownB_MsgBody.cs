@@ -17,6 +17,15 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
     [SerializeField]
     private kgHtmlView m_htmlView = null;       // メッセージ本文の HTML ビューコントロール。
 
+    [SerializeField]
+    private UIWidget m_window = null;           // ウィンドウ。
+
+    [SerializeField]
+    private UIWidget m_backgorundWindow = null; // 背景。
+
+    [SerializeField]
+    private UIButton m_receiveButton = null;    // 添付アイテム受け取りボタン。
+
     private Share.MessageData m_message = null;    // 表示されているメッセージの内容。
 
     private void Start()

@@ -7,6 +7,22 @@ public partial class GUI_TownB_MsgItem : MonoBehaviour
 
     private TimeSpan m_maxElapsedTime;
 
+    [SerializeField]
+    private UILabel m_titleLabel;
+
+    [SerializeField]
+    private UILabel m_elapsedTimeLabel;
+
+    [SerializeField]
+    private UISprite m_titleIconSprite;
+
+    [SerializeField]
+    private UISprite m_selectedObject;
+
+    private UISprite bgSprite;
+
+    private UISprite m_frameSprite;
+
     // 初期化前に実行される。
 
     private void Awake()
@@ -27,7 +43,7 @@ public partial class GUI_TownB_MsgItem : MonoBehaviour
         m_selectedObject.gameObject.SetActive(messageInfo.isSelected);
         m_titleIconSprite.spriteName = messageInfo.isOpen ? "MailOpen_01" : "MailClose_01";
         m_titleLabel.text = messageInfo.title;
-        TimeSpan elapsedTime = ShareTime.now - messageInfo.sentTime;
+        TimeSpan elapsedTime = Share.ShareTime.Now - messageInfo.sentTime;
         if (elapsedTime > m_maxElapsedTime)
         {
             elapsedTime = m_maxElapsedTime;

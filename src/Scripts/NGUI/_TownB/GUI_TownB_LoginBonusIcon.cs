@@ -5,6 +5,9 @@ using UnityEngine;
 public partial class GUI_TownB_LoginBonusIcon : MonoBehaviour
 {
 	private GUI_TownB_AlertLoginBonus.LoginBonusType				m_loginType;
+	[SerializeField] UISprite	iconSprite;
+	[SerializeField] UISprite	nonGetFrame;
+	[SerializeField] UILabel	LoginBonusInfo;
 	
 	public GUI_TownB_AlertLoginBonus.LoginBonusType	loginType
 	{

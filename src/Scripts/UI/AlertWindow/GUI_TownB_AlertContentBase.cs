@@ -3,6 +3,7 @@ using UnityEngine;
 public abstract class GUI_TownB_AlertContentBase  : MonoBehaviour{
     #region serialize variables
     [SerializeField] private GUI_TownB_AlertWindowEx alertWindow;
+    [SerializeField] protected UILabel infoMsg;
     #endregion
 
 	#region private variables

@@ -5,6 +5,8 @@ public partial class GUI_TownB_AlertFriendEdit : GUI_TownB_AlertContentBase {
 	#region serialize variables
 	[SerializeField] UIButton mButton;
 	[SerializeField] UIButton rButton;
+	[SerializeField] UILabel mButtonLabel;
+	[SerializeField] UILabel rButtonLabel;
 	[SerializeField] GUI_TownB_FriendInfoSimple troopsFriendSimpleView;
 	[SerializeField] Rect length;
 	#endregion

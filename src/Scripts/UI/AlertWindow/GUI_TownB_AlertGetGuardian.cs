@@ -40,8 +40,8 @@ public partial class GUI_TownB_AlertGetGuardian :GUI_TownB_AlertContentBase {
 	private void observeEvt(){
 		UIEventListener.Get (okButton.gameObject).onClick += delegate(GameObject theButtonSprite) {
 			ShareAction.Instance.GameAction(Share.ACTION.CLOSE);
-			if(onClickOkAct != null){
-				onClickOkAct.Invoke ();
+			{
+				onClickOkAct?.Invoke ();
 				this.onClickOkAct = null;
 				this.hide ();
 			}

@@ -12,6 +12,14 @@ public partial class GUI_TownB_RewardItem : MonoBehaviour
 	#region フィールド
 	[SerializeField]
 	private Troops m_Troops;
+	[SerializeField]
+	private UISprite mSpriteIcon;
+	[SerializeField]
+	private UISprite mUnitRarity;
+	[SerializeField]
+	private UILabel mNumber;
+	[SerializeField]
+	private UILabel mLevel;
 	#endregion
 
 	#region メソッド
@@ -58,6 +66,7 @@ public partial class GUI_TownB_RewardItem : MonoBehaviour
 		mSpriteIcon.gameObject.SetActive( false );
 		mUnitRarity.gameObject.SetActive( false );
 		mNumber.gameObject.SetActive( false );
+		mLevel.gameObject.SetActive( false );
 	}
 
 	// Private ********************
@@ -76,6 +85,7 @@ public partial class GUI_TownB_RewardItem : MonoBehaviour
 		m_Troops.show();
 		mSpriteIcon.gameObject.SetActive( false );
 		m_Troops.set( inTroops );
+		mLevel.gameObject.SetActive( false );
 		setRarity( inTroops.param.rarity );
 		setNum( inNum );
 	}
@@ -160,6 +170,10 @@ public partial class GUI_TownB_RewardItem : MonoBehaviour
 	[System.Serializable]
 	partial class Troops
 	{
+		public UIWidget mPart;
+		public UISprite mSlot;
+		public UISprite mEntry;
+		public UISprite mElement;
 		// Public *********************
 		//! セットする
 		public void set( TroopsInformation inInfo )

@@ -34,6 +34,10 @@ public partial class GUI_TownB_RewardListView : MonoBehaviour
 	private UIGrid				mRewardLineGrid;
 	[SerializeField]
 	private GUI_TownB_RewardItem	mRewardItem;
+	[SerializeField]
+	private UILabel				mCurrentSocringStatusLabel;
+	[SerializeField]
+	private UILabel				mTargetSocringLabel;
 	private bool				m_CurrnetScoreLabelActive;
 	private int					m_TargetScoreLabel;
 

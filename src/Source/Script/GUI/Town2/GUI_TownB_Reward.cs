@@ -24,7 +24,7 @@ public class GUI_TownB_Reward : GUI_TownB_Contents
 			if( ( inCode != SERVER_PVP_CODE.PVP_NOT_USER && inCode != 0 ) || inTaskCode != 0 )
 			{
 				GUI_TownB_AlertBasic alertBasic = GUI_TownB_AlertWindowEx.Instance.alerts.basicAlert;
-				alertBasic.hierarchyOffset = mainMenu.layer.hierarchyOffset - 1;
+				alertBasic.hierarchyOffset = controller.layer.hierarchyOffset - 1;
 				alertBasic.showServerCommonError( (int)inCode, inTaskCode );
 				return;
 			}
@@ -34,13 +34,13 @@ public class GUI_TownB_Reward : GUI_TownB_Contents
 			if( !( pvpRankingInfo.isBusinessHours ) )
 			{
 				GUI_TownB_AlertBasic alertBasic = GUI_TownB_AlertWindowEx.Instance.alerts.basicAlert;
-				alertBasic.hierarchyOffset = mainMenu.layer.hierarchyOffset - 1;
+				alertBasic.hierarchyOffset = controller.layer.hierarchyOffset - 1;
 				alertBasic.show( "ランキングは休止期間中です", "ランキングが休止期間中のため\nランキング画面は表示出来ません。" );
 				return;
 			}
 
 			rewardType = reward_type;
-			mainMenu.Open( GUIEnum.MainContents.Reward );
+			controller.Open( GUIEnum.MainContents.Reward );
 		} );
 	}
 	// Private ********************
@@ -66,7 +66,7 @@ public class GUI_TownB_Reward : GUI_TownB_Contents
 	{
 		yield return null;
 		yield return null;
-		int resolution_width = mainMenu.layout.rootWidget.width;
+		int resolution_width = controller.layout.rootWidget.width;
 		m_BarWidth = (float)resolution_width / m_RewardAnchor.width;
 		m_RewardAnchor.transform.localScale = new Vector3( m_BarWidth, 1, 1);
 		m_BarAlive = true;
@@ -248,6 +248,22 @@ public class GUI_TownB_Reward : GUI_TownB_Contents
 	private UIScrollBar		m_RankScrollBar;
 	[SerializeField]
 	private kgHtmlView		m_MyRankHtmlView;
+	[SerializeField]
+	private GUI_TownB_RewardListView	mRewardListViewController;
+	[SerializeField]
+	private UIWidget		mRewardFrameController;
+	[SerializeField]
+	private UIWidget		m_RewardAnchor;
+	[SerializeField]
+	private UIWidget		m_TabButtonAnchor;
+	[SerializeField]
+	private UILabel			m_TermLabel;
+	[SerializeField]
+	private UILabel			m_ScoreLabel;
+	[SerializeField]
+	private UILabel			m_NextScoreLabel;
+	[SerializeField]
+	private UILabel			m_VSPointLabel;
 	//----- インスペクタ設定 -----
 	//! サーバーから情報取って
 	private PvpRankingInformation	pvpRankingInfo;

@@ -21,6 +21,12 @@ public partial class GUI_TownB_Inbox : GUI_TownB_Contents
 	[SerializeField]
 	private UIButton m_AllDeleteButton;
 
+	[SerializeField]
+	private UIWidget m_ScrollPanelWidget;
+
+	[SerializeField]
+	private UILabel m_NoItemLabel;
+
 
 	private List<MessageData> m_Messages;
 
@@ -49,7 +55,7 @@ public partial class GUI_TownB_Inbox : GUI_TownB_Contents
 
 			m_Messages = new List<MessageData>( messageList );
 
-			m_ContentsController.Open( GUIEnum.MainContents.Inbox );
+			controller.Open( GUIEnum.MainContents.Inbox );
 		} );
 	}
 
@@ -102,7 +108,7 @@ public partial class GUI_TownB_Inbox : GUI_TownB_Contents
 				if (ecode2 != SERVER_CODE.NONE)
 				{
 					GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.alerts.mainAlert;
-					alert.depthInMin = m_ContentsController.contentsPanel.depth - 1;
+					alert.depthInMin = controller.contentsPanel.depth - 1;
 
 					alert.showServerCommonError(0, ecode2);
 
@@ -157,7 +163,7 @@ public partial class GUI_TownB_Inbox : GUI_TownB_Contents
 					ShareAction.Instance.GameAction( ACTION.TAP );
 
 					GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.alerts.mainAlert;
-					alert.depthInMin = m_ContentsController.contentsPanel.depth - 1;
+					alert.depthInMin = controller.contentsPanel.depth - 1;
 
 					alert.showServerCommonError(0, ecode);
 

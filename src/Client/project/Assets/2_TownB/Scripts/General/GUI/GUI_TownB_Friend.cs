@@ -59,6 +59,11 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
 	[SerializeField] GameObject _viewFriendNull;
     [SerializeField] GameObject _searchParent;
     [SerializeField] kgRingScrollView _ringScrollView;
+    [SerializeField] Transform _transRingScrollView;
+    [SerializeField] UISprite _background;
+    [SerializeField] UILabel _viewFriendNullLabel;
+    [SerializeField] UILabel _friendID;
+    [SerializeField] UILabel _myIDArea;
 	//---------------------------------------------
     List<FriendData> _friends;              // フレンド
 	List<FriendData> _friendRequests;       // フレンド申請
@@ -137,7 +142,7 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
 			_friendRequests = friendRequestDatas.ToList();
 			friendNumMax = _friendRequests.Count;
 
-			userInterface.Open(GUIEnum.MainContents.Friend);
+			controller.Open(GUIEnum.MainContents.Friend);
 		});
 	}
 
@@ -158,12 +163,12 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
 	{
 		yield return null;
 
-		int scrollWidth = userInterface.contentsLayout._centerWidget.width;
+		int scrollWidth = controller.contentsLayout._centerWidget.width;
 		var widget = _transRingScrollView.GetComponent<UIWidget>();
 		float scale = (float)scrollWidth / (float)widget.width;
 		widget.transform.localScale = new Vector3(scale, scale, 1f);
 
-		int backgroundWidth = userInterface.contentsLayout._topWidget.width;
+		int backgroundWidth = controller.contentsLayout._topWidget.width;
 		scale = (float)backgroundWidth / (float)_background.width;
 		_background.transform.localScale = new Vector3(scale, 1f, 1f);
 
@@ -230,7 +235,7 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
         _showType = ShowType.acception;
         _displayPositionRateByType[ShowType.view] = _ringScrollView.storePositionRate;
 
-        userInterface.setNaviTitle("フレンド承認");
+        controller.setNaviTitle("フレンド承認");
 
         _buttons.showDelete();
         _viewFriendNull.gameObject.SetActive(true);
@@ -263,7 +268,7 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
         _showType = ShowType.view;
         _displayPositionRateByType[ShowType.acception] = _ringScrollView.storePositionRate;
 
-        userInterface.setNaviTitle("フレンド一覧");
+        controller.setNaviTitle("フレンド一覧");
 
         _buttons.hideDelete();
         _viewFriendNull.gameObject.SetActive(true);
@@ -284,7 +289,7 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
         friendCount = _friends.Count;
         _showType = ShowType.search;
 
-        userInterface.setNaviTitle("フレンド検索");
+        controller.setNaviTitle("フレンド検索");
 
         _buttons.hideDelete();
         _viewFriendNull.gameObject.SetActive(false);
@@ -315,7 +320,7 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
                 key = "friendSearch";
                 break;
         }
-		userInterface.infoWindow.text = ShareInfoTextSet.messages[key];
+		controller.infoWindow.text = ShareInfoTextSet.messages[key];
 	}
 
     void ToggleButtons(LeftButtons.TabButtonInfo target)
@@ -398,13 +403,13 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
 
 			infoView.setOnLongPressView(() =>
 			{
-				userInterface.getContents<GUI_TownB_TroopsStatus>().Show(friend.unitData,false);
+				controller.getContents<GUI_TownB_TroopsStatus>().Show(friend.unitData,false);
 			});
 
 			infoView.setOnDelete(() =>
 			{
 				var info = GUI_TownB_AlertWindowEx.Instance.infoAlert.fAlert;
-				info.closeDepth= userInterface.canvasDcontrModel.middle - 1;
+				info.closeDepth= controller.canvasDcontrModel.middle - 1;
 
 				switch (_showType)
 				{
@@ -430,13 +435,13 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
 				if (isFriendOver)
 				{
 					var alert = GUI_TownB_AlertWindowEx.Instance.infoAlert.basicAlert;
-					alert.closeDepth = userInterface.canvasDcontrModel.middle-1;
+					alert.closeDepth = controller.canvasDcontrModel.middle-1;
 					alert.show("フレンドがいっぱいです", "フレンド人数が上限に達しているため\nこれ以上フレンド登録することはできません。");
 				}
 				else
 				{
 					var info = GUI_TownB_AlertWindowEx.Instance.infoAlert.fAlert;
-					info.closeDepth = userInterface.canvasDcontrModel.middle-1;
+					info.closeDepth = controller.canvasDcontrModel.middle-1;
 					info.ShowFriendApproval(infoView.friendData,()=>
 					{
 						AcceptApproval(infoView.friendData);
@@ -650,7 +655,7 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
                     if (ShowErrorDialog(result, code)) { return; }
 
                     var info = GUI_TownB_AlertWindowEx.Instance.infoAlert.fAlert;
-                    info.closeDepth = userInterface.canvasDcontrModel.middle - 1;
+                    info.closeDepth = controller.canvasDcontrModel.middle - 1;
 
 
                     info.ShowFriendRequest(friendData, () =>
