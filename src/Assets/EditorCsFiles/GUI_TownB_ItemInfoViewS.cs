@@ -9,6 +9,15 @@ public partial class GUI_TownB_ItemInfoViewS : MonoBehaviour
 	[SerializeField]
 	private Col _col;
 
+	[SerializeField] UISprite _bg;
+	[SerializeField] UISprite _subBg;
+	[SerializeField] UISprite _icon;
+	[SerializeField] UISprite _new;
+	[SerializeField] UILabel _itemName;
+	[SerializeField] UILabel _lvLabel;
+	[SerializeField] UILabel _numLabel;
+	[SerializeField] UILabel _subTitle;
+
 	/// <summary>
 	/// 点灯状態
 	/// </summary>
@@ -112,7 +121,7 @@ public partial class GUI_TownB_ItemInfoViewS : MonoBehaviour
     /// </summary>
     public void setCrystal(int id, int lv, int num)
     {
-        Share.GuardianInformation parameter = ShareDefenseDB.instance.GetGuardianInfoByNo(id);
+        Share.GuardianInformation parameter = ShareDefenseDB.ins.GetGuardianInfoByNo(id);
         itemId = parameter.guardianNo;
         _itemName.text = parameter.name + "の結晶";
         storeNum = num;

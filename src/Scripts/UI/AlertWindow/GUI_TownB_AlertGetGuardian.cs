@@ -39,9 +39,9 @@ public partial class GUI_TownB_AlertGetGuardian :GUI_TownB_AlertContentBase {
 	
 	private void observeEvt(){
 		UIEventListener.Get (okButton.gameObject).onClick += delegate(GameObject theButtonSprite) {
-			ShareAction.instance.GameAction(Share.ACTION.CLOSE);
-			if(onClickOkAct != null){
-				onClickOkAct.Invoke ();
+			ShareAction.Instance.GameAction(Share.ACTION.CLOSE);
+			{
+				onClickOkAct?.Invoke ();
 				this.onClickOkAct = null;
 				this.hide ();
 			}
