@@ -208,10 +208,10 @@ public partial class SwipeBattle : MonoBehaviour
 		
 		if( _item.gold > 0 ){
 			float adjustedGold = _item.gold * adjustDropGold;
-            if ( (GameDataHolder.Entity.battleQuestBonus != null) && 
-                (GameDataHolder.Entity.battleQuestBonus.type == Share.QUEST_BONUS_TYPE.GET_GOLD) )
+            if ( (GameDataHolder.Instance.battleQuestBonus != null) && 
+                (GameDataHolder.Instance.battleQuestBonus.type == Share.QUEST_BONUS_TYPE.GET_GOLD) )
             {
-                adjustedGold *= GameDataHolder.Entity.battleQuestBonus.parameter;
+                adjustedGold *= GameDataHolder.Instance.battleQuestBonus.parameter;
             }
 			GUI_Battle.getGold += (int)adjustedGold;
 		}else{
@@ -219,7 +219,7 @@ public partial class SwipeBattle : MonoBehaviour
 		}
 			
 		
-		GameData.Data_Table dataTable = GameDataHolder.Entity;
+		GameDataHolder dataTable = GameDataHolder.Instance;
 		dataTable.AddDropItemDataList( _item );			// 持っていいよデータに入れる
 		dropItemList.RemoveAt( 0 );						// 今データは消して
 	}
@@ -467,10 +467,10 @@ public partial class SwipeBattle : MonoBehaviour
 				if( RexOnlineProc.IsEnabled() && !saveData.isPvpAuto && !saveData.isManualStart ){
 					fEndPvPParam.gdgId = playerData.fourGdgId;
 				}
-				fEndPvPParam.plvId = GameDataHolder.Entity.pvp_plvId;
+				fEndPvPParam.plvId = GameDataHolder.Instance.pvp_plvId;
 			}else{
 				if( playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData != null ){
-					Share.HelperTroopsData helperData = GameDataHolder.Entity.GetSelectedHelper();
+					Share.HelperTroopsData helperData = GameDataHolder.Instance.GetSelectedHelper();
 					fEndParam.helpid = helperData.helperId;
 			        // bugfix #6976 助っ人が最初から元気な（HPが100%以上な）時にハイスコアの更新判定が行われないことへの対処
 					fEndParam.rest = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData.cvr;

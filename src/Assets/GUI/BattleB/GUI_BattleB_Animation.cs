@@ -10,7 +10,7 @@ public class GUI_BattleB_Animation : MonoBehaviour {
 	private GUI_BattleB_Properties _props {
 		get {
 			if(_guiBattleBProps == null) {
-				_guiBattleBProps = GUI_BattleB_Properties.instanceNoCreate;
+				_guiBattleBProps = GUI_BattleB_Properties.Instance;
 			}
 			return _guiBattleBProps;
 		}

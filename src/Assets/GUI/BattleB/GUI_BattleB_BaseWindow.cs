@@ -10,7 +10,7 @@ public class GUI_BattleB_BaseWindow : MonoBehaviour {
 	protected GUI_BattleB_Properties _props {
 		get {
 			if(_guiBattleBProps == null) {
-				_guiBattleBProps = GUI_BattleB_Properties.instanceNoCreate;
+				_guiBattleBProps = GUI_BattleB_Properties.Instance;
 			}
 			return _guiBattleBProps;
 		}

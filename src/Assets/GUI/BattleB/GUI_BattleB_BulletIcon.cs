@@ -24,7 +24,7 @@ public partial class GUI_BattleB_BulletIcon : MonoBehaviour {
 	public int bulletNum {
 		set {
 			for (int i = 0; i < 10; ++i) {
-				_bulletIconList[i].gameObject.SetActive(i <= value);
+				_bulletIconList[i].gameObject.SetActive(i < value);
 			}
 			_num = value;
 		}

@@ -1489,4 +1489,16 @@ public partial class GameDataHolder
 	{
 		SetupNewGameDataByStep(step, true);
 	}
+
+	/// <summary>
+	/// 戦闘ドロップを記録する
+	/// </summary>
+	public void AddDropItemDataList(DropItemData item)
+	{
+		if (battleDropItems == null)
+		{
+			battleDropItems = new List<DropItemData>();
+		}
+		battleDropItems.Add(item);
+	}
 }

@@ -151,6 +151,11 @@ public class GameData : MonoBehaviour
 		public Share.SOLDIER_MODEL_TYPE ModelType;
 		public Share.ELEMENT_TYPE ElementType;
 		public Share.RARITY Rarity;
+		public Share.TROOPS_TYPE Type;
+		public SwipeTeam.TARGET_TYPE TargetType;
+		public float MaxVitality;
+		public float Attack;
+		public float RangeAttack;
 		public int DefenseSkillNo;
 	}
 
@@ -178,6 +183,32 @@ public class GameData : MonoBehaviour
 		public int PlayerNumber;
 		public bool IsMiddleBoss;
 		public Share.SOLDIER_MODEL_TYPE ModelType;
+		public string ModelName;			// 属性ごとのモデル名の元 ("{0}" に属性番号が入る)
+		public UnitBase.RANGE_TYPE RangeType;
+		public float MaxMoveSpeed;
+		public float MoveVelocity;
+		public float DefenseMaxMoveSpeed;	// 対人戦の防衛チーム
+		public float DefenseMoveVelocity;
+		public float AttackDuration;
+		public float AttackRadius;
+		public float RangeAttackRadius;
+		public int ActionCount;
+		public float MoveInertiaDist;
+		public float MoveSpeedPenalty;
+		public float UnitRadius;
+		public bool isPassObstacleAttack;
+		public string AttackSEName;
+		public string MoveSEName;
+		public string ShoutSEName;
+		public int PreInstanceTeamCount;	// 事前に生成しておくチーム数
+
+		/// <summary>
+		/// 属性に合わせたモデル名
+		/// </summary>
+		public string GetModelName(Share.ELEMENT_TYPE elementType)
+		{
+			return string.Format(ModelName, (int)elementType);
+		}
 	}
 
 	/// <summary>
@@ -188,17 +219,66 @@ public class GameData : MonoBehaviour
 	{
 		public float AddValue;
 		public float MulValue;
+		public float Value;
 	}
 
 	[Serializable]
+	public class ChargeSkillEffectParameter
+	{
+		public int EffectType;		// CHARGE_SKILL_EFFECT_TYPE
+		public SkillEffectStageParameter[] StageParameter = new SkillEffectStageParameter[0];
+
+		public SkillEffectStageParameter GetEffectStageParameter(int stageNo)
+		{
+			return StageParameter[Mathf.Clamp(stageNo, 0, StageParameter.Length - 1)];
+		}
+	}
+
+	/// <summary>
+	/// チャージスキル (チャージ時間で段階が上がる)
+	/// </summary>
+	[Serializable]
 	public class ChargeSkillParameter
 	{
-		public int SystemType;
+		public int SystemType;		// CHARGE_SKILL_SYSTEM_TYPE
+		public float[] StageTime = new float[0];	// 各段階に達するチャージ時間
+		public int[] EffectColor = new int[0];		// 各段階の CHARGE_COLOR_TYPE
+		public ChargeSkillEffectParameter[] EffectParameter = new ChargeSkillEffectParameter[0];
+
+		/// <summary>
+		/// チャージ時間が何段階目か
+		/// </summary>
+		public int TimeToIndex(float time)
+		{
+			int index = 0;
+			while (index < StageTime.Length && time >= StageTime[index]) {
+				index++;
+			}
+			return index;
+		}
+
+		public bool IsChargeStageMax(int stageNo)
+		{
+			return stageNo >= StageTime.Length;
+		}
+
+		public int GetEffectColor(int stageNo)
+		{
+			if (stageNo < 0 || stageNo >= EffectColor.Length) {
+				return (int)CHARGE_COLOR_TYPE.NONE;
+			}
+			return EffectColor[stageNo];
+		}
 	}
 
 	[Serializable]
 	public class OffenseSkillEffectParameter
 	{
+		public OFFENSE_SKILL_EFFECT_TYPE EffectType;
+		public OFFENSE_SKILL_TARGET Target;
+		public int TargetValue;
+		public float AddValue;
+		public float MulValue;
 	}
 
 	[Serializable]
@@ -210,6 +290,14 @@ public class GameData : MonoBehaviour
 	[Serializable]
 	public class DefenseSkillEffectParameter
 	{
+		public DEFENSE_SKILL_EFFECT_TYPE EffectType;
+		public DEFENSE_SKILL_TARGET Target;
+		public int ParameterNo;		// 設置物や伏兵のパラメータ番号
+		public int PositionNo;		// 設置位置 (PositionParameter)
+		public float Value;
+		public float Value2;
+		public float AddValue;
+		public float MulValue;
 	}
 
 	[Serializable]
@@ -222,6 +310,33 @@ public class GameData : MonoBehaviour
 	[Serializable]
 	public class SpecialAttackEffectParameter
 	{
+		public SPECIAL_ATTACK_TYPE Type;
+		public SPECIAL_ATTACK_TARGET Target;
+		public TARGET_UNIT_TYPE TargetUnitType;
+		public Share.ELEMENT_TYPE ElementType;
+		public float EffectValue;
+		public float EffectValue2;
+		public float AddValue;
+		public float MulValue;
+
+		/// <summary>
+		/// 効果を受けたユニットに表示するアイコン
+		/// </summary>
+		public Share.SKILL_STATUS_ICON_TYPE GetSkillStatusIcon()
+		{
+			switch (Type) {
+			case SPECIAL_ATTACK_TYPE.POWER:
+			case SPECIAL_ATTACK_TYPE.ELEMENT_REVISION:
+			case SPECIAL_ATTACK_TYPE.COMBO_COUNT:
+				return Share.SKILL_STATUS_ICON_TYPE.OFFENSE;
+			case SPECIAL_ATTACK_TYPE.SPEED:
+			case SPECIAL_ATTACK_TYPE.MOVEVELOCITY:
+				return Share.SKILL_STATUS_ICON_TYPE.SPEED;
+			case SPECIAL_ATTACK_TYPE.DAMAGE_REDUCTION:
+				return Share.SKILL_STATUS_ICON_TYPE.UP;
+			}
+			return Share.SKILL_STATUS_ICON_TYPE.NONE;
+		}
 	}
 
 	[Serializable]
@@ -242,42 +357,72 @@ public class GameData : MonoBehaviour
 	public class AmbushParameter
 	{
 		public int AmbushNo;
+		public int GeneralNo;			// 0 の場合は出現地点の武将
+		public SwipeTeam.TARGET_TYPE TargetType;
+		public int ColliderType;
+		public float AttackMulValue = 1f;
+		public float SpeedMulValue = 1f;
+		public float VitalityMulValue = 1f;
 	}
 
 	[Serializable]
 	public class ObstacleParameter
 	{
 		public int ParameterNo;
+		public float MaxVitality;
 	}
 
 	[Serializable]
 	public class BatteryParameter
 	{
 		public int ParameterNo;
+		public Share.ELEMENT_TYPE ElementType;
+		public float MaxVitality;
+		public float AttackRadius;
+		public float AttackInvalidRadius;
+		public float AttackDuration;
+		public float Attack;
+		public float ExplosionRadius;
+		public float RangeAttack;
+		public float BulletSpeed;
+		public SwipeBattery.TARGET_TYPE TargetType;
+		public Vector3[] TargetAreaList = new Vector3[0];
+		public bool isTargetAreaRandom;
+		public bool isBulletHitCheck;
+		public bool isGroundHitCheck;
+		public SwipeBattery.BALLISTIC_TYPE BallisticType;
+		public float ArchArrivalTime;
 	}
 
 	[Serializable]
 	public class MarshyParameter
 	{
 		public int ParameterNo;
+		public float MulSpeed;
 	}
 
 	[Serializable]
 	public class PoisonMarshyParameter
 	{
 		public int ParameterNo;
+		public float Damage;
+		public float DamageInterval;
 	}
 
 	[Serializable]
 	public class MineParameter
 	{
 		public int ParameterNo;
+		public float Damage;
+		public float ExplosionRange;
 	}
 
 	[Serializable]
 	public class CaptureParameter
 	{
 		public int ParameterNo;
+		public float EffectTime;
+		public float ExplosionRange;
 	}
 
 	/// <summary>
@@ -291,6 +436,11 @@ public class GameData : MonoBehaviour
 	#endregion
 
 	#region データ
+
+	// 属性相性による補正
+	public float ElementRevisionGood = 1.5f;
+	public float ElementRevisionBad = 0.5f;
+	public float ElementRevisionNormal = 1.0f;
 
 	public GeneralParameter[] generalParameters = new GeneralParameter[0];
 	public SoldierParameter[] soldierParameters = new SoldierParameter[0];

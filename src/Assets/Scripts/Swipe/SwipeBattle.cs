@@ -706,8 +706,8 @@ public partial class SwipeBattle : MonoBehaviour
         fit.Remove(unit);
         unit.thisTransform.position = new Vector3(0, 10000, 0); // ENEMYを上の方に非表示する感じ.
         DestroyEffectStruct des;
-        des.Obj = unit.gameObject;
-        des.WaitTime = waitTime;
+        des.obj = unit.gameObject;
+        des.lifeTime = waitTime;
         StartCoroutine("MoveOutsideUnitRepeals", des);
     }
 
@@ -717,9 +717,9 @@ public partial class SwipeBattle : MonoBehaviour
     /// <param name="unit">Unit.</param>
     IEnumerator MoveOutsideUnitRepeals(DestroyEffectStruct unit)
     {
-        yield return new WaitForSeconds(unit.WaitTime);
+        yield return new WaitForSeconds(unit.lifeTime);
 
-        UnityEngine.Object.Destroy(unit.Obj);
+        UnityEngine.Object.Destroy(unit.obj);
     }
 
     /// <summary>
@@ -731,26 +731,12 @@ public partial class SwipeBattle : MonoBehaviour
     {
         DestroyEffectStruct des;
 
-        des.Obj = Obj;
-        des.WaitTime = wasteness;
+        des.obj = Obj;
+        des.lifeTime = wasteness;
 
         StartCoroutine("DestroyEffect", des);
     }
 
-
-    /// <summary>
-    /// エフェクトを削除する.
-    /// 遅らせて行う.
-    /// </summary>
-    /// <param name="des">削除するもの.</param>
-    /// <returns></returns>
-    private IEnumerator DestroyEffect(DestroyEffectStruct des)
-    {
-        yield return new WaitForSeconds(des.WaitTime);
-
-        // 実際は生成したエフェクトのプレハブを削除する.
-        Destroy(des.Obj);
-    }
 
     /// <summary>
     /// 経過時間を取得する.

@@ -1382,7 +1382,7 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
 
         gauge.attributeTypeImage.spriteName = GUI_SpriteName.Instance.GetElementType(elementType);
         gauge.hpBarColor = forgroundColor;
-        gauge.hpBarPercent = hpPercent;
+        gauge.lifeValue = hpPercent;
         gauge.fromPosition = attackPos;
         return gauge;
     }
@@ -1396,7 +1396,7 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
         GUI_BattleB_HPGauge gauge = obj.GetComponent<GUI_BattleB_HPGauge>();
         gauge.attributeTypeImage.spriteName = "Crown_01";
         gauge.hpBarColor = forgroundColor;
-        gauge.hpBarPercent = hpPercent;
+        gauge.lifeValue = hpPercent;
         gauge.fromPosition = attackPos;
         return gauge;
 
@@ -1427,9 +1427,10 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
 
         GameObject obj = _prefabSetting.bulletIconPool.GetInstance (true);
         obj.transform.localScale = Vector3.one;
+        obj.transform.localPosition = pos;
         GUI_BattleB_BulletIcon icon = obj.GetComponent<GUI_BattleB_BulletIcon> ();
 
-        icon.bulletNumber = bulletNum;
+        icon.bulletNum = bulletNum;
         icon.positionOffcet = (Vector3)offset;
         return icon;
     }
@@ -1472,8 +1473,8 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
         GameObject obj = _prefabSetting.scoutParamViewPool.GetInstance (true);
         GUI_BattleB_ScoutParamView instance = obj.GetComponent<GUI_BattleB_ScoutParamView>();
 
-        instance.rarity = rarity;
-        instance.value = value;
+        instance.RaritySpriteRate = rarity;
+        instance.ZoumeiCaptionText = value;
         instance.fromPosition = fromPosition;
         return instance;
     }
@@ -1867,8 +1868,8 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
         GameObject obj = _prefabSetting.previewWallInfoPool.GetInstance (true);
         GUI_BattleB_PreviewWallInfo instance = obj.GetComponent<GUI_BattleB_PreviewWallInfo>();
 
-        instance.frontTroopsList = frontTroopsList;
-        instance.backTroopsList = backTroopsList;
+        instance.PlayerUnitsDatas = frontTroopsList;
+        instance.EnemyUnitDatas = backTroopsList;
         instance.fromPosition = fromPosition;
         return instance;
     }
@@ -1958,7 +1959,7 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
 
     public float coefficient{
         get{
-            return _prefabSetting.GUIRoot.manualHeight;
+            return (float)_prefabSetting.GUIRoot.manualHeight / Screen.height;
         }
     }
 

@@ -51,17 +51,17 @@ public partial class GUI_BattleB_ScoutMap : MonoBehaviour
     public void OnClickFirstLine() {
         _Page = 0;
         ShareAction.instance.GameAction(Share.ACTION.SELECT);
-        EventDelegate.Execute(GUI_BattleB_Properties.instance.onClickScoutFirstLine);
+        EventDelegate.Execute(GUI_BattleB_Properties.Instance.onClickScoutFirstLine);
     }
     public void OnClickSecondLine() {
         _Page = 1;
         ShareAction.instance.GameAction(Share.ACTION.SELECT);
-        EventDelegate.Execute(GUI_BattleB_Properties.instance.onClickScoutSecondLine);
+        EventDelegate.Execute(GUI_BattleB_Properties.Instance.onClickScoutSecondLine);
     }
     public void OnClickLastLine() {
         _Page = 2;
         ShareAction.instance.GameAction(Share.ACTION.SELECT);
-        EventDelegate.Execute(GUI_BattleB_Properties.instance.onClickScoutLastLine);
+        EventDelegate.Execute(GUI_BattleB_Properties.Instance.onClickScoutLastLine);
     }
 
     #region Pressed
