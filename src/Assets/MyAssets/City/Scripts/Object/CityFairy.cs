@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Linq;
-using Cute;
 
 // NPCの真ん中で表示される、妖精.
 public class CityFairy : CityCharButton
@@ -18,14 +17,14 @@ public class CityFairy : CityCharButton
         }
         set
         {
-            KeepNpcStat = (int)value;
+            AppearNo = (int)value;
             if (fairyObject != null)
             {
                 fairyObject._BonusNpcStat = value;
                 if (value == CityNpcBonus.NpcStat.None)
                 {
                     // 妖精の種別に応じた効果が登録されているか調べ、
-                    Share.BonusNpcData bonus = SingletonMonoBehaviour<CityNpcManager>.instance.GetCurrentBonus(Share.BONUS_NPC_TYPE.FAIRY);
+                    Share.BonusNpcData bonus = SingletonMonoBehaviour<CityNpcManager>.Instance.GetCurrentBonus(Share.BONUS_NPC_TYPE.FAIRY);
                     // 登録されていれば表示する
                     fairyObject.SetBonus(bonus);
                 }
@@ -37,11 +36,11 @@ public class CityFairy : CityCharButton
 	{
 		get
 		{
-			if( rootObject == null  )
+			if( _CachedTransform == null  )
 			{
-				rootObject = mine; //配置物を自分に
+				_CachedTransform = transform; //配置物を自分に
 			}
-			Transform trans = rootObject;
+			Transform trans = _CachedTransform;
 			Vector3 pos = trans.position;
 			pos.y +=  1.0f;
 			return pos;
@@ -76,7 +75,7 @@ public class CityFairy : CityCharButton
         fairyObject.Init();
 
 		fairyObject.BonusAppealEvt += delegate {    // 宣伝用の妖精だったら、
-			SingletonMonoBehaviour<CityNpcManager>.instance.StopFairyDisAppear();
+			SingletonMonoBehaviour<CityNpcManager>.Instance.StopFairyDisAppear();
 		};
 
         // ウィンドウを開く
@@ -86,13 +85,13 @@ public class CityFairy : CityCharButton
         };
         fairyObject.GetBonusEvt += delegate
         {
-            SingletonMonoBehaviour<CityNpcManager>.instance.StartFairyDisAppear(false);
+            SingletonMonoBehaviour<CityNpcManager>.Instance.StartFairyDisAppear(false);
         };
 
         // 期限が切れたら
         fairyObject.TimeUpEvt += delegate
         {
-            SingletonMonoBehaviour<CityNpcManager>.instance.StartFairyDisAppear(true);
+            SingletonMonoBehaviour<CityNpcManager>.Instance.StartFairyDisAppear(true);
         };
         fairyObject.onChlickBallon = this.ButtonChildClick;
     }
@@ -100,7 +99,7 @@ public class CityFairy : CityCharButton
     public override void ButtonChildClick()
     {
 		// テストコマンドのガン無視.
-		if(isNeedPressInit && NpcInitData == CityMain.DEVELOP_TOWN_MODE.NPC_TEST)
+		if(isPreview && CharMode == CityMain.DEVELOP_TOWN_MODE.NPC_TEST)
 		{
 			return;
 		}
