@@ -38,12 +38,12 @@ public class SwipeCharBase : UnitBase
         SphereCollider collider = GetComponent<SphereCollider>();
         if (collider)
         {
-            SqrAttackRange = collider.radius * collider.radius;
+            AttackRadiusSqr = collider.radius * collider.radius;
             UnitRadius = collider.radius;
         }
 
         //ゲージを満タンにする
-        Vitality = MaxVitality;
+        vitality = MaxVitality;
     }
 
     /// <summary>
@@ -52,7 +52,7 @@ public class SwipeCharBase : UnitBase
     public void CharStart()
     {
         //ゲージを満タンにする
-        Vitality = MaxVitality;
+        vitality = MaxVitality;
 
         CalcMaxMoveSpeed();
         CalcMoveSpeed();
@@ -60,15 +60,15 @@ public class SwipeCharBase : UnitBase
 
         if (TargetScript != null)
         {
-            TargetPos = TargetScript.cachedTransform.position;
-            transform.LookAt(TargetPos);
+            posTarget = TargetScript.baseTransform.position;
+            transform.LookAt(posTarget);
 
         }
         else
         {
-            TargetPos = Vector3.zero;
+            posTarget = Vector3.zero;
         }
-        GoalPos = cachedTransform.position;
+        GoalPos = baseTransform.position;
     }
 
     /// <summary>
@@ -77,12 +77,12 @@ public class SwipeCharBase : UnitBase
     public void CharUpdate()
     {
         //ポーズ中なら処理を行わない
-        if (battleScript.GetGameStat() == SwipeBattle.GameStat.Pause)
+        if (psbSwipeBattle.GetGameStat() == SwipeBattle.GameStat.Pause)
         {
             return;
         }
 
-        if (battleScript.GetGameStat() != SwipeBattle.GameStat.Battle)
+        if (psbSwipeBattle.GetGameStat() != SwipeBattle.GameStat.Battle)
         {
             ChangeStat(SwipeCharAnim.CharStat.None);
             return;
@@ -91,8 +91,8 @@ public class SwipeCharBase : UnitBase
         if (isRoutingMove == true)
         {
             //街を移動してみる
-            TargetPos = routeStartOne.transform.position;
-            Vector3 direction = TargetPos - transform.position;
+            posTarget = routeStartOne.transform.position;
+            Vector3 direction = posTarget - transform.position;
             Quaternion targetRot = Quaternion.LookRotation(direction);
             transform.rotation = Quaternion.Lerp(transform.rotation, targetRot, RotateLerpBase * Time.deltaTime);
 
@@ -116,7 +116,7 @@ public class SwipeCharBase : UnitBase
             //通常移動
             if (TargetScript != null) //敵キャラが参照する先のキャラ
             {
-                TargetPos = TargetScript.cachedTransform.position;
+                posTarget = TargetScript.baseTransform.position;
             }
 
             //回転の計算
@@ -132,12 +132,12 @@ public class SwipeCharBase : UnitBase
     /// </summary>
     public virtual void RotationUpdate()
     {
-        Vector3 direction = TargetPos - cachedTransform.position;
+        Vector3 direction = posTarget - baseTransform.position;
 
-        if (TargetPos != Vector3.zero)
+        if (posTarget != Vector3.zero)
         {
             Quaternion targetRot = Quaternion.LookRotation(direction);
-            cachedTransform.rotation = Quaternion.Lerp(cachedTransform.rotation, targetRot, RotateLerpBase * Time.deltaTime);
+            baseTransform.rotation = Quaternion.Lerp(baseTransform.rotation, targetRot, RotateLerpBase * Time.deltaTime);
         }
     }
 
@@ -146,9 +146,9 @@ public class SwipeCharBase : UnitBase
     /// </summary>
     public virtual void ProcUpdate()
     {
-        Vector3 direction = TargetPos - cachedTransform.position;
+        Vector3 direction = posTarget - baseTransform.position;
 
-        if (TargetScript != null && direction.sqrMagnitude <= SqrAttackRange + GetTargetUnitRadiusSqr())
+        if (TargetScript != null && direction.sqrMagnitude <= AttackRadiusSqr + GetTargetUnitRadiusSqr())
         {
             AttackProc();
         }
@@ -178,7 +178,7 @@ public class SwipeCharBase : UnitBase
         ChangeStat(SwipeCharAnim.CharStat.Walk);
 
         //移動速度取得
-        cachedTransform.Translate(cachedTransform.forward * GetMoveSpeed() * Time.deltaTime, Space.World);
+        baseTransform.Translate(baseTransform.forward * GetMoveSpeed() * Time.deltaTime, Space.World);
 
         moveSpeedPenalty += GetMoveVelocity() * Time.deltaTime;
         if (moveSpeedPenalty > GetMaxMoveSpeed()) moveSpeedPenalty = GetMaxMoveSpeed();
@@ -186,42 +186,42 @@ public class SwipeCharBase : UnitBase
 
     public override float AddDamage(UnitBase.DamageData data)
     {
-        if (battleScript.IsBattleEnded()) return GetVitality();
+        if (psbSwipeBattle.IsBattleEnded()) return GetVitality();
 
-		if (GetStat() == SwipeCharAnim.CharStat.Down || !IsActiveRampartNo(battleScript.isExplorationMode) || IsDead() == true) return 0;
+		if (GetStat() == SwipeCharAnim.CharStat.Down || !IsActiveRampartNo(psbSwipeBattle.isExplorationMode) || IsDead() == true) return 0;
         float oldVitality = GetVitality();
 
-        if (data.showFlytext)
+        if (data.isShowDamagePop)
         {
             AddDamagePop(data);
         }
 
         if (PlayerNumber == 1 && data.reflasheCombo == true)
         {
-			battleScript.AddCombo(gameObject, oldVitality, oldVitality - data.Vitality <= 0, data.target);
+			psbSwipeBattle.AddCombo(gameObject, oldVitality, oldVitality - data.addDamage <= 0, data.attaker);
         }
 
-        if (Vitality > 0)
+        if (vitality > 0)
         {
-            Vitality -= data.Vitality;
+            vitality -= data.addDamage;
 
-            if (Vitality <= 0)
+            if (vitality <= 0)
             {
-                Vitality = 0;
+                vitality = 0;
 
                 //ダメージモーション開始
                 //最後のダメージだった場合は倒されるモーションに切り替える
                 ChangeStat(SwipeCharAnim.CharStat.Down);
                 EndStun();
             }
-			else if(IsDragon() && data.target != null)
+			else if(IsDragon() && data.attaker != null)
             {
-				CalcMoveSpeedPenalty(data.target.MoveSpeedPenalty);
+				CalcMoveSpeedPenalty(data.attaker.MoveSpeedPenalty);
             }
 
         }
 
-        return Vitality;
+        return vitality;
     }
 
     public override void StartStun(float glConst)
@@ -337,7 +337,7 @@ public class SwipeCharBase : UnitBase
 
     public override bool IsDead()
     {
-		if (GetStat() == SwipeCharAnim.CharStat.Vanish || Vitality <= 0)
+		if (GetStat() == SwipeCharAnim.CharStat.Vanish || vitality <= 0)
             return true;
         return false;
     }
@@ -393,12 +393,12 @@ public class SwipeCharBase : UnitBase
 
     public GameObject GetForbiddenObj()
     {
-        Transform charaAttackForbidden = cachedTransform.FindChild("Forbidden0");
+        Transform charaAttackForbidden = baseTransform.FindChild("Forbidden0");
         if (charaAttackForbidden){
             return charaAttackForbidden.gameObject;
         }
 
-        charaAttackForbidden = cachedTransform.FindChild("DragonForbidden0");
+        charaAttackForbidden = baseTransform.FindChild("DragonForbidden0");
         if (charaAttackForbidden) {
             return charaAttackForbidden.gameObject;
         }

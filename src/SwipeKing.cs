@@ -71,16 +71,16 @@ public class SwipeKing : SwipeCharBase
 
 		private void Update ()
 		{
-				if (battleMgr.GetGameStat () == SwipeBattle.GameStat.Win) {
+				if (psbSwipeBattle.GetGameStat () == SwipeBattle.GameStat.Win) {
 						if (kingState == KingState.Walk) {
-								myTransform.position = targetPos;
+								baseTransform.position = targetPos;
 						}
 						ChangeAnimation (KingAnimNum.Win);
-				} else if (battleMgr.GetGameStat () == SwipeBattle.GameStat.WinSeq) {
+				} else if (psbSwipeBattle.GetGameStat () == SwipeBattle.GameStat.WinSeq) {
 						MoveProc ();
 						UpdateHPGauge ();
 						return;
-				} else if (battleMgr.GetGameStat () == SwipeBattle.GameStat.Lose || battleMgr.GetGameStat () == SwipeBattle.GameStat.TimeOver) {
+				} else if (psbSwipeBattle.GetGameStat () == SwipeBattle.GameStat.Lose || psbSwipeBattle.GetGameStat () == SwipeBattle.GameStat.TimeOver) {
 						if (GetVitality () > 0f) {
 								ChangeAnimation (KingAnimNum.Lose);
 						}
@@ -94,11 +94,11 @@ public class SwipeKing : SwipeCharBase
 		{
 				if (kingState == KingState.Walk) {
 						base.MoveProc ();
-						if (targetPos.z >= myTransform.position.z) {
-								myTransform.position = targetPos;
+						if (targetPos.z >= baseTransform.position.z) {
+								baseTransform.position = targetPos;
 								SetMoveSpeed (0f);
 								kingState = KingState.Standby;
-								if (battleMgr.IsSortieLimit ()) {
+								if (psbSwipeBattle.IsSortieLimit ()) {
 										ChangeAnimation (KingAnimNum.Limit);
 								} else {
 										ChangeAnimation (KingAnimNum.Standby);
@@ -107,23 +107,23 @@ public class SwipeKing : SwipeCharBase
 								ChangeAnimation (KingAnimNum.Walk);
 						}
 						//バトルが開始できる位置になったらテラスに突っ込んだ障害物を除去する(キングが来たら味方テラスは追加できないため)
-						float pos = myTransform.position.z + shieldSizeOffset;
+						float pos = baseTransform.position.z + shieldSizeOffset;
 
-						var searchArea = battleMgr.GetUnitList (delegate(UnitBase obj) {
-								return obj.PlayerNumber == Share.PLAYER_NUM.PLAYER_1 && (obj.IsObstacle () || obj.IsTrap ()); });
+						var searchArea = psbSwipeBattle.GetUnitList (delegate(UnitBase obj) {
+								return obj.PlayerNumber == (int)Player.One && (obj.IsObstacle () || obj.IsTrap ()); });
 
 						foreach (var unit in searchArea) {
-								if (unit.myTransform.position.z >= pos) {
+								if (unit.baseTransform.position.z >= pos) {
 										unit.StartObstacleInvalid ();
 								}
 						}
 				} else {
 						// ふっとび時に待機モーションが呼ばれるため、modelのtransformを修正
-						myTransform.Translate (Vector3.zero);
+						baseTransform.Translate (Vector3.zero);
 
 						if (invalidAnimTime > 0f) {
 								invalidAnimTime -= Time.deltaTime;
-						} else if (battleMgr.IsSortieLimit ()) {
+						} else if (psbSwipeBattle.IsSortieLimit ()) {
 								ChangeAnimation (KingAnimNum.Limit);
 						} else {
 								ChangeAnimation (KingAnimNum.Standby);
@@ -137,11 +137,11 @@ public class SwipeKing : SwipeCharBase
 
 		public override float AddDamage (UnitBase.DamageData damageData)
 		{
-				if (battleMgr.IsBattleEnded ()) {
+				if (psbSwipeBattle.IsBattleEnded ()) {
 						return GetVitality ();
 				}
 				//装備効果
-				if (!IsActiveRampartNo (battleMgr.Rampart_mgr)) {
+				if (!IsActiveRampartNo (psbSwipeBattle.Rampart_mgr)) {
 						return 0f;
 				}
 				//死亡
@@ -149,17 +149,17 @@ public class SwipeKing : SwipeCharBase
 						return 0f;
 				}
 				float mul = Mathf.Clamp (1f - kingDamageReduceMulSum, 0f, 1f);
-				damageData.damageValue *= mul;
-				if (battleMgr.SwipeInput != null && battleMgr.SwipeInput.myAttackInput && battleMgr.SwipeInput.myAttackInput.isCombo) {
-						damageData.damageValue = 0f;
+				damageData.addDamage *= mul;
+				if (psbSwipeBattle.SwipeInput != null && psbSwipeBattle.SwipeInput.myAttackInput && psbSwipeBattle.SwipeInput.myAttackInput.isCombo) {
+						damageData.addDamage = 0f;
 				}
-				if (battleMgr.QuestMgr != null && battleMgr.QuestMgr.IsKingInvincible () && damageData.damageValue >= GetVitality ()) {
-						damageData.damageValue = GetVitality () - 1f;
+				if (psbSwipeBattle.QuestMgr != null && psbSwipeBattle.QuestMgr.IsKingInvincible () && damageData.addDamage >= GetVitality ()) {
+						damageData.addDamage = GetVitality () - 1f;
 				}
 				float _res = base.AddDamage (damageData);
 				if (_res <= 0f) {
 						DestroyHPGauge ();
-						battleMgr.BattleEndCheck ();
+						psbSwipeBattle.BattleEndCheck ();
 						SingletonMonoBehaviour<SoundPlayer>.Instance.StopBGM ();
 						ChangeAnimation (KingAnimNum.Dead);
 						orcEffectObj = Object.Instantiate (orcEffect, transform.position, transform.rotation) as GameObject;
@@ -205,7 +205,7 @@ public class SwipeKing : SwipeCharBase
 		public override void SetHPGauge ()
 		{
 				if (HPGauge == null) {
-						HPGauge = battleMgr.GUI_Battle.AddHPGaugeKing (GetVitality () / GetMaxVitality (), myTransform.position, battleMgr.GetHPGaugeColor (PlayerNumber, ElementType));
+						HPGauge = psbSwipeBattle.GUI_Battle.AddHPGaugeKing (GetVitality () / GetMaxVitality (), baseTransform.position, psbSwipeBattle.GetHPGaugeColor (PlayerNumber, ElementType));
 				}
 		}
 
@@ -225,7 +225,7 @@ public class SwipeKing : SwipeCharBase
 		private void UpdateTutorialHPGaugeAnim ()
 		{
 				if (isTutorialHpAnim) {
-						if (battleMgr.GetGameStat () == SwipeBattle.GameStat.TutorialExplain) {
+						if (psbSwipeBattle.GetGameStat () == SwipeBattle.GameStat.TutorialExplain) {
 								tutorialAnimTime += Time.deltaTime;
 						}
 						if (tutorialAnimTime >= 1f) {
@@ -262,14 +262,14 @@ public class SwipeKing : SwipeCharBase
 
 		public void InitPosition ()
 		{
-				myTransform.position = GetTargetPosition ();
-				targetPos = myTransform.position;
+				baseTransform.position = GetTargetPosition ();
+				targetPos = baseTransform.position;
 		}
 
 		public void StartMovePosition ()
 		{
 				Vector3 pos = GetTargetPosition ();
-				if (myTransform.position.z > pos.z) {
+				if (baseTransform.position.z > pos.z) {
 						targetPos = pos;
 						kingState = KingState.Walk;
 				}
@@ -277,24 +277,24 @@ public class SwipeKing : SwipeCharBase
 
 		Vector3 GetTargetPosition ()
 		{
-				Vector3 pos = myTransform.position;
-				if (battleMgr.GetGameStat () == SwipeBattle.GameStat.WinSeq) {
-						pos.z = battleMgr.GetCameraPos ().z + 18f;
-				} else if (battleMgr.IsTeamBattle ()) {
-						pos.z = battleMgr.team_mgr.GetBorderline () + normalDarkSizeOffset;
-				} else if (battleMgr.IsInvasionBattle ()) {
-						var boss = battleMgr.GetBoss (Share.PLAYER_NUM.PLAYER_1, false);
-						pos.z = boss.myTransform.position.z + limitDarkSizeOffset;
+				Vector3 pos = baseTransform.position;
+				if (psbSwipeBattle.GetGameStat () == SwipeBattle.GameStat.WinSeq) {
+						pos.z = psbSwipeBattle.GetCameraPos ().z + 18f;
+				} else if (psbSwipeBattle.IsTeamBattle ()) {
+						pos.z = psbSwipeBattle.team_mgr.GetBorderline () + normalDarkSizeOffset;
+				} else if (psbSwipeBattle.IsInvasionBattle ()) {
+						var boss = psbSwipeBattle.GetBoss ((int)Player.One, false);
+						pos.z = boss.baseTransform.position.z + limitDarkSizeOffset;
 				}
 				return pos;
 		}
 
 		public void AmbushMoveStop ()
 		{
-				targetPos = myTransform.position;
+				targetPos = baseTransform.position;
 				SetMoveSpeed (0f);
 				kingState = KingState.Standby;
-				if (battleMgr.IsSortieLimit ()) {
+				if (psbSwipeBattle.IsSortieLimit ()) {
 						ChangeAnimation (KingAnimNum.Limit);
 				} else {
 						ChangeAnimation (KingAnimNum.Standby);
@@ -322,7 +322,7 @@ public class SwipeKing : SwipeCharBase
 		public override void ResetForContinue ()
 		{
 				base.ResetForContinue ();
-				myTransform.position = targetPos;
+				baseTransform.position = targetPos;
 				SetMoveSpeed (0f);
 				kingState = KingState.Standby;
 				lowHPCheck = false;

@@ -29,7 +29,7 @@ public class SwipeMarshy : SwipeCharBase
 
 		public override void StartObstacleInvalid ()
 		{
-				battleMgr.MoveOutsideUnit (this, 0.001f);
+				psbSwipeBattle.MoveOutsideUnit (this, 0.001f);
 		}
 
 		public override void HitTeamTriggerEnter (SwipeTeam hitTeam)

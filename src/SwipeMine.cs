@@ -42,43 +42,43 @@ public class SwipeMine : SwipeCharBase
 		private void UpdateExplosion ()
 		{
 				// フィーバーで拡大中は爆発しないように
-				if (! battleMgr.IsTimeProgress ()) {
+				if (! psbSwipeBattle.IsTimeProgress ()) {
 						return;
 				}
 				if (explosionWaitCnt > 0) {
 						if (effectObj == null) {
 								effectObj = Object.Instantiate (TelretiaAssetBundle.Load (BOMB_EFFECT)) as GameObject;
-								effectObj.transform.position = myTransform.position;
+								effectObj.transform.position = baseTransform.position;
 						}
 						explosionWaitCnt -= Time.deltaTime;
 						if (explosionWaitCnt <= 0) {
 								float size = EXPLOSION_SIZE;
 								float testRadius = size * size;
 
-								var searchArea = battleMgr.GetUnitList (delegate(UnitBase obj) {
+								var searchArea = psbSwipeBattle.GetUnitList (delegate(UnitBase obj) {
 										return obj.IsAliveEnemy (PlayerNumber); });
 
 								foreach (var unit in searchArea) {
 										bool hit = false;
 										if (unit.IsBoxCollider ()) {
-												hit = unit.BoxHitCheck (myTransform.position, testRadius);
+												hit = unit.BoxHitCheck (baseTransform.position, testRadius);
 										} else {
-												hit = unit.CheckRangeAttackArea (myTransform.position, testRadius, unit);
+												hit = unit.CheckRangeAttackArea (baseTransform.position, testRadius, unit);
 										}
 										if (hit) {
 												unit.AddDamage (new UnitBase.DamageData (EXPLOSION_DAMAGE, 0f, Vector3.zero, this, GetAttackElement (null),
 														false, true, unit.IsShowDamagePop (), false));
 										}
 								}
-								ParticleSystem ef_dust = battleMgr.Explosion01Effect;
-								ef_dust.Emit (myTransform.position, Vector3.zero, ef_dust.startSize, ef_dust.startLifetime, ef_dust.startColor);
+								ParticleSystem ef_dust = psbSwipeBattle.Explosion01Effect;
+								ef_dust.Emit (baseTransform.position, Vector3.zero, ef_dust.startSize, ef_dust.startLifetime, ef_dust.startColor);
 								Destroy (effectObj);
 								explosionWaitCnt = 0f;
 								SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE ("SE_156", false, true);
 
 								// クエストで地雷に当てる
-								if (battleMgr.QuestMgr != null) {
-										battleMgr.QuestMgr.StartCheck_ExplosionMine ();
+								if (psbSwipeBattle.QuestMgr != null) {
+										psbSwipeBattle.QuestMgr.StartCheck_ExplosionMine ();
 								}
 						}
 				}
@@ -92,7 +92,7 @@ public class SwipeMine : SwipeCharBase
 		public override void StartObstacleInvalid ()
 		{
 				if (!TriggerCheck) {
-						battleMgr.DestroyUnit (this);
+						psbSwipeBattle.DestroyUnit (this);
 				}
 		}
 

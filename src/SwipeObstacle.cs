@@ -29,11 +29,11 @@ public class SwipeObstacle : SwipeCharBase
 
 		public override float AddDamage (UnitBase.DamageData damageData)
 		{
-				if (battleMgr.IsBattleEnded ()) {
+				if (psbSwipeBattle.IsBattleEnded ()) {
 						return GetVitality ();
 				}
 				//装備効果
-				if (!IsActiveRampartNo (battleMgr.Rampart_mgr)) {
+				if (!IsActiveRampartNo (psbSwipeBattle.Rampart_mgr)) {
 						return 0f;
 				}
 				//死亡
@@ -50,17 +50,17 @@ public class SwipeObstacle : SwipeCharBase
 
 		private void Crash ()
 		{
-				ParticleSystem _particle = battleMgr.ObstacleCrashEffect;
-				_particle.Emit (myTransform.position, Vector3.zero, _particle.startSize, _particle.startLifetime, _particle.startColor);
-				breakObstaclePrefab.transform.position = myTransform.position;
-				breakObstaclePrefab.transform.rotation = myTransform.rotation;
+				ParticleSystem _particle = psbSwipeBattle.ObstacleCrashEffect;
+				_particle.Emit (baseTransform.position, Vector3.zero, _particle.startSize, _particle.startLifetime, _particle.startColor);
+				breakObstaclePrefab.transform.position = baseTransform.position;
+				breakObstaclePrefab.transform.rotation = baseTransform.rotation;
 				// インベージョンで出現フラグを初期化
-				if (battleMgr.IsInvasionBattle ()) {
-						battleMgr.team_mgr.ChangeForbiddenPosition (battleMgr.team_mgr.myTeamPosChecker.position, this, true);
+				if (psbSwipeBattle.IsInvasionBattle ()) {
+						psbSwipeBattle.team_mgr.ChangeForbiddenPosition (psbSwipeBattle.team_mgr.myTeamPosChecker.position, this, true);
 				}
-				battleMgr.CheckRemoveAllTarget (this);
-				battleMgr.MoveOutsideUnit (this, 0f);
-				battleMgr.ShowDropItem (dropItemNum, myTransform.position, this);
+				psbSwipeBattle.CheckRemoveAllTarget (this);
+				psbSwipeBattle.MoveOutsideUnit (this, 0f);
+				psbSwipeBattle.ShowDropItem (dropItemNum, baseTransform.position, this);
 		}
 
 		public override Vector3 GetHPGaugeOffset ()
@@ -75,7 +75,7 @@ public class SwipeObstacle : SwipeCharBase
 
 		public override void StartObstacleInvalid ()
 		{
-				battleMgr.CheckRemoveAllTarget (this);
+				psbSwipeBattle.CheckRemoveAllTarget (this);
 				DestroyHPGauge ();
 				Crash ();
 		}

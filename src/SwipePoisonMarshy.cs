@@ -42,8 +42,8 @@ public class SwipePoisonMarshy : SwipeCharBase
 						}
 						effectCntArray [i] -= Time.deltaTime;
 						if (effectCntArray [i] <= 0f) {
-								ParticleSystem ef_dust = battleMgr.PoisonEffect;
-								ef_dust.Emit (myTransform.position + effectPosition [i], Vector3.zero, ef_dust.startSize, ef_dust.startLifetime, ef_dust.startColor);
+								ParticleSystem ef_dust = psbSwipeBattle.PoisonEffect;
+								ef_dust.Emit (baseTransform.position + effectPosition [i], Vector3.zero, ef_dust.startSize, ef_dust.startLifetime, ef_dust.startColor);
 								effectCntArray [i] = ef_dust.startLifetime;
 								SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE ("SE_158", false, true);
 						}
@@ -70,7 +70,7 @@ public class SwipePoisonMarshy : SwipeCharBase
 		{
 				int index = 0;
 				float checkPos = 100000f;
-				float hitTeamPos = hitTeam.myTransform.position.x;
+				float hitTeamPos = hitTeam.baseTransform.position.x;
 				for (int i = 0; i < effectPosition.Length; ++i) {
 						float cross = Mathf.Abs (effectPosition [i].x - hitTeamPos);
 						if (checkPos > cross) {
@@ -83,7 +83,7 @@ public class SwipePoisonMarshy : SwipeCharBase
 
 		public override void StartObstacleInvalid ()
 		{
-				battleMgr.MoveOutsideUnit (this, 0.001f);
+				psbSwipeBattle.MoveOutsideUnit (this, 0.001f);
 		}
 
 		public override void HitTeamTriggerEnter (SwipeTeam hitTeam)

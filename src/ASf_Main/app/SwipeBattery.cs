@@ -180,7 +180,7 @@ public class SwipeBattery : SwipeCharBase
             {
                 NextTargetAreaIndex();
             }
-            TargetPos = m_Transform.position + TargetAreaList[TargetAreaListIndex];
+            TargetPos = baseTransform.position + TargetAreaList[TargetAreaListIndex];
             RotationTargetPos = TargetPos;
         }
 
@@ -188,7 +188,7 @@ public class SwipeBattery : SwipeCharBase
 
     private void Update()
     {
-        if (!AppMain.IsReady)
+        if (!psbSwipeBattle.IsReady)
         {
             // update HP gauge
             UpdateHPGauge();
@@ -227,7 +227,7 @@ public class SwipeBattery : SwipeCharBase
             return;
         }
 
-        Vector3 TurnVec = RotationTargetPos - m_Transform.position;
+        Vector3 TurnVec = RotationTargetPos - baseTransform.position;
         if (RotationTargetPos != Vector3.zero)
         {
             Quaternion ToLotate = Quaternion.LookRotation(TurnVec);
@@ -264,7 +264,7 @@ public class SwipeBattery : SwipeCharBase
 
         if (TargetType == TARGET_TYPE.NEAR)
         {
-            Vector3 Dist = RotationTargetPos - m_Transform.position;
+            Vector3 Dist = RotationTargetPos - baseTransform.position;
             if (TargetScript != null && Dist.sqrMagnitude <= AttackRadiusSqr + GetTargetUnitRadiusSqr())
             {
                 Quaternion ToLotate = Quaternion.LookRotation(Dist); // nextPos(targtPos) lotation
@@ -282,7 +282,7 @@ public class SwipeBattery : SwipeCharBase
                 UnitBase TargetUnit = GetNearEnemy(out MinDist);
                 if (TargetUnit != null && MinDist <= AttackRadiusSqr + TargetUnit.UnitRadiusSqr)
                 {
-                    TargetPos = TargetUnit.m_Transform.position;
+                    TargetPos = TargetUnit.baseTransform.position;
                     RotationTargetPos = TargetPos;
 
                     isAttack = true;
@@ -319,7 +319,7 @@ public class SwipeBattery : SwipeCharBase
 
             if (TargetType == TARGET_TYPE.POS)
             {
-                TargetPos = m_Transform.position + TargetAreaList[TargetAreaListIndex];
+                TargetPos = baseTransform.position + TargetAreaList[TargetAreaListIndex];
                 RotationTargetPos = TargetPos;
                 NextTargetAreaIndex();
             }
@@ -328,11 +328,11 @@ public class SwipeBattery : SwipeCharBase
             UnitBase TargetUnit = GetTarget();
             if (TargetUnit != null)
             {
-                TargetBulletHitPos = TargetUnit.m_Transform.position;
+                TargetBulletHitPos = TargetUnit.baseTransform.position;
             }
 
             // 射出位置を確定
-            Vector3 EmitPointPosBatt = m_Transform.position;
+            Vector3 EmitPointPosBatt = baseTransform.position;
             if (EmitPoint)
             {
                 EmitPointPosBatt = EmitPoint.transform.position;
@@ -370,7 +370,7 @@ public class SwipeBattery : SwipeCharBase
         {
             // 1.4倍
             GunObj.transform.localScale = Vector3.Lerp(new Vector3(1.4f, 1.4f, 1.4f), new Vector3(1f, 1f, 1f), Timer / EndTime);
-            if (AppMain.IsTimeProgress())
+            if (psbSwipeBattle.IsTimeProgress())
             {
                 Timer += Time.deltaTime;
             }
@@ -397,7 +397,7 @@ public class SwipeBattery : SwipeCharBase
         if (BallisticType == BALLISTIC_TYPE.ARCH)
         {
             // arch ballistic
-            em = AppMain.ArchBulletEffect;
+            em = psbSwipeBattle.ArchBulletEffect;
             em.gravityModifier = 8f;
 
             float TargetDist = Vector3.Distance(TargetPos, EmitPos);
@@ -414,7 +414,7 @@ public class SwipeBattery : SwipeCharBase
         else
         {
             // straight ballistic
-            em = AppMain.BulletEffect;
+            em = psbSwipeBattle.BulletEffect;
             em.gravityModifier = 0f;
 
             float TargetDist = Vector3.Distance(TargetPos, EmitPos);
@@ -429,25 +429,25 @@ public class SwipeBattery : SwipeCharBase
         }
 
         // 飛ばすパーティクルが回転しないのを対処
-        em.transform.forward = m_Transform.forward;
+        em.transform.forward = baseTransform.forward;
 
         em.Emit(EmitPos, bulletLaunchSpeed, em.startSize, Duration, em.startColor);
 
         // 火柱
-        float fs = AppMain.TankFireEffect.startSize;
-        float ft = AppMain.TankFireEffect.startLifetime;
-        Color fc = AppMain.TankFireEffect.startColor;
+        float fs = psbSwipeBattle.TankFireEffect.startSize;
+        float ft = psbSwipeBattle.TankFireEffect.startLifetime;
+        Color fc = psbSwipeBattle.TankFireEffect.startColor;
 
-        Vector3 ForwardTemp = m_Transform.forward;
-        m_Transform.forward = AppMain.TankFireEffect.transform.forward;
-        AppMain.TankFireEffect.Emit(EmitPos, Vector3.zero, fs, ft, fc);
-        m_Transform.forward = ForwardTemp;
+        Vector3 ForwardTemp = baseTransform.forward;
+        baseTransform.forward = psbSwipeBattle.TankFireEffect.transform.forward;
+        psbSwipeBattle.TankFireEffect.Emit(EmitPos, Vector3.zero, fs, ft, fc);
+        baseTransform.forward = ForwardTemp;
 
         if (TargetType == TARGET_TYPE.NEAR_POS || TargetType == TARGET_TYPE.POS)
         {
             // 範囲エフェクト
             GameObject TargetAreaObj = Object.Instantiate(RexAssetBundle.Load(PREFAB_NAME_EXPLOSION)) as GameObject;
-            TargetAreaObj.transform.parent = m_Transform;
+            TargetAreaObj.transform.parent = baseTransform;
             TargetAreaObj.transform.position = this.TargetPos;
 
             // パーティクルのサイズ調整
@@ -472,7 +472,7 @@ public class SwipeBattery : SwipeCharBase
         TargetAddDamage(GetAttackPower(), true, false);
 
         // bullet hit effect
-        AppMain.ViewHitEffect(EffectPos, 0f, 0);
+        psbSwipeBattle.ViewHitEffect(EffectPos, 0f, 0);
 
         // division start explosion
         StartExplosion(EffectPos);
@@ -499,7 +499,7 @@ public class SwipeBattery : SwipeCharBase
         float RadiusSqr = Radius * Radius;
 
         // 範囲内の敵を検知
-        List<UnitBase> TargetUnitList = AppMain.GetUnitList(ItData => ItData.IsAliveEnemy(PlayerNumber));
+        List<UnitBase> TargetUnitList = psbSwipeBattle.GetUnitList(ItData => ItData.IsAliveEnemy(PlayerNumber));
 
         foreach (UnitBase TargetUnit in TargetUnitList)
         {
@@ -528,7 +528,7 @@ public class SwipeBattery : SwipeCharBase
         }
 
         // 爆発エフェクト
-        ParticleSystem em = AppMain.Explosion01Effect;
+        ParticleSystem em = psbSwipeBattle.Explosion01Effect;
         em.Emit(BulletHitPos, Vector3.zero, em.startSize, em.startLifetime, em.startColor);
     }
 
@@ -569,12 +569,12 @@ public class SwipeBattery : SwipeCharBase
     public override float AddDamage(UnitBase.DamageData Data)
     {
         // 戦闘終了後はこれ以上ダメージを受けない
-        if (AppMain.IsBattleEnded())
+        if (psbSwipeBattle.IsBattleEnded())
         {
             return GetVitality();
         }
 
-        if (!(IsActiveRampartNo(AppMain.ActiveRampartList) && !IsDead()))
+        if (!(IsActiveRampartNo(psbSwipeBattle.ActiveRampartList) && !IsDead()))
         {
             return 0f;
         }
@@ -598,32 +598,32 @@ public class SwipeBattery : SwipeCharBase
 
         if (BallisticType == BALLISTIC_TYPE.STRAIGHT)
         {
-            em = AppMain.StraightCrashEffect;
+            em = psbSwipeBattle.StraightCrashEffect;
         }
         else
         {
-            em = AppMain.ArchCrashEffect;
+            em = psbSwipeBattle.ArchCrashEffect;
         }
-        em.Emit(m_Transform.position, Vector3.zero, em.startSize, em.startLifetime, em.startColor);
+        em.Emit(baseTransform.position, Vector3.zero, em.startSize, em.startLifetime, em.startColor);
 
         // crashed model
-        m_TargetAreaObj.transform.position = m_Transform.position;
-        m_TargetAreaObj.transform.rotation = m_Transform.rotation;
+        m_TargetAreaObj.transform.position = baseTransform.position;
+        m_TargetAreaObj.transform.rotation = baseTransform.rotation;
 
         // StageObject Force Proc
-        if (AppMain.IsInvasionBattle())
+        if (psbSwipeBattle.IsInvasionBattle())
         {
-            AppMain.StageObject.ChangeForbiddenPosition(AppMain.StageObject.PositionData.position, this, true);
+            psbSwipeBattle.StageObject.ChangeForbiddenPosition(psbSwipeBattle.StageObject.PositionData.position, this, true);
         }
 
         // update target
-        AppMain.CheckRemoveAllTarget(this);
+        psbSwipeBattle.CheckRemoveAllTarget(this);
 
         // out of arena
-        AppMain.MoveOutsideUnit(this, 0f);
+        psbSwipeBattle.MoveOutsideUnit(this, 0f);
 
         // drop item
-        AppMain.ShowDropItem(DropID, m_Transform.position, this);
+        psbSwipeBattle.ShowDropItem(DropID, baseTransform.position, this);
     }
 
     public override void CheckRemoveTarget(UnitBase Unit)
@@ -654,7 +654,7 @@ public class SwipeBattery : SwipeCharBase
     {
         UnitBase TargetUnit = null;
 
-        List<UnitBase> TargetUnitList = AppMain.GetUnitList(ItData => ItData.IsSoldier() && !ItData.IsDead() && ItData.PlayerNumber == GetEnemyPlayerNumber());
+        List<UnitBase> TargetUnitList = psbSwipeBattle.GetUnitList(ItData => ItData.IsSoldier() && !ItData.IsDead() && ItData.PlayerNumber == GetEnemyPlayerNumber());
         MinDistance = 1000000f;
 
         if (TargetUnitList.Count > 0)
@@ -663,12 +663,12 @@ public class SwipeBattery : SwipeCharBase
             for (int i = 0; i < TargetUnitList.Count; ++i)
             {
                 // 270度から90度の間のみ
-                Vector3 Dist = TargetUnitList[i].m_Transform.position - m_Transform.position;
+                Vector3 Dist = TargetUnitList[i].baseTransform.position - baseTransform.position;
                 Quaternion ToLotate = Quaternion.LookRotation(Dist); // nextPos(targtPos) lotation
                 Vector3 eulerAngles = ToLotate.eulerAngles;
                 if (eulerAngles.y <= 90f || 270f <= eulerAngles.y)
                 {
-                    float CalcDistance = AppMain.CalcDist2D(m_Transform.position, TargetUnitList[i].m_Transform.position);
+                    float CalcDistance = psbSwipeBattle.CalcDist2D(baseTransform.position, TargetUnitList[i].baseTransform.position);
                     if (CalcDistance < MinDistance && InvalidAttackRadiusSqr < CalcDistance + TargetUnitList[i].UnitRadiusSqr)
                     {
                         MinIndex = i;

@@ -268,13 +268,13 @@ public class SwipeTeam : UnitBase
 
 		swipeTeamFormation_ = new List<SwipeFormation>();
 
-		Transform boneParent = transform_.FindChild("BoneSet");
+		Transform boneParent = baseTransform.FindChild("BoneSet");
 		memberCount_ = boneParent.childCount;
 		for (int i = 0; i < boneParent.childCount; i++) {
 			Transform child = boneParent.GetChild (i);
 			GameObject obj = child.gameObject;
 			SwipeFormation formation = obj.AddComponent<SwipeFormation>();
-			formation.BattleScript = BattleScript;
+			formation.psbSwipeBattle = psbSwipeBattle;
 
 			swipeTeamFormation_.Add(formation);
 		}
@@ -380,7 +380,7 @@ public class SwipeTeam : UnitBase
 		SphereCollider collider = gameObject.GetComponent<SphereCollider>();
 		collider.radius = UnitRadius;
 
-		vitality_ = MaxVitality;
+		vitality = MaxVitality;
 		maxVitality_ = MaxVitality;
 		CalcMaxVitality();
 
@@ -395,7 +395,7 @@ public class SwipeTeam : UnitBase
 		if (PlayerNumber == 0) {
 			RefPassiveSkillEffect();
 		} else {
-			if (BattleScript.IsPvP()) {
+			if (psbSwipeBattle.IsPvP()) {
 				RefDefenseSkillEffect();
 			}
 		}
@@ -405,28 +405,28 @@ public class SwipeTeam : UnitBase
 		}
 
 		if (PlayerNumber == 0) {
-			SetBulletIcon(transform_.position);
+			SetBulletIcon(baseTransform.position);
 		}
 
 		MemberInit();			// ここでメンバーのアニメを再生している
 		ChangeStat(SpawnStat);	// メンバーのアニメを変更しているので、MemberInitのあとに持ってくる
 
-		if(BattleScript.isStraightAI) {
-			float angle = Vector3.Angle(transform_.forward, GetNoTargetDir());
-			transform_.Rotate(0, angle, 0);
+		if(psbSwipeBattle.isStraightAI) {
+			float angle = Vector3.Angle(baseTransform.forward, GetNoTargetDir());
+			baseTransform.Rotate(0, angle, 0);
 
 			SetNewTarget(null);
 		} else {
 			SearchTarget();
 			if(TargetScript) {
-				transform_.LookAt(moveToPos_);
+				baseTransform.LookAt(moveToPos_);
 			} else {
-				UnitBase boss = BattleScript.GetBoss(GetEnemyPlayerNumber(), false);
+				UnitBase boss = psbSwipeBattle.GetBoss(GetEnemyPlayerNumber(), false);
 				if(boss && boss.IsBoss()) {
-					transform_.LookAt(boss.transform_.position);
+					baseTransform.LookAt(boss.baseTransform.position);
 				} else {
-					float angle = Vector3.Angle(transform_.forward, GetNoTargetDir());
-					transform_.Rotate(0, angle, 0);
+					float angle = Vector3.Angle(baseTransform.forward, GetNoTargetDir());
+					baseTransform.Rotate(0, angle, 0);
 				}
 			}
 		}
@@ -446,13 +446,13 @@ public class SwipeTeam : UnitBase
 		CalcMoveVelocity();
 		CalcAttackDuration();
 
-		oldPosition_ = transform_.position;
+		oldPosition_ = baseTransform.position;
 	}
 
 	public void DefenseTeamInitStat()
 	{
 		MaxVitality = 10;
-		vitality_ = MaxVitality;
+		vitality = MaxVitality;
 		maxVitality_ = MaxVitality;
 
 		ChangeStat (SwipeTeam.TeamStat.Standby);
@@ -475,7 +475,7 @@ public class SwipeTeam : UnitBase
 		characterLocalScale_ = posT.localPosition;
 		posT.localPosition = Vector3.zero;
 
-		if(BattleScript != null && BattleScript.bPvpTest) {
+		if(psbSwipeBattle != null && psbSwipeBattle.bPvpTest) {
 			SetHPGauge();
 		}
 
@@ -491,9 +491,9 @@ public class SwipeTeam : UnitBase
 
 		Vector3 backVec = new Vector3(0, 0, 0);
 
-		if(BattleScript.GetGameStat() != SwipeBattle.GameStat.Battle || BattleScript.IsLockTeamControl()) {
+		if(psbSwipeBattle.GetGameStat() != SwipeBattle.GameStat.Battle || psbSwipeBattle.IsLockTeamControl()) {
 			if(bSetMove == false) {
-				if(BattleScript.GetGameStat() == SwipeBattle.GameStat.WinSeq) {
+				if(psbSwipeBattle.GetGameStat() == SwipeBattle.GameStat.WinSeq) {
 					if(bPaused_) {
 						sprAnimCtrl_.SetPaused(false);
 						bPaused_ = false;
@@ -506,22 +506,22 @@ public class SwipeTeam : UnitBase
 						vanishTimer_ -= Time.deltaTime;
 						if(vanishTimer_ <= 0) {
 							if(rockFlightTime_ <= 0) {
-								BattleScript.DestroyTeam(this, false);
+								psbSwipeBattle.DestroyTeam(this, false);
 							}
 						}
 					}
-				} else if(BattleScript.GetGameStat() == SwipeBattle.GameStat.Pause) {
+				} else if(psbSwipeBattle.GetGameStat() == SwipeBattle.GameStat.Pause) {
 					sprAnimCtrl_.SetPaused(true);
 					bPaused_ = true;
 				} else if(!bPartsCollecting) {
-					if(BattleScript.bPvpTest) {
+					if(psbSwipeBattle.bPvpTest) {
 						sprAnimCtrl_.SetPaused(true);
 						bPaused_ = true;
 					}
 				}
 
 				UpdateHPGauge();
-				UpdateBulletIcon(transform_.position);
+				UpdateBulletIcon(baseTransform.position);
 				return;
 			}
 		}
@@ -531,7 +531,7 @@ public class SwipeTeam : UnitBase
 			sprAnimCtrl_.SetPaused(false);
 		}
 
-		UpdateCharge(BattleScript.ChargeTime);
+		UpdateCharge(psbSwipeBattle.ChargeTime);
 		UpdatePoison();
 		UpdateAttackDuration();
 
@@ -542,11 +542,11 @@ public class SwipeTeam : UnitBase
 
 		if(Stat == SwipeTeam.TeamStat.Spawned) {
 			UpdateHPGauge();
-			UpdateBulletIcon(transform_.position);
+			UpdateBulletIcon(baseTransform.position);
 			return;
 		} else if(stunTime_ > 0) {
 			UpdateHPGauge();
-			UpdateBulletIcon(transform_.position);
+			UpdateBulletIcon(baseTransform.position);
 			UpdateStun();
 			return;
 		}
@@ -555,23 +555,23 @@ public class SwipeTeam : UnitBase
 
 		if (IsDefenseSoldier == false) {
 			if(bSetMove) {
-				backVec = moveToPos_ - transform_.position;
+				backVec = moveToPos_ - baseTransform.position;
 				Quaternion rotationPos = Quaternion.LookRotation(backVec);
-				transform_.rotation = Quaternion.Lerp(transform_.rotation, rotationPos, RotationSpeed * Time.deltaTime);
+				baseTransform.rotation = Quaternion.Lerp(baseTransform.rotation, rotationPos, RotationSpeed * Time.deltaTime);
 			} else if(TargetScript && !TargetScript.IsDead()) {
-				moveToPos_ = TargetScript.transform_.position;
-				backVec = moveToPos_ - transform_.position;
+				moveToPos_ = TargetScript.baseTransform.position;
+				backVec = moveToPos_ - baseTransform.position;
 				if(!IsDead()) {
 					Quaternion rotationPos = Quaternion.LookRotation(backVec);
-					transform_.rotation = Quaternion.Lerp(transform_.rotation, rotationPos, RotationSpeed * Time.deltaTime);
+					baseTransform.rotation = Quaternion.Lerp(baseTransform.rotation, rotationPos, RotationSpeed * Time.deltaTime);
 				}
-			} else if (BattleScript.isStraightAI) {
+			} else if (psbSwipeBattle.isStraightAI) {
 				if(!IsDead()) {
 					MoveProc();
 					if(!SearchRangeEnemy()) {
 						// 敵がいなければ直進ルートに乗る
 						Quaternion rotationPos = Quaternion.LookRotation(GetNoTargetDir());
-						transform_.rotation = Quaternion.Lerp(transform_.rotation, rotationPos, RotationSpeed * Time.deltaTime);
+						baseTransform.rotation = Quaternion.Lerp(baseTransform.rotation, rotationPos, RotationSpeed * Time.deltaTime);
 					}
 				}
 			} else {
@@ -590,16 +590,16 @@ public class SwipeTeam : UnitBase
 			vanishTimer_ -= Time.deltaTime;
 			if(vanishTimer_ <= 0) {
 				if(rockFlightTime_ <= 0) {
-					BattleScript.DestroyTeam(this, false);
+					psbSwipeBattle.DestroyTeam(this, false);
 				}
 			}
 		} else if(knockbackTime_ > 0) {
 			knockbackTime_ -= Time.deltaTime;
-			transform_.Translate(addvec_ * Time.deltaTime, Space.World);
+			baseTransform.Translate(addvec_ * Time.deltaTime, Space.World);
 
 		} else if(bSetMove) {
 			if(!IsInAttackRadius(backVec.sqrMagnitude, SET_MOVE_STOP_RADIUS)) {
-				transform_.Translate(transform_.forward * setMoveSpeed_ * Time.deltaTime, Space.World);
+				baseTransform.Translate(baseTransform.forward * setMoveSpeed_ * Time.deltaTime, Space.World);
 				bTeamMoved_ = false;
 			} else {
 				bSetMove = false;
@@ -633,7 +633,7 @@ public class SwipeTeam : UnitBase
 		}
 
 		UpdateHPGauge();
-		UpdateBulletIcon(transform_.position);
+		UpdateBulletIcon(baseTransform.position);
 
 		if(damageCountTimer_ > 0) {
 			damageCountTimer_ -= Time.deltaTime;
@@ -664,7 +664,7 @@ public class SwipeTeam : UnitBase
 	{
 		if(!IsCharge()) {
 			ChangeStat (SwipeTeam.TeamStat.Walk);
-			transform_.Translate(transform_.forward * GetMoveSpeed() * Time.deltaTime, Space.World);
+			baseTransform.Translate(baseTransform.forward * GetMoveSpeed() * Time.deltaTime, Space.World);
 
 			moveSpeed_ = GetMoveSpeed() + GetMoveVelocity() * Time.deltaTime;
 			float maxSpeed = GetMaxMoveSpeed();
@@ -691,7 +691,7 @@ public class SwipeTeam : UnitBase
 
 	private void MoveInertiaProc ()
 	{
-		if(BattleScript.isLaneBattle && PlayerNumber == 0) {
+		if(psbSwipeBattle.isLaneBattle && PlayerNumber == 0) {
 			return;
 		}
 
@@ -717,8 +717,8 @@ public class SwipeTeam : UnitBase
 				moveSpeed_ = inertiaAccel_ * (teamInertiaTime_ * teamInertiaTime_);
 				float moveLen = GetMoveSpeed() * Time.deltaTime;
 
-				if(moveLen < Vector3.Distance(moveToPos_, transform_.position) - UnitRadius) {
-					transform_.Translate(transform_.forward * moveLen, Space.World);
+				if(moveLen < Vector3.Distance(moveToPos_, baseTransform.position) - UnitRadius) {
+					baseTransform.Translate(baseTransform.forward * moveLen, Space.World);
 				}
 			}
 		}
@@ -757,15 +757,15 @@ public class SwipeTeam : UnitBase
 				vanishTimer_ = 2.0f;
 				EndCharge(0);
 
-				BattleScript.DeleteAllSpecialAttackParticle(gameObject);
+				psbSwipeBattle.DeleteAllSpecialAttackParticle(gameObject);
 				ChangeMemberStat (SwipeTeam.TeamStat.Vanish);
 
-				WaveManager wm = BattleScript.GetEnableWaveManager();
+				WaveManager wm = psbSwipeBattle.GetEnableWaveManager();
 				if(wm) {
 					wm.DestructionEndCheck();
 
-					if(BattleScript.cameraInvasion_ && PlayerNumber == 1) {
-						BattleScript.cameraInvasion_.ChangeForbiddenPosition(BattleScript.cameraInvasion_.cameraPosition_.position, this, true);
+					if(psbSwipeBattle.cameraInvasion_ && PlayerNumber == 1) {
+						psbSwipeBattle.cameraInvasion_.ChangeForbiddenPosition(psbSwipeBattle.cameraInvasion_.cameraPosition_.position, this, true);
 					}
 				}
 				break;
@@ -882,7 +882,7 @@ public class SwipeTeam : UnitBase
 			attack *= mulChargePower_;
 
 			if(PlayerNumber == 0) {
-				attack *= BattleScript.GetTacticsMulPower ();
+				attack *= psbSwipeBattle.GetTacticsMulPower ();
 			}
 
 			if(TargetScript) {
@@ -917,7 +917,7 @@ public class SwipeTeam : UnitBase
 			attack *= mulChargePower_;
 
 			if(PlayerNumber == 0) {
-				attack *= BattleScript.GetTacticsMulPower ();
+				attack *= psbSwipeBattle.GetTacticsMulPower ();
 			}
 
 			if(battleTarget) {
@@ -963,7 +963,7 @@ public class SwipeTeam : UnitBase
 		AttackRadius += addChargeAttackRadius_;
 		AttackRadius *= mulChargeAttackRadius_;
 
-		attackRadiusSqr_ = AttackRadius * AttackRadius;
+		AttackRadiusSqr = AttackRadius * AttackRadius;
 	}
 
 	private void CalcRangeAttackRadius() {
@@ -978,47 +978,47 @@ public class SwipeTeam : UnitBase
 	
 	public override float AddDamage(UnitBase.DamageData damageData)
 	{
-		if(BattleScript.IsBattleEnded()) {
+		if(psbSwipeBattle.IsBattleEnded()) {
 			return GetVitality();
 		}
 
 		if(Stat == SwipeTeam.TeamStat.Vanish
-			|| !IsActiveRampartNo(BattleScript.PlayerRampartNo)
+			|| !IsActiveRampartNo(psbSwipeBattle.PlayerRampartNo)
 			|| IsDead()
 		) {
 			return 0;
 		}
 		
-		float oldVitality = vitality_;
+		float oldVitality = vitality;
 
 		if(damageCountTimer_ <= 0 || damageData.bIgnoreInterval) {
 			damageCountTimer_ = damageData.addDamageInterval;
 
-			if(damageData.bShowDamagePop) {
+			if(damageData.isShowDamagePop) {
 				AddDamagePop(damageData);
 			}
 
-			if(PlayerNumber == 1 && BattleScript.waveSmokeManager_ != null) {
-				BattleScript.waveSmokeManager_.StartCheck_SoldierAttack();
+			if(PlayerNumber == 1 && psbSwipeBattle.waveSmokeManager_ != null) {
+				psbSwipeBattle.waveSmokeManager_.StartCheck_SoldierAttack();
 			}
 
-			if(vitality_ > 0) {
+			if(vitality > 0) {
 				float damage = Mathf.Clamp(1 - chargeDamageReduction_ - specialDamageReduction_, 0, 1);
 
-				if(BattleScript.captainManager_ != null && BattleScript.captainManager_.ownSkill_ != null)
+				if(psbSwipeBattle.captainManager_ != null && psbSwipeBattle.captainManager_.ownSkill_ != null)
 				{
 					// 守りのスキル発動中はダメージを受けない
-					if((PlayerNumber == 0 && BattleScript.captainManager_.ownSkill_.bGuardPlayer)
-					   || (PlayerNumber == 1 && BattleScript.captainManager_.ownSkill_.bGuardEnemy))
+					if((PlayerNumber == 0 && psbSwipeBattle.captainManager_.ownSkill_.bGuardPlayer)
+					   || (PlayerNumber == 1 && psbSwipeBattle.captainManager_.ownSkill_.bGuardEnemy))
 					{
-						damageData.damage = 0;
+						damageData.addDamage = 0;
 					}
 				}
 
-				vitality_ -= damageData.damage * damage;
+				vitality -= damageData.addDamage * damage;
 
-				if(vitality_ <= 0) {
-					vitality_ = 0;
+				if(vitality <= 0) {
+					vitality = 0;
 					IsDestroyWaiting = false;
 
 					ChangeStat (SwipeTeam.TeamStat.Vanish);
@@ -1026,38 +1026,38 @@ public class SwipeTeam : UnitBase
 					DestroyHPGauge();
 					DestroyBulletIcon();
 
-					BattleScript.CheckRemoveAllTarget(this);
-					BattleScript.BattleEndCheck();
+					psbSwipeBattle.CheckRemoveAllTarget(this);
+					psbSwipeBattle.BattleEndCheck();
 
-					BattleScript.ShowDropItem(Drop_, transform_.position, this);
+					psbSwipeBattle.ShowDropItem(Drop_, baseTransform.position, this);
 
 					if(IsMiddleBoss()) {
-						if(BattleScript.IsInvasionBattle()) {
-							List<SwipeRampart> ramparts = BattleScript.GetRampartList();
+						if(psbSwipeBattle.IsInvasionBattle()) {
+							List<SwipeRampart> ramparts = psbSwipeBattle.GetRampartList();
 							if (ramparts.Count > 0)
 							{
 								ramparts[0].SetHPGauge ();
 							}
 						}
 						else {
-							if(!BattleScript.IsBattleEnded()) {
-								BattleScript.ShowBossLifeGauge(false, () => { });
+							if(!psbSwipeBattle.IsBattleEnded()) {
+								psbSwipeBattle.ShowBossLifeGauge(false, () => { });
 							}
 						}
 					}
 				} else {
-					SetKnockBack(BattleScript.KnockbackTime, damageData.knockbackVec);
+					SetKnockBack(psbSwipeBattle.KnockbackTime, damageData.knockbackVec);
 				}
 
 				if(PlayerNumber == 1) {
 					if(damageData.bAddCombo) {
-						BattleScript.AddCombo(gameObject, oldVitality, IsDead(), damageData.comboAddCountMax);
+						psbSwipeBattle.AddCombo(gameObject, oldVitality, IsDead(), damageData.attaker);
 					}
 				}
 			}
 		}
 
-		return vitality_;
+		return vitality;
 	}
 
 	public override Share.ELEMENT_TYPE GetAttackElement(UnitBase targetUnit = null)
@@ -1089,13 +1089,13 @@ public class SwipeTeam : UnitBase
 	/// </summary>
 	protected virtual void StartExplosion(Vector3 bulletPos)
 	{
-		List<UnitBase> unitList = BattleScript.GetUnitList(
+		List<UnitBase> unitList = psbSwipeBattle.GetUnitList(
 			(UnitBase battleUnit) => {
 				return battleUnit.IsAliveEnemy(PlayerNumber);
 			}
 		);
 
-		Vector3 nearGoalAreaPos = BattleScript.cameraInvasion_.cameraPosition_.position;
+		Vector3 nearGoalAreaPos = psbSwipeBattle.cameraInvasion_.cameraPosition_.position;
 		UnitBase nearUnit = null;
 		foreach (UnitBase unit in unitList)
 		{
@@ -1122,49 +1122,49 @@ public class SwipeTeam : UnitBase
 						false
 					));
 					if(PlayerNumber == 0) {
-						if(BattleScript.IsPvP()) {
-							BattleScript.SetUnitDamage(attackUnitType, (int)damage);
+						if(psbSwipeBattle.IsPvP()) {
+							psbSwipeBattle.SetUnitDamage(attackUnitType, (int)damage);
 						}
 					}
 				}
 
 				if (unit.IsDead())
 				{
-					if(nearUnit == null || nearUnit.transform_.position.z > unit.transform_.position.z) {
+					if(nearUnit == null || nearUnit.baseTransform.position.z > unit.baseTransform.position.z) {
 						nearUnit = unit;
 					}
 				}
 			}
 		}
 
-		if(nearGoalAreaPos != BattleScript.cameraInvasion_.cameraPosition_.position) {
-			BattleScript.cameraInvasion_.ChangeForbiddenPosition(nearGoalAreaPos, nearUnit, true);
+		if(nearGoalAreaPos != psbSwipeBattle.cameraInvasion_.cameraPosition_.position) {
+			psbSwipeBattle.cameraInvasion_.ChangeForbiddenPosition(nearGoalAreaPos, nearUnit, true);
 		}
 
 		ParticleSystem expPS;
 		if (UnitType == Share.UNIT_TYPE.WIZARD)
 		{
 			if (AttackRangeRadius <= 5)
-				expPS = BattleScript.MagicHit01EffectSize1;
+				expPS = psbSwipeBattle.MagicHit01EffectSize1;
 			else if (AttackRangeRadius <= 10)
-				expPS = BattleScript.MagicHit01EffectSize2;
+				expPS = psbSwipeBattle.MagicHit01EffectSize2;
 			else
-				expPS = BattleScript.MagicHit01EffectSize3;
+				expPS = psbSwipeBattle.MagicHit01EffectSize3;
 		}
 		else
 		{
 			if (AttackRangeRadius <= 5)
-				expPS = BattleScript.Explosion01Effect;
+				expPS = psbSwipeBattle.Explosion01Effect;
 			else if (AttackRangeRadius <= 10)
-				expPS = BattleScript.Explosion02Effect;
+				expPS = psbSwipeBattle.Explosion02Effect;
 			else
-				expPS = BattleScript.Explosion03Effect;
+				expPS = psbSwipeBattle.Explosion03Effect;
 		}
 
 		Vector3 hitPos = bulletPos;
 		if(TargetScript != null && !TargetScript.IsBoss())
 		{
-			hitPos = transform_.position - bulletPos;
+			hitPos = baseTransform.position - bulletPos;
 			hitPos = Vector3.Normalize(hitPos) * GetTargetUnitRadius() * 0.4f;
 			hitPos = hitPos + bulletPos;
 			
@@ -1184,7 +1184,7 @@ public class SwipeTeam : UnitBase
 
 	public void TeamActivated()
 	{
-		EndCharge(BattleScript.ChargeTime);
+		EndCharge(psbSwipeBattle.ChargeTime);
 		IsDestroyWaiting = false;
 		if(Stat == SwipeTeam.TeamStat.Spawned) {
 			ChangeStat(SwipeTeam.TeamStat.Walk);
@@ -1264,7 +1264,7 @@ public class SwipeTeam : UnitBase
 		DestroyHPGauge ();
 		DestroyBulletIcon ();
 
-		BattleScript.DestroyTeam (this, false);
+		psbSwipeBattle.DestroyTeam (this, false);
 	}
 
 	public virtual void AnimChangedAttack ( Vector3 HitPosition, float delayTime, string animationName)
@@ -1287,7 +1287,7 @@ public class SwipeTeam : UnitBase
 			}
 
 			if (showHitEffet) {
-				BattleScript.ViewHitEffect (adjustPosition, hitEffDelayTime, HitEffectType);
+				psbSwipeBattle.ViewHitEffect (adjustPosition, hitEffDelayTime, HitEffectType);
 			}
 		}
 	}
@@ -1358,7 +1358,7 @@ public class SwipeTeam : UnitBase
 	/// </summary>
 	public void SetMemberPosition(int no, Vector3 pos)
 	{
-		Transform boneSet = transform_.FindChild("BoneSet");
+		Transform boneSet = baseTransform.FindChild("BoneSet");
 		Transform child = boneSet.GetChild(no);
 		
 		child.localPosition = pos;
@@ -1369,7 +1369,7 @@ public class SwipeTeam : UnitBase
 	/// </summary>
 	public Vector3 GetMemberPosition(int no)
 	{
-		Transform boneSet = transform_.FindChild("BoneSet");
+		Transform boneSet = baseTransform.FindChild("BoneSet");
 		Transform child = boneSet.GetChild(no);
 
 		return child.localPosition;
@@ -1380,13 +1380,13 @@ public class SwipeTeam : UnitBase
 	/// </summary>
 	protected UnitBase SearchTarget()
 	{
-		if(BattleScript.isStraightAI) {
+		if(psbSwipeBattle.isStraightAI) {
 			return null;
 		}
 
-		UnitBase boss = BattleScript.GetBoss(GetEnemyPlayerNumber(), false);
+		UnitBase boss = psbSwipeBattle.GetBoss(GetEnemyPlayerNumber(), false);
 		List<UnitBase> enemyList;
-		Vector3 curPos = transform_.position;
+		Vector3 curPos = baseTransform.position;
 		UnitBase nearUnit = null;
 
 		if(boss != null && boss.IsDead()) {
@@ -1394,15 +1394,15 @@ public class SwipeTeam : UnitBase
 		}
 
 		if(PlayerNumber == 1) {
-			enemyList = BattleScript.GetUnitList(
+			enemyList = psbSwipeBattle.GetUnitList(
 				(UnitBase unit) => {
 					return unit.IsAliveEnemy(PlayerNumber) && (unit.IsSoldier() || unit.IsBattery());
 				}
 			);
 		} else {
-			enemyList = BattleScript.GetUnitList(
+			enemyList = psbSwipeBattle.GetUnitList(
 				(UnitBase unit) => {
-					return unit.IsAliveEnemy(PlayerNumber) && BattleScript.CurrentRampartNo == unit.RampartNo && (unit.IsSoldier() || unit.IsBattery() || unit.IsDragon() || unit.IsKing());
+					return unit.IsAliveEnemy(PlayerNumber) && psbSwipeBattle.CurrentRampartNo == unit.RampartNo && (unit.IsSoldier() || unit.IsBattery() || unit.IsDragon() || unit.IsKing());
 				}
 			);
 		}
@@ -1427,7 +1427,7 @@ public class SwipeTeam : UnitBase
 			
 			if(boss) {
 				if(nearUnit) {
-					if(CalcDist2D(curPos, boss.transform_.position) <= CalcDist2D(curPos, nearUnit.transform_.position))
+					if(CalcDist2D(curPos, boss.baseTransform.position) <= CalcDist2D(curPos, nearUnit.baseTransform.position))
 						nearUnit = boss;
 				} else {
 					nearUnit = boss;
@@ -1456,9 +1456,9 @@ public class SwipeTeam : UnitBase
 		
 		if(nearUnit == null && boss != null) {
 			if(PlayerNumber == 1) {
-				Vector3 vec = boss.transform_.position - transform_.position;
+				Vector3 vec = boss.baseTransform.position - baseTransform.position;
 
-				if(vec.sqrMagnitude <= attackRadiusSqr_ + boss.hitCheckRadiusSqr_ || boss.transform_.position.z <= transform_.position.z) {
+				if(vec.sqrMagnitude <= AttackRadiusSqr + boss.hitCheckRadiusSqr_ || boss.baseTransform.position.z <= baseTransform.position.z) {
 					nearUnit = boss;
 				}
 			}
@@ -1470,9 +1470,9 @@ public class SwipeTeam : UnitBase
 		// 敵ユニットがいなければ城壁を対象にする
 		if(nearUnit == null && PlayerNumber == 0)
 		{
-			List<SwipeRampart> ramparts = BattleScript.GetRampartList();
+			List<SwipeRampart> ramparts = psbSwipeBattle.GetRampartList();
 			
-			if(ramparts.Count > 0 && ramparts[0].RampartNo == BattleScript.PlayerRampartNo)
+			if(ramparts.Count > 0 && ramparts[0].RampartNo == psbSwipeBattle.PlayerRampartNo)
 			{
 				nearUnit = ramparts[0];
 			}
@@ -1481,7 +1481,7 @@ public class SwipeTeam : UnitBase
 		SetNewTarget(nearUnit);
 
 		if(IsPeriodicalSearch()) {
-			searchTimer_ = BattleScript.NextTargetSearchIntervalTime;
+			searchTimer_ = psbSwipeBattle.NextTargetSearchIntervalTime;
 		}
 
 		return nearUnit;
@@ -1499,7 +1499,7 @@ public class SwipeTeam : UnitBase
 				continue;
 			}
 
-			float dist = CalcDist2D(curPos, unit.transform_.position);
+			float dist = CalcDist2D(curPos, unit.baseTransform.position);
 			if(nearDist > dist)
 			{
 				nearUnit = unit;
@@ -1522,7 +1522,7 @@ public class SwipeTeam : UnitBase
 				continue;
 			}
 
-			float dist = CalcDist2D(curPos, unit.transform_.position);
+			float dist = CalcDist2D(curPos, unit.baseTransform.position);
 			if(nearDist < dist)
 			{
 				nearUnit = unit;
@@ -1535,17 +1535,17 @@ public class SwipeTeam : UnitBase
 
 	protected UnitBase SearchAttackObstacle()
 	{
-		List<UnitBase> unitList = BattleScript.GetUnitList(
+		List<UnitBase> unitList = psbSwipeBattle.GetUnitList(
 			(UnitBase battleUnit) => {
 				return battleUnit.PlayerNumber != PlayerNumber && (battleUnit.IsObstacle() || battleUnit.IsDefenseEquipment());
 			});
 		
 		List<UnitBase> boxList = new List<UnitBase> ();
-		Vector3 curPos = transform_.position;
+		Vector3 curPos = baseTransform.position;
 		
 		foreach (UnitBase unit in unitList)
 		{
-			if(unit.BoxHitCheck (curPos, attackRadiusSqr_))
+			if(unit.BoxHitCheck (curPos, AttackRadiusSqr))
 			{
 				boxList.Add (unit);
 			}
@@ -1555,18 +1555,18 @@ public class SwipeTeam : UnitBase
 		{
 			UnitBase battleTarget = GetTarget();
 			if(battleTarget == null) {
-				battleTarget = BattleScript.GetBoss(GetEnemyPlayerNumber(), false);
+				battleTarget = psbSwipeBattle.GetBoss(GetEnemyPlayerNumber(), false);
 			}
 
 			UnitBase targetBox = null;
 			float nearDist = 100000;
-			Vector3 tgtPos = battleTarget.transform_.position;
+			Vector3 tgtPos = battleTarget.baseTransform.position;
 			
 			foreach (UnitBase unit in boxList)
 			{
 				if(unit.LineSegmentAndBoxHitCheck(curPos, tgtPos) || unit.BoxHitCheck(curPos, hitCheckRadiusSqr_)) {
 
-					float dist = (unit.transform_.position-curPos).magnitude;			
+					float dist = (unit.baseTransform.position-curPos).magnitude;			
 				
 					if(targetBox == null || dist <= nearDist)
 					{
@@ -1597,18 +1597,18 @@ public class SwipeTeam : UnitBase
 	/// </summary>
 	private void RotationForKing()
 	{
-		SwipeKing king = BattleScript.GetKing();
+		SwipeKing king = psbSwipeBattle.GetKing();
 		Vector3 vec = GetNoTargetDir();
 
 		if(king) {
-			if(king.PlayerNumber != PlayerNumber && Mathf.Abs(transform_.position.z - king.transform_.position.z) < KING_CHECK_DIST) {
+			if(king.PlayerNumber != PlayerNumber && Mathf.Abs(baseTransform.position.z - king.baseTransform.position.z) < KING_CHECK_DIST) {
 				// 近くに敵のキングがいるならその方向を向く
-				vec = king.transform_.position - transform_.position;
+				vec = king.baseTransform.position - baseTransform.position;
 			}
 		}
 
 		Quaternion rotationPosDef = Quaternion.LookRotation(vec);
-		transform_.rotation = Quaternion.Lerp(transform_.rotation, rotationPosDef, RotationSpeed * Time.deltaTime);
+		baseTransform.rotation = Quaternion.Lerp(baseTransform.rotation, rotationPosDef, RotationSpeed * Time.deltaTime);
 		return;
 	}
 
@@ -1617,7 +1617,7 @@ public class SwipeTeam : UnitBase
 	/// </summary>
 	protected bool IsPeriodicalSearch()
 	{
-		if(BattleScript.isStraightAI) {
+		if(psbSwipeBattle.isStraightAI) {
 			return false;
 		}
 
@@ -1649,10 +1649,10 @@ public class SwipeTeam : UnitBase
 	private bool SearchRangeEnemy()
 	{
 		SwipeCharBase boss = null;
-		boss = BattleScript.GetBoss(GetEnemyPlayerNumber(), false);
+		boss = psbSwipeBattle.GetBoss(GetEnemyPlayerNumber(), false);
 
 		if(boss) {
-			Vector3 dist = boss.transform_.position - transform_.position;
+			Vector3 dist = boss.baseTransform.position - baseTransform.position;
 
 			if(IsInAttackRadius(dist.sqrMagnitude, boss.hitCheckRadiusSqr_)) {
 				SetNewTarget(boss);
@@ -1660,14 +1660,14 @@ public class SwipeTeam : UnitBase
 			}
 		}
 
-		List<UnitBase> unitList = BattleScript.GetUnitList (
+		List<UnitBase> unitList = psbSwipeBattle.GetUnitList (
 			(UnitBase unit) => {
 			return unit.IsAliveEnemy(PlayerNumber);
 		});
 
 		foreach (UnitBase unit in unitList)
 		{
-			Vector3 dist = unit.transform_.position - transform_.position ;
+			Vector3 dist = unit.baseTransform.position - baseTransform.position ;
 			if (IsInAttackRadius(dist.sqrMagnitude, unit.hitCheckRadiusSqr_))
 			{
 				SetNewTarget (unit);
@@ -1688,7 +1688,7 @@ public class SwipeTeam : UnitBase
 		}
 
 		if(TargetScript.IsBoxCollider()) {
-			return TargetScript.BoxHitCheck(transform_.position, attackRadiusSqr_);
+			return TargetScript.BoxHitCheck(baseTransform.position, AttackRadiusSqr);
 		} else {
 			return IsInAttackRadius(distVec.sqrMagnitude, GetTargetUnitRadiusSqr());
 		}
@@ -1733,7 +1733,7 @@ public class SwipeTeam : UnitBase
 	}
 	
 	public override bool IsDead() {
-		if(Stat == SwipeTeam.TeamStat.Vanish || vitality_ <= 0) {
+		if(Stat == SwipeTeam.TeamStat.Vanish || vitality <= 0) {
 			return true;
 		}
 		return false;
@@ -1761,8 +1761,8 @@ public class SwipeTeam : UnitBase
 		speed = Mathf.Clamp(speed, 0, GetMaxMoveSpeed());
 		speed *= SpeedRate;
 
-		if (BattleScript.isLaneBattle && PlayerNumber == 0) {
-			speed += BattleScript.laneBattleBonusSpeed;
+		if (psbSwipeBattle.isLaneBattle && PlayerNumber == 0) {
+			speed += psbSwipeBattle.laneBattleBonusSpeed;
 		}
 
 		moveSpeed_ = speed;
@@ -1796,8 +1796,8 @@ public class SwipeTeam : UnitBase
 		speed *= mulChargeSpeed_;
 		speed *= SpeedRate;
 
-		if(BattleScript.isLaneBattle && PlayerNumber == 0) {
-			speed += BattleScript.laneBattleBonusSpeed;
+		if(psbSwipeBattle.isLaneBattle && PlayerNumber == 0) {
+			speed += psbSwipeBattle.laneBattleBonusSpeed;
 		}
 
 		if(speed < 0) speed = 0;
@@ -1859,7 +1859,7 @@ public class SwipeTeam : UnitBase
 		ChangeStat (SwipeTeam.TeamStat.Stun);
 
 		if(stunEffect_ == null) {
-			stunEffect_ = BattleScript.SPStunEffect;
+			stunEffect_ = psbSwipeBattle.SPStunEffect;
 			StartCoroutine ("StunEffectCo");
 			SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE("SE_159", true, true);
 		}
@@ -1908,15 +1908,15 @@ public class SwipeTeam : UnitBase
 
 	private void UpdateBlow ()
 	{
-		if(blowTime_ > 0 && BattleScript.IsTimeProgress()) {
+		if(blowTime_ > 0 && psbSwipeBattle.IsTimeProgress()) {
 			blowTime_ -= Time.deltaTime;
 
 			Vector3 dirVec = GetNoTargetDir() * -1;
-			transform_.Translate(dirVec * blowSpeed_ * Time.deltaTime, Space.World);
+			baseTransform.Translate(dirVec * blowSpeed_ * Time.deltaTime, Space.World);
 			
 			float blowLimit = GetBlowLimitPos();
-			if(transform_.position.z < blowLimit + UnitRadius) {
-				transform_.position = new Vector3(transform_.position.x, transform_.position.y, blowLimit + UnitRadius);
+			if(baseTransform.position.z < blowLimit + UnitRadius) {
+				baseTransform.position = new Vector3(baseTransform.position.x, baseTransform.position.y, blowLimit + UnitRadius);
 			}
 
 			if(blowTime_ <= 0)
@@ -1972,23 +1972,23 @@ public class SwipeTeam : UnitBase
 					switch ((GameData.CHARGE_SKILL_SYSTEM_TYPE)(chargeSkill_.SystemType))
 					{
 					case GameData.CHARGE_SKILL_SYSTEM_TYPE.CHARGE_GENERAL:
-						ps = BattleScript.UnitCharge01_02Effect;
+						ps = psbSwipeBattle.UnitCharge01_02Effect;
 						break;
 					default:
 						break;
 					}
-					ps.Emit(transform_.position, Vector3.zero, ps.startSize, ps.startLifetime, ps.startColor);
+					ps.Emit(baseTransform.position, Vector3.zero, ps.startSize, ps.startLifetime, ps.startColor);
 				} else {
 					ps = null;			
 					switch ((GameData.CHARGE_SKILL_SYSTEM_TYPE)(chargeSkill_.SystemType))
 					{
 					case GameData.CHARGE_SKILL_SYSTEM_TYPE.CHARGE_GENERAL:
-						ps = BattleScript.UnitCharge01_01Effect;
+						ps = psbSwipeBattle.UnitCharge01_01Effect;
 						break;
 					default:
 						break;
 					}
-					ps.Emit(transform_.position, Vector3.zero, ps.startSize, ps.startLifetime, ps.startColor);
+					ps.Emit(baseTransform.position, Vector3.zero, ps.startSize, ps.startLifetime, ps.startColor);
 				}
 
 				blinkColor_ = GetBlinkColor((GameData.CHARGE_COLOR_TYPE)chargeSkill_.GetEffectColor(stageNo));
@@ -2097,13 +2097,13 @@ public class SwipeTeam : UnitBase
 				break;
 				
 			case GameData.CHARGE_SKILL_EFFECT_TYPE.VITALITY:
-				float tmpVit = MaxVitality - vitality_;
+				float tmpVit = MaxVitality - vitality;
 				addChargeVitality_ += ssp.AddValue;
 				if(ssp.MulValue != 0.0f) {
 					mulChargeVitality_ += (ssp.MulValue - 1.0f);
 				}
 				CalcMaxVitality();
-				vitality_ = MaxVitality - tmpVit;
+				vitality = MaxVitality - tmpVit;
 				break;
 
 			case GameData.CHARGE_SKILL_EFFECT_TYPE.RANGEATTACK_SIZE:
@@ -2125,18 +2125,18 @@ public class SwipeTeam : UnitBase
 			switch(chargeEffType)
 			{
 			case GameData.CHARGE_SKILL_EFFECT_TYPE.DAMAGE_REDUCTION:
-				effectInstance_ = GameObject.Instantiate(BattleScript.ShieldEffect) as ParticleSystem;
+				effectInstance_ = GameObject.Instantiate(psbSwipeBattle.ShieldEffect) as ParticleSystem;
 				break;
 			}
 
 			if(effectInstance_) {
-				Vector3 backDir = transform_.forward;
-				transform_.forward = effectInstance_.transform.forward;	// 向きを回す
+				Vector3 backDir = baseTransform.forward;
+				baseTransform.forward = effectInstance_.transform.forward;	// 向きを回す
 
-				effectInstance_.Emit(transform_.position, Vector3.zero, effectInstance_.startSize, BattleScript.TimeLimit, effectInstance_.startColor);
-				effectInstance_.transform.parent = transform_;
+				effectInstance_.Emit(baseTransform.position, Vector3.zero, effectInstance_.startSize, psbSwipeBattle.TimeLimit, effectInstance_.startColor);
+				effectInstance_.transform.parent = baseTransform;
 
-				transform_.forward = backDir;	// 向きを元に戻す
+				baseTransform.forward = backDir;	// 向きを元に戻す
 			}
 		}
 	}
@@ -2201,12 +2201,12 @@ public class SwipeTeam : UnitBase
 	/// </summary>
 	private void RefPassiveSkillEffect()
 	{
-		List<SwipeBattle.PassiveSkillEffect> effList = BattleScript.GetPassiveSkillEffectList ();
-		GameData.SoldierParameter spParam = BattleScript.dataTables_.GetSoldierParameter(Param.UnitType, PlayerNumber, IsMiddleBoss(), Param.ModelType);
+		List<SwipeBattle.PassiveSkillEffect> effList = psbSwipeBattle.GetPassiveSkillEffectList ();
+		GameData.SoldierParameter spParam = psbSwipeBattle.dataTables_.GetSoldierParameter(Param.UnitType, PlayerNumber, IsMiddleBoss(), Param.ModelType);
 
 		foreach (SwipeBattle.PassiveSkillEffect effParam in effList) {
 			// 対象外なら処理しない
-			if(!BattleScript.IsPassiveSkillTarget(Param, spParam, effParam, attackUnitType)) {
+			if(!psbSwipeBattle.IsPassiveSkillTarget(Param, spParam, effParam, attackUnitType)) {
 				continue;
 			}
 
@@ -2251,7 +2251,7 @@ public class SwipeTeam : UnitBase
 					mulPassiveVitality_ += (effParam.mulValue - 1.0f);
 				}
 				CalcMaxVitality();
-				vitality_ = MaxVitality;
+				vitality = MaxVitality;
 				break;
 
 			case GameData.OFFENSE_SKILL_EFFECT_TYPE.RANGEATTACK_SIZE:
@@ -2273,7 +2273,7 @@ public class SwipeTeam : UnitBase
 	/// </summary>
 	private void RefDefenseSkillEffect()
 	{
-		List<SwipeBattle.DefenseSkillEffect> effList = BattleScript.GetDefenseSkillEffectList (RampartNo);
+		List<SwipeBattle.DefenseSkillEffect> effList = psbSwipeBattle.GetDefenseSkillEffectList (RampartNo);
 		
 		foreach (SwipeBattle.DefenseSkillEffect effParam in effList) {
 			// 対象外なら処理しない
@@ -2303,7 +2303,7 @@ public class SwipeTeam : UnitBase
 					mulDefenseVitality_ += (effParam.value2 - 1.0f);
 				}
 				CalcMaxVitality();
-				vitality_ = MaxVitality;
+				vitality = MaxVitality;
 				break;
 
 				case GameData.DEFENSE_SKILL_EFFECT_TYPE.UNIT_ATTACKINTERVAL:	//	ユニット攻撃速度
@@ -2491,8 +2491,8 @@ public class SwipeTeam : UnitBase
 	/// 画面外に出たら部隊を消す
 	/// </summary>
 	private void MapOutCheck() {
-		if(BattleScript.IsMapOut(transform_.position)) {
-			BattleScript.DestroyTeam(this, false);
+		if(psbSwipeBattle.IsMapOut(baseTransform.position)) {
+			psbSwipeBattle.DestroyTeam(this, false);
 		}
 	}
 
@@ -2527,18 +2527,18 @@ public class SwipeTeam : UnitBase
 	{
 		ParticleSystem smokeRunEffect = null;
 		if(UnitType == Share.UNIT_TYPE.KNIGHT) {
-			smokeRunEffect = BattleScript.SmokeRun01Effect;
+			smokeRunEffect = psbSwipeBattle.SmokeRun01Effect;
 		}
 		else {
-			smokeRunEffect = BattleScript.SmokeRun02Effect;
+			smokeRunEffect = psbSwipeBattle.SmokeRun02Effect;
 		}
-		Vector3 vec = transform_.forward;
+		Vector3 vec = baseTransform.forward;
 
-		smokeRunEffect.Emit(transform_.position, vec, smokeRunEffect.startSize, smokeRunEffect.startLifetime, smokeRunEffect.startColor);
+		smokeRunEffect.Emit(baseTransform.position, vec, smokeRunEffect.startSize, smokeRunEffect.startLifetime, smokeRunEffect.startColor);
 
 		while(true) {
-			yield return BattleScript.runSmokeIntervals;
-			smokeRunEffect.Emit(transform_.position, vec, smokeRunEffect.startSize, smokeRunEffect.startLifetime, smokeRunEffect.startColor);
+			yield return psbSwipeBattle.runSmokeIntervals;
+			smokeRunEffect.Emit(baseTransform.position, vec, smokeRunEffect.startSize, smokeRunEffect.startLifetime, smokeRunEffect.startColor);
 		}
 	}
 
@@ -2553,7 +2553,7 @@ public class SwipeTeam : UnitBase
 	IEnumerator StunEffectCo()
 	{
 		while (true) {
-			stunEffect_.Emit(transform_.position, Vector3.zero, stunEffect_.startSize, stunEffect_.startLifetime, stunEffect_.startColor);
+			stunEffect_.Emit(baseTransform.position, Vector3.zero, stunEffect_.startSize, stunEffect_.startLifetime, stunEffect_.startColor);
 			yield return new WaitForSeconds (0.5f);
 		}
 	}
@@ -2584,7 +2584,7 @@ public class SwipeTeam : UnitBase
 	/// </summary>
 	public void EmitRock(Vector3 startPos, Vector3 endPos)
 	{
-		if(vitality_ <= 0) {
+		if(vitality <= 0) {
 			return;
 		}
 		float distance = Vector3.Distance(endPos, startPos);
@@ -2592,7 +2592,7 @@ public class SwipeTeam : UnitBase
 
 		Vector3 addVec = (endPos - startPos).normalized * speed;
 
-		ParticleSystem ps = BattleScript.RockEffect;
+		ParticleSystem ps = psbSwipeBattle.RockEffect;
 		float gravity = ps.gravityModifier * 9.8f;
 		if (gravity == 0) gravity = 9.8f;
 
@@ -2620,7 +2620,7 @@ public class SwipeTeam : UnitBase
 	{
 		yield return new WaitForSeconds(delay);
 
-		ParticleSystem ps = BattleScript.RockCrashEffect;
+		ParticleSystem ps = psbSwipeBattle.RockCrashEffect;
 		ps.Emit(pos, Vector3.zero, ps.startSize, ps.startLifetime, ps.startColor);
 	}
 

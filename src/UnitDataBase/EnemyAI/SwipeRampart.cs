@@ -58,7 +58,7 @@ public class SwipeRampart : SwipeCharBase
 	private void Update()
 	{
 		base.CharUpdate();
-		if (this.battle.IsActiveStationUnit)
+		if (this.psbSwipeBattle.IsActiveStationUnit)
 		{
 			this.DefenseSkillUpdate();
 		}
@@ -66,19 +66,19 @@ public class SwipeRampart : SwipeCharBase
 
 	public override float AddDamage(UnitBase.DamageData DAMAGE)
 	{
-		if (this.battle.IsBattleEnded())
+		if (this.psbSwipeBattle.IsBattleEnded())
 		{
 			return this.GetVitality();
 		}
-		if (!this.IsActiveRampartNo(this.battle.BattleRampartNo) || this.IsDead())
+		if (!this.IsActiveRampartNo(this.psbSwipeBattle.BattleRampartNo) || this.IsDead())
 		{
 			return 0f;
 		}
 		float remainVitality = 0f;
 		List<UnitBase> enemyList;
-		if (this.battle.BattleMap.isCheckObstacle)
+		if (this.psbSwipeBattle.BattleMap.isCheckObstacle)
 		{
-			enemyList = this.battle.GetUnitList(delegate(UnitBase unit)
+			enemyList = this.psbSwipeBattle.GetUnitList(delegate(UnitBase unit)
 			{
 				if (unit.RampartNo != base.RampartNo)
 				{
@@ -97,7 +97,7 @@ public class SwipeRampart : SwipeCharBase
 		}
 		else
 		{
-			enemyList = this.battle.GetUnitList(delegate(UnitBase unit)
+			enemyList = this.psbSwipeBattle.GetUnitList(delegate(UnitBase unit)
 			{
 				if (unit.RampartNo != base.RampartNo)
 				{
@@ -121,21 +121,21 @@ public class SwipeRampart : SwipeCharBase
 			{
 				isFullVitality = true;
 			}
-			if (this.battle.LastRampart != null && this.battle.LastRampartNo == base.RampartNo && this.battle.LastRampart.IsLastRampartNotDie() && DAMAGE.Damage >= this.GetVitality())
+			if (this.psbSwipeBattle.LastRampart != null && this.psbSwipeBattle.LastRampartNo == base.RampartNo && this.psbSwipeBattle.LastRampart.IsLastRampartNotDie() && DAMAGE.addDamage >= this.GetVitality())
 			{
-				DAMAGE.Damage = this.GetVitality() - 1f;
+				DAMAGE.addDamage = this.GetVitality() - 1f;
 			}
 			remainVitality = base.AddDamage(DAMAGE);
 			this.UpdateHPGauge();
 			if (remainVitality <= 0f)
 			{
 				this.Crash();
-				this.battle.CrashedRampart();
+				this.psbSwipeBattle.CrashedRampart();
 				isFullVitality = false;
 			}
 			if (isFullVitality)
 			{
-				List<UnitBase> unitList = this.battle.GetUnitList((UnitBase unit) => unit.RampartNo == base.RampartNo && unit.IsAmbush());
+				List<UnitBase> unitList = this.psbSwipeBattle.GetUnitList((UnitBase unit) => unit.RampartNo == base.RampartNo && unit.IsAmbush());
 				using (List<UnitBase>.Enumerator enumerator = unitList.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
@@ -160,50 +160,50 @@ public class SwipeRampart : SwipeCharBase
 		if (component)
 		{
 			ParticleSystem particleSystem = UnityEngine.Object.Instantiate(component) as ParticleSystem;
-			particleSystem.Emit(base.CachedTransform.position, Vector3.zero, particleSystem.startSize, particleSystem.startLifetime, particleSystem.startColor);
-			this.battle.DestroyEffectObject(particleSystem.gameObject, particleSystem.startLifetime);
+			particleSystem.Emit(base.baseTransform.position, Vector3.zero, particleSystem.startSize, particleSystem.startLifetime, particleSystem.startColor);
+			this.psbSwipeBattle.DestroyEffectObject(particleSystem.gameObject, particleSystem.startLifetime);
 		}
 		else
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(this.CrashEffect, base.CachedTransform.position, Quaternion.identity) as GameObject;
-			this.battle.DestroyEffectObject(gameObject, 3f);
+			GameObject gameObject = UnityEngine.Object.Instantiate(this.CrashEffect, base.baseTransform.position, Quaternion.identity) as GameObject;
+			this.psbSwipeBattle.DestroyEffectObject(gameObject, 3f);
 		}
-		this.RampartEffectInstance.transform.position = base.CachedTransform.position;
+		this.RampartEffectInstance.transform.position = base.baseTransform.position;
 		SingletonMonoBehaviour<SoundPlayer>.instance.PlaySE("SE_160", false, true);
-		this.battle.CheckRemoveAllTarget(this);
+		this.psbSwipeBattle.CheckRemoveAllTarget(this);
 		base.SetEnable(false);
 		this.FinishDefenseSkill();
 	}
 
 	public override void SetHPGauge()
 	{
-		this.battle.ShowBossLifeGauge(true, new Action(this.HPGaugeCallBack));
+		this.psbSwipeBattle.ShowBossLifeGauge(true, new Action(this.HPGaugeCallBack));
 	}
 
 	private void HPGaugeCallBack()
 	{
-		this.battle.GUI_Battle.CurrentRate = this.GetVitality() / this.MaxVitality;
-		this.battle.GUI_Battle.GaugeType = GUI_BattleB_Properties.LifeGaugeType.NORMAL;
-		this.battle.GUI_Battle.Element = this.ElementType;
-		if (this.battle.LastRampartNo == this.RampartNo)
+		this.psbSwipeBattle.GUI_Battle.CurrentRate = this.GetVitality() / this.MaxVitality;
+		this.psbSwipeBattle.GUI_Battle.GaugeType = GUI_BattleB_Properties.LifeGaugeType.NORMAL;
+		this.psbSwipeBattle.GUI_Battle.Element = this.ElementType;
+		if (this.psbSwipeBattle.LastRampartNo == this.RampartNo)
 		{
-			this.battle.GUI_Battle.LifeGaugeMessage = "最終城壁";
+			this.psbSwipeBattle.GUI_Battle.LifeGaugeMessage = "最終城壁";
 		}
 		else
 		{
-			this.battle.GUI_Battle.LifeGaugeMessage = "第" + this.RampartNo + "城壁";
+			this.psbSwipeBattle.GUI_Battle.LifeGaugeMessage = "第" + this.RampartNo + "城壁";
 		}
-		this.battle.GUI_Battle.ShowLifeGauge(true, delegate
+		this.psbSwipeBattle.GUI_Battle.ShowLifeGauge(true, delegate
 		{
 		});
 	}
 
 	public override void UpdateHPGauge()
 	{
-		SwipeCharBase boss = this.battle.GetBoss(1, false);
-		if (this.battle.IsTeamBattle() || boss == null || boss.IsDead())
+		SwipeCharBase boss = this.psbSwipeBattle.GetBoss(1, false);
+		if (this.psbSwipeBattle.IsTeamBattle() || boss == null || boss.IsDead())
 		{
-			this.battle.GUI_Battle.CurrentRate = this.GetVitality() / this.MaxVitality;
+			this.psbSwipeBattle.GUI_Battle.CurrentRate = this.GetVitality() / this.MaxVitality;
 		}
 	}
 
@@ -218,7 +218,7 @@ public class SwipeRampart : SwipeCharBase
 
 	private void RefDefenseSkillEffect()
 	{
-		List<SwipeBattle.DefenseSkillEffect> defenseSkillEffectList = this.battle.GetDefenseSkillEffectList(this.RampartNo);
+		List<SwipeBattle.DefenseSkillEffect> defenseSkillEffectList = this.psbSwipeBattle.GetDefenseSkillEffectList(this.RampartNo);
 		if (defenseSkillEffectList == null)
 		{
 			return;
@@ -288,7 +288,7 @@ public class SwipeRampart : SwipeCharBase
 	{
 		if (this.DefenseSkillID > 0)
 		{
-			GameData.DefenseSkillParameter defenseSkillParameter = this.battle.GameData.GetDefenseSkillParameter(this.DefenseSkillID);
+			GameData.DefenseSkillParameter defenseSkillParameter = this.psbSwipeBattle.GameData.GetDefenseSkillParameter(this.DefenseSkillID);
 			foreach (GameData.DefenseSkillEffectParameter current in defenseSkillParameter.EffectParameter)
 			{
 				if (current.EffectType == GameData.DEFENSE_SKILL_EFFECT_TYPE.STATION_UNIT && current.Target == GameData.DEFENSE_SKILL_TARGET.RAMPART)
@@ -373,11 +373,11 @@ public class SwipeRampart : SwipeCharBase
 			for (int k = 0; k < 5; k++)
 			{
 				SwipeRampart.StationUnitData stationUnitData = this.stationUnitDataList[unitIndexes[k]];
-				GameData.GeneralParameter generalParameter = this.battle.GameData.GetGeneralParameter(stationUnitData.UnitId);
-				GameData.SoldierParameter soldierParameter = this.battle.GameData.GetSoldierParameter(generalParameter.UnitType, base.PlayerNumber, false, generalParameter.ModelType);
+				GameData.GeneralParameter generalParameter = this.psbSwipeBattle.GameData.GetGeneralParameter(stationUnitData.UnitId);
+				GameData.SoldierParameter soldierParameter = this.psbSwipeBattle.GameData.GetSoldierParameter(generalParameter.UnitType, base.PlayerNumber, false, generalParameter.ModelType);
 				foreach (Component point in soldierPoints[k])
 				{
-					GameObject teamObject = this.battle.CreateTeamInstance(generalParameter, soldierParameter, point.transform.position, false);
+					GameObject teamObject = this.psbSwipeBattle.CreateTeamInstance(generalParameter, soldierParameter, point.transform.position, false);
 					teamObject.transform.parent = base.gameObject.transform;
 					SwipeTeam team = teamObject.GetComponent<SwipeTeam>();
 					team.param = generalParameter;
@@ -386,7 +386,7 @@ public class SwipeRampart : SwipeCharBase
 					team.PlayerNumber = base.PlayerNumber;
 					team.IsRampartTeam = true;
 					team.DefenseTeamInitStat();
-					team.Base = new Vector3(point.transform.position.x, 0f, base.CachedTransform.position.z + this.TEST_RampartOffset);
+					team.Base = new Vector3(point.transform.position.x, 0f, base.baseTransform.position.z + this.TEST_RampartOffset);
 					team.RampartTeamRange = this.TEST_RampartOffset;
 					stationUnitData.StationTeamList.Add(team);
 				}
@@ -403,7 +403,7 @@ public class SwipeRampart : SwipeCharBase
 		{
 			return;
 		}
-		if (this.battle.BattleRampartNo != this.RampartNo)
+		if (this.psbSwipeBattle.BattleRampartNo != this.RampartNo)
 		{
 			return;
 		}
@@ -436,14 +436,14 @@ public class SwipeRampart : SwipeCharBase
 		}
 		if (damage > 0f)
 		{
-			Vector3 position = base.CachedTransform.position;
+			Vector3 position = base.baseTransform.position;
 			float attackLineZ = position.z + this.TEST_RampartOffset;
-			List<UnitBase> unitList = this.battle.GetUnitList((UnitBase unit) => unit.IsAliveEnemy(base.PlayerNumber) && unit.IsSoldier());
+			List<UnitBase> unitList = this.psbSwipeBattle.GetUnitList((UnitBase unit) => unit.IsAliveEnemy(base.PlayerNumber) && unit.IsSoldier());
 			foreach (UnitBase current4 in unitList)
 			{
-				if (position.z <= current4.CachedTransform.position.z + current4.UnitRadius)
+				if (position.z <= current4.baseTransform.position.z + current4.UnitRadius)
 				{
-					if (current4.CachedTransform.position.z - current4.UnitRadius <= attackLineZ)
+					if (current4.baseTransform.position.z - current4.UnitRadius <= attackLineZ)
 					{
 						UnitBase.DamageData DAMAGE = new UnitBase.DamageData(damage, 0f, Vector3.zero, this, Share.ELEMENT_TYPE.NONE, false, false, current4.IsShowDamagePop(), false);
 						current4.AddDamage(DAMAGE);
