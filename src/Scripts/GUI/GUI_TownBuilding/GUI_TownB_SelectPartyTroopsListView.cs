@@ -43,7 +43,7 @@ public class GUI_TownB_SelectPartyTroopsListView : GUI_TownB_TroopsListView
 	public GUI_TownB_SelectPartyTroopsListView(GUI_TownB_TroopsList.SelectPartyInfo info)
 		: base(GUIEnum.UnitSimpleViewType.party)
 	{
-		sortKeyList = new Share.SORT_TROOPS_TYPE[10]
+		sortTypes = new Share.SORT_TROOPS_TYPE[10]
 		{
 			Share.SORT_TROOPS_TYPE.RARITY,
 			Share.SORT_TROOPS_TYPE.ELEMENT,
