@@ -54,7 +54,7 @@ public class SwipeKing : SwipeCharBase
 		protected override void ChildAwake ()
 		{
 				base.ChildAwake ();
-				unitType = Share.UNIT_TYPE.KING;
+				UnitType = Share.UNIT_TYPE.KING;
 				animSetting = GetComponent<SprAnimControl> ();
 		}
 

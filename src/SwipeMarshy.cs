@@ -9,7 +9,7 @@ public class SwipeMarshy : SwipeCharBase
 		protected override void ChildAwake ()
 		{
 				base.ChildAwake ();
-				unitType = Share.UNIT_TYPE.MARSHY;
+				UnitType = Share.UNIT_TYPE.MARSHY;
 		}
 
 		protected override void StartAfter ()
@@ -35,7 +35,7 @@ public class SwipeMarshy : SwipeCharBase
 		public override void HitTeamTriggerEnter (SwipeTeam hitTeam)
 		{
 				if (PlayerNumber != hitTeam.PlayerNumber) {
-						hitTeam.MoveSpeedRate = DARK_SPEED_RATE;
+						hitTeam.SpeedRate = DARK_SPEED_RATE;
 						hitTeam.CalcMaxMoveSpeed ();
 						hitTeam.CalcMoveSpeed ();
 						hitTeam.CalcMoveVelocity ();
@@ -45,7 +45,7 @@ public class SwipeMarshy : SwipeCharBase
 		public override void HitTeamTriggerExit (SwipeTeam hitTeam)
 		{
 				if (PlayerNumber != hitTeam.PlayerNumber) {
-						hitTeam.MoveSpeedRate = 1f;
+						hitTeam.SpeedRate = 1f;
 						hitTeam.CalcMaxMoveSpeed ();
 						hitTeam.CalcMoveSpeed ();
 						hitTeam.CalcMoveVelocity ();

@@ -20,7 +20,7 @@ public class SwipeMine : SwipeCharBase
 		{
 				base.ChildAwake ();
 				TriggerCheck = false;
-				unitType = Share.UNIT_TYPE.MINE;
+				UnitType = Share.UNIT_TYPE.MINE;
 		}
 
 		protected override void StartAfter ()
@@ -47,7 +47,7 @@ public class SwipeMine : SwipeCharBase
 				}
 				if (explosionWaitCnt > 0) {
 						if (effectObj == null) {
-								effectObj = Object.Instantiate (TelretiaAssetBundle.Load (BOMB_EFFECT)) as GameObject;
+								effectObj = Object.Instantiate (RexAssetBundle.Load (BOMB_EFFECT)) as GameObject;
 								effectObj.transform.position = baseTransform.position;
 						}
 						explosionWaitCnt -= Time.deltaTime;

@@ -12,7 +12,7 @@ public class SwipeObstacle : SwipeCharBase
 				base.ChildAwake ();
 				breakObstaclePrefab = Object.Instantiate (obstacle2Prefab) as GameObject;
 				breakObstaclePrefab.transform.position = new Vector3 (0f, 10000f, 0f);
-				unitType = Share.UNIT_TYPE.OBSTACLE;
+				UnitType = Share.UNIT_TYPE.OBSTACLE;
 		}
 
 		protected override void StartAfter ()

@@ -25,7 +25,7 @@ public class SwipePoisonMarshy : SwipeCharBase
 				for (int i = 0; i < poisonList.Length; ++i) {
 						poisonList [i] = new List<UnitBase> ();
 				}
-				unitType = Share.UNIT_TYPE.POISON_MARSHY;
+				UnitType = Share.UNIT_TYPE.POISON_MARSHY;
 		}
 
 		protected override void StartAfter ()

@@ -51,6 +51,14 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public float startSpeed = 5f, startSize = 1f, gravityModifier;
+		public float startLifetime = 5f;
+		public Color startColor = Color.white;
+		public struct Particle { public Vector3 position, velocity; public float lifetime, size; public Color32 color; }
+		private readonly System.Collections.Generic.List<Particle> particles = new System.Collections.Generic.List<Particle>();
+		public int particleCount => particles.Count;
+		public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color32 color) { particles.Add(new Particle { position = position, velocity = velocity, size = size, lifetime = lifetime, color = color }); }
+		public int GetParticles(Particle[] buffer) { int n = System.Math.Min(buffer.Length, particles.Count); particles.CopyTo(0, buffer, 0, n); return n; }
+		public void SetParticles(Particle[] buffer, int size) { particles.Clear(); for (int i = 0; i < size; i++) if (buffer[i].lifetime > 0f) particles.Add(buffer[i]); }
 	}
 
 	public class Collider : Component { public bool enabled = true; }

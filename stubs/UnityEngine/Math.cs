@@ -112,6 +112,7 @@ namespace UnityEngine
 		// Unity's order: Z, then X, then Y.
 		public static Quaternion Euler(float x, float y, float z) => AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
 		public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
+		public static Quaternion LookRotation(Vector3 forward) { Vector3 f = forward.normalized; return Euler(-(float)Math.Asin(f.y) * Mathf.Rad2Deg, (float)Math.Atan2(f.x, f.z) * Mathf.Rad2Deg, 0f); }
 		public Vector3 eulerAngles
 		{
 			get

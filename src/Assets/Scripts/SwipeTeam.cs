@@ -274,7 +274,7 @@ public class SwipeTeam : UnitBase
 			Transform child = boneParent.GetChild (i);
 			GameObject obj = child.gameObject;
 			SwipeFormation formation = obj.AddComponent<SwipeFormation>();
-			formation.psbSwipeBattle = psbSwipeBattle;
+			formation.BattleScript = psbSwipeBattle;
 
 			swipeTeamFormation_.Add(formation);
 		}

@@ -453,7 +453,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 	public IEnumerator InitBoss(SpawnParameter bossParameter)
 	{
 		yield return StartCoroutine(
-			SingletonMonoBehaviour<TelretiaAssetBundle>.Instance.LoadAsset(_battle.GetBossResourceName(bossParameter.ParameterNo)));
+			SingletonMonoBehaviour<RexAssetBundle>.Instance.LoadAsset(_battle.GetBossResourceName(bossParameter.ParameterNo)));
 
 		GameObject bossResourceObj = _battle.CreateBoss(bossParameter.ParameterNo, gameObject.transform.position);
 		if (bossResourceObj)
@@ -507,7 +507,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 
 	private UnitBase SpawnObstacle(SpawnParameter parameter)
 	{
-		GameObject baseObj = Instantiate(TelretiaAssetBundle.Load("GamePrefab/E_Fence01_Obj")) as GameObject;
+		GameObject baseObj = Instantiate(RexAssetBundle.Load("GamePrefab/E_Fence01_Obj")) as GameObject;
 		baseObj.transform.position = gameObject.transform.position;
 
 		SwipeObstacle baseData = baseObj.GetComponent<SwipeObstacle>();
@@ -539,11 +539,11 @@ public class SwipeSpawnPoint : MonoBehaviour
 		GameObject baseObj = null;
 		if (gameData.BallisticType == 0)
 		{
-			baseObj = Instantiate(TelretiaAssetBundle.Load("GamePrefab/E_Cannon01_Obj")) as GameObject;
+			baseObj = Instantiate(RexAssetBundle.Load("GamePrefab/E_Cannon01_Obj")) as GameObject;
 		}
 		else
 		{
-			baseObj = Instantiate(TelretiaAssetBundle.Load("GamePrefab/E_Cannon02_Obj")) as GameObject;
+			baseObj = Instantiate(RexAssetBundle.Load("GamePrefab/E_Cannon02_Obj")) as GameObject;
 		}
 		baseObj.transform.position = gameObject.transform.position;
 
@@ -568,7 +568,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 
 	private UnitBase SpawnMarshy(SpawnParameter parameter)
 	{
-		GameObject baseObj = Instantiate(TelretiaAssetBundle.Load("GamePrefab/E_Numa01_Obj")) as GameObject;
+		GameObject baseObj = Instantiate(RexAssetBundle.Load("GamePrefab/E_Numa01_Obj")) as GameObject;
 		baseObj.transform.position = gameObject.transform.position;
 
 		SwipeMarshy baseData = baseObj.GetComponent<SwipeMarshy>();
@@ -594,7 +594,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 
 	private UnitBase SpawnPoisonMarshy(SpawnParameter parameter)
 	{
-		GameObject baseObj = Instantiate(TelretiaAssetBundle.Load("GamePrefab/E_Numa02_Obj")) as GameObject;
+		GameObject baseObj = Instantiate(RexAssetBundle.Load("GamePrefab/E_Numa02_Obj")) as GameObject;
 		baseObj.transform.position = gameObject.transform.position;
 
 		SwipePoisonMarshy baseData = baseObj.GetComponent<SwipePoisonMarshy>();
@@ -621,7 +621,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 
 	private UnitBase SpawnMine(SpawnParameter parameter)
 	{
-		GameObject baseObj = Instantiate(TelretiaAssetBundle.Load("GamePrefab/Trap/SwipeMine_Obj")) as GameObject;
+		GameObject baseObj = Instantiate(RexAssetBundle.Load("GamePrefab/Trap/SwipeMine_Obj")) as GameObject;
 		baseObj.transform.position = gameObject.transform.position;
 
 		SwipeMine baseData = baseObj.GetComponent<SwipeMine>();
@@ -643,7 +643,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 	}
 	private UnitBase SpawnCapture(SpawnParameter parameter)
 	{
-		GameObject baseObj = Instantiate(TelretiaAssetBundle.Load("GamePrefab/Trap/SwipeCapture_Obj")) as GameObject;
+		GameObject baseObj = Instantiate(RexAssetBundle.Load("GamePrefab/Trap/SwipeCapture_Obj")) as GameObject;
 		baseObj.transform.position = gameObject.transform.position;
 
 		SwipeCapture baseData = baseObj.GetComponent<SwipeCapture>();
@@ -669,11 +669,11 @@ public class SwipeSpawnPoint : MonoBehaviour
 		GameObject baseObj = null;
 		if (ambushData.ColliderType == 1)
 		{
-			baseObj = Instantiate(TelretiaAssetBundle.Load("GamePrefab/SpawnPoint/AmbushSpawnPointBox_Obj")) as GameObject;
+			baseObj = Instantiate(RexAssetBundle.Load("GamePrefab/SpawnPoint/AmbushSpawnPointBox_Obj")) as GameObject;
 		}
 		else
 		{
-			baseObj = Instantiate(TelretiaAssetBundle.Load("GamePrefab/SpawnPoint/AmbushSpawnPoint_Obj")) as GameObject;
+			baseObj = Instantiate(RexAssetBundle.Load("GamePrefab/SpawnPoint/AmbushSpawnPoint_Obj")) as GameObject;
 		}
 		baseObj.transform.position = gameObject.transform.position;
 		// 武将パラメーター生成.
