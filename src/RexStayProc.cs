@@ -232,11 +232,6 @@ public class RexStayProc : SingletonMonoBehaviour<RexStayProc>
     }
 
     /// <summary>
-    /// チュートリアル中か
-    /// </summary>
-    public bool IsTutorial { get; set; }
-
-    /// <summary>
     /// 防衛テストのバトルを設定したか
     /// </summary>
     public bool _IsSetDefenseTest { get; set; }
