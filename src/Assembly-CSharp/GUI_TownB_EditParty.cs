@@ -120,15 +120,15 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
 	{
         requestPartyIdx = partyIdx;
 
-        ࢷ.Open( GUIEnum.MainContents.EditParty );
+        controller.Open( GUIEnum.MainContents.EditParty );
 
         if (modified == true)
         {
-            ShareTroopsDB.ljp.ࡽ   =  true;
+            ShareTroopsDB.inst.ࡽ   =  true;
         }
         else
         {
-            ShareTroopsDB.ljp.ࡽ   =  false;
+            ShareTroopsDB.inst.ࡽ   =  false;
         }
 	}
 
@@ -170,17 +170,17 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
 
     public override bool  checkCloseAsync( System.Action<bool> onComplete )
     {
-        GUI_ServerCommunicate.llm.lpp = true;
-        ShareTroopsDB.ljp.ApplyPartyAsync
+        GUI_ServerCommunicate.Instance.communicating = true;
+        ShareTroopsDB.inst.ApplyPartyAsync
         (
             ( tbarracks, tcode )=>
             {
-                GUI_ServerCommunicate.llm.lpp = false;
+                GUI_ServerCommunicate.Instance.communicating = false;
 
-                if( tbarracks != SERVER_BARRACKS_CODE.SUCCESS || tcode != SERVER_CODE.SUCCESS )
+                if( tbarracks != SERVER_BARRACKS_CODE.OK || tcode != SERVER_CODE.OK )
                 {
-                    GUI_TownB_AlertBasic malert = GUI_TownB_AlertWindowEx.ࡥ.lpx.lqf;
-                    malert.ࢁ = ࢷ.ltc.ࣉ - 1;
+                    GUI_TownB_AlertBasic malert = GUI_TownB_AlertWindowEx.Instance.contents.lqf;
+                    malert.thisWindow.panelDepth = controller.fade.depth - 1;
                     malert.showServerCommonError( (int)tbarracks, tcode, null );
                     onComplete.Invoke( false );
                 }
@@ -214,7 +214,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
         var  mparty = ppartyinfo;
         int  mslot = mpairinfo.troopsIndex;
         int  muid;
-        if( troops != null ) muid = troops.lju;
+        if( troops != null ) muid = troops.Uid;
         else muid = 0;
         int  nextslot = mparty.SetTroopsUid( mslot, muid );
         
@@ -226,7 +226,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
         }
         mpairinfo.refreshUiParameter();
 
-        ShareTroopsDB.ljp.ࡽ   =  true;
+        ShareTroopsDB.inst.ࡽ   =  true;
     }
 
     TroopsPartyInformation ࡅparties( GUI_TownB_EditPartyProperties properties )
@@ -236,7 +236,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
 
     public void exchangeTroops( int uid )
     {
-        ShareTroopsDB tservice = ShareTroopsDB.ljp;
+        ShareTroopsDB tservice = ShareTroopsDB.inst;
 
         TroopsData tdata = tservice.GetTroopsDataByUid( uid );
 
@@ -263,13 +263,13 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
 
     void  observeEvt()
     {
-        var maction = ShareAction.ࠆ;
+        var maction = ShareAction.Instance;
         var mGesture = GetComponent< kgGesture >();
         if (mGesture != null)
         {
             mGesture.swipeEvt += (mDirection =>
             {
-                if (GUI_TownB_Properties.llm.ࢩ == false) { return; }
+                if (GUI_TownB_Properties.Instance.ࢩ == false) { return; }
 
                 if (mDirection == kgGesture.Direction.left)
                 {
@@ -297,8 +297,8 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
 
     void loadPartyData()
     {
-        var  mfactory = ShareFactoryDB.lbr;
-        var  mservice  = ShareTroopsDB.ljp;
+        var  mfactory = ShareFactoryDB.Instance;
+        var  mservice  = ShareTroopsDB.inst;
 
         castleData = mfactory.GetCastleData();
         parties = mservice.GetParties();
@@ -361,8 +361,8 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
     void swapEditView(GUI_TownB_EditView.Direction direction)
     {
         isSwapping = true;
-        GUI_TownB_Properties.llm.ࢩ = false;
-        ࢷ.ࢂ             = false;
+        GUI_TownB_Properties.Instance.ࢩ = false;
+        controller.ࢂ             = false;
 
         var  mcurrentView = editViews[ currentView ];
         mcurrentView.fadeout( direction, null );
@@ -370,8 +370,8 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
         var mnextView = editViews[ nextView ];
         mnextView.fadein( direction, ()=>
             {
-                ࢷ.ࢂ     = true;
-                GUI_TownB_Properties.llm.ࢩ = true;
+                controller.ࢂ     = true;
+                GUI_TownB_Properties.Instance.ࢩ = true;
                 isSwapping         = false;
             }
         );

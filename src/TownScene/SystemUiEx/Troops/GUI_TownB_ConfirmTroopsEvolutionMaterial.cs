@@ -60,13 +60,13 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 
 		void refreshUI()
 		{
-				evolutionInfo = ShareTroopsDB.ljp.GetEvolutionTroopsInfo(troops.ljv);
+				evolutionInfo = ShareTroopsDB.inst.GetEvolutionTroopsInfo(troops.No);
 				currentStatus.setTroopsData(troops);
-				evolvedStatus.setEvolutionTroopsInfo(evolutionInfo, troops.ࡰ);
+				evolvedStatus.setEvolutionTroopsInfo(evolutionInfo, troops.SkillLevel);
 
 				Share.ItemMaterialParameterInformation[] mats = evolutionInfo.GetEvolutionMaterials();
 				setupItemSimpleViews(mats.Length);
-				var itemDB = ShareItemDB.ldw;
+				var itemDB = ShareItemDB.Instance;
 				var itemDic = mats
 						.Select(m => m.ࢸ)
 						.Distinct()
@@ -83,11 +83,11 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 						stackItemDic[mat.ࢸ]	= count;
 				}
 
-				int price				= evolutionInfo.ࡍ.lku;
+				int price				= evolutionInfo.DetailInfo.lku;
 				ࢌ.khq	= price.ToString("#,###0");
 				
 				// 金欠の場合は赤くしておく
-				var pData				= SharePlayerDB.ࠆ.GetPlayerData();
+				var pData				= SharePlayerDB.instance.GetPlayerData();
 				ࢌ.kfm	= (pData.ࡉ < price) ? Color.red : defaultPriceColor;
 		}
 
@@ -129,7 +129,7 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 
 		void observeEvt()
 		{
-				var action	= ShareAction.ࠆ;
+				var action	= ShareAction.Instance;
 				var main		= controller.getContents<GUI_TownB_TroopsStatus>();
 				currentStatus.ࢻ.onLongPressed	+= (view) => {
 						action.GameAction(ACTION.LONG_PRESS);
@@ -146,28 +146,28 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 						if (evolutionState == EVOLUTION_TROOPS_STATE.OK) {
 								evolution();
 						} else {
-								ShareAction.ࠆ.GameAction(ACTION.TAP);
+								ShareAction.Instance.GameAction(ACTION.TAP);
 
-								var alert		= GUI_TownB_AlertWindowEx.ࡥ.lpx;
-								int back		= controller.ltc.ࣉ - 1;
+								var alert		= GUI_TownB_AlertWindowEx.Instance.contents;
+								int back		= controller.fade.depth - 1;
 								var reason		= new StringBuilder();
 								switch (evolutionState) {
 								case EVOLUTION_TROOPS_STATE.LACK_MATERIAL:
-										alert.lqf.ࢁ	= back;
+										alert.alertBasic.ࢁ	= back;
 										reason.AppendLine("進化合成に必要な");
 										reason.AppendLine("素材が不足しているため");
 										reason.Append("進化させることができません。");
-										alert.lqf.show("素材が足りません", reason.ToString(), null);
+										alert.alertBasic.show("素材が足りません", reason.ToString(), null);
 										break;
 								case EVOLUTION_TROOPS_STATE.LACK_LEVEL:
-										alert.lqf.ࢁ	= back;
+										alert.alertBasic.ࢁ	= back;
 										reason.AppendLine("武将を進化させるためには");
 										reason.Append("レベルを最大にする必要があります。");
-										alert.lqf.show("レベルが足りません", reason.ToString(), null);
+										alert.alertBasic.show("レベルが足りません", reason.ToString(), null);
 										break;
 								case EVOLUTION_TROOPS_STATE.LACK_GOLD:
-										alert.lqf.ࢁ	= back;
-										alert.lqf.showLackGold("進化合成", "進化させることができません。");
+										alert.alertBasic.ࢁ	= back;
+										alert.alertBasic.showLackGold("進化合成", "進化させることができません。");
 										break;
 								}
 						}
@@ -176,7 +176,7 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 
 		void evolution()
 		{
-				GUI_ServerCommunicate.llm.lpp	= true;
+				GUI_ServerCommunicate.Instance.communicating	= true;
 				ShareCombine.ࣀ.EvolutionAsync(troops, evolutionInfo, (result, barracksCode, serverCode) => {
 						GUI_ServerCommunicate.llm.lpp	= false;
 						if (barracksCode != SERVER_BARRACKS_CODE.OK || serverCode != SERVER_CODE.OK) {
@@ -193,11 +193,11 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 		void showEvolution(TroopsData evolved)
 		{
 				setEnableBtEvent(false);
-				ShareAction.ࠆ.GameAction(ACTION.START, "Troops");
-				int no						= evolved.ljv;
-				RARITY rare				= evolved.lkg.ࡑ;
-				string name				= evolved.ࢆ.ࡍ.lkw;
-				SingletonMonoBehaviour<GachaOpen>.llm.Play(no, rare, name, null, () => {
+				ShareAction.Instance.GameAction(ACTION.START, "Troops");
+				int no						= evolved.No;
+				RARITY rare				= evolved.TroopsParam.Rarity;
+				string name				= evolved.TroopsInfo.DetailInfo.lkw;
+				SingletonMonoBehaviour<GachaOpen>.Instance.Play(no, rare, name, null, () => {
 						setEnableBtEvent(true);
 						controller.Back(true);
 				});

@@ -17,10 +17,10 @@ public class GUI_TownB_SelectCombineTroopsListView: GUI_TownB_TroopsListView{
         _combinedUnitViews = new GUI_TownB_UnitSimpleView[5];
 
         //編成に使われている武将を表示しないように。
-        var trougesparty = ShareTroopsDB.Instance.GetParties ();
+        var trougesparty = ShareTroopsDB.inst.GetParties ();
         var filteredUids =  trougesparty.SelectMany (x =>  x.GetTroopsUids() ) .Distinct () .Where (x => x != 0);
 
-        var defDef = ShareDefenseDB.Instance.GetDefenseInfo ();
+        var defDef = ShareDefenseDB.ins.GetDefenseInfo ();
 
         var defDef2 = defDef .Where (x => x != null && !x.isLock)
                                 .SelectMany (x => x.GetTroopsUids())
@@ -82,19 +82,19 @@ public class GUI_TownB_SelectCombineTroopsListView: GUI_TownB_TroopsListView{
                 simple.selectFlg = 0;
                 simple.selectError = SelectError.NONE;
 
-                if( _useTroopsUids.Any(a=> a == troops.uid) ){
+                if( _useTroopsUids.Any(a=> a == troops.Uid) ){
                     simple.selectFlg = 1;
                     simple.showInfoLabelWithFrame ("使用中",Color.red,92);
                     simple.selectError = SelectError.USED;
-                }else if( troops.isGurantee ){
+                }else if( troops.IsLocked ){
                     simple.selectFlg = 1;
                     simple.showInfoLabel ("保護");
                     simple.selectError = SelectError.USED;
-                }else if( _baseData.CanLimitExceed (troops.TroopsRank)){
+                }else if( _baseData.CanLimitExceed (troops.No)){
                     simple.showInfoLabel ("限界突破",Color.cyan);
-                } else if( _baseData.CanSkillLevelUp(troops.TroopsReleaseInformation)){
+                } else if( _baseData.CanSkillLevelUp(troops.TroopsInfo)){
                     simple.showInfoLabel ("SPアップ",Color.green);
-                } else if (_baseData.isMax) {
+                } else if (_baseData.IsPowerUpMax) {
                     simple.selectFlg = 1;
                     simple.showInfoLabel ("選択不可");
                     simple.selectError = SelectError.COMPOSITION;

@@ -34,22 +34,22 @@ public partial class GUI_TownB_ResearchCompletion : MonoBehaviour
 
             ShareProduction sp = ShareProduction.Instance;
             PlantData pd = ShareFactoryDB.Instance.GetPlantData();
-            originColor = okButton.defaultColor;
-            okButton.defaultColor = new Color32(0, 0, 0, 1);
+            originColor = _okBtn.defaultColor;
+            _okBtn.defaultColor = new Color32(0, 0, 0, 1);
             
             var titleText = "錬成結果";
 
             if (pd.isGuardinaResearchType)
             {
-                SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isCommunicating = true;
+                SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
                 sp.GetProductedGuardianAsync((gd, plantCode, resultCode) =>
                 {
-                    SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isCommunicating = false;
-                    if (plantCode != SERVER_PLANT_CODE.NON || resultCode != SERVER_CODE.SUCCESS)
+                    SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
+                    if (plantCode != SERVER_PLANT_CODE.NON || resultCode != SERVER_CODE.OK)
                     {
                         GUI_TownB_AlertBasic alt = GUI_TownB_AlertWindowEx.Instance.windows.alertBasic;
                         alt.depth = 1000; //一番上にすると
-                        alt.showServerCommonError(0, resultCode, null);
+                        alt.showServerCommonError(0, resultCode, () => _okBtn.defaultColor = originColor);
                         return;
                     }
                     getItem.depth = depth;
@@ -58,15 +58,15 @@ public partial class GUI_TownB_ResearchCompletion : MonoBehaviour
             }
             else
             {
-                SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isCommunicating = true;
+                SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
                 sp.GetProductedWeaponMaterialsAsync((array, plantCode, resultCode) =>
                 {
-                    SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isCommunicating = false;
-                    if (plantCode != SERVER_PLANT_CODE.NON || resultCode != SERVER_CODE.SUCCESS)
+                    SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
+                    if (plantCode != SERVER_PLANT_CODE.NON || resultCode != SERVER_CODE.OK)
                     {
                         GUI_TownB_AlertBasic alt = GUI_TownB_AlertWindowEx.Instance.windows.alertBasic;
                         alt.depth = 1000; //一番上にすると
-                        alt.showServerCommonError(0, resultCode, null);
+                        alt.showServerCommonError(0, resultCode, () => _okBtn.defaultColor = originColor);
                         return;
                     }
 
@@ -86,7 +86,7 @@ public partial class GUI_TownB_ResearchCompletion : MonoBehaviour
 	}
 	void onOk()
 	{
-		okButton.defaultColor = originColor;
+		_okBtn.defaultColor = originColor;
         if (okCallback != null)
         {
             okCallback();

@@ -59,8 +59,8 @@ public partial class GUI_TownB_OtherSubMenu : GUI_TownB_SubMenu
 	protected override void Awake()
 	{
 		base.Awake();
-		defaultColor = btDataMove.kdl;
-		disabledColor = btDataMove.ࢯ;
+		defaultColor = btDataMove.defaultColor;
+		disabledColor = btDataMove.disabledColor;
 		hoverColor = btDataMove.ࢢ;
 		pressedColor = btDataMove.ࢲ;
 		ien = btDataMove.findComponentInChildren<UILabel>();
@@ -70,7 +70,7 @@ public partial class GUI_TownB_OtherSubMenu : GUI_TownB_SubMenu
 	protected override void OnEnable()
 	{
 		base.OnEnable();
-        isRegisteredBridge = SharePlayerDB.ࠆ.IsRegisted_BRIDGE();
+        isRegisteredBridge = SharePlayerDB.instance.IsRegisted_BRIDGE();
         updateBtDataMoveView();
 		grid.Reposition();
 	}
@@ -174,13 +174,13 @@ public partial class GUI_TownB_OtherSubMenu : GUI_TownB_SubMenu
 	/// </summary>
 	private void updateBtDataMoveView()
 	{
-		btDataMove.kdl = isRegisteredBridge ? disabledColor : defaultColor;
+		btDataMove.defaultColor = isRegisteredBridge ? disabledColor : defaultColor;
 		btDataMove.ࢢ = isRegisteredBridge ? disabledColor : hoverColor;
 		btDataMove.ࢲ = isRegisteredBridge ? disabledColor : pressedColor;
 		btDataMove.UpdateColor( true, true );
 
 		var label = btDataMove.GetComponentInChildren<UILabel>();
-		label.kfm = isRegisteredBridge ? disabledColor : defaultColor;
+		label.color = isRegisteredBridge ? disabledColor : defaultColor;
 
 		var ani = btDataMove.GetComponent<GUI_BasicButtonAnimation>();
 		ani.CacheColor();
@@ -197,7 +197,7 @@ public partial class GUI_TownB_OtherSubMenu : GUI_TownB_SubMenu
 		UIEventListener.Get(btDataMove.gameObject).onClick += (go) =>
 		{
 			if( isRegisteredBridge ) {
-				var window = GUI_TownB_AlertWindowEx.ࡥ.lpx.lqf;
+				var window = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
 				window.ࢁ = 150;
 				window.ࢺ = false;
 				window.show( "BRIDGEに登録済み", "BRIDGEに登録済みです。\nデータはバックアップされています。", null );
