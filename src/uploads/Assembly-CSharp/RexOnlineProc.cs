@@ -1045,138 +1045,105 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 			doProc( productList_Charge, ( SERVER_CHARGE_CODE )birthResult_OutputReason, ( SERVER_CODE )exception_ReturnParam );
 	}
 
-	// メダル購入
-	public static IEnumerator Shop_BuyVSMedal( ShopItemData data, ShareShop.ShopCallback doProc )
-	{
-		//! データ更新してきました
-		isShopPurchase = true;
-		yield return null;
-
-		//---------------------------------------------------
-		//コロシアムストア一括購入API（BothWinnerPurchase.do）
-		//---------------------------------------------------
-		yield return null;
-
-		//! データ更新してきました
-		while( isShopPurchase )
-		{
-			yield return null;
-		}
-
-		// 処理結果
-		if( doProc != null )
-			doProc( ( SHOP_RESULT )exception_ReturnParam );
-	}
-
-	// 拡張ストア口一括購入
-	public static IEnumerator Shop_BuyExpansionStore( ShopStoreFrameData data, ShareShop.ShopCallback doProc )
-	{
-		//! データ更新してきました
-		isStoreFramePurchase = true;
-		yield return null;
-
-		//---------------------------------------------------
-		// ストア枠一括購入API（StoreFramePurchase.do）
-		//---------------------------------------------------
-		yield return null;
-
-		//! データ更新してきました
-		while( isStoreFramePurchase )
-		{
-			yield return null;
-		}
-
-		// 処理結果
-		if( doProc != null )
-			doProc( ( SHOP_RESULT )exception_ReturnParam );
-	}
-
 	public static IEnumerator Shop_SellGuardian( GuardianData[] datas, ShareShop.SellCallback doProc )
 	{
-		//! データ更新してきました
-		isSell = true;
-		yield return null;
-
-		//---------------------------------------------------
-		// 売却API（Sell.do）
-		//---------------------------------------------------
-		yield return null;
-
-		//! データ更新してきました
-		while( isSell )
-		{
-			yield return null;
-		}
-
-		// 処理結果
-		if( doProc != null )
-			doProc( ( SHOP_RESULT )exception_ReturnParam, refundType, refundCount, refundNum );
+		Sell.ClearSellList();
+		foreach( GuardianData data in datas )
+			Sell.AddSellListGuardian( GetuIdx( data.UniqNo, uIdxType.GUARDIAN ) );
+		yield return Instance.StartCoroutine( Shop_SellList( () => ShareDefenseDB.ins.DeleteGuardianData( datas ), doProc ) );
 	}
 
 	public static IEnumerator Shop_SellItem( WeaponParameterInformation data, int count, ShareShop.SellCallback doProc )
 	{
-		//! データ更新してきました
-		isSell = true;
-		yield return null;
-
-		//---------------------------------------------------
-		// 売却API（Sell.do）
-		//---------------------------------------------------
-		yield return null;
-
-		//! データ更新してきました
-		while( isSell )
-		{
-			yield return null;
-		}
-
-		// 処理結果
-		if( doProc != null )
-			doProc( ( SHOP_RESULT )exception_ReturnParam, refundType, refundCount, refundNum );
+		Sell.ClearSellList();
+		Sell.AddSellListWeapon( data.id, count );
+		yield return Instance.StartCoroutine( Shop_SellList( () => ShareItemDB.Instance.DecrementWeaponStore( data, count ), doProc ) );
 	}
 
 	public static IEnumerator Shop_SellItem( CrystalParameterInformation datas, ShareShop.SellCallback doProc )
 	{
-		//! データ更新してきました
-		isSell = true;
-		yield return null;
-
-		//---------------------------------------------------
-		// 売却API（Sell.do）
-		//---------------------------------------------------
-		yield return null;
-
-		//! データ更新してきました
-		while( isSell )
-		{
-			yield return null;
-		}
-
-		// 処理結果
-		if( doProc != null )
-			doProc( ( SHOP_RESULT )exception_ReturnParam, refundType, refundCount, refundNum );
+		Sell.ClearSellList();
+		Sell.AddSellListCrystal( datas.getID, 0 );
+		yield return Instance.StartCoroutine( Shop_SellList( () => ShareItemDB.Instance.DeleteCrystal( datas ), doProc ) );
 	}
 
 	public static IEnumerator Shop_SellItem( ItemMaterialParameterInformation data, int count, ShareShop.SellCallback doProc )
 	{
-		//! データ更新してきました
-		isSell = true;
-		yield return null;
+		Sell.ClearSellList();
+		if( data.type == ITEM_TYPE.EVOLUTION_MATERIAL )
+			Sell.AddSellListEvolutionMaterial( data.id, count );
+		else
+			Sell.AddSellListWeaponMaterial( data.id, count );
+		yield return Instance.StartCoroutine( Shop_SellList( () => ShareItemDB.Instance.DecrementItemMaterialStore( data, count ), doProc ) );
+	}
 
-		//---------------------------------------------------
-		// 売却API（Sell.do）
-		//---------------------------------------------------
-		yield return null;
+	// 売却リストを送る (失敗したらダイアログを出し、通信できない・メンテナンスならやり直す)
+	private static IEnumerator Shop_SellList( Action onSold, ShareShop.SellCallback doProc )
+	{
+		SERVER_CASTLE_CODE serverCode;
+		SERVER_CODE serverResult;
 
-		//! データ更新してきました
-		while( isSell )
+		while( true )
 		{
-			yield return null;
+			serverCode = SERVER_CASTLE_CODE.OK;
+			serverResult = SERVER_CODE.OK;
+
+			while( busy )
+			{
+				yield return null;
+			}
+			busy = true;
+
+			Sell.sell( Instance );
+
+			while( !Sell.isDone() )
+			{
+				yield return null;
+			}
+			busy = false;
+
+			if( !IsServerError() && !Sell.isError() )
+			{
+				break;
+			}
+
+			if( IsServerResultError( out serverResult ) )
+			{
+				serverCode = ( SERVER_CASTLE_CODE )serverResult;
+				serverResult = SERVER_CODE.PROC_ERROR;
+			}
+			else if( IsWebError() )
+			{
+				serverCode = SERVER_CASTLE_CODE.CONTACT_ERROR;
+				serverResult = SERVER_CODE.CANT_CONNECTION;
+			}
+			else
+			{
+				serverCode = ( SERVER_CASTLE_CODE )Sell.getErrorCode();
+				serverResult = SERVER_CODE.PROC_ERROR;
+			}
+			yield return Instance.StartCoroutine( ShareErrorDialog( ( int )serverCode, serverResult, 2 ) );
+
+			if( ( serverCode == SERVER_CASTLE_CODE.CONTACT_ERROR ) || ( serverCode == SERVER_CASTLE_CODE.MAINTENANCE_ERROR ) )
+			{
+				continue;
+			}
+			if( IsFatalError( ( int )serverCode ) )
+			{
+				yield break;
+			}
+			if( doProc != null )
+				doProc( serverCode, serverResult );
+			yield break;
 		}
 
-		// 処理結果
+		// 売れた分を手元から減らし、ゴールドを更新する
+		onSold();
+		SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
+		playerData.SetGold( Sell.getGoldResult() );
+
 		if( doProc != null )
-			doProc( ( SHOP_RESULT )exception_ReturnParam, refundType, refundCount, refundNum );
+			doProc( serverCode, serverResult );
 	}
 	#endregion
 
