@@ -347,7 +347,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                 }
                 else
                 {
-                    ShareAction.instance.GameAction(ACTION.BUY, null);
+                    ShareAction.Instance.GameAction(ACTION.BUY, null);
                     int playerJewel = playerData.puarchase_amount + data.price;
 
 
