@@ -754,11 +754,12 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         // コスト分のジュエルを減らす
         SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
         var plantData = ShareFactoryDB.Instance.GetPlantData();
-        int jewel = ShareShop.Instance.GetFactoryLevelUpRequireJewel(plantData.LevelUpEndTime);
+        int jewel = ShareShop.Instance.GetProductCompleteRequireJewel(plantData.ProductionRemainingTime);
         playerData.SetJewel(playerData.jewel - jewel);
 
         // 完了処理
-        ShareFactoryDB.Instance.NotifyCompletePlantLevelUp(Plant.getLevel());
+        plantData.CompleteProduction();
+        ShareFactoryDB.Instance.NotifyCompletePlantResearch();
 
         // ローカル通知削除
         if(Save.chkKV("PlantProduct"))

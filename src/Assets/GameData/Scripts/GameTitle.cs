@@ -540,7 +540,7 @@ public class GameTitle : MonoBehaviour
 		if(nErrResult == 2) {
 			// 第一画面に戻ってストアを起動する
 			SingletonMonoBehaviour<RexStayProc>.Instance.ChangeScene(RexStayProc.SceneType.Title, 0, null);
-			Application.OpenURL (RexOnlineProc.gs_strStoreURL);
+			Application.OpenURL (RexOnlineProc.applicationStoreURL);
 		}
 		// 中断
 		else if(nErrResult == 3) {

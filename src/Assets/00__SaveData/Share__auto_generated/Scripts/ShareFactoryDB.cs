@@ -261,7 +261,7 @@ public class ShareFactoryDB
 	public void LevelUpBaracksUsingJewelAsync( Action<Share.SERVER_BARRACKS_CODE, Share.SERVER_CODE> action)
 	{
 		if(RexOnlineProc.IsEnabled()) {
-			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine( RexOnlineProc.Factory_LevelUpBarracksUsingJewel(action) );
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine( RexOnlineProc.BarracksLevelupSkip(action) );
 		} else {
 			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			Share.BarracksData barracksData = GetBarracksData(); 
@@ -331,7 +331,7 @@ public class ShareFactoryDB
 	{
 		//研究所制限対策
 		if( !SingletonMonoBehaviour<RexStayProc>.Instance.ࠊ && RexOnlineProc.IsEnabled()) {
-			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Factory_LevelUpPlant(action));
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.PlantLevelUp(action));
 		} else {
 			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			Share.PlantData plantData = GetPlantData();
@@ -349,7 +349,7 @@ public class ShareFactoryDB
 	{
 		//研究所制限対策
 		if( !SingletonMonoBehaviour<RexStayProc>.Instance.ࠊ && RexOnlineProc.IsEnabled()) {
-			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine( RexOnlineProc.Factory_LevelUpPlantUsingJewel(action) );
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine( RexOnlineProc.PlantLevelupSkip(action) );
 		} else {
 			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			Share.PlantData plantData = GetPlantData();
@@ -438,7 +438,7 @@ public class ShareFactoryDB
 	public void LevelUpDefenseAsync(Action<Share.SERVER_DEFENSE_CODE, Share.SERVER_CODE> action)
 	{
 		if(RexOnlineProc.IsEnabled()) {
-			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Factory_LevelUpDefense(action));
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.DefenseLevelUp(action));
 		} else {
 			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			Share.DefenseData defenseData = GetDefenseData();
@@ -455,7 +455,7 @@ public class ShareFactoryDB
 	public void LevelUpDefenseUsingJewelAsync( Action<Share.SERVER_DEFENSE_CODE, Share.SERVER_CODE> action)
 	{
 		if(!SingletonMonoBehaviour<RexStayProc>.Instance.ࠊ && RexOnlineProc.IsEnabled()) {
-			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine( RexOnlineProc.Factory_LevelUpDefenseUsingJewel(action) );
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine( RexOnlineProc.DefenseLevelupSkip(action) );
 		} else {
 			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			Share.DefenseData defenseData = GetDefenseData();

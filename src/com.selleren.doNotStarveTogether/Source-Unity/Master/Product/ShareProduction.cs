@@ -128,7 +128,7 @@ public class ShareProduction
 		// オンライン
 		if (RexOnlineProc.IsEnabled() )
 		{
-			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Product_StartGuardianProduction(crystalNo, action));
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.PlantProduction_Defence(crystalNo, action));
 		}
 		// オフライン
 		else
@@ -422,7 +422,7 @@ public class ShareProduction
 		// オンライン
 		if (!SingletonMonoBehaviour<RexStayProc>.Instance.IsShareStay && RexOnlineProc.IsEnabled())
 		{
-			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Product_StartWeaponMaterialsProduction(crystalNo, action));
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.PlantProduction(crystalNo, action));
 		}
 		// オフライン
 		else
@@ -448,7 +448,7 @@ public class ShareProduction
 		// オンライン
 		if (!SingletonMonoBehaviour<RexStayProc>.Instance.IsShareStay && RexOnlineProc.IsEnabled())
 		{
-			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Product_PlantEndUsingJewel(action));
+			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.PlantProductionSkip(action));
 		}
 		// オフライン
 		else

@@ -1,0 +1,309 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Share;
+using RS;
+using RS.SelvaTec;
+using evrovel;
+
+public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
+{
+    //! ログイン結果 (GameTitleが設定する)
+    public static bool gb_bridge;
+    public static bool gb_isSetUserName;
+    public static string gp_userName;
+    public static bool gb_isTurnGacha;
+    public static int gb_shareTroopIdOnStart;
+    public static bool gb_isSetHomeTown;
+    public static bool gb_isSetLivingArea;
+    public static bool gb_shareIsFirstLvup;
+
+    //! ユーザー作成済み (ガチャを回している)
+    public static bool isUserCreated { get { return gb_isTurnGacha; } }
+
+    //! データ復旧済み (ユーザー初期化済み)
+    public static bool isDataRestored { get { return gb_shareIsFirstLvup; } }
+
+    //-------------------------------------------------------------------------
+    /// <summary>
+    /// サーバー通信 (エラーはダイアログを出し、通信できない・メンテナンスならやり直す)
+    /// doProc には機能別コード (成功時は0) と SERVER_CODE を返す
+    /// </summary>
+    //-------------------------------------------------------------------------
+    private static IEnumerator Request<T>(Action request, Action<int, SERVER_CODE> doProc, Action waiting = null) where T : class, new()
+    {
+        SERVER_CODE serverResult;
+        int serverCode;
+
+        while (true)
+        {
+            serverResult = SERVER_CODE.OK;
+            serverCode = 0;
+
+            // 同期リクエストを投げる
+            while (busy)
+            {
+                yield return null;
+            }
+            busy = true;
+
+            request();
+
+            while (!ManagerBase<T>.isDone())
+            {
+                if (waiting != null)
+                    waiting();
+                yield return null;
+            }
+            busy = false;
+
+            if (!IsServerError() &&
+                !ManagerBase<T>.isError())
+            {
+                // サーバーエラー以外
+                break;
+            }
+
+            // エラーなのでダイアログ表示してwebapiからやり直し
+            if (IsServerResultError(out serverResult))
+            {
+                // サーバーから返ってきたエラー
+                serverCode = (int)serverResult;
+                serverResult = SERVER_CODE.PROC_ERROR;
+            }
+            else
+            if (IsWebError())
+            {
+                // WEBエラー or 圏外or unknown
+                serverCode      = (int)SERVER_CODE.CANT_CONNECTION;
+                serverResult    = SERVER_CODE.CANT_CONNECTION;
+            }
+            else
+            {
+                serverCode      = ManagerBase<T>.getErrorCode();
+                serverResult    = SERVER_CODE.PROC_ERROR;
+            }
+            yield return Instance.StartCoroutine(ShareErrorDialog(serverCode, serverResult, 2));
+
+            if ((serverCode == (int)SERVER_CODE.CANT_CONNECTION)   ||       // 通信できない　→　やり直し
+                (serverCode == (int)SERVER_CODE.MAINTENANCE_ERROR) )        // メンテナンス　→　やり直し
+            {
+                continue;
+            }
+            else
+            if (IsFatalError(serverCode))
+            {
+                yield break;
+            }
+            break;
+        }
+
+        doProc(serverCode, serverResult);
+    }
+
+    #region ダウンロード
+    // リソースリストの取得
+    public static IEnumerator Download_Start(Action<SERVER_CODE> doProc)
+    {
+        yield return Instance.StartCoroutine(Request<RS.Resource>(() => RS.Resource.getResList(Instance), (code, result) => doProc(result)));
+    }
+
+    // リソースのダウンロード (MD5の合わないファイルを取り直す)
+    public static IEnumerator Download_Data(string[] groupNames, Action<float> progress, Action<SERVER_CODE> doProc)
+    {
+        SERVER_CODE serverResult = SERVER_CODE.PROC_ERROR;
+        Action waiting = () => {
+            if (progress != null && RS.Resource.ResourceFileList.Count > 0)
+                progress(Mathf.Min(1f, (float)RS.Resource.HumanDownloaded));
+        };
+        yield return Instance.StartCoroutine(Request<RS.Resource>(() => RS.Resource.getResourceDownload(Instance, groupNames), (code, result) => serverResult = result, waiting));
+
+        if (serverResult == SERVER_CODE.OK)
+        {
+            // 取得したリソースのバージョンを保存
+            Save.setResVer(RS.Resource.ResVersion);
+            WebAPI._ResVer = RS.Resource.ResVersion;
+            if (progress != null)
+                progress(1f);
+        }
+        doProc(serverResult);
+    }
+    #endregion
+
+    #region チュートリアル
+    // 本拠地の設定
+    public static IEnumerator Tutorial_SetHomeArea(int areaNo, Action<SERVER_TITLE_CODE, SERVER_CODE> doProc)
+    {
+        yield return Instance.StartCoroutine(Request<User>(() => User.setHomeTown(Instance, areaNo), (code, result) => {
+            if (code == 0)
+                gb_isSetHomeTown = true;
+            if (doProc != null)
+                doProc((SERVER_TITLE_CODE)code, result);
+        }));
+    }
+
+    // 活動地域の設定
+    public static IEnumerator Tutorial_SetLivingArea(int areaNo, Action<SERVER_TITLE_CODE, SERVER_CODE> doProc)
+    {
+        yield return Instance.StartCoroutine(Request<User>(() => User.setlivingArea(Instance, areaNo), (code, result) => {
+            if (code == 0)
+                gb_isSetLivingArea = true;
+            if (doProc != null)
+                doProc((SERVER_TITLE_CODE)code, result);
+        }));
+    }
+
+    // ユーザーの初期化
+    public static IEnumerator Title_MakeUserInit(Action<SERVER_TITLE_CODE, SERVER_CODE> doProc)
+    {
+        yield return Instance.StartCoroutine(Request<User>(() => User.makeUserInit(Instance), (code, result) => {
+            if (doProc != null)
+                doProc((SERVER_TITLE_CODE)code, result);
+        }));
+    }
+
+    // チュートリアルの進行を送る
+    public static IEnumerator Title_SendTutorialCheckPoint(int tutorialID, Action<SERVER_CODE> doProc)
+    {
+        yield return Instance.StartCoroutine(Request<User>(() => User.setTutorialStep(Instance, tutorialID), (code, result) => {
+            if (doProc != null)
+                doProc(result);
+        }));
+    }
+    #endregion
+
+    #region 施設
+    // 兵舎レベルアップ開始
+    public static IEnumerator Factory_StartLevelUpBarracks(Action<SERVER_BARRACKS_CODE, SERVER_CODE> callback)
+    {
+        int serverCode = 0;
+        SERVER_CODE serverResult = SERVER_CODE.OK;
+        yield return Instance.StartCoroutine(Request<Barracks>(() => Barracks.startLvlUp(Instance), (code, result) => { serverCode = code; serverResult = result; }));
+        if (serverCode == 0)
+        {
+            SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
+            BarracksData barracksData = ShareFactoryDB.Instance.GetBarracksData();
+
+            // コスト分のゴールドを減らす
+            playerData.SetGold(playerData.gold - barracksData.LevelUpCost);
+            barracksData.StartLevelUp(RexOnlineProc.UnixTimeToSystemDate(Barracks.getLevelUpTime()) - barracksData.NecessareyLevelUpTime);
+            ShareFactoryDB.Instance.NotifyStartBarracksLevelUp();
+
+            // ローカル通知追加
+            var localNotificationID = Notification.setLocalNotification(Barracks.getLevelUpTime() * 1000L,
+                                                                    "無限∞ナイツ",
+                                                                    "兵舎のレベルアップが完了しました！",
+                                                                    "兵舎のレベルアップが完了しました！");
+            Save.setKV("BarrackLevelup", localNotificationID);
+        }
+        callback((SERVER_BARRACKS_CODE)serverCode, serverResult);
+    }
+
+    // プロフィール (名前・活動地域・本拠地) の更新
+    public static IEnumerator Factory_UpdateCastleData(string name, AREA area, AREA area2, Action<SERVER_TITLE_CODE, SERVER_CODE> callback)
+    {
+        yield return Instance.StartCoroutine(Request<User>(() => User.setProfile(Instance, name, (int)area2, (int)area), (code, result) => {
+            if (code == 0)
+            {
+                CastleData castleData = ShareFactoryDB.Instance.GetCastleData();
+                castleData.UserName = name;
+                castleData.Area = area;
+                castleData.Area2 = area2;
+            }
+            callback((SERVER_TITLE_CODE)code, result);
+        }));
+    }
+
+    // 街の新着数を表示に反映する
+    public static void UpdateTownCountProperties()
+    {
+        CityMain city = UnityEngine.Object.FindObjectOfType<CityMain>();
+        if (city == null || city.GUI_Town == null)
+        {
+            return;
+        }
+        ShareFlagDB flagDB = ShareFlagDB.instance;
+        GUI_FactoryProperties factoryProperty = city.GUI_Town.factoryProperties;
+        factoryProperty.barracks.level = flagDB.GetTroopsNewCount() + flagDB.GetWeaponNewCount();
+        factoryProperty.plant.level = flagDB.GetGuardianNewCount() + flagDB.GetCrystalNewCount() + flagDB.GetWeaponMaterialNewCount() + flagDB.GetEvolutionMaterialNewCount();
+    }
+    #endregion
+
+    #region 生産
+    // 武器の生産
+    public static IEnumerator Product_ProduceWeapon(int recipeNo, Action<WeaponParameterInformation, SUCCESS_GRADE, SERVER_BARRACKS_CODE, SERVER_CODE> callback)
+    {
+        int serverCode = 0;
+        SERVER_CODE serverResult = SERVER_CODE.OK;
+        yield return Instance.StartCoroutine(Request<Barracks>(() => Barracks.genWeapon(Instance, recipeNo), (code, result) => { serverCode = code; serverResult = result; }));
+        if (serverCode != 0)
+        {
+            callback(null, SUCCESS_GRADE.NORMAL, (SERVER_BARRACKS_CODE)serverCode, serverResult);
+            yield break;
+        }
+
+        // 素材を使う
+        GenWeaponResult genResult = Barracks.getGenWeaponResult();
+        SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
+        ShareItemDB.Instance.useWeaponMaterialOfRecipe(recipeNo);
+
+        callback(ShareItemDB.Instance.GetWeaponParamInfoByNo(genResult.weaponNo), (SUCCESS_GRADE)genResult.successType, SERVER_BARRACKS_CODE.OK, serverResult);
+    }
+
+    // 錬成した武具素材の受け取り
+    public static IEnumerator Product_GetProductedWeaponMaterials(Action<Pair<int, int>[], SERVER_PLANT_CODE, SERVER_CODE> callback)
+    {
+        int serverCode = 0;
+        SERVER_CODE serverResult = SERVER_CODE.OK;
+        yield return Instance.StartCoroutine(Request<Plant>(() => Plant.getWeaponMaterialInfo(Instance), (code, result) => { serverCode = code; serverResult = result; }));
+        if (serverCode != 0)
+        {
+            callback(null, (SERVER_PLANT_CODE)serverCode, serverResult);
+            yield break;
+        }
+
+        WeaponMaterialInfo info = Plant.getWeaponMaterialInfoResult();
+        Pair<int, int>[] materials = new Pair<int, int>[info.listCnt];
+        for (int i = 0; i < info.listCnt; i++)
+        {
+            materials[i] = Pair.New(info.list(i).weaponMaterialNo, info.list(i).cnt);
+        }
+        callback(materials, SERVER_PLANT_CODE.OK, serverResult);
+    }
+    #endregion
+
+    #region ロック
+    // 部隊のロック (サーバーのprotectはロックを切り替える)
+    public static IEnumerator Troops_LockTroops(int uid, bool isLock, Action<bool, SERVER_CODE> callback)
+    {
+        TroopsData troopsData = ShareTroopsDB.inst.GetTroopsDataByUid(uid);
+        if (troopsData == null || troopsData.IsLocked == isLock)
+        {
+            callback(troopsData != null && troopsData.IsLocked, troopsData == null ? SERVER_CODE.OTHER : SERVER_CODE.OK);
+            yield break;
+        }
+        SERVER_CODE serverResult = SERVER_CODE.OK;
+        yield return Instance.StartCoroutine(Request<Protect>(() => Protect.toggle(Instance, (int)uIdxType.TROOPS, GetuIdx(uid, uIdxType.TROOPS)), (code, result) => serverResult = result));
+        if (serverResult == SERVER_CODE.OK)
+            troopsData.IsLocked = isLock;
+        callback(troopsData.IsLocked, serverResult);
+    }
+
+    // 守護者のロック
+    public static IEnumerator Defense_LockGuardian(int uid, bool isLock, Action<bool, SERVER_CODE> callback)
+    {
+        GuardianData data = ShareDefenseDB.ins.GetGuardianDataByUid(uid);
+        if (data == null || data.lockState.isLock == isLock)
+        {
+            callback(data != null && data.lockState.isLock, data == null ? SERVER_CODE.OTHER : SERVER_CODE.OK);
+            yield break;
+        }
+        SERVER_CODE serverResult = SERVER_CODE.OK;
+        yield return Instance.StartCoroutine(Request<Protect>(() => Protect.toggle(Instance, (int)uIdxType.GUARDIAN, GetuIdx(uid, uIdxType.GUARDIAN)), (code, result) => serverResult = result));
+        if (serverResult == SERVER_CODE.OK)
+            data.lockState.isLock = isLock;
+        callback(data.lockState.isLock, serverResult);
+    }
+    #endregion
+}
