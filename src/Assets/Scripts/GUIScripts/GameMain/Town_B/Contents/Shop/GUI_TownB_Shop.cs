@@ -25,10 +25,10 @@ public class GUI_TownB_Shop : GUI_TownB_Contents
   public override void setupLayout (GUI_TownB_ContentsLayout layout, UIPanel panel)
   {
     UIWidget widget = GetComponent<UIWidget>();
-    widget.leftAnchor.target = layout.ࢂ;
-    widget.rightAnchor.target = layout.ࢂ;
-    widget.bottomAnchor.target = layout.ࢂ;
-    widget.topAnchor.target = layout.ࢂ;
+    widget.leftAnchor.target = layout.middleTransform;
+    widget.rightAnchor.target = layout.middleTransform;
+    widget.bottomAnchor.target = layout.middleTransform;
+    widget.topAnchor.target = layout.middleTransform;
   }
 
   private void Awake()
@@ -40,7 +40,7 @@ public class GUI_TownB_Shop : GUI_TownB_Contents
     btClickListener(_expansionButton, Share.SHOP_TYPE.EXPANSION_STORE_FRAME);
     UIEventListener.Get(_unavailableButton.gameObject).onClick += delegate(UnityEngine.GameObject go) {
       GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
-      alert.ࢁ = ࢷ.ltc.ࣉ - 1;
+      alert.thisWindow.panelDepth = controller.panel.depth - 1;
       alert.show("処理が未実装です", "現在利用できません。", (Action)null);
     };
   }
@@ -49,23 +49,23 @@ public class GUI_TownB_Shop : GUI_TownB_Contents
   {
     Share.SHOP_TYPE type = shopType;
     UIEventListener.Get(button.gameObject).onClick += delegate(GameObject go) {
-      ࢷ.OpenShop(type);
+      controller.OpenShop(type);
     };
   }
     
   private void OnEnable()
   {
-      lrn.setY(lrn.ࠂ, 0f);
+      side.setY(side.PlayerDataInfo, 0f);
       GUI_TownB_SidePlayerDataInfo.DataType dt = GUI_TownB_SidePlayerDataInfo.DataType.all;
-      lrn.ࠂ.showItems(dt);
-    bool isActivePvp = ShareTutorial.ࢠ.GetPvpTutorialData().ࢅ;
+      side.PlayerDataInfo.showItems(dt);
+    bool isActivePvp = ShareTutorial.NowInstance.GetPvpTutorialData().IsUnlocked;
     GUI_BasicButtonAnimation buttonAnimation = _vsMedalButton.GetComponent<GUI_BasicButtonAnimation> ();
-    buttonAnimation.ࡤ = isActivePvp;
+    buttonAnimation.enable = isActivePvp;
   }
 
   private void OnDisable()
   {
-      lrn.restoreY(lrn.ࠂ);
-      lrn.hide();
+      side.restoreY(side.PlayerDataInfo);
+      side.hide();
   }
 }
