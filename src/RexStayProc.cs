@@ -231,6 +231,11 @@ public class RexStayProc : SingletonMonoBehaviour<RexStayProc>
         }
     }
 
+    /// <summary>
+    /// 防衛テストのバトルを設定したか
+    /// </summary>
+    public bool _IsSetDefenseTest { get; set; }
+
     public bool IsConditionBattleDL
     {
         get { return m_bIsConditionBattleDL; }

@@ -10,6 +10,9 @@ public partial class GUI_TownB_AlertBonus : GUI_TownB_AlertContentBase {
 	
 	[SerializeField] GameObject _bonusTBTrans;
 	[SerializeField] UIButton _btBG;
+	[SerializeField] UISprite _tbBonus;
+	[SerializeField] UILabel _tbNum;
+	[SerializeField] UILabel _btTBMsg;
 	
 
 	// Use this for initialization
@@ -31,7 +34,7 @@ public partial class GUI_TownB_AlertBonus : GUI_TownB_AlertContentBase {
 	protected override void show ()
 	{
 		base.show (WIDTH, HEIGHT);	
-		_alertTitle = "ボーナス獲得";
+		titleText = "ボーナス獲得";
 	}
 
 
@@ -58,7 +61,7 @@ public partial class GUI_TownB_AlertBonus : GUI_TownB_AlertContentBase {
 		_onClosed = onClosed;
 
 		_bonusTBTrans.gameObject.SetActive (true);
-		_tbBonus.spriteName = GUI_SpriteName.Instance.GetGoldIcon ();
+		_tbBonus.spriteName = GUI_SpriteName.instance.GetGoldIcon ();
 		_tbBonus.MakePixelPerfect ();
 		_tbNum.text = string.Format ("×{0:#,###0}", gold);
 		
@@ -79,7 +82,7 @@ public partial class GUI_TownB_AlertBonus : GUI_TownB_AlertContentBase {
 		_onClosed = onClosed;
 		
 		_bonusTBTrans.gameObject.SetActive (true);
-		_tbBonus.spriteName = GUI_SpriteName.Instance.GetJewelIcon();
+		_tbBonus.spriteName = GUI_SpriteName.instance.GetJewelIcon();
 		_tbBonus.MakePixelPerfect ();
 		_tbNum.text = string.Format ("×{0:#,###0}", stones);
 		

@@ -203,15 +203,16 @@ public partial class GUI_TownB_FactoryLevelUp : GUI_TownB_Contents
 
 	private void startLevelUp()
 	{
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.IsBlocking = true;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 		this.startLevelUpCommonProc(delegate(int resultCode, SERVER_CODE resCode)
 		{
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.IsBlocking = false;
-			if (resultCode != 0 || resCode != SERVER_CODE.SUCCESS)
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
+			if (resultCode != 0 || resCode != SERVER_CODE.OK)
 			{
 				ShareAction.Instance.GameAction(ACTION.TAP, null);
 				GUI_TownB_AlertBasic alertBasic = GUI_TownB_AlertWindowEx.Instance.Windows.BasicAlert;
 				alertBasic.Depth = GameSetting.Instance.MaxDepth - 1;
+				alertBasic.showServerCommonError(resultCode, resCode, null);
 			}
 			else
 			{
@@ -239,7 +240,7 @@ public partial class GUI_TownB_FactoryLevelUp : GUI_TownB_Contents
 			});
 			break;
 		default:
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.IsBlocking = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 			break;
 		case FACTORY_TYPE.BARRACKS:
 			instance.StartLevelUpBarracksAsync(delegate(SERVER_BARRACKS_CODE resultCode, SERVER_CODE structResult)
@@ -278,7 +279,7 @@ public partial class GUI_TownB_FactoryLevelUp : GUI_TownB_Contents
 		this.yLackOfArea.text = this.xFactoryData.mRequiredArea.ToString();
 		this.yLackOfGold.text = this.xFactoryData.mGold.ToString("#,###0");
 		this.yUpgradeTimeLabel.text = ShareUtils.ToTimeString(this.xFactoryData.mUpgradeTime, this.abTimeFormat);
-		this.isLackOfArea = (this.xCastleData.Area < this.xFactoryData.mRequiredArea);
+		this.isLackOfArea = (this.xCastleData.Rank < this.xFactoryData.mRequiredArea);
 		this.isLackOfGold = (this.xPlayerData.Gold < this.xFactoryData.mGold);
 		this.enableBtLevelUp(!this.isLackOfGold && !this.isLackOfArea);
 		if (this.Type == FACTORY_TYPE.BARRACKS)

@@ -25,6 +25,12 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 		[SerializeField]
 		public GameObject[] _hideMakingUp;//ランキング集計中の場合に非表示にするゲームオブジェクト
 
+		[SerializeField]
+		public UILabel _period;
+
+		[SerializeField]
+		public UIWidget _layout;
+
 		public void setExecute( bool value )
 		{
 			foreach(GameObject go in _hideNotExecute)
@@ -49,7 +55,7 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 
 		public void setPeriod( System.DateTime sPeriod, System.DateTime ePeroid )
 		{
-			_period._text = string.Format( "ランキング期間：{0}/{1}～{2}/{3}まで",
+			_period.text = string.Format( "ランキング期間：{0}/{1}～{2}/{3}まで",
 												sPeriod.Month,sPeriod.Day,
 												ePeroid.Month,ePeroid.Day );
 		}
@@ -73,10 +79,13 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 		public UIButton _btLowOrder;
 
 		public kgRingScrollView _ringView;
+		public UIWidget _layout;
+		public UISprite _background;
+		public UILabel _message;
 
 		public void resize()
 		{
-			float scale = (float)_layout._width / (float)_background._width;
+			float scale = (float)_layout.width / (float)_background.width;
 			_background.transform.localScale = new Vector3( scale, 1.0f, 1.0f );
 			_ringView._scale = new Vector3( scale, scale, 1.0f );
 		}
@@ -88,7 +97,7 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 			_ringView.gameObject.SetActive( value );
 			_message.gameObject.SetActive( !value );
 
-			_message._text = "ただいまランキング休止期間中です。";
+			_message.text = "ただいまランキング休止期間中です。";
 		}
 		
 		public void setMakeUpState( bool value )
@@ -99,7 +108,7 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 			_ringView.gameObject.SetActive( !value );
 			_message.gameObject.SetActive( value );
 			
-			_message._text = "ただいまランキング集計中です。";
+			_message.text = "ただいまランキング集計中です。";
 		}
 	}
 	
@@ -123,15 +132,15 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 
 	public void showRanking()
 	{
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.ShowIconLoading = true;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.ShowIconLoading = true;
  		SharePvp.it.GetPvpRankingInfoAsync( (info,list,my,code,enumCode)=>{
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.ShowIconLoading = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.ShowIconLoading = false;
 			m_rankingMakeUp = false;
 			if( code == Share.SERVER_PVP_CODE.PVP_NOT_USER && enumCode == Share.SERVER_CODE.NO_ERROR ){
 				m_rankingMakeUp = true;
 			}else if( code != Share.SERVER_PVP_CODE.NO_ERROR || enumCode != Share.SERVER_CODE.NO_ERROR ){
 				GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.alert.commonAlert;
-				alert._tutorialHint = _mainContent._local.TownB_TutorialPanelOrder - 1;
+				alert._tutorialHint = controller._local.TownB_TutorialPanelOrder - 1;
 				alert.showServerCommonError( (int)code, enumCode );
 				return;
 			}
@@ -143,7 +152,7 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 			_dataList = list;
 
 			_helpKey = _info._execute ? "ranking" : "rankingNotExec";
-			_mainContent.Open( GUIEnum.MainContents.Ranking );
+			controller.Open( GUIEnum.MainContents.Ranking );
 
 		});
 	}
@@ -397,7 +406,7 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 		//前回のランキング時
 		UIEventListener.Get( _side._btPrevResult.gameObject ).onClick += (go)=>{
 
-			SingletonMonoBehaviour<GUI_TownB_Properties>.instance.showFullHtmlWindow( "前回のランキング結果", _info._prevResultImgURL );
+			SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.showFullHtmlWindow( "前回のランキング結果", _info._prevResultImgURL );
 		};
 
 
@@ -421,11 +430,11 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 		postdata.master = _masterTitle;
 
 		//通信開始
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.ShowIconLoading = true;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.ShowIconLoading = true;
 		SharePvp.it.GetPvpRankingDataAsync( postdata, (list,my,length,code,enumCode)=>{
 
 			//通信終了
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.ShowIconLoading = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.ShowIconLoading = false;
 			
 			if(code != Share.SERVER_PVP_CODE.NO_ERROR || enumCode != Share.SERVER_CODE.NO_ERROR ){
 
@@ -440,7 +449,6 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 			ShareAction.Action.GameAction( Share.ACTION.SELECT, null );
 			
 			//結果を格納する
-			_masterTitle = my;
 			_rankBasisPoint = length;
 			
 			if( hideSelect )
@@ -477,7 +485,7 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 	{
 		//絞込みの圏外警告
 		GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.alert.commonAlert;
-		alert._tutorialHint = _mainContent._local.TownB_TutorialPanelOrder - 1;
+		alert._tutorialHint = controller._local.TownB_TutorialPanelOrder - 1;
 		alert.show("ランキング圏外です","ランキング圏外のため\n順位サーチできません。");
 	}
 

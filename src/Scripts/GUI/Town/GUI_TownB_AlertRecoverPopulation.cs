@@ -31,15 +31,15 @@ public partial class GUI_TownB_AlertRecoverPopulation : GUI_TownB_AlertContentBa
 		this.onShowAlert = _onShowAlert;
 		this.titleText = "人口が足りません";
 		long rateValue;
-		ShareShop.instance.PopulationRateToJewel(100, out this.needMakeupCost, out rateValue);
-		this.needMakeupCost = ShareShop.instance.GetMaxPopulationPrice();
+		ShareShop.Instance.PopulationRateToJewel(100, out this.needMakeupCost, out rateValue);
+		this.needMakeupCost = ShareShop.Instance.GetMaxPopulationPrice();
 		StringBuilder stringBuilder = new StringBuilder();
 		stringBuilder.Append(this.textColorGeneral);
 		stringBuilder.AppendFormat("{0}聖霊石{1:#,###0}個[-]で\n", this.textColorHighlight, this.needMakeupCost);
 		stringBuilder.Append("人口を全回復しますか？");
 		stringBuilder.Append("[-]");
 		this.infoMsg.text = stringBuilder.ToString();
-		Share.SharePlayerData playerData = SharePlayerDB.inst.GetPlayerData();
+		Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 		this.capacityMsg.text = string.Format("{0}聖霊石を {1}{2:#,###0}[-]個所持しています。[-]", this.textColorGeneral, this.textColorHighlight, playerData.gem);
 		this.setRequireJewelLabel();
 		this.show();
@@ -68,14 +68,14 @@ public partial class GUI_TownB_AlertRecoverPopulation : GUI_TownB_AlertContentBa
 		};
 		UIEventListener.Get(this.btnYes.gameObject).onClick += (GameObject go) =>
 		{
-			Share.SharePlayerData playerData = SharePlayerDB.inst.GetPlayerData();
+			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			if (playerData.gem < this.needMakeupCost)
 			{
 				this.alertRoot.townB.alertLackJewel.show(null, null);
 				return;
 			}
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.inst.isActiveLoader = true;
-			ShareShop.instance.BuyPopulationMaxAsync((Share.SERVER_SHOP_CODE shopCode, Share.SERVER_CODE serverCode) => {
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
+			ShareShop.Instance.BuyPopulationMaxAsync((Share.SERVER_SHOP_CODE shopCode, Share.SERVER_CODE serverCode) => {
 				SingletonMonoBehaviour<GUI_ServerCommunicate>.inst.isActiveLoader = false;
 				if (shopCode != Share.SERVER_SHOP_CODE.SUCCESS || serverCode != Share.SERVER_CODE.SUCCESS)
 				{

@@ -13,6 +13,11 @@ public partial class GUI_TownB_TroopsStatus :
 	[Serializable] private partial class WeaponInfo
 	{
 		public GameObject _conditionsRoot;
+		public UILabel     _name;
+		public UILabel     _text;
+		public UISprite    _rarity;
+		public UILabel[]   _conditionTags;
+		public UILabel[]   _conditions;
 
 		//-------------------------------------------
 		public void setWeapon( WeaponParameterInformation weapon )
@@ -27,7 +32,7 @@ public partial class GUI_TownB_TroopsStatus :
 				_text.gameObject.SetActive( true );
 				_rarity.gameObject.SetActive( true );
 				_name.text        = weapon.name;
-				_text.text        = weapon.text;
+				_text.text        = weapon.description;
 				_rarity.rightAnchor.absolute = 49 * ( ( int )weapon.rarity + 1 );
 				setCondition( weapon );
 			}
@@ -51,7 +56,7 @@ public partial class GUI_TownB_TroopsStatus :
 				}
 			}else{
 				for( Int32 i = 0 ; i < 2 ; ++i ){
-					WeaponEquipmentCondition cond = weapon.conditions[i];
+					WeaponEquipmentCondition cond = weapon.conditionEx[i];
 					if( cond.type == WEAPON_CONDITION_TYPE.NONE ) {
 						//条件なしの場合、項目を非表示にする
 						_conditionTags[i].gameObject.SetActive( false );
@@ -61,18 +66,18 @@ public partial class GUI_TownB_TroopsStatus :
 						_conditionTags[i].text = "装備条件" + ( i + 1 ) + "：";
 					
 						UILabel condition    = _conditions[i];
-						ShareTroopsDB db = ShareTroopsDB.Instance;
+						ShareTroopsDB db = ShareTroopsDB.inst;
 						switch( cond.type ){
 						case WEAPON_CONDITION_TYPE.ELEMENT:
-							condition.text = "属性：" + db.ElementStr( (ELEMENT_TYPE) cond.value );
+							condition.text = "属性：" + db.ElementStr( (ELEMENT_TYPE) cond.no );
 							break;
 
 						case WEAPON_CONDITION_TYPE.ATTACK_TYPE:
-							condition.text = "兵種：" + db.AttackIconStr( (ATTACK_ICON_TYPE) cond.value );
+							condition.text = "兵種：" + db.AttackIconStr( (ATTACK_ICON_TYPE) cond.no );
 							break;
 						
 						case WEAPON_CONDITION_TYPE.TROOPS_TYPE:
-							condition.text = "タイプ：" + db.TroopsTypeStr( (TROOPS_TYPE) cond.value );
+							condition.text = "タイプ：" + db.TroopsTypeStr( (TROOPS_TYPE) cond.no );
 							break;
 						}
 					}
@@ -91,6 +96,8 @@ public partial class GUI_TownB_TroopsStatus :
 		public UIButton    rightButton	;
 		public UIInput     input		;
 		public Int32[]     troopsNos	;
+		public UIWidget    dbgRoot	;
+		public UILabel     noLabel	;
 		[NonSerialized] public Int32       currentNo	;
 		[NonSerialized] public Int32       currentIndex	;
 
@@ -104,6 +111,34 @@ public partial class GUI_TownB_TroopsStatus :
 	[SerializeField] GUI_TownB_Lock _lock                              ;
 	[SerializeField] BoxCollider   _silhouetteCloser                    = null;
 	[SerializeField] Dbg           _dbg                     ;
+	[SerializeField] UISprite      _silhouette              ;
+	[SerializeField] UISprite[]    _elements                ;
+	[SerializeField] UISprite      _icon                    ;
+	[SerializeField] UISprite      _rarity                  ;
+	[SerializeField] UISprite      _attackType              ;
+	[SerializeField] UILabel       _ID                      ;
+	[SerializeField] UILabel       _type                    ;
+	[SerializeField] UILabel       _troopsType              ;
+	[SerializeField] UILabel       _tribeSkill              ;
+	[SerializeField] UILabel       _hp                      ;
+	[SerializeField] UILabel       _atk                     ;
+	[SerializeField] UILabel       _speed                   ;
+	[SerializeField] UILabel       _stamina                 ;
+	[SerializeField] UILabel       _gachaScore              ;
+	[SerializeField] UILabel       _combo                   ;
+	[SerializeField] UILabel       _storeNum                ;
+	[SerializeField] UILabel       _spSkillName             ;
+	[SerializeField] UILabel       _spSkillInfo             ;
+	[SerializeField] UILabel       _spSkillLevel            ;
+	[SerializeField] UILabel       _spSkillRecast           ;
+	[SerializeField] UILabel       _offenseSkillName        ;
+	[SerializeField] UILabel       _offenseSkillInfo        ;
+	[SerializeField] UILabel       _defenseSkillName        ;
+	[SerializeField] UILabel       _defenseSkillInfo        ;
+	[SerializeField] UIWidget      _tags                    ;
+	[SerializeField] UIWidget      _TroopsSilhouette        ;
+	[SerializeField] UIWidget      _market                  ;
+	[SerializeField] UIWidget      _wait                    ;
 
 	//============================================================
 	// Variables.
@@ -118,7 +153,7 @@ public partial class GUI_TownB_TroopsStatus :
 	/// <summary> シルエットのアトラス </summary>
 	public UIAtlas Atlas	{ set{ _silhouette.atlas = value; } }
 	public Share.ELEMENT_TYPE Element	{ set{
-		string image = GUI_SpriteName.Instance.GetElementType( value );
+		string image = GUI_SpriteName.instance.GetElementType( value );
 		_elements[0].spriteName = image;
 		_elements[1].spriteName = image;
 	} }
@@ -129,23 +164,23 @@ public partial class GUI_TownB_TroopsStatus :
 		_rarity.width = ( 49 * ( ( int )value + 1 ) );
 	} }
 	public Int32	Hp	{ set{
-		Int32 orgVal = TroopsInfo.troopsData.hp;
+		Int32 orgVal = TroopsInfo.TroopsData.hp;
 		if( value != 0 ) { _hp.text    = String.Format( "{0}(+{1})", orgVal, value ); }
 		else             { _hp.text    = orgVal.ToString(); }
 	} }
 	public Int32	Atk	{ set{
-		Int32 orgVal = TroopsInfo.troopsData.atk;
+		Int32 orgVal = TroopsInfo.TroopsData.AttackWithWeapon;
 		if( value != 0 ) { _atk.text   = String.Format( "{0}(+{1})", orgVal, value ); }
 		else             { _atk.text   = orgVal.ToString(); }
 	} }
 	public Int32	Speed	{ set{
-		Int32 orgVal = TroopsInfo.troopsData.speed;
+		Int32 orgVal = TroopsInfo.TroopsData.speed;
 		if( value != 0 ) { _speed.text = String.Format( "{0}(+{1})", orgVal, value ); }
 		else             { _speed.text = orgVal.ToString(); }
 	} }
 	public Share.ATTACK_ICON_TYPE AttackType	{ set{
-		_attackType.spriteName = GUI_SpriteName.Instance.GetAttackType( value );
-		_type      .text = ShareTroopsDB.Instance.AttackIconStr( value );
+		_attackType.spriteName = GUI_SpriteName.instance.GetAttackType( value );
+		_type      .text = ShareTroopsDB.inst.AttackIconStr( value );
 	}}
 	public Int32	GachaScore	{ set{ if( 0 < value ) { _gachaScore.text     = value.ToString(); } else { _gachaScore.text     = "--"; } }}
 	public Int32 Combo	    { set{ _combo     .text     = value.ToString(); } }
@@ -157,17 +192,17 @@ public partial class GUI_TownB_TroopsStatus :
 	//-------------------------------------------
 	private TroopsInformation TroopsInfo { get{ return _troopsInfo; } set{ _troopsInfo = value; SetValue();
 		//戦士所持数の表示を更新
-		_storeNum.text = String.Format( "{0}体所持", ShareTroopsDB.Instance.GetStoreNumOfTroops(_troopsInfo.troops.NO) );
+		_storeNum.text = String.Format( "{0}体所持", ShareTroopsDB.inst.GetStoreNumOfTroops(_troopsInfo.ParamInfo.No) );
 		
 		if( _lock != null ){
-		_lock.isLocked = TroopsInfo.troopsData.isLocked;
+		_lock.isLocked = TroopsInfo.TroopsData.isLocked;
 		}
 	}}
 	//-------------------------------------------
 	public Boolean ShowTroopsDataOutsideTown( Share.TroopsData troopsData )
 	//-------------------------------------------
 	{
-		TroopsInformation troopsInfo = troopsData.troopsInformation;
+		TroopsInformation troopsInfo = troopsData.TroopsInfo;
 		if( troopsInfo == null ){
 			return false;
 		}
@@ -184,12 +219,12 @@ public partial class GUI_TownB_TroopsStatus :
 		_lock.gameObject.SetActive(showLockTool);
 
 		//===== 新規戦士データなら、New取得フラグを解除する =====
-		if( ShareFlagDB.Instance.IsNewTroopsData( troopsData.TroopsDataNo ) == true ){
-			ShareFlagDB.Instance.RemoveTroosDataNewFlag( troopsData.TroopsDataNo );
+		if( ShareFlagDB.instance.IsNewTroopsData( troopsData.Uid ) == true ){
+			ShareFlagDB.instance.RemoveTroosDataNewFlag( troopsData.Uid );
 		}
 
-		this.TroopsInfo = troopsData.troopsInformation;
-		_flowManager.Open( GUIEnum.MainContents.TroopsStatus );
+		this.TroopsInfo = troopsData.TroopsInfo;
+		controller.Open( GUIEnum.MainContents.TroopsStatus );
 	}
 	//-------------------------------------------
 	public void ShowActing( Share.TroopsData troopsData ) { if( troopsData == null ){ return; }
@@ -200,8 +235,8 @@ public partial class GUI_TownB_TroopsStatus :
 			_silhouetteCloser.gameObject.SetActive( true );
 		}
 
-		this.TroopsInfo = troopsData.troopsInformation;
-		_flowManager.Open( GUIEnum.MainContents.TroopsStatus );
+		this.TroopsInfo = troopsData.TroopsInfo;
+		controller.Open( GUIEnum.MainContents.TroopsStatus );
 	}
 
 	//-------------------------------------------
@@ -247,15 +282,15 @@ public partial class GUI_TownB_TroopsStatus :
 				if( this.TroopsInfo == null ){
 					return;
 				}
-				GUI_ServerCommunicate.Instance.isWait= true;
-				ShareTroopsDB.Instance.LockTroopsAsync( 
-					this.TroopsInfo.troopsData.TroopsDataNo, isUnlock,
+				GUI_ServerCommunicate.Instance.communicating= true;
+				ShareTroopsDB.inst.LockTroopsAsync( 
+					this.TroopsInfo.TroopsData.Uid, isUnlock,
 					( result, serverCode ) => {
-						GUI_ServerCommunicate.Instance.isWait = false;
+						GUI_ServerCommunicate.Instance.communicating = false;
 
-						if( serverCode != SERVER_CODE.NONE ){
-							GUI_TownB_AlertBasic alertBasic= GUI_TownB_AlertWindowEx.Instance.alerts.basic;
-							alertBasic.backDepth= _flowManager.flow.depth - 1;
+						if( serverCode != SERVER_CODE.OK ){
+							GUI_TownB_AlertBasic alertBasic= GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+							alertBasic.thisWindow.panelDepth= controller.panel.depth - 1;
 							alertBasic.showServerCommonError( 0, serverCode, null );
 						} else {
 							_lock.updateLockState( result );
@@ -270,7 +305,7 @@ public partial class GUI_TownB_TroopsStatus :
 			//-----------------------------------
 			UIEventListener.Get( _silhouetteCloser.gameObject ).onClick += ( GameObject sender ) => {
 				ShareAction.Instance.GameAction( ACTION.CLOSE, null );
-				_flowManager.Back(true);
+				controller.Back(true);
 			};
 		}
 		//-----------------------------------
@@ -384,31 +419,31 @@ public partial class GUI_TownB_TroopsStatus :
 	{
 		//----- アイコン設定 -----
 		{
-			String imageName = GUI_SpriteName.Instance.GetTroopsSlotImage( this.TroopsInfo.troops.NO );
+			String imageName = GUI_SpriteName.instance.GetTroopsSlotImage( this.TroopsInfo.ParamInfo.No );
 			_icon.spriteName = imageName;
 		}
 		
-		TroopsData troopsData = this.TroopsInfo.troopsData;
-		TroopsParameterInformation Soldier = this.TroopsInfo.troops;
-		TroopsDetailParameterInformation Prestige = this.TroopsInfo.detail;
+		TroopsData troopsData = this.TroopsInfo.TroopsData;
+		TroopsParameterInformation Soldier = this.TroopsInfo.ParamInfo;
+		TroopsDetailParameterInformation Prestige = this.TroopsInfo.DetailInfo;
 		
 		//----- 攻撃方法 -----
-		AttackType = Soldier.attackType;
+		AttackType = Soldier.AttackIcon;
 		
 		//----- 属性 -----
-		Element = Soldier.element;
+		Element = Soldier.Element;
 
 		//----- NO -----
-		No = Soldier.NO;
+		No = Soldier.No;
 
 		//----- タイプ -----
-		_troopsType.text      = "タイプ：" + ShareTroopsDB.Instance.TroopsTypeStr( this.TroopsInfo.detail.type );
+		_troopsType.text      = "タイプ：" + ShareTroopsDB.inst.TroopsTypeStr( this.TroopsInfo.DetailInfo.TroopsType );
 
 		//----- キャラクタ名 -----
 		CharaName = Prestige.name;
 
 		//----- レア度(星表示) -----
-		Rarity = Soldier.rarity;
+		Rarity = Soldier.Rarity;
 
 		//----- スタミナ -----
 		String tmp = evrovel.unity.Utils.UILabelColorText( new Color32(0x50, 0x40, 0x1f, 0) );
@@ -437,10 +472,10 @@ public partial class GUI_TownB_TroopsStatus :
 		Combo = Soldier.combo;
 
 		//----- 必殺技 -----
-		setSpSkill( this.TroopsInfo.specialAttack, troopsData.SkillLevel );
+		setSpSkill( this.TroopsInfo.SpecialAttack, troopsData.SkillLevel );
 
 		//----- 攻撃スキル -----
-		Share.OffenseSkillParameterInfomation offense = this.TroopsInfo.offenseSkill;
+		Share.OffenseSkillParameterInfomation offense = this.TroopsInfo.OffenseSkill;
 		if( ( offense != null ) && ( offense.skillLevel > 0 ) ){
 			OffenseSkillName = offense.name;
 			OffenseSkillInfo = offense.info;
@@ -450,7 +485,7 @@ public partial class GUI_TownB_TroopsStatus :
 		}
 
 		//----- 防御スキル -----
-		Share.DefenseSkillParameterInfomation defense = this.TroopsInfo.defenseSkill;
+		Share.DefenseSkillParameterInfomation defense = this.TroopsInfo.DefenseSkill;
 		if( ( defense != null ) && ( defense.skillLevel > 0 ) ){
 			DefenseSkillName = defense.name;
 			DefenseSkillInfo = defense.info;
@@ -460,13 +495,13 @@ public partial class GUI_TownB_TroopsStatus :
 		}
 
 		//----- 武器装備 -----
-		setWeapon( troopsData.weapon );
+		setWeapon( troopsData.TownWeaponParam );
 		
 		_silhouette.gameObject.SetActive( false );	//シルエットを非表示(キャラクター画像に切り替えるエフェクトに使う)
 		_wait   .gameObject.SetActive( true );
 
 		// キャラクター画像をロード
-		_loadRoutine = GUI_AssetBundle.Instance.GetTroopsImg( this.TroopsInfo.troops.NO, ( tex, outlineTex ) => {
+		_loadRoutine = GUI_AssetBundle.instance.GetTroopsImg( this.TroopsInfo.ParamInfo.No, ( tex, outlineTex ) => {
 			_textures.Add( tex );
 			_textures.Add( outlineTex );
 			CityMain.setExitEvent( disposeTroopsImageTexture );
@@ -485,7 +520,7 @@ public partial class GUI_TownB_TroopsStatus :
 		
 		//dbg
 		if( _dbg.isShowDbg == true ){
-			_dbg.currentNo = this.TroopsInfo.troops.NO;
+			_dbg.currentNo = this.TroopsInfo.ParamInfo.No;
 		}
 	}
 
@@ -561,7 +596,7 @@ public partial class GUI_TownB_TroopsStatus :
 		_dbg.noLabel.text       = "No." + newNO.ToString();
 		_ID.text        = "No." + newNO.ToString( "D4" );
 
-		string imageName = GUI_SpriteName.Instance.GetTroopsSlotImage( newNO );
+		string imageName = GUI_SpriteName.instance.GetTroopsSlotImage( newNO );
 		_icon.spriteName   = imageName;
 
 		//------------------------
@@ -573,7 +608,7 @@ public partial class GUI_TownB_TroopsStatus :
 		GUI_TownB_Properties.Instance.isCreating = false;
 		
 		// キャラクター画像をロード
-		_loadRoutine = GUI_AssetBundle.Instance.GetTroopsImg( newNO, ( tex, outlineTex ) => {
+		_loadRoutine = GUI_AssetBundle.instance.GetTroopsImg( newNO, ( tex, outlineTex ) => {
 
 
 			GUI_TownB_Properties.Instance.isCreating = true;// トークン作成処理を再開してもよい
