@@ -21,6 +21,9 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
     [SerializeField] private GUI_TownB_ConfirmParentalAgree _confParAgree;
     [SerializeField] private GUI_TownB_SidePurchaseAmountInfo _sPurAmountInfo;
     [SerializeField] private LawButtons _lawBts;
+    [SerializeField] private UIWidget _scrollRegion;
+    [SerializeField] private UIWidget _noJewelShopItemError;
+    private string _spriteName;
 
     public Share.SHOP_TYPE _shopType;
     private IGUI_TownB_ShopList _curShopList;
@@ -37,23 +40,23 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
             switch (_shopType)
             {
                 case Share.SHOP_TYPE.JEWEL:
-                    _titleName = "聖霊石";
+                    title = "聖霊石";
                     _spriteName = "shopJewel";
                     break;
                 case Share.SHOP_TYPE.GOLD:
-                    _titleName = "ゴールド";
+                    title = "ゴールド";
                     _spriteName = "shopItem";
                     break;
                 case Share.SHOP_TYPE.POPULATION:
-                    _titleName = "人 口";
+                    title = "人 口";
                     _spriteName = "shopPopulation";
                     break;
                 case Share.SHOP_TYPE.VS_MEDAL:
-                    _titleName = "VSメダル";
+                    title = "VSメダル";
                     _spriteName = "shopVsMedal";
                     break;
                 case Share.SHOP_TYPE.EXPANSION_STORE_FRAME:
-                    _titleName = "所持枠拡張";
+                    title = "所持枠拡張";
                     _spriteName = "shopExpansionStoreFrame";
                     break;
             }

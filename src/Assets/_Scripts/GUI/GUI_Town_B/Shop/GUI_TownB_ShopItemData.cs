@@ -285,6 +285,13 @@ public partial class GUI_TownB_ShopItemData : MonoBehaviour
     [SerializeField]
     Color32 m_storeFrameTextColor = new Color32(80, 64, 32, 255);
 
+    [SerializeField] UISprite m_countBackSprite;
+    [SerializeField] UILabel m_needJewelLabel;
+    [SerializeField] UILabel m_storeFrameLabel;
+    [SerializeField] UILabel m_priceLabel;
+    [SerializeField] UILabel m_targetLabel;
+    [SerializeField] UILabel m_tgtJewelLabel;
+
     /// <summary>
     /// カラーの更新
     /// </summary>
