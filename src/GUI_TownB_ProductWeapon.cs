@@ -231,7 +231,7 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
                 if (ShareItemDB.i.IsStoreOverItemData())
                 {
                     controller.Close(false);
-                    var alert = GUI_TownB_AlertWindowEx.i.contents.alertItemDataOver;
+                    var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertItemDataOver;
                     alert.showAlert(true);
                 }
             });

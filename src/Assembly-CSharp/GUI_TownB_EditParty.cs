@@ -179,7 +179,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
 
                 if( tbarracks != SERVER_BARRACKS_CODE.OK || tcode != SERVER_CODE.OK )
                 {
-                    GUI_TownB_AlertBasic malert = GUI_TownB_AlertWindowEx.Instance.contents.lqf;
+                    GUI_TownB_AlertBasic malert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
                     malert.thisWindow.panelDepth = controller.fade.depth - 1;
                     malert.showServerCommonError( (int)tbarracks, tcode, null );
                     onComplete.Invoke( false );

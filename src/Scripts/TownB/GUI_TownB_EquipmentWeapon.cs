@@ -169,7 +169,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 		alertContents.alertConfirmBuy.showConofirmUnEquipWeapon( needJewel
 			, delegate() {
 				//通信中
-				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isCommunicating = true;
+				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 				ShareCombine.instance.UnEquipWeaponAsync( this.baseTroopData
 					, delegate( Share.SERVER_BARRACKS_CODE barrackCode, Share.SERVER_CODE serverCode ) {
 						//通信終了

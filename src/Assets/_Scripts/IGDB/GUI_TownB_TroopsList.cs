@@ -1102,13 +1102,13 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		GUI_ServerCommunicate.Instance.communicating = true;
 		ShareShop.Instance.SellTroopsAsync(sellTroopsList.ToArray(), delegate(SERVER_CASTLE_CODE castleErrorCode, SERVER_CODE errorCode)
 		{
-			GUI_ServerCommunicate._.isAPIProcessing = false;
+			GUI_ServerCommunicate.Instance.communicating = false;
 			viewConfirmSell.hide();
 			if (castleErrorCode != 0 || errorCode != 0)
 			{
 				ShareAction._.GameAction(Share.ACTION.TAP, null);
-				GUI_TownB_AlertBasic alertWindow = GUI_TownB_AlertWindowEx._.lv1Middle.popup;
-				alertWindow.priority = currentState.popup.depth - 1;
+				GUI_TownB_AlertBasic alertWindow = GUI_TownB_AlertWindowEx.Instance.contents.popup;
+				alertWindow.thisWindow.panelDepth = controller.fade.depth - 1;
 				alertWindow.showServerCommonError((int)castleErrorCode, errorCode, null);
 			}
 			else

@@ -77,7 +77,7 @@ public partial class GUI_TownB_AlertRecoverPopulation : GUI_TownB_AlertContentBa
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 			ShareShop.Instance.BuyPopulationMaxAsync((Share.SERVER_SHOP_CODE shopCode, Share.SERVER_CODE serverCode) => {
 				SingletonMonoBehaviour<GUI_ServerCommunicate>.inst.isActiveLoader = false;
-				if (shopCode != Share.SERVER_SHOP_CODE.SUCCESS || serverCode != Share.SERVER_CODE.SUCCESS)
+				if (shopCode != Share.SERVER_SHOP_CODE.OK || serverCode != Share.SERVER_CODE.OK)
 				{
 					this.onShowAlert = null;
 					this.alertRoot.townB.sysCommunicate.showServerCommonError((int)shopCode, serverCode, null);

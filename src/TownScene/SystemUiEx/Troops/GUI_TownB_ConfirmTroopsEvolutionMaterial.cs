@@ -153,20 +153,20 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 								var reason		= new StringBuilder();
 								switch (evolutionState) {
 								case EVOLUTION_TROOPS_STATE.LACK_MATERIAL:
-										alert.alertBasic.ࢁ	= back;
+										alert.alertBasic.thisWindow.panelDepth	= back;
 										reason.AppendLine("進化合成に必要な");
 										reason.AppendLine("素材が不足しているため");
 										reason.Append("進化させることができません。");
 										alert.alertBasic.show("素材が足りません", reason.ToString(), null);
 										break;
 								case EVOLUTION_TROOPS_STATE.LACK_LEVEL:
-										alert.alertBasic.ࢁ	= back;
+										alert.alertBasic.thisWindow.panelDepth	= back;
 										reason.AppendLine("武将を進化させるためには");
 										reason.Append("レベルを最大にする必要があります。");
 										alert.alertBasic.show("レベルが足りません", reason.ToString(), null);
 										break;
 								case EVOLUTION_TROOPS_STATE.LACK_GOLD:
-										alert.alertBasic.ࢁ	= back;
+										alert.alertBasic.thisWindow.panelDepth	= back;
 										alert.alertBasic.showLackGold("進化合成", "進化させることができません。");
 										break;
 								}

@@ -703,13 +703,13 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 			GUI_TownB_AlertWindowEx.Instance.contents.alertBasic.show("開催期間外です", stringBuilder.ToString(), delegate
 			{
 				SingletonMonoBehaviour<GUI_ServerCommunicate>.llm.lpp = true;
-				ShareQuestDB.ࠊ.GetWorldMapDataAsync(delegate(Share.WorldMapData worldMapData, Share.SERVER_CODE serverCode)
+				ShareQuestDB.Instance.GetWorldMapDataAsync(delegate(Share.WorldMapData worldMapData, Share.SERVER_CODE serverCode)
 				{
 					SingletonMonoBehaviour<GUI_ServerCommunicate>.llm.lpp = false;
-					if (serverCode != Share.SERVER_CODE.NONE)
+					if (serverCode != Share.SERVER_CODE.OK)
 					{
-						GUI_TownB_AlertBasic lqf = GUI_TownB_AlertWindowEx.ࡥ.lpx.lqf;
-						lqf.ࢁ = 1000;
+						GUI_TownB_AlertBasic lqf = GUI_TownB_AlertWindowEx.Instance.lpx.lqf;
+						lqf.thisWindow.panelDepth = 1000;
 						lqf.showServerCommonError(0, serverCode, new Action(OnClickCloseBox));
 					}
 					else

@@ -198,7 +198,7 @@ public partial class GUI_TownB_OtherSubMenu : GUI_TownB_SubMenu
 		{
 			if( isRegisteredBridge ) {
 				var window = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
-				window.ࢁ = 150;
+				window.thisWindow.panelDepth = 150;
 				window.ࢺ = false;
 				window.show( "BRIDGEに登録済み", "BRIDGEに登録済みです。\nデータはバックアップされています。", null );
 			} else {
