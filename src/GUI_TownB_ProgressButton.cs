@@ -27,6 +27,12 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
     [SerializeField]
     private UIButton _rush;
 
+    [SerializeField]
+    private UILabel jewelLabel;
+
+    [SerializeField]
+    private UILabel subRushCost;
+
     private FactoryBaseData _data;
 
     private int _requireJewel;
@@ -199,10 +205,10 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
             return;
         }
 
-        GUI_ServerCommunicate.i.youCallYouWill = true;
+        GUI_ServerCommunicate.Instance.communicating = true;
         shareFacility.LevelUpBaracksUsingJewelAsync((localResult, serverResult) =>
         {
-            GUI_ServerCommunicate.i.youCallYouWill = false;
+            GUI_ServerCommunicate.Instance.communicating = false;
 
             _alertConfirmBuy.hide();
 
@@ -221,10 +227,10 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
             return;
         }
 
-        GUI_ServerCommunicate.i.youCallYouWill = true;
+        GUI_ServerCommunicate.Instance.communicating = true;
         factoryDB.LevelUpPlantUsingJewelAsync((localResult, serverResult) =>
         {
-            GUI_ServerCommunicate.i.youCallYouWill = false;
+            GUI_ServerCommunicate.Instance.communicating = false;
 
             _alertConfirmBuy.hide();
 
@@ -243,10 +249,10 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
             return;
         }
 
-        GUI_ServerCommunicate.i.youCallYouWill = true;
+        GUI_ServerCommunicate.Instance.communicating = true;
         factoryDB.LevelUpDefenseUsingJewelAsync((localResult, serverResult) =>
         {
-            GUI_ServerCommunicate.i.youCallYouWill = false;
+            GUI_ServerCommunicate.Instance.communicating = false;
 
             _alertConfirmBuy.hide();
 
@@ -266,10 +272,10 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
             return;
         }
 
-        GUI_ServerCommunicate.i.youCallYouWill = true;
+        GUI_ServerCommunicate.Instance.communicating = true;
         productDB.PlantEndUsingJewelAsync((localResult, serverResult) =>
         {
-            GUI_ServerCommunicate.i.youCallYouWill = false;
+            GUI_ServerCommunicate.Instance.communicating = false;
 
             _alertConfirmBuy.hide();
 
@@ -302,11 +308,11 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
     {
         if (localResultCode == 0 && serverResultCode == 0)
         {
-            ShareAction.i.GameAction(ACTION.BUY);
+            ShareAction.Instance.GameAction(ACTION.BUY);
             return;
         }
 
-        ShareAction.i.GameAction(ACTION.TAP);
+        ShareAction.Instance.GameAction(ACTION.TAP);
         var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
         alert.activeWindow = 1000;
         alert.showServerCommonError(localResultCode, serverResultCode);

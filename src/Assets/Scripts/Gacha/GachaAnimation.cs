@@ -196,7 +196,7 @@ public class GachaAnimation : SingletonMonoBehaviour<GachaAnimation>
 				
 				if (frag)
 				{
-					if(_selectedGacha == Share.GACHA_TYPE.NORMAL)
+					if(_selectedGacha == Share.GACHA_TYPE.FRIEND)
 					{
 						_movieStarter.gameObject.SetActive(true);
 					}
@@ -227,15 +227,15 @@ public class GachaAnimation : SingletonMonoBehaviour<GachaAnimation>
 		_data = recieved;
 		__isMultiple = _data.Length > 1;
 
-		_UI_one_W.material = _selectedGacha == Share.GACHA_TYPE.NORMAL ? _UI_one_W_mat : _UI_one_Y_N_mat;
+		_UI_one_W.material = _selectedGacha == Share.GACHA_TYPE.FRIEND ? _UI_one_W_mat : _UI_one_Y_N_mat;
 
-		_UI_one_Y.material = _selectedGacha == Share.GACHA_TYPE.NORMAL ? _UI_one_Y_mat : _UI_ten_Y_mat;
+		_UI_one_Y.material = _selectedGacha == Share.GACHA_TYPE.FRIEND ? _UI_one_Y_mat : _UI_ten_Y_mat;
 
-		_UI_one_Y_N.material = _selectedGacha == Share.GACHA_TYPE.NORMAL ? _UI_UI_ten_R_mat : _UI_UI_ten_BL_mat;
+		_UI_one_Y_N.material = _selectedGacha == Share.GACHA_TYPE.FRIEND ? _UI_UI_ten_R_mat : _UI_UI_ten_BL_mat;
 		
-		_UI_ten_Y.material = _selectedGacha == Share.GACHA_TYPE.NORMAL ? _UI_one_P_mat : _UI_ten_G_mat;
+		_UI_ten_Y.material = _selectedGacha == Share.GACHA_TYPE.FRIEND ? _UI_one_P_mat : _UI_ten_G_mat;
 		
-		_UI_ten_R.material = _selectedGacha == Share.GACHA_TYPE.NORMAL ? _UI_ten_R_mat : _UI_ten_B_mat;
+		_UI_ten_R.material = _selectedGacha == Share.GACHA_TYPE.FRIEND ? _UI_ten_R_mat : _UI_ten_B_mat;
 		
 		_movieStarter.gameObject.SetActive(false);
 		_movieEnder.gameObject.SetActive(false);
@@ -262,8 +262,8 @@ public class GachaAnimation : SingletonMonoBehaviour<GachaAnimation>
 			_defTargetFrameRate = Application.targetFrameRate;
 			Application.targetFrameRate = -1;
 
-			SingletonMonoBehaviour<GUI_TownB_Properties>.instance.gameObject.SetActive(false);
-			SingletonMonoBehaviour<GUI_TownB_Properties>.instance.isInGacha = false;
+			SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.gameObject.SetActive(false);
+			SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isInGacha = false;
 			enableSwitch.SetActive(true);
 			_fade.FadeIn( 0.2f, delegate() {
 				_isCameraAttached = true;
@@ -394,7 +394,7 @@ public class GachaAnimation : SingletonMonoBehaviour<GachaAnimation>
 
 	IEnumerator PullingUp()
 	{
-		SingletonMonoBehaviour<SoundPlayer>.instance.PlaySE("SE_031_throw", false, true);
+		SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE("SE_031_throw", false, true);
 		
 		Animation wrapAnim = null;
 		if(_sound_materials != null)
@@ -411,12 +411,12 @@ public class GachaAnimation : SingletonMonoBehaviour<GachaAnimation>
 		_p_curtain.Emit(1);
 
 		StartCoroutine(Wait(delegate() {
-			SingletonMonoBehaviour<SoundPlayer>.instance.PlaySE("SE_031_hit", false, true);
+			SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE("SE_031_hit", false, true);
 		}, 0.5f));
 
 		string se_name = __isMultiple ? "SE_036" : "SE_035";
 		StartCoroutine(Wait(delegate() {
-			SingletonMonoBehaviour<SoundPlayer>.instance.PlaySE(se_name, false, true);
+			SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE(se_name, false, true);
 		}, 2.0f));
 
 		float startEffect = __isMultiple ? _delayTime02_2 : _delayTime02;
@@ -428,7 +428,7 @@ public class GachaAnimation : SingletonMonoBehaviour<GachaAnimation>
 			_fade.FadeOut( endEffect, Color.white, delegate() {
 				Application.targetFrameRate = _defTargetFrameRate;
 
-					SingletonMonoBehaviour<GUI_TownB_Properties>.instance.gameObject.SetActive(true);
+					SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.gameObject.SetActive(true);
 				wrapAnim.transform.parent.gameObject.SetActive(false);
 				if(_onComplete != null) _onComplete();
 				enableSwitch.SetActive(false);

@@ -13,6 +13,13 @@ public partial class GUI_TownB_GuardianSimpleView : GUI_TownB_SimpleView
 	[SerializeField]
 	InfoText _info;
 
+	[SerializeField] UISprite _stars;
+	[SerializeField] UISprite _left_border;
+	[SerializeField] UISprite _rigth_border;
+	[SerializeField] UISprite _slot1_icon;
+	[SerializeField] UISprite _slot2_icon;
+	[SerializeField] UILabel _no_data_info;
+
 	private bool				_fIsLocked;
 
 	public bool					_fIsSlot1Visible;
@@ -68,8 +75,8 @@ public partial class GUI_TownB_GuardianSimpleView : GUI_TownB_SimpleView
 
 		showInImage();
 
-		_left_border.spriteName = GUI_SpriteName.Instance.GetGuardianSlotImage(data.kind);
-		_rigth_border.spriteName = GUI_SpriteName.Instance.GetElementType(data.param.element);
+		_left_border.spriteName = GUI_SpriteName.instance.GetGuardianSlotImage(data.kind);
+		_rigth_border.spriteName = GUI_SpriteName.instance.GetElementType(data.param.element);
 
 		var at = data.param;
 		setHpAndAttack(at.hp, at.attack);
@@ -82,8 +89,8 @@ public partial class GUI_TownB_GuardianSimpleView : GUI_TownB_SimpleView
 		_no_data_info.gameObject.SetActive(true);
 		_labels._root.gameObject.SetActive(false);
 		
-		_left_border.spriteName = GUI_SpriteName.Instance.GetGuardianSlotImage(data.guardianKind);
-		_rigth_border.spriteName = GUI_SpriteName.Instance.GetElementType(data.param.element);
+		_left_border.spriteName = GUI_SpriteName.instance.GetGuardianSlotImage(data.guardianKind);
+		_rigth_border.spriteName = GUI_SpriteName.instance.GetElementType(data.param.element);
 		var title = data.param;
 		_no_data_info.text = string.Format("{0}", title.name);
 	}
@@ -185,11 +192,15 @@ public partial class GUI_TownB_GuardianSimpleView : GUI_TownB_SimpleView
 	partial class Labels
 	{
 		public GameObject _root;
+		public UILabel _leftVal;
+		public UILabel _rightVal;
 	}
 
 	[System.Serializable]
 	partial class InfoText
 	{
+		public UISprite _bg;
+		public UILabel _label;
 	}
 
 	#endregion private class members

@@ -34,7 +34,7 @@ public partial class GUI_TownB_AlertLackGold : GUI_TownB_AlertContentBase
 
 	private void Start()
 	{
-		ShareAction instance = ShareAction.inst;
+		ShareAction instance = ShareAction.Instance;
 		UIEventListener.Get(this.btnNo.gameObject).onClick += (GameObject go) =>
 		{
 			instance.GameAction(Share.ACTION.CANCEL, null);
@@ -43,21 +43,21 @@ public partial class GUI_TownB_AlertLackGold : GUI_TownB_AlertContentBase
 		UIEventListener.Get(this.btnYes.gameObject).onClick += (GameObject go) =>
 		{
 			instance.GameAction(Share.ACTION.OK, null);
-			Share.SharePlayerData playerData = SharePlayerDB.inst.GetPlayerData();
+			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			if (playerData.gem < this.requireJewel)
 			{
 				this.alertRoot.townB.alertLackJewel.show(null, null);
 				return;
 			}
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.inst.isActiveLoader = true;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 			ShareShop.Instance.BuyLackGoldAsync(this.lackGold, new ShareShop.ShopCallback(this.goldErrCB));
 		};
 	}
 
 	private void goldErrCB(Share.SERVER_SHOP_CODE shopCode, Share.SERVER_CODE serverCode)
 	{
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.inst.isActiveLoader = false;
-		if (shopCode != Share.SERVER_SHOP_CODE.SUCCESS || serverCode != Share.SERVER_CODE.SUCCESS)
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
+		if (shopCode != Share.SERVER_SHOP_CODE.OK || serverCode != Share.SERVER_CODE.OK)
 		{
 			this.alertRoot.townB.sysCommunicate.showServerCommonError((int)shopCode, serverCode, null);
 			return;
@@ -77,7 +77,7 @@ public partial class GUI_TownB_AlertLackGold : GUI_TownB_AlertContentBase
 	private void setMsg()
 	{
 		this.titleText = "ゴールドが足りません";
-		Share.SharePlayerData playerData = SharePlayerDB.inst.GetPlayerData();
+		Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 		this.requireJewel = ShareShop.Instance.GoldToJewel(this.lackGold);
 		StringBuilder stringBuilder = new StringBuilder();
 		stringBuilder.AppendFormat("聖霊石 {0:#,###0}個で\n", this.requireJewel);

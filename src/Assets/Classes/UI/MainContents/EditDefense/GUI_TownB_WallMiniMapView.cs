@@ -10,6 +10,8 @@ public partial class GUI_TownB_WallMiniMapView : MonoBehaviour {
     bool _isActive;
     [SerializeField]
     Transform _defenseGroup;
+    [SerializeField]
+    UISprite _guardianMarker;
 
     public bool isActive
     {
@@ -44,7 +46,7 @@ public partial class GUI_TownB_WallMiniMapView : MonoBehaviour {
         else
         {
             _defenseGroup.gameObject.SetActive(false);
-            _guardianMarker.spriteName = GUI_SpriteName.Instance.GetGuardianSlotImage(guardianNo);
+            _guardianMarker.spriteName = GUI_SpriteName.instance.GetGuardianSlotImage(guardianNo);
             _guardianMarker.gameObject.SetActive(true);
         }
     }
@@ -60,12 +62,15 @@ public partial class GUI_TownB_WallMiniMapView : MonoBehaviour {
     /// <param name="guardianIndex">守護御武将番号</param>
     public void exchangeGurdian(int guardianIndex)
     {
-        _guardianMarker.spriteName = GUI_SpriteName.Instance.GetGuardianSlotImage(guardianIndex);
+        _guardianMarker.spriteName = GUI_SpriteName.instance.GetGuardianSlotImage(guardianIndex);
     }
 
     [System.Serializable]
     private class Unit
     {
+        public UISprite imgSprite;
+        UISprite indexBgSprite;
+        UILabel indexLabel;
         public Unit(UISprite sprite)
         {
             imgSprite = sprite;
@@ -102,7 +107,7 @@ public partial class GUI_TownB_WallMiniMapView : MonoBehaviour {
         {
             if (no > 0)
             {
-                imgSprite.spriteName = GUI_SpriteName.Instance.GetTroopsSlotImage(no);
+                imgSprite.spriteName = GUI_SpriteName.instance.GetTroopsSlotImage(no);
             }
             show(no > 0);
         }
