@@ -279,7 +279,7 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
 
     void loadModel()
     {
-        _model_parent.gameObject.DestroyAllChildren();
+        Utils.DestroyAllChildren(_model_parent);
         _rotation_y = 0.0f;
         _is_dragging = true;
         GUI_TownB_Properties.Instance.dv_active = false;

@@ -19,6 +19,8 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 
 	[SerializeField] private kgRingScrollView _scrollView = null;//!<ガーディアン一覧
 	[SerializeField] private ConfirmSell _confirmSellView;//!<売却確認
+	[SerializeField] private UIWidget _guardianListView;//!<一覧の表示範囲
+	[SerializeField] private UIWidget _empty;//!<空の時の表示
 
 	private int _sortIndex;
 	private Share.GuardianData[] _guardianDataSet;
@@ -48,18 +50,18 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 
 			switch(_listType){
 			case ListType.view:
-				contentsName = "ガーディアン一覧";
-				contentsNameEng = "guardianView";
+				title = "ガーディアン一覧";
+				subTitle = "guardianView";
 				break;
 
 			case ListType.defenseSelect:
-				contentsName = "ガーディアン選択";
-				contentsNameEng = "guardianSelect";
+				title = "ガーディアン選択";
+				subTitle = "guardianSelect";
 				break;
 
 			case ListType.selectCashout:
-				contentsName = "ガーディアン売却";
-				contentsNameEng = "sellGuardian";
+				title = "ガーディアン売却";
+				subTitle = "sellGuardian";
 				break;
 			}
 		}
@@ -72,7 +74,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 	#region public method
 	public void showView(){
 		typeList = ListType.view;
-		_townMain.Open(GUIEnum.MainContents.GuardianList);
+		controller.Open(GUIEnum.MainContents.GuardianList);
 	}
 
 	/// <summary>
@@ -85,7 +87,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 		_selectDefense.set(defenseInfo, selectIndex);
 
 		typeList = ListType.defenseSelect;
-		_townMain.Open(GUIEnum.MainContents.GuardianList);
+		controller.Open(GUIEnum.MainContents.GuardianList);
 	}
 
 	/// <summary>
@@ -94,7 +96,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 	public void showSelectCashOut()
 	{
 		typeList = ListType.selectCashout;
-		_townMain.Open(GUIEnum.MainContents.GuardianList);
+		controller.Open(GUIEnum.MainContents.GuardianList);
 	}
 	#endregion
 
@@ -122,7 +124,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 		yield return null;
 
 		// ガーディアンリストを表示範囲に合わせて整形
-		int listBottom = _townMain.playerStatus.contentsBottom.height;
+		int listBottom = controller.playerStatus.contentsBottom.height;
 		float normalScale = (float)listBottom / (float)_guardianListView.height;
 		_guardianListView.transform.localScale = new Vector3(1.0f, normalScale, 1.0f);
 		_scrollView.clipScale = new Vector3(normalScale, normalScale, 1.0f);
@@ -381,7 +383,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 			var w = widget;
 			var guardian = _guardianDataSet[index];
 
-			_townMain.pathParam.fadeoutEvtAtOnce += ()=>{
+			controller.pathParam.fadeoutEvtAtOnce += ()=>{
 				w.GetComponent<GUI_TownB_GuardianSimpleView>().isPressed = false;
 			};
 
@@ -395,7 +397,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 				}
 
 				action.GameAction(Share.ACTION.LONG_PRESS);
-				_townMain.getContents<GUI_TownB_GuardianStatus>().show(guardian, isViewStatus);
+				controller.getContents<GUI_TownB_GuardianStatus>().show(guardian, isViewStatus);
 			}
 		};
 
@@ -408,8 +410,8 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 			switch(_listType){
 			case ListType.defenseSelect:
 			{
-				_townMain.getContents<GUI_TownB_EditDefense>().exhangeGuardian(_guardianDataSet[index]);
-				_townMain.Back(false);
+				controller.getContents<GUI_TownB_EditDefense>().exhangeGuardian(_guardianDataSet[index]);
+				controller.Back(false);
 			}
 				break;
 
@@ -445,7 +447,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 				// 「売却すると999999999ゴールドを超えます」画面
 				var confirm = GUI_TownB_AlertWindowEx.Instance.alert.goldOverConfirm;
 				confirm.window.onClose += recovery;
-				confirm.depth = _townMain.pathParam.alertDepth - 1;
+				confirm.depth = controller.pathParam.alertDepth - 1;
 				confirm.showGoldOverConfirmWhenSell(
 				()=>{ // OKの場合は売却
 					sellProc();
@@ -480,7 +482,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 			if(castleCode != 0 || serverCode != 0){ // エラー
 				ShareAction.Instance.GameAction(Share.ACTION.TAP);
 				var alert = GUI_TownB_AlertWindowEx.Instance.alert.commonError;
-				alert.depth = _townMain.pathParam.alertDepth - 1;
+				alert.depth = controller.pathParam.alertDepth - 1;
 				alert.showServerCommonError((int)castleCode, serverCode, null);
 				return;
 			}
@@ -544,6 +546,10 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 		[SerializeField] private UIButton _cancel = null;
 		[SerializeField] private UIButton _decide = null;
 		[SerializeField] private int _margin = 3;
+		[SerializeField] private UIWidget _container = null;
+		[SerializeField] private UIWidget _box = null;
+		[SerializeField] private UILabel _message = null;
+		[SerializeField] private UISprite _windowFrame = null;
 		private GUI_TownB_GuardianMinView[] _views;
 
 		private int _sellGold;
@@ -607,7 +613,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 
 
 		public void setupView(int createNum){
-			_container.DestroyAllChildren();
+			evrovel.unity.Utils.DestroyAllChildren(_container.transform);
 
 			_views = new GUI_TownB_GuardianMinView[createNum];
 
