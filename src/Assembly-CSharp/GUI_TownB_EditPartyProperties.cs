@@ -146,7 +146,7 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
 
     public void refreshUiParameter()
     {
-        ShareTroopsDB   mTroopsService = ShareTroopsDB.ljp;
+        ShareTroopsDB   mTroopsService = ShareTroopsDB.inst;
 
         int cost  = partyInfo.GetCost(-1);
         
@@ -170,7 +170,7 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
 
         if( leaderTroops != null )
         {
-            TroopsInformation pinfo = mTroopsService.GetTroopsInfoByNo( leaderTroops.lkg.ࡾ );
+            TroopsInformation pinfo = mTroopsService.GetTroopsInfoByNo( leaderTroops.TroopsParam.No );
 
             Int32 totalTemp;
             Boolean isAden;
@@ -188,11 +188,11 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
                 labels.gauge.kfm = defaultColor;
             }
 
-            SpecialAttackParameterInfomation pskill = pinfo.lki;
+            SpecialAttackParameterInfomation pskill = pinfo.SpecialAttack;
             if( pskill != null )
             {
                 labels.skillName.khq		= pskill.name;
-                labels.skillLevel.khq		= leaderTroops.ࡰ.ToString();
+                labels.skillLevel.khq		= leaderTroops.SkillLevel.ToString();
                 labels.skillCombo.khq		= pinfo.ࢱ.ࣀ.ToString();
                 labels.skillDescription.khq	= pskill.info;
             }
@@ -219,14 +219,14 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
         UIEventListener.Get( btLeader.gameObject ).onClick		+= leaderSetEvent;
         UIEventListener.Get( btRandom.gameObject ).onClick    += rundamEditEvent;
 
-        var maction = ShareAction.ࠆ;
+        var maction = ShareAction.Instance;
 
 
         leaderView.onClick        += ( view )=>
         { 
             maction.GameAction( ACTION.TAP );
             troopsIndex = 0;      // リーダーが０。
-            mParent.ࢷ.getContents< GUI_TownB_TroopsList >().showSelectParty( partyInfo, 0 );
+            mParent.controller.getContents< GUI_TownB_TroopsList >().showSelectParty( partyInfo, 0 );
         };
 
         leaderView.onLongPressed  +=( view )=>
@@ -234,7 +234,7 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
             if( leaderTroops == null ) return;
 
             maction.GameAction( ACTION.LONG_PRESS );
-            mParent.ࢷ.getContents< GUI_TownB_TroopsStatus >().Show( leaderTroops ,true);
+            mParent.controller.getContents< GUI_TownB_TroopsStatus >().Show( leaderTroops ,true);
         };
 
 
@@ -246,7 +246,7 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
             { 
                 maction.GameAction( ACTION.TAP );
                 troopsIndex = mindex+1; // リーダー以外は、１〜
-                mParent.ࢷ.getContents< GUI_TownB_TroopsList >().showSelectParty( partyInfo, troopsIndex );
+                mParent.controller.getContents< GUI_TownB_TroopsList >().showSelectParty( partyInfo, troopsIndex );
             };
 
             mview.onLongPressed  +=( view )=>
@@ -254,7 +254,7 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
 				if( subTroops[ mindex ]  == null ) return;
 
 				maction.GameAction( ACTION.LONG_PRESS );
-				mParent.ࢷ.getContents< GUI_TownB_TroopsStatus >().Show( subTroops[ mindex ] , true );
+				mParent.controller.getContents< GUI_TownB_TroopsStatus >().Show( subTroops[ mindex ] , true );
             };
         }
 
@@ -321,20 +321,20 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
         castleData.ࢤ		       =  partyidx;
         лидер            =  true;
 
-        ShareTroopsDB.ljp.ࡽ   =  true;
+        ShareTroopsDB.inst.ࡽ   =  true;
     }
     
     void rundamEditEvent( GameObject go )
     {
         if( !gameObject.activeSelf ) return;
 
-        ShareTroopsDB.ljp.RandomEditPartyInfo(partyidx);
+        ShareTroopsDB.inst.RandomEditPartyInfo(partyidx);
 
-        var info = ShareTroopsDB.ljp.GetPartyByIndex(partyidx);
+        var info = ShareTroopsDB.inst.GetPartyByIndex(partyidx);
 
         setPartyInfo( info );
 
-        ShareTroopsDB.ljp.ࡽ   =  true;
+        ShareTroopsDB.inst.ࡽ   =  true;
     }
 
 

@@ -747,7 +747,7 @@ public partial class GameDataHolder
 	{
 		get
 		{
-			return ShareFactoryDB.GetBarracksData().level;
+			return ShareFactoryDB.GetBarracksData().Level;
 		}
 		
 		private set
@@ -804,7 +804,7 @@ public partial class GameDataHolder
 	{
 		get
 		{
-			return ShareFactoryDB.GetPlantData().level;
+			return ShareFactoryDB.GetPlantData().Level;
 		}
 		
 		private set
@@ -820,7 +820,7 @@ public partial class GameDataHolder
 	{
 		get
 		{
-			return ShareFactoryDB.GetDefenseData().level;
+			return ShareFactoryDB.GetDefenseData().Level;
 		}
 		
 		private set
@@ -1140,6 +1140,23 @@ public partial class GameDataHolder
 	public void CitySleep()
 	{
 		sleepPointTime = ShareTime.Now;
+	}
+
+	/// <summary>
+	/// バトルメダルが最大数まで回復するまでの時間
+	/// </summary>
+	public TimeSpan GetMaxMedalNumRemainingTime()
+	{
+		Share.SharePlayerData playerData = SharePlayerDB.GetPlayerData();
+		TimeSpan ret = TimeSpan.Zero;
+		if (!playerData.vs_medals_over)
+		{
+			// 次の1枚は回復予定時刻まで、残りは1枚ごとの回復時間
+			ret = playerData.vs_medal_store_endtime - ShareNow;
+			if (ret < TimeSpan.Zero) ret = TimeSpan.Zero;
+			for (int i = playerData.vs_medal + 1; i < 3; i++) ret += playerData.vs_medal_store_time;
+		}
+		return ret;
 	}
 
 	//--------------------------------------------------------------------------------------------------
@@ -1488,5 +1505,17 @@ public partial class GameDataHolder
 	public void SetupTownTutorialEnd(int step)
 	{
 		SetupNewGameDataByStep(step, true);
+	}
+
+	/// <summary>
+	/// 戦闘ドロップを記録する
+	/// </summary>
+	public void AddDropItemDataList(DropItemData item)
+	{
+		if (battleDropItems == null)
+		{
+			battleDropItems = new List<DropItemData>();
+		}
+		battleDropItems.Add(item);
 	}
 }

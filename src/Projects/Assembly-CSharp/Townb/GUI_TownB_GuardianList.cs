@@ -475,7 +475,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 	void sellProc()
 	{
 		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isCommunicating = true;
-		ShareShop.instance.SellGuardianAsync(_sell.ToArray(), (castleCode, serverCode) => {
+		ShareShop.Instance.SellGuardianAsync(_sell.ToArray(), (castleCode, serverCode) => {
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isCommunicating = false;
 			_confirmSellView.hide();
 

@@ -4,13 +4,13 @@ public class GUI_TownB_SmallUnitView : MonoBehaviour
 {
 	public void setData(Share.TroopsData troopsData)
 	{
-		GUI_SpriteName gUI_SpriteName = GUI_SpriteName.NOT_USE;
+		GUI_SpriteName gUI_SpriteName = GUI_SpriteName.instance;
 		if (troopsData != null)
 		{
-			base.GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetTroopsSlotImage(troopsData.troopsSlot));
-			base.transform.Find("rare").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetUnitRarityNumber(troopsData.status.rarity));
-			base.transform.Find("type").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetAttackType(troopsData.status.offense_type));
-			base.transform.Find("element").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetElementType(troopsData.status.element));
+			base.GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetTroopsSlotImage(troopsData.No));
+			base.transform.Find("rare").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetUnitRarityNumber(troopsData.TroopsParam.Rarity));
+			base.transform.Find("type").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetAttackType(troopsData.TroopsParam.AttackIcon));
+			base.transform.Find("element").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetElementType(troopsData.TroopsParam.Element));
 		}
 		else
 		{
@@ -23,7 +23,7 @@ public class GUI_TownB_SmallUnitView : MonoBehaviour
 
 	public void setData(Share.TroopsInformation troopsInfo)
 	{
-		GUI_SpriteName gUI_SpriteName = GUI_SpriteName.NOT_USE;
+		GUI_SpriteName gUI_SpriteName = GUI_SpriteName.instance;
 		if (troopsInfo != null)
 		{
 			base.GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetTroopsSlotImage(troopsInfo.status.thumbnail));

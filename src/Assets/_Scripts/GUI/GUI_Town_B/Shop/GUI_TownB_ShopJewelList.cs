@@ -32,7 +32,7 @@ public class GUI_TownB_ShopJewelList : IGUI_TownB_ShopList
     public void refreshParameter()
     {
         Share.SharePlayerData pdata = SharePlayerDB.instance.GetPlayerData();
-        var iss = ShareShop.instance;
+        var iss = ShareShop.Instance;
         //  購入制限を上回らないもののみ
         int limitNum = iss.GetLimitPurchasedAmount();
         if (0 < limitNum)
@@ -62,39 +62,39 @@ public class GUI_TownB_ShopJewelList : IGUI_TownB_ShopList
     {
 		//   エラー時はこの時点で確認し、リターン
 		Share.ShopItemData chooseitem = m_jewelItemList [a_selectedIndex];
-		var iss = ShareShop.instance;
+		var iss = ShareShop.Instance;
 		// 制限数を取得、０以下は無制限
 		int limitNum = iss.GetLimitPurchasedAmount();
 		Share.SharePlayerData pdata = SharePlayerDB.instance.GetPlayerData();
 
 
-        var alert = GUI_TownB_AlertWindowEx.instance.m_WindowScripts.m_AlertBasic;
+        var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
 		// 所持聖霊石の上限を超える場合は購入不可
 		if (999999 < pdata.haveJewel + chooseitem.addAmount) {
-			alert.m_AlertDepth = 1000;
+			alert.thisWindow.panelDepth = 1000;
 			alert.showShopError (Share.SERVER_CHARGE_CODE.CHARGE_START_JEWEL_OVER);
 			onExitAlert ();
 			return;
 		}
 		// 課金時　上限以内なら続ける
 		if (0 < limitNum && limitNum < pdata.jewelBuyNum + chooseitem.price) {
-			alert.m_AlertDepth = 1000;
+			alert.thisWindow.panelDepth = 1000;
 			alert.showShopError (Share.SERVER_CHARGE_CODE.CHARGE_START_PUARCHASED_AMOUNT_OVER);
 			onExitAlert ();
 			return;
 		}
 		// 課金開始
-        GUI_ServerCommunicate.instance.is_nonConnection = true;
+        GUI_ServerCommunicate.Instance.communicating = true;
         iss.BuyJewelAsync(chooseitem,
            (shop_err,err) =>
            {
-               GUI_ServerCommunicate.instance.is_nonConnection = false;
-               if (shop_err != Share.SERVER_CHARGE_CODE.CHARGE_COMPLETION ||
+               GUI_ServerCommunicate.Instance.communicating = false;
+               if (shop_err != Share.SERVER_CHARGE_CODE.OK ||
                     err != Share.SERVER_CODE.OK)
                {
-                   ShareAction.instance.GameAction(Share.ACTION.TAP);
-                    var errAlert = GUI_TownB_AlertWindowEx.instance.m_WindowScripts.m_AlertBasic;
-                    errAlert.m_AlertDepth = 1000;
+                   ShareAction.Instance.GameAction(Share.ACTION.TAP);
+                    var errAlert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+                    errAlert.thisWindow.panelDepth = 1000;
                     errAlert.showServerCommonError((int)shop_err, err, () =>
                     {
                         onExitAlert();
