@@ -230,11 +230,11 @@ public partial class SwipeBattle : MonoBehaviour
 		for (int i = 0; i < mSkillStatusIconData[uniqueID].listData.Count; ++i)
 		{
 			SkillStatusIconData data = mSkillStatusIconData[uniqueID].listData[i];
-			if (data.type == type)
+			if (data.skillStatusIcon_type == type)
 			{
- 				if (data.time < time)
+ 				if (data.lifeTime < time)
 				{
-					data.time = time;
+					data.lifeTime = time;
 					mSkillStatusIconData[uniqueID].listData[i] = data;
 				}
 				return;
@@ -242,8 +242,8 @@ public partial class SwipeBattle : MonoBehaviour
 		}
 
 		SkillStatusIconData newData = new SkillStatusIconData();
-		newData.type = type;
-		newData.time = time;
+		newData.skillStatusIcon_type = type;
+		newData.lifeTime = time;
 		mSkillStatusIconData[uniqueID].listData.Add(newData);
 
 		if (SoldierBlackBoard[uniqueID].SkillStatusIcon == Share.SKILL_STATUS_ICON_TYPE.NONE)
@@ -261,13 +261,13 @@ public partial class SwipeBattle : MonoBehaviour
 			if (IsTimeProgress())
 			{
 				iconData.IconChangeTimer += Time.deltaTime;
-				for (int j = 0; j < iconData.listData.Count; ++j)
+				for (int j = iconData.listData.Count - 1; j >= 0; --j)
 				{
 					SkillStatusIconData data = iconData.listData[j];
-					data.time -= Time.deltaTime;
-					if (data.time <= 0.0f)
+					data.lifeTime -= Time.deltaTime;
+					if (data.lifeTime <= 0.0f)
 					{
-						RemoveSkillStatusIcon(i, data.type);
+						RemoveSkillStatusIcon(i, data.skillStatusIcon_type);
 
 					}
 					else
@@ -285,7 +285,7 @@ public partial class SwipeBattle : MonoBehaviour
 					{
 						iconData.showIndex = 0;
 					}
-					SoldierBlackBoard[i].SkillStatusIcon = iconData.listData[iconData.showIndex].type;
+					SoldierBlackBoard[i].SkillStatusIcon = iconData.listData[iconData.showIndex].skillStatusIcon_type;
 				}
 				iconData.IconChangeTimer -= 1.0f;
 			}
@@ -298,7 +298,7 @@ public partial class SwipeBattle : MonoBehaviour
 		int removeIndex = 0;
 		for (int i = 0; i < iconData.listData.Count; ++i)
 		{
-			if (iconData.listData[i].type == type)
+			if (iconData.listData[i].skillStatusIcon_type == type)
 			{
 				removeIndex = i;
 				break;
@@ -312,7 +312,7 @@ public partial class SwipeBattle : MonoBehaviour
 			{
 				iconData.showIndex = 0;
 			}
-			SoldierBlackBoard[uniqueID].SkillStatusIcon = iconData.listData[iconData.showIndex].type;
+			SoldierBlackBoard[uniqueID].SkillStatusIcon = iconData.listData[iconData.showIndex].skillStatusIcon_type;
 		}
 		else
 		{

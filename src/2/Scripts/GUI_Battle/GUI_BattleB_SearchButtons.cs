@@ -3,6 +3,21 @@ using UnityEngine;
 public partial class GUI_BattleB_SearchButtons : MonoBehaviour
 {
 	[SerializeField]
+	private GameObject m_goNextSearchButton;
+
+	[SerializeField]
+	private GameObject m_goBattleCancelButton;
+
+	[SerializeField]
+	private UIWidget m_goSearchButtonGroup;
+
+	[SerializeField]
+	private UILabel m_labelPowerUpDisableTacticsDependent;
+
+	[SerializeField]
+	private UILabel m_labelSPChargeDisableTacticsDependent;
+
+	[SerializeField]
 	private GameObject m_goTacticsButtons;
 
 	[SerializeField]
@@ -47,7 +62,7 @@ public partial class GUI_BattleB_SearchButtons : MonoBehaviour
 
 	public void OnClickNextSearchButton()
 	{
-		EventDelegate.Execute(SingletonMonoBehaviour<GUI_BattleB_Properties>.instance.OnClickNextSearchButton);
+		EventDelegate.Execute(SingletonMonoBehaviour<GUI_BattleB_Properties>.Instance.OnClickNextSearchButton);
 	}
 
 	public void OnClickTacticsButton()
@@ -57,7 +72,7 @@ public partial class GUI_BattleB_SearchButtons : MonoBehaviour
 
 	public void OnClickBattleCancelButton()
 	{
-		EventDelegate.Execute(SingletonMonoBehaviour<GUI_BattleB_Properties>.instance.OnClickMenuBackButton);
+		EventDelegate.Execute(SingletonMonoBehaviour<GUI_BattleB_Properties>.Instance.OnClickMenuBackButton);
 	}
 
 	public void OnClickBackButton()
@@ -67,29 +82,29 @@ public partial class GUI_BattleB_SearchButtons : MonoBehaviour
 
 	public void OnClickTacticsAllButton()
 	{
-		SingletonMonoBehaviour<GUI_BattleB_Properties>.instance.ShowTacticsWindow(Share.TACTICS_TYPE.ALL, null);
+		SingletonMonoBehaviour<GUI_BattleB_Properties>.Instance.ShowTacticsWindow(Share.TACTICS_TYPE.ALL, null);
 	}
 
 	public void OnClickTacticsScoutButton()
 	{
-		if (SingletonMonoBehaviour<GUI_BattleB_Properties>.instance.isBattleLastMap)
+		if (SingletonMonoBehaviour<GUI_BattleB_Properties>.Instance.isBattleLastMap)
 		{
-			EventDelegate.Execute(SingletonMonoBehaviour<GUI_BattleB_Properties>.instance.OnClickCouldNotUseScout);
+			EventDelegate.Execute(SingletonMonoBehaviour<GUI_BattleB_Properties>.Instance.OnClickCouldNotUseScout);
 		}
 		else
 		{
-			SingletonMonoBehaviour<GUI_BattleB_Properties>.instance.ShowTacticsWindow(Share.TACTICS_TYPE.SCOUT, null);
+			SingletonMonoBehaviour<GUI_BattleB_Properties>.Instance.ShowTacticsWindow(Share.TACTICS_TYPE.SCOUT, null);
 		}
 	}
 
 	public void OnClickTacticsPowerUpButton()
 	{
-		SingletonMonoBehaviour<GUI_BattleB_Properties>.instance.ShowTacticsWindow(Share.TACTICS_TYPE.POWER_UP, null);
+		SingletonMonoBehaviour<GUI_BattleB_Properties>.Instance.ShowTacticsWindow(Share.TACTICS_TYPE.POWER_UP, null);
 	}
 
 	public void OnClickTacticsSPChargeButton()
 	{
-		SingletonMonoBehaviour<GUI_BattleB_Properties>.instance.ShowTacticsWindow(Share.TACTICS_TYPE.SP_CHARGE, null);
+		SingletonMonoBehaviour<GUI_BattleB_Properties>.Instance.ShowTacticsWindow(Share.TACTICS_TYPE.SP_CHARGE, null);
 	}
 
 	private void DisableButton(UIButton p_button, UILabel p_tacticsDependentLabel = null)
@@ -109,7 +124,7 @@ public partial class GUI_BattleB_SearchButtons : MonoBehaviour
 
 	public void CheckButtons()
 	{
-		GUI_BattleB_Properties instance = SingletonMonoBehaviour<GUI_BattleB_Properties>.instance;
+		GUI_BattleB_Properties instance = SingletonMonoBehaviour<GUI_BattleB_Properties>.Instance;
 		this.m_goNextSearchButton.gameObject.SetActive(!instance.isPlayingAutoBattle && !instance.isBattleLastMap);
 		this.m_goBattleCancelButton.gameObject.SetActive(!instance.isPlayingAutoBattle && !instance.isBattleLastMap);
 		int y;

@@ -3,6 +3,12 @@ using UnityEngine;
 
 public partial class GUI_BattleB_AlertWindow : GUI_BattleB_BaseWindow {
 	
+	[SerializeField]
+	private UILabel _titleLabel;
+
+	[SerializeField]
+	private UILabel _contentLabel;
+	
 	private Action _strategyChangeConfirm = null;
 	
 	public void Show(string title, string message, Action confirmAction) {
@@ -17,6 +23,6 @@ public partial class GUI_BattleB_AlertWindow : GUI_BattleB_BaseWindow {
 	
 	public void OnClickOKButton() {
 		_strategyChangeConfirm();
-		ShareAction.instance.GameAction(Share.ACTION.OK);
+		ShareAction.Instance.GameAction(Share.ACTION.OK);
 	}
 }

@@ -25,6 +25,15 @@ public partial class GUI_BattleB_AspectScaleAdjustment : MonoBehaviour {
 	[SerializeField]
 	private Transform		_buttonRootGo;
 
+	[SerializeField]
+	private UIWidget		_pGauge;
+
+	[SerializeField]
+	private UIWidget		_pnlPopEfFreespace;
+
+	[SerializeField]
+	private UIWidget		_pnlObjS_kNormalBar;
+
 #endregion
 
 
@@ -57,7 +66,7 @@ public partial class GUI_BattleB_AspectScaleAdjustment : MonoBehaviour {
 	/// Adjustments the scale.
 	/// </summary>
 	private void AdjustmentScale() {
-		float adAdjust = _uiRoot.ratio;
+		float adAdjust = _uiRoot.pixelSizeAdjustment;
 
 		float r = (float)Screen.width / (float)Screen.height;
 		float r2 = _aspectOffset / r;
@@ -70,19 +79,19 @@ public partial class GUI_BattleB_AspectScaleAdjustment : MonoBehaviour {
 		_buttonRootGo.localPosition = _buttonPos;
 		
 		// gimmick
-		_gimmickProgressBar._uiProgressBar.width = (int)(Screen.width * adAdjust - 200f - buttonOffset);
-		_gimmickProgressBar._foreGround.width = _gimmickProgressBar._uiProgressBar.width - 11;
-		_pGauge.width = _gimmickProgressBar._uiProgressBar.width + 60;
-		_pnlPopEfFreespace.width = _gimmickProgressBar._foreGround.width;
+		_gimmickProgressBar.backgroundWidget.width = (int)(Screen.width * adAdjust - 200f - buttonOffset);
+		_gimmickProgressBar.foregroundWidget.width = _gimmickProgressBar.backgroundWidget.width - 11;
+		_pGauge.width = _gimmickProgressBar.backgroundWidget.width + 60;
+		_pnlPopEfFreespace.width = _gimmickProgressBar.foregroundWidget.width;
 		
 		// special
-		_specialProgressBar._uiProgressBar.width = (int)(Screen.width * adAdjust - 50f - buttonOffset);
-		_specialProgressBar._foreGround.width = _specialProgressBar._uiProgressBar.width - 180;
-		_pnlObjS_kNormalBar.width = _specialProgressBar._foreGround.width;
+		_specialProgressBar.backgroundWidget.width = (int)(Screen.width * adAdjust - 50f - buttonOffset);
+		_specialProgressBar.foregroundWidget.width = _specialProgressBar.backgroundWidget.width - 180;
+		_pnlObjS_kNormalBar.width = _specialProgressBar.foregroundWidget.width;
 		
 		// alignment
 		_buttonPos = _turnInformationGo.localPosition;
-		_buttonPos.x = _gimmickProgressBar.transform.localPosition.x + _gimmickProgressBar._foreGround.transform.localPosition.x + (_gimmickProgressBar._foreGround.width * 0.5f);
+		_buttonPos.x = _gimmickProgressBar.transform.localPosition.x + _gimmickProgressBar.foregroundWidget.transform.localPosition.x + (_gimmickProgressBar.foregroundWidget.width * 0.5f);
 		_turnInformationGo.localPosition = _buttonPos;
 	}
 	

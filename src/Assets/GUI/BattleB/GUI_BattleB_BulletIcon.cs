@@ -8,6 +8,9 @@ public partial class GUI_BattleB_BulletIcon : MonoBehaviour {
 	
 	[SerializeField]
 	private GameObject	_bulletCangeBox;
+
+	[SerializeField]
+	private UISprite[]	_bulletIconList;
 	
 #endregion
 

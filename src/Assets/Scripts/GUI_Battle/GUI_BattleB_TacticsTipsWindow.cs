@@ -3,6 +3,15 @@ using UnityEngine;
 public partial class GUI_BattleB_TacticsTipsWindow : GUI_BattleB_BaseWindow
 {
 	[SerializeField]
+	private UILabel m_labelTipsTitle;
+
+	[SerializeField]
+	private UILabel m_labelTipsText;
+
+	[SerializeField]
+	private UISprite m_windowBase;
+
+	[SerializeField]
 	private Share.TACTICS_TYPE m_tacticsType;
 
 	private Share.TACTICS_TYPE _tacticsType

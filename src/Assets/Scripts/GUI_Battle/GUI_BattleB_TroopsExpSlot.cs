@@ -3,6 +3,27 @@ using UnityEngine;
 public partial class GUI_BattleB_TroopsExpSlot : MonoBehaviour
 {
 	[SerializeField]
+	private UISprite iconTroopsSlot;
+
+	[SerializeField]
+	private UISprite iconElementType;
+
+	[SerializeField]
+	private UISprite iconAttackIconType;
+
+	[SerializeField]
+	private UISprite iconTroopsRarity;
+
+	[SerializeField]
+	private UILabel labelDispTroopsLevel;
+
+	[SerializeField]
+	private UILabel labelTroopsExpUs;
+
+	[SerializeField]
+	private UISprite spriteTroopsLevel;
+
+	[SerializeField]
 	private UIProgressBar iconTroopsLevel;
 
 	public int slotIndex;
@@ -15,13 +36,13 @@ public partial class GUI_BattleB_TroopsExpSlot : MonoBehaviour
 	{
 		set
 		{
-			this.m_unitSlot = SingletonMonoBehaviour<GUI_BattleB_Properties>.instance.unitSlots[this.slotIndex];
+			this.m_unitSlot = SingletonMonoBehaviour<GUI_BattleB_Properties>.Instance.unitSlots[this.slotIndex];
 			this.m_troopsData = this.m_unitSlot.troopsData;
 			bool flag = this.m_troopsData == null;
-			this.iconTroopsSlot.spriteName = ((!flag) ? GUI_SpriteName.getInstance.GetTroopsSlotImage(this.m_troopsData.troopsInformation.troopsType) : "none");
-			this.iconElementType.spriteName = ((!flag) ? GUI_SpriteName.getInstance.GetElementType(this.m_troopsData.troopsInformation.elementType) : "none");
-			this.iconAttackIconType.spriteName = ((!flag) ? GUI_SpriteName.getInstance.GetAttackType(this.m_troopsData.troopsInformation.attackType) : "none");
-			this.iconTroopsRarity.spriteName = ((!flag) ? GUI_SpriteName.getInstance.GetUnitRarityNumber(this.m_troopsData.troopsInformation.rarityType) : "none");
+			this.iconTroopsSlot.spriteName = ((!flag) ? GUI_SpriteName.instance.GetTroopsSlotImage(this.m_troopsData.troopsInformation.troopsType) : "none");
+			this.iconElementType.spriteName = ((!flag) ? GUI_SpriteName.instance.GetElementType(this.m_troopsData.troopsInformation.elementType) : "none");
+			this.iconAttackIconType.spriteName = ((!flag) ? GUI_SpriteName.instance.GetAttackType(this.m_troopsData.troopsInformation.attackType) : "none");
+			this.iconTroopsRarity.spriteName = ((!flag) ? GUI_SpriteName.instance.GetUnitRarityNumber(this.m_troopsData.troopsInformation.rarityType) : "none");
 			this.troopsLevelVisible = (!flag && value.levelUpTroopsInfo != null);
 			this.troopsLevel = ((!flag) ? value.troopsLevelUpResult : -1);
 			this.troopsExpusVisible = ((!flag) ? value.troopsExp : -1);
@@ -34,10 +55,10 @@ public partial class GUI_BattleB_TroopsExpSlot : MonoBehaviour
 		set
 		{
 			Share.TroopsInformation troopsInformation = value.troopsInformation;
-			this.iconTroopsSlot.spriteName = GUI_SpriteName.getInstance.GetTroopsSlotImage(troopsInformation.unitMaster.troopsImageId);
-			this.iconElementType.spriteName = GUI_SpriteName.getInstance.GetElementType(troopsInformation.unitMaster.elementType);
-			this.iconAttackIconType.spriteName = GUI_SpriteName.getInstance.GetAttackType(troopsInformation.unitMaster.attackType);
-			this.iconTroopsRarity.spriteName = GUI_SpriteName.getInstance.GetUnitRarityNumber(troopsInformation.unitMaster.rarity);
+			this.iconTroopsSlot.spriteName = GUI_SpriteName.instance.GetTroopsSlotImage(troopsInformation.unitMaster.troopsImageId);
+			this.iconElementType.spriteName = GUI_SpriteName.instance.GetElementType(troopsInformation.unitMaster.elementType);
+			this.iconAttackIconType.spriteName = GUI_SpriteName.instance.GetAttackType(troopsInformation.unitMaster.attackType);
+			this.iconTroopsRarity.spriteName = GUI_SpriteName.instance.GetUnitRarityNumber(troopsInformation.unitMaster.rarity);
 			this.troopsLevel = value.level;
 		}
 	}

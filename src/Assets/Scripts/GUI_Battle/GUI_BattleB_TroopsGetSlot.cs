@@ -2,6 +2,18 @@ using UnityEngine;
 
 public partial class GUI_BattleB_TroopsGetSlot : MonoBehaviour
 {
+	[SerializeField]
+	private UISprite m_unitImage;
+
+	[SerializeField]
+	private UISprite m_elementType;
+
+	[SerializeField]
+	private UISprite m_attackType;
+
+	[SerializeField]
+	private UISprite m_unitRarity;
+
 	public GUI_TownB_TroopsStatus troopsStatus;
 
 	public Share.TroopsData troopsData;
@@ -17,9 +29,9 @@ public partial class GUI_BattleB_TroopsGetSlot : MonoBehaviour
 
 	public void Open()
 	{
-		this.m_unitImage.spriteName = GUI_SpriteName.getInstance.GetTroopsSlotImage(this.troopsData.troopsInformation.troopsType);
-		this.m_elementType.spriteName = GUI_SpriteName.getInstance.GetElementType(this.troopsData.troopsInformation.elementType);
-		this.m_attackType.spriteName = GUI_SpriteName.getInstance.GetAttackType(this.troopsData.troopsInformation.attackType);
-		this.m_unitRarity.spriteName = GUI_SpriteName.getInstance.GetUnitRarityNumber(this.troopsData.troopsInformation.rarityType);
+		this.m_unitImage.spriteName = GUI_SpriteName.instance.GetTroopsSlotImage(this.troopsData.troopsInformation.troopsType);
+		this.m_elementType.spriteName = GUI_SpriteName.instance.GetElementType(this.troopsData.troopsInformation.elementType);
+		this.m_attackType.spriteName = GUI_SpriteName.instance.GetAttackType(this.troopsData.troopsInformation.attackType);
+		this.m_unitRarity.spriteName = GUI_SpriteName.instance.GetUnitRarityNumber(this.troopsData.troopsInformation.rarityType);
 	}
 }

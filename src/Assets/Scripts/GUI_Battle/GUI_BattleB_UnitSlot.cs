@@ -4,6 +4,18 @@ using UnityEngine;
 public partial class GUI_BattleB_UnitSlot : MonoBehaviour
 {
 	[SerializeField]
+	private UISprite m_backSkillGuageSprite;
+
+	[SerializeField]
+	private UISprite elementTypeSprite;
+
+	[SerializeField]
+	private UISprite attackTypeSprite;
+
+	[SerializeField]
+	private UISprite debuffTypeSprite;
+
+	[SerializeField]
 	private int m_unitSlotIndex;
 
 	[SerializeField]
@@ -39,6 +51,10 @@ public partial class GUI_BattleB_UnitSlot : MonoBehaviour
 	private BoxCollider m_boxCollider;
 
 	public Share.TroopsData troopsData;
+
+	public UISprite unitImage;
+
+	public UISprite activeEffect;
 
 	private Vector3 m_useSKillButtonMovePos;
 
@@ -82,7 +98,7 @@ public partial class GUI_BattleB_UnitSlot : MonoBehaviour
 		{
 			if (this.m_battleProperties == null)
 			{
-				this.m_battleProperties = SingletonMonoBehaviour<GUI_BattleB_Properties>.instance;
+				this.m_battleProperties = SingletonMonoBehaviour<GUI_BattleB_Properties>.Instance;
 			}
 			return this.m_battleProperties;
 		}
@@ -133,7 +149,7 @@ public partial class GUI_BattleB_UnitSlot : MonoBehaviour
 		set
 		{
 			this.m_isVisibleEffect = value;
-			this.m_objectActiveEffect.SetActive(value);
+			this.activeEffect.gameObject.SetActive(value);
 			if (value)
 			{
 				this.TweenUpdateSkillButton(1f);
@@ -150,7 +166,7 @@ public partial class GUI_BattleB_UnitSlot : MonoBehaviour
 		set
 		{
 			this.m_elementType = value;
-			this.elementTypeSprite.spriteName = GUI_SpriteName.getInstance.GetElementType(value);
+			this.elementTypeSprite.spriteName = GUI_SpriteName.instance.GetElementType(value);
 		}
 		get
 		{
@@ -163,7 +179,7 @@ public partial class GUI_BattleB_UnitSlot : MonoBehaviour
 		set
 		{
 			this.m_attackIconType = value;
-			this.attackTypeSprite.spriteName = GUI_SpriteName.getInstance.GetAttackType(value);
+			this.attackTypeSprite.spriteName = GUI_SpriteName.instance.GetAttackType(value);
 		}
 		get
 		{
@@ -176,7 +192,7 @@ public partial class GUI_BattleB_UnitSlot : MonoBehaviour
 		set
 		{
 			this.m_skillStatusIconType = value;
-			this.debuffTypeSprite.spriteName = GUI_SpriteName.getInstance.GetSkillStatusIconType(value);
+			this.debuffTypeSprite.spriteName = GUI_SpriteName.instance.GetSkillStatusIconType(value);
 		}
 		get
 		{
@@ -221,7 +237,7 @@ public partial class GUI_BattleB_UnitSlot : MonoBehaviour
 			{
 				this._proFab.selectedUnitInformation = this.m_unitSlotIndex;
 			}
-			ShareAction.instance.GameAction(Share.ACTION.SELECT, null);
+			ShareAction.Instance.GameAction(Share.ACTION.SELECT, null);
 		}
 		else
 		{
@@ -234,7 +250,7 @@ public partial class GUI_BattleB_UnitSlot : MonoBehaviour
 	{
 		if (this.isVisibleEffect)
 		{
-			ShareAction.instance.GameAction(Share.ACTION.TAP, null);
+			ShareAction.Instance.GameAction(Share.ACTION.TAP, null);
 			this._proFab.selectedSkillIndex = this.m_unitSlotIndex;
 			EventDelegate.Execute(this._proFab.OnClickCompareUnitButton);
 		}
@@ -242,7 +258,7 @@ public partial class GUI_BattleB_UnitSlot : MonoBehaviour
 
 	public void StartSkillUsingEffect(Action actionOnSkillUsingEffect)
 	{
-		this.m_objectActiveEffect.SetActive(false);
+		this.activeEffect.gameObject.SetActive(false);
 		this.m_actionOnSkillUsingEffect = actionOnSkillUsingEffect;
 		this.m_tweenScale.ResetToBeginning();
 		this.m_tweenScale.enabled = true;

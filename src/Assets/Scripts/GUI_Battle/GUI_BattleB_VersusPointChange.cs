@@ -5,6 +5,18 @@ using UnityEngine;
 public partial class GUI_BattleB_VersusPointChange : GUI_BattleB_BaseWindow
 {
 	[SerializeField]
+	private UIButton m_buttonSkip;
+
+	[SerializeField]
+	private UILabel m_labelBonusName;
+
+	[SerializeField]
+	private UILabel m_labelVersusPoint;
+
+	[SerializeField]
+	private UILabel m_labelPointFoot;
+
+	[SerializeField]
 	private GameObject m_goSimpleUnitView;
 
 	[SerializeField]

@@ -186,6 +186,148 @@ public partial class SwipeBattle : MonoBehaviour
 		public int type;
 	}
 
+	/// <summary>
+	/// ユニットごとの状態アイコン (複数ある場合は1秒ごとに切り替えて表示する)
+	/// </summary>
+	public class ShowSkillStatusIcon
+	{
+		public List<SkillStatusIconData> listData = new List<SkillStatusIconData>();
+
+		public float IconChangeTimer;
+
+		public int showIndex;
+	}
+
+	/// <summary>
+	/// 戦闘終了時に送る部隊ごとの結果
+	/// </summary>
+	public class CharaResult
+	{
+		public int fm_trpId;
+
+		public int fm_hp;
+
+		public int fm_damage;
+	}
+
+	/// <summary>
+	/// 戦闘終了時に送るウェーブごとの結果
+	/// </summary>
+	public class WaveResult
+	{
+		public CharaResult[] fm_chara;
+
+		public int fm_castle_gauge;
+
+		public int fm_time;
+
+		public int fm_result;
+
+		public int fm_rampart_vitality;
+
+		public WaveResult()
+		{
+			fm_chara = new CharaResult[PARTY_MAX];
+			for (int i = 0; i < fm_chara.Length; i++)
+			{
+				fm_chara[i] = new CharaResult();
+			}
+		}
+	}
+
+	/// <summary>
+	/// 戦闘終了時に送る部隊の状態
+	/// </summary>
+	public class TroopsResult
+	{
+		public int trpId;
+
+		public int virId;
+
+		public int vir;
+
+		public int unitCost;
+
+		public int lastHpRate;
+
+		public int removeCnt;
+	}
+
+	/// <summary>
+	/// クエスト戦闘の終了時に送るパラメータ
+	/// </summary>
+	public class BattleEndParam
+	{
+		public WaveResult[] fWaveCharaHp;
+
+		public TroopsResult[] troops = new TroopsResult[PARTY_MAX];
+
+		public int fm_clear_time;
+
+		public int fm_result;
+
+		public int gdgId;
+
+		public int plvId;
+
+		public int helpid;
+
+		public int rest;
+
+		public int vir;
+
+		public int vm;
+
+		public int lastHpRate;
+
+		public BattleEndParam()
+		{
+			fWaveCharaHp = new WaveResult[WAVE_MAX];
+			for (int i = 0; i < fWaveCharaHp.Length; i++)
+			{
+				fWaveCharaHp[i] = new WaveResult();
+			}
+		}
+
+		public void SetTroops(int index, int trpId, int virId, int vir, int unitCost, int lastHpRate, int removeCnt)
+		{
+			troops[index] = new TroopsResult { trpId = trpId, virId = virId, vir = vir, unitCost = unitCost, lastHpRate = lastHpRate, removeCnt = removeCnt };
+		}
+	}
+
+	/// <summary>
+	/// 対人戦の終了時に送るパラメータ
+	/// </summary>
+	public class PvPEndParam : BattleEndParam
+	{
+		public int fm_castle_damage;
+
+		public int fm_win_count;
+
+		public int point;
+	}
+
+	/// <summary>
+	/// クエスト戦闘の終了時の応答
+	/// </summary>
+	public class BattleEndResult
+	{
+	}
+
+	/// <summary>
+	/// 対人戦の終了時の応答
+	/// </summary>
+	public class PvpEndResult
+	{
+	}
+
+	/// <summary>
+	/// 終了パラメータに記録するウェーブ数と部隊数の上限
+	/// </summary>
+	public const int WAVE_MAX = 10;
+
+	public const int PARTY_MAX = 6;
+
 	private IEnumerator WaitBattleStart(float waitTime)
 	{
 		GUI_Battle.isBattleStart = true;
@@ -291,10 +433,10 @@ public partial class SwipeBattle : MonoBehaviour
 			for (int i = 0; i < iconCount; i++)
 			{
 				ShowSkillStatusIcon statusIcon = mShowSkillStatusIcons[i];
-				int dataCount = statusIcon.iconList.Count;
-				for (int j = 0; j < dataCount; j++)
+				int dataCount = statusIcon.listData.Count;
+				for (int j = dataCount - 1; j >= 0; j--)
 				{
-					RemoveSkillStatusIcon(i, statusIcon.iconList[j].skillStatusIcon_type);
+					RemoveSkillStatusIcon(i, statusIcon.listData[j].skillStatusIcon_type);
 				}
 			}
 		}

@@ -677,11 +677,11 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
                 bool isNone = (troopsData == null);
 
                 unitSlots[i].troopsData = troopsData;
-                unitSlots[i].unitImage.spriteName = isNone ? "none" : GUI_SpriteName.Instance.GetTroopsSlotImage(troopsData.troopsMaster.troopsId);
+                unitSlots[i].unitImage.spriteName = isNone ? "none" : GUI_SpriteName.instance.GetTroopsSlotImage(troopsData.troopsMaster.troopsId);
                 unitSlots[i].elementType = (Share.ELEMENT_TYPE)(isNone ? -1 : (int)troopsData.troopsMaster.attributeType);
-                unitSlots[i].inUseType = (Share.ATTACK_ICON_TYPE)(isNone ? -1 : (int)troopsData.troopsMaster.iconAttackType);
-                unitSlots[i].skillType = (Share.SKILL_STATUS_ICON_TYPE)(isNone ? -1 : (int)troops[i].skillType);
-                unitSlots[i].isAvailable = !isNone;
+                unitSlots[i].attackIconType = (Share.ATTACK_ICON_TYPE)(isNone ? -1 : (int)troopsData.troopsMaster.iconAttackType);
+                unitSlots[i].skillStatusIconType = (Share.SKILL_STATUS_ICON_TYPE)(isNone ? -1 : (int)troops[i].skillType);
+                unitSlots[i].setActiveButtonIcon = !isNone;
 
                 returnSlots [i] = unitSlots [i];
             }
@@ -759,7 +759,7 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
             _sortieUnit = value;
 			
 			_prefabSetting.sortieUnitImage.spriteName = unitSlots[value].unitImage.spriteName;
-            unitSlots[value].hasEffectInuseSign = true;
+            unitSlots[value].isVisibleEffect = true;
 
             EventDelegate.Execute(eventAfterChangedParty);
         }
@@ -810,7 +810,7 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
 	public Share.ELEMENT_TYPE lifeGaugeElementType {
         set {
             _lifeGaugeElementType = value;
-			_prefabSetting.lifeGaugeElementType.spriteName = GUI_SpriteName.Instance.GetElementType(value);
+			_prefabSetting.lifeGaugeElementType.spriteName = GUI_SpriteName.instance.GetElementType(value);
         }
         get {
             return _lifeGaugeElementType;
@@ -1380,7 +1380,7 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
         GameObject obj = _prefabSetting.hpGaugePool.GetInstance (true);
         GUI_BattleB_HPGauge gauge = obj.GetComponent<GUI_BattleB_HPGauge>();
 
-        gauge.attributeTypeImage.spriteName = GUI_SpriteName.Instance.GetElementType(elementType);
+        gauge.attributeTypeImage.spriteName = GUI_SpriteName.instance.GetElementType(elementType);
         gauge.hpBarColor = forgroundColor;
         gauge.lifeValue = hpPercent;
         gauge.fromPosition = attackPos;
@@ -1451,7 +1451,7 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
         }
         GameObject obj = _prefabSetting.chargePopupPool.GetInstance (true);
         chargePopup = obj.GetComponent<GUI_BattleB_ChargePopup>();
-        chargePopup.sprite.spriteName = GUI_SpriteName.Instance.GetChargeStatusIconType (chargeIconType);
+        chargePopup.sprite.spriteName = GUI_SpriteName.instance.GetChargeStatusIconType (chargeIconType);
         chargePopup.emitPosition = GetScreenPosition (position);
         chargePopup.Play ();
         return obj;

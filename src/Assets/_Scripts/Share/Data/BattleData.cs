@@ -214,7 +214,7 @@ namespace Share
             {
                 if (this._leaderTroops == null)
                 {
-                    this._leaderTroops = ShareTroopsDB.Instance.GetTroopsInfoByNo(titleID);
+                    this._leaderTroops = ShareTroopsDB.inst.GetTroopsInfoByNo(titleID);
                 }
                 return this._leaderTroops;
             }

@@ -3,6 +3,9 @@ using System.Collections;
 
 public partial class GUI_BattleB_ResultMessage : MonoBehaviour
 {
+    [SerializeField]
+    private UILabel UIMessage_Label;
+
     private string[] _Texts;
     private int _TextCount;
     public string[] Texts

@@ -2,12 +2,18 @@ using UnityEngine;
 
 public partial class GUI_BattleB_ScoutParamView : GUI_WorldToScreenPointObject
 {
+	[SerializeField]
+	private GUIImageSwitcher _RaritySprite;
+
+	[SerializeField]
+	private UILabel _ZoumeiCaption;
+
 	/// <summary>
 	/// 兵のレアリティ
 	/// </summary>
 	public Share.RARITY RaritySpriteRate
 	{
-		set { _RaritySprite.SpriteIndex = GUI_SpriteName.instance.GetUnitRarityNumber(value); }
+		set { _RaritySprite.Name = GUI_SpriteName.instance.GetUnitRarityNumber(value); }
 	}
 
 	/// <summary>

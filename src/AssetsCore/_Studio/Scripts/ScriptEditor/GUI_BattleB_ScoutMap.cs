@@ -2,6 +2,9 @@ using UnityEngine;
 
 public partial class GUI_BattleB_ScoutMap : MonoBehaviour
 {
+    [SerializeField]
+    private GameObject[] unitMaps;
+
     private UIButton _ButtonBase;
     private int _PageIndex;
 
@@ -50,17 +53,17 @@ public partial class GUI_BattleB_ScoutMap : MonoBehaviour
 
     public void OnClickFirstLine() {
         _Page = 0;
-        ShareAction.instance.GameAction(Share.ACTION.SELECT);
+        ShareAction.Instance.GameAction(Share.ACTION.SELECT);
         EventDelegate.Execute(GUI_BattleB_Properties.Instance.onClickScoutFirstLine);
     }
     public void OnClickSecondLine() {
         _Page = 1;
-        ShareAction.instance.GameAction(Share.ACTION.SELECT);
+        ShareAction.Instance.GameAction(Share.ACTION.SELECT);
         EventDelegate.Execute(GUI_BattleB_Properties.Instance.onClickScoutSecondLine);
     }
     public void OnClickLastLine() {
         _Page = 2;
-        ShareAction.instance.GameAction(Share.ACTION.SELECT);
+        ShareAction.Instance.GameAction(Share.ACTION.SELECT);
         EventDelegate.Execute(GUI_BattleB_Properties.Instance.onClickScoutLastLine);
     }
 
