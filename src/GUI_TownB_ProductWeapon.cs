@@ -53,20 +53,20 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
         private set
         {
             _productWeaponNo = value;
-            _weaponReceipInfo = ShareItemDB.i.GetWeaponRecipeInfoByNo(_productWeaponNo);
+            _weaponReceipInfo = ShareItemDB.Instance.GetWeaponRecipeInfoByNo(_productWeaponNo);
         }
     }
 
     public void show(int _no)
     {
-        if (ShareFlagDB.i.IsNewRecipe(_no))
+        if (ShareFlagDB.instance.IsNewRecipe(_no))
         {
-            ShareFlagDB.i.SetShowDetailRecipe(_no);
+            ShareFlagDB.instance.SetShowDetailRecipe(_no);
         }
 
         productWeaponNo = _no;
 
-        contents.Open(GUIEnum.MainContents.ProductWeapon);
+        controller.Open(GUIEnum.MainContents.ProductWeapon);
     }
 
     private void Awake()
@@ -83,14 +83,14 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
 
     private void OnEnable()
     {
-        alertLayout.sidePlayerDataInfo.showItems(GUI_TownB_SidePlayerDataInfo.DataType.gold);
-        alertLayout.setY(alertLayout.sidePlayerDataInfo, 0.0f);
+        side.PlayerDataInfo.showItems(GUI_TownB_SidePlayerDataInfo.DataType.gold);
+        side.setY(side.PlayerDataInfo, 0.0f);
     }
 
     private void OnDisable()
     {
-        alertLayout.restoreY(alertLayout.sidePlayerDataInfo);
-        alertLayout.hide();
+        side.restoreY(side.PlayerDataInfo);
+        side.hide();
     }
 
     protected override void showing()
@@ -101,7 +101,7 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
     private void refreshUI()
     {
         // 武器
-        var weaponPair = ShareItemDB.i.GetWeaponStorePairByNo(_weaponReceipInfo.productionWeaponNo, SUCCESS_GRADE.NORMAL);
+        var weaponPair = ShareItemDB.Instance.GetWeaponStorePairByNo(_weaponReceipInfo.productionWeaponNo, SUCCESS_GRADE.NORMAL);
         weaponSimpleView.setWeapon(weaponPair.Key, weaponPair.Value.possesionTotal, weaponPair.Value.possesionAppend, false);
 
         refreshRequireMaterialsUI();
@@ -110,7 +110,7 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
 
     private void refreshRequireMaterialsUI()
     {
-        var itemDB = ShareItemDB.i;
+        var itemDB = ShareItemDB.Instance;
         int[] mats = _weaponReceipInfo.materialNoAry;
 
         ItemMaterialParameterInformation[] peraMatAry = mats
@@ -160,7 +160,7 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
     private void refreshGoldText()
     {
         //適した色を探します
-        var playerData = SharePlayerDB.i.GetPlayerData();
+        var playerData = SharePlayerDB.instance.GetPlayerData();
         var gold = playerData == null ? 0 : playerData.gold;
         var color = gold >= _weaponReceipInfo.needGold ? appColor : Color.red;
 
@@ -171,24 +171,24 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
 
     private void observeEvt()
     {
-        var alert = GUI_TownB_AlertWindowEx.i.contents;
-        int window = contents.panel.depth - 1;
+        var alert = GUI_TownB_AlertWindowEx.Instance.contents;
+        int window = controller.panel.depth - 1;
         UIEventListener.Get(produceButton.gameObject).onClick += (_) =>
         {
             int checkDetail;
-            Share.SERVER_BARRACKS_CODE result = ShareProduction.i.CheckWeaponProduction(productWeaponNo, out checkDetail);
+            Share.SERVER_BARRACKS_CODE result = ShareProduction.Instance.CheckWeaponProduction(productWeaponNo, out checkDetail);
 
             switch (result)
             {
                 // 素材不足
                 case SERVER_BARRACKS_CODE.GEN_WEAPON_LACK_MATERIAL:
-                    ShareAction.i.GameAction(ACTION.TAP);
+                    ShareAction.Instance.GameAction(ACTION.TAP);
                     alert.alertBasic.activeWindow = window;
                     alert.alertBasic.show("素材が足りません", "この武具の生産に必要な\n素材が不足しているため\n生産することができません。", (Action)null);
                     break;
                 //　ゴールド不足
                 case SERVER_BARRACKS_CODE.GEN_WEAPON_LACK_GOLD:
-                    ShareAction.i.GameAction(ACTION.TAP);
+                    ShareAction.Instance.GameAction(ACTION.TAP);
                     alert.alertBasic.activeWindow = window;
                     alert.alertBasic.showLackGold("この武具の生産", "生産することができません。");
                     break;
@@ -201,16 +201,16 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
 
     private void produce()
     {
-        GUI_ServerCommunicate.i.youCallYouWill = true;
-        ShareProduction.i.ProduceWeaponAsync(productWeaponNo, (weapon, grade, localResult, serverResult) =>
+        GUI_ServerCommunicate.Instance.communicating = true;
+        ShareProduction.Instance.ProduceWeaponAsync(productWeaponNo, (weapon, grade, localResult, serverResult) =>
         {
-            GUI_ServerCommunicate.i.youCallYouWill = false;
+            GUI_ServerCommunicate.Instance.communicating = false;
 
             // サーバーエラー
             if (localResult != 0 || serverResult != 0)
             {
-                ShareAction.i.GameAction(ACTION.TAP);
-                var alert = GUI_TownB_AlertWindowEx.i.contents.alertBasic;
+                ShareAction.Instance.GameAction(ACTION.TAP);
+                var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
                 alert.showServerCommonError((int)localResult, serverResult);
                 return;
             }
@@ -223,14 +223,14 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
 
     private void showProduce(Share.WeaponParameterInformation weapon, Share.SUCCESS_GRADE grade)
     {
-        ShareAction.i.GameAction(ACTION.START, "Weapon");
-        contents.createAnimation.PlayWeaponCreate(listItemmat.ToArray(), weapon, grade,
+        ShareAction.Instance.GameAction(ACTION.START, "Weapon");
+        controller.createAnimation.PlayWeaponCreate(listItemmat.ToArray(), weapon, grade,
             () =>
             {
                 produceCompleteEvt();
                 if (ShareItemDB.i.IsStoreOverItemData())
                 {
-                    contents.Close(false);
+                    controller.Close(false);
                     var alert = GUI_TownB_AlertWindowEx.i.contents.alertItemDataOver;
                     alert.showAlert(true);
                 }

@@ -54,17 +54,17 @@ public partial class GUI_TownB_Gacha : GUI_TownB_Contents
 
 	public void showGacha()
 	{
-		if( ShareTroopsDB.instance.IsStoreOverTroopsData() == true ) {
-			var alert = GUI_TownB_AlertWindowEx.instance.alerts.TroopsOver;
+		if( ShareTroopsDB.inst.IsStoreOverTroopsData() == true ) {
+			var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertTroopsDataOver;
 			alert._originActiveWindowLayer = frame.windowLayer.current - 1;
 			alert.showAlert(true, null);
 			return;
 		}
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isServerCommunicating = true;
-		ShareGacha.instance.GetGacaDataAsync(delegate(Share.GachaData[] allGacha, Share.SERVER_CODE code) {
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isServerCommunicating = false;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
+		ShareGacha.Instance.GetGacaDataAsync(delegate(Share.GachaData[] allGacha, Share.SERVER_CODE code) {
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 			if(allGacha == null) {
-				var alert = GUI_TownB_AlertWindowEx.instance.alerts.Basic;
+				var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
 				alert.showServerCommonError(0, code, null);
 				return;
 			}
@@ -80,11 +80,11 @@ public partial class GUI_TownB_Gacha : GUI_TownB_Contents
 
 	public override void setupLayout(GUI_TownB_ContentsLayout layout, UIPanel root)
 	{
-		_tmp.topAnchor.target = layout.top;
-		_tmp.leftAnchor.target = layout.top;
-		_tmp.rightAnchor.target = layout.top;
-		_eventLabel.leftAnchor.target = layout.contentArea;
-		_eventLabel.rightAnchor.target = layout.contentArea;
+		_tmp.topAnchor.target = layout.headerTransform;
+		_tmp.leftAnchor.target = layout.headerTransform;
+		_tmp.rightAnchor.target = layout.headerTransform;
+		_eventLabel.leftAnchor.target = layout.middleTransform;
+		_eventLabel.rightAnchor.target = layout.middleTransform;
 
 	}
 
@@ -221,21 +221,21 @@ public partial class GUI_TownB_Gacha : GUI_TownB_Contents
 
 	void confirmExecGacha(Share.GachaData gachaData, int num)
 	{
-		var confirm = GUI_TownB_AlertWindowEx.instance.alerts.CnfirmGacha;
+		var confirm = GUI_TownB_AlertWindowEx.Instance.contents.alertConfirmGacha;
 		confirm._originActiveWindowLayer = frame.windowLayer.current - 1;
 		confirm.showConfirmGacha(gachaData, num, delegate() {
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isServerCommunicating = true;
-			ShareGacha.instance.ExecGachaAsync(gachaData, num, delegate(Share.TurnGachaData[] acquireData, Share.ReceivedItemInformation[] receivedData, Share.SERVER_CASTLE_CODE castleCode, Share.SERVER_CODE code) {
-				SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isServerCommunicating = false;
-				if(castleCode != Share.SERVER_CASTLE_CODE.NONE || code != Share.SERVER_CODE.NONE) {
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
+			ShareGacha.Instance.ExecGachaAsync(gachaData, num, delegate(Share.TurnGachaData[] acquireData, Share.ReceivedItemInformation[] receivedData, Share.SERVER_CASTLE_CODE castleCode, Share.SERVER_CODE code) {
+				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
+				if(castleCode != Share.SERVER_CASTLE_CODE.OK || code != Share.SERVER_CODE.OK) {
 					confirm.hide();
-					ShareAction.instance.GameAction(Share.ACTION.TAP, null);
-					var alert = GUI_TownB_AlertWindowEx.instance.alerts.Basic;
+					ShareAction.Instance.GameAction(Share.ACTION.TAP, null);
+					var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
 					alert._originActiveWindowLayer = frame.windowLayer.current - 1;
 					alert.showServerCommonError((int)castleCode, code, null);
 					return;
 				}
-				ShareAction.instance.GameAction(Share.ACTION.OK, null);
+				ShareAction.Instance.GameAction(Share.ACTION.OK, null);
 				StartGacha(acquireData, receivedData, delegate() {
 					confirm.hide();
 				});
@@ -249,18 +249,18 @@ public partial class GUI_TownB_Gacha : GUI_TownB_Contents
 		_gachaResults = _acquireData;
 		this._receivedItemInfos = _receivedItemInfos;
 
-		GachaAnimation animation = SingletonMonoBehaviour<GachaAnimation>.instance;
+		GachaAnimation animation = SingletonMonoBehaviour<GachaAnimation>.Instance;
 		if (animation == null)
 			return;
 
 		startGachaEvt();
 		animation.Play(_lastGachaType, _gachaResults, EndGacha, callback);
-		SingletonMonoBehaviour<GUI_TownB_Properties>.instance.isScrollEnabled = false;
+		SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isScrollEnabled = false;
 	}
 
 	void EndGacha()
 	{
-		SingletonMonoBehaviour<GUI_TownB_Properties>.instance.isScrollEnabled = true;
+		SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isScrollEnabled = true;
 		frame.createAnimation.PlayGachaResult(_lastGachaType, _gachaResults, _receivedItemInfos);
 	}
 
@@ -268,9 +268,9 @@ public partial class GUI_TownB_Gacha : GUI_TownB_Contents
 	{
 		var gachaResult = frame.createAnimation.GetGachaResult();
 		gachaResult.closeEvt+=(()=>{
-			if( ShareTroopsDB.instance.IsStoreOverTroopsData() == true ) {
+			if( ShareTroopsDB.inst.IsStoreOverTroopsData() == true ) {
 				frame.Close(false);
-				var alert = GUI_TownB_AlertWindowEx.instance.alerts.TroopsOver;
+				var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertTroopsDataOver;
 				alert.showAlert(true, null);
 			}
 		});

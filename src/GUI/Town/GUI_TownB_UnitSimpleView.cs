@@ -140,8 +140,8 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 		isOwned = troopsData.ࡒ;
 
 		showInImage(true);
-		setTroopsParameter(troopsData.lkg);
-		setLevelAndCost(troopsData.ࡥ, troopsData.lkg.ࢹ);
+		setTroopsParameter(troopsData.TroopsParam);
+		setLevelAndCost(troopsData.Level, troopsData.TroopsParam.LeaderPoint);
 	}
 
 	/// <summary>
@@ -156,12 +156,12 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 	}
 
     void setTroopsParameter(Share.TroopsParameterInformation parameter) {
-        var カードアイコン = GUI_SpriteName.lpq;
+        var カードアイコン = GUI_SpriteName.instance;
 
-        iqy.ࡰ = カードアイコン.GetTroopsSlotImage(parameter.ࡾ);
-        ࡔ.ࡰ = カードアイコン.GetElementType(parameter.ࢬ);
-        ࢱ.ࡰ = カードアイコン.GetAttackType(parameter.ࢣ);
-        ࡥ.ࡰ = カードアイコン.GetUnitRarityNumber(parameter.ࡑ);
+        iqy.ࡰ = カードアイコン.GetTroopsSlotImage(parameter.No);
+        ࡔ.ࡰ = カードアイコン.GetElementType(parameter.Element);
+        ࢱ.ࡰ = カードアイコン.GetAttackType(parameter.AttackIcon);
+        ࡥ.ࡰ = カードアイコン.GetUnitRarityNumber(parameter.Rarity);
     }
 
 	/// <summary>
@@ -235,8 +235,8 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 	/// <param name="color">Color.</param>
 	public void showInfoLabel(string info, Color color){
 		infoText._bg.enabled = false;
-		infoText._label.khq = info;
-		infoText._label.kfm = color;
+		infoText._label.text = info;
+		infoText._label.color = color;
 		infoText._label.gameObject.SetActive(true);
 	}
 
@@ -266,8 +266,8 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 	public void showInfoLabelWithFrame(string info, Color color,int depth = 46){
 		infoText._bg.enabled = true;
 		infoText._bg.depth = depth;
-		infoText._label.khq = info;
-		infoText._label.kfm = color;
+		infoText._label.text = info;
+		infoText._label.color = color;
 		infoText._label.gameObject.SetActive(true);
 	}
 
@@ -327,7 +327,7 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 		}
 
 		string lvStr;
-		if( troop.ࡊ ) {
+		if( troop.IsLevelMax ) {
 			lvStr = "最大";
 		} else {
 			lvStr = level.ToString();
@@ -352,12 +352,12 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
         {
             var str = new StringBuilder();
             str.AppendLine("レベル："+lvStr);
-			if( troop == null || troop.lkd == null ) {
+			if( troop == null || troop.TownWeaponParam == null ) {
 				str.Append("装備なし");
 			}
 			else
 			{
-				str.Append( troop.lkd.ࢧ);
+				str.Append( troop.TownWeaponParam.ࢧ);
 			}
             ࢄ.khq = str.ToString();
         }
@@ -366,32 +366,32 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 			var str = new StringBuilder();
 			str.AppendLine("レベル："+lvStr);
 			str.AppendLine("コスト："+cost);
-			var parameter = troop.ࢆ.ࡷ;
-			str.Append( (parameter == null ? string.Empty : parameter.ࡥ));
+			var parameter = troop.TroopsInfo.OffenseSkill;
+			str.Append( (parameter == null ? string.Empty : parameter.name));
 			ࢄ.khq = str.ToString();
 		}
 		else if( viewType == GUIEnum.UnitSimpleViewType.defense ) {
 			var str = new StringBuilder();
 			str.AppendLine("レベル："+lvStr);
 			str.AppendLine("コスト："+cost);
-			var parameter = troop.ࢆ.lkj;
-			str.Append( (parameter == null ? string.Empty : parameter.lji));
+			var parameter = troop.TroopsInfo.DefenseSkill;
+			str.Append( (parameter == null ? string.Empty : parameter.name));
 			ࢄ.khq = str.ToString();
 		}
 		//		PVP攻撃　コスト非表示
 		else if( viewType == GUIEnum.UnitSimpleViewType.pvpAttack ) {
 			var str = new StringBuilder();
 			str.AppendLine("レベル："+lvStr);
-			var parameter = troop.ࢆ.ࡷ;
-			str.Append( (parameter == null ? string.Empty : parameter.ࡥ));
+			var parameter = troop.TroopsInfo.OffenseSkill;
+			str.Append( (parameter == null ? string.Empty : parameter.name));
 			ࢄ.khq = str.ToString();
 		}
 		//		PVP防御
 		else if( viewType == GUIEnum.UnitSimpleViewType.pvpDefense ) {
 			var str = new StringBuilder();
 			str.AppendLine("レベル："+lvStr);
-			var parameter = troop.ࢆ.lkj;
-			str.Append( (parameter == null ? string.Empty : parameter.lji));
+			var parameter = troop.TroopsInfo.DefenseSkill;
+			str.Append( (parameter == null ? string.Empty : parameter.name));
 			ࢄ.khq = str.ToString();
 		}
     }
@@ -425,24 +425,24 @@ public partial class GUI_TownB_VSMedal : MonoBehaviour {
 
     #region メッソド :: 生命
     private void OnEnable() {
-		SharePlayerDB.ࠆ.PlayerUpdateEvt += updateMedalInfo;
+		SharePlayerDB.instance.PlayerUpdateEvt += updateMedalInfo;
 		updateMedalInfo();
 		StartCoroutine( recoverVsMedalObserve() );
     }
 
     private void OnDisable() {
-		SharePlayerDB.ࠆ.PlayerUpdateEvt -= updateMedalInfo;
+		SharePlayerDB.instance.PlayerUpdateEvt -= updateMedalInfo;
 	}
 
 	 private void updateMedalInfo( ) {
-		var currentPlayer = SharePlayerDB.ࠆ.GetPlayerData();
+		var currentPlayer = SharePlayerDB.instance.GetPlayerData();
 		setVsMedalNum(currentPlayer.lfy);
 	}
 
 	private void setVsMedalNum(int medalNum) {
 		var max = 3;
 		for( var i = 0; i < max; ++i ) {
-			irg[i].ࡰ = GUI_SpriteName.lpq.GetVsMedalIcon( i+1 <= medalNum );
+			irg[i].ࡰ = GUI_SpriteName.instance.GetVsMedalIcon( i+1 <= medalNum );
 		}
 
 		var show = (medalNum < max);
@@ -454,7 +454,7 @@ public partial class GUI_TownB_VSMedal : MonoBehaviour {
 	/// </summary>
 	/// <returns>The VS medal observe.</returns>
 	IEnumerator recoverVsMedalObserve() {
-		SharePlayerData playerData = SharePlayerDB.ࠆ.GetPlayerData();
+		SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 		while( true ) {
 	        var diff = playerData.ࣆ - ShareTime.ࡌ;
 			var minutes = diff.Hours*60 + diff.Minutes;

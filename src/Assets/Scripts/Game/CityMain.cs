@@ -456,12 +456,12 @@ public class CityMain : MonoBehaviour
 	{
 		get
 		{
-			return GameDataHolder.Instance.DevelopMode;
+			return GameDataHolder.Instance.DevelopTownMode;
 		}
 		
 		set
 		{
-			GameDataHolder.Instance.DevelopMode = value;
+			GameDataHolder.Instance.DevelopTownMode = value;
 		}
 	}
 
@@ -469,7 +469,7 @@ public class CityMain : MonoBehaviour
 	{
 		get
 		{
-			return GameDataHolder.Instance.IsDevelopmentMode;
+			return GameDataHolder.Instance.IsDevelopTownMode;
 		}
 	}
 
@@ -506,7 +506,7 @@ public class CityMain : MonoBehaviour
 		{
 			var newGameTut = ShareTutorial.NowInstance.GetNewGameTutorialData();
 			var pvpTut = ShareTutorial.NowInstance.GetPvpTutorialData();
-			bool sceneChaned = (SingletonMonoBehaviour<RexStayProc>.Instance._TipsIndex >= 9);
+			bool sceneChaned = (SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep >= 9);
 			newGameTut.IsTutorial = !sceneChaned;
 			pvpTut.IsStarted = sceneChaned;
 			
@@ -569,11 +569,11 @@ public class CityMain : MonoBehaviour
 		gd.Init();
 		if (!_Rex)
 		{
-			gd.CurrentDevelopMode = DEVELOP_TOWN_MODE.DEVELOP_TOWN_STANBY;
+			gd.DevelopTownMode = DEVELOP_TOWN_MODE.DEVELOP_TOWN_STANBY;
 		}
 		else if (_Rex && _Rex.IsDevelopmentMode())
 		{
-			gd.CurrentDevelopMode = DEVELOP_TOWN_MODE.DEVELOP_TOWN;
+			gd.DevelopTownMode = DEVELOP_TOWN_MODE.DEVELOP_TOWN;
 		}
 		gd.ClearBattleResult();
 		gd.IsEndBattle = true;
@@ -583,7 +583,7 @@ public class CityMain : MonoBehaviour
 		
 		if (this._CityStart == RestartPoints.QuestList && RexOnlineProc.IsEnabled() && (!_Rex.IsTutorial || (_Rex.IsTutorial && this.IsFinishedPvpTutorialForPlayerData && this.TipsIndex == 9)))
 		{
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.EnableConnectAnimation = true;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 			yield return SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Battle_GetQuestInfo(this.LoadQuestCallback));
 			yield return SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Battle_GetHelperInfo(
 				(Share.HelperTroopsData[] serverHelpers, Share.SERVER_CODE code) => 
@@ -591,7 +591,7 @@ public class CityMain : MonoBehaviour
 					ShareTroopsDB.inst.HelperTroopDatas = serverHelpers;
 				}
 			));
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.EnableConnectAnimation = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 		}
 
 		// キャンペーン中かどうかでその他メニューを切り替える
@@ -808,7 +808,7 @@ public class CityMain : MonoBehaviour
 				if (RS.Generic.helper.count > 0)
 				{
 					this._isShowingInfo = true;
-					this.GUI_Town.ShowHelperInfo(RS.Generic.helper.helpers, RS.Generic.helper.friendPoint, RS.Generic.helper.count, this.InfoCallback);
+					this.GUI_Town.ShowHelperInfo(RS.Generic.helper.helpers, RS.Generic.helper.count, RS.Generic.helper.friendPoint, this.InfoCallback);
 					while (this._isShowingInfo)
 					{
 						yield return null;
@@ -1184,7 +1184,7 @@ public class CityMain : MonoBehaviour
 		}
 		
 		CityNpc o = this.NPCMGR.SpawnNewNpc(pos, Vector3.zero);
-		int id = o ? o.ParameterId : 0;
+		int id = o ? o.No : 0;
 		return id;
 	}
 	/// <summary>
@@ -1567,7 +1567,7 @@ public class CityMain : MonoBehaviour
 		// 人口数が+になれば決まった数でストップ
 		if (this._PopulationBuffer > 0)
 		{
-			if ((this.TownScore + this._PopulationBuffer) >= this.TownNeedScore)
+			if (this.TownScore >= this.TownNeedScore)
 			{
 				this.TownScore = this.TownNeedScore;
 				this._PopulationBuffer = 0;
@@ -1640,11 +1640,11 @@ public class CityMain : MonoBehaviour
 		// ここで初期値を設定
 		GUI_FactoryProperties factoryProperty = GUI_Town.factoryProperties;
 		factoryProperty.kingCastle.NewFriendEventCount = 0;
-		factoryProperty.kingCastle.Lv = 0;
+		factoryProperty.kingCastle.level = 0;
 		factoryProperty.kingCastle.TreasureEventLv = 0;
 		factoryProperty.kingCastle.TreasureEventCount = 0;
-		factoryProperty.barracks.Lv = 0;
-		factoryProperty.plant.Lv = 0;
+		factoryProperty.barracks.level = 0;
+		factoryProperty.plant.level = 0;
 
 		bool showAfterBattleWorldMap = false;
 		if (_Rex && !_Rex.IsDevelopmentMode() && this._CityStart != RestartPoints.None)
@@ -1800,9 +1800,9 @@ public class CityMain : MonoBehaviour
 	[System.Diagnostics.DebuggerHidden]
 	IEnumerator PreviewApplyCo()
 	{
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.EnableConnectAnimation = true;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 		yield return StartCoroutine(RexOnlineProc.Defense_ApplyDefense(this.PreviewCB, 0L));
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.EnableConnectAnimation = false;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 	}
 	void PreviewCB(Share.SERVER_DEFENSE_CODE errCode, Share.SERVER_CODE responseCode)
 	{
@@ -1825,14 +1825,14 @@ public class CityMain : MonoBehaviour
 			
 			this._isNotHit = false;
 			RexOnlineProc._HasNotHit = false;
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.EnableConnectAnimation = true;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.PvP_Matching(this.PvpMatchingDataCallback));
 			while (!this._isNotHit)
 			{
 				yield return null;
 			}
 			GUI_TownB_MainContentController.instance.getContents<GUI_TownB_Versus>().showSearchWaitWindow(false);
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.EnableConnectAnimation = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 		}
 		
 		//----------------------------------------------------- 対戦開始の演出
@@ -1854,7 +1854,7 @@ public class CityMain : MonoBehaviour
 		}
 		else
 		{
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.EnableConnectAnimation = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 			if (code == SERVER_BATTLE_CODE.MATCH_PVP_NONE)
 			{
 				GUI_TownB_MainContentController.instance.getContents<GUI_TownB_Versus>().showSearchWaitWindow(false);
@@ -1924,7 +1924,7 @@ public class CityMain : MonoBehaviour
 				
 				GameDataHolder.Instance.ClearNewStageNo(stageNo);
 				
-				consumePopuration = selectedStage.Population;
+				consumePopuration = (selectedStage != null) ? selectedStage.Population : 0;
 			}
 			
 			if (!isFirstDefenceTest && RexOnlineProc.IsEnabled())
@@ -2361,7 +2361,7 @@ public class CityMain : MonoBehaviour
 		// 通信コードが返ったらコネクトアニメーションは終了する
 		if (SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
 		{
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.EnableConnectAnimation = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 		}
 		
 		if (Code != Share.SERVER_CODE.OK)
@@ -2514,7 +2514,7 @@ public class CityMain : MonoBehaviour
 		{
 			if (_Rex != null)
 			{
-				return _Rex._TipsIndex;
+				return _Rex.TutorialStep;
 			}
 		
 			return 0;
@@ -2523,7 +2523,7 @@ public class CityMain : MonoBehaviour
 		{
 			if (_Rex != null)
 			{
-				_Rex._TipsIndex = value;
+				_Rex.TutorialStep = value;
 			}
 		}
 	}
@@ -2671,7 +2671,7 @@ public class CityMain : MonoBehaviour
 			{
 				Share.NewGameTutorialData newGameTut = ShareTutorial.NowInstance.GetNewGameTutorialData();
 				Share.PvpTutorialData pvpTut = ShareTutorial.NowInstance.GetPvpTutorialData();
-				bool sceneChaned = (SingletonMonoBehaviour<RexStayProc>.Instance._TipsIndex >= 9);
+				bool sceneChaned = (SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep >= 9);
 				newGameTut.IsTutorial = !sceneChaned;
 				pvpTut.IsStarted = sceneChaned;
 			}

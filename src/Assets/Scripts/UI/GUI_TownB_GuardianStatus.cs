@@ -11,28 +11,35 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
     [System.Serializable]
     partial class TitleInfo
     {
+        public UILabel name;
+        public UISprite element;
         public void setInfo(Share.GuardianInformation guardian)
         {
             name.text = guardian.name;
-            element.spriteName = GUI_SpriteName.Instance.GetElementType(guardian.element);
+            element.spriteName = GUI_SpriteName.instance.GetElementType(guardian.element);
         }
     }
 
     [System.Serializable]
     partial class StatusInfo
     {
+        public UISprite img;
+        public UISprite element;
+        public UILabel hp;
+        public UILabel attack;
+        public UILabel speed;
         public void setInfo(Share.GuardianInformation guardian)
         {
-            img.spriteName = GUI_SpriteName.Instance.GetGuardianSlotImage(guardian.kind);
-            element.spriteName = GUI_SpriteName.Instance.GetElementType(guardian.element);
+            img.spriteName = GUI_SpriteName.instance.GetGuardianSlotImage(guardian.kind);
+            element.spriteName = GUI_SpriteName.instance.GetElementType(guardian.element);
 
             var data = guardian.model.param;
             var withPlus = "{0}({1}{2})";
             var plain = "{0}";
-            hp.text = string.Format(data.plusPoint != 0 ? withPlus : plain, data.hp, data.plusPoint >= 0 ? "+" : "-", data.plusPoint);
-            attack.text = string.Format(data.plusAttack != 0 ? withPlus : plain, data.attack, data.plusAttack >= 0 ? "+" : "-", data.plusAttack);
+            hp.text = string.Format(data.plusPoint != 0 ? withPlus : plain, data.hp, data.plusPoint >= 0 ? "+" : "-", Mathf.Abs(data.plusPoint));
+            attack.text = string.Format(data.plusAttack != 0 ? withPlus : plain, data.attack, data.plusAttack >= 0 ? "+" : "-", Mathf.Abs(data.plusAttack));
             speed.text = string.Format(data.plusSpeed != 0 ? withPlus : plain,
-                         getSpeedString(data.speed), data.plusSpeed >= 0 ? "+" : "-", getSpeedString(data.plusSpeed));
+                         getSpeedString(data.speed), data.plusSpeed >= 0 ? "+" : "-", getSpeedString(Mathf.Abs(data.plusSpeed)));
         }
 
         string getSpeedString(float speed)
@@ -50,6 +57,8 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
     [System.Serializable]
     partial class SkillInfo
     {
+        public UILabel name;
+        public UILabel text;
         public int skillIndex = 0;
         public void setInfo(Share.GuardianInformation guardian)
         {
@@ -84,6 +93,12 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
     [SerializeField]
     SkillInfo[] _skill_info;
 
+    [SerializeField]
+    UILabel _count;
+
+    [SerializeField]
+    UIWidget _scroller;
+
     float _rotation_y = 0.0f;
 
     SwipeBossBase _model_prefab = null;
@@ -100,7 +115,7 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
             _guardian = value;
 
             _title.setInfo(_guardian);
-            _count.text = string.Format("{0}体所持", ShareDefenseDB.Instance.GetStoreNumOfGuardian(_guardian.kind));
+            _count.text = string.Format("{0}体所持", ShareDefenseDB.ins.GetStoreNumOfGuardian(_guardian.kind));
 
             _lock.locked = guardian.model.param.resist;
 
@@ -123,9 +138,9 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
 
         guardian = data.model;
 
-        ShareFlagDB.Instance.RemoveGuardianDataNewFlag(data.uid);
+        ShareFlagDB.instance.RemoveGuardianDataNewFlag(data.uid);
 
-        _content_view.Open(GUIEnum.MainContents.GuardianStatus);
+        controller.Open(GUIEnum.MainContents.GuardianStatus);
     }
 
     #region override
@@ -179,12 +194,12 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
                 return;
             }
             GUI_ServerCommunicate.Instance.visibleMistEffect = true;
-            ShareDefenseDB.Instance.LockGuardianAsync(guardian.model.uid, isLock, (result, ret) => {
+            ShareDefenseDB.ins.LockGuardianAsync(guardian.model.uid, isLock, (result, ret) => {
                 GUI_ServerCommunicate.Instance.visibleMistEffect = false;
                 if(ret != Share.SERVER_CODE.SUCCESS)
                 {
                     var alert = GUI_TownB_AlertWindowEx.Instance.alert.basic;
-                    alert.parent_depth = _content_view.panel.depth - 1;
+                    alert.parent_depth = controller.panel.depth - 1;
                     GUI_TownB_AlertWindowEx.Instance.parent_z_pos = -2000.0f;
                     alert.showServerCommonError(0, ret, null);
                     return;
@@ -200,9 +215,9 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
 
         GUI_ServerCommunicate.Instance.transform.localPosition = new Vector3(0.0f, 0.0f, -2000.0f);
 
-        var l_p = _content_view.controller._city_editor.transform.localPosition;
+        var l_p = controller.controller._city_editor.transform.localPosition;
         l_p.z = -2000;
-        _content_view.controller._city_editor.transform.localPosition = l_p;
+        controller.controller._city_editor.transform.localPosition = l_p;
     }
 
     bool _is_start_rotation = false;
@@ -250,9 +265,9 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
         disposeModel();
         GUI_ServerCommunicate.Instance.transform.localPosition = Vector3.zero;
 
-        var l_p = _content_view.controller._city_editor.transform.localPosition;
+        var l_p = controller.controller._city_editor.transform.localPosition;
         l_p.z = 0;
-        _content_view.controller._city_editor.transform.localPosition = l_p;
+        controller.controller._city_editor.transform.localPosition = l_p;
     }
 
     override protected  void showing()
@@ -269,7 +284,7 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
         _is_dragging = true;
         GUI_TownB_Properties.Instance.dv_active = false;
 
-        ShareDefenseDB.Instance.LoadGuardianAssetAsync(_guardian.kind, (prefab) => {
+        ShareDefenseDB.ins.LoadGuardianAssetAsync(_guardian.kind, (prefab) => {
 
             _is_dragging = false;
             GUI_TownB_Properties.Instance.dv_active = true;
