@@ -43,6 +43,7 @@ public class UISprite : UIWidget
 	public string spriteName = "";
 	public UIAtlas atlas;
 	public float fillAmount = 1f;
+	public Material material { get => atlas != null ? atlas.spriteMaterial : null; set { if (atlas != null) atlas.spriteMaterial = value; } }
 }
 
 public class UITexture : UIWidget
@@ -67,6 +68,15 @@ public class UIRoot : MonoBehaviour
 	public float pixelSizeAdjustment => 1f;
 }
 
-public class UIAtlas : MonoBehaviour { }
+public class UIAtlas : MonoBehaviour
+{
+	public UIAtlas replacement;
+	Material material;
+	public Material spriteMaterial
+	{
+		get => replacement != null ? replacement.spriteMaterial : material;
+		set { if (replacement != null) replacement.spriteMaterial = value; else material = value; }
+	}
+}
 public class UISpriteAnimation : MonoBehaviour { }
 public class UIFont : MonoBehaviour { }

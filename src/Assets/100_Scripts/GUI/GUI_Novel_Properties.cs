@@ -26,6 +26,19 @@ public partial class GUI_Novel_Properties : SingletonMonoBehaviour<GUI_Novel_Pro
     [SerializeField] private Color _nameSpriteColor;
 
     [SerializeField] private UIEventTrigger[] _backgroundButton;
+    [SerializeField] private UISprite _leftCharacterSprite;
+    [SerializeField] private UISprite _rightCharacterSprite;
+    [SerializeField] private UILabel _leftCharacterNameLabel;
+    [SerializeField] private UILabel _rightCharacterNameLabel;
+    [SerializeField] private UIWidget _messageWindow;
+    [SerializeField] private UILabel _textLabel;
+    [SerializeField] private UISprite _textStartBox;
+    [SerializeField] private UISprite _fadeOutSprite;
+    [SerializeField] private UISprite _backgroundColorSprite;
+    [SerializeField] private UISprite _backgroundWorldMapSprite;
+    [SerializeField] private UISprite _backgroundGachaHoleSprite;
+    [SerializeField] private UISprite _backgroundGachaFishFriendSprite;
+    [SerializeField] private UISprite _backgroundGachaFishEventSprite;
 
     public float textSpeed;	// 1文字が現れるスピード.
 
@@ -64,8 +77,8 @@ public partial class GUI_Novel_Properties : SingletonMonoBehaviour<GUI_Novel_Pro
     protected override void ChildAwake()
     {
         _texture2DList = new List<Texture2D>();
-        _leftCharacterSprite.uiAtlas.spriteMaterial = new Material(_leftCharacterSprite.uiAtlas.spriteMaterial);
-        _rightCharacterSprite.uiAtlas.spriteMaterial = new Material(_rightCharacterSprite.uiAtlas.spriteMaterial);
+        _leftCharacterSprite.atlas.spriteMaterial = new Material(_leftCharacterSprite.atlas.spriteMaterial);
+        _rightCharacterSprite.atlas.spriteMaterial = new Material(_rightCharacterSprite.atlas.spriteMaterial);
         _messageWindow.gameObject.SetActive(false);
         _messageWindow.alpha = 0;
         _leftCharacterNameLabel.gameObject.SetActive(false);

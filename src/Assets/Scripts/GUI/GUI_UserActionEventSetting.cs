@@ -15,4 +15,13 @@ public class GUI_UserActionEventSetting : MonoBehaviour
 			uiCamera.enabled = isUse;
 		}
 	}
+
+	/// <summary>
+	/// タッチの受付を切り替えてから onSet を呼ぶ。
+	/// </summary>
+	public static void SetUseAction(bool isUse, System.Action onSet)
+	{
+		SetUseAction(isUse);
+		if (onSet != null) onSet();
+	}
 }
