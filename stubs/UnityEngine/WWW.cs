@@ -82,6 +82,16 @@ namespace UnityEngine
 
 		public string text => System.Text.Encoding.UTF8.GetString(bytes);
 
+		public Texture2D texture
+		{
+			get
+			{
+				Texture2D t = new Texture2D(2, 2);
+				t.LoadImage(bytes);
+				return t;
+			}
+		}
+
 		public AssetBundle assetBundle => error == null ? new AssetBundle { bytes = bytes } : null;
 
 		public string error

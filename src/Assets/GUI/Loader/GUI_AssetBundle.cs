@@ -39,16 +39,16 @@ public class GUI_AssetBundle
 		string localfileurl;
 
 		WWW download;
-		Debug.Log("Path:" + MyUrlCollection.AtlasDefSDPath);
-		if(File.Exists(MyUrlCollection.AtlasDefSDPath))
+		Debug.Log("Path:" + SharePathManager.instance.GetTroopsIconPath());
+		if(File.Exists(SharePathManager.instance.GetTroopsIconPath().Replace("file://", string.Empty) + "atlas"))
 		{
-			fileurl = "file:///" + MyUrlCollection.AtlasDefSDPath;
-			textureUrl = "file:///" + MyUrlCollection.AtlasAtlasSDPath;
+			fileurl = SharePathManager.instance.GetTroopsIconPath() + "atlas";
+			textureUrl = SharePathManager.instance.GetTroopsIconPath() + "atlas.png";
 		}
 		else
 		{
-			localfileurl = Res.GetStreamingPath(Res.SpriteAtlasDef());
-			localtextureUrl = Res.GetStreamingPath(Res.SpriteAtlasAtlas());
+			localfileurl = "file://" + Application.streamingAssetsPath + "/TroopsIcon/atlas";
+			localtextureUrl = "file://" + Application.streamingAssetsPath + "/TroopsIcon/atlas.png";
 			fileurl = localfileurl;
 			textureUrl = localtextureUrl;
 		}
@@ -82,11 +82,11 @@ public class GUI_AssetBundle
 					{
 						assetbundle = download.assetBundle;
 						
-						t = assetbundle.Load(Res.GetAtlasTextureName(), typeof(Texture2D)) as Texture2D as Texture2D;
+						t = assetbundle.Load("atlas", typeof(Texture2D)) as Texture2D as Texture2D;
 						collectiontexture = textureDownload.texture;
 						
 						// Loading Atlas Data
-						fileContents = assetbundle.Load(Res.GetAtlasdefAssetName(), typeof(TextAsset)) as TextAsset;
+						fileContents = assetbundle.Load("atlasdef", typeof(TextAsset)) as TextAsset;
 						if(fileContents == null)
 						{
 							if(error != null)
@@ -110,40 +110,10 @@ public class GUI_AssetBundle
 								
 								old.spriteMaterial = material;
 								
-								// Refresh
-								GUI_GarrisonB_TroopList garrison = (GUI_GarrisonB_TroopList) UnityEngine.Object.FindObjectOfType(typeof(GUI_GarrisonB_TroopList));
-								if (garrison != null)
-								{
-									garrison.ReloadTroopsInfo();
-								}
-								
-								foreach(GUI_VipBase vip in Resources.FindObjectsOfTypeAll(typeof(GUI_VipBase)))
-								{
-									vip.UpdateAtlas(old);
-								}
-								
-								// Refresh
-								GUI_RecruitB recruit = (GUI_RecruitB) UnityEngine.Object.FindObjectOfType(typeof(GUI_RecruitB));
-								if (recruit != null)
-								{
-									recruit.SetUnitTimer();
-									recruit.CancelOnClick();
-								}
-
-								// Refresh Head Icon
-								foreach (GameObject startingMenu in GameObject.FindGameObjectsWithTag("StartingMenu"))
-								{
-									StartingMenuGUIController[] StartingMenuList = (StartingMenuGUIController[]) startingMenu.GetComponentsInChildren(typeof(StartingMenuGUIController));
-									foreach(StartingMenuGUIController startingMenuGUIController in StartingMenuList)
-									{
-										startingMenuGUIController.UpdateEffect();
-									}
-								}
-								
 								// Release the part of the image set created by Unity.
 								if (unload)
 								{
-									_SYS_CTRL.Unload("Atlases/Scripts/Bundle");
+									Resources.UnloadUnusedAssets();
 								}
 
 								if(complete != null)
@@ -178,21 +148,20 @@ public class GUI_AssetBundle
 		
 		string dirName;
 		
-		TroopsInfo troopsInfo = _SYS_CTRL.data.GetTroopsInfo(troopId);
 		
- 		if(File.Exists(MyUrlCollection.TroopSDFilePath(troopsInfo.imagePathA, troopsInfo.imagePathB)))
+ 		if(File.Exists(SharePathManager.instance.GetTroopsImgPath().Replace("file://", string.Empty) + troopId))
 		{
-			dirName = troopsInfo.imagePathA;
-			extension = troopsInfo.imagePathB;
-			fileurl = "file:///" + MyUrlCollection.TroopSDFilePath(dirName, extension);
-			textureUrl = "file:///" +  MyUrlCollection.TroopSDTexturePath(Res.SpriteTroopsAtlas(dirName, extension),dirName,extension);
+			dirName = SharePathManager.instance.GetTroopsImgPath();
+			extension = troopId.ToString();
+			fileurl = dirName + extension;
+			textureUrl = dirName + extension + ".png";
 		}
 		else
 		{
-			dirName = "0";
+			dirName = "file://" + Application.streamingAssetsPath + "/TroopsImages/";
 			extension = "0";
-			localfileurl = Res.GetStreamingPath(Res.SpriteTroopsDef(dirName, extension));
-			localtextureUrl = Res.GetStreamingPath(Res.SpriteTroopsAtlas(dirName, extension));
+			localfileurl = dirName + extension;
+			localtextureUrl = dirName + extension + ".png";
 			fileurl =  localfileurl;
 			textureUrl =  localtextureUrl;
 		}
@@ -223,8 +192,8 @@ public class GUI_AssetBundle
 						AssetBundle assetbundle = download.assetBundle;
 						UnityEngine.Object t,small_t;
 						
-						t = assetbundle.Load(Res.SpriteTroopsTextureName(troopId),typeof(Texture2D)) as Texture2D as Texture2D;
-						small_t = assetbundle.Load(Res.SpriteTroopsTextureSmallName(troopId),typeof(Texture2D)) as Texture2D as Texture2D;
+						t = assetbundle.Load("troops_" + troopId,typeof(Texture2D)) as Texture2D as Texture2D;
+						small_t = assetbundle.Load("troops_" + troopId + "_a",typeof(Texture2D)) as Texture2D as Texture2D;
 						
 						if(complete != null)
 						{
