@@ -52,6 +52,13 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public float startSpeed = 5f, startSize = 1f, gravityModifier;
+		bool _playing = true, _hasParticles = true;
+		public bool isPlaying => _playing;
+		public void Play(bool withChildren = true) { _playing = true; _hasParticles = true; }
+		public void Pause(bool withChildren = true) { _playing = false; }
+		public void Stop(bool withChildren = true) { _playing = false; }
+		public void Clear(bool withChildren = true) { _hasParticles = false; }
+		public bool IsAlive(bool withChildren = true) => _playing && _hasParticles;
 		public float startLifetime = 5f;
 		public Color startColor = Color.white;
 		public struct Particle { public Vector3 position, velocity; public float lifetime, size; public Color32 color; }
