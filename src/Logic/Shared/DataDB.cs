@@ -88,7 +88,7 @@ namespace Share
 				if (!ShareTutorial.instance.GetNewGameTutorialData().isCompleted) {
 					return necessareyTime;
 				}
-				System.TimeSpan remaining = startTime - now;
+				System.TimeSpan remaining = startTime + necessareyTime - now;
 				if (remaining < System.TimeSpan.Zero) {
 					remaining = System.TimeSpan.Zero;
 				}
@@ -278,7 +278,7 @@ namespace Share
 				if (!ShareTutorial.instance.GetNewGameTutorialData().isCompleted) {
 					return productionTime;
 				}
-				System.TimeSpan remaining = startTime - now;
+				System.TimeSpan remaining = startTime + productionTime - now;
 				if (remaining < System.TimeSpan.Zero) {
 					remaining = System.TimeSpan.Zero;
 				}

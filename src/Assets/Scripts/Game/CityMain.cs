@@ -679,12 +679,12 @@ public class CityMain : MonoBehaviour
 			yield break;
 		}
 
-		if (RexOnlineProc.IsEnabled() && RS.Generic.headline.count > 0)
+		if (RexOnlineProc.IsEnabled() && RS.Generic.Feed.ListCnt > 0)
 		{
-			string[] headlines = new string[RS.Generic.headline.count];
-			for (int i = 0; i < RS.Generic.headline.count; i++)
+			string[] headlines = new string[RS.Generic.Feed.ListCnt];
+			for (int i = 0; i < RS.Generic.Feed.ListCnt; i++)
 			{
-				headlines[RS.Generic.headline.list(i).index] = RS.Generic.headline.list(i).message;
+				headlines[RS.Generic.Feed.list(i).OrderNo] = RS.Generic.Feed.list(i).Info;
 			}
 			this.GUI_Town.headlines = headlines;
 		}
@@ -737,21 +737,21 @@ public class CityMain : MonoBehaviour
 
 		// コストオーバーしている部隊を探す
 		int costOverPartyIndex = -1;
-		for (int i = 0; i < RS.Generic.party.count; i++)
+		for (int i = 0; i < RS.Generic.OffenseParty.ListCnt; i++)
 		{
-			if (RS.Generic.party.list(i).costOver != 0)
+			if (RS.Generic.OffenseParty.list(i).IsCostOver != 0)
 			{
 				costOverPartyIndex = i;
 				break;
 			}
 		}
 
-		if (RS.Generic.headline.count > 0)
+		if (RS.Generic.Feed.ListCnt > 0)
 		{
-			string[] headlines = new string[RS.Generic.headline.count];
-			for (int i = 0; i < RS.Generic.headline.count; i++)
+			string[] headlines = new string[RS.Generic.Feed.ListCnt];
+			for (int i = 0; i < RS.Generic.Feed.ListCnt; i++)
 			{
-				headlines[RS.Generic.headline.list(i).index] = RS.Generic.headline.list(i).message;
+				headlines[RS.Generic.Feed.list(i).OrderNo] = RS.Generic.Feed.list(i).Info;
 			}
 			this.GUI_Town.headlines = headlines;
 		}
@@ -764,26 +764,26 @@ public class CityMain : MonoBehaviour
 				// おしらせ
 				this._isShowingInfo = true;
 				yield return new WaitForSeconds(1f);
-				this.GUI_Town.showFullHtmlWindow("おしらせ", RS.Generic.information.html, this.InfoCallback);
+				this.GUI_Town.showFullHtmlWindow("おしらせ", RS.Generic.Info.URL, this.InfoCallback);
 				while (this._isShowingInfo)
 				{
 					yield return null;
 				}
 
 				// ログインボーナス
-				if (RS.Generic.loginBonus.isBonus != 0)
+				if (RS.Generic.LoginBonus.IsLogin != 0)
 				{
 					this._isShowingInfo = true;
-					GUI_TownB_AlertLoginBonus.LoginBonusType[] bonusTypes = new GUI_TownB_AlertLoginBonus.LoginBonusType[RS.Generic.loginBonus.consecutiveCount];
-					for (int i = 0; i < RS.Generic.loginBonus.consecutiveCount; i++)
+					GUI_TownB_AlertLoginBonus.LoginBonusType[] bonusTypes = new GUI_TownB_AlertLoginBonus.LoginBonusType[RS.Generic.LoginBonus.ConsecutiveListCnt];
+					for (int i = 0; i < RS.Generic.LoginBonus.ConsecutiveListCnt; i++)
 					{
-						if (RS.Generic.loginBonus.consecutiveList(i).jewel > 0)
+						if (RS.Generic.LoginBonus.consecutiveList(i).Jewel > 0)
 						{
 							bonusTypes[i] = GUI_TownB_AlertLoginBonus.LoginBonusType.jewel;
 						}
-						else if (RS.Generic.loginBonus.consecutiveList(i).friendPoint > 0)
+						else if (RS.Generic.LoginBonus.consecutiveList(i).FriendPt > 0)
 						{
-							if (RS.Generic.loginBonus.consecutiveList(i).gold > 0)
+							if (RS.Generic.LoginBonus.consecutiveList(i).Gold > 0)
 							{
 								bonusTypes[i] = GUI_TownB_AlertLoginBonus.LoginBonusType.friendPointAndGold;
 							}
@@ -797,7 +797,7 @@ public class CityMain : MonoBehaviour
 							bonusTypes[i] = GUI_TownB_AlertLoginBonus.LoginBonusType.gold;
 						}
 					}
-					this.GUI_Town.ShowLoginBonus(bonusTypes, RS.Generic.loginBonus.totalDay, RS.Generic.loginBonus.bonusJewel, RS.Generic.loginBonus.bonusFriendPoint, RS.Generic.loginBonus.bonusGold, this.InfoCallback);
+					this.GUI_Town.ShowLoginBonus(bonusTypes, RS.Generic.LoginBonus.ConsecutiveDays, RS.Generic.LoginBonus.ConsecutiveBonusFriendPt, RS.Generic.LoginBonus.ConsecutiveBonusGold, RS.Generic.LoginBonus.ConsecutiveBonusJewel, this.InfoCallback);
 					while (this._isShowingInfo)
 					{
 						yield return null;
@@ -805,10 +805,10 @@ public class CityMain : MonoBehaviour
 				}
 
 				// 助っ人
-				if (RS.Generic.helper.count > 0)
+				if (RS.Generic.Helper.FriendsUsedHelperNum + RS.Generic.Helper.NonFriendsUsedHelperNum > 0)
 				{
 					this._isShowingInfo = true;
-					this.GUI_Town.ShowHelperInfo(RS.Generic.helper.helpers, RS.Generic.helper.count, RS.Generic.helper.friendPoint, this.InfoCallback);
+					this.GUI_Town.ShowHelperInfo(RS.Generic.Helper.FriendsUsedHelperNum, RS.Generic.Helper.NonFriendsUsedHelperNum, RS.Generic.Helper.FriendPt, this.InfoCallback);
 					while (this._isShowingInfo)
 					{
 						yield return null;
@@ -816,10 +816,10 @@ public class CityMain : MonoBehaviour
 				}
 
 				// 防衛結果
-				if (RS.Generic.defense.count > 0)
+				if (RS.Generic.PvP.DefenseNewCnt > 0)
 				{
 					this._isShowingInfo = true;
-					this.GUI_Town.ShowDefenseInfo(RS.Generic.defense.count, this.InfoCallback);
+					this.GUI_Town.ShowDefenseInfo(RS.Generic.PvP.DefenseNewCnt, this.InfoCallback);
 					while (this._isShowingInfo)
 					{
 						yield return null;
@@ -827,10 +827,10 @@ public class CityMain : MonoBehaviour
 				}
 
 				// メッセージ
-				if (RS.Generic.message.count > 0)
+				if (RS.Generic.Message.NewMessageCnt > 0)
 				{
 					this._isShowingInfo = true;
-					this.GUI_Town.ShowMessageInfo(RS.Generic.message.count, this.InfoCallback);
+					this.GUI_Town.ShowMessageInfo(RS.Generic.Message.NewMessageCnt, this.InfoCallback);
 					while (this._isShowingInfo)
 					{
 						yield return null;
