@@ -25,7 +25,7 @@ public partial class GUI_TownB_SideCombineInfo : GUI_TownB_SideContents
     public void refresh()
     {
         int sum, fee;
-        ShareCombine.instance.GetCombineInfo(this.combineInfo, out sum, out fee);
+        ShareCombine.Instance.GetCombineInfo(this.combineInfo, out sum, out fee);
         this.setParam(sum, fee);
     }
 

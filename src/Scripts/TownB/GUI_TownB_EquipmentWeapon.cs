@@ -23,7 +23,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 			m_jewelOut = value;
 			Share.SharePlayerData userData = SharePlayerDB.instance.GetPlayerData();
 			labelJewel.text = m_jewelOut.ToString( "#,###0" );
-			m_JewelDefferent = m_jewelOut - userData.Jewel;
+			m_JewelDefferent = m_jewelOut - userData.gold;
 			labelJewel.color = ( m_JewelDefferent > 0 ) ? Color.red : originalJewelColor;
 		}
 	}
@@ -42,7 +42,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 			itemViewPrevious.show( true );
 			itemViewPrevious.setWeapon( WeaponInfo );
 			emptyItemView.gameObject.SetActive( false );
-			jewelOut			= ShareCombine.instance.GetRequireGoldEquipWEapon( WeaponInfo );
+			jewelOut			= ShareCombine.Instance.GetRequireGoldEquipWEapon( WeaponInfo );
 		}
 		else{
 			itemViewPrevious.itemData	= null;
@@ -87,7 +87,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 			Share.WeaponParameterInformation	info = this.baseTroopData.TownWeaponParam;
 			this.itemViewNow.setWeapon( this.baseTroopData.TownWeaponParam );
 			this.itemViewNow.show( true );
-			int needJewel		= ShareCombine.instance.GetRequireJewelUnEquipWeapon( info );
+			int needJewel		= ShareCombine.Instance.GetRequireJewelUnEquipWeapon( info );
 			labelUnEquipWeaponJewel.text	= "×" + needJewel.ToString( "#,###0" );
 		}
 		else {
@@ -164,13 +164,13 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 		}
 
 		//武具を外す確認
-		int needJewel		= ShareCombine.instance.GetRequireJewelUnEquipWeapon( info );
+		int needJewel		= ShareCombine.Instance.GetRequireJewelUnEquipWeapon( info );
 		alertContents.alertConfirmBuy.thisWindow.panelDepth	= BattleLevel;
 		alertContents.alertConfirmBuy.showConofirmUnEquipWeapon( needJewel
 			, delegate() {
 				//通信中
 				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
-				ShareCombine.instance.UnEquipWeaponAsync( this.baseTroopData
+				ShareCombine.Instance.UnEquipWeaponAsync( this.baseTroopData
 					, delegate( Share.SERVER_BARRACKS_CODE barrackCode, Share.SERVER_CODE serverCode ) {
 						//通信終了
 						SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isCommunicating = false;
@@ -294,7 +294,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 		Share.WeaponParameterInformation	info	= itemViewPrevious.itemData as Share.WeaponParameterInformation;
 
 		//つけ替え
-		ShareCombine.instance.EquipWeaponAsync( baseTroopData, info, 
+		ShareCombine.Instance.EquipWeaponAsync( baseTroopData, info, 
 			delegate( Share.SERVER_BARRACKS_CODE barrackCode, Share.SERVER_CODE serverCode ) {
 				//通信終了
 				SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isCommunicating = false;
@@ -349,7 +349,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 
 			this.indicatorUnEquipWeapon.gameObject.SetActive( false );
 			this.detailTroopsView.setTroopsData( this.baseTroopData, true );
-			int needJewel			= ShareCombine.instance.GetRequireJewelUnEquipWeapon( this.itemViewNow.itemData as Share.WeaponParameterInformation );
+			int needJewel			= ShareCombine.Instance.GetRequireJewelUnEquipWeapon( this.itemViewNow.itemData as Share.WeaponParameterInformation );
 			labelUnEquipWeaponJewel.text	= "×" + needJewel.ToString( "#,###0" );
 			this.jewelOut			= 0;
 		})));
@@ -372,7 +372,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 		this.indicatorUnEquipWeapon.gameObject.SetActive( false );
 		this.detailTroopsView.setTroopsData( this.baseTroopData, true );
 
-		int needJewel			= ShareCombine.instance.GetRequireJewelUnEquipWeapon( this.itemViewNow.itemData as Share.WeaponParameterInformation );
+		int needJewel			= ShareCombine.Instance.GetRequireJewelUnEquipWeapon( this.itemViewNow.itemData as Share.WeaponParameterInformation );
 		labelUnEquipWeaponJewel.text	= "×" + needJewel.ToString( "#,###0" );
 		this.jewelOut			= 0;
 	}

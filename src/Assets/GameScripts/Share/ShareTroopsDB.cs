@@ -612,7 +612,7 @@ public class ShareTroopsDB
 		var partyInfo = GetParties()[partyIndex];
 		mainData = GetTroopsDataByUid( partyInfo.troopsUid );
 
-		var num =  (int)PARTY_TROOPS_INDEX.MAX - 1;
+		var num =  TroopsPartyInformation.MAX_PARTY_SIZE - 1;
 		subDatas = new TroopsData[num];
 
 		for (int ind = 0; ind < num; ind++)
@@ -696,7 +696,7 @@ public class ShareTroopsDB
 		CastleData castleData = ShareFactoryDB.Instance.GetCastleData();
 		TroopsData[] troopsDataSets = GetDataSet();
 		
-		int maxNum = (int)PARTY_TROOPS_INDEX.MAX;
+		int maxNum = TroopsPartyInformation.MAX_PARTY_SIZE;
 		int populationWithdrawl = castleData.partyLimitPoint; // パーティ数に応じて取り下げ人口数を渡す
 		int age = 0;
 		List<int> filters = new List<int>();

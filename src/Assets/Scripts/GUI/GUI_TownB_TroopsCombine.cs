@@ -5,15 +5,15 @@ public class GUI_TownB_TroopsCombine : GUI_TownB_Contents {
   [SerializeField] UIButton bt_evolution;
 
   void Awake() {
-    var targetList = TownMain.getContents<GUI_TownB_TroopsList>();
+    var targetList = GUI_TownB_MainContentController.instance.getContents<GUI_TownB_TroopsList>();
     var nextGUI = GUIEnum.MainContents.TroopsList;
     UIEventListener.Get(bt_powerup.gameObject).onClick += (_) => {
       targetList.listType = GUI_TownB_TroopsList.ListType.powerUpSrcSelect;
-      TownMain.Open(nextGUI);
+      GUI_TownB_MainContentController.instance.Open(nextGUI);
     };
     UIEventListener.Get(bt_evolution.gameObject).onClick += (_) => {
       targetList.listType = GUI_TownB_TroopsList.ListType.evolutionSrcSelect;
-      TownMain.Open(nextGUI);
+      GUI_TownB_MainContentController.instance.Open(nextGUI);
     };
   }
 

@@ -622,7 +622,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		}
 		if (listType_ == ListType.combineSelect)
 		{
-			side.CombineInfo.troops = baseTroops;
+			side.CombineInfo.combineInfo = baseTroops;
 			side.CombineInfo.show(true);
 		}
 		if (0 < listStates.Count && listType_ == listStates.Peek().listType_)
@@ -793,9 +793,9 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		{
 			listType_ = listStates.Peek().listType_;
 		}
-		if (listType_ == ListType.evolutionSrcSelect && ShareCombine._.materialClass_isSee)
+		if (listType_ == ListType.evolutionSrcSelect && ShareCombine.Instance.materialClass_isSee)
 		{
-			ShareCombine._.materialClass_isSee = false;
+			ShareCombine.Instance.materialClass_isSee = false;
 			checkStatusBarFlag = true;
 		}
 	}
@@ -937,7 +937,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		if (listType_ == ListType.evolutionSrcSelect)
 		{
 			int pos;
-			EDIT_TYPE editType = ShareCombine._.CheckCostOver(out pos);
+			EDIT_TYPE editType = ShareCombine.Instance.CheckCostOver(out pos);
 			if (editType != 0)
 			{
 				showCostOverAlert(pos, editType);
@@ -986,7 +986,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 			}
 			else if (listType_ == ListType.combineSelect)
 			{
-				List<TroopsData> materialTroopsList_ = ShareCombine._.materialTroopsList_;
+				List<TroopsData> materialTroopsList_ = ShareCombine.Instance.combinedTroopsLst;
 				showButtons = !materialTroopsList_.Any((TroopsData _) => _.Uid == troops.Uid);
 			}
 			ShareAction.Instance.GameAction(Share.ACTION.LONG_PRESS, null);
@@ -1163,7 +1163,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 	private void showDefenseCostOver(System.Action callback = null)
 	{
 		GUI_TownB_AlertBasic component = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
-		ShareCombine._.defenseCostOverAlert = false;
+		ShareCombine.Instance.defenseCostOverAlert = false;
 		component.thisWindow.panelDepth = controller.fade.depth - 1;
 		component.is_tap_anywhere = false;
 		component.playSE = false;

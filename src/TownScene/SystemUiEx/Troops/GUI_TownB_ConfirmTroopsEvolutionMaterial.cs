@@ -28,7 +28,7 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 		public void show(Share.TroopsData data)
 		{
 				troops	= data;
-				evolutionState	= ShareCombine.ࣀ.CheckCanEvolutionTroops(data);
+				evolutionState	= ShareCombine.Instance.CheckCanEvolutionTroops(data);
 				if (evolutionState == EVOLUTION_TROOPS_STATE.NO_EVOLUTION) {
 						Debug.LogError("進化限界なので、確認画面の表示ができません。");
 						return;
@@ -83,7 +83,7 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 						stackItemDic[mat.ࢸ]	= count;
 				}
 
-				int price				= evolutionInfo.DetailInfo.lku;
+				int price				= evolutionInfo.DetailInfo.EvolutionGold;
 				ࢌ.khq	= price.ToString("#,###0");
 				
 				// 金欠の場合は赤くしておく
@@ -177,7 +177,7 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 		void evolution()
 		{
 				GUI_ServerCommunicate.Instance.communicating	= true;
-				ShareCombine.ࣀ.EvolutionAsync(troops, evolutionInfo, (result, barracksCode, serverCode) => {
+				ShareCombine.Instance.EvolutionAsync(troops, evolutionInfo, (result, barracksCode, serverCode) => {
 						GUI_ServerCommunicate.llm.lpp	= false;
 						if (barracksCode != SERVER_BARRACKS_CODE.OK || serverCode != SERVER_CODE.OK) {
 								ShareAction.ࠆ.GameAction(ACTION.TAP);

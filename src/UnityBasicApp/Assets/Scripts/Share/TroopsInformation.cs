@@ -626,6 +626,17 @@ namespace Share
 			get	{	return m_voicePath;		}
 			set	{	m_voicePath = value;		}
 		}
+		
+		/// <summary>
+		/// この兵士へ進化させるのに必要なゴールド
+		/// </summary>
+		[SerializeField]
+		private int		m_evolutionGold;
+		
+		public int EvolutionGold {
+			get	{	return m_evolutionGold;		}
+			set	{	m_evolutionGold = value;		}
+		}
 	}
 	
 	[Serializable]
