@@ -64,6 +64,8 @@ public class UIEventTrigger : MonoBehaviour
 	public List<EventDelegate> onClick = new List<EventDelegate>(), onPress = new List<EventDelegate>(), onRelease = new List<EventDelegate>();
 	void OnClick() { current = this; EventDelegate.Execute(onClick); current = null; }
 	void OnPress(bool pressed) { current = this; EventDelegate.Execute(pressed ? onPress : onRelease); current = null; }
+	public List<EventDelegate> onSelect = new List<EventDelegate>(), onDeselect = new List<EventDelegate>();
+	void OnSelect(bool selected) { current = this; EventDelegate.Execute(selected ? onSelect : onDeselect); current = null; }
 }
 
 public class UIButtonColor : MonoBehaviour

@@ -10,6 +10,21 @@ public partial class GUI_TownB_FriendInfoViewBase : MonoBehaviour
 	[SerializeField]
 	private GameObject xTargetParent;
 
+	[SerializeField]
+	private UILabel yNameLabel;
+
+	[SerializeField]
+	private UILabel yInfoLabel;
+
+	[SerializeField]
+	private UILabel yTroopLeavelLabel;
+
+	[SerializeField]
+	private UILabel yGuildLabel;
+
+	[SerializeField]
+	private UILabel yKlassLabel;
+
 	private FriendData xFriendData;
 
 	private HelperTroopsData xHelperData;
@@ -107,7 +122,7 @@ public partial class GUI_TownB_FriendInfoViewBase : MonoBehaviour
 		this.mCharacterView = gameObject.GetComponent<GUI_TownB_UnitSimpleView>();
 		this.mCharacterView.addDepth(5);
 		this.mCharacterView.addButtonComponent();
-		this.mCharacterView.Type = GUIEnum.UnitSimpleViewType.helper;
+		this.mCharacterView.ࡨ = GUIEnum.UnitSimpleViewType.helper;
 		this.mCharacterView.gameObject.AddComponent<UIDragScrollView>();
 	}
 
@@ -126,35 +141,35 @@ public partial class GUI_TownB_FriendInfoViewBase : MonoBehaviour
 	public void SetFriendData(FriendData friendData)
 	{
 		this.xFriendData = friendData;
-		this.NameLabel = friendData.mNickname;
-		TimeSpan timeSpan = ShareTime.Now - friendData.LogoutDate;
+		this.NameLabel = friendData.Name;
+		TimeSpan timeSpan = ShareTime.Now - friendData.LastLoginTime;
 		if (timeSpan > this.tmMaxLastLoggedTime)
 		{
 			timeSpan = this.tmMaxLastLoggedTime;
 		}
 		this.InformationLabel = ShareUtils.ToTimeString(timeSpan, this.timeFormat) + "前";
-		this.LevelLabel = friendData.TropsLevel;
+		this.LevelLabel = friendData.UnitLevel;
 		this.GuildLabel = ((friendData.GuildProfile.GuildStd == null) ? string.Empty : friendData.GuildProfile.GuildStd.GuildName);
 		this.KlassLabel = ((friendData.GuildProfile.GuildStd == null) ? string.Empty : friendData.GuildProfile.GuildStd.GuildType);
-		this.CharacterView.setDataFromTroopsInfo(friendData.FriendTroopsInfo);
+		this.CharacterView.setDataFromTroopsInfo(friendData.TroopsData);
 		this.CharacterView.State = friendData.subState;
 	}
 
 	public void SetHelperData(HelperTroopsData helperData)
 	{
-		this.CharacterView.Type = GUIEnum.UnitSimpleViewType.helper;
+		this.CharacterView.ࡨ = GUIEnum.UnitSimpleViewType.helper;
 		this.xHelperData = helperData;
-		this.NameLabel = helperData.ManagedTeamName;
-		TimeSpan timeSpan = ShareTime.Now - helperData.LastLoggedDate;
+		this.NameLabel = helperData.HelperName;
+		TimeSpan timeSpan = ShareTime.Now - helperData.CreationTime;
 		if (timeSpan > this.tmMaxLastLoggedTime)
 		{
 			timeSpan = this.tmMaxLastLoggedTime;
 		}
 		this.InformationLabel = ShareUtils.ToTimeString(timeSpan, this.timeFormat) + "前";
-		this.LevelLabel = helperData.Level;
+		this.LevelLabel = helperData.AssistLv;
 		this.GuildLabel = ((helperData.GuildProfile.GuildStd == null) ? string.Empty : helperData.GuildProfile.GuildStd.GuildName);
 		this.KlassLabel = ((helperData.GuildProfile.GuildStd == null) ? string.Empty : helperData.GuildProfile.GuildStd.GuildType);
-		this.CharacterView.setDataFromTroopsInfo(helperData.HelperTroops);
+		this.CharacterView.setDataFromTroopsInfo(helperData.HelperTrpData);
 	}
 
 	private void SetSpriteDepth(int depth)

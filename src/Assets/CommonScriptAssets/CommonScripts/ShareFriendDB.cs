@@ -46,7 +46,7 @@ public class ShareFriendDB {
             Share.TroopsInformation[] a_troopsInfos = ShareTroopsDB.inst.GetInfos();
             Share.CastleRankInformation a_castleRankInfo = ShareFactoryDB.Instance.GetCastleData().GetRankingInfo();
 
-            int a_rankMax = ( a_castleRankInfo != null ) ? a_castleRankInfo.FriendTotalLimit : 100;
+            int a_rankMax = ( a_castleRankInfo != null ) ? a_castleRankInfo.friendMax : 100;
 
             Share.FriendData[] a_datas1 =
                 Enumerable.Range( 0, UnityEngine.Random.Range( 1, a_rankMax + 1 ) )
@@ -96,7 +96,7 @@ public class ShareFriendDB {
     // フレンドの検索
     public void SearchFriendAsyc(int a_friendCode, Action<Share.FriendData, Share.SERVER_FRIEND_CODE, Share.SERVER_CODE> a_cb) {
         Share.SharePlayerData a_player = SharePlayerDB.instance.GetPlayerData();
-        if( a_player.FriendCode == a_friendCode ) {
+        if( a_player.ID == a_friendCode ) {
             a_cb( null, Share.SERVER_FRIEND_CODE.SEARCH_SELF, Share.SERVER_CODE.OK );
             return;
         }
@@ -139,8 +139,8 @@ public class ShareFriendDB {
             DateTime a_endTime = Share.ShareTime.Now;
             DateTime dummyDateTime = ShareDummyData.GenDummyDateTime( a_endTime.Year, 1, 1, a_endTime.Year, a_endTime.Month, a_endTime.Day - 1 );
             Share.TroopsInformation dummyUnitData = ShareTroopsDB.inst.GetAnyTroopsInfo();
-            int dummyUnitId = dummyUnitData.BaseData.Id;
-            int dummyLimitOver = UnityEngine.Random.Range( 1, dummyUnitData.BaseData.MaxLimitOver + 1 );
+            int dummyUnitId = dummyUnitData.ParamInfo.No;
+            int dummyLimitOver = UnityEngine.Random.Range( 1, dummyUnitData.ParamInfo.LimitExceedCountMax + 1 );
             int dummyTitleNo = UnityEngine.Random.Range( 0, 11 );
             int dummyEnhanceExtend = 1;
 
@@ -149,8 +149,8 @@ public class ShareFriendDB {
                                                             dummyLevel,
                                                             dummyDateTime,
                                                             dummyUnitId,
+                                                            dummyLevel,
                                                             dummyLimitOver,
-                                                            dummyTitleNo,
                                                             dummyEnhanceExtend,
                                                             ShareUtils.GetRandomBool( 1, 1 ) );
             int dummyErrorCode = UnityEngine.Random.Range( 190700, 190704 );
@@ -182,12 +182,12 @@ public class ShareFriendDB {
 
     // フレンドポイントが最大値に達しているかどうか
     public bool IsFullFriendPoint() {
-        return ShareFriendDB.FRIEND_POINT_LIMIT <= SharePlayerDB.instance.GetPlayerData().FriendPoint;
+        return ShareFriendDB.FRIEND_POINT_LIMIT <= SharePlayerDB.instance.GetPlayerData().friend_value;
     }
 
     // フレンドポイントが変動した場合に最大値を超えるかどうか
     public bool IsOverFriendPoint(int a_value) {
-        return ShareFriendDB.FRIEND_POINT_LIMIT < SharePlayerDB.instance.GetPlayerData().FriendPoint + a_value;
+        return ShareFriendDB.FRIEND_POINT_LIMIT < SharePlayerDB.instance.GetPlayerData().friend_value + a_value;
     }
 
     // フレンドポイントの最大値

@@ -20,9 +20,9 @@ namespace Share {
             LastLoginTime = a_lastLoginTime;
             UnitId = a_unitId;
 
-            TroopsParameterInformation unitInfo = TroopsInfo.BaseData;
+            TroopsParameterInformation unitInfo = TroopsInfo.ParamInfo;
             if( unitInfo != null ) {
-                int limitOverMax = unitInfo.MaxLimitExceedCount;
+                int limitOverMax = unitInfo.LimitExceedCountMax;
                 if( limitOverMax < a_limitOver ) {
                     a_limitOver = limitOverMax;
                 }
@@ -104,7 +104,7 @@ namespace Share {
             get {
                 if( m_unitData != null ) return m_unitData;
                 m_unitData = new TroopsData( TroopsInfo );
-                m_unitData.LimitCount = LimitOver;
+                m_unitData.LimitExceedCount = LimitOver;
                 m_unitData.Level = UnitLevel;
                 m_unitData.EnhanceExtend = EnhanceExtend;
                 m_unitData.EquipWeapon( WeaponId );

@@ -19,7 +19,7 @@ public partial class GUI_TownB_AlertFriendEdit : GUI_TownB_AlertContentBase {
 	#region private methods
 	void Awake () {
 		backupMButtonBackground = GUI_SpriteName.instance.GetButtonIcon (GUIEnum.ButtonSize.M, GUIEnum.ButtonColor.yellow);
-		troopsFriendSimpleView.simpleView.removeButtionComponent ();
+		troopsFriendSimpleView.CharacterView.removeButtionComponent ();
 	}
 
 	#endregion

@@ -839,5 +839,12 @@ namespace Share
 		{
 			get { return secondRankUpNeedFame; }
 		}
+		// フレンド上限数 (マスタに無い時は100人)
+		[SerializeField]
+		int maxFriend = 100;
+		public int friendMax
+		{
+			get { return maxFriend; }
+		}
 	}
 }

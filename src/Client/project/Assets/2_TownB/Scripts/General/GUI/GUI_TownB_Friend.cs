@@ -92,7 +92,7 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
             var maxFriend = rankingData != null ?  rankingData.friendMax : 100;
 
 
-			header.storeInfo.set("フレンド人数", _friendCount, maxFriend);
+			side.StoreInfo.set("フレンド人数", _friendCount, maxFriend);
 		}
 	}
 
@@ -128,10 +128,10 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
 	public void showFriend()
 	{
 		// フレンドデータを取得
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = true;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 		ShareFriendDB.Instance.GetFriendInfoAsync((friendDatas,friendRequestDatas, code) =>
 		{
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 			if (code != SERVER_CODE.OK)
 			{
 				showServerErrorAlert(code);
@@ -152,7 +152,7 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
         sortFriends = ShareUtils.GetEnumValues<SORT_FRIEND_TYPE>();
 		observeEvt();
 		SharePlayerData sharedPlayerData = SharePlayerDB.instance.GetPlayerData();
-		string s = string.Format("{0:D9}", sharedPlayerData.idfa);
+		string s = string.Format("{0:D9}", sharedPlayerData.ID);
 		_myIDArea.text = s.Substring(0, 3) + "," + s.Substring(3, 3) + "," + s.Substring(6, 3);
 
 		//入力終了コールバック
@@ -163,17 +163,17 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
 	{
 		yield return null;
 
-		int scrollWidth = controller.contentsLayout._centerWidget.width;
+		int scrollWidth = controller.layout.middle.width;
 		var widget = _transRingScrollView.GetComponent<UIWidget>();
 		float scale = (float)scrollWidth / (float)widget.width;
 		widget.transform.localScale = new Vector3(scale, scale, 1f);
 
-		int backgroundWidth = controller.contentsLayout._topWidget.width;
+		int backgroundWidth = controller.layout.header.width;
 		scale = (float)backgroundWidth / (float)_background.width;
 		_background.transform.localScale = new Vector3(scale, 1f, 1f);
 
-		scale = _ringScrollView.transform.parent.GetComponent<UIWidget>().width / _ringScrollView.itemSize.x;
-		_ringScrollView.contentScale = new Vector3(scale, scale, 1f);
+		scale = _ringScrollView.transform.parent.GetComponent<UIWidget>().width / _ringScrollView.tileSize.x;
+		_ringScrollView.wigetsScale = new Vector3(scale, scale, 1f);
 		yield return null;
 
 		var panel = _ringScrollView.GetComponent<UIPanel>();
@@ -185,15 +185,15 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
 
 	void OnEnable()
 	{
-		header.storeInfo.show(true);
-        header.topNaviWindow.show(true);
-        header.topNaviWindow.onSelected += onSelectedSort;
+		side.StoreInfo.show(true);
+        side.SortInfo.show(true);
+        side.SortInfo.onSelected += onSelectedSort;
 	}
 
 	void OnDisable()
 	{
-        header.topNaviWindow.onSelected -= onSelectedSort;
-		header.hide();
+        side.SortInfo.onSelected -= onSelectedSort;
+		side.hide();
 	}
 
     protected override void reset()
@@ -212,7 +212,7 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
             return sortName(x);
 		}
 		).ToArray();
-        header.topNaviWindow.setSortText(sortNames);
+        side.SortInfo.setSortText(sortNames);
 	}
 
     public override void onShow()
@@ -233,21 +233,21 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
             _viewFriendNullLabel.text = "フレンド申請はありません。";
         }
         _showType = ShowType.acception;
-        _displayPositionRateByType[ShowType.view] = _ringScrollView.storePositionRate;
+        _displayPositionRateByType[ShowType.view] = _ringScrollView._scrollBarSize;
 
         controller.setNaviTitle("フレンド承認");
 
         _buttons.showDelete();
         _viewFriendNull.gameObject.SetActive(true);
         _searchParent.gameObject.SetActive(false);
-        _ringScrollView.allItemsCount = _friendRequests.Count;
+        _ringScrollView.count = _friendRequests.Count;
         _ringScrollView.updatePosition(_displayPositionRateByType[ShowType.acception]);
 
         showInfoWindow();
         ToggleButtons(_buttons._acception);
 
         friendNumMax = _friendRequests.Count;
-        header.topNaviWindow.show(true); 
+        side.SortInfo.show(true); 
     }
 
 	/// <summary>
@@ -266,19 +266,19 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
 			_viewFriendNullLabel.text = "現在フレンドはいません。\nフレンドはクエストやフレンド検索で見つけることができます。";
 		}
         _showType = ShowType.view;
-        _displayPositionRateByType[ShowType.acception] = _ringScrollView.storePositionRate;
+        _displayPositionRateByType[ShowType.acception] = _ringScrollView._scrollBarSize;
 
         controller.setNaviTitle("フレンド一覧");
 
         _buttons.hideDelete();
         _viewFriendNull.gameObject.SetActive(true);
         _searchParent.gameObject.SetActive(false);
-        _ringScrollView.allItemsCount = _friends.Count;
+        _ringScrollView.count = _friends.Count;
         _ringScrollView.updatePosition(_displayPositionRateByType[ShowType.view]);
 
         showInfoWindow();
         ToggleButtons(_buttons._view);
-        header.topNaviWindow.show(true); 
+        side.SortInfo.show(true); 
     }
 
     /// <summary>
@@ -297,7 +297,7 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
 
         showInfoWindow();
         ToggleButtons(_buttons._search);
-        header.topNaviWindow.hide();
+        side.SortInfo.hide();
         _inputFriendID.value = string.Empty;
     }
 
@@ -320,7 +320,7 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
                 key = "friendSearch";
                 break;
         }
-		controller.infoWindow.text = ShareInfoTextSet.messages[key];
+		controller.info.texts = ShareInfoTextSet.Instance[key];
 	}
 
     void ToggleButtons(LeftButtons.TabButtonInfo target)
@@ -357,12 +357,12 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
 		_friends = ShareUtils.OrdersBy(_friends, orderInfos).ToList();
         if (_showType == ShowType.acception)
 		{
-			_displayPositionRateByType[ShowType.acception] = _ringScrollView.storePositionRate;
+			_displayPositionRateByType[ShowType.acception] = _ringScrollView._scrollBarSize;
 			showFriendAcceptList();
 		}
 		else if (_showType == ShowType.view)
 		{
-			_displayPositionRateByType[ShowType.view] = _ringScrollView.storePositionRate;
+			_displayPositionRateByType[ShowType.view] = _ringScrollView._scrollBarSize;
 			showFriendViewList();
 		}
 	}
@@ -380,22 +380,22 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
             switch (sortFriends[selectSortType])
             {
             case SORT_FRIEND_TYPE.ATTACK:
-                infoView.TitleTable.showParameter(friend.unitData.attack);
+                infoView.CharacterView.showParameter(friend.TroopsData.AttackWithWeapon);
                 break;
             case SORT_FRIEND_TYPE.SORTIE_GAUGE:
-                infoView.TitleTable.showParameter(friend.unitData.sortieGauge);
+                infoView.CharacterView.showParameter(friend.TroopsData.TownSortieGauge);
                 break;
             default:
-                infoView.TitleTable.showRarity();
+                infoView.CharacterView.showRarity();
                 break;
             }
 			switch (_showType)
 			{
 				case ShowType.acception:
-				    infoView.friendViewType = GUI_TownB_FriendInfoView.FrinedInfoViewType.APPROVAL;
+				    infoView.ViewType = GUI_TownB_FriendInfoView.FrinedInfoViewType.APPROVAL;
 					break;
 				case ShowType.view:
-					infoView.friendViewType=GUI_TownB_FriendInfoView.FrinedInfoViewType.DELETE;
+					infoView.ViewType=GUI_TownB_FriendInfoView.FrinedInfoViewType.DELETE;
 					break;
 				default:
 					break;
@@ -403,26 +403,26 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
 
 			infoView.setOnLongPressView(() =>
 			{
-				controller.getContents<GUI_TownB_TroopsStatus>().Show(friend.unitData,false);
+				controller.getContents<GUI_TownB_TroopsStatus>().Show(friend.TroopsData,false);
 			});
 
 			infoView.setOnDelete(() =>
 			{
-				var info = GUI_TownB_AlertWindowEx.Instance.infoAlert.fAlert;
-				info.closeDepth= controller.canvasDcontrModel.middle - 1;
+				var info = GUI_TownB_AlertWindowEx.Instance.contents.alertFriendChara;
+				info.thisWindow.panelDepth= controller.panel.depth - 1;
 
 				switch (_showType)
 				{
 					case ShowType.acception:
-						info.ShowFriendApprovalDelete(infoView.friendData, ()=>
+						info.ShowFriendApprovalDelete(infoView.FriendData, ()=>
 						{
-							AcceptApprovalDelete(infoView.friendData);
+							AcceptApprovalDelete(infoView.FriendData);
 						});
 						break;
 					case ShowType.view:
-					    info.ShowFriendDelete(infoView.friendData, () =>
+					    info.ShowFriendDelete(infoView.FriendData, () =>
 						{
-                            AcceptDelete(infoView.friendData);
+                            AcceptDelete(infoView.FriendData);
 						});
 						break;
 					default:
@@ -434,17 +434,17 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
 			{
 				if (isFriendOver)
 				{
-					var alert = GUI_TownB_AlertWindowEx.Instance.infoAlert.basicAlert;
-					alert.closeDepth = controller.canvasDcontrModel.middle-1;
+					var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+					alert.thisWindow.panelDepth = controller.panel.depth-1;
 					alert.show("フレンドがいっぱいです", "フレンド人数が上限に達しているため\nこれ以上フレンド登録することはできません。");
 				}
 				else
 				{
-					var info = GUI_TownB_AlertWindowEx.Instance.infoAlert.fAlert;
-					info.closeDepth = controller.canvasDcontrModel.middle-1;
-					info.ShowFriendApproval(infoView.friendData,()=>
+					var info = GUI_TownB_AlertWindowEx.Instance.contents.alertFriendChara;
+					info.thisWindow.panelDepth = controller.panel.depth-1;
+					info.ShowFriendApproval(infoView.FriendData,()=>
 					{
-						AcceptApproval(infoView.friendData);
+						AcceptApproval(infoView.FriendData);
 					});
 				}
 			});
@@ -489,14 +489,14 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
 			case SORT_FRIEND_TYPE.LAST_PLAY_DATE:
 				keySelecter = (info) =>
 				{
-					return info.loginTime;
+					return info.LastLoginTime;
 				};
 				break;
 
 			case SORT_FRIEND_TYPE.ELEMENT:
 				keySelecter = (info) =>
 				{
-                    return info.castle.data.element.ToInt();
+                    return (int)info.TroopsData.TroopsParam.Element;
 				};
 				isDecending = false;
 
@@ -505,28 +505,28 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
 			case SORT_FRIEND_TYPE.LEVEL:
 				keySelecter = (info) =>
 				{
-					return info.unitData.lv;
+					return info.TroopsData.Level;
 				};
 				break;
 
 			case SORT_FRIEND_TYPE.ATTACK:
 				keySelecter = (info) =>
 				{
-					return info.unitData.attack;
+					return info.TroopsData.AttackWithWeapon;
 				};
 				break;
 
 			case SORT_FRIEND_TYPE.SORTIE_GAUGE:
 				keySelecter = (info) =>
 				{
-					return info.unitData.sortieGauge;
+					return info.TroopsData.TownSortieGauge;
 				};
 				break;
 
 			case SORT_FRIEND_TYPE.RANK:
 				keySelecter = (info) =>
 				{
-					return info.rank;
+					return info.Level;
 				};
 				break;
 		}
@@ -566,8 +566,8 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
     void showServerErrorAlert(SERVER_CODE code)
     {
 
-        var alert = GUI_TownB_AlertWindowEx.Instance.infoAlert.basicAlert;
-        alert.closeDepth = 1000;
+        var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+        alert.thisWindow.panelDepth = 1000;
         alert.showServerCommonError(0, code);
     }
 
@@ -603,16 +603,16 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
     /// <summary>フレンド申請一括削除</summary>
     public void OnClickAllDeleteButton()
     {
-        var alert = GUI_TownB_AlertWindowEx.Instance.infoAlert.confirmAlert;
-        alert.closeDepth = 1000;
-        alert.buttonColor = GUIEnum.ButtonColor.deepRed;
-        alert.isOnlyCloseButton = false;
+        var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertConfirmBasic;
+        alert.thisWindow.panelDepth = 1000;
+        alert.cancelbuttonColor = GUIEnum.ButtonColor.deepRed;
+        alert.closeOnly = false;
         alert.show("まとめて削除の確認", "全てのユーザーからのフレンド申請を削除します。\n削除したフレンド申請は元に戻せませんが\n本当によろしいですか？", "削除する", "やめる", () =>
         {
-            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = true;
+            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
             ShareFriendDB.Instance.RejectFriendAsync(_friendRequests.ToArray(), (code, result) =>
             {
-                SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = false;
+                SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
                 if (ShowErrorDialog(code, result)) { return; }
                 ShareAction.Instance.GameAction(ACTION.REMOVE);
             	_friendRequests.Clear();
@@ -625,8 +625,8 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
     /// <summary>フレンド検索ボタン</summary>
     public void OnClickSearchButton()
     {
-        var alert = GUI_TownB_AlertWindowEx.Instance.infoAlert.basicAlert;
-        alert.closeDepth = 1000;
+        var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+        alert.thisWindow.panelDepth = 1000;
 
         // IDが未記入の場合は警告を表示して終了
         if (_inputFriendID.value == string.Empty)
@@ -636,10 +636,10 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
         }
 
         int searchUserId = int.Parse(_inputFriendID.value.Replace(",", string.Empty));
-        SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = true;
+        SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
         ShareFriendDB.Instance.SearchFriendAsyc(searchUserId, (friendData, result,code) =>
         {
-            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = false;
+            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
             switch (result)
             {
                 // 検索したIDが存在しない場合
@@ -654,8 +654,8 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
                 default:
                     if (ShowErrorDialog(result, code)) { return; }
 
-                    var info = GUI_TownB_AlertWindowEx.Instance.infoAlert.fAlert;
-                    info.closeDepth = controller.canvasDcontrModel.middle - 1;
+                    var info = GUI_TownB_AlertWindowEx.Instance.contents.alertFriendChara;
+                    info.thisWindow.panelDepth = controller.panel.depth - 1;
 
 
                     info.ShowFriendRequest(friendData, () =>
@@ -674,8 +674,8 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
     public void OnClickCopyButton()
     {
         ClipBoard.Copy(this._myIDArea.text);
-        var alert = GUI_TownB_AlertWindowEx.Instance.infoAlert.basicAlert;
-        alert.closeDepth = 1000;
+        var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+        alert.thisWindow.panelDepth = 1000;
         alert.show("コピー完了", "ユーザーIDをコピーしました。");
     }
     #endregion
@@ -685,13 +685,13 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
     /// <param name="data">申請を承ボタン</param>
     void AcceptApproval(FriendData data)
     {
-        SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = true;
+        SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
         ShareFriendDB.Instance.AcceptFriendAsync(data, (result, code) =>
         {
-            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = false;
+            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 
-            var alert = GUI_TownB_AlertWindowEx.Instance.infoAlert.basicAlert;
-            alert.closeDepth = 1000;
+            var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+            alert.thisWindow.panelDepth = 1000;
 
             switch (result)
             {
@@ -740,10 +740,10 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
     /// <param name="data">申請を承・削除ボタン</param>
     void AcceptApprovalDelete(FriendData data)
     {
-        SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = true;
+        SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
         ShareFriendDB.Instance.RejectFriendAsync(new[] { data }, (result, code) =>
         {
-            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = false;
+            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
             if (ShowErrorDialog(result, code)) { return; }
 
             ShareAction.Instance.GameAction(ACTION.REMOVE);
@@ -759,10 +759,10 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
     /// <param name="frindData">削除ボタン</param>
     void AcceptDelete(FriendData frindData)
     {
-        SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = true;
+        SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
         ShareFriendDB.Instance.DeleteFriendAsync(frindData, (result,code) =>
         {
-            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = false;
+            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
             if (ShowErrorDialog(result,code)) { return; }
 
             ShareAction.Instance.GameAction(ACTION.REMOVE);
@@ -778,13 +778,13 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
     /// <param name="data">フレンド申請ボタン</param>
     void AcceptRequest(FriendData data)
     {
-        SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = true;
-        ShareFriendDB.Instance.ApplyFriendAsync(data.uid, (result,code) =>
+        SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
+        ShareFriendDB.Instance.ApplyFriendAsync(data.FriendCode, (result,code) =>
         {
-            var alert = GUI_TownB_AlertWindowEx.Instance.infoAlert.basicAlert;
-            alert.closeDepth = 1000;
+            var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+            alert.thisWindow.panelDepth = 1000;
 
-            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isLoading = false;
+            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
             switch (result)
             {
                 // フレンド（申請者）がフレンド上限数に達している場合
@@ -823,14 +823,14 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
     private bool ShowErrorDialog(SERVER_FRIEND_CODE resultData, SERVER_CODE serverCode)
     {
         // サーバ通信エラーチェック
-        if ((resultData == SERVER_FRIEND_CODE.FRIEND_OK) && (serverCode == SERVER_CODE.OK))
+        if ((resultData == SERVER_FRIEND_CODE.OK) && (serverCode == SERVER_CODE.OK))
         {
             return false;
         }
 
         ShareAction.Instance.GameAction(ACTION.TAP);
-        var alert = GUI_TownB_AlertWindowEx.Instance.infoAlert.basicAlert;
-        alert.closeDepth = 1000;
+        var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+        alert.thisWindow.panelDepth = 1000;
         alert.showServerCommonError((int)resultData, serverCode);
 
         return true;
@@ -843,19 +843,19 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
     /// <param name="_contentsLayout">コンテンツレイアウト</param>
     public override void setupLayout(GUI_TownB_ContentsLayout _contentsLayout, UIPanel _panel)
     {
-        _background.topAnchor.target = _contentsLayout._topLeft;
-        _background.rightAnchor.target = _contentsLayout._topLeft;
-        _background.bottomAnchor.target = _contentsLayout._topLeft;
-        _background.leftAnchor.target = _contentsLayout._topLeft;
+        _background.topAnchor.target = _contentsLayout.headerTransform;
+        _background.rightAnchor.target = _contentsLayout.headerTransform;
+        _background.bottomAnchor.target = _contentsLayout.headerTransform;
+        _background.leftAnchor.target = _contentsLayout.headerTransform;
 
         var widget = _transRingScrollView.GetComponent<UIWidget>();
-        widget.topAnchor.target = _contentsLayout._topCenter;
-        widget.rightAnchor.target = _contentsLayout._topCenter;
-        widget.leftAnchor.target = _contentsLayout._topCenter;
+        widget.topAnchor.target = _contentsLayout.middleTransform;
+        widget.rightAnchor.target = _contentsLayout.middleTransform;
+        widget.leftAnchor.target = _contentsLayout.middleTransform;
 
         widget = _buttons._allDelete.GetComponent<UIWidget>();
-        widget.topAnchor.target = _contentsLayout._topCenter;
-        widget.rightAnchor.target = _contentsLayout._topCenter;
-        widget.leftAnchor.target = _contentsLayout._topCenter;
+        widget.topAnchor.target = _contentsLayout.middleTransform;
+        widget.rightAnchor.target = _contentsLayout.middleTransform;
+        widget.leftAnchor.target = _contentsLayout.middleTransform;
     }
 }
