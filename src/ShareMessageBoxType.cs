@@ -114,25 +114,25 @@ namespace Share
 	
 		public RECEIVED_ITEM_TYPE item_type {
 			get {
-				return _item_info.type;
+				return _item_info.itemType;
 			}
 		}
 	
 		public int item_id {
 			get {
-				return _item_info.id1;
+				return _item_info.no;
 			}
 		}
 	
 		public int area_id {
 			get {
-				return _item_info.id2;
+				return _item_info.level;
 			}
 		}
 	
 		public int num {
 			get {
-				return _item_info.num;
+				return _item_info.exceedLimitLevel;
 			}
 		}
 	}

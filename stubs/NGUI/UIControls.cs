@@ -30,6 +30,7 @@ public class UIScrollView : MonoBehaviour
 	public Movement movement = Movement.Horizontal;
 	public UIProgressBar horizontalScrollBar, verticalScrollBar;
 	public void UpdatePosition() { }
+	public void ResetPosition() { if (horizontalScrollBar != null) horizontalScrollBar.value = 0f; if (verticalScrollBar != null) verticalScrollBar.value = 0f; }
 }
 
 public static class NGUIMath

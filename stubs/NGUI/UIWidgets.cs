@@ -59,6 +59,7 @@ public class UIPanel : UIRect
 	public float height => baseClipRegion.w;
 	public override float alpha { get; set; } = 1f;
 	public void Refresh() { }
+	public int startingRenderQueue = 3000;
 }
 
 public class UIRoot : MonoBehaviour

@@ -17,6 +17,7 @@ namespace Share
 		[SerializeField] PERSONALITY personality;
 		[SerializeField] GuardianData data;
 		[SerializeField] RARITY rarity = RARITY.UR;
+		[SerializeField] string name;
 
 		#region[Constructor]
 		public GuardianInformation(int _no, string _remarksFolder, GUARDIAN_TYPE _type, ELEMENT_TYPE _element, int _variationNo, RARITY rareList = RARITY.UR) {
@@ -85,6 +86,9 @@ namespace Share
 				return personality;
 			}
 		}
+
+		// 名前
+		public string Name { get { return name; } set { name = value; } }
 
 		// データ
 		public GuardianData guardiaoData { get { return data; } set { data = value; } }

@@ -8,6 +8,24 @@ public partial class GUI_TownB_AlertGetItemListItem : MonoBehaviour
 	[SerializeField]
 	private GUI_TownB_AlertGetItemListItem.Troops troops;
 
+	[SerializeField]
+	private UIWidget border;
+
+	[SerializeField]
+	private UILabel lbl;
+
+	[SerializeField]
+	private UILabel itemNum;
+
+	[SerializeField]
+	private UISprite icon;
+
+	[SerializeField]
+	private UILabel deleteIcon;
+
+	[SerializeField]
+	private UISprite rarityBG;
+
 	private int itemNumWidth;
 
 	public GUI_TownB_AlertGetItemListItem()
@@ -70,7 +88,7 @@ public partial class GUI_TownB_AlertGetItemListItem : MonoBehaviour
 	public void setItemInfo(Share.ReceivedItemInformation item)
 	{
 		string itemName = string.Empty;
-		switch (item.type)
+		switch (item.itemType)
 		{
 			case Share.RECEIVED_ITEM_TYPE.TROOPS:
 			{
@@ -82,15 +100,15 @@ public partial class GUI_TownB_AlertGetItemListItem : MonoBehaviour
 			case Share.RECEIVED_ITEM_TYPE.WEAPON:
 			{
 				Share.WeaponParameterInformation weaponParamInfoByNo = ShareItemDB.Instance.GetWeaponParamInfoByNo(item.no);
-				itemName = weaponParamInfoByNo.weaponName;
+				itemName = weaponParamInfoByNo.name;
 				this.setWeapon(weaponParamInfoByNo);
 				break;
 			}
 			case Share.RECEIVED_ITEM_TYPE.CRYSTAL:
 			{
 				Share.GuardianInformation guardianInfoByNo = ShareDefenseDB.ins.GetGuardianInfoByNo(item.no);
-				itemName = string.Format("{0}の結晶", guardianInfoByNo.troopsName);
-				this.setCrystal(guardianInfoByNo, item.information);
+				itemName = string.Format("{0}の結晶", guardianInfoByNo.Name);
+				this.setCrystal(guardianInfoByNo, item.level);
 				break;
 			}
 			case Share.RECEIVED_ITEM_TYPE.WEAPON_MATERIAL:
@@ -127,7 +145,7 @@ public partial class GUI_TownB_AlertGetItemListItem : MonoBehaviour
 			}
 		}
 		this.lbl.text = itemName;
-		this.itemNum.text = string.Format("× {0:#,###0}", item.num);
+		this.itemNum.text = string.Format("× {0:#,###0}", item.exceedLimitLevel);
 		this.icon.MakePixelPerfect();
 	}
 
@@ -149,24 +167,24 @@ public partial class GUI_TownB_AlertGetItemListItem : MonoBehaviour
 		this.troops.show(true);
 		this.icon.gameObject.SetActive(false);
 		this.troops.set(info);
-		this.setRarity(info.basic.rarity);
+		this.setRarity(info.ParamInfo.Rarity);
 	}
 
 	private void setCrystal(Share.GuardianInformation info, int lvHP)
 	{
 		this.troops.hide();
 		this.icon.gameObject.SetActive(true);
-		this.icon.spriteName = GUI_SpriteName.instance.GetCrystalIcon(info.spriteName);
+		this.icon.spriteName = GUI_SpriteName.instance.GetCrystalIcon(info.element);
 		this.deleteIcon.gameObject.SetActive(true);
 		this.deleteIcon.text = string.Concat("Lv", lvHP);
-		this.setRarity(info.rarity);
+		this.setRarity(info.RareList);
 	}
 
 	private void setWeapon(Share.WeaponParameterInformation info)
 	{
 		this.troops.hide();
 		this.icon.gameObject.SetActive(true);
-		this.icon.spriteName = GUI_SpriteName.instance.GetWeaponIcon(info.spriteName);
+		this.icon.spriteName = GUI_SpriteName.instance.GetWeaponIcon(info.type);
 		this.deleteIcon.gameObject.SetActive(false);
 		this.setRarity(info.rarity);
 	}
@@ -175,7 +193,7 @@ public partial class GUI_TownB_AlertGetItemListItem : MonoBehaviour
 	{
 		this.troops.hide();
 		this.icon.gameObject.SetActive(true);
-		this.icon.spriteName = GUI_SpriteName.instance.GetWeaponMaterialIcon(info.spriteName);
+		this.icon.spriteName = GUI_SpriteName.instance.GetWeaponMaterialIcon(info.id);
 		this.deleteIcon.gameObject.SetActive(false);
 		this.setRarity(info.rarity);
 	}
@@ -184,7 +202,7 @@ public partial class GUI_TownB_AlertGetItemListItem : MonoBehaviour
 	{
 		this.troops.hide();
 		this.icon.gameObject.SetActive(true);
-		this.icon.spriteName = GUI_SpriteName.instance.GetEvolutionMaterialIcon(info.spriteName);
+		this.icon.spriteName = GUI_SpriteName.instance.GetEvolutionMaterialIcon(info.id);
 		this.deleteIcon.gameObject.SetActive(false);
 		this.setRarity(info.rarity);
 	}
@@ -238,6 +256,18 @@ public partial class GUI_TownB_AlertGetItemListItem : MonoBehaviour
 	[Serializable]
 	private partial class Troops
 	{
+		[SerializeField]
+		private UIWidget iconContents;
+
+		[SerializeField]
+		private UISprite slotBG;
+
+		[SerializeField]
+		private UISprite attackType;
+
+		[SerializeField]
+		private UISprite elementType;
+
 		public Troops()
 		{
 		}
@@ -245,9 +275,9 @@ public partial class GUI_TownB_AlertGetItemListItem : MonoBehaviour
 		public void set(Share.TroopsInformation info)
 		{
 			GUI_SpriteName spriteNames = GUI_SpriteName.instance;
-			this.slotBG.spriteName = spriteNames.GetTroopsSlotImage(info.basic.personality);
-			this.attackType.spriteName = spriteNames.GetAttackType(info.basic.weaponCategory);
-			this.elementType.spriteName = spriteNames.GetElementType(info.basic.element);
+			this.slotBG.spriteName = spriteNames.GetTroopsSlotImage(info.ParamInfo.No);
+			this.attackType.spriteName = spriteNames.GetAttackType(info.ParamInfo.AttackIcon);
+			this.elementType.spriteName = spriteNames.GetElementType(info.ParamInfo.Element);
 		}
 
 		public void show(bool isShow = true)

@@ -60,6 +60,14 @@ public partial class GUI_TownB_GetItem : GUI_TownB_AlertContentBase
 	[SerializeField] LayoutInfo _jewelGoldFpLayout;
 	[SerializeField] LayoutInfo _itemListLayout;
 
+	[SerializeField] UILabel _itemInfo;					// 獲得メッセージ
+	[SerializeField] UILabel _itemNumLabel;				// 数量ラベル
+	[SerializeField] UILabel _itemIconCount;				// 資源の数量
+	[SerializeField] UISprite _itemIconSprite;			// 資源アイコン
+	[SerializeField] UIWidget _itemListViewRevice;		// アイテムリスト表示オブジェクト
+	[SerializeField] GUI_TownB_ItemInfoViewS _itemInfoView;	// アイテム表示プレハブ
+	[SerializeField] int m_nFrontRenderQueue;				// 手前に描くレンダーキュー
+
 	UnityEngine.GameObject _currentView;
 	System.Action _closeCallback;
 	evrovel.Pair<Share.ItemMaterialParameterInformation, int>[] _itemView_materialInfos;
@@ -73,7 +81,7 @@ public partial class GUI_TownB_GetItem : GUI_TownB_AlertContentBase
 
 	void Awake()
 	{
-		Transform parent = m_alertWindow.transform;
+		Transform parent = thisWindow.transform;
 
 		UIWidget widget = _itemScrollView.GetComponent<UIWidget>();
 		widget.topAnchor.target = parent;
@@ -126,7 +134,7 @@ public partial class GUI_TownB_GetItem : GUI_TownB_AlertContentBase
 	{
 		this._closeCallback			= _callbakc;
 
-		m_resultText				= _info;
+		titleText				= _info;
 
 		GameObject view				= _itemScrollView.gameObject;
 		_currentView				= view;
@@ -144,7 +152,7 @@ public partial class GUI_TownB_GetItem : GUI_TownB_AlertContentBase
 			if(itemNum == 1)	windowHeight = 450;
 			else
 			{
-				int h = (int)((_itemScrollViewItemNum - itemNum) * _itemScrollViewMain.GRID_BORDER_INTERVAL.y);
+				int h = (int)((_itemScrollViewItemNum - itemNum) * _itemScrollViewMain.tileSize.y);
 				windowHeight -= h;
 			}
 		}
@@ -179,42 +187,42 @@ public partial class GUI_TownB_GetItem : GUI_TownB_AlertContentBase
 
 		case Share.RECEIVED_ITEM_VIEW_TYPE.INBOX:
 			Share.ReceivedItemInformation itemInfo = _infos[0];
-			switch(itemInfo.ItemType)
+			switch(itemInfo.itemType)
 			{
 			case Share.RECEIVED_ITEM_TYPE.TROOPS:
-				Share.TroopsInformation troopsInfo = ShareTroopsDB.inst.GetTroopsInfoByNo(itemInfo.ItemNo);
-				show(_info, troopsInfo, itemInfo.Count, _closeCallback);
+				Share.TroopsInformation troopsInfo = ShareTroopsDB.inst.GetTroopsInfoByNo(itemInfo.no);
+				show(_info, troopsInfo, itemInfo.exceedLimitLevel, _closeCallback);
 				break;
 
 			case Share.RECEIVED_ITEM_TYPE.WEAPON:
-				Share.WeaponParameterInformation weaponInfo = ShareItemDB.Instance.GetWeaponParamInfoByNo(itemInfo.ItemNo);
-				show(_info, weaponInfo, itemInfo.Count, _closeCallback);
+				Share.WeaponParameterInformation weaponInfo = ShareItemDB.Instance.GetWeaponParamInfoByNo(itemInfo.no);
+				show(_info, weaponInfo, itemInfo.exceedLimitLevel, _closeCallback);
 				break;
 
 			case Share.RECEIVED_ITEM_TYPE.CRYSTAL:
-				show(_info, itemInfo.ItemNo, itemInfo.CrystalAmount, itemInfo.Count, _closeCallback);
+				show(_info, itemInfo.no, itemInfo.level, itemInfo.exceedLimitLevel, _closeCallback);
 				break;
 
 			case Share.RECEIVED_ITEM_TYPE.WEAPON_MATERIAL:
-				Share.ItemMaterialParameterInformation weaponMaterialInfo = ShareItemDB.Instance.GetWeaponMaterialInfoByNo(itemInfo.ItemNo);
-				show(_info, weaponMaterialInfo, itemInfo.Count, _closeCallback);
+				Share.ItemMaterialParameterInformation weaponMaterialInfo = ShareItemDB.Instance.GetWeaponMaterialInfoByNo(itemInfo.no);
+				show(_info, weaponMaterialInfo, itemInfo.exceedLimitLevel, _closeCallback);
 				break;
 
 			case Share.RECEIVED_ITEM_TYPE.EVOLUTION_MATERIAL:
-				Share.ItemMaterialParameterInformation evolutionMaterialInfo = ShareItemDB.Instance.GetEvolutionMaterialInfoByNo(itemInfo.ItemNo);
-				show(_info, evolutionMaterialInfo, itemInfo.Count, _closeCallback);
+				Share.ItemMaterialParameterInformation evolutionMaterialInfo = ShareItemDB.Instance.GetEvolutionMaterialInfoByNo(itemInfo.no);
+				show(_info, evolutionMaterialInfo, itemInfo.exceedLimitLevel, _closeCallback);
 				break;
 
 			case Share.RECEIVED_ITEM_TYPE.JEWEL:
-				show(_info, itemInfo.Count, ItemIconType.jewel, _closeCallback);
+				show(_info, itemInfo.exceedLimitLevel, ItemIconType.jewel, _closeCallback);
 				break;
 
 			case Share.RECEIVED_ITEM_TYPE.GOLD:
-				show(_info, itemInfo.Count, ItemIconType.gold, _closeCallback);
+				show(_info, itemInfo.exceedLimitLevel, ItemIconType.gold, _closeCallback);
 				break;
 
 			case Share.RECEIVED_ITEM_TYPE.FRIEND_POINT:
-				show(_info, itemInfo.Count, ItemIconType.friendPoint, _closeCallback);
+				show(_info, itemInfo.exceedLimitLevel, ItemIconType.friendPoint, _closeCallback);
 				break;
 			}
 			break;
@@ -231,7 +239,7 @@ public partial class GUI_TownB_GetItem : GUI_TownB_AlertContentBase
 		_itemScrollView.gameObject.SetActive(true);
 		yield return null;
 
-		_itemScrollViewMain.lastItemIndex = _itemView_materialInfos.Length;
+		_itemScrollViewMain.count = _itemView_materialInfos.Length;
 		_itemScrollViewMain.updatePosition(0);	// ポジションを調整
 		availableIdx = 0;
 		availableWidget = null;
@@ -284,12 +292,12 @@ public partial class GUI_TownB_GetItem : GUI_TownB_AlertContentBase
 		view.SetActive(true);
 
 		GUI_TownB_ItemInfoViewS itemInfoView = addItemInfoView(_itemIconView);
-		itemInfoView.setWeapon(_data, _data.WeaponId, -1, false);
+		itemInfoView.setWeapon(_data, _data.successGrade, -1, false);
 
 		UIWidget widget		= itemInfoView.GetComponent<UIWidget>();
 		int windowHeight	= _itemLayout.windowH;
 
-		updateView(_info, _data.Name, _getCount, "個", _itemLayout, _itemIconView, widget.width, ref windowHeight);
+		updateView(_info, _data.name, _getCount, "個", _itemLayout, _itemIconView, widget.width, ref windowHeight);
 
 		show(720, windowHeight);
 	}
@@ -338,7 +346,7 @@ public partial class GUI_TownB_GetItem : GUI_TownB_AlertContentBase
 		UIWidget widget		= itemInfoView.GetComponent<UIWidget>();
 		int windowHeight	= _itemLayout.windowH;
 
-		updateView(_info, _content.Name, _getCount, "個", _itemLayout, view, widget.width, ref windowHeight);
+		updateView(_info, _content.name, _getCount, "個", _itemLayout, view, widget.width, ref windowHeight);
 
 		show(720, windowHeight);
 	}
@@ -349,7 +357,7 @@ public partial class GUI_TownB_GetItem : GUI_TownB_AlertContentBase
 
 	void show(string _info, int _getCount, ItemIconType _itemType, System.Action _closeCallback = null)
 	{
-		m_resultText		= _info;
+		titleText		= _info;
 		this._closeCallback	= _closeCallback;
 		this._itemIconType	= _itemType;
 
@@ -362,7 +370,7 @@ public partial class GUI_TownB_GetItem : GUI_TownB_AlertContentBase
 		string itemName		= string.Empty;
 		string spriteName	= string.Empty;
 
-		GUI_SpriteName gsn	= GUI_SpriteName.nons;
+		GUI_SpriteName gsn	= GUI_SpriteName.instance;
 		string unit			= string.Empty;
 		switch(_itemType)
 		{
@@ -405,7 +413,7 @@ public partial class GUI_TownB_GetItem : GUI_TownB_AlertContentBase
 	void showGetItemList(string _info, Share.ReceivedItemInformation[] _infos, System.Action _callback = null)
 	{
 		this._closeCallback = _callback;
-		m_resultText		= _info;
+		titleText		= _info;
 
 		// 「を獲得しました！あなたの受信ボックスに届いています！」
 		_itemInfo.text	= "を獲得しました！\nあなたの受信ボックスに届いています！";
@@ -461,13 +469,13 @@ public partial class GUI_TownB_GetItem : GUI_TownB_AlertContentBase
 
 		foreach(GUI_TownB_AlertGetItemListItem item in items)
 		{
-			item.maxResourceWidth		= (int)resourceWidth;
-			item.maxDescriptionWidth	= (int)maxResourceWidth;
+			item.itemInfoOffset		= (int)resourceWidth;
+			item.itemNumOffset	= (int)maxResourceWidth;
 			
 			item.updateWidth();
 		}
 
-		int windowWidth		= items[0].widgetWidth + 200;
+		int windowWidth		= items[0].width + 200;
 		int minW			= 720;
 
 		if(windowWidth < minW)
@@ -552,13 +560,13 @@ public partial class GUI_TownB_GetItem : GUI_TownB_AlertContentBase
 			}
 		};
 
-		m_alertWindow.onShow += () =>
+		thisWindow.onShow += () =>
 		{
 			if(_itemView_viewType == Share.RECEIVED_ITEM_VIEW_TYPE.CAMPAIGN
 				|| _itemView_viewType == Share.RECEIVED_ITEM_VIEW_TYPE.GACHA)
 			{
 				GUI_TownB_AlertGetItemListItem gagiliObj		= _itemListScrollViewGrid.GetComponentsInChildren<GUI_TownB_AlertGetItemListItem>(true)[0];
-				int gagiliWidth		= gagiliObj.widgetWidth + 10;
+				int gagiliWidth		= gagiliObj.width + 10;
 
 				_itemListViewRevice.width	= gagiliWidth;
 
@@ -597,7 +605,7 @@ public partial class GUI_TownB_GetItem : GUI_TownB_AlertContentBase
 	
 	void updateView(string _info, string _itemName, int _count, string _unit, LayoutInfo _layout, GameObject _itemView, int _labelWindowW, ref int _windowHeight)
 	{
-		m_resultText		= _info;
+		titleText		= _info;
 
 		bool isCount		= _count > 1;
 		if(_itemIconType == ItemIconType.none)
@@ -661,7 +669,7 @@ public partial class GUI_TownB_GetItem : GUI_TownB_AlertContentBase
 
 		// テキストの高さを求める
 		int lineNum			= info.Length - info.Replace("\n", string.Empty).Length;
-		_windowHeight		+= _itemInfo._BaseHeight * lineNum;
+		_windowHeight		+= _itemInfo.fontSize * lineNum;
 	}
 
 	/// <summary>
@@ -678,10 +686,10 @@ public partial class GUI_TownB_GetItem : GUI_TownB_AlertContentBase
 	void updateItem(UIWidget _widget, int _itemNoIndex)
 	{
 		var itemInfo	= _widget.transform.findComponentInChildren<GUI_TownB_ItemInfoViewS>(true);
-		itemInfo.setItemMaterial(_itemView_materialInfos[_itemNoIndex].Key, -1, false);
+		itemInfo.setItemMaterial(_itemView_materialInfos[_itemNoIndex].first, -1, false);
 
 		var wLabel		= _widget.transform.findComponentInChildren<UILabel>(false);
-		wLabel.text	= string.Format("×{0}個", _itemView_materialInfos[_itemNoIndex].Value);
+		wLabel.text	= string.Format("×{0}個", _itemView_materialInfos[_itemNoIndex].second);
 	}
 	
 	// ------------------------------------------------------------------------
@@ -715,7 +723,7 @@ public partial class GUI_TownB_GetItem : GUI_TownB_AlertContentBase
 			|| _itemView_viewType == Share.RECEIVED_ITEM_VIEW_TYPE.GACHA)
 		{
 			GUI_TownB_AlertGetItemListItem gagiliObj		= _itemListScrollViewGrid.GetComponentsInChildren<GUI_TownB_AlertGetItemListItem>(true)[0];
-			int gagiliWidth		= gagiliObj.widgetWidth + 10;
+			int gagiliWidth		= gagiliObj.width + 10;
 
 			_itemListViewRevice.width	= gagiliWidth;
 
