@@ -116,6 +116,74 @@ public partial class GUI_BattleB_Result : MonoBehaviour
     [SerializeField]
     private Transform resultIndexContentRoot;
 
+    [SerializeField]
+    private UIButton tapToNextButton;
+
+    [SerializeField]
+    private UIWidget skipUI;
+
+    [SerializeField]
+    private UISprite[] indexText;
+
+    [SerializeField]
+    private UISprite materialContentsBg;
+
+    [SerializeField]
+    private UILabel totalKingdomExp;
+
+    [SerializeField]
+    private UILabel totalPersonalRating;
+
+    [SerializeField]
+    private UILabel kingdomRank;
+
+    [SerializeField]
+    private UISprite rankUp;
+
+    [SerializeField]
+    private UILabel zeny;
+
+    [SerializeField]
+    private UILabel rp;
+
+    [SerializeField]
+    private UILabel rank;
+
+    [SerializeField]
+    private UILabel[] rankUnlocks;
+
+    [SerializeField]
+    private UILabel troopsLevel;
+
+    [SerializeField]
+    private UILabel skill1;
+
+    [SerializeField]
+    private UILabel skill2;
+
+    [SerializeField]
+    private UILabel kizuna;
+
+    [SerializeField]
+    private UILabel cost;
+
+    [SerializeField]
+    private Mokkuri mokkuri;
+
+    /// <summary>
+    /// リザルトに表示する妖精
+    /// </summary>
+    [Serializable]
+    private class Mokkuri
+    {
+        public UITexture fairy;
+
+        public Material fairyMaterial
+        {
+            get { return this.fairy.material; }
+        }
+    }
+
     void Awake()
     {
         this.buttonToSkipEventTrigger = this.buttonToSkip.AddComponent<UIEventTrigger>();
@@ -152,7 +220,7 @@ public partial class GUI_BattleB_Result : MonoBehaviour
         EventDelegate.Set(this.tapToNext.onClick, new EventDelegate.Callback(this.OnClickTapToNext));
         this.resultPanel.gameObject.SetActive(true);
 
-        this.message.fairyMessages = fairyMessage;
+        this.message.Texts = fairyMessage;
         StartCoroutine(this.StartResultCoroutine(result));
     }
 
@@ -173,7 +241,7 @@ public partial class GUI_BattleB_Result : MonoBehaviour
 
         for (int i = 0; i < this.slots.Length; i++)
         {
-            this.slots[i].result = result.troopResults[i];
+            this.slots[i].troopsResult = result.troopResults[i];
         }
 
         // 進化素材
@@ -249,7 +317,7 @@ public partial class GUI_BattleB_Result : MonoBehaviour
                         this.showAnimSlotIndex = i;
                         var result = this.result.troopResults[i];
                         this.skuSlot.slotIndex = i;
-                        this.skuSlot.result = result;
+                        this.skuSlot.troopsResult = result;
 
                         var temp = this.result.troopResults[i].levelUpTroopsInfo;
                         this.troopsLevel.text = "[504020]" + temp.oldLv + "[-]";
@@ -437,7 +505,7 @@ public partial class GUI_BattleB_Result : MonoBehaviour
         {
             this.getTroopsSlots[this.troopsOpenIndex].Open();
             yield return new WaitForSeconds(0.5f);
-            this.OpenTroopsStatus(getTroopsSlots[this.troopsOpenIndex].result, delegate()
+            this.OpenTroopsStatus(getTroopsSlots[this.troopsOpenIndex].troopsData, delegate()
             {
                 this.troopsOpenIndex++;
                 OnCompleteTweenToTroops();
@@ -558,7 +626,7 @@ public partial class GUI_BattleB_Result : MonoBehaviour
             {
                 this.getTroopsSlots[i].gameObject.SetActive(true);
                 this.getTroopsSlots[i].isNew = getTroops[i].isNew;
-                this.getTroopsSlots[i].result = getTroops[i].data;
+                this.getTroopsSlots[i].troopsData = getTroops[i].data;
             }
             else
             {

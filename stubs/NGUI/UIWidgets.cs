@@ -7,6 +7,7 @@ public abstract class UIRect : MonoBehaviour
 	{
 		public Transform target;
 		public float relative, absolute;
+		public void Set(float relative, float absolute) { this.relative = relative; this.absolute = absolute; }
 	}
 	public AnchorPoint leftAnchor = new AnchorPoint(), rightAnchor = new AnchorPoint(), topAnchor = new AnchorPoint(), bottomAnchor = new AnchorPoint();
 	public virtual float alpha { get; set; } = 1f;
@@ -36,6 +37,15 @@ public class UILabel : UIWidget
 	public bool supportEncoding = true;
 	public Color effectColor = Color.black;
 	public int spacingX;
+	public UIFont bitmapFont;
+	/// <summary>Sizes the label to its text: the longest line by the lines, in font-size cells.</summary>
+	public void AssumeNaturalSize()
+	{
+		string[] lines = text.Split('\n');
+		int longest = 0;
+		foreach (string l in lines) longest = Mathf.Max(longest, l.Length);
+		SetDimensions(longest * fontSize, lines.Length * fontSize);
+	}
 }
 
 public class UISprite : UIWidget
@@ -43,11 +53,13 @@ public class UISprite : UIWidget
 	public string spriteName = "";
 	public UIAtlas atlas;
 	public float fillAmount = 1f;
+	public Material material => atlas != null ? atlas.material : null;
 }
 
 public class UITexture : UIWidget
 {
 	public Texture mainTexture;
+	public Material material;
 }
 
 public class UIPanel : UIRect
@@ -67,6 +79,6 @@ public class UIRoot : MonoBehaviour
 	public float pixelSizeAdjustment => 1f;
 }
 
-public class UIAtlas : MonoBehaviour { }
+public class UIAtlas : MonoBehaviour { public Material material; }
 public class UISpriteAnimation : MonoBehaviour { }
 public class UIFont : MonoBehaviour { }

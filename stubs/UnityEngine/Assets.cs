@@ -54,6 +54,7 @@ namespace UnityEngine
 		public int renderQueue = 3000;
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; renderQueue = source.renderQueue; }
+		public void SetTexture(string name, Texture value) { if (name == "_MainTex") mainTexture = value; }
 	}
 
 	public class AudioClip : Object

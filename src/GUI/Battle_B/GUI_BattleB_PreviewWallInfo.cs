@@ -44,8 +44,8 @@ public class GUI_BattleB_PreviewWallInfo : GUI_WorldToScreenPointObject
             WallUnitSlot slot = slotList[i];
             if (i < datas.Length) {
 
-                slot.unitImage.Name = GUI_SpriteName.instance.GetTroopsSlotImage(datas[i].Tribe);
-                slot.elementType.Name = GUI_SpriteName.instance.GetElementType(datas[i].Unit.element);
+                slot.unitImage.Name = GUI_SpriteName.instance.GetTroopsSlotImage(datas[i].TroopsParam.No);
+                slot.elementType.Name = GUI_SpriteName.instance.GetElementType(datas[i].TroopsParam.Element);
 
             }
             // 表示状態設定

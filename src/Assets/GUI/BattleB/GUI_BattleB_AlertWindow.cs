@@ -22,7 +22,7 @@ public partial class GUI_BattleB_AlertWindow : GUI_BattleB_BaseWindow {
 	}
 	
 	public void OnClickOKButton() {
-		_strategyChangeConfirm();
+		if (_strategyChangeConfirm != null) _strategyChangeConfirm();
 		ShareAction.Instance.GameAction(Share.ACTION.OK);
 	}
 }

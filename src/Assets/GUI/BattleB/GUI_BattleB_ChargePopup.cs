@@ -6,6 +6,7 @@ public class GUI_BattleB_ChargePopup : MonoBehaviour {
 #region VARIABLES
 
 	public Transform trans;
+	public UISprite sprite;
 	private bool isRemove = false;
 	
 	public Vector3 emitPosition;

@@ -6,6 +6,11 @@ using UnityEngine;
 public class GUI_UserActionEventSetting : MonoBehaviour
 {
 	/// <summary>
+	/// 演出が終わり、次へ進んでよいか
+	/// </summary>
+	public bool next = true;
+
+	/// <summary>
 	/// タッチの受付を切り替える。受け付けない間、UI カメラはイベントを送らない。
 	/// </summary>
 	public static void SetUseAction(bool isUse)

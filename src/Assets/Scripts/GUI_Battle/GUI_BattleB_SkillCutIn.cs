@@ -20,6 +20,6 @@ public class GUI_BattleB_SkillCutIn : MonoBehaviour
 
 	private void OnCompleteCutIn()
 	{
-		EventDelegate.Execute(this.m_guiBattleBProperties.OnCompleteSortieSkillCutIn);
+		EventDelegate.Execute(this.m_guiBattleBProperties.eventSkillCutIn);
 	}
 }

@@ -73,33 +73,33 @@ public partial class GUI_BattleB_TacticsConfirmWindow : GUI_BattleB_BaseWindow
 		{
 			return;
 		}
-		int num2 = SingletonMonoBehaviour<GUI_BattleB_Properties>.Instance.playerData.gold;
+		int num2 = SingletonMonoBehaviour<GUI_BattleB_Properties>.Instance.playerData.jewel;
 		switch (this.m_tacticsType)
 		{
 		case Share.TACTICS_TYPE.ALL:
-			num = SingletonMonoBehaviour<GUI_BattleB_Properties>.Instance.sumTacticsCost;
+			num = SingletonMonoBehaviour<GUI_BattleB_Properties>.Instance.TotalTacticsCost;
 			this.m_labelTacticsTextTitle.text = this.ConvertDefaultColorTagText("[0066FF]聖霊石" + num.ToString("#,###0") + "個[-]で全ての軍略を発動しますか？");
 			this.m_labelTacticsEffectText.text = this.ConvertDefaultColorTagText("バトル開始までの時間を[0066FF]100[-]秒延長できます。");
 			break;
 		case Share.TACTICS_TYPE.SCOUT:
-			num = SingletonMonoBehaviour<GUI_BattleB_Properties>.Instance.scoutCost;
+			num = SingletonMonoBehaviour<GUI_BattleB_Properties>.Instance.ScoutCost;
 			this.m_labelTacticsTextTitle.text = this.ConvertDefaultColorTagText("[0066FF]聖霊石" + num.ToString("#,###0") + "個[-]で偵察を発動しますか？");
 			this.m_labelTacticsEffectText.text = this.ConvertDefaultColorTagText("バトル開始までの時間を[0066FF]100[-]秒延長できます。");
 			break;
 		case Share.TACTICS_TYPE.POWER_UP:
-			num = SingletonMonoBehaviour<GUI_BattleB_Properties>.Instance.powerUpCost;
+			num = SingletonMonoBehaviour<GUI_BattleB_Properties>.Instance.PowerUpCost;
 			this.m_labelTacticsTextTitle.text = this.ConvertDefaultColorTagText("[0066FF]聖霊石" + num.ToString("#,###0") + "個[-]で自軍強化を発動しますか？");
 			this.m_labelTacticsEffectText.text = string.Empty;
 			break;
 		case Share.TACTICS_TYPE.SP_CHARGE:
-			num = SingletonMonoBehaviour<GUI_BattleB_Properties>.Instance.spChargeCost;
+			num = SingletonMonoBehaviour<GUI_BattleB_Properties>.Instance.SpChargeCost;
 			this.m_labelTacticsTextTitle.text = this.ConvertDefaultColorTagText("[0066FF]聖霊石" + num.ToString("#,###0") + "個[-]でSPチャージを発動しますか？");
 			this.m_labelTacticsEffectText.text = string.Empty;
 			break;
 		}
 		this.m_labelTacticsEffectText.text = ((this.m_tacticsType != Share.TACTICS_TYPE.ALL && this.m_tacticsType != Share.TACTICS_TYPE.SCOUT) ? string.Empty : this.ConvertDefaultColorTagText("バトル開始までの時間を[0066FF]100[-]秒延長できます。"));
 		this.m_labelPlayerGold.text = this.ConvertDefaultColorTagText("聖霊石を[0066FF]" + num2.ToString("#,###0") + "[-]個所持しています。");
-		bool flag = num <= SingletonMonoBehaviour<GUI_BattleB_Properties>.Instance.playerData.gold;
+		bool flag = num <= SingletonMonoBehaviour<GUI_BattleB_Properties>.Instance.playerData.jewel;
 		this.m_labelTacticsNotEnoughAlerm.gameObject.SetActive(!flag);
 		this.m_buttonNo.gameObject.SetActive(flag);
 		this.m_buttonYes.gameObject.SetActive(flag);

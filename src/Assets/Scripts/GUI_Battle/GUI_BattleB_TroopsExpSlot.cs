@@ -39,10 +39,10 @@ public partial class GUI_BattleB_TroopsExpSlot : MonoBehaviour
 			this.m_unitSlot = SingletonMonoBehaviour<GUI_BattleB_Properties>.Instance.unitSlots[this.slotIndex];
 			this.m_troopsData = this.m_unitSlot.troopsData;
 			bool flag = this.m_troopsData == null;
-			this.iconTroopsSlot.spriteName = ((!flag) ? GUI_SpriteName.instance.GetTroopsSlotImage(this.m_troopsData.troopsInformation.troopsType) : "none");
-			this.iconElementType.spriteName = ((!flag) ? GUI_SpriteName.instance.GetElementType(this.m_troopsData.troopsInformation.elementType) : "none");
-			this.iconAttackIconType.spriteName = ((!flag) ? GUI_SpriteName.instance.GetAttackType(this.m_troopsData.troopsInformation.attackType) : "none");
-			this.iconTroopsRarity.spriteName = ((!flag) ? GUI_SpriteName.instance.GetUnitRarityNumber(this.m_troopsData.troopsInformation.rarityType) : "none");
+			this.iconTroopsSlot.spriteName = ((!flag) ? GUI_SpriteName.instance.GetTroopsSlotImage(this.m_troopsData.TroopsParam.No) : "none");
+			this.iconElementType.spriteName = ((!flag) ? GUI_SpriteName.instance.GetElementType(this.m_troopsData.TroopsParam.Element) : "none");
+			this.iconAttackIconType.spriteName = ((!flag) ? GUI_SpriteName.instance.GetAttackType(this.m_troopsData.TroopsParam.AttackIcon) : "none");
+			this.iconTroopsRarity.spriteName = ((!flag) ? GUI_SpriteName.instance.GetUnitRarityNumber(this.m_troopsData.TroopsParam.Rarity) : "none");
 			this.troopsLevelVisible = (!flag && value.levelUpTroopsInfo != null);
 			this.troopsLevel = ((!flag) ? value.troopsLevelUpResult : -1);
 			this.troopsExpusVisible = ((!flag) ? value.troopsExp : -1);
@@ -54,12 +54,12 @@ public partial class GUI_BattleB_TroopsExpSlot : MonoBehaviour
 	{
 		set
 		{
-			Share.TroopsInformation troopsInformation = value.troopsInformation;
-			this.iconTroopsSlot.spriteName = GUI_SpriteName.instance.GetTroopsSlotImage(troopsInformation.unitMaster.troopsImageId);
-			this.iconElementType.spriteName = GUI_SpriteName.instance.GetElementType(troopsInformation.unitMaster.elementType);
-			this.iconAttackIconType.spriteName = GUI_SpriteName.instance.GetAttackType(troopsInformation.unitMaster.attackType);
-			this.iconTroopsRarity.spriteName = GUI_SpriteName.instance.GetUnitRarityNumber(troopsInformation.unitMaster.rarity);
-			this.troopsLevel = value.level;
+			Share.TroopsInformation troopsInformation = value.TroopsInfo;
+			this.iconTroopsSlot.spriteName = GUI_SpriteName.instance.GetTroopsSlotImage(troopsInformation.ParamInfo.No);
+			this.iconElementType.spriteName = GUI_SpriteName.instance.GetElementType(troopsInformation.ParamInfo.Element);
+			this.iconAttackIconType.spriteName = GUI_SpriteName.instance.GetAttackType(troopsInformation.ParamInfo.AttackIcon);
+			this.iconTroopsRarity.spriteName = GUI_SpriteName.instance.GetUnitRarityNumber(troopsInformation.ParamInfo.Rarity);
+			this.troopsLevel = value.AssistLv;
 		}
 	}
 

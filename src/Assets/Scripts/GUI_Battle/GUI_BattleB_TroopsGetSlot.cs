@@ -29,9 +29,9 @@ public partial class GUI_BattleB_TroopsGetSlot : MonoBehaviour
 
 	public void Open()
 	{
-		this.m_unitImage.spriteName = GUI_SpriteName.instance.GetTroopsSlotImage(this.troopsData.troopsInformation.troopsType);
-		this.m_elementType.spriteName = GUI_SpriteName.instance.GetElementType(this.troopsData.troopsInformation.elementType);
-		this.m_attackType.spriteName = GUI_SpriteName.instance.GetAttackType(this.troopsData.troopsInformation.attackType);
-		this.m_unitRarity.spriteName = GUI_SpriteName.instance.GetUnitRarityNumber(this.troopsData.troopsInformation.rarityType);
+		this.m_unitImage.spriteName = GUI_SpriteName.instance.GetTroopsSlotImage(this.troopsData.TroopsParam.No);
+		this.m_elementType.spriteName = GUI_SpriteName.instance.GetElementType(this.troopsData.TroopsParam.Element);
+		this.m_attackType.spriteName = GUI_SpriteName.instance.GetAttackType(this.troopsData.TroopsParam.AttackIcon);
+		this.m_unitRarity.spriteName = GUI_SpriteName.instance.GetUnitRarityNumber(this.troopsData.TroopsParam.Rarity);
 	}
 }

@@ -49,7 +49,7 @@ public partial class GUI_BattleB_VersusPointChange : GUI_BattleB_BaseWindow
 		gameObject.transform.localScale = new Vector3(0.75f, 0.75f, 1f);
 		this.m_simpleView = gameObject.GetComponent<GUI_TownB_UnitSimpleView>();
 		this.m_simpleView.addDepth(3);
-		this.m_simpleView.viewType = GUIEnum.UnitSimpleViewType.lvOnly;
+		this.m_simpleView.ࡨ = GUIEnum.UnitSimpleViewType.lvOnly;
 		this.m_simpleView.removeButtionComponent();
 	}
 

@@ -419,6 +419,14 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
     bool _isTacticsIconC;
     [SerializeField]
     bool _isSkipWaitIcon;
+    [SerializeField]
+    bool _isPlayingAutoBattle;
+    [SerializeField]
+    bool _isBattleLastMap;
+    [SerializeField]
+    bool _isAlreadyUsePowerUp;
+    [SerializeField]
+    bool _isAlreadyUseSPCharge;
 
 	[Obsolete("Don't use")]
 	public string Title;
@@ -520,6 +528,19 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
     public List<EventDelegate> eventUserAction35;
     public List<EventDelegate> eventTactisIconC;
     public List<EventDelegate> eventEscapePvP;
+    public List<EventDelegate> OnClickNextSearchButton = new List<EventDelegate>();
+    public List<EventDelegate> OnClickMenuBackButton = new List<EventDelegate>();
+    public List<EventDelegate> OnClickCouldNotUseScout = new List<EventDelegate>();
+    public List<EventDelegate> OnClickCompareUnitButton = new List<EventDelegate>();
+    public List<EventDelegate> onClickScoutFirstLine = new List<EventDelegate>();
+    public List<EventDelegate> onClickScoutSecondLine = new List<EventDelegate>();
+    public List<EventDelegate> onClickScoutLastLine = new List<EventDelegate>();
+    public List<EventDelegate> onNextState = new List<EventDelegate>();
+
+    /// <summary>
+    /// 選択中のユニットスロット
+    /// </summary>
+    public int selectedUnitInformation = 0;
 
     public Transform goldGetIconTrans;
     public Transform itemGetIconTrans;
@@ -577,12 +598,12 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
 
     protected override void ChildAwake() {
         loadedTextures = new List<Texture2D>();
-        SharePlayerDB.Instance.PlayerUpdateEvt += updatePlayerInfoUI;
+        SharePlayerDB.instance.PlayerUpdateEvt += updatePlayerInfoUI;
         updatePlayerInfoUI();
         SetKingImage();
         SetFairyImage();
 
-        StartCoroutine(GUI_AssetBundle.Instance.UpdateTroopsIconAtlas(_prefabSetting.troopsIconAtlas, ()=>
+        StartCoroutine(GUI_AssetBundle.instance.UpdateTroopsIconAtlas(_prefabSetting.troopsIconAtlas, ()=>
         {
             Debug.Log("SuccessTroopsIconAtlas");
         }, (string error)=>
@@ -593,7 +614,7 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
 
     public void SetFairyImage()
     {
-        StartCoroutine(GUI_AssetBundle.Instance.GetTroopsImg(8002, (color, alpha) =>
+        StartCoroutine(GUI_AssetBundle.instance.GetTroopsImg(8002, (color, alpha) =>
         {
             loadedTextures.Add(color);
             loadedTextures.Add(alpha);
@@ -617,8 +638,8 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
     }
 
     void updatePlayerInfoUI() {
-        playerData = SharePlayerDB.Instance.GetPlayerData();
-        _prefabSetting.playerJewelLabel.text = string.Format ("{0:#,###0}", playerData.Jewel);
+        playerData = SharePlayerDB.instance.GetPlayerData();
+        _prefabSetting.playerJewelLabel.text = string.Format ("{0:#,###0}", playerData.jewel);
     }
     
     public int TotalTacticsCost {
@@ -677,9 +698,9 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
                 bool isNone = (troopsData == null);
 
                 unitSlots[i].troopsData = troopsData;
-                unitSlots[i].unitImage.spriteName = isNone ? "none" : GUI_SpriteName.instance.GetTroopsSlotImage(troopsData.troopsMaster.troopsId);
-                unitSlots[i].elementType = (Share.ELEMENT_TYPE)(isNone ? -1 : (int)troopsData.troopsMaster.attributeType);
-                unitSlots[i].attackIconType = (Share.ATTACK_ICON_TYPE)(isNone ? -1 : (int)troopsData.troopsMaster.iconAttackType);
+                unitSlots[i].unitImage.spriteName = isNone ? "none" : GUI_SpriteName.instance.GetTroopsSlotImage(troopsData.TroopsParam.No);
+                unitSlots[i].elementType = (Share.ELEMENT_TYPE)(isNone ? -1 : (int)troopsData.TroopsParam.Element);
+                unitSlots[i].attackIconType = (Share.ATTACK_ICON_TYPE)(isNone ? -1 : (int)troopsData.TroopsParam.AttackIcon);
                 unitSlots[i].skillStatusIconType = (Share.SKILL_STATUS_ICON_TYPE)(isNone ? -1 : (int)troops[i].skillType);
                 unitSlots[i].setActiveButtonIcon = !isNone;
 
@@ -698,9 +719,9 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
 
         int mainSkillIconTroops = -1;
         int friendSkillIconTroops = -1;
-        mainSkillIconTroops = troops [0].troopsData.troopsMaster.troopsId;
+        mainSkillIconTroops = troops [0].troopsData.TroopsParam.No;
         if(troops.Length == 6){
-            friendSkillIconTroops = troops [5].troopsData.troopsMaster.troopsId;
+            friendSkillIconTroops = troops [5].troopsData.TroopsParam.No;
         }
 
         SetTroopsSkillImages (mainSkillIconTroops, friendSkillIconTroops); // 挑戦パーティーのスキル画像と、補助パーティーのスキル画像をセットする
@@ -723,7 +744,7 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
 
     private void SetSkillImage(int troopsId, UISprite skillImage, bool isSamePartner = false){
         
-        StartCoroutine (GUI_AssetBundle.Instance.GetTroopsImg (troopsId, (color, alpha) => {
+        StartCoroutine (GUI_AssetBundle.instance.GetTroopsImg (troopsId, (color, alpha) => {
             loadedTextures.Add (color);
             loadedTextures.Add (alpha);
             SetSkillImageTextures (skillImage, color, alpha);
@@ -744,7 +765,7 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
 
     void SetKingImage() {
         _prefabSetting.kingAtlas.material = new UnityEngine.Material(_prefabSetting.kingAtlas.material);
-        StartCoroutine (GUI_AssetBundle.Instance.GetTroopsImg (8001, (color, alpha) => {
+        StartCoroutine (GUI_AssetBundle.instance.GetTroopsImg (8001, (color, alpha) => {
             loadedTextures.Add (color);
             loadedTextures.Add (alpha);
             _prefabSetting.kingAtlas.material.SetTexture ("_MainTex", color);
@@ -1250,6 +1271,74 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
         }
     }
 
+    /// <summary>
+    /// オートバトル中か (対戦相手の再検索と撤退はできない)
+    /// </summary>
+    public bool isPlayingAutoBattle
+    {
+        get
+        {
+            return _isPlayingAutoBattle;
+        }
+
+        set
+        {
+            _isPlayingAutoBattle = value;
+            _prefabSetting.searchButtons.CheckButtons();
+        }
+    }
+
+    /// <summary>
+    /// 最後のマップか (偵察、再検索と撤退はできない)
+    /// </summary>
+    public bool isBattleLastMap
+    {
+        get
+        {
+            return _isBattleLastMap;
+        }
+
+        set
+        {
+            _isBattleLastMap = value;
+            _prefabSetting.searchButtons.CheckButtons();
+        }
+    }
+
+    /// <summary>
+    /// 自軍強化を使用済みか
+    /// </summary>
+    public bool isAlreadyUsePowerUp
+    {
+        get
+        {
+            return _isAlreadyUsePowerUp;
+        }
+
+        set
+        {
+            _isAlreadyUsePowerUp = value;
+            _prefabSetting.searchButtons.CheckButtons();
+        }
+    }
+
+    /// <summary>
+    /// SPチャージを使用済みか
+    /// </summary>
+    public bool isAlreadyUseSPCharge
+    {
+        get
+        {
+            return _isAlreadyUseSPCharge;
+        }
+
+        set
+        {
+            _isAlreadyUseSPCharge = value;
+            _prefabSetting.searchButtons.CheckButtons();
+        }
+    }
+
     public bool isSkipWaitIcon
     {
         get
@@ -1751,7 +1840,7 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
     }
 
     public void ShowRegisterFriendWindow(Share.HelperTroopsData helperTroops, int totalFp) {
-		_prefabSetting.registerFriendWindow.faType = GUI_BattleB_RegisterFriendWindow.FRIEDN_POINT_WINDOW_TYPE.REGISTER;
+		_prefabSetting.registerFriendWindow.type = GUI_BattleB_RegisterFriendWindow.FRIEDN_POINT_WINDOW_TYPE.REGISTER;
         _prefabSetting.registerFriendWindow.Show (helperTroops, totalFp);
     }
 
@@ -1760,7 +1849,7 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
     }
 
     public void ShowRegisteredFriendWindow(Share.HelperTroopsData helperTroops, int totalFp) {
-		_prefabSetting.registerFriendWindow.faType = GUI_BattleB_RegisterFriendWindow.FRIEDN_POINT_WINDOW_TYPE.REGISTERED;
+		_prefabSetting.registerFriendWindow.type = GUI_BattleB_RegisterFriendWindow.FRIEDN_POINT_WINDOW_TYPE.REGISTERED;
 		_prefabSetting.registerFriendWindow.Show (helperTroops, totalFp);
     }
 
