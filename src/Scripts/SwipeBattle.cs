@@ -260,24 +260,24 @@ public partial class SwipeBattle : MonoBehaviour
 			GUI_Battle.BattleResultOpen	= false;
 			GUI_Battle.NowWave			= GameDataHolder.Instance.m_currentWave + 1;	// インデックス値を0-3から1-4に修正
 
-			if(mStayProc != null && mStayProc.m_bPreview)	GUI_Battle.layout_mode = GUI_BattleB_Properties.LAYOUT_MODE.PREVIEW_READY;
+			if(mStayProc != null && mStayProc.m_bPreview)	GUI_Battle.layoutMode = GUI_BattleB_Properties.LAYOUT_MODE.PREVIEW_READY;
 			else if(IsPvP())
 			{
-				GUI_Battle.layout_mode = GUI_BattleB_Properties.LAYOUT_MODE.PvP_READY;
+				GUI_Battle.layoutMode = GUI_BattleB_Properties.LAYOUT_MODE.PvP_READY;
 				GUI_Battle.isAttacker 		= false;
 				GUI_Battle.isToKingAttack 	= false;
 				GUI_Battle.isCheckButtle 		= false;
-				GUI_Battle.myRank				= GameDataHolder.Instance.m_PvPRank;
-				GUI_Battle.myRanking			= PvpRanking;
+				GUI_Battle.playerKingdomRank				= GameDataHolder.Instance.m_PvPRank;
+				GUI_Battle.playerRanking			= PvpRanking;
 				
 				if (mTutorial != null) {
-					GUI_Battle.oppName			= "ムゲンナイツ";
-					GUI_Battle.oppRank			= GameDataHolder.Instance.m_PvPRank;
-					GUI_Battle.oppRanking			= PvpRanking + 10;
+					GUI_Battle.versusName			= "ムゲンナイツ";
+					GUI_Battle.versusKingdomRank			= GameDataHolder.Instance.m_PvPRank;
+					GUI_Battle.versusRanking			= PvpRanking + 10;
 				} else {
-					GUI_Battle.oppName			= PvPEnemyUserName;
-					GUI_Battle.oppRank			= PvPEnemyRank;
-					GUI_Battle.oppRanking			= PvPEnemyRanking;
+					GUI_Battle.versusName			= PvPEnemyUserName;
+					GUI_Battle.versusKingdomRank			= PvPEnemyRank;
+					GUI_Battle.versusRanking			= PvPEnemyRanking;
 				}
 				GUI_Battle.isOppClear			= false;
 				GUI_Battle.isBossRescued		= false;
@@ -286,7 +286,7 @@ public partial class SwipeBattle : MonoBehaviour
 				
 				SetBattleStartCount(CommonData.PVP_BATTLE_START_COUNT);
 			}
-			else GUI_Battle.layout_mode = GUI_BattleB_Properties.LAYOUT_MODE.QUEST_READY;
+			else GUI_Battle.layoutMode = GUI_BattleB_Properties.LAYOUT_MODE.QUEST_READY;
 			GUI_Battle.bSetBgTexData	= true;
 
 			if(IsInvasionBattle())

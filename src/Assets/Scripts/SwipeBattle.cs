@@ -215,7 +215,7 @@ public partial class SwipeBattle : MonoBehaviour
             }
 			GUI_Battle.getGold += (int)adjustedGold;
 		}else{
-			GUI_Battle.dropItemNum++;				// 表示可能数を上げて
+			GUI_Battle.getItem++;				// 表示可能数を上げて
 		}
 			
 		
@@ -262,7 +262,7 @@ public partial class SwipeBattle : MonoBehaviour
 				}
 			}else if( stat != GameStat.Pause ){														// ポーズ開始
 				GameSet( GameStat.Pause );
-				GUI_Battle.isPause = true;
+				GUI_Battle.isPauseWindowVisible = true;
 				GUIPause();
 				SoundPlayer.Instance.Pause();
 				CameraShakePause( true );
@@ -271,7 +271,7 @@ public partial class SwipeBattle : MonoBehaviour
 				}
 			}else{																							// ポーズ解除
 				SetButtonActive( true );
-				GUI_Battle.isPause = false;
+				GUI_Battle.isPauseWindowVisible = false;
 				GameSet( StatBack );
 				GUIResume();
 				SoundPlayer.Instance.Resume();
@@ -293,8 +293,8 @@ public partial class SwipeBattle : MonoBehaviour
 	
 	public void OnPauseWindowEscapeButton()
 	{
-		GUI_Battle.isPause = false;
-		GUI_Battle.isEscapeWindow = true;
+		GUI_Battle.isPauseWindowVisible = false;
+		GUI_Battle.isEscapeWindowVisible = true;
 		( EscapeButtonCol as BoxCollider ).enabled = false;			// 拡大防止
 		isEnableEscapeButton = true;								// 戦闘終了脱出ボタン有効
 	}
@@ -304,7 +304,7 @@ public partial class SwipeBattle : MonoBehaviour
 		( EscapeButtonCol as BoxCollider ).enabled = true;
 		SetButtonActive( true );
 		GameSet( StatBack );
-		GUI_Battle.isPause = false;
+		GUI_Battle.isPauseWindowVisible = false;
 		GUIResume();
 		SoundPlayer.Instance.Resume();
 		if( battleData != null ){
@@ -314,7 +314,7 @@ public partial class SwipeBattle : MonoBehaviour
 	
 	public void OnEscapeWindowEscapeButton()
 	{
-		GUI_Battle.isEscapeWindow = false;
+		GUI_Battle.isEscapeWindowVisible = false;
 		isEnableEscapeButton = false;
 		if( !IsBattleEnded() ){
 			GameSet( GameStat.Escape );
@@ -328,8 +328,8 @@ public partial class SwipeBattle : MonoBehaviour
 	
 	public void OnEscapeWindowCloseButton()
 	{
-		GUI_Battle.isEscapeWindow = false;
-		GUI_Battle.isPause = true;
+		GUI_Battle.isEscapeWindowVisible = false;
+		GUI_Battle.isPauseWindowVisible = true;
 		isEnableEscapeButton = false;
 		( EscapeButtonCol as BoxCollider ).enabled = true;
 	}

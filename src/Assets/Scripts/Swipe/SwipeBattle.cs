@@ -913,7 +913,7 @@ public partial class SwipeBattle : MonoBehaviour
             fhv = 0.0f;
         }
 
-        GUI_Battle.SortieGauge = Mathf.Ceil(fhv) / MaxSortie;
+        GUI_Battle.sortieProgress = Mathf.Ceil(fhv) / MaxSortie;
     }
 
     /// <summary>

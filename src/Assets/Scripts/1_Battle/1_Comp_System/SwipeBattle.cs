@@ -407,7 +407,7 @@ public partial class SwipeBattle : MonoBehaviour
 		Debug.Log("cont limit " + mContinueTimeLimit);
 		mBattleRecord.elapsedTime = 0L;
 		mRemainTime = TimeLimit;
-		GUI_Battle.remainTime = (float)mRemainTime;
+		GUI_Battle.battleTimeLimit = (float)mRemainTime;
 		GUI_Battle.remainTimeColor = GetTimeLimitColor((float)mRemainTime);
 		SwipeKing king = GetKing();
 		king.SetHPGauge();
@@ -416,7 +416,7 @@ public partial class SwipeBattle : MonoBehaviour
 		mPopulation = mStartPopulation;
 		SetLimitPopulation();
 		mSpentPopulation += mPopulation - previousPopulation;
-		GUI_Battle.population = (long)mPopulation;
+		GUI_Battle.liveNum = (long)mPopulation;
 		mIsSortieLimit = false;
 		SetSortie(0f);
 		if (mUseSpecialAttacks.Count > 0)
