@@ -53,23 +53,23 @@ public partial class SwipeBattle : MonoBehaviour
 			stayObj = GameObject.Find("StayProc");
 			if (stayObj)
 			{
-				mStayProc = stayObj.GetComponent<RexStayProc>();
-				if (mStayProc)
+				StayBarrier = stayObj.GetComponent<RexStayProc>();
+				if (StayBarrier)
 				{
 					if (IsPvP())
 					{
 						m_PvPEndParam = new PvPEndParam();
 					}
 
-					if(mStayProc.m_bTutorial)
+					if(StayBarrier.m_bTutorial)
 					{
 						tutorialObj = new GameObject();
-						mTutorial = tutorialObj.AddComponent<BattleTutorial>();
+						Tutorial = tutorialObj.AddComponent<BattleTutorial>();
 						GUIEscapeButtonAnim.m_isCoroutine = false;
 					}
 					else
 					{
-						mTutorial = null;
+						Tutorial = null;
 					}
 
 					stagePath = GetStageFilePath();
@@ -85,7 +85,7 @@ public partial class SwipeBattle : MonoBehaviour
 						sm.SetupStage(sd);
 					}
 
-					NewCameraAngleMode = mStayProc.IsNewViewMode();
+					NewCameraAngleMode = StayBarrier.IsNewViewMode();
 					isStraightAI = NewCameraAngleMode;
 
 					m_waveAry = UnityEngine.Object.FindObjectsOfType(typeof(WaveManager)) as WaveManager[];
@@ -124,7 +124,7 @@ public partial class SwipeBattle : MonoBehaviour
 			m_ForbiddenObj = GameObject.Find("Forbidden");
 			if(!!m_ForbiddenObj)
 			{
-				m_Forbidden	= m_ForbiddenObj.GetComponent<Forbidden>();
+				Forbarrier	= m_ForbiddenObj.GetComponent<Forbidden>();
 				if(IsBossBattle() && !IsInvasionBattle())
 				{
 					m_ForbiddenObj.SetActive(false);
@@ -239,7 +239,7 @@ public partial class SwipeBattle : MonoBehaviour
 			m_isEntry = true;
 
 
-			if(mStayProc != null && mStayProc.m_bPreview)
+			if(StayBarrier != null && StayBarrier.m_bPreview)
 			{
 				for(int ii = 0 ; ii < 5 ; ++ii)
 				{
@@ -260,7 +260,7 @@ public partial class SwipeBattle : MonoBehaviour
 			GUI_Battle.BattleResultOpen	= false;
 			GUI_Battle.NowWave			= GameDataHolder.Instance.m_currentWave + 1;	// インデックス値を0-3から1-4に修正
 
-			if(mStayProc != null && mStayProc.m_bPreview)	GUI_Battle.layoutMode = GUI_BattleB_Properties.LAYOUT_MODE.PREVIEW_READY;
+			if(StayBarrier != null && StayBarrier.m_bPreview)	GUI_Battle.layoutMode = GUI_BattleB_Properties.LAYOUT_MODE.PREVIEW_READY;
 			else if(IsPvP())
 			{
 				GUI_Battle.layoutMode = GUI_BattleB_Properties.LAYOUT_MODE.PvP_READY;
@@ -270,7 +270,7 @@ public partial class SwipeBattle : MonoBehaviour
 				GUI_Battle.playerKingdomRank				= GameDataHolder.Instance.m_PvPRank;
 				GUI_Battle.playerRanking			= PvpRanking;
 				
-				if (mTutorial != null) {
+				if (Tutorial != null) {
 					GUI_Battle.versusName			= "ムゲンナイツ";
 					GUI_Battle.versusKingdomRank			= GameDataHolder.Instance.m_PvPRank;
 					GUI_Battle.versusRanking			= PvpRanking + 10;
@@ -376,7 +376,7 @@ public partial class SwipeBattle : MonoBehaviour
 
 
 			m_MaxPopulation	= MaxPopulation;
-			if(mStayProc && !mStayProc.IsDevelopmentMode())
+			if(StayBarrier && !StayBarrier.IsDevelopmentMode())
 			{
 				if(IsPvP())		m_MaxPopulation	= GameDataHolder.Instance.m_PvPMaxPopulation;
 				else			m_MaxPopulation	= GameDataHolder.Instance.m_MaxPopulation;
@@ -400,11 +400,11 @@ public partial class SwipeBattle : MonoBehaviour
 			SetSortie(0.0f);
 			ChangeSortieSplit();
 
-			if(m_Forbidden)
+			if(Forbarrier)
 			{
-				m_Forbidden.InitForbidden();
+				Forbarrier.InitForbidden();
 				//キング出撃口から出撃するようになったので、フォビドゥンの初期位置は出撃口。
-				m_Forbidden.ChangeForbiddenPosition	(m_Forbidden.m_sortieTgtObj.position, null, true);
+				Forbarrier.ChangeForbiddenPosition	(Forbarrier.m_sortieTgtObj.position, null, true);
 				GetKing().InitPosition();
 			}
 
@@ -481,7 +481,7 @@ public partial class SwipeBattle : MonoBehaviour
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.m_isCommunicating = false;
 		}
 		//	シーン変更
-		mStayProc.ChangeScene(RexStayProc.SceneType.Battle, 0, null);
+		StayBarrier.ChangeScene(RexStayProc.SceneType.Battle, 0, null);
 
 		GameSet(GameStat.WaitLoading);
 	}
@@ -498,7 +498,7 @@ public partial class SwipeBattle : MonoBehaviour
 		if (SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null) {
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.m_isCommunicating = false;
 		}
-		mStayProc.ChangeScene(RexStayProc.SceneType.City);
+		StayBarrier.ChangeScene(RexStayProc.SceneType.City);
 		yield break;
 	}
 
@@ -527,7 +527,7 @@ public partial class SwipeBattle : MonoBehaviour
 			SetBattleStartCount(m_battleStartCount + CommonData.BATTLE_START_COUNT_ADD);
 		}
 
-		if(mTutorial != null)
+		if(Tutorial != null)
 		{
 			GameSet(GameStat.TutorialExplain);
 		}

@@ -589,12 +589,12 @@ public partial class SwipeBattle : MonoBehaviour
 			defenseSkillEffect[j] = new List<DefenseSkillEffect>();
 			foreach (ButtonParameter ban in PvPEnemyParameters[j].RampartGenerals)
 			{
-				GameData.GeneralParameter mGeneral = gameMaster.GetGeneralParameter(ban.GeneralNo);
+				GameData.GeneralParameter mGeneral = gameData.GetGeneralParameter(ban.GeneralNo);
 				if (mGeneral == null)
 				{
 					continue;
 				}
-				GameData.DefenseSkillParameter mSkill = gameMaster.GetDefenseSkillParameter(mGeneral.DefenseSkillNo);
+				GameData.DefenseSkillParameter mSkill = gameData.GetDefenseSkillParameter(mGeneral.DefenseSkillNo);
 				if (mSkill == null)
 				{
 					continue;
@@ -672,12 +672,12 @@ public partial class SwipeBattle : MonoBehaviour
 			for (int j = 0; j < PvPEnemyParameters[i].RampartGenerals.Length; ++j)
 			{
 				ButtonParameter ban = PvPEnemyParameters[i].RampartGenerals[j];
-				GameData.GeneralParameter mGeneral = gameMaster.GetGeneralParameter(ban.GeneralNo);
+				GameData.GeneralParameter mGeneral = gameData.GetGeneralParameter(ban.GeneralNo);
 				if (mGeneral == null)
 				{
 					continue;
 				}
-				GameData.DefenseSkillParameter mSkill = gameMaster.GetDefenseSkillParameter(mGeneral.DefenseSkillNo);
+				GameData.DefenseSkillParameter mSkill = gameData.GetDefenseSkillParameter(mGeneral.DefenseSkillNo);
 				if (mSkill == null)
 				{
 					continue;
@@ -690,7 +690,7 @@ public partial class SwipeBattle : MonoBehaviour
 						case GameData.DEFENSE_SKILL_EFFECT_TYPE.STATION_UNIT:
 							if (param.Target == GameData.DEFENSE_SKILL_TARGET.FIELD)
 							{
-								GameData.PositionParameter pos = gameMaster.GetPositionParameter(param.PositionNo);
+								GameData.PositionParameter pos = gameData.GetPositionParameter(param.PositionNo);
 								foreach (Vector3 v in pos.Position)
 								{
 									SwipeSpawnPoint sp = CreateSpawnPoint(v + offset, waveManager);
@@ -706,7 +706,7 @@ public partial class SwipeBattle : MonoBehaviour
 						case GameData.DEFENSE_SKILL_EFFECT_TYPE.BATTERY:
 							if (param.Target == GameData.DEFENSE_SKILL_TARGET.FIELD)
 							{
-								GameData.PositionParameter pos = gameMaster.GetPositionParameter(param.PositionNo);
+								GameData.PositionParameter pos = gameData.GetPositionParameter(param.PositionNo);
 								foreach (Vector3 v in pos.Position)
 								{
 									SwipeSpawnPoint sp = CreateSpawnPoint(v + offset, waveManager);
@@ -718,7 +718,7 @@ public partial class SwipeBattle : MonoBehaviour
 						case GameData.DEFENSE_SKILL_EFFECT_TYPE.OBSTACLE:
 							if (param.Target == GameData.DEFENSE_SKILL_TARGET.FIELD)
 							{
-								GameData.PositionParameter pos = gameMaster.GetPositionParameter(param.PositionNo);
+								GameData.PositionParameter pos = gameData.GetPositionParameter(param.PositionNo);
 								foreach (Vector3 v in pos.Position)
 								{
 									SwipeSpawnPoint sp = CreateSpawnPoint(v + offset, waveManager);
@@ -730,7 +730,7 @@ public partial class SwipeBattle : MonoBehaviour
 						case GameData.DEFENSE_SKILL_EFFECT_TYPE.MARSHY:
 							if (param.Target == GameData.DEFENSE_SKILL_TARGET.FIELD)
 							{
-								GameData.PositionParameter pos = gameMaster.GetPositionParameter(param.PositionNo);
+								GameData.PositionParameter pos = gameData.GetPositionParameter(param.PositionNo);
 								foreach (Vector3 v in pos.Position)
 								{
 									SwipeSpawnPoint sp = CreateSpawnPoint(v + offset, waveManager);
@@ -742,7 +742,7 @@ public partial class SwipeBattle : MonoBehaviour
 						case GameData.DEFENSE_SKILL_EFFECT_TYPE.POISON_MARSHY:
 							if (param.Target == GameData.DEFENSE_SKILL_TARGET.FIELD)
 							{
-								GameData.PositionParameter pos = gameMaster.GetPositionParameter(param.PositionNo);
+								GameData.PositionParameter pos = gameData.GetPositionParameter(param.PositionNo);
 								foreach (Vector3 v in pos.Position)
 								{
 									SwipeSpawnPoint sp = CreateSpawnPoint(v + offset, waveManager);
@@ -754,7 +754,7 @@ public partial class SwipeBattle : MonoBehaviour
 						case GameData.DEFENSE_SKILL_EFFECT_TYPE.MINE:
 							if (param.Target == GameData.DEFENSE_SKILL_TARGET.FIELD)
 							{
-								GameData.PositionParameter pos = gameMaster.GetPositionParameter(param.PositionNo);
+								GameData.PositionParameter pos = gameData.GetPositionParameter(param.PositionNo);
 								foreach (Vector3 v in pos.Position)
 								{
 									SwipeSpawnPoint sp = CreateSpawnPoint(v + offset, waveManager);
@@ -766,7 +766,7 @@ public partial class SwipeBattle : MonoBehaviour
 						case GameData.DEFENSE_SKILL_EFFECT_TYPE.CAPTURE:
 							if (param.Target == GameData.DEFENSE_SKILL_TARGET.FIELD)
 							{
-								GameData.PositionParameter pos = gameMaster.GetPositionParameter(param.PositionNo);
+								GameData.PositionParameter pos = gameData.GetPositionParameter(param.PositionNo);
 								foreach (Vector3 v in pos.Position)
 								{
 									SwipeSpawnPoint sp = CreateSpawnPoint(v + offset, waveManager);
@@ -778,7 +778,7 @@ public partial class SwipeBattle : MonoBehaviour
 						case GameData.DEFENSE_SKILL_EFFECT_TYPE.AMBUSH:
 							if (param.Target == GameData.DEFENSE_SKILL_TARGET.FIELD)
 							{
-								GameData.PositionParameter pos = gameMaster.GetPositionParameter(param.PositionNo);
+								GameData.PositionParameter pos = gameData.GetPositionParameter(param.PositionNo);
 								foreach (Vector3 v in pos.Position)
 								{
 									SwipeSpawnPoint sp = CreateSpawnPoint(v + offset, waveManager);
@@ -969,7 +969,7 @@ public partial class SwipeBattle : MonoBehaviour
 		}
 		else if (qinfo.clearReward == Share.CLEAR_BONUS_TYPE.GENERAL)
 		{
-			GameData.GeneralParameter param = gameMaster.GetGeneralParameter(qinfo.rewardValue);
+			GameData.GeneralParameter param = gameData.GetGeneralParameter(qinfo.rewardValue);
 			message = "[0066FF]" + qinfo.name + "[-] をクリアしました！";
 			message += "\n[0066FF]" + param.Rarity + " " + param.GeneralName + "[-]";
 			message += "\nを獲得しました。";

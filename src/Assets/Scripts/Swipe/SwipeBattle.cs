@@ -55,17 +55,17 @@ public partial class SwipeBattle : MonoBehaviour
     {
         // 配置可能かどうかをチェック.
         PlayerGeneralData pData;
-        for (int i = 0; i < m_UnitSlots.Length; i++)
+        for (int i = 0; i < GUI_BattleB_UnitSlots.Length; i++)
         {
             pData = fif[i];
 
             if (pData.Cost != null && Mathf.Ceil(fhv) >= pData.General.Cost)
             {
-                m_UnitSlots[i].IsInstantiate = true;
+                GUI_BattleB_UnitSlots[i].IsInstantiate = true;
             }
             else
             {
-                m_UnitSlots[i].IsInstantiate = false;
+                GUI_BattleB_UnitSlots[i].IsInstantiate = false;
             }
         }
     }
@@ -844,11 +844,11 @@ public partial class SwipeBattle : MonoBehaviour
                 {
                     // リキャスト増加.
                     fig += addRecast;
-                    m_UnitSlots[0].ButtonGauge = (float)fig / (float)sub7gouCost;
+                    GUI_BattleB_UnitSlots[0].ButtonGauge = (float)fig / (float)sub7gouCost;
 
                     if (fig >= sub7gouCost)
                     {
-                        m_UnitSlots[0].IsUseSpecialAttack = true;
+                        GUI_BattleB_UnitSlots[0].IsUseSpecialAttack = true;
 
                         fig = sub7gouCost;
 
@@ -861,18 +861,18 @@ public partial class SwipeBattle : MonoBehaviour
                     }
                 }
             }
-            if (m_UnitSlots.Length > sub && sub8gou != null)
+            if (GUI_BattleB_UnitSlots.Length > sub && sub8gou != null)
             {
                 // まだ最大じゃない場合.
                 if (ࢩ < sub8gouCost)
                 {
                     // リキャスト増加.
                     ࢩ += addRecast;
-                    m_UnitSlots[sub].ButtonGauge = (float)ࢩ / (float)sub8gouCost;
+                    GUI_BattleB_UnitSlots[sub].ButtonGauge = (float)ࢩ / (float)sub8gouCost;
 
                     if (ࢩ >= sub8gouCost)
                     {
-                        m_UnitSlots[sub].IsUseSpecialAttack = true;
+                        GUI_BattleB_UnitSlots[sub].IsUseSpecialAttack = true;
 
                         ࢩ = sub8gouCost;
 
@@ -1156,7 +1156,7 @@ public partial class SwipeBattle : MonoBehaviour
                     if (effectParam.Target == GameData.SPECIAL_ATTACK_TARGET.ALL
                         || effectParam.Target == GameData.SPECIAL_ATTACK_TARGET.PLAYER_ALL)
                     {
-                        for (int count = 0; count < m_UnitSlots.Length; count++)
+                        for (int count = 0; count < GUI_BattleB_UnitSlots.Length; count++)
                         {
                             if (this.fif[count].CostData != null)
                             {
@@ -1171,7 +1171,7 @@ public partial class SwipeBattle : MonoBehaviour
                 }
             }
 
-            m_UnitSlots[useInfo.SkillIndex].IsUseSpecialAttack = false;
+            GUI_BattleB_UnitSlots[useInfo.SkillIndex].IsUseSpecialAttack = false;
         }
     }
 

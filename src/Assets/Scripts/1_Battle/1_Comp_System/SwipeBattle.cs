@@ -328,6 +328,22 @@ public partial class SwipeBattle : MonoBehaviour
 
 	public const int PARTY_MAX = 6;
 
+	/// <summary>
+	/// 対人戦か
+	/// </summary>
+	public bool IsPvP()
+	{
+		return StayBarrier != null && StayBarrier.GetBattleMode() == RexStayProc.RexBattleMode.PvP;
+	}
+
+	/// <summary>
+	/// ボス戦のクエストか
+	/// </summary>
+	public bool IsBossBattle()
+	{
+		return StayBarrier != null && StayBarrier.GetBattleMode() == RexStayProc.RexBattleMode.Quest_Boss;
+	}
+
 	private IEnumerator WaitBattleStart(float waitTime)
 	{
 		GUI_Battle.isBattleStart = true;
@@ -479,7 +495,7 @@ public partial class SwipeBattle : MonoBehaviour
 		{
 			yield return null;
 		}
-		mStayProc.ChangeScene(RexStayProc.SceneType.City, 0, null);
+		StayBarrier.ChangeScene(RexStayProc.SceneType.City, 0, null);
 	}
 
 	private IEnumerator DisableEffect(DestroyEffectStruct effect)
@@ -531,12 +547,12 @@ public partial class SwipeBattle : MonoBehaviour
 		{
 			yield return new WaitForSeconds(waitTime);
 		}
-		if (mStayProc && !mStayProc.IsDevelopmentMode())
+		if (StayBarrier && !StayBarrier.IsDevelopmentMode())
 		{
 			GameDataHolder.Instance.isBattleRetry = false;
 			GameDataHolder.Instance.isBattleContinue = false;
 			SetEnableTacticsPowerUp(false);
-			mStayProc.ChangeScene(RexStayProc.SceneType.City, 0, null);
+			StayBarrier.ChangeScene(RexStayProc.SceneType.City, 0, null);
 			GameSet(GameStat.WaitLoading);
 		}
 	}
@@ -562,8 +578,8 @@ public partial class SwipeBattle : MonoBehaviour
 								{
 									isMiddleBoss = true;
 								}
-								GameData.GeneralParameter generalParameter = mGameData.GetGeneralParameter(spawnParameter.ParameterNo);
-								GameData.SoldierParameter soldierParameter = mGameData.GetSoldierParameter(generalParameter.UnitType, 1, isMiddleBoss, generalParameter.ModelType);
+								GameData.GeneralParameter generalParameter = gameData.GetGeneralParameter(spawnParameter.ParameterNo);
+								GameData.SoldierParameter soldierParameter = gameData.GetSoldierParameter(generalParameter.UnitType, 1, isMiddleBoss, generalParameter.ModelType);
 								if (!modelPaths.Contains("Models/2D/" + soldierParameter.GetModelName(generalParameter.ElementType)))
 								{
 									modelPaths.Add("Models/2D/" + soldierParameter.GetModelName(generalParameter.ElementType));
@@ -571,14 +587,14 @@ public partial class SwipeBattle : MonoBehaviour
 							}
 							else if (spawnParameter.UnitType == SwipeSpawnPoint.SPAWN_UNIT_TYPE.AMBUSH)
 							{
-								GameData.AmbushParameter ambushParameter = mGameData.GetAmbushParameter(spawnParameter.ParameterNo);
+								GameData.AmbushParameter ambushParameter = gameData.GetAmbushParameter(spawnParameter.ParameterNo);
 								int generalNo = ambushParameter.GeneralNo;
 								if (generalNo == 0)
 								{
 									generalNo = spawnParameter.generalNo;
 								}
-								GameData.GeneralParameter ambushGeneral = mGameData.GetGeneralParameter(generalNo);
-								GameData.SoldierParameter ambushSoldier = mGameData.GetSoldierParameter(ambushGeneral.UnitType, 1, false, ambushGeneral.ModelType);
+								GameData.GeneralParameter ambushGeneral = gameData.GetGeneralParameter(generalNo);
+								GameData.SoldierParameter ambushSoldier = gameData.GetSoldierParameter(ambushGeneral.UnitType, 1, false, ambushGeneral.ModelType);
 								if (!modelPaths.Contains("Models/2D/" + ambushSoldier.GetModelName(ambushGeneral.ElementType)))
 								{
 									modelPaths.Add("Models/2D/" + ambushSoldier.GetModelName(ambushGeneral.ElementType));
@@ -590,10 +606,10 @@ public partial class SwipeBattle : MonoBehaviour
 			}
 			foreach (ButtonParameter buttonParameter in ButtonParameters)
 			{
-				GameData.GeneralParameter buttonGeneral = mGameData.GetGeneralParameter(buttonParameter.GeneralNo);
+				GameData.GeneralParameter buttonGeneral = gameData.GetGeneralParameter(buttonParameter.GeneralNo);
 				if (buttonGeneral != null)
 				{
-					GameData.SoldierParameter buttonSoldier = mGameData.GetSoldierParameter(buttonGeneral.UnitType, 0, false, buttonGeneral.ModelType);
+					GameData.SoldierParameter buttonSoldier = gameData.GetSoldierParameter(buttonGeneral.UnitType, 0, false, buttonGeneral.ModelType);
 					if (!modelPaths.Contains("Models/2D/" + buttonSoldier.GetModelName(buttonGeneral.ElementType)))
 					{
 						modelPaths.Add("Models/2D/" + buttonSoldier.GetModelName(buttonGeneral.ElementType));
