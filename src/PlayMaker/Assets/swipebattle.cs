@@ -149,8 +149,8 @@ public partial class SwipeBattle : MonoBehaviour
 
 	private Vector3 cameraTargetPos;
 
-	private GameStat StatusGame	= GameStat.BATTLE_INIT;	//バトル状態
-	private GameStat StatusGamePast = GameStat.BATTLE_INIT;	//前回バトル状態
+	private GameStat StatusGame	= GameStat.None;	//バトル状態
+	private GameStat StatusGamePast = GameStat.None;	//前回バトル状態
 	
 	
 	// ----------------------------------------
@@ -780,5 +780,129 @@ public partial class SwipeBattle : MonoBehaviour
 		if (GameObject.FindWithTag("SoundPlayer") == null) {
 			GameObject.Instantiate( RexAssetBundle.Load( "Sound/SoundPlayerPrefab", "Sound" ) );
 		}
+	}
+
+	/// <summary>
+	/// 稼働中のウェーブ管理(全ウェーブを終えていない最初のもの)
+	/// </summary>
+	public WaveManager GetEnableWaveManager()
+	{
+		if (waveManager != null && !waveManager.IsWaveEnd())
+		{
+			return waveManager;
+		}
+		if (waveManagers != null)
+		{
+			foreach (WaveManager manager in waveManagers)
+			{
+				if (!manager.IsWaveEnd())
+				{
+					waveManager = manager;
+					break;
+				}
+			}
+		}
+		return waveManager;
+	}
+
+	/// <summary>
+	/// 戦闘終了送信用:部隊ごとの結果
+	/// </summary>
+	public class EndTroopsParam
+	{
+		public int trpId;
+		public int virId;
+		public int vir;
+		public int unitCost;
+		public int lastHpRate;
+		public int removeCnt;
+	}
+
+	/// <summary>
+	/// 戦闘終了送信用:ウェーブ(城壁)ごとの結果
+	/// </summary>
+	public class EndWaveParam
+	{
+		public EndCharaParam[] fm_chara = new EndCharaParam[END_CHARA_MAX];
+		public int fm_castle_gauge;
+		public int fm_time;
+		public int fm_result;
+		public int fm_rampart_vitality;
+
+		public EndWaveParam()
+		{
+			for (int i = 0; i < fm_chara.Length; i++) fm_chara[i] = new EndCharaParam();
+		}
+	}
+
+	public class EndCharaParam
+	{
+		public int fm_hp;
+		public int fm_trpId;
+	}
+
+	private const int END_WAVE_MAX = 4;
+	private const int END_CHARA_MAX = 5;
+
+	/// <summary>
+	/// 戦闘終了送信パラメータ(クエスト)
+	/// </summary>
+	public class BattleEndParam
+	{
+		public EndTroopsParam[] troops = new EndTroopsParam[END_CHARA_MAX];
+		public EndWaveParam[] fWaveCharaHp = new EndWaveParam[END_WAVE_MAX];
+		public int helpid;
+		public int rest;
+		public int vir;
+		public int vm;
+		public int gdgId;
+		public int lastHpRate;
+		public int plvId;
+		public int fm_clear_time;
+		public int fm_result;
+
+		public BattleEndParam()
+		{
+			for (int i = 0; i < fWaveCharaHp.Length; i++) fWaveCharaHp[i] = new EndWaveParam();
+		}
+
+		public void SetTroops(int index, int trpId, int virId, int vir, int unitCost, int lastHpRate, int removeCnt)
+		{
+			troops[index] = new EndTroopsParam { trpId = trpId, virId = virId, vir = vir, unitCost = unitCost, lastHpRate = lastHpRate, removeCnt = removeCnt };
+		}
+	}
+
+	/// <summary>
+	/// 戦闘終了送信パラメータ(PvP)
+	/// </summary>
+	public class PvPEndParam : BattleEndParam
+	{
+		public int fm_castle_damage;
+		public int fm_win_count;
+		public int point;
+	}
+
+	/// <summary>
+	/// 戦闘終了の受信結果(クエスト)
+	/// </summary>
+	public class BattleEndResult
+	{
+	}
+
+	/// <summary>
+	/// 戦闘終了の受信結果(PvP)
+	/// </summary>
+	public class PvpEndResult
+	{
+	}
+
+	/// <summary>
+	/// パッシブスキル発動状況アイコン:発動中のものを1秒ごとに切り替えて表示する
+	/// </summary>
+	public class ShowSkillStatusIcon
+	{
+		public List<SkillStatusIconData> listData = new List<SkillStatusIconData>();
+		public int showIndex;
+		public float IconChangeTimer;
 	}
 }
