@@ -111,6 +111,7 @@ namespace UnityEngine
 		public static bool GetMouseButton(int b) => false;
 		public static bool GetMouseButtonDown(int b) => false;
 		public static bool GetMouseButtonUp(int b) => false;
+		public static bool GetButton(string buttonName) => false;
 		public static bool GetKeyDown(KeyCode k) => false;
 		public static bool GetKey(KeyCode k) => false;
 	}

@@ -8,6 +8,8 @@ public class BattleTutorial : MonoBehaviour
 {
 	private const string EXPLAIN_TEXT = "キングのHPが0になると負けです。\nキングを守りながら敵を倒しましょう！";
 
+	public bool mbNoDragNow = false;	// 説明中はドラッグ(出撃・カメラ操作)させない
+
 	private SwipeBattle _battle;
 	private SwipeKing _king;
 	private bool _isExplaining = false;
@@ -28,6 +30,7 @@ public class BattleTutorial : MonoBehaviour
 
 		// キングのHPゲージの説明.
 		_isExplaining = true;
+		mbNoDragNow = true;
 		_king.StartTutorialHPGaugeAnim();
 		GUI_Tutorial_Properties tutorial = SingletonMonoBehaviour<GUI_Tutorial_Properties>.Instance;
 		if (tutorial != null)
@@ -46,5 +49,12 @@ public class BattleTutorial : MonoBehaviour
 		_king.EndTutorialHPGaugeAnim();
 		_battle.GameSet(SwipeBattle.GameStat.Battle);
 		_isExplaining = false;
+		mbNoDragNow = false;
+	}
+
+	// 偵察が終わったらドラッグを戻す.
+	public void StartCheck_ScoutEnd()
+	{
+		mbNoDragNow = _isExplaining;
 	}
 }

@@ -18,16 +18,16 @@ public partial class SwipeBattle : MonoBehaviour
 	/// <param name="stat">設定する進行状態</param>
 	public void GameSet(GameStat stat)
 	{
-		if (mGameStat == stat)
+		if (StatusGame == stat)
 		{
 			//同じなら何もしない
 			return;
 		}
-		mPrevGameStat = mGameStat;
+		StatusGamePast = StatusGame;
 		//ほかの処理をする前にフラグをゲーム進行処理に変えておく
-		mGameStat = stat;
+		StatusGame = stat;
 
-		if(mGameStat != GameStat.Battle && mGameStat != GameStat.StartProduction)
+		if(StatusGame != GameStat.Battle && StatusGame != GameStat.StartProduction)
 		{
 			if(EscapeButtonCol.enabled)
 			{
@@ -41,7 +41,7 @@ public partial class SwipeBattle : MonoBehaviour
 				EscapeButtonCol.enabled = true;
 			}
 		}
-		if(mGameStat == GameStat.GameOver)
+		if(StatusGame == GameStat.GameOver)
 		{
 			GUI_Battle.mMenuWindowEnable = false;
 			GUI_Battle.mbShowTacticsWindow = false;
@@ -54,7 +54,7 @@ public partial class SwipeBattle : MonoBehaviour
 		
 		if(RexOnlineProc.IsEnabled())
 		{
-			if(mGameStat == GameStat.GameOver || mGameStat == GameStat.GameOverShowed || mGameStat == GameStat.WaitForEscape)
+			if(StatusGame == GameStat.GameOver || StatusGame == GameStat.GameOverShowed || StatusGame == GameStat.WaitForEscape)
 			{
 				if(!mbPreviewSearch && SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
 				{
@@ -70,7 +70,7 @@ public partial class SwipeBattle : MonoBehaviour
 	/// <returns>ゲーム状態を返す</returns>
 	public GameStat GetGameStat()
 	{
-		return mGameStat;
+		return StatusGame;
 	}
 
 	/// <summary>
@@ -78,7 +78,7 @@ public partial class SwipeBattle : MonoBehaviour
 	/// </summary>
 	public void OnClickNextSearchButton()
 	{
-		if(mLocalBattleController == null)
+		if(Tutorial == null)
 		{
 			GUI_Battle.ShowNextSearchWidnow();
 		}
@@ -89,7 +89,7 @@ public partial class SwipeBattle : MonoBehaviour
 	/// </summary>
 	public void OnClickAcceptNextSearchButton()
 	{
-		if(mcEpisodeData != null && !mcEpisodeData.IsDevelopmentMode())
+		if(StayBarrier != null && !StayBarrier.IsDevelopmentMode())
 		{
 			GUI_Battle.mbShowNextSearchWindow = false;
 			GUI_Battle.mbShowNextSearchAnim = false;
@@ -97,13 +97,13 @@ public partial class SwipeBattle : MonoBehaviour
 			GUI_Battle.HideNextSearchWidnow();
 			//GameStat.WaitLoadingの間に、GUI_Battleからの悪さを防ぎたい
 			GameSet(GameStat.WaitLoading);
-			if(!SingletonMonoBehaviour<RexStayProc>.Instance.enablePvPManual && RexOnlineProc.IsEnabled() && !mcEpisodeData.mbPreviewBattle)
+			if(!SingletonMonoBehaviour<RexStayProc>.Instance.enablePvPManual && RexOnlineProc.IsEnabled() && !StayBarrier.mbPreviewBattle)
 			{
 				StartCoroutine(PvPMachingCo());
 			}
 			else
 			{
-				mcEpisodeData.ChangeScene(RexStayProc.SceneType.Battle);
+				StayBarrier.ChangeScene(RexStayProc.SceneType.Battle);
 			}
 		}
 	}
@@ -121,7 +121,7 @@ public partial class SwipeBattle : MonoBehaviour
 				checkOn = false;
 			}
 		}
-		mcEpisodeData.ChangeScene(RexStayProc.SceneType.Battle);
+		StayBarrier.ChangeScene(RexStayProc.SceneType.Battle);
 	}
 	/// <summary>
 	/// 相手コマンド確認ボタン押下イベント
@@ -142,7 +142,7 @@ public partial class SwipeBattle : MonoBehaviour
     /// </summary>
     public void OnClickBattleCancelButton()
     {
-		if(mLocalBattleController == null)
+		if(Tutorial == null)
 		{
 	        GUI_Battle.ShowEscapePvPWindow();
     	}
@@ -151,7 +151,7 @@ public partial class SwipeBattle : MonoBehaviour
 
 	public void OnClickAcceptEscapePvP()
 	{
-		if(mcEpisodeData != null && !mcEpisodeData.IsDevelopmentMode())
+		if(StayBarrier != null && !StayBarrier.IsDevelopmentMode())
 		{
 			GUI_Battle.HideEscapePvPWindow();
 			GUI_Battle.mbMenuButtonEnable = false;
@@ -196,7 +196,7 @@ public partial class SwipeBattle : MonoBehaviour
     {
 		List<UnitBase> soldiers = GetUnitList(a => a.PlayerNumber == 0 && a.IsSoldier() && !a.IsEffectUnit());
 
-		if (soldiers.Count == 0 && !bFinishFlg && mLocalBattleController == null)
+		if (soldiers.Count == 0 && !bFinishFlg && Tutorial == null)
 		{
 			//変更
 			GameDataHolder.mPlayer.mBattlePointerTroopNo++;
@@ -258,7 +258,7 @@ public partial class SwipeBattle : MonoBehaviour
 
 	private void StartScout()
 	{
-		if(mcEpisodeData != null && mcEpisodeData.mbPreviewBattle)
+		if(StayBarrier != null && StayBarrier.mbPreviewBattle)
 		{
 	        GUI_Battle.mLayoutMode = GUI_BattleB_Properties.LAYOUT_MODE.PREVIEW_SCOUT;
 		}
@@ -282,29 +282,29 @@ public partial class SwipeBattle : MonoBehaviour
 
 	private void UpdateScout()
 	{
-		if (mbScout || mGameStat == GameStat.StartProduction)
+		if (mbScout || StatusGame == GameStat.StartProduction)
 		{
-			for (int i = 0; i < mScoutParamView.Length; i++)
+			for (int i = 0; i < ScoutSweepView.Length; i++)
 			{
-				if (mScoutParamView[i] != null)
+				if (ScoutSweepView[i] != null)
 				{
-					mScoutParamView[i].UpdatePosition();
+					ScoutSweepView[i].UpdatePosition();
 				}
 			}
 
-			if(mcEpisodeData != null && mcEpisodeData.mbPreviewBattle)
+			if(StayBarrier != null && StayBarrier.mbPreviewBattle)
 			{
-                for (int i = 0; i < mPreviewProtectionInfo.Length; i++)
+                for (int i = 0; i < PreviewSafetyZoneInfo.Length; i++)
                 {
-					if (mPreviewProtectionInfo[i] != null)
+					if (PreviewSafetyZoneInfo[i] != null)
 					{
-						mPreviewProtectionInfo[i].UpdatePosition();
+						PreviewSafetyZoneInfo[i].UpdatePosition();
 					}
 	            }
 
-				if (mPreviewWallInfo != null)
+				if (PreviewSafetyWallInfo != null)
 				{
-					mPreviewWallInfo.UpdatePosition();
+					PreviewSafetyWallInfo.UpdatePosition();
 				}
 			}
 		}
@@ -312,7 +312,7 @@ public partial class SwipeBattle : MonoBehaviour
 
 	private void EndScout()
 	{
-		if(mcEpisodeData != null && mcEpisodeData.mbPreviewBattle)
+		if(StayBarrier != null && StayBarrier.mbPreviewBattle)
 		{
 	        GUI_Battle.mLayoutMode = GUI_BattleB_Properties.LAYOUT_MODE.PREVIEW_READY;
 		}
@@ -327,7 +327,7 @@ public partial class SwipeBattle : MonoBehaviour
 		CameraScript.SetPos(mBasePos);
 		CameraScript.ForceTouchEnd();
 		HideScoutParamView();
-		if(mcEpisodeData != null && mcEpisodeData.mbPreviewBattle)
+		if(StayBarrier != null && StayBarrier.mbPreviewBattle)
 		{
 			for (int i = 0; i < 5; i++)
 		    {
@@ -340,18 +340,18 @@ public partial class SwipeBattle : MonoBehaviour
 		DestroyStandbyUnit();
 
 		mnUnitListStatusMode = 0;
-		mclCurrentSwipeRampart = null;
+		targetRampart = null;
 
 		mbScout = false;
-		if(mLocalBattleController != null)
+		if(Tutorial != null)
 		{
-			mLocalBattleController.StartCheck_ScoutEnd();
+			Tutorial.StartCheck_ScoutEnd();
 		}
 	}
 
 	private void SetScoutRampart(int rampartNo)
 	{
-		if (mclCurrentSwipeRampart != null && mclCurrentSwipeRampart.RampartNo == rampartNo)
+		if (targetRampart != null && targetRampart.RampartNo == rampartNo)
 		{
 			// 同じならなにもしない
 			return;
@@ -362,40 +362,40 @@ public partial class SwipeBattle : MonoBehaviour
 		{
 			if (rampart.RampartNo == rampartNo)
 			{
-				mclCurrentSwipeRampart = rampart;
+				targetRampart = rampart;
 				break;
 			}
 		}
 
 		SpawnStandbyUnit(rampartNo);
 
-		mclCurrentSwipeRampart.SetStationUnitEnable(true);
+		targetRampart.SetStationUnitEnable(true);
 		
 		HideScoutParamView();
 		// パラメータを取得・表示
 		InitScoutParamView(rampartNo);
 		
 		// カメラ移動範囲・現在位置を調整する
-		CameraScript.MoveMaxZ = mclCurrentSwipeRampart.StationUnitTransform.position.z + GetRampartOffset(4);
-		CameraScript.MoveMinZ = mclCurrentSwipeRampart.StationUnitTransform.position.z + GetRampartOffset(0);
+		CameraScript.MoveMaxZ = targetRampart.StationUnitTransform.position.z + GetRampartOffset(4);
+		CameraScript.MoveMinZ = targetRampart.StationUnitTransform.position.z + GetRampartOffset(0);
 		Vector3 pos = CameraScript.GetBasePos();
 		pos.z = CameraScript.MoveMaxZ;
 		CameraScript.SetPos(pos);
 
-		if(mcEpisodeData != null && mcEpisodeData.mbPreviewBattle)
+		if(StayBarrier != null && StayBarrier.mbPreviewBattle)
 		{
 		    for (int i = 0; i < 5; i++)
 		    {
 		    	mcPreviewDefenceGeneral[i].transform.position = new Vector3(0.0f, -1000.0f, 0.0f);
 				mcPreviewWallGeneral[i].transform.position = new Vector3(0.0f, -1000.0f, 0.0f);
-		        if (i < PvPEnemyParameters[mclCurrentSwipeRampart.RampartNo - 1].RampartGenerals.Length)
+		        if (i < PvPEnemyParameters[targetRampart.RampartNo - 1].RampartGenerals.Length)
 		        {
 					bool isWallGeneral = false;
 		            ButtonParameter parame = PvPEnemyParameters[rampartNo - 1].RampartGenerals[i];
-		            GameData.GeneralParameter generalParam = mGameDatabase.GetGeneralParameter(parame.GeneralNo);
+		            GameData.GeneralParameter generalParam = gameData.GetGeneralParameter(parame.GeneralNo);
 		            if (generalParam != null)
 		            {
-		                DefenseSkillParameter skillParam = mGameDatabase.GetDefenseSkillParameter(generalParam.DefenseSkillNo);
+		                DefenseSkillParameter skillParam = gameData.GetDefenseSkillParameter(generalParam.DefenseSkillNo);
 		                if (skillParam != null)
 		                {
 		                    for (int j = 0; j < skillParam.EffectParameter.Length; j++)
@@ -411,7 +411,7 @@ public partial class SwipeBattle : MonoBehaviour
 		                    }
 		                }
 		            }
-					Vector3 mrPos = mclCurrentSwipeRampart.StationUnitTransform.position;
+					Vector3 mrPos = targetRampart.StationUnitTransform.position;
 					mrPos.z += GetRampartOffset(i);
 					if(isWallGeneral)
 					{
@@ -445,7 +445,7 @@ public partial class SwipeBattle : MonoBehaviour
 			}
 		}
 
-		for(int i = 0; i < mScoutParamView.Length; i++)
+		for(int i = 0; i < ScoutSweepView.Length; i++)
 		{
 			if(i >= PvPEnemyParameters[rampartNo - 1].RampartGenerals.Length)
 			{
@@ -454,7 +454,7 @@ public partial class SwipeBattle : MonoBehaviour
 
 			// パラメータ取得
 			ButtonParameter parame = PvPEnemyParameters[rampartNo - 1].RampartGenerals[i];
-			GameData.GeneralParameter generalParam = mGameDatabase.GetGeneralParameter(parame.GeneralNo);
+			GameData.GeneralParameter generalParam = gameData.GetGeneralParameter(parame.GeneralNo);
 			if(generalParam == null)
 			{
 				continue;
@@ -463,29 +463,29 @@ public partial class SwipeBattle : MonoBehaviour
 			// 表示座標決定
             // パラメータを表示
             Vector3 windowPos = clOpRampart.StationUnitTransform.position + new Vector3(0.0f, 2.0f, GetRampartOffset(i));
-            if (mScoutParamView[i] == null)
+            if (ScoutSweepView[i] == null)
             {
-				mScoutParamView[i] = GUI_Battle.AddScoutParamView(generalParam.Rarity, parame.Level, windowPos);
+				ScoutSweepView[i] = GUI_Battle.AddScoutParamView(generalParam.Rarity, parame.Level, windowPos);
             }
             else
             {
-				mScoutParamView[i].gameObject.SetActive(true);
-				mScoutParamView[i].mRarity = generalParam.Rarity;
-				mScoutParamView[i].mLevel = parame.Level;
-				mScoutParamView[i].mWindowPos = windowPos;
+				ScoutSweepView[i].gameObject.SetActive(true);
+				ScoutSweepView[i].mRarity = generalParam.Rarity;
+				ScoutSweepView[i].mLevel = parame.Level;
+				ScoutSweepView[i].mWindowPos = windowPos;
             }
 
-			mScoutParamView[i].UpdatePosition();
+			ScoutSweepView[i].UpdatePosition();
 		}
 	}
 
 	private void HideScoutParamView()
 	{
-		for(int i = 0; i < mScoutParamView.Length; i++)
+		for(int i = 0; i < ScoutSweepView.Length; i++)
 		{
-			if (mScoutParamView[i] != null)
+			if (ScoutSweepView[i] != null)
 			{
-				mScoutParamView[i].Hide();
+				ScoutSweepView[i].Hide();
 			}
 		}
 	}
@@ -503,7 +503,7 @@ public partial class SwipeBattle : MonoBehaviour
             }
         }
 
-        for (int i = 0; i < mPreviewProtectionInfo.Length; i++)
+        for (int i = 0; i < PreviewSafetyZoneInfo.Length; i++)
         {
             if (i >= PvPEnemyParameters[rampartNo - 1].RampartGenerals.Length)
             {
@@ -512,7 +512,7 @@ public partial class SwipeBattle : MonoBehaviour
 
             // パラメータ取得
             ButtonParameter parame = PvPEnemyParameters[rampartNo - 1].RampartGenerals[i];
-            GameData.GeneralParameter generalParam = mGameDatabase.GetGeneralParameter(parame.GeneralNo);
+            GameData.GeneralParameter generalParam = gameData.GetGeneralParameter(parame.GeneralNo);
             if (generalParam == null)
             {
                 continue;
@@ -528,29 +528,29 @@ public partial class SwipeBattle : MonoBehaviour
             poptroops.LimitExceedCount = parame.LimitExceedCount;
             TroopsData popdata = GameDataHolder.mPlayer.ConvertTroopsData(poptroops);
 
-            if (mPreviewProtectionInfo[i] == null)
+            if (PreviewSafetyZoneInfo[i] == null)
             {
-                mPreviewProtectionInfo[i] = GUI_Battle.AddPreviewProtectionInfo(popdata, i + 1, windowPos);
+                PreviewSafetyZoneInfo[i] = GUI_Battle.AddPreviewProtectionInfo(popdata, i + 1, windowPos);
             }
             else
             {
-                mPreviewProtectionInfo[i].gameObject.SetActive(true);
-				mPreviewProtectionInfo[i].mTroopsData = popdata;
-                mPreviewProtectionInfo[i].mPreviewNo = i + 1;
-                mPreviewProtectionInfo[i].mWindowPos = windowPos;
+                PreviewSafetyZoneInfo[i].gameObject.SetActive(true);
+				PreviewSafetyZoneInfo[i].mTroopsData = popdata;
+                PreviewSafetyZoneInfo[i].mPreviewNo = i + 1;
+                PreviewSafetyZoneInfo[i].mWindowPos = windowPos;
             }
 
-            mPreviewProtectionInfo[i].UpdatePosition();
+            PreviewSafetyZoneInfo[i].UpdatePosition();
         }
     }
 
     private void HidePreviewProtectionInfo()
     {
-        for (int i = 0; i < mPreviewProtectionInfo.Length; i++)
+        for (int i = 0; i < PreviewSafetyZoneInfo.Length; i++)
         {
-            if (mPreviewProtectionInfo[i] != null)
+            if (PreviewSafetyZoneInfo[i] != null)
             {
-                mPreviewProtectionInfo[i].Hide();
+                PreviewSafetyZoneInfo[i].Hide();
             }
         }
     }
@@ -576,12 +576,12 @@ public partial class SwipeBattle : MonoBehaviour
 			bool stn = false;//駐留
             // パラメータ取得
             ButtonParameter parame = PvPEnemyParameters[rampartNo - 1].RampartGenerals[i];
-            GameData.GeneralParameter generalParam = mGameDatabase.GetGeneralParameter(parame.GeneralNo);
+            GameData.GeneralParameter generalParam = gameData.GetGeneralParameter(parame.GeneralNo);
             if (generalParam == null)
             {
                 continue;
             }
-			DefenseSkillParameter skillParam = mGameDatabase.GetDefenseSkillParameter(generalParam.DefenseSkillNo);
+			DefenseSkillParameter skillParam = gameData.GetDefenseSkillParameter(generalParam.DefenseSkillNo);
 			if(skillParam == null)
 			{
 				continue;
@@ -624,27 +624,27 @@ public partial class SwipeBattle : MonoBehaviour
 		{
 	        Vector3 windowPos = clOpRampart.StationUnitTransform.position + new Vector3(0.0f, 2.0f, 0.0f);
 	
-	        if (mPreviewWallInfo == null)
+	        if (PreviewSafetyWallInfo == null)
 	        {
-	            mPreviewWallInfo = GUI_Battle.AddPreviewWallInfo(defList.ToArray(), stationList.ToArray(), windowPos);
+	            PreviewSafetyWallInfo = GUI_Battle.AddPreviewWallInfo(defList.ToArray(), stationList.ToArray(), windowPos);
 	        }
 	        else
 	        {
-	            mPreviewWallInfo.gameObject.SetActive(true);
-				mPreviewWallInfo.mDefTroopsData = defList.ToArray();
-	            mPreviewWallInfo.mStationUnitTroopsData = stationList.ToArray();
-	            mPreviewWallInfo.mWindowPos = windowPos;
+	            PreviewSafetyWallInfo.gameObject.SetActive(true);
+				PreviewSafetyWallInfo.mDefTroopsData = defList.ToArray();
+	            PreviewSafetyWallInfo.mStationUnitTroopsData = stationList.ToArray();
+	            PreviewSafetyWallInfo.mWindowPos = windowPos;
 	        }
 	
-	        mPreviewWallInfo.UpdatePosition();
+	        PreviewSafetyWallInfo.UpdatePosition();
 	    }
     }
 
     private void HidePreviewWallInfo()
     {
-		if (mPreviewWallInfo != null)
+		if (PreviewSafetyWallInfo != null)
         {
-			mPreviewWallInfo.Hide();
+			PreviewSafetyWallInfo.Hide();
 		}
 	}
 
@@ -662,7 +662,7 @@ public partial class SwipeBattle : MonoBehaviour
 
 	public void BuyTacticsAllCallBack(bool connected)
 	{
-		if(RexOnlineProc.IsEnabled() && !mcEpisodeData.mbOfflineMode && SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
+		if(RexOnlineProc.IsEnabled() && !StayBarrier.mbOfflineMode && SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
 		{
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.mbBlockUpdate = false;
 		}
@@ -716,7 +716,7 @@ public partial class SwipeBattle : MonoBehaviour
 
 	public void BuyTacticsScoutCallBack(bool connected)
 	{
-		if(RexOnlineProc.IsEnabled() && !mcEpisodeData.mbOfflineMode && SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
+		if(RexOnlineProc.IsEnabled() && !StayBarrier.mbOfflineMode && SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
 		{
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.mbBlockUpdate = false;
 		}
@@ -742,7 +742,7 @@ public partial class SwipeBattle : MonoBehaviour
 
 	public void BuyTacticsPowerUpCallBack(bool connected)
 	{
-		if(RexOnlineProc.IsEnabled() && !mcEpisodeData.mbOfflineMode && SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
+		if(RexOnlineProc.IsEnabled() && !StayBarrier.mbOfflineMode && SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
 		{
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.mbBlockUpdate = false;
 		}
@@ -787,7 +787,7 @@ public partial class SwipeBattle : MonoBehaviour
 
 	public void BuyTacticsSPChargeCallBack(bool connected)
 	{
-		if(RexOnlineProc.IsEnabled() && !mcEpisodeData.mbOfflineMode && SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
+		if(RexOnlineProc.IsEnabled() && !StayBarrier.mbOfflineMode && SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
 		{
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.mbBlockUpdate = false;
 		}
@@ -840,7 +840,7 @@ public partial class SwipeBattle : MonoBehaviour
 			//宝石足りないのでキャンセル
 			callback(false);
 		}
-		else if(RexOnlineProc.IsEnabled() && !mcEpisodeData.mbOfflineMode)
+		else if(RexOnlineProc.IsEnabled() && !StayBarrier.mbOfflineMode)
 		{
 			if(SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
 			{
@@ -957,7 +957,7 @@ public partial class SwipeBattle : MonoBehaviour
 			GameDataHolder.mPlayer.mSPReqreshDebuff = false;
 			GameDataHolder.mPlayer.mIsTacticsUsePowerUp = false;
 			SetEnableTacticsPowerUp(false);//戦術維持防止
-			mcEpisodeData.ChangeScene(RexStayProc.SceneType.Battle);
+			StayBarrier.ChangeScene(RexStayProc.SceneType.Battle);
 			GameSet(GameStat.WaitLoading);
 		}
 		else

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// スワイプバトル用クラス
@@ -6,6 +7,44 @@ using UnityEngine;
 /// </summary>
 public partial class SwipeBattle : MonoBehaviour
 {
+	/// <summary>
+	/// タッチ状態
+	/// </summary>
+	private bool IsTouching = false;				// タッチ中か
+	private bool StandbyUnitTouching = false;		// GUIをタッチして始まったタッチか(通常タッチ不可)
+	private bool bCashTouchParts = false;			// パーツをタッチして始まったタッチか
+	private bool bIsPush = false;					// 長押し時間を数えないか
+	private Vector3 FirstTouchPos;					// 最初のタッチ位置
+	private Vector3 LastTouchPos;					// 現在のタッチ位置
+	private float mTouchTimer = 0f;					// タッチしている時間
+	private int mPrevSwipeResult = 0;				// 前回のSwipeResult
+
+	/// <summary>
+	/// タッチ判定用のカメラとレイヤー
+	/// </summary>
+	public Camera mCameraObject = null;				// GUIカメラ
+	public Camera mBattleCamera = null;				// バトルカメラ
+	public float mTouchGUIRange = 100f;				// GUIタッチ判定のレイの長さ
+	private int TouchGUIMask { get { return 1 << LayerMask.NameToLayer("GUI"); } }
+	private int TouchPartsMask { get { return 1 << LayerMask.NameToLayer("PartsTouch"); } }
+
+	/// <summary>
+	/// スワイプエフェクト
+	/// </summary>
+	private GameObject mCurrentSwipeEffect = null;		// 表示中のエフェクト
+	private GameObject mNormalSwipeEffect = null;		// 出撃エフェクト
+	private GameObject mImpossibleSwipeEffect = null;	// 出撃不可エフェクト
+	private List<GameObject[]> mSwipeChargeEffectList = new List<GameObject[]>();	// チャージエフェクト
+	private bool mbChargeEffectReleased = false;		// チャージエフェクトを解放したか
+
+	/// <summary>
+	/// カメラ操作ができるか(操作禁止中や自動カメラ移動中でない)
+	/// </summary>
+	private bool IsEnableCameraControl()
+	{
+		return !isNewCameraControlDisable && !isAutoMoveCamera;
+	}
+
 	/// <summary>
 	/// 場所をタッチしているかチェックし
 	/// ドラッグしているかを返す
@@ -18,7 +57,7 @@ public partial class SwipeBattle : MonoBehaviour
 		int result = 0;
 		if (Input.GetButton("Fire1"))
 		{
-			if(StandbyUnitTouching || bPartsTouching || (mLocalBattleController != null && mLocalBattleController.mbNoDragNow))
+			if(StandbyUnitTouching || bPartsTouching || (Tutorial != null && Tutorial.mbNoDragNow))
 			{
 				if(bPartsTouching)
 				{
