@@ -56,7 +56,7 @@ public class SwipeObstacle : SwipeCharBase
 				breakObstaclePrefab.transform.rotation = baseTransform.rotation;
 				// インベージョンで出現フラグを初期化
 				if (psbSwipeBattle.IsInvasionBattle ()) {
-						psbSwipeBattle.team_mgr.ChangeForbiddenPosition (psbSwipeBattle.team_mgr.myTeamPosChecker.position, this, true);
+						psbSwipeBattle.Forbarrier.ChangeForbiddenPosition (psbSwipeBattle.Forbarrier.transform.position, this, true);
 				}
 				psbSwipeBattle.CheckRemoveAllTarget (this);
 				psbSwipeBattle.MoveOutsideUnit (this, 0f);

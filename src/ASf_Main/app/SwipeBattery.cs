@@ -613,7 +613,7 @@ public class SwipeBattery : SwipeCharBase
         // StageObject Force Proc
         if (psbSwipeBattle.IsInvasionBattle())
         {
-            psbSwipeBattle.StageObject.ChangeForbiddenPosition(psbSwipeBattle.StageObject.PositionData.position, this, true);
+            psbSwipeBattle.Forbarrier.ChangeForbiddenPosition(psbSwipeBattle.Forbarrier.transform.position, this, true);
         }
 
         // update target

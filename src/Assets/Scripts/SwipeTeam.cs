@@ -764,8 +764,8 @@ public class SwipeTeam : UnitBase
 				if(wm) {
 					wm.DestructionEndCheck();
 
-					if(psbSwipeBattle.cameraInvasion_ && PlayerNumber == 1) {
-						psbSwipeBattle.cameraInvasion_.ChangeForbiddenPosition(psbSwipeBattle.cameraInvasion_.cameraPosition_.position, this, true);
+					if(psbSwipeBattle.Forbarrier && PlayerNumber == 1) {
+						psbSwipeBattle.Forbarrier.ChangeForbiddenPosition(psbSwipeBattle.Forbarrier.transform.position, this, true);
 					}
 				}
 				break;
@@ -1095,7 +1095,7 @@ public class SwipeTeam : UnitBase
 			}
 		);
 
-		Vector3 nearGoalAreaPos = psbSwipeBattle.cameraInvasion_.cameraPosition_.position;
+		Vector3 nearGoalAreaPos = psbSwipeBattle.Forbarrier.transform.position;
 		UnitBase nearUnit = null;
 		foreach (UnitBase unit in unitList)
 		{
@@ -1137,8 +1137,8 @@ public class SwipeTeam : UnitBase
 			}
 		}
 
-		if(nearGoalAreaPos != psbSwipeBattle.cameraInvasion_.cameraPosition_.position) {
-			psbSwipeBattle.cameraInvasion_.ChangeForbiddenPosition(nearGoalAreaPos, nearUnit, true);
+		if(nearGoalAreaPos != psbSwipeBattle.Forbarrier.transform.position) {
+			psbSwipeBattle.Forbarrier.ChangeForbiddenPosition(nearGoalAreaPos, nearUnit, true);
 		}
 
 		ParticleSystem expPS;

@@ -27,7 +27,7 @@ public class Forbidden : MonoBehaviour
 	/// <summary>
 	/// 境界を先頭の敵の手前に合わせる.
 	/// </summary>
-	/// <param name="basePos">境界がこれより手前に来ない位置</param>
+	/// <param name="basePos">境界がこれより手前に来ない位置(出撃口で戻す、今の位置で進めるだけ)</param>
 	/// <param name="ignoreUnit">倒されたユニット(まだリストに残っていても除く)</param>
 	/// <param name="isImmediate">すぐに移動するか</param>
 	public void ChangeForbiddenPosition(Vector3 basePos, UnitBase ignoreUnit, bool isImmediate)

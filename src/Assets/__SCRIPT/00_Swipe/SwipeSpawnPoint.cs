@@ -313,9 +313,9 @@ public class SwipeSpawnPoint : MonoBehaviour
 		{
 			SpawnUnit(parameter);
 
-			if (_battle.navigationMesh != null)
+			if (_battle.Forbarrier != null)
 			{
-				_battle.navigationMesh.ChangeForbiddenPosition(_battle.navigationMesh._target.position, null, true);
+				_battle.Forbarrier.ChangeForbiddenPosition(_battle.Forbarrier.m_sortieTgtObj.position, null, true);
 			}
 		}
 	}
