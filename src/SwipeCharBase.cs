@@ -188,7 +188,7 @@ public class SwipeCharBase : UnitBase
     {
         if (psbSwipeBattle.IsBattleEnded()) return GetVitality();
 
-		if (GetStat() == SwipeCharAnim.CharStat.Down || !IsActiveRampartNo(psbSwipeBattle.isExplorationMode) || IsDead() == true) return 0;
+		if (GetStat() == SwipeCharAnim.CharStat.Down || !IsActiveRampartNo(psbSwipeBattle.ActiveRampartNo) || IsDead() == true) return 0;
         float oldVitality = GetVitality();
 
         if (data.isShowDamagePop)

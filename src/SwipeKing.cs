@@ -141,7 +141,7 @@ public class SwipeKing : SwipeCharBase
 						return GetVitality ();
 				}
 				//装備効果
-				if (!IsActiveRampartNo (psbSwipeBattle.Rampart_mgr)) {
+				if (!IsActiveRampartNo (psbSwipeBattle.ActiveRampartNo)) {
 						return 0f;
 				}
 				//死亡

@@ -574,7 +574,7 @@ public class SwipeBattery : SwipeCharBase
             return GetVitality();
         }
 
-        if (!(IsActiveRampartNo(psbSwipeBattle.ActiveRampartList) && !IsDead()))
+        if (!(IsActiveRampartNo(psbSwipeBattle.ActiveRampartNo) && !IsDead()))
         {
             return 0f;
         }

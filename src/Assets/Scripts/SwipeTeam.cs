@@ -983,7 +983,7 @@ public class SwipeTeam : UnitBase
 		}
 
 		if(Stat == SwipeTeam.TeamStat.Vanish
-			|| !IsActiveRampartNo(psbSwipeBattle.PlayerRampartNo)
+			|| !IsActiveRampartNo(psbSwipeBattle.ActiveRampartNo)
 			|| IsDead()
 		) {
 			return 0;
@@ -1472,7 +1472,7 @@ public class SwipeTeam : UnitBase
 		{
 			List<SwipeRampart> ramparts = psbSwipeBattle.GetRampartList();
 			
-			if(ramparts.Count > 0 && ramparts[0].RampartNo == psbSwipeBattle.PlayerRampartNo)
+			if(ramparts.Count > 0 && ramparts[0].RampartNo == psbSwipeBattle.ActiveRampartNo)
 			{
 				nearUnit = ramparts[0];
 			}

@@ -783,6 +783,98 @@ public partial class SwipeBattle : MonoBehaviour
 	}
 
 	/// <summary>
+	/// 対人戦か
+	/// </summary>
+	public bool IsPvP()
+	{
+		return GameDataHolder.Instance != null && GameDataHolder.Instance.IsPvpBattle;
+	}
+
+	/// <summary>
+	/// 迎撃戦(城壁を順に攻略する戦闘)か
+	/// </summary>
+	public bool IsInvasionBattle()
+	{
+		return isInvasion;
+	}
+
+	/// <summary>
+	/// ボス戦か
+	/// </summary>
+	public bool IsBossBattle()
+	{
+		return BattleType == BATTLE_TYPE.DRAGON;
+	}
+
+	/// <summary>
+	/// 部隊戦(ウェーブ戦)か
+	/// </summary>
+	public bool IsTeamBattle()
+	{
+		return BattleType == BATTLE_TYPE.TEAM;
+	}
+
+	/// <summary>
+	/// 攻略中の城壁の番号(残っている中で一番手前の城壁)
+	/// </summary>
+	public int ActiveRampartNo
+	{
+		get
+		{
+			int rampartNo = 0;
+			foreach (SwipeRampart rampart in GetRampartList())
+			{
+				if (!rampart.IsDead() && (rampartNo == 0 || rampart.RampartNo < rampartNo))
+				{
+					rampartNo = rampart.RampartNo;
+				}
+			}
+			return rampartNo;
+		}
+	}
+
+	/// <summary>
+	/// 戦場にある城壁
+	/// </summary>
+	public List<SwipeRampart> GetRampartList()
+	{
+		swipeRampart.Clear();
+		foreach (UnitBase unit in GetUnitList(unit => unit is SwipeRampart))
+		{
+			swipeRampart.Add(unit as SwipeRampart);
+		}
+		return swipeRampart;
+	}
+
+	/// <summary>
+	/// 勝敗が決まったか
+	/// </summary>
+	public bool IsBattleEnded()
+	{
+		switch (StatusGame)
+		{
+		case GameStat.None:
+		case GameStat.Start:
+		case GameStat.StartProduction:
+		case GameStat.Battle:
+		case GameStat.WaitCallBack:
+		case GameStat.SpecialAttack:
+		case GameStat.TutorialExplain:
+		case GameStat.Pause:
+			return false;
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// ユニットに付いてくるHPゲージの色(敵:赤、味方:緑)
+	/// </summary>
+	public Color GetHPGaugeColor(int playerNumber, ELEMENT_TYPE elementType)
+	{
+		return HPGaugeColor[playerNumber == PLAYER_TEAM ? 1 : 0];
+	}
+
+	/// <summary>
 	/// 稼働中のウェーブ管理(全ウェーブを終えていない最初のもの)
 	/// </summary>
 	public WaveManager GetEnableWaveManager()

@@ -70,7 +70,7 @@ public class SwipeRampart : SwipeCharBase
 		{
 			return this.GetVitality();
 		}
-		if (!this.IsActiveRampartNo(this.psbSwipeBattle.BattleRampartNo) || this.IsDead())
+		if (!this.IsActiveRampartNo(this.psbSwipeBattle.ActiveRampartNo) || this.IsDead())
 		{
 			return 0f;
 		}
@@ -403,7 +403,7 @@ public class SwipeRampart : SwipeCharBase
 		{
 			return;
 		}
-		if (this.psbSwipeBattle.BattleRampartNo != this.RampartNo)
+		if (this.psbSwipeBattle.ActiveRampartNo != this.RampartNo)
 		{
 			return;
 		}

@@ -147,7 +147,7 @@ public class UnitBase : MonoBehaviour
 			this.swipeBattle = gameObjectCache.GetComponent<SwipeBattle>();
 
 			// ゲームデータ取得
-			this.GameDataCache = this.swipeBattle.GameDataCache;
+			this.GameDataCache = this.swipeBattle.gameData;
 		}
 		
 		this.baseTransform = this.transform;
@@ -162,7 +162,7 @@ public class UnitBase : MonoBehaviour
 	private void Start()
 	{
 		// ゲームデータ取得
-		this.GameDataCache = this.swipeBattle.GameDataCache;
+		this.GameDataCache = this.swipeBattle.gameData;
 
 		this.StartAfter();
 	}

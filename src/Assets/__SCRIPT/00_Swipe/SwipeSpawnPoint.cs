@@ -248,7 +248,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 				break;
 			case SPAWN_UNIT_TYPE.BATTERY:
 				{
-					var battery = _battle._GameParameter.GetBatteryParameter(SpawnParameters[i].ParameterNo);
+					var battery = _battle.gameData.GetBatteryParameter(SpawnParameters[i].ParameterNo);
 					if (battery.BallisticType == 0)
 					{
 						pathName = "GamePrefab/E_Cannon01_Obj";
@@ -275,7 +275,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 				assetNames.Add("Effects/Misc/E_TrapStun01");
 				break;
 			case SPAWN_UNIT_TYPE.AMBUSH:
-				var parameter = _battle._GameParameter.GetAmbushParameter(SpawnParameters[i].ParameterNo);
+				var parameter = _battle.gameData.GetAmbushParameter(SpawnParameters[i].ParameterNo);
 				if (parameter.ColliderType == 1)
 				{
 					pathName = "GamePrefab/SpawnPoint/AmbushSpawnPointBox_Obj";
@@ -412,8 +412,8 @@ public class SwipeSpawnPoint : MonoBehaviour
 	
 		// 生成した兵.
 		SwipeBattle.PlayerGeneralData data = new SwipeBattle.PlayerGeneralData();
-		data.GeneralParameter = _battle._GameParameter.GetGeneralParameter(parameter.ParameterNo);
-		_battle._GameParameter.GetGeneralLevelParameter(
+		data.GeneralParameter = _battle.gameData.GetGeneralParameter(parameter.ParameterNo);
+		_battle.gameData.GetGeneralLevelParameter(
 			data.GeneralParameter.LevelType, parameter.Level, out data.LevelParameter, true);
 		GameObject team = _battle.CreateTeam(1, isMedium, data, gameObject.transform.position, 
 			false, rampartNo);
@@ -426,7 +426,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 				swipeTeam.EnemyTargetType = parameter.EnemyTargetType;
 			}
 
-			GameData.AmbushParameter ambushParam = _battle._GameParameter.GetAmbushParameter(parameter.ambushNo);
+			GameData.AmbushParameter ambushParam = _battle.gameData.GetAmbushParameter(parameter.ambushNo);
 			if(ambushParam != null )
 			{
 				swipeTeam.AttackPower *= ambushParam.AttackMulValue;
@@ -517,7 +517,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 		modelPrefab.transform.localPosition = Vector3.zero;
 		
 		// パラメータ記録.
-		GameData.ObstacleParameter gameData = _battle._GameParameter.GetObstacleParameter(parameter.ParameterNo);
+		GameData.ObstacleParameter gameData = _battle.gameData.GetObstacleParameter(parameter.ParameterNo);
 		// ユニットの基本情報.
 		baseData.PlayerNumber = 1;	// プレイヤー生成時はプレイヤー１.
 		baseData.RampartNo = rampartNo;
@@ -535,7 +535,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 	private UnitBase SpawnBattery(SpawnParameter parameter)
 	{
 		// 生成するプレハブを新規作成.
-		GameData.BatteryParameter gameData = _battle._GameParameter.GetBatteryParameter(parameter.ParameterNo);
+		GameData.BatteryParameter gameData = _battle.gameData.GetBatteryParameter(parameter.ParameterNo);
 		GameObject baseObj = null;
 		if (gameData.BallisticType == 0)
 		{
@@ -578,7 +578,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 		modelPrefab.transform.localPosition = Vector3.zero;
 		
 		// パラメータ記録.
-		GameData.MarshyParameter gameData = _battle._GameParameter.GetMarshyParameter(parameter.ParameterNo);
+		GameData.MarshyParameter gameData = _battle.gameData.GetMarshyParameter(parameter.ParameterNo);
 		// ユニットの基本情報.
 		baseData.PlayerNumber = 1;	// プレイヤー生成時はプレイヤー１.
 		baseData.RampartNo = rampartNo;
@@ -604,7 +604,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 		modelPrefab.transform.localPosition = Vector3.zero;
 		
 		// パラメータ記録.
-		GameData.PoisonMarshyParameter gameData = _battle._GameParameter.GetPoisonMarshyParameter(parameter.ParameterNo);
+		GameData.PoisonMarshyParameter gameData = _battle.gameData.GetPoisonMarshyParameter(parameter.ParameterNo);
 		// ユニットの基本情報.
 		baseData.PlayerNumber = 1;	// プレイヤー生成時はプレイヤー１.
 		baseData.RampartNo = rampartNo;
@@ -627,7 +627,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 		SwipeMine baseData = baseObj.GetComponent<SwipeMine>();
 
 		// パラメータ記録.
-		GameData.MineParameter gameData = _battle._GameParameter.GetMineParameter(parameter.ParameterNo);
+		GameData.MineParameter gameData = _battle.gameData.GetMineParameter(parameter.ParameterNo);
 		// ユニットの基本情報.
 		baseData.PlayerNumber = 1;	// プレイヤー生成時はプレイヤー１.
 		baseData.RampartNo = rampartNo;
@@ -649,7 +649,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 		SwipeCapture baseData = baseObj.GetComponent<SwipeCapture>();
 	
 		// パラメータ記録.
-		GameData.CaptureParameter gameData = _battle._GameParameter.GetCaptureParameter(parameter.ParameterNo);
+		GameData.CaptureParameter gameData = _battle.gameData.GetCaptureParameter(parameter.ParameterNo);
 		// ユニットの基本情報.
 		baseData.PlayerNumber = 1;	// プレイヤー生成時はプレイヤー１.
 		baseData.RampartNo = rampartNo;
@@ -665,7 +665,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 	}
 	private UnitBase SpawnAmbush(SpawnParameter parameter)
 	{
-		GameData.AmbushParameter ambushData = _battle._GameParameter.GetAmbushParameter(parameter.ParameterNo);
+		GameData.AmbushParameter ambushData = _battle.gameData.GetAmbushParameter(parameter.ParameterNo);
 		GameObject baseObj = null;
 		if (ambushData.ColliderType == 1)
 		{
