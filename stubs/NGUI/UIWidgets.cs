@@ -83,13 +83,12 @@ public class UIRoot : MonoBehaviour
 public class UIAtlas : MonoBehaviour
 {
 	public UIAtlas replacement;
-	Material material;
+	public Material material;
 	public Material spriteMaterial
 	{
 		get => replacement != null ? replacement.spriteMaterial : material;
 		set { if (replacement != null) replacement.spriteMaterial = value; else material = value; }
 	}
 }
-public class UIAtlas : MonoBehaviour { public Material material; }
 public class UISpriteAnimation : MonoBehaviour { }
 public class UIFont : MonoBehaviour { }
