@@ -783,27 +783,11 @@ public partial class SwipeBattle : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 対人戦か
-	/// </summary>
-	public bool IsPvP()
-	{
-		return GameDataHolder.Instance != null && GameDataHolder.Instance.IsPvpBattle;
-	}
-
-	/// <summary>
 	/// 迎撃戦(城壁を順に攻略する戦闘)か
 	/// </summary>
 	public bool IsInvasionBattle()
 	{
 		return isInvasion;
-	}
-
-	/// <summary>
-	/// ボス戦か
-	/// </summary>
-	public bool IsBossBattle()
-	{
-		return BattleType == BATTLE_TYPE.DRAGON;
 	}
 
 	/// <summary>
