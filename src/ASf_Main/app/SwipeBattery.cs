@@ -574,7 +574,7 @@ public class SwipeBattery : SwipeCharBase
             return GetVitality();
         }
 
-        if (!(IsActiveRampartNo(psbSwipeBattle.ActiveRampartList) && !IsDead()))
+        if (!(IsActiveRampartNo(psbSwipeBattle.ActiveRampartNo) && !IsDead()))
         {
             return 0f;
         }
@@ -613,7 +613,7 @@ public class SwipeBattery : SwipeCharBase
         // StageObject Force Proc
         if (psbSwipeBattle.IsInvasionBattle())
         {
-            psbSwipeBattle.StageObject.ChangeForbiddenPosition(psbSwipeBattle.StageObject.PositionData.position, this, true);
+            psbSwipeBattle.Forbarrier.ChangeForbiddenPosition(psbSwipeBattle.Forbarrier.transform.position, this, true);
         }
 
         // update target

@@ -230,11 +230,11 @@ public partial class SwipeBattle : MonoBehaviour
 		for (int i = 0; i < mSkillStatusIconData[uniqueID].listData.Count; ++i)
 		{
 			SkillStatusIconData data = mSkillStatusIconData[uniqueID].listData[i];
-			if (data.type == type)
+			if (data.skillStatusIcon_type == type)
 			{
- 				if (data.time < time)
+ 				if (data.lifeTime < time)
 				{
-					data.time = time;
+					data.lifeTime = time;
 					mSkillStatusIconData[uniqueID].listData[i] = data;
 				}
 				return;
@@ -242,8 +242,8 @@ public partial class SwipeBattle : MonoBehaviour
 		}
 
 		SkillStatusIconData newData = new SkillStatusIconData();
-		newData.type = type;
-		newData.time = time;
+		newData.skillStatusIcon_type = type;
+		newData.lifeTime = time;
 		mSkillStatusIconData[uniqueID].listData.Add(newData);
 
 		if (SoldierBlackBoard[uniqueID].SkillStatusIcon == Share.SKILL_STATUS_ICON_TYPE.NONE)
@@ -261,13 +261,13 @@ public partial class SwipeBattle : MonoBehaviour
 			if (IsTimeProgress())
 			{
 				iconData.IconChangeTimer += Time.deltaTime;
-				for (int j = 0; j < iconData.listData.Count; ++j)
+				for (int j = iconData.listData.Count - 1; j >= 0; --j)
 				{
 					SkillStatusIconData data = iconData.listData[j];
-					data.time -= Time.deltaTime;
-					if (data.time <= 0.0f)
+					data.lifeTime -= Time.deltaTime;
+					if (data.lifeTime <= 0.0f)
 					{
-						RemoveSkillStatusIcon(i, data.type);
+						RemoveSkillStatusIcon(i, data.skillStatusIcon_type);
 
 					}
 					else
@@ -285,7 +285,7 @@ public partial class SwipeBattle : MonoBehaviour
 					{
 						iconData.showIndex = 0;
 					}
-					SoldierBlackBoard[i].SkillStatusIcon = iconData.listData[iconData.showIndex].type;
+					SoldierBlackBoard[i].SkillStatusIcon = iconData.listData[iconData.showIndex].skillStatusIcon_type;
 				}
 				iconData.IconChangeTimer -= 1.0f;
 			}
@@ -298,7 +298,7 @@ public partial class SwipeBattle : MonoBehaviour
 		int removeIndex = 0;
 		for (int i = 0; i < iconData.listData.Count; ++i)
 		{
-			if (iconData.listData[i].type == type)
+			if (iconData.listData[i].skillStatusIcon_type == type)
 			{
 				removeIndex = i;
 				break;
@@ -312,7 +312,7 @@ public partial class SwipeBattle : MonoBehaviour
 			{
 				iconData.showIndex = 0;
 			}
-			SoldierBlackBoard[uniqueID].SkillStatusIcon = iconData.listData[iconData.showIndex].type;
+			SoldierBlackBoard[uniqueID].SkillStatusIcon = iconData.listData[iconData.showIndex].skillStatusIcon_type;
 		}
 		else
 		{
@@ -589,12 +589,12 @@ public partial class SwipeBattle : MonoBehaviour
 			defenseSkillEffect[j] = new List<DefenseSkillEffect>();
 			foreach (ButtonParameter ban in PvPEnemyParameters[j].RampartGenerals)
 			{
-				GameData.GeneralParameter mGeneral = gameMaster.GetGeneralParameter(ban.GeneralNo);
+				GameData.GeneralParameter mGeneral = gameData.GetGeneralParameter(ban.GeneralNo);
 				if (mGeneral == null)
 				{
 					continue;
 				}
-				GameData.DefenseSkillParameter mSkill = gameMaster.GetDefenseSkillParameter(mGeneral.DefenseSkillNo);
+				GameData.DefenseSkillParameter mSkill = gameData.GetDefenseSkillParameter(mGeneral.DefenseSkillNo);
 				if (mSkill == null)
 				{
 					continue;
@@ -672,12 +672,12 @@ public partial class SwipeBattle : MonoBehaviour
 			for (int j = 0; j < PvPEnemyParameters[i].RampartGenerals.Length; ++j)
 			{
 				ButtonParameter ban = PvPEnemyParameters[i].RampartGenerals[j];
-				GameData.GeneralParameter mGeneral = gameMaster.GetGeneralParameter(ban.GeneralNo);
+				GameData.GeneralParameter mGeneral = gameData.GetGeneralParameter(ban.GeneralNo);
 				if (mGeneral == null)
 				{
 					continue;
 				}
-				GameData.DefenseSkillParameter mSkill = gameMaster.GetDefenseSkillParameter(mGeneral.DefenseSkillNo);
+				GameData.DefenseSkillParameter mSkill = gameData.GetDefenseSkillParameter(mGeneral.DefenseSkillNo);
 				if (mSkill == null)
 				{
 					continue;
@@ -690,7 +690,7 @@ public partial class SwipeBattle : MonoBehaviour
 						case GameData.DEFENSE_SKILL_EFFECT_TYPE.STATION_UNIT:
 							if (param.Target == GameData.DEFENSE_SKILL_TARGET.FIELD)
 							{
-								GameData.PositionParameter pos = gameMaster.GetPositionParameter(param.PositionNo);
+								GameData.PositionParameter pos = gameData.GetPositionParameter(param.PositionNo);
 								foreach (Vector3 v in pos.Position)
 								{
 									SwipeSpawnPoint sp = CreateSpawnPoint(v + offset, waveManager);
@@ -706,7 +706,7 @@ public partial class SwipeBattle : MonoBehaviour
 						case GameData.DEFENSE_SKILL_EFFECT_TYPE.BATTERY:
 							if (param.Target == GameData.DEFENSE_SKILL_TARGET.FIELD)
 							{
-								GameData.PositionParameter pos = gameMaster.GetPositionParameter(param.PositionNo);
+								GameData.PositionParameter pos = gameData.GetPositionParameter(param.PositionNo);
 								foreach (Vector3 v in pos.Position)
 								{
 									SwipeSpawnPoint sp = CreateSpawnPoint(v + offset, waveManager);
@@ -718,7 +718,7 @@ public partial class SwipeBattle : MonoBehaviour
 						case GameData.DEFENSE_SKILL_EFFECT_TYPE.OBSTACLE:
 							if (param.Target == GameData.DEFENSE_SKILL_TARGET.FIELD)
 							{
-								GameData.PositionParameter pos = gameMaster.GetPositionParameter(param.PositionNo);
+								GameData.PositionParameter pos = gameData.GetPositionParameter(param.PositionNo);
 								foreach (Vector3 v in pos.Position)
 								{
 									SwipeSpawnPoint sp = CreateSpawnPoint(v + offset, waveManager);
@@ -730,7 +730,7 @@ public partial class SwipeBattle : MonoBehaviour
 						case GameData.DEFENSE_SKILL_EFFECT_TYPE.MARSHY:
 							if (param.Target == GameData.DEFENSE_SKILL_TARGET.FIELD)
 							{
-								GameData.PositionParameter pos = gameMaster.GetPositionParameter(param.PositionNo);
+								GameData.PositionParameter pos = gameData.GetPositionParameter(param.PositionNo);
 								foreach (Vector3 v in pos.Position)
 								{
 									SwipeSpawnPoint sp = CreateSpawnPoint(v + offset, waveManager);
@@ -742,7 +742,7 @@ public partial class SwipeBattle : MonoBehaviour
 						case GameData.DEFENSE_SKILL_EFFECT_TYPE.POISON_MARSHY:
 							if (param.Target == GameData.DEFENSE_SKILL_TARGET.FIELD)
 							{
-								GameData.PositionParameter pos = gameMaster.GetPositionParameter(param.PositionNo);
+								GameData.PositionParameter pos = gameData.GetPositionParameter(param.PositionNo);
 								foreach (Vector3 v in pos.Position)
 								{
 									SwipeSpawnPoint sp = CreateSpawnPoint(v + offset, waveManager);
@@ -754,7 +754,7 @@ public partial class SwipeBattle : MonoBehaviour
 						case GameData.DEFENSE_SKILL_EFFECT_TYPE.MINE:
 							if (param.Target == GameData.DEFENSE_SKILL_TARGET.FIELD)
 							{
-								GameData.PositionParameter pos = gameMaster.GetPositionParameter(param.PositionNo);
+								GameData.PositionParameter pos = gameData.GetPositionParameter(param.PositionNo);
 								foreach (Vector3 v in pos.Position)
 								{
 									SwipeSpawnPoint sp = CreateSpawnPoint(v + offset, waveManager);
@@ -766,7 +766,7 @@ public partial class SwipeBattle : MonoBehaviour
 						case GameData.DEFENSE_SKILL_EFFECT_TYPE.CAPTURE:
 							if (param.Target == GameData.DEFENSE_SKILL_TARGET.FIELD)
 							{
-								GameData.PositionParameter pos = gameMaster.GetPositionParameter(param.PositionNo);
+								GameData.PositionParameter pos = gameData.GetPositionParameter(param.PositionNo);
 								foreach (Vector3 v in pos.Position)
 								{
 									SwipeSpawnPoint sp = CreateSpawnPoint(v + offset, waveManager);
@@ -778,7 +778,7 @@ public partial class SwipeBattle : MonoBehaviour
 						case GameData.DEFENSE_SKILL_EFFECT_TYPE.AMBUSH:
 							if (param.Target == GameData.DEFENSE_SKILL_TARGET.FIELD)
 							{
-								GameData.PositionParameter pos = gameMaster.GetPositionParameter(param.PositionNo);
+								GameData.PositionParameter pos = gameData.GetPositionParameter(param.PositionNo);
 								foreach (Vector3 v in pos.Position)
 								{
 									SwipeSpawnPoint sp = CreateSpawnPoint(v + offset, waveManager);
@@ -969,7 +969,7 @@ public partial class SwipeBattle : MonoBehaviour
 		}
 		else if (qinfo.clearReward == Share.CLEAR_BONUS_TYPE.GENERAL)
 		{
-			GameData.GeneralParameter param = gameMaster.GetGeneralParameter(qinfo.rewardValue);
+			GameData.GeneralParameter param = gameData.GetGeneralParameter(qinfo.rewardValue);
 			message = "[0066FF]" + qinfo.name + "[-] をクリアしました！";
 			message += "\n[0066FF]" + param.Rarity + " " + param.GeneralName + "[-]";
 			message += "\nを獲得しました。";

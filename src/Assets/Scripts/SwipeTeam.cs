@@ -764,8 +764,8 @@ public class SwipeTeam : UnitBase
 				if(wm) {
 					wm.DestructionEndCheck();
 
-					if(psbSwipeBattle.cameraInvasion_ && PlayerNumber == 1) {
-						psbSwipeBattle.cameraInvasion_.ChangeForbiddenPosition(psbSwipeBattle.cameraInvasion_.cameraPosition_.position, this, true);
+					if(psbSwipeBattle.Forbarrier && PlayerNumber == 1) {
+						psbSwipeBattle.Forbarrier.ChangeForbiddenPosition(psbSwipeBattle.Forbarrier.transform.position, this, true);
 					}
 				}
 				break;
@@ -983,7 +983,7 @@ public class SwipeTeam : UnitBase
 		}
 
 		if(Stat == SwipeTeam.TeamStat.Vanish
-			|| !IsActiveRampartNo(psbSwipeBattle.PlayerRampartNo)
+			|| !IsActiveRampartNo(psbSwipeBattle.ActiveRampartNo)
 			|| IsDead()
 		) {
 			return 0;
@@ -1095,7 +1095,7 @@ public class SwipeTeam : UnitBase
 			}
 		);
 
-		Vector3 nearGoalAreaPos = psbSwipeBattle.cameraInvasion_.cameraPosition_.position;
+		Vector3 nearGoalAreaPos = psbSwipeBattle.Forbarrier.transform.position;
 		UnitBase nearUnit = null;
 		foreach (UnitBase unit in unitList)
 		{
@@ -1137,8 +1137,8 @@ public class SwipeTeam : UnitBase
 			}
 		}
 
-		if(nearGoalAreaPos != psbSwipeBattle.cameraInvasion_.cameraPosition_.position) {
-			psbSwipeBattle.cameraInvasion_.ChangeForbiddenPosition(nearGoalAreaPos, nearUnit, true);
+		if(nearGoalAreaPos != psbSwipeBattle.Forbarrier.transform.position) {
+			psbSwipeBattle.Forbarrier.ChangeForbiddenPosition(nearGoalAreaPos, nearUnit, true);
 		}
 
 		ParticleSystem expPS;
@@ -1472,7 +1472,7 @@ public class SwipeTeam : UnitBase
 		{
 			List<SwipeRampart> ramparts = psbSwipeBattle.GetRampartList();
 			
-			if(ramparts.Count > 0 && ramparts[0].RampartNo == psbSwipeBattle.PlayerRampartNo)
+			if(ramparts.Count > 0 && ramparts[0].RampartNo == psbSwipeBattle.ActiveRampartNo)
 			{
 				nearUnit = ramparts[0];
 			}

@@ -28,7 +28,7 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 		public void show(Share.TroopsData data)
 		{
 				troops	= data;
-				evolutionState	= ShareCombine.ࣀ.CheckCanEvolutionTroops(data);
+				evolutionState	= ShareCombine.Instance.CheckCanEvolutionTroops(data);
 				if (evolutionState == EVOLUTION_TROOPS_STATE.NO_EVOLUTION) {
 						Debug.LogError("進化限界なので、確認画面の表示ができません。");
 						return;
@@ -83,7 +83,7 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 						stackItemDic[mat.ࢸ]	= count;
 				}
 
-				int price				= evolutionInfo.DetailInfo.lku;
+				int price				= evolutionInfo.DetailInfo.EvolutionGold;
 				ࢌ.khq	= price.ToString("#,###0");
 				
 				// 金欠の場合は赤くしておく
@@ -153,20 +153,20 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 								var reason		= new StringBuilder();
 								switch (evolutionState) {
 								case EVOLUTION_TROOPS_STATE.LACK_MATERIAL:
-										alert.alertBasic.ࢁ	= back;
+										alert.alertBasic.thisWindow.panelDepth	= back;
 										reason.AppendLine("進化合成に必要な");
 										reason.AppendLine("素材が不足しているため");
 										reason.Append("進化させることができません。");
 										alert.alertBasic.show("素材が足りません", reason.ToString(), null);
 										break;
 								case EVOLUTION_TROOPS_STATE.LACK_LEVEL:
-										alert.alertBasic.ࢁ	= back;
+										alert.alertBasic.thisWindow.panelDepth	= back;
 										reason.AppendLine("武将を進化させるためには");
 										reason.Append("レベルを最大にする必要があります。");
 										alert.alertBasic.show("レベルが足りません", reason.ToString(), null);
 										break;
 								case EVOLUTION_TROOPS_STATE.LACK_GOLD:
-										alert.alertBasic.ࢁ	= back;
+										alert.alertBasic.thisWindow.panelDepth	= back;
 										alert.alertBasic.showLackGold("進化合成", "進化させることができません。");
 										break;
 								}
@@ -177,7 +177,7 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 		void evolution()
 		{
 				GUI_ServerCommunicate.Instance.communicating	= true;
-				ShareCombine.ࣀ.EvolutionAsync(troops, evolutionInfo, (result, barracksCode, serverCode) => {
+				ShareCombine.Instance.EvolutionAsync(troops, evolutionInfo, (result, barracksCode, serverCode) => {
 						GUI_ServerCommunicate.llm.lpp	= false;
 						if (barracksCode != SERVER_BARRACKS_CODE.OK || serverCode != SERVER_CODE.OK) {
 								ShareAction.ࠆ.GameAction(ACTION.TAP);

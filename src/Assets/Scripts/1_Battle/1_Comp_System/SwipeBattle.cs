@@ -186,6 +186,164 @@ public partial class SwipeBattle : MonoBehaviour
 		public int type;
 	}
 
+	/// <summary>
+	/// ユニットごとの状態アイコン (複数ある場合は1秒ごとに切り替えて表示する)
+	/// </summary>
+	public class ShowSkillStatusIcon
+	{
+		public List<SkillStatusIconData> listData = new List<SkillStatusIconData>();
+
+		public float IconChangeTimer;
+
+		public int showIndex;
+	}
+
+	/// <summary>
+	/// 戦闘終了時に送る部隊ごとの結果
+	/// </summary>
+	public class CharaResult
+	{
+		public int fm_trpId;
+
+		public int fm_hp;
+
+		public int fm_damage;
+	}
+
+	/// <summary>
+	/// 戦闘終了時に送るウェーブごとの結果
+	/// </summary>
+	public class WaveResult
+	{
+		public CharaResult[] fm_chara;
+
+		public int fm_castle_gauge;
+
+		public int fm_time;
+
+		public int fm_result;
+
+		public int fm_rampart_vitality;
+
+		public WaveResult()
+		{
+			fm_chara = new CharaResult[PARTY_MAX];
+			for (int i = 0; i < fm_chara.Length; i++)
+			{
+				fm_chara[i] = new CharaResult();
+			}
+		}
+	}
+
+	/// <summary>
+	/// 戦闘終了時に送る部隊の状態
+	/// </summary>
+	public class TroopsResult
+	{
+		public int trpId;
+
+		public int virId;
+
+		public int vir;
+
+		public int unitCost;
+
+		public int lastHpRate;
+
+		public int removeCnt;
+	}
+
+	/// <summary>
+	/// クエスト戦闘の終了時に送るパラメータ
+	/// </summary>
+	public class BattleEndParam
+	{
+		public WaveResult[] fWaveCharaHp;
+
+		public TroopsResult[] troops = new TroopsResult[PARTY_MAX];
+
+		public int fm_clear_time;
+
+		public int fm_result;
+
+		public int gdgId;
+
+		public int plvId;
+
+		public int helpid;
+
+		public int rest;
+
+		public int vir;
+
+		public int vm;
+
+		public int lastHpRate;
+
+		public BattleEndParam()
+		{
+			fWaveCharaHp = new WaveResult[WAVE_MAX];
+			for (int i = 0; i < fWaveCharaHp.Length; i++)
+			{
+				fWaveCharaHp[i] = new WaveResult();
+			}
+		}
+
+		public void SetTroops(int index, int trpId, int virId, int vir, int unitCost, int lastHpRate, int removeCnt)
+		{
+			troops[index] = new TroopsResult { trpId = trpId, virId = virId, vir = vir, unitCost = unitCost, lastHpRate = lastHpRate, removeCnt = removeCnt };
+		}
+	}
+
+	/// <summary>
+	/// 対人戦の終了時に送るパラメータ
+	/// </summary>
+	public class PvPEndParam : BattleEndParam
+	{
+		public int fm_castle_damage;
+
+		public int fm_win_count;
+
+		public int point;
+	}
+
+	/// <summary>
+	/// クエスト戦闘の終了時の応答
+	/// </summary>
+	public class BattleEndResult
+	{
+	}
+
+	/// <summary>
+	/// 対人戦の終了時の応答
+	/// </summary>
+	public class PvpEndResult
+	{
+	}
+
+	/// <summary>
+	/// 終了パラメータに記録するウェーブ数と部隊数の上限
+	/// </summary>
+	public const int WAVE_MAX = 10;
+
+	public const int PARTY_MAX = 6;
+
+	/// <summary>
+	/// 対人戦か
+	/// </summary>
+	public bool IsPvP()
+	{
+		return StayBarrier != null && StayBarrier.GetBattleMode() == RexStayProc.RexBattleMode.PvP;
+	}
+
+	/// <summary>
+	/// ボス戦のクエストか
+	/// </summary>
+	public bool IsBossBattle()
+	{
+		return StayBarrier != null && StayBarrier.GetBattleMode() == RexStayProc.RexBattleMode.Quest_Boss;
+	}
+
 	private IEnumerator WaitBattleStart(float waitTime)
 	{
 		GUI_Battle.isBattleStart = true;
@@ -265,7 +423,7 @@ public partial class SwipeBattle : MonoBehaviour
 		Debug.Log("cont limit " + mContinueTimeLimit);
 		mBattleRecord.elapsedTime = 0L;
 		mRemainTime = TimeLimit;
-		GUI_Battle.remainTime = (float)mRemainTime;
+		GUI_Battle.battleTimeLimit = (float)mRemainTime;
 		GUI_Battle.remainTimeColor = GetTimeLimitColor((float)mRemainTime);
 		SwipeKing king = GetKing();
 		king.SetHPGauge();
@@ -274,7 +432,7 @@ public partial class SwipeBattle : MonoBehaviour
 		mPopulation = mStartPopulation;
 		SetLimitPopulation();
 		mSpentPopulation += mPopulation - previousPopulation;
-		GUI_Battle.population = (long)mPopulation;
+		GUI_Battle.liveNum = (long)mPopulation;
 		mIsSortieLimit = false;
 		SetSortie(0f);
 		if (mUseSpecialAttacks.Count > 0)
@@ -291,10 +449,10 @@ public partial class SwipeBattle : MonoBehaviour
 			for (int i = 0; i < iconCount; i++)
 			{
 				ShowSkillStatusIcon statusIcon = mShowSkillStatusIcons[i];
-				int dataCount = statusIcon.iconList.Count;
-				for (int j = 0; j < dataCount; j++)
+				int dataCount = statusIcon.listData.Count;
+				for (int j = dataCount - 1; j >= 0; j--)
 				{
-					RemoveSkillStatusIcon(i, statusIcon.iconList[j].skillStatusIcon_type);
+					RemoveSkillStatusIcon(i, statusIcon.listData[j].skillStatusIcon_type);
 				}
 			}
 		}
@@ -337,7 +495,7 @@ public partial class SwipeBattle : MonoBehaviour
 		{
 			yield return null;
 		}
-		mStayProc.ChangeScene(RexStayProc.SceneType.City, 0, null);
+		StayBarrier.ChangeScene(RexStayProc.SceneType.City, 0, null);
 	}
 
 	private IEnumerator DisableEffect(DestroyEffectStruct effect)
@@ -389,12 +547,12 @@ public partial class SwipeBattle : MonoBehaviour
 		{
 			yield return new WaitForSeconds(waitTime);
 		}
-		if (mStayProc && !mStayProc.IsDevelopmentMode())
+		if (StayBarrier && !StayBarrier.IsDevelopmentMode())
 		{
 			GameDataHolder.Instance.isBattleRetry = false;
 			GameDataHolder.Instance.isBattleContinue = false;
 			SetEnableTacticsPowerUp(false);
-			mStayProc.ChangeScene(RexStayProc.SceneType.City, 0, null);
+			StayBarrier.ChangeScene(RexStayProc.SceneType.City, 0, null);
 			GameSet(GameStat.WaitLoading);
 		}
 	}
@@ -420,8 +578,8 @@ public partial class SwipeBattle : MonoBehaviour
 								{
 									isMiddleBoss = true;
 								}
-								GameData.GeneralParameter generalParameter = mGameData.GetGeneralParameter(spawnParameter.ParameterNo);
-								GameData.SoldierParameter soldierParameter = mGameData.GetSoldierParameter(generalParameter.UnitType, 1, isMiddleBoss, generalParameter.ModelType);
+								GameData.GeneralParameter generalParameter = gameData.GetGeneralParameter(spawnParameter.ParameterNo);
+								GameData.SoldierParameter soldierParameter = gameData.GetSoldierParameter(generalParameter.UnitType, 1, isMiddleBoss, generalParameter.ModelType);
 								if (!modelPaths.Contains("Models/2D/" + soldierParameter.GetModelName(generalParameter.ElementType)))
 								{
 									modelPaths.Add("Models/2D/" + soldierParameter.GetModelName(generalParameter.ElementType));
@@ -429,14 +587,14 @@ public partial class SwipeBattle : MonoBehaviour
 							}
 							else if (spawnParameter.UnitType == SwipeSpawnPoint.SPAWN_UNIT_TYPE.AMBUSH)
 							{
-								GameData.AmbushParameter ambushParameter = mGameData.GetAmbushParameter(spawnParameter.ParameterNo);
+								GameData.AmbushParameter ambushParameter = gameData.GetAmbushParameter(spawnParameter.ParameterNo);
 								int generalNo = ambushParameter.GeneralNo;
 								if (generalNo == 0)
 								{
 									generalNo = spawnParameter.generalNo;
 								}
-								GameData.GeneralParameter ambushGeneral = mGameData.GetGeneralParameter(generalNo);
-								GameData.SoldierParameter ambushSoldier = mGameData.GetSoldierParameter(ambushGeneral.UnitType, 1, false, ambushGeneral.ModelType);
+								GameData.GeneralParameter ambushGeneral = gameData.GetGeneralParameter(generalNo);
+								GameData.SoldierParameter ambushSoldier = gameData.GetSoldierParameter(ambushGeneral.UnitType, 1, false, ambushGeneral.ModelType);
 								if (!modelPaths.Contains("Models/2D/" + ambushSoldier.GetModelName(ambushGeneral.ElementType)))
 								{
 									modelPaths.Add("Models/2D/" + ambushSoldier.GetModelName(ambushGeneral.ElementType));
@@ -448,10 +606,10 @@ public partial class SwipeBattle : MonoBehaviour
 			}
 			foreach (ButtonParameter buttonParameter in ButtonParameters)
 			{
-				GameData.GeneralParameter buttonGeneral = mGameData.GetGeneralParameter(buttonParameter.GeneralNo);
+				GameData.GeneralParameter buttonGeneral = gameData.GetGeneralParameter(buttonParameter.GeneralNo);
 				if (buttonGeneral != null)
 				{
-					GameData.SoldierParameter buttonSoldier = mGameData.GetSoldierParameter(buttonGeneral.UnitType, 0, false, buttonGeneral.ModelType);
+					GameData.SoldierParameter buttonSoldier = gameData.GetSoldierParameter(buttonGeneral.UnitType, 0, false, buttonGeneral.ModelType);
 					if (!modelPaths.Contains("Models/2D/" + buttonSoldier.GetModelName(buttonGeneral.ElementType)))
 					{
 						modelPaths.Add("Models/2D/" + buttonSoldier.GetModelName(buttonGeneral.ElementType));
