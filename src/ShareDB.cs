@@ -168,7 +168,7 @@ public class SharePlayerDB
 	{
 		
 		if (RexOnlineProc.IsEnabled ()) {
-			return RexOnlineProc.hasBridgeMask;
+			return RexOnlineProc.gb_bridge;
 		} else {
 			if (SetDummyData != null)
 				return SetDummyData.hasBridgeMask;

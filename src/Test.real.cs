@@ -602,8 +602,8 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 			} else {
 				switch(info.category){
 				case "inquiry":
-					if (RexOnlineProc.IsEnabled () && !string.IsNullOrEmpty (RexOnlineProc.urlSupport)) {
-						url = RexOnlineProc.urlSupport;
+					if (RexOnlineProc.IsEnabled () && !string.IsNullOrEmpty (RexOnlineProc.helpURL)) {
+						url = RexOnlineProc.helpURL;
 					}
 					textBuilder.AppendLine ("サンプルゲームズ サポートページを\nブラウザで開きます。");
 					break;
@@ -611,8 +611,8 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 					textBuilder.AppendLine ("サンプルゲームズのおすすめアプリ\n紹介ページをブラウザで開きます。");
 					break;
 				case "agreement":
-					if (RexOnlineProc.IsEnabled () && !string.IsNullOrEmpty (RexOnlineProc.urlClause)) {
-						url = RexOnlineProc.urlClause;
+					if (RexOnlineProc.IsEnabled () && !string.IsNullOrEmpty (RexOnlineProc.ruleURL)) {
+						url = RexOnlineProc.ruleURL;
 					}
 					textBuilder.AppendLine ("利用規約のページをブラウザで開きます。");
 					break;

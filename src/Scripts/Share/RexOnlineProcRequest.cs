@@ -25,6 +25,40 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
     //! データ復旧済み (ユーザー初期化済み)
     public static bool isDataRestored { get { return gb_shareIsFirstLvup; } }
 
+    //! ブリッジ登録 (データ引き継ぎ) のURL
+    public static string m_SignUpURL { get { return User.getResponse(); } }
+
+    //! キャンペーン (特典UI) を表示するか
+    public static bool IsCampaignOpen { get { return Generic.Setting != null && Generic.Setting.ShowPrivilegeUI != 0; } }
+
+    //! お知らせを表示済みか
+    public static bool IsShownInformation;
+
+    //! 2回目以降の接続か
+    public static bool ConnectedSecond;
+
+    //! 名前が設定されていないコンテンツの名前
+    public const string CATEGORY_TROPHY_NAME = "Rex";
+
+    //! セール期間のテスト表示
+    public static bool S_isSalePeriodTest;
+
+    //! 最後の通信の結果
+    public static SERVER_CODE osg_rcode = SERVER_CODE.OK;
+
+    //! フレンドの新着数・申請数
+    public static int NewFriendCount;
+    public static int FriendRequestCount;
+
+    //! クエストバトルを中断したか
+    public static bool bQuitQuestBattle;
+
+    //! PvPの対戦相手が見つからなかったか
+    public static bool _HasNotHit;
+
+    //! コンティニューに必要なジュエル数
+    public static int ContinueJewel;
+
     //-------------------------------------------------------------------------
     /// <summary>
     /// サーバー通信 (エラーはダイアログを出し、通信できない・メンテナンスならやり直す)
@@ -270,6 +304,94 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             materials[i] = Pair.New(info.list(i).weaponMaterialNo, info.list(i).cnt);
         }
         callback(materials, SERVER_PLANT_CODE.OK, serverResult);
+    }
+    #endregion
+
+    #region フレンド
+    // 返ってきたリストをフレンド情報にする (項目はヘルパーリストと同じ)
+    private static FriendData[] ToFriendDatas(string key, bool isConfirm)
+    {
+        List<object> list = WebAPI.getResponseKeyList(key);
+        List<FriendData> datas = new List<FriendData>();
+        if (list != null)
+        {
+            foreach (object item in list)
+            {
+                HelperListItem friend = new HelperListItem(item as Dictionary<string, object>);
+                datas.Add(new FriendData(friend.publicUserId, friend.userName, friend.nationRank, UnixTimeToSystemDate(friend.lastPlayDate),
+                                         friend.troopsNo, friend.troopsLvl, friend.limitBreakCnt, 0, isConfirm, friend.troopsWeaponNo));
+            }
+        }
+        return datas.ToArray();
+    }
+
+    // フレンド一覧と申請一覧の取得
+    public static IEnumerator Friend_GetFriendInfo(Action<FriendData[], FriendData[], SERVER_CODE> callback)
+    {
+        yield return Instance.StartCoroutine(Request<WebAPI>(() => WebAPI.getFriendList(Instance), (code, result) => {
+            if (code != 0)
+            {
+                callback(null, null, result);
+                return;
+            }
+            FriendData[] friends = ToFriendDatas("friendList", true);
+            FriendData[] requests = ToFriendDatas("requestList", false);
+            dbo = new List<int>(Array.ConvertAll(friends, a => a.FriendCode));
+            FriendRequestCount = requests.Length;
+            callback(friends, requests, result);
+        }));
+    }
+
+    // フレンドの削除
+    public static IEnumerator Friend_DeleteFriend(FriendData data, Action<SERVER_FRIEND_CODE, SERVER_CODE> callback)
+    {
+        yield return Instance.StartCoroutine(Request<WebAPI>(() => WebAPI.deleteFriend(Instance, data.FriendCode), (code, result) => {
+            if (code == 0)
+                dbo.Remove(data.FriendCode);
+            callback((SERVER_FRIEND_CODE)code, result);
+        }));
+    }
+
+    // フレンド申請の承認
+    public static IEnumerator Friend_AcceptFriend(FriendData data, Action<SERVER_FRIEND_CODE, SERVER_CODE> callback)
+    {
+        yield return Instance.StartCoroutine(Request<WebAPI>(() => WebAPI.acceptFriend(Instance, data.FriendCode), (code, result) => {
+            if (code == 0)
+                dbo.Add(data.FriendCode);
+            callback((SERVER_FRIEND_CODE)code, result);
+        }));
+    }
+
+    // フレンド申請の拒否
+    public static IEnumerator Friend_RejectFriend(FriendData[] datas, Action<SERVER_FRIEND_CODE, SERVER_CODE> callback)
+    {
+        List<int> ids = new List<int>(Array.ConvertAll(datas, a => a.FriendCode));
+        yield return Instance.StartCoroutine(Request<WebAPI>(() => WebAPI.rejectFriend(Instance, ids), (code, result) => callback((SERVER_FRIEND_CODE)code, result)));
+    }
+
+    // フレンドの検索
+    public static IEnumerator Friend_SearchFriend(int friendCode, Action<FriendData, SERVER_FRIEND_CODE, SERVER_CODE> callback)
+    {
+        yield return Instance.StartCoroutine(Request<WebAPI>(() => WebAPI.searchFriend(Instance, friendCode), (code, result) => {
+            FriendData[] found = (code == 0) ? ToFriendDatas("friendList", false) : new FriendData[0];
+            callback(found.Length > 0 ? found[0] : null, (SERVER_FRIEND_CODE)code, result);
+        }));
+    }
+
+    // フレンドの申請
+    public static IEnumerator Friend_ApplyFriend(int friendCode, Action<SERVER_FRIEND_CODE, SERVER_CODE> callback, bool isHelper)
+    {
+        yield return Instance.StartCoroutine(Request<WebAPI>(() => WebAPI.applyFriend(Instance, friendCode), (code, result) => callback((SERVER_FRIEND_CODE)code, result)));
+    }
+
+    // フレンドのステータス (新着を確認済み) を設定
+    public static IEnumerator Friend_SetStatusFriend(Action<SERVER_CODE> callback)
+    {
+        yield return Instance.StartCoroutine(Request<WebAPI>(() => WebAPI.setStatusFriend(Instance, 0), (code, result) => {
+            if (code == 0)
+                NewFriendCount = 0;
+            callback(result);
+        }));
     }
     #endregion
 
