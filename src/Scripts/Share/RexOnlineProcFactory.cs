@@ -497,7 +497,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             }
             busy = true;
 
-            Plant.startProduct(SingletonMonoBehaviour<RexOnlineProc>.Instance, crystalParamInfo.Id, crystalParamInfo.Level, (int)EQUIP_ITEM_TYPE.ARMOR);
+            Plant.startProduct(SingletonMonoBehaviour<RexOnlineProc>.Instance, crystalParamInfo.productCategory, crystalParamInfo.Level, (int)EQUIP_ITEM_TYPE.ARMOR);
 
             while (!ManagerBase<Plant>.isDone())
             {
@@ -551,7 +551,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         var plantData = ShareFactoryDB.Instance.GetPlantData();
 
         // 生産開始は終了時間を取る
-        plantData.StartProduction(crystalParamInfo.Id, crystalParamInfo.Level, true,
+        plantData.StartProduction(crystalParamInfo.productCategory, crystalParamInfo.Level, true,
                                     RexOnlineProc.UnixTimeToSystemDate(Plant.getProductTime()) - ShareTime.Now,
                                     RexOnlineProc.UnixTimeToSystemDate(Plant.getProductTime()));
 
@@ -562,7 +562,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         ShareItemDB.Instance.DeleteCrystal(crystalParamInfo);
 
         // 新規フラグを削除する
-        ShareFlagDB.Instance.GetNewCrystalUidList().Remove(crystalParamInfo.Uid);
+        ShareFlagDB.instance.GetNewCrystalUidList().Remove(crystalParamInfo.getID);
 
          // 数値設定
         UpdateTownCountProperties();
@@ -599,7 +599,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             }
             busy = true;
 
-            Plant.startProduct(SingletonMonoBehaviour<RexOnlineProc>.Instance, crystalParamInfo.Id, crystalParamInfo.Level, (int)EQUIP_ITEM_TYPE.GUARDIAN);
+            Plant.startProduct(SingletonMonoBehaviour<RexOnlineProc>.Instance, crystalParamInfo.productCategory, crystalParamInfo.Level, (int)EQUIP_ITEM_TYPE.GUARDIAN);
 
             while (!ManagerBase<Plant>.isDone())
             {
@@ -653,7 +653,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         var plantData = ShareFactoryDB.Instance.GetPlantData();
 
         // 生産開始は終了時間を取る
-        plantData.StartProduction(crystalParamInfo.Id, crystalParamInfo.Level, false, 
+        plantData.StartProduction(crystalParamInfo.productCategory, crystalParamInfo.Level, false, 
                                     RexOnlineProc.UnixTimeToSystemDate(Plant.getProductTime()) - ShareTime.Now,
                                     RexOnlineProc.UnixTimeToSystemDate(Plant.getProductTime()));
 
@@ -664,7 +664,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         ShareItemDB.Instance.DeleteCrystal(crystalParamInfo);
 
         // 新規フラグを削除する
-        ShareFlagDB.Instance.GetNewCrystalUidList().Remove(crystalParamInfo.Uid);
+        ShareFlagDB.instance.GetNewCrystalUidList().Remove(crystalParamInfo.getID);
 
         // 数値設定
         UpdateTownCountProperties();

@@ -264,6 +264,59 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
     }
     #endregion
 
+    #region 新着フラグ
+    // 更新前 (PreUpdateNewFlags) になかったものを新着にする
+    private static void PostUpdateNewFlags(int flagNum)
+    {
+        ShareFlagDB flagDB = ShareFlagDB.instance;
+        switch (flagNum)
+        {
+        case 0:
+            foreach (TroopsData data in ShareTroopsDB.inst.GetDataSet())
+            {
+                if (!troopsUIdxList.Contains(GetuIdx(data.Uid, uIdxType.TROOPS)))
+                    flagDB.AddNewTroopsData(data.Uid);
+            }
+            break;
+        case 1:
+            foreach (GuardianData data in ShareDefenseDB.ins.GetGuardianDataSet())
+            {
+                if (!guardianUIdxList.Contains(GetuIdx(data.UniqNo, uIdxType.GUARDIAN)))
+                    flagDB.AddNewGuardianData(data.UniqNo);
+            }
+            break;
+        case 2:
+            foreach (KeyValuePair<long, int> item in deviItemList)
+            {
+                if (!itemUIdxList.Contains(item.Key))
+                    flagDB.AddNewCrystalUid(item.Value);
+            }
+            break;
+        case 3:
+            foreach (ItemStoreData data in ShareItemDB.Instance.GetWeaponStoreList())
+            {
+                if (!weaponStoreDataList.Exists(a => a.no == data.no))
+                    flagDB.AddNewWeaponNo(data.no);
+            }
+            break;
+        case 4:
+            foreach (ItemStoreData data in ShareItemDB.Instance.GetWeaponMaterialStoreList())
+            {
+                if (!dby.Exists(a => a.no == data.no))
+                    flagDB.AddNewWeaponMaterialNo(data.no);
+            }
+            break;
+        case 5:
+            foreach (ItemStoreData data in ShareItemDB.Instance.GetEvolutionMaterialStoreList())
+            {
+                if (!dbz.Exists(a => a.no == data.no))
+                    flagDB.AddNewEvolutionMaterialNo(data.no);
+            }
+            break;
+        }
+    }
+    #endregion
+
     #region 生産
     // 武器の生産
     public static IEnumerator Product_ProduceWeapon(int recipeNo, Action<WeaponParameterInformation, SUCCESS_GRADE, SERVER_BARRACKS_CODE, SERVER_CODE> callback)

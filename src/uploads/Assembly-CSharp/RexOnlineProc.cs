@@ -244,7 +244,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		//! ゲームを開始する
 		isStartGame = false;
 
-		lastUpdateTime = ShareTime.DefaultTime;
+		lastUpdateTime = ShareTime.UTC_BASE;
 
 		// 法規情報のバージョン管理フラグ
 		isInfoURL_proc = false;

@@ -21,9 +21,9 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 
 	public static DateTime GetLastTime(DateTime clientTime)
 	{
-		if (ShareTime.ServerTime.CompareTo(clientTime) < 0)
+		if (ShareTime.Now.CompareTo(clientTime) < 0)
 		{
-			return ShareTime.ServerTime;
+			return ShareTime.Now;
 		}
 		return clientTime;
 	}
@@ -43,7 +43,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		{
 			return null;
 		}
-		TroopsInformation troopsInfoByNo = ShareTroopsDB.Instance.GetTroopsInfoByNo(troopsNo);
+		TroopsInformation troopsInfoByNo = ShareTroopsDB.inst.GetTroopsInfoByNo(troopsNo);
 		if (troopsInfoByNo != null)
 		{
 			return new TroopsData(troopsNo);
@@ -53,7 +53,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 
 	public static bool IsPvpRankingOpen()
 	{
-		if (dbi && dbj >= ShareTime.ServerTime)
+		if (dbi && dbj >= ShareTime.Now)
 		{
 			return true;
 		}
@@ -156,20 +156,20 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		case 0:
 		{
 			troopsUIdxList = new List<long>();
-			TroopsData[] dataSet2 = ShareTroopsDB.Instance.GetDataSet();
+			TroopsData[] dataSet2 = ShareTroopsDB.inst.GetDataSet();
 			for (int j = 0; j < dataSet2.Length; j++)
 			{
-				troopsUIdxList.Add(GetuIdx(dataSet2[j].uId, uIdxType.TROOPS));
+				troopsUIdxList.Add(GetuIdx(dataSet2[j].Uid, uIdxType.TROOPS));
 			}
 			break;
 		}
 		case 1:
 		{
 			guardianUIdxList = new List<long>();
-			GuardianData[] guardianDataSet = ShareDefenseDB.Instance.GetGuardianDataSet();
+			GuardianData[] guardianDataSet = ShareDefenseDB.ins.GetGuardianDataSet();
 			for (int i = 0; i < guardianDataSet.Length; i++)
 			{
-				guardianUIdxList.Add(GetuIdx(guardianDataSet[i].uId, uIdxType.GUARDIAN));
+				guardianUIdxList.Add(GetuIdx(guardianDataSet[i].UniqNo, uIdxType.GUARDIAN));
 			}
 			break;
 		}
