@@ -257,6 +257,10 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 
 	public bool IsUpdateDisplay { get; set; }
 
+	public bool isScrollEnabled { get; set; }
+
+	public bool isInGacha { get; set; }
+
 	public bool displayEnable
 	{
 		get

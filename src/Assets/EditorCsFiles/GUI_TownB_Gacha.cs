@@ -22,6 +22,10 @@ public partial class GUI_TownB_Gacha : GUI_TownB_Contents
 	private UIButton _prev;
 	[SerializeField]
 	private GUI_TownB_ProvideWindow _provideWindow;
+	[SerializeField]
+	private UILabel _eventLabel;
+	[SerializeField]
+	private UIWidget _tmp;
 
 	Share.GachaData[] _allGachaData;
 	GUI_TownB_GachaWindow _curWindow;
@@ -56,7 +60,7 @@ public partial class GUI_TownB_Gacha : GUI_TownB_Contents
 	{
 		if( ShareTroopsDB.inst.IsStoreOverTroopsData() == true ) {
 			var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertTroopsDataOver;
-			alert._originActiveWindowLayer = frame.windowLayer.current - 1;
+			alert.thisWindow.panelDepth = controller.fade.depth - 1;
 			alert.showAlert(true, null);
 			return;
 		}
@@ -70,11 +74,11 @@ public partial class GUI_TownB_Gacha : GUI_TownB_Contents
 			}
 			_allGachaData = allGacha;
 			CityMain.setExitEvent(disposeBanner);
-			hasEvent = _allGachaData.Any(data => data.type == Share.GACHA_TYPE.EVENT);
+			hasEvent = _allGachaData.Any(data => data.GachaType == Share.GACHA_TYPE.EVENT);
 			gachaType = hasEvent ? Share.GACHA_TYPE.EVENT : Share.GACHA_TYPE.RARE;
 			openEvt();
 
-			base.frame.Open(GUIEnum.MainContents.Gacha);
+			base.controller.Open(GUIEnum.MainContents.Gacha);
 		});
 	}
 
@@ -103,7 +107,7 @@ public partial class GUI_TownB_Gacha : GUI_TownB_Contents
 	{
 		_curWindow = _window;
 		_nextWindow = _curWindow.Clone();
-		_nextWindow._localX = 0f;
+		_nextWindow.positionY = 0f;
 	}
 
 	void Start()
@@ -113,18 +117,18 @@ public partial class GUI_TownB_Gacha : GUI_TownB_Contents
 
 	void OnEnable()
 	{
-		if( frame.createAnimation.hasPendingGachaResult == true ) {
-			frame.createAnimation.ContinueGachaResult();
+		if( controller.createAnimation.isGachaOpening == true ) {
+			controller.createAnimation.ContinueGachaResult();
 		}
-		sidePlayerInfo._questUI.showItems(GUI_TownB_SidePlayerDataInfo.DataType.jewelAndFriendP);
-		sidePlayerInfo.setY(sidePlayerInfo._questUI, 340f );
+		side.PlayerDataInfo.showItems(GUI_TownB_SidePlayerDataInfo.DataType.jewelAndFriendP);
+		side.setY(side.PlayerDataInfo, 340f );
 	}
 
 	void OnDisable()
 	{
 
-		sidePlayerInfo.restoreY(sidePlayerInfo._questUI);
-		sidePlayerInfo.hide();
+		side.restoreY(side.PlayerDataInfo);
+		side.hide();
 	}
 
 	protected override void showing()
@@ -167,15 +171,15 @@ public partial class GUI_TownB_Gacha : GUI_TownB_Contents
 		_nextUpdWindow = _nextWindow;
 		SwitchGachaWindow();
 		SetGachaWindow(newGachaType);
-		_curUpdWindow._localX = 0f;
-		_nextUpdWindow._localX = 1f;
+		_curUpdWindow.positionY = 0f;
+		_nextUpdWindow.positionY = 1f;
 	}
 
 	void UpdateTween(float progress)
 	{
 		float progress2 = Mathf.Abs(progress);
-		_curUpdWindow._localX = 1f - progress2;
-		_nextUpdWindow._localX = progress2;
+		_curUpdWindow.positionY = 1f - progress2;
+		_nextUpdWindow.positionY = progress2;
 	}
 
 	void SwitchGachaWindow()
@@ -188,41 +192,41 @@ public partial class GUI_TownB_Gacha : GUI_TownB_Contents
 	void SetGachaWindow(Share.GACHA_TYPE newGachaType)
 	{
 		Share.GACHA_TYPE type = newGachaType;
-		var gachaData = _allGachaData.FirstOrDefault(a => a.type == type);
+		var gachaData = _allGachaData.FirstOrDefault(a => a.GachaType == type);
 
 		_eventTab.enabled = (type == Share.GACHA_TYPE.EVENT);
 		_rareTab.enabled = (type == Share.GACHA_TYPE.RARE);
 		_friendTab.enabled = (type == Share.GACHA_TYPE.FRIEND);
 
-		_curWindow._gachaData = gachaData;
+		_curWindow.data = gachaData;
 	}
 
 	public void OnClickSingleButton()
 	{
 		_lastGachaType = gachaType;
-		confirmExecGacha(_curWindow._gachaData, 1);
+		confirmExecGacha(_curWindow.data, 1);
 	}
 
 	public void OnClickContinuousButton()
 	{
 		_lastGachaType = gachaType;
-		confirmExecGacha(_curWindow._gachaData, 11);
+		confirmExecGacha(_curWindow.data, 11);
 	}
 
 	public void OnClickBuyJewelButton()
 	{
-		frame.OpenShop(Share.SHOP_TYPE.JEWEL);
+		controller.OpenShop(Share.SHOP_TYPE.JEWEL);
 	}
 
 	public void OnClickProvideButton()
 	{
-		_provideWindow.show(_curWindow._gachaData);
+		_provideWindow.show(_curWindow.data);
 	}
 
 	void confirmExecGacha(Share.GachaData gachaData, int num)
 	{
 		var confirm = GUI_TownB_AlertWindowEx.Instance.contents.alertConfirmGacha;
-		confirm._originActiveWindowLayer = frame.windowLayer.current - 1;
+		confirm.thisWindow.panelDepth = controller.fade.depth - 1;
 		confirm.showConfirmGacha(gachaData, num, delegate() {
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 			ShareGacha.Instance.ExecGachaAsync(gachaData, num, delegate(Share.TurnGachaData[] acquireData, Share.ReceivedItemInformation[] receivedData, Share.SERVER_CASTLE_CODE castleCode, Share.SERVER_CODE code) {
@@ -231,7 +235,7 @@ public partial class GUI_TownB_Gacha : GUI_TownB_Contents
 					confirm.hide();
 					ShareAction.Instance.GameAction(Share.ACTION.TAP, null);
 					var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
-					alert._originActiveWindowLayer = frame.windowLayer.current - 1;
+					alert.thisWindow.panelDepth = controller.fade.depth - 1;
 					alert.showServerCommonError((int)castleCode, code, null);
 					return;
 				}
@@ -261,15 +265,15 @@ public partial class GUI_TownB_Gacha : GUI_TownB_Contents
 	void EndGacha()
 	{
 		SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isScrollEnabled = true;
-		frame.createAnimation.PlayGachaResult(_lastGachaType, _gachaResults, _receivedItemInfos);
+		controller.createAnimation.PlayGachaResult(_lastGachaType, _gachaResults, _receivedItemInfos);
 	}
 
 	void ObserveEvt()
 	{
-		var gachaResult = frame.createAnimation.GetGachaResult();
+		var gachaResult = controller.createAnimation.GetGachaResult();
 		gachaResult.closeEvt+=(()=>{
 			if( ShareTroopsDB.inst.IsStoreOverTroopsData() == true ) {
-				frame.Close(false);
+				controller.Close(false);
 				var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertTroopsDataOver;
 				alert.showAlert(true, null);
 			}
@@ -281,6 +285,10 @@ public partial class GUI_TownB_Gacha : GUI_TownB_Contents
 	{
 		[SerializeField]
 		private UIButton _button;
+		[SerializeField]
+		private UISprite _selected;
+		[SerializeField]
+		private UISprite _back;
 
 		public bool enabled { get { return _selected.gameObject.activeSelf; } set { _selected.gameObject.SetActive(value); _button.isEnabled = !value; } }
 		public bool interactable { get { return _back.gameObject.activeSelf; } set { _back.gameObject.SetActive(value); } }

@@ -27,6 +27,20 @@ public partial class GUI_TownB_GachaWindow : MonoBehaviour
     private Color mColor_FriendPoint;
     [SerializeField]
     private Color mColor_FriendPointText;
+    [SerializeField]
+    private NaviTitle mNaviTitle;
+    [SerializeField]
+    private UISprite mNaviOncePiece;
+    [SerializeField]
+    private UISprite mButtonMultipleOncePiece;
+    [SerializeField]
+    private UILabel mNaviNumText;
+    [SerializeField]
+    private UILabel mNaviOncePayText;
+    [SerializeField]
+    private UILabel mButtonMultipleText;
+    [SerializeField]
+    private UILabel mButtonMultipleOncePayText;
 
     public GUI_TownB_GachaWindow Clone()
     {
@@ -47,10 +61,10 @@ public partial class GUI_TownB_GachaWindow : MonoBehaviour
 
     private void OnClickedBanner(GameObject go)
     {
-        if (!string.IsNullOrEmpty(this.mGachaData.bannerImageURL))
+        if (!string.IsNullOrEmpty(this.mGachaData.LinkName))
         {
             ShareAction.Instance.GameAction(Share.ACTION.TAP, null);
-            SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.showFullHtmlWindow("イベント情報", this.mGachaData.bannerImageURL, null);
+            SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.showFullHtmlWindow("イベント情報", this.mGachaData.LinkName, null);
         }
     }
 
@@ -64,15 +78,15 @@ public partial class GUI_TownB_GachaWindow : MonoBehaviour
         GachaData _data = data;
         this.mBanner.visible = false;
         IEnumerator coroutine = ShareGacha.Instance.GetBannerAsync(_data, delegate (AssetBundle _assetBundle) {
-            if (this.mGachaData.gachaManageId == _data.gachaManageId)
+            if (this.mGachaData.GachaId == _data.GachaId)
             {
-                this.mBanner.update(this.mGachaData.bannerImageTextureData, string.Empty);
+                this.mBanner.update(this.mGachaData.BannerTexture, string.Empty);
             }
         });
         base.StartCoroutine(coroutine);
-        this.mBtDescription.gameObject.SetActive(_data.consumePtType == GACHA_CONSUME_PT_TYPE.JEWEL);
-        this.mBtFriendCollabo.gameObject.SetActive(_data.consumePtType == GACHA_CONSUME_PT_TYPE.JEWEL);
-        switch (_data.gachaType)
+        this.mBtDescription.gameObject.SetActive(_data.ConsumePtType == GACHA_CONSUME_PT_TYPE.JEWEL);
+        this.mBtFriendCollabo.gameObject.SetActive(_data.ConsumePtType == GACHA_CONSUME_PT_TYPE.JEWEL);
+        switch (_data.GachaType)
         {
             case GACHA_TYPE.FRIEND:
                 this.mNaviTitle.text = "フレンドガチャ";
@@ -92,16 +106,16 @@ public partial class GUI_TownB_GachaWindow : MonoBehaviour
                 this.mNaviTitle.TitleColor = this.mColor_JewelText;
                 break;
         }
-        string str = (_data.consumePtType != GACHA_CONSUME_PT_TYPE.JEWEL) ? "FriendPoint_01" : "Jewel_01";
+        string str = (_data.ConsumePtType != GACHA_CONSUME_PT_TYPE.JEWEL) ? "FriendPoint_01" : "Jewel_01";
         this.mNaviOncePiece.spriteName = str;
         this.mNaviOncePiece.MakePixelPerfect();
         this.mButtonMultipleOncePiece.spriteName = str;
         this.mButtonMultipleOncePiece.MakePixelPerfect();
-        string str2 = (_data.consumePtType != GACHA_CONSUME_PT_TYPE.JEWEL) ? string.Empty : "個";
+        string str2 = (_data.ConsumePtType != GACHA_CONSUME_PT_TYPE.JEWEL) ? string.Empty : "個";
         this.mNaviNumText.text = "1回：";
-        this.mNaviOncePayText.text = "×" + _data.consumePointOnceTen.ToString("#,###0") + str2;
+        this.mNaviOncePayText.text = "×" + _data.Pt1Draw.ToString("#,###0") + str2;
         this.mButtonMultipleText.text = 11.ToString() + "回：";
-        this.mButtonMultipleOncePayText.text = "×" + _data.consumePointTen.ToString("#,###0") + str2;
+        this.mButtonMultipleOncePayText.text = "×" + _data.Pt10Draw.ToString("#,###0") + str2;
     }
 
     public GachaData data
@@ -123,7 +137,7 @@ public partial class GUI_TownB_GachaWindow : MonoBehaviour
         get =>
             this.mTransform;
         private set => 
-            (this.mTransform = value);
+            this.mTransform = value;
     }
 
     public float positionY
@@ -170,8 +184,38 @@ public partial class GUI_TownB_GachaWindow : MonoBehaviour
     }
 
     [Serializable]
+    public class NaviTitle
+    {
+        [SerializeField]
+        private UISprite mFrame;
+        [SerializeField]
+        private UILabel mTitle;
+
+        public string text
+        {
+            get => this.mTitle.text;
+            set => this.mTitle.text = value;
+        }
+
+        public Color FrameColor
+        {
+            get => this.mFrame.color;
+            set => this.mFrame.color = value;
+        }
+
+        public Color TitleColor
+        {
+            get => this.mTitle.color;
+            set => this.mTitle.color = value;
+        }
+    }
+
+    [Serializable]
     private partial class BannerInfo
     {
+        [SerializeField]
+        private UISprite mBanner;
+
         public UISprite sprite =>
             this.mBanner;
 
@@ -188,14 +232,14 @@ public partial class GUI_TownB_GachaWindow : MonoBehaviour
             GameObject gameObject = this.mBanner.gameObject;
             UIAtlas atlas = gameObject.AddComponent<UIAtlas>();
             atlas.replacement = this.mBanner.atlas.replacement;
-            atlas.material = UnityEngine.Object.Instantiate(this.mBanner.atlas.material) as Material;
+            atlas.spriteMaterial = UnityEngine.Object.Instantiate(this.mBanner.atlas.spriteMaterial) as Material;
             this.mBanner.atlas = atlas;
         }
 
         public void update(Texture2D tex, string url)
         {
             this.visible = true;
-            this.mBanner.atlas.material.mainTexture = tex;
+            this.mBanner.atlas.spriteMaterial.mainTexture = tex;
         }
     }
 }
