@@ -43,6 +43,7 @@ public class UISprite : UIWidget
 	public string spriteName = "";
 	public UIAtlas atlas;
 	public float fillAmount = 1f;
+	public int spriteIndex;
 	public Material material { get => atlas != null ? atlas.spriteMaterial : null; set { if (atlas != null) atlas.spriteMaterial = value; } }
 }
 

@@ -26,6 +26,9 @@ public partial class GUI_TownB_AlertConfirmBuy : GUI_TownB_AlertContentBase {
 	[SerializeField] private UIButtonScale cancelButton;
 	[SerializeField] private UIButtonScale lackJewelButton;
 	[SerializeField] private GameObject lackJewelMsg;
+	[SerializeField] private UILabel okButtonLabel;
+	[SerializeField] private UILabel requireJewelMsg;
+	[SerializeField] private UILabel lackJewelMsgLabel;
 	private Action onClickOkAct;
 	private Action onClickCancelAct;
 
@@ -280,7 +283,7 @@ public partial class GUI_TownB_AlertConfirmBuy : GUI_TownB_AlertContentBase {
 				if (re_shopCode != Share.SERVER_SHOP_CODE.OK || re_errorCode != Share.SERVER_CODE.OK){
 					this.onClickOkAct = null;
 
-					this.thisWindow.window.allControlManager.showServerCommonError(re_shopCode , re_errorCode);
+					GUI_TownB_AlertWindowEx.Instance.contents.alertBasic.showServerCommonError((int)re_shopCode , re_errorCode);
 					return;
 				}
 
@@ -342,7 +345,7 @@ public partial class GUI_TownB_AlertConfirmBuy : GUI_TownB_AlertContentBase {
 
 			GUI_TownB_MainContentController ctrl = GUI_TownB_MainContentController.instance;
 			ctrl.OpenShop(Share.SHOP_TYPE.JEWEL);
-			ctrl.subWindowAlert.fadeoutEvtAtOnce += ()=>{
+			ctrl.fade.fadeoutEvtAtOnce += ()=>{
 				this.hide();
 				this.reset();
 			};

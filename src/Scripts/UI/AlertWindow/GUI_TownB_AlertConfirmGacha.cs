@@ -41,7 +41,7 @@ public partial class GUI_TownB_AlertConfirmGacha : GUI_TownB_AlertContentBase {
 
 		string yellowTag = evrovel.unity.Utils.UILabelColorText(Color.red);
 
-		string gachaWord =  getWord(gachaData.gachaType);
+		string gachaWord =  getWord(gachaData.GachaType);
 		if (num == 1) {
 			titleText = string.Format("{0}の確認", gachaWord);
 			sbTitle.AppendFormat ("{0}シングルガチャをまわしますか？\n", charaWValue);
@@ -52,14 +52,14 @@ public partial class GUI_TownB_AlertConfirmGacha : GUI_TownB_AlertContentBase {
 
 		Share.SharePlayerData  playerData = SharePlayerDB.instance.GetPlayerData ();
 
-		int neededNum = (num == 1) ? gachaData.singlePointVolume : gachaData.multiPointVolume;
+		int neededNum = (num == 1) ? gachaData.Pt1Draw : gachaData.Pt10Draw;
 
 		this.standardWidthBK = standardWidth;
 		this.heightWhenHasJewelBK = heightWhenHasJewel;
 
 		closeButton.gameObject.SetActive (false);
 
-		if (gachaData.consumeType == Share.GACHA_CONSUME_PT_TYPE.JEWEL) {
+		if (gachaData.ConsumePtType == Share.GACHA_CONSUME_PT_TYPE.JEWEL) {
 			sbTitle.AppendFormat ("１回：{0}聖霊石 {1:#,###0}個[-]", charaBlue , neededNum);
 
 			sbNeededText.AppendFormat ("{0}所持聖霊石 {1}{2:#,###0}[-]個\n", charaWValue, charaBlue , playerData.jewel);
@@ -81,10 +81,10 @@ public partial class GUI_TownB_AlertConfirmGacha : GUI_TownB_AlertContentBase {
 		}else{
 			sbTitle.AppendFormat ("１回：{0}フレンドポイント {1:#,###0}[-]", charaBlue , neededNum);
 
-			sbNeededText.AppendFormat ("{0}所持フレンドポイント {1}{2:#,###0}[-]\n", charaWValue, charaBlue , playerData.friendPoint);
+			sbNeededText.AppendFormat ("{0}所持フレンドポイント {1}{2:#,###0}[-]\n", charaWValue, charaBlue , playerData.friend_value);
 
-			if (neededNum <= playerData.friendPoint) {
-				sbNeededText.AppendFormat ("あと{0}{1:#,###0}[-]回まわせます。", charaBlue , playerData.friendPoint / neededNum);
+			if (neededNum <= playerData.friend_value) {
+				sbNeededText.AppendFormat ("あと{0}{1:#,###0}[-]回まわせます。", charaBlue , playerData.friend_value / neededNum);
 
 
 				cancelButton.gameObject.SetActive(true);
@@ -145,7 +145,7 @@ public partial class GUI_TownB_AlertConfirmGacha : GUI_TownB_AlertContentBase {
 			
 			GUI_TownB_MainContentController ctrl = GUI_TownB_MainContentController.instance;
 			ctrl.OpenShop(Share.SHOP_TYPE.JEWEL);
-			ctrl.subWindowAlert.fadeoutEvtAtOnce += ()=>{
+			ctrl.fade.fadeoutEvtAtOnce += ()=>{
 				this.hide();
 			};
 			return;

@@ -4,6 +4,8 @@ public abstract class GUI_TownB_AlertContentBase  : MonoBehaviour{
     #region serialize variables
     [SerializeField] private GUI_TownB_AlertWindowEx alertWindow;
     [SerializeField] protected UILabel infoMsg;
+    [SerializeField] protected UILabel cancelButtonLabel;
+    [SerializeField] protected UILabel charaWValue_hasCoin;
     #endregion
 
 	#region private variables
