@@ -53,6 +53,7 @@ public class UISprite : UIWidget
 	public string spriteName = "";
 	public UIAtlas atlas;
 	public float fillAmount = 1f;
+	public int spriteIndex;
 	public Material material => atlas != null ? atlas.material : null;
 }
 
