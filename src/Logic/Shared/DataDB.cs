@@ -37,6 +37,10 @@ namespace Share
 		
 		/// <summary>全レベルの取得済みかフラグ</summary>
 		private bool _isMaster;
+
+		/// <summary>レベルアップに必要な資金</summary>
+		[UnityEngine.SerializeField]
+		private int _levelUpCost;
 		
 		#endregion
 		
@@ -88,7 +92,7 @@ namespace Share
 				if (!ShareTutorial.instance.GetNewGameTutorialData().isCompleted) {
 					return necessareyTime;
 				}
-				System.TimeSpan remaining = startTime + necessareyTime - now;
+				System.TimeSpan remaining = startTime - now;
 				if (remaining < System.TimeSpan.Zero) {
 					remaining = System.TimeSpan.Zero;
 				}
@@ -98,6 +102,9 @@ namespace Share
 		
 		/// <summary>アイテム最大所有数</summary>
 		public int MaxOwnItemCount { get { return this._maxOwnItemCount; } }
+
+		/// <summary>レベルアップに必要な資金</summary>
+		public int LevelUpCost { get { return this._levelUpCost; } }
 		
 		/// <summary>全レベルの取得済みかフラグ</summary>
 		public bool IsMaster
@@ -124,6 +131,7 @@ namespace Share
 			this.IsMaster = false;
 			this._currentToWait = nextLevelInfo.CurrentToWait;
 			this._nextToWait = nextLevelInfo.NextToWait;
+			this._levelUpCost = nextLevelInfo.RequireGold;
 			this._necessareyLevelUpTime.copy(nextLevelInfo.NecessareyLevelUpTime);
 		}
 
@@ -278,7 +286,7 @@ namespace Share
 				if (!ShareTutorial.instance.GetNewGameTutorialData().isCompleted) {
 					return productionTime;
 				}
-				System.TimeSpan remaining = startTime + productionTime - now;
+				System.TimeSpan remaining = startTime - now;
 				if (remaining < System.TimeSpan.Zero) {
 					remaining = System.TimeSpan.Zero;
 				}
@@ -449,6 +457,12 @@ namespace Share
 		public ShareTime NecessareyLevelUpTime { get { return this._necessareyLevelUpTime; } }
 
 		public int MaxOwnItemCount { get { return this._maxOwnItemCount; } }
+
+		/// <summary>レベルアップに必要な資金</summary>
+		[UnityEngine.SerializeField]
+		private int _requireGold;
+
+		public int RequireGold { get { return this._requireGold; } }
 	}
 
 	[Serializable]

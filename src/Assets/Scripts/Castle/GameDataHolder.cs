@@ -413,7 +413,7 @@ public partial class GameDataHolder
 	{
 		get
 		{
-			return ShareFactoryDB.GetCastleData().comment;
+			return ShareFactoryDB.GetCastleData().Comment;
 		}
 		
 		private set
@@ -423,7 +423,7 @@ public partial class GameDataHolder
 				value = DefaultComment;
 			}
 			
-			ShareFactoryDB.GetCastleData().comment = value;
+			ShareFactoryDB.GetCastleData().Comment = value;
 		}
 	}
 	
@@ -445,7 +445,7 @@ public partial class GameDataHolder
 	{
 		get
 		{
-			return ShareFactoryDB.GetCastleData().castleRank;
+			return ShareFactoryDB.GetCastleData().Rank;
 		}
 		
 		private set
@@ -536,12 +536,12 @@ public partial class GameDataHolder
 	{
 		get
 		{
-			return ShareFactoryDB.GetCastleData().exp;
+			return ShareFactoryDB.GetCastleData().Fame;
 		}
 
 		private set
 		{
-			ShareFactoryDB.GetCastleData().exp = value;
+			ShareFactoryDB.GetCastleData().Fame = value;
 		}
 	}
 	
@@ -1378,7 +1378,7 @@ public partial class GameDataHolder
 			}
 			if (!RexOnlineProc.ConnectedSecond)
 			{
-				ShareFactoryDB.GetCastleData().comment = string.Empty;
+				ShareFactoryDB.GetCastleData().Comment = string.Empty;
 			}
 			else
 			{
@@ -1488,5 +1488,422 @@ public partial class GameDataHolder
 	public void SetupTownTutorialEnd(int step)
 	{
 		SetupNewGameDataByStep(step, true);
+	}
+
+	//---------------------------------------------------------------------------------------------
+
+	private bool isEndBattle;
+	private long localTownScore;
+	private bool isFirstPushStartButton;
+	private bool isRepeatClear;
+	private bool trainingVsGiveUp;
+	private int segmentId;
+	private UpdateStatusLabelStatus updateStatusLabel = new UpdateStatusLabelStatus();
+
+	/// <summary>
+	/// 戦闘が終わって街に戻ったかどうか
+	/// </summary>
+	public bool IsEndBattle
+	{
+		get
+		{
+			return isEndBattle;
+		}
+		set
+		{
+			isEndBattle = value;
+		}
+	}
+
+	/// <summary>
+	/// 端末で保持している街の人口
+	/// </summary>
+	public long LocalTownScore
+	{
+		get
+		{
+			return localTownScore;
+		}
+		set
+		{
+			localTownScore = value;
+		}
+	}
+
+	/// <summary>
+	/// 毎秒増える人口 (兵士生産力)
+	/// </summary>
+	public long PopulationPerSecond
+	{
+		get
+		{
+			return ShareFactoryDB.GetCastleData().SoldierProduction;
+		}
+	}
+
+	/// <summary>
+	/// ステータスラベルの更新状態
+	/// </summary>
+	public UpdateStatusLabelStatus _UpdateStatusLabel
+	{
+		get
+		{
+			return updateStatusLabel;
+		}
+	}
+
+	/// <summary>
+	/// 出発ボタンをすぐ押すかどうか
+	/// </summary>
+	public bool IsFirstPushStartButton
+	{
+		get
+		{
+			return isFirstPushStartButton;
+		}
+		set
+		{
+			isFirstPushStartButton = value;
+		}
+	}
+
+	/// <summary>
+	/// 街のチュートリアル中以外は出発ボタンをすぐ押す
+	/// </summary>
+	public bool _ExceptVsTutorial_Start
+	{
+		get
+		{
+			return !ShareTutorial.NowInstance.IsTownTutorialMode();
+		}
+	}
+
+	/// <summary>
+	/// 訓練対戦をあきらめたかどうか
+	/// </summary>
+	public bool TrainingVsGiveUp
+	{
+		get
+		{
+			return trainingVsGiveUp;
+		}
+		set
+		{
+			trainingVsGiveUp = value;
+		}
+	}
+
+	/// <summary>
+	/// 対戦のセグメントID
+	/// </summary>
+	public int SegmentId
+	{
+		get
+		{
+			return segmentId;
+		}
+		set
+		{
+			segmentId = value;
+		}
+	}
+
+	/// <summary>
+	/// 直前のクリアが再クリアだったかどうか
+	/// </summary>
+	public bool IsRepeatClear
+	{
+		get
+		{
+			return isRepeatClear;
+		}
+	}
+
+	/// <summary>
+	/// 戦闘結果を消す
+	/// </summary>
+	public void ClearBattleResult()
+	{
+		battleResult = null;
+		battleDropItems = null;
+		materials = null;
+	}
+
+	/// <summary>
+	/// ステージ選択を初期化する
+	/// </summary>
+	/// <param name="isAll">クエスト種別まで初期化するか</param>
+	public void InitSelectStage(bool isAll)
+	{
+		SelectedStageIndex = 0;
+		SelectedNpcId = 0;
+		IsQuestBattle = false;
+		if (isAll)
+		{
+			QuestType = QUEST_TYPE.NORMAL;
+			QuestIndex = 0;
+			QuestNo = 0;
+		}
+	}
+
+	/// <summary>
+	/// 挑戦するステージを選択する
+	/// </summary>
+	public void SetSelectStage(QUEST_TYPE questType, int questIndex, int stageNo, bool isQuestBattle)
+	{
+		QuestType = questType;
+		QuestIndex = questIndex;
+		SelectedStageIndex = stageNo;
+		SelectedNpcId = 0;
+		StageInformation stage = ShareQuestDB.GetStageInfoByNo(stageNo);
+		QuestNo = (stage != null) ? stage.QuestNo : 0;
+		IsQuestBattle = isQuestBattle;
+	}
+
+	/// <summary>
+	/// 選択中のヘルパーの最終援軍時刻を更新する
+	/// </summary>
+	public void UpdateSelectedHelperLasetHelpTime()
+	{
+		if (SelectedFriend != null)
+		{
+			SelectedFriend.ReadTime = ShareNow;
+		}
+	}
+
+	/// <summary>
+	/// ステージをクリア済みかどうか
+	/// </summary>
+	public bool IsClearStage(int stageNo)
+	{
+		return ShareQuestDB.GetStageDataStatus(stageNo) == 2;
+	}
+
+	/// <summary>
+	/// ステージをクリア済みにする
+	/// </summary>
+	/// <returns>初めてクリアしたかどうか</returns>
+	public bool SetClearStageNo(int stageNo)
+	{
+		isRepeatClear = IsClearStage(stageNo);
+		if (isRepeatClear)
+		{
+			return false;
+		}
+
+		ShareQuestDB.SetStageDataStatus(stageNo, 2);
+		ShareQuestDB.UpdateWorldMapData();
+		return true;
+	}
+
+	/// <summary>
+	/// ステージのNEW表示を消す
+	/// </summary>
+	public void ClearNewStageNo(int stageNo)
+	{
+		if (ShareQuestDB.GetStageDataStatus(stageNo) == 0)
+		{
+			ShareQuestDB.SetStageDataStatus(stageNo, 1);
+		}
+	}
+
+	/// <summary>
+	/// クリアしたステージで新しく行けるようになるステージ番号
+	/// </summary>
+	public int[] GetNormalStageNosByClearStageNo(int stageNo)
+	{
+		return ShareQuestDB.GetStageInfosByClearStageNo(stageNo)
+			.Where(info => ShareQuestDB.GetStageDataStatus(info.StageNo) < 0)
+			.Select(info => info.StageNo).ToArray();
+	}
+
+	/// <summary>
+	/// ステージを行けるようにする
+	/// </summary>
+	public void SetOpenStageNos(int[] stageNos)
+	{
+		foreach (int stageNo in stageNos)
+		{
+			ShareQuestDB.SetStageDataStatus(stageNo, 0);
+		}
+		ShareQuestDB.UpdateWorldMapData();
+	}
+
+	/// <summary>
+	/// 全てのステージを行けるようにする (開発用)
+	/// </summary>
+	public void ChangeWorldMapAllOpenStage(bool isOpen)
+	{
+		if (!isOpen)
+		{
+			return;
+		}
+
+		foreach (StageData stageData in ShareQuestDB.GetStageDataSet())
+		{
+			if (stageData.status < 0)
+			{
+				stageData.status = 0;
+			}
+		}
+		ShareQuestDB.UpdateWorldMapData();
+	}
+
+	//---------------------------------------------------------------------------------------------
+
+	/// <summary>
+	/// 保持データを全て用意する
+	/// </summary>
+	private void LoadDataAll()
+	{
+		if (changedValues == null)
+		{
+			changedValues = new ChangedValuesStatus();
+		}
+		if (dummyPlayerDb == null)
+		{
+			dummyPlayerDb = new DummyPlayerDB();
+		}
+		if (developValues == null)
+		{
+			developValues = new DevelopValuesStatus();
+		}
+
+		if (PlayerData == null)
+		{
+			PlayerData = LoadDataPrefab<PlayerData>(PLAYER_DATA_PREFAB_PATH);
+		}
+		if (GameData == null)
+		{
+			GameData = LoadDataPrefab<GameData>(GAME_DATA_PREFAB_PATH);
+		}
+		if (BossData == null)
+		{
+			BossData = LoadDataPrefab<BossData>(BOSS_DATA_PREFAB_PATH);
+		}
+	}
+
+	/// <summary>
+	/// データのプレハブを初期化オブジェクトの下に作る
+	/// </summary>
+	private T LoadDataPrefab<T>(string path) where T : Component
+	{
+		GameObject prefab = RexAssetBundle.Load(path) as GameObject;
+		if (prefab == null)
+		{
+			return null;
+		}
+
+		GameObject obj = UnityEngine.Object.Instantiate(prefab) as GameObject;
+		obj.transform.parent = InitializeInstanceObject.transform;
+		return obj.GetComponent<T>();
+	}
+
+	/// <summary>
+	/// 共有データを保持データに合わせる
+	/// </summary>
+	private void UpdataShareData(bool isInit)
+	{
+		ChangeRank(CastleRank);
+		IsInitialized = isInit;
+	}
+
+	/// <summary>
+	/// 首都ランクを変更し、開発後の総人口を反映する
+	/// </summary>
+	private void ChangeRank(int rank)
+	{
+		Share.CastleData castleData = ShareFactoryDB.GetCastleData();
+		castleData.ChangeRank(Mathf.Clamp(rank, 1, MaxCastleRank));
+		if (developValues.totalPopulationNum > 0)
+		{
+			castleData.maxPopulation = developValues.totalPopulationNum;
+		}
+		totalNextExp = 0;
+	}
+
+	/// <summary>
+	/// ランクnから現在のランクまでに必要な総経験値
+	/// </summary>
+	private long CalcTotalNextExp(int currentRank, int n)
+	{
+		return ShareFactoryDB.SumTotalFameRequireRankUp(currentRank, n);
+	}
+
+	/// <summary>
+	/// 資金を範囲内に収める
+	/// </summary>
+	private int ClampMaxCost(int value)
+	{
+		return Mathf.Clamp(value, 0, MaxGold);
+	}
+
+	/// <summary>
+	/// 総人口を範囲内に収める
+	/// </summary>
+	private long ClampMaxPopulationNum(long value)
+	{
+		return ClampLong(value, 0, MaxGold);
+	}
+
+	/// <summary>
+	/// 部隊編成を全て外す
+	/// </summary>
+	private void ResetTroopsPartyInfos()
+	{
+		foreach (TroopsPartyInformation party in ShareTroopsDB.GetParties())
+		{
+			for (int i = 0; i < TroopsPartyInformation.MAX_PARTY_SIZE; i++)
+			{
+				party.SetTroopsUid(i, 0);
+			}
+		}
+	}
+
+	/// <summary>
+	/// 部隊編成を退避していた編成に入れ替える
+	/// </summary>
+	private void ExchangeTroopsPartyInfos(TroopsPartyInformation[] partyInfos)
+	{
+		TroopsPartyInformation[] parties = ShareTroopsDB.GetParties();
+		for (int p = 0; p < parties.Length && p < partyInfos.Length; p++)
+		{
+			for (int i = 0; i < TroopsPartyInformation.MAX_PARTY_SIZE; i++)
+			{
+				parties[p].SetTroopsUid(i, partyInfos[p].GetTroopsUid(i));
+			}
+		}
+	}
+
+	/// <summary>
+	/// 貸与部隊を最初の編成に組む
+	/// </summary>
+	private void SetRentalTroopsParty(bool blRecovery)
+	{
+		ResetTroopsPartyInfos();
+		int[] rentalUids = ShareTutorial.NowInstance.GetNewGameTutorialData().initTroopsGroup;
+		if (rentalUids == null)
+		{
+			return;
+		}
+
+		TroopsPartyInformation party = ShareTroopsDB.GetPartyByIndex(0);
+		for (int i = 0; i < TroopsPartyInformation.MAX_PARTY_SIZE && i < rentalUids.Length; i++)
+		{
+			party.SetTroopsUid(i, rentalUids[i]);
+		}
+	}
+
+	/// <summary>
+	/// チュートリアルで使うヘルパー
+	/// </summary>
+	private Share.HelperTroopsData GetToturialHelper(bool isTutorial)
+	{
+		Share.HelperTroopsData[] helpers = ShareTroopsDB.GetHelpers();
+		if (!isTutorial || helpers == null || helpers.Length == 0)
+		{
+			return null;
+		}
+		return helpers[0];
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Share;
 
 /// <summary>
@@ -23,6 +24,23 @@ public partial class GameDataHolder
 	}
 
 	/// <summary>
+	/// ステータスラベルの更新が必要な値
+	/// </summary>
+	public class UpdateStatusLabelStatus
+	{
+		public bool lastUpdateResistant;		// 前回の更新を持ち越しているか
+		public bool gold;						// 資金が変わったか
+		public bool numOfGold;					// 資金の数が変わったか
+
+		public void SetAll(bool value)
+		{
+			lastUpdateResistant = value;
+			gold = value;
+			numOfGold = value;
+		}
+	}
+
+	/// <summary>
 	/// 端末に保存しないプレイヤーの値
 	/// </summary>
 	public class DummyPlayerDB
@@ -36,8 +54,8 @@ public partial class GameDataHolder
 	public class DevelopValuesStatus
 	{
 		public long totalPopulationNum;			// 総人口
-		public long treasure;					// 拘束資金
-		public long possessionTreasure;			// 所持資金
+		public int treasure;					// 拘束資金
+		public int possessionTreasure;			// 所持資金
 	}
 
 	/// <summary>
@@ -51,7 +69,7 @@ public partial class GameDataHolder
 		public BackupTroopsPropeties(TroopsData[] dataSet, TroopsPartyInformation[] troopsPartyInfos)
 		{
 			this.dataSet = dataSet;
-			this.troopsPartyInfos = troopsPartyInfos;
+			this.troopsPartyInfos = troopsPartyInfos.Select(party => new TroopsPartyInformation(party.PartyIndex, party.GetTroopsUids())).ToArray();
 		}
 	}
 }

@@ -382,7 +382,7 @@ public class CityMain : MonoBehaviour
 		get
 		{
 			// プレイヤーデータに保存されているスコアと、増えて行ってるスコアの合算を返す
-			long score = GameDataHolder.Instance.TownScore;	// 本体
+			long score = GameDataHolder.Instance.PopulationNum;	// 本体
 			
 			// 端数加算分が0以上で継続している
 			if (this._PopulationBuffer > 0)
@@ -394,7 +394,7 @@ public class CityMain : MonoBehaviour
 		}
 		private set
 		{
-			GameDataHolder.Instance.TownScore = value;
+			GameDataHolder.Instance.PopulationNum = value;
 		}
 	}
 	
@@ -405,11 +405,11 @@ public class CityMain : MonoBehaviour
 	{
 		get
 		{
-			return GameDataHolder.Instance.TownExtraScore;
+			return GameDataHolder.Instance.TotalPopulationNum;
 		}
 		private set
 		{
-			GameDataHolder.Instance.TownExtraScore = value;
+			GameDataHolder.Instance.TotalPopulationNum = value;
 		}
 	}
 	
@@ -432,7 +432,7 @@ public class CityMain : MonoBehaviour
 	{
 		get
 		{
-			return GameDataHolder.Instance.RestartPoint;
+			return GameDataHolder.Instance.isSelectRestart;
 		}
 	}
 
@@ -911,7 +911,7 @@ public class CityMain : MonoBehaviour
 			{
 				// 前回からの経過時間分の人口を加算
 				System.DateTime NOW = ShareTime.Now;	
-				System.DateTime lastUpdateTime = GameDataHolder.Instance.Local_SaveLoad;
+				System.DateTime lastUpdateTime = GameDataHolder.Instance.restartPointTime;
 				System.TimeSpan span = (NOW - lastUpdateTime);
 				
 				float addPopationTime = (float)(span.TotalSeconds);
@@ -1634,7 +1634,7 @@ public class CityMain : MonoBehaviour
 		UpdateStatusLable();
 
 		// 基地レベルの最大値を代入
-		GUI_Town.castleLvAll = gd.maxKingCastleLevel;
+		GUI_Town.castleLvAll = gd.MaxCastleRank;
 		
 		// 施設UIのデフォルトデータはAssetBundleの読み込みが遅れて設定されたらまずいので
 		// ここで初期値を設定
@@ -1736,10 +1736,10 @@ public class CityMain : MonoBehaviour
 
 		Share.HelperTroopsData helper = GUI_Town.selectedHelperTroopsData;
 		if (helper == null) {
-			helper = gd.GetSelectedHelper();
+			helper = gd.SelectedFriend;
 		}
 		
-		gd.SelectedHelperTroopData = helper;
+		gd.SelectedFriend = helper;
 		
 		// ヘルパーの更新
 		if (!RexOnlineProc.IsEnabled() || IsTutorial)
@@ -1752,7 +1752,7 @@ public class CityMain : MonoBehaviour
 	// 選択中のステージ番号
 	int _checkSelectStageIndex
 	{
-		get { return GameDataHolder.Instance.StageNo; }
+		get { return GameDataHolder.Instance.SelectedStageIndex; }
 	}
 	public void OnClickVersusBattleStartConfirmButton()
 	{
@@ -1762,7 +1762,7 @@ public class CityMain : MonoBehaviour
 		GameDataHolder gd = GameDataHolder.Instance;
 		gd.InitSelectStage(false);
 		gd.IsFirstPushStartButton = GameDataHolder.Instance._ExceptVsTutorial_Start;
-		gd.SelectedHelperTroopData = null;	// VSでは使わないので消しておく
+		gd.SelectedFriend = null;	// VSでは使わないので消しておく
 		this._CityStat = CityStat.End;
 		
 		if (!SingletonMonoBehaviour<RexStayProc>.Instance.IsTutorial && RexOnlineProc.IsEnabled())
@@ -1783,7 +1783,7 @@ public class CityMain : MonoBehaviour
 		GameDataHolder gd = GameDataHolder.Instance;
 		gd.InitSelectStage(false);
 		gd.IsFirstPushStartButton = GameDataHolder.Instance._ExceptVsTutorial_Start;
-		gd.SelectedHelperTroopData = null;	// プレビューでは使わないので消しておく
+		gd.SelectedFriend = null;	// プレビューでは使わないので消しておく
 		this._CityStat = CityStat.End;
 		
 		bool isFirstDefenceTest = ShareDefenseDB.ins.ExistsDefenseTestTeamData;
@@ -1915,7 +1915,7 @@ public class CityMain : MonoBehaviour
 			}
 			else
 			{
-				Share.StageInformation selectedStage = ShareQuestDB.Instance.GetStageInfoByNo(GameDataHolder.Instance.StageNo);
+				Share.StageInformation selectedStage = ShareQuestDB.Instance.GetStageInfoByNo(GameDataHolder.Instance.SelectedStageIndex);
 				sceneId = (selectedStage != null) ? selectedStage.StageDataNo : 1;	// データが無い時は１固定
 				if (sceneId < 1)
 				{
@@ -2407,7 +2407,7 @@ public class CityMain : MonoBehaviour
 		if (isUpdateQuestType)
 		{
 			// 対象のリストを設定
-			Share.QUEST_TYPE questType = GameDataHolder.Instance.FocusQuestType;
+			Share.QUEST_TYPE questType = GameDataHolder.Instance.QuestType;
 			Share.QuestData[] focusQuests = worldMapData.GetQuests(questType);
 			if (focusQuests == null || focusQuests.Length == 0)
 			{
@@ -2628,7 +2628,7 @@ public class CityMain : MonoBehaviour
 					TipsIndex = 11;
 				}
 
-				if (!IsFinishedPvpTutorialForPlayerData && gd.PlayerRank >= 10)
+				if (!IsFinishedPvpTutorialForPlayerData && gd.CastleRank >= 10)
 				{
 					IsFinishedPvpTutorialForPlayerData = true;
 				}

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Share;
 
 /*
    Factory関連のデータ
@@ -118,7 +119,7 @@ public class ShareFactoryDB
 
 		//ローカルテスト用
 		if(dummyData != null) {
-			castleData_reference = dummyData.lbd.ࢽ;
+			castleData_reference = dummyData.factoryData.castleData;
 			castleData_reference.ChangeRank( Instance.GetCastleData().Rank ); 
 		} else {
 			castleData_reference = new Share.CastleData(
@@ -231,7 +232,7 @@ public class ShareFactoryDB
 
 		//ローカルテスト用
 		if(dummyData != null) {
-			barracksData_reference = dummyData.lbd.ࡕ;
+			barracksData_reference = dummyData.factoryData.barracksData;
 		} else {
 			barracksData_reference = new Share.BarracksData(1);
 		}
@@ -246,12 +247,12 @@ public class ShareFactoryDB
 		} else {
 			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			Share.BarracksData barracksData = GetBarracksData();
-			playerData.SetGold( playerData.ࡉ - barracksData.ࢉ );
+			playerData.SetGold( playerData.gold - barracksData.LevelUpCost );
 
 			//クライアントタイマー開始直前にセットするように変更
 			DateTime now = ShareTime.Now;
 
-			barracksData.StartLevelUp(now + barracksData.lcl);
+			barracksData.StartLevelUp(now + barracksData.NecessareyLevelUpTime);
 			action( Share.SERVER_BARRACKS_CODE.OK, Share.SERVER_CODE.OK );
 			NotifyStartBarracksLevelUp(); //レベルアップ開始通知
 		}
@@ -266,12 +267,12 @@ public class ShareFactoryDB
 			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			Share.BarracksData barracksData = GetBarracksData(); 
 			//要必要なジュエル数を調べる
-			int jewel = ShareShop.Instance.GetFactoryLevelUpRequireJewel(barracksData.ࡕ);
+			int jewel = ShareShop.Instance.GetFactoryLevelUpRequireJewel(barracksData.LevelUpEndTime);
 			
-			int new_level = barracksData.lci + 1;
+			int new_level = barracksData.Level + 1;
 			
 			//ジュエルを消費する
-			playerData.SetJewel( playerData.ࠂ - jewel );
+			playerData.SetJewel( playerData.jewel - jewel );
 			
 			action( Share.SERVER_BARRACKS_CODE.OK, Share.SERVER_CODE.OK );
 
@@ -305,7 +306,7 @@ public class ShareFactoryDB
 	public Share.BarracksLevelInformation GetBarracksLevelInfoByLevel(int level)
 	{
 		int level_capture = level;
-		return GetBarracksLevelInfos().FirstOrDefault(barracksLevelInfo => barracksLevelInfo.lcu == level_capture);
+		return GetBarracksLevelInfos().FirstOrDefault(barracksLevelInfo => barracksLevelInfo.Level == level_capture);
 	}
 
 
@@ -318,7 +319,7 @@ public class ShareFactoryDB
 
 		//ローカルテスト用
 		if(dummyData != null) {
-			plantData_reference = dummyData.lbd.lbo;
+			plantData_reference = dummyData.factoryData.plantData;
 		} else {
 			plantData_reference = new Share.PlantData(1);
 		}
@@ -337,8 +338,8 @@ public class ShareFactoryDB
 			Share.PlantData plantData = GetPlantData();
 			//クライアントタイマー開始直前にセットするように変更
 			DateTime now = ShareTime.Now;
-			playerData.SetGold( playerData.ࡉ - plantData.ࢉ );
-			plantData.StartLevelUp(now + plantData.lcl);
+			playerData.SetGold( playerData.gold - plantData.LevelUpCost );
+			plantData.StartLevelUp(now + plantData.NecessareyLevelUpTime);
 			action( Share.SERVER_PLANT_CODE.OK, Share.SERVER_CODE.OK );
 			NotifyStartPlantLevelUp(); //レベルアップ開始通知
 		}
@@ -354,12 +355,12 @@ public class ShareFactoryDB
 			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			Share.PlantData plantData = GetPlantData();
 			//要必要なジュエル数を調べる
-			int jewel = ShareShop.Instance.GetFactoryLevelUpRequireJewel(plantData.ࡕ);
+			int jewel = ShareShop.Instance.GetFactoryLevelUpRequireJewel(plantData.LevelUpEndTime);
 			
-			int new_level = plantData.lci + 1;
+			int new_level = plantData.Level + 1;
 			
 			//ジュエルを消費する
-			playerData.SetJewel( playerData.ࠂ - jewel );
+			playerData.SetJewel( playerData.jewel - jewel );
 			
 			action( Share.SERVER_PLANT_CODE.OK, Share.SERVER_CODE.OK );
 
@@ -397,7 +398,7 @@ public class ShareFactoryDB
 	public Share.PlantLevelInformation GetPlantLevelInfoByLevel(int Level)
 	{
 		int level_capture = Level;
-		return GetPlantLevelInfos().FirstOrDefault(plantLevelInfo => plantLevelInfo.lcu == level_capture);
+		return GetPlantLevelInfos().FirstOrDefault(plantLevelInfo => plantLevelInfo.Level == level_capture);
 	}
 
 	//開発開始通知
@@ -413,7 +414,7 @@ public class ShareFactoryDB
 	//開発完了通知を閉じる
 	public void NotifyClosePlantResearchFindings() {
 		Share.PlantData plantData = GetPlantData();
-		plantData.lcp = false;
+		plantData.IsProductionCompleted = false;
 		CloseResearchFindingsEvt();
 	}
 
@@ -427,7 +428,7 @@ public class ShareFactoryDB
 
 		//ローカルテスト用
 		if(dummyData != null) {
-			defenseData_reference = dummyData.lbd.ࠀ;
+			defenseData_reference = dummyData.factoryData.defenseData;
 		} else {
 			defenseData_reference = new Share.DefenseData(1);
 		}
@@ -444,8 +445,8 @@ public class ShareFactoryDB
 			Share.DefenseData defenseData = GetDefenseData();
 			//クライアントタイマー開始直前にセットするように変更
 			DateTime now = ShareTime.Now;
-			playerData.SetGold( playerData.ࡉ - defenseData.ࢉ );
-			defenseData.StartLevelUp(now + defenseData.lcl);
+			playerData.SetGold( playerData.gold - defenseData.LevelUpCost );
+			defenseData.StartLevelUp(now + defenseData.NecessareyLevelUpTime);
 			action( Share.SERVER_DEFENSE_CODE.OK, Share.SERVER_CODE.OK );
 			NotifyStartDefenseLevelUp(); //レベルアップ開始通知
 		}
@@ -461,12 +462,12 @@ public class ShareFactoryDB
 			Share.DefenseData defenseData = GetDefenseData();
 
 			//要必要なジュエル数を調べる
-			int jewel = ShareShop.Instance.GetFactoryLevelUpRequireJewel(defenseData.ࡕ);
+			int jewel = ShareShop.Instance.GetFactoryLevelUpRequireJewel(defenseData.LevelUpEndTime);
 						
-			int new_level = defenseData.lci + 1;
+			int new_level = defenseData.Level + 1;
 			
 			//ジュエルを消費する
-			playerData.SetJewel( playerData.ࠂ - jewel );
+			playerData.SetJewel( playerData.jewel - jewel );
 			
 			action( Share.SERVER_DEFENSE_CODE.OK, Share.SERVER_CODE.OK );
 
@@ -499,7 +500,7 @@ public class ShareFactoryDB
 	public Share.DefenseLevelInformation GetDefenseLevelInfoByLevel(int Level)
 	{
 		int level_capture = Level;
-		return GetDefenseLevelInfos().FirstOrDefault(defenseLevelInfo => defenseLevelInfo.lcu == level_capture);
+		return GetDefenseLevelInfos().FirstOrDefault(defenseLevelInfo => defenseLevelInfo.Level == level_capture);
 	}
 }
 
@@ -541,6 +542,21 @@ namespace Share
 
 		long infantryHp;
 		long bomberHp;
+
+		[SerializeField]
+		public long maxPopulation;		// 総人口
+		[SerializeField]
+		public long savePopulation;		// 保存している人口
+		[SerializeField]
+		public long reservePopulation;	// 予備の人口
+		[SerializeField]
+		public int treasure;			// 所持財宝
+		[SerializeField]
+		public int bindTreasure;		// 後の演算用に保持しておく財宝
+		[SerializeField]
+		public int bindFood;			// 後の演算用に保持しておく食料
+		[SerializeField]
+		public int bindMorale;			// 後の演算用に保持しておく人口
 
 
 		public CastleData(

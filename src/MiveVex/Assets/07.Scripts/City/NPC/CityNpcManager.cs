@@ -335,7 +335,7 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
             {
                 Boolean General = true;
 
-                if (gameDataHolder.IsFirstPlayEndAndReturn && gameDataHolder.TownMode == CityMain.DEVELOP_TOWN_MODE.DEVELOP_TOWN)
+                if (gameDataHolder.IsFirstPlayEndAndReturn && gameDataHolder.DevelopTownMode == CityMain.DEVELOP_TOWN_MODE.DEVELOP_TOWN)
                 {
                     PeddlerNpcStatus = CityNpcBonus.NpcStat.Normal;
                     int NewNpcNo = GetNewBonusTargetNo();
