@@ -208,18 +208,18 @@ public partial class SwipeBattle : MonoBehaviour
 		
 		if( _item.gold > 0 ){
 			float adjustedGold = _item.gold * adjustDropGold;
-            if ( (GameDataHolder.Entity.battleQuestBonus != null) && 
-                (GameDataHolder.Entity.battleQuestBonus.type == Share.QUEST_BONUS_TYPE.GET_GOLD) )
+            if ( (GameDataHolder.Instance.battleQuestBonus != null) && 
+                (GameDataHolder.Instance.battleQuestBonus.type == Share.QUEST_BONUS_TYPE.GET_GOLD) )
             {
-                adjustedGold *= GameDataHolder.Entity.battleQuestBonus.parameter;
+                adjustedGold *= GameDataHolder.Instance.battleQuestBonus.parameter;
             }
 			GUI_Battle.getGold += (int)adjustedGold;
 		}else{
-			GUI_Battle.dropItemNum++;				// 表示可能数を上げて
+			GUI_Battle.getItem++;				// 表示可能数を上げて
 		}
 			
 		
-		GameData.Data_Table dataTable = GameDataHolder.Entity;
+		GameDataHolder dataTable = GameDataHolder.Instance;
 		dataTable.AddDropItemDataList( _item );			// 持っていいよデータに入れる
 		dropItemList.RemoveAt( 0 );						// 今データは消して
 	}
@@ -262,7 +262,7 @@ public partial class SwipeBattle : MonoBehaviour
 				}
 			}else if( stat != GameStat.Pause ){														// ポーズ開始
 				GameSet( GameStat.Pause );
-				GUI_Battle.isPause = true;
+				GUI_Battle.isPauseWindowVisible = true;
 				GUIPause();
 				SoundPlayer.Instance.Pause();
 				CameraShakePause( true );
@@ -271,7 +271,7 @@ public partial class SwipeBattle : MonoBehaviour
 				}
 			}else{																							// ポーズ解除
 				SetButtonActive( true );
-				GUI_Battle.isPause = false;
+				GUI_Battle.isPauseWindowVisible = false;
 				GameSet( StatBack );
 				GUIResume();
 				SoundPlayer.Instance.Resume();
@@ -293,8 +293,8 @@ public partial class SwipeBattle : MonoBehaviour
 	
 	public void OnPauseWindowEscapeButton()
 	{
-		GUI_Battle.isPause = false;
-		GUI_Battle.isEscapeWindow = true;
+		GUI_Battle.isPauseWindowVisible = false;
+		GUI_Battle.isEscapeWindowVisible = true;
 		( EscapeButtonCol as BoxCollider ).enabled = false;			// 拡大防止
 		isEnableEscapeButton = true;								// 戦闘終了脱出ボタン有効
 	}
@@ -304,7 +304,7 @@ public partial class SwipeBattle : MonoBehaviour
 		( EscapeButtonCol as BoxCollider ).enabled = true;
 		SetButtonActive( true );
 		GameSet( StatBack );
-		GUI_Battle.isPause = false;
+		GUI_Battle.isPauseWindowVisible = false;
 		GUIResume();
 		SoundPlayer.Instance.Resume();
 		if( battleData != null ){
@@ -314,7 +314,7 @@ public partial class SwipeBattle : MonoBehaviour
 	
 	public void OnEscapeWindowEscapeButton()
 	{
-		GUI_Battle.isEscapeWindow = false;
+		GUI_Battle.isEscapeWindowVisible = false;
 		isEnableEscapeButton = false;
 		if( !IsBattleEnded() ){
 			GameSet( GameStat.Escape );
@@ -328,8 +328,8 @@ public partial class SwipeBattle : MonoBehaviour
 	
 	public void OnEscapeWindowCloseButton()
 	{
-		GUI_Battle.isEscapeWindow = false;
-		GUI_Battle.isPause = true;
+		GUI_Battle.isEscapeWindowVisible = false;
+		GUI_Battle.isPauseWindowVisible = true;
 		isEnableEscapeButton = false;
 		( EscapeButtonCol as BoxCollider ).enabled = true;
 	}
@@ -467,10 +467,10 @@ public partial class SwipeBattle : MonoBehaviour
 				if( RexOnlineProc.IsEnabled() && !saveData.isPvpAuto && !saveData.isManualStart ){
 					fEndPvPParam.gdgId = playerData.fourGdgId;
 				}
-				fEndPvPParam.plvId = GameDataHolder.Entity.pvp_plvId;
+				fEndPvPParam.plvId = GameDataHolder.Instance.pvp_plvId;
 			}else{
 				if( playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData != null ){
-					Share.HelperTroopsData helperData = GameDataHolder.Entity.GetSelectedHelper();
+					Share.HelperTroopsData helperData = GameDataHolder.Instance.GetSelectedHelper();
 					fEndParam.helpid = helperData.helperId;
 			        // bugfix #6976 助っ人が最初から元気な（HPが100%以上な）時にハイスコアの更新判定が行われないことへの対処
 					fEndParam.rest = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData.cvr;

@@ -3,6 +3,12 @@ using UnityEngine;
 
 public partial class GUI_BattleB_AlertWindow : GUI_BattleB_BaseWindow {
 	
+	[SerializeField]
+	private UILabel _titleLabel;
+
+	[SerializeField]
+	private UILabel _contentLabel;
+	
 	private Action _strategyChangeConfirm = null;
 	
 	public void Show(string title, string message, Action confirmAction) {
@@ -16,7 +22,7 @@ public partial class GUI_BattleB_AlertWindow : GUI_BattleB_BaseWindow {
 	}
 	
 	public void OnClickOKButton() {
-		_strategyChangeConfirm();
-		ShareAction.instance.GameAction(Share.ACTION.OK);
+		if (_strategyChangeConfirm != null) _strategyChangeConfirm();
+		ShareAction.Instance.GameAction(Share.ACTION.OK);
 	}
 }

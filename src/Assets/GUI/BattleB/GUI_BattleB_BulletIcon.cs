@@ -8,6 +8,9 @@ public partial class GUI_BattleB_BulletIcon : MonoBehaviour {
 	
 	[SerializeField]
 	private GameObject	_bulletCangeBox;
+
+	[SerializeField]
+	private UISprite[]	_bulletIconList;
 	
 #endregion
 
@@ -24,7 +27,7 @@ public partial class GUI_BattleB_BulletIcon : MonoBehaviour {
 	public int bulletNum {
 		set {
 			for (int i = 0; i < 10; ++i) {
-				_bulletIconList[i].gameObject.SetActive(i <= value);
+				_bulletIconList[i].gameObject.SetActive(i < value);
 			}
 			_num = value;
 		}

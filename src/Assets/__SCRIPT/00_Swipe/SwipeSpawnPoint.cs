@@ -248,7 +248,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 				break;
 			case SPAWN_UNIT_TYPE.BATTERY:
 				{
-					var battery = _battle._GameParameter.GetBatteryParameter(SpawnParameters[i].ParameterNo);
+					var battery = _battle.gameData.GetBatteryParameter(SpawnParameters[i].ParameterNo);
 					if (battery.BallisticType == 0)
 					{
 						pathName = "GamePrefab/E_Cannon01_Obj";
@@ -275,7 +275,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 				assetNames.Add("Effects/Misc/E_TrapStun01");
 				break;
 			case SPAWN_UNIT_TYPE.AMBUSH:
-				var parameter = _battle._GameParameter.GetAmbushParameter(SpawnParameters[i].ParameterNo);
+				var parameter = _battle.gameData.GetAmbushParameter(SpawnParameters[i].ParameterNo);
 				if (parameter.ColliderType == 1)
 				{
 					pathName = "GamePrefab/SpawnPoint/AmbushSpawnPointBox_Obj";
@@ -313,9 +313,9 @@ public class SwipeSpawnPoint : MonoBehaviour
 		{
 			SpawnUnit(parameter);
 
-			if (_battle.navigationMesh != null)
+			if (_battle.Forbarrier != null)
 			{
-				_battle.navigationMesh.ChangeForbiddenPosition(_battle.navigationMesh._target.position, null, true);
+				_battle.Forbarrier.ChangeForbiddenPosition(_battle.Forbarrier.m_sortieTgtObj.position, null, true);
 			}
 		}
 	}
@@ -412,8 +412,8 @@ public class SwipeSpawnPoint : MonoBehaviour
 	
 		// 生成した兵.
 		SwipeBattle.PlayerGeneralData data = new SwipeBattle.PlayerGeneralData();
-		data.GeneralParameter = _battle._GameParameter.GetGeneralParameter(parameter.ParameterNo);
-		_battle._GameParameter.GetGeneralLevelParameter(
+		data.GeneralParameter = _battle.gameData.GetGeneralParameter(parameter.ParameterNo);
+		_battle.gameData.GetGeneralLevelParameter(
 			data.GeneralParameter.LevelType, parameter.Level, out data.LevelParameter, true);
 		GameObject team = _battle.CreateTeam(1, isMedium, data, gameObject.transform.position, 
 			false, rampartNo);
@@ -426,7 +426,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 				swipeTeam.EnemyTargetType = parameter.EnemyTargetType;
 			}
 
-			GameData.AmbushParameter ambushParam = _battle._GameParameter.GetAmbushParameter(parameter.ambushNo);
+			GameData.AmbushParameter ambushParam = _battle.gameData.GetAmbushParameter(parameter.ambushNo);
 			if(ambushParam != null )
 			{
 				swipeTeam.AttackPower *= ambushParam.AttackMulValue;
@@ -453,7 +453,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 	public IEnumerator InitBoss(SpawnParameter bossParameter)
 	{
 		yield return StartCoroutine(
-			SingletonMonoBehaviour<TelretiaAssetBundle>.Instance.LoadAsset(_battle.GetBossResourceName(bossParameter.ParameterNo)));
+			SingletonMonoBehaviour<RexAssetBundle>.Instance.LoadAsset(_battle.GetBossResourceName(bossParameter.ParameterNo)));
 
 		GameObject bossResourceObj = _battle.CreateBoss(bossParameter.ParameterNo, gameObject.transform.position);
 		if (bossResourceObj)
@@ -507,7 +507,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 
 	private UnitBase SpawnObstacle(SpawnParameter parameter)
 	{
-		GameObject baseObj = Instantiate(TelretiaAssetBundle.Load("GamePrefab/E_Fence01_Obj")) as GameObject;
+		GameObject baseObj = Instantiate(RexAssetBundle.Load("GamePrefab/E_Fence01_Obj")) as GameObject;
 		baseObj.transform.position = gameObject.transform.position;
 
 		SwipeObstacle baseData = baseObj.GetComponent<SwipeObstacle>();
@@ -517,7 +517,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 		modelPrefab.transform.localPosition = Vector3.zero;
 		
 		// パラメータ記録.
-		GameData.ObstacleParameter gameData = _battle._GameParameter.GetObstacleParameter(parameter.ParameterNo);
+		GameData.ObstacleParameter gameData = _battle.gameData.GetObstacleParameter(parameter.ParameterNo);
 		// ユニットの基本情報.
 		baseData.PlayerNumber = 1;	// プレイヤー生成時はプレイヤー１.
 		baseData.RampartNo = rampartNo;
@@ -535,15 +535,15 @@ public class SwipeSpawnPoint : MonoBehaviour
 	private UnitBase SpawnBattery(SpawnParameter parameter)
 	{
 		// 生成するプレハブを新規作成.
-		GameData.BatteryParameter gameData = _battle._GameParameter.GetBatteryParameter(parameter.ParameterNo);
+		GameData.BatteryParameter gameData = _battle.gameData.GetBatteryParameter(parameter.ParameterNo);
 		GameObject baseObj = null;
 		if (gameData.BallisticType == 0)
 		{
-			baseObj = Instantiate(TelretiaAssetBundle.Load("GamePrefab/E_Cannon01_Obj")) as GameObject;
+			baseObj = Instantiate(RexAssetBundle.Load("GamePrefab/E_Cannon01_Obj")) as GameObject;
 		}
 		else
 		{
-			baseObj = Instantiate(TelretiaAssetBundle.Load("GamePrefab/E_Cannon02_Obj")) as GameObject;
+			baseObj = Instantiate(RexAssetBundle.Load("GamePrefab/E_Cannon02_Obj")) as GameObject;
 		}
 		baseObj.transform.position = gameObject.transform.position;
 
@@ -568,7 +568,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 
 	private UnitBase SpawnMarshy(SpawnParameter parameter)
 	{
-		GameObject baseObj = Instantiate(TelretiaAssetBundle.Load("GamePrefab/E_Numa01_Obj")) as GameObject;
+		GameObject baseObj = Instantiate(RexAssetBundle.Load("GamePrefab/E_Numa01_Obj")) as GameObject;
 		baseObj.transform.position = gameObject.transform.position;
 
 		SwipeMarshy baseData = baseObj.GetComponent<SwipeMarshy>();
@@ -578,7 +578,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 		modelPrefab.transform.localPosition = Vector3.zero;
 		
 		// パラメータ記録.
-		GameData.MarshyParameter gameData = _battle._GameParameter.GetMarshyParameter(parameter.ParameterNo);
+		GameData.MarshyParameter gameData = _battle.gameData.GetMarshyParameter(parameter.ParameterNo);
 		// ユニットの基本情報.
 		baseData.PlayerNumber = 1;	// プレイヤー生成時はプレイヤー１.
 		baseData.RampartNo = rampartNo;
@@ -594,7 +594,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 
 	private UnitBase SpawnPoisonMarshy(SpawnParameter parameter)
 	{
-		GameObject baseObj = Instantiate(TelretiaAssetBundle.Load("GamePrefab/E_Numa02_Obj")) as GameObject;
+		GameObject baseObj = Instantiate(RexAssetBundle.Load("GamePrefab/E_Numa02_Obj")) as GameObject;
 		baseObj.transform.position = gameObject.transform.position;
 
 		SwipePoisonMarshy baseData = baseObj.GetComponent<SwipePoisonMarshy>();
@@ -604,7 +604,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 		modelPrefab.transform.localPosition = Vector3.zero;
 		
 		// パラメータ記録.
-		GameData.PoisonMarshyParameter gameData = _battle._GameParameter.GetPoisonMarshyParameter(parameter.ParameterNo);
+		GameData.PoisonMarshyParameter gameData = _battle.gameData.GetPoisonMarshyParameter(parameter.ParameterNo);
 		// ユニットの基本情報.
 		baseData.PlayerNumber = 1;	// プレイヤー生成時はプレイヤー１.
 		baseData.RampartNo = rampartNo;
@@ -621,13 +621,13 @@ public class SwipeSpawnPoint : MonoBehaviour
 
 	private UnitBase SpawnMine(SpawnParameter parameter)
 	{
-		GameObject baseObj = Instantiate(TelretiaAssetBundle.Load("GamePrefab/Trap/SwipeMine_Obj")) as GameObject;
+		GameObject baseObj = Instantiate(RexAssetBundle.Load("GamePrefab/Trap/SwipeMine_Obj")) as GameObject;
 		baseObj.transform.position = gameObject.transform.position;
 
 		SwipeMine baseData = baseObj.GetComponent<SwipeMine>();
 
 		// パラメータ記録.
-		GameData.MineParameter gameData = _battle._GameParameter.GetMineParameter(parameter.ParameterNo);
+		GameData.MineParameter gameData = _battle.gameData.GetMineParameter(parameter.ParameterNo);
 		// ユニットの基本情報.
 		baseData.PlayerNumber = 1;	// プレイヤー生成時はプレイヤー１.
 		baseData.RampartNo = rampartNo;
@@ -643,13 +643,13 @@ public class SwipeSpawnPoint : MonoBehaviour
 	}
 	private UnitBase SpawnCapture(SpawnParameter parameter)
 	{
-		GameObject baseObj = Instantiate(TelretiaAssetBundle.Load("GamePrefab/Trap/SwipeCapture_Obj")) as GameObject;
+		GameObject baseObj = Instantiate(RexAssetBundle.Load("GamePrefab/Trap/SwipeCapture_Obj")) as GameObject;
 		baseObj.transform.position = gameObject.transform.position;
 
 		SwipeCapture baseData = baseObj.GetComponent<SwipeCapture>();
 	
 		// パラメータ記録.
-		GameData.CaptureParameter gameData = _battle._GameParameter.GetCaptureParameter(parameter.ParameterNo);
+		GameData.CaptureParameter gameData = _battle.gameData.GetCaptureParameter(parameter.ParameterNo);
 		// ユニットの基本情報.
 		baseData.PlayerNumber = 1;	// プレイヤー生成時はプレイヤー１.
 		baseData.RampartNo = rampartNo;
@@ -665,15 +665,15 @@ public class SwipeSpawnPoint : MonoBehaviour
 	}
 	private UnitBase SpawnAmbush(SpawnParameter parameter)
 	{
-		GameData.AmbushParameter ambushData = _battle._GameParameter.GetAmbushParameter(parameter.ParameterNo);
+		GameData.AmbushParameter ambushData = _battle.gameData.GetAmbushParameter(parameter.ParameterNo);
 		GameObject baseObj = null;
 		if (ambushData.ColliderType == 1)
 		{
-			baseObj = Instantiate(TelretiaAssetBundle.Load("GamePrefab/SpawnPoint/AmbushSpawnPointBox_Obj")) as GameObject;
+			baseObj = Instantiate(RexAssetBundle.Load("GamePrefab/SpawnPoint/AmbushSpawnPointBox_Obj")) as GameObject;
 		}
 		else
 		{
-			baseObj = Instantiate(TelretiaAssetBundle.Load("GamePrefab/SpawnPoint/AmbushSpawnPoint_Obj")) as GameObject;
+			baseObj = Instantiate(RexAssetBundle.Load("GamePrefab/SpawnPoint/AmbushSpawnPoint_Obj")) as GameObject;
 		}
 		baseObj.transform.position = gameObject.transform.position;
 		// 武将パラメーター生成.

@@ -5,6 +5,8 @@ public partial class GUI_TownB_AlertFriendEdit : GUI_TownB_AlertContentBase {
 	#region serialize variables
 	[SerializeField] UIButton mButton;
 	[SerializeField] UIButton rButton;
+	[SerializeField] UILabel mButtonLabel;
+	[SerializeField] UILabel rButtonLabel;
 	[SerializeField] GUI_TownB_FriendInfoSimple troopsFriendSimpleView;
 	[SerializeField] Rect length;
 	#endregion
@@ -17,7 +19,7 @@ public partial class GUI_TownB_AlertFriendEdit : GUI_TownB_AlertContentBase {
 	#region private methods
 	void Awake () {
 		backupMButtonBackground = GUI_SpriteName.instance.GetButtonIcon (GUIEnum.ButtonSize.M, GUIEnum.ButtonColor.yellow);
-		troopsFriendSimpleView.simpleView.removeButtionComponent ();
+		troopsFriendSimpleView.CharacterView.removeButtionComponent ();
 	}
 
 	#endregion

@@ -21,6 +21,9 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
     [SerializeField] private GUI_TownB_ConfirmParentalAgree _confParAgree;
     [SerializeField] private GUI_TownB_SidePurchaseAmountInfo _sPurAmountInfo;
     [SerializeField] private LawButtons _lawBts;
+    [SerializeField] private UIWidget _scrollRegion;
+    [SerializeField] private UIWidget _noJewelShopItemError;
+    private string _spriteName;
 
     public Share.SHOP_TYPE _shopType;
     private IGUI_TownB_ShopList _curShopList;
@@ -37,23 +40,23 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
             switch (_shopType)
             {
                 case Share.SHOP_TYPE.JEWEL:
-                    _titleName = "聖霊石";
+                    title = "聖霊石";
                     _spriteName = "shopJewel";
                     break;
                 case Share.SHOP_TYPE.GOLD:
-                    _titleName = "ゴールド";
+                    title = "ゴールド";
                     _spriteName = "shopItem";
                     break;
                 case Share.SHOP_TYPE.POPULATION:
-                    _titleName = "人 口";
+                    title = "人 口";
                     _spriteName = "shopPopulation";
                     break;
                 case Share.SHOP_TYPE.VS_MEDAL:
-                    _titleName = "VSメダル";
+                    title = "VSメダル";
                     _spriteName = "shopVsMedal";
                     break;
                 case Share.SHOP_TYPE.EXPANSION_STORE_FRAME:
-                    _titleName = "所持枠拡張";
+                    title = "所持枠拡張";
                     _spriteName = "shopExpansionStoreFrame";
                     break;
             }
@@ -62,18 +65,18 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
 
     public override void setupLayout(GUI_TownB_ContentsLayout layout, UIPanel panel)
     {
-        _scrollRegion.leftAnchor.target = layout._leftPadding;
-        _scrollRegion.rightAnchor.target = layout._leftPadding;
-        _scrollRegion.bottomAnchor.target = layout._leftPadding;
-        _scrollRegion.topAnchor.target = layout._leftPadding;
+        _scrollRegion.leftAnchor.target = layout.middleTransform;
+        _scrollRegion.rightAnchor.target = layout.middleTransform;
+        _scrollRegion.bottomAnchor.target = layout.middleTransform;
+        _scrollRegion.topAnchor.target = layout.middleTransform;
 
         var sprite = _sPurAmountInfo.GetComponent<UISprite>();
-        sprite.leftAnchor.target = layout._content;
-        sprite.rightAnchor.target = layout._content;
+        sprite.leftAnchor.target = layout.middleTransform;
+        sprite.rightAnchor.target = layout.middleTransform;
 
-        _lawBts._root.leftAnchor.target = layout._content;
-        _lawBts._root.rightAnchor.target = layout._content;
-        _lawBts._root.bottomAnchor.target = layout._content;
+        _lawBts._root.leftAnchor.target = layout.middleTransform;
+        _lawBts._root.rightAnchor.target = layout.middleTransform;
+        _lawBts._root.bottomAnchor.target = layout.middleTransform;
     }
 
     public void showList(Share.SHOP_TYPE shopType)
@@ -90,14 +93,14 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
             return;
         }
 
-        SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.IsBlocked = true;
+        SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
         ShareShop.Instance.GetShopItemListAsync(shopType, (itemList, errShop, err) =>
         {
-            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.IsBlocked = false;
-            if (errShop != Share.SERVER_SHOP_CODE.NONE || err != Share.SERVER_CODE.NONE)
+            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
+            if (errShop != Share.SERVER_SHOP_CODE.OK || err != Share.SERVER_CODE.OK)
             {
-                var window = GUI_TownB_AlertWindowEx.Instance.UiAlertWindow._Alert;
-                window._pointDepth = _MainRootGUI._Fade.depth - 1;
+                var window = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+                window.thisWindow.panelDepth = _MainRootGUI._Fade.depth - 1;
                 window.showServerCommonError((int)errShop, err);
                 return;
             }
@@ -152,36 +155,36 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
 
     private void showJewelList()
     {
-        SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.IsBlocked = true;
+        SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
         ShareShop.Instance.GetJewelItemListAsync((itemList, errCharge, err) =>
         {
-            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.IsBlocked = false;
+            SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
             beenRegistedBirth = true;
-            if (errCharge == Share.SERVER_CHARGE_CODE.UNREGIST_BIRTH && err == Share.SERVER_CODE.NONE)
+            if (errCharge == Share.SERVER_CHARGE_CODE.UNREGIST_BIRTH && err == Share.SERVER_CODE.OK)
             {
                 // 生年月日登録をしていない
                 this.beenRegistedBirth = false;
             }
             else
             {
-                if (errCharge == Share.SERVER_CHARGE_CODE.NOT_SUPPORTED_ERROR && err == Share.SERVER_CODE.NONE)
+                if (errCharge == Share.SERVER_CHARGE_CODE.NOT_SUPPORTED_ERROR && err == Share.SERVER_CODE.OK)
                 {
                     // サポート対象外のデバイスだった場合
                     return;
                 }
 
-                if (errCharge == Share.SERVER_CHARGE_CODE.NO_PRODUCT && err == Share.SERVER_CODE.NONE)
+                if (errCharge == Share.SERVER_CHARGE_CODE.NO_PRODUCT && err == Share.SERVER_CODE.OK)
                 {
                     // 取得できるアイテムがない場合は画面を表示する
                 }
                 else
                 {
                     // ひとまず通信エラーにして抜けることにする
-                    if (errCharge != Share.SERVER_CHARGE_CODE.NONE ||
-                       err != Share.SERVER_CODE.NONE)
+                    if (errCharge != Share.SERVER_CHARGE_CODE.OK ||
+                       err != Share.SERVER_CODE.OK)
                     {
-                        var window = GUI_TownB_AlertWindowEx.Instance.UiAlertWindow._Alert;
-                        window._pointDepth = _MainRootGUI._Fade.depth - 1;
+                        var window = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+                        window.thisWindow.panelDepth = _MainRootGUI._Fade.depth - 1;
                         window.showServerCommonError((int)errCharge, err);
                         return;
                     }
@@ -246,7 +249,7 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
             _sPurAmountInfo.show(false);
             return;
         }
-        var playerData = SharePlayerDB.Instance.GetPlayerData();
+        var playerData = SharePlayerDB.instance.GetPlayerData();
         var show = playerData.registedBirth && playerData.age < 20;
         _sPurAmountInfo.show(show);
     }
@@ -280,7 +283,7 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
             // 未成年ならリスト表示ではなく強制的にアラートを出す
             if (_ShopType == Share.SHOP_TYPE.JEWEL)
             {
-                var data = SharePlayerDB.Instance.GetPlayerData();
+                var data = SharePlayerDB.instance.GetPlayerData();
                 if (data.age < 20)
                 {
                     action.GameAction(Share.ACTION.SELECT);
@@ -343,8 +346,8 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
 
             if (widget.isHold)
             {
-                var window = GUI_TownB_AlertWindowEx.Instance.UiAlertWindow._Alert;
-                window._pointDepth = 1000;
+                var window = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+                window.thisWindow.panelDepth = 1000;
 
                 switch (_ShopType)
                 {
@@ -366,8 +369,8 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
             }
             else if (widget.isLock)
             {
-                var window = GUI_TownB_AlertWindowEx.Instance.UiAlertWindow._Alert;
-                window._pointDepth = 1000;
+                var window = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+                window.thisWindow.panelDepth = 1000;
                 switch (_ShopType)
                 {
                     case Share.SHOP_TYPE.GOLD:

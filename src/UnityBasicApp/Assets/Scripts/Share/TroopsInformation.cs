@@ -93,7 +93,7 @@ namespace Share
 		/// </summary>
 		public SpecialAttackParameterInfomation SpecialAttack {
 			get	{
-				return ShareSkillDB.NowInstance.GetSpecialParamInfoByNo(m_detailInfo.SpecialAttackNo);	
+				return ShareSkillDB.Instance.GetSpecialParamInfoByNo(m_detailInfo.SpecialAttackNo);	
 				}
 			set{
 				m_detailInfo.SpecialAttackNo = value.No;					
@@ -105,7 +105,7 @@ namespace Share
 		/// </summary>
 		public OffenseSkillParameterInfomation OffenseSkill {
  			get {
-				return ShareSkillDB.NowInstance.GetOffenseParamInfoByNo(m_detailInfo.OffenseSkillNo);	
+				return ShareSkillDB.Instance.GetOffenseParamInfoByNo(m_detailInfo.OffenseSkillNo);	
 				}
 			set {
 				m_detailInfo.OffenseSkillNo = value.OffenseSkillNo;					
@@ -117,7 +117,7 @@ namespace Share
 		/// </summary>
 		public DefenseSkillParameterInfomation DefenseSkill {
 			get	{
-				return ShareSkillDB.NowInstance.GetDefenseParamInfoByNo(m_detailInfo.DefenseSkillNo);	
+				return ShareSkillDB.Instance.GetDefenseParamInfoByNo(m_detailInfo.DefenseSkillNo);	
 				}
 			set	{
 				m_detailInfo.DefenseSkillNo = value.No;					
@@ -134,7 +134,7 @@ namespace Share
 			{
 				return new ItemMaterialParameterInformation[0];	
 			}
-			ShareItemDB itemDB = ShareItemDB.NowInstance;
+			ShareItemDB itemDB = ShareItemDB.Instance;
 			return 
 				(from materialNo in evolutionMaterialNos
 				 orderby materialNo
@@ -415,7 +415,7 @@ namespace Share
 		public TroopsData GetTroopsLevel1Data()
 		{
 			return 
-				ShareTroopsDB.NowInstance.GetTroopsLevel1DataByNo(No);
+				ShareTroopsDB.inst.GetTroopsLevel1DataByNo(No);
 		}
 		
 		
@@ -625,6 +625,17 @@ namespace Share
 		public string VoicePath {
 			get	{	return m_voicePath;		}
 			set	{	m_voicePath = value;		}
+		}
+		
+		/// <summary>
+		/// この兵士へ進化させるのに必要なゴールド
+		/// </summary>
+		[SerializeField]
+		private int		m_evolutionGold;
+		
+		public int EvolutionGold {
+			get	{	return m_evolutionGold;		}
+			set	{	m_evolutionGold = value;		}
 		}
 	}
 	

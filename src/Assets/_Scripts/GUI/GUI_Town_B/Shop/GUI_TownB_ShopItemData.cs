@@ -234,15 +234,15 @@ public partial class GUI_TownB_ShopItemData : MonoBehaviour
         switch (a_data.m_frameType)
         {
             case ShopStoreFrameData.FRAME_TYPE.TROOPS:
-                isOver = ShareTroopsDB.instance.m_frameNum < (a_haveNum + a_data.addAmount);
+                isOver = ShareTroopsDB.inst.m_frameNum < (a_haveNum + a_data.addAmount);
                 targetText = "武将";
                 break;
             case ShopStoreFrameData.FRAME_TYPE.ITEM:
-                isOver = ShareItemDB.instance.m_frameNum < (a_haveNum + a_data.addAmount);
+                isOver = ShareItemDB.Instance.m_frameNum < (a_haveNum + a_data.addAmount);
                 targetText = "アイテム";
                 break;
             case ShopStoreFrameData.FRAME_TYPE.GUARDIAN:
-                isOver = ShareDefenseDB.instance.m_maxFrameNum < (a_haveNum + a_data.addAmount);
+                isOver = ShareDefenseDB.ins.m_maxFrameNum < (a_haveNum + a_data.addAmount);
                 targetText = "ガーディアン";
                 break;
             default:
@@ -284,6 +284,13 @@ public partial class GUI_TownB_ShopItemData : MonoBehaviour
     /// </summary>
     [SerializeField]
     Color32 m_storeFrameTextColor = new Color32(80, 64, 32, 255);
+
+    [SerializeField] UISprite m_countBackSprite;
+    [SerializeField] UILabel m_needJewelLabel;
+    [SerializeField] UILabel m_storeFrameLabel;
+    [SerializeField] UILabel m_priceLabel;
+    [SerializeField] UILabel m_targetLabel;
+    [SerializeField] UILabel m_tgtJewelLabel;
 
     /// <summary>
     /// カラーの更新
