@@ -101,7 +101,7 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
     private void refreshUI()
     {
         // 武器
-        var weaponPair = ShareItemDB.Instance.GetWeaponStorePairByNo(_weaponReceipInfo.productionWeaponNo, SUCCESS_GRADE.NORMAL);
+        var weaponPair = ShareItemDB.Instance.GetWeaponStorePairByNo(_weaponReceipInfo.crystalNoInRecipe, SUCCESS_GRADE.NORMAL);
         weaponSimpleView.setWeapon(weaponPair.Key, weaponPair.Value.possesionTotal, weaponPair.Value.possesionAppend, false);
 
         refreshRequireMaterialsUI();
@@ -111,7 +111,7 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
     private void refreshRequireMaterialsUI()
     {
         var itemDB = ShareItemDB.Instance;
-        int[] mats = _weaponReceipInfo.materialNoAry;
+        int[] mats = _weaponReceipInfo.usedMaterialNos;
 
         ItemMaterialParameterInformation[] peraMatAry = mats
             .Select(mat => itemDB.GetWeaponMaterialInfoByNo(mat))
@@ -162,10 +162,10 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
         //適した色を探します
         var playerData = SharePlayerDB.instance.GetPlayerData();
         var gold = playerData == null ? 0 : playerData.gold;
-        var color = gold >= _weaponReceipInfo.needGold ? appColor : Color.red;
+        var color = gold >= _weaponReceipInfo.getPoint ? appColor : Color.red;
 
         var costText = referenceCostText;
-        costText.text = _weaponReceipInfo.needGold.ToString("#,###0");
+        costText.text = _weaponReceipInfo.getPoint.ToString("#,###0");
         costText.color = color;
     }
 

@@ -19,9 +19,9 @@ public class GUI_TownB_WeaponRecipeView : IGUI_TownB_ItemListView
 	{
 		this.sortInfos = new ShareUtils.OrderInfo<Share.WeaponRecipeParameterInformation>[]
 		{
-			new ShareUtils.OrderInfo<Share.WeaponRecipeParameterInformation>((e) => e.item.required_building, true),
-			new ShareUtils.OrderInfo<Share.WeaponRecipeParameterInformation>((e) => e.item.required_building_level, false),
-			new ShareUtils.OrderInfo<Share.WeaponRecipeParameterInformation>((e) => e.item.rarity, false),
+			new ShareUtils.OrderInfo<Share.WeaponRecipeParameterInformation>((e) => e.Max, true),
+			new ShareUtils.OrderInfo<Share.WeaponRecipeParameterInformation>((e) => e.Max, false),
+			new ShareUtils.OrderInfo<Share.WeaponRecipeParameterInformation>((e) => e.recipeCrystal.rarity, false),
 		};
 	}
 
@@ -69,13 +69,13 @@ public class GUI_TownB_WeaponRecipeView : IGUI_TownB_ItemListView
 
 		// ソートする
 		this.weaponRecipeParams = sharedItemDB.GetAvailableWeaponRecipe().OrdersBy(this.sortInfos).ToArray();
-		this.weaponRecipeParams_atk = this.weaponRecipeParams.Where((e) => e.item.type == Share.WEAPON_TYPE.ATTACK).ToArray();
-		this.weaponRecipeParams_def = this.weaponRecipeParams.Where((e) => e.item.type == Share.WEAPON_TYPE.DEFENSE).ToArray();
-		this.weaponRecipeParams_acc = this.weaponRecipeParams.Where((e) => e.item.type == Share.WEAPON_TYPE.ACCESSORY).ToArray();
+		this.weaponRecipeParams_atk = this.weaponRecipeParams.Where((e) => e.recipeCrystal.type == Share.WEAPON_TYPE.ATTACK).ToArray();
+		this.weaponRecipeParams_def = this.weaponRecipeParams.Where((e) => e.recipeCrystal.type == Share.WEAPON_TYPE.DEFENSE).ToArray();
+		this.weaponRecipeParams_acc = this.weaponRecipeParams.Where((e) => e.recipeCrystal.type == Share.WEAPON_TYPE.ACCESSORY).ToArray();
 		foreach(Share.WeaponRecipeParameterInformation param in this.weaponRecipeParams) {
-			Share.SERVER_BARRACKS_CODE res = ShareProduction.instance.CheckWeaponProduction(param.recipe_id);
+			Share.SERVER_BARRACKS_CODE res = ShareProduction.instance.CheckWeaponProduction(param.crystalNoInRecipe);
 			
-			this.weaponCreateFlag[param.recipe_id] = res != Share.SERVER_BARRACKS_CODE.GEN_WEAPON_LACK_MATERIAL;
+			this.weaponCreateFlag[param.crystalNoInRecipe] = res != Share.SERVER_BARRACKS_CODE.GEN_WEAPON_LACK_MATERIAL;
 		}
 
 		this.tags = new evrovel.Pair<string, int>[] {
@@ -149,7 +149,7 @@ public class GUI_TownB_WeaponRecipeView : IGUI_TownB_ItemListView
 			Share.WeaponRecipeParameterInformation param = currentWeapons[datIndex];
 
 			bool isNew = ShareFlagDB.instance.IsNewRecipe(
-				param.recipe_id
+				param.crystalNoInRecipe
 			);
 
 			widgets[index2].setRecipe(param, isNew);
@@ -158,7 +158,7 @@ public class GUI_TownB_WeaponRecipeView : IGUI_TownB_ItemListView
 			Share.WeaponRecipeParameterInformation currentWeapon = widgets[index2].currentParam as Share.WeaponRecipeParameterInformation;
 
 			this.weaponCreateFlag.TryGetValue(
-				currentWeapon.recipe_id,
+				currentWeapon.crystalNoInRecipe,
 				out isSatisfy
 			);
 

@@ -52,6 +52,18 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
     int cost;
 
 	bool isFlagged;
+
+	//表示部品
+	[SerializeField] UISprite	ࢶ;		//背景
+	[SerializeField] UISprite	iqy;	//武将アイコン
+	[SerializeField] UISprite	ࡥ;		//レアリティ
+	[SerializeField] UISprite	ࢱ;		//攻撃タイプ
+	[SerializeField] UISprite	ࡔ;		//属性
+	[SerializeField] UILabel	ࢄ;		//下の文章
+	[SerializeField] UILabel	ࡀ;		//パラメータ
+	[SerializeField] UISprite	iqz;	//閉じたアイコン
+	[SerializeField] UISprite	irb;	//装備中マーク
+	[SerializeField] UISprite	ࠑ;		//リーダーマーク
     #endregion
 
     //--------------------------------------------------------------------------------------------------
@@ -89,14 +101,14 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 			case 1: 	c = Color.gray; break;
 			case 2: 	c = new Color32(64,64,64,255); break;
 			}
-			ࢶ.kfm = c;
-			iqy.kfm = c;
-			ࡥ.kfm = c;
-			ࢱ.kfm = c;
-			ࡔ.kfm = c;
-			ࢄ.kfm = c;
-			if (ࡀ ) 	ࡀ.kfm = c;
-			if (iqz) 	iqz.kfm = c;
+			ࢶ.color = c;
+			iqy.color = c;
+			ࡥ.color = c;
+			ࢱ.color = c;
+			ࡔ.color = c;
+			ࢄ.color = c;
+			if (ࡀ ) 	ࡀ.color = c;
+			if (iqz) 	iqz.color = c;
 		}
 	}
 
@@ -131,7 +143,7 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
     /// </summary>
     /// <param name="troopsData">Troops data.</param>
     public void setDataFromTroopsInfo(Share.TroopsData troopsData) {
-		lum = troopsData;
+		data = troopsData;
 		if (troopsData == null) 	{
 			ࡶ = Share.UNIT_SLOT_TYPE.NONE;
 			showInImage(false);
@@ -158,10 +170,10 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
     void setTroopsParameter(Share.TroopsParameterInformation parameter) {
         var カードアイコン = GUI_SpriteName.instance;
 
-        iqy.ࡰ = カードアイコン.GetTroopsSlotImage(parameter.No);
-        ࡔ.ࡰ = カードアイコン.GetElementType(parameter.Element);
-        ࢱ.ࡰ = カードアイコン.GetAttackType(parameter.AttackIcon);
-        ࡥ.ࡰ = カードアイコン.GetUnitRarityNumber(parameter.Rarity);
+        iqy.spriteName = カードアイコン.GetTroopsSlotImage(parameter.No);
+        ࡔ.spriteName = カードアイコン.GetElementType(parameter.Element);
+        ࢱ.spriteName = カードアイコン.GetAttackType(parameter.AttackIcon);
+        ࡥ.spriteName = カードアイコン.GetUnitRarityNumber(parameter.Rarity);
     }
 
 	/// <summary>
@@ -172,7 +184,7 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 	public void setTroopsData(Share.TroopsData troopsData,bool hideIcon) {
 		setDataFromTroopsInfo(troopsData);
 		if (troopsData != null) {
-			if( hideIcon ) iqy.ࡰ = "unsure";
+			if( hideIcon ) iqy.spriteName = "unsure";
 			ࡥ.enabled = !hideIcon;
 			ࢱ.enabled = !hideIcon;
 			ࡔ.enabled = !hideIcon;
@@ -207,16 +219,16 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 	/// <param name="depth">Depth.</param>
 	public override void addDepth(int depth ) {
 		base.addDepth(depth);
-		ࠑ.ࡵ += depth;
-		iqy.ࡵ += depth;
-		ࢱ.ࡵ += depth;
-		ࡔ.ࡵ += depth;
-		ࡥ.ࡵ += depth;
-		irb.ࡵ += depth;
+		ࠑ.depth += depth;
+		iqy.depth += depth;
+		ࢱ.depth += depth;
+		ࡔ.depth += depth;
+		ࡥ.depth += depth;
+		irb.depth += depth;
 	}
 
 	public override void setDepth(int newDepth) {
-		int dif = newDepth - ࢶ.ࡵ;
+		int dif = newDepth - ࢶ.depth;
 		addDepth(dif);
 	}
 
@@ -286,13 +298,13 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
     public void showParameter(int param) {
 		ࡥ.gameObject.SetActive(false);
 		ࡀ.gameObject.SetActive(true);
-		ࡀ.khq = param.ToString();
+		ࡀ.text = param.ToString();
     }
 
 	public void showParameter(string param) {
 		ࡥ.gameObject.SetActive(false);
 		ࡀ.gameObject.SetActive(true);
-		ࡀ.khq = param;
+		ࡀ.text = param;
 	}
     #endregion
     #region method :: external API :: private
@@ -320,7 +332,7 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
     /// </summary>
     void updateUnderLabel()
     {
-		var troop = lum as TroopsData;
+		var troop = data as TroopsData;
 		if((ࢄ == null)
 			||(troop == null)){
 			return;
@@ -339,13 +351,13 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 		}
 
 		if( viewType == GUIEnum.UnitSimpleViewType.lvOnly )	{
-			ࢄ.khq = "レベル："+lvStr;
+			ࢄ.text = "レベル："+lvStr;
 		}
 		else if( viewType == GUIEnum.UnitSimpleViewType.merc )	{
 			var str = new StringBuilder();
 			str.AppendLine("レベル："+lvStr);
 			str.Append("コスト："+cost);
-			ࢄ.khq = str.ToString();
+			ࢄ.text = str.ToString();
 		}
         //ヘルパーとか
         else if(viewType == GUIEnum.UnitSimpleViewType.helper  || viewType == GUIEnum.UnitSimpleViewType.withWeapon)
@@ -359,7 +371,7 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 			{
 				str.Append( troop.TownWeaponParam.ࢧ);
 			}
-            ࢄ.khq = str.ToString();
+            ࢄ.text = str.ToString();
         }
 		//		協力者ランキング用
 		else if( viewType == GUIEnum.UnitSimpleViewType.party ) {
@@ -368,7 +380,7 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 			str.AppendLine("コスト："+cost);
 			var parameter = troop.TroopsInfo.OffenseSkill;
 			str.Append( (parameter == null ? string.Empty : parameter.name));
-			ࢄ.khq = str.ToString();
+			ࢄ.text = str.ToString();
 		}
 		else if( viewType == GUIEnum.UnitSimpleViewType.defense ) {
 			var str = new StringBuilder();
@@ -376,7 +388,7 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 			str.AppendLine("コスト："+cost);
 			var parameter = troop.TroopsInfo.DefenseSkill;
 			str.Append( (parameter == null ? string.Empty : parameter.name));
-			ࢄ.khq = str.ToString();
+			ࢄ.text = str.ToString();
 		}
 		//		PVP攻撃　コスト非表示
 		else if( viewType == GUIEnum.UnitSimpleViewType.pvpAttack ) {
@@ -384,7 +396,7 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 			str.AppendLine("レベル："+lvStr);
 			var parameter = troop.TroopsInfo.OffenseSkill;
 			str.Append( (parameter == null ? string.Empty : parameter.name));
-			ࢄ.khq = str.ToString();
+			ࢄ.text = str.ToString();
 		}
 		//		PVP防御
 		else if( viewType == GUIEnum.UnitSimpleViewType.pvpDefense ) {
@@ -392,7 +404,7 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 			str.AppendLine("レベル："+lvStr);
 			var parameter = troop.TroopsInfo.DefenseSkill;
 			str.Append( (parameter == null ? string.Empty : parameter.name));
-			ࢄ.khq = str.ToString();
+			ࢄ.text = str.ToString();
 		}
     }
     #endregion
@@ -419,6 +431,8 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 }
 
 public partial class GUI_TownB_VSMedal : MonoBehaviour {
+	[SerializeField] UISprite[]	irg;	//VSメダルのアイコン
+	[SerializeField] UILabel	ࡓ;		//回復までの残り時間
 	#region メッソド
 	#region メッソド :: 初期化
     #endregion
@@ -436,13 +450,13 @@ public partial class GUI_TownB_VSMedal : MonoBehaviour {
 
 	 private void updateMedalInfo( ) {
 		var currentPlayer = SharePlayerDB.instance.GetPlayerData();
-		setVsMedalNum(currentPlayer.lfy);
+		setVsMedalNum(currentPlayer.vs_medal);
 	}
 
 	private void setVsMedalNum(int medalNum) {
 		var max = 3;
 		for( var i = 0; i < max; ++i ) {
-			irg[i].ࡰ = GUI_SpriteName.instance.GetVsMedalIcon( i+1 <= medalNum );
+			irg[i].spriteName = GUI_SpriteName.instance.GetVsMedalIcon( i+1 <= medalNum );
 		}
 
 		var show = (medalNum < max);
@@ -456,7 +470,7 @@ public partial class GUI_TownB_VSMedal : MonoBehaviour {
 	IEnumerator recoverVsMedalObserve() {
 		SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 		while( true ) {
-	        var diff = playerData.ࣆ - ShareTime.ࡌ;
+	        var diff = playerData.vs_medal_store_endtime - ShareTime.Now;
 			var minutes = diff.Hours*60 + diff.Minutes;
 			var sec = diff.Seconds;
 			if( 100 <= minutes )
@@ -464,7 +478,7 @@ public partial class GUI_TownB_VSMedal : MonoBehaviour {
 				minutes = 99;
 				sec = 59;
 			}
-			ࡓ.khq = string.Format("{0:D2} : {1:D2}",minutes,sec);//残り時間
+			ࡓ.text = string.Format("{0:D2} : {1:D2}",minutes,sec);//残り時間
 
 			yield return new WaitForSeconds(0.1f);
 		}

@@ -67,7 +67,7 @@ public class GUI_TownB_ItemSimpleView : GUI_TownB_SimpleView
 	{
 		lum = recipe;
 
-		var _outChronoReel = recipe.lfa;
+		var _outChronoReel = recipe.recipeCrystal;
 		iax.setRecipe(recipe, flag);
 		iav.khq = _outChronoReel.ࣇ;
 

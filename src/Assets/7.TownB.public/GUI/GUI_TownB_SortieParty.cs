@@ -37,12 +37,12 @@ public partial class GUI_TownB_SortieParty : MonoBehaviour {
         unitSimpleViews[4].transform.localPosition =   Vector3.right * 186 ;
         
         // タイプのセット
-        unitSimpleViews[0].slotType = UNIT_SLOT_TYPE.LEADER;
-        unitSimpleViews[1].slotType = UNIT_SLOT_TYPE.SUB;
-        unitSimpleViews[2].slotType = UNIT_SLOT_TYPE.SUB;
-        unitSimpleViews[3].slotType = UNIT_SLOT_TYPE.SUB;
-        unitSimpleViews[4].slotType = UNIT_SLOT_TYPE.SUB;
-        unitSimpleViews[5].slotType = UNIT_SLOT_TYPE.FRIEND;
+        unitSimpleViews[0].ࡶ = UNIT_SLOT_TYPE.LEADER;
+        unitSimpleViews[1].ࡶ = UNIT_SLOT_TYPE.SUB;
+        unitSimpleViews[2].ࡶ = UNIT_SLOT_TYPE.SUB;
+        unitSimpleViews[3].ࡶ = UNIT_SLOT_TYPE.SUB;
+        unitSimpleViews[4].ࡶ = UNIT_SLOT_TYPE.SUB;
+        unitSimpleViews[5].ࡶ = UNIT_SLOT_TYPE.FRIEND;
 
         for (int i = 0; i < unitSimpleViews.Length; i++) {
             var temp       = unitSimpleViews[i];

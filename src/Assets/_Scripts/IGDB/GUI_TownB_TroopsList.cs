@@ -885,7 +885,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		for (int i = 0; i < widgets.Length; i++)
 		{
 			widgets[i].spaceNum = 0;
-			widgets[i].status = SELECT_ERROR.NONE;
+			widgets[i].selectError = SELECT_ERROR.NONE;
 			widgets[i].hideInfoLabel();
 			widgets[i].removeButtionComponent();
 			widgets[i].selected = false;
@@ -1073,7 +1073,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 			}
 			break;
 		case ListType.combineSelect:
-			if (targetBtn.status == SELECT_ERROR.NONE)
+			if (targetBtn.selectError == SELECT_ERROR.NONE)
 			{
 				GUI_TownB_SelectCombineTroopsListView combineListView = listView as GUI_TownB_SelectCombineTroopsListView;
 				combineListView.selectTroopsUid(selectTroops, targetBtn);
@@ -1081,13 +1081,13 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 			}
 			break;
 		case ListType.equipSelect:
-			if (targetBtn.status == SELECT_ERROR.NONE)
+			if (targetBtn.selectError == SELECT_ERROR.NONE)
 			{
 				controller.getContents<GUI_TownB_EquipmentWeapon>().show(selectTroops);
 			}
 			break;
 		case ListType.cashOutSelect:
-			if (targetBtn.status == SELECT_ERROR.NONE)
+			if (targetBtn.selectError == SELECT_ERROR.NONE)
 			{
 				GUI_TownB_SelectSellTroopsListView sellListView = listView as GUI_TownB_SelectSellTroopsListView;
 				sellListView.selectTroops(selectTroops, targetBtn);

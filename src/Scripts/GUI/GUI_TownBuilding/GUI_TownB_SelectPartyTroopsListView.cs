@@ -73,7 +73,7 @@ public class GUI_TownB_SelectPartyTroopsListView : GUI_TownB_TroopsListView
 			if (gUI_TownB_UnitSimpleView != null)
 			{
 				gUI_TownB_UnitSimpleView.hideInfoLabel();
-				gUI_TownB_UnitSimpleView.selectState = 0;
+				gUI_TownB_UnitSimpleView.lvg = 0;
 			}
 		}
 		base.Dispose();
@@ -93,35 +93,35 @@ public class GUI_TownB_SelectPartyTroopsListView : GUI_TownB_TroopsListView
 			if (0 <= num2)
 			{
 				gUI_TownB_UnitSimpleView.showInfoLabelWithFrame(infoText(num2), Color.red, 120);
-				gUI_TownB_UnitSimpleView.selectState = 1;
+				gUI_TownB_UnitSimpleView.lvg = 1;
 				selectedUnitView[num2] = gUI_TownB_UnitSimpleView;
 				if (num2 == 0 && noLeader)
 				{
-					gUI_TownB_UnitSimpleView.selectErrorType = Share.SELECT_ERROR.NO_LEADER;
+					gUI_TownB_UnitSimpleView.selectError = Share.SELECT_ERROR.NO_LEADER;
 				}
 				else
 				{
-					gUI_TownB_UnitSimpleView.selectErrorType = Share.SELECT_ERROR.NONE;
+					gUI_TownB_UnitSimpleView.selectError = Share.SELECT_ERROR.NONE;
 				}
 				continue;
 			}
 			int num3 = selectedUnitView.kgIndexOf((GUI_TownB_UnitSimpleView v) => v == gUI_TownB_UnitSimpleView);
 			if (0 <= num3)
 			{
-				gUI_TownB_UnitSimpleView.selectState = 0;
+				gUI_TownB_UnitSimpleView.lvg = 0;
 				selectedUnitView[num3] = null;
 				gUI_TownB_UnitSimpleView.hideInfoLabel();
 			}
 			if (MaxCost - SlotCost - troopsData.TroopsParam.LeaderPoint < 0)
 			{
-				gUI_TownB_UnitSimpleView.selectState = 1;
-				gUI_TownB_UnitSimpleView.selectErrorType = Share.SELECT_ERROR.COST_OVER;
+				gUI_TownB_UnitSimpleView.lvg = 1;
+				gUI_TownB_UnitSimpleView.selectError = Share.SELECT_ERROR.COST_OVER;
 				gUI_TownB_UnitSimpleView.showInfoLabel("コスト\nオーバー");
 			}
 			else
 			{
-				gUI_TownB_UnitSimpleView.selectErrorType = Share.SELECT_ERROR.NONE;
-				gUI_TownB_UnitSimpleView.selectState = 0;
+				gUI_TownB_UnitSimpleView.selectError = Share.SELECT_ERROR.NONE;
+				gUI_TownB_UnitSimpleView.lvg = 0;
 				gUI_TownB_UnitSimpleView.hideInfoLabel();
 			}
 		}
@@ -131,7 +131,7 @@ public class GUI_TownB_SelectPartyTroopsListView : GUI_TownB_TroopsListView
 	{
 		title = string.Empty;
 		desc = string.Empty;
-		switch (uv.selectErrorType)
+		switch (uv.selectError)
 		{
 		case Share.SELECT_ERROR.NONE:
 			return true;

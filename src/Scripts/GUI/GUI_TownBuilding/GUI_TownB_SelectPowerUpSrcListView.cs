@@ -21,21 +21,21 @@ public class GUI_TownB_SelectPowerUpSrcListView : GUI_TownB_TroopsListView
 			Share.TroopsData troopsData = newTroopsList[i];
 			if (limitTroopsUids.Any((int uid) => uid == troopsData.Uid))
 			{
-				gUI_TownB_UnitSimpleView.selectState = 1;
+				gUI_TownB_UnitSimpleView.lvg = 1;
 				gUI_TownB_UnitSimpleView.showInfoLabel("強化限界");
-				gUI_TownB_UnitSimpleView.selectErrorType = Share.SELECT_ERROR.LIMIT_POWER_UP;
+				gUI_TownB_UnitSimpleView.selectError = Share.SELECT_ERROR.LIMIT_POWER_UP;
 			}
 			else if (usedTroopsUids.Any((int uid) => uid == troopsData.Uid))
 			{
-				gUI_TownB_UnitSimpleView.selectState = 0;
+				gUI_TownB_UnitSimpleView.lvg = 0;
 				gUI_TownB_UnitSimpleView.showInfoLabelWithFrame("使用中", Color.red, 92);
-				gUI_TownB_UnitSimpleView.selectErrorType = Share.SELECT_ERROR.NONE;
+				gUI_TownB_UnitSimpleView.selectError = Share.SELECT_ERROR.NONE;
 			}
 			else
 			{
-				gUI_TownB_UnitSimpleView.selectState = 0;
+				gUI_TownB_UnitSimpleView.lvg = 0;
 				gUI_TownB_UnitSimpleView.hideInfoLabel();
-				gUI_TownB_UnitSimpleView.selectErrorType = Share.SELECT_ERROR.NONE;
+				gUI_TownB_UnitSimpleView.selectError = Share.SELECT_ERROR.NONE;
 			}
 		}
 	}
@@ -49,7 +49,7 @@ public class GUI_TownB_SelectPowerUpSrcListView : GUI_TownB_TroopsListView
 	{
 		title = string.Empty;
 		desc = string.Empty;
-		if (uv.selectErrorType == Share.SELECT_ERROR.NONE)
+		if (uv.selectError == Share.SELECT_ERROR.NONE)
 		{
 			return true;
 		}

@@ -43,7 +43,7 @@ public class GUI_TownB_SelectCombineTroopsListView: GUI_TownB_TroopsListView{
                 updateUi (new [] { troupsData }, new[] { simpleView });
             }
         } else {
-            simpleView.selectFlg = 0;
+            simpleView.lvg = 0;
             _combinedLst.RemoveAt (combineIndex);
             updateUi (new [] {  troupsData }, new[] { simpleView });
             for (int i = combineIndex; i < _combinedLst.Count; i++) {
@@ -67,27 +67,27 @@ public class GUI_TownB_SelectCombineTroopsListView: GUI_TownB_TroopsListView{
             var combineIndex = _combinedLst.IndexOf (troops);
             if (0 <= combineIndex) {
                 simple.showInfoLabelWithFrame ( (combineIndex + 1).ToString(), 46);
-                simple.selectFlg = 1;
+                simple.lvg = 1;
                 simple.selectError = SelectError.NONE;
                 _combinedUnitViews [combineIndex] = simple;
             } else {
                 var currentIndex = _combinedUnitViews.kgIndexOf (a => a == simple);
                 if (0 <= currentIndex) {
-                    simple.selectFlg = 0;
+                    simple.lvg = 0;
                     simple.hideInfoLabel ();
                     _combinedUnitViews [currentIndex] = null;
                 }
 
                 simple.hideInfoLabel ();
-                simple.selectFlg = 0;
+                simple.lvg = 0;
                 simple.selectError = SelectError.NONE;
 
                 if( _useTroopsUids.Any(a=> a == troops.Uid) ){
-                    simple.selectFlg = 1;
+                    simple.lvg = 1;
                     simple.showInfoLabelWithFrame ("使用中",Color.red,92);
                     simple.selectError = SelectError.USED;
                 }else if( troops.IsLocked ){
-                    simple.selectFlg = 1;
+                    simple.lvg = 1;
                     simple.showInfoLabel ("保護");
                     simple.selectError = SelectError.USED;
                 }else if( _baseData.CanLimitExceed (troops.No)){
@@ -95,7 +95,7 @@ public class GUI_TownB_SelectCombineTroopsListView: GUI_TownB_TroopsListView{
                 } else if( _baseData.CanSkillLevelUp(troops.TroopsInfo)){
                     simple.showInfoLabel ("SPアップ",Color.green);
                 } else if (_baseData.IsPowerUpMax) {
-                    simple.selectFlg = 1;
+                    simple.lvg = 1;
                     simple.showInfoLabel ("選択不可");
                     simple.selectError = SelectError.COMPOSITION;
                 }

@@ -17,15 +17,15 @@ public class GUI_TownB_SelectEvolutionSrcListView : GUI_TownB_TroopsListView{
             var troopsData = data [i];
             var evoState = _canEvolutionLst [troopsData.Uid];
             if( evoState == Share.EVOLUTION_TROOPS_STATE.NO_EVOLUTION){
-                simpleView.selectFlg = 2;
+                simpleView.lvg = 2;
                 simpleView.showInfoLabel("進化限界");
                 simpleView.selectError = Share.SELECT_ERROR.LIMIT_POWER_UP;
             }else{
-                simpleView.selectFlg = 0;
+                simpleView.lvg = 0;
                 simpleView.hideInfoLabel ();
                 simpleView.selectError = Share.SELECT_ERROR.NONE;
                 if (evoState == Share.EVOLUTION_TROOPS_STATE.LACK_MATERIAL) {
-                    simpleView.selectFlg = 1;
+                    simpleView.lvg = 1;
                 }
                 if (_useTroopsUids.Any (a => a == troopsData.Uid)) {
                     simpleView.showInfoLabelWithFrame ("使用中", Color.red, 92);

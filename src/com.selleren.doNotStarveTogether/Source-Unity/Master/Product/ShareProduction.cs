@@ -56,7 +56,7 @@ public class ShareProduction
 			var data = db.GetPlayerData();
 			var weaponRecipePara = idb.GetWeaponRecipeInfoByNo(recipeNo);
 			idb.useWeaponMaterialOfRecipe(recipeNo);
-			data.SetGold(data.Gold - weaponRecipePara.RequiredGold);
+			data.SetGold(data.Gold - weaponRecipePara.getPoint);
 			var weaponNo = 0;
 			var material = 0;
 			Share.WeaponParameterInformation weaponPara;
@@ -87,13 +87,13 @@ public class ShareProduction
 		var recipe = idb.GetWeaponRecipeInfoByNo(recipeNo);
 
 		//バラックスのLVで製造可能なレシピを持っているか
-		if (recipe == null || barracksData.Level < recipe.RequiredBarracksLevel)
+		if (recipe == null || barracksData.Level < recipe.Max)
 		{
 			return SERVER_BARRACKS_CODE.GEN_WEAPON_NO_RECIPE;
 		}
 
 		//マテリアル足りてるか
-		var materialNos = recipe.MaterialNos;
+		var materialNos = recipe.usedMaterialNos;
 		var i = materialNos
 			.Where(a => a > 0)
 			.Distinct()
@@ -106,7 +106,7 @@ public class ShareProduction
 		}
 
 		//お金足りてるか
-		shortOfGold = recipe.RequiredGold - SharePlayerDB.instance.GetPlayerData().Gold;
+		shortOfGold = recipe.getPoint - SharePlayerDB.instance.GetPlayerData().Gold;
 		if(shortOfGold > 0)
 		{
 			return SERVER_BARRACKS_CODE.GEN_WEAPON_LACK_GOLD;
