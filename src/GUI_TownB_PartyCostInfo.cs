@@ -10,7 +10,7 @@ public class GUI_TownB_PartyCostInfo : GUI_TownB_SideContents
     public override void setupLayout(GUI_TownB_ContentsLayout conLayout)
     {
         var sprite = GetComponent<UISprite>();
-        sprite.leftAnchor.target = conLayout.contentsTopBottom;
-        sprite.rightAnchor.target = conLayout.contentsTopBottom;
+        sprite.leftAnchor.target = conLayout.middleTransform;
+        sprite.rightAnchor.target = conLayout.middleTransform;
     }
 }

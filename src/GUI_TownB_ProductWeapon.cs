@@ -241,9 +241,9 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
     {
         var contents = transform.findComponentInChildren<UIWidget>(false);
 
-        contents.topAnchor.target = contentsLayout.contentsBound;
-        contents.leftAnchor.target = contentsLayout.contentsBound;
-        contents.rightAnchor.target = contentsLayout.contentsBound;
+        contents.topAnchor.target = contentsLayout.middleTransform;
+        contents.leftAnchor.target = contentsLayout.middleTransform;
+        contents.rightAnchor.target = contentsLayout.middleTransform;
     }
 
     private void setupSimpleViews()

@@ -35,10 +35,10 @@ public partial class GUI_TownB_SideCombineInfo : GUI_TownB_SideContents
     /// <param name="layout"> 出現位置情報 </param>
     public override void setupLayout(GUI_TownB_ContentsLayout layout)
     {
-        this._backGround.leftAnchor.target = layout.fitView;
-        this._backGround.rightAnchor.target = layout.fitView;
+        this._backGround.leftAnchor.target = layout.middleTransform;
+        this._backGround.rightAnchor.target = layout.middleTransform;
         var sprite = this._backButton.GetComponent<UISprite>();
-        sprite.bottomAnchor.target = layout.fitView;
+        sprite.bottomAnchor.target = layout.middleTransform;
     }
     /// <summary>
     /// 初期化処理

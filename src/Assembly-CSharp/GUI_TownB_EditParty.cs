@@ -247,17 +247,17 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
     public override void setupLayout( GUI_TownB_ContentsLayout layout, UIPanel panel )
     {
         var tguiwidget = GetComponent<UIWidget>();
-        tguiwidget.leftAnchor.target   = layout.ࢂ;
-        tguiwidget.rightAnchor.target  = layout.ࢂ;
-        tguiwidget.topAnchor.target    = layout.ࢂ;
+        tguiwidget.leftAnchor.target   = layout.middleTransform;
+        tguiwidget.rightAnchor.target  = layout.middleTransform;
+        tguiwidget.topAnchor.target    = layout.middleTransform;
 
         tguiwidget = hgb.GetComponent<UIWidget>();
-        tguiwidget.leftAnchor.target  = layout.ࡺ;
-        tguiwidget.rightAnchor.target = layout.ࡺ;
+        tguiwidget.leftAnchor.target  = layout.headerTransform;
+        tguiwidget.rightAnchor.target = layout.headerTransform;
 
         tguiwidget = bottomButton.GetComponent<UIWidget>();
-        tguiwidget.leftAnchor.target  = layout.ࡺ;
-        tguiwidget.rightAnchor.target = layout.ࡺ;
+        tguiwidget.leftAnchor.target  = layout.headerTransform;
+        tguiwidget.rightAnchor.target = layout.headerTransform;
     }
 
 

@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-	public enum EaseType { linear, easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic, easeOutBack, easeInBack, easeOutBounce, spring, punch }
+	public enum EaseType { linear, easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic, easeOutBack, easeInBack, easeOutBounce, spring, punch, easeOutElastic, easeOutQuint, easeOutSine }
 	public enum LoopType { none, loop, pingPong }
 
 	Hashtable args;
@@ -29,6 +29,7 @@ public class iTween : MonoBehaviour
 	}
 	public static void ScaleTo(GameObject target, Hashtable args) => Launch(target, args, "scale", target.transform.localScale, EndVector(args, "scale", target.transform.localScale));
 	public static void Stop(GameObject target) { foreach (iTween t in target.GetComponents<iTween>()) Destroy(t); }
+	public static void Stop(GameObject target, bool includechildren) { foreach (iTween t in includechildren ? target.GetComponentsInChildren<iTween>() : target.GetComponents<iTween>()) Destroy(t); }
 
 	static Vector3 EndVector(Hashtable args, string key, Vector3 start)
 	{

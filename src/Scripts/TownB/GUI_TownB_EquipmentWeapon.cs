@@ -57,9 +57,9 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 	public override void setupLayout( GUI_TownB_ContentsLayout layout, UIPanel panel )
 	{
 		UIWidget widget = GetComponent<UIWidget>();
-		widget.topAnchor.target 	= layout.UpTopAnchor;
-		widget.leftAnchor.target 	= layout.UpTopAnchor;
-		widget.rightAnchor.target 	= layout.UpTopAnchor;
+		widget.topAnchor.target 	= layout.middleTransform;
+		widget.leftAnchor.target 	= layout.middleTransform;
+		widget.rightAnchor.target 	= layout.middleTransform;
 	}
 
 	void Awake()

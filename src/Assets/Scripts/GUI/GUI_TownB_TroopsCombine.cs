@@ -19,7 +19,7 @@ public class GUI_TownB_TroopsCombine : GUI_TownB_Contents {
 
   public override void setupLayout (GUI_TownB_ContentsLayout _layout, UIPanel parentPanel) {
     var widget = GetComponent<UIWidget>();
-    widget.topAnchor.target = _layout.CENTER;
+    widget.topAnchor.target = _layout.middleTransform;
     widget.leftAnchor.target = parentPanel.transform;
     widget.rightAnchor.target = parentPanel.transform;
   }

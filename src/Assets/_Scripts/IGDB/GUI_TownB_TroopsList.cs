@@ -559,12 +559,12 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 
 	public override void setupLayout(GUI_TownB_ContentsLayout layout, UIPanel parentPanel)
 	{
-		base.panel.leftAnchor.target = layout.container;
-		base.panel.rightAnchor.target = layout.container;
-		base.panel.topAnchor.target = layout.container;
+		base.panel.leftAnchor.target = layout.middleTransform;
+		base.panel.rightAnchor.target = layout.middleTransform;
+		base.panel.topAnchor.target = layout.middleTransform;
 		UISprite component = scaleButtonOrder.GetComponent<UISprite>();
-		component.leftAnchor.target = layout.sideSelectButtonsContainer;
-		component.rightAnchor.target = layout.sideSelectButtonsContainer;
+		component.leftAnchor.target = layout.footerTransform;
+		component.rightAnchor.target = layout.footerTransform;
 	}
 
 	private void Awake()
@@ -578,7 +578,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		yield return null;
 		yield return null;
 		yield return null;
-		int h = controller.layout.playerStatus.height;
+		int h = controller.layout.middle.height;
 		float scale = (float)h / (float)panel.height;
 		panel.transform.localScale = new Vector3(1f, scale, 1f);
 		scrollView.scaleVector = new Vector3(scale, scale, 1f);

@@ -247,12 +247,12 @@ public partial class GUI_TownB_TroopsStatus :
 		//TroopsSilhouette情報の更新
 		_tags.leftAnchor.target		 = panel.transform;
 		_tags.rightAnchor.target	 = panel.transform;
-		_tags.topAnchor.target		 = layout.tagBaseTop;
+		_tags.topAnchor.target		 = layout.headerTransform;
 
 		//TroopsSilhouetteツマミ用UIの更新
 		_TroopsSilhouette.rightAnchor.target	 = panel.transform;														//横幅はSourceRoot範囲一杯で貼り付ける
 		_TroopsSilhouette.bottomAnchor.target	 = panel.transform;														//下部分はSourceRoot範囲一杯で貼り付ける
-		_TroopsSilhouette.topAnchor.target		 = layout.tagBaseBottom;		//上部分はStatus説明タグ（下）に合わせる
+		_TroopsSilhouette.topAnchor.target		 = layout.middleTransform;		//上部分はStatus説明タグ（下）に合わせる
 
 		//Shopボタンを更新
 		_market.topAnchor.target 	 = panel.transform;

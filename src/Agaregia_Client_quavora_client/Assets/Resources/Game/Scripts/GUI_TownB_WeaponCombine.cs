@@ -44,7 +44,7 @@ public class GUI_TownB_WeaponCombine : GUI_TownB_Contents
     public override void setupLayout(GUI_TownB_ContentsLayout layout, UIPanel anchor)
     {
         UIWidget widget = GetComponent<UIWidget>();
-        widget.topAnchor.target = layout.topMenu;
+        widget.topAnchor.target = layout.headerTransform;
         widget.leftAnchor.target = anchor.transform;
         widget.rightAnchor.target = anchor.transform;
     }

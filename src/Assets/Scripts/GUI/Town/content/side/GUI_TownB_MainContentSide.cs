@@ -182,10 +182,10 @@ public class GUI_TownB_MainContentSide : MonoBehaviour
     public void setupLayout(GUI_TownB_ContentsLayout layout)
     {
         UIWidget widget = GetComponent<UIWidget>();
-        widget.leftAnchor.target = layout.ࡺ;
-        widget.rightAnchor.target = layout.ࡺ;
-        widget.bottomAnchor.target = layout.ࡺ;
-        widget.topAnchor.target = layout.ࡺ;
+        widget.leftAnchor.target = layout.headerTransform;
+        widget.rightAnchor.target = layout.headerTransform;
+        widget.bottomAnchor.target = layout.headerTransform;
+        widget.topAnchor.target = layout.headerTransform;
 
         foreach (var field in getSideContentFields())
         {
