@@ -31,6 +31,9 @@ public class UIScrollView : MonoBehaviour
 	public UIProgressBar horizontalScrollBar, verticalScrollBar;
 	public void UpdatePosition() { }
 	public void ResetPosition() { if (horizontalScrollBar != null) horizontalScrollBar.value = 0f; if (verticalScrollBar != null) verticalScrollBar.value = 0f; }
+	public delegate void OnDragNotification();
+	public OnDragNotification onDragFinished;
+	public bool shouldMoveVertically = true;
 }
 
 public static class NGUIMath

@@ -74,6 +74,8 @@ public class UIButtonColor : MonoBehaviour
 	public GameObject tweenTarget;
 	public Color defaultColor = Color.white, disabledColor = Color.gray;
 	public State state { get; set; }
+	public Color hover = Color.white, pressed = Color.gray;
+	public void UpdateColor(bool shouldBeEnabled, bool immediate) { state = shouldBeEnabled ? State.Normal : State.Disabled; }
 }
 
 public class UIButton : UIButtonColor

@@ -84,11 +84,13 @@ public class UIAtlas : MonoBehaviour
 {
 	public UIAtlas replacement;
 	public Material material;
+	public System.Collections.Generic.List<UISpriteData> spriteList = new System.Collections.Generic.List<UISpriteData>();
 	public Material spriteMaterial
 	{
 		get => replacement != null ? replacement.spriteMaterial : material;
 		set { if (replacement != null) replacement.spriteMaterial = value; else material = value; }
 	}
 }
+public class UISpriteData { public string name; public int x, y, width, height; }
 public class UISpriteAnimation : MonoBehaviour { }
 public class UIFont : MonoBehaviour { }

@@ -1,5 +1,5 @@
 // Stand-in for the iTween animation plug-in: ValueTo, MoveTo and ScaleTo reach their end values over their time on the
-// frame loop, sending "onupdate" each frame and "oncomplete" at the end.
+// frame loop (ShakePosition shakes by its amount and comes back), sending "onupdate" each frame and "oncomplete" at the end.
 using System.Collections;
 using UnityEngine;
 
@@ -28,6 +28,11 @@ public class iTween : MonoBehaviour
 		Launch(target, args, local ? "movelocal" : "move", start, EndVector(args, "position", start));
 	}
 	public static void ScaleTo(GameObject target, Hashtable args) => Launch(target, args, "scale", target.transform.localScale, EndVector(args, "scale", target.transform.localScale));
+	public static void ShakePosition(GameObject target, Hashtable args)
+	{
+		bool local = args["islocal"] is bool b && b;
+		Launch(target, args, local ? "shakelocal" : "shake", local ? target.transform.localPosition : target.transform.position, args["amount"] is Vector3 v ? v : Vector3.zero);
+	}
 	public static void Stop(GameObject target) { foreach (iTween t in target.GetComponents<iTween>()) Destroy(t); }
 	public static void Stop(GameObject target, bool includechildren) { foreach (iTween t in includechildren ? target.GetComponentsInChildren<iTween>() : target.GetComponents<iTween>()) Destroy(t); }
 
@@ -72,6 +77,8 @@ public class iTween : MonoBehaviour
 			case "move": transform.position = Vector3.Lerp((Vector3)from, (Vector3)to, p); break;
 			case "movelocal": transform.localPosition = Vector3.Lerp((Vector3)from, (Vector3)to, p); break;
 			case "scale": transform.localScale = Vector3.Lerp((Vector3)from, (Vector3)to, p); break;
+			case "shake": transform.position = (Vector3)from + (p < 1f ? Vector3.Scale((Vector3)to, new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), Random.Range(-1f, 1f))) : Vector3.zero); break;
+			case "shakelocal": transform.localPosition = (Vector3)from + (p < 1f ? Vector3.Scale((Vector3)to, new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), Random.Range(-1f, 1f))) : Vector3.zero); break;
 		}
 	}
 

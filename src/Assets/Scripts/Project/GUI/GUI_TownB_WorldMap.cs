@@ -393,7 +393,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 		questScrollView.enabled = true;
 		questScrollView.ResetPosition();
 		questScrollBar.value = 0f;
-		questScrollView.enabled = questScrollView.ࢫ;
+		questScrollView.enabled = questScrollView.shouldMoveVertically;
 		questScrollBar.gameObject.SetActive(questScrollView.enabled);
 		OnDragFinishedQuestScrollView();
 		if (CurrentQuestIndex >= CurrentQuests.Length)
@@ -451,7 +451,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 		stageScrollView.enabled = true;
 		stageScrollView.ResetPosition();
 		stageScrollBar.value = 0f;
-		stageScrollView.enabled = stageScrollView.ࢫ;
+		stageScrollView.enabled = stageScrollView.shouldMoveVertically;
 		stageScrollBar.gameObject.SetActive(stageScrollView.enabled);
 		OnDragFinishedStageScrollView();
 	}
@@ -676,7 +676,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 
 	void OnDragFinishedQuestScrollView()
 	{
-		bool canScroll = questScrollView.ࢫ;
+		bool canScroll = questScrollView.shouldMoveVertically;
 		bool flag = canScroll && questScrollBar.value > 0f;
 		bool flag2 = canScroll && questScrollBar.value < 1f;
 		ࡔ.gameObject.SetActive(flag);
@@ -685,7 +685,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 
 	void OnDragFinishedStageScrollView()
 	{
-		bool canScroll = stageScrollView.ࢫ;
+		bool canScroll = stageScrollView.shouldMoveVertically;
 		bool flag = canScroll && stageScrollBar.value > 0f;
 		bool flag2 = canScroll && stageScrollBar.value < 1f;
 		ࢃ.gameObject.SetActive(flag);

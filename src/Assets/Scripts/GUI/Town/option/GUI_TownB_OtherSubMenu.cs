@@ -61,8 +61,8 @@ public partial class GUI_TownB_OtherSubMenu : GUI_TownB_SubMenu
 		base.Awake();
 		defaultColor = btDataMove.defaultColor;
 		disabledColor = btDataMove.disabledColor;
-		hoverColor = btDataMove.ࢢ;
-		pressedColor = btDataMove.ࢲ;
+		hoverColor = btDataMove.hover;
+		pressedColor = btDataMove.pressed;
 		ien = btDataMove.findComponentInChildren<UILabel>();
 		observeEvt();
 	}
@@ -175,8 +175,8 @@ public partial class GUI_TownB_OtherSubMenu : GUI_TownB_SubMenu
 	private void updateBtDataMoveView()
 	{
 		btDataMove.defaultColor = isRegisteredBridge ? disabledColor : defaultColor;
-		btDataMove.ࢢ = isRegisteredBridge ? disabledColor : hoverColor;
-		btDataMove.ࢲ = isRegisteredBridge ? disabledColor : pressedColor;
+		btDataMove.hover = isRegisteredBridge ? disabledColor : hoverColor;
+		btDataMove.pressed = isRegisteredBridge ? disabledColor : pressedColor;
 		btDataMove.UpdateColor( true, true );
 
 		var label = btDataMove.GetComponentInChildren<UILabel>();
