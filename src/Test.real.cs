@@ -128,6 +128,18 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 	private int nextStoryQuestId;
 	private int gotoKingQuestId;
 
+	//ワールドマップで選んだクエストとステージ
+	public int selectedQuestIndex { get; set; }
+	public int selectedStageIndex { get; set; }
+	//ボタンを押せるか(演出中は押せない)
+	public bool isButtonUse { get; set; } = true;
+	//キャラクター画像の読み込みを始めてよいか
+	public bool isCreating { get; set; } = true;
+	//出撃する部隊
+	public int SelectedTroopsPartyIndex { get; set; }
+	//出撃ボタンで呼ぶ処理
+	public System.Collections.Generic.List<EventDelegate> sortieStartButton = new System.Collections.Generic.List<EventDelegate>();
+
 	public Share.QUEST_TYPE QuestType
 	{
 		get

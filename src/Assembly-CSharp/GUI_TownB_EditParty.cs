@@ -269,7 +269,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
         {
             mGesture.swipeEvt += (mDirection =>
             {
-                if (GUI_TownB_Properties.Instance.ࢩ == false) { return; }
+                if (GUI_TownB_Properties.Instance.isButtonUse == false) { return; }
 
                 if (mDirection == kgGesture.Direction.left)
                 {
@@ -361,7 +361,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
     void swapEditView(GUI_TownB_EditView.Direction direction)
     {
         isSwapping = true;
-        GUI_TownB_Properties.Instance.ࢩ = false;
+        GUI_TownB_Properties.Instance.isButtonUse = false;
         controller.ࢂ             = false;
 
         var  mcurrentView = editViews[ currentView ];
@@ -371,7 +371,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
         mnextView.fadein( direction, ()=>
             {
                 controller.ࢂ     = true;
-                GUI_TownB_Properties.Instance.ࢩ = true;
+                GUI_TownB_Properties.Instance.isButtonUse = true;
                 isSwapping         = false;
             }
         );

@@ -178,9 +178,9 @@ public class GUI_TownB_SortieConfirm : MonoBehaviour
     }
     
     void SetQuestAndStageInfo() {
-        QUEST_TYPE questType = properties.lastQuestType;
-        int questIndex = properties.lastQuestIndex;
-        int stageIndex = properties.lastStageIndex;
+        QUEST_TYPE questType = properties.QuestType;
+        int questIndex = properties.selectedQuestIndex;
+        int stageIndex = properties.selectedStageIndex;
         
         QuestData[] questArray = null;
         WorldMapData worldMapData = ShareQuestDB.Instance.GetWorldMapData();
@@ -279,7 +279,7 @@ public class GUI_TownB_SortieConfirm : MonoBehaviour
     public void OnClickSortieButton() {
         worldMapScreen.CheckTimeOverQuest(() => {
             properties.SelectedTroopsPartyIndex = SelectedNum;
-            EventDelegate.Execute(properties.onClickSortieEvt);
+            EventDelegate.Execute(properties.sortieStartButton);
         });
     }
     

@@ -166,11 +166,11 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 	{
 		get
 		{
-			return TownProperties.ࠐ;
+			return TownProperties.QuestType;
 		}
 		set
 		{
-			TownProperties.ࠐ = value;
+			TownProperties.QuestType = value;
 		}
 	}
 
@@ -178,11 +178,11 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 	{
 		get
 		{
-			return TownProperties.lua;
+			return TownProperties.selectedQuestIndex;
 		}
 		set
 		{
-			TownProperties.lua = value;
+			TownProperties.selectedQuestIndex = value;
 		}
 	}
 
@@ -303,7 +303,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 
 	IEnumerator ShowStageSelectCoroutine()
 	{
-		TownProperties.ࢩ = false;
+		TownProperties.isButtonUse = false;
 		iTween.MoveTo(questListPanel.gameObject, iTween.Hash(new object[]
 		{
 			"position",
@@ -329,7 +329,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 			0.3f
 		}));
 		yield return new WaitForSeconds(0.6f);
-		TownProperties.ࢩ = true;
+		TownProperties.isButtonUse = true;
 		yield break;
 	}
 
@@ -464,7 +464,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 
 	IEnumerator ChangeQuestTypeCoroutine()
 	{
-		TownProperties.ࢩ = false;
+		TownProperties.isButtonUse = false;
 		iTween.MoveTo(questListPanel.gameObject, iTween.Hash(new object[]
 		{
 			"position",
@@ -496,7 +496,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 			0.3f
 		}));
 		yield return new WaitForSeconds(0.6f);
-		TownProperties.ࢩ = true;
+		TownProperties.isButtonUse = true;
 		yield break;
 	}
 
@@ -593,7 +593,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 		{
 			UIButton button = UIButton.current;
 			GUI_TownB_QuestButton component = button.GetComponent<GUI_TownB_QuestButton>();
-			TownProperties.lua = component.questIndex;
+			TownProperties.selectedQuestIndex = component.questIndex;
 			MoveMap(CurrentMapPoints[CurrentMapPointIndex].localPosition);
 			CreateStageList(CurrentQuestIndex);
 			ShowStageSelect();
@@ -607,7 +607,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 
 	IEnumerator OnClickBackQuestButtonCoroutine()
 	{
-		TownProperties.ࢩ = false;
+		TownProperties.isButtonUse = false;
 		iTween.MoveTo(stageListPanel.gameObject, iTween.Hash(new object[]
 		{
 			"position",
@@ -633,7 +633,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 			0.3f
 		}));
 		yield return new WaitForSeconds(0.6f);
-		TownProperties.ࢩ = true;
+		TownProperties.isButtonUse = true;
 		yield break;
 	}
 
@@ -644,7 +644,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 			UIButton button = UIButton.current;
 			GUI_TownB_StageButton component = button.GetComponent<GUI_TownB_StageButton>();
 			int stageIndex = component.stageIndex;
-			TownProperties.lub = stageIndex;
+			TownProperties.selectedStageIndex = stageIndex;
 			Share.StageData stageData = CurrentQuests[CurrentQuestIndex].stages[stageIndex];
 			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			if (stageData.population <= playerData.lfx)
