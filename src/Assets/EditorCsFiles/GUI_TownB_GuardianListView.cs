@@ -27,10 +27,10 @@ public class GUI_TownB_GuardianListView : IDisposable, IGUI_TownB_GuardianListVi
 			GUI_TownB_GuardianSimpleView view = viewArray[i];
 			Share.GuardianData data = dataArray[i];
 			view.setDataFromGuardianData(data);
-			view.isNew = ShareFlagDB.instance.IsNewGuardianData(data.uid);
+			view.isNew = ShareFlagDB.instance.IsNewGuardianData(data.UniqNo);
 			if(GetType() != typeof(GUI_TownB_SelectSellGuardianListView)) {
 				//売却は例外
-				view.isLocked = data.status.isLocked;
+				view.isLocked = data.IsLocked;
 			}
 
 		}

@@ -11,8 +11,8 @@ public partial class GUI_TownB_GuardianMinView : MonoBehaviour
 	public void setGuardian(Share.GuardianData data)
 	{
 		var names = GUI_SpriteName.instance;
-		_mask.spriteName = names.GetGuardianSlotImage(data.guardianNo);
-		_elemIcon.spriteName = names.GetElementType(data.status.element);
+		_mask.spriteName = names.GetGuardianSlotImage(data.GuardianNo);
+		_elemIcon.spriteName = names.GetElementType(data.ParamInfo.Element);
 	}
 
 	public void setGuardian(Share.GuardianInformation data)

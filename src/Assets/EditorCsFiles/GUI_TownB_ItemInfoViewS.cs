@@ -91,28 +91,28 @@ public partial class GUI_TownB_ItemInfoViewS : MonoBehaviour
 	{
 		Share.GuardianInformation parameter = data.guardian;
 		itemId = parameter.guardianNo;
-		_itemName.text = parameter.name + "の結晶";
+		_itemName.text = parameter.Name + "の結晶";
 		storeNum = data.num;
 		_lvLabel.text = "Lv:" + (data.level);
 		setItemType(Share.ITEM_TYPE.CRYSTAL);
-		setRarity(parameter.rarity);
+		setRarity(parameter.RareList);
 		_icon.spriteName = GUI_SpriteName.instance.GetCrystalIcon(parameter.element);
 		_new.gameObject.SetActive(false);
 	}
 
 	public void setCrystal( Share.CrystalParameterInformation parameter, bool hasNum = true)
 	{
-		Share.GuardianInformation guard = parameter.guardian;
+		Share.GuardianInformation guard = parameter.guardianInfo;
 		itemId = guard.guardianNo;
-		_itemName.text = guard.name + "の結晶";
+		_itemName.text = guard.Name + "の結晶";
 		if(hasNum) storeNum = 1;
 		else setStoreNum(-1);
 
 		_lvLabel.text = "Lv"+parameter.level;
 		setItemType(Share.ITEM_TYPE.CRYSTAL);
-		setRarity(guard.rarity);
+		setRarity(guard.RareList);
 		_icon.spriteName = GUI_SpriteName.instance.GetCrystalIcon(guard.element);
-		_new.gameObject.SetActive(ShareFlagDB.instance.IsNewCrystal(parameter.id));
+		_new.gameObject.SetActive(ShareFlagDB.instance.IsNewCrystal(parameter.getID));
 
     }
 
@@ -123,12 +123,12 @@ public partial class GUI_TownB_ItemInfoViewS : MonoBehaviour
     {
         Share.GuardianInformation parameter = ShareDefenseDB.ins.GetGuardianInfoByNo(id);
         itemId = parameter.guardianNo;
-        _itemName.text = parameter.name + "の結晶";
+        _itemName.text = parameter.Name + "の結晶";
         storeNum = num;
 
         _lvLabel.text = "Lv" + lv;
         setItemType(Share.ITEM_TYPE.CRYSTAL);
-        setRarity(parameter.rarity);
+        setRarity(parameter.RareList);
         _icon.spriteName = GUI_SpriteName.instance.GetCrystalIcon(parameter.element);
         _new.gameObject.SetActive(false);
     }
@@ -138,9 +138,9 @@ public partial class GUI_TownB_ItemInfoViewS : MonoBehaviour
 		itemId = parameter.id;
 		_itemName.text = parameter.name;
 		storeNum = num;
-		setItemType(parameter.itemType);
+		setItemType(parameter.type);
 		setRarity(parameter.rarity);
-		if(parameter.itemType == Share.ITEM_TYPE.WEAPON_MATERIAL){
+		if(parameter.type == Share.ITEM_TYPE.WEAPON_MATERIAL){
 			_icon.spriteName = GUI_SpriteName.instance.GetWeaponMaterialIcon(parameter.id);
 			_new.gameObject.SetActive(hasNew && ShareFlagDB.instance.IsNewWeaponMaterial(itemId));
 		}else{
@@ -155,9 +155,9 @@ public partial class GUI_TownB_ItemInfoViewS : MonoBehaviour
 		_itemName.text = parameter.name;
 		storeNum = -1;
 		_numLabel.transform.parent.gameObject.SetActive(false);
-		setItemType(parameter.itemType);
+		setItemType(parameter.type);
 		setRarity(parameter.rarity);
-		if(parameter.itemType == Share.ITEM_TYPE.WEAPON_MATERIAL){
+		if(parameter.type == Share.ITEM_TYPE.WEAPON_MATERIAL){
 			_icon.spriteName = GUI_SpriteName.instance.GetWeaponMaterialIcon(parameter.id);
 		}else{
 			_icon.spriteName = GUI_SpriteName.instance.GetEvolutionMaterialIcon(parameter.id);

@@ -17,7 +17,7 @@ public class GUI_TownB_SelectDefenseGuardianListView : GUI_TownB_GuardianListVie
 			GUI_TownB_GuardianSimpleView view = viewArray[i];
 			Share.GuardianData data = dataArray[i];
 
-			if(uid == data.uid){
+			if(uid == data.UniqNo){
 				view.showInfoLabelWithFrame("使用中", Color.red, 120 );
 				view.isMarked=true;
 			}else{

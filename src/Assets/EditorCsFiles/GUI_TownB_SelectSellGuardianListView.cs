@@ -41,7 +41,7 @@ public class GUI_TownB_SelectSellGuardianListView : GUI_TownB_GuardianListView
 			updateUi(new[] {data}, new[]{view});
 			for(int i=index; i < selectedGuardians.Count; i++) {
 				var current = selectedGuardians[i];
-				var view2 = _selectedViews.FirstOrDefault(r => r != null && r.guardianData == current);
+				var view2 = _selectedViews.FirstOrDefault(r => r != null && r.data == current);
 				if(current != null && view2!=null) {
 					updateUi(new[]{current}, new[]{view2});
 				}
@@ -69,11 +69,11 @@ public class GUI_TownB_SelectSellGuardianListView : GUI_TownB_GuardianListView
 				view.hideInfoLabel();
 				view.selectError = Share.SELECT_ERROR.NONE;
 				view.isMarked = false;
-				if(_usedUid==data.uid) {
+				if(_usedUid==data.UniqNo) {
 					view.isMarked = true;
 					view.showInfoLabelWithFrame("使用中", Color.red, 92);
 					view.selectError = Share.SELECT_ERROR.USED;
-				} else if( data.status.isLocked ) {
+				} else if( data.IsLocked ) {
 					view.isMarked = true;
 					view.showInfoLabel("保護" );
 					view.selectError = Share.SELECT_ERROR.LOCKED;

@@ -34,6 +34,12 @@ namespace Share
 		private System.DateTime date_returned;
 
 		/// <summary>
+		/// ロック(保護)状態.
+		/// </summary>
+		[SerializeField]
+		private bool is_locked;
+
+		/// <summary>
 		/// コンストラクタ.
 		/// </summary>
 		/// <param name="uniqNo">ユニークNo</param>
@@ -75,7 +81,7 @@ namespace Share
 			get{ 
 				GuardianInformation info = ShareDefenseDB.ins.GetGuardianInfoByNo(this.no);
 				if( info != null ){
-					info.GuardianData = this;
+					info.guardiaoData = this;
 				}
 				return info;
 			}
@@ -87,6 +93,14 @@ namespace Share
 		public System.DateTime DateReturned {
 			get { return this.date_returned; }
 			set { this.date_returned = value; }
+		}
+
+		/// <summary>
+		/// ロック(保護)状態.
+		/// </summary>
+		public bool IsLocked {
+			get { return this.is_locked; }
+			set { this.is_locked = value; }
 		}
 
 	}

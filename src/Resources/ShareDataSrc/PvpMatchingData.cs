@@ -236,7 +236,7 @@ namespace Share {
 						skillNos[j] = GuardianSkills[j].SkillNo;
 					}
 					GuardianAdjustmentInformation adjInfo = GameDataHolder.Instance.GameMasterDB.GetGuardianAdjustmentInfoFromSkills( skillNos );
-					GuardianParameterInformation paramInfo = new GuardianParameterInformation( guardianInfo.ElementType, guardianInfo.BaseHp+MarkPoint, guardianInfo.BaseAtk+MarkVariationNo, guardianInfo.BaseDef+(float)MarkDegree, guardianInfo.Personality, false, skillNos, adjInfo, guardianInfo.GuardianType );
+					GuardianParameterInformation paramInfo = new GuardianParameterInformation( guardianInfo.element, guardianInfo.baseHP+MarkPoint, guardianInfo.baseATK+MarkVariationNo, guardianInfo.baseRUN+(float)MarkDegree, guardianInfo.personarity, false, skillNos, adjInfo, guardianInfo.guardianType );
 					wall.Guardian = new GuardianData( Led, MarkNo, paramInfo );
 				}
 				data.SetWallData( i, wall );

@@ -117,13 +117,13 @@ public class ShareDefenseDB {
 	public GuardianData GetGuardianDataByUid(int uid) {
 		int ___uid = uid;
 		return GetGuardianDataSet()
-			.FirstOrDefault(v => v != null && v.uid == ___uid);
+			.FirstOrDefault(v => v != null && v.UniqNo == ___uid);
 	}
 
 	public int GetStoreNumOfGuardian(int _no) {
 		var count = 0;
 		foreach (var guardian in GetGuardianDataSet()) {
-			if (guardian.no == _no) {
+			if (guardian.GuardianNo == _no) {
 				count++;
 			}
 		}
@@ -132,7 +132,7 @@ public class ShareDefenseDB {
 
 	public GuardianData FirstGuardianData(Func<GuardianData, bool> _selector = null) {
 		if (_selector == null) {
-			_selector = a => a != null && a.uid != 0;
+			_selector = a => a != null && a.UniqNo != 0;
 		}
 		return GetGuardianDataSet()
 				.FirstOrDefault(_selector);
@@ -172,7 +172,7 @@ public class ShareDefenseDB {
 			}
 			else
 			{
-				data.lockState.isLock = _lock;
+				data.IsLocked = _lock;
 				_cb(_lock, SERVER_CODE.OK);
 			}
 		}
@@ -184,26 +184,26 @@ public class ShareDefenseDB {
 
 	void DeleteGuardianData(int[] _uids) {
 		var uids = _uids;
-		guardianDataSet = (from v in GetGuardianDataSet() where !uids.Any(id => id == v.uid) select v).ToArray();
+		guardianDataSet = (from v in GetGuardianDataSet() where !uids.Any(id => id == v.UniqNo) select v).ToArray();
 	}
 
 	public void DeleteGuardianData(GuardianData[] _removeGuardians) {
 		ShareFlagDB.instance.RemoveGuardianDataNewFlag(_removeGuardians);
-		DeleteGuardianData((from i in _removeGuardians select i.uid).ToArray());
+		DeleteGuardianData((from i in _removeGuardians select i.UniqNo).ToArray());
 	}
 
 	public bool IsFullGuardianData() {
-		var storeGuardianNum = SharePlayerDB.instance.GetPlayerData().userGuardianMax;
+		var storeGuardianNum = SharePlayerDB.instance.GetPlayerData().max_guardian;
 		return GetGuardianDataSetNum() >= storeGuardianNum;
 	}
 	
 	public bool IsStoreOverGuardianData() {
-		var storeGuardianNum = SharePlayerDB.instance.GetPlayerData().userGuardianMax;
+		var storeGuardianNum = SharePlayerDB.instance.GetPlayerData().max_guardian;
 		return GetGuardianDataSetNum() > storeGuardianNum;
 	}
 
 	public bool IsStoreOverGuardianData(int _appendNum) {
-		var storeGuardianNum = SharePlayerDB.instance.GetPlayerData().userGuardianMax;
+		var storeGuardianNum = SharePlayerDB.instance.GetPlayerData().max_guardian;
 		return GetGuardianDataSetNum() > (storeGuardianNum - _appendNum);
 	}
 

@@ -65,7 +65,7 @@ public partial class GUI_TownB_GuardianSimpleView : GUI_TownB_SimpleView
 
 		
 
-		_data = data;
+		this.data = data;
 
 		if(data == null)
 		{
@@ -75,13 +75,13 @@ public partial class GUI_TownB_GuardianSimpleView : GUI_TownB_SimpleView
 
 		showInImage();
 
-		_left_border.spriteName = GUI_SpriteName.instance.GetGuardianSlotImage(data.kind);
-		_rigth_border.spriteName = GUI_SpriteName.instance.GetElementType(data.param.element);
+		_left_border.spriteName = GUI_SpriteName.instance.GetGuardianSlotImage(data.GuardianNo);
+		_rigth_border.spriteName = GUI_SpriteName.instance.GetElementType(data.ParamInfo.Element);
 
-		var at = data.param;
-		setHpAndAttack(at.hp, at.attack);
+		var at = data.ParamInfo;
+		setHpAndAttack(at.ParamFixedHp, at.ParamFixedAtk);
 
-		_labels._rightVal.text = getSpeedString(at.speed);
+		_labels._rightVal.text = getSpeedString(data.GuardianInfo.baseRUN);
 	}
 
 	public void setCrystal(Share.CrystalParameterInformation data)
@@ -89,10 +89,10 @@ public partial class GUI_TownB_GuardianSimpleView : GUI_TownB_SimpleView
 		_no_data_info.gameObject.SetActive(true);
 		_labels._root.gameObject.SetActive(false);
 		
-		_left_border.spriteName = GUI_SpriteName.instance.GetGuardianSlotImage(data.guardianKind);
-		_rigth_border.spriteName = GUI_SpriteName.instance.GetElementType(data.param.element);
-		var title = data.param;
-		_no_data_info.text = string.Format("{0}", title.name);
+		_left_border.spriteName = GUI_SpriteName.instance.GetGuardianSlotImage(data.guardian);
+		_rigth_border.spriteName = GUI_SpriteName.instance.GetElementType(data.guardianInfo.element);
+		var title = data.guardianInfo;
+		_no_data_info.text = string.Format("{0}", title.Name);
 	}
 	
 

@@ -15,7 +15,7 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
         public UISprite element;
         public void setInfo(Share.GuardianInformation guardian)
         {
-            name.text = guardian.name;
+            name.text = guardian.Name;
             element.spriteName = GUI_SpriteName.instance.GetElementType(guardian.element);
         }
     }

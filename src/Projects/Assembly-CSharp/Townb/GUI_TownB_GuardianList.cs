@@ -34,7 +34,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 		set{
 			_haveNumValue = value;
 			var player = SharePlayerDB.instance.GetPlayerData();
-			_orderOption.countInfo.set("所持数", _haveNumValue, player.maxGuardian);
+			side.StoreInfo.set("所持数", _haveNumValue, player.max_guardian);
 		}
 		get{ return _haveNumValue; }
 	}
@@ -105,9 +105,9 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 	public override void setupLayout(GUI_TownB_ContentsLayout layout, UIPanel parent_panel)
 	{
 		{ // ガーディアンリストのレイアウト.
-			_guardianListView.leftAnchor.target = layout.targetLeft;
-			_guardianListView.rightAnchor.target = layout.targetLeft;
-			_guardianListView.topAnchor.target = layout.targetLeft;
+			_guardianListView.leftAnchor.target = layout.middleTransform;
+			_guardianListView.rightAnchor.target = layout.middleTransform;
+			_guardianListView.topAnchor.target = layout.middleTransform;
 		}
 	}
 
@@ -124,10 +124,10 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 		yield return null;
 
 		// ガーディアンリストを表示範囲に合わせて整形
-		int listBottom = controller.playerStatus.contentsBottom.height;
+		int listBottom = controller.layout.middle.height;
 		float normalScale = (float)listBottom / (float)_guardianListView.height;
 		_guardianListView.transform.localScale = new Vector3(1.0f, normalScale, 1.0f);
-		_scrollView.clipScale = new Vector3(normalScale, normalScale, 1.0f);
+		_scrollView.wigetsScale = new Vector3(normalScale, normalScale, 1.0f);
 		yield return null;
 
 		{ // 描画用パネルのアンカーを外す
@@ -142,41 +142,41 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 
 	void OnEnable()
 	{
-		_orderOption.countInfo.show(true);
-		_orderOption.sortTable.show(true);
+		side.StoreInfo.show(true);
+		side.SortInfo.show(true);
 
 		{ // 画面タイプ
 			switch(_listType){
 			case ListType.defenseSelect:
 			{
-				_orderOption.setY(_orderOption.table, 200f);
-				_orderOption.table.show(true);
+				side.setY(side.WallCostInfo, 200f);
+				side.WallCostInfo.show(true);
 			}
 				break;
 
 			case ListType.selectCashout:
 			{
-				_orderOption.sideInfo.showItems(GUI_TownB_SidePlayerDataInfo.DataType.jewelAndGold);
-				_orderOption.setY(_orderOption.sideInfo, 95f);
+				side.PlayerDataInfo.showItems(GUI_TownB_SidePlayerDataInfo.DataType.jewelAndGold);
+				side.setY(side.PlayerDataInfo, 95f);
 
 				// 売却表示に変更
-				_orderOption.sellTable.show("ガーディアン売却内容");
+				side.SellInfo.show("ガーディアン売却内容");
 			}
 				break;
 			}
 		}
 
-		_orderOption.sortTable.onSelected += onSelected;
+		side.SortInfo.onSelected += onSelected;
 	}
 
 
 	void OnDisable()
 	{
-		_orderOption.restoreY(_orderOption.table);
-		_orderOption.restoreY(_orderOption.sideInfo);
+		side.restoreY(side.WallCostInfo);
+		side.restoreY(side.PlayerDataInfo);
 
-		_orderOption.hide();
-		_orderOption.sortTable.onSelected -= onSelected;
+		side.hide();
+		side.SortInfo.onSelected -= onSelected;
 	}
 
 
@@ -218,22 +218,22 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 
 		case ListType.defenseSelect:
 			_status = new GUI_TownB_SelectDefenseGuardianListView(_selectDefense);
-			_orderOption.table.updateUi(_selectDefense.index, 0);
+			side.WallCostInfo.updateUi(_selectDefense.index, 0);
 			break;
 
 		case ListType.selectCashout:
 			_sell = new List<Share.GuardianData>();
 			_status = new GUI_TownB_SelectSellGuardianListView(_sell);
-			_orderOption.sellTable.setSellGaurdians(null);
+			side.SellInfo.setSellGaurdians(null);
 			break;
 		}
 
 		// ソート項目リスト.
 		string[] sortItems = _status.sortTypes.Select(a => sortName(a)).ToArray();
-		_orderOption.sortTable.setSortText(sortItems, _sortIndex);
+		side.SortInfo.setSortText(sortItems, _sortIndex);
 
 		// 表示件数.
-		_scrollView.dataCount = _haveNum;
+		_scrollView.count = _haveNum;
 
 		// 自分でupdateしないとwidgetに情報入りません
 		int availableCount;
@@ -251,7 +251,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 
 		if(_listType == ListType.defenseSelect){
 			int uniqueId = _selectDefense.selectingUid();
-			int scrollIndex = _guardianDataSet.kgIndexOf(g => g.uniqueID == uniqueId);
+			int scrollIndex = _guardianDataSet.kgIndexOf(g => g.UniqNo == uniqueId);
 			_scrollView.updatePosition(scrollIndex);
 		}else{
 			_scrollView.notifyUpdate();
@@ -262,13 +262,13 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 	public override void onShow()
 	{
 		if(_listType == ListType.selectCashout){
-			UIEventListener.Get(_orderOption.sellTable.fillType.gameObject).onClick += (go)=>{ // 全部ボタン.
-				_orderOption.sellTable.setSellGaurdians(null);
+			UIEventListener.Get(side.SellInfo.shortButton.gameObject).onClick += (go)=>{ // 全部ボタン.
+				side.SellInfo.setSellGaurdians(null);
 				_sell.Clear();
 				_scrollView.notifyUpdate();
 			};
-			UIEventListener.Get(_orderOption.sellTable.sell.gameObject).onClick += (go)=>{ // 売却ボタン.
-				_confirmSellView.setupView(_sell.ToArray(), _orderOption.sellTable.plusGold);
+			UIEventListener.Get(side.SellInfo.sellButton.gameObject).onClick += (go)=>{ // 売却ボタン.
+				_confirmSellView.setupView(_sell.ToArray(), side.SellInfo.idPrice);
 			};
 		}
 
@@ -309,18 +309,18 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 		switch(type)
 		{
 		case Share.SORT_GUARDIAN_TYPE.ELEMENT:
-			key = (i) => i.guardian.attribute; isAsc = false;
+			key = (i) => i.ParamInfo.Element; isAsc = false;
 			break;
 		case Share.SORT_GUARDIAN_TYPE.TYPE:
-			key = (g) => Share.OrderVal.ToInt(g.guardian.type); break;
+			key = (g) => Share.OrderVal.ToInt(g.ParamInfo.GuardianType); break;
 		case Share.SORT_GUARDIAN_TYPE.HP:
-			key = (g) => g.guardian.hitPoint; break;
+			key = (g) => g.ParamInfo.ParamFixedHp; break;
 		case Share.SORT_GUARDIAN_TYPE.ATTACK:
-			key = (g) => g.guardian.attackPoint; break;
+			key = (g) => g.ParamInfo.ParamFixedAtk; break;
 		case Share.SORT_GUARDIAN_TYPE.SPEED:
-			key = (g) => g.guardian.speed; break;
+			key = (g) => g.GuardianInfo.baseRUN; break;
 		case Share.SORT_GUARDIAN_TYPE.PERSONALITY:
-			key = (g) => g.guardian.personality; isAsc = false;
+			key = (g) => g.ParamInfo.Personality; isAsc = false;
 			break;
 		case Share.SORT_GUARDIAN_TYPE.AVAILABILITY:
 			key = (g) => g.availability; break;
@@ -383,7 +383,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 			var w = widget;
 			var guardian = _guardianDataSet[index];
 
-			controller.pathParam.fadeoutEvtAtOnce += ()=>{
+			controller.onDisableAtOnce += ()=>{
 				w.GetComponent<GUI_TownB_GuardianSimpleView>().isPressed = false;
 			};
 
@@ -393,7 +393,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 				// 売却ビューの顔のみ
 				if(_listType == ListType.selectCashout){
 					// 売却リストの中になければ表示
-					isViewStatus = !_sell.Any(g => g.uniqueID == guardian.uniqueID);
+					isViewStatus = !_sell.Any(g => g.UniqNo == guardian.UniqNo);
 				}
 
 				action.GameAction(Share.ACTION.LONG_PRESS);
@@ -424,7 +424,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 					// 売却リストへ追加.
 					sortData.selectGuardian(_guardianDataSet[index], view);
 					// リストに追加.
-					_orderOption.sellTable.setSellGaurdians(_sell.ToArray());
+					side.SellInfo.setSellGaurdians(_sell.ToArray());
 				}
 			}
 				break;
@@ -433,7 +433,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 
 		UIEventListener.Get(_confirmSellView.decideButton.gameObject).onClick += (go) => { // 確認ボタン.
 			var player = SharePlayerDB.instance.GetPlayerData();
-			if( 999999999 < (_orderOption.sellTable.plusGold + player.gold)){
+			if( 999999999 < (side.SellInfo.idPrice + player.gold)){
 				// SE変更
 				ShareAction.Instance.GameAction(Share.ACTION.TAP);
 				// 売却ウィンドウのグレーアウト
@@ -445,9 +445,9 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 				};
 
 				// 「売却すると999999999ゴールドを超えます」画面
-				var confirm = GUI_TownB_AlertWindowEx.Instance.alert.goldOverConfirm;
-				confirm.window.onClose += recovery;
-				confirm.depth = controller.pathParam.alertDepth - 1;
+				var confirm = GUI_TownB_AlertWindowEx.Instance.contents.alertConfirmBasic;
+				confirm.thisWindow.onClose += recovery;
+				confirm.thisWindow.panelDepth = controller.panel.depth - 1;
 				confirm.showGoldOverConfirmWhenSell(
 				()=>{ // OKの場合は売却
 					sellProc();
@@ -474,15 +474,15 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 	/// </summary>
 	void sellProc()
 	{
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isCommunicating = true;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 		ShareShop.Instance.SellGuardianAsync(_sell.ToArray(), (castleCode, serverCode) => {
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isCommunicating = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 			_confirmSellView.hide();
 
 			if(castleCode != 0 || serverCode != 0){ // エラー
 				ShareAction.Instance.GameAction(Share.ACTION.TAP);
-				var alert = GUI_TownB_AlertWindowEx.Instance.alert.commonError;
-				alert.depth = controller.pathParam.alertDepth - 1;
+				var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+				alert.thisWindow.panelDepth = controller.panel.depth - 1;
 				alert.showServerCommonError((int)castleCode, serverCode, null);
 				return;
 			}
@@ -490,7 +490,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 			ShareAction.Instance.GameAction(Share.ACTION.OK);
 			showing();
 			onShow();
-			_scrollView.updatePosition(_scrollView.scrollPosition);
+			_scrollView.updatePosition(_scrollView._scrollBarSize);
 		});
 	}
 
@@ -526,7 +526,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 
 
 		public int selectingUid(){
-			return wallInfo.guardianUnigueId;
+			return wallInfo.guardianUid;
 		}
 	}
 

@@ -95,10 +95,10 @@ public partial class GUI_TownB_RewardItem : MonoBehaviour
 	{
 		m_Troops.hide();
 		mSpriteIcon.gameObject.SetActive( true );
-		mSpriteIcon.spriteName = GUI_SpriteName.instance.GetCrystalIcon( inCrystal.crystal );
+		mSpriteIcon.spriteName = GUI_SpriteName.instance.GetCrystalIcon( inCrystal.element );
 		mLevel.gameObject.SetActive( true );
 		mLevel.text = "Lv" + inLv;
-		setRarity( inCrystal.rarity );
+		setRarity( inCrystal.RareList );
 		setNum( inNum );
 	}
 
