@@ -15,6 +15,8 @@ public partial class GUI_TownB_SidePlayerDataInfo : GUI_TownB_SideContents
     /// <summary> 項目情報 </summary>
     [SerializeField]
     private Val _val;
+    /// <summary> Widget キャッシュ </summary>
+    private UIWidget _widget;
 
     /// <summary> Widget </summary>
     private UIWidget widget
@@ -43,8 +45,8 @@ public partial class GUI_TownB_SidePlayerDataInfo : GUI_TownB_SideContents
         this.updatePlayerData();
         SharePlayerDB.instance.PlayerUpdateEvt += updatePlayerData;
         Color vsTutorialCompletedColor;
-        var pvpTutorialData = ShareTutorial.instance.GetPvpTutorialData();
-        if (pvpTutorialData.isCompleted)
+        var pvpTutorialData = ShareTutorial.NowInstance.GetPvpTutorialData();
+        if (pvpTutorialData.IsFinished)
         {
             vsTutorialCompletedColor = Color.white;
         }
@@ -70,14 +72,14 @@ public partial class GUI_TownB_SidePlayerDataInfo : GUI_TownB_SideContents
         var UIDataFormat = "#,###0";
         this._val._jewelLabel.text = p_data.jewel.ToString(UIDataFormat);
         this._val._goldLabel.text = p_data.gold.ToString(UIDataFormat);
-        this._val._populationLabel.text = p_data.powA.ToString(UIDataFormat);
+        this._val._populationLabel.text = p_data.population.ToString(UIDataFormat);
         for (var i = 0; i < 3; ++i)
         {
             var go = this._val.vsMedals[i];
-            var val = p_data.medal;            // 対人戦勝利数
+            var val = p_data.vs_medal;            // 対人戦勝利数
             go.spriteName = i < val ? "VersusMedal_01" : "VersusMedal_02";
         }
-        this._val._frindPlabel.text = p_data.fP.ToString(UIDataFormat);
+        this._val._frindPlabel.text = p_data.friend_value.ToString(UIDataFormat);
 
 
         // 人口アップゲージ
@@ -86,7 +88,7 @@ public partial class GUI_TownB_SidePlayerDataInfo : GUI_TownB_SideContents
         var percentVal = 0.0;
         if (populationMaxVal > 0)
         {
-            percentVal = (double)p_data.powA / (double)populationMaxVal;
+            percentVal = (double)p_data.population / (double)populationMaxVal;
         }
         this._val._populationProgressBar.value = (float)percentVal;
     }
@@ -163,6 +165,16 @@ public partial class GUI_TownB_SidePlayerDataInfo : GUI_TownB_SideContents
     [Serializable]
     private partial class Sprite
     {
+        /// <summary> 宝石 </summary>
+        public UIWidget _jewel;
+        /// <summary> 金 </summary>
+        public UIWidget _gold;
+        /// <summary> 人口 </summary>
+        public UIWidget _population;
+        /// <summary> 対戦メダル </summary>
+        public UIWidget _vsMedal;
+        /// <summary> 友情ポイント </summary>
+        public UIWidget _friendP;
     }
     /// <summary>
     /// 情報格納
@@ -172,5 +184,15 @@ public partial class GUI_TownB_SidePlayerDataInfo : GUI_TownB_SideContents
     {
         /// <summary> 人口アップゲージ </summary>
         public UIProgressBar _populationProgressBar;
+        /// <summary> 宝石数 </summary>
+        public UILabel _jewelLabel;
+        /// <summary> 金額 </summary>
+        public UILabel _goldLabel;
+        /// <summary> 人口 </summary>
+        public UILabel _populationLabel;
+        /// <summary> 対戦メダル </summary>
+        public UISprite[] vsMedals;
+        /// <summary> 友情ポイント </summary>
+        public UILabel _frindPlabel;
     }
 }

@@ -39,14 +39,14 @@ public partial class GUI_TownB_AlertGetItems : GUI_TownB_AlertContentBase
 	{
 		this.itemList = (
 			from tmpP in itemList
-			orderby (int)tmpP.Key.rarity descending
+			orderby (int)tmpP.first.rarity descending
 			select tmpP).ToArray<evrovel.Pair<Share.ItemMaterialParameterInformation, int>>();
 		this.isAutoResize = false;
 		this.titleText = "研究結果";
 		this.infoMsg.text = "を獲得しました。";
 		this.onClose = onFinishEvt;
 		this.show();
-		this.itemScrView.total = this.itemList.Length;
+		this.itemScrView.count = this.itemList.Length;
 		int headIndex = 0;
 		UIWidget[] widgets = null;
 		this.itemScrView.getAvailableWidget(out headIndex, out widgets);
@@ -54,8 +54,8 @@ public partial class GUI_TownB_AlertGetItems : GUI_TownB_AlertContentBase
 		{
 			UIWidget widget = widgets[i];
 			int index = i + headIndex;
-			widget.findComponentInChildren<GUI_TownB_ItemInfoViewS>(true).setItemMaterial(this.itemList[index].Key);
-			widget.findComponentInChildren<UILabel>(false).text = string.Format(this.numFormat, this.itemList[index].Value);
+			widget.findComponentInChildren<GUI_TownB_ItemInfoViewS>(true).setItemMaterial(this.itemList[index].first);
+			widget.findComponentInChildren<UILabel>(false).text = string.Format(this.numFormat, this.itemList[index].second);
 		}
 		this.itemScrView.updatePosition(0);
 	}
@@ -68,8 +68,8 @@ public partial class GUI_TownB_AlertGetItems : GUI_TownB_AlertContentBase
 			{
 				UIWidget widget = widgets[i];
 				int index = i + headIndex;
-				widget.findComponentInChildren<GUI_TownB_ItemInfoViewS>(true).setItemMaterial(this.itemList[index].Key);
-				widget.findComponentInChildren<UILabel>(false).text = string.Format(this.numFormat, this.itemList[index].Value);
+				widget.findComponentInChildren<GUI_TownB_ItemInfoViewS>(true).setItemMaterial(this.itemList[index].first);
+				widget.findComponentInChildren<UILabel>(false).text = string.Format(this.numFormat, this.itemList[index].second);
 			}
 		};
 		UIEventListener.Get(this.okBtnS.gameObject).onClick += (GameObject go) =>
