@@ -88,8 +88,8 @@ public partial class SwipeBattle : MonoBehaviour
 					NewCameraAngleMode = StayBarrier.IsNewViewMode();
 					isStraightAI = NewCameraAngleMode;
 
-					m_waveAry = UnityEngine.Object.FindObjectsOfType(typeof(WaveManager)) as WaveManager[];
-					foreach(WaveManager wm in m_waveAry)
+					waveManagers = UnityEngine.Object.FindObjectsOfType(typeof(WaveManager)) as WaveManager[];
+					foreach(WaveManager wm in waveManagers)
 					{
 						yield return SingletonMonoBehaviour<RexAssetBundle>.Instance.StartCoroutine(wm.Init());
 					}
@@ -157,10 +157,10 @@ public partial class SwipeBattle : MonoBehaviour
 
 			m_hitEffectList		= new List<HitEffectList>();
 
-			if (m_waveAry == null)
+			if (waveManagers == null)
 			{
-				m_waveAry = UnityEngine.Object.FindObjectsOfType(typeof(WaveManager)) as WaveManager[];
-				foreach(WaveManager wm in m_waveAry)
+				waveManagers = UnityEngine.Object.FindObjectsOfType(typeof(WaveManager)) as WaveManager[];
+				foreach(WaveManager wm in waveManagers)
 				{
 					yield return SingletonMonoBehaviour<RexAssetBundle>.Instance.StartCoroutine(wm.Init());
 				}
@@ -168,7 +168,7 @@ public partial class SwipeBattle : MonoBehaviour
 
 			ChangeWave(1);
 			AddGroundCollision();
-			SetMapSize(-m_waveAry.Length * MAP_SCROLL_LENGTH + 50.0f);
+			SetMapSize(-waveManagers.Length * MAP_SCROLL_LENGTH + 50.0f);
 
 			{
 				UnitBase[]	utl	= UnityEngine.Object.FindObjectsOfType(typeof(UnitBase)) as UnitBase[];
@@ -445,7 +445,7 @@ public partial class SwipeBattle : MonoBehaviour
 	private IEnumerator PreloadAllSpawnUnitAsset()
 	{
 		List<string>	assetList	= new List<string>();
-		foreach(WaveManager wm in m_waveAry)
+		foreach(WaveManager wm in waveManagers)
 		{
 			string[]	names	= wm.GetAllSpawnUnitPreloadAssetName();
 			if(names.Length > 0)

@@ -5,12 +5,12 @@ public partial class SwipeBattle : MonoBehaviour
 {
 	private void UpdateSpecialAttackEffect()
 	{
-		if (listSpecialAttack.Count > 0)
+		if (UseSPAttacks.Count > 0)
 		{
 			// Effects that are still running are carried over
 			List<UseSpecialAttack> new_list = new List<UseSpecialAttack>();
 
-			foreach (UseSpecialAttack effect in listSpecialAttack)
+			foreach (UseSpecialAttack effect in UseSPAttacks)
 			{
 				// Timer control
 				if (IsTimeProgress())
@@ -87,7 +87,7 @@ public partial class SwipeBattle : MonoBehaviour
 					new_list.Add(effect);
 				}
 			}
-			listSpecialAttack = new_list;
+			UseSPAttacks = new_list;
 		}
 	}
 
@@ -100,7 +100,7 @@ public partial class SwipeBattle : MonoBehaviour
 	// Add special attack effect particles
 	public void AddSpecialAttackParticle(UnitBase unit, UseSpecialAttack effect, GameData.SpecialAttackEffectParameter param, float wait, int index)
 	{
-		PlayerGeneralData p = PlayerGeneral[effect.SkillIndex];
+		PlayerGeneralData p = PlayerData[effect.SkillIndex];
 
 		if (unit.IsBoss())
 		{
@@ -333,9 +333,9 @@ public partial class SwipeBattle : MonoBehaviour
 				return;
 			}
 		}
-		if (chargeSkill != side.ChargeList)
+		if (chargeSkill != side.chargeSkillParameter)
 		{
-			chargeSkill = side.ChargeList;
+			chargeSkill = side.chargeSkillParameter;
 		}
 		if (chargeSkill != null)
 		{
@@ -410,7 +410,7 @@ public partial class SwipeBattle : MonoBehaviour
 	// Get the shout SE to be used after charging
 	private string GetChargeShoutSEName(int chargeIndex)
 	{
-		GameData.SoldierParameter param = PlayerGeneral[new_charge_Sideid].SoldierParam;
+		GameData.SoldierParameter param = PlayerData[new_charge_Sideid].SoldierParam;
 
 		return param.ShoutSEName;	// Currently not dependent on the charge index
 	}
@@ -476,10 +476,10 @@ public partial class SwipeBattle : MonoBehaviour
 	private void CheckPassiveSkill()
 	{
 		// Clear the list
-		passiveSkillEffect.Clear();
+		PassiveSkills.Clear();
 
 		// Strength Calculation
-		foreach (PlayerGeneralData player in PlayerGeneral)
+		foreach (PlayerGeneralData player in PlayerData)
 		{
 			if (player.sGeneralParam == null)
 			{
@@ -494,9 +494,9 @@ public partial class SwipeBattle : MonoBehaviour
 			{
 				// If the passive trait target and effect type match, merge them into the existing entry.
 				bool new_check = false;
-				for (int i = 0; i < passiveSkillEffect.Count; ++i)
+				for (int i = 0; i < PassiveSkills.Count; ++i)
 				{
-					PassiveSkillEffect data = passiveSkillEffect[i];
+					PassiveSkillEffect data = PassiveSkills[i];
 					if (data.target != effect.Target)
 					{
 						continue;
@@ -509,7 +509,7 @@ public partial class SwipeBattle : MonoBehaviour
 					{
 						continue;
 					}
-					if ((data.target == GameData.OFFENSE_SKILL_TARGET.MYSELF) && (data.oldIndex != player.myID))
+					if ((data.target == GameData.OFFENSE_SKILL_TARGET.MYSELF) && (data.oldIndex != player.Index))
 					{
 						continue;
 					}
@@ -523,7 +523,7 @@ public partial class SwipeBattle : MonoBehaviour
 						}
 						data.mul += effect.MulValue - 1f;
 					}
-					passiveSkillEffect[i] = data;
+					PassiveSkills[i] = data;
 					new_check = true;
 					break;
 				}
@@ -532,19 +532,19 @@ public partial class SwipeBattle : MonoBehaviour
 				{
 					PassiveSkillEffect data;
 					data = new PassiveSkillEffect();
-					data.oldIndex = player.myID;
+					data.oldIndex = player.Index;
 					data.target = effect.Target;
 					data.targetValue = effect.TargetValue;
 					data.effectType = effect.EffectType;
 					data.add = effect.AddValue;
 					data.mul = effect.MulValue;
-					passiveSkillEffect.Add(data);
+					PassiveSkills.Add(data);
 				}
 			}
 		}
 
 		// Check for passive trait effects on sorties and apply them
-		foreach (PassiveSkillEffect data in passiveSkillEffect)
+		foreach (PassiveSkillEffect data in PassiveSkills)
 		{
 			if (data.effectType == GameData.OFFENSE_SKILL_EFFECT_TYPE.SORTIE_GAUGE_MAX)
 			{
@@ -571,7 +571,7 @@ public partial class SwipeBattle : MonoBehaviour
 	// Get the list of passive skill effects
 	public List<PassiveSkillEffect> GetPassiveSkillEffectList()
 	{
-		return passiveSkillEffect;
+		return PassiveSkills;
 	}
 	// Passive trait effect end
 	// Defense passive trait effects start
@@ -586,7 +586,7 @@ public partial class SwipeBattle : MonoBehaviour
 		// Get the defensive passive skills of the castle owner
 		for (int j = 0; j < PvPEnemyParameters.Length; ++j)	// Number of layers
 		{
-			defenseSkillEffect[j] = new List<DefenseSkillEffect>();
+			DefSkills[j] = new List<DefenseSkillEffect>();
 			foreach (ButtonParameter ban in PvPEnemyParameters[j].RampartGenerals)
 			{
 				GameData.GeneralParameter mGeneral = gameData.GetGeneralParameter(ban.GeneralNo);
@@ -608,9 +608,9 @@ public partial class SwipeBattle : MonoBehaviour
 						 param.EffectType == GameData.DEFENSE_SKILL_EFFECT_TYPE.UNIT_ATTACKINTERVAL)
 					{
 						bool newData = false;
-						for (int i = 0; i < defenseSkillEffect[j].Count; ++i)
+						for (int i = 0; i < DefSkills[j].Count; ++i)
 						{
-							DefenseSkillEffect data = defenseSkillEffect[j][i];
+							DefenseSkillEffect data = DefSkills[j][i];
 							if (data.target != param.Target)
 							{
 								continue;
@@ -629,7 +629,7 @@ public partial class SwipeBattle : MonoBehaviour
 								}
 								data.mul += param.MulValue - 1f;
 							}
-							defenseSkillEffect[j][i] = data;
+							DefSkills[j][i] = data;
 							newData = true;
 							break;
 						}
@@ -641,7 +641,7 @@ public partial class SwipeBattle : MonoBehaviour
 							data.effectType = param.EffectType;
 							data.add = param.AddValue;
 							data.mul = param.MulValue;
-							defenseSkillEffect[j].Add(data);
+							DefSkills[j].Add(data);
 						}
 					}
 				}
@@ -661,7 +661,7 @@ public partial class SwipeBattle : MonoBehaviour
 				}
 			}
 			WaveManager waveManager = null;
-			foreach (WaveManager man in WaveManagerCollect)
+			foreach (WaveManager man in waveManagers)
 			{
 				if (man.RampartNo == (i + 1))	// One start
 				{
@@ -811,9 +811,9 @@ public partial class SwipeBattle : MonoBehaviour
 	// Acquiring defensive passive skill perks
 	public List<DefenseSkillEffect> GetDefenseSkillEffectList(int rampart)
 	{
-		if (defenseSkillEffect.Length >= rampart)
+		if (DefSkills.Length >= rampart)
 		{
-			return defenseSkillEffect[(rampart - 1)];
+			return DefSkills[(rampart - 1)];
 		}
 		else
 		{

@@ -27,10 +27,10 @@ public partial class SwipeBattle : MonoBehaviour
 	// ポーズ設定
 	public void SetPause(bool _bFlag)
 	{
-		if( _bFlag && stat != GameStat.Pause ){
+		if( _bFlag && StatusGame != GameStat.Pause ){
 			GameSet( GameStat.Pause );
 		}
-		else if( !_bFlag && stat == GameStat.Pause ){
+		else if( !_bFlag && StatusGame == GameStat.Pause ){
 			GameSet( StatBack );
 		}
 	}
@@ -77,9 +77,9 @@ public partial class SwipeBattle : MonoBehaviour
 			List<PreInstancedObject> preInstancedList = GetPreInstanedObjectList( team.data, team.PlayerNumber );
 			if( preInstancedList != null ){
 				for( int i = 0; i < preInstancedList.Count; i++ ){
-					if( preInstancedList[i].inst == _team.gameObject ){
+					if( preInstancedList[i].instance == _team.gameObject ){
 						PreInstancedObject instanceData = preInstancedList[i];
-						instanceData.isUse   = false;
+						instanceData.isFree  = true;
 						preInstancedList[i] = instanceData;
 						
 						_team.transform.position = new Vector3( 0, 100000, 0 );     // 死んだ座標へ移動する
@@ -194,7 +194,7 @@ public partial class SwipeBattle : MonoBehaviour
 		}
 
 		GUI_BattleB_DropItem dropItemUI = GUI_Battle.AddDropItemPopup( itemType, _pos, DropAnimEnd );
-		dropItemList.Add( _item );
+		DroppedItemDatas.Add( _item );
 		
         if( battleData != null ) {
             battleData.StartCheck_ItemDrop( dropItemUI, _unit);
@@ -204,7 +204,7 @@ public partial class SwipeBattle : MonoBehaviour
 	// ドロップアイテムＵＩ表示終了
 	private void DropAnimEnd()
 	{
-		Share.DropItemData _item = dropItemList[0];
+		Share.DropItemData _item = DroppedItemDatas[0];
 		
 		if( _item.gold > 0 ){
 			float adjustedGold = _item.gold * adjustDropGold;
@@ -221,7 +221,7 @@ public partial class SwipeBattle : MonoBehaviour
 		
 		GameDataHolder dataTable = GameDataHolder.Instance;
 		dataTable.AddDropItemDataList( _item );			// 持っていいよデータに入れる
-		dropItemList.RemoveAt( 0 );						// 今データは消して
+		DroppedItemDatas.RemoveAt( 0 );						// 今データは消して
 	}
 	
 	// ヒットエフェクト表示
@@ -231,7 +231,7 @@ public partial class SwipeBattle : MonoBehaviour
 		if( _fHitStopTime > 0.0f ){
 			HitEffectList data;
 			data.position = _pos;
-			data.time = _fHitStopTime;
+			data.destroyTimer = _fHitStopTime;
             data.type = _type;
 			hitEffectList.Add( data );
 		}else{
@@ -243,8 +243,8 @@ public partial class SwipeBattle : MonoBehaviour
 	{
 		for( int i = hitEffectList.Count - 1; i >= 0; i-- ){
 			HitEffectList data = hitEffectList[i];
-			data.time -= Time.deltaTime;
-			if( data.time <= 0.0f ){
+			data.destroyTimer -= Time.deltaTime;
+			if( data.destroyTimer <= 0.0f ){
 				HitEffect[data.type].Emit( data.position, Vector3.zero, HitEffect[data.type].startSize, HitEffect[data.type].startLifetime, HitEffect[data.type].startColor );
 				hitEffectList.RemoveAt( i );
 			}else{
@@ -260,7 +260,7 @@ public partial class SwipeBattle : MonoBehaviour
 				if( !GUI_Battle.IsEscapePvPWindowVisible() ){
 					GUI_Battle.ShowEscapePvPWindow();													// 本当に脱出するかＧＵＩ
 				}
-			}else if( stat != GameStat.Pause ){														// ポーズ開始
+			}else if( StatusGame != GameStat.Pause ){														// ポーズ開始
 				GameSet( GameStat.Pause );
 				GUI_Battle.isPauseWindowVisible = true;
 				GUIPause();
@@ -565,7 +565,7 @@ public partial class SwipeBattle : MonoBehaviour
 	// 時間が進行中かどうか
 	public bool IsTimeProgress()
 	{
-		if( stat == GameStat.Battle && isFirstSwipe && !isLockTeamControl ){
+		if( StatusGame == GameStat.Battle && isFirstSwipe && !isLockTeamControl ){
 			return true;
 		}
 		return false;
@@ -628,11 +628,11 @@ public partial class SwipeBattle : MonoBehaviour
 	public GameObject CreateTeam( int _nPlayerNo, bool _isSlave, PlayerGeneralData _generalData, Vector3 _pos, bool isKing = false, int rampartNo = 0 )
 	{
 		// 生成の引数を探す
-		GameData.GeneralParameter inGeneral = _generalData.general;
+		GameData.GeneralParameter inGeneral = _generalData.generalParameter;
 		if( isKing ){
 			inGeneral = this.gameData.GetGeneralParameter(1);
 		}
-		GameData.GeneralLevelParameter inGeneralLevel = _generalData.generalLevel;
+		GameData.GeneralLevelParameter inGeneralLevel = _generalData.generalLevelParameter;
 		GameData.SoldierParameter inSoldier = this.gameData.GetSoldierParameter( inGeneral.UnitType, _nPlayerNo, _isSlave, inGeneral.ModelType );
 		GameObject spawnObject;
 		if( isUsePreInstancedObject && !isKing ){
@@ -699,7 +699,7 @@ public partial class SwipeBattle : MonoBehaviour
 			
 			///////////////////////////////////////////////////
 			// 作成すると同時に、常時付加効果が有効なら、付加させる
-			foreach( UseSpecialAttack attack in useSpecialAttackList ){
+			foreach( UseSpecialAttack attack in UseSPAttacks ){
 				if( attack.IsEnd() ){
 					continue;
 				}

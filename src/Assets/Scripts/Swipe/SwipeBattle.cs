@@ -57,7 +57,7 @@ public partial class SwipeBattle : MonoBehaviour
         PlayerGeneralData pData;
         for (int i = 0; i < GUI_BattleB_UnitSlots.Length; i++)
         {
-            pData = fif[i];
+            pData = PlayerData[i];
 
             if (pData.Cost != null && Mathf.Ceil(fhv) >= pData.General.Cost)
             {
@@ -83,14 +83,14 @@ public partial class SwipeBattle : MonoBehaviour
 
         for (int count = 0; count < preInstancedObjects.Count; count++)
         {
-            if (preInstancedObjects[count].Used == false)
+            if (preInstancedObjects[count].isFree)
             {
                 // 召喚したらフラグを真にする.
                 PreInstancedObject g = preInstancedObjects[count];
-                g.Used = true;
+                g.isFree = false;
                 preInstancedObjects[count] = g;
 
-                objectBase = preInstancedObjects[count].Object;
+                objectBase = preInstancedObjects[count].instance;
 
                 // スクリプトを有効にし、Boxへの収集と全ての兵士を表示させる.
                 SwipeTeam team = objectBase.GetComponent<SwipeTeam>();
@@ -138,7 +138,7 @@ public partial class SwipeBattle : MonoBehaviour
 
         for (int count = 0; count < preInstancedObjects.Count; count++)
         {
-            if (preInstancedObjects[count].Used == false)
+            if (preInstancedObjects[count].isFree)
             {
                 result = true;
                 break;
@@ -251,8 +251,8 @@ public partial class SwipeBattle : MonoBehaviour
                     LoadingCtrl.SetGage(2f / 5f);
 
                     PreInstancedObject newObj = new PreInstancedObject();
-                    newObj.Object = obj;
-                    newObj.Used = false;
+                    newObj.instance = obj;
+                    newObj.isFree = true;
                     ࢨ[i].ObjectList.Add(newObj);
 
                     objectCount++;
@@ -312,7 +312,7 @@ public partial class SwipeBattle : MonoBehaviour
         {
             // Waveが終了してたら勝利.
             bool endWave = true;
-            foreach (WaveManager n in ࡿ)
+            foreach (WaveManager n in waveManagers)
             {
                 if (n.IsWaveEnd() == false)
                 {
@@ -340,13 +340,13 @@ public partial class SwipeBattle : MonoBehaviour
             }
         }
 
-        if (ࡳ == GameStat.WinSeq || ࡳ == GameStat.Lose)
+        if (StatusGame == GameStat.WinSeq || StatusGame == GameStat.Lose)
         {
             // 対人戦の場合
             if (IsPvP() == true)
             {
                 int winner;
-                if (ࡳ == GameStat.WinSeq)
+                if (StatusGame == GameStat.WinSeq)
                 {
                     winner = 1;
                 }
@@ -358,7 +358,7 @@ public partial class SwipeBattle : MonoBehaviour
                 BattleEndSetEndParam(winner);   // 終了パラメータを更新しておく.
             }
             // 通常の場合.
-            else if (ࡳ == GameStat.WinSeq)
+            else if (StatusGame == GameStat.WinSeq)
             {
                 BattleEndSetEndParam(0);
             }
@@ -441,7 +441,7 @@ public partial class SwipeBattle : MonoBehaviour
             }
             else
             {
-                playerData.SetJewel(playerData.Jewel - cost);
+                playerData.SetJewel(playerData.jewel - cost);
 
                 callback(true);
             }
@@ -829,12 +829,12 @@ public partial class SwipeBattle : MonoBehaviour
         if (m_ChallengeQuestStepCombo == null ||
            m_ChallengeQuestStepCombo.IsInvalidSpecialAttack() == false)
         {
-            int sub = this.fif.Count - 1;
-            GameData.SpecialAttackParameter sub7gou = this.fif[0].SpAttack;
-            GameData.SpecialAttackParameter sub8gou = this.fif[sub].SpAttack;
+            int sub = this.PlayerData.Count - 1;
+            GameData.SpecialAttackParameter sub7gou = this.PlayerData[0].SpAttack;
+            GameData.SpecialAttackParameter sub8gou = this.PlayerData[sub].SpAttack;
 
-            int sub7gouCost = this.fif[0].UseSpecialAttackCost;
-            int sub8gouCost = this.fif[sub].UseSpecialAttackCost;
+            int sub7gouCost = this.PlayerData[0].UseSpecialAttackCost;
+            int sub8gouCost = this.PlayerData[sub].UseSpecialAttackCost;
 
             // 7弾目コスト.
             if (sub7gou != null)
@@ -1010,7 +1010,7 @@ public partial class SwipeBattle : MonoBehaviour
 
     private void ChangeSortieSplit()
     {
-        PlayerGeneralData generalData = fif[GUI_Battle.selectedGeneralIndex];
+        PlayerGeneralData generalData = PlayerData[GUI_Battle.selectedGeneralIndex];
 
         GUI_Battle.m_CurrentCost = generalData.General.Cost / MaxSortie;
     }
@@ -1057,10 +1057,10 @@ public partial class SwipeBattle : MonoBehaviour
     /// </summary>
     public void OnClickSkillButton()
     {
-        if (ࡳ == GameStat.Battle && IsButtonActive)
+        if (StatusGame == GameStat.Battle && IsButtonActive)
         {
             // クエストでの必殺技使用情報
-            PlayerGeneralData pData = fif[GUI_Battle.selectedSkillIndex];
+            PlayerGeneralData pData = PlayerData[GUI_Battle.selectedSkillIndex];
             GUI_Battle.StartSkillAnimation(
                 GUI_Battle.selectedSkillIndex,
                 pData.SpAttack.Info.Name
@@ -1069,8 +1069,8 @@ public partial class SwipeBattle : MonoBehaviour
             SetButtonActive(false);
 
             // 使用した際に情報蓄積しておく.
-            UseSpecialAttack spInfo = new UseSpecialAttack(GUI_Battle.selectedSkillIndex, pData.SpAttack);
-            ࢪ.Add(spInfo);
+            UseSpecialAttack spInfo = new UseSpecialAttack(GUI_Battle.selectedSkillIndex, pData.specialAttackParameter);
+            UseSPAttacks.Add(spInfo);
 
             GUIPause();
             GameSet(GameStat.SpecialAttack);
@@ -1121,10 +1121,10 @@ public partial class SwipeBattle : MonoBehaviour
     /// </summary>
     void StartSpecialAttackEffect()
     {
-        int index = ࢪ.Count - 1;
+        int index = UseSPAttacks.Count - 1;
         if (index >= 0)
         {
-            UseSpecialAttack useInfo = ࢪ[index];
+            UseSpecialAttack useInfo = UseSPAttacks[index];
             for (int i = 0; i < useInfo.SpecialAttack.EffectParameter.Length; i++)
             {
                 GameData.SpecialAttackEffectParameter effectParam = useInfo.SpecialAttack.EffectParameter[i];
@@ -1158,7 +1158,7 @@ public partial class SwipeBattle : MonoBehaviour
                     {
                         for (int count = 0; count < GUI_BattleB_UnitSlots.Length; count++)
                         {
-                            if (this.fif[count].CostData != null)
+                            if (this.PlayerData[count].CostData != null)
                             {
                                 AddSkillStatusIcon(
                                     count,
@@ -1194,7 +1194,7 @@ public partial class SwipeBattle : MonoBehaviour
                 // スキルレベルの補正.
                 if (spAttack.EffectValue2 != 0.0f)
                 {
-                    PlayerGeneralData playerGeneralData = fif[useInfo.SkillIndex];
+                    PlayerGeneralData playerGeneralData = PlayerData[useInfo.SkillIndex];
 
                     float levelCorrection = playerGeneralData.General.AddAttack * spAttack.EffectValue2;                // レベル補正.
 

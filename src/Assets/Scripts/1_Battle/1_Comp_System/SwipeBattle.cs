@@ -71,6 +71,10 @@ public partial class SwipeBattle : MonoBehaviour
 		public float effectTime;
 
 		public float effectInterval;
+
+		public float add;
+
+		public float mul;
 	}
 
 	public struct PassiveSkillEffect
@@ -88,6 +92,14 @@ public partial class SwipeBattle : MonoBehaviour
 		public float effectSingleValue;
 
 		public float effectTime;
+
+		public float add;
+
+		public float mul;
+
+		public int targetValue;
+
+		public int oldIndex;
 	}
 
 	public struct PlayerGeneralData
@@ -161,7 +173,8 @@ public partial class SwipeBattle : MonoBehaviour
 		TutorialExplain,
 		End,
 		Pause,
-		WaitLoading
+		WaitLoading,
+		BATTLE_INIT
 	}
 
 	/// <summary>
@@ -337,6 +350,22 @@ public partial class SwipeBattle : MonoBehaviour
 	}
 
 	/// <summary>
+	/// 迎撃戦か
+	/// </summary>
+	public bool IsInvasionBattle()
+	{
+		return isInvasion;
+	}
+
+	/// <summary>
+	/// 部隊戦か (ドラゴン戦でない)
+	/// </summary>
+	public bool IsTeamBattle()
+	{
+		return BattleType == BATTLE_TYPE.TEAM;
+	}
+
+	/// <summary>
 	/// ボス戦のクエストか
 	/// </summary>
 	public bool IsBossBattle()
@@ -435,15 +464,15 @@ public partial class SwipeBattle : MonoBehaviour
 		GUI_Battle.liveNum = (long)mPopulation;
 		mIsSortieLimit = false;
 		SetSortie(0f);
-		if (mUseSpecialAttacks.Count > 0)
+		if (UseSPAttacks.Count > 0)
 		{
 			List<UseSpecialAttack> endedSpecialAttacks = new List<UseSpecialAttack>();
-			foreach (UseSpecialAttack specialAttack in mUseSpecialAttacks)
+			foreach (UseSpecialAttack specialAttack in UseSPAttacks)
 			{
 				specialAttack.ForceEnd();
 				endedSpecialAttacks.Add(specialAttack);
 			}
-			mUseSpecialAttacks = endedSpecialAttacks;
+			UseSPAttacks = endedSpecialAttacks;
 			UpdateSpecialAttackEffect();
 			int iconCount = mShowSkillStatusIcons.Length;
 			for (int i = 0; i < iconCount; i++)
@@ -562,7 +591,7 @@ public partial class SwipeBattle : MonoBehaviour
 		List<string> modelPaths = new List<string>();
 		if (isUsePreInstancedObject)
 		{
-			foreach (WaveManager waveManager in mWaveManagers)
+			foreach (WaveManager waveManager in waveManagers)
 			{
 				for (int wave = 0; wave < waveManager.WaveParameters.Length; wave++)
 				{
