@@ -71,6 +71,7 @@ public class UIPanel : UIRect
 	public float height => baseClipRegion.w;
 	public override float alpha { get; set; } = 1f;
 	public void Refresh() { }
+	public int startingRenderQueue = 3000;
 }
 
 public class UIRoot : MonoBehaviour
@@ -79,6 +80,15 @@ public class UIRoot : MonoBehaviour
 	public float pixelSizeAdjustment => 1f;
 }
 
-public class UIAtlas : MonoBehaviour { public Material material; }
+public class UIAtlas : MonoBehaviour
+{
+	public UIAtlas replacement;
+	public Material material;
+	public Material spriteMaterial
+	{
+		get => replacement != null ? replacement.spriteMaterial : material;
+		set { if (replacement != null) replacement.spriteMaterial = value; else material = value; }
+	}
+}
 public class UISpriteAnimation : MonoBehaviour { }
 public class UIFont : MonoBehaviour { }
