@@ -350,22 +350,6 @@ public partial class SwipeBattle : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 迎撃戦か
-	/// </summary>
-	public bool IsInvasionBattle()
-	{
-		return isInvasion;
-	}
-
-	/// <summary>
-	/// 部隊戦か (ドラゴン戦でない)
-	/// </summary>
-	public bool IsTeamBattle()
-	{
-		return BattleType == BATTLE_TYPE.TEAM;
-	}
-
-	/// <summary>
 	/// ボス戦のクエストか
 	/// </summary>
 	public bool IsBossBattle()
