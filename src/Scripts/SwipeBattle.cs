@@ -155,7 +155,7 @@ public partial class SwipeBattle : MonoBehaviour
 			m_forbidden_mask	= 1 << LayerMask.NameToLayer("Forbidden");
 			m_partstouch_mask	= 1 << LayerMask.NameToLayer("PartsTouch");
 
-			m_hitEffectList		= new List<HitEffectList>();
+			HitEffectDelayList		= new List<HitEffectList>();
 
 			if (waveManagers == null)
 			{
@@ -243,10 +243,10 @@ public partial class SwipeBattle : MonoBehaviour
 			{
 				for(int ii = 0 ; ii < 5 ; ++ii)
 				{
-					m_DefRange01Effect[ii]	= Instantiate(DefRange01Effect) as GameObject;
-					m_DefRange01Effect[ii].transform.position = new Vector3(0, -1000, 0);
-					m_DefRange02Effect[ii]	= Instantiate(DefRange02Effect) as GameObject;
-					m_DefRange02Effect[ii].transform.position = new Vector3(0, -1000, 0);
+					DefRange01Effect[ii]	= Instantiate(DefRange01Effect) as GameObject;
+					DefRange01Effect[ii].transform.position = new Vector3(0, -1000, 0);
+					DefRange02Effect[ii]	= Instantiate(DefRange02Effect) as GameObject;
+					DefRange02Effect[ii].transform.position = new Vector3(0, -1000, 0);
 				}
 			}
 

@@ -227,15 +227,15 @@ public partial class SwipeBattle : MonoBehaviour
 	private void AddSkillStatusIcon(int uniqueID, Share.SKILL_STATUS_ICON_TYPE type, float time)
 	{
 		// duplicate additions will be updated
-		for (int i = 0; i < mSkillStatusIconData[uniqueID].listData.Count; ++i)
+		for (int i = 0; i < ShowIconList[uniqueID].listData.Count; ++i)
 		{
-			SkillStatusIconData data = mSkillStatusIconData[uniqueID].listData[i];
+			SkillStatusIconData data = ShowIconList[uniqueID].listData[i];
 			if (data.skillStatusIcon_type == type)
 			{
  				if (data.lifeTime < time)
 				{
 					data.lifeTime = time;
-					mSkillStatusIconData[uniqueID].listData[i] = data;
+					ShowIconList[uniqueID].listData[i] = data;
 				}
 				return;
 			}
@@ -244,7 +244,7 @@ public partial class SwipeBattle : MonoBehaviour
 		SkillStatusIconData newData = new SkillStatusIconData();
 		newData.skillStatusIcon_type = type;
 		newData.lifeTime = time;
-		mSkillStatusIconData[uniqueID].listData.Add(newData);
+		ShowIconList[uniqueID].listData.Add(newData);
 
 		if (SoldierBlackBoard[uniqueID].SkillStatusIcon == Share.SKILL_STATUS_ICON_TYPE.NONE)
 		{
@@ -254,9 +254,9 @@ public partial class SwipeBattle : MonoBehaviour
 	// Buff/Debuff icon manipulation
 	private void UpdateSkillStatusIcon()
 	{
-		for (int i = 0; i < mSkillStatusIconData.Length; ++i)
+		for (int i = 0; i < ShowIconList.Length; ++i)
 		{
-			ShowSkillStatusIcon iconData = mSkillStatusIconData[i];
+			ShowSkillStatusIcon iconData = ShowIconList[i];
 
 			if (IsTimeProgress())
 			{
@@ -293,7 +293,7 @@ public partial class SwipeBattle : MonoBehaviour
 	}
 	private void RemoveSkillStatusIcon(int uniqueID, Share.SKILL_STATUS_ICON_TYPE type)
 	{
-		ShowSkillStatusIcon iconData = mSkillStatusIconData[uniqueID];
+		ShowSkillStatusIcon iconData = ShowIconList[uniqueID];
 
 		int removeIndex = 0;
 		for (int i = 0; i < iconData.listData.Count; ++i)
@@ -795,7 +795,7 @@ public partial class SwipeBattle : MonoBehaviour
 	// Creating spawn points for defensive passive skill perks
 	private SwipeSpawnPoint CreateSpawnPoint(Vector3 pos, WaveManager manager)
 	{
-		GameObject obj = Object.Instantiate(TelretiaAssetBundle.Load("GamePrefab/SpawnPoint/SpawnPoint_Obj")) as GameObject;
+		GameObject obj = Object.Instantiate(RexAssetBundle.Load("GamePrefab/SpawnPoint/SpawnPoint_Obj")) as GameObject;
 
 		obj.transform.position = pos;
 

@@ -233,7 +233,7 @@ public partial class SwipeBattle : MonoBehaviour
 			data.position = _pos;
 			data.destroyTimer = _fHitStopTime;
             data.type = _type;
-			hitEffectList.Add( data );
+			HitEffectDelayList.Add( data );
 		}else{
 			HitEffect[_type].Emit( _pos, Vector3.zero, HitEffect[_type].startSize, HitEffect[_type].startLifetime, HitEffect[_type].startColor );
 		}
@@ -241,14 +241,14 @@ public partial class SwipeBattle : MonoBehaviour
 	
 	private void UpdateHitEffectOrder()
 	{
-		for( int i = hitEffectList.Count - 1; i >= 0; i-- ){
-			HitEffectList data = hitEffectList[i];
+		for( int i = HitEffectDelayList.Count - 1; i >= 0; i-- ){
+			HitEffectList data = HitEffectDelayList[i];
 			data.destroyTimer -= Time.deltaTime;
 			if( data.destroyTimer <= 0.0f ){
 				HitEffect[data.type].Emit( data.position, Vector3.zero, HitEffect[data.type].startSize, HitEffect[data.type].startLifetime, HitEffect[data.type].startColor );
-				hitEffectList.RemoveAt( i );
+				HitEffectDelayList.RemoveAt( i );
 			}else{
-				hitEffectList[i] = data;
+				HitEffectDelayList[i] = data;
 			}
 		}
 	}
@@ -446,14 +446,14 @@ public partial class SwipeBattle : MonoBehaviour
 				// 残り体力を取得する
 				if( playerSoldierTypeDatas[i].partyData != null ){
 					if( IsPvP() ){
-						fEndPvPParam.SetTroops( i, playerSoldierTypeDatas[i].partyData.trpId,
+						m_PvPEndParam.SetTroops( i, playerSoldierTypeDatas[i].partyData.trpId,
 												playerSoldierTypeDatas[i].partyData.virId,
 												playerSoldierTypeDatas[i].partyData.vir,
                                                 playerSoldierTypeDatas[i].partyData.unitCost,
 		                                        (playerSoldierTypeDatas[i].partyData.helperData == null ? (int)0 : playerSoldierTypeDatas[i].partyData.helperData.lastHpRate),
                                             playerSoldierTypeDatas[i].partyData.removeCnt );
 					}else{
-						fEndParam.SetTroops( i, playerSoldierTypeDatas[i].partyData.trpId,
+						m_BattleEndParam.SetTroops( i, playerSoldierTypeDatas[i].partyData.trpId,
 												playerSoldierTypeDatas[i].partyData.virId,
 												playerSoldierTypeDatas[i].partyData.vir,
                                             playerSoldierTypeDatas[i].partyData.unitCost,
@@ -465,55 +465,55 @@ public partial class SwipeBattle : MonoBehaviour
 			if( IsPvP() ){
 				// 一番最後に着せ替え兵士を記録する
 				if( RexOnlineProc.IsEnabled() && !saveData.isPvpAuto && !saveData.isManualStart ){
-					fEndPvPParam.gdgId = playerData.fourGdgId;
+					m_PvPEndParam.gdgId = playerData.fourGdgId;
 				}
-				fEndPvPParam.plvId = GameDataHolder.Instance.pvp_plvId;
+				m_PvPEndParam.plvId = GameDataHolder.Instance.pvp_plvId;
 			}else{
 				if( playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData != null ){
 					Share.HelperTroopsData helperData = GameDataHolder.Instance.GetSelectedHelper();
-					fEndParam.helpid = helperData.helperId;
+					m_BattleEndParam.helpid = helperData.helperId;
 			        // bugfix #6976 助っ人が最初から元気な（HPが100%以上な）時にハイスコアの更新判定が行われないことへの対処
-					fEndParam.rest = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData.cvr;
-					fEndParam.vir = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].partyData.virId;
-			        fEndParam.vm = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].partyData.vir;
+					m_BattleEndParam.rest = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData.cvr;
+					m_BattleEndParam.vir = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].partyData.virId;
+			        m_BattleEndParam.vm = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].partyData.vir;
 					// bugfix #6838 素材加護武器を助っ人に装備させた場合正しくログが送信されていなかった対処
-					fEndParam.gdgId = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData.GdgId;
-                    fEndParam.lastHpRate = (playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].partyData.helperData == null ? (int)0 : playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].partyData.helperData.lastHpRate);
+					m_BattleEndParam.gdgId = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData.GdgId;
+                    m_BattleEndParam.lastHpRate = (playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].partyData.helperData == null ? (int)0 : playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].partyData.helperData.lastHpRate);
 
-					if( fEndParam.lastHpRate == 0 ){
-						fEndParam.lastHpRate = -1;
+					if( m_BattleEndParam.lastHpRate == 0 ){
+						m_BattleEndParam.lastHpRate = -1;
 					}
-					fEndParam.plvId = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData.plvId;
+					m_BattleEndParam.plvId = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData.plvId;
 				}
 			}
 
 			if( IsPvP() ){
 				for( int i = 0; i < playerSoldierTypeDatas.Count; i++ ){
 					if( playerSoldierTypeDatas[i].partyData != null ){
-						fEndPvPParam.fWaveCharaHp[waveNo-1].fm_chara[i].fm_trpId = playerSoldierTypeDatas[i].partyData.trpId;
+						m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_chara[i].fm_trpId = playerSoldierTypeDatas[i].partyData.trpId;
 					}else{
-						fEndPvPParam.fWaveCharaHp[waveNo-1].fm_chara[i].fm_trpId = 0;
+						m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_chara[i].fm_trpId = 0;
 					}
 				}
-				fEndPvPParam.fWaveCharaHp[waveNo-1].fm_castle_gauge = crystalMAXHp - (int)crystal.GetVitality();
+				m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_castle_gauge = crystalMAXHp - (int)crystal.GetVitality();
 				crystalMAXHp = (int)crystal.GetVitality();
-				fEndPvPParam.fWaveCharaHp[waveNo-1].fm_time = battleTime_MAXMilliSecond - (int)(timeRemain*1000);
-				fEndPvPParam.fWaveCharaHp[waveNo-1].fm_result = ( _result == 1 ? 1 : 2 );
+				m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_time = battleTime_MAXMilliSecond - (int)(timeRemain*1000);
+				m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_result = ( _result == 1 ? 1 : 2 );
 				battleTime_MAXMilliSecond = (int)(timeRemain*1000);
-				fEndPvPParam.fWaveCharaHp[waveNo-1].fm_rampart_vitality = GetRampartVitality( waveNo );
-				fEndPvPParam.fm_clear_time = (int)(TimeLimit*1000) - (int)(timeRemain*1000);
-				fEndPvPParam.fm_result = _result;
-				fEndPvPParam.fm_castle_damage = (int)(crystal.GetMaxVitality() - crystal.GetVitality());
+				m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_rampart_vitality = GetRampartVitality( WaveNumber );
+				m_PvPEndParam.fm_clear_time = (int)(TimeLimit*1000) - (int)(timeRemain*1000);
+				m_PvPEndParam.fm_result = _result;
+				m_PvPEndParam.fm_castle_damage = (int)(crystal.GetMaxVitality() - crystal.GetVitality());
 				if( _result == 1 ){
-					fEndPvPParam.fm_win_count++;
+					m_PvPEndParam.fm_win_count++;
 				}
 				if( !saveData.isPvpAuto && RexOnlineProc.IsEnabled() && !saveData.isManualStart ){	// サーバー接続するので
 					isBattleEndRecieved = false;
 					if( _result == 4 ){
-						fEndPvPParam.fm_win_count = 0;
-						RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.PvP_CancelBattle( playerData, fEndPvPParam, PvpEndResultCallback ));	// 戦闘中止送信
+						m_PvPEndParam.fm_win_count = 0;
+						RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.PvP_CancelBattle( playerData, m_PvPEndParam, PvpEndResultCallback ));	// 戦闘中止送信
 					}else{
-						RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.PvP_EndBattle( playerData, fEndPvPParam, PvpEndResultCallback ));	// 戦闘終了送信
+						RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.PvP_EndBattle( playerData, m_PvPEndParam, PvpEndResultCallback ));	// 戦闘終了送信
 					}
 				}else{
 					isBattleEndRecieved = true;
@@ -534,21 +534,21 @@ public partial class SwipeBattle : MonoBehaviour
 					}else{
 						cvr = 0;
 					}
-					fEndParam.fWaveCharaHp[waveNo-1].fm_chara[i].fm_hp = cvr;
+					m_BattleEndParam.fWaveCharaHp[WaveNumber-1].fm_chara[i].fm_hp = cvr;
 				}
-				fEndParam.fWaveCharaHp[waveNo-1].fm_castle_gauge = crystalMAXHp - (int)crystal.GetVitality(); 
+				m_BattleEndParam.fWaveCharaHp[WaveNumber-1].fm_castle_gauge = crystalMAXHp - (int)crystal.GetVitality(); 
 				crystalMAXHp =(int)crystal.GetVitality();
-				fEndParam.fWaveCharaHp[waveNo-1].fm_time = battleTime_MAXMilliSecond - (int)(timeRemain*1000); 
+				m_BattleEndParam.fWaveCharaHp[WaveNumber-1].fm_time = battleTime_MAXMilliSecond - (int)(timeRemain*1000); 
 				battleTime_MAXMilliSecond = (int)(timeRemain*1000);
-				Debug.Log( "wave time " + fEndParam.fWaveCharaHp[waveNo-1].fm_time + " " + (int)(TimeLimit*1000) + " " + (int)(timeRemain*1000) );
+				Debug.Log( "wave time " + m_BattleEndParam.fWaveCharaHp[WaveNumber-1].fm_time + " " + (int)(TimeLimit*1000) + " " + (int)(timeRemain*1000) );
 				
-				fEndParam.fm_clear_time = (int)(TimeLimit*1000) - (int)(timeRemain*1000) + wave_ClearTimeLong;
-				Debug.Log("clear time "+fEndParam.fm_clear_time + " "+(int)(TimeLimit*1000) +" "+(int)(timeRemain*1000) + " "+wave_ClearTimeLong);
-				fEndParam.fm_result = _result;
+				m_BattleEndParam.fm_clear_time = (int)(TimeLimit*1000) - (int)(timeRemain*1000) + wave_ClearTimeLong;
+				Debug.Log("clear time "+m_BattleEndParam.fm_clear_time + " "+(int)(TimeLimit*1000) +" "+(int)(timeRemain*1000) + " "+wave_ClearTimeLong);
+				m_BattleEndParam.fm_result = _result;
 
 				if( RexOnlineProc.IsEnabled() ){							// サーバー接続するので
 					isBattleEndRecieved = false;
-					RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.Battle_EndBattle( fEndParam, BattleEndResultCallback ));	// 戦闘終了送信
+					RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.Battle_EndBattle( m_BattleEndParam, BattleEndResultCallback ));	// 戦闘終了送信
 				}else{
 					isBattleEndRecieved = true;
 				}
@@ -559,7 +559,7 @@ public partial class SwipeBattle : MonoBehaviour
 	// ダメージを加算
 	public void SetUnitDamage( int _team, int _val )
 	{
-		fEndPvPParam.fWaveCharaHp[waveNo-1].fm_chara[_team].fm_damage += _val;
+		m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_chara[_team].fm_damage += _val;
 	}
 	
 	// 時間が進行中かどうか

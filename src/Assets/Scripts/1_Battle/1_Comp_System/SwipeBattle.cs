@@ -342,6 +342,13 @@ public partial class SwipeBattle : MonoBehaviour
 	public const int PARTY_MAX = 6;
 
 	/// <summary>
+	/// 戦闘終了時に送るパラメータ
+	/// </summary>
+	private BattleEndParam m_BattleEndParam;
+
+	private PvPEndParam m_PvPEndParam;
+
+	/// <summary>
 	/// 対人戦か
 	/// </summary>
 	public bool IsPvP()
@@ -458,10 +465,10 @@ public partial class SwipeBattle : MonoBehaviour
 			}
 			UseSPAttacks = endedSpecialAttacks;
 			UpdateSpecialAttackEffect();
-			int iconCount = mShowSkillStatusIcons.Length;
+			int iconCount = ShowIconList.Length;
 			for (int i = 0; i < iconCount; i++)
 			{
-				ShowSkillStatusIcon statusIcon = mShowSkillStatusIcons[i];
+				ShowSkillStatusIcon statusIcon = ShowIconList[i];
 				int dataCount = statusIcon.listData.Count;
 				for (int j = dataCount - 1; j >= 0; j--)
 				{
