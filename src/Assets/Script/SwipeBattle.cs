@@ -954,7 +954,7 @@ public partial class SwipeBattle : MonoBehaviour
 	// Show bonus presented by quest
 	private void ShowAllStageClearBonus()
 	{
-		Share.SharePlayerData playerdata = SharePlayerDB.Instance.GetPlayerData();
+		Share.SharePlayerData playerdata = SharePlayerDB.instance.GetPlayerData();
 		string message = string.Empty;
 
 		// Get the quest information

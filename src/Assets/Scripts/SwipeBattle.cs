@@ -471,7 +471,7 @@ public partial class SwipeBattle : MonoBehaviour
 			}else{
 				if( playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData != null ){
 					Share.HelperTroopsData helperData = GameDataHolder.Instance.GetSelectedHelper();
-					m_BattleEndParam.helpid = helperData.helperId;
+					m_BattleEndParam.helpid = helperData.HelperUid;
 			        // bugfix #6976 助っ人が最初から元気な（HPが100%以上な）時にハイスコアの更新判定が行われないことへの対処
 					m_BattleEndParam.rest = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData.cvr;
 					m_BattleEndParam.vir = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].partyData.virId;

@@ -61,11 +61,11 @@ public partial class SwipeBattle : MonoBehaviour
 
             if (pData.Cost != null && Mathf.Ceil(fhv) >= pData.General.Cost)
             {
-                GUI_BattleB_UnitSlots[i].IsInstantiate = true;
+                GUI_BattleB_UnitSlots[i].setActiveButtonIcon = true;
             }
             else
             {
-                GUI_BattleB_UnitSlots[i].IsInstantiate = false;
+                GUI_BattleB_UnitSlots[i].setActiveButtonIcon = false;
             }
         }
     }
@@ -419,7 +419,7 @@ public partial class SwipeBattle : MonoBehaviour
     /// <param name="callback">消費成功だった場合true、消費に失敗していた場合false.</param>
     public void ContinueAsync(int cost, System.Action<bool> callback)
     {
-        SharePlayerData playerData = SharePlayerDB.Instance.GetPlayerData();
+        SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 
         // Jewelが足りてるかどうか確認.
         if (playerData.IsLackJewel(cost))
@@ -844,11 +844,11 @@ public partial class SwipeBattle : MonoBehaviour
                 {
                     // リキャスト増加.
                     fig += addRecast;
-                    GUI_BattleB_UnitSlots[0].ButtonGauge = (float)fig / (float)sub7gouCost;
+                    GUI_BattleB_UnitSlots[0].buttonCollTimeProgress = (float)fig / (float)sub7gouCost;
 
                     if (fig >= sub7gouCost)
                     {
-                        GUI_BattleB_UnitSlots[0].IsUseSpecialAttack = true;
+                        GUI_BattleB_UnitSlots[0].isVisibleEffect = true;
 
                         fig = sub7gouCost;
 
@@ -868,11 +868,11 @@ public partial class SwipeBattle : MonoBehaviour
                 {
                     // リキャスト増加.
                     ࢩ += addRecast;
-                    GUI_BattleB_UnitSlots[sub].ButtonGauge = (float)ࢩ / (float)sub8gouCost;
+                    GUI_BattleB_UnitSlots[sub].buttonCollTimeProgress = (float)ࢩ / (float)sub8gouCost;
 
                     if (ࢩ >= sub8gouCost)
                     {
-                        GUI_BattleB_UnitSlots[sub].IsUseSpecialAttack = true;
+                        GUI_BattleB_UnitSlots[sub].isVisibleEffect = true;
 
                         ࢩ = sub8gouCost;
 
@@ -1171,7 +1171,7 @@ public partial class SwipeBattle : MonoBehaviour
                 }
             }
 
-            GUI_BattleB_UnitSlots[useInfo.SkillIndex].IsUseSpecialAttack = false;
+            GUI_BattleB_UnitSlots[useInfo.SkillIndex].isVisibleEffect = false;
         }
     }
 
