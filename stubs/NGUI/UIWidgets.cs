@@ -6,7 +6,8 @@ public abstract class UIRect : MonoBehaviour
 	public class AnchorPoint
 	{
 		public Transform target;
-		public float relative, absolute;
+		public float relative;
+		public int absolute;
 		public void Set(float relative, float absolute) { this.relative = relative; this.absolute = absolute; }
 	}
 	public AnchorPoint leftAnchor = new AnchorPoint(), rightAnchor = new AnchorPoint(), topAnchor = new AnchorPoint(), bottomAnchor = new AnchorPoint();
