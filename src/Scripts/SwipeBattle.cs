@@ -88,8 +88,8 @@ public partial class SwipeBattle : MonoBehaviour
 					NewCameraAngleMode = StayBarrier.IsNewViewMode();
 					isStraightAI = NewCameraAngleMode;
 
-					m_waveAry = UnityEngine.Object.FindObjectsOfType(typeof(WaveManager)) as WaveManager[];
-					foreach(WaveManager wm in m_waveAry)
+					waveManagers = UnityEngine.Object.FindObjectsOfType(typeof(WaveManager)) as WaveManager[];
+					foreach(WaveManager wm in waveManagers)
 					{
 						yield return SingletonMonoBehaviour<RexAssetBundle>.Instance.StartCoroutine(wm.Init());
 					}
@@ -155,12 +155,12 @@ public partial class SwipeBattle : MonoBehaviour
 			m_forbidden_mask	= 1 << LayerMask.NameToLayer("Forbidden");
 			m_partstouch_mask	= 1 << LayerMask.NameToLayer("PartsTouch");
 
-			m_hitEffectList		= new List<HitEffectList>();
+			HitEffectDelayList		= new List<HitEffectList>();
 
-			if (m_waveAry == null)
+			if (waveManagers == null)
 			{
-				m_waveAry = UnityEngine.Object.FindObjectsOfType(typeof(WaveManager)) as WaveManager[];
-				foreach(WaveManager wm in m_waveAry)
+				waveManagers = UnityEngine.Object.FindObjectsOfType(typeof(WaveManager)) as WaveManager[];
+				foreach(WaveManager wm in waveManagers)
 				{
 					yield return SingletonMonoBehaviour<RexAssetBundle>.Instance.StartCoroutine(wm.Init());
 				}
@@ -168,7 +168,7 @@ public partial class SwipeBattle : MonoBehaviour
 
 			ChangeWave(1);
 			AddGroundCollision();
-			SetMapSize(-m_waveAry.Length * MAP_SCROLL_LENGTH + 50.0f);
+			SetMapSize(-waveManagers.Length * MAP_SCROLL_LENGTH + 50.0f);
 
 			{
 				UnitBase[]	utl	= UnityEngine.Object.FindObjectsOfType(typeof(UnitBase)) as UnitBase[];
@@ -243,10 +243,10 @@ public partial class SwipeBattle : MonoBehaviour
 			{
 				for(int ii = 0 ; ii < 5 ; ++ii)
 				{
-					m_DefRange01Effect[ii]	= Instantiate(DefRange01Effect) as GameObject;
-					m_DefRange01Effect[ii].transform.position = new Vector3(0, -1000, 0);
-					m_DefRange02Effect[ii]	= Instantiate(DefRange02Effect) as GameObject;
-					m_DefRange02Effect[ii].transform.position = new Vector3(0, -1000, 0);
+					DefRange01Effect[ii]	= Instantiate(DefRange01Effect) as GameObject;
+					DefRange01Effect[ii].transform.position = new Vector3(0, -1000, 0);
+					DefRange02Effect[ii]	= Instantiate(DefRange02Effect) as GameObject;
+					DefRange02Effect[ii].transform.position = new Vector3(0, -1000, 0);
 				}
 			}
 
@@ -445,7 +445,7 @@ public partial class SwipeBattle : MonoBehaviour
 	private IEnumerator PreloadAllSpawnUnitAsset()
 	{
 		List<string>	assetList	= new List<string>();
-		foreach(WaveManager wm in m_waveAry)
+		foreach(WaveManager wm in waveManagers)
 		{
 			string[]	names	= wm.GetAllSpawnUnitPreloadAssetName();
 			if(names.Length > 0)

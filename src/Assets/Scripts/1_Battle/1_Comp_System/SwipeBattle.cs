@@ -71,6 +71,10 @@ public partial class SwipeBattle : MonoBehaviour
 		public float effectTime;
 
 		public float effectInterval;
+
+		public float add;
+
+		public float mul;
 	}
 
 	public struct PassiveSkillEffect
@@ -88,6 +92,14 @@ public partial class SwipeBattle : MonoBehaviour
 		public float effectSingleValue;
 
 		public float effectTime;
+
+		public float add;
+
+		public float mul;
+
+		public int targetValue;
+
+		public int oldIndex;
 	}
 
 	public struct PlayerGeneralData
@@ -161,7 +173,8 @@ public partial class SwipeBattle : MonoBehaviour
 		TutorialExplain,
 		End,
 		Pause,
-		WaitLoading
+		WaitLoading,
+		BATTLE_INIT
 	}
 
 	/// <summary>
@@ -329,6 +342,13 @@ public partial class SwipeBattle : MonoBehaviour
 	public const int PARTY_MAX = 6;
 
 	/// <summary>
+	/// 戦闘終了時に送るパラメータ
+	/// </summary>
+	private BattleEndParam m_BattleEndParam;
+
+	private PvPEndParam m_PvPEndParam;
+
+	/// <summary>
 	/// 対人戦か
 	/// </summary>
 	public bool IsPvP()
@@ -435,20 +455,20 @@ public partial class SwipeBattle : MonoBehaviour
 		GUI_Battle.liveNum = (long)mPopulation;
 		mIsSortieLimit = false;
 		SetSortie(0f);
-		if (mUseSpecialAttacks.Count > 0)
+		if (UseSPAttacks.Count > 0)
 		{
 			List<UseSpecialAttack> endedSpecialAttacks = new List<UseSpecialAttack>();
-			foreach (UseSpecialAttack specialAttack in mUseSpecialAttacks)
+			foreach (UseSpecialAttack specialAttack in UseSPAttacks)
 			{
 				specialAttack.ForceEnd();
 				endedSpecialAttacks.Add(specialAttack);
 			}
-			mUseSpecialAttacks = endedSpecialAttacks;
+			UseSPAttacks = endedSpecialAttacks;
 			UpdateSpecialAttackEffect();
-			int iconCount = mShowSkillStatusIcons.Length;
+			int iconCount = ShowIconList.Length;
 			for (int i = 0; i < iconCount; i++)
 			{
-				ShowSkillStatusIcon statusIcon = mShowSkillStatusIcons[i];
+				ShowSkillStatusIcon statusIcon = ShowIconList[i];
 				int dataCount = statusIcon.listData.Count;
 				for (int j = dataCount - 1; j >= 0; j--)
 				{
@@ -562,7 +582,7 @@ public partial class SwipeBattle : MonoBehaviour
 		List<string> modelPaths = new List<string>();
 		if (isUsePreInstancedObject)
 		{
-			foreach (WaveManager waveManager in mWaveManagers)
+			foreach (WaveManager waveManager in waveManagers)
 			{
 				for (int wave = 0; wave < waveManager.WaveParameters.Length; wave++)
 				{
