@@ -58,7 +58,7 @@ public class ShopCatalogData : ScriptableObject
 		}
 
 		// 用意したものが失敗したら、サンプルデータを返しておく
-		var dummyResult = Share.ShareDummyData.GetDummyShopJewelInfos();
+		var dummyResult = ShareDummyData.GetDummyShopJewelInfos();
 
 		return dummyResult;
     }
@@ -78,7 +78,7 @@ public class ShopCatalogData : ScriptableObject
 		}
 
 		// 用意したものが失敗したら、サンプルデータを返しておく
-		var dummyResult = Share.ShareDummyData.GetDummyShopPopulationInfos();
+		var dummyResult = ShareDummyData.GetDummyShopPopulationInfos();
 
 		return dummyResult;
 	}
@@ -98,7 +98,7 @@ public class ShopCatalogData : ScriptableObject
 		}
 
 		// 用意したものが失敗したら、サンプルデータを返しておく
-		var dummyResult = Share.ShareDummyData.GetDummyShopVsMedalInfos();
+		var dummyResult = ShareDummyData.GetDummyShopVsMedalInfos();
 
 		return dummyResult;
 	}
@@ -124,7 +124,7 @@ public class ShopCatalogData : ScriptableObject
 		}
 
 		// 用意したものが失敗したら、サンプルデータを返しておく
-		var dummyResult = Share.ShareDummyData.GetDummyShopExpansionStoreInfos();
+		var dummyResult = ShareDummyData.GetDummyShopExpansionStoreInfos();
 
 		return dummyResult;
 	}
