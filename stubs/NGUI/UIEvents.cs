@@ -95,4 +95,5 @@ public class UIButton : UIButtonColor
 		current = null;
 	}
 	public void SetState(State s, bool immediate) { state = s; }
+	public void UpdateColor(bool shouldBeEnabled, bool immediate) { SetState(shouldBeEnabled ? State.Normal : State.Disabled, immediate); }
 }

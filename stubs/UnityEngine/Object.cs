@@ -259,6 +259,7 @@ namespace UnityEngine
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
 		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 		public Renderer renderer => GetComponent<Renderer>();
+		public Collider collider => GetComponent<Collider>();
 		internal MonoBehaviourState state;
 
 		internal object CloneComponent()

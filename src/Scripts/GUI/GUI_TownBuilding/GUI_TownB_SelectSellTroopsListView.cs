@@ -24,7 +24,7 @@ public class GUI_TownB_SelectSellTroopsListView : GUI_TownB_TroopsListView
 			.SelectMany((Share.CastleWallInformation wall) => wall.GetTroopsUids())
 			.Distinct()
 			.Where((int uid) => uid != 0);
-		usedTroopsUids = enumerable.Concat(enumerable2).Distinct().ToArray();
+		_equipTroopsUid = enumerable.Concat(enumerable2).Distinct().ToArray();
 	}
 
 	public override void updateUi(int limit, Share.TroopsData[] newTroopsList, GUI_TownB_UnitSimpleView[] view)
@@ -46,13 +46,13 @@ public class GUI_TownB_SelectSellTroopsListView : GUI_TownB_TroopsListView
 		}
 		else
 		{
-			uv.selectState = 0;
+			uv.lvg = 0;
 			sellTroopsList.RemoveAt(num);
 			updateUi(new Share.TroopsData[1] { troopsData }, new GUI_TownB_UnitSimpleView[1] { uv });
 			for (int i = num; i < sellTroopsList.Count; i++)
 			{
 				Share.TroopsData data = sellTroopsList[i];
-				GUI_TownB_UnitSimpleView gUI_TownB_UnitSimpleView = cursorViewList.FirstOrDefault((GUI_TownB_UnitSimpleView v) => v != null && v.troopsData != null && v.troopsData == data);
+				GUI_TownB_UnitSimpleView gUI_TownB_UnitSimpleView = cursorViewList.FirstOrDefault((GUI_TownB_UnitSimpleView v) => v != null && v.data != null && v.data == data);
 				if (data != null && gUI_TownB_UnitSimpleView != null)
 				{
 					updateUi(new Share.TroopsData[1] { data }, new GUI_TownB_UnitSimpleView[1] { gUI_TownB_UnitSimpleView });
@@ -74,32 +74,32 @@ public class GUI_TownB_SelectSellTroopsListView : GUI_TownB_TroopsListView
 			if (0 <= num2)
 			{
 				gUI_TownB_UnitSimpleView.showInfoLabelWithFrame((num2 + 1).ToString(), 46);
-				gUI_TownB_UnitSimpleView.selectState = 1;
-				gUI_TownB_UnitSimpleView.selectErrorType = Share.SELECT_ERROR.NONE;
+				gUI_TownB_UnitSimpleView.lvg = 1;
+				gUI_TownB_UnitSimpleView.selectError = Share.SELECT_ERROR.NONE;
 				cursorViewList[num2] = gUI_TownB_UnitSimpleView;
 				continue;
 			}
 			int num3 = cursorViewList.kgIndexOf((GUI_TownB_UnitSimpleView v) => v == gUI_TownB_UnitSimpleView);
 			if (0 <= num3)
 			{
-				gUI_TownB_UnitSimpleView.selectState = 0;
+				gUI_TownB_UnitSimpleView.lvg = 0;
 				gUI_TownB_UnitSimpleView.hideInfoLabel();
 				cursorViewList[num3] = null;
 			}
 			gUI_TownB_UnitSimpleView.hideInfoLabel();
-			gUI_TownB_UnitSimpleView.selectErrorType = Share.SELECT_ERROR.NONE;
-			gUI_TownB_UnitSimpleView.selectState = 0;
-			if (usedTroopsUids.Any((int uid) => uid == troopsData.uid))
+			gUI_TownB_UnitSimpleView.selectError = Share.SELECT_ERROR.NONE;
+			gUI_TownB_UnitSimpleView.lvg = 0;
+			if (_equipTroopsUid.Any((int uid) => uid == troopsData.Uid))
 			{
-				gUI_TownB_UnitSimpleView.selectState = 1;
+				gUI_TownB_UnitSimpleView.lvg = 1;
 				gUI_TownB_UnitSimpleView.showInfoLabelWithFrame("使用中", Color.red, 92);
-				gUI_TownB_UnitSimpleView.selectErrorType = Share.SELECT_ERROR.USED;
+				gUI_TownB_UnitSimpleView.selectError = Share.SELECT_ERROR.USED;
 			}
-			else if (troopsData.locked)
+			else if (troopsData.IsLocked)
 			{
-				gUI_TownB_UnitSimpleView.selectState = 1;
+				gUI_TownB_UnitSimpleView.lvg = 1;
 				gUI_TownB_UnitSimpleView.showInfoLabel("保護");
-				gUI_TownB_UnitSimpleView.selectErrorType = Share.SELECT_ERROR.LOCKED;
+				gUI_TownB_UnitSimpleView.selectError = Share.SELECT_ERROR.LOCKED;
 			}
 		}
 	}

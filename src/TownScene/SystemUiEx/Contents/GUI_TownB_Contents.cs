@@ -48,6 +48,11 @@ public class GUI_TownB_Contents : MonoBehaviour
         }
     }
 
+    protected bool													isAlreadyCalledShowing
+		{
+        get { return isShown; }
+    }
+
 		//--------------------------------------------
 		// イベント.
 		//--------------------------------------------

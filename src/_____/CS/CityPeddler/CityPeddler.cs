@@ -23,7 +23,7 @@ public class CityPeddler : CityCharButton
 
         set
         {
-            eventNo = (int)value;
+            AppearNo = (int)value;
             if (m_npcBonus != null)
             {
                 m_npcBonus._BonusNpcStat = value;
@@ -40,10 +40,10 @@ public class CityPeddler : CityCharButton
     {
         get
         {
-            if (rendererTransform == null)
-                rendererTransform = this.gameObject.transform;
+            if (_CachedTransform == null)
+                _CachedTransform = this.gameObject.transform;
 
-            Vector3 pos = rendererTransform.position;
+            Vector3 pos = _CachedTransform.position;
             pos.y += 1.8f;
 
             return pos;

@@ -7,6 +7,14 @@ public partial class GUI_TownB_SideSellInfo : GUI_TownB_SideContents {
     UIButton _sellButton;
     [SerializeField]
     UIButton _shortButton;
+    [SerializeField]
+    UILabel _text;
+    [SerializeField]
+    UILabel _infoText;
+    [SerializeField]
+    UILabel _priceLabel;
+    [SerializeField]
+    UIWidget _box;
 
     int _idPrice;
 

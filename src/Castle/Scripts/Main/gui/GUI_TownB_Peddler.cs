@@ -11,6 +11,33 @@ public partial class GUI_TownB_Peddler : MonoBehaviour
     [SerializeField]
     private ShareDummyData m_dmyData = null;
 
+    [SerializeField]
+    private UIPanel m_window = null;
+
+    [SerializeField]
+    private UISprite m_dummy = null;
+
+    [SerializeField]
+    private UILabel m_recieveLabel = null;
+
+    [SerializeField]
+    private UISprite m_materialSprite = null;
+
+    [SerializeField]
+    private UILabel m_materialLabel = null;
+
+    [SerializeField]
+    private UILabel m_jewelLabel = null;
+
+    [SerializeField]
+    private UILabel m_timeRemainLabel = null;
+
+    [SerializeField]
+    private UIButton m_closeButton = null;
+
+    [SerializeField]
+    private UIButton m_buyButton = null;
+
     private string ms_recieveFmt;
 
     private string ms_timeRemainFmt;
@@ -127,7 +154,7 @@ public partial class GUI_TownB_Peddler : MonoBehaviour
     /// <param name="peddlerData"></param>
     public void show(Share.BonusNpcData peddlerData)
     {
-        if (peddlerData.npcType != Share.BONUS_NPC_TYPE.PEDDLER)
+        if (peddlerData.bonusType != Share.BONUS_NPC_TYPE.PEDDLER)
         {
             throw new System.ArgumentException(
                 "NpcType が BONUS_NPC_TYPE.PEDDLER ではありません。", "peddler");
@@ -142,13 +169,13 @@ public partial class GUI_TownB_Peddler : MonoBehaviour
         m_recieve = peddlerData.num;
         m_recieveLabel.text = string.Format(ms_recieveFmt, m_recieve);
 
-        m_materialSprite.spriteName = GUI_SpriteName.instance.GetEvolutionMaterialIcon(m_material.paramItemNo);
-        m_materialLabel.text = string.Format(ms_materialStockFmt, m_material.itemName, m_recieve);
+        m_materialSprite.spriteName = GUI_SpriteName.instance.GetEvolutionMaterialIcon(m_material.id);
+        m_materialLabel.text = string.Format(ms_materialStockFmt, m_material.name, m_recieve);
 
         m_jewel = m_bonusNpcData.jewel;
         m_jewelLabel.text = string.Format(ms_jewelRemainFmt, m_jewel);
 
-        m_remainTime = peddlerData.realBoundaryTime - ShareTime.now;
+        m_remainTime = peddlerData.Period - Share.ShareTime.Now;
         m_timeUpdateCoroutine = timeUpdateCoroutine();
         StartCoroutine(m_timeUpdateCoroutine);
     }
@@ -202,7 +229,7 @@ public partial class GUI_TownB_Peddler : MonoBehaviour
 
             /*--   所持数オーバーチェック   --*/
             bool isStoreOver = ShareItemDB.Instance.IsStoreOverItemData(
-                Share.ITEM_TYPE.EVOLUTION_MATERIAL, m_material.paramItemNo, m_recieve);
+                Share.ITEM_TYPE.EVOLUTION_MATERIAL, m_material.id, m_recieve);
             if (isStoreOver)
             {
                 GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;

@@ -100,7 +100,7 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
             if (errShop != Share.SERVER_SHOP_CODE.OK || err != Share.SERVER_CODE.OK)
             {
                 var window = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
-                window.thisWindow.panelDepth = _MainRootGUI._Fade.depth - 1;
+                window.thisWindow.panelDepth = controller.fade.depth - 1;
                 window.showServerCommonError((int)errShop, err);
                 return;
             }
@@ -108,7 +108,7 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
             _shopItems = itemList;
 
             _ShopType = shopType;
-            _MainRootGUI.Open(GUIEnum.MainContents.ShopList);
+            controller.Open(GUIEnum.MainContents.ShopList);
         });
     }
 
@@ -119,14 +119,14 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
 
     private void OnEnable()
     {
-        _SideAll.itemArea.showItems(GUI_TownB_SidePlayerDataInfo.DataType.all);
-        _SideAll.setY(_SideAll.itemArea, 146);
+        side.PlayerDataInfo.showItems(GUI_TownB_SidePlayerDataInfo.DataType.all);
+        side.setY(side.PlayerDataInfo, 146);
     }
 
     private void OnDisable()
     {
-        _SideAll.restoreY(_SideAll.itemArea);
-        _SideAll.hide();
+        side.restoreY(side.PlayerDataInfo);
+        side.hide();
 
         if (_curShopList != null)
         {
@@ -140,10 +140,10 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
         if (_scrollRegion.gameObject.activeInHierarchy)
         {
             yield return null;
-            var width = _MainRootGUI._MainRoot._rootWidget.width;
+            var width = controller.layout.middle.width;
             var scale = (float)width / _scrollRegion.width;
             _scrollRegion.transform.localScale = new Vector3(scale, 1, 1);
-            _recycleScrollView.scrollViewPanelScale = new Vector3(scale, scale, 1);
+            _recycleScrollView.wigetsScale = new Vector3(scale, scale, 1);
             yield return null;
             var panel = _recycleScrollView.GetComponent<UIPanel>();
             panel.leftAnchor.target = null;
@@ -184,7 +184,7 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
                        err != Share.SERVER_CODE.OK)
                     {
                         var window = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
-                        window.thisWindow.panelDepth = _MainRootGUI._Fade.depth - 1;
+                        window.thisWindow.panelDepth = controller.fade.depth - 1;
                         window.showServerCommonError((int)errCharge, err);
                         return;
                     }
@@ -194,13 +194,13 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
             _shopItems = itemList ?? new Share.ShopItemData[0];
             _ShopType = Share.SHOP_TYPE.JEWEL;
 
-            _MainRootGUI.Open(GUIEnum.MainContents.ShopList);
+            controller.Open(GUIEnum.MainContents.ShopList);
         });
     }
 
     protected override void showing()
     {
-        _SideAll.iconArea.showIcon(_ShopType);
+        side.ShopIcon.showIcon(_ShopType);
 
         switch (_ShopType)
         {
@@ -250,7 +250,7 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
             return;
         }
         var playerData = SharePlayerDB.instance.GetPlayerData();
-        var show = playerData.registedBirth && playerData.age < 20;
+        var show = playerData.is_registed_birth && playerData.birth_age < 20;
         _sPurAmountInfo.show(show);
     }
 
@@ -284,7 +284,7 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
             if (_ShopType == Share.SHOP_TYPE.JEWEL)
             {
                 var data = SharePlayerDB.instance.GetPlayerData();
-                if (data.age < 20)
+                if (data.birth_age < 20)
                 {
                     action.GameAction(Share.ACTION.SELECT);
                     _confParAgree.show();
@@ -300,8 +300,8 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
 
         _registBirthday.onCancelEvt += () =>
         {
-            _MainRootGUI.Back(true);
-            _MainRootGUI._Fade.fadeoutEvtAtOnce += () =>
+            controller.Back(true);
+            controller.fade.fadeoutEvtAtOnce += () =>
             {
                 _registBirthday.hide();
             };
@@ -327,11 +327,11 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
 
         UIEventListener.Get(this._lawBts._btShikinKessai.gameObject).onClick += (go) =>
         {
-            _MainRootGUI._SubWindow.showFullHtmlWindow("資金決済法に基づく表示", ShareShop.Instance.paymentBaseUrl);
+            controller.properties.showFullHtmlWindow("資金決済法に基づく表示", ShareShop.Instance.paymentBaseUrl);
         };
         UIEventListener.Get(this._lawBts._btTokuteiSyoTorihiki.gameObject).onClick += (go) =>
         {
-            _MainRootGUI._SubWindow.showFullHtmlWindow("特定商取引法に基づく表示", ShareShop.Instance.specificCommercialDealLawBaseUrl);
+            controller.properties.showFullHtmlWindow("特定商取引法に基づく表示", ShareShop.Instance.specificCommercialDealLawBaseUrl);
         };
     }
 
@@ -362,7 +362,7 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
                         break;
                     case Share.SHOP_TYPE.EXPANSION_STORE_FRAME:
                         var castItem = item as Share.ShopStoreFrameData;
-                        window.showShopError(Share.SERVER_SHOP_CODE.BUY_BOX_OVER, castItem.limit);
+                        window.showShopError(Share.SERVER_SHOP_CODE.BUY_BOX_OVER, castItem.m_frameType);
                         break;
                 }
                 return;
@@ -435,8 +435,8 @@ public class GUI_TownB_ShopList : GUI_TownB_Contents
             StartCoroutine(resize());
         }
 
-        _recycleScrollView.itemCount = _curShopList._ShopItems.Length;
-        _recycleScrollView.updatePosition(_recycleScrollView.currentPos);
+        _recycleScrollView.count = _curShopList._ShopItems.Length;
+        _recycleScrollView.updatePosition(_recycleScrollView._scrollBarSize);
 
         int index;
         GUI_TownB_ShopItemData[] data;
