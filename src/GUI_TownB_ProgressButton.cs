@@ -177,16 +177,16 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
         {
             case ProgressType.levelUp:
                 {
-                    var compTime = _data.lvUpCompTime;
-                    progressTime.setTimeInfo(compTime, _data.savedLvUpTime);
-                    _requireJewel = ShareShop.Instance.GetFactoryLevelUpRequireJewel(_data.level);
+                    var compTime = _data.LevelUpStartTime;
+                    progressTime.setTimeInfo(compTime, _data.NecessareyLevelUpTime);
+                    _requireJewel = ShareShop.Instance.GetFactoryLevelUpRequireJewel(_data.Level);
                     break;
                 }
             case ProgressType.research:
                 {
                     var plantData = _data as PlantData;
-                    progressTime.setTimeInfo(plantData.startTime, plantData.recipeProductionTime);
-                    _requireJewel = ShareShop.Instance.GetProductCompleteRequireJewel(plantData.curResearchLv);
+                    progressTime.setTimeInfo(plantData.ProductionStartTime, plantData.ProductionTime);
+                    _requireJewel = ShareShop.Instance.GetProductCompleteRequireJewel(plantData.ProductionCount);
                     break;
                 }
         }
@@ -198,7 +198,7 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
     {
         var shareFacility = ShareFactoryDB.Instance;
 
-        int requireJewelNum = ShareShop.Instance.GetFactoryLevelUpRequireJewel(_data.level);
+        int requireJewelNum = ShareShop.Instance.GetFactoryLevelUpRequireJewel(_data.Level);
 
         if (!checkJewel(requireJewelNum))
         {
@@ -220,7 +220,7 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
     {
         var factoryDB = ShareFactoryDB.Instance;
 
-        int requireJewelNum = ShareShop.Instance.GetFactoryLevelUpRequireJewel(_data.level);
+        int requireJewelNum = ShareShop.Instance.GetFactoryLevelUpRequireJewel(_data.Level);
 
         if (!checkJewel(requireJewelNum))
         {
@@ -242,7 +242,7 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
     {
         var factoryDB = ShareFactoryDB.Instance;
 
-        int requireJewelNum = ShareShop.Instance.GetFactoryLevelUpRequireJewel(_data.level);
+        int requireJewelNum = ShareShop.Instance.GetFactoryLevelUpRequireJewel(_data.Level);
 
         if (!checkJewel(requireJewelNum))
         {
@@ -265,7 +265,7 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
         var productDB = ShareProduction.Instance;
         var plantData = ShareFactoryDB.Instance.GetPlantData();
 
-        int requireJewelNum = ShareShop.Instance.GetProductCompleteRequireJewel(plantData.curResearchLv);
+        int requireJewelNum = ShareShop.Instance.GetProductCompleteRequireJewel(plantData.ProductionCount);
 
         if (!checkJewel(requireJewelNum))
         {

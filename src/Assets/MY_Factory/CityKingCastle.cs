@@ -12,12 +12,12 @@ public class CityKingCastle : CityFactoryBase
 
 	protected override int GetStartLevel() {
 		var gdh = GameDataHolder.Instance;
-		var level = POINT_NUM;
-		if( gdh.IS_KINGDOM ) {
-			if( gdh.KINGDOM_BUILD_BUSY > 0 ) {
-				level = gdh.KINGDOM_BUILD_BUSY;
+		var level = factoryBaseLevel;
+		if( gdh.isLevelUpWaiting ) {
+			if( gdh.normalLevelCache > 0 ) {
+				level = gdh.normalLevelCache;
 			} else {
-				level = POINT_NUM - 1;
+				level = factoryBaseLevel - 1;
 			}
 		}
 		return level;

@@ -1529,6 +1529,10 @@ public partial class GameDataHolder
 	private int segmentId;
 	private UpdateStatusLabelStatus updateStatusLabel = new UpdateStatusLabelStatus();
 
+	public bool isLevelUpWaiting;		// 首都のランクアップ演出待ち
+	public int normalLevelCache;		// ランクアップ前の首都ランク
+	public bool isRestoreLevelUping;	// レベルアップ状態を復元中
+
 	/// <summary>
 	/// 戦闘が終わって街に戻ったかどうか
 	/// </summary>
@@ -1843,7 +1847,13 @@ public partial class GameDataHolder
 	private void ChangeRank(int rank)
 	{
 		Share.CastleData castleData = ShareFactoryDB.GetCastleData();
+		int beforeRank = castleData.Rank;
 		castleData.ChangeRank(Mathf.Clamp(rank, 1, MaxCastleRank));
+		if (castleData.Rank > beforeRank && beforeRank > 0)
+		{
+			isLevelUpWaiting = true;
+			normalLevelCache = beforeRank;
+		}
 		if (developValues.totalPopulationNum > 0)
 		{
 			castleData.maxPopulation = developValues.totalPopulationNum;

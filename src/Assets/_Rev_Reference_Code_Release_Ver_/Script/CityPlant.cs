@@ -208,12 +208,12 @@ public class CityPlant : CityFactoryBase
 		var mode = ProductMode.Nomal;
 
 		// 研究中
-		if (plantData.lco)
-			mode = (plantData.lcs == false) ? ProductMode.WeaponMaterial_Start : ProductMode.Guardian_Start;
+		if (plantData.IsProducing)
+			mode = (plantData.IsSpecialProduction == false) ? ProductMode.WeaponMaterial_Start : ProductMode.Guardian_Start;
 
 		// 研究終了
-		if (plantData.lcp)
-			mode = (plantData.lcs == false) ? ProductMode.WeaponMaterial_End : ProductMode.Guardian_End;
+		if (plantData.IsProductionCompleted)
+			mode = (plantData.IsSpecialProduction == false) ? ProductMode.WeaponMaterial_End : ProductMode.Guardian_End;
 
 		return mode;
 	}
@@ -276,7 +276,7 @@ public class CityPlant : CityFactoryBase
 	/// <returns></returns>
 	public override bool ShortTouchedClick()
 	{
-		if (ࢶ == true)
+		if (isPreview == true)
 		{
 			NextWroking();
 
@@ -305,7 +305,7 @@ public class CityPlant : CityFactoryBase
 				//クリスタルを切り替え
 				InitCrystal(ResearchCrystalIndex);
 
-				if (plantData.lcs == false)
+				if (plantData.IsSpecialProduction == false)
 					CurrentProductMode = ProductMode.WeaponMaterial_Start;
 				else
 					CurrentProductMode = ProductMode.Guardian_Start;
@@ -321,7 +321,7 @@ public class CityPlant : CityFactoryBase
 		{
 			var factoryDB = ShareFactoryDB.Instance;
 			Share.PlantData plantData = factoryDB.GetPlantData();
-			return plantData.ࡿ;
+			return plantData.ProductionItemNo;
 		}
 	}
 
@@ -407,15 +407,15 @@ public class CityPlant : CityFactoryBase
 			case ProductMode.Guardian_Start:
 			{
 				// データがなければ棄却する
-				var hasResearch = (plantData.lco == true || plantData.lcp == true);
+				var hasResearch = (plantData.IsProducing == true || plantData.IsProductionCompleted == true);
 				if (hasResearch)
 				{
 					var tutorial = ShareTutorial.NowInstance;
 					if (tutorial.GetNewGameTutorialData().ࣆ == false)
 						return false;
 
-					System.DateTime now = ShareTime.ࡌ;
-					System.DateTime endTime = plantData.ࠓ;
+					System.DateTime now = ShareTime.Now;
+					System.DateTime endTime = plantData.ProductionStartTime;
 					TimeSpan remaining = endTime - now;
 
 					if (remaining > TimeSpan.Zero)
@@ -472,7 +472,7 @@ public class CityPlant : CityFactoryBase
 			if (mProductCompleteEffectObj != null)
             {
 				mProductCompleteEffectObj.StartEffect();
-                bdy.StartEffect();
+                _levelUpEffectObject.StartEffect();
             }
 		}
 		Debug.Log("Product Mode:" + CurrentProductMode + " / Crystal Index:" + CrystalIndex + " / Crystal Model Index:" + Crystal.Index);

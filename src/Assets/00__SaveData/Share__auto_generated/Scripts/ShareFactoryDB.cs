@@ -777,6 +777,8 @@ namespace Share
 		int maxSoldierOnShipyard;
 		[SerializeField]
 		int secondRankUpNeedFame;
+		[SerializeField]
+		public int storedOilMax;	// このランクの首都のグレード
 		
 		long baseHpInfantry;
 		long baseHpBomber;

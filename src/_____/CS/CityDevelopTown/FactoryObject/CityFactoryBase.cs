@@ -151,10 +151,10 @@ public class CityFactoryBase : CityCharButton
             ShareFactoryDB shareFactoryDB = ShareFactoryDB.Instance;
             switch (FactoryType)
             {
-                case Share.FACTORY_TYPE.BARRACKS: return shareFactoryDB.GetBarracksData().FactoryMaxLevel;
-                case Share.FACTORY_TYPE.PLANT: return shareFactoryDB.GetPlantData().FactoryMaxLevel;
-                case Share.FACTORY_TYPE.DEFENSE: return shareFactoryDB.GetDefenseData().FactoryMaxLevel;
-                case Share.FACTORY_TYPE.KING_CASTLE: default: return shareFactoryDB.GetCastleData().FactoryMaxLevel;
+                case Share.FACTORY_TYPE.BARRACKS: return shareFactoryDB.GetBarracksData().Level;
+                case Share.FACTORY_TYPE.PLANT: return shareFactoryDB.GetPlantData().Level;
+                case Share.FACTORY_TYPE.DEFENSE: return shareFactoryDB.GetDefenseData().Level;
+                case Share.FACTORY_TYPE.KING_CASTLE: default: return shareFactoryDB.GetCastleData().Rank;
             }
         }
     }
@@ -520,21 +520,21 @@ public class CityFactoryBase : CityCharButton
             case Share.FACTORY_TYPE.BARRACKS:
                 foreach (Share.BarracksLevelInformation barracksLevelInformation in shareFactoryDB.GetBarracksLevelInfos().Where(_ => _.Level <= castleLevel))
                 {
-                    if (maxLevel < barracksLevelInformation.upgradeLevel) { maxLevel = barracksLevelInformation.upgradeLevel; }
+                    if (maxLevel < barracksLevelInformation.Level) { maxLevel = barracksLevelInformation.Level; }
                 }
                 break;
 
             case Share.FACTORY_TYPE.PLANT:
                 foreach (Share.PlantLevelInformation plantLevelInformation in shareFactoryDB.GetPlantLevelInfos().Where(_ => _.Level <= castleLevel))
                 {
-                    if (maxLevel < plantLevelInformation.upgradeLevel) { maxLevel = plantLevelInformation.upgradeLevel; }
+                    if (maxLevel < plantLevelInformation.Level) { maxLevel = plantLevelInformation.Level; }
                 }
                 break;
 
             case Share.FACTORY_TYPE.DEFENSE:
                 foreach (Share.DefenseLevelInformation defenseLevelInformation in shareFactoryDB.GetDefenseLevelInfos().Where(_ => _.Level <= castleLevel))
                 {
-                    if (maxLevel < defenseLevelInformation.upgradeLevel) { maxLevel = defenseLevelInformation.upgradeLevel; }
+                    if (maxLevel < defenseLevelInformation.Level) { maxLevel = defenseLevelInformation.Level; }
                 }
                 break;
 

@@ -60,15 +60,15 @@ public class GUI_TownB_ProgressTimeOnFactory : MonoBehaviour
         switch (pType)
         {
             case GUI_TownB_ProgressButton.ProgressType.levelUp:
-                obj.SetActive(baseData.isUpgrade);
-                if (baseData.isUpgrade)
+                obj.SetActive(baseData.IsLevelUp);
+                if (baseData.IsLevelUp)
                     onStart();
 
                 break;
             case GUI_TownB_ProgressButton.ProgressType.research:
                 Share.PlantData data = baseData as Share.PlantData;
-                obj.SetActive(data.isResearch);
-                if (data.isResearch)
+                obj.SetActive(data.IsProducing);
+                if (data.IsProducing)
                     onStart();
 
                 break;
@@ -112,8 +112,8 @@ public class GUI_TownB_ProgressTimeOnFactory : MonoBehaviour
             {
                 case Share.FACTORY_TYPE.BARRACKS:
                 case Share.FACTORY_TYPE.DEFENSE:
-                    endDate = baseData.upgradEndDate;
-                    span = baseData.upgradSpan;
+                    endDate = baseData.LevelUpStartTime;
+                    span = baseData.NecessareyLevelUpTime;
 
                     break;
 
@@ -121,16 +121,16 @@ public class GUI_TownB_ProgressTimeOnFactory : MonoBehaviour
                     switch (pType)
                     { 
                         case GUI_TownB_ProgressButton.ProgressType.levelUp:
-                            endDate = baseData.upgradEndDate;
-                            span = baseData.upgradSpan;
+                            endDate = baseData.LevelUpStartTime;
+                            span = baseData.NecessareyLevelUpTime;
 
                             break;
 
                         case GUI_TownB_ProgressButton.ProgressType.research:
                             PlantData plantData = baseData as PlantData;
 
-                            endDate = plantData.researchEndDate;
-                            span = plantData.researchSpan;
+                            endDate = plantData.ProductionStartTime;
+                            span = plantData.ProductionTime;
                             break;
                     }
                     break;
