@@ -277,10 +277,10 @@ public partial class GUI_TownB_FactoryLevelUp : GUI_TownB_Contents
 		this.yMiniIcon.spriteName = GUI_SpriteName.Instance.GetFactoryIcon(this.Type, this.xFactoryData.mLevel);
 		this.yLevelLabel.text = "レベル:" + this.xFactoryData.mLevel;
 		this.yLackOfArea.text = this.xFactoryData.mRequiredArea.ToString();
-		this.yLackOfGold.text = this.xFactoryData.mGold.ToString("#,###0");
+		this.yLackOfGold.text = this.xFactoryData.LevelUpCost.ToString("#,###0");
 		this.yUpgradeTimeLabel.text = ShareUtils.ToTimeString(this.xFactoryData.mUpgradeTime, this.abTimeFormat);
 		this.isLackOfArea = (this.xCastleData.Rank < this.xFactoryData.mRequiredArea);
-		this.isLackOfGold = (this.xPlayerData.Gold < this.xFactoryData.mGold);
+		this.isLackOfGold = (this.xPlayerData.gold < this.xFactoryData.LevelUpCost);
 		this.enableBtLevelUp(!this.isLackOfGold && !this.isLackOfArea);
 		if (this.Type == FACTORY_TYPE.BARRACKS)
 		{

@@ -674,7 +674,7 @@ public partial class GameDataHolder
 	{
 		get
 		{
-			return SharePlayerDB.GetPlayerData().vsMedal;
+			return SharePlayerDB.GetPlayerData().vs_medal;
 		}
 		set
 		{
@@ -701,7 +701,7 @@ public partial class GameDataHolder
 	{
 		get
 		{
-			return SharePlayerDB.GetPlayerData().friendPoint;
+			return SharePlayerDB.GetPlayerData().friend_value;
 		}
 		private set
 		{

@@ -1589,13 +1589,13 @@ public class CityMain : MonoBehaviour
 		
 		GameDataHolder gd = GameDataHolder.Instance;
 		// フィールドに出発するボタンに関数を登録
-		EventDelegate.Add (GUI_Town.sortieStartButton,	OnClickQuestBattleStartConfirmButton);
+		EventDelegate.Add (GUI_Town.eventDelegates1,	OnClickQuestBattleStartConfirmButton);
 		// 対戦に出発するボタンに関数を登録
-		EventDelegate.Add(GUI_Town.VsBattleStartButton, OnClickVersusBattleStartConfirmButton);
+		EventDelegate.Add(GUI_Town.eventDelegates2, OnClickVersusBattleStartConfirmButton);
 		// 初回ゲーム時にVSへ入れない警告を出して終了するボタンに関数を登録
-		EventDelegate.Add(GUI_Town.VsActionStartButton, OnClickVersusWhenNotCompleteTutorialEvents);
+		EventDelegate.Add(GUI_Town.eventDelegates3, OnClickVersusWhenNotCompleteTutorialEvents);
 		// プレビューボタンに関数を登録
-		EventDelegate.Add(GUI_Town.PreviewButton, OnClickPreviewButton);
+		EventDelegate.Add(GUI_Town.eventDelegates4, OnClickPreviewButton);
 		
 		// ガチャWindow関連のイベントを登録
 		GUI_Town.gachaWindow.openEvt += () => {
@@ -1692,7 +1692,7 @@ public class CityMain : MonoBehaviour
 		
 		GameDataHolder gd = GameDataHolder.Instance;
 		Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
-		if (!gd.TrainingVsGiveUp && playerData.ConsecutiveVsStartTime <= ShareTime.Now)
+		if (!gd.TrainingVsGiveUp && playerData.vs_medal_store_endtime <= ShareTime.Now)
 		{
 			playerData.RecoverVsMedal();	// 回復時間を満たしたので回復させる
 		}
@@ -2795,7 +2795,7 @@ public class CityMain : MonoBehaviour
 		if (TipsIndex > 0 && jewel > 0)
 		{
 			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
-			int currentJewel = playerData.Jewel;
+			int currentJewel = playerData.jewel;
 			playerData.SetJewel(currentJewel + jewel);
 		}
 	}

@@ -127,7 +127,7 @@ public partial class GUI_TownB_ProgressConfirmCompletion : MonoBehaviour
         System.Text.StringBuilder sb = new System.Text.StringBuilder();
         sb.AppendFormat("聖霊石{0:#,###0}個で\n", jewelCnt);
         sb.Append(desc);
-        sb.AppendFormat("聖霊石を{0:#,###0}個所持しています。", playerData.pJewel);
+        sb.AppendFormat("聖霊石を{0:#,###0}個所持しています。", playerData.jewel);
 
         lbDesc.text = sb.ToString();
         lbJewelCnt.text = "×" + jewelCnt.ToString("#,###0");
