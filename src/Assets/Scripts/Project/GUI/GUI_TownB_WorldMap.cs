@@ -166,11 +166,11 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 	{
 		get
 		{
-			return TownProperties.ࠐ;
+			return TownProperties.QuestType;
 		}
 		set
 		{
-			TownProperties.ࠐ = value;
+			TownProperties.QuestType = value;
 		}
 	}
 
@@ -178,11 +178,11 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 	{
 		get
 		{
-			return TownProperties.lua;
+			return TownProperties.selectedQuestIndex;
 		}
 		set
 		{
-			TownProperties.lua = value;
+			TownProperties.selectedQuestIndex = value;
 		}
 	}
 
@@ -303,7 +303,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 
 	IEnumerator ShowStageSelectCoroutine()
 	{
-		TownProperties.ࢩ = false;
+		TownProperties.isButtonUse = false;
 		iTween.MoveTo(questListPanel.gameObject, iTween.Hash(new object[]
 		{
 			"position",
@@ -329,7 +329,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 			0.3f
 		}));
 		yield return new WaitForSeconds(0.6f);
-		TownProperties.ࢩ = true;
+		TownProperties.isButtonUse = true;
 		yield break;
 	}
 
@@ -393,7 +393,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 		questScrollView.enabled = true;
 		questScrollView.ResetPosition();
 		questScrollBar.value = 0f;
-		questScrollView.enabled = questScrollView.ࢫ;
+		questScrollView.enabled = questScrollView.shouldMoveVertically;
 		questScrollBar.gameObject.SetActive(questScrollView.enabled);
 		OnDragFinishedQuestScrollView();
 		if (CurrentQuestIndex >= CurrentQuests.Length)
@@ -451,7 +451,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 		stageScrollView.enabled = true;
 		stageScrollView.ResetPosition();
 		stageScrollBar.value = 0f;
-		stageScrollView.enabled = stageScrollView.ࢫ;
+		stageScrollView.enabled = stageScrollView.shouldMoveVertically;
 		stageScrollBar.gameObject.SetActive(stageScrollView.enabled);
 		OnDragFinishedStageScrollView();
 	}
@@ -464,7 +464,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 
 	IEnumerator ChangeQuestTypeCoroutine()
 	{
-		TownProperties.ࢩ = false;
+		TownProperties.isButtonUse = false;
 		iTween.MoveTo(questListPanel.gameObject, iTween.Hash(new object[]
 		{
 			"position",
@@ -496,7 +496,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 			0.3f
 		}));
 		yield return new WaitForSeconds(0.6f);
-		TownProperties.ࢩ = true;
+		TownProperties.isButtonUse = true;
 		yield break;
 	}
 
@@ -593,7 +593,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 		{
 			UIButton button = UIButton.current;
 			GUI_TownB_QuestButton component = button.GetComponent<GUI_TownB_QuestButton>();
-			TownProperties.lua = component.questIndex;
+			TownProperties.selectedQuestIndex = component.questIndex;
 			MoveMap(CurrentMapPoints[CurrentMapPointIndex].localPosition);
 			CreateStageList(CurrentQuestIndex);
 			ShowStageSelect();
@@ -607,7 +607,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 
 	IEnumerator OnClickBackQuestButtonCoroutine()
 	{
-		TownProperties.ࢩ = false;
+		TownProperties.isButtonUse = false;
 		iTween.MoveTo(stageListPanel.gameObject, iTween.Hash(new object[]
 		{
 			"position",
@@ -633,7 +633,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 			0.3f
 		}));
 		yield return new WaitForSeconds(0.6f);
-		TownProperties.ࢩ = true;
+		TownProperties.isButtonUse = true;
 		yield break;
 	}
 
@@ -644,7 +644,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 			UIButton button = UIButton.current;
 			GUI_TownB_StageButton component = button.GetComponent<GUI_TownB_StageButton>();
 			int stageIndex = component.stageIndex;
-			TownProperties.lub = stageIndex;
+			TownProperties.selectedStageIndex = stageIndex;
 			Share.StageData stageData = CurrentQuests[CurrentQuestIndex].stages[stageIndex];
 			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			if (stageData.population <= playerData.lfx)
@@ -676,7 +676,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 
 	void OnDragFinishedQuestScrollView()
 	{
-		bool canScroll = questScrollView.ࢫ;
+		bool canScroll = questScrollView.shouldMoveVertically;
 		bool flag = canScroll && questScrollBar.value > 0f;
 		bool flag2 = canScroll && questScrollBar.value < 1f;
 		ࡔ.gameObject.SetActive(flag);
@@ -685,7 +685,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 
 	void OnDragFinishedStageScrollView()
 	{
-		bool canScroll = stageScrollView.ࢫ;
+		bool canScroll = stageScrollView.shouldMoveVertically;
 		bool flag = canScroll && stageScrollBar.value > 0f;
 		bool flag2 = canScroll && stageScrollBar.value < 1f;
 		ࢃ.gameObject.SetActive(flag);
