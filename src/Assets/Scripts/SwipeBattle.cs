@@ -647,7 +647,7 @@ public partial class SwipeBattle : MonoBehaviour
 			}
             
 			SwipeTeam spawnTeam = spawnObject.GetComponent<SwipeTeam>();
-			spawnTeam.unitType = inGeneral.UnitType;
+			spawnTeam.UnitType = inGeneral.UnitType;
 			spawnTeam.PlayerNumber = _nPlayerNo;
 			spawnTeam.userPlate = GUI_Battle.unitPlate;
 
@@ -784,7 +784,7 @@ public partial class SwipeBattle : MonoBehaviour
 		if( spawnTeam != null ){			// 生成
 			spawnTeam.transform.position = _pos;
 			spawnTeam.transform.rotation = Quaternion.identity;
-			spawnTeam.unitType = _generalData.UnitType;
+			spawnTeam.UnitType = _generalData.UnitType;
 			spawnTeam.PlayerNumber = _soldierData.PlayerNumber;
 		}
 		return spawnObject;

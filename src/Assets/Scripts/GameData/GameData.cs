@@ -350,7 +350,7 @@ public class GameData : MonoBehaviour
 	public class PositionParameter
 	{
 		public int PositionNo;
-		public Vector3 Position;
+		public Vector3[] Position = new Vector3[0];
 	}
 
 	[Serializable]
