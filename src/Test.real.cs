@@ -128,6 +128,18 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 	private int nextStoryQuestId;
 	private int gotoKingQuestId;
 
+	//ワールドマップで選んだクエストとステージ
+	public int selectedQuestIndex { get; set; }
+	public int selectedStageIndex { get; set; }
+	//ボタンを押せるか(演出中は押せない)
+	public bool isButtonUse { get; set; } = true;
+	//キャラクター画像の読み込みを始めてよいか
+	public bool isCreating { get; set; } = true;
+	//出撃する部隊
+	public int SelectedTroopsPartyIndex { get; set; }
+	//出撃ボタンで呼ぶ処理
+	public System.Collections.Generic.List<EventDelegate> sortieStartButton = new System.Collections.Generic.List<EventDelegate>();
+
 	public Share.QUEST_TYPE QuestType
 	{
 		get
@@ -256,6 +268,10 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 	}
 
 	public bool IsUpdateDisplay { get; set; }
+
+	public bool isScrollEnabled { get; set; }
+
+	public bool isInGacha { get; set; }
 
 	public bool displayEnable
 	{
@@ -602,8 +618,8 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 			} else {
 				switch(info.category){
 				case "inquiry":
-					if (RexOnlineProc.IsEnabled () && !string.IsNullOrEmpty (RexOnlineProc.urlSupport)) {
-						url = RexOnlineProc.urlSupport;
+					if (RexOnlineProc.IsEnabled () && !string.IsNullOrEmpty (RexOnlineProc.helpURL)) {
+						url = RexOnlineProc.helpURL;
 					}
 					textBuilder.AppendLine ("サンプルゲームズ サポートページを\nブラウザで開きます。");
 					break;
@@ -611,8 +627,8 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 					textBuilder.AppendLine ("サンプルゲームズのおすすめアプリ\n紹介ページをブラウザで開きます。");
 					break;
 				case "agreement":
-					if (RexOnlineProc.IsEnabled () && !string.IsNullOrEmpty (RexOnlineProc.urlClause)) {
-						url = RexOnlineProc.urlClause;
+					if (RexOnlineProc.IsEnabled () && !string.IsNullOrEmpty (RexOnlineProc.ruleURL)) {
+						url = RexOnlineProc.ruleURL;
 					}
 					textBuilder.AppendLine ("利用規約のページをブラウザで開きます。");
 					break;

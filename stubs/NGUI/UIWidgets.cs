@@ -6,7 +6,8 @@ public abstract class UIRect : MonoBehaviour
 	public class AnchorPoint
 	{
 		public Transform target;
-		public float relative, absolute;
+		public float relative;
+		public int absolute;
 		public void Set(float relative, float absolute) { this.relative = relative; this.absolute = absolute; }
 	}
 	public AnchorPoint leftAnchor = new AnchorPoint(), rightAnchor = new AnchorPoint(), topAnchor = new AnchorPoint(), bottomAnchor = new AnchorPoint();
@@ -53,6 +54,7 @@ public class UISprite : UIWidget
 	public string spriteName = "";
 	public UIAtlas atlas;
 	public float fillAmount = 1f;
+	public int spriteIndex;
 	public Material material => atlas != null ? atlas.material : null;
 }
 
@@ -84,11 +86,13 @@ public class UIAtlas : MonoBehaviour
 {
 	public UIAtlas replacement;
 	public Material material;
+	public System.Collections.Generic.List<UISpriteData> spriteList = new System.Collections.Generic.List<UISpriteData>();
 	public Material spriteMaterial
 	{
 		get => replacement != null ? replacement.spriteMaterial : material;
 		set { if (replacement != null) replacement.spriteMaterial = value; else material = value; }
 	}
 }
+public class UISpriteData { public string name; public int x, y, width, height; }
 public class UISpriteAnimation : MonoBehaviour { }
 public class UIFont : MonoBehaviour { }
