@@ -21,8 +21,8 @@ public class SwipeTeam_Archer : SwipeTeam
 
 	public override void AttackProc()
 	{
-		if ( attack_duration <= 0.0f ) {
-			attack_duration = GetAttackDuration();
+		if ( attackTimer_ <= 0.0f ) {
+			attackTimer_ = GetAttackDuration();
 
 			is_emit_attack = false;
 			attack_target = TargetScript;
@@ -37,13 +37,13 @@ public class SwipeTeam_Archer : SwipeTeam
 
 	public void EmitArrow( Vector3 start_pos, Vector3 end_pos )
 	{
-		if ( hp <= 0 ) {
+		if ( vitality <= 0 ) {
 			return;
 		}
 
 		if ( attack_target != TargetScript ) {
 			if ( !is_emit_attack ) {
-				attack_duration = 0.0f;
+				attackTimer_ = 0.0f;
 			}
 
 			return;
@@ -54,9 +54,9 @@ public class SwipeTeam_Archer : SwipeTeam
 		float launch_speed = target_range / ARROW_DAMAGE_SECOND;
 		Vector3 launch_vec = ( end_pos - start_pos ).normalized * launch_speed;
 
-		ParticleSystem arrow_es = GameMap.ArrowEffect;
+		ParticleSystem arrow_es = psbSwipeBattle.ArrowEffect;
 		if ( IsMiddleBoss() ) {
-			arrow_es = GameMap.Arrow02Effect;
+			arrow_es = psbSwipeBattle.Arrow02Effect;
 		}
 
 		//パーティクルの重力が無效らしいので、初期の重力加速度を設定しておく。
@@ -78,21 +78,21 @@ public class SwipeTeam_Archer : SwipeTeam
 		Vector2 temp_vec = new Vector2( launch_vec.x, launch_vec.z );
 		float delay_damage_speed = 1.0f;
 
-		death_effect_delay = ( ( target_range - ( GetTargetUnitRadius() - delay_damage_speed ) ) / temp_vec.magnitude );
+		rockFlightTime_ = ( ( target_range - ( GetTargetUnitRadius() - delay_damage_speed ) ) / temp_vec.magnitude );
 
-		if ( death_effect_delay < 0 ) {
-			death_effect_delay = 0;
+		if ( rockFlightTime_ < 0 ) {
+			rockFlightTime_ = 0;
 		}
 
-		arrow_es.Emit( start_pos, launch_vec, arrow_es.startSize, death_effect_delay, arrow_es.startColor );
+		arrow_es.Emit( start_pos, launch_vec, arrow_es.startSize, rockFlightTime_, arrow_es.startColor );
 
 		Vector3 esGeneratePos = start_pos;
-		esGeneratePos.x = esGeneratePos.x + ( launch_vec.x * death_effect_delay );
-		esGeneratePos.y = esGeneratePos.y + ( launch_vec.y * death_effect_delay - ( deceleration * death_effect_delay * death_effect_delay ) / 2.0f );
-		esGeneratePos.z = esGeneratePos.z + ( launch_vec.z * death_effect_delay );
+		esGeneratePos.x = esGeneratePos.x + ( launch_vec.x * rockFlightTime_ );
+		esGeneratePos.y = esGeneratePos.y + ( launch_vec.y * rockFlightTime_ - ( deceleration * rockFlightTime_ * rockFlightTime_ ) / 2.0f );
+		esGeneratePos.z = esGeneratePos.z + ( launch_vec.z * rockFlightTime_ );
 
 		//最終的に移動する目的地を指定する
-		StartCoroutine( delayShowArrowHitEffect( death_effect_delay, esGeneratePos ) );
+		StartCoroutine( delayShowArrowHitEffect( rockFlightTime_, esGeneratePos ) );
 	}
 
 	[System.Diagnostics.DebuggerHidden]
@@ -107,13 +107,13 @@ public class SwipeTeam_Archer : SwipeTeam
 		} else {
 			//ターゲットへのエフェクト表示
 			if ( TargetScript != null && !TargetScript.IsBoss() ) {
-				view_pos = ( this.MyTransform.position - end_pos ).normalized;
+				view_pos = ( this.baseTransform.position - end_pos ).normalized;
 				view_pos = view_pos * GetTargetUnitRadius() * 0.4f + end_pos;
 				view_pos.y = end_pos.y;
 			}
 		}
 
-		GameMap.ViewHitEffect( view_pos, 0.0f, HitEffectType );
+		psbSwipeBattle.ViewHitEffect( view_pos, 0.0f, HitEffectType );
 
 		if ( is_emit_attack == false ) {
 			AttackDamage();
@@ -130,7 +130,7 @@ public class SwipeTeam_Archer : SwipeTeam
 			return;
 		}
 
-		Vector3 distance = TargetScript.MyTransform.position - this.MyTransform.position;
+		Vector3 distance = TargetScript.baseTransform.position - this.baseTransform.position;
 
 		if ( TargetHitCheck( distance ) == false ) {
 			return;
@@ -164,20 +164,20 @@ public class SwipeTeam_Archer : SwipeTeam
 	{
 		UnitBase targetUnit = GetTarget();
 		if ( targetUnit != null ) {
-			Vector3 distance = targetUnit.MyTransform.position - pos;
+			Vector3 distance = targetUnit.baseTransform.position - pos;
 			if ( TargetHitCheck( distance ) == true ) {
 				Vector3 per_start_pos = pos;
 				per_start_pos.y += this.GetShotPosOffset();
-				Vector3 target_position = targetUnit.MyTransform.position;
+				Vector3 target_position = targetUnit.baseTransform.position;
 				target_position.y += this.GetShotPosOffset();
 
 				EmitArrow( per_start_pos, target_position );
 			}
-		} else if ( is_add_attack == true ) {
+		} else if ( IsDefenseSoldier == true ) {
 			Vector3 per_start_pos = pos;
 			per_start_pos.y += this.GetShotPosOffset();
-			Vector3 target_position = add_attack_pos;
-			target_position.z -= Random.Range( 0, add_attack_distance * 0.5f );
+			Vector3 target_position = ThrowPos;
+			target_position.z -= Random.Range( 0, ThrowPosRange * 0.5f );
 			EmitArrow( per_start_pos, target_position );
 		}
 	}
@@ -187,7 +187,7 @@ public class SwipeTeam_Archer : SwipeTeam
 		if ( icon == null ) {
 			arrow_attack_count = CalcArrowIconCount();
 			int attack_count = Mathf.Clamp( arrow_attack_count, 0, ARROW_ICON_MAX );
-			icon = GameMap.GUI_Battle.AddBulletIcon( pos, GetBulletIconOffset(), attack_count - 1 );
+			icon = psbSwipeBattle.GUI_Battle.AddBulletIcon( pos, GetBulletIconOffset(), attack_count - 1 );
 		}
 	}
 
@@ -196,9 +196,9 @@ public class SwipeTeam_Archer : SwipeTeam
 		if ( icon ) {
 			arrow_attack_count = CalcArrowIconCount();
 			int attack_count = Mathf.Clamp( arrow_attack_count, 0, ARROW_ICON_MAX );
-			icon.count = attack_count - 1;
+			icon.bulletNum = attack_count - 1;
 
-			GameMap.GUI_Battle.UpdateBulletIcon( icon, pos );
+			psbSwipeBattle.GUI_Battle.UpdateBulletIcon( icon, pos );
 		}
 	}
 

@@ -21,8 +21,8 @@ public class SwipeTeam_Bomber : SwipeTeam
 
 	public override void AttackProc()
 	{
-		if ( attack_duration <= 0.0f ) {
-			attack_duration = GetAttackDuration();
+		if ( attackTimer_ <= 0.0f ) {
+			attackTimer_ = GetAttackDuration();
 
 			shoot_count = 0;
 			attack_target = TargetScript;
@@ -37,12 +37,12 @@ public class SwipeTeam_Bomber : SwipeTeam
 
 	public void EmitBomb( Vector3 start_pos, Vector3 end_pos )
 	{
-		if ( hp <= 0 ) {
+		if ( vitality <= 0 ) {
 			return;
 		}
 
 		if ( attack_target != TargetScript ) {
-			attack_duration = 0.0f;
+			attackTimer_ = 0.0f;
 			return;
 		}
 
@@ -53,7 +53,7 @@ public class SwipeTeam_Bomber : SwipeTeam
 		float launch_speed = target_range / BOMB_DAMAGE_SECOND;
 		Vector3 launch_vec = ( end_pos - start_pos ).normalized * launch_speed;
 
-		ParticleSystem bomb_es = GameMap.BombEffect;
+		ParticleSystem bomb_es = psbSwipeBattle.BombEffect;
 
 		//パーティクルの重力が無效らしいので、初期の重力加速度を設定しておく。
 		if ( bomb_es.gravityModifier == 0 ) {
@@ -73,17 +73,17 @@ public class SwipeTeam_Bomber : SwipeTeam
 
 		Vector2 temp_vec = new Vector2( launch_vec.x, launch_vec.z );
 
-		death_effect_delay = Mathf.Clamp( ( target_range - GetTargetUnitRadius() ) / temp_vec.magnitude, 0.0f, BOMB_DAMAGE_SECOND );
+		rockFlightTime_ = Mathf.Clamp( ( target_range - GetTargetUnitRadius() ) / temp_vec.magnitude, 0.0f, BOMB_DAMAGE_SECOND );
 
-		bomb_es.Emit( start_pos, launch_vec, bomb_es.startSize, death_effect_delay, bomb_es.startColor );
+		bomb_es.Emit( start_pos, launch_vec, bomb_es.startSize, rockFlightTime_, bomb_es.startColor );
 
 		Vector3 esGeneratePos = start_pos;
-		esGeneratePos.x = esGeneratePos.x + ( launch_vec.x * death_effect_delay );
-		esGeneratePos.y = esGeneratePos.y + ( launch_vec.y * death_effect_delay - ( deceleration * death_effect_delay * death_effect_delay ) / 2.0f );
-		esGeneratePos.z = esGeneratePos.z + ( launch_vec.z * death_effect_delay );
+		esGeneratePos.x = esGeneratePos.x + ( launch_vec.x * rockFlightTime_ );
+		esGeneratePos.y = esGeneratePos.y + ( launch_vec.y * rockFlightTime_ - ( deceleration * rockFlightTime_ * rockFlightTime_ ) / 2.0f );
+		esGeneratePos.z = esGeneratePos.z + ( launch_vec.z * rockFlightTime_ );
 
 		//最終的に移動する目的地を指定する
-		StartCoroutine( delayShowBombHitEffect( death_effect_delay, esGeneratePos ) );
+		StartCoroutine( delayShowBombHitEffect( rockFlightTime_, esGeneratePos ) );
 	}
 
 	[System.Diagnostics.DebuggerHidden]
@@ -135,20 +135,20 @@ public class SwipeTeam_Bomber : SwipeTeam
 	{
 		UnitBase targetUnit = GetTarget();
 		if ( targetUnit != null && shoot_count == 0 ) {
-			Vector3 distance = targetUnit.MyTransform.position - pos;
+			Vector3 distance = targetUnit.baseTransform.position - pos;
 			if ( TargetHitCheck( distance ) == true ) {
 				Vector3 per_start_pos = pos;
 				per_start_pos.y += this.GetShotPosOffset();
-				Vector3 target_position = targetUnit.MyTransform.position;
+				Vector3 target_position = targetUnit.baseTransform.position;
 				target_position.y += this.GetShotPosOffset();
 
 				EmitBomb( per_start_pos, target_position );
 			}
-		} else if ( is_add_attack == true ) {
+		} else if ( IsDefenseSoldier == true ) {
 			Vector3 per_start_pos = pos;
 			per_start_pos.y += this.GetShotPosOffset();
-			Vector3 target_position = add_attack_pos;
-			target_position.z -= Random.Range( 0, add_attack_distance * 0.5f );
+			Vector3 target_position = ThrowPos;
+			target_position.z -= Random.Range( 0, ThrowPosRange * 0.5f );
 			EmitBomb( per_start_pos, target_position );
 		}
 	}
@@ -158,7 +158,7 @@ public class SwipeTeam_Bomber : SwipeTeam
 		if ( icon == null ) {
 			icon_count = CalcBulletIconCount();
 			int attack_count = Mathf.Clamp( icon_count, 0, BOMB_ICON_MAX );
-			icon = GameMap.GUI_Battle.AddBulletIcon( pos, GetBulletIconOffset(), attack_count - 1 );
+			icon = psbSwipeBattle.GUI_Battle.AddBulletIcon( pos, GetBulletIconOffset(), attack_count - 1 );
 		}
 	}
 
@@ -167,9 +167,9 @@ public class SwipeTeam_Bomber : SwipeTeam
 		if ( icon ) {
 			icon_count = CalcBulletIconCount();
 			int attack_count = Mathf.Clamp( icon_count, 0, BOMB_ICON_MAX );
-			icon.count = attack_count - 1;
+			icon.bulletNum = attack_count - 1;
 
-			GameMap.GUI_Battle.UpdateBulletIcon( icon, pos );
+			psbSwipeBattle.GUI_Battle.UpdateBulletIcon( icon, pos );
 		}
 	}
 

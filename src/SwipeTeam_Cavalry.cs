@@ -10,8 +10,8 @@ public class SwipeTeam_Cavalry : SwipeTeam
 
 	public override void AttackProc()
 	{
-		if ( attack_duration <= 0.0f ) {
-			attack_duration = GetAttackDuration();
+		if ( attackTimer_ <= 0.0f ) {
+			attackTimer_ = GetAttackDuration();
 			is_damage = false;
 			damage_timer = 0.0f;
 
@@ -39,11 +39,11 @@ public class SwipeTeam_Cavalry : SwipeTeam
 	private void AttackDamage()
 	{
 		if ( attack_target != TargetScript ) {
-			attack_duration = 0.0f;
+			attackTimer_ = 0.0f;
 			return;
 		}
 
-		Vector3 distance = TargetScript.MyTransform.position - this.MyTransform.position;
+		Vector3 distance = TargetScript.baseTransform.position - this.baseTransform.position;
 
 		if ( TargetHitCheck( distance ) == false ) {
 			return;
@@ -75,7 +75,7 @@ public class SwipeTeam_Cavalry : SwipeTeam
 			return;
 		}
 
-		if ( is_add_attack == true ) {
+		if ( IsDefenseSoldier == true ) {
 			ShootRock( pos );
 		} else {
 			base.AnimChangedAttack( pos, rot, anim_name );

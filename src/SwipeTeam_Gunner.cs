@@ -29,8 +29,8 @@ public class SwipeTeam_Gunner : SwipeTeam
 
 	public override void AttackProc()
 	{
-		if ( attack_duration <= 0.0f ) {
-			attack_duration = GetAttackDuration();
+		if ( attackTimer_ <= 0.0f ) {
+			attackTimer_ = GetAttackDuration();
 
 			is_damage = false;
 			attack_target = TargetScript;
@@ -45,13 +45,13 @@ public class SwipeTeam_Gunner : SwipeTeam
 
 	public void EmitBullet( Vector3 start_pos, Vector3 end_pos )
 	{
-		if ( hp <= 0 ) {
+		if ( vitality <= 0 ) {
 			return;
 		}
 
 		if ( attack_target != TargetScript ) {
 			if ( !is_damage ) {
-				attack_duration = 0.0f;
+				attackTimer_ = 0.0f;
 			}
 
 			return;
@@ -61,46 +61,46 @@ public class SwipeTeam_Gunner : SwipeTeam
 		float target_range = Vector3.Distance( end_pos, start_pos );
 		Vector3 launch_vec = ( end_pos - start_pos ).normalized * BULLET_SPEED;
 
-		ParticleSystem bullet_es = GameMap.GunEffect;
+		ParticleSystem bullet_es = psbSwipeBattle.GunEffect;
 		if ( IsMiddleBoss() ) {
-			bullet_es = GameMap.Gun02Effect;
+			bullet_es = psbSwipeBattle.Gun02Effect;
 		}
 
 		Vector2 temp_vec = new Vector2( launch_vec.x, launch_vec.z );
 		float delay_damage_speed = 1.0f;
 
-		death_effect_delay = ( ( target_range - ( GetTargetUnitRadius() - delay_damage_speed ) ) / temp_vec.magnitude );
-		if ( death_effect_delay < 0 ) {
-			death_effect_delay = 0;
+		rockFlightTime_ = ( ( target_range - ( GetTargetUnitRadius() - delay_damage_speed ) ) / temp_vec.magnitude );
+		if ( rockFlightTime_ < 0 ) {
+			rockFlightTime_ = 0;
 		}
 
-		bullet_es.Emit( start_pos, launch_vec, bullet_es.startSize, death_effect_delay, bullet_es.startColor );
+		bullet_es.Emit( start_pos, launch_vec, bullet_es.startSize, rockFlightTime_, bullet_es.startColor );
 
 		Vector3 esGeneratePos = start_pos;
-		esGeneratePos.x = esGeneratePos.x + ( launch_vec.x * death_effect_delay );
-		esGeneratePos.y = esGeneratePos.y + ( launch_vec.y * death_effect_delay );
-		esGeneratePos.z = esGeneratePos.z + ( launch_vec.z * death_effect_delay );
+		esGeneratePos.x = esGeneratePos.x + ( launch_vec.x * rockFlightTime_ );
+		esGeneratePos.y = esGeneratePos.y + ( launch_vec.y * rockFlightTime_ );
+		esGeneratePos.z = esGeneratePos.z + ( launch_vec.z * rockFlightTime_ );
 
 		//エフェクトの発動を待つ(終了位置のエフェクトスポーンを行う)
-		StartCoroutine( delayShowBulletHitEffect( death_effect_delay, esGeneratePos ) );
+		StartCoroutine( delayShowBulletHitEffect( rockFlightTime_, esGeneratePos ) );
 
 		bool is_play_sound_effect = true;
-		if ( is_add_attack == true ) {
+		if ( IsDefenseSoldier == true ) {
 			//RSマップにおいて、弾丸によっては、カメラがすさまじいスパートをかけた際に
 			//弾丸の着弾時間にカメラの見えてる範囲より進んでる弾丸の場合、ASやASZはSEをならさずに消す
 			//ASはこれと言って攻撃しないので仕方ないとして、ASZのBY機体は、ターゲットがいない場合、攻撃判定にかぶることで、執拗に攻撃が続くので、音はならさせない
 			if ( fast_cameramove_playing_SE == false ) {
-				SwipeRampart rampart = GameMap.GetRampartList().Find( ( SwipeRampart act_data ) => {
-					return ( act_data.RampartNo == GameMap.EndRampartNo );
+				SwipeRampart rampart = psbSwipeBattle.GetRampartList().Find( ( SwipeRampart act_data ) => {
+					return ( act_data.RampartNo == psbSwipeBattle.EndRampartNo );
 				} );
 
 				if ( rampart ) {
-					end_map_end_position = rampart.MyTransform.position.z + rampart.RampartLimit;
+					end_map_end_position = rampart.baseTransform.position.z + rampart.RampartLimit;
 				}
 				fast_cameramove_playing_SE = true;
 			}
 			
-			if ( GameMap.GetCameraPos().z - end_map_end_position > MARKER_OVERLAP_OFFSET ) {
+			if ( psbSwipeBattle.GetCameraPos().z - end_map_end_position > MARKER_OVERLAP_OFFSET ) {
 				is_play_sound_effect = false;
 			}
 		}
@@ -123,13 +123,13 @@ public class SwipeTeam_Gunner : SwipeTeam
 		} else {
 			//ターゲットへのエフェクト表示
 			if ( TargetScript != null && !TargetScript.IsBoss() ) {
-				view_pos = ( this.MyTransform.position - end_pos ).normalized;
+				view_pos = ( this.baseTransform.position - end_pos ).normalized;
 				view_pos = view_pos * GetTargetUnitRadius() * 0.4f + end_pos;
 				view_pos.y = 2.0f;
 			}
 		}
 
-		GameMap.ViewHitEffect( view_pos, 0.0f, HitEffectType );
+		psbSwipeBattle.ViewHitEffect( view_pos, 0.0f, HitEffectType );
 
 		if ( is_damage == false ) {
 			AttackDamage();
@@ -146,7 +146,7 @@ public class SwipeTeam_Gunner : SwipeTeam
 			return;
 		}
 
-		Vector3 distance = TargetScript.MyTransform.position - this.MyTransform.position;
+		Vector3 distance = TargetScript.baseTransform.position - this.baseTransform.position;
 
 		if ( TargetHitCheck( distance ) == false ) {
 			return;
@@ -180,20 +180,20 @@ public class SwipeTeam_Gunner : SwipeTeam
 	{
 		UnitBase targetUnit = GetTarget();
 		if ( targetUnit != null ) {
-			Vector3 distance = targetUnit.MyTransform.position - pos;
+			Vector3 distance = targetUnit.baseTransform.position - pos;
 			if ( TargetHitCheck( distance ) == true ) {
 				Vector3 per_start_pos = pos;
 				per_start_pos.y += this.GetShotPosOffset();
-				Vector3 target_position = targetUnit.MyTransform.position;
+				Vector3 target_position = targetUnit.baseTransform.position;
 				target_position.y += this.GetShotPosOffset();
 
 				EmitBullet( per_start_pos, target_position );
 			}
-		} else if ( is_add_attack == true ) {
+		} else if ( IsDefenseSoldier == true ) {
 			Vector3 per_start_pos = pos;
 			per_start_pos.y += this.GetShotPosOffset();
-			Vector3 target_position = add_attack_pos;
-			target_position.z -= Random.Range( 0, add_attack_distance * 0.5f );
+			Vector3 target_position = ThrowPos;
+			target_position.z -= Random.Range( 0, ThrowPosRange * 0.5f );
 
 			EmitBullet( per_start_pos, target_position );
 		}
@@ -204,7 +204,7 @@ public class SwipeTeam_Gunner : SwipeTeam
 		if ( icon == null ) {
 			count = CalcBulletIconCount();
 			int attack_count = Mathf.Clamp( count, 0, BULLET_ICON_MAX );
-			icon = GameMap.GUI_Battle.AddBulletIcon( pos, GetBulletIconOffset(), attack_count - 1 );
+			icon = psbSwipeBattle.GUI_Battle.AddBulletIcon( pos, GetBulletIconOffset(), attack_count - 1 );
 		}
 	}
 
@@ -213,9 +213,9 @@ public class SwipeTeam_Gunner : SwipeTeam
 		if ( icon ) {
 			count = CalcBulletIconCount();
 			int attack_count = Mathf.Clamp( count, 0, BULLET_ICON_MAX );
-			icon.count = attack_count - 1;
+			icon.bulletNum = attack_count - 1;
 
-			GameMap.GUI_Battle.UpdateBulletIcon( icon, pos );
+			psbSwipeBattle.GUI_Battle.UpdateBulletIcon( icon, pos );
 		}
 	}
 

@@ -26,8 +26,8 @@ public class SwipeTeam_HeavyTank : SwipeTeam
 
 	public override void AttackProc()
 	{
-		if ( attack_duration <= 0.0f ) {
-			attack_duration = GetAttackDuration();
+		if ( attackTimer_ <= 0.0f ) {
+			attackTimer_ = GetAttackDuration();
 
 			shoot_count = 0;
 			attack_target = TargetScript;
@@ -48,12 +48,12 @@ public class SwipeTeam_HeavyTank : SwipeTeam
 
 	public void EmitBullet( Vector3 start_pos, Vector3 end_pos )
 	{
-		if ( hp <= 0 ) {
+		if ( vitality <= 0 ) {
 			return;
 		}
 
 		if ( attack_target != TargetScript ) {
-			attack_duration = 0.0f;
+			attackTimer_ = 0.0f;
 			return;
 		}
 
@@ -62,38 +62,38 @@ public class SwipeTeam_HeavyTank : SwipeTeam
 		//距離に応じたパーティクルの発射速度を求める
 		float target_range = Vector3.Distance( end_pos, start_pos );
 		Vector3 launch_vec = ( end_pos - start_pos ).normalized * BULLET_SPEED;
-		Vector3 shell_offset = this.MyTransform.forward * SHELL_OFFSET_Z;
+		Vector3 shell_offset = this.baseTransform.forward * SHELL_OFFSET_Z;
 
-		ParticleSystem bullet_es = GameMap.BulletEffect;
+		ParticleSystem bullet_es = psbSwipeBattle.BulletEffect;
 
 		Vector2 temp_vec = new Vector2( launch_vec.x, launch_vec.z );
 		float delay_damage_speed = 1.0f;
 
-		death_effect_delay = ( ( target_range - ( GetTargetUnitRadius() - delay_damage_speed ) ) / temp_vec.magnitude );
-		if ( death_effect_delay < 0 ) {
-			death_effect_delay = 0;
+		rockFlightTime_ = ( ( target_range - ( GetTargetUnitRadius() - delay_damage_speed ) ) / temp_vec.magnitude );
+		if ( rockFlightTime_ < 0 ) {
+			rockFlightTime_ = 0;
 		}
 
-		bullet_es.Emit( start_pos + shell_offset, launch_vec, bullet_es.startSize, death_effect_delay, bullet_es.startColor );
+		bullet_es.Emit( start_pos + shell_offset, launch_vec, bullet_es.startSize, rockFlightTime_, bullet_es.startColor );
 
-		float size = GameMap.TankFireEffect.startSize;
-		Color color = GameMap.TankFireEffect.startColor;
+		float size = psbSwipeBattle.TankFireEffect.startSize;
+		Color color = psbSwipeBattle.TankFireEffect.startColor;
 
-		shell_offset = this.MyTransform.forward * ( SHELL_OFFSET_Z - bullet_es.startSize * 0.5f );
+		shell_offset = this.baseTransform.forward * ( SHELL_OFFSET_Z - bullet_es.startSize * 0.5f );
 
-		Vector3 forward = MyTransform.forward;
-		MyTransform.forward = GameMap.TankFireEffect.transform.forward;
+		Vector3 forward = baseTransform.forward;
+		baseTransform.forward = psbSwipeBattle.TankFireEffect.transform.forward;
 
-		GameMap.TankFireEffect.Emit( start_pos + shell_offset, Vector3.zero, size, death_effect_delay, color );
-		MyTransform.forward = forward;
+		psbSwipeBattle.TankFireEffect.Emit( start_pos + shell_offset, Vector3.zero, size, rockFlightTime_, color );
+		baseTransform.forward = forward;
 		
 		Vector3 esGeneratePos = start_pos;
-		esGeneratePos.x = esGeneratePos.x + ( launch_vec.x * death_effect_delay );
-		esGeneratePos.y = esGeneratePos.y + ( launch_vec.y * death_effect_delay );
-		esGeneratePos.z = esGeneratePos.z + ( launch_vec.z * death_effect_delay );
+		esGeneratePos.x = esGeneratePos.x + ( launch_vec.x * rockFlightTime_ );
+		esGeneratePos.y = esGeneratePos.y + ( launch_vec.y * rockFlightTime_ );
+		esGeneratePos.z = esGeneratePos.z + ( launch_vec.z * rockFlightTime_ );
 
 		//最終的に移動する目的地を指定する
-		StartCoroutine( delayShowBulletHitEffect( death_effect_delay, esGeneratePos ) );
+		StartCoroutine( delayShowBulletHitEffect( rockFlightTime_, esGeneratePos ) );
 
 		// 音再生
 		SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE( "SE_154" );
@@ -148,20 +148,20 @@ public class SwipeTeam_HeavyTank : SwipeTeam
 	{
 		UnitBase targetUnit = GetTarget();
 		if ( targetUnit != null && shoot_count == 0 ) {
-			Vector3 distance = targetUnit.MyTransform.position - pos;
+			Vector3 distance = targetUnit.baseTransform.position - pos;
 			if ( TargetHitCheck( distance ) == true ) {
 				Vector3 per_start_pos = pos;
 				per_start_pos.y += this.GetShotPosOffset();
-				Vector3 target_position = targetUnit.MyTransform.position;
+				Vector3 target_position = targetUnit.baseTransform.position;
 				target_position.y += this.GetShotPosOffset();
 
 				EmitBullet( per_start_pos, target_position );
 			}
-		} else if ( is_add_attack == true ) {
+		} else if ( IsDefenseSoldier == true ) {
 			Vector3 per_start_pos = pos;
 			per_start_pos.y += this.GetShotPosOffset();
-			Vector3 target_position = add_attack_pos;
-			target_position.z -= Random.Range( 0, add_attack_distance * 0.5f );
+			Vector3 target_position = ThrowPos;
+			target_position.z -= Random.Range( 0, ThrowPosRange * 0.5f );
 			EmitBullet( per_start_pos, target_position );
 		}
 	}
@@ -176,7 +176,7 @@ public class SwipeTeam_HeavyTank : SwipeTeam
 		if ( icon == null ) {
 			icon_count = CalcBulletIconCount();
 			int attack_count = Mathf.Clamp( icon_count, 0, BULLET_ICON_MAX );
-			icon = GameMap.GUI_Battle.AddBulletIcon( pos + new Vector3( 0, HP_GAUGE_OFFSET, 0 ), GetBulletIconOffset(), attack_count - 1 );
+			icon = psbSwipeBattle.GUI_Battle.AddBulletIcon( pos + new Vector3( 0, HP_GAUGE_OFFSET, 0 ), GetBulletIconOffset(), attack_count - 1 );
 		}
 	}
 
@@ -185,9 +185,9 @@ public class SwipeTeam_HeavyTank : SwipeTeam
 		if ( icon ) {
 			icon_count = CalcBulletIconCount();
 			int attack_count = Mathf.Clamp( icon_count, 0, BULLET_ICON_MAX );
-			icon.count = attack_count - 1;
+			icon.bulletNum = attack_count - 1;
 
-			GameMap.GUI_Battle.UpdateBulletIcon( icon, pos + new Vector3( 0, HP_GAUGE_OFFSET, 0 ) );
+			psbSwipeBattle.GUI_Battle.UpdateBulletIcon( icon, pos + new Vector3( 0, HP_GAUGE_OFFSET, 0 ) );
 		}
 	}
 

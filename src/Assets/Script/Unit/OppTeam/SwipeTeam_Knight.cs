@@ -18,9 +18,9 @@ public class SwipeTeam_Knight : SwipeTeam {
 
 	public override void AttackProc () {
 
-		if ( atk_dur <= 0 ) {
+		if ( attackTimer_ <= 0 ) {
 			
-			atk_dur = GetAttackDuration();
+			attackTimer_ = GetAttackDuration();
 			_noAttack = false;	// 攻撃フラグを元に戻す
 			_attackSkill = 0;
 
@@ -52,18 +52,18 @@ public class SwipeTeam_Knight : SwipeTeam {
 		// ターゲットした敵がまだターゲットスクリプトと同じか？
 		if ( _setTargetScript != TargetScript ) {
 			
-			atk_dur = 0;
+			attackTimer_ = 0;
 			return;
 		}
 
-		Vector3	vec = TargetScript.myTransform.position-myTransform.position;
+		Vector3	vec = TargetScript.baseTransform.position-baseTransform.position;
 
 		// 敵と対峙している？
 		if( TargetHitCheck( vec ) ) {
 
 			this.TargetAddDamage( GetAttackPower(), true, false );	// 攻撃力とスタンフラグ
 
-			SoundPlayer.mInst.PlaySE(GetAttackSEName(),false,true);	// SE再生
+			SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE(GetAttackSEName(),false,true);	// SE再生
 
 			// チームスキル発動
 			if ( IsPeriodicalSearch() ) {
@@ -93,7 +93,7 @@ public class SwipeTeam_Knight : SwipeTeam {
 		if( funcname.IndexOf( "Attack" ) != -1 ) {
 
 			// 岩投げ？
-			if ( _isEnableRock ) {
+			if ( IsDefenseSoldier ) {
 
 				ShootRock( pos );
 			}

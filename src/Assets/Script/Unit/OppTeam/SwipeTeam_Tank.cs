@@ -15,7 +15,7 @@ public class SwipeTeam_Tank : SwipeTeam {
 
 		if (Stat != TeamStat.Attack) {
 			
-			atk_dur = GetAttackDuration();
+			attackTimer_ = GetAttackDuration();
 			_noAttack = false;
 
 			base.AttackProc();
@@ -23,10 +23,10 @@ public class SwipeTeam_Tank : SwipeTeam {
 		} else {
 
 			// 攻撃間隔更新
-			atk_dur = atk_dur - Time.deltaTime;
+			attackTimer_ = attackTimer_ - Time.deltaTime;
 
 			// 拠点攻撃
-			if (_noAttack == false && atk_dur <= GetAttackDuration() * 0.7f) {
+			if (_noAttack == false && attackTimer_ <= GetAttackDuration() * 0.7f) {
         
 				_noAttack = true;
 
@@ -38,12 +38,12 @@ public class SwipeTeam_Tank : SwipeTeam {
 					SearchTarget();		// ターゲットサーチ
 				}
 
-				SoundPlayer.mInst.PlaySE(GetAttackSEName(),false,true);	// SE再生
+				SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE(GetAttackSEName(),false,true);	// SE再生
 
-			} else if( atk_dur <= 0 ) {
+			} else if( attackTimer_ <= 0 ) {
                 
 				// タイマー更新
-				atk_dur = GetAttackDuration();
+				attackTimer_ = GetAttackDuration();
         
 				// 攻撃中止
 				ChangeStat( TeamStat.None );

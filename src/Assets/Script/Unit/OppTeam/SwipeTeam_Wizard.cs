@@ -23,9 +23,9 @@ public class SwipeTeam_Wizard : SwipeTeam {
 
     public override void AttackProc()
     {
-        if( atk_dur <= 0 ) {
+        if( attackTimer_ <= 0 ) {
             
-            atk_dur = GetAttackDuration();
+            attackTimer_ = GetAttackDuration();
 			_atk_no = 0;
             
             // ターゲットスクリプト記録
@@ -43,14 +43,14 @@ public class SwipeTeam_Wizard : SwipeTeam {
 	// 魔法追加
 	public void EmitMagic( Vector3 from, Vector3 to )
 	{
-		if ( this.light_range <= 0 ) {
+		if ( this.vitality <= 0 ) {
 			return;
 		}
 
 		// ターゲットした敵がまだターゲットスクリプトと同じか？
 		if ( _setTargetScript != TargetScript ) {
 			
-			atk_dur = 0f;
+			attackTimer_ = 0f;
 			return;
 		}
 
@@ -58,23 +58,23 @@ public class SwipeTeam_Wizard : SwipeTeam {
 		
 		float distance = Vector3.Distance (to, from);
 		Vector3 force = (to-from).normalized * MAGIC_SPEED;
-		ParticleSystem particle = myTransBU.MagicEffect;
+		ParticleSystem particle = psbSwipeBattle.MagicEffect;
 
 		Vector2 force2 = new Vector2(force.x, force.z);
 		float HIT_ADJUST = 1f;	// ヒットエフェクトの表示を調整
-		this.DamageHitDelay = (distance - (GetTargetUnitRadius() - HIT_ADJUST)) / force2.magnitude;		// 命中時間
-		if( this.DamageHitDelay < 0f ) this.DamageHitDelay = 0f;
+		this.rockFlightTime_ = (distance - (GetTargetUnitRadius() - HIT_ADJUST)) / force2.magnitude;		// 命中時間
+		if( this.rockFlightTime_ < 0f ) this.rockFlightTime_ = 0f;
 
-		particle.Emit (from,force,particle.startSize, this.DamageHitDelay, particle.startColor);
+		particle.Emit (from,force,particle.startSize, this.rockFlightTime_, particle.startColor);
 
 		// 着弾位置まで伸ばす
 		Vector3 endPos = from;
-		endPos.x += force.x * this.DamageHitDelay;
-		endPos.y += force.y * this.DamageHitDelay;
-		endPos.z += force.z * this.DamageHitDelay;
+		endPos.x += force.x * this.rockFlightTime_;
+		endPos.y += force.y * this.rockFlightTime_;
+		endPos.z += force.z * this.rockFlightTime_;
 
 		// 着弾時間が来たら被ダメやノックバックを技能
-		StartCoroutine(delayShowBulletHitEffect(DamageHitDelay, endPos));
+		StartCoroutine(delayShowBulletHitEffect(rockFlightTime_, endPos));
 	}
 	 		
 
@@ -104,7 +104,7 @@ public class SwipeTeam_Wizard : SwipeTeam {
 		StartExplosion( targetPos );
 
 		// SE再生
-		SoundPlayer.mInst.PlaySE(GetAttackSEName(),false,true);
+		SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE(GetAttackSEName(),false,true);
 
 		// チームスキル発動
 		if ( IsPeriodicalSearch() ) {
@@ -129,25 +129,25 @@ public class SwipeTeam_Wizard : SwipeTeam {
 			if(  target != null && _atk_no == 0) {
 
 				// 当たる射程にいる？
-				Vector3	vec = target.myTransform.position-myPos;
+				Vector3	vec = target.baseTransform.position-myPos;
 				if( TargetHitCheck( vec ) ) {
 
 					// 着弾位置まで伸ばす
 					Vector3 myPosEdit = myPos;
 					myPosEdit.y += GetShotPosOffset();
-					Vector3 hitPos = target.myTransform.position;
+					Vector3 hitPos = target.baseTransform.position;
 					hitPos.y += GetShotPosOffset();
 
 					EmitMagic( myPosEdit, hitPos);
 				}
 			}
-			else if( _isEnableRock ) {
+			else if( IsDefenseSoldier ) {
 				
 				Vector3 myPosEdit = myPos;
 				myPosEdit.y += GetShotPosOffset();
 
-				Vector3 hitPos = shootHitPos;
-				hitPos.z -= UnityEngine.Random.Range(0f, shootRockRadius*0.5f);
+				Vector3 hitPos = ThrowPos;
+				hitPos.z -= UnityEngine.Random.Range(0f, ThrowPosRange*0.5f);
 
 				EmitMagic( myPosEdit, hitPos);
 			}
@@ -161,7 +161,7 @@ public class SwipeTeam_Wizard : SwipeTeam {
 		if (_iconScript == null) {
 			_iconNumber = CalcMagicIconCount ();
 			int num = Mathf.Clamp (_iconNumber, 0, DEFAULT_ICON_NUM);
-			_iconScript = myTransBU.GUI_Battle.AddBulletIcon (worldPos, GetBulletIconOffset (), num - 1);
+			_iconScript = psbSwipeBattle.GUI_Battle.AddBulletIcon (worldPos, GetBulletIconOffset (), num - 1);
 		}
 	}
 
@@ -172,8 +172,8 @@ public class SwipeTeam_Wizard : SwipeTeam {
 			//表示数の変更による再生成処理
 			_iconNumber = CalcMagicIconCount ();
 			int num = Mathf.Clamp (_iconNumber, 0, DEFAULT_ICON_NUM);
-			_iconScript.Attribute = num - 1;
-			myTransBU.GUI_Battle.UpdateBulletIcon (_iconScript, worldPos);
+			_iconScript.bulletNum = num - 1;
+			psbSwipeBattle.GUI_Battle.UpdateBulletIcon (_iconScript, worldPos);
 		}
 	}
 
