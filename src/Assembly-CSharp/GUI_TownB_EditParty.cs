@@ -247,17 +247,17 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
     public override void setupLayout( GUI_TownB_ContentsLayout layout, UIPanel panel )
     {
         var tguiwidget = GetComponent<UIWidget>();
-        tguiwidget.leftAnchor.target   = layout.ࢂ;
-        tguiwidget.rightAnchor.target  = layout.ࢂ;
-        tguiwidget.topAnchor.target    = layout.ࢂ;
+        tguiwidget.leftAnchor.target   = layout.middleTransform;
+        tguiwidget.rightAnchor.target  = layout.middleTransform;
+        tguiwidget.topAnchor.target    = layout.middleTransform;
 
         tguiwidget = hgb.GetComponent<UIWidget>();
-        tguiwidget.leftAnchor.target  = layout.ࡺ;
-        tguiwidget.rightAnchor.target = layout.ࡺ;
+        tguiwidget.leftAnchor.target  = layout.headerTransform;
+        tguiwidget.rightAnchor.target = layout.headerTransform;
 
         tguiwidget = bottomButton.GetComponent<UIWidget>();
-        tguiwidget.leftAnchor.target  = layout.ࡺ;
-        tguiwidget.rightAnchor.target = layout.ࡺ;
+        tguiwidget.leftAnchor.target  = layout.headerTransform;
+        tguiwidget.rightAnchor.target = layout.headerTransform;
     }
 
 
@@ -269,7 +269,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
         {
             mGesture.swipeEvt += (mDirection =>
             {
-                if (GUI_TownB_Properties.Instance.ࢩ == false) { return; }
+                if (GUI_TownB_Properties.Instance.isButtonUse == false) { return; }
 
                 if (mDirection == kgGesture.Direction.left)
                 {
@@ -361,7 +361,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
     void swapEditView(GUI_TownB_EditView.Direction direction)
     {
         isSwapping = true;
-        GUI_TownB_Properties.Instance.ࢩ = false;
+        GUI_TownB_Properties.Instance.isButtonUse = false;
         controller.ࢂ             = false;
 
         var  mcurrentView = editViews[ currentView ];
@@ -371,7 +371,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
         mnextView.fadein( direction, ()=>
             {
                 controller.ࢂ     = true;
-                GUI_TownB_Properties.Instance.ࢩ = true;
+                GUI_TownB_Properties.Instance.isButtonUse = true;
                 isSwapping         = false;
             }
         );
