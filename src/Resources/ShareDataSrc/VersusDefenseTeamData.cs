@@ -90,6 +90,13 @@ namespace Share
 			//壁は３つ固定
 			this.wallData = new VersusDefenseTeamWallData[3];
 		}
+
+		public VersusDefenseTeamData( long id, string name, int playerLevel, int turretLevel ) : this() {
+			this.id = id;
+			this.name = name;
+			this.playerLevel = playerLevel;
+			this.turretLevel = turretLevel;
+		}
 		
 		/// <summary>
 		/// プレイヤーレベル.

@@ -469,16 +469,257 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
     public static IEnumerator Defense_LockGuardian(int uid, bool isLock, Action<bool, SERVER_CODE> callback)
     {
         GuardianData data = ShareDefenseDB.ins.GetGuardianDataByUid(uid);
-        if (data == null || data.lockState.isLock == isLock)
+        if (data == null || data.IsLocked == isLock)
         {
-            callback(data != null && data.lockState.isLock, data == null ? SERVER_CODE.OTHER : SERVER_CODE.OK);
+            callback(data != null && data.IsLocked, data == null ? SERVER_CODE.OTHER : SERVER_CODE.OK);
             yield break;
         }
         SERVER_CODE serverResult = SERVER_CODE.OK;
         yield return Instance.StartCoroutine(Request<Protect>(() => Protect.toggle(Instance, (int)uIdxType.GUARDIAN, GetuIdx(uid, uIdxType.GUARDIAN)), (code, result) => serverResult = result));
         if (serverResult == SERVER_CODE.OK)
-            data.lockState.isLock = isLock;
-        callback(data.lockState.isLock, serverResult);
+            data.IsLocked = isLock;
+        callback(data.IsLocked, serverResult);
+    }
+    #endregion
+
+    #region クエスト・バトル
+    // 受け取ったクエスト一覧をステージの状態とクエストボーナスにする
+    private static void ApplyQuestList(QuestList list)
+    {
+        Dictionary<int, int> stageStatus = new Dictionary<int, int>();
+        List<QuestBonusData> bonusList = new List<QuestBonusData>();
+        QUEST_TYPE[] questTypes = { QUEST_TYPE.NORMAL, QUEST_TYPE.TECHNICAL, QUEST_TYPE.SPECIAL };
+        int[] questCounts = { list.normalQuestListCnt, list.technicalQuestListCnt, list.specialQuestListCnt };
+        for (int t = 0; t < questTypes.Length; t++)
+        {
+            for (int i = 0; i < questCounts[t]; i++)
+            {
+                QuestListItem quest = (t == 0) ? list.normalQuestList(i) : (t == 1) ? list.technicalQuestList(i) : list.specialQuestList(i);
+                for (int j = 0; j < quest.stageListCnt; j++)
+                {
+                    QuestStageListItem stage = quest.stageList(j);
+                    // クリア済み:2 新規:0 挑戦中:1
+                    stageStatus[stage.stageNo] = (stage.isClear != 0) ? 2 : (stage.isNew != 0) ? 0 : 1;
+                }
+                // スペシャルクエストは期限をボーナスの期限として持つ
+                if (quest.isBonus != 0 || questTypes[t] == QUEST_TYPE.SPECIAL)
+                {
+                    QUEST_BONUS_TYPE bonusType = (quest.isBonus != 0) ? (QUEST_BONUS_TYPE)quest.bonusType : QUEST_BONUS_TYPE.NONE;
+                    long endDate = (questTypes[t] == QUEST_TYPE.SPECIAL) ? quest.questEndDate : quest.bonusEndDate;
+                    bonusList.Add(new QuestBonusData(questTypes[t], quest.questNo, bonusType, (float)quest.bonusRate, UnixTimeToSystemDate(endDate)));
+                }
+            }
+        }
+        ShareQuestDB questDB = ShareQuestDB.Instance;
+        questDB.UpdateStageDataSetByQuestListResult(stageStatus);
+        questDB.UpdateQuestBonusDataSet(bonusList.ToArray());
+        questDB.UpdateWorldMapData(null);
+    }
+
+    // 受け取ったヘルパー一覧を援軍データにする
+    private static HelperTroopsData[] ToHelperTroopsDatas(HelperList list)
+    {
+        HelperTroopsData[] helpers = new HelperTroopsData[list.helperListCnt];
+        for (int i = 0; i < helpers.Length; i++)
+        {
+            HelperListItem helper = list.helperList(i);
+            helpers[i] = new HelperTroopsData(helper.publicUserId, (int)helper.uTroopsIdx, helper.troopsNo, helper.troopsLvl,
+                                              helper.limitBreakCnt, helper.troopsSpSkillLvl, helper.troopsWeaponNo, helper.troopsWeaponNo != 0, helper.userName,
+                                              helper.nationRank, helper.friendPt, UnixTimeToSystemDate(helper.lastPlayDate));
+        }
+        return helpers;
+    }
+
+    // クエスト一覧の取得
+    public static IEnumerator Battle_GetQuestInfo(Action<WorldMapData, SERVER_CODE> onResult)
+    {
+        yield return Instance.StartCoroutine(Request<Battle>(() => Battle.getQuestList(Instance), (code, result) => {
+            if (code == 0)
+                ApplyQuestList(Battle.getQuestListResult());
+            onResult(code == 0 ? ShareQuestDB.Instance.WorldMapData : null, result);
+        }));
+    }
+
+    // 援軍の取得
+    public static IEnumerator Battle_GetHelperInfo(Action<HelperTroopsData[], SERVER_CODE> onResult)
+    {
+        yield return Instance.StartCoroutine(Request<Battle>(() => Battle.getHelperList(Instance), (code, result) => {
+            onResult(code == 0 ? ToHelperTroopsDatas(Battle.getHelperListResult()) : null, result);
+        }));
+    }
+
+    // ワールドマップを更新してから援軍を取得
+    public static IEnumerator Quest_UpdateWorldMapInfoAndGetHelperInfo(Action<HelperTroopsData[], SERVER_CODE> onResult)
+    {
+        SERVER_CODE questResult = SERVER_CODE.OK;
+        yield return Instance.StartCoroutine(Battle_GetQuestInfo((data, result) => questResult = result));
+        if (questResult != SERVER_CODE.OK)
+        {
+            onResult(null, questResult);
+            yield break;
+        }
+        yield return Instance.StartCoroutine(Battle_GetHelperInfo(onResult));
+    }
+
+    // クエスト戦闘の開始 (選択中のステージ・メインパーティー・援軍で始める)
+    public static IEnumerator Battle_StartBattle(Action<SERVER_BATTLE_CODE, SERVER_CODE, Action<SERVER_BATTLE_CODE, SERVER_CODE>> doProc, Action<SERVER_BATTLE_CODE, SERVER_CODE> callback)
+    {
+        GameDataHolder gd = GameDataHolder.Instance;
+        HelperTroopsData helper = gd.SelectedFriend;
+        int partyNo = Generic.OffenseParty.MainPartyNo;
+        yield return Instance.StartCoroutine(Request<Battle>(() => Battle.startBattle(Instance, (int)gd.QuestType, gd.QuestNo, gd.SelectedStageIndex, partyNo,
+            helper != null ? helper.HelperUid : 0, helper != null ? helper.HelperKey : 0L, helper != null ? helper.Assist : 0, helper != null ? helper.AssistLv : 0,
+            helper != null ? helper.AssistSkillLv : 0, helper != null ? helper.HelperWeaponNo : 0, helper != null ? helper.AssistRevNum : 0), (code, result) => {
+            if (code == 0)
+            {
+                // ドロップするアイテムを記録する
+                DropItemList drops = Battle.getStartBattleResult();
+                for (int i = 0; i < drops.dropItemListCnt; i++)
+                {
+                    DropItemListItem drop = drops.dropItemList(i);
+                    gd.AddDropItemDataList(new DropItemData(drop.wave, drop.unitType, drop.dropType, drop.dropValue1, drop.dropValue2));
+                }
+                ContinueJewel = drops.continueJewel;
+            }
+            doProc((SERVER_BATTLE_CODE)code, result, callback);
+        }));
+    }
+
+    // クエスト戦闘の終了
+    public static IEnumerator Battle_EndBattle(SwipeBattle.BattleEndParam param, Action<SwipeBattle.BattleEndResult, SERVER_BATTLE_CODE, SERVER_CODE> callback)
+    {
+        HelperTroopsData helper = GameDataHolder.Instance.SelectedFriend;
+        List<TroopsListItem> troopsList = new List<TroopsListItem>();
+        List<TroopsConsumePopulationListItem> consumeList = new List<TroopsConsumePopulationListItem>();
+        long consumePopulation = 0;
+        foreach (SwipeBattle.TroopsResult troops in param.troops)
+        {
+            TroopsData data = (troops != null) ? ShareTroopsDB.inst.GetTroopsDataByUid(troops.trpId) : null;
+            if (data == null)
+                continue;
+            long uIdx = GetuIdx(data.Uid, uIdxType.TROOPS);
+            troopsList.Add(new TroopsListItem(uIdx, data.No, data.Level, data.SkillLevel, data.TownWeaponNo, data.LimitExceedCount));
+            consumeList.Add(new TroopsConsumePopulationListItem(uIdx, troops.unitCost));
+            consumePopulation += troops.unitCost;
+        }
+        List<WavePlayDataListItem> waveList = new List<WavePlayDataListItem>();
+        for (int i = 0; i < param.fWaveCharaHp.Length && param.fWaveCharaHp[i].fm_time > 0; i++)
+        {
+            waveList.Add(new WavePlayDataListItem(i + 1, param.fWaveCharaHp[i].fm_time, 0, 0, param.fWaveCharaHp[i].fm_castle_gauge, consumeList));
+        }
+        EndBattleParam endParam = new EndBattleParam(consumePopulation, 0, param.fm_clear_time, param.fm_result,
+            helper != null ? helper.HelperUid : 0, helper != null ? helper.HelperKey : 0L, helper != null ? helper.Assist : 0, helper != null ? helper.AssistLv : 0,
+            helper != null ? helper.AssistSkillLv : 0, helper != null ? helper.HelperWeaponNo : 0, helper != null ? helper.AssistRevNum : 0, waveList, troopsList);
+
+        yield return Instance.StartCoroutine(Request<Battle>(() => Battle.endBattle(Instance, endParam), (code, result) => {
+            if (code != 0)
+            {
+                callback(null, (SERVER_BATTLE_CODE)code, result);
+                return;
+            }
+            // 獲得したゴールドと経験値を反映する
+            BattleResult battleResult = Battle.getEndBattleResult();
+            SharePlayerDB.instance.GetPlayerData().SetGold(battleResult.goldTotal);
+            for (int i = 0; i < battleResult.troopsListCnt; i++)
+            {
+                BattleTroopsResultListItem item = battleResult.troopsList(i);
+                TroopsData data = ShareTroopsDB.inst.GetTroopsDataByUid(GetRefIndex(item.uTroopsIdx, uIdxType.TROOPS));
+                if (data == null)
+                    continue;
+                data.Exp = item.expTotal;
+                data.Level = item.lvl;
+            }
+            callback(new SwipeBattle.BattleEndResult(), SERVER_BATTLE_CODE.OK, result);
+        }));
+    }
+
+    // コンティニュー (ジュエルを使う)
+    public static IEnumerator Battle_ContinueBattle(int continueNum, Action<bool> callback)
+    {
+        yield return Instance.StartCoroutine(Request<Battle>(() => Battle.continueBattle(Instance, continueNum), (code, result) => {
+            if (code == 0)
+                SharePlayerDB.instance.GetPlayerData().SetJewel(Battle.getContinueBattleResult().jewel);
+            callback(code == 0);
+        }));
+    }
+
+    // 戦術の購入 (ジュエルを使う)
+    public static IEnumerator Battle_BuyStrategy(int kind, Action<bool> callback)
+    {
+        yield return Instance.StartCoroutine(Request<WebAPI>(() => WebAPI.buyStrategy(Instance, kind, kind), (code, result) => {
+            if (code == 0)
+                SharePlayerDB.instance.GetPlayerData().SetJewel(WebAPI.getResponseKeyInt("jewel"));
+            callback(code == 0);
+        }));
+    }
+    #endregion
+
+    #region 対人戦
+    //! 最後にマッチングした対戦
+    private static MachtPvPPlayer lastMatchPvpPlayer;
+
+    // マッチングの結果を防衛チームにする
+    private static void MatchPvpPlayerResult(int code, SERVER_CODE result, Action<VersusDefenseTeamData, SERVER_BATTLE_CODE, SERVER_CODE> callback)
+    {
+        if (code != 0)
+        {
+            _HasNotHit = (code == (int)SERVER_BATTLE_CODE.MATCH_PVP_NONE);
+            callback(null, (SERVER_BATTLE_CODE)code, result);
+            return;
+        }
+        lastMatchPvpPlayer = Battle.getMatchPvpPlayerResult();
+        VersusDefenseTeamData team = new VersusDefenseTeamData(lastMatchPvpPlayer.pvpId, lastMatchPvpPlayer.userName, lastMatchPvpPlayer.rank, lastMatchPvpPlayer.defenseLvl);
+        callback(team, SERVER_BATTLE_CODE.OK, result);
+    }
+
+    // 対戦相手のマッチング
+    public static IEnumerator PvP_Matching(Action<VersusDefenseTeamData, SERVER_BATTLE_CODE, SERVER_CODE> callback)
+    {
+        yield return Instance.StartCoroutine(Request<Battle>(() => Battle.matchPvpPlayer(Instance), (code, result) => MatchPvpPlayerResult(code, result, callback)));
+    }
+
+    // 対戦相手を変える (前の対戦の次の相手)
+    public static void GetPvPMatchingData(Action<VersusDefenseTeamData, SERVER_BATTLE_CODE, SERVER_CODE> callback)
+    {
+        if (lastMatchPvpPlayer == null)
+        {
+            Instance.StartCoroutine(PvP_Matching(callback));
+            return;
+        }
+        long pvpId = lastMatchPvpPlayer.pvpId;
+        Instance.StartCoroutine(Request<Battle>(() => Battle.matchPvpPlayerNext(Instance, pvpId), (code, result) => MatchPvpPlayerResult(code, result, callback)));
+    }
+
+    // 対人戦の受け付け (ON/OFF)
+    public static IEnumerator PvP_SetPvpStatus(PVP_TYPE type, Action<SERVER_CODE> callback)
+    {
+        yield return Instance.StartCoroutine(Request<Battle>(() => Battle.setPvpStatus(Instance, (int)type), (code, result) => callback(result)));
+    }
+    #endregion
+
+    #region 錬成
+    // 錬成した守護者の受け取り
+    public static IEnumerator Product_GetProductedGuardian(Action<GuardianData, SERVER_PLANT_CODE, SERVER_CODE> callback)
+    {
+        int serverCode = 0;
+        SERVER_CODE serverResult = SERVER_CODE.OK;
+        yield return Instance.StartCoroutine(Request<Plant>(() => Plant.getGuardianInfo(Instance), (code, result) => { serverCode = code; serverResult = result; }));
+        if (serverCode != 0)
+        {
+            callback(null, (SERVER_PLANT_CODE)serverCode, serverResult);
+            yield break;
+        }
+
+        GuardianInfo info = Plant.getGuardianInfoResult();
+        GuardianInformation guardianInfo = ShareDefenseDB.ins.GetGuardianInfoByNo(info.bossNo);
+        int[] skills = new int[info.skillListCnt];
+        for (int i = 0; i < skills.Length; i++)
+        {
+            skills[i] = info.skillList(i).skillNo;
+        }
+        GuardianParameterInformation param = new GuardianParameterInformation(guardianInfo.element, info.hp, info.attack, (float)info.speed,
+                                                                              guardianInfo.personarity, false, skills, GuardianAdjustmentInformation.NewRand(), guardianInfo.guardianType);
+        callback(new GuardianData(0, info.bossNo, param), SERVER_PLANT_CODE.OK, serverResult);
     }
     #endregion
 }
