@@ -14,13 +14,13 @@ public partial class GUI_TownB_SidePurchaseAmountInfo : GUI_TownB_SideContents
     public void updatePurchaseAmount()
     {
         var p_data = SharePlayerDB.instance.GetPlayerData();
-        if (p_data.vip >= 20)
+        if (p_data.birth_age >= 20)
         {
             this.hide();
             return;
         }
-        this._remainLabel.text = p_data.rmb.ToString("#,###0") + "円";
-        var limit = ShareShop.Instance.GetLimitPurchasedAmount(p_data.vip);
+        this._remainLabel.text = p_data.puarchase_amount.ToString("#,###0") + "円";
+        var limit = ShareShop.Instance.GetLimitPurchasedAmount(p_data.birth_age);
         if (limit < 0)
         {
             this.hide();
@@ -28,7 +28,7 @@ public partial class GUI_TownB_SidePurchaseAmountInfo : GUI_TownB_SideContents
         }
 
         Color color;
-        if (limit <= p_data.rmb)
+        if (limit <= p_data.puarchase_amount)
         {
             color = Color.red;
         }

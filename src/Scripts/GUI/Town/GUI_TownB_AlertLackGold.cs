@@ -44,7 +44,7 @@ public partial class GUI_TownB_AlertLackGold : GUI_TownB_AlertContentBase
 		{
 			instance.GameAction(Share.ACTION.OK, null);
 			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
-			if (playerData.gem < this.requireJewel)
+			if (playerData.jewel < this.requireJewel)
 			{
 				this.alertRoot.townB.alertLackJewel.show(null, null);
 				return;
@@ -83,7 +83,7 @@ public partial class GUI_TownB_AlertLackGold : GUI_TownB_AlertContentBase
 		stringBuilder.AppendFormat("聖霊石 {0:#,###0}個で\n", this.requireJewel);
 		stringBuilder.AppendFormat("不足分のゴールド {0:#,###0} を購入しますか？", this.lackGold);
 		this.infoMsg.text = stringBuilder.ToString();
-		this.capacityMsg.text = string.Format("聖霊石を {0:#,###0}個所持しています。", playerData.gem);
+		this.capacityMsg.text = string.Format("聖霊石を {0:#,###0}個所持しています。", playerData.jewel);
 		this.setRequireJewelLabel();
 		this.show();
 	}

@@ -54,13 +54,13 @@ public class GUI_TownB_ShopExpansionFrameStoreList : IGUI_TownB_ShopList
             switch (store.m_frameType)
             {
                 case ShopStoreFrameData.FRAME_TYPE.TROOPS:
-                    haveNum = playerData.haveTroopsFrameNum;
+                    haveNum = playerData.max_troops;
                     break;
                 case ShopStoreFrameData.FRAME_TYPE.ITEM:
-                    haveNum = playerData.haveItemFrameNum;
+                    haveNum = playerData.max_item;
                     break;
                 case ShopStoreFrameData.FRAME_TYPE.GUARDIAN:
-                    haveNum = playerData.haveGuardianFrameNum;
+                    haveNum = playerData.max_guardian;
                     break;
                 default:
                     break;

@@ -97,7 +97,7 @@ public partial class GUI_TownB_ShopItemData : MonoBehaviour
         shopType = SHOP_TYPE.JEWEL;
 
         var pdata = SharePlayerDB.instance.GetPlayerData();
-        bool isOver = 999999 < (pdata.haveJewel + a_data.addAmount);
+        bool isOver = 999999 < (pdata.jewel + a_data.addAmount);
         updateCanSelect(isOver, false);
 
         //  値段
@@ -125,8 +125,8 @@ public partial class GUI_TownB_ShopItemData : MonoBehaviour
         shopType = SHOP_TYPE.GOLD;
 
         var pdata = SharePlayerDB.instance.GetPlayerData();
-        bool isOver = 999999999 < (pdata.haveGold + a_data.addAmount);
-        bool isLack = pdata.haveJewel < a_data.price;
+        bool isOver = 999999999 < (pdata.gold + a_data.addAmount);
+        bool isLack = pdata.jewel < a_data.price;
         updateCanSelect(isOver, isLack);
 
         //  値段
@@ -166,7 +166,7 @@ public partial class GUI_TownB_ShopItemData : MonoBehaviour
            a_maxTgtValue < a_tgtValue + getTgtValue);
 
         var pdata = SharePlayerDB.instance.GetPlayerData();
-        bool isLack = pdata.haveJewel < hateJewelNum;
+        bool isLack = pdata.jewel < hateJewelNum;
 
         updateCanSelect(isOver,isLack);
 
@@ -198,8 +198,8 @@ public partial class GUI_TownB_ShopItemData : MonoBehaviour
         shopType = SHOP_TYPE.VS_MEDAL;
 
         var pdata = SharePlayerDB.instance.GetPlayerData();
-        var isLack = pdata.haveJewel < a_data.price;
-        bool isOver = 3 < (pdata.haveVSMedalNum + a_data.addAmount);
+        var isLack = pdata.jewel < a_data.price;
+        bool isOver = 3 < (pdata.vs_medal + a_data.addAmount);
         updateCanSelect(isOver, isLack);
 
         //  値段
@@ -228,7 +228,7 @@ public partial class GUI_TownB_ShopItemData : MonoBehaviour
         shopType = SHOP_TYPE.EXPANSION_STORE_FRAME;
 
         var pdata = SharePlayerDB.instance.GetPlayerData();
-        var isLack = pdata.haveJewel < a_data.price;
+        var isLack = pdata.jewel < a_data.price;
         bool isOver = false;
         string targetText = string.Empty;
         switch (a_data.m_frameType)

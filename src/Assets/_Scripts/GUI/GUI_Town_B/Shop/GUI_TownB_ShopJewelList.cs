@@ -37,7 +37,7 @@ public class GUI_TownB_ShopJewelList : IGUI_TownB_ShopList
         int limitNum = iss.GetLimitPurchasedAmount();
         if (0 < limitNum)
         {
-            m_jewelItemList = m_jewelItemList.Where(a => (pdata.jewelBuyNum + a.price) <= limitNum).ToArray();
+            m_jewelItemList = m_jewelItemList.Where(a => (pdata.puarchase_amount + a.price) <= limitNum).ToArray();
         }
     }
 
@@ -70,14 +70,14 @@ public class GUI_TownB_ShopJewelList : IGUI_TownB_ShopList
 
         var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
 		// 所持聖霊石の上限を超える場合は購入不可
-		if (999999 < pdata.haveJewel + chooseitem.addAmount) {
+		if (999999 < pdata.jewel + chooseitem.addAmount) {
 			alert.thisWindow.panelDepth = 1000;
 			alert.showShopError (Share.SERVER_CHARGE_CODE.CHARGE_START_JEWEL_OVER);
 			onExitAlert ();
 			return;
 		}
 		// 課金時　上限以内なら続ける
-		if (0 < limitNum && limitNum < pdata.jewelBuyNum + chooseitem.price) {
+		if (0 < limitNum && limitNum < pdata.puarchase_amount + chooseitem.price) {
 			alert.thisWindow.panelDepth = 1000;
 			alert.showShopError (Share.SERVER_CHARGE_CODE.CHARGE_START_PUARCHASED_AMOUNT_OVER);
 			onExitAlert ();
