@@ -14,7 +14,7 @@ public class GUI_TownB_PlantCrystalView : IGUI_TownB_ItemListView
 	{
 		Share.PlantData plantData = ShareFactoryDB.Instance.GetPlantData();
 
-		this.maxLevel = plantData.ask_max_level;
+		this.maxLevel = plantData.Level;
 	}
 
 	public evrovel.Pair<string, int>[] tagData
@@ -56,7 +56,7 @@ public class GUI_TownB_PlantCrystalView : IGUI_TownB_ItemListView
 	public void loadFromDB(
 	)
 	{
-		this.crystalParams = ShareItemDB.Instance.GetCrystalList().ToArray().OrderByDescending((e) => e.required_lv).ThenBy((e) => e.crystal_id).ToArray();
+		this.crystalParams = ShareItemDB.Instance.GetCrystalList().ToArray().OrderByDescending((e) => e.requireFactoryLevel).ThenBy((e) => e.getID).ToArray();
 		this.currentParams = this.crystalParams;
 		this.tags = new evrovel.Pair<string, int>[] {
 			evrovel.Pair.New<string, int>("結晶", this.crystalParams.Length),
@@ -101,9 +101,9 @@ public class GUI_TownB_PlantCrystalView : IGUI_TownB_ItemListView
 
 			widget.setCrystal(param);
 
-			bool isSatisfy = param.required_lv <= this.maxLevel;
+			bool isSatisfy = param.requireFactoryLevel <= this.maxLevel;
 			widget.enableTouch = isSatisfy;
-			widget.select_error = isSatisfy ? Share.SELECT_ERROR.NONE : Share.SELECT_ERROR.CANT_EQUIP_FIELD_LV;
+			widget.selectError = isSatisfy ? Share.SELECT_ERROR.NONE : Share.SELECT_ERROR.LACK_PLANT_LV;
 		}
 	}
 }

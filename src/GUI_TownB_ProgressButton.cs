@@ -139,7 +139,7 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
                     jewelLabel.color = this.appColor;
                 };
                 //デリゲートを確認画面に追加。
-                _alertConfirmBuy.alertWindow.onClose += OnComplete;
+                _alertConfirmBuy.thisWindow.onClose += OnComplete;
                 _alertConfirmBuy.show(type, progressType, _requireJewel, () =>
                 {
                     switch (type)
@@ -294,7 +294,7 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
         else
         {
             GUI_TownB_AlertLackJewel lackJewel = GUI_TownB_AlertWindowEx.Instance.contents.alertLackJewel;
-            lackJewel.activeWindow = 1000;
+            lackJewel.thisWindow.panelDepth = 1000;
             lackJewel.show();
         }
 
@@ -314,7 +314,7 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
 
         ShareAction.Instance.GameAction(ACTION.TAP);
         var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
-        alert.activeWindow = 1000;
+        alert.thisWindow.panelDepth = 1000;
         alert.showServerCommonError(localResultCode, serverResultCode);
     }
 }

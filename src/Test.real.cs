@@ -139,6 +139,14 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 	public int SelectedTroopsPartyIndex { get; set; }
 	//出撃ボタンで呼ぶ処理
 	public System.Collections.Generic.List<EventDelegate> sortieStartButton = new System.Collections.Generic.List<EventDelegate>();
+	//ステージ情報をセット中か
+	public bool IsInitSelectStage { get; set; }
+	//自動で出撃するか
+	public bool isAutomaticSortie { get; set; }
+	//基地レベルの最大値
+	public int castleLvAll { get; set; }
+	//ガイドページを表示中か
+	public bool isGuidePageActive { get; set; }
 
 	public Share.QUEST_TYPE QuestType
 	{

@@ -510,7 +510,7 @@ public class CityMain : MonoBehaviour
 			newGameTut.IsTutorial = !sceneChaned;
 			pvpTut.IsStarted = sceneChaned;
 			
-			SingletonMonoBehaviour<GUI_TownB_Properties>.Instance._IsVisibleGUI = false;
+			SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.townMapRoot = false;
 			this._isStartedWithTutorialGUI = true;
 		}
 		
@@ -660,8 +660,8 @@ public class CityMain : MonoBehaviour
 
 		if (_loadQuestResultCode != Share.SERVER_CODE.OK)
 		{
-			GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.Alert.AlertBasic;
-			alert._alertPriority = 1000;
+			GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+			alert.thisWindow.panelDepth = 1000;
 			alert.showServerCommonError((int)_loadQuestResultCode, _loadQuestResultCode, this.OnPushNetworkLoadQuestErrDialog);
 		}
 
@@ -703,7 +703,7 @@ public class CityMain : MonoBehaviour
 		}
 		if(RexOnlineProc.IsEnabled() && (!_Rex.IsTutorial || (_Rex.IsTutorial && this.IsFinishedPvpTutorialForPlayerData && this.TipsIndex == 9))){
 			// ウインドウが閉じられるまで待つ
-			while (this.GUI_Town.IsShowingWindow)
+			while (this.GUI_Town.displayEnable)
 			{
 				yield return null;
 			}
@@ -1124,7 +1124,7 @@ public class CityMain : MonoBehaviour
     /// <returns>タッチ対象がGUI上であればTRUE</returns>
 	bool CheckTouchGUI(Vector3 position)
 	{
-		if (!GUI_Town._IsVisibleGUI || _isCloseTownBg)
+		if (!GUI_Town.townMapRoot || _isCloseTownBg)
 		{
 			return true;
 		}
@@ -1589,7 +1589,7 @@ public class CityMain : MonoBehaviour
 		
 		GameDataHolder gd = GameDataHolder.Instance;
 		// フィールドに出発するボタンに関数を登録
-		EventDelegate.Add (GUI_Town.eventDelegates1,	OnClickQuestBattleStartConfirmButton);
+		EventDelegate.Add (GUI_Town.sortieStartButton,	OnClickQuestBattleStartConfirmButton);
 		// 対戦に出発するボタンに関数を登録
 		EventDelegate.Add(GUI_Town.eventDelegates2, OnClickVersusBattleStartConfirmButton);
 		// 初回ゲーム時にVSへ入れない警告を出して終了するボタンに関数を登録
@@ -1598,31 +1598,31 @@ public class CityMain : MonoBehaviour
 		EventDelegate.Add(GUI_Town.eventDelegates4, OnClickPreviewButton);
 		
 		// ガチャWindow関連のイベントを登録
-		GUI_Town.gachaWindow.openEvt += () => {
+		GUI_Town.gachaContent.openEvt += () => {
 			if (IsTutorial && this.TownTutorialProc != null)
 			{
 				TownTutorialProc.StartCheck_OpenGacha();
 			}
 		};
-		GUI_Town.gachaWindow.startGachaEvt += () => {
+		GUI_Town.gachaContent.startGachaEvt += () => {
 			if (IsTutorial && this.TownTutorialProc != null)
 			{
 				TownTutorialProc.StartCheck_GachaStart();
 			}
 		};
-		GUI_Town.gachaResultWindow.closeEvt += () => {
+		GUI_Town.gachaResultContent.closeEvt += () => {
 			if (IsTutorial && this.TownTutorialProc != null)
 			{
 				TownTutorialProc.StartCheck_GachaResultClose();
 			}
 		};
-		GUI_Town.confirmTroopsCombineWindow.combineCompleteEvt += () => {
+		GUI_Town.confirmTroopsCombine.combineCompleteEvt += () => {
 			if (IsTutorial && this.TownTutorialProc != null)
 			{
 				TownTutorialProc.StartCheck_TroopsCombineComplete();
 			}
 		};
-		GUI_Town.produceRecipeWindow.produceCompleteEvt += () => {
+		GUI_Town.gridTroopsCombine.produceCompleteEvt += () => {
 			if (IsTutorial && this.TownTutorialProc != null)
 			{
 				TownTutorialProc.StartCheck_WeaponProductCombineComplete();
@@ -1731,7 +1731,7 @@ public class CityMain : MonoBehaviour
 		GameDataHolder gd = GameDataHolder.Instance;
 
 		// 行くぜステージ
-		gd.SetSelectStage(GUI_Town._selectedQuestCategory, GUI_Town.selectedQuestIndex, GUI_Town.selectedStageIndex, true);
+		gd.SetSelectStage(GUI_Town.QuestType, GUI_Town.selectedQuestIndex, GUI_Town.selectedStageIndex, true);
 		gd.IsFirstPushStartButton = GUI_Town.isAutomaticSortie;
 
 		Share.HelperTroopsData helper = GUI_Town.selectedHelperTroopsData;
@@ -1789,7 +1789,7 @@ public class CityMain : MonoBehaviour
 		bool isFirstDefenceTest = ShareDefenseDB.ins.ExistsDefenseTestTeamData;
 		if (isFirstDefenceTest)
 		{
-			GUI_Town._IsVisibleGUI = false;
+			GUI_Town.townMapRoot = false;
 			this.StartCoroutine(this.PreviewApplyCo());
 		}
 		else
@@ -1859,8 +1859,8 @@ public class CityMain : MonoBehaviour
 			{
 				GUI_TownB_MainContentController.instance.getContents<GUI_TownB_Versus>().showSearchWaitWindow(false);
 				
-				GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.Alert.AlertBasic;
-				alert._alertPriority = 10000;
+				GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+				alert.thisWindow.panelDepth = 10000;
 				alert.show("対戦相手が見つかりませんでした", "対戦相手が見つかりませんでした。\nしばらく時間をあけてから再度お試しください。", this.OnPushPvPNone);
 			}
 			else
@@ -1953,7 +1953,7 @@ public class CityMain : MonoBehaviour
 				TipsIndex++;
 			}
 		
-			this.GUI_Town._IsVisibleGUI = false;
+			this.GUI_Town.townMapRoot = false;
 			if (0 < sceneId)
 			{
 				this._Rex.ChangeScene(RexStayProc.SceneType.Battle, sceneId, new System.Action<SERVER_BATTLE_CODE, SERVER_CODE> (NetworkCommCallback));
@@ -2311,7 +2311,7 @@ public class CityMain : MonoBehaviour
 			{
 				TownTutorialProc.SetTownTutorialMode(true, TownTutorialProc.IsTutorialStartRest);
 				
-				GUI_Town._IsVisibleGUI = false;
+				GUI_Town.townMapRoot = false;
 				
 				GUI_UserActionEventSetting.SetUseAction(false, null);
 			}
@@ -2367,11 +2367,11 @@ public class CityMain : MonoBehaviour
 		if (Code != Share.SERVER_CODE.OK)
 		{
 			// 通信エラー処理
-			GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.Alert.AlertBasic;
-			alert._alertPriority = 1000;
+			GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+			alert.thisWindow.panelDepth = 1000;
 			alert.showServerCommonError((int)battleCode, Code, this.OnPushNetworkErrDialog);
 			
-			this.GUI_Town._IsVisibleGUI = true;
+			this.GUI_Town.townMapRoot = true;
 		}
 	}
 	
@@ -2416,10 +2416,10 @@ public class CityMain : MonoBehaviour
 			}
 			
 			// 対象のリストを設定
-			GUI_Town._selectedQuestCategory = questType;
+			GUI_Town.QuestType = questType;
 		}
 		
-		Share.QuestData[] questList = worldMapData.GetQuests(GUI_Town._selectedQuestCategory);
+		Share.QuestData[] questList = worldMapData.GetQuests(GUI_Town.QuestType);
 		int scrollNo = 0;
 		if (questList != null && questList.Length > 0)
 		{
@@ -2680,7 +2680,7 @@ public class CityMain : MonoBehaviour
 		else if (IsTutorial)
 		{
 			TownTutorialProc.SetTownTutorialMode(true, TownTutorialProc.IsTutorialStartRest);
-			GUI_Town._IsVisibleGUI = false;
+			GUI_Town.townMapRoot = false;
 		}
 	}
 

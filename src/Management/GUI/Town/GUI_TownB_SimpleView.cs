@@ -54,6 +54,13 @@ public partial class GUI_TownB_SimpleView : MonoBehaviour
         set { _selectError = value; }
     }
 
+    //タッチを受け付けるか
+    public bool enableTouch
+    {
+        get { var col = GetComponent<BoxCollider>(); return col != null && col.enabled; }
+        set { var col = GetComponent<BoxCollider>(); if (col != null) col.enabled = value; }
+    }
+
     protected virtual void Start()
     {
         observeUiEvent();

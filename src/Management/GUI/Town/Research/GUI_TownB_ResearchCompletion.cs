@@ -28,7 +28,7 @@ public partial class GUI_TownB_ResearchCompletion : MonoBehaviour
 	}
 	void observeEvt()
 	{
-        GUI_TownB_GetItem getItem = GUI_TownB_AlertWindowEx.Instance.windows.getItem;
+        GUI_TownB_GetItem getItem = GUI_TownB_AlertWindowEx.Instance.contents.alertLoginBonusItem;
 
         UIEventListener.Get(_okBtn.gameObject).onClick += (GameObject _null) => {
 
@@ -39,21 +39,21 @@ public partial class GUI_TownB_ResearchCompletion : MonoBehaviour
             
             var titleText = "錬成結果";
 
-            if (pd.isGuardinaResearchType)
+            if (pd.IsSpecialProduction)
             {
                 SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
                 sp.GetProductedGuardianAsync((gd, plantCode, resultCode) =>
                 {
                     SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
-                    if (plantCode != SERVER_PLANT_CODE.NON || resultCode != SERVER_CODE.OK)
+                    if (plantCode != SERVER_PLANT_CODE.OK || resultCode != SERVER_CODE.OK)
                     {
-                        GUI_TownB_AlertBasic alt = GUI_TownB_AlertWindowEx.Instance.windows.alertBasic;
-                        alt.depth = 1000; //一番上にすると
+                        GUI_TownB_AlertBasic alt = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+                        alt.thisWindow.panelDepth = 1000; //一番上にすると
                         alt.showServerCommonError(0, resultCode, () => _okBtn.defaultColor = originColor);
                         return;
                     }
-                    getItem.depth = depth;
-                    getItem.show(titleText, gd._name, 1, onOk);
+                    getItem.thisWindow.panelDepth = depth;
+                    getItem.show(titleText, gd.GuardianInfo, 1, onOk);
                 });
             }
             else
@@ -62,10 +62,10 @@ public partial class GUI_TownB_ResearchCompletion : MonoBehaviour
                 sp.GetProductedWeaponMaterialsAsync((array, plantCode, resultCode) =>
                 {
                     SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
-                    if (plantCode != SERVER_PLANT_CODE.NON || resultCode != SERVER_CODE.OK)
+                    if (plantCode != SERVER_PLANT_CODE.OK || resultCode != SERVER_CODE.OK)
                     {
-                        GUI_TownB_AlertBasic alt = GUI_TownB_AlertWindowEx.Instance.windows.alertBasic;
-                        alt.depth = 1000; //一番上にすると
+                        GUI_TownB_AlertBasic alt = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+                        alt.thisWindow.panelDepth = 1000; //一番上にすると
                         alt.showServerCommonError(0, resultCode, () => _okBtn.defaultColor = originColor);
                         return;
                     }
@@ -78,7 +78,7 @@ public partial class GUI_TownB_ResearchCompletion : MonoBehaviour
                         }
                         ).ToArray();
 
-                    getItem.depth = depth;
+                    getItem.thisWindow.panelDepth = depth;
                     getItem.show(titleText, data, onOk);
                 });
             }

@@ -225,7 +225,7 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
     }
     private Boolean IsGuideWindowsOpen_TownB()
     {
-        return GUI_TownB_Properties.Instance.IgnoreDisappear;
+        return GUI_TownB_Properties.Instance.isGuidePageActive;
     }
     private Boolean IsGuideWindowsOpen_NoveGame()
     {

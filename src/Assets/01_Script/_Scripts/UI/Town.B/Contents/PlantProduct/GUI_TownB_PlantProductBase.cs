@@ -46,15 +46,15 @@ public abstract partial class GUI_TownB_PlantProductBase : GUI_TownB_Contents {
     }
 
     protected virtual void OnEnable() {
-        this.upper_bar_status.statusBar.show(true);
+        this.side.PlayerDataInfo.show(true);
         var list = ShareItemDB.Instance.GetCrystalList();
-        this.upper_bar_status.tabBar.setTabText(new string[] { "結晶" }, new string[] {
+        this.side.TabInfo.setTabText(new string[] { "結晶" }, new string[] {
             list.Count.ToString() }, 0);
-        this.upper_bar_status.tabBar.show(true);
+        this.side.TabInfo.show(true);
     }
 
     protected virtual void OnDisable() {
-        this.upper_bar_status.hide();
+        this.side.hide();
     }
 
     #region Private In Methods
@@ -73,8 +73,8 @@ public abstract partial class GUI_TownB_PlantProductBase : GUI_TownB_Contents {
     protected override void showing() {
         this._simpleCrystal.setCrystal(this.crystal, false);
 
-        string startTime = ShareUtils.ToTimeString(this.productTime.startedAt, Share.CrystalParameterInformation.MIN_TIME);
-        string endTime = ShareUtils.ToTimeString(this.productTime.endedAt, Share.CrystalParameterInformation.MIN_TIME);
+        string startTime = ShareUtils.ToTimeString(this.productTime.spanTime, Share.CrystalParameterInformation.productTimeText);
+        string endTime = ShareUtils.ToTimeString(this.productTime.decomposeSpanTime, Share.CrystalParameterInformation.productTimeText);
         this._productTime.text = string.Format("{0} ~ {1}", startTime, endTime);
     }
     #endregion
@@ -92,8 +92,8 @@ public abstract partial class GUI_TownB_PlantProductBase : GUI_TownB_Contents {
     /// </summary>
     public override void setupLayout(GUI_TownB_ContentsLayout layout, UIPanel parentUIPanel) {
         var widget = this.GetComponent<UIWidget>();
-        widget.topAnchor.target = layout._basicLayer;
-        widget.leftAnchor.target = layout._basicLayer;
-        widget.rightAnchor.target = layout._basicLayer;
+        widget.topAnchor.target = layout.middleTransform;
+        widget.leftAnchor.target = layout.middleTransform;
+        widget.rightAnchor.target = layout.middleTransform;
     }
 }
