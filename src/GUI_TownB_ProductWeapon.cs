@@ -228,7 +228,7 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
             () =>
             {
                 produceCompleteEvt();
-                if (ShareItemDB.i.IsStoreOverItemData())
+                if (ShareItemDB.Instance.IsStoreOverItemData())
                 {
                     controller.Close(false);
                     var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertItemDataOver;

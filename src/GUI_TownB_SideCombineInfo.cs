@@ -49,7 +49,7 @@ public partial class GUI_TownB_SideCombineInfo : GUI_TownB_SideContents
 
         UIEventListener.Get(this._backButton.gameObject).onClick += (go) =>
         {
-            ShareAction.instance.GameAction(ACTION.BACK);
+            ShareAction.Instance.GameAction(ACTION.BACK);
             GUI_TownB_MainContentController.instance.Back(true);
         };
     }

@@ -73,7 +73,7 @@ public class GUI_TownB_WeaponRecipeView : IGUI_TownB_ItemListView
 		this.weaponRecipeParams_def = this.weaponRecipeParams.Where((e) => e.recipeCrystal.type == Share.WEAPON_TYPE.DEFENSE).ToArray();
 		this.weaponRecipeParams_acc = this.weaponRecipeParams.Where((e) => e.recipeCrystal.type == Share.WEAPON_TYPE.ACCESSORY).ToArray();
 		foreach(Share.WeaponRecipeParameterInformation param in this.weaponRecipeParams) {
-			Share.SERVER_BARRACKS_CODE res = ShareProduction.instance.CheckWeaponProduction(param.crystalNoInRecipe);
+			Share.SERVER_BARRACKS_CODE res = ShareProduction.Instance.CheckWeaponProduction(param.crystalNoInRecipe);
 			
 			this.weaponCreateFlag[param.crystalNoInRecipe] = res != Share.SERVER_BARRACKS_CODE.GEN_WEAPON_LACK_MATERIAL;
 		}

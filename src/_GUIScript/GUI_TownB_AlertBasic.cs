@@ -7,7 +7,7 @@ public partial class GUI_TownB_AlertBasic : GUI_TownB_AlertContentBase {
 	// Use this for initialization
 	void Awake () {
 
-		Transform maskTrans = _alertMask.transform;
+		Transform maskTrans = thisWindow.transform;
 
 		UIWidget bgWidget = _btBG.GetComponent<UIWidget> ();
 		bgWidget.leftAnchor.target = maskTrans;
@@ -25,7 +25,7 @@ public partial class GUI_TownB_AlertBasic : GUI_TownB_AlertContentBase {
 	private void observeEvt(){
 
 		UISprite bgSprite = _btBG.GetComponent<UISprite>();
-		_alertMask.onShow += () => {
+		thisWindow.onShow += () => {
 			
 			float height = bgSprite.height;
 			bgSprite.height = height - 0.01f;
@@ -45,6 +45,14 @@ public partial class GUI_TownB_AlertBasic : GUI_TownB_AlertContentBase {
 	public const int HEIGHT = 450;
 
 	[SerializeField] UIButton _btBG;
+	[SerializeField] UILabel _titleLabel;
+	string _alertTitle;
+
+	// タイトル
+	public string title{
+		get{ return _titleLabel.text; }
+		set{ _titleLabel.text = value; }
+	}
 	
 	protected override void show ()
 	{
@@ -65,8 +73,8 @@ public partial class GUI_TownB_AlertBasic : GUI_TownB_AlertContentBase {
 
 	public void show(string title, string msg, System.Action onOk = null)
 	{
-		this._alertTitle = title;
-		this._msg.text = msg;
+		this.titleText = title;
+		this.infoMsg.text = msg;
 		this._onOk = onOk;
 
 		
@@ -241,8 +249,8 @@ public partial class GUI_TownB_AlertBasic : GUI_TownB_AlertContentBase {
 
 	public void showPartyCostOver( System.Action onOk ){
 		
-		_closeOnTap = false;
-		_isGoOnTap = false;
+		thisWindow.canCloseOut = false;
+		thisWindow.showCloseButton = false;
 		this.closeOnly = true;
 		
 		StringBuilder alertMsg = new StringBuilder();

@@ -185,6 +185,10 @@ namespace UnityEngine
 		public Vector2 position => new Vector2(x, y);
 		public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
 		public bool Contains(Vector3 p) => Contains((Vector2)p);
+		public static bool operator ==(Rect a, Rect b) => a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height;
+		public static bool operator !=(Rect a, Rect b) => !(a == b);
+		public override bool Equals(object o) => o is Rect r && this == r;
+		public override int GetHashCode() => (x, y, width, height).GetHashCode();
 	}
 
 	public static class Mathf

@@ -46,7 +46,7 @@ public partial class GUI_TownB_ProvideWindow : MonoBehaviour
 		});
 		foreach( var obj in new GameObject[]{ _back.gameObject, _bg_black.gameObject } ) {
 			UIEventListener.Get(obj).onClick += delegate(GameObject go) {
-				ShareAction.instance.GameAction( Share.ACTION.CLOSE, null);
+				ShareAction.Instance.GameAction( Share.ACTION.CLOSE, null);
 				hide();
 			};
 		}

@@ -9,6 +9,8 @@ public partial class GUI_TownB_AlertConfirmBasic : GUI_TownB_AlertContentBase {
 
 	[SerializeField] UIButton _btOk;
 	[SerializeField] UIButton _btCancel;
+	[SerializeField] UILabel _tbYes;
+	[SerializeField] UILabel _tbNo;
 	GUIEnum.ButtonColor _cancelBtColor;
 
 	System.Action _onOk;
@@ -47,8 +49,8 @@ public partial class GUI_TownB_AlertConfirmBasic : GUI_TownB_AlertContentBase {
 
 	public void show(string title, string msg, string okButtonTitle, string noButtonTitle, System.Action onOk = null, System.Action onCancel = null)
 	{
-		this._alertTitle = title;
-		this._msg.text = msg;
+		this.titleText = title;
+		this.infoMsg.text = msg;
 		this._tbNo.text = noButtonTitle;
 		setSpacingX (_tbNo);
 		this._tbYes.text = okButtonTitle;
@@ -184,10 +186,10 @@ public partial class GUI_TownB_AlertConfirmBasic : GUI_TownB_AlertContentBase {
 		UIEventListener.Get(tapCancelObj).onClick += ( GameObject cmp ) =>{
 			
 			if( closeOnly == false ){
-				action.GameAction(evrovel.Share.ACTION.CANCEL);
+				action.GameAction(Share.ACTION.CANCEL);
 			}
 			else if(closeOnlyRight==false){
-				action.GameAction(evrovel.Share.ACTION.OK);
+				action.GameAction(Share.ACTION.OK);
 			}
 
 			_onOk = null;
@@ -215,10 +217,10 @@ public partial class GUI_TownB_AlertConfirmBasic : GUI_TownB_AlertContentBase {
 			if(playCancelAction==true)
 			{
 				if( closeOnly == true ){
-					action.GameAction(evrovel.Share.ACTION.CANCEL);
+					action.GameAction(Share.ACTION.CANCEL);
 				}
 				else if(closeOnlyRight==false){
-					action.GameAction(evrovel.Share.ACTION.OK);
+					action.GameAction(Share.ACTION.OK);
 				}
 				
 			}

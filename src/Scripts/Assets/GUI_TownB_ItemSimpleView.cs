@@ -6,6 +6,10 @@ using evrovel.unity;
 public class GUI_TownB_ItemSimpleView : GUI_TownB_SimpleView
 {
 	[SerializeField] private GUI_TownB_ItemInfoViewS iax;			//!< アイテムの詳細情報
+	[SerializeField] private UILabel iav;							//!< 名前
+	[SerializeField] private UIWidget ࡺ;							//!< 装備条件の表示
+	[SerializeField] private UILabel[] ࠒ;							//!< 装備条件1,2
+	[SerializeField] private UILabel iaw;							//!< 補足テキスト
 	private bool isSelectedValue;
 
 	//------------------------------------------------------------
@@ -17,37 +21,37 @@ public class GUI_TownB_ItemSimpleView : GUI_TownB_SimpleView
 			isSelectedValue = value;
 
 			// アイテムの詳細情報
-			iax.lvz = isSelectedValue;
+			iax.isLit = isSelectedValue;
 
 			// 背景色
-			ࢶ.kfm = isSelectedValue ? iax.ࢺ.ࠑ : iax.ࢺ.lwb;
+			sprite.color = isSelectedValue ? iax.col.normalColor : iax.col.darkColor;
 			
 			// 名前
-			iav.kfm = isSelectedValue ? Color.white : Color.gray;
+			iav.color = isSelectedValue ? Color.white : Color.gray;
 		}
 	}
 	
 	//! !< L_res ID
-	public int resId { get { return iax.lwa; } }
+	public int resId { get { return iax.itemId; } }
 	
 	//------------------------------------------------------------
 	// 表示情報入れ替え
 	//------------------------------------------------------------
 	public void setWeapon(WeaponParameterInformation weapon,SUCCESS_GRADE grade,int level, bool flag = true )
 	{
-		lum		= weapon;
+		data		= weapon;
 
 		iax.setWeapon(weapon, grade, level, flag );
-		iav.khq		= weapon.ࣇ;
+		iav.text		= weapon.name;
 
 		setCondition(weapon);
 	}
 
 	public void setCrystal( CrystalParameterInformation crystal )
 	{
-		lum		= crystal;
+		data		= crystal;
 
-		iav.khq		= crystal.lev;
+		iav.text		= crystal.guardianInfo.Name + "の結晶";
 		iax.setCrystal(crystal, true);
 
 		ࡺ.gameObject.SetActive(false);
@@ -55,9 +59,9 @@ public class GUI_TownB_ItemSimpleView : GUI_TownB_SimpleView
 
 	public void setItemMaterial( ItemMaterialParameterInformation material, int count )
 	{
-		lum		= material;
+		data		= material;
 
-		iav.khq		= material.lem;
+		iav.text		= material.name;
 		iax.setItemMaterial(material, count, true);
 
 		ࡺ.gameObject.SetActive(false);
@@ -65,11 +69,11 @@ public class GUI_TownB_ItemSimpleView : GUI_TownB_SimpleView
 
 	public void setRecipe( WeaponRecipeParameterInformation recipe, bool flag )
 	{
-		lum = recipe;
+		data = recipe;
 
 		var _outChronoReel = recipe.recipeCrystal;
 		iax.setRecipe(recipe, flag);
-		iav.khq = _outChronoReel.ࣇ;
+		iav.text = _outChronoReel.name;
 
 		setCondition(_outChronoReel);
 	}
@@ -84,7 +88,7 @@ public class GUI_TownB_ItemSimpleView : GUI_TownB_SimpleView
 				var _out = ࠒ[_outChronoReel];
 				if( _outChronoReel == 0 ) {
 					_out.gameObject.SetActive(true);
-					_out.khq = "装備条件：無し";
+					_out.text = "装備条件：無し";
 				}
 				else {
 					_out.gameObject.SetActive(false);
@@ -93,10 +97,10 @@ public class GUI_TownB_ItemSimpleView : GUI_TownB_SimpleView
 		}
 		else {
 			for (var _outChronoReel = 0; _outChronoReel < 2; ++_outChronoReel) {
-				var _out = weapon.ࢤ[_outChronoReel];
+				var _out = weapon.conditionEx[_outChronoReel];
 				var _in = ࠒ[_outChronoReel];
 
-				if (_out.ࠐ == WEAPON_CONDITION_TYPE.NON) {
+				if (_out.type == WEAPON_CONDITION_TYPE.NONE) {
 					_in.gameObject.SetActive(false);
 				}
 				else {
@@ -105,14 +109,14 @@ public class GUI_TownB_ItemSimpleView : GUI_TownB_SimpleView
 					builder.AppendFormat("装備条件{0}：", _outChronoReel+1);
 					var outs = ShareTroopsDB.inst;
 
-					switch (_out.ࠐ)
+					switch (_out.type)
 					{
-						case WEAPON_CONDITION_TYPE.ELEMENT		: builder.Append(outs.ElementStr((ELEMENT_TYPE)_out.lek)); break;
-						case WEAPON_CONDITION_TYPE.ATTACK_TYPE	: builder.Append(outs.AttackIconStr((ATTACK_ICON_TYPE)_out.lek)); break;
-						case WEAPON_CONDITION_TYPE.TROOPS_TYPE	: builder.Append(outs.TroopsTypeStr((TROOPS_TYPE)_out.lek)); break;
+						case WEAPON_CONDITION_TYPE.ELEMENT		: builder.Append(outs.ElementStr((ELEMENT_TYPE)_out.no)); break;
+						case WEAPON_CONDITION_TYPE.ATTACK_TYPE	: builder.Append(outs.AttackIconStr((ATTACK_ICON_TYPE)_out.no)); break;
+						case WEAPON_CONDITION_TYPE.TROOPS_TYPE	: builder.Append(outs.TroopsTypeStr((TROOPS_TYPE)_out.no)); break;
 					}
 
-					_in.khq = builder.ToString();
+					_in.text = builder.ToString();
 				}
 			}
 		}
@@ -129,7 +133,7 @@ public class GUI_TownB_ItemSimpleView : GUI_TownB_SimpleView
 
 		// テキスト情報を入れ替える
 		iaw.gameObject.SetActive(true);
-		iaw.khq = text;
+		iaw.text = text;
 	}
 
 	//------------------------------------------------------------
@@ -146,13 +150,13 @@ public class GUI_TownB_ItemSimpleView : GUI_TownB_SimpleView
 	{
 		base.addDepth(add);
 		
-		iax.setDepth(ࢶ.ࡵ+1);
+		iax.setDepth(sprite.depth+1);
 	}
 
 	public void addDepthWithFont( int add )
 	{
 		base.addDepth(add);
-		iav.ࡵ += add;
+		iav.depth += add;
 		iax.addDepthWithFont(add);
 	}
 }

@@ -8,6 +8,12 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 	[SerializeField]private GUI_TownB_ItemSimpleView				itemView				= null;
 	[SerializeField]private UIButton								buttonEquipWeapon		= null;
 	[SerializeField]private UIButton								buttonUnEquipWeapon		= null;
+	[SerializeField]private UILabel									labelJewel				= null;
+	[SerializeField]private UILabel									labelUnEquipWeaponJewel	= null;
+	[SerializeField]private UIWidget								emptyItemView			= null;
+	[SerializeField]private UIWidget								indicatorUnEquipWeapon	= null;
+	[SerializeField]private Transform								labelsRoot				= null;
+	[SerializeField]private Transform								itemViewsRoot			= null;
 
 	//兵舎データ
 	private	Share.TroopsData										baseTroopData			= null;
@@ -40,12 +46,12 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 	{
 		if( WeaponInfo != null ){
 			itemViewPrevious.show( true );
-			itemViewPrevious.setWeapon( WeaponInfo );
+			itemViewPrevious.setWeapon( WeaponInfo, WeaponInfo.successGrade, -1 );
 			emptyItemView.gameObject.SetActive( false );
 			jewelOut			= ShareCombine.Instance.GetRequireGoldEquipWEapon( WeaponInfo );
 		}
 		else{
-			itemViewPrevious.itemData	= null;
+			itemViewPrevious.data	= null;
 			itemViewPrevious.hide();
 			emptyItemView.gameObject.SetActive( true );
 			jewelOut = 0;
@@ -70,22 +76,22 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 
 	void OnEnable()
 	{
-		sidePlayerDataInfo.infoParts.showItems( GUI_TownB_SidePlayerDataInfo.DataType.jewelAndGold );
+		side.PlayerDataInfo.showItems( GUI_TownB_SidePlayerDataInfo.DataType.jewelAndGold );
 	}
 
 	void OnDisable()
 	{
 		this.indicatorUnEquipWeapon.gameObject.SetActive( false );
-		this.sidePlayerDataInfo.hide();
+		this.side.PlayerDataInfo.hide();
 	}
 
 	protected override void showing()
 	{
 		this.indicatorUnEquipWeapon.gameObject.SetActive( false );
 		this.detailTroopsView.setTroopsData( this.baseTroopData, true );
-		if( this.baseTroopData.TownWeaponParam != null && this.baseTroopData.TownWeaponParam.weaponId != 0 ) {
+		if( this.baseTroopData.TownWeaponParam != null && this.baseTroopData.TownWeaponParam.id != 0 ) {
 			Share.WeaponParameterInformation	info = this.baseTroopData.TownWeaponParam;
-			this.itemViewNow.setWeapon( this.baseTroopData.TownWeaponParam );
+			this.itemViewNow.setWeapon( info, info.successGrade, -1 );
 			this.itemViewNow.show( true );
 			int needJewel		= ShareCombine.Instance.GetRequireJewelUnEquipWeapon( info );
 			labelUnEquipWeaponJewel.text	= "×" + needJewel.ToString( "#,###0" );
@@ -97,7 +103,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 		}
 		labelJewel.text 	= 0.ToString();
 		labelJewel.color	= originalJewelColor;
-		this.itemViewPrevious.itemData				= null;
+		this.itemViewPrevious.data				= null;
 		this.itemViewPrevious.hide();
 	}
 
@@ -119,7 +125,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 	}
 	void observeEvt()
 	{
-		ShareAction action = ShareAction.instance;
+		ShareAction action = ShareAction.Instance;
 		
 		//兵舎部隊詳細長押し
 		this.detailTroopsView.longPressedEvt += delegate( Share.TroopsData defaultData ){
@@ -129,7 +135,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 		//武具タップ
 		UIEventListener.Get( this.itemViewsRoot.gameObject ).onClick += delegate( GameObject go ) {
 			action.GameAction( Share.ACTION.TAP, null );
-			GUI_TownB_ItemList itemList = mainContentsPtr.getContents<GUI_TownB_ItemList>();
+			GUI_TownB_ItemList itemList = controller.getContents<GUI_TownB_ItemList>();
 			itemList.showSelectEquipment( this.baseTroopData );
 		};
 		//解除ボタン
@@ -144,7 +150,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 	
 	void unEquipWeaponProc()
 	{
-		int				BattleLevel	    = controller.mainMenuParam.userBattleLevel - 1;
+		int				BattleLevel	    = controller.fade.depth - 1;
 		var		alertContents			= GUI_TownB_AlertWindowEx.Instance.contents;
 		var		info					= this.baseTroopData.TownWeaponParam;
 
@@ -158,7 +164,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 		//アイテム所持数オーバー
 		if( ShareItemDB.Instance.IsStoreOverItemData() ){
 			var	alert			= alertContents.alertItemDataOver;
-			alert.thisWindow.panelDepth	= controller.mainMenuParam.userBattleLevel - 1;
+			alert.thisWindow.panelDepth	= controller.fade.depth - 1;
 			alert.showAlert( true );
 			return;
 		}
@@ -173,26 +179,26 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 				ShareCombine.Instance.UnEquipWeaponAsync( this.baseTroopData
 					, delegate( Share.SERVER_BARRACKS_CODE barrackCode, Share.SERVER_CODE serverCode ) {
 						//通信終了
-						SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isCommunicating = false;
+						SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 
 						//エラー処理
-						if( barrackCode != Share.SERVER_BARRACKS_CODE.NONE
-						 || serverCode	!= Share.SERVER_CODE.NONE ) {
-							ShareAction.instance.GameAction( Share.ACTION.TAP, null );
-							GUI_TownB_AlertBasic	alert	= alertContents.onOkOnly;
-							alert.battleLevel	= BattleLevel;
+						if( barrackCode != Share.SERVER_BARRACKS_CODE.OK
+						 || serverCode	!= Share.SERVER_CODE.OK ) {
+							ShareAction.Instance.GameAction( Share.ACTION.TAP, null );
+							GUI_TownB_AlertBasic	alert	= alertContents.alertBasic;
+							alert.thisWindow.panelDepth	= BattleLevel;
 							alert.showServerCommonError( ( int )barrackCode, serverCode );
 							return;
 
 						}
 
 						//効果音は挟み噛み合うエフェクトを呼ぶ前に
-						ShareAction.instance.GameAction( Share.ACTION.BUY, null );
+						ShareAction.Instance.GameAction( Share.ACTION.BUY, null );
 
 						labelUnEquipWeaponJewel.text	= "×0";
 						//兵舎情報を再描画する
 						this.detailTroopsView.setTroopsData( this.baseTroopData, true );
-						this.detailTroopsView.setWeaponInfo( this.itemViewPrevious.itemData as Share.WeaponParameterInformation );
+						this.detailTroopsView.setWeaponInfo( this.itemViewPrevious.data as Share.WeaponParameterInformation );
 						this.itemViewNow.hide();
 						//いったん外す
 						StartCoroutine( this.showUnEquipIndicator() );
@@ -224,13 +230,13 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 	void EquipWeaponProc()
 	{
 		var alertContents 		= GUI_TownB_AlertWindowEx.Instance.contents;
-		int battleLevel 		= controller.mainMenuParam.userBattleLevel - 1;
+		int battleLevel 		= controller.fade.depth - 1;
 
 		//武具選択チェック
-		if( this.itemViewPrevious.itemData == null ){
+		if( this.itemViewPrevious.data == null ){
 
 			//効果音追加
-			ShareAction.instance.GameAction( Share.ACTION.TAP, null );
+			ShareAction.Instance.GameAction( Share.ACTION.TAP, null );
 
 			alertContents.alertBasic.thisWindow.panelDepth	= battleLevel;
 			alertContents.alertBasic.show(
@@ -245,7 +251,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 		if( 0 < m_JewelDefferent ){
 
 			//効果音追加
-			ShareAction.instance.GameAction( Share.ACTION.TAP, null );
+			ShareAction.Instance.GameAction( Share.ACTION.TAP, null );
 
 			alertContents.alertBasic.thisWindow.panelDepth	= battleLevel;
 			alertContents.alertBasic.showLackGold(
@@ -259,7 +265,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 		if( this.baseTroopData.TownWeaponNo !=	0 ){
 
 			//効果音追加
-			ShareAction.instance.GameAction( Share.ACTION.TAP, null );
+			ShareAction.Instance.GameAction( Share.ACTION.TAP, null );
 
 			string title = "装備上書きの確認";
 			StringBuilder message = new StringBuilder();
@@ -269,7 +275,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 			string equip = "装備する";
 			string cancel = "やめる";
 			alertContents.alertConfirmBasic.thisWindow.panelDepth = battleLevel;
-			alertContents.alertConfirmBasic.isOk = true;
+			alertContents.alertConfirmBasic.playCancelAction = true;
 			alertContents.alertConfirmBasic.show(
 				title, message.ToString(),
 				equip, cancel,
@@ -291,20 +297,20 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 		//通信中
 		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 
-		Share.WeaponParameterInformation	info	= itemViewPrevious.itemData as Share.WeaponParameterInformation;
+		Share.WeaponParameterInformation	info	= itemViewPrevious.data as Share.WeaponParameterInformation;
 
 		//つけ替え
 		ShareCombine.Instance.EquipWeaponAsync( baseTroopData, info, 
 			delegate( Share.SERVER_BARRACKS_CODE barrackCode, Share.SERVER_CODE serverCode ) {
 				//通信終了
-				SingletonMonoBehaviour<GUI_ServerCommunicate>.instance.isCommunicating = false;
+				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 
 				//エラー処理
-				if( barrackCode != Share.SERVER_BARRACKS_CODE.NONE
-				 || serverCode	!= Share.SERVER_CODE.NONE ) {
-					ShareAction.instance.GameAction( Share.ACTION.TAP, null );
-					GUI_TownB_AlertBasic	alert	= GUI_TownB_AlertWindowEx.instance.contents.onOkOnly;
-					alert.battleLevel	= this.mainContentsPtr.mainMenuParam.userBattleLevel - 1;
+				if( barrackCode != Share.SERVER_BARRACKS_CODE.OK
+				 || serverCode	!= Share.SERVER_CODE.OK ) {
+					ShareAction.Instance.GameAction( Share.ACTION.TAP, null );
+					GUI_TownB_AlertBasic	alert	= GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+					alert.thisWindow.panelDepth	= this.controller.fade.depth - 1;
 					alert.showServerCommonError( ( int )barrackCode, serverCode );
 					return;
 
@@ -316,7 +322,7 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 
 	void showEquipWeaponAnimation()
 	{
-		ShareAction.instance.GameAction( Share.ACTION.OK, null );
+		ShareAction.Instance.GameAction( Share.ACTION.OK, null );
 		//ボタンを使用不可
 		SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isButtonUse = false;
 		//新しく持ってくる装備を上にしておく
@@ -344,12 +350,12 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 			itemViewPrevious.transform.parent		= this.itemViewsRoot.transform;
 			itemViewPrevious.transform.localPosition= Vector3.zero;
 			this.m_JewelDefferent					= 0;
-			itemViewPrevious.itemData				= null;
+			itemViewPrevious.data				= null;
 			SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isButtonUse		= true;
 
 			this.indicatorUnEquipWeapon.gameObject.SetActive( false );
 			this.detailTroopsView.setTroopsData( this.baseTroopData, true );
-			int needJewel			= ShareCombine.Instance.GetRequireJewelUnEquipWeapon( this.itemViewNow.itemData as Share.WeaponParameterInformation );
+			int needJewel			= ShareCombine.Instance.GetRequireJewelUnEquipWeapon( this.itemViewNow.data as Share.WeaponParameterInformation );
 			labelUnEquipWeaponJewel.text	= "×" + needJewel.ToString( "#,###0" );
 			this.jewelOut			= 0;
 		})));
@@ -366,13 +372,13 @@ public partial class GUI_TownB_EquipmentWeapon : GUI_TownB_Contents {
 		itemViewPrevious.transform.parent		= this.itemViewsRoot.transform;
 		itemViewPrevious.transform.localPosition= Vector3.zero;
 		this.m_JewelDefferent					= 0;
-		itemViewPrevious.itemData				= null;
+		itemViewPrevious.data				= null;
 		SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isButtonUse		= true;
 
 		this.indicatorUnEquipWeapon.gameObject.SetActive( false );
 		this.detailTroopsView.setTroopsData( this.baseTroopData, true );
 
-		int needJewel			= ShareCombine.Instance.GetRequireJewelUnEquipWeapon( this.itemViewNow.itemData as Share.WeaponParameterInformation );
+		int needJewel			= ShareCombine.Instance.GetRequireJewelUnEquipWeapon( this.itemViewNow.data as Share.WeaponParameterInformation );
 		labelUnEquipWeaponJewel.text	= "×" + needJewel.ToString( "#,###0" );
 		this.jewelOut			= 0;
 	}

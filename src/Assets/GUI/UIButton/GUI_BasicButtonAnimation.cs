@@ -213,7 +213,7 @@ public partial class GUI_BasicButtonAnimation : MonoBehaviour
 		}
 		if(enableActionRun)
 		{
-			ShareAction.instance.GameAction(action);
+			ShareAction.Instance.GameAction(action);
 		}
 	}
 

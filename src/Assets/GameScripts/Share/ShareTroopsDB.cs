@@ -550,21 +550,21 @@ public class ShareTroopsDB
 	// NOTE:ローカル側ではUIのボタン表示処理で使用しているのみ。
 	public bool IsFullTroopsData()
 	{
-		int troopsMaxNum = SharePlayerDB.instance.GetPlayerData().troopsMax;
+		int troopsMaxNum = SharePlayerDB.instance.GetPlayerData().max_troops;
 		return ( troopsMaxNum <= GetDataSetNum() );
 	}
 	// サーバー側で、所有上限よりも多い部隊を持っているか問い合わせ
 	// NOTE:ローカル側ではUIのボタン表示処理で使用しているのみ。
 	public bool IsStoreOverTroopsData()
 	{
-		int troopsMaxNum = SharePlayerDB.instance.GetPlayerData().troopsMax;
+		int troopsMaxNum = SharePlayerDB.instance.GetPlayerData().max_troops;
 		return ( troopsMaxNum < GetDataSetNum() );
 	}
 	// サーバー側で、所有上限よりも多い部隊を持っているか問い合わせ
 	// NOTE:ローカル側ではUIのボタン表示処理で使用しているのみ。
 	public bool IsStoreOverTroopsData(int num)
 	{
-		int troopsMaxNum = SharePlayerDB.instance.GetPlayerData().troopsMax;
+		int troopsMaxNum = SharePlayerDB.instance.GetPlayerData().max_troops;
 		return (troopsMaxNum < GetDataSetNum() + num);
 	}
 

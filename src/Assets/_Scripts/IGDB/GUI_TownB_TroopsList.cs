@@ -1106,14 +1106,14 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 			viewConfirmSell.hide();
 			if (castleErrorCode != 0 || errorCode != 0)
 			{
-				ShareAction._.GameAction(Share.ACTION.TAP, null);
+				ShareAction.Instance.GameAction(Share.ACTION.TAP, null);
 				GUI_TownB_AlertBasic alertWindow = GUI_TownB_AlertWindowEx.Instance.contents.popup;
 				alertWindow.thisWindow.panelDepth = controller.fade.depth - 1;
 				alertWindow.showServerCommonError((int)castleErrorCode, errorCode, null);
 			}
 			else
 			{
-				ShareAction._.GameAction(Share.ACTION.OK, null);
+				ShareAction.Instance.GameAction(Share.ACTION.OK, null);
 				showing();
 				onShow();
 				scrollView.updatePosition(scrollView.scrollViewY);

@@ -11,6 +11,8 @@ public partial class GUI_TownB_SimpleView : MonoBehaviour
 {
     [SerializeField]
     private float hold = 0.3f;
+    [SerializeField]
+    private UISprite spriteComponent;
     private Action<GUI_TownB_SimpleView> _onClick = (data) =>
     {
     };

@@ -59,7 +59,7 @@ public class GUI_TownB_SelectPartyTroopsListView : GUI_TownB_TroopsListView
 		selectPartyInfo = info;
 		selectedTroopsUids = info.party.GetTroopsUids();
 		selectedUnitView = new GUI_TownB_UnitSimpleView[selectedTroopsUids.Length];
-		Share.CastleData castleData = ShareFactoryDB.instance.GetCastleData();
+		Share.CastleData castleData = ShareFactoryDB.Instance.GetCastleData();
 		MaxCost = castleData.maxCost;
 		SlotCost = info.party.GetCost(info.slotIndex);
 		noLeader = info.party.GetTroopsUid(info.slotIndex) == 0;

@@ -14,6 +14,12 @@ public partial class GUI_TownB_AlertRecoverPopulation : GUI_TownB_AlertContentBa
 	[SerializeField]
 	private UIButton btnYes;
 
+	[SerializeField]
+	private UILabel capacityMsg;
+
+	[SerializeField]
+	private UILabel requireJewelNum;
+
 	private int needMakeupCost;
 
 	private Action onShowAlert;
@@ -40,7 +46,7 @@ public partial class GUI_TownB_AlertRecoverPopulation : GUI_TownB_AlertContentBa
 		stringBuilder.Append("[-]");
 		this.infoMsg.text = stringBuilder.ToString();
 		Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
-		this.capacityMsg.text = string.Format("{0}聖霊石を {1}{2:#,###0}[-]個所持しています。[-]", this.textColorGeneral, this.textColorHighlight, playerData.gem);
+		this.capacityMsg.text = string.Format("{0}聖霊石を {1}{2:#,###0}[-]個所持しています。[-]", this.textColorGeneral, this.textColorHighlight, playerData.jewel);
 		this.setRequireJewelLabel();
 		this.show();
 	}
@@ -69,18 +75,18 @@ public partial class GUI_TownB_AlertRecoverPopulation : GUI_TownB_AlertContentBa
 		UIEventListener.Get(this.btnYes.gameObject).onClick += (GameObject go) =>
 		{
 			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
-			if (playerData.gem < this.needMakeupCost)
+			if (playerData.jewel < this.needMakeupCost)
 			{
-				this.alertRoot.townB.alertLackJewel.show(null, null);
+				this.thisWindow.contents.alertLackJewel.show(null, null);
 				return;
 			}
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 			ShareShop.Instance.BuyPopulationMaxAsync((Share.SERVER_SHOP_CODE shopCode, Share.SERVER_CODE serverCode) => {
-				SingletonMonoBehaviour<GUI_ServerCommunicate>.inst.isActiveLoader = false;
+				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 				if (shopCode != Share.SERVER_SHOP_CODE.OK || serverCode != Share.SERVER_CODE.OK)
 				{
 					this.onShowAlert = null;
-					this.alertRoot.townB.sysCommunicate.showServerCommonError((int)shopCode, serverCode, null);
+					this.thisWindow.contents.alertBasic.showServerCommonError((int)shopCode, serverCode, null);
 					return;
 				}
 				this.hide();

@@ -48,7 +48,7 @@ public abstract class GUI_TownB_AlertContentBase  : MonoBehaviour{
 		alertWindow.show (this , size);
 	}
 	protected virtual void show(int width , int height){
-        Rect rect = this.thisWindow.rectSize;
+        Rect rect = this.thisWindow.backgroundRect;
 		rect.width = width;
 		rect.height = height;
         alertWindow.show(this, rect);

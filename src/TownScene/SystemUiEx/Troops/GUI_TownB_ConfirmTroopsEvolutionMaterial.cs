@@ -178,10 +178,10 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 		{
 				GUI_ServerCommunicate.Instance.communicating	= true;
 				ShareCombine.Instance.EvolutionAsync(troops, evolutionInfo, (result, barracksCode, serverCode) => {
-						GUI_ServerCommunicate.llm.lpp	= false;
+						GUI_ServerCommunicate.Instance.communicating	= false;
 						if (barracksCode != SERVER_BARRACKS_CODE.OK || serverCode != SERVER_CODE.OK) {
-								ShareAction.ࠆ.GameAction(ACTION.TAP);
-								var act					= GUI_TownB_AlertWindowEx.ࡥ.lpx.lqf;
+								ShareAction.Instance.GameAction(ACTION.TAP);
+								var act					= GUI_TownB_AlertWindowEx.Instance.lpx.lqf;
 								act.ࢁ					= controller.ltc.ࣉ - 1;
 								act.showServerCommonError((int)barracksCode, serverCode);
 								return;

@@ -702,10 +702,10 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 			stringBuilder.AppendLine("現在プレイすることができません。");
 			GUI_TownB_AlertWindowEx.Instance.contents.alertBasic.show("開催期間外です", stringBuilder.ToString(), delegate
 			{
-				SingletonMonoBehaviour<GUI_ServerCommunicate>.llm.lpp = true;
+				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 				ShareQuestDB.Instance.GetWorldMapDataAsync(delegate(Share.WorldMapData worldMapData, Share.SERVER_CODE serverCode)
 				{
-					SingletonMonoBehaviour<GUI_ServerCommunicate>.llm.lpp = false;
+					SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 					if (serverCode != Share.SERVER_CODE.OK)
 					{
 						GUI_TownB_AlertBasic lqf = GUI_TownB_AlertWindowEx.Instance.lpx.lqf;

@@ -358,6 +358,16 @@ public partial class GUI_TownB_AlertWindowEx : MonoBehaviour
 	private		UIButton	btn_alertCross;					// アラート閉じるボタン
 	[SerializeField]
 	private 	Contents	alert;							// 子コンテンツ(アラート)群
+	[SerializeField]
+	private		UISprite	background;						// 背景ウィンドウ
+	UISprite					_backgroundSprite;			// 自身の背景スプライト
+
+	// タイトルの表示順
+	public int titleDepth { get; set; }
+	// 拡張バーを使うか
+	public bool useExtendBar { get; set; }
+	// OKボタンのサイズを使うか
+	public bool useOkBtnSize { get; set; }
 
 
 	//

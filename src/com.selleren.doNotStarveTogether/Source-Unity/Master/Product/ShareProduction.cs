@@ -64,7 +64,7 @@ public class ShareProduction
 			var tutData = ShareTutorial.NowInstance.GetNewGameTutorialData();
 			if (tutData.IsFinished == false) {
 				weaponNo = TutorialData.GetTutorialWeaponNo(out material);
-				weaponPara = Share.ShareItemDB.Instance.GetWeaponParamInfoByNo(weaponNo);
+				weaponPara = ShareItemDB.Instance.GetWeaponParamInfoByNo(weaponNo);
 				success = weaponPara.successGrade;
 				action(weaponPara, success, Share.SERVER_BARRACKS_CODE.OK, Share.SERVER_CODE.OK);
 			}

@@ -26,10 +26,10 @@ public class GUI_TownB_AlertTroopsDataOver : GUI_TownB_AlertContentBase {
 	{
 		m_onCompleteEvt = a_evt;
 
-		message = "武将の所持枠がいっぱいです";
+		titleText = "武将の所持枠がいっぱいです";
 
-		alertWindow.canCloseOut = a_lockAlert;
-		alertWindow.showCloseButton = a_lockAlert;
+		thisWindow.canCloseOut = a_lockAlert;
+		thisWindow.showCloseButton = a_lockAlert;
 
 		show();
 	}
@@ -44,7 +44,7 @@ public class GUI_TownB_AlertTroopsDataOver : GUI_TownB_AlertContentBase {
 	void OnEnable()
 	{
 		// 枠が上限に達している時はボタンを無効にする
-		btnExpansionFrame.isEnabled = !isLimitTroopsFrame();
+		btnExpansionFrame.enable = !isLimitTroopsFrame();
 	}
 	
 	
@@ -79,7 +79,7 @@ public class GUI_TownB_AlertTroopsDataOver : GUI_TownB_AlertContentBase {
 
 			// 整理モードを設定する
 			var lds_troopsList = GUI_TownB_MainContentController.instance.getContents<GUI_TownB_TroopsList>();
-			lds_troopsList.listType = GUI_TownB_TroopsList.ListType.powerUpSrcSelect;
+			lds_troopsList.listType_ = GUI_TownB_TroopsList.ListType.powerUpSrcSelect;
 
 			// 武将一覧を開く
 			var tgtCt = GUIEnum.MainContents.TroopsList;
@@ -102,7 +102,7 @@ public class GUI_TownB_AlertTroopsDataOver : GUI_TownB_AlertContentBase {
 	private bool	isLimitTroopsFrame()
 	{
 		Share.SharePlayerData lo_playerData = SharePlayerDB.instance.GetPlayerData();
-		return ( ShareTroopsDB.inst.maxTroopsCount <= lo_playerData.CharCount) ? true : false;
+		return ( ShareTroopsDB.inst.troopStoreLimitNum <= lo_playerData.max_troops) ? true : false;
 	}
 	
 	

@@ -73,8 +73,8 @@ public class GUI_TownB_ProductWeaponMaterial : GUI_TownB_PlantProductBase {
 
     protected override void onProduct() {
         GUI_ServerCommunicate.Instance.communicating = true;
-        ShareProduction.instance.StartWeaponMaterialsProductionAsync(this.crystal.id, (code, apiCode) => {
-            GUI_ServerCommunicate.instance.loading = false;
+        ShareProduction.Instance.StartWeaponMaterialsProductionAsync(this.crystal.id, (code, apiCode) => {
+            GUI_ServerCommunicate.Instance.communicating = false;
             if (code != SERVER_PLANT_CODE.NONE || apiCode != SERVER_CODE.NONE) {
                 ShareAction.instance.GameAction(ACTION.TAP, null);
                 var alert = GUI_TownB_AlertWindowEx.singleton.alertContainer.basicAlert;
