@@ -194,6 +194,18 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		private GameObject mainPanelConfirmationOfSale;
 
 		[SerializeField]
+		private UISprite viewBackground;
+
+		[SerializeField]
+		private UIWidget view;
+
+		[SerializeField]
+		private UIWidget viewTache;
+
+		[SerializeField]
+		private UILabel text;
+
+		[SerializeField]
 		private GUI_TownB_SmallUnitView smallUnitView;
 
 		[SerializeField]
@@ -300,7 +312,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 			{
 				TroopsData troopsData = troopsDatas[i];
 				smallUnitViews[i].setData(troopsData);
-				if (2 <= (int)troopsData.TroopsParam.startCoefficient)
+				if (2 <= (int)troopsData.TroopsParam.Rarity)
 				{
 					haveOverStarRare = true;
 				}
@@ -413,6 +425,8 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 
 	private TroopsData[] troops = null;
 
+	private string currentCursor;
+
 	public bool showOrder
 	{
 		get
@@ -490,7 +504,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		{
 			numTroops = value;
 			SharePlayerData playerData_ = SharePlayerDB.instance.GetPlayerData();
-			side.StoreInfo.@set("所持数", numTroops, playerData_.maxCountTroops);
+			side.StoreInfo.@set("所持数", numTroops, playerData_.max_troops);
 		}
 	}
 
@@ -553,7 +567,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 
 	public void pushState()
 	{
-		HistoryData item = new HistoryData(listType_, selectSortType, scrollView.scrollViewY);
+		HistoryData item = new HistoryData(listType_, selectSortType, scrollView._scrollBarSize);
 		listStates.Push(item);
 	}
 
@@ -581,7 +595,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		int h = controller.layout.middle.height;
 		float scale = (float)h / (float)panel.height;
 		panel.transform.localScale = new Vector3(1f, scale, 1f);
-		scrollView.scaleVector = new Vector3(scale, scale, 1f);
+		scrollView.wigetsScale = new Vector3(scale, scale, 1f);
 		yield return null;
 		UIPanel component = scrollView.GetComponent<UIPanel>();
 		component.leftAnchor.target = null;
@@ -598,11 +612,11 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		switch (listType_)
 		{
 		case ListType.partySelect:
-			side.partyTarget.show(true);
+			side.PartyCostInfo.show(true);
 			break;
 		case ListType.defenseSelect:
-			side.setY(side.defenseTarget, 200f);
-			side.defenseTarget.show(true);
+			side.setY(side.WallCostInfo, 200f);
+			side.WallCostInfo.show(true);
 			break;
 		case ListType.powerUpSrcSelect:
 		case ListType.evolutionSrcSelect:
@@ -616,7 +630,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 			break;
 		case ListType.cashOutSelect:
 			side.PlayerDataInfo.showItems(GUI_TownB_SidePlayerDataInfo.DataType.jewelAndGold);
-			side.sellInfo.show("武将売却内容");
+			side.SellInfo.show("武将売却内容");
 			side.setY(side.PlayerDataInfo, 95f);
 			break;
 		}
@@ -641,7 +655,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 
 	private void OnDisable()
 	{
-		side.restoreY(side.defenseTarget);
+		side.restoreY(side.WallCostInfo);
 		side.restoreY(side.PlayerDataInfo);
 		side.hide();
 		side.SortInfo.onSelected -= onSelected;
@@ -660,49 +674,49 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		switch (type)
 		{
 		case SORT_TROOPS_TYPE.RARITY:
-			f = ((TroopsData _) => _.TroopsParam.startCoefficient);
+			f = ((TroopsData _) => _.TroopsParam.Rarity);
 			break;
 		case SORT_TROOPS_TYPE.ELEMENT:
 			f = ((TroopsData _) => OrderVal.ToInt(_.TroopsParam.Element));
 			ascending = false;
 			break;
 		case SORT_TROOPS_TYPE.UNIT:
-			f = ((TroopsData _) => OrderVal.ToInt(_.TroopsParam.category));
+			f = ((TroopsData _) => OrderVal.ToInt(_.TroopsParam.UnitType));
 			ascending = false;
 			break;
 		case SORT_TROOPS_TYPE.LEVEL:
 			f = ((TroopsData _) => _.Level);
 			break;
 		case SORT_TROOPS_TYPE.COST:
-			f = ((TroopsData _) => _.TroopsParam.trapCost);
+			f = ((TroopsData _) => _.TroopsParam.LeaderPoint);
 			break;
 		case SORT_TROOPS_TYPE.ATTACK:
 			f = ((TroopsData _) => _.AttackWithWeapon);
 			break;
 		case SORT_TROOPS_TYPE.SORTIE_GAUGE:
-			f = ((TroopsData _) => _.supportFrequency);
+			f = ((TroopsData _) => _.TownSortieGauge);
 			break;
 		case SORT_TROOPS_TYPE.AVAILABILITY:
-			f = ((TroopsData _) => _.availabilityType);
+			f = ((TroopsData _) => _.AcquisitionDate);
 			break;
 		case SORT_TROOPS_TYPE.OFFENSE_SKILL:
 			f = delegate (TroopsData col_)
 			{
-				TroopsInformation enhanced_troop_info_ = col_.enhanced_troop_info_;
-				return enhanced_troop_info_.ParamInfo.offenseSkillId;
+				TroopsInformation enhanced_troop_info_ = col_.TroopsInfo;
+				return enhanced_troop_info_.OffenseSkillNo;
 			};
 			ascending = false;
 			break;
 		case SORT_TROOPS_TYPE.DEFENSE_SKILL:
 			f = delegate (TroopsData col_)
 			{
-				TroopsInformation enhanced_troop_info_ = col_.enhanced_troop_info_;
-				return enhanced_troop_info_.ParamInfo.defenseSkillId;
+				TroopsInformation enhanced_troop_info_ = col_.TroopsInfo;
+				return enhanced_troop_info_.DefenseSkillNo;
 			};
 			ascending = false;
 			break;
 		case SORT_TROOPS_TYPE.TROOPS_TYPE:
-			f = ((TroopsData _) => _.enhanced_troop_info_.parameter.troopsType);
+			f = ((TroopsData _) => _.TroopsInfo.DetailInfo.TroopsType);
 			ascending = false;
 			break;
 		}
@@ -830,14 +844,14 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		case ListType.partySelect:
 		{
 			GUI_TownB_SelectPartyTroopsListView partyListView = new GUI_TownB_SelectPartyTroopsListView(selectParty);
-			side.partyTarget.@set(selectParty.pInfo_.partyName, partyListView.castleLevel, partyListView.defaultCost);
+			side.PartyCostInfo.@set(selectParty.pInfo_.PartyNo, partyListView.MaxCost, partyListView.SlotCost);
 			listView = partyListView;
 			break;
 		}
 		case ListType.defenseSelect:
 		{
 			GUI_TownB_SelectDefenseTroopsListView defenseListView = new GUI_TownB_SelectDefenseTroopsListView(selectDefense);
-			side.defenseTarget.updateUi(selectDefense.castleWallId, selectDefense.pos_);
+			side.WallCostInfo.updateUi(selectDefense.castleWallId, selectDefense.pos_);
 			listView = defenseListView;
 			break;
 		}
@@ -857,7 +871,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		case ListType.cashOutSelect:
 			sellTroopsList = new List<TroopsData>();
 			listView = new GUI_TownB_SelectSellTroopsListView(sellTroopsList);
-			side.sellInfo.setSellTroops(null);
+			side.SellInfo.setSellTroops(null);
 			break;
 		}
 		if (listType_ == ListType.partySelect)
@@ -878,7 +892,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		}
 		string[] array = listView.sortTypes.Select((SORT_TROOPS_TYPE _) => sortName(_)).ToArray();
 		side.SortInfo.setSortText(array, selectSortType);
-		scrollView.numItem = troops_.Length;
+		scrollView.count = troops_.Length;
 		int pos;
 		GUI_TownB_UnitSimpleView[] widgets;
 		scrollView.getAvailableWidget(out pos, out widgets);
@@ -909,7 +923,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 			}
 			if (!adjustScrollPos(num))
 			{
-				scrollView.updatePosition(scrollView.scrollViewY);
+				scrollView.updatePosition(scrollView._scrollBarSize);
 			}
 			scrollView.refresh();
 			break;
@@ -922,15 +936,15 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		numTroops_ = troops_.Length;
 		if (listType_ == ListType.cashOutSelect)
 		{
-			UIEventListener.Get(side.sellInfo.troopsValue.gameObject).onClick += delegate
+			UIEventListener.Get(side.SellInfo.shortButton.gameObject).onClick += delegate
 			{
-				sideContents.sellInfo.setSellTroops(null);
+				side.SellInfo.setSellTroops(null);
 				sellTroopsList.Clear();
 				scrollView.notifyUpdate();
 			};
-			UIEventListener.Get(side.sellInfo.troopsSellValue.gameObject).onClick += delegate
+			UIEventListener.Get(side.SellInfo.sellButton.gameObject).onClick += delegate
 			{
-				viewConfirmSell.setupView(sellTroopsList.ToArray(), sideContents.sellInfo.sellGold);
+				viewConfirmSell.setupView(sellTroopsList.ToArray(), side.SellInfo.idPrice);
 			};
 		}
 		scrollView.notifyUpdate();
@@ -950,7 +964,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		int num = troops_.kgIndexOf((TroopsData _) => _.Uid == uid);
 		if (0 <= num)
 		{
-			scrollView.updatePosition(num - scrollView.sizeOfRow * 3);
+			scrollView.updatePosition(num - scrollView.maxPerLineOnX * 3);
 			return true;
 		}
 		return false;
@@ -1008,7 +1022,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		UIEventListener.Get(viewConfirmSell.close_.gameObject).onClick += delegate
 		{
 			SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
-			if (999999999 < side.sellInfo.sellGold + playerData.gold)
+			if (999999999 < side.SellInfo.idPrice + playerData.gold)
 			{
 				ShareAction.Instance.GameAction(Share.ACTION.TAP, null);
 				viewConfirmSell.viewBackGroundColor_ = new Color32(0, 0, 0, 1);
@@ -1091,7 +1105,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 			{
 				GUI_TownB_SelectSellTroopsListView sellListView = listView as GUI_TownB_SelectSellTroopsListView;
 				sellListView.selectTroops(selectTroops, targetBtn);
-				side.sellInfo.setSellTroops(sellTroopsList.ToArray());
+				side.SellInfo.setSellTroops(sellTroopsList.ToArray());
 			}
 			break;
 		}
@@ -1107,7 +1121,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 			if (castleErrorCode != 0 || errorCode != 0)
 			{
 				ShareAction.Instance.GameAction(Share.ACTION.TAP, null);
-				GUI_TownB_AlertBasic alertWindow = GUI_TownB_AlertWindowEx.Instance.contents.popup;
+				GUI_TownB_AlertBasic alertWindow = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
 				alertWindow.thisWindow.panelDepth = controller.fade.depth - 1;
 				alertWindow.showServerCommonError((int)castleErrorCode, errorCode, null);
 			}
@@ -1116,7 +1130,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 				ShareAction.Instance.GameAction(Share.ACTION.OK, null);
 				showing();
 				onShow();
-				scrollView.updatePosition(scrollView.scrollViewY);
+				scrollView.updatePosition(scrollView._scrollBarSize);
 			}
 		});
 	}
@@ -1165,7 +1179,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		GUI_TownB_AlertBasic component = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
 		ShareCombine.Instance.defenseCostOverAlert = false;
 		component.thisWindow.panelDepth = controller.fade.depth - 1;
-		component.is_tap_anywhere = false;
+		component.thisWindow.canCloseOut = false;
 		component.playSE = false;
 		StringBuilder stringBuilder = new StringBuilder();
 		stringBuilder.AppendLine("防衛施設の城壁コストがオーバーしたため");

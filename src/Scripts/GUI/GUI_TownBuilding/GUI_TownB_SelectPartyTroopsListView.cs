@@ -57,12 +57,12 @@ public class GUI_TownB_SelectPartyTroopsListView : GUI_TownB_TroopsListView
 			Share.SORT_TROOPS_TYPE.TROOPS_TYPE
 		};
 		selectPartyInfo = info;
-		selectedTroopsUids = info.party.GetTroopsUids();
+		selectedTroopsUids = info.pInfo_.GetTroopsUids();
 		selectedUnitView = new GUI_TownB_UnitSimpleView[selectedTroopsUids.Length];
 		Share.CastleData castleData = ShareFactoryDB.Instance.GetCastleData();
-		MaxCost = castleData.maxCost;
-		SlotCost = info.party.GetCost(info.slotIndex);
-		noLeader = info.party.GetTroopsUid(info.slotIndex) == 0;
+		MaxCost = castleData.SoldierProduction;
+		SlotCost = info.pInfo_.GetCost(info.pos_);
+		noLeader = info.pInfo_.GetTroopsUid(info.pos_) == 0;
 	}
 
 	public override void Dispose()
@@ -153,7 +153,7 @@ public class GUI_TownB_SelectPartyTroopsListView : GUI_TownB_TroopsListView
 
 	public string infoText(int slotNumber)
 	{
-		if (selectPartyInfo.slotIndex == slotNumber)
+		if (selectPartyInfo.pos_ == slotNumber)
 		{
 			return "選択中";
 		}

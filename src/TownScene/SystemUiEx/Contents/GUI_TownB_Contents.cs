@@ -15,6 +15,7 @@ public class GUI_TownB_Contents : MonoBehaviour
 		//--------------------------------------------
     public GUI_TownB_MainContentController							controller	{ get { return contentController; } }
     public GUI_TownB_MainContentSide								side	{ get { return controller.side; } }
+    public UIWidget													panel	{ get { return GetComponent<UIWidget>(); } }
 
     public string													title
 		{
