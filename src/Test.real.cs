@@ -139,6 +139,10 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 	public int SelectedTroopsPartyIndex { get; set; }
 	//出撃ボタンで呼ぶ処理
 	public System.Collections.Generic.List<EventDelegate> sortieStartButton = new System.Collections.Generic.List<EventDelegate>();
+	//対戦に出発するボタンで呼ぶ処理
+	public System.Collections.Generic.List<EventDelegate> VsBattleStartButton = new System.Collections.Generic.List<EventDelegate>();
+	//VSチュートリアル中にVSボタンで呼ぶ処理
+	public System.Collections.Generic.List<EventDelegate> VsActionStartButton = new System.Collections.Generic.List<EventDelegate>();
 
 	public Share.QUEST_TYPE QuestType
 	{

@@ -46,7 +46,7 @@ public partial class GUI_TownB_Versus : GUI_TownB_Contents {
 		get { return vsChallengeClosed; }
 		set {
 			vsChallengeClosed = value;
-			ボタン.ࡤ = vsChallengeClosed;
+			ボタン.enable = vsChallengeClosed;
 		}
 	}
 
@@ -74,6 +74,14 @@ public partial class GUI_TownB_Versus : GUI_TownB_Contents {
 	/// </summary>
 	[SerializeField]
 	GUI_TownB_SearchWaitWindow		prefab_searchWaitWindow;
+
+	/// <summary>
+	/// The banner sprites: shown one and the one sliding in.
+	/// </summary>
+	[SerializeField]
+	UISprite						irp;
+	[SerializeField]
+	UISprite						ࠑ;
 
 	Share.BannerData[] banners;
 	int					currentBanner;
@@ -104,23 +112,23 @@ public partial class GUI_TownB_Versus : GUI_TownB_Contents {
     /// </summary>
     public void OnClickSearchButton()
     {
-        var medal = SharePlayerDB.ࠆ.GetPlayerData();
-        if (medal.lfy <= 0) {
-			var confirm = GUI_TownB_AlertWindowEx.ࡥ.lpx.ࢂ;
-			confirm.ࢁ = ࢷ.ltc.ࣉ - 1;
-			confirm.ࢍ = false;
+        var medal = SharePlayerDB.instance.GetPlayerData();
+        if (medal.vs_medal <= 0) {
+			var confirm = GUI_TownB_AlertWindowEx.Instance.contents.alertConfirmBasic;
+			confirm.thisWindow.panelDepth = controller.fade.depth - 1;
+			confirm.hideAlert = false;
 			confirm.show("VSメダルが足りません","対戦相手を探すにはVSメダルが必要です。\nVSメダルを購入しますか？"
 				,"ショップで購入","やめる"
 				,new Action(()=>{
-					ࢷ.getContents<GUI_TownB_ShopList>().showList(SHOP_TYPE.VS_MEDAL);
-					ࢷ.ltc.fadeoutEvtAtOnce += ()=>{
+					controller.getContents<GUI_TownB_ShopList>().showList(SHOP_TYPE.VS_MEDAL);
+					controller.fade.fadeoutEvtAtOnce += ()=>{
 						confirm.hide();
 					};
 				}),
 				()=>{confirm.hide();}
 			);
         } else {
-            EventDelegate.Execute(SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.ࡱ);
+            EventDelegate.Execute(SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.VsBattleStartButton);
         }
     }
     #endregion
@@ -132,8 +140,8 @@ public partial class GUI_TownB_Versus : GUI_TownB_Contents {
 	/// <param name="panel">Panel.</param>
 	public override void setupLayout(GUI_TownB_ContentsLayout layout, UIPanel panel) {
 		var widget = GetComponent<UIWidget>();
-		widget.topAnchor.target		= layout.ࢂ;
-		widget.bottomAnchor.target	= layout.ࢂ;
+		widget.topAnchor.target		= layout.middleTransform;
+		widget.bottomAnchor.target	= layout.middleTransform;
 
 		widget.leftAnchor.target	= panel.transform;
 		widget.rightAnchor.target 	= panel.transform;
@@ -144,11 +152,11 @@ public partial class GUI_TownB_Versus : GUI_TownB_Contents {
 	/// </summary>
 	public void showVs()
 	{
-		var readeds = ShareTutorial.ࢠ.GetPvpTutorialData();
-		if (readeds.ࢅ && !readeds.lll) {
-			EventDelegate.Execute(ࢷ.ࢦ.ࡀ);
+		var readeds = ShareTutorial.NowInstance.GetPvpTutorialData();
+		if (readeds.IsStarted && !readeds.IsFinished) {
+			EventDelegate.Execute(controller.properties.VsActionStartButton);
 		}else{
-			ࢷ.Open(GUIEnum.MainContents.Versus);
+			controller.Open(GUIEnum.MainContents.Versus);
 		}
 	}
 
@@ -158,7 +166,7 @@ public partial class GUI_TownB_Versus : GUI_TownB_Contents {
 	/// <param name="closed"><c>true</c> if closed; otherwise, <c>false</c>.</param>
 	public void showVs(bool closed) {
 		lvh = closed;
-		ࢷ.Open(GUIEnum.MainContents.Versus);
+		controller.Open(GUIEnum.MainContents.Versus);
 	}
 
     /// <summary>
@@ -185,7 +193,7 @@ public partial class GUI_TownB_Versus : GUI_TownB_Contents {
     /// <param name="visible"></param>
     public void showSearchWaitWindow(bool visible = true) {
         if (visible) {
-            探し中ウインドウ.luj = ࢷ.ltc.ࣉ - 2;
+            探し中ウインドウ.searchWaitWindowDepth = controller.fade.depth - 2;
             探し中ウインドウ.Show();
         } else {
             探し中ウインドウ.Hide();
@@ -211,7 +219,7 @@ public partial class GUI_TownB_Versus : GUI_TownB_Contents {
 		irp.gameObject.SetActive(false);
 		ࠑ.gameObject.SetActive(false);
 
-		IEnumerator enumerator = SharePvp.lgf.GetBannerAsync(delegate(Share.BannerData[] result) {
+		IEnumerator enumerator = SharePvp.Instance.GetBannerAsync(delegate(Share.BannerData[] result) {
 			banners = result;
 			if (banners.Length == 0) {
 				return;
@@ -224,14 +232,14 @@ public partial class GUI_TownB_Versus : GUI_TownB_Contents {
 			ࠑ.gameObject.SetActive(true);
 			irp.transform.localPosition = Vector3.zero;
 			ࠑ.transform.localPosition = Vector3.zero;
-			ࠑ.kfi = 0;
+			ࠑ.alpha = 0;
 			左ボタン.gameObject.SetActive(1 < banners.Length);
 			右ボタン.gameObject.SetActive(1 < banners.Length);
 
 			currentBanner = 0;
 			//BannerSprite写し
 			if (0 < banners.Length) {
-				irp.kil.ࡇ.mainTexture = banners[0].ࡶ;
+				irp.atlas.spriteMaterial.mainTexture = banners[0].texture;
 			}
 			if (1 < banners.Length) {
 				changeBannerCor = new kgCoroutineDelay(autoCahgeBannerCoroutine, false);
@@ -258,13 +266,13 @@ public partial class GUI_TownB_Versus : GUI_TownB_Contents {
 	void initBannerSprite(UISprite banner) {
 		var bannerGo = banner.gameObject;
 		var atlas = bannerGo.AddComponent<UIAtlas>();
-		atlas.ࣀ = banner.kil.ࣀ;
-		atlas.ࡇ = Instantiate(banner.kil.ࡇ) as UnityEngine.Material;
-		banner.kil = atlas;
+		atlas.spriteList = banner.atlas.spriteList;
+		atlas.spriteMaterial = Instantiate(banner.atlas.spriteMaterial) as UnityEngine.Material;
+		banner.atlas = atlas;
 	}
 
 	void observeEvt() {
-		var mainController = ࢷ;
+		var mainController = controller;
 		UIEventListener.Get(人気度ボタン.gameObject).onClick += (go)=>{
 			mainController.getContents<GUI_TownB_Versus_History>().showHistory();
 		};
@@ -291,16 +299,16 @@ public partial class GUI_TownB_Versus : GUI_TownB_Contents {
 		
 		UIEventListener.Get(irp.gameObject).onClick += (go)=>{
 			var banner = banners[currentBanner];
-			if (banner.ࢽ != null && banner.ࢽ != string.Empty) {
-				ShareAction.ࠆ.GameAction(ACTION.TAP, null);
-				openInfo( banner.ࢽ) ;
+			if (banner.url != null && banner.url != string.Empty) {
+				ShareAction.Instance.GameAction(ACTION.TAP, null);
+				openInfo( banner.url) ;
 			}
 		};
 		
 		UIEventListener.Get(ࠑ.gameObject).onClick += (go)=>{
-			ShareAction.ࠆ.GameAction(ACTION.TAP, null);
+			ShareAction.Instance.GameAction(ACTION.TAP, null);
 			var banner = banners[this.currentBanner];
-			openInfo( banner.ࢽ) ;
+			openInfo( banner.url) ;
 		};
 
 		GetComponent<kgGesture>().swipeEvt += (kgGesture.Direction dir)=>{
@@ -308,10 +316,10 @@ public partial class GUI_TownB_Versus : GUI_TownB_Contents {
 				return;
 			}
 			if (dir == kgGesture.Direction.left) {
-				ShareAction.ࠆ.GameAction(ACTION.TAP, null);
+				ShareAction.Instance.GameAction(ACTION.TAP, null);
 				changeBanner(Direction.left, 0.15f);
 			}else{
-				ShareAction.ࠆ.GameAction(ACTION.TAP, null);
+				ShareAction.Instance.GameAction(ACTION.TAP, null);
 				changeBanner(Direction.right, 0.15f);
 			}
 		};
@@ -334,7 +342,7 @@ public partial class GUI_TownB_Versus : GUI_TownB_Contents {
 			targetIndex = 0;
 		}
 		currentBanner = targetIndex;
-		ࠑ.kil.ࡇ.mainTexture = banners[currentBanner].ࡶ;
+		ࠑ.atlas.spriteMaterial.mainTexture = banners[currentBanner].texture;
 
 		changeBannerCor = null;
 		iTween.ValueTo(gameObject, iTween.Hash("from", 0f, "to", initValue, "time", time, 
@@ -344,11 +352,11 @@ public partial class GUI_TownB_Versus : GUI_TownB_Contents {
 	void updateTween(float value) {
 		float abs = Mathf.Abs(value);
 		var cont = Vector3.right * 80f;
-		irp.kfi = 1f - abs;
+		irp.alpha = 1f - abs;
 		irp.transform.localPosition = cont * value;
 		var direc = (value < 0 ? 1 : -1);
 		Vector3 目的位置 = cont * direc;
-		ࠑ.kfi = abs;
+		ࠑ.alpha = abs;
 		ࠑ.transform.localPosition = irp.transform.localPosition + 目的位置;
 	}
 
@@ -373,14 +381,14 @@ public partial class GUI_TownB_Versus : GUI_TownB_Contents {
 		ࠑ.gameObject.SetActive(true);
 		irp.transform.localPosition = Vector3.zero;
 		ࠑ.transform.localPosition = Vector3.zero;
-		ࠑ.kfi = 0;
+		ࠑ.alpha = 0;
 		左ボタン.gameObject.SetActive(1 < banners.Length);
 		右ボタン.gameObject.SetActive(1 < banners.Length);
 		
 		currentBanner = 0;
 		//BannerSprite写し
 		if (0 < banners.Length) {
-			irp.kil.ࡇ.mainTexture = banners[0].ࡶ;
+			irp.atlas.spriteMaterial.mainTexture = banners[0].texture;
 		}
 		if (1 < banners.Length) {
 			changeBannerCor = new kgCoroutineDelay(autoCahgeBannerCoroutine, false);

@@ -29,6 +29,9 @@ namespace Share
 			private float m_attackAbilityMax;
 			[SerializeField]
 			private float m_attackCriticalProbability;
+			/// <summary> 攻撃タイプ別の割合 (ATTACK_ICON_TYPE順) </summary>
+			[SerializeField]
+			private float[] m_typeRates = new float[7];
 
 			public AttackRate(float attackDamageMin, float attackDamageMax, float attackCriticalDamageMin, float attackCriticalDamageMax, float attackAbilityMin, float attackAbilityMax, float attackCriticalProbability)
 			{
@@ -90,6 +93,14 @@ namespace Share
 					return m_attackCriticalProbability;
 				}
 			}
+			public float[] typeRates { get { return m_typeRates; } set { m_typeRates = value; } }
+			public float sword { get { return m_typeRates[(int)ATTACK_ICON_TYPE.SWORD]; } }
+			public float cavalry { get { return m_typeRates[(int)ATTACK_ICON_TYPE.CAVALRY]; } }
+			public float bow { get { return m_typeRates[(int)ATTACK_ICON_TYPE.BOW]; } }
+			public float gun { get { return m_typeRates[(int)ATTACK_ICON_TYPE.GUN]; } }
+			public float magic { get { return m_typeRates[(int)ATTACK_ICON_TYPE.MAGIC]; } }
+			public float bomb { get { return m_typeRates[(int)ATTACK_ICON_TYPE.BOMB]; } }
+			public float arms { get { return m_typeRates[(int)ATTACK_ICON_TYPE.ARMS]; } }
 		}
 
 		[Serializable]
@@ -109,6 +120,12 @@ namespace Share
 			private int m_totalDefenseRate;
 			[SerializeField]
 			private AttackRate m_attackRate;
+			[SerializeField]
+			private int m_divisionBonusPow;
+			[SerializeField]
+			private int m_obliterationTime;
+			[SerializeField]
+			private int m_spGuardCount;
 
 			public DefenseData(TroopsData[] troopsData, GuardianData masterExchangeGuardian, int formationId, int displayRankingPoint, int totalAbility, int totalDefenseRate, AttackRate attackRate)
 			{
@@ -181,9 +198,16 @@ namespace Share
 			{
 				get
 				{
-					return m_masterExchangeGuardian != null && m_masterExchangeGuardian.dataId != 0;
+					return m_masterExchangeGuardian != null && m_masterExchangeGuardian.UniqNo != 0;
 				}
 			}
+
+			/// <summary> 部隊ボーナス戦力 </summary>
+			public int divisionBonusPow { get { return m_divisionBonusPow; } set { m_divisionBonusPow = value; } }
+			/// <summary> 全滅までの時間 (ミリ秒) </summary>
+			public int obliterationTime { get { return m_obliterationTime; } set { m_obliterationTime = value; } }
+			/// <summary> SPガード回数 </summary>
+			public int spGuardCount { get { return m_spGuardCount; } set { m_spGuardCount = value; } }
 		}
 
 		[SerializeField]
@@ -228,6 +252,26 @@ namespace Share
 		private int m_attackFormationId;
 		[SerializeField]
 		private DefenseData[] m_defenseDataList;
+		[SerializeField]
+		private bool m_isBackAttack;
+		[SerializeField]
+		private bool m_attacking;
+		[SerializeField]
+		private int m_breakthroughCount;
+		[SerializeField]
+		private int m_attackRank;
+		[SerializeField]
+		private int m_defenseRank;
+		[SerializeField]
+		private int m_attackRanking;
+		[SerializeField]
+		private int m_defenseRanking;
+		[SerializeField]
+		private int m_battleTime;
+		[SerializeField]
+		private int m_destroyRate;
+		[SerializeField]
+		private int m_hpRate;
 
 		public PvpHistoryData(PVP_TYPE pvpType, bool isRead, bool isWin, string name, PVP_DEFENSE_RESULT defenseResult, PVP_ATTACK_RESULT attackResult, int rankingPoint, DateTime time, int totalAbilityAtDamageTime, int totalAbilityAtDefenseTime, int totalAbilityAtBaseTime, int baseRankingPoint, bool isExchangeMaster, bool isReverse, bool isFullPowerMode, int exchangeMasterRankingPoint, int useTicketNum, int hasTicketNum, TroopsData[] attackTroopsDataList, int attackFormationId, DefenseData[] defenseDataList)
 		{
@@ -433,6 +477,26 @@ namespace Share
 				return m_defenseDataList;
 			}
 		}
+		/// <summary> 反撃 </summary>
+		public bool isBackAttack { get { return m_isBackAttack; } set { m_isBackAttack = value; } }
+		/// <summary> 攻撃中 </summary>
+		public bool attacking { get { return m_attacking; } set { m_attacking = value; } }
+		/// <summary> 突破された防衛ライン数 </summary>
+		public int breakthroughCount { get { return m_breakthroughCount; } set { m_breakthroughCount = value; } }
+		/// <summary> 攻撃側ランク </summary>
+		public int attackRank { get { return m_attackRank; } set { m_attackRank = value; } }
+		/// <summary> 防衛側ランク </summary>
+		public int defenseRank { get { return m_defenseRank; } set { m_defenseRank = value; } }
+		/// <summary> 攻撃側順位 </summary>
+		public int attackRanking { get { return m_attackRanking; } set { m_attackRanking = value; } }
+		/// <summary> 防衛側順位 </summary>
+		public int defenseRanking { get { return m_defenseRanking; } set { m_defenseRanking = value; } }
+		/// <summary> 戦闘時間 (ミリ秒) </summary>
+		public int battleTime { get { return m_battleTime; } set { m_battleTime = value; } }
+		/// <summary> 破壊率 (%) </summary>
+		public int destroyRate { get { return m_destroyRate; } set { m_destroyRate = value; } }
+		/// <summary> 残りHP率 (%) </summary>
+		public int hpRate { get { return m_hpRate; } set { m_hpRate = value; } }
 		public string GetResultString(bool isAttackResult)
 		{
 			if (isAttackResult)

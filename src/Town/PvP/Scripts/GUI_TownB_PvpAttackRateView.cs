@@ -13,6 +13,10 @@ public partial class GUI_TownB_PvpAttackRateView : MonoBehaviour {
 	/// <summary> プログレスバー. </summary>
 	[SerializeField]
 	UIProgressBar _progressBar;
+
+	/// <summary> 攻撃タイプのアイコン画像. </summary>
+	[SerializeField]
+	UISprite _iconSprite;
 	#endregion
 
 	#region public in Methods

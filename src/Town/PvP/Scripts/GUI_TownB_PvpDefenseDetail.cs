@@ -36,6 +36,25 @@ public partial class GUI_TownB_PvpDefenseDetail : MonoBehaviour {
 	[SerializeField]
 	/// <summary> 負けの基調色. </summary>
 	Color32 _loseColor = new Color32(0xda, 0x00, 0xda, 0xff);
+
+	[SerializeField]
+	/// <summary> 防衛ライン名. </summary>
+	UILabel _nameLabel;
+	[SerializeField]
+	/// <summary> 防衛の成否. </summary>
+	UILabel _winLose;
+	[SerializeField]
+	/// <summary> 部隊戦力. </summary>
+	UILabel _divisionPower;
+	[SerializeField]
+	/// <summary> 背面のレイヤー. </summary>
+	UIWidget _rearLayer;
+	[SerializeField]
+	/// <summary> デザイン時の枠. </summary>
+	UIWidget _frameWidgetDESIGN;
+	[SerializeField]
+	/// <summary> ガーディアンのルート. </summary>
+	Transform _guardianRoot_DESIGN;
 	#endregion
 
 	#region public in Methods
@@ -48,20 +67,20 @@ public partial class GUI_TownB_PvpDefenseDetail : MonoBehaviour {
 		this._nameLabel.text = (this._defenseNum == 2) ? "最終防衛ライン" : string.Format("第{0}防衛ライン", this._defenseNum + 1);
 		this._winLose.text = isWin ? "防衛成功" : "防衛失敗";
 		this._winLose.color = isWin ? this._winColor : this._loseColor;
-		this._divisionPower.text = defenseData.defensePow.ToString();
+		this._divisionPower.text = defenseData.totalAbility.ToString();
 		if (0 < defenseData.divisionBonusPow)
 			this._divisionPower.text += string.Format("(+{0})", defenseData.divisionBonusPow);
 
-		if (defenseData.isGuardian) {
+		if (defenseData.isExchanged) {
 			this._troopsRoot.gameObject.SetActive(false);
 			this._simpleGuardian.gameObject.SetActive(true);
-			this._simpleGuardian.setDataFromGuardianData(defenseData.guardianData);
+			this._simpleGuardian.setDataFromGuardianData(defenseData.masterExchangeGuardian);
 		}
 		else {
 			this._troopsRoot.gameObject.SetActive(true);
 			this._simpleGuardian.gameObject.SetActive(false);
 			for (int i = 0; i < this._simpleView.Length; ++i) {
-				Share.TroopsData troopsData = defenseData.troopses.Length <= i ? null : defenseData.troopses[i];
+				Share.TroopsData troopsData = defenseData.troopsData.Length <= i ? null : defenseData.troopsData[i];
 				this._simpleView[i].setDataFromTroopsInfo(troopsData);
 			}
 		}
@@ -112,7 +131,7 @@ public partial class GUI_TownB_PvpDefenseDetail : MonoBehaviour {
 
 			view.addDepth(15);
 			view.name = i + "_" + this._simpleViewPrefab.name;
-			view._type = GUIEnum.UnitSimpleViewType.pvpDefense;
+			view.ࡨ = GUIEnum.UnitSimpleViewType.pvpDefense;
 			view.addButtonComponent();
 			this._simpleView[i] = view;
 		}
@@ -142,7 +161,7 @@ public partial class GUI_TownB_PvpDefenseDetail : MonoBehaviour {
 	}
 
 	void observeEvt() {
-		var mainController 			= GUI_TownB_MainContentController.singleton;
+		var mainController 			= GUI_TownB_MainContentController.instance;
 		var troopsStatusController 	= mainController.getContents<GUI_TownB_TroopsStatus>();
 		var guardianStatusController= mainController.getContents<GUI_TownB_GuardianStatus>();
 
@@ -177,6 +196,10 @@ public partial class GUI_TownB_PvpDefenseDetail : MonoBehaviour {
 		public GUI_TownB_PvpAttackRateView _magic;
 		public GUI_TownB_PvpAttackRateView _bomb;
 		public GUI_TownB_PvpAttackRateView _arms;
+		/// <summary> 全滅時間. </summary>
+		public UILabel _obliterationTime;
+		/// <summary> SPガード回数. </summary>
+		public UILabel _spCount;
 
 		/// <summary> データをセットする.
 		/// </summary>

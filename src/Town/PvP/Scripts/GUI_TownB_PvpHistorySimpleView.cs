@@ -9,6 +9,22 @@ public partial class GUI_TownB_PvpHistorySimpleView : MonoBehaviour {
 	/// <summary> 強調フラグ. </summary>
 	bool _emphasis;
 
+	/// <summary> 反撃アイコン. </summary>
+	[SerializeField]
+	UISprite _returnicon;
+	/// <summary> 相手名. </summary>
+	[SerializeField]
+	UILabel _playerName;
+	/// <summary> 変動ポイント. </summary>
+	[SerializeField]
+	UILabel _reqPowText;
+	/// <summary> 戦闘日時. </summary>
+	[SerializeField]
+	UILabel _odt;
+	/// <summary> 結果. </summary>
+	[SerializeField]
+	UILabel _resultText;
+
 	#region public in Methods
 	public bool emphasis {
 		get {
@@ -32,9 +48,9 @@ public partial class GUI_TownB_PvpHistorySimpleView : MonoBehaviour {
 		this.historyData = data;
 		this._returnicon.gameObject.SetActive(data.isBackAttack);
 		this.emphasis = data.attacking;
-		this._playerName.text = data.playerName;
-		this._reqPowText.text = ((0 <= data.reqPow) ? "+" : string.Empty) + data.reqPow.ToString("#,###0");
-		var odt = data.occurredOdt;
+		this._playerName.text = data.name;
+		this._reqPowText.text = ((0 <= data.rankingPoint) ? "+" : string.Empty) + data.rankingPoint.ToString("#,###0");
+		var odt = data.time;
 		this._odt.text = string.Format("{0:D2}/{1:D2} {2:D2}：{3:D2}", odt.Month, odt.Day, odt.Hour, odt.Minute);
 		this._resultText.text = this.resultStr();
 	}

@@ -23,18 +23,26 @@ public partial class GUI_TownB_VersusHistoryDetail : GUI_TownB_Contents
 
   private PvpHistoryData _historyData;
 
+  // スクロール領域
+  [SerializeField]
+  private UIWidget jif;
+
+  // 防衛情報の高さの基準
+  [SerializeField]
+  private UIWidget jig;
+
   public override void setupLayout(GUI_TownB_ContentsLayout layout, UIPanel panel)
   {
-    _header._root.topAnchor.target = layout.ࡺ;
-    jif.leftAnchor.target = layout.ࡺ;
-    jif.rightAnchor.target = layout.ࢂ;
+    _header._root.topAnchor.target = layout.headerTransform;
+    jif.leftAnchor.target = layout.headerTransform;
+    jif.rightAnchor.target = layout.middleTransform;
     jif.bottomAnchor.target = panel.transform;
   }
 
   public void show(PvpHistoryData historyData)
   {
     _historyData = historyData;
-    base.ࢷ.Open (GUIEnum.MainContents.VersusHistoryDetail);
+    base.controller.Open (GUIEnum.MainContents.VersusHistoryDetail);
   }
 
   private void Awake()
@@ -50,12 +58,12 @@ public partial class GUI_TownB_VersusHistoryDetail : GUI_TownB_Contents
     yield return null;
     yield return null;
     yield return null;
-    _defenseInfo._root.ࡉ = jig.ࡉ;
+    _defenseInfo._root.height = jig.height;
   }
   
   protected override void showing() 
   {
-    _scrollView.verticalScrollBar.ࡴ = 0f;
+    _scrollView.verticalScrollBar.value = 0f;
     _header.set(_historyData);
     _attackInfo.set(_historyData);
     _defenseInfo.set(_historyData);
@@ -69,12 +77,23 @@ public partial class GUI_TownB_VersusHistoryDetail : GUI_TownB_Contents
   [Serializable]
   private partial class Header
   {
+    public UIWidget _root;
+
+    [SerializeField]
+    private UILabel _vsNameLabel;
+
+    [SerializeField]
+    private UILabel _rankingPointLabel;
+
+    [SerializeField]
+    private UILabel _dateLabel;
+
     public void set(PvpHistoryData data)
     {
-      CastleData castleData = ShareFactoryDB.lbr.GetCastleData();
-      _vsNameLabel.text = string.Format("{0}の{1}", castleData.ࡕ, (data.ࢯ == PVP_TYPE.DEFENSE) ? "防衛戦" : "攻城戦");
-      _rankingPointLabel.text = ((0 <= data.lgj) ? "+" : string.Empty) + data.lgj.ToString("#,###0");
-      DateTime date = data.lgk;
+      CastleData castleData = ShareFactoryDB.Instance.GetCastleData();
+      _vsNameLabel.text = string.Format("{0}の{1}", castleData.UserName, (data.pvpType == PVP_TYPE.DEFENSE) ? "防衛戦" : "攻城戦");
+      _rankingPointLabel.text = ((0 <= data.rankingPoint) ? "+" : string.Empty) + data.rankingPoint.ToString("#,###0");
+      DateTime date = data.time;
       _dateLabel.text = string.Format("{0:D2}/{1:D2} {2:D2}：{3:D2}", date.Month, date.Day, date.Hour, date.Minute);
     }
   }
@@ -85,19 +104,36 @@ public partial class GUI_TownB_VersusHistoryDetail : GUI_TownB_Contents
     public abstract PVP_TYPE pvpType {
       get;
     }
+
+    public UISprite _root;
+
+    [SerializeField]
+    protected UISprite _you;
+
+    [SerializeField]
+    protected UILabel _resultLabel;
+
+    [SerializeField]
+    protected UILabel _nameLabel;
+
+    [SerializeField]
+    protected UILabel _rankLabel;
+
+    [SerializeField]
+    protected UILabel _rankingLabel;
     public virtual void set(PvpHistoryData data)
     {
       setYou(data);
       int num;
       if (pvpType == PVP_TYPE.DEFENSE)
       {
-        _rankLabel.text = data.lgm.ToString();
-        num = data.ࠌ;
+        _rankLabel.text = data.defenseRank.ToString();
+        num = data.defenseRanking;
       }
       else
       {
-        _rankLabel.text = data.lgl.ToString();
-        num = data.lgn;
+        _rankLabel.text = data.attackRank.ToString();
+        num = data.attackRanking;
       }
       if (0 < num)
       {
@@ -111,13 +147,13 @@ public partial class GUI_TownB_VersusHistoryDetail : GUI_TownB_Contents
 
     private void setYou(PvpHistoryData data)
     {
-      bool isYou = data.ࢯ == pvpType;
-      _root.ࡰ = (isYou ? "SliceWindow_30" : "SliceWindow_13");
+      bool isYou = data.pvpType == pvpType;
+      _root.spriteName = (isYou ? "SliceWindow_30" : "SliceWindow_13");
       _you.gameObject.SetActive(isYou);
       string resultString = data.GetResultString(isYou);
       Color32 resultColor = data.GetResultColor(isYou);
       _resultLabel.text = string.Format("{0}{1}[-]", Utils.UILabelColorText(resultColor), resultString);
-      _nameLabel.text = ((!isYou) ? data.lgh : ShareFactoryDB.lbr.GetCastleData ().ࡕ);
+      _nameLabel.text = ((!isYou) ? data.name : ShareFactoryDB.Instance.GetCastleData ().UserName);
     }
   }
     
@@ -139,6 +175,40 @@ public partial class GUI_TownB_VersusHistoryDetail : GUI_TownB_Contents
     [SerializeField]
     private UIGrid _memberGrid;
 
+    // 幅の基準 (表示) とデザイン時の枠
+    [SerializeField]
+    private UIWidget jil;
+
+    [SerializeField]
+    private UIWidget ࢹ;
+
+    // ガーディアン交換・戦力逆転・全力モード
+    [SerializeField]
+    private UILabel jii;
+
+    [SerializeField]
+    private UILabel ࢱ;
+
+    [SerializeField]
+    private UILabel jij;
+
+    // 戦闘時間・割合
+    [SerializeField]
+    private UILabel ࠔ;
+
+    [SerializeField]
+    private UILabel jik;
+
+    [SerializeField]
+    private UILabel ࠃ;
+
+    // スペシャルアタック名と説明
+    [SerializeField]
+    private UILabel ࠁ;
+
+    [SerializeField]
+    private UILabel ࠋ;
+
     private GUI_TownB_UnitSimpleView _leaderView;
 
     private GUI_TownB_UnitSimpleView[] _memberViews;
@@ -152,33 +222,33 @@ public partial class GUI_TownB_VersusHistoryDetail : GUI_TownB_Contents
     public void resize()
     {
       Vector3 localScale = _scaleRoot.transform.localScale;
-      float num = jil.ࠔ / (ࢹ.ࠔ / localScale.x);
+      float num = jil.width / (ࢹ.width / localScale.x);
       _scaleRoot.transform.localScale = new Vector3(num, num, num);
     }
 
     public override void set(PvpHistoryData data)
     {
       base.set(data);
-      jii.text = ((!data.lgo) ? "×" : "○");
-      ࢱ.text = ((!data.lgp) ? "×" : "○");
-      jij.text = ((!data.lgq) ? "×" : "○");
-      ࠔ.text = string.Concat(data.lgr / 1000, "秒");
-      jik.text = string.Concat(data.ࠔ, "%");
-      ࠃ.text = string.Concat(data.ࠤ, "%");
-      TroopsData leader = data.ࡓ[0];
+      jii.text = ((!data.isExchangeMaster) ? "×" : "○");
+      ࢱ.text = ((!data.isReverse) ? "×" : "○");
+      jij.text = ((!data.isFullPowerMode) ? "×" : "○");
+      ࠔ.text = string.Concat(data.battleTime / 1000, "秒");
+      jik.text = string.Concat(data.destroyRate, "%");
+      ࠃ.text = string.Concat(data.hpRate, "%");
+      TroopsData leader = data.attackTroopsDataList[0];
       _leaderView.setDataFromTroopsInfo(leader);
       _leaderView.ࡶ = UNIT_SLOT_TYPE.LEADER;
-      SpecialAttackParameterInfomation specialAttack = leader.ࢆ.lki;
+      SpecialAttackParameterInfomation specialAttack = leader.TroopsInfo.SpecialAttack;
       ࠁ.text = string.Empty;
       ࠋ.text = string.Empty;
       if (specialAttack != null)
       {
-        ࠁ.text = specialAttack.ࠐ;
-        ࠋ.text = specialAttack.ࡩ;
+        ࠁ.text = specialAttack.name;
+        ࠋ.text = specialAttack.info;
       }
       for (int i = 0; i < 4; i++)
       {
-        TroopsData troops = (data.ࡓ.Length <= i + 1) ? null : data.ࡓ[i + 1];
+        TroopsData troops = (data.attackTroopsDataList.Length <= i + 1) ? null : data.attackTroopsDataList[i + 1];
         GUI_TownB_UnitSimpleView view = _memberViews[i];
         view.setTroopsDataShowWeaponInfo(troops);
       }
@@ -218,15 +288,15 @@ public partial class GUI_TownB_VersusHistoryDetail : GUI_TownB_Contents
 
     private void observeEvt()
     {
-      GUI_TownB_MainContentController controller = GUI_TownB_MainContentController.lsx;
+      GUI_TownB_MainContentController controller = GUI_TownB_MainContentController.instance;
       GUI_TownB_TroopsStatus troopsStatus = controller.getContents<GUI_TownB_TroopsStatus>();
       
       kgUIEventListener.Get(_leaderView.gameObject).addLongPressedEvt(0.3f, delegate (UnityEngine.GameObject go, bool pressed)
       {
         if (pressed)
         {
-          ShareAction.ࠆ.GameAction(Share.ACTION.LONG_PRESS, null);
-          troopsStatus.Show(_leaderView.lum as TroopsData, false);
+          ShareAction.Instance.GameAction(Share.ACTION.LONG_PRESS, null);
+          troopsStatus.Show(_leaderView.data as TroopsData, false);
         }
       }, true);
 
@@ -238,8 +308,8 @@ public partial class GUI_TownB_VersusHistoryDetail : GUI_TownB_Contents
         {
           if (pressed)
           {
-            ShareAction.ࠆ.GameAction(Share.ACTION.LONG_PRESS, null);
-            troopsStatus.Show(view.lum as TroopsData, false);
+            ShareAction.Instance.GameAction(Share.ACTION.LONG_PRESS, null);
+            troopsStatus.Show(view.data as TroopsData, false);
           }
         }, true);
       }
@@ -267,7 +337,7 @@ public partial class GUI_TownB_VersusHistoryDetail : GUI_TownB_Contents
       for (int i = 0; i < _defenseViews.Length; i++)
       {
         GUI_TownB_PvpDefenseDetail _TownB_PvpDefenseDetail = _defenseViews[i];
-        _TownB_PvpDefenseDetail.set(i, data.ࢆ[i], data.ࡰ <= i);
+        _TownB_PvpDefenseDetail.set(i, data.defenseDataList[i], data.breakthroughCount <= i);
       }
     }
 

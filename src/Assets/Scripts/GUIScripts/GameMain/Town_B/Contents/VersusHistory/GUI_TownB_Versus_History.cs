@@ -17,6 +17,18 @@ public partial class GUI_TownB_Versus_History : GUI_TownB_Contents
   [SerializeField]
   private GameObject _scrollBackground;
 
+  // スクロール領域
+  [SerializeField]
+  private UIWidget jir;
+
+  // スクロール背景の枠
+  [SerializeField]
+  private UIWidget ࢄ;
+
+  // 履歴なし表示
+  [SerializeField]
+  private UIWidget jit;
+
   private PvpHistoryData[] _defenseHistories;
 
   private PvpHistoryData[] _attackHistories;
@@ -32,36 +44,36 @@ public partial class GUI_TownB_Versus_History : GUI_TownB_Contents
     
   public void showHistory()
   {
-    SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.lpp = true;
-    SharePvp.lgf.GetHistoriesAsync(delegate(PvpHistoryData[] defenseHistories, PvpHistoryData[] attackHistories, SERVER_CODE code)
+    SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
+    SharePvp.Instance.GetHistoriesAsync(delegate(PvpHistoryData[] defenseHistories, PvpHistoryData[] attackHistories, SERVER_CODE code)
     {
-      SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.lpp = false;
+      SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
       if (code != 0)
       {
-        GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.ࡥ.lpx.lqf;
-        alert.ࢁ = ࢷ.ltc.ࣉ - 1;
+        GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+        alert.thisWindow.panelDepth = controller.fade.depth - 1;
         alert.showServerCommonError(0, code, null);
       }
       else
       {
         _defenseHistories = defenseHistories;
         _attackHistories = attackHistories;
-        ࢷ.Open(GUIEnum.MainContents.VersusHistory);
+        controller.Open(GUIEnum.MainContents.VersusHistory);
       }
     });
   }
 
   public override void setupLayout(GUI_TownB_ContentsLayout layout, UIPanel panel)
   {
-    _tab._root.leftAnchor.target = layout.ࡺ;
-    _tab._root.rightAnchor.target = layout.ࡺ;
-    _tab._root.topAnchor.target = layout.ࡺ;
-    jir.leftAnchor.target = layout.ࢂ;
-    jir.rightAnchor.target = layout.ࢂ;
-    jir.topAnchor.target = layout.ࢂ;
-    ࢄ.leftAnchor.target = layout.ࢂ;
-    ࢄ.bottomAnchor.target = layout.ࢂ;
-    ࢄ.topAnchor.target = layout.ࢂ;
+    _tab._root.leftAnchor.target = layout.headerTransform;
+    _tab._root.rightAnchor.target = layout.headerTransform;
+    _tab._root.topAnchor.target = layout.headerTransform;
+    jir.leftAnchor.target = layout.middleTransform;
+    jir.rightAnchor.target = layout.middleTransform;
+    jir.topAnchor.target = layout.middleTransform;
+    ࢄ.leftAnchor.target = layout.middleTransform;
+    ࢄ.bottomAnchor.target = layout.middleTransform;
+    ࢄ.topAnchor.target = layout.middleTransform;
   }
 
   private void Awake()
@@ -73,11 +85,11 @@ public partial class GUI_TownB_Versus_History : GUI_TownB_Contents
 
   private IEnumerator Start() { 
     yield return null;
-    _scrollBackground.transform.localPosition = new Vector3 (_ringScrollView.lyg.transform.localPosition.x, _scrollBackground.transform.localPosition.y, _scrollBackground.transform.localPosition.z);
-    int width = ࢷ.lsz.ࡧ.ࠔ;
-    float scale = (float)width / (float)ࢄ.ࠔ;
+    _scrollBackground.transform.localPosition = new Vector3 (_ringScrollView.wigetsContainer.transform.localPosition.x, _scrollBackground.transform.localPosition.y, _scrollBackground.transform.localPosition.z);
+    int width = controller.layout.middle.width;
+    float scale = (float)width / (float)ࢄ.width;
     ࢄ.transform.localScale = new Vector3 (scale, 1f, 1f);
-    _ringScrollView.lyi = new Vector3 (scale, scale, 1f);
+    _ringScrollView.wigetsScale = new Vector3 (scale, scale, 1f);
     _scrollBackground.transform.localScale = new Vector3 (scale, 1f, 1f);
     yield return null;
     UIPanel panel = _ringScrollView.GetComponent<UIPanel> ();
@@ -101,7 +113,7 @@ public partial class GUI_TownB_Versus_History : GUI_TownB_Contents
     if (!_defenseStatusSent)
     {
       _defenseStatusSent = true;
-      SharePvp.lgf.SetPvpStatusAsync(PVP_TYPE.DEFENSE, delegate(SERVER_CODE code)
+      SharePvp.Instance.SetPvpStatusAsync(PVP_TYPE.DEFENSE, delegate(SERVER_CODE code)
       {
         ;
       });
@@ -109,9 +121,9 @@ public partial class GUI_TownB_Versus_History : GUI_TownB_Contents
     _tab._defense.isSelected = true;
     _tab._attack.isSelected = false;
     _currentType = PVP_TYPE.DEFENSE;
-    _scrollPositions[PVP_TYPE.ATTACK] = _ringScrollView.ࢸ;
-    _ringScrollView.lyf = _defenseHistories.Length;
-    jit.gameObject.SetActive(_ringScrollView.lyf == 0);
+    _scrollPositions[PVP_TYPE.ATTACK] = _ringScrollView._scrollBarSize;
+    _ringScrollView.count = _defenseHistories.Length;
+    jit.gameObject.SetActive(_ringScrollView.count == 0);
     _ringScrollView.updatePosition(_scrollPositions[PVP_TYPE.DEFENSE]);
   }
 
@@ -120,7 +132,7 @@ public partial class GUI_TownB_Versus_History : GUI_TownB_Contents
     if (!_attackStatusSent)
     {
       _attackStatusSent = true;
-      SharePvp.lgf.SetPvpStatusAsync(PVP_TYPE.ATTACK, delegate(SERVER_CODE code)
+      SharePvp.Instance.SetPvpStatusAsync(PVP_TYPE.ATTACK, delegate(SERVER_CODE code)
       {
         ;
       });
@@ -128,9 +140,9 @@ public partial class GUI_TownB_Versus_History : GUI_TownB_Contents
     _tab._defense.isSelected = false;
     _tab._attack.isSelected = true;
     _currentType = PVP_TYPE.ATTACK;
-    _scrollPositions[PVP_TYPE.DEFENSE] = _ringScrollView.ࢸ;
-    _ringScrollView.lyf = _attackHistories.Length;
-    jit.gameObject.SetActive(_ringScrollView.lyf == 0);
+    _scrollPositions[PVP_TYPE.DEFENSE] = _ringScrollView._scrollBarSize;
+    _ringScrollView.count = _attackHistories.Length;
+    jit.gameObject.SetActive(_ringScrollView.count == 0);
     _ringScrollView.updatePosition(_scrollPositions[PVP_TYPE.ATTACK]);
   }
 
@@ -155,9 +167,9 @@ public partial class GUI_TownB_Versus_History : GUI_TownB_Contents
     };
     _ringScrollView.onClickEvt += delegate(int index, UIWidget widget)
     {
-      ShareAction.ࠆ.GameAction(ACTION.SELECT, null);
+      ShareAction.Instance.GameAction(ACTION.SELECT, null);
       GUI_TownB_PvpHistorySimpleView _TownB_PvpHistorySimpleView = widget.GetComponent<GUI_TownB_PvpHistorySimpleView>();
-      ࢷ.getContents<GUI_TownB_VersusHistoryDetail>().show(_TownB_PvpHistorySimpleView.historyData);
+      controller.getContents<GUI_TownB_VersusHistoryDetail>().show(_TownB_PvpHistorySimpleView.historyData);
     };
   }
 
@@ -181,6 +193,14 @@ public partial class GUI_TownB_Versus_History : GUI_TownB_Contents
 
       [SerializeField]
       private string _labelPrefix;
+
+      // 選択中の表示
+      [SerializeField]
+      private UIWidget jjj;
+
+      // 件数のラベル
+      [SerializeField]
+      private UILabel jji;
 
       public bool isSelected
       {
@@ -209,6 +229,8 @@ public partial class GUI_TownB_Versus_History : GUI_TownB_Contents
 
       private int _count;
     }
+
+    public UIWidget _root;
 
     public ButtonInfo _defense;
 
