@@ -147,6 +147,10 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 	public int castleLvAll { get; set; }
 	//ガイドページを表示中か
 	public bool isGuidePageActive { get; set; }
+	//対戦に出発するボタンで呼ぶ処理
+	public System.Collections.Generic.List<EventDelegate> VsBattleStartButton = new System.Collections.Generic.List<EventDelegate>();
+	//VSチュートリアル中にVSボタンで呼ぶ処理
+	public System.Collections.Generic.List<EventDelegate> VsActionStartButton = new System.Collections.Generic.List<EventDelegate>();
 
 	public Share.QUEST_TYPE QuestType
 	{
