@@ -50,6 +50,7 @@ public class UnitBase : MonoBehaviour
 	public float MoveInertiaDist = 4.0f;		// 移動慣性距離
 	public float MoveInertiaDistSqr;			// 移動慣性距離の2乗
 	public int RampartNo;						// 城壁No
+	public int spawnParameterNo;				// 出現タイミング(スポーンパラメータ)
 
 	public bool isEditorOnly;					// エディター限定か
 

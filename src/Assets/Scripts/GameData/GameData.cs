@@ -146,6 +146,7 @@ public class GameData : MonoBehaviour
 	public class GeneralParameter
 	{
 		public int GeneralNo;
+		public Share.LEVEL_TYPE LevelType;
 		public string GeneralName;
 		public Share.UNIT_TYPE UnitType;
 		public Share.SOLDIER_MODEL_TYPE ModelType;
@@ -166,6 +167,7 @@ public class GameData : MonoBehaviour
 	public class GeneralLevelParameter
 	{
 		public int Level;
+		public Share.LEVEL_TYPE LevelType;
 		public int SoldierCount;
 		public float AttackAdd;
 		public float RangeAttackAdd;
@@ -453,6 +455,7 @@ public class GameData : MonoBehaviour
 	public PoisonMarshyParameter[] poisonMarshyParameters = new PoisonMarshyParameter[0];
 	public MineParameter[] mineParameters = new MineParameter[0];
 	public CaptureParameter[] captureParameters = new CaptureParameter[0];
+	public GeneralLevelParameter[] generalLevelParameters = new GeneralLevelParameter[0];
 
 	#endregion
 
@@ -511,6 +514,24 @@ public class GameData : MonoBehaviour
 	public CaptureParameter GetCaptureParameter(int parameterNo)
 	{
 		return Array.Find(captureParameters, p => p.ParameterNo == parameterNo);
+	}
+
+	/// <summary>
+	/// 武将のレベルパラメータを取得する. isClamp なら表にある一番近い下のレベルを使う
+	/// </summary>
+	public bool GetGeneralLevelParameter(Share.LEVEL_TYPE levelType, int level, out GeneralLevelParameter levelParameter, bool isClamp)
+	{
+		levelParameter = null;
+		foreach (GeneralLevelParameter p in generalLevelParameters)
+		{
+			if (p.LevelType != levelType) continue;
+			if (p.Level == level || (isClamp && p.Level < level && (levelParameter == null || p.Level > levelParameter.Level)))
+			{
+				levelParameter = p;
+				if (p.Level == level) break;
+			}
+		}
+		return levelParameter != null;
 	}
 
 	#endregion

@@ -389,13 +389,13 @@ public class SwipeSpawnPoint : MonoBehaviour
 			_count++;
 			_timer += parameter.SpawnInterval;
 
-			if (dropItemData != null && dropItemSpawnTiming == _spawnParameterNo && dropItemSpawnRampartNo == _count)
+			if (dropItemData != null && dropItemSpawnTiming == parameter.SpawnTiming && dropItemSpawnRampartNo == rampartNo)
 			{
-				unit.dropItemData = dropItemData;
+				unit.ItemData = dropItemData;
 			}
 			else
 			{
-				unit.dropItemData = null;
+				unit.ItemData = null;
 			}
 		}
 	}
@@ -412,9 +412,9 @@ public class SwipeSpawnPoint : MonoBehaviour
 	
 		// 生成した兵.
 		SwipeBattle.PlayerGeneralData data = new SwipeBattle.PlayerGeneralData();
-		data.GeneralParameter = _battle.gameData.GetGeneralParameter(parameter.ParameterNo);
+		data.generalParameter = _battle.gameData.GetGeneralParameter(parameter.ParameterNo);
 		_battle.gameData.GetGeneralLevelParameter(
-			data.GeneralParameter.LevelType, parameter.Level, out data.LevelParameter, true);
+			data.generalParameter.LevelType, parameter.Level, out data.generalLevelParameter, true);
 		GameObject team = _battle.CreateTeam(1, isMedium, data, gameObject.transform.position, 
 			false, rampartNo);
 
@@ -423,7 +423,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 			SwipeTeam swipeTeam = team.GetComponent<SwipeTeam>();
 			if (parameter.isFixedEnemyTargetType)
 			{
-				swipeTeam.EnemyTargetType = parameter.EnemyTargetType;
+				swipeTeam.TargetType = parameter.EnemyTargetType;
 			}
 
 			GameData.AmbushParameter ambushParam = _battle.gameData.GetAmbushParameter(parameter.ambushNo);
@@ -773,7 +773,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 		dropItemSpawnRampartNo = rampartNo;
 		if (_boss != null)
 		{
-			_boss.dropItemData = dropItem;
+			_boss.ItemData = dropItem;
 		}
 	}
 }
