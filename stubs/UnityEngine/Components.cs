@@ -46,6 +46,7 @@ namespace UnityEngine
 		public bool enabled = true;
 		public Material sharedMaterial;
 		public Material material { get => sharedMaterial; set => sharedMaterial = value; }
+		public Material[] materials { get => new[] { sharedMaterial }; set => sharedMaterial = value.Length > 0 ? value[0] : null; }
 	}
 	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
 	public class Mesh : Object { }

@@ -182,6 +182,10 @@ public class SwipeTeam : UnitBase
 	private float throwPosRange_;
 	private int teamIndex_;
 	private bool destroyWaiting_;
+	private Vector3 moveToPos_;
+	private Vector3 oldPosition_;
+	private Vector3 characterLocalScale_;
+	private float laneDuration;
 	private List<UnitBase> goalAreaManagedList = new List<UnitBase>();
 
 	public SwipeTeam.TARGET_TYPE TargetType {
@@ -295,7 +299,7 @@ public class SwipeTeam : UnitBase
 			collider.radius = 3;
 			collider.isTrigger = true;
 
-			hitCheckRadiusSqr_ = collider.radius * collider.radius;
+			UnitRadiusSqr = collider.radius * collider.radius;
 			UnitRadius = collider.radius;
 		}
 	}
@@ -306,7 +310,7 @@ public class SwipeTeam : UnitBase
 
 	public void InitStat()
 	{
-		bBossMaster = false;
+		IsMiddleBossFlag = false;
 		bPartsCollecting = false;
 		teamInertiaTime_ = 0;
 		bTeamMoved_ = false;
@@ -375,7 +379,7 @@ public class SwipeTeam : UnitBase
 		ComboCountRate = 1;
 		IsDestroyWaiting = false;
 		laneDuration = 0;
-		Drop_ = null;
+		ItemData = null;
 
 		SphereCollider collider = gameObject.GetComponent<SphereCollider>();
 		collider.radius = UnitRadius;
@@ -463,7 +467,7 @@ public class SwipeTeam : UnitBase
 
 	public void MiddleBossInitStat()
 	{
-		bBossMaster = true;
+		IsMiddleBossFlag = true;
 
 		float scale = 2.5f;
 		if(UnitType == Share.UNIT_TYPE.HEAVY_TANK) {
@@ -991,8 +995,8 @@ public class SwipeTeam : UnitBase
 		
 		float oldVitality = vitality;
 
-		if(damageCountTimer_ <= 0 || damageData.bIgnoreInterval) {
-			damageCountTimer_ = damageData.addDamageInterval;
+		if(damageCountTimer_ <= 0 || damageData.isAcceptDamage) {
+			damageCountTimer_ = damageData.timeOut;
 
 			if(damageData.isShowDamagePop) {
 				AddDamagePop(damageData);
@@ -1029,7 +1033,7 @@ public class SwipeTeam : UnitBase
 					psbSwipeBattle.CheckRemoveAllTarget(this);
 					psbSwipeBattle.BattleEndCheck();
 
-					psbSwipeBattle.ShowDropItem(Drop_, baseTransform.position, this);
+					psbSwipeBattle.ShowDropItem(ItemData, baseTransform.position, this);
 
 					if(IsMiddleBoss()) {
 						if(psbSwipeBattle.IsInvasionBattle()) {
@@ -1046,11 +1050,11 @@ public class SwipeTeam : UnitBase
 						}
 					}
 				} else {
-					SetKnockBack(psbSwipeBattle.KnockbackTime, damageData.knockbackVec);
+					SetKnockBack(psbSwipeBattle.KnockbackTime, damageData.addCenter);
 				}
 
 				if(PlayerNumber == 1) {
-					if(damageData.bAddCombo) {
+					if(damageData.isSpecialAttack) {
 						psbSwipeBattle.AddCombo(gameObject, oldVitality, IsDead(), damageData.attaker);
 					}
 				}
@@ -1123,7 +1127,7 @@ public class SwipeTeam : UnitBase
 					));
 					if(PlayerNumber == 0) {
 						if(psbSwipeBattle.IsPvP()) {
-							psbSwipeBattle.SetUnitDamage(attackUnitType, (int)damage);
+							psbSwipeBattle.SetUnitDamage(UnitIndex, (int)damage);
 						}
 					}
 				}
@@ -1402,7 +1406,7 @@ public class SwipeTeam : UnitBase
 		} else {
 			enemyList = psbSwipeBattle.GetUnitList(
 				(UnitBase unit) => {
-					return unit.IsAliveEnemy(PlayerNumber) && psbSwipeBattle.CurrentRampartNo == unit.RampartNo && (unit.IsSoldier() || unit.IsBattery() || unit.IsDragon() || unit.IsKing());
+					return unit.IsAliveEnemy(PlayerNumber) && psbSwipeBattle.ActiveRampartNo == unit.RampartNo && (unit.IsSoldier() || unit.IsBattery() || unit.IsDragon() || unit.IsKing());
 				}
 			);
 		}
@@ -1458,7 +1462,7 @@ public class SwipeTeam : UnitBase
 			if(PlayerNumber == 1) {
 				Vector3 vec = boss.baseTransform.position - baseTransform.position;
 
-				if(vec.sqrMagnitude <= AttackRadiusSqr + boss.hitCheckRadiusSqr_ || boss.baseTransform.position.z <= baseTransform.position.z) {
+				if(vec.sqrMagnitude <= AttackRadiusSqr + boss.UnitRadiusSqr || boss.baseTransform.position.z <= baseTransform.position.z) {
 					nearUnit = boss;
 				}
 			}
@@ -1564,7 +1568,7 @@ public class SwipeTeam : UnitBase
 			
 			foreach (UnitBase unit in boxList)
 			{
-				if(unit.LineSegmentAndBoxHitCheck(curPos, tgtPos) || unit.BoxHitCheck(curPos, hitCheckRadiusSqr_)) {
+				if(unit.LineSegmentAndBoxHitCheck(curPos, tgtPos) || unit.BoxHitCheck(curPos, UnitRadiusSqr)) {
 
 					float dist = (unit.baseTransform.position-curPos).magnitude;			
 				
@@ -1654,7 +1658,7 @@ public class SwipeTeam : UnitBase
 		if(boss) {
 			Vector3 dist = boss.baseTransform.position - baseTransform.position;
 
-			if(IsInAttackRadius(dist.sqrMagnitude, boss.hitCheckRadiusSqr_)) {
+			if(IsInAttackRadius(dist.sqrMagnitude, boss.UnitRadiusSqr)) {
 				SetNewTarget(boss);
 				return true;
 			}
@@ -1668,7 +1672,7 @@ public class SwipeTeam : UnitBase
 		foreach (UnitBase unit in unitList)
 		{
 			Vector3 dist = unit.baseTransform.position - baseTransform.position ;
-			if (IsInAttackRadius(dist.sqrMagnitude, unit.hitCheckRadiusSqr_))
+			if (IsInAttackRadius(dist.sqrMagnitude, unit.UnitRadiusSqr))
 			{
 				SetNewTarget (unit);
 				return true;
@@ -2133,7 +2137,7 @@ public class SwipeTeam : UnitBase
 				Vector3 backDir = baseTransform.forward;
 				baseTransform.forward = effectInstance_.transform.forward;	// 向きを回す
 
-				effectInstance_.Emit(baseTransform.position, Vector3.zero, effectInstance_.startSize, psbSwipeBattle.TimeLimit, effectInstance_.startColor);
+				effectInstance_.Emit(baseTransform.position, Vector3.zero, effectInstance_.startSize, (float)psbSwipeBattle.TimeLimit, effectInstance_.startColor);
 				effectInstance_.transform.parent = baseTransform;
 
 				baseTransform.forward = backDir;	// 向きを元に戻す
@@ -2202,62 +2206,62 @@ public class SwipeTeam : UnitBase
 	private void RefPassiveSkillEffect()
 	{
 		List<SwipeBattle.PassiveSkillEffect> effList = psbSwipeBattle.GetPassiveSkillEffectList ();
-		GameData.SoldierParameter spParam = psbSwipeBattle.dataTables_.GetSoldierParameter(Param.UnitType, PlayerNumber, IsMiddleBoss(), Param.ModelType);
+		GameData.SoldierParameter spParam = psbSwipeBattle.gameData.GetSoldierParameter(Param.UnitType, PlayerNumber, IsMiddleBoss(), Param.ModelType);
 
 		foreach (SwipeBattle.PassiveSkillEffect effParam in effList) {
 			// 対象外なら処理しない
-			if(!psbSwipeBattle.IsPassiveSkillTarget(Param, spParam, effParam, attackUnitType)) {
+			if(!psbSwipeBattle.IsPassiveSkillTarget(Param, spParam, effParam, UnitIndex)) {
 				continue;
 			}
 
 			switch (effParam.effectType) {
 			case GameData.OFFENSE_SKILL_EFFECT_TYPE.POWER:					//	パワー
-				addPassivePower_ += effParam.addValue;
-				if(effParam.mulValue != 0.0f) {
-					mulPassivePower_ += (effParam.mulValue - 1.0f);
+				addPassivePower_ += effParam.add;
+				if(effParam.mul != 0.0f) {
+					mulPassivePower_ += (effParam.mul - 1.0f);
 				}
 				break;
 			case GameData.OFFENSE_SKILL_EFFECT_TYPE.ATTACK_RANGE:
-				addPassiveAttackRadius_ += effParam.addValue;
-				if(effParam.mulValue != 0.0f) {
-					mulPassiveAttackRadius_ += (effParam.mulValue - 1.0f);
+				addPassiveAttackRadius_ += effParam.add;
+				if(effParam.mul != 0.0f) {
+					mulPassiveAttackRadius_ += (effParam.mul - 1.0f);
 				}
 				CalcAttackRadius ();
 				break;
 			case GameData.OFFENSE_SKILL_EFFECT_TYPE.SPEED:					//	いどう
-				addPassiveSpeed_ += effParam.addValue;
-				if(effParam.mulValue != 0.0f) {
-					mulPassiveSpeed_ += (effParam.mulValue - 1.0f);
+				addPassiveSpeed_ += effParam.add;
+				if(effParam.mul != 0.0f) {
+					mulPassiveSpeed_ += (effParam.mul - 1.0f);
 				}
 				CalcMaxMoveSpeed ();
-				addPassiveVelocity_ += effParam.addValue;
-				if(effParam.mulValue != 0.0f) {
-					mulPassiveVelocity_ += (effParam.mulValue - 1.0f);
+				addPassiveVelocity_ += effParam.add;
+				if(effParam.mul != 0.0f) {
+					mulPassiveVelocity_ += (effParam.mul - 1.0f);
 				}
 				CalcMoveVelocity();
 				break;
 
 			case GameData.OFFENSE_SKILL_EFFECT_TYPE.MOVEVELOCITY:
-				addPassiveVelocity_ += effParam.addValue;
-				if(effParam.mulValue != 0.0f) {
-					mulPassiveVelocity_ += (effParam.mulValue - 1.0f);
+				addPassiveVelocity_ += effParam.add;
+				if(effParam.mul != 0.0f) {
+					mulPassiveVelocity_ += (effParam.mul - 1.0f);
 				}
 				CalcMoveVelocity();
 				break;
 
 			case GameData.OFFENSE_SKILL_EFFECT_TYPE.VITALITY:				//	たいりょく
-				addPassiveVitality_ += effParam.addValue;
-				if(effParam.mulValue != 0.0f) {
-					mulPassiveVitality_ += (effParam.mulValue - 1.0f);
+				addPassiveVitality_ += effParam.add;
+				if(effParam.mul != 0.0f) {
+					mulPassiveVitality_ += (effParam.mul - 1.0f);
 				}
 				CalcMaxVitality();
 				vitality = MaxVitality;
 				break;
 
 			case GameData.OFFENSE_SKILL_EFFECT_TYPE.RANGEATTACK_SIZE:
-				addPassiveRangeSize_ += effParam.addValue;
-				if(effParam.mulValue != 0.0f) {
-					mulPassiveRangeSize_ += (effParam.mulValue - 1.0f);
+				addPassiveRangeSize_ += effParam.add;
+				if(effParam.mul != 0.0f) {
+					mulPassiveRangeSize_ += (effParam.mul - 1.0f);
 				}
 				CalcRangeAttackRadius();
 				break;
@@ -2281,35 +2285,35 @@ public class SwipeTeam : UnitBase
 				continue;
 			}
 
-			switch (effParam.effect) {
+			switch (effParam.effectType) {
 				case GameData.DEFENSE_SKILL_EFFECT_TYPE.UNIT_POWER:		//	ユニットパワー
-				addDefensePower_ += effParam.value1;
-				if(effParam.value2 != 0.0f) {
-					mulDefensePower_ += (effParam.value2 - 1.0f);
+				addDefensePower_ += effParam.add;
+				if(effParam.mul != 0.0f) {
+					mulDefensePower_ += (effParam.mul - 1.0f);
 				}
 				break;
 
 				case GameData.DEFENSE_SKILL_EFFECT_TYPE.UNIT_SPEED:	//	ユニットスピード
-				addDefenseSpeed_ += effParam.value1;
-				if(effParam.value2 != 0.0f) {
-					mulDefenseSpeed_ += (effParam.value2 - 1.0f);
+				addDefenseSpeed_ += effParam.add;
+				if(effParam.mul != 0.0f) {
+					mulDefenseSpeed_ += (effParam.mul - 1.0f);
 				}
 				CalcMaxMoveSpeed();
 				break;
 
 				case GameData.DEFENSE_SKILL_EFFECT_TYPE.UNIT_VITALITY:	//	ユニットたいりょく
-				addDefenseVitality_ += effParam.value1;
-				if(effParam.value2 != 0.0f) {
-					mulDefenseVitality_ += (effParam.value2 - 1.0f);
+				addDefenseVitality_ += effParam.add;
+				if(effParam.mul != 0.0f) {
+					mulDefenseVitality_ += (effParam.mul - 1.0f);
 				}
 				CalcMaxVitality();
 				vitality = MaxVitality;
 				break;
 
 				case GameData.DEFENSE_SKILL_EFFECT_TYPE.UNIT_ATTACKINTERVAL:	//	ユニット攻撃速度
-				addAttackDuration_ += effParam.value1;
-				if(effParam.value2 != 0.0f) {
-					mulAttackDuration_ += (effParam.value2 - 1.0f);
+				addAttackDuration_ += effParam.add;
+				if(effParam.mul != 0.0f) {
+					mulAttackDuration_ += (effParam.mul - 1.0f);
 				}
 				CalcAttackDuration();
 				break;

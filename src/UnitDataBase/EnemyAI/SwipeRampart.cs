@@ -228,17 +228,17 @@ public class SwipeRampart : SwipeCharBase
 			while (enumerator.MoveNext())
 			{
 				SwipeBattle.DefenseSkillEffect current = enumerator.Current;
-				if (current.EffectTarget != GameData.DEFENSE_SKILL_TARGET.RAMPART)
+				if (current.target != GameData.DEFENSE_SKILL_TARGET.RAMPART)
 				{
 					continue;
 				}
-				switch (current.EffectType)
+				switch (current.effectType)
 				{
 				case GameData.DEFENSE_SKILL_EFFECT_TYPE.RAMPART_VITALITY:
-					this.MaxVitality += current.Value;
-					if (current.Value2 != 0f)
+					this.MaxVitality += current.add;
+					if (current.mul != 0f)
 					{
-						this.MaxVitality *= current.Value2;
+						this.MaxVitality *= current.mul;
 					}
 					base.Vitality = this.MaxVitality;
 					break;
@@ -246,10 +246,10 @@ public class SwipeRampart : SwipeCharBase
 					for (int i = 0; i < this.stationUnitDataList.Count; i++)
 					{
 						SwipeRampart.StationUnitData stationUnitData = this.stationUnitDataList[i];
-						stationUnitData.Power += current.Value;
-						if (current.Value2 != 0f)
+						stationUnitData.Power += current.add;
+						if (current.mul != 0f)
 						{
-							stationUnitData.Power *= current.Value2;
+							stationUnitData.Power *= current.mul;
 						}
 						this.stationUnitDataList[i] = stationUnitData;
 					}
@@ -258,10 +258,10 @@ public class SwipeRampart : SwipeCharBase
 					for (int j = 0; j < this.stationUnitDataList.Count; j++)
 					{
 						SwipeRampart.StationUnitData stationUnitData2 = this.stationUnitDataList[j];
-						stationUnitData2.AttackInterval += current.Value;
-						if (current.Value2 != 0f)
+						stationUnitData2.AttackInterval += current.add;
+						if (current.mul != 0f)
 						{
-							stationUnitData2.AttackInterval *= current.Value2;
+							stationUnitData2.AttackInterval *= current.mul;
 						}
 						stationUnitData2.AttackIntervalTime = stationUnitData2.AttackInterval;
 						this.stationUnitDataList[j] = stationUnitData2;
