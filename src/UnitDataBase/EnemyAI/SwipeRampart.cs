@@ -169,7 +169,7 @@ public class SwipeRampart : SwipeCharBase
 			this.psbSwipeBattle.DestroyEffectObject(gameObject, 3f);
 		}
 		this.RampartEffectInstance.transform.position = base.baseTransform.position;
-		SingletonMonoBehaviour<SoundPlayer>.instance.PlaySE("SE_160", false, true);
+		SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE("SE_160", false, true);
 		this.psbSwipeBattle.CheckRemoveAllTarget(this);
 		base.SetEnable(false);
 		this.FinishDefenseSkill();
@@ -240,7 +240,7 @@ public class SwipeRampart : SwipeCharBase
 					{
 						this.MaxVitality *= current.mul;
 					}
-					base.Vitality = this.MaxVitality;
+					base.vitality = this.MaxVitality;
 					break;
 				case GameData.DEFENSE_SKILL_EFFECT_TYPE.UNIT_POWER:
 					for (int i = 0; i < this.stationUnitDataList.Count; i++)
@@ -288,7 +288,7 @@ public class SwipeRampart : SwipeCharBase
 	{
 		if (this.DefenseSkillID > 0)
 		{
-			GameData.DefenseSkillParameter defenseSkillParameter = this.psbSwipeBattle.GameData.GetDefenseSkillParameter(this.DefenseSkillID);
+			GameData.DefenseSkillParameter defenseSkillParameter = this.psbSwipeBattle.gameData.GetDefenseSkillParameter(this.DefenseSkillID);
 			foreach (GameData.DefenseSkillEffectParameter current in defenseSkillParameter.EffectParameter)
 			{
 				if (current.EffectType == GameData.DEFENSE_SKILL_EFFECT_TYPE.STATION_UNIT && current.Target == GameData.DEFENSE_SKILL_TARGET.RAMPART)
@@ -373,14 +373,14 @@ public class SwipeRampart : SwipeCharBase
 			for (int k = 0; k < 5; k++)
 			{
 				SwipeRampart.StationUnitData stationUnitData = this.stationUnitDataList[unitIndexes[k]];
-				GameData.GeneralParameter generalParameter = this.psbSwipeBattle.GameData.GetGeneralParameter(stationUnitData.UnitId);
-				GameData.SoldierParameter soldierParameter = this.psbSwipeBattle.GameData.GetSoldierParameter(generalParameter.UnitType, base.PlayerNumber, false, generalParameter.ModelType);
+				GameData.GeneralParameter generalParameter = this.psbSwipeBattle.gameData.GetGeneralParameter(stationUnitData.UnitId);
+				GameData.SoldierParameter soldierParameter = this.psbSwipeBattle.gameData.GetSoldierParameter(generalParameter.UnitType, base.PlayerNumber, false, generalParameter.ModelType);
 				foreach (Component point in soldierPoints[k])
 				{
 					GameObject teamObject = this.psbSwipeBattle.CreateTeamInstance(generalParameter, soldierParameter, point.transform.position, false);
 					teamObject.transform.parent = base.gameObject.transform;
 					SwipeTeam team = teamObject.GetComponent<SwipeTeam>();
-					team.param = generalParameter;
+					team.Param = generalParameter;
 					team.SetMemberCount(1);
 					team.SetMemberPosition(0, new Vector3(0f, 0f, 0f));
 					team.PlayerNumber = base.PlayerNumber;
