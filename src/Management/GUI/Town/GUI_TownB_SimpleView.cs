@@ -11,6 +11,8 @@ public partial class GUI_TownB_SimpleView : MonoBehaviour
 {
     [SerializeField]
     private float hold = 0.3f;
+    [SerializeField]
+    private UISprite spriteComponent;
     private Action<GUI_TownB_SimpleView> _onClick = (data) =>
     {
     };
@@ -52,6 +54,13 @@ public partial class GUI_TownB_SimpleView : MonoBehaviour
     {
         get { return _selectError; }
         set { _selectError = value; }
+    }
+
+    //タッチを受け付けるか
+    public bool enableTouch
+    {
+        get { var col = GetComponent<BoxCollider>(); return col != null && col.enabled; }
+        set { var col = GetComponent<BoxCollider>(); if (col != null) col.enabled = value; }
     }
 
     protected virtual void Start()
