@@ -11,10 +11,16 @@ public partial class GUI_TownB_QuestButton : MonoBehaviour
     public int questIndex;
     /// <summary>ButtonコンポーネントへのReference</summary>
     public UIButton uiButton;
+    [SerializeField] UILabel questNameLbl;
+    [SerializeField] UISprite worldTypeSprite;
+    [SerializeField] UISprite statusSprite;
+    [SerializeField] UILabel staminaCostLbl;
+    [SerializeField] UILabel remainTimeLbl;
+    [SerializeField] UISprite questTypeSprite;
 
     /// <summary>使用するSpritePointer</summary>
     private GUI_SpriteName _spriteName;
-    private GUI_SpriteName spriteName { get { return _spriteName == null ? _spriteName = GUI_SpriteName.Instance : _spriteName; } }
+    private GUI_SpriteName spriteName { get { return _spriteName == null ? _spriteName = GUI_SpriteName.instance : _spriteName; } }
 
     /// <summary>クエストの名前のLable</summary>
     private string iconName
@@ -76,7 +82,7 @@ public partial class GUI_TownB_QuestButton : MonoBehaviour
             status = value.status;
 
             //ボーナス情報があるかどうか
-            SetBonusData(value.questBonus);
+            SetBonusData(value.QuestBonusData);
         }
     }
 
@@ -106,11 +112,11 @@ public partial class GUI_TownB_QuestButton : MonoBehaviour
     {
         if (questType != QUEST_TYPE.SPECIAL)
         {
-            SetBonusData(questData.questBonus);
+            SetBonusData(questData.QuestBonusData);
         }
         else
         {
-            if (!SetBonusData(questData.questBonus))
+            if (!SetBonusData(questData.QuestBonusData))
             {
                 SetSpecialTimeLimit();
             }
@@ -122,7 +128,7 @@ public partial class GUI_TownB_QuestButton : MonoBehaviour
     /// <summary>ボーナス情報をセットアップ</summary>
     private bool SetBonusData(QuestBonusData bonusData)
     {
-        if (bonusData == null || !(bonusData.remainTime > TimeSpan.Zero))
+        if (bonusData == null || !(bonusData.span > TimeSpan.Zero))
         {
             if (questType != QUEST_TYPE.SPECIAL)
             {
@@ -136,8 +142,8 @@ public partial class GUI_TownB_QuestButton : MonoBehaviour
         remainTimeLbl.gameObject.SetActive(true);
         staminaCostLbl.gameObject.SetActive(true);
 
-        staminaCost = bonusData.staminaRate;
-        remainTimeText = bonusData.remainTimeText;
+        staminaCost = bonusData.content;
+        remainTimeText = bonusData.descExpiration;
 
         return true;
     }
@@ -147,13 +153,13 @@ public partial class GUI_TownB_QuestButton : MonoBehaviour
     /// <summary>スペシャルクエストの時間制限情報をセットアップ</summary>
     private bool SetSpecialTimeLimit()
     {
-        if(_questData.isShowTimeLimit)
+        if(_questData.hasFreePass)
         {
             remainTimeLbl.gameObject.SetActive(true);
-            remainTimeText = _questData.strEventName;
+            remainTimeText = _questData.FreePassLimitText;
         }
 
-        return (_questData.timeLimitReleaseQuest > TimeSpan.Zero);
+        return (_questData.FreePassSpan > TimeSpan.Zero);
     }
     #endregion
 }

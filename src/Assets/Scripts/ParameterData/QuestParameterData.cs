@@ -49,6 +49,23 @@ public class QuestParameterData : ScriptableObject
 	}
 
 
+	public static StageInformation[] LoadStageInfos(QuestInformation[] questInfos)
+	{
+		List<StageInformation> list = new List<StageInformation>();
+		QuestParameterData questParameterData = QuestParameterData.LoadAsset();
+		if (questParameterData)
+		{
+			IEnumerable<QuestParameterData.StageParam> stageParams = questParameterData.NormalStageParams.Cast<QuestParameterData.StageParam>()
+				.Concat(questParameterData.TechnicalStageParams.Cast<QuestParameterData.StageParam>())
+				.Concat(questParameterData.SpecialStageParams.Cast<QuestParameterData.StageParam>());
+			list.AddRange((from s in stageParams
+					where s.No != 0 && questInfos.Any(q => q.NoOnList == s.QuestNo)
+					select s.Convert(CachedVersion)).ToArray<StageInformation>());
+		}
+		return list.ToArray();
+	}
+
+
 	public static QuestParameterData.DropParam[] GetDropParams()
 	{
 		QuestParameterData questParameterData = QuestParameterData.LoadAsset();
@@ -235,7 +252,7 @@ public class QuestParameterData : ScriptableObject
 		{
 			return new QuestInformation(this.QuestName, QUEST_TYPE.SPECIAL, this.No, 0, this.StageNos, this.ClearBonusType, this.ClearBonusValue, this.worldType, this.iconPos)
 			{
-				dayOfWeekNum = this.ConditionSettings.DayOfWeekNum
+				conditionDayOfWeek = this.ConditionSettings.DayOfWeekNum
 			};
 		}
 
@@ -365,7 +382,7 @@ public class QuestParameterData : ScriptableObject
 			{
 				elementType = ELEMENT_TYPE.ALL;
 			}
-			return new StageInformation(no, type, version, attackTargetCoolTime, useBossIcon, elementType, this.StageName, this.NextStegeNo, this.StageDataNo, this.BattleCount, this.populationNum, this.LimitTime, this.limitPopulationNum, this.TargetTime, this.reward);
+			return new StageInformation(no, type, this.QuestNo, attackTargetCoolTime, useBossIcon, elementType, this.StageName, this.NextStegeNo, this.StageDataNo, this.BattleCount, this.populationNum, this.LimitTime, this.limitPopulationNum, this.TargetTime, this.reward);
 		}
 
 	}

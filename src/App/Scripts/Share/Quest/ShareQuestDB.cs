@@ -120,7 +120,7 @@ public class ShareQuestDB
     {
         Share.QUEST_TYPE _qType = qType;
         int _qNo = qNo;
-        return this.GetQuestInfos().FirstOrDefault(x => x.QuestType == _qType && x.QuestNo == _qNo);
+        return this.GetQuestInfos().FirstOrDefault(x => x.QuestType == _qType && x.NoOnList == _qNo);
     }
 
     /// <summary>
@@ -167,7 +167,7 @@ public class ShareQuestDB
     public Share.StageInformation[] GetStageInfosByClearStageNo(int stageNo)
     {
         int _stageNo = stageNo;
-        return this.GetStageInfos().Where(x => x.ClearStageNo == _stageNo).ToArray();
+        return this.GetStageInfos().Where(x => x.ConditionStagePreNo == _stageNo).ToArray();
     }
 
     /// <summary>
@@ -220,7 +220,7 @@ public class ShareQuestDB
                 stageData.status = stageClearStatusDict[stageData.stageNo];
                 if (stageData.status == 2)
                 {
-                    foreach (Share.StageInformation info in stageInfos.Where(x => x.ClearStageNo == stageData.stageNo).ToArray())
+                    foreach (Share.StageInformation info in stageInfos.Where(x => x.ConditionStagePreNo == stageData.stageNo).ToArray())
                     {
                         int stageNoWthConditon = info.StageNo;
                         if (!stageClearStatusDict.ContainsKey(stageNoWthConditon) || stageClearStatusDict[stageNoWthConditon] < 0)
@@ -232,7 +232,7 @@ public class ShareQuestDB
                         {
                             stageData.isConditionPopulationClear = true;
                         }
-                        if (info.ElapsedTime != -1)
+                        if (info.ConditionClearTime != -1)
                         {
                             stageData.isConditionTimeClear = true;
                         }
@@ -313,14 +313,14 @@ public class ShareQuestDB
     /// <param name="onResult"></param>
     public void GetHelperAsync(Action<Share.HelperTroopsData[], Share.SERVER_CODE> onResult)
     {
-        if (!RexStayProc.Instance.isTutorial && RexOnlineProc.IsEnabled())
+        if (!RexStayProc.Instance.IsTutorial && RexOnlineProc.IsEnabled())
         {
             RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.Quest_UpdateWorldMapInfoAndGetHelperInfo(onResult));
         }
         else
         {
             this.UpdateWorldMapData(null);
-            Share.HelperTroopsData[] helperTroopsDataSet = ShareTroopsDB.Instance.GetAnyHelpers(10);
+            Share.HelperTroopsData[] helperTroopsDataSet = ShareTroopsDB.inst.GetAnyHelpers(10);
             onResult(helperTroopsDataSet, Share.SERVER_CODE.OK);
         }
     }
@@ -366,7 +366,7 @@ public class ShareQuestDB
     public Share.StageInformation GetStageInfoInWorldMap(Share.QUEST_TYPE qType, int chapterNo, int stageNo)
     {
         Share.StageData val = this.GetWorldMapData().GetStageData(qType, chapterNo, stageNo);
-        return (val != null) ? val.StageInfo : null;
+        return (val != null) ? val.StageInformation : null;
     }
 
     /// <summary>
@@ -428,7 +428,7 @@ public class ShareQuestDB
             return new Share.QuestData[0];
         }
         //指定したクエストタイプのステージデータの取得
-        Share.StageData[] questStageDataSet = stageDataSet.Where(a => (a.StageInfo != null && a.StageInfo.QuestType == _questType)).ToArray();
+        Share.StageData[] questStageDataSet = stageDataSet.Where(a => (a.StageInformation != null && a.StageInformation.QuestType == _questType)).ToArray();
         //指定したクエストタイプのクエスト情報の取得
         Share.QuestInformation[] questTypeInfos = questInfos.Where(a => a.QuestType == _questType).ToArray();
         //指定したクエストタイプのクエストボーナスデータ
@@ -436,14 +436,14 @@ public class ShareQuestDB
         {
             questBonusDataSet = new Share.QuestBonusData[0];
         }
-        Share.QuestBonusData[] questTypeBonusDataSet = questBonusDataSet.Where(a => a.QuestType == _questType).ToArray();
+        Share.QuestBonusData[] questTypeBonusDataSet = questBonusDataSet.Where(a => a.questType == _questType).ToArray();
         //ボーナスデータが存在するか
         bool enableBonusDataSet = (questTypeBonusDataSet != null) && questTypeBonusDataSet.Length > 0;
         //指定したクエストタイプのクエスト番号配列の作成・ソート
         List<int> questNoList = new List<int>();
         foreach (Share.StageData stageData in questStageDataSet.Where(x => x.status >= 0).ToArray())
         {
-            int questNo = stageData.StageInfo.QuestNo;
+            int questNo = stageData.StageInformation.QuestNo;
             if (questNo == 0 || questNoList.Any(add => add == questNo))
             {
                 continue;
@@ -460,15 +460,15 @@ public class ShareQuestDB
         foreach (int questNo in questNoList)
         {
             //クエスト情報を探す
-            Share.QuestInformation questInfo = questTypeInfos.FirstOrDefault(a => a.QuestNo == questNo);
+            Share.QuestInformation questInfo = questTypeInfos.FirstOrDefault(a => a.NoOnList == questNo);
             //クエスト情報が存在しない場合は仮で作成
             string questTitle;
             int questIndex;
             Share.WORLD_TYPE worldType;
             if (questInfo != null)
             {
-                questTitle = questInfo.QuestTitle;
-                questIndex = questInfo.QuestIndex;
+                questTitle = questInfo.Name;
+                questIndex = questInfo.MapNo;
                 worldType = questInfo.WorldType;
             }
             else
@@ -480,37 +480,37 @@ public class ShareQuestDB
             //クエストデータ
             Share.QuestData questData = new Share.QuestData(questDataList.Count, questTitle, questIndex, worldType);
             questData.status = 0;
-            questData.questBonusData = null;
+            questData.QuestBonusData = null;
             //クエスト番号でクエストボーナスデータ検索
             if (enableBonusDataSet)
             {
                 Share.QuestBonusData questBonusData = questTypeBonusDataSet.FirstOrDefault(
-                    (Share.QuestBonusData _x) => _x.QuestNo == questNo);
+                    (Share.QuestBonusData _x) => _x.no == questNo);
                 if (questBonusData != null)
                 {
                     if (questType != Share.QUEST_TYPE.SPECIAL)
                     {
                         //ボーナスが無いノーマル・テクニカルは見つかったデータを適用
-                        if (questBonusData.QuestBonusType != Share.QUEST_BONUS_TYPE.NONE)
+                        if (questBonusData.bonusType != Share.QUEST_BONUS_TYPE.NONE)
                         {
-                            questData.questBonusData = questBonusData;
+                            questData.QuestBonusData = questBonusData;
                         }
                     }
                     else
                     {
                         //スペシャルクエストは残り時間が有る物のみを表示・適用
-                        if (questBonusData.RemainingTime <= TimeSpan.Zero)
+                        if (questBonusData.span <= TimeSpan.Zero)
                         {
                             continue;
                         }
-                        questData.questBonusData = questBonusData;
-                        questData.SetEndData(questBonusData.EventEndTime);
+                        questData.QuestBonusData = questBonusData;
+                        questData.SetEndData(questBonusData.expiration);
                     }
                 }
             }
             //クエスト番号と一致するステージ配列の抽出
             Share.StageData[] questStages = questStageDataSet.Where(
-                (Share.StageData x) => x.StageInfo.QuestNo == questNo).ToArray();
+                (Share.StageData x) => x.StageInformation.QuestNo == questNo).ToArray();
             //ステージクリア数・ステージ総数
             int questStageClearCount = 0;
             int questStageTotalCount = questStages.Length;
@@ -697,7 +697,7 @@ public class ShareQuestDB
         Share.QUEST_TYPE _qType = qType;
         int _qNo = qNo;
         return this.GetQuestBonusDataSet().FirstOrDefault(
-            (Share.QuestBonusData _x) => _x.QuestType == _qType && _x.QuestNo == _qNo);
+            (Share.QuestBonusData _x) => _x.questType == _qType && _x.no == _qNo);
     }
 
     public Share.WorldMapData GEN_DUMMY_WORLD_MAP_DATA()

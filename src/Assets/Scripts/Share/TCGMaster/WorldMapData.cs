@@ -108,7 +108,7 @@ namespace Share
             {
                 if (stages != null && 0 < stages.Length)
                 {
-                    StageInformation stageInfo = ShareQuestDB.InstanceGet.GetStageInfoByNo(stages[0].stageNo);
+                    StageInformation stageInfo = ShareQuestDB.Instance.GetStageInfoByNo(stages[0].stageNo);
                     return null != stageInfo? stageInfo.QuestNo: 0;
                 }
                 return 0;
@@ -211,7 +211,7 @@ namespace Share
 
         public StageInformation StageInformation
         {
-            get { return ShareQuestDB.InstanceGet.GetStageInfoByNo(stageNo); }
+            get { return ShareQuestDB.Instance.GetStageInfoByNo(stageNo); }
         }
 
         public StageData Clone()
