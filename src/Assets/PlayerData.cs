@@ -59,12 +59,12 @@ public class PlayerData : MonoBehaviour
 			{
 				var prop = new PlayerBasicProperties()
 				{
-					PlayerName = CommonData.DEFAULT_PLAYER_NAME,			//プレイヤー名
+					PlayerName = CommonData.UserName,			//プレイヤー名
 					Comment = string.Empty,									//挨拶コメント
 					KingdomRank = 1,										//騎士団ランク
-					MaxTroopsNum = CommonData.DEFAULT_MAX_TROOPS_NUM,       //所持キャラ最大数
-					MaxItemyStoreNum = CommonData.DEFAULT_MAX_ITEM_STORE_NUM,
-					MaxGuardianNum = CommonData.DEFAULT_MAX_GUARDIAN_NUM,   //所持ガーディアン最大数
+					MaxTroopsNum = CommonData.MaxTroopsNum,       //所持キャラ最大数
+					MaxItemyStoreNum = CommonData.MaxItemyStoreNum,
+					MaxGuardianNum = CommonData.MaxGuardianNum,   //所持ガーディアン最大数
 					Year = -1,												//生まれた年
 					Month = -1,												//生まれた月
 				};

@@ -89,7 +89,7 @@ namespace Share
 				System.DateTime startTime = this.LevelUpStartTime;
 				System.TimeSpan necessareyTime = this.NecessareyLevelUpTime;
 				System.DateTime now = ShareTime.Now;
-				if (!ShareTutorial.instance.GetNewGameTutorialData().isCompleted) {
+				if (!ShareTutorial.NowInstance.GetNewGameTutorialData().IsFinished) {
 					return necessareyTime;
 				}
 				System.TimeSpan remaining = startTime - now;
@@ -173,7 +173,7 @@ namespace Share
 		/// <summary>コンストラクタ</summary>
 		public BarracksData(int level)
 		{
-			BarracksLevelInformation levelInfo = ShareFactoryDB.instance.GetBarracksLevelInfoByLevel(level);
+			BarracksLevelInformation levelInfo = ShareFactoryDB.Instance.GetBarracksLevelInfoByLevel(level);
 			this.setData(levelInfo);
 		}
 
@@ -187,22 +187,22 @@ namespace Share
 		/// <summary>次のレベルで作れる武器レシピ</summary>
 		public WeaponRecipeParameterInformation[] NextLevelWeaponRecipeInfos
 		{
-			get { return ShareItemDB.instance.GetWeaponRecipeInfosByBarracksLevel(this.Level + 1); }
+			get { return ShareItemDB.Instance.GetWeaponRecipeInfosByBarracksLevel(this.Level + 1); }
 		}
 
 		public override void setData(FactoryLevelInformation levelInfo)
 		{
 			base.setData(levelInfo);
-			BarracksLevelInformation nextLevelInfo = ShareFactoryDB.instance.GetBarracksLevelInfoByLevel(this.Level + 1);
+			BarracksLevelInformation nextLevelInfo = ShareFactoryDB.Instance.GetBarracksLevelInfoByLevel(this.Level + 1);
 			this.setNextLevelData(nextLevelInfo);
 		}
 
 		public override void CompleteLevelUp(int level)
 		{
 			base.CompleteLevelUp(level);
-			BarracksLevelInformation levelInfo = ShareFactoryDB.instance.GetBarracksLevelInfoByLevel(level);
+			BarracksLevelInformation levelInfo = ShareFactoryDB.Instance.GetBarracksLevelInfoByLevel(level);
 			this.setData(levelInfo);
-			BarracksLevelInformation nextLevelInfo = ShareFactoryDB.instance.GetBarracksLevelInfoByLevel(this.Level + 1);
+			BarracksLevelInformation nextLevelInfo = ShareFactoryDB.Instance.GetBarracksLevelInfoByLevel(this.Level + 1);
 			this.setNextLevelData(nextLevelInfo);
 		}
 	}
@@ -250,7 +250,7 @@ namespace Share
 		{
 			this._productionTime = new ShareTime();
 			this._productionStartTime = new ShareTime();
-			PlantLevelInformation levelInfo = ShareFactoryDB.instance.GetPlantLevelInfoByLevel(level);
+			PlantLevelInformation levelInfo = ShareFactoryDB.Instance.GetPlantLevelInfoByLevel(level);
 			this.setData(levelInfo);
 		}
 
@@ -283,7 +283,7 @@ namespace Share
 				System.DateTime startTime = this.ProductionStartTime;
 				System.TimeSpan productionTime = this.ProductionTime;
 				System.DateTime now = ShareTime.Now;
-				if (!ShareTutorial.instance.GetNewGameTutorialData().isCompleted) {
+				if (!ShareTutorial.NowInstance.GetNewGameTutorialData().IsFinished) {
 					return productionTime;
 				}
 				System.TimeSpan remaining = startTime - now;
@@ -305,7 +305,7 @@ namespace Share
 			}
 			base.setData(levelInfo);
 			this._maxProductionCount = plantLevelInfo.MaxProductionCount;
-			PlantLevelInformation nextLevelInfo = ShareFactoryDB.instance.GetPlantLevelInfoByLevel(this.Level + 1);
+			PlantLevelInformation nextLevelInfo = ShareFactoryDB.Instance.GetPlantLevelInfoByLevel(this.Level + 1);
 			this.setNextLevelData(nextLevelInfo);
 		}
 
@@ -321,7 +321,7 @@ namespace Share
 		public override void CompleteLevelUp(int level)
 		{
 			base.CompleteLevelUp(level);
-			PlantLevelInformation levelInfo = ShareFactoryDB.instance.GetPlantLevelInfoByLevel(level);
+			PlantLevelInformation levelInfo = ShareFactoryDB.Instance.GetPlantLevelInfoByLevel(level);
 			this.setData(levelInfo);
 		}
 
@@ -358,7 +358,7 @@ namespace Share
 		/// <summary>コンストラクタ</summary>
 		public DefenseData(int level)
 		{
-			DefenseLevelInformation levelInfo = ShareFactoryDB.instance.GetDefenseLevelInfoByLevel(level);
+			DefenseLevelInformation levelInfo = ShareFactoryDB.Instance.GetDefenseLevelInfoByLevel(level);
 			this.setData(levelInfo);
 		}
 
@@ -384,7 +384,7 @@ namespace Share
 			}
 			base.setData(levelInfo);
 			this._defensePower = defenseLevelInfo.DefensePower;
-			DefenseLevelInformation nextLevelInfo = ShareFactoryDB.instance.GetDefenseLevelInfoByLevel(this.Level + 1);
+			DefenseLevelInformation nextLevelInfo = ShareFactoryDB.Instance.GetDefenseLevelInfoByLevel(this.Level + 1);
 			this.setNextLevelData(nextLevelInfo);
 		}
 
@@ -400,9 +400,9 @@ namespace Share
 		public override void CompleteLevelUp(int level)
 		{
 			base.CompleteLevelUp(level);
-			DefenseLevelInformation levelInfo = ShareFactoryDB.instance.GetDefenseLevelInfoByLevel(level);
+			DefenseLevelInformation levelInfo = ShareFactoryDB.Instance.GetDefenseLevelInfoByLevel(level);
 			this.setData(levelInfo);
-			DefenseLevelInformation nextLevelInfo = ShareFactoryDB.instance.GetDefenseLevelInfoByLevel(this.Level + 1);
+			DefenseLevelInformation nextLevelInfo = ShareFactoryDB.Instance.GetDefenseLevelInfoByLevel(this.Level + 1);
 			this.setNextLevelData(nextLevelInfo);
 		}
 
