@@ -1414,7 +1414,7 @@ public partial class GameDataHolder
 				PossessionVsMedal = 3;// PVPは有効化しておく
 				SharePlayerDB.GetPlayerData().UpdateRecoverDate();
 			}
-			tutorialData.bIsTutorialEnd = false;
+			tutorialData.IsFinished = false;
 			if(3 <= step && step <= 7)
 			{
 				tutorialData.step = step;
@@ -1423,7 +1423,7 @@ public partial class GameDataHolder
 			{
 				tutorialData.step = 0;
 			}
-			pvpTutorialData.bIsTutorialEnd = false;
+			pvpTutorialData.IsFinished = false;
 			pvpTutorialData.isFirstPvpBattleWin = false;
 		}
 		SetupNewGameDataByStep(step, false);

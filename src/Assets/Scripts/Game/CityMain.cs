@@ -507,7 +507,7 @@ public class CityMain : MonoBehaviour
 			var newGameTut = ShareTutorial.NowInstance.GetNewGameTutorialData();
 			var pvpTut = ShareTutorial.NowInstance.GetPvpTutorialData();
 			bool sceneChaned = (SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep >= 9);
-			newGameTut.IsTutorial = !sceneChaned;
+			newGameTut.modeTutorial = !sceneChaned;
 			pvpTut.IsStarted = sceneChaned;
 			
 			SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.townMapRoot = false;
@@ -2672,7 +2672,7 @@ public class CityMain : MonoBehaviour
 				Share.NewGameTutorialData newGameTut = ShareTutorial.NowInstance.GetNewGameTutorialData();
 				Share.PvpTutorialData pvpTut = ShareTutorial.NowInstance.GetPvpTutorialData();
 				bool sceneChaned = (SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep >= 9);
-				newGameTut.IsTutorial = !sceneChaned;
+				newGameTut.modeTutorial = !sceneChaned;
 				pvpTut.IsStarted = sceneChaned;
 			}
 			_isStartedWithTutorialGUI = false;

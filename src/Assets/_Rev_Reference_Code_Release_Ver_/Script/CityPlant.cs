@@ -411,7 +411,7 @@ public class CityPlant : CityFactoryBase
 				if (hasResearch)
 				{
 					var tutorial = ShareTutorial.NowInstance;
-					if (tutorial.GetNewGameTutorialData().ࣆ == false)
+					if (tutorial.GetNewGameTutorialData().IsFinished == false)
 						return false;
 
 					System.DateTime now = ShareTime.Now;

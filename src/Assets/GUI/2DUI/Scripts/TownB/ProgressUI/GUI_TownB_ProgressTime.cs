@@ -37,13 +37,13 @@ public partial class GUI_TownB_ProgressTime : MonoBehaviour
     //---------------------------------------------------------------------------------
     public void setTimeInfo(System.DateTime a, System.TimeSpan b )
 	{
-        if (!isInit && !ShareTutorial.NowInstance.GetNewGameTutorialData().isEnd)
+        if (!isInit && !ShareTutorial.NowInstance.GetNewGameTutorialData().IsFinished)
             return;
 
         System.DateTime nowTime = ShareTime.Now;
 
         //チュートリアルがまだだったら、日付が来なくとも１秒進むようにする
-        if (!ShareTutorial.NowInstance.GetNewGameTutorialData().isEnd)
+        if (!ShareTutorial.NowInstance.GetNewGameTutorialData().IsFinished)
             a = nowTime + b;
 
         System.TimeSpan remainTime = a - nowTime;
