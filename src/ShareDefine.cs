@@ -52,6 +52,16 @@ namespace Share
 		[SerializeField]
 		private ShareTime _vs_medal_store_endtime;
 
+		[SerializeField]
+		private int _gold_sale_step = 0;
+
+		// 金貨の売却ステップ
+		public int goldSaleStep {
+			get {
+				return _gold_sale_step;
+			}
+		}
+
 		public SharePlayerData (int userID, long population, int gold, int jewel, int vs_medal, int max_troops, int max_item, int max_guardian, int friend_point, bool is_registed_birth, int birth_year, int birth_month, int purchaseAmount)
 		{
 			this._userID = userID;

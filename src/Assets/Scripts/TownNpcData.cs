@@ -67,6 +67,7 @@ public class TownNpcData : ScriptableObject
 		public Vector3 Rotation;
 		[SerializeField]private MovePointParam[] MovePointList;
 		public int MessageTypeNo;
+		public int NpcTable;	// メッセージのテーブル (0:ナビ 1:ポップアップ)
 		
 		public MovePointParam[] MovePoints
 		{

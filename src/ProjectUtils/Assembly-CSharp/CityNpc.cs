@@ -91,7 +91,7 @@ public class CityNpc : CityCharBase
 	{
 		get
 		{
-			return this.Parameter.MoveType != TownNpcData.NpcMoveType.None && this.Parameter.MoveEnabled;
+			return this.Parameter.MoveType != TownNpcData.NpcMoveType.None && this.Parameter.HasMovePoints;
 		}
 	}
 

@@ -39,6 +39,20 @@ public class CommonData : ScriptableObject {
 	/// スタミナの自動回復のために必要な待ち時間（秒）
 	/// </summary>	
 	public int RECOVER_STAMINA_WAIT_TIME		= 30;
+
+	//ボーナスNPC関連
+	/// <summary>
+	/// ボーナスNPCのボーナスを受け取れるまでの時間（分）
+	/// </summary>
+	public int NPC_BONUS_TIME		= 30;
+	/// <summary>
+	/// 妖精が消えるまでの残り時間から差し引く時間（分）
+	/// </summary>
+	public int FAIRY_BONUS_TIME		= 0;
+	/// <summary>
+	/// ボーナスNPCの研究所ボーナスの効果時間（分）
+	/// </summary>
+	public int NPC_PLANT_BONUS_TIME	= 60;
 	
 	//掲示板関連
 	/// <summary>
@@ -290,6 +304,39 @@ public class CommonData : ScriptableObject {
 		}
 	}
 	
+	/// <summary>
+	/// ボーナスNPCのボーナスを受け取れるまでの時間　Instance参照
+	/// </summary>
+	public static System.TimeSpan NpcBonusTime{
+		get{
+			return System.TimeSpan.FromMinutes(Instance.NPC_BONUS_TIME);
+		}
+	}
+	/// <summary>
+	/// 妖精が消えるまでの残り時間から差し引く時間　Instance参照
+	/// </summary>
+	public static System.TimeSpan FairyBonusTime{
+		get{
+			return System.TimeSpan.FromMinutes(Instance.FAIRY_BONUS_TIME);
+		}
+	}
+	/// <summary>
+	/// ボーナスNPCの研究所ボーナスの効果時間　Instance参照
+	/// </summary>
+	public static System.TimeSpan BONUS_NPC_PLANT_TIME{
+		get{
+			return System.TimeSpan.FromMinutes(Instance.NPC_PLANT_BONUS_TIME);
+		}
+	}
+	/// <summary>
+	/// ユーザ初期データとして設定されているコメント　Instance参照
+	/// </summary>
+	public static string DefaultComment{
+		get{
+			return Instance.DefaultInfo.Comment;
+		}
+	}
+	
 	//掲示板による書き込み数制限
 	/// <summary>
 	/// 掲示板に投稿できる最大文字数　Instance参照
@@ -430,6 +477,10 @@ public class CommonData : ScriptableObject {
 		/// 現時点で設定されているデフォルトユーザ名
 		/// </summary>
 		public string UserName			= "ムゲンナイツ";
+		/// <summary>
+		/// 現時点で設定されているデフォルトコメント
+		/// </summary>
+		public string Comment			= "よろしくお願いします";
 		/// <summary>
 		/// 現時点で設定されているユーザの初期金華石数
 		/// </summary>

@@ -621,7 +621,7 @@ public partial class GameDataHolder
 		{
 			if (RexOnlineProc.IsEnabled())
 			{
-				return RS.Generic.OnlineCache.ReservePopulation;
+				return ShareFactoryDB.GetCastleData().reservePopulation;
 			}
 
 			return ShareFactoryDB.GetCastleData().reservePopulation;
@@ -690,7 +690,7 @@ public partial class GameDataHolder
 	{
 		get
 		{
-			return SharePlayerDB.GetPlayerData().isEnableVsMedal;
+			return SharePlayerDB.GetPlayerData().vs_medal > 0;
 		}
 	}
 
@@ -1403,7 +1403,7 @@ public partial class GameDataHolder
 			}
 
 			Share.SharePlayerData bufferPlayer  = SharePlayerDB.GetPlayerData();
-			int plaJwel = CommonData.ChargeInitialSetJewel;
+			int plaJwel = CommonData.Jewel;
 			if(plaJwel < 0)
 			{
 				plaJwel = 0;

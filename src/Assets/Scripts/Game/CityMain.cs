@@ -2701,7 +2701,7 @@ public class CityMain : MonoBehaviour
 				gd.ClearRentalTroopsData(false);
 				if (tutorialData.GachaPlayCount == 0)
 				{
-					jewel += CommonData.TUTORIAL_GACHA_JEWEL;
+					jewel += CommonData.GachaUseJewel;
 				}
 			}
 			break;

@@ -385,7 +385,7 @@ public class CityPlant : CityFactoryBase
 
 	private void PlantResearchCompleteCallback(SERVER_CODE code)
 	{
-		if (code == SERVER_CODE.OK && RS.Generic.ࡲ.krg == 2)
+		if (code == SERVER_CODE.OK && RS.Generic.Basic.plantCrystal == 2)
 		{
 			var factoryDB = ShareFactoryDB.Instance;
 			factoryDB.NotifyCompletePlantResearch();

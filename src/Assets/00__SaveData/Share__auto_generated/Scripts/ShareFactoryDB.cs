@@ -331,7 +331,7 @@ public class ShareFactoryDB
 	public void LevelUpPlantAsync(Action<Share.SERVER_PLANT_CODE, Share.SERVER_CODE> action)
 	{
 		//研究所制限対策
-		if( !SingletonMonoBehaviour<RexStayProc>.Instance.ࠊ && RexOnlineProc.IsEnabled()) {
+		if( !SingletonMonoBehaviour<RexStayProc>.Instance.IsTutorial && RexOnlineProc.IsEnabled()) {
 			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.PlantLevelUp(action));
 		} else {
 			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
@@ -349,7 +349,7 @@ public class ShareFactoryDB
 	public void LevelUpPlantUsingJewelAsync( Action<Share.SERVER_PLANT_CODE, Share.SERVER_CODE> action)
 	{
 		//研究所制限対策
-		if( !SingletonMonoBehaviour<RexStayProc>.Instance.ࠊ && RexOnlineProc.IsEnabled()) {
+		if( !SingletonMonoBehaviour<RexStayProc>.Instance.IsTutorial && RexOnlineProc.IsEnabled()) {
 			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine( RexOnlineProc.PlantLevelupSkip(action) );
 		} else {
 			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
@@ -455,7 +455,7 @@ public class ShareFactoryDB
 	//ジュエル防衛レベルアップ
 	public void LevelUpDefenseUsingJewelAsync( Action<Share.SERVER_DEFENSE_CODE, Share.SERVER_CODE> action)
 	{
-		if(!SingletonMonoBehaviour<RexStayProc>.Instance.ࠊ && RexOnlineProc.IsEnabled()) {
+		if(!SingletonMonoBehaviour<RexStayProc>.Instance.IsTutorial && RexOnlineProc.IsEnabled()) {
 			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine( RexOnlineProc.DefenseLevelupSkip(action) );
 		} else {
 			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();

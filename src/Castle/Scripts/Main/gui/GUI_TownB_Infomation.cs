@@ -59,20 +59,20 @@ public partial class GUI_TownB_Infomation : GUI_TownB_Contents
 
     void OnEnable()
     {
-        m_window.m_tabControl.onSelected += onSelected;
+        side.TabInfoSingleLabel.onSelected += onSelected;
 
         var ktl = Enum.GetValues(typeof(InformationType)).Cast<InformationType>().Select(type => type2Jp(type)).ToArray();
-        m_window.m_tabControl.setTabText(ktl, (int)m_activeMenu);
-        m_window.m_tabControl.show(true);
-        m_window.m_tabControl.setActive((int)m_activeMenu);
+        side.TabInfoSingleLabel.setTabText(ktl, (int)m_activeMenu);
+        side.TabInfoSingleLabel.show(true);
+        side.TabInfoSingleLabel.setActive((int)m_activeMenu);
 
         onSelected((int)m_activeMenu);
     }
 
     void OnDisable()
     {
-        m_window.m_tabControl.onSelected -= onSelected;
-        m_window.hide();
+        side.TabInfoSingleLabel.onSelected -= onSelected;
+        side.hide();
     }
 
 		////////////////////////////////////////
@@ -159,7 +159,7 @@ public partial class GUI_TownB_Infomation : GUI_TownB_Contents
     private void hideConfirm()
     {
         showConfirm(false);
-        m_window.m_tabControl.setActive((int)m_activeMenu);
+        side.TabInfoSingleLabel.setActive((int)m_activeMenu);
         showContent(m_activeMenu);
     }
 

@@ -676,9 +676,9 @@ public class CityFactoryBase : CityCharButton
     {
         if (result == Share.SERVER_CODE.OK)
         {
-            if (RS.Generic.TownLevelUpRes.barracksSuccess == 0)
+            if (RS.Generic.Basic.barracksFlg == 0)
             {
-                ShareFactoryDB.Instance.NotifyCompleteBarracksLevelUp(RS.Generic.TownLevelUpRes.barracksLevel);
+                ShareFactoryDB.Instance.NotifyCompleteBarracksLevelUp(RS.Generic.Basic.Barracks);
             }
         }
     }
@@ -690,9 +690,9 @@ public class CityFactoryBase : CityCharButton
     {
         if (result == Share.SERVER_CODE.OK)
         {
-            if (RS.Generic.TownLevelUpRes.plantSuccess == 0)
+            if (RS.Generic.Basic.plantFlg == 0)
             {
-                ShareFactoryDB.Instance.NotifyCompletePlantLevelUp(RS.Generic.TownLevelUpRes.plantLevel);
+                ShareFactoryDB.Instance.NotifyCompletePlantLevelUp(RS.Generic.Basic.Plant);
             }
         }
     }
@@ -704,9 +704,9 @@ public class CityFactoryBase : CityCharButton
     {
         if (result == Share.SERVER_CODE.OK)
         {
-            if (RS.Generic.TownLevelUpRes.defenseSuccess == 0)
+            if (RS.Generic.Basic.defenseFlg == 0)
             {
-                ShareFactoryDB.Instance.NotifyCompleteDefenseLevelUp(RS.Generic.TownLevelUpRes.defenseLevel);
+                ShareFactoryDB.Instance.NotifyCompleteDefenseLevelUp(RS.Generic.Basic.Defense);
             }
         }
     }

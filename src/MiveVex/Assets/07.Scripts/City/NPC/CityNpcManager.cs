@@ -335,7 +335,7 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
             {
                 Boolean General = true;
 
-                if (gameDataHolder.IsFirstPlayEndAndReturn && gameDataHolder.DevelopTownMode == CityMain.DEVELOP_TOWN_MODE.DEVELOP_TOWN)
+                if (ShareTutorial.NowInstance.GetNewGameTutorialData().IsFinished && gameDataHolder.DevelopTownMode == CityMain.DEVELOP_TOWN_MODE.DEVELOP_TOWN)
                 {
                     PeddlerNpcStatus = CityNpcBonus.NpcStat.Normal;
                     int NewNpcNo = GetNewBonusTargetNo();
@@ -1104,30 +1104,30 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
         DateTime dtE = Share.ShareTime.Now.AddHours(6.0);
 
         int btype = ShareUtils.GetAny
-        (
+        (new int[] {
             (int)(Share.BONUS_TYPE.GOLD), 
             (int)(Share.BONUS_TYPE.PRODUCTION_GRADE_RATE_UP),
             (int)(Share.BONUS_TYPE.CUT_PLANT_TIME)
-        );
+        });
         Share.BONUS_STATUS status = Share.BONUS_STATUS.UNTAKEN;
 
         switch (btype)
         {
             case (int)Share.BONUS_TYPE.GOLD:
                 {
-                    int mon = ShareUtils.GetAny(500, 1000, 15000, 2000, 3000);
+                    int mon = ShareUtils.GetAny(new int[] { 500, 1000, 1500, 2000, 3000 });
                     data = new Share.BonusNpcData(Share.BONUS_TYPE.GOLD, mon, 0, dtS, dtE);
                 }
                 break;
             case (int)Share.BONUS_TYPE.PRODUCTION_GRADE_RATE_UP:
                 {
-                    double rate = ShareUtils.GetAny(1.1, 1.2, 1.3, 1.4, 1.5);
+                    double rate = ShareUtils.GetAny(new double[] { 1.1, 1.2, 1.3, 1.4, 1.5 });
                     data = new Share.BonusNpcData(status, Share.BONUS_TYPE.PRODUCTION_GRADE_RATE_UP, rate, dtS, dtE);
                 }
                 break;
             case (int)Share.BONUS_TYPE.CUT_PLANT_TIME:
                 {
-                    int cutTime = ShareUtils.GetAny(5, 10, 15, 20, 25);
+                    int cutTime = ShareUtils.GetAny(new int[] { 5, 10, 15, 20, 25 });
                     data = new Share.BonusNpcData(Share.BONUS_TYPE.CUT_PLANT_TIME, cutTime, 0, dtS, dtE);
                 }
                 break;
@@ -1147,7 +1147,7 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
         DateTime dtS = Share.ShareTime.Now.AddSeconds(60);
         DateTime dtE = Share.ShareTime.Now.AddHours(6.0);
 
-        int mon = ShareUtils.GetAny(100, 200, 300, 400, 500);
+        int mon = ShareUtils.GetAny(new int[] { 100, 200, 300, 400, 500 });
         data = new Share.BonusNpcData(mon, dtS, dtE);
         return data;
     }
@@ -1160,14 +1160,14 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
         DateTime dtE = Share.ShareTime.Now.AddHours(6.0);
 
         int itemNo = 1;
-        int num = ShareUtils.GetAny(1, 1, 2, 2, 2, 6);
+        int num = ShareUtils.GetAny(new int[] { 1, 1, 2, 2, 2, 6 });
         int price = 20;
 
         Share.ItemMaterialParameterInformation info = ShareUtils.GetAny(ShareItemDB.Instance.GetEvolutionMaterialParamInfos());
         if (info != null)
         {
-            itemNo = info.ItemNo;
-            switch (info.Rarity)
+            itemNo = info.id;
+            switch (info.rarity)
             {
                 case Share.RARITY.HN:
                     price = 20;
