@@ -169,7 +169,7 @@ public class SwipeRampart : SwipeCharBase
 			this.psbSwipeBattle.DestroyEffectObject(gameObject, 3f);
 		}
 		this.RampartEffectInstance.transform.position = base.baseTransform.position;
-		SingletonMonoBehaviour<SoundPlayer>.instance.PlaySE("SE_160", false, true);
+		SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE("SE_160", false, true);
 		this.psbSwipeBattle.CheckRemoveAllTarget(this);
 		base.SetEnable(false);
 		this.FinishDefenseSkill();
@@ -228,28 +228,28 @@ public class SwipeRampart : SwipeCharBase
 			while (enumerator.MoveNext())
 			{
 				SwipeBattle.DefenseSkillEffect current = enumerator.Current;
-				if (current.EffectTarget != GameData.DEFENSE_SKILL_TARGET.RAMPART)
+				if (current.target != GameData.DEFENSE_SKILL_TARGET.RAMPART)
 				{
 					continue;
 				}
-				switch (current.EffectType)
+				switch (current.effectType)
 				{
 				case GameData.DEFENSE_SKILL_EFFECT_TYPE.RAMPART_VITALITY:
-					this.MaxVitality += current.Value;
-					if (current.Value2 != 0f)
+					this.MaxVitality += current.add;
+					if (current.mul != 0f)
 					{
-						this.MaxVitality *= current.Value2;
+						this.MaxVitality *= current.mul;
 					}
-					base.Vitality = this.MaxVitality;
+					base.vitality = this.MaxVitality;
 					break;
 				case GameData.DEFENSE_SKILL_EFFECT_TYPE.UNIT_POWER:
 					for (int i = 0; i < this.stationUnitDataList.Count; i++)
 					{
 						SwipeRampart.StationUnitData stationUnitData = this.stationUnitDataList[i];
-						stationUnitData.Power += current.Value;
-						if (current.Value2 != 0f)
+						stationUnitData.Power += current.add;
+						if (current.mul != 0f)
 						{
-							stationUnitData.Power *= current.Value2;
+							stationUnitData.Power *= current.mul;
 						}
 						this.stationUnitDataList[i] = stationUnitData;
 					}
@@ -258,10 +258,10 @@ public class SwipeRampart : SwipeCharBase
 					for (int j = 0; j < this.stationUnitDataList.Count; j++)
 					{
 						SwipeRampart.StationUnitData stationUnitData2 = this.stationUnitDataList[j];
-						stationUnitData2.AttackInterval += current.Value;
-						if (current.Value2 != 0f)
+						stationUnitData2.AttackInterval += current.add;
+						if (current.mul != 0f)
 						{
-							stationUnitData2.AttackInterval *= current.Value2;
+							stationUnitData2.AttackInterval *= current.mul;
 						}
 						stationUnitData2.AttackIntervalTime = stationUnitData2.AttackInterval;
 						this.stationUnitDataList[j] = stationUnitData2;
@@ -288,7 +288,7 @@ public class SwipeRampart : SwipeCharBase
 	{
 		if (this.DefenseSkillID > 0)
 		{
-			GameData.DefenseSkillParameter defenseSkillParameter = this.psbSwipeBattle.GameData.GetDefenseSkillParameter(this.DefenseSkillID);
+			GameData.DefenseSkillParameter defenseSkillParameter = this.psbSwipeBattle.gameData.GetDefenseSkillParameter(this.DefenseSkillID);
 			foreach (GameData.DefenseSkillEffectParameter current in defenseSkillParameter.EffectParameter)
 			{
 				if (current.EffectType == GameData.DEFENSE_SKILL_EFFECT_TYPE.STATION_UNIT && current.Target == GameData.DEFENSE_SKILL_TARGET.RAMPART)
@@ -373,14 +373,14 @@ public class SwipeRampart : SwipeCharBase
 			for (int k = 0; k < 5; k++)
 			{
 				SwipeRampart.StationUnitData stationUnitData = this.stationUnitDataList[unitIndexes[k]];
-				GameData.GeneralParameter generalParameter = this.psbSwipeBattle.GameData.GetGeneralParameter(stationUnitData.UnitId);
-				GameData.SoldierParameter soldierParameter = this.psbSwipeBattle.GameData.GetSoldierParameter(generalParameter.UnitType, base.PlayerNumber, false, generalParameter.ModelType);
+				GameData.GeneralParameter generalParameter = this.psbSwipeBattle.gameData.GetGeneralParameter(stationUnitData.UnitId);
+				GameData.SoldierParameter soldierParameter = this.psbSwipeBattle.gameData.GetSoldierParameter(generalParameter.UnitType, base.PlayerNumber, false, generalParameter.ModelType);
 				foreach (Component point in soldierPoints[k])
 				{
 					GameObject teamObject = this.psbSwipeBattle.CreateTeamInstance(generalParameter, soldierParameter, point.transform.position, false);
 					teamObject.transform.parent = base.gameObject.transform;
 					SwipeTeam team = teamObject.GetComponent<SwipeTeam>();
-					team.param = generalParameter;
+					team.Param = generalParameter;
 					team.SetMemberCount(1);
 					team.SetMemberPosition(0, new Vector3(0f, 0f, 0f));
 					team.PlayerNumber = base.PlayerNumber;
