@@ -21,6 +21,16 @@ public partial class GUI_TownB_TroopsCombineAnimation : MonoBehaviour
 
 	[SerializeField] private GUI_TownB_Fade guiTroopsCombineFade;
 
+	[SerializeField] private UITexture texTroops;
+	[SerializeField] private UITexture texFade;
+	[SerializeField] private UITexture texBackground;
+	[SerializeField] private UITexture texTrails;
+	[SerializeField] private UISprite[] arrUISpriteTroopsCombineNewTroops;
+	[SerializeField] private UISprite[] arrTroopsCombineSlot;
+	[SerializeField] private UISprite effCircle1;
+	[SerializeField] private UISprite effTroopsCombineSlot1;
+	[SerializeField] private UILabel guiTroopsLimitOverNumber;
+
 	private SUCCESS_GRADE successGrade;
 	private int limitLevel;
 	private Transform[] tranTroopsCombineIcon;
@@ -130,7 +140,7 @@ public partial class GUI_TownB_TroopsCombineAnimation : MonoBehaviour
 		{
 			var slot = arrTroopsCombineSlot[i];
 			slot.gameObject.SetActive(true);
-			slot.spriteName = GUI_SpriteName.instance.GetTroopsSlotImage(beforeTroopsData[i].masterData.troopsType);
+			slot.spriteName = GUI_SpriteName.instance.GetTroopsSlotImage(beforeTroopsData[i].No);
 			tranTroopsCombineIcon[i] = slot.transform;
 			tranTroopsCombineCircle[i] = arrTroopsCombineNewTroopsEffect[i].transform;
 		}

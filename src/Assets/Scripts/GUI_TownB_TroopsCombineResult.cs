@@ -47,6 +47,12 @@ public partial class GUI_TownB_TroopsCombineResult : MonoBehaviour
 	[SerializeField] GameObject _nextObject = null;
 	[SerializeField] UIEventTrigger _nextTrigger = null;
 	[SerializeField] UIButton _skipButton = null;
+	[SerializeField] UILabel _levelLabel = null;
+	[SerializeField] UILabel _skillLevelLabel = null;
+	[SerializeField] UILabel _attackPowerLabel = null;
+	[SerializeField] UILabel _sortieGaugeLabel = null;
+	[SerializeField] UILabel _expLabel = null;
+	[SerializeField] UILabel _restExpLabel = null;
 	
 	TroopsLevelUpData[] troopsLevelUpData = null;
 	
@@ -83,7 +89,7 @@ public partial class GUI_TownB_TroopsCombineResult : MonoBehaviour
 	{
 		_troopsData = troopsData;
 
-		_mapLevel = _troopsData.mapData.Current.Level;
+		_mapLevel = _troopsData.Level;
 		_unitSimpleView.setDataFromTroopsInfo( _troopsData );
 		
 		_outputCount = 0;
@@ -449,7 +455,7 @@ public partial class GUI_TownB_TroopsCombineResult : MonoBehaviour
 	
 	string GetCurrentSkillLevelText()
 	{
-		if (_troopsData.mapData._unitSkill == null)
+		if (_troopsData.TroopsInfo.SpecialAttack == null)
 		{
 			return "[504020]--[-]";
 		}

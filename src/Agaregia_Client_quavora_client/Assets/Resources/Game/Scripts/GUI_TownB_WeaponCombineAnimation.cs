@@ -24,6 +24,10 @@ public partial class GUI_TownB_WeaponCombineAnimation : MonoBehaviour
 
     [SerializeField] UIEventTrigger _evtTrigger;
     [SerializeField] GUI_TownB_Fade _fade;
+    /// <summary>アニメ内容のパネル</summary>
+    [SerializeField] UIPanel _contentsPanel;
+    /// <summary>素材アイテムのアイコン</summary>
+    [SerializeField] UISprite[] _matItemViews;
     #endregion
 
     #region Private Fields
@@ -116,7 +120,7 @@ public partial class GUI_TownB_WeaponCombineAnimation : MonoBehaviour
             _materialViews = new Transform[_materials.Length];
             for (int i = 0; i < _materials.Length; ++i){
                 _matItemViews[i].gameObject.SetActive(true);
-                _matItemViews[i].spriteName = GUI_SpriteName.instance.GetWeaponMaterialIcon(_materials[i].itemKindID);
+                _matItemViews[i].spriteName = GUI_SpriteName.instance.GetWeaponMaterialIcon(_materials[i].id);
                 _matItemViews[i].MakePixelPerfect();
                 _materialViews[i] = _matItemViews[i].transform;
             }
