@@ -98,6 +98,7 @@ public partial class GUI_TownB_PageIndicator : MonoBehaviour
     private partial class Indicator
     {
         public UIButton _button;
+        public UISprite _sprite;
 
         public Indicator(GameObject p)
         {
@@ -110,7 +111,7 @@ public partial class GUI_TownB_PageIndicator : MonoBehaviour
         {
             get
             {
-                return (_sprite.spriteName == "ToggleMark_01");
+                return (_sprite.spriteName == "ToggleMark_02");
             }
             set
             {
@@ -186,7 +187,7 @@ public partial class GUI_TownB_PageIndicator : MonoBehaviour
 
     public void destroyIndicator()
     {
-        getGrid.DestroyAllChildren(true);
+        Utils.DestroyAllChildren(getGrid, true);
         indicator = new Indicator[0];
     }
 

@@ -14,6 +14,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
     [SerializeField]    GUI_TownB_EditPartyProperties[]	partyProperties = null;
 
     [SerializeField]    UIButton	bottomButton = null;
+    [SerializeField]    UIWidget	hgb = null;		// ページ表示
 
 
     GUI_TownB_EditView<GUI_TownB_EditPartyProperties>[] editViews = new GUI_TownB_EditView<GUI_TownB_EditPartyProperties>[2];
@@ -49,7 +50,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
 			if( mPage == value ) return;
 			mPage = value;
 
-			ui.indicatorLabel.khq = string.Format( "{0}/{1}", mPage, mcountmax );
+			ui.indicatorLabel.text = string.Format( "{0}/{1}", mPage, mcountmax );
 
 
 			ui.btPrevious.gameObject.SetActive( true );
@@ -57,15 +58,15 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
 			if( mPage==1         ) ui.btPrevious.gameObject.SetActive( false );
 			if( mPage==mcountmax ) ui.btNext.gameObject.SetActive( false );
 
-			pageIndicator.ltv = mPage;
+			pageIndicator.activePageNumber = mPage;
 
 
 			updateEditView( page-1, nextView );
 			if( punit != 0 )
 			{
 				GUI_TownB_EditView.Direction  mdirection;
-				if( punit < page ) mdirection = GUI_TownB_EditView.Direction.левый;
-				 else mdirection = GUI_TownB_EditView.Direction.правый;
+				if( punit < page ) mdirection = GUI_TownB_EditView.Direction.left;
+				 else mdirection = GUI_TownB_EditView.Direction.right;
 				
 				swapEditView( mdirection );
 			}
@@ -124,11 +125,11 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
 
         if (modified == true)
         {
-            ShareTroopsDB.inst.ࡽ   =  true;
+            ShareTroopsDB.inst.indexesRefreshFlg   =  true;
         }
         else
         {
-            ShareTroopsDB.inst.ࡽ   =  false;
+            ShareTroopsDB.inst.indexesRefreshFlg   =  false;
         }
 	}
 
@@ -158,7 +159,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
                 return false;
             }
 
-			if  (  castleData.ࡳ  <  mpartyinfo.GetCost(-1)  ) 
+			if  (  castleData.SoldierProduction  <  mpartyinfo.GetCost(-1)  ) 
 			{
 				 title = "コストオーバーです";
 				 message = "パーティーコストが上限コスト以下になるように\n武将を入れ替えてください。";
@@ -207,7 +208,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
 
     public void exchangeTroops( TroopsData troops )
     {
-        GUI_TownB_EditPartyProperties mpairinfo = editViews[currentView].lrs;
+        GUI_TownB_EditPartyProperties mpairinfo = editViews[currentView].view;
 
         TroopsPartyInformation   ppartyinfo = ࡅparties( mpairinfo );
 
@@ -226,7 +227,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
         }
         mpairinfo.refreshUiParameter();
 
-        ShareTroopsDB.inst.ࡽ   =  true;
+        ShareTroopsDB.inst.indexesRefreshFlg   =  true;
     }
 
     TroopsPartyInformation ࡅparties( GUI_TownB_EditPartyProperties properties )
@@ -306,10 +307,10 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
 
     void updateEditView(int partyIdx, int viewIdx)
     {
-        GUI_TownB_EditPartyProperties property = editViews[viewIdx].lrs;
+        GUI_TownB_EditPartyProperties property = editViews[viewIdx].view;
 
         property.setPartyInfo(parties[partyIdx]);
-        property.лидер = castleData.ࢤ == partyIdx;
+        property.лидер = castleData.SelectedTroopsPartyIndex == partyIdx;
     }
 
     void setupPartyInfoPairList()
@@ -333,7 +334,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
         }
         else
         {
-            nowpartyIdx = castleData.ࢤ;
+            nowpartyIdx = castleData.SelectedTroopsPartyIndex;
         }
         
         updateEditView( nowpartyIdx, currentView );
@@ -349,12 +350,12 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
 
     void alignCenterPageToggles()
     {
-        var   mgrid = pageIndicator.ltu;
+        var   mgrid = pageIndicator.getGrid;
         var   mguiwidget = mgrid.GetComponent<UIWidget>();
-        var   mwidth = mgrid.akm * pageIndicator.ltw;
+        var   mwidth = mgrid.cellWidth * pageIndicator.maxPage;
         var   mleft = (int)(-mwidth / 2);
 
-        mleft += (int)(mgrid.akm/2);
+        mleft += (int)(mgrid.cellWidth/2);
         mguiwidget.leftAnchor.absolute = mleft;
     }
 
@@ -362,7 +363,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
     {
         isSwapping = true;
         GUI_TownB_Properties.Instance.isButtonUse = false;
-        controller.ࢂ             = false;
+        controller.isOpenEnabled             = false;
 
         var  mcurrentView = editViews[ currentView ];
         mcurrentView.fadeout( direction, null );
@@ -370,7 +371,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
         var mnextView = editViews[ nextView ];
         mnextView.fadein( direction, ()=>
             {
-                controller.ࢂ     = true;
+                controller.isOpenEnabled     = true;
                 GUI_TownB_Properties.Instance.isButtonUse = true;
                 isSwapping         = false;
             }
@@ -386,6 +387,7 @@ public partial class GUI_TownB_EditParty : GUI_TownB_Contents
 
         public UIButton     btPrevious;
         public UIButton     btNext;
+        public UILabel      indicatorLabel;
     }
 
     [Serializable]

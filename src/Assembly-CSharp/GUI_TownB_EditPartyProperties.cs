@@ -13,6 +13,7 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
     [SerializeField]    UIButton       btRandom;
     [SerializeField]    UIButton       btSkillInfo;
     [SerializeField]    GUI_TownB_OffenseSkillInfosWindow       skillInfosWindow;
+    [SerializeField]    UISprite       hgo;             // メインパーティーの印
 
     [SerializeField]    Color          defaultColor;    // def
 
@@ -45,7 +46,7 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
         private set
         {
             mPartyNo = value;
-            labels.title.khq = "パーティー" + mPartyNo;
+            labels.title.text = "パーティー" + mPartyNo;
         }
     }
 
@@ -115,8 +116,8 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
     public void setPartyInfo( TroopsPartyInformation info )
     {
         partyInfo      = info;
-        this.partyNo = info.ࠎ;
-        this.partyNo = info.ࠎ;
+        this.partyNo = info.PartyNo;
+        this.partyNo = info.PartyNo;
 
         TroopsData[]  mTroopsDataSet = info.GetTroopsDataSet();
         for( var tindex = 0; tindex < mTroopsDataSet.Length; ++tindex )
@@ -150,21 +151,21 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
 
         int cost  = partyInfo.GetCost(-1);
         
-        labels.cost.khq          = (cost).ToString();
+        labels.cost.text          = (cost).ToString();
 
-        labels.maxCost.khq          = (castleData.ࡳ).ToString();
+        labels.maxCost.text          = (castleData.SoldierProduction).ToString();
 
 
 
-        if  (   cost >  castleData.ࡳ  )
+        if  (   cost >  castleData.SoldierProduction  )
         {
             isCostOver = true;
-            labels.cost.kfm  = parent.sysParameter.costOverColor;
+            labels.cost.color  = parent.sysParameter.costOverColor;
         }
         else
         {
             isCostOver = false;
-            labels.cost.kfm  = defaultColor;
+            labels.cost.color  = defaultColor;
         }
 
 
@@ -177,39 +178,39 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
             
             partyInfo.GetSortieGaugeWithSkill( out totalTemp, out isAden );
             
-            labels.gauge.khq = totalTemp.ToString();
+            labels.gauge.text = totalTemp.ToString();
 
             if( isAden == true )
             {
-                labels.gauge.kfm = Color.blue;
+                labels.gauge.color = Color.blue;
             }
             else
             {
-                labels.gauge.kfm = defaultColor;
+                labels.gauge.color = defaultColor;
             }
 
             SpecialAttackParameterInfomation pskill = pinfo.SpecialAttack;
             if( pskill != null )
             {
-                labels.skillName.khq		= pskill.name;
-                labels.skillLevel.khq		= leaderTroops.SkillLevel.ToString();
-                labels.skillCombo.khq		= pinfo.ࢱ.ࣀ.ToString();
-                labels.skillDescription.khq	= pskill.info;
+                labels.skillName.text		= pskill.name;
+                labels.skillLevel.text		= leaderTroops.SkillLevel.ToString();
+                labels.skillCombo.text		= leaderTroops.SpecialAttackRecastComboCount.ToString();
+                labels.skillDescription.text	= pskill.info;
             }
             else
             {
-                labels.skillName.khq		= "なし";
-                labels.skillLevel.khq		= "--";
-                labels.skillCombo.khq		= "--";
-                labels.skillDescription.khq	= string.Empty;
+                labels.skillName.text		= "なし";
+                labels.skillLevel.text		= "--";
+                labels.skillCombo.text		= "--";
+                labels.skillDescription.text	= string.Empty;
             }
         }
         else
         {
-            labels.skillName.khq		= "なし";
-            labels.skillLevel.khq		= "--";
-            labels.skillCombo.khq		= "--";
-            labels.skillDescription.khq	= string.Empty;
+            labels.skillName.text		= "なし";
+            labels.skillLevel.text		= "--";
+            labels.skillCombo.text		= "--";
+            labels.skillDescription.text	= string.Empty;
         }
     }
 
@@ -281,7 +282,7 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
         var  msubsprite = setup.subSprite;
         subViews = new GUI_TownB_UnitSimpleView[ 4 ];
         var   maxRight = 3;
-        var   mspace = msubsprite.ࠔ - (setup.unitSimpleViewPrefab.size().x + maxRight) * 4;
+        var   mspace = msubsprite.width - (setup.unitSimpleViewPrefab.size().x + maxRight) * 4;
         var   moffset = mspace / 2;
         for (int tidx = 0; tidx != 4; ++tidx)
         {
@@ -318,10 +319,10 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
 
     void leaderSetEvent( GameObject go )
     {
-        castleData.ࢤ		       =  partyidx;
+        castleData.SelectedTroopsPartyIndex		       =  partyidx;
         лидер            =  true;
 
-        ShareTroopsDB.inst.ࡽ   =  true;
+        ShareTroopsDB.inst.indexesRefreshFlg   =  true;
     }
     
     void rundamEditEvent( GameObject go )
@@ -334,13 +335,21 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
 
         setPartyInfo( info );
 
-        ShareTroopsDB.inst.ࡽ   =  true;
+        ShareTroopsDB.inst.indexesRefreshFlg   =  true;
     }
 
 
     [Serializable]
     partial class Lables
     {
+        public UILabel      title;
+        public UILabel      cost;
+        public UILabel      maxCost;
+        public UILabel      gauge;
+        public UILabel      skillName;
+        public UILabel      skillLevel;
+        public UILabel      skillCombo;
+        public UILabel      skillDescription;
     }
 
 
@@ -348,5 +357,7 @@ public partial class GUI_TownB_EditPartyProperties : MonoBehaviour
     partial class SetUp
     {
         public GUI_TownB_UnitSimpleView     unitSimpleViewPrefab;
+        public UISprite                     leaderSprite;
+        public UISprite                     subSprite;
     }
 }

@@ -844,7 +844,7 @@ public partial class GUI_TownB_TroopsList : GUI_TownB_Contents
 		case ListType.partySelect:
 		{
 			GUI_TownB_SelectPartyTroopsListView partyListView = new GUI_TownB_SelectPartyTroopsListView(selectParty);
-			side.PartyCostInfo.@set(selectParty.pInfo_.PartyNo, partyListView.MaxCost, partyListView.SlotCost);
+			side.PartyCostInfo.@set(selectParty.pInfo_.PartyIndex, partyListView.MaxCost, partyListView.SlotCost);
 			listView = partyListView;
 			break;
 		}

@@ -557,6 +557,17 @@ namespace Share
 		public int bindFood;			// 後の演算用に保持しておく食料
 		[SerializeField]
 		public int bindMorale;			// 後の演算用に保持しておく人口
+		[SerializeField]
+		int selectedTroopsPartyIndex;	// メインパーティーの番号 (0〜)
+
+		/**
+		   メインパーティーの番号 (0〜)
+		 */
+		public int SelectedTroopsPartyIndex
+		{
+			get { return selectedTroopsPartyIndex; }
+			set { selectedTroopsPartyIndex = value; }
+		}
 
 
 		public CastleData(
