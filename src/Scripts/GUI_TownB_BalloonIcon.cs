@@ -2,6 +2,16 @@ using UnityEngine;
 
 public partial class GUI_TownB_BalloonIcon : GUI_TownB_Balloon
 {
+	[SerializeField] private UISprite	uvBalloonSprite = null;
+	[SerializeField] private UISprite	uvExclamationIcon = null;
+	[SerializeField] private UISprite	uvCrackerIcon = null;
+	[SerializeField] private UISprite	uvJewelIcon = null;
+	[SerializeField] private UISprite	uvTreasureBoxIcon = null;
+	[SerializeField] private UILabel	uvTimeLabel = null;
+
+	/// <summary>表示中のアイコン</summary>
+	private UISprite	iconSprite = null;
+
 	/// <summary>表示するアイコンの種類</summary>
 	public Share.BALLOON_ICON_TYPE iconType
 	{
@@ -54,6 +64,6 @@ public partial class GUI_TownB_BalloonIcon : GUI_TownB_Balloon
 	public void SetTimeSpan(System.TimeSpan span)
 	{
 		uvTimeLabel.gameObject.SetActive(true);
-		uvTimeLabel.text = string.Format("あと {0}:{1:d2}", span.Minutes, span.Seconds);
+		uvTimeLabel.text = string.Format("あと {0}:{1:d2}", span.Hours * 60 + span.Minutes, span.Seconds);
 	}
 }

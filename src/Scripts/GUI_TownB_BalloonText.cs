@@ -2,6 +2,10 @@ using UnityEngine;
 
 public partial class GUI_TownB_BalloonText : GUI_TownB_Balloon
 {
+	[SerializeField] private UISprite	backSprite = null;
+	[SerializeField] private UISprite	underBackSprite = null;
+	[SerializeField] private UILabel	textLabel = null;
+
 	public string	text {
 		set {
 			this.textLabel.text = value;

@@ -8,6 +8,16 @@ public partial class GUI_TownB_DetailTroopsView:MonoBehaviour{
     Setup _setup;
     [SerializeField]
     UIProgressBar _scRequireProgress;
+    [SerializeField]
+    UILabel _levelLabel;
+    [SerializeField]
+    UILabel _skillLvLabel;
+    [SerializeField]
+    UILabel _attackLabel;
+    [SerializeField]
+    UILabel _sortieLabel;
+    [SerializeField]
+    UILabel _restExpLabel;
 
     GUI_TownB_UnitSimpleView _simpleView;
     Color _orgColor;
@@ -31,9 +41,9 @@ public partial class GUI_TownB_DetailTroopsView:MonoBehaviour{
         } else {
             _levelLabel.text = string.Format ("{0}{1}/{2}[-]", grayColor, maxString, data.LimitExceedMaxLevel);
         }
-        var spInfo = releaseTroops.SpecialAttackParameterInformation;
-        if (spInfo != null && spInfo.SpecialAttackType != 0) {
-            _skillLvLabel.text = string.Format ("{0}/{1}", data.SkillLevel, spInfo.UseSP);
+        var spInfo = releaseTroops.SpecialAttack;
+        if (spInfo != null && spInfo.SpecialType != 0) {
+            _skillLvLabel.text = string.Format ("{0}/{1}", data.SkillLevel, spInfo.SkillLevelMax);
         } else {
             _skillLvLabel.text = "--/--";
         }
@@ -85,7 +95,7 @@ public partial class GUI_TownB_DetailTroopsView:MonoBehaviour{
         _simpleView.name = _setup.prefab.name;
         _simpleView.addDepth (5);
         _simpleView.addButtonComponent ();
-        _simpleView.viewType = GUIEnum.UnitSimpleViewType.withWeapon;
+        _simpleView.ࡨ = GUIEnum.UnitSimpleViewType.withWeapon;
         observeEvt ();
     }
 

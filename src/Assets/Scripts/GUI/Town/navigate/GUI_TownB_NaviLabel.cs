@@ -5,11 +5,11 @@ public partial class GUI_TownB_NaviLabel : MonoBehaviour
     //プロパティ
     public string title {
         get {
-            return ࡔ.khq;
+            return ࡔ.text;
         }
         set {
-            ࡔ.khq = value;
-            ࡔ.ࡈ = ( value.Length == 2 )? 15 : 0;
+            ࡔ.text = value;
+            ࡔ.spacingX = ( value.Length == 2 )? 15 : 0;
         }
     }
 
@@ -17,20 +17,20 @@ public partial class GUI_TownB_NaviLabel : MonoBehaviour
     {
         get
         {
-            return idq.ࡵ;
+            return idq.depth;
         }
         set
         {
             int base_priority = basePriority + ( value - 1 ) * 3;
-            idq.ࡵ = base_priority;
-            idr.ࡵ = base_priority + 1;
-            ࡔ.ࡵ = base_priority + 2;
+            idq.depth = base_priority;
+            idr.depth = base_priority + 1;
+            ࡔ.depth = base_priority + 2;
         }
     }
 
 
     public float width {
-        get { return idq.ࠔ * scale.x; }
+        get { return idq.width * scale.x; }
     }
 
     public Vector3 scale {
@@ -43,27 +43,27 @@ public partial class GUI_TownB_NaviLabel : MonoBehaviour
     //メソッド
     public void turnDown()
     {
-        idq.kfm   = new Color32( 109, 109, 109, 255 );
-        idr.kfm = new Color32(77, 45, 11, 255);
-        ࡔ.kfm    = new Color32(142, 142, 142, 255);
+        idq.color   = new Color32( 109, 109, 109, 255 );
+        idr.color = new Color32(77, 45, 11, 255);
+        ࡔ.color    = new Color32(142, 142, 142, 255);
         scale = new Vector3(0.6f, 0.6f, 0.6f);
     }
 
     public void turnUp()
     {
-        idq.kfm = baseColor;
-        idr.kfm = frameColor;
-        ࡔ.kfm = labelColor;
+        idq.color = baseColor;
+        idr.color = frameColor;
+        ࡔ.color = labelColor;
         scale = Vector3.one;
     }
 
 
     void Awake()
     {
-        frameColor = idr.kfm;
-        baseColor = idq.kfm;
-        labelColor = ࡔ.kfm;
-        basePriority = idq.ࡵ;
+        frameColor = idr.color;
+        baseColor = idq.color;
+        labelColor = ࡔ.color;
+        basePriority = idq.depth;
     }
 
     //private メンバ
@@ -72,4 +72,8 @@ public partial class GUI_TownB_NaviLabel : MonoBehaviour
     Color baseColor;
     Color labelColor;
     int basePriority = 2;
+
+    [SerializeField] UISprite idq;     //ベース
+    [SerializeField] UISprite idr;     //枠
+    [SerializeField] UILabel  ࡔ;       //タイトル
 }
