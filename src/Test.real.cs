@@ -143,6 +143,8 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 	public System.Collections.Generic.List<EventDelegate> VsBattleStartButton = new System.Collections.Generic.List<EventDelegate>();
 	//VSチュートリアル中にVSボタンで呼ぶ処理
 	public System.Collections.Generic.List<EventDelegate> VsActionStartButton = new System.Collections.Generic.List<EventDelegate>();
+	//プレビューボタンで呼ぶ処理
+	public System.Collections.Generic.List<EventDelegate> PreviewButton = new System.Collections.Generic.List<EventDelegate>();
 
 	public Share.QUEST_TYPE QuestType
 	{

@@ -93,7 +93,7 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
                 _buttons.next.gameObject.SetActive(false);
             }
             _pageNo = value;
-            _indicator.current = _pageNo;
+            _indicator.activePageNumber = _pageNo;
 
             if (oldPageNo == 0)
             {
@@ -118,7 +118,7 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
                 swapEditView((GUI_TownB_EditView.Direction)dirType);
             }
 
-            _uiTownB_Properties.underLineSlider.showUnderLine(pageNo - 1);
+            side.WallCostInfo.showUnderLine(pageNo - 1);
         }
         get
         {
@@ -137,16 +137,16 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
 		controller.Open( GUIEnum.MainContents.EditDefense );
 
         // 作戦編成の編集フラグを未編集へ
-        ShareDefenseDB.ins.isDirty = false;
+        ShareDefenseDB.ins.isAddBossGuardian = false;
     }
 
     public override void setupLayout(GUI_TownB_ContentsLayout layout, UIPanel panel)
     {
-        _wallInfoPanel.leftAnchor.target = layout.maskRightTarget;
-        _wallInfoPanel.topAnchor.target = layout.maskRightTarget;
+        _wallInfoPanel.leftAnchor.target = layout.middleTransform;
+        _wallInfoPanel.topAnchor.target = layout.middleTransform;
 
-        _editArea.rightAnchor.target = layout.maskLeftTarget;
-        _editArea.bottomAnchor.target = layout.maskLeftTarget;
+        _editArea.rightAnchor.target = layout.middleTransform;
+        _editArea.bottomAnchor.target = layout.middleTransform;
     }
 
     kgGesture _kgGesture;
@@ -163,13 +163,13 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
 
     private void OnEnable()
     {
-        _uiTownB_Properties.underLineSlider.show(true);
-        _uiTownB_Properties.underLineSlider.updateUi();
+        side.WallCostInfo.show(true);
+        side.WallCostInfo.updateUi();
     }
 
     private void OnDisable()
     {
-        _uiTownB_Properties.hide();
+        side.hide();
     }
 
 
@@ -183,7 +183,7 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
         title = string.Empty;
         content = string.Empty;
 
-        if (_uiTownB_Properties.underLineSlider.isOverCost)
+        if (side.WallCostInfo.lvi)
         {
             title = "コストオーバーです";
             content = "城壁コストが上限コスト以下になるように\n武将を入れ替えてください。";
@@ -202,16 +202,16 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
     public override bool checkCloseAsync(System.Action<bool> action)
     {
         // コストを満たしているので配置設定を反映して、エラーは無さそうなので成功コールバック
-        GUI_ServerCommunicate.Instance.isLock = true;
+        GUI_ServerCommunicate.Instance.communicating = true;
         ShareDefenseDB.ins.ApplyDefenseAsync( 
             delegate(Share.SERVER_DEFENSE_CODE defenseCode, Share.SERVER_CODE serverCode)
             {
-                GUI_ServerCommunicate.Instance.isLock = false;
+                GUI_ServerCommunicate.Instance.communicating = false;
 
-                if (defenseCode != Share.SERVER_DEFENSE_CODE.None || serverCode != Share.SERVER_CODE.None)
+                if (defenseCode != Share.SERVER_DEFENSE_CODE.OK || serverCode != Share.SERVER_CODE.OK)
                 {
-                    GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance._windowEx._alertBasic;
-                    alert.isBackToTown = false; // 呼び出し時に指定されたコールバックによって獄所に戻るので false
+                    GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+                    alert.closeOnly = false; // 呼び出し時に指定されたコールバックによって獄所に戻るので false
                     alert.showServerCommonError((int)defenseCode, serverCode, null);
 
                     // 失敗
@@ -236,10 +236,10 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
     public void exchangeTroops(Share.TroopsData troops)
     {
         // 交換前の武将.
-        int oldTroopsUid = troops != null ? troops.uid : 0;
+        int oldTroopsUid = troops != null ? troops.Uid : 0;
 
         // スロットの武将を交換.
-        GUI_TownB_EditDefenseProperties prop = _views[viewIndex]._view;
+        GUI_TownB_EditDefenseProperties prop = _views[viewIndex].view;
         Share.CastleWallInformation castleWallInfo = _defenseInfo.GetCastelWallInfo(prop.wallIndex);
 
         // 更新後の武将Uid.
@@ -263,7 +263,7 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
         prop.setHp(_defenseInfo._castleHp, hp);
 
         // 作戦編成の編集フラグを編集に
-        ShareDefenseDB.ins.isDirty = true;
+        ShareDefenseDB.ins.isAddBossGuardian = true;
     }
 
     /// <summary>
@@ -272,20 +272,20 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
     /// <param name="guardian"> 守護御武将データ</param>
     public void exhangeGuardian(Share.GuardianData guardian)
     {
-        GUI_TownB_EditDefenseProperties prop = _views[viewIndex]._view;
-        int guardianUid = guardian._uid;
+        GUI_TownB_EditDefenseProperties prop = _views[viewIndex].view;
+        int guardianUid = guardian.UniqNo;
         Share.CastleWallInformation castleWallInfo = _defenseInfo.GetCastelWallInfo(prop.wallIndex);
-        castleWallInfo._guardianMasterUid = guardianUid;
+        castleWallInfo.guardianUid = guardianUid;
         prop.exhangeGuardian(guardian);
 
         int hp = _defenseInfo.GetCastleWallAdditionHp(prop.wallIndex);
         prop.setHp(_defenseInfo._castleHp, hp);
 
         GUI_TownB_WallMiniMapView mm = _miniViews[prop.wallIndex];
-        mm.exchangeGurdian(guardian._masterId);
+        mm.exchangeGurdian(guardian.GuardianNo);
 
         // 作戦編成の編集フラグを編集に
-        ShareDefenseDB.ins.isDirty = true;
+        ShareDefenseDB.ins.isAddBossGuardian = true;
     }
 
     #endregion Event-Method
@@ -347,12 +347,12 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
             troopsIds = troopsUids.Select(troopsUid =>
             {
                 Share.TroopsData troops = ts.GetTroopsDataByUid(troopsUid);
-                return troops == null ? 0 : troops._troopsInfo._id;
+                return troops == null ? 0 : troops.No;
             }).ToArray();
         }
 
-        Share.GuardianData guardian = ShareDefenseDB.ins.GetGuardianDataByUid(castleWallInfo._guardianMasterUid);
-        int guardianIndex = guardian != null ? guardian._masterId : 0;
+        Share.GuardianData guardian = ShareDefenseDB.ins.GetGuardianDataByUid(castleWallInfo.guardianUid);
+        int guardianIndex = guardian != null ? guardian.GuardianNo : 0;
 
         _miniViews[wallIndex].SetDataNo(troopsIds, guardianIndex);
     }
@@ -364,7 +364,7 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
     /// <param name="viewIndex">更新するビューのIndex</param>
     private void updateEditView( int wallNo, int viewIndex)
     {
-        GUI_TownB_EditDefenseProperties prop = _views[viewIndex]._view;
+        GUI_TownB_EditDefenseProperties prop = _views[viewIndex].view;
         Share.CastleWallInformation castleWallInfo = _defenseInfo.GetCastelWallInfo( wallNo);
         prop.setWallinfo(castleWallInfo);
     }
@@ -373,28 +373,28 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
     {
         ShareAction shareAction = ShareAction.Instance;
         // 前へ
-        _buttons.previous.onClickAsList.Add(new EventDelegate(delegate()
+        _buttons.previous.onClick.Add(new EventDelegate(delegate()
 		{ 
 			--pageNo; 
 		}));
         // 次へ
-        _buttons.next.onClickAsList.Add(new EventDelegate(delegate()
+        _buttons.next.onClick.Add(new EventDelegate(delegate()
 		{ 
 			++pageNo;
 		}));
 
-        _buttons.swap1_2.onClickAsList.Add(new EventDelegate(delegate()
+        _buttons.swap1_2.onClick.Add(new EventDelegate(delegate()
         {
             swapWall(0, 1);
         }));
-        _buttons.swap2_3.onClickAsList.Add(new EventDelegate(delegate()
+        _buttons.swap2_3.onClick.Add(new EventDelegate(delegate()
         {
             swapWall(1, 2);
         }));
 
         _kgGesture.swipeEvt += delegate(kgGesture.Direction dir)
         {
-            if (!SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.canInteractable) return;
+            if (!SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isButtonUse) return;
 
             switch (dir)
             {
@@ -450,10 +450,10 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
             // ランダムに編成
             ShareDefenseDB.ins.RandomEditDefenseInfo();
             refresh(pageNo);
-            _uiTownB_Properties.underLineSlider.updateUi();
+            side.WallCostInfo.updateUi();
 
             // dirtyフラグを編集済みに
-            ShareDefenseDB.ins.isDirty = true;
+            ShareDefenseDB.ins.isAddBossGuardian = true;
         };
         // プレビューボタン
         UIEventListener.Get(_buttons.preview.gameObject).onClick += delegate(GameObject go)
@@ -463,12 +463,12 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
             if (!checkClose(out title, out content))
             {
                 // コストオーバー表示
-                GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance._windowEx._alertBasic;
-                alert._wallNo = 1000;
+                GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+                alert.thisWindow.panelDepth = 1000;
                 alert.show(title, content);
                 return;
             }
-            EventDelegate.Execute(SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.backButton);
+            EventDelegate.Execute(SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.PreviewButton);
         };
     }
 
@@ -479,12 +479,12 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
     private void swapEditView(GUI_TownB_EditView.Direction dirType)
     {
         _isSwapping = true;
-        SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.canInteractable = false;
+        SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isButtonUse = false;
         GUI_TownB_EditView<GUI_TownB_EditDefenseProperties> prev = _views[viewIndex];
         prev.fadeout(dirType);
         GUI_TownB_EditView<GUI_TownB_EditDefenseProperties> next = _views[viewIndexNext];
         next.fadein(dirType, delegate(){
-            SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.canInteractable = true;
+            SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isButtonUse = true;
             _isSwapping = false;
         });
         ++viewIndex;
@@ -505,11 +505,11 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
 
         updateMiniMap(targetIndex);
         updateMiniMap(otherIndex);
-        _uiTownB_Properties.underLineSlider.updateUi();
+        side.WallCostInfo.updateUi();
 
-        _uiTownB_Properties.underLineSlider.showUnderLine(pageNo - 1);
+        side.WallCostInfo.showUnderLine(pageNo - 1);
 
         // 作戦編成の編集フラグを編集に
-        ShareDefenseDB.ins.isDirty = true;
+        ShareDefenseDB.ins.isAddBossGuardian = true;
     }
 }

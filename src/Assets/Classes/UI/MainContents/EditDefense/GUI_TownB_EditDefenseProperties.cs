@@ -99,10 +99,10 @@ public class GUI_TownB_EditDefenseProperties : MonoBehaviour
     public void setWallinfo(Share.CastleWallInformation info)
     {
         _wallInfo = info;
-        wallNo = info.no;
+        wallNo = info.index;
 
         // 出撃中防衛ラインの場合
-        if (info.isOutfit)
+        if (info.isGuardian)
         {
             foreach (GUI_TownB_UnitSimpleView view in _unitSimpleViews)
             {
@@ -130,7 +130,7 @@ public class GUI_TownB_EditDefenseProperties : MonoBehaviour
 
         // 防衛HPを設定
         Share.DefenseInformation defense = ShareDefenseDB.ins.GetDefenseInfo();
-        int hp = defense.GetCastleWallAdditionHp(info.uid);
+        int hp = defense.GetCastleWallAdditionHp(info.index);
         setHp(defense._castleHp, hp);
     }
 
@@ -170,7 +170,7 @@ public class GUI_TownB_EditDefenseProperties : MonoBehaviour
         {
             return;
         }
-        target._troopsSlotType = Share.UNIT_SLOT_TYPE.SUB;
+        target.ࡶ = Share.UNIT_SLOT_TYPE.SUB;
     }
 
     /// <summary>
@@ -185,19 +185,19 @@ public class GUI_TownB_EditDefenseProperties : MonoBehaviour
     private void observeUiEvent( )
     {
         ShareAction shareAction = ShareAction.Instance;
-        GUI_TownB_MainContentController contentCtrl = _editDefense._shareAct;
+        GUI_TownB_MainContentController contentCtrl = _editDefense.controller;
         
         _guardianSimpleView.onClick += delegate(GUI_TownB_SimpleView view)
         {
             shareAction.GameAction(Share.ACTION.TAP);
-            contentCtrl.getContents<GUI_TownB_GuardianList>().showSelectDefense(_wallInfo.uid);
+            contentCtrl.getContents<GUI_TownB_GuardianList>().showSelectDefense(_wallInfo.index);
         };
 
         _guardianSimpleView.onLongPressed += delegate(GUI_TownB_SimpleView view)
         {
-            if (view.getDataObject() == null) return;
+            if (view.data == null) return;
             shareAction.GameAction(Share.ACTION.LONG_PRESS);
-            _editDefense._shareAct.getContents<GUI_TownB_GuardianStatus>().show(_guardianSimpleView.getDataObject() as Share.GuardianData, true);
+            _editDefense.controller.getContents<GUI_TownB_GuardianStatus>().show(_guardianSimpleView.data as Share.GuardianData, true);
         };
 
         for (int i = 0; i < _unitSimpleViews.Length; i++)
@@ -207,14 +207,14 @@ public class GUI_TownB_EditDefenseProperties : MonoBehaviour
             {
                 shareAction.GameAction(Share.ACTION.TAP);
                 this.slotIndex = slotIndex;
-                contentCtrl.getContents<GUI_TownB_TroopsList>().showSelectDefense(_wallInfo.uid, slotIndex);
+                contentCtrl.getContents<GUI_TownB_TroopsList>().showSelectDefense(_wallInfo.index, slotIndex);
             };
 
             _unitSimpleViews[i].onLongPressed += delegate(GUI_TownB_SimpleView view)
             {
-                if (view.getDataObject() == null) return;
+                if (view.data == null) return;
                 shareAction.GameAction(Share.ACTION.LONG_PRESS);
-                contentCtrl.getContents<GUI_TownB_TroopsStatus>().Show(view.getDataObject() as Share.TroopsData, true);
+                contentCtrl.getContents<GUI_TownB_TroopsStatus>().Show(view.data as Share.TroopsData, true);
             };
         }
     }
@@ -228,8 +228,8 @@ public class GUI_TownB_EditDefenseProperties : MonoBehaviour
         GUI_TownB_UnitSimpleView[] view = _unitSimpleViews;
         return view.Select(v =>
             {
-                Share.TroopsData data = v.getDataObject() as Share.TroopsData;
-                return data == null ? 0 : data.uid;
+                Share.TroopsData data = v.data as Share.TroopsData;
+                return data == null ? 0 : data.Uid;
             }).ToArray();
     }
 
@@ -257,7 +257,7 @@ public class GUI_TownB_EditDefenseProperties : MonoBehaviour
             GUI_TownB_UnitSimpleView view = viewObj.GetComponent<GUI_TownB_UnitSimpleView>();
             view.addButtonComponent();
             view.addDepth(_setup.addDepth);
-            view._viewType = GUIEnum.UnitSimpleViewType.defense;
+            view.ࡨ = GUIEnum.UnitSimpleViewType.defense;
             
             Vector3 pos = new Vector3(-width / 2 + (view.size().x) / 2 + (view.size().x + _setup.unitMargin) * i, height / 2 - view.size().y / 2, 0);
             view.transform.localPosition = pos;
@@ -274,20 +274,20 @@ public class GUI_TownB_EditDefenseProperties : MonoBehaviour
             // 配置番号
             viewObj = NGUITools.AddChild(view.gameObject, _setup.indexSpritePrefab.gameObject);
             viewObj.name = _setup.indexSpritePrefab.name;
-            int panelSpriteWidth = _setup.indexSpritePrefab._width;
+            int panelSpriteWidth = _setup.indexSpritePrefab.width;
             pos = new Vector3(-(view.size().x) / 2 + (panelSpriteWidth) / 2, view.size().y / 2 + 10, 0); // 上部に位置する
             viewObj.transform.localPosition = pos;
             viewObj.transform.findComponentInChildren<UILabel>(false).text = (i+1).ToString();
         }
         UnityEngine.RectOffset merigin = _setup.simpleViewsMergin;
-        viewsParent._width = (int)(width + merigin.left + merigin.right);
-        viewsParent._height = (int)(height + merigin.top + merigin.bottom);
+        viewsParent.width = (int)(width + merigin.left + merigin.right);
+        viewsParent.height = (int)(height + merigin.top + merigin.bottom);
 
         GameObject obj = NGUITools.AddChild(viewsParent.gameObject, _setup.guardianSimpleViewPrefab.gameObject);
         obj.name = _setup.guardianSimpleViewPrefab.gameObject.name;
         GUI_TownB_GuardianSimpleView guardian = obj.GetComponent<GUI_TownB_GuardianSimpleView>();
         guardian.addButtonComponent();
-        Vector3 vec = new Vector3(-width / 2 + guardian.size().x / 2 + (viewsParent._width - guardian.size().x) / 2, 0, 0);
+        Vector3 vec = new Vector3(-width / 2 + guardian.size().x / 2 + (viewsParent.width - guardian.size().x) / 2, 0, 0);
         guardian.transform.localPosition = vec;
         guardian.addDepth(_setup.addDepth);
         _guardianSimpleView = guardian;

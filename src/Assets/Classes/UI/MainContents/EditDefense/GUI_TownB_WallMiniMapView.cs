@@ -114,7 +114,7 @@ public partial class GUI_TownB_WallMiniMapView : MonoBehaviour {
 
         public void setTroops(Share.TroopsData troops)
         {
-            int no = troops != null ? troops._troopsInfo._id : 0;
+            int no = troops != null ? troops.No : 0;
             setTroopsNo(no);
         }
     }
