@@ -31,7 +31,7 @@ public class GUI_TownB_AlertItemDataOver : GUI_TownB_AlertContentBase
 
 	private void OnEnable()
 	{
-		this.btnExpansion.isActive = !this.isLimitTroopsFrame();
+		this.btnExpansion.enable = !this.isLimitTroopsFrame();
 	}
 
 	public override void closing()
@@ -65,13 +65,13 @@ public class GUI_TownB_AlertItemDataOver : GUI_TownB_AlertContentBase
 	{
 		Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 		ShareItemDB instance = ShareItemDB.Instance;
-		return playerData.itemTotal >= instance.maxFrame;
+		return playerData.max_item >= instance.MaxStoreNum;
 	}
 
 	private void willHide()
 	{
 		GUI_TownB_MainContentController instance = GUI_TownB_MainContentController.instance;
-		instance.contentControl.fadeoutEvtAtOnce += delegate
+		instance.fade.fadeoutEvtAtOnce += delegate
 		{
 			this.hide();
 		};
