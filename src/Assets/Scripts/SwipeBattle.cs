@@ -5,10 +5,24 @@ using System.IO;
 
 public partial class SwipeBattle : MonoBehaviour
 {
+	private List<UnitBase> unitList = new List<UnitBase>();	// 戦場のユニット
+	private int teamCount = 0;				// 出現させた部隊数
+	private int stockNum = 0;				// 出撃中の自部隊数
+	private bool isLockTeamControl = false;	// 部隊操作禁止
+	private bool isFirstSwipe = false;		// 最初のスワイプ済み(時間が進む)
+	private bool isPauseGUI = false;		// GUIのポーズ中
+	private bool isEnableEscapeButton = false;	// 脱出ウィンドウ表示中
+	private bool isEnableSoldierButton = true;	// 出撃分割ボタン有効
+	private bool isBattleEndRecieved = true;	// 戦闘終了の応答受信済み
+	private int battleTime_MAXMilliSecond;	// 前ウェーブ終了時の残り時間(ms)
+	private int wave_ClearTimeLong;			// コンティニュー前に経過した時間(ms)
+	private System.Predicate<UnitBase> _GetFarFunction = null;
+	public float adjustDropGold = 1f;		// ドロップした資金の倍率
+
 	// スワイプ時の線のエフェクトのアクティブ状態を変更する
 	private void SetVisibleSwipeChargeEffect(CHARGE_COLOR_TYPE _type)
 	{
-        foreach (var AryObj in ChargeEffect)
+        foreach (var AryObj in mSwipeChargeEffectList)
         {
             for (int n = 0; n < AryObj.Length; ++n)
             {
@@ -31,7 +45,7 @@ public partial class SwipeBattle : MonoBehaviour
 			GameSet( GameStat.Pause );
 		}
 		else if( !_bFlag && StatusGame == GameStat.Pause ){
-			GameSet( StatBack );
+			GameSet( StatusGamePast );
 		}
 	}
 	
@@ -137,7 +151,7 @@ public partial class SwipeBattle : MonoBehaviour
 		
 		Share.DROP_ITEM itemType = Share.DROP_ITEM.GOLD;
 		
-		if( _item.isCharacter || _item.isNpc )
+		if( _item.hasEvolutionMaterial || _item.hasWeaponMaterial )
 		{
 			switch( _item.rarity )
 			{
@@ -154,7 +168,7 @@ public partial class SwipeBattle : MonoBehaviour
 				break;
 			}
 		}
-		else if( _item.isWeapon )
+		else if( _item.hasWeapon )
 		{
 			switch( _item.rarity )
 			{
@@ -171,7 +185,7 @@ public partial class SwipeBattle : MonoBehaviour
 				break;
 			}
 		}
-		else if( _item.isSoldier )
+		else if( _item.hasTroops )
 		{
 			switch( _item.rarity )
 			{
@@ -188,7 +202,7 @@ public partial class SwipeBattle : MonoBehaviour
 				break;
 			}
 		}
-		else if( _item.isCrystal )
+		else if( _item.hasCrystal )
 		{
 			itemType = Share.DROP_ITEM.CRYSTAL;
 		}
@@ -206,12 +220,12 @@ public partial class SwipeBattle : MonoBehaviour
 	{
 		Share.DropItemData _item = DroppedItemDatas[0];
 		
-		if( _item.gold > 0 ){
-			float adjustedGold = _item.gold * adjustDropGold;
-            if ( (GameDataHolder.Instance.battleQuestBonus != null) && 
-                (GameDataHolder.Instance.battleQuestBonus.type == Share.QUEST_BONUS_TYPE.GET_GOLD) )
+		if( _item.dropGold > 0 ){
+			float adjustedGold = _item.dropGold * adjustDropGold;
+            if ( (GameDataHolder.Instance.QuestBonus != null) && 
+                (GameDataHolder.Instance.QuestBonus.bonusType == Share.QUEST_BONUS_TYPE.GET_GOLD) )
             {
-                adjustedGold *= GameDataHolder.Instance.battleQuestBonus.parameter;
+                adjustedGold *= GameDataHolder.Instance.QuestBonus.bonusValue;
             }
 			GUI_Battle.getGold += (int)adjustedGold;
 		}else{
@@ -272,7 +286,7 @@ public partial class SwipeBattle : MonoBehaviour
 			}else{																							// ポーズ解除
 				SetButtonActive( true );
 				GUI_Battle.isPauseWindowVisible = false;
-				GameSet( StatBack );
+				GameSet( StatusGamePast );
 				GUIResume();
 				SoundPlayer.Instance.Resume();
 				CameraShakePause( false );
@@ -303,7 +317,7 @@ public partial class SwipeBattle : MonoBehaviour
 	{
 		( EscapeButtonCol as BoxCollider ).enabled = true;
 		SetButtonActive( true );
-		GameSet( StatBack );
+		GameSet( StatusGamePast );
 		GUI_Battle.isPauseWindowVisible = false;
 		GUIResume();
 		SoundPlayer.Instance.Resume();
@@ -432,7 +446,7 @@ public partial class SwipeBattle : MonoBehaviour
 	// 残り時間を取得
 	public float GetTimeRemain()
 	{
-		return (float)timeRemain;
+		return (float)remainingDeadLineSecond;
 	}
 	
 	// 戦闘終了時の引数をチェック
@@ -470,7 +484,7 @@ public partial class SwipeBattle : MonoBehaviour
 				m_PvPEndParam.plvId = GameDataHolder.Instance.pvp_plvId;
 			}else{
 				if( playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData != null ){
-					Share.HelperTroopsData helperData = GameDataHolder.Instance.GetSelectedHelper();
+					Share.HelperTroopsData helperData = GameDataHolder.Instance.SelectedFriend;
 					m_BattleEndParam.helpid = helperData.HelperUid;
 			        // bugfix #6976 助っ人が最初から元気な（HPが100%以上な）時にハイスコアの更新判定が行われないことへの対処
 					m_BattleEndParam.rest = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData.cvr;
@@ -497,11 +511,11 @@ public partial class SwipeBattle : MonoBehaviour
 				}
 				m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_castle_gauge = crystalMAXHp - (int)crystal.GetVitality();
 				crystalMAXHp = (int)crystal.GetVitality();
-				m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_time = battleTime_MAXMilliSecond - (int)(timeRemain*1000);
+				m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_time = battleTime_MAXMilliSecond - (int)(remainingDeadLineSecond*1000);
 				m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_result = ( _result == 1 ? 1 : 2 );
-				battleTime_MAXMilliSecond = (int)(timeRemain*1000);
+				battleTime_MAXMilliSecond = (int)(remainingDeadLineSecond*1000);
 				m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_rampart_vitality = GetRampartVitality( WaveNumber );
-				m_PvPEndParam.fm_clear_time = (int)(TimeLimit*1000) - (int)(timeRemain*1000);
+				m_PvPEndParam.fm_clear_time = (int)(TimeLimit*1000) - (int)(remainingDeadLineSecond*1000);
 				m_PvPEndParam.fm_result = _result;
 				m_PvPEndParam.fm_castle_damage = (int)(crystal.GetMaxVitality() - crystal.GetVitality());
 				if( _result == 1 ){
@@ -538,12 +552,12 @@ public partial class SwipeBattle : MonoBehaviour
 				}
 				m_BattleEndParam.fWaveCharaHp[WaveNumber-1].fm_castle_gauge = crystalMAXHp - (int)crystal.GetVitality(); 
 				crystalMAXHp =(int)crystal.GetVitality();
-				m_BattleEndParam.fWaveCharaHp[WaveNumber-1].fm_time = battleTime_MAXMilliSecond - (int)(timeRemain*1000); 
-				battleTime_MAXMilliSecond = (int)(timeRemain*1000);
-				Debug.Log( "wave time " + m_BattleEndParam.fWaveCharaHp[WaveNumber-1].fm_time + " " + (int)(TimeLimit*1000) + " " + (int)(timeRemain*1000) );
+				m_BattleEndParam.fWaveCharaHp[WaveNumber-1].fm_time = battleTime_MAXMilliSecond - (int)(remainingDeadLineSecond*1000); 
+				battleTime_MAXMilliSecond = (int)(remainingDeadLineSecond*1000);
+				Debug.Log( "wave time " + m_BattleEndParam.fWaveCharaHp[WaveNumber-1].fm_time + " " + (int)(TimeLimit*1000) + " " + (int)(remainingDeadLineSecond*1000) );
 				
-				m_BattleEndParam.fm_clear_time = (int)(TimeLimit*1000) - (int)(timeRemain*1000) + wave_ClearTimeLong;
-				Debug.Log("clear time "+m_BattleEndParam.fm_clear_time + " "+(int)(TimeLimit*1000) +" "+(int)(timeRemain*1000) + " "+wave_ClearTimeLong);
+				m_BattleEndParam.fm_clear_time = (int)(TimeLimit*1000) - (int)(remainingDeadLineSecond*1000) + wave_ClearTimeLong;
+				Debug.Log("clear time "+m_BattleEndParam.fm_clear_time + " "+(int)(TimeLimit*1000) +" "+(int)(remainingDeadLineSecond*1000) + " "+wave_ClearTimeLong);
 				m_BattleEndParam.fm_result = _result;
 
 				if( RexOnlineProc.IsEnabled() ){							// サーバー接続するので
@@ -618,7 +632,7 @@ public partial class SwipeBattle : MonoBehaviour
 		_modelPath = Path.GetFileName( _modelPath ).Substring(0,4);			// ボスＩＤ
 		// エフェクト側でアルベドを取得しない。モデル側でアルベドの表示を切り替える。
 		for( int i = 0; i < 2; i++ ){
-			string resourceName = "Models/3D/ElmMat/M_" + _modelPath + "_" + elementNameList[(int)_element+1] + (_variation+1).ToString("D2") + "_" + (i+1).ToString("D2");
+			string resourceName = "Models/3D/ElmMat/M_" + _modelPath + "_" + random_text_table[(int)_element+1] + (_variation+1).ToString("D2") + "_" + (i+1).ToString("D2");
 			aryList.Add( resourceName );
 		}
 		return aryList.ToArray();
@@ -694,7 +708,7 @@ public partial class SwipeBattle : MonoBehaviour
 			AddUnit( spawnTeam );
 						
 			if( spawnTeam.PlayerNumber == 0 ){										// チャージパーティクル生成処理をＣＯＲに渡す。
-				spawnTeam.StartCharge( chargeRelationData, commonData );	// チャージエフェクト
+				spawnTeam.StartCharge( mChargeTime, chargeSkillParam );	// チャージエフェクト
 			}
 			
 			///////////////////////////////////////////////////
@@ -721,8 +735,8 @@ public partial class SwipeBattle : MonoBehaviour
 			}
 			
 		}
-		if( _nPlayerNo == 1 && cameraFix && !IsTimeProgress() && GetGameStat() != SwipeBattle.GameStat.TutorialExplain ){	// 敵を召喚した始めて
-			cameraFix.ChangeForbiddenPosition( cameraFix.LEFT_Anchor.position, null, true );		// カメラの場所を変更
+		if( _nPlayerNo == 1 && Forbarrier && !IsTimeProgress() && GetGameStat() != SwipeBattle.GameStat.TutorialExplain ){	// 敵を召喚した始めて
+			Forbarrier.ChangeForbiddenPosition( Forbarrier.m_sortieTgtObj.position, null, true );		// カメラの場所を変更
 			GetKing().InitPosition();								// 君の元に飛んで帰る
 		}
 		// ユニットの総数を計算する

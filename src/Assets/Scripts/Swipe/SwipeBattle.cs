@@ -165,13 +165,13 @@ public partial class SwipeBattle : MonoBehaviour
         }
 
         // 既にあったら足していく.(+=).
-        if (this.ࢨ.Exists(x => x.General.GeneralNo == generalParam.GeneralNo && x.Level == level))
+        if (this.preInstancedList.Exists(x => x.General.GeneralNo == generalParam.GeneralNo && x.Level == level))
         {
-            for (int index = 0; index < this.ࢨ.Count; index++)
+            for (int index = 0; index < this.preInstancedList.Count; index++)
             {
-                if (this.ࢨ[index].General.GeneralNo == generalParam.GeneralNo && this.ࢨ[index].Level == level)
+                if (this.preInstancedList[index].General.GeneralNo == generalParam.GeneralNo && this.preInstancedList[index].Level == level)
                 {
-                    this.ࢨ[index].Num += instRequestCount;
+                    this.preInstancedList[index].Num += instRequestCount;
                     break;
                 }
             }
@@ -185,7 +185,7 @@ public partial class SwipeBattle : MonoBehaviour
             instGeneral.Num = instRequestCount;
             instGeneral.Level = level;
 
-            this.ࢨ.Add(instGeneral);
+            this.preInstancedList.Add(instGeneral);
         }
     }
 
@@ -203,15 +203,15 @@ public partial class SwipeBattle : MonoBehaviour
             // 生成物の数をまず計算してから生成する.
             int objectCount = 0; 
 
-            for (int i = 0; i < this.ࢨ.Count; i++)
+            for (int i = 0; i < this.preInstancedList.Count; i++)
             {
-                int generalNum = ࢨ[i].Num;
+                int generalNum = preInstancedList[i].Num;
 
-                this.ࢨ[i].Param.Object = new string[] { };
+                this.preInstancedList[i].Param.Object = new string[] { };
 
                 for (int n = 1; n <= generalNum; n++)
                 {
-                    GameObject obj = (GameObject)GameObject.Instantiate(ࢨ[i].Param.WorldModel);
+                    GameObject obj = (GameObject)GameObject.Instantiate(preInstancedList[i].Param.WorldModel);
                     obj.transform.position += new Vector3(0.0f, 0.0f, objectCount * -5.0f);
                     obj.transform.localScale = new Vector3(0.006f, 0.006f, 0.006f);
 
@@ -253,7 +253,7 @@ public partial class SwipeBattle : MonoBehaviour
                     PreInstancedObject newObj = new PreInstancedObject();
                     newObj.instance = obj;
                     newObj.isFree = true;
-                    ࢨ[i].ObjectList.Add(newObj);
+                    preInstancedList[i].ObjectList.Add(newObj);
 
                     objectCount++;
                     LoadingCtrl.SetGage(1f/5f);
@@ -275,7 +275,7 @@ public partial class SwipeBattle : MonoBehaviour
     private List<PreInstancedObject> GetPreInstanedObjectList(GameData.GeneralParameter general, int level)
     {
         // プレハブ生成された一般達から同じ一般達から引数で設定された 一般達を返す.
-        foreach (PreInstancedObjectList generalObject in ࢨ)
+        foreach (PreInstancedObjectList generalObject in preInstancedList)
         {
             if (generalObject.General.GeneralNo == general.GeneralNo)
             {
@@ -334,7 +334,7 @@ public partial class SwipeBattle : MonoBehaviour
         // KingのHPが0になった=負け.
         if (this.IsBattleEnded() == false)
         {
-            if (ࡻ.GetVitality() == 0.0f)
+            if (swipeKing.GetVitality() == 0.0f)
             {
                 GameSet(GameStat.Lose);
             }
@@ -564,7 +564,7 @@ public partial class SwipeBattle : MonoBehaviour
     /// <returns></returns>
     public SwipeKing GetKing()
     {
-        return ࡻ;
+        return swipeKing;
     }
 
     /// <summary>
@@ -662,11 +662,11 @@ public partial class SwipeBattle : MonoBehaviour
     {
         if (condition == null)
         {
-            return fit;
+            return unitList;
         }
         else
         {
-            return fit.FindAll(condition);
+            return unitList.FindAll(condition);
         }
     }
 
@@ -676,7 +676,7 @@ public partial class SwipeBattle : MonoBehaviour
     /// <param name="unit">追加するユニット.</param>
     public void AddUnit(UnitBase unit)
     {
-        fit.Add(unit);
+        unitList.Add(unit);
     }
 
 
@@ -689,7 +689,7 @@ public partial class SwipeBattle : MonoBehaviour
         // HPゲージを削除する.
         unit.DestroyHPGauge();
 
-        fit.Remove(unit);
+        unitList.Remove(unit);
         UnityEngine.Object.Destroy(unit.gameObject);
     }
 
@@ -703,7 +703,7 @@ public partial class SwipeBattle : MonoBehaviour
         // HPゲージを削除する.
         unit.DestroyHPGauge();
 
-        fit.Remove(unit);
+        unitList.Remove(unit);
         unit.thisTransform.position = new Vector3(0, 10000, 0); // ENEMYを上の方に非表示する感じ.
         DestroyEffectStruct des;
         des.obj = unit.gameObject;

@@ -349,6 +349,45 @@ public partial class SwipeBattle : MonoBehaviour
 	private PvPEndParam m_PvPEndParam;
 
 	/// <summary>
+	/// コンティニュー時のフェード
+	/// </summary>
+	public UIPanel mFadePanel;
+
+	private int mPreInstancedCount;
+
+	/// <summary>
+	/// 人口(残り・出撃中・開始時・消費した分)
+	/// </summary>
+	private double mPopulation;
+
+	private double mSortiePopulation;
+
+	private double mStartPopulation;
+
+	private double mSpentPopulation;
+
+	private int mResultStep;
+
+	private bool mIsWin;
+
+	private bool mIsLose;
+
+	private int mContinueCount;
+
+	private bool mIsReturnReady;
+
+	/// <summary>
+	/// チャージ状態
+	/// </summary>
+	private int mChargeCount;
+
+	private float mChargeTime;
+
+	private int mChargeLevel;
+
+	private float mChargeValue;
+
+	/// <summary>
 	/// 対人戦か
 	/// </summary>
 	public bool IsPvP()
@@ -384,22 +423,22 @@ public partial class SwipeBattle : MonoBehaviour
 	private IEnumerator CreatePreInstancedObjects(bool isDivide)
 	{
 		int createCount = 0;
-		for (int teamIndex = 0; teamIndex < mPreInstanceTeams.Count; teamIndex++)
+		for (int teamIndex = 0; teamIndex < preInstancedList.Count; teamIndex++)
 		{
-			if (mPreInstanceTeams[teamIndex].instancedList == null)
+			if (preInstancedList[teamIndex].ObjectList == null)
 			{
-				mPreInstanceTeams[teamIndex].instancedList = new List<PreInstancedObject>();
+				preInstancedList[teamIndex].ObjectList = new List<PreInstancedObject>();
 			}
-			GameData.GeneralParameter generalParameter = mPreInstanceTeams[teamIndex].generalParameter;
-			for (int i = 0; i < mPreInstanceTeams[teamIndex].instanceCount; i++)
+			GameData.GeneralParameter generalParameter = preInstancedList[teamIndex].General;
+			for (int i = 0; i < preInstancedList[teamIndex].Num; i++)
 			{
-				if (mPreInstanceTeams[teamIndex].instancedList.Count > i)
+				if (preInstancedList[teamIndex].ObjectList.Count > i)
 				{
 					continue;
 				}
 				PreInstancedObject preInstanced = default(PreInstancedObject);
 				preInstanced.isFree = false;
-				preInstanced.instance = CreateTeamInstance(generalParameter, mPreInstanceTeams[teamIndex].teamParameter, new Vector3(0f, 100000f, 0f), false);
+				preInstanced.instance = CreateTeamInstance(generalParameter, preInstancedList[teamIndex].Param, new Vector3(0f, 100000f, 0f), false);
 				SkinnedMeshRenderer[] skinnedRenderers = preInstanced.instance.GetComponentsInChildren<SkinnedMeshRenderer>();
 				for (int j = 0; j < skinnedRenderers.Length; j++)
 				{
@@ -412,7 +451,7 @@ public partial class SwipeBattle : MonoBehaviour
 				}
 				preInstanced.instance.GetComponent<SphereCollider>().enabled = false;
 				preInstanced.instance.GetComponent<SwipeTeam>().MemberSetEnabled(false);
-				mPreInstanceTeams[teamIndex].instancedList.Add(preInstanced);
+				preInstancedList[teamIndex].ObjectList.Add(preInstanced);
 				mPreInstancedCount++;
 				if (isDivide)
 				{
@@ -437,14 +476,14 @@ public partial class SwipeBattle : MonoBehaviour
 		fade.FadeIn(fadeTime);
 		yield return new WaitForSeconds(fadeTime);
 
-		mLastWaveTime = mLastWaveTime - (int)(mRemainTime * 1000d) + (int)(TimeLimit * 1000d);
-		Debug.Log("lastwave time " + mLastWaveTime);
-		mContinueTimeLimit += (int)(TimeLimit * 1000d) - (int)(mRemainTime * 1000d);
-		Debug.Log("cont limit " + mContinueTimeLimit);
-		mBattleRecord.elapsedTime = 0L;
-		mRemainTime = TimeLimit;
-		GUI_Battle.battleTimeLimit = (float)mRemainTime;
-		GUI_Battle.remainTimeColor = GetTimeLimitColor((float)mRemainTime);
+		battleTime_MAXMilliSecond = battleTime_MAXMilliSecond - (int)(remainingDeadLineSecond * 1000d) + (int)(TimeLimit * 1000d);
+		Debug.Log("lastwave time " + battleTime_MAXMilliSecond);
+		wave_ClearTimeLong += (int)(TimeLimit * 1000d) - (int)(remainingDeadLineSecond * 1000d);
+		Debug.Log("cont limit " + wave_ClearTimeLong);
+		elapse_time = 0;
+		remainingDeadLineSecond = (float)TimeLimit;
+		GUI_Battle.battleTimeLimit = (float)remainingDeadLineSecond;
+		GUI_Battle.battleTimeLimitColor = GetTimeLimitColor((float)remainingDeadLineSecond);
 		SwipeKing king = GetKing();
 		king.SetHPGauge();
 		king.InitVitality(king.GetMaxVitality());
@@ -453,7 +492,7 @@ public partial class SwipeBattle : MonoBehaviour
 		SetLimitPopulation();
 		mSpentPopulation += mPopulation - previousPopulation;
 		GUI_Battle.liveNum = (long)mPopulation;
-		mIsSortieLimit = false;
+		GUI_Battle.sortieMode = Share.SORTIE_MODE.NORMAL;
 		SetSortie(0f);
 		if (UseSPAttacks.Count > 0)
 		{
@@ -481,7 +520,7 @@ public partial class SwipeBattle : MonoBehaviour
 		{
 			unit.ResetForContinue();
 		}
-		mForbiddenArea.ChangeForbiddenPosition(mForbiddenArea.basePoint.position, null, true);
+		Forbarrier.ChangeForbiddenPosition(Forbarrier.m_sortieTgtObj.position, null, true);
 		fade.Standby();
 		fade.FadeOut(fadeTime);
 		SingletonMonoBehaviour<SoundPlayer>.Instance.StopBGM();
@@ -490,8 +529,8 @@ public partial class SwipeBattle : MonoBehaviour
 		mResultStep = 0;
 		mIsWin = false;
 		mIsLose = false;
-		mIsTimeProgress = true;
-		mIsEscape = false;
+		isFirstSwipe = true;
+		isEscaped = false;
 		GUI_Battle.isTimerVisible = true;
 		mChargeCount = 0;
 		GUI_Battle.chargeCount = mChargeCount;
@@ -503,7 +542,7 @@ public partial class SwipeBattle : MonoBehaviour
 		mContinueCount++;
 		if (mSortiePopulation < MaxSortie)
 		{
-			mIsSortieLimit = false;
+			GUI_Battle.sortieMode = Share.SORTIE_MODE.NORMAL;
 		}
 		SetWinSeqTime();
 		yield return 0f;
