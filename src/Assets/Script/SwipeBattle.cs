@@ -3,6 +3,23 @@ using System.Collections.Generic;
 
 public partial class SwipeBattle : MonoBehaviour
 {
+	// Charge started from this unit slot
+	private int new_charge_Sideid = 0;
+
+	// Sortie gauge: passive trait add/mul on the max and on the recovery
+	private float sortieGaugeMax = 0f;
+	private float sortieGaugeMaxMul = 1f;
+	private float sortieGaugeRepair = 0f;
+	private float sortieGaugeRepairMul = 1f;
+
+	// Sortie gauge recovery while a special attack lasts
+	private float specialAttackSortieRepairAdd = 0f;
+	private float specialAttackSortieRepairMul = 1f;
+
+	// Sortie gauge recovery rate set by a field trap, and its remaining time
+	private float trapSortieRepairRate = 1f;
+	private float trapSortieRepairRateTimer = 0f;
+
 	private void UpdateSpecialAttackEffect()
 	{
 		if (UseSPAttacks.Count > 0)
@@ -19,7 +36,7 @@ public partial class SwipeBattle : MonoBehaviour
 				}
 
 				// Progress of the effect
-				SoldierBlackBoard[effect.SkillIndex].EffectProgress = 1f - effect.Time / effect.SpecialAttack.EffectTime;
+				GUI_BattleB_UnitSlots[effect.SkillIndex].buttonCollTimeProgress = 1f - effect.Time / effect.SpecialAttack.EffectTime;
 
 				// If the special attack is over, change to the previous state, otherwise keep it
 				if (effect.IsEnd())
@@ -61,8 +78,8 @@ public partial class SwipeBattle : MonoBehaviour
 					}
 
 					// End of time measurement
-					SoldierBlackBoard[effect.SkillIndex].EffectProgress = 0f;
-					SoldierBlackBoard[effect.SkillIndex].isDrawEffect = false;
+					GUI_BattleB_UnitSlots[effect.SkillIndex].buttonCollTimeProgress = 0f;
+					GUI_BattleB_UnitSlots[effect.SkillIndex].isVisibleEffect = false;
 
 					if (effect.IsLeader())
 					{
@@ -246,9 +263,9 @@ public partial class SwipeBattle : MonoBehaviour
 		newData.lifeTime = time;
 		ShowIconList[uniqueID].listData.Add(newData);
 
-		if (SoldierBlackBoard[uniqueID].SkillStatusIcon == Share.SKILL_STATUS_ICON_TYPE.NONE)
+		if (GUI_BattleB_UnitSlots[uniqueID].skillStatusIconType == Share.SKILL_STATUS_ICON_TYPE.NONE)
 		{
-			SoldierBlackBoard[uniqueID].SkillStatusIcon = type;
+			GUI_BattleB_UnitSlots[uniqueID].skillStatusIconType = type;
 		}
 	}
 	// Buff/Debuff icon manipulation
@@ -285,7 +302,7 @@ public partial class SwipeBattle : MonoBehaviour
 					{
 						iconData.showIndex = 0;
 					}
-					SoldierBlackBoard[i].SkillStatusIcon = iconData.listData[iconData.showIndex].skillStatusIcon_type;
+					GUI_BattleB_UnitSlots[i].skillStatusIconType = iconData.listData[iconData.showIndex].skillStatusIcon_type;
 				}
 				iconData.IconChangeTimer -= 1.0f;
 			}
@@ -312,11 +329,11 @@ public partial class SwipeBattle : MonoBehaviour
 			{
 				iconData.showIndex = 0;
 			}
-			SoldierBlackBoard[uniqueID].SkillStatusIcon = iconData.listData[iconData.showIndex].skillStatusIcon_type;
+			GUI_BattleB_UnitSlots[uniqueID].skillStatusIconType = iconData.listData[iconData.showIndex].skillStatusIcon_type;
 		}
 		else
 		{
-			SoldierBlackBoard[uniqueID].SkillStatusIcon = Share.SKILL_STATUS_ICON_TYPE.NONE;
+			GUI_BattleB_UnitSlots[uniqueID].skillStatusIconType = Share.SKILL_STATUS_ICON_TYPE.NONE;
 		}
 	}
 	// skill icon management end
@@ -333,46 +350,46 @@ public partial class SwipeBattle : MonoBehaviour
 				return;
 			}
 		}
-		if (chargeSkill != side.chargeSkillParameter)
+		if (chargeSkillParam != side.chargeSkillParameter)
 		{
-			chargeSkill = side.chargeSkillParameter;
+			chargeSkillParam = side.chargeSkillParameter;
 		}
-		if (chargeSkill != null)
+		if (chargeSkillParam != null)
 		{
-			int index = chargeSkill.TimeToIndex(new_charge_time);
+			int index = chargeSkillParam.TimeToIndex(mChargeTime);
 
-			new_swipeEffectColor = chargeSkill.GetEffectColor(index);
-			new_charge_Sideid = GUI_Battle.selectedSideId;
-			new_oldChargeIndex = index;
+			ChargeSPColorType = (GameData.CHARGE_COLOR_TYPE)chargeSkillParam.GetEffectColor(index);
+			new_charge_Sideid = GUI_Battle.selectedSkillIndex;
+			mChargeLevel = index;
 		}
 		else
 		{
-			new_swipeEffectColor = GameData.CHARGE_COLOR_TYPE.NONE;
+			ChargeSPColorType = GameData.CHARGE_COLOR_TYPE.NONE;
 		}
 	}
 	// Charging during update
 	private void UpdateCharge()
 	{
-		if (chargeSkill != null)
+		if (chargeSkillParam != null)
 		{
-			new_charge_time += Time.deltaTime;
+			mChargeTime += Time.deltaTime;
 
-			int index = chargeSkill.TimeToIndex(new_charge_time);
+			int index = chargeSkillParam.TimeToIndex(mChargeTime);
 
-			if (new_oldChargeIndex != index)
+			if (mChargeLevel != index)
 			{
 				// Update the particle color of the trail too.
-				Ray ray = mainCamera.ScreenPointToRay(new_inputFingerPos);
+				Ray ray = mBattleCamera.ScreenPointToRay(LastTouchPos);
 				RaycastHit hit;
 				Vector3 spawnPos = Vector3.zero;
 				calcSpawnPos(ray, out hit, out spawnPos);	// Raycast
-				GUI_Battle.AddChargePopup(chargeSkill.GetPopupIconType(index), hit.point);
+				GUI_Battle.AddChargePopup(chargeSkillParam.GetPopupIconType(index), hit.point);
 
-				new_oldChargeIndex = index;
-				new_swipeEffectColor = chargeSkill.GetEffectColor(index);
-				SetVisibleSwipeChargeEffect(new_swipeEffectColor);
+				mChargeLevel = index;
+				ChargeSPColorType = (GameData.CHARGE_COLOR_TYPE)chargeSkillParam.GetEffectColor(index);
+				SetVisibleSwipeChargeEffect(ChargeSPColorType);
 
-				if ((index + 1) == chargeSkill.EffectParameter[0].EffectStageParameter.Length)
+				if ((index + 1) == chargeSkillParam.EffectParameter[0].EffectStageParameter.Length)
 				{
 					SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE("SE_107", false, true);
 				}
@@ -387,9 +404,9 @@ public partial class SwipeBattle : MonoBehaviour
 	// Charging end
 	public void EndCharge(int flick = 0)
 	{
-		if (chargeSkill != null)
+		if (chargeSkillParam != null)
 		{
-			int index = chargeSkill.TimeToIndex(new_charge_time);
+			int index = chargeSkillParam.TimeToIndex(mChargeTime);
 
 			if ((index > 0) && (flick > 0))	// a charge stage was reached
 			{
@@ -402,15 +419,15 @@ public partial class SwipeBattle : MonoBehaviour
 
 			SingletonMonoBehaviour<SoundPlayer>.Instance.StopSE("unit_charge", true);
 
-			new_charge_time = 0;
-			chargeSkill = null;
+			mChargeTime = 0;
+			chargeSkillParam = null;
 		}
 	}
 
 	// Get the shout SE to be used after charging
 	private string GetChargeShoutSEName(int chargeIndex)
 	{
-		GameData.SoldierParameter param = PlayerData[new_charge_Sideid].SoldierParam;
+		GameData.SoldierParameter param = PlayerData[new_charge_Sideid].soldierParameter;
 
 		return param.ShoutSEName;	// Currently not dependent on the charge index
 	}
@@ -872,7 +889,7 @@ public partial class SwipeBattle : MonoBehaviour
 		{
 			// Clear only in quest mode if there is no field trap
 			int time = (int)(GetElapsedTime() * 1000);
-			int target_time = myQuestParam.TargetTime * 1000;
+			int target_time = stageInfo.TargetTime * 1000;
 			if (time <= target_time)
 			{
 				return true;
@@ -884,7 +901,7 @@ public partial class SwipeBattle : MonoBehaviour
 	// Clear time bonus notification
 	private void ShowClearTimeBonus()
 	{
-		int bonus_fp = myQuestParam.ClearReward.FriendPoint;
+		int bonus_fp = stageInfo.ClearReward.FriendPoint;
 		GameDataHolder.Instance.BonusFriendPoint = bonus_fp;
 		int all_fp = GameDataHolder.Instance.FriendPoint;
 
@@ -910,7 +927,7 @@ public partial class SwipeBattle : MonoBehaviour
 	// Determining if there is a bonus for the return of the surviving population
 	private bool CheckLostPopulationBonus()
 	{
-		if ((IsPvP() == false) && (mBeforeFieldSpecialAttackObject == null) && (RescuePopulation < myQuestParam.Population) && (myQuestParam.ClearReward.Ratio > 0))
+		if ((IsPvP() == false) && (mBeforeFieldSpecialAttackObject == null) && (RescuePopulation < stageInfo.Population) && (stageInfo.ClearReward.Ratio > 0))
 		{
 			return true;
 		}
@@ -920,8 +937,8 @@ public partial class SwipeBattle : MonoBehaviour
 	// Notify return bonus for survivors
 	private void ShowLostPopulationBonus()
 	{
-		long bonus_pop = (long)(System.Math.Ceiling((double)((float)myQuestParam.Population * (float)myQuestParam.ClearReward.Ratio * 0.01f)));
-		long return_pop = myQuestParam.Population - RescuePopulation;
+		long bonus_pop = (long)(System.Math.Ceiling((double)((float)stageInfo.Population * (float)stageInfo.ClearReward.Ratio * 0.01f)));
+		long return_pop = stageInfo.Population - RescuePopulation;
 		if (return_pop > bonus_pop)
 		{
 			return_pop = bonus_pop;
@@ -929,7 +946,7 @@ public partial class SwipeBattle : MonoBehaviour
 
 		// Determining the number of owned people
 		long current_pop = PopulationOut;
-		long hit_pop = myQuestParam.Population;
+		long hit_pop = stageInfo.Population;
 		long after_pop = current_pop - hit_pop;
 		GameDataHolder.Instance.BonusPopulation = after_pop + return_pop;
 		
@@ -958,7 +975,7 @@ public partial class SwipeBattle : MonoBehaviour
 		string message = string.Empty;
 
 		// Get the quest information
-		Share.QuestInformation qinfo = ShareQuestDB.Instance.GetQuestInfo(myQuestParam.QuestType, myQuestParam.QuestNo);
+		Share.QuestInformation qinfo = ShareQuestDB.Instance.GetQuestInfo(stageInfo.QuestType, stageInfo.QuestNo);
 
 		if (qinfo.clearReward == Share.CLEAR_BONUS_TYPE.JEWEL)
 		{

@@ -588,7 +588,7 @@ public partial class SwipeBattle : MonoBehaviour
             {
                 swipeBoss = FindObjectOfType(typeof(SwipeBossBase)) as SwipeBossBase;
             }
-            ࢅ = swipeBoss;
+            bossBattle = swipeBoss;
 
             if (swipeBoss && !swipeBoss.isEditorOnly)
             {
@@ -761,11 +761,11 @@ public partial class SwipeBattle : MonoBehaviour
         else
         {
             //目標クリアタイムが設定されている場合、基準タイムを越していたら別の色になる（特別ルール）.
-            if (this.IsPvP() == false && m_ChallengeQuestStepCombo == null && this.ࡣ.TargetTime > 0.0f)
+            if (this.IsPvP() == false && m_ChallengeQuestStepCombo == null && this.stageInfo.TargetTime > 0.0f)
             {
                 float elapsedTime = ((float)this.TimeLimit - timeLimit) + (this.ࡎ / 1000f);
 
-                if (elapsedTime <= ࡣ.TargetTime)
+                if (elapsedTime <= stageInfo.TargetTime)
                 {
                     return new Color(0.46f, 0.99f, 0.99f);
                 }
@@ -800,7 +800,7 @@ public partial class SwipeBattle : MonoBehaviour
                 m_Combos += comboBonus;
 
                 // 表示用.
-                fhk += comboBonus;
+                comboCount += comboBonus;
             }
         }
         else
@@ -810,10 +810,10 @@ public partial class SwipeBattle : MonoBehaviour
             m_Combos += comboBonus;
 
             // 表示用.
-            fhk += comboBonus;
+            comboCount += comboBonus;
         }
 
-        fhl = ComboTime;
+        remainingComboSecond = ComboTime;
         if (m_ChallengeQuestStepCombo != null && orgCombo < 200 && 200 <= m_Combos)
         {
             m_ChallengeQuestStepCombo.StartCheck_200Combo();
@@ -894,7 +894,7 @@ public partial class SwipeBattle : MonoBehaviour
     public void OnComboEnd(int count)
     {
         m_Combos = 0;
-        fhl = 0;
+        remainingComboSecond = 0;
     }
 
     //　出撃ゲージ変更.
@@ -948,9 +948,9 @@ public partial class SwipeBattle : MonoBehaviour
         }
 
         // 必要数を超えない.
-        if (n > fht)
+        if (n > mSortiePopulation)
         {
-            n = (float)fht;
+            n = (float)mSortiePopulation;
 
             // コイン表示を行う.
             fhm = true;
@@ -958,13 +958,13 @@ public partial class SwipeBattle : MonoBehaviour
 
         if (n > 0)
         {
-            fht -= n;
-            GUI_Battle.m_Sortie_Population = (long)System.Math.Round(fht);
+            mSortiePopulation -= n;
+            GUI_Battle.totalSortieNum = (long)System.Math.Round(mSortiePopulation);
         }
 
         SetSortie(fhv + n);
 
-        if (fht + Mathf.Ceil(fhv) < ࡾ && GUI_Battle.isLifePointShown == false && GUI_Battle.lockButton == false)
+        if (mSortiePopulation + Mathf.Ceil(fhv) < ࡾ && GUI_Battle.isLifePointShown == false && GUI_Battle.lockButton == false)
         {
             if (ࢺ == null)
             {
@@ -987,8 +987,8 @@ public partial class SwipeBattle : MonoBehaviour
     private void CalcMaxSortie()
     {
         float max = ࢽ;    // 基礎値.
-        max += ࢯ;             // 加算参謀力.
-        max *= ࢬ;             // 乗算乗算参謀力.
+        max += sortieGaugeMax;             // 加算参謀力.
+        max *= sortieGaugeMaxMul;             // 乗算乗算参謀力.
 
         MaxSortie = max;
     }
@@ -999,11 +999,11 @@ public partial class SwipeBattle : MonoBehaviour
     private void CalcSortieRepair()
     {
         float repairbase = MaxSortie * ࡽ;	// 基礎値 * 20%(定数).
-        repairbase += fhq;                             // 加算回復値.
-        repairbase *= fhr;                             // 加算回復乗数.
-        repairbase += ࠐ;                         // 加算回復値(一時的).
-        repairbase *= fhp;                         // 加算回復乗数(一時的).
-        repairbase *= fhn;                   // プレイヤーのHPでの回復倍率.
+        repairbase += sortieGaugeRepair;                             // 加算回復値.
+        repairbase *= sortieGaugeRepairMul;                             // 加算回復乗数.
+        repairbase += specialAttackSortieRepairAdd;                         // 加算回復値(一時的).
+        repairbase *= specialAttackSortieRepairMul;                         // 加算回復乗数(一時的).
+        repairbase *= trapSortieRepairRate;                   // プレイヤーのHPでの回復倍率.
 
         SortieRepair = repairbase;
     }
@@ -1293,9 +1293,9 @@ public partial class SwipeBattle : MonoBehaviour
                 break;
 
             case GameData.SPECIAL_ATTACK_TYPE.SORTIE_REPAIR:
-                if (spAttack.EffectValue > fht)
+                if (spAttack.EffectValue > mSortiePopulation)
                 {
-                    AddSortie((float)fht);
+                    AddSortie((float)mSortiePopulation);
                 }
                 else
                 {
@@ -1310,12 +1310,12 @@ public partial class SwipeBattle : MonoBehaviour
             case GameData.SPECIAL_ATTACK_TYPE.SORTIE_REPAIRSPEED:
 
                 // 回復スピード.
-                this.ࠐ += spAttack.AddValue;
+                this.specialAttackSortieRepairAdd += spAttack.AddValue;
 
                 // ゲージ回復速度の計算(ゲージ回復スピードを上げる計算).
                 if (spAttack.MulValue != 0.0f)
                 {
-                    fhp += spAttack.MulValue - 1;
+                    specialAttackSortieRepairMul += spAttack.MulValue - 1;
                     // 行軍UIゲージ回復演出開始.
                     GUI_Battle.m_focusGaugeEffectNowSortieRecovery = true;
                 }
