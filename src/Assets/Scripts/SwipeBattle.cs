@@ -430,7 +430,7 @@ public partial class SwipeBattle : MonoBehaviour
 	// 城に一隊追加する
 	public GameObject SpawnStripTeam( Vector3 _pos, int _rampartCount = 0 )
 	{
-		return CreateTeam( 0, false, playerSoldierTypeDatas[_rampartCount], _pos, true );
+		return CreateTeam( 0, false, PlayerData[_rampartCount], _pos, true );
 	}
 	
 	public void SetLockTeamControl( bool _bFlag )
@@ -456,23 +456,23 @@ public partial class SwipeBattle : MonoBehaviour
 		if( saveData != null && !saveData.isManualStart )
 		{
 			// 味方隊数分回す
-			for( int i = 0; i < playerSoldierTypeDatas.Count; i++ ){
+			for( int i = 0; i < PlayerData.Count; i++ ){
 				// 残り体力を取得する
-				if( playerSoldierTypeDatas[i].partyData != null ){
+				if( PlayerData[i].partyData != null ){
 					if( IsPvP() ){
-						m_PvPEndParam.SetTroops( i, playerSoldierTypeDatas[i].partyData.trpId,
-												playerSoldierTypeDatas[i].partyData.virId,
-												playerSoldierTypeDatas[i].partyData.vir,
-                                                playerSoldierTypeDatas[i].partyData.unitCost,
-		                                        (playerSoldierTypeDatas[i].partyData.helperData == null ? (int)0 : playerSoldierTypeDatas[i].partyData.helperData.lastHpRate),
-                                            playerSoldierTypeDatas[i].partyData.removeCnt );
+						m_PvPEndParam.SetTroops( i, PlayerData[i].partyData.trpId,
+												PlayerData[i].partyData.virId,
+												PlayerData[i].partyData.vir,
+                                                PlayerData[i].partyData.unitCost,
+		                                        (PlayerData[i].partyData.helperData == null ? (int)0 : PlayerData[i].partyData.helperData.lastHpRate),
+                                            PlayerData[i].partyData.removeCnt );
 					}else{
-						m_BattleEndParam.SetTroops( i, playerSoldierTypeDatas[i].partyData.trpId,
-												playerSoldierTypeDatas[i].partyData.virId,
-												playerSoldierTypeDatas[i].partyData.vir,
-                                            playerSoldierTypeDatas[i].partyData.unitCost,
-		                                        (playerSoldierTypeDatas[i].partyData.helperData == null ? (int)0 : playerSoldierTypeDatas[i].partyData.helperData.lastHpRate),
-                                            playerSoldierTypeDatas[i].partyData.removeCnt );
+						m_BattleEndParam.SetTroops( i, PlayerData[i].partyData.trpId,
+												PlayerData[i].partyData.virId,
+												PlayerData[i].partyData.vir,
+                                            PlayerData[i].partyData.unitCost,
+		                                        (PlayerData[i].partyData.helperData == null ? (int)0 : PlayerData[i].partyData.helperData.lastHpRate),
+                                            PlayerData[i].partyData.removeCnt );
 					}
 				}
 			}
@@ -483,28 +483,28 @@ public partial class SwipeBattle : MonoBehaviour
 				}
 				m_PvPEndParam.plvId = GameDataHolder.Instance.pvp_plvId;
 			}else{
-				if( playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData != null ){
+				if( PlayerData[PlayerData.Count-1].helperPartyData != null ){
 					Share.HelperTroopsData helperData = GameDataHolder.Instance.SelectedFriend;
 					m_BattleEndParam.helpid = helperData.HelperUid;
 			        // bugfix #6976 助っ人が最初から元気な（HPが100%以上な）時にハイスコアの更新判定が行われないことへの対処
-					m_BattleEndParam.rest = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData.cvr;
-					m_BattleEndParam.vir = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].partyData.virId;
-			        m_BattleEndParam.vm = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].partyData.vir;
+					m_BattleEndParam.rest = PlayerData[PlayerData.Count-1].helperPartyData.cvr;
+					m_BattleEndParam.vir = PlayerData[PlayerData.Count-1].partyData.virId;
+			        m_BattleEndParam.vm = PlayerData[PlayerData.Count-1].partyData.vir;
 					// bugfix #6838 素材加護武器を助っ人に装備させた場合正しくログが送信されていなかった対処
-					m_BattleEndParam.gdgId = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData.GdgId;
-                    m_BattleEndParam.lastHpRate = (playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].partyData.helperData == null ? (int)0 : playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].partyData.helperData.lastHpRate);
+					m_BattleEndParam.gdgId = PlayerData[PlayerData.Count-1].helperPartyData.GdgId;
+                    m_BattleEndParam.lastHpRate = (PlayerData[PlayerData.Count-1].partyData.helperData == null ? (int)0 : PlayerData[PlayerData.Count-1].partyData.helperData.lastHpRate);
 
 					if( m_BattleEndParam.lastHpRate == 0 ){
 						m_BattleEndParam.lastHpRate = -1;
 					}
-					m_BattleEndParam.plvId = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData.plvId;
+					m_BattleEndParam.plvId = PlayerData[PlayerData.Count-1].helperPartyData.plvId;
 				}
 			}
 
 			if( IsPvP() ){
-				for( int i = 0; i < playerSoldierTypeDatas.Count; i++ ){
-					if( playerSoldierTypeDatas[i].partyData != null ){
-						m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_chara[i].fm_trpId = playerSoldierTypeDatas[i].partyData.trpId;
+				for( int i = 0; i < PlayerData.Count; i++ ){
+					if( PlayerData[i].partyData != null ){
+						m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_chara[i].fm_trpId = PlayerData[i].partyData.trpId;
 					}else{
 						m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_chara[i].fm_trpId = 0;
 					}
@@ -533,17 +533,17 @@ public partial class SwipeBattle : MonoBehaviour
 					isBattleEndRecieved = true;
 				}
 			}else{
-				for( int i = 0; i < playerSoldierTypeDatas.Count; i++ ){
+				for( int i = 0; i < PlayerData.Count; i++ ){
 					int cvr = 0;
-					if( playerSoldierTypeDatas[i].partyData != null ){
-						if( i == playerSoldierTypeDatas.Count - 1 ){
-							if( playerSoldierTypeDatas[i].helperPartyData != null ){
-								cvr = playerSoldierTypeDatas[i].helperPartyData.cvr;
+					if( PlayerData[i].partyData != null ){
+						if( i == PlayerData.Count - 1 ){
+							if( PlayerData[i].helperPartyData != null ){
+								cvr = PlayerData[i].helperPartyData.cvr;
 							} else {
 								cvr = 0;
 							}
 						} else {
-							cvr = playerSoldierTypeDatas[i].partyData.trpId;
+							cvr = PlayerData[i].partyData.trpId;
 						}
 					}else{
 						cvr = 0;
