@@ -5,10 +5,24 @@ using System.IO;
 
 public partial class SwipeBattle : MonoBehaviour
 {
+	private List<UnitBase> unitList = new List<UnitBase>();	// 戦場のユニット
+	private int teamCount = 0;				// 出現させた部隊数
+	private int stockNum = 0;				// 出撃中の自部隊数
+	private bool isLockTeamControl = false;	// 部隊操作禁止
+	private bool isFirstSwipe = false;		// 最初のスワイプ済み(時間が進む)
+	private bool isPauseGUI = false;		// GUIのポーズ中
+	private bool isEnableEscapeButton = false;	// 脱出ウィンドウ表示中
+	private bool isEnableSoldierButton = true;	// 出撃分割ボタン有効
+	private bool isBattleEndRecieved = true;	// 戦闘終了の応答受信済み
+	private int battleTime_MAXMilliSecond;	// 前ウェーブ終了時の残り時間(ms)
+	private int wave_ClearTimeLong;			// コンティニュー前に経過した時間(ms)
+	private System.Predicate<UnitBase> _GetFarFunction = null;
+	public float adjustDropGold = 1f;		// ドロップした資金の倍率
+
 	// スワイプ時の線のエフェクトのアクティブ状態を変更する
 	private void SetVisibleSwipeChargeEffect(CHARGE_COLOR_TYPE _type)
 	{
-        foreach (var AryObj in ChargeEffect)
+        foreach (var AryObj in mSwipeChargeEffectList)
         {
             for (int n = 0; n < AryObj.Length; ++n)
             {
@@ -31,7 +45,7 @@ public partial class SwipeBattle : MonoBehaviour
 			GameSet( GameStat.Pause );
 		}
 		else if( !_bFlag && StatusGame == GameStat.Pause ){
-			GameSet( StatBack );
+			GameSet( StatusGamePast );
 		}
 	}
 	
@@ -137,7 +151,7 @@ public partial class SwipeBattle : MonoBehaviour
 		
 		Share.DROP_ITEM itemType = Share.DROP_ITEM.GOLD;
 		
-		if( _item.isCharacter || _item.isNpc )
+		if( _item.hasEvolutionMaterial || _item.hasWeaponMaterial )
 		{
 			switch( _item.rarity )
 			{
@@ -154,7 +168,7 @@ public partial class SwipeBattle : MonoBehaviour
 				break;
 			}
 		}
-		else if( _item.isWeapon )
+		else if( _item.hasWeapon )
 		{
 			switch( _item.rarity )
 			{
@@ -171,7 +185,7 @@ public partial class SwipeBattle : MonoBehaviour
 				break;
 			}
 		}
-		else if( _item.isSoldier )
+		else if( _item.hasTroops )
 		{
 			switch( _item.rarity )
 			{
@@ -188,7 +202,7 @@ public partial class SwipeBattle : MonoBehaviour
 				break;
 			}
 		}
-		else if( _item.isCrystal )
+		else if( _item.hasCrystal )
 		{
 			itemType = Share.DROP_ITEM.CRYSTAL;
 		}
@@ -206,12 +220,12 @@ public partial class SwipeBattle : MonoBehaviour
 	{
 		Share.DropItemData _item = DroppedItemDatas[0];
 		
-		if( _item.gold > 0 ){
-			float adjustedGold = _item.gold * adjustDropGold;
-            if ( (GameDataHolder.Instance.battleQuestBonus != null) && 
-                (GameDataHolder.Instance.battleQuestBonus.type == Share.QUEST_BONUS_TYPE.GET_GOLD) )
+		if( _item.dropGold > 0 ){
+			float adjustedGold = _item.dropGold * adjustDropGold;
+            if ( (GameDataHolder.Instance.QuestBonus != null) && 
+                (GameDataHolder.Instance.QuestBonus.bonusType == Share.QUEST_BONUS_TYPE.GET_GOLD) )
             {
-                adjustedGold *= GameDataHolder.Instance.battleQuestBonus.parameter;
+                adjustedGold *= GameDataHolder.Instance.QuestBonus.bonusValue;
             }
 			GUI_Battle.getGold += (int)adjustedGold;
 		}else{
@@ -272,7 +286,7 @@ public partial class SwipeBattle : MonoBehaviour
 			}else{																							// ポーズ解除
 				SetButtonActive( true );
 				GUI_Battle.isPauseWindowVisible = false;
-				GameSet( StatBack );
+				GameSet( StatusGamePast );
 				GUIResume();
 				SoundPlayer.Instance.Resume();
 				CameraShakePause( false );
@@ -303,7 +317,7 @@ public partial class SwipeBattle : MonoBehaviour
 	{
 		( EscapeButtonCol as BoxCollider ).enabled = true;
 		SetButtonActive( true );
-		GameSet( StatBack );
+		GameSet( StatusGamePast );
 		GUI_Battle.isPauseWindowVisible = false;
 		GUIResume();
 		SoundPlayer.Instance.Resume();
@@ -416,7 +430,7 @@ public partial class SwipeBattle : MonoBehaviour
 	// 城に一隊追加する
 	public GameObject SpawnStripTeam( Vector3 _pos, int _rampartCount = 0 )
 	{
-		return CreateTeam( 0, false, playerSoldierTypeDatas[_rampartCount], _pos, true );
+		return CreateTeam( 0, false, PlayerData[_rampartCount], _pos, true );
 	}
 	
 	public void SetLockTeamControl( bool _bFlag )
@@ -432,7 +446,7 @@ public partial class SwipeBattle : MonoBehaviour
 	// 残り時間を取得
 	public float GetTimeRemain()
 	{
-		return (float)timeRemain;
+		return (float)remainingDeadLineSecond;
 	}
 	
 	// 戦闘終了時の引数をチェック
@@ -442,23 +456,23 @@ public partial class SwipeBattle : MonoBehaviour
 		if( saveData != null && !saveData.isManualStart )
 		{
 			// 味方隊数分回す
-			for( int i = 0; i < playerSoldierTypeDatas.Count; i++ ){
+			for( int i = 0; i < PlayerData.Count; i++ ){
 				// 残り体力を取得する
-				if( playerSoldierTypeDatas[i].partyData != null ){
+				if( PlayerData[i].partyData != null ){
 					if( IsPvP() ){
-						m_PvPEndParam.SetTroops( i, playerSoldierTypeDatas[i].partyData.trpId,
-												playerSoldierTypeDatas[i].partyData.virId,
-												playerSoldierTypeDatas[i].partyData.vir,
-                                                playerSoldierTypeDatas[i].partyData.unitCost,
-		                                        (playerSoldierTypeDatas[i].partyData.helperData == null ? (int)0 : playerSoldierTypeDatas[i].partyData.helperData.lastHpRate),
-                                            playerSoldierTypeDatas[i].partyData.removeCnt );
+						m_PvPEndParam.SetTroops( i, PlayerData[i].partyData.trpId,
+												PlayerData[i].partyData.virId,
+												PlayerData[i].partyData.vir,
+                                                PlayerData[i].partyData.unitCost,
+		                                        (PlayerData[i].partyData.helperData == null ? (int)0 : PlayerData[i].partyData.helperData.lastHpRate),
+                                            PlayerData[i].partyData.removeCnt );
 					}else{
-						m_BattleEndParam.SetTroops( i, playerSoldierTypeDatas[i].partyData.trpId,
-												playerSoldierTypeDatas[i].partyData.virId,
-												playerSoldierTypeDatas[i].partyData.vir,
-                                            playerSoldierTypeDatas[i].partyData.unitCost,
-		                                        (playerSoldierTypeDatas[i].partyData.helperData == null ? (int)0 : playerSoldierTypeDatas[i].partyData.helperData.lastHpRate),
-                                            playerSoldierTypeDatas[i].partyData.removeCnt );
+						m_BattleEndParam.SetTroops( i, PlayerData[i].partyData.trpId,
+												PlayerData[i].partyData.virId,
+												PlayerData[i].partyData.vir,
+                                            PlayerData[i].partyData.unitCost,
+		                                        (PlayerData[i].partyData.helperData == null ? (int)0 : PlayerData[i].partyData.helperData.lastHpRate),
+                                            PlayerData[i].partyData.removeCnt );
 					}
 				}
 			}
@@ -469,39 +483,39 @@ public partial class SwipeBattle : MonoBehaviour
 				}
 				m_PvPEndParam.plvId = GameDataHolder.Instance.pvp_plvId;
 			}else{
-				if( playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData != null ){
-					Share.HelperTroopsData helperData = GameDataHolder.Instance.GetSelectedHelper();
+				if( PlayerData[PlayerData.Count-1].helperPartyData != null ){
+					Share.HelperTroopsData helperData = GameDataHolder.Instance.SelectedFriend;
 					m_BattleEndParam.helpid = helperData.HelperUid;
 			        // bugfix #6976 助っ人が最初から元気な（HPが100%以上な）時にハイスコアの更新判定が行われないことへの対処
-					m_BattleEndParam.rest = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData.cvr;
-					m_BattleEndParam.vir = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].partyData.virId;
-			        m_BattleEndParam.vm = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].partyData.vir;
+					m_BattleEndParam.rest = PlayerData[PlayerData.Count-1].helperPartyData.cvr;
+					m_BattleEndParam.vir = PlayerData[PlayerData.Count-1].partyData.virId;
+			        m_BattleEndParam.vm = PlayerData[PlayerData.Count-1].partyData.vir;
 					// bugfix #6838 素材加護武器を助っ人に装備させた場合正しくログが送信されていなかった対処
-					m_BattleEndParam.gdgId = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData.GdgId;
-                    m_BattleEndParam.lastHpRate = (playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].partyData.helperData == null ? (int)0 : playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].partyData.helperData.lastHpRate);
+					m_BattleEndParam.gdgId = PlayerData[PlayerData.Count-1].helperPartyData.GdgId;
+                    m_BattleEndParam.lastHpRate = (PlayerData[PlayerData.Count-1].partyData.helperData == null ? (int)0 : PlayerData[PlayerData.Count-1].partyData.helperData.lastHpRate);
 
 					if( m_BattleEndParam.lastHpRate == 0 ){
 						m_BattleEndParam.lastHpRate = -1;
 					}
-					m_BattleEndParam.plvId = playerSoldierTypeDatas[playerSoldierTypeDatas.Count-1].helperPartyData.plvId;
+					m_BattleEndParam.plvId = PlayerData[PlayerData.Count-1].helperPartyData.plvId;
 				}
 			}
 
 			if( IsPvP() ){
-				for( int i = 0; i < playerSoldierTypeDatas.Count; i++ ){
-					if( playerSoldierTypeDatas[i].partyData != null ){
-						m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_chara[i].fm_trpId = playerSoldierTypeDatas[i].partyData.trpId;
+				for( int i = 0; i < PlayerData.Count; i++ ){
+					if( PlayerData[i].partyData != null ){
+						m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_chara[i].fm_trpId = PlayerData[i].partyData.trpId;
 					}else{
 						m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_chara[i].fm_trpId = 0;
 					}
 				}
 				m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_castle_gauge = crystalMAXHp - (int)crystal.GetVitality();
 				crystalMAXHp = (int)crystal.GetVitality();
-				m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_time = battleTime_MAXMilliSecond - (int)(timeRemain*1000);
+				m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_time = battleTime_MAXMilliSecond - (int)(remainingDeadLineSecond*1000);
 				m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_result = ( _result == 1 ? 1 : 2 );
-				battleTime_MAXMilliSecond = (int)(timeRemain*1000);
+				battleTime_MAXMilliSecond = (int)(remainingDeadLineSecond*1000);
 				m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_rampart_vitality = GetRampartVitality( WaveNumber );
-				m_PvPEndParam.fm_clear_time = (int)(TimeLimit*1000) - (int)(timeRemain*1000);
+				m_PvPEndParam.fm_clear_time = (int)(TimeLimit*1000) - (int)(remainingDeadLineSecond*1000);
 				m_PvPEndParam.fm_result = _result;
 				m_PvPEndParam.fm_castle_damage = (int)(crystal.GetMaxVitality() - crystal.GetVitality());
 				if( _result == 1 ){
@@ -519,17 +533,17 @@ public partial class SwipeBattle : MonoBehaviour
 					isBattleEndRecieved = true;
 				}
 			}else{
-				for( int i = 0; i < playerSoldierTypeDatas.Count; i++ ){
+				for( int i = 0; i < PlayerData.Count; i++ ){
 					int cvr = 0;
-					if( playerSoldierTypeDatas[i].partyData != null ){
-						if( i == playerSoldierTypeDatas.Count - 1 ){
-							if( playerSoldierTypeDatas[i].helperPartyData != null ){
-								cvr = playerSoldierTypeDatas[i].helperPartyData.cvr;
+					if( PlayerData[i].partyData != null ){
+						if( i == PlayerData.Count - 1 ){
+							if( PlayerData[i].helperPartyData != null ){
+								cvr = PlayerData[i].helperPartyData.cvr;
 							} else {
 								cvr = 0;
 							}
 						} else {
-							cvr = playerSoldierTypeDatas[i].partyData.trpId;
+							cvr = PlayerData[i].partyData.trpId;
 						}
 					}else{
 						cvr = 0;
@@ -538,12 +552,12 @@ public partial class SwipeBattle : MonoBehaviour
 				}
 				m_BattleEndParam.fWaveCharaHp[WaveNumber-1].fm_castle_gauge = crystalMAXHp - (int)crystal.GetVitality(); 
 				crystalMAXHp =(int)crystal.GetVitality();
-				m_BattleEndParam.fWaveCharaHp[WaveNumber-1].fm_time = battleTime_MAXMilliSecond - (int)(timeRemain*1000); 
-				battleTime_MAXMilliSecond = (int)(timeRemain*1000);
-				Debug.Log( "wave time " + m_BattleEndParam.fWaveCharaHp[WaveNumber-1].fm_time + " " + (int)(TimeLimit*1000) + " " + (int)(timeRemain*1000) );
+				m_BattleEndParam.fWaveCharaHp[WaveNumber-1].fm_time = battleTime_MAXMilliSecond - (int)(remainingDeadLineSecond*1000); 
+				battleTime_MAXMilliSecond = (int)(remainingDeadLineSecond*1000);
+				Debug.Log( "wave time " + m_BattleEndParam.fWaveCharaHp[WaveNumber-1].fm_time + " " + (int)(TimeLimit*1000) + " " + (int)(remainingDeadLineSecond*1000) );
 				
-				m_BattleEndParam.fm_clear_time = (int)(TimeLimit*1000) - (int)(timeRemain*1000) + wave_ClearTimeLong;
-				Debug.Log("clear time "+m_BattleEndParam.fm_clear_time + " "+(int)(TimeLimit*1000) +" "+(int)(timeRemain*1000) + " "+wave_ClearTimeLong);
+				m_BattleEndParam.fm_clear_time = (int)(TimeLimit*1000) - (int)(remainingDeadLineSecond*1000) + wave_ClearTimeLong;
+				Debug.Log("clear time "+m_BattleEndParam.fm_clear_time + " "+(int)(TimeLimit*1000) +" "+(int)(remainingDeadLineSecond*1000) + " "+wave_ClearTimeLong);
 				m_BattleEndParam.fm_result = _result;
 
 				if( RexOnlineProc.IsEnabled() ){							// サーバー接続するので
@@ -618,7 +632,7 @@ public partial class SwipeBattle : MonoBehaviour
 		_modelPath = Path.GetFileName( _modelPath ).Substring(0,4);			// ボスＩＤ
 		// エフェクト側でアルベドを取得しない。モデル側でアルベドの表示を切り替える。
 		for( int i = 0; i < 2; i++ ){
-			string resourceName = "Models/3D/ElmMat/M_" + _modelPath + "_" + elementNameList[(int)_element+1] + (_variation+1).ToString("D2") + "_" + (i+1).ToString("D2");
+			string resourceName = "Models/3D/ElmMat/M_" + _modelPath + "_" + random_text_table[(int)_element+1] + (_variation+1).ToString("D2") + "_" + (i+1).ToString("D2");
 			aryList.Add( resourceName );
 		}
 		return aryList.ToArray();
@@ -694,7 +708,7 @@ public partial class SwipeBattle : MonoBehaviour
 			AddUnit( spawnTeam );
 						
 			if( spawnTeam.PlayerNumber == 0 ){										// チャージパーティクル生成処理をＣＯＲに渡す。
-				spawnTeam.StartCharge( chargeRelationData, commonData );	// チャージエフェクト
+				spawnTeam.StartCharge( mChargeTime, chargeSkillParam );	// チャージエフェクト
 			}
 			
 			///////////////////////////////////////////////////
@@ -721,8 +735,8 @@ public partial class SwipeBattle : MonoBehaviour
 			}
 			
 		}
-		if( _nPlayerNo == 1 && cameraFix && !IsTimeProgress() && GetGameStat() != SwipeBattle.GameStat.TutorialExplain ){	// 敵を召喚した始めて
-			cameraFix.ChangeForbiddenPosition( cameraFix.LEFT_Anchor.position, null, true );		// カメラの場所を変更
+		if( _nPlayerNo == 1 && Forbarrier && !IsTimeProgress() && GetGameStat() != SwipeBattle.GameStat.TutorialExplain ){	// 敵を召喚した始めて
+			Forbarrier.ChangeForbiddenPosition( Forbarrier.m_sortieTgtObj.position, null, true );		// カメラの場所を変更
 			GetKing().InitPosition();								// 君の元に飛んで帰る
 		}
 		// ユニットの総数を計算する

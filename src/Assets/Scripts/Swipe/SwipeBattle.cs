@@ -165,13 +165,13 @@ public partial class SwipeBattle : MonoBehaviour
         }
 
         // 既にあったら足していく.(+=).
-        if (this.ࢨ.Exists(x => x.General.GeneralNo == generalParam.GeneralNo && x.Level == level))
+        if (this.preInstancedList.Exists(x => x.General.GeneralNo == generalParam.GeneralNo && x.Level == level))
         {
-            for (int index = 0; index < this.ࢨ.Count; index++)
+            for (int index = 0; index < this.preInstancedList.Count; index++)
             {
-                if (this.ࢨ[index].General.GeneralNo == generalParam.GeneralNo && this.ࢨ[index].Level == level)
+                if (this.preInstancedList[index].General.GeneralNo == generalParam.GeneralNo && this.preInstancedList[index].Level == level)
                 {
-                    this.ࢨ[index].Num += instRequestCount;
+                    this.preInstancedList[index].Num += instRequestCount;
                     break;
                 }
             }
@@ -185,7 +185,7 @@ public partial class SwipeBattle : MonoBehaviour
             instGeneral.Num = instRequestCount;
             instGeneral.Level = level;
 
-            this.ࢨ.Add(instGeneral);
+            this.preInstancedList.Add(instGeneral);
         }
     }
 
@@ -203,15 +203,15 @@ public partial class SwipeBattle : MonoBehaviour
             // 生成物の数をまず計算してから生成する.
             int objectCount = 0; 
 
-            for (int i = 0; i < this.ࢨ.Count; i++)
+            for (int i = 0; i < this.preInstancedList.Count; i++)
             {
-                int generalNum = ࢨ[i].Num;
+                int generalNum = preInstancedList[i].Num;
 
-                this.ࢨ[i].Param.Object = new string[] { };
+                this.preInstancedList[i].Param.Object = new string[] { };
 
                 for (int n = 1; n <= generalNum; n++)
                 {
-                    GameObject obj = (GameObject)GameObject.Instantiate(ࢨ[i].Param.WorldModel);
+                    GameObject obj = (GameObject)GameObject.Instantiate(preInstancedList[i].Param.WorldModel);
                     obj.transform.position += new Vector3(0.0f, 0.0f, objectCount * -5.0f);
                     obj.transform.localScale = new Vector3(0.006f, 0.006f, 0.006f);
 
@@ -253,7 +253,7 @@ public partial class SwipeBattle : MonoBehaviour
                     PreInstancedObject newObj = new PreInstancedObject();
                     newObj.instance = obj;
                     newObj.isFree = true;
-                    ࢨ[i].ObjectList.Add(newObj);
+                    preInstancedList[i].ObjectList.Add(newObj);
 
                     objectCount++;
                     LoadingCtrl.SetGage(1f/5f);
@@ -275,7 +275,7 @@ public partial class SwipeBattle : MonoBehaviour
     private List<PreInstancedObject> GetPreInstanedObjectList(GameData.GeneralParameter general, int level)
     {
         // プレハブ生成された一般達から同じ一般達から引数で設定された 一般達を返す.
-        foreach (PreInstancedObjectList generalObject in ࢨ)
+        foreach (PreInstancedObjectList generalObject in preInstancedList)
         {
             if (generalObject.General.GeneralNo == general.GeneralNo)
             {
@@ -334,7 +334,7 @@ public partial class SwipeBattle : MonoBehaviour
         // KingのHPが0になった=負け.
         if (this.IsBattleEnded() == false)
         {
-            if (ࡻ.GetVitality() == 0.0f)
+            if (swipeKing.GetVitality() == 0.0f)
             {
                 GameSet(GameStat.Lose);
             }
@@ -564,7 +564,7 @@ public partial class SwipeBattle : MonoBehaviour
     /// <returns></returns>
     public SwipeKing GetKing()
     {
-        return ࡻ;
+        return swipeKing;
     }
 
     /// <summary>
@@ -588,7 +588,7 @@ public partial class SwipeBattle : MonoBehaviour
             {
                 swipeBoss = FindObjectOfType(typeof(SwipeBossBase)) as SwipeBossBase;
             }
-            ࢅ = swipeBoss;
+            bossBattle = swipeBoss;
 
             if (swipeBoss && !swipeBoss.isEditorOnly)
             {
@@ -662,11 +662,11 @@ public partial class SwipeBattle : MonoBehaviour
     {
         if (condition == null)
         {
-            return fit;
+            return unitList;
         }
         else
         {
-            return fit.FindAll(condition);
+            return unitList.FindAll(condition);
         }
     }
 
@@ -676,7 +676,7 @@ public partial class SwipeBattle : MonoBehaviour
     /// <param name="unit">追加するユニット.</param>
     public void AddUnit(UnitBase unit)
     {
-        fit.Add(unit);
+        unitList.Add(unit);
     }
 
 
@@ -689,7 +689,7 @@ public partial class SwipeBattle : MonoBehaviour
         // HPゲージを削除する.
         unit.DestroyHPGauge();
 
-        fit.Remove(unit);
+        unitList.Remove(unit);
         UnityEngine.Object.Destroy(unit.gameObject);
     }
 
@@ -703,7 +703,7 @@ public partial class SwipeBattle : MonoBehaviour
         // HPゲージを削除する.
         unit.DestroyHPGauge();
 
-        fit.Remove(unit);
+        unitList.Remove(unit);
         unit.thisTransform.position = new Vector3(0, 10000, 0); // ENEMYを上の方に非表示する感じ.
         DestroyEffectStruct des;
         des.obj = unit.gameObject;
@@ -761,11 +761,11 @@ public partial class SwipeBattle : MonoBehaviour
         else
         {
             //目標クリアタイムが設定されている場合、基準タイムを越していたら別の色になる（特別ルール）.
-            if (this.IsPvP() == false && m_ChallengeQuestStepCombo == null && this.ࡣ.TargetTime > 0.0f)
+            if (this.IsPvP() == false && m_ChallengeQuestStepCombo == null && this.stageInfo.TargetTime > 0.0f)
             {
                 float elapsedTime = ((float)this.TimeLimit - timeLimit) + (this.ࡎ / 1000f);
 
-                if (elapsedTime <= ࡣ.TargetTime)
+                if (elapsedTime <= stageInfo.TargetTime)
                 {
                     return new Color(0.46f, 0.99f, 0.99f);
                 }
@@ -800,7 +800,7 @@ public partial class SwipeBattle : MonoBehaviour
                 m_Combos += comboBonus;
 
                 // 表示用.
-                fhk += comboBonus;
+                comboCount += comboBonus;
             }
         }
         else
@@ -810,10 +810,10 @@ public partial class SwipeBattle : MonoBehaviour
             m_Combos += comboBonus;
 
             // 表示用.
-            fhk += comboBonus;
+            comboCount += comboBonus;
         }
 
-        fhl = ComboTime;
+        remainingComboSecond = ComboTime;
         if (m_ChallengeQuestStepCombo != null && orgCombo < 200 && 200 <= m_Combos)
         {
             m_ChallengeQuestStepCombo.StartCheck_200Combo();
@@ -894,7 +894,7 @@ public partial class SwipeBattle : MonoBehaviour
     public void OnComboEnd(int count)
     {
         m_Combos = 0;
-        fhl = 0;
+        remainingComboSecond = 0;
     }
 
     //　出撃ゲージ変更.
@@ -948,9 +948,9 @@ public partial class SwipeBattle : MonoBehaviour
         }
 
         // 必要数を超えない.
-        if (n > fht)
+        if (n > mSortiePopulation)
         {
-            n = (float)fht;
+            n = (float)mSortiePopulation;
 
             // コイン表示を行う.
             fhm = true;
@@ -958,13 +958,13 @@ public partial class SwipeBattle : MonoBehaviour
 
         if (n > 0)
         {
-            fht -= n;
-            GUI_Battle.m_Sortie_Population = (long)System.Math.Round(fht);
+            mSortiePopulation -= n;
+            GUI_Battle.totalSortieNum = (long)System.Math.Round(mSortiePopulation);
         }
 
         SetSortie(fhv + n);
 
-        if (fht + Mathf.Ceil(fhv) < ࡾ && GUI_Battle.isLifePointShown == false && GUI_Battle.lockButton == false)
+        if (mSortiePopulation + Mathf.Ceil(fhv) < ࡾ && GUI_Battle.isLifePointShown == false && GUI_Battle.lockButton == false)
         {
             if (ࢺ == null)
             {
@@ -987,8 +987,8 @@ public partial class SwipeBattle : MonoBehaviour
     private void CalcMaxSortie()
     {
         float max = ࢽ;    // 基礎値.
-        max += ࢯ;             // 加算参謀力.
-        max *= ࢬ;             // 乗算乗算参謀力.
+        max += sortieGaugeMax;             // 加算参謀力.
+        max *= sortieGaugeMaxMul;             // 乗算乗算参謀力.
 
         MaxSortie = max;
     }
@@ -999,11 +999,11 @@ public partial class SwipeBattle : MonoBehaviour
     private void CalcSortieRepair()
     {
         float repairbase = MaxSortie * ࡽ;	// 基礎値 * 20%(定数).
-        repairbase += fhq;                             // 加算回復値.
-        repairbase *= fhr;                             // 加算回復乗数.
-        repairbase += ࠐ;                         // 加算回復値(一時的).
-        repairbase *= fhp;                         // 加算回復乗数(一時的).
-        repairbase *= fhn;                   // プレイヤーのHPでの回復倍率.
+        repairbase += sortieGaugeRepair;                             // 加算回復値.
+        repairbase *= sortieGaugeRepairMul;                             // 加算回復乗数.
+        repairbase += specialAttackSortieRepairAdd;                         // 加算回復値(一時的).
+        repairbase *= specialAttackSortieRepairMul;                         // 加算回復乗数(一時的).
+        repairbase *= trapSortieRepairRate;                   // プレイヤーのHPでの回復倍率.
 
         SortieRepair = repairbase;
     }
@@ -1293,9 +1293,9 @@ public partial class SwipeBattle : MonoBehaviour
                 break;
 
             case GameData.SPECIAL_ATTACK_TYPE.SORTIE_REPAIR:
-                if (spAttack.EffectValue > fht)
+                if (spAttack.EffectValue > mSortiePopulation)
                 {
-                    AddSortie((float)fht);
+                    AddSortie((float)mSortiePopulation);
                 }
                 else
                 {
@@ -1310,12 +1310,12 @@ public partial class SwipeBattle : MonoBehaviour
             case GameData.SPECIAL_ATTACK_TYPE.SORTIE_REPAIRSPEED:
 
                 // 回復スピード.
-                this.ࠐ += spAttack.AddValue;
+                this.specialAttackSortieRepairAdd += spAttack.AddValue;
 
                 // ゲージ回復速度の計算(ゲージ回復スピードを上げる計算).
                 if (spAttack.MulValue != 0.0f)
                 {
-                    fhp += spAttack.MulValue - 1;
+                    specialAttackSortieRepairMul += spAttack.MulValue - 1;
                     // 行軍UIゲージ回復演出開始.
                     GUI_Battle.m_focusGaugeEffectNowSortieRecovery = true;
                 }
