@@ -54,7 +54,7 @@ public class GUI_TownB_ItemListView : IGUI_TownB_ItemListView
 	public void loadFromDB(
 	)
 	{
-		ShareItemDB sharedItemDB = ShareItemDB.instance;
+		ShareItemDB sharedItemDB = ShareItemDB.Instance;
 
 		this.weapons = sharedItemDB.ConvertItemLimitedInFrame<Share.WeaponParameterInformation>(sharedItemDB.GetWeaponStorePairs());
 		this.crystals = sharedItemDB.ConvertItemLimitedInFrame<Share.CrystalParameterInformation>(sharedItemDB.GetCrystalStorePairs());
@@ -112,8 +112,8 @@ public class GUI_TownB_ItemListView : IGUI_TownB_ItemListView
 				(GUI_TownB_ItemSimpleView widget, Share.WeaponParameterInformation param, Share.ItemStoreData itemStoreData) => {
 					widget.setWeapon(
 						param,
-						itemStoreData.success_grade,
-						itemStoreData.haveNum,
+						itemStoreData.successGrade,
+						itemStoreData.holdCount,
 						true
 					);
 				}
@@ -139,7 +139,7 @@ public class GUI_TownB_ItemListView : IGUI_TownB_ItemListView
 				(GUI_TownB_ItemSimpleView widget, Share.ItemMaterialParameterInformation param, Share.ItemStoreData itemStoreData) => {
 					widget.setItemMaterial(
 						param,
-						itemStoreData.haveNum
+						itemStoreData.holdCount
 					);
 				}
 			);
@@ -154,7 +154,7 @@ public class GUI_TownB_ItemListView : IGUI_TownB_ItemListView
 
 					widget.setItemMaterial(
 						param,
-						itemStoreData.haveNum
+						itemStoreData.holdCount
 					);
 				}
 			);

@@ -144,13 +144,13 @@ public class SharePlayerDB
 	
 	public System.TimeSpan GetMaxPoputaionRemainingTime ()
 	{
-		Share.CastleData casdata = ShareFactoryDB.instance.GetCastleData ();
+		Share.CastleData casdata = ShareFactoryDB.Instance.GetCastleData ();
 		Share.SharePlayerData plydata = instance.GetPlayerData ();
 		System.TimeSpan ret = TimeSpan.Zero;
 		
-		long dif = casdata.MaxPopulation - plydata.population;
+		long dif = casdata.maxPopulation - plydata.population;
 		if (dif > 0) {
-			ret = System.TimeSpan.FromSeconds (Math.Ceiling ((double)dif / (double)casdata.IncPopulation));
+			ret = System.TimeSpan.FromSeconds (Math.Ceiling ((double)dif / (double)casdata.SoldierProduction));
 		}
 		
 		return ret;

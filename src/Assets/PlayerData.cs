@@ -104,25 +104,25 @@ public class PlayerData : MonoBehaviour
 				return null;
 			}
 
-			var param = trpData.BaseParam;
+			var param = trpData.TroopsParam;
 			var nWeapon = 0;
-			var wepo = trpData.WeaponParam;
-			if (wepo != null && wepo.WeaponNo > 0)
+			var wepo = trpData.TownWeaponParam;
+			if (wepo != null && wepo.id > 0)
 			{
-				nWeapon = wepo.WeaponNo;
+				nWeapon = wepo.id;
 			}
 
 			return new TroopsDataMini()
 			{
 				Uid = trpData.Uid,
-				IsLock = trpData.IsLock,
+				IsLock = trpData.IsLocked,
 				TroopsNo = param != null ? param.No : 0,
 				Level = trpData.Level,
 				Exp = trpData.Exp,
 				LimitExceedCount = trpData.LimitExceedCount,
-				SpecialAttackLevel = trpData.SpecialAttackLevel,
+				SpecialAttackLevel = trpData.SkillLevel,
 				WeaponNo = nWeapon,
-				AvailabilityTime = trpData.AvailabilityTime.ToString(),
+				AvailabilityTime = trpData.AcquisitionDate.ToString(),
 			};
 		}
 		
@@ -176,21 +176,21 @@ public class PlayerData : MonoBehaviour
 				return null;
 			}
 
-			var gNo = grdData.m_GuardianNo;
-			var addParam = grdData.AddParam;
+			var gNo = grdData.GuardianNo;
+			var addParam = grdData.ParamInfo;
 			var adPara = new AdditionalParameter();
-			adPara.Hp = addParam.AddHp;
-			adPara.Attack = addParam.AddAttack;
-			adPara.Speed = (int)addParam.AddSpeed;
+			adPara.Hp = addParam.Adjustment.Hp;
+			adPara.Attack = addParam.Adjustment.Atk;
+			adPara.Speed = addParam.Adjustment.Def;
 
 			return new GuardianDataMini()
 			{
-				Uid = grdData.Uid,
-				IsLock = addParam.IsLock,
+				Uid = grdData.UniqNo,
+				IsLock = grdData.IsLocked,
 				GuardianNo = gNo,
 				AdditionalParam = adPara,
 				SkillNos = (Enumerable.Range(0, 4).Select(n => addParam.GetSkillNo(n))).ToArray(),
-				AvailabilityTime = grdData.AvailabilityTime.ToString(),
+				AvailabilityTime = grdData.DateReturned.ToString(),
 			};
 		}
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Share;
 
 #if UNITY_EDITOR
 using UnityEditor;
@@ -37,7 +38,7 @@ public class PlayerDataEditAsset : ScriptableObject
 
                     var datas = new List<TroopsPartyInformation>();
 
-                    var max = CommonData.m_PARTY_MAX;
+                    var max = CommonData.MaxPartyNum;
 
                     for (var i = 0; i < max; i++)
                     {

@@ -49,7 +49,7 @@ namespace UnityEngine
 		public Material[] materials { get => new[] { sharedMaterial }; set => sharedMaterial = value.Length > 0 ? value[0] : null; }
 	}
 	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
-	public class Mesh : Object { }
+	public class Mesh : Object { Vector2[] _uv = new Vector2[0]; public Vector2[] uv { get => (Vector2[])_uv.Clone(); set => _uv = (Vector2[])value.Clone(); } }
 	public class ParticleSystem : Component
 	{
 		public float startSpeed = 5f, startSize = 1f, gravityModifier;

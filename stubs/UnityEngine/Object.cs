@@ -260,6 +260,7 @@ namespace UnityEngine
 		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 		public Renderer renderer => GetComponent<Renderer>();
 		public Collider collider => GetComponent<Collider>();
+		public Animation animation => GetComponent<Animation>();
 		internal MonoBehaviourState state;
 
 		internal object CloneComponent()

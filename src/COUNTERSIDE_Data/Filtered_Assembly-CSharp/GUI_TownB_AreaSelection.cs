@@ -13,6 +13,18 @@ public partial class GUI_TownB_AreaSelection : MonoBehaviour
 	private kgRingScrollView yScrollview;
 
 	[SerializeField]
+	private UILabel yArea;
+
+	[SerializeField]
+	private UILabel yTitle;
+
+	[SerializeField]
+	private UIWidget yItemRoot;
+
+	[SerializeField]
+	private UISprite ySelectedArrow;
+
+	[SerializeField]
 	private string mTitleDescription;
 
 	private AREA mSelectArea;
@@ -57,7 +69,7 @@ public partial class GUI_TownB_AreaSelection : MonoBehaviour
 	private void OnEnable()
 	{
 		this.mAreaNames = ShareFactoryDB.GetAreaNames();
-		this.yScrollview.myItemCount = this.mAreaNames.Length;
+		this.yScrollview.count = this.mAreaNames.Length;
 	}
 
 	private void observeEvt()
@@ -70,7 +82,7 @@ public partial class GUI_TownB_AreaSelection : MonoBehaviour
 				UIWidget widget = widgets[i];
 				GUI_TownB_AreaItem item = widget.GetComponent<GUI_TownB_AreaItem>();
 				int index = i + startIndex;
-				item.Label.text = this.mAreaNames[index];
+				item.nameLabel.text = this.mAreaNames[index];
 				bool selected = index == (int)this.SelectArea;
 				item.showIcon(selected);
 				if (selected)

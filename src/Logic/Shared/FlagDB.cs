@@ -158,7 +158,7 @@ static	ShareFlagDB _instance;
 	{
 		if(RexOnlineProc.IsEnabled())
 		{
-			newFlag_ = Share.NewFlag.Load();
+			newFlag_ = NewFlag.Load();
 
 			if(newFlag_ != null)
 			{
@@ -286,7 +286,7 @@ static	ShareFlagDB _instance;
 	public void RemoveTroosDataNewFlag(TroopsData[] trDatas)
 	{
 		for(int i=0; i<trDatas.Length; i++){
-			RemoveTroosDataNewFlag(trDatas[i].uId);
+			RemoveTroosDataNewFlag(trDatas[i].Uid);
 		}
 	}
 
@@ -325,7 +325,7 @@ static	ShareFlagDB _instance;
 	public void RemoveGuardianDataNewFlag(GuardianData[] gdDatas)
 	{
 		for(int i=0; i<gdDatas.Length; i++){
-			RemoveGuardianDataNewFlag(gdDatas[i].uId);
+			RemoveGuardianDataNewFlag(gdDatas[i].UniqNo);
 		}
 	}
 

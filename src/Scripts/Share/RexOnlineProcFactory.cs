@@ -497,7 +497,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             }
             busy = true;
 
-            Plant.startProduct(SingletonMonoBehaviour<RexOnlineProc>.Instance, crystalParamInfo.productCategory, crystalParamInfo.Level, (int)EQUIP_ITEM_TYPE.ARMOR);
+            Plant.startProduct(SingletonMonoBehaviour<RexOnlineProc>.Instance, crystalParamInfo.guardian, crystalParamInfo.productCategory, (int)EQUIP_ITEM_TYPE.ARMOR);
 
             while (!ManagerBase<Plant>.isDone())
             {
@@ -551,7 +551,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         var plantData = ShareFactoryDB.Instance.GetPlantData();
 
         // 生産開始は終了時間を取る
-        plantData.StartProduction(crystalParamInfo.productCategory, crystalParamInfo.Level, true,
+        plantData.StartProduction(crystalParamInfo.guardian, crystalParamInfo.productCategory, true,
                                     RexOnlineProc.UnixTimeToSystemDate(Plant.getProductTime()) - ShareTime.Now,
                                     RexOnlineProc.UnixTimeToSystemDate(Plant.getProductTime()));
 
@@ -599,7 +599,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             }
             busy = true;
 
-            Plant.startProduct(SingletonMonoBehaviour<RexOnlineProc>.Instance, crystalParamInfo.productCategory, crystalParamInfo.Level, (int)EQUIP_ITEM_TYPE.GUARDIAN);
+            Plant.startProduct(SingletonMonoBehaviour<RexOnlineProc>.Instance, crystalParamInfo.guardian, crystalParamInfo.productCategory, (int)EQUIP_ITEM_TYPE.GUARDIAN);
 
             while (!ManagerBase<Plant>.isDone())
             {
@@ -653,7 +653,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         var plantData = ShareFactoryDB.Instance.GetPlantData();
 
         // 生産開始は終了時間を取る
-        plantData.StartProduction(crystalParamInfo.productCategory, crystalParamInfo.Level, false, 
+        plantData.StartProduction(crystalParamInfo.guardian, crystalParamInfo.productCategory, false, 
                                     RexOnlineProc.UnixTimeToSystemDate(Plant.getProductTime()) - ShareTime.Now,
                                     RexOnlineProc.UnixTimeToSystemDate(Plant.getProductTime()));
 

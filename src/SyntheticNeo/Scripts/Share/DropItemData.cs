@@ -37,7 +37,7 @@ namespace Share
                     break;
 
                 case 2:
-                    if (ShareItemDB.instance.GetEvolutionMaterialInfoByNo(id) != null)
+                    if (ShareItemDB.Instance.GetEvolutionMaterialInfoByNo(id) != null)
                     {
                         this.SetEvolutionMaterial(id, 1);
                     }
@@ -48,21 +48,21 @@ namespace Share
                     break;
 
                 case 4:
-                    if (ShareItemDB.instance.GetWeaponParamInfoByNo(id) != null)
+                    if (ShareItemDB.Instance.GetWeaponParamInfoByNo(id) != null)
                     {
                         this.SetWeapon(id, SUCCESS_GRADE.NORMAL);
                     }
                     break;
 
                 case 5:
-                    if (ShareDefenseDB.instance.GetGuardianInfoByNo(id) != null)
+                    if (ShareDefenseDB.ins.GetGuardianInfoByNo(id) != null)
                     {
                         this.SetCrystal(id, troopsLevel);
                     }
                     break;
 
                 case 6:
-                    if (ShareItemDB.instance.GetWeaponMaterialInfoByNo(id) != null)
+                    if (ShareItemDB.Instance.GetWeaponMaterialInfoByNo(id) != null)
                     {
                         this.SetWeaponMaterial(id, 1);
                     }
@@ -148,15 +148,15 @@ namespace Share
             {
                 if (this.hasTroops)
                 {
-                    TroopsInformation troopsInfoByNo = ShareTroopsDB.instance.GetTroopsInfoByNo(this.dropTroopsNo);
-                    return ((troopsInfoByNo == null) ? RARITY.N : troopsInfoByNo.basicParam.rarity);
+                    TroopsInformation troopsInfoByNo = ShareTroopsDB.inst.GetTroopsInfoByNo(this.dropTroopsNo);
+                    return ((troopsInfoByNo == null) ? RARITY.N : troopsInfoByNo.ParamInfo.Rarity);
                 }
                 if (this.hasCrystal)
                 {
-                    GuardianInformation guardianInfoByNo = ShareDefenseDB.instance.GetGuardianInfoByNo(this.dropCrystalNo);
-                    return ((guardianInfoByNo == null) ? RARITY.UR : guardianInfoByNo.rarity);
+                    GuardianInformation guardianInfoByNo = ShareDefenseDB.ins.GetGuardianInfoByNo(this.dropCrystalNo);
+                    return ((guardianInfoByNo == null) ? RARITY.UR : guardianInfoByNo.RareList);
                 }
-                ShareItemDB instance = ShareItemDB.instance;
+                ShareItemDB instance = ShareItemDB.Instance;
                 if (this.hasWeapon)
                 {
                     WeaponParameterInformation weaponParamInfoByNo = instance.GetWeaponParamInfoByNo(this.dropWeaponNo);
@@ -179,7 +179,7 @@ namespace Share
         public void SetEvolutionMaterial(int no, int num = 1)
         {
             this.type = DROP_TYPE.EVOLUTION_MATERIAL;
-            ItemMaterialParameterInformation evolutionMaterialInfoByNo = ShareItemDB.instance.GetEvolutionMaterialInfoByNo(no);
+            ItemMaterialParameterInformation evolutionMaterialInfoByNo = ShareItemDB.Instance.GetEvolutionMaterialInfoByNo(no);
             this.no = (evolutionMaterialInfoByNo == null) ? 0 : evolutionMaterialInfoByNo.id;
             this.troopsLevel = 0;
             if (num < 1)
@@ -192,7 +192,7 @@ namespace Share
         public void SetWeaponMaterial(int no, int num = 1)
         {
             this.type = DROP_TYPE.WEAPON_MATERIAL;
-            ItemMaterialParameterInformation weaponMaterialInfoByNo = ShareItemDB.instance.GetWeaponMaterialInfoByNo(no);
+            ItemMaterialParameterInformation weaponMaterialInfoByNo = ShareItemDB.Instance.GetWeaponMaterialInfoByNo(no);
             this.no = (weaponMaterialInfoByNo == null) ? 0 : weaponMaterialInfoByNo.id;
             this.troopsLevel = 0;
             if (num < 1)
@@ -205,7 +205,7 @@ namespace Share
         public void SetWeapon(int no, SUCCESS_GRADE grade = SUCCESS_GRADE.NORMAL)
         {
             this.type = DROP_TYPE.WEAPON;
-            WeaponParameterInformation weaponParamInfoByNo = ShareItemDB.instance.GetWeaponParamInfoByNo(no);
+            WeaponParameterInformation weaponParamInfoByNo = ShareItemDB.Instance.GetWeaponParamInfoByNo(no);
             this.no = (weaponParamInfoByNo == null) ? no : weaponParamInfoByNo.id;
             this.troopsLevel = 0;
             this.value = 1;
@@ -228,14 +228,14 @@ namespace Share
             int target = no;
             this.type = DROP_TYPE.TROOPS;
             int maxValue = 1;
-            if (!ShareTroopsDB.instance.GetExistTroopsNos(null).Any<int>(x => x == target))
+            if (!ShareTroopsDB.inst.GetExistTroopsNos(null).Any<int>(x => x == target))
             {
                 target = 0;
             }
             else
             {
-                TroopsInformation troopsInfoByNo = ShareTroopsDB.instance.GetTroopsInfoByNo(target);
-                maxValue = troopsInfoByNo.upLimit.GetMaxLevelByLimitExceedCount(0);
+                TroopsInformation troopsInfoByNo = ShareTroopsDB.inst.GetTroopsInfoByNo(target);
+                maxValue = troopsInfoByNo.ParamInfo.GetMaxLevelByLimitExceedCount(0);
             }
             this.no = target;
             this.troopsLevel = Mathf.Clamp(limitExceedCount, 0, maxValue);

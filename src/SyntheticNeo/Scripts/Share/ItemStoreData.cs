@@ -73,7 +73,7 @@ namespace Share
                 {
                     return SUCCESS_GRADE.NORMAL;
                 }
-                WeaponParameterInformation info = ShareItemDB.instance.GetWeaponParamInfoByNo(this.no);
+                WeaponParameterInformation info = ShareItemDB.Instance.GetWeaponParamInfoByNo(this.no);
                 return ((info == null) ? SUCCESS_GRADE.NORMAL : info.successGrade);
             }
         }
