@@ -84,7 +84,7 @@ public class GUI_TownB_TroopsListView : IDisposable , IGUI_TownB_TroopsListView 
 
             GUI_TownB_UnitSimpleView box = guiBoxes[i];
             // 表示モードのコピー.
-            box.viewType = viewType;
+            box.ࡨ = viewType;
 
 			// 表示する数値を変える
 			TroopsData data = troopsInfo[i];

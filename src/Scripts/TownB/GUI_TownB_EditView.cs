@@ -58,13 +58,13 @@ public class GUI_TownB_EditView<T> : GUI_TownB_EditView where T : MonoBehaviour
 			}
 		} ) );
 
-		float moveX = (dir == Direction.Left) ? -moveDistance : moveDistance;
+		float moveX = (dir == Direction.left) ? -moveDistance : moveDistance;
 		this.moveX( moveX, fadeTime );
 	}
 	
 	public void fadein( Direction dir, System.Action onComplete = null )
 	{
-		float moveX = (dir == Direction.Left) ? moveDistance : -moveDistance;
+		float moveX = (dir == Direction.left) ? moveDistance : -moveDistance;
 		this.moveX( moveX );
 		widget.alpha = 0f;
 		viewObject.SetActive( true );

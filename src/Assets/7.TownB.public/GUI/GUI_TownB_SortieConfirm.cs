@@ -108,7 +108,7 @@ public class GUI_TownB_SortieConfirm : MonoBehaviour
 		
 		troopsPartyInforamtions = ShareTroopsDB.inst.GetParties();
 		troopsPartyNum          = troopsPartyInforamtions.Length;
-		SelectedNum             = ShareFactoryDB.Instance.GetCastleData().selectedTroopsPartyIndex;
+		SelectedNum             = ShareFactoryDB.Instance.GetCastleData().SelectedTroopsPartyIndex;
 
 		rootTransformForAnimation.localScale = 0.9f * Vector3.one;
 		iTween.ScaleTo( this.gameObject, iTween.Hash(

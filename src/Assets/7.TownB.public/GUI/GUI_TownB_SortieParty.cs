@@ -46,7 +46,7 @@ public partial class GUI_TownB_SortieParty : MonoBehaviour {
 
         for (int i = 0; i < unitSimpleViews.Length; i++) {
             var temp       = unitSimpleViews[i];
-            temp.viewType  = GUIEnum.UnitSimpleViewType.helper;
+            temp.ࡨ  = GUIEnum.UnitSimpleViewType.helper;
             temp.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
             temp.addDepth (4);
             temp.addButtonComponent();

@@ -8,11 +8,11 @@ public class GUI_TownB_TroopsCombine : GUI_TownB_Contents {
     var targetList = GUI_TownB_MainContentController.instance.getContents<GUI_TownB_TroopsList>();
     var nextGUI = GUIEnum.MainContents.TroopsList;
     UIEventListener.Get(bt_powerup.gameObject).onClick += (_) => {
-      targetList.listType = GUI_TownB_TroopsList.ListType.powerUpSrcSelect;
+      targetList.listType_ = GUI_TownB_TroopsList.ListType.powerUpSrcSelect;
       GUI_TownB_MainContentController.instance.Open(nextGUI);
     };
     UIEventListener.Get(bt_evolution.gameObject).onClick += (_) => {
-      targetList.listType = GUI_TownB_TroopsList.ListType.evolutionSrcSelect;
+      targetList.listType_ = GUI_TownB_TroopsList.ListType.evolutionSrcSelect;
       GUI_TownB_MainContentController.instance.Open(nextGUI);
     };
   }

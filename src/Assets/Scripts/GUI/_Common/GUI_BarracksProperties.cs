@@ -14,7 +14,7 @@ public class GUI_BarracksProperties
 			m_level = value;
 			
 			if(m_levelEC != null)
-				m_levelEC.count = value;
+				m_levelEC.eventCount = value;
 		}
 	}
 	

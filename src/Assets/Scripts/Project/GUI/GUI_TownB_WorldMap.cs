@@ -359,7 +359,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 				questButtons[i].ࢁ = questData;
 				questButtons[i].ࡼ = QuestType;
 				int num = questData.ࢄ;
-				num = NGUIMath.ClampIndex(num, CurrentMapPoints.Length);
+				num = ShareUtils.ClampIndex(num, CurrentMapPoints.Length);
 				if (!list.Contains(num))
 				{
 					UISprite component = CurrentMapPoints[num].GetComponent<UISprite>();
@@ -758,7 +758,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 		get
 		{
 			int pointIndex = CurrentQuests[CurrentQuestIndex].ࢄ;
-			return NGUIMath.ClampIndex(pointIndex, CurrentMapPoints.Length);
+			return ShareUtils.ClampIndex(pointIndex, CurrentMapPoints.Length);
 		}
 	}
 

@@ -73,16 +73,16 @@ public class GUI_TownB_ProductWeaponMaterial : GUI_TownB_PlantProductBase {
 
     protected override void onProduct() {
         GUI_ServerCommunicate.Instance.communicating = true;
-        ShareProduction.Instance.StartWeaponMaterialsProductionAsync(this.crystal.id, (code, apiCode) => {
+        ShareProduction.Instance.StartWeaponMaterialsProductionAsync(this.crystal.getID, (code, apiCode) => {
             GUI_ServerCommunicate.Instance.communicating = false;
-            if (code != SERVER_PLANT_CODE.NONE || apiCode != SERVER_CODE.NONE) {
-                ShareAction.instance.GameAction(ACTION.TAP, null);
-                var alert = GUI_TownB_AlertWindowEx.singleton.alertContainer.basicAlert;
+            if (code != SERVER_PLANT_CODE.OK || apiCode != SERVER_CODE.OK) {
+                ShareAction.Instance.GameAction(ACTION.TAP, null);
+                var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
                 alert.BtnIndex = this.parentController.container.index - 1;
                 alert.showServerCommonError((int)code, apiCode, null);
             } else {
-                ShareAction.instance.GameAction(ACTION.START, "Crystal");
-                SingletonMonoBehaviour<GUI_TownB_Properties>.instance.BackTown(false);
+                ShareAction.Instance.GameAction(ACTION.START, "Crystal");
+                SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.BackTown(false);
 
                 this.parentController.Close(true);
             }
