@@ -83,6 +83,7 @@ public class RexStayProc : SingletonMonoBehaviour<RexStayProc>
     private bool m_bIsTutorial = false;
     public bool b_isGotoReload = false;                 // タイトルから進行途中の画面へ戻る
     public static bool gb_isGoToTitleOnce = false;      // タイトル画面を一度表示した
+    public bool isFreeSeason = false;                   // フリーシーズン中
 
     //---------------------------------------------------------
     // TrueRexStay データホルダー

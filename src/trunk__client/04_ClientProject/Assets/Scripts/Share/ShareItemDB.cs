@@ -140,7 +140,7 @@ public class ShareItemDB
     {
         return GetWeaponParamInfos().FirstOrDefault(data =>
         {
-			return data != null && data.WeaponNo == no;
+			return data != null && data.id == no;
         });
     }
     
@@ -152,7 +152,7 @@ public class ShareItemDB
     		return null;
     	}
         return GetWeaponMaterialParamInfos().FirstOrDefault( data => {
-    		return data != null && data.ItemMaterialNo == materialNo;
+    		return data != null && data.id == materialNo;
         });
     }
 
@@ -165,7 +165,7 @@ public class ShareItemDB
     	}
     	return GetEvolutionMaterialParamInfos().FirstOrDefault(data =>
         {
-        	return data != null && data.ItemMaterialNo == no;
+        	return data != null && data.id == no;
         });
     }
 
@@ -176,22 +176,22 @@ public class ShareItemDB
     	{
     		return null;
     	}
-    	return GetWeaponRecipeParamInfos().FirstOrDefault(data => data!=null && data.InitRecipe == no);
+    	return GetWeaponRecipeParamInfos().FirstOrDefault(data => data!=null && data.crystalNoInRecipe == no);
     }
     
     public Share.WeaponRecipeParameterInformation[] GetWeaponRecipeInfosByBarracksLevel(int lvl)
     {
-    	return GetWeaponRecipeParamInfos().Where( a => a.unlockBarrackLvl == lvl).ToArray();
+    	return GetWeaponRecipeParamInfos().Where( a => a.Max == lvl).ToArray();
     }
     
     public Share.WeaponRecipeParameterInformation[] GetAvailableWeaponRecipeInfosByBarracksLevel(int lvl)
     {
-    	return GetWeaponRecipeParamInfos().Where( a => a.unlockBarrackLvl <= lvl).ToArray();
+    	return GetWeaponRecipeParamInfos().Where( a => a.Max <= lvl).ToArray();
     }
     
     public Share.CrystalParameterInformation GetCrystalInfoByUid( int crystalUid )
     {
-    	return GetCrystalList().FirstOrDefault(a => a.m_CrystalUid==crystalUid);
+    	return GetCrystalList().FirstOrDefault(a => a.getID==crystalUid);
     }
 
     public List<Share.ItemStoreData> GetWeaponStoreList()
@@ -249,14 +249,14 @@ public class ShareItemDB
     public Share.ItemStoreData GetWeaponMaterialStoreByNo(int no)
     {
         var store = GetWeaponMaterialStoreList().
-            FirstOrDefault(i => i.No == no);
+            FirstOrDefault(i => i.no == no);
         return store ?? new Share.ItemStoreData(no, 0, Share.ITEM_TYPE.WEAPON_MATERIAL);
     }
 
     public Share.ItemStoreData GetEvolutionMaterialStoreByNo(int no)
     {
         var store = GetEvolutionMaterialStoreList().
-            FirstOrDefault(i => i.No == no);
+            FirstOrDefault(i => i.no == no);
         return store ?? new Share.ItemStoreData(no, 0, Share.ITEM_TYPE.EVOLUTION_MATERIAL);
     }
     
@@ -265,8 +265,8 @@ public class ShareItemDB
         return GetWeaponStoreList()
             .Select(i =>
             {
-                var info = GetWeaponParamInfoByNo(i.No);
-                if (info == null || i.num==0)
+                var info = GetWeaponParamInfoByNo(i.no);
+                if (info == null || i.holdCount==0)
                 {
                     return null;
                 }
@@ -277,7 +277,7 @@ public class ShareItemDB
     public Pair<Share.CrystalParameterInformation, Share.ItemStoreData>[] GetCrystalStorePairs()
     {
     	return GetCrystalList().Select(
-			a => Pair.New(a, new ItemStoreData(a.m_CrystalUid, 1, a.m_CrystalType))
+			a => Pair.New(a, new ItemStoreData(a.getID, 1, ITEM_TYPE.CRYSTAL))
 		).ToArray();
     }
 
@@ -286,9 +286,9 @@ public class ShareItemDB
         return GetWeaponMaterialStoreList().
             Select(a =>
             {
-                var info = GetWeaponMaterialInfoByNo(a.No);
+                var info = GetWeaponMaterialInfoByNo(a.no);
                 return Pair.New(info,a);
-            }).Where(a => !(a == null)).ToArray();
+            }).Where(a => !(a.first == null)).ToArray();
     }
 
     public Pair<Share.ItemMaterialParameterInformation, Share.ItemStoreData>[] GetEvolutionMaterialStorePairs()
@@ -296,9 +296,9 @@ public class ShareItemDB
         return GetEvolutionMaterialStoreList().
             Select(a =>
             {
-                var info = GetEvolutionMaterialInfoByNo(a.No);
+                var info = GetEvolutionMaterialInfoByNo(a.no);
                 return Pair.New(info, a);
-            }).Where(a => !(a == null)).ToArray();
+            }).Where(a => !(a.first == null)).ToArray();
     }
 
     public Pair<Share.WeaponParameterInformation, Share.ItemStoreData> GetWeaponStorePairByNo(int no, Share.SUCCESS_GRADE grade = Share.SUCCESS_GRADE.NORMAL)
@@ -309,14 +309,14 @@ public class ShareItemDB
             return null;
         }
         var store = GetWeaponStoreList().
-            FirstOrDefault(a => a.No == no);
+            FirstOrDefault(a => a.no == no);
         return Pair.New(info,store ?? new Share.ItemStoreData(no,0, ITEM_TYPE.WEAPON));
     }
 
     public Pair<Share.ItemMaterialParameterInformation, Share.ItemStoreData> GetWeaponMaterialStorePairByNo(int no)
     {
         var store = GetWeaponMaterialStoreList().
-            FirstOrDefault(a => a.No == no);
+            FirstOrDefault(a => a.no == no);
         var info = GetWeaponMaterialInfoByNo(no);
         return Pair.New(info, store ?? new ItemStoreData(no, 0, Share.ITEM_TYPE.WEAPON_MATERIAL));
     }
@@ -334,11 +334,11 @@ public class ShareItemDB
     public Share.WeaponRecipeParameterInformation[] GetAvailableWeaponRecipe()
     {
         var barrackData = ShareFactoryDB.Instance.GetBarracksData(); //兵舎
-        var barrackLvl = barrackData.factoryLevel;                   //現在の兵舎レベル
+        var barrackLvl = barrackData.Level;                   //現在の兵舎レベル
         var recipes = GetAvailableWeaponRecipeInfosByBarracksLevel(barrackLvl);
         if(RexStayProc.Instance.isFreeSeason)
         {
-            return recipes.Where(a => a.unlockBarrackLvl > 0).ToArray();
+            return recipes.Where(a => a.Max > 0).ToArray();
         }
         return recipes;
     }
@@ -350,7 +350,7 @@ public class ShareItemDB
         {
             return;
         }
-        foreach (var no in recipe.reqItemIDs)
+        foreach (var no in recipe.usedMaterialNos)
         {
             if (no == 0)
             {
@@ -364,13 +364,13 @@ public class ShareItemDB
     public void DecrementWeaponStore(Share.WeaponParameterInformation info, int num = 1)
     {
         var store = GetWeaponStoreList();
-        var ws = store.FirstOrDefault(a => a.No == info.WeaponNo);
-        if (ws == null || ws.num < num)
+        var ws = store.FirstOrDefault(a => a.no == info.id);
+        if (ws == null || ws.holdCount < num)
         {
             return;
         }
         ws.Decrement(num);
-        if (ws.num == 0)
+        if (ws.holdCount == 0)
         {
             store.Remove(ws);
         }
@@ -379,10 +379,10 @@ public class ShareItemDB
     public void IncrementWeaponStore(Share.WeaponParameterInformation info, int num = 1)
     {
         var store = GetWeaponStoreList();
-        var ws = store.FirstOrDefault(i => i.No == info.WeaponNo);
+        var ws = store.FirstOrDefault(i => i.no == info.id);
         if (ws == null)
         {
-            ws = new Share.ItemStoreData(info.WeaponNo, num, ITEM_TYPE.WEAPON);
+            ws = new Share.ItemStoreData(info.id, num, ITEM_TYPE.WEAPON);
             store.Add(ws);
         }
         else
@@ -393,7 +393,7 @@ public class ShareItemDB
     
     public void DeleteCrystal( Share.CrystalParameterInformation info )
     {
-    	int index = GetCrystalList().kgIndexOf( (a)=>(a.m_CrystalUid==info.m_CrystalUid));
+    	int index = GetCrystalList().kgIndexOf( (a)=>(a.getID==info.getID));
     	if( 0 <= index )
     	{
     		GetCrystalList().RemoveAt(index);
@@ -402,7 +402,7 @@ public class ShareItemDB
     
     public void AddCrystal( Share.CrystalParameterInformation info )
     {
-    	if( GetCrystalInfoByUid(info.m_CrystalUid) != null )
+    	if( GetCrystalInfoByUid(info.getID) != null )
     	{
     		return;
     	}
@@ -417,20 +417,20 @@ public class ShareItemDB
         if (info.type == Share.ITEM_TYPE.WEAPON_MATERIAL)
         {
         	stores = GetWeaponMaterialStoreList();
-			data = GetWeaponMaterialStoreByNo(info.ItemMaterialNo);
+			data = GetWeaponMaterialStoreByNo(info.id);
         }else{
         	stores = GetEvolutionMaterialStoreList();
-			data = GetEvolutionMaterialStoreByNo(info.ItemMaterialNo);
+			data = GetEvolutionMaterialStoreByNo(info.id);
         }
         
-        if( data.num == 0 ||  data.num<num)
+        if( data.holdCount == 0 ||  data.holdCount<num)
         {
             return;
         }
         data.Decrement(num);
-        if (data.num == 0)
+        if (data.holdCount == 0)
         {
-            var index = stores.kgIndexOf(a => a.No == info.ItemMaterialNo);
+            var index = stores.kgIndexOf(a => a.no == info.id);
             stores.RemoveAt(index);
         }
     }
@@ -445,10 +445,10 @@ public class ShareItemDB
         	stores = GetEvolutionMaterialStoreList();
         }
         
-        var ws = stores.FirstOrDefault(i => i.No == info.ItemMaterialNo);
+        var ws = stores.FirstOrDefault(i => i.no == info.id);
         if (ws == null)
         {
-            ws = new Share.ItemStoreData(info.ItemMaterialNo, 0, info.type);
+            ws = new Share.ItemStoreData(info.id, 0, info.type);
             stores.Add(ws);
         }
         ws.Increment(num);
@@ -456,20 +456,20 @@ public class ShareItemDB
 
     public bool IsFullItemData()
     {
-        int maxNum = SharePlayerDB.Instance.GetPlayerData().MaxItemStoreNum;
+        int maxNum = SharePlayerDB.instance.GetPlayerData().max_item;
         return (maxNum <= GetAllStoresFrameNum());
     }
 
     public bool IsStoreOverItemData()
     {
-        int maxNum = SharePlayerDB.Instance.GetPlayerData().MaxItemStoreNum;
+        int maxNum = SharePlayerDB.instance.GetPlayerData().max_item;
         return (maxNum < GetAllStoresFrameNum());
     }
 
     public bool IsStoreOverItemData(ITEM_TYPE type, int itemNo, int num)
     {
         //アイテム倉庫の最大容量
-        int maxNum = SharePlayerDB.Instance.GetPlayerData().MaxItemStoreNum;
+        int maxNum = SharePlayerDB.instance.GetPlayerData().max_item;
         //現在の総アイテム数
         int allItemsFrameNum = GetAllStoresFrameNum();
 
@@ -496,14 +496,14 @@ public class ShareItemDB
             case ITEM_TYPE.WEAPON_MATERIAL: itemStoreData = GetWeaponMaterialStoreList(); break;
             case ITEM_TYPE.EVOLUTION_MATERIAL: itemStoreData = GetEvolutionMaterialStoreList(); break;
         }
-        ItemStoreData weaponStoreData = itemStoreData.FirstOrDefault(a => a.No == itemNo);
+        ItemStoreData weaponStoreData = itemStoreData.FirstOrDefault(a => a.no == itemNo);
         if (weaponStoreData == null)
         {
             currentNum = 0;
         }
         else
         {
-            currentNum = weaponStoreData.num;
+            currentNum = weaponStoreData.holdCount;
         }
         //現在のアイテム数 + 取ってくるアイテム数
         int sum = currentNum + num;
@@ -524,8 +524,8 @@ public class ShareItemDB
         }
         //ダミーデータから合言葉で入手したアイテムの情報を作成
         var items = Enumerable.Range(0, UnityEngine.Random.Range(1, 6)).Select(
-                a => ShareDummyData.GenDummyReceivedItemInfo(ShareTroopsDB.Instance.GetInfos(),
-                    ShareDefenseDB.Instance.GetGuardianInfos(),
+                a => ShareDummyData.GenDummyReceivedItemInfo(ShareTroopsDB.inst.GetInfos(),
+                    ShareDefenseDB.ins.GetGuardianInfos(),
                     ShareItemDB.Instance.GetWeaponParamInfos(),
                     ShareItemDB.Instance.GetWeaponMaterialParamInfos(),
                     ShareItemDB.Instance.GetEvolutionMaterialParamInfos())).ToArray();
@@ -553,7 +553,7 @@ public class ShareItemDB
         int num = 0;
         foreach (var pair in pairs)
         {
-            num += GetStoreFrameNum(pair.Second.num);
+            num += GetStoreFrameNum(pair.second.holdCount);
         }
         return num;
     }
@@ -577,17 +577,17 @@ public class ShareItemDB
         return ps.SelectMany(a =>
         {
             //99個以下なら問題ない
-            if (a.Second.num <= 99)
+            if (a.second.holdCount <= 99)
             {
                 return new[] { a };
             }
             //99個以下になるように処理
-            var nums = GetItemNumsLimitedInFrame(a.Second.num);
+            var nums = GetItemNumsLimitedInFrame(a.second.holdCount);
             var pairs = new Pair<T, ItemStoreData>[nums.Length];
             for (int i = 0; i < nums.Length; i++)
             {
-                ItemStoreData store = a.Second.clone(nums[i]);
-                pairs[i] = Pair.New(a.First, store);
+                ItemStoreData store = a.second.clone(nums[i]);
+                pairs[i] = Pair.New(a.first, store);
             }
             return pairs;
         }).ToArray();
@@ -597,9 +597,9 @@ public class ShareItemDB
     public CrystalParameterInformation CreateNewCrystalStoreInfo(int crystalUid, int guardianNo, int crystalNo)
     {
 		ShareProduction sProduction = ShareProduction.Instance;
-    	ShareDefenseDB defenseDB = ShareDefenseDB.Instance;
+    	ShareDefenseDB defenseDB = ShareDefenseDB.ins;
 		GuardianInformation controlInfo = defenseDB.GetGuardianInfoByNo(guardianNo);
-        PERSONALITY personality =  controlInfo!=null?controlInfo.actionMode:PERSONALITY.AGGRESSIVE;
+        PERSONALITY personality =  controlInfo!=null?controlInfo.personarity:PERSONALITY.AGGRESSIVE;
         
         int[] weaponMaterialNos = GetWeaponMaterialNosByCrystalNo(guardianNo,crystalNo);
         
@@ -681,7 +681,7 @@ public class ShareItemDB
             var temparr = guardianWMRP.Where(a => {
             if (a == null || a.WeaponMaterialNo == 0) { return false; }
             var info = ShareItemDB.Instance.GetWeaponMaterialInfoByNo(a.WeaponMaterialNo);
-                return info != null && info.ItemMaterialNo == a.WeaponMaterialNo; }).ToArray();
+                return info != null && info.id == a.WeaponMaterialNo; }).ToArray();
 
             // ランクの低いWMから出す。
             weaponMaterialRateParams = ShareUtils.OrdersBy(temparr, new ShareUtils.OrderInfo<CrystalData.WeaponMaterialSelectRateParam>[] {
