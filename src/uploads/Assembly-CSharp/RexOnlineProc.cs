@@ -139,6 +139,9 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 
 	private static int unReadMessageNum = 0;
 
+	//! 受信箱のメッセージ
+	private static MessageData[] MessageList = new MessageData[0];
+
 	// REFIDXがなければ取得に行く
 	private static Dictionary<long, int> deviTroopsList = new Dictionary<long, int>();
 	private static Dictionary<long, int> deviGuardianList = new Dictionary<long, int>();
@@ -1151,29 +1154,31 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	// 受信箱取得
 	public static IEnumerator MessageBox_GetMessage( Action<MessageData[], SERVER_CODE> doProc )
 	{
-		//! データ更新してきました
-		isGetMessageList = true;
-		yield return null;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
 
 		//---------------------------------------------------
 		// メッセージBOXの一覧取得API（MessageList.do）
 		//---------------------------------------------------
-		yield return null;
+		yield return Instance.StartCoroutine( Request<Message>( () => Message.check( Instance ), ( code, result ) => serverResult = result ) );
 
-		//! データ更新してきました
-		while( isGetMessageList )
+		if( serverResult == SERVER_CODE.OK )
 		{
-			yield return null;
-		}
-
-		for( int i = 0; i < MessageList.Length; ++i )
-		{
-			MessageBox_SetRefIndex( MessageList[i].uIdx );
+			RS.MessageList list = Message.message;
+			MessageList = new MessageData[list.messageListCnt];
+			for( int i = 0; i < MessageList.Length; ++i )
+			{
+				MessageListItem item = list.messageList( i );
+				MessageList[i] = new MessageData( GetRefIndex( item.messageNo, uIdxType.MESSAGE ), string.Empty, item.title, item.isRead != 0, false, UnixTimeToSystemDate( item.receiveDate ),
+					( item.appendDataType == ( int )RECEIVED_ITEM_TYPE.NONE ) ? MESSAGE_DATA_TYPE.TEXT_ONLY : MESSAGE_DATA_TYPE.ATTACHMENT,
+					( RECEIVED_ITEM_TYPE )item.appendDataType, item.appendDataValue1, item.appendDataValue2, item.appendDataCnt );
+				CreateMessageBoxHtmlFile( MakeMessageBoxHtmlFileName( item.messageNo.ToString() ), item.textBody );
+			}
+			unReadMessageNum = MessageList.Count( x => !x.IsRead );
 		}
 
 		// 処理結果
 		if( doProc != null )
-			doProc( MessageList, ( SERVER_CODE )exception_ReturnParam );
+			doProc( MessageList, serverResult );
 	}
 
 	// htmlファイル名生成
@@ -1202,83 +1207,71 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	// メッセージ既読化
 	public static IEnumerator MessageBox_SetRead( List<int> list, Action<SERVER_CODE> doProc )
 	{
-		//! データ更新してきました
-		is_SetReadMessageBoxStatus = true;
-		yield return null;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
+		List<long> readList = list.Select( id => GetuIdx( id, uIdxType.MESSAGE ) ).ToList();
 
 		//---------------------------------------------------
 		// メッセージBOXの既読化API（SetReadMessageBoxStatus.do）
 		//---------------------------------------------------
-		yield return null;
+		yield return Instance.StartCoroutine( Request<Message>( () => Message.read( Instance, readList, new List<long>() ), ( code, result ) => serverResult = result ) );
 
-		//! データ更新してきました
-		while( is_SetReadMessageBoxStatus )
+		if( serverResult == SERVER_CODE.OK )
 		{
-			yield return null;
+			foreach( MessageData data in MessageList.Where( x => list.Contains( x.id ) ) )
+			{
+				data.IsRead = true;
+			}
+			unReadMessageNum = MessageList.Count( x => !x.IsRead );
 		}
 
 		// 処理結果
 		if( doProc != null )
-			doProc( ( SERVER_CODE )exception_ReturnParam );
+			doProc( serverResult );
 	}
 
 	// メッセージの追加情報を取得
 	public static IEnumerator MessageBox_GetAppendData( int tab, MessageData message, Action<int, SERVER_CASTLE_CODE, SERVER_CODE> doProc )
 	{
-		//! データ更新してきました
-		isGetMessage = true;
-		yield return null;
+		SERVER_CASTLE_CODE serverCode = SERVER_CASTLE_CODE.OK;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
 
 		//---------------------------------------------------
 		// メッセージの添付情報取得API（Message.do）
 		//---------------------------------------------------
-		yield return null;
-
-		//! データ更新してきました
-		while( isGetMessage )
-		{
-			yield return null;
-		}
+		yield return Instance.StartCoroutine( Request<Message>( () => Message.getAppendData( Instance, GetuIdx( message.id, uIdxType.MESSAGE ) ), ( code, result ) => { serverCode = ( SERVER_CASTLE_CODE )code; serverResult = result; } ) );
 
 		// 処理結果
 		if( doProc != null )
-			doProc( tab, ( SERVER_CASTLE_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
+			doProc( tab, serverCode, serverResult );
 	}
 
 	// メッセージを削除
 	public static IEnumerator MessageBox_Delete( List<MessageData> list, List<int> list_id, Action<List<int>, SERVER_CODE, Action<SERVER_CODE>> successAction, Action<SERVER_CODE> failedAction )
 	{
-		//! データ更新してきました
-		is_MessageReceiptStatus = true;
-		yield return null;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
+		List<long> deleteList = list_id.Select( id => GetuIdx( id, uIdxType.MESSAGE ) ).ToList();
 
 		//---------------------------------------------------
 		// メッセージ削除API（MessageReceiptStatus.do）
 		//---------------------------------------------------
-		yield return null;
-
-		//! データ更新してきました
-		while( is_MessageReceiptStatus )
-		{
-			yield return null;
-		}
+		yield return Instance.StartCoroutine( Request<Message>( () => Message.delete( Instance, deleteList ), ( code, result ) => serverResult = result ) );
 
 		// 処理結果
-		if( ( ( SERVER_CODE )exception_ReturnParam == SERVER_CODE.OK ) )
+		if( ( serverResult == SERVER_CODE.OK ) )
 		{
-			for( int i = 0; i < list.Count; ++i )
+			foreach( MessageData data in list.Where( x => list_id.Contains( x.id ) ) )
 			{
-				list[i].DeleteMessageBoxHtmlFile();
-				MessageList = MessageList.Where( ( val, idx ) => val != list[i] ).ToArray();
+				File.Delete( Path.Combine( SharePathManager.instance.GetMBoxPath(), MakeMessageBoxHtmlFileName( GetuIdx( data.id, uIdxType.MESSAGE ).ToString() ) ) );
+				MessageList = MessageList.Where( ( val, idx ) => val != data ).ToArray();
 			}
 			// 各画面で削除してもらう
-			successAction( list_id, ( SERVER_CODE )exception_ReturnParam, failedAction );
+			successAction( list_id, serverResult, failedAction );
 		}
 		else
 		{
 			// 処理結果
 			if( failedAction != null )
-				failedAction( ( SERVER_CODE )exception_ReturnParam );
+				failedAction( serverResult );
 		}
 	}
 
@@ -1293,23 +1286,15 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	/// <param name="doProc">成否、未読メッセージ数</param>
 	public static IEnumerator MessageBox_GetUnRead( Action<int, SERVER_CODE> doProc = null )
 	{
-		//! データ更新してきました
-		isGetMessageList = true;
-		yield return null;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
 
 		//---------------------------------------------------
 		// メッセージ一覧取得API（MessageList.do）
 		//---------------------------------------------------
-		yield return null;
-
-		//! データ更新してきました
-		while( isGetMessageList )
-		{
-			yield return null;
-		}
+		yield return Instance.StartCoroutine( MessageBox_GetMessage( ( list, result ) => serverResult = result ) );
 
 		if( doProc != null )
-			doProc( MessageList.Where( x => x.readFlag == (int)MessageStatus.UNREAD ).Count(), ( SERVER_CODE )exception_ReturnParam );
+			doProc( MessageList.Where( x => !x.IsRead ).Count(), serverResult );
 	}
 	#endregion
 
