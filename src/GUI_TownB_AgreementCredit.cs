@@ -38,7 +38,7 @@ public class GUI_TownB_AgreementCredit : GUI_TownB_Contents
 	void OnDisable(
 	)
 	{
-		this.ownerFooterManager.hide();
+		this.side.hide();
 	}
 
 	void showContent(
@@ -82,28 +82,28 @@ public class GUI_TownB_AgreementCredit : GUI_TownB_Contents
 	)
 	{
 		UIWidget widget = base.GetComponent<UIWidget>();
-		widget.leftAnchor.target = controller.leftAnchor;
-		widget.rightAnchor.target = controller.rightAnchor;
-		widget.topAnchor.target = controller.topAnchor;
+		widget.leftAnchor.target = controller.middleTransform;
+		widget.rightAnchor.target = controller.middleTransform;
+		widget.topAnchor.target = controller.middleTransform;
 	}
 
 	void refresh(
 	)
 	{
-		this.ownerFooterManager.tabWidget.onSelected += this.onSelected;
+		this.side.TabInfoSingleLabel.onSelected += this.onSelected;
 
 		string[] tabText = new string[] {
 			this.type2Jp(Type_e.agreement),
 			this.type2Jp(Type_e.credit),
 		};
 
-		this.ownerFooterManager.tabWidget.setTabText(
+		this.side.TabInfoSingleLabel.setTabText(
 			tabText,
 			(int)this.tab_type
 		);
-		this.ownerFooterManager.tabWidget.show(true);
+		this.side.TabInfoSingleLabel.show(true);
 
-		this.ownerFooterManager.tabWidget.setActive((int)tab_type);
+		this.side.TabInfoSingleLabel.setActive((int)tab_type);
 
 		this.onSelected((int)this.tab_type);
 	}

@@ -98,6 +98,7 @@ public partial class GUI_TownB_InputCode : MonoBehaviour
 		bool enableTouch_;
 		UIButton bt_;
 		Transform root_;
+		UILabel titleLabel;
 
 		public BtInfo(
 			UIButton bt

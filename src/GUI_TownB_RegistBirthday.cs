@@ -19,6 +19,12 @@ public partial class GUI_TownB_RegistBirthday : MonoBehaviour
     /// <summary> 確認画面 </summary>
     [SerializeField]
     public GUI_TownB_ConfirmBirthday _birthdayConfirm;
+    /// <summary> 最初の説明 </summary>
+    [SerializeField]
+    private Transform _connectTitle;
+    /// <summary> 購入上限の説明 </summary>
+    [SerializeField]
+    private GUI_TownB_BuyLimitInfo _buyLimitInfo;
     /// <summary> 登録完了コールバック </summary>
     public event Action<ShopItemData[]> onRegistCompleteEvt
     {

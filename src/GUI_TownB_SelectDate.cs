@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using evrovel.unity;
 
 /// <summary>
 /// 日付選択
@@ -161,7 +162,7 @@ public class GUI_TownB_SelectDate : MonoBehaviour
             this.maxVal = DateTime.Now.Year;
         }
         this.datasList = Enumerable.Range(this.minVal, this.maxVal - this.minVal + 1).Select(ai => ai).ToArray();
-        this._monthsListView.maxDatasCount = this.datasList.Length;
+        this._monthsListView.count = this.datasList.Length;
         if (this.defaultVal > 0)
         {
             var idx = Array.IndexOf(this.datasList, this.defaultVal);

@@ -6,6 +6,10 @@ using Share;
 /// </summary>
 public partial class GUI_TownB_SidePurchaseAmountInfo : GUI_TownB_SideContents
 {
+    [SerializeField]
+    private UILabel _remainLabel;
+    [SerializeField]
+    private UILabel _limitLabel;
     /// <summary> 基本色 </summary>
     private Color basicColor;
     /// <summary>

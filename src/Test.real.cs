@@ -273,6 +273,8 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 
 	public bool isInGacha { get; set; }
 
+	public bool mShadow { get; set; }
+
 	public bool displayEnable
 	{
 		get

@@ -118,7 +118,7 @@ public class ShareGacha {
                 Share.TroopsData turnGachaTroopsData = ShareTroopsDB.inst.GetTroopsDataByUid( newGameTutorialData.DefaultTroopsUid(0) );
                 if( turnGachaTroopsData != null ) {
                     turnGachaTroopsNo = turnGachaTroopsData.No;
-                    turnGachaTroopsRarity = turnGachaTroopsData.TroopsInfo.Rarity;
+                    turnGachaTroopsRarity = turnGachaTroopsData.TroopsParam.Rarity;
                 }
                 List<Share.TurnGachaData> a_turnGachaList = new List<Share.TurnGachaData>();
                 a_turnGachaList.Add( new Share.TurnGachaData( turnGachaTroopsNo, turnGachaTroopsRarity, true, 0 ) );
@@ -143,7 +143,7 @@ public class ShareGacha {
             Share.TurnGachaData[] a_turnGachaData = Enumerable.Range( 0, a_gachaNum ).Select( _ => {
                 Share.TroopsInformation a_troopsInfo = ShareTroopsDB.inst.GetAnyRareTroopsInfo( a_minRarity, a_maxRarity, true );
                 bool a_isEquipWeapon = UnityEngine.Random.Range( 0, 2 ) == 1;
-                return new Share.TurnGachaData( a_troopsInfo.BaseData.Id, a_troopsInfo.BaseData.Rarity, a_isEquipWeapon, 0 );
+                return new Share.TurnGachaData( a_troopsInfo.ParamInfo.No, a_troopsInfo.ParamInfo.Rarity, a_isEquipWeapon, 0 );
             } ).ToArray();
 
             Share.ReceivedItemInformation[] a_newReceivedItemInfo = Enumerable.Range( 0, UnityEngine.Random.Range( 1, 6 ) ).Select( _ => {

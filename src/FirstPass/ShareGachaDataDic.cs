@@ -138,8 +138,8 @@ namespace Share {
         public TroopsData TroopsLevel1Data {
             get {
                 TroopsInformation a_troopsInfo = TroopsInfo;
-                TroopsData a_troopsData = a_troopsInfo.BaseData.GetTroopsLevel1Data();
-                a_troopsData.UnitEnhanceCount = LimitOver;
+                TroopsData a_troopsData = a_troopsInfo.ParamInfo.GetTroopsLevel1Data();
+                a_troopsData.LimitExceedCount = LimitOver;
                 return a_troopsData;
             }
         }

@@ -21,7 +21,7 @@ public class GUI_TownB_CashOut : GUI_TownB_Contents
 		// モンスター移動
 		UIEventListener.Get( troopsButton.gameObject ).onClick	+= (go)=>{
 
-			var troopsList	= this.TownMenu.getContents<GUI_TownB_TroopsList>();
+			var troopsList	= this.controller.getContents<GUI_TownB_TroopsList>();
 
 			troopsList.showSelectCashOut();
 		};
@@ -29,7 +29,7 @@ public class GUI_TownB_CashOut : GUI_TownB_Contents
 		// アイテム移動
 		UIEventListener.Get( itemButton.gameObject ).onClick	+= (go)=>{
 
-			var itemList	= this.TownMenu.getContents<GUI_TownB_ItemList>();
+			var itemList	= this.controller.getContents<GUI_TownB_ItemList>();
 
 			itemList.showSelectCashOut();
 		};
@@ -37,7 +37,7 @@ public class GUI_TownB_CashOut : GUI_TownB_Contents
 		// ガーディアン移動
 		UIEventListener.Get( guardianButton.gameObject ).onClick	+= (go)=>{
 
-			var guardianList	= this.TownMenu.getContents<GUI_TownB_GuardianList>();
+			var guardianList	= this.controller.getContents<GUI_TownB_GuardianList>();
 			
 			guardianList.showSelectCashOut();
 		};

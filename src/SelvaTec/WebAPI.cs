@@ -108,6 +108,8 @@ namespace RS.SelvaTec
 
 		private static string _Message;
 
+		public static string strError;
+
 		private static string _UpdateURL;
 
 		private static int _ErrorCode;
@@ -1229,6 +1231,7 @@ namespace RS.SelvaTec
 			{
 				if (www.isDone)
 				{
+					strError = www.error;
 					string responseText;
 					byte[] content;
 					if (WebAPI.getAPICryptLevel(url) == APICRYPTLEVEL.TYPE1 || WebAPI.getAPICryptLevel(url) == APICRYPTLEVEL.TYPE2)
@@ -1477,6 +1480,7 @@ namespace RS.SelvaTec
 			{
 				if (www.isDone)
 				{
+					strError = www.error;
 					string responseText = www.text;
 					_Message = responseText;
 					_Content = www.bytes;

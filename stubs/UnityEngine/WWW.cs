@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.WWW: a real HTTP GET or POST through HttpClient, polled through isDone.
+// Stand-in for UnityEngine.WWW: a real HTTP GET or POST through HttpClient, or a file:// read from disk, polled through isDone.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -23,6 +23,13 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;
+			if (url.StartsWith("file://"))
+			{
+				string path = url.Substring("file://".Length);
+				request = Task.Run(() => new HttpResponseMessage { Content = new ByteArrayContent(System.IO.File.ReadAllBytes(path)) });
+				EngineLoop.pending.Add(request);
+				return;
+			}
 			HttpRequestMessage message = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
 			if (postData != null)
 			{

@@ -57,7 +57,7 @@ public class GUI_TownB_TroopsListView : IDisposable , IGUI_TownB_TroopsListView 
             .Where(w => w != 0); // 0を除く
 
         IEnumerable<int> wallAllIDInfo = defenseInfo
-            .Where( v => v != null && ! v.isDeath )
+            .Where( v => v != null && ! v.isGuardian )
             .SelectMany( x => x.GetTroopsUids())
             .Distinct()
             .Where(y => y != 0); // 0を除く

@@ -3,6 +3,11 @@
 /// </summary>
 public partial class GUI_TownB_QuestTitle : GUI_TownB_QuestButton
 {
+    /// <summary>クエスト種別のアイコン</summary>
+    [UnityEngine.SerializeField] private UISprite spriteName;
+    /// <summary>クエスト種別の名前</summary>
+    [UnityEngine.SerializeField] private UILabel titleName;
+
     #region Method
     private void Awake()
     {

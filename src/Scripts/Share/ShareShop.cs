@@ -106,7 +106,7 @@ public class ShareShop
 	/// <summary>最大人口の rate% の人数</summary>
 	public long GetPopulationNumByRate(int rate)
 	{
-		return ShareFactoryDB.Instance.GetCastleData().MaxPopulation * rate / 100;
+		return ShareFactoryDB.Instance.GetCastleData().maxPopulation * rate / 100;
 	}
 
 	/// <summary>人口 rate% 回復の値段(人口ショップの同じ割合の品の値段)と、実際に増える人数(空きまで)</summary>
@@ -114,7 +114,7 @@ public class ShareShop
 	{
 		ShopItemData item = ShopCatalogData.GetDummyShopPopulationInfos().FirstOrDefault(a => a.addAmount == rate);
 		jewel = item != null ? item.price : 0;
-		long space = ShareFactoryDB.Instance.GetCastleData().MaxPopulation - player.population;
+		long space = ShareFactoryDB.Instance.GetCastleData().maxPopulation - player.population;
 		value = Math.Max(0, Math.Min(GetPopulationNumByRate(rate), space));
 	}
 

@@ -185,7 +185,7 @@ public class GameTitle : MonoBehaviour
 	private void Title_onTappedBtDataRepair()
 	{
 		if (RS.Save.chkUUID()) {
-			RS.SelvaTec.WebAPI.m_strUUIDOld = RS.Save.getUUID();
+			RS.SelvaTec.WebAPI._UUID = RS.Save.getUUID();
 		}
 		bNewGame = true;
 		m_bGotoNewgame = true;
@@ -507,7 +507,7 @@ public class GameTitle : MonoBehaviour
 		if(RS.SelvaTec.WebAPI.getErrorCode() == 0 && 						// 汎用エラー以外
 			RS.SelvaTec.WebAPI.isError() && 									// エラーで
 			RS.SelvaTec.WebAPI.strError == null && 							// 例外が無い
-			RS.SelvaTec.WebAPI.m_strResponseStatusMessage != string.Empty) {	// ステータスメッセージあり
+			RS.SelvaTec.WebAPI.Message != string.Empty) {	// ステータスメッセージあり
 			ErrCode = 2;
 		}
 

@@ -11,6 +11,11 @@ public class GUI_UserActionEventSetting : MonoBehaviour
 	public bool next = true;
 
 	/// <summary>
+	/// 通常の操作 (チュートリアルの誘導なし) か
+	/// </summary>
+	public bool isNomal = true;
+
+	/// <summary>
 	/// タッチの受付を切り替える。受け付けない間、UI カメラはイベントを送らない。
 	/// </summary>
 	public static void SetUseAction(bool isUse)

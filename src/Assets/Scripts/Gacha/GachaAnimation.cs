@@ -245,14 +245,14 @@ public class GachaAnimation : SingletonMonoBehaviour<GachaAnimation>
 			for(int i=0; i<_containers_10.Length; i++)
 			{
 				MeshRenderer container = _containers_10[i];
-				container.material = GetRarityMaterial(_data[i].rarity);
-				AddEffect(container, _data[i].rarity);
+				container.material = GetRarityMaterial(_data[i].Rarity);
+				AddEffect(container, _data[i].Rarity);
 			}
 		}
 		else
 		{
-			_container.material = GetRarityMaterial(_data[0].rarity);
-			AddEffect(_container, _data[0].rarity);
+			_container.material = GetRarityMaterial(_data[0].Rarity);
+			AddEffect(_container, _data[0].Rarity);
 		}
 
 		_onComplete = onComplete;

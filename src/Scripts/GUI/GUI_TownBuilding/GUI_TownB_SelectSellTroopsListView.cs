@@ -20,7 +20,7 @@ public class GUI_TownB_SelectSellTroopsListView : GUI_TownB_TroopsListView
 			.Distinct()
 			.Where((int uid) => uid != 0);
 		Share.DefenseInformation defenseInfo = ShareDefenseDB.ins.GetDefenseInfo();
-		IEnumerable<int> enumerable2 = defenseInfo.Where((Share.CastleWallInformation wall) => wall != null && !wall.isDestroyed)
+		IEnumerable<int> enumerable2 = defenseInfo.Where((Share.CastleWallInformation wall) => wall != null && !wall.isGuardian)
 			.SelectMany((Share.CastleWallInformation wall) => wall.GetTroopsUids())
 			.Distinct()
 			.Where((int uid) => uid != 0);

@@ -46,7 +46,7 @@ public partial class GUI_TownB_AlertLackGold : GUI_TownB_AlertContentBase
 			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			if (playerData.jewel < this.requireJewel)
 			{
-				this.alertRoot.townB.alertLackJewel.show(null, null);
+				this.thisWindow.contents.alertLackJewel.show(null, null);
 				return;
 			}
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
@@ -59,7 +59,7 @@ public partial class GUI_TownB_AlertLackGold : GUI_TownB_AlertContentBase
 		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 		if (shopCode != Share.SERVER_SHOP_CODE.OK || serverCode != Share.SERVER_CODE.OK)
 		{
-			this.alertRoot.townB.sysCommunicate.showServerCommonError((int)shopCode, serverCode, null);
+			this.thisWindow.contents.alertBasic.showServerCommonError((int)shopCode, serverCode, null);
 			return;
 		}
 		this.hide();

@@ -46,7 +46,7 @@ public class GUI_TownB_AlertLackJewel : GUI_TownB_AlertContentBase
 		{
 			instance.GameAction(Share.ACTION.OK, null);
 			GUI_TownB_MainContentController mainContent = GUI_TownB_MainContentController.instance;
-			mainContent.contentControl.fadeoutEvtAtOnce += delegate
+			mainContent.fade.fadeoutEvtAtOnce += delegate
 			{
 				self.hide();
 			};

@@ -6,6 +6,8 @@ public abstract class GUI_TownB_AlertContentBase  : MonoBehaviour{
     [SerializeField] protected UILabel infoMsg;
     [SerializeField] protected UILabel cancelButtonLabel;
     [SerializeField] protected UILabel charaWValue_hasCoin;
+    [SerializeField] protected UILabel capacityMsg;
+    [SerializeField] protected UILabel requireJewelNum;
     #endregion
 
 	#region private variables
@@ -27,6 +29,10 @@ public abstract class GUI_TownB_AlertContentBase  : MonoBehaviour{
             this.titleTextValue = value;
             this.alertWindow.setTitle(titleTextValue);
         }
+    }
+    public int depth {
+        get { return alertWindow.panelDepth; }
+        set { alertWindow.panelDepth = value; }
     }
     public int titleDepth {
         get { return alertWindow.titleDepth; }

@@ -17,6 +17,8 @@ public partial class GUI_TownB_GachaResult : MonoBehaviour
     private Transform mGachaTroopsRoot;
     [SerializeField]
     private UIButton mCloseButton;
+    [SerializeField]
+    private UILabel mGachaNameLabel;
     private TurnGachaData[] datas;
     private ReceivedItemInformation[] mBonusItems;
     private GUI_TownB_GachaResultTroops[] mTroops;
@@ -28,7 +30,7 @@ public partial class GUI_TownB_GachaResult : MonoBehaviour
 
     private void Awake()
     {
-        this.mContentFader = this.mainContentsCtrler.focusContentFader;
+        this.mContentFader = this.mainContentsCtrler.fade;
         this.mTroops = new GUI_TownB_GachaResultTroops[11];
         this.mTroops[0] = this.mCacheTroop;
         int i = 1;
@@ -143,11 +145,11 @@ public partial class GUI_TownB_GachaResult : MonoBehaviour
         {
             GUI_TownB_GachaResultTroops resultTroop = this.mTroops[this.mPlayingIndex];
             TurnGachaData turnGachaData = this.datas[this.mPlayingIndex];
-            if (turnGachaData.isLuckTroops)
+            if (turnGachaData.Rarity >= RARITY.SR)
             {
-                int characterIllustID = this.datas[this.mPlayingIndex].lastGachaTrueTroopsData.TrueTroopsData.CharacterIllustID;
-                RARITY trueRarity = this.datas[this.mPlayingIndex].lastGachaTrueTroopsData.TrueTroopsData.Rarity;
-                string troopName = this.datas[this.mPlayingIndex].lastGachaTrueTroopsData.playerTroopsData.Name;
+                int characterIllustID = this.datas[this.mPlayingIndex].TroopsInfo.ParamInfo.No;
+                RARITY trueRarity = this.datas[this.mPlayingIndex].Rarity;
+                string troopName = this.datas[this.mPlayingIndex].TroopsInfo.DetailInfo.name;
                 GachaOpen GachaOpenInstance = SingletonMonoBehaviour<GachaOpen>.Instance;
                 GachaOpenInstance.Play(characterIllustID, trueRarity, troopName, () => SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.mShadow = false, () => this.OnCompleteGachaOpen());
             }
@@ -164,8 +166,8 @@ public partial class GUI_TownB_GachaResult : MonoBehaviour
     {
         this.window.gameObject.SetActive(false);
         this.mGachaResultRoot.gameObject.SetActive(false);
-        this.mainContentsCtrler.isDisplayHome = false;
-        this.mainContentsCtrler.getContents<GUI_TownB_TroopsStatus>().ShowActing(this.datas[this.mPlayingIndex].gachaRarityType);
+        this.mainContentsCtrler.isTownButtonEnabled = false;
+        this.mainContentsCtrler.getContents<GUI_TownB_TroopsStatus>().ShowActing(this.datas[this.mPlayingIndex].TroopsLevel1Data);
     }
 
     private void FinishOpen()
@@ -183,14 +185,14 @@ public partial class GUI_TownB_GachaResult : MonoBehaviour
         else
         {
             GUI_TownB_GetItem recentlyGetItemWindow = GUI_TownB_AlertWindowEx.Instance.contents.alertLoginBonusItem;
-            recentlyGetItemWindow.mCurrency = 1000;
+            recentlyGetItemWindow.depth = 1000;
             recentlyGetItemWindow.show(RECEIVED_ITEM_VIEW_TYPE.GACHA, "おまけ獲得", this.mBonusItems, new Action(this.Close));
         }
     }
 
     private void Close()
     {
-        this.mainContentsCtrler.isDisplayHome = true;
+        this.mainContentsCtrler.isTownButtonEnabled = true;
         this.mContentFader.fadeout(0.2f, delegate {
             this.closeEvt();
             this.window.gameObject.SetActive(false);

@@ -1,4 +1,10 @@
+using UnityEngine;
+
 public partial class GUI_TownB_SideShopIcon : GUI_TownB_SideContents {
+    [SerializeField]
+    UILabel _infoText;
+    [SerializeField]
+    UISprite _sprite;
 
     public void showIcon(Share.SHOP_TYPE type){
         show ();

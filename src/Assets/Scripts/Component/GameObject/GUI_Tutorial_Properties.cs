@@ -121,6 +121,15 @@ public partial class GUI_Tutorial_Properties : SingletonMonoBehaviour<GUI_Tutori
 	[SerializeField]
 	private GUI_Tutorial_ReplyWindow _howStartTutorialWindow;
 
+	[SerializeField]
+	private UIWidget _textWindow;
+
+	[SerializeField]
+	private UILabel _messageLabel;
+
+	[SerializeField]
+	private UISprite _endTouchEffectSprite;
+
 	public float textSpeed = 0.1f;
 
 	private bool _scrubbed;

@@ -8,9 +8,11 @@ public partial class GUI_TownB_PrivilegeCompletionWindow : MonoBehaviour
 {
 	[SerializeField] private UIButton m_CloseButton;
 	[SerializeField] private UIButton m_CloseButton2;
+	[SerializeField] private UIButton m_CheckVillageButton;
 	[SerializeField] private GameObject m_PrivilegeArea;
 	[SerializeField] private GameObject m_InvitationArea;
 	[SerializeField] private GUI_TownB_FriendInfoSimple m_FriendInfoForInvitation;
+	[SerializeField] private Transform m_InvitationFriendInfoParent;
 
 	private GameObject m_ShowingWindow;
 	private Action m_OnCloseCallback;

@@ -2,6 +2,11 @@ using UnityEngine;
 
 public partial class GUI_TownB_BuyLimitInfo : MonoBehaviour
 {
+    [SerializeField]
+    private UILabel _under15Label;
+    [SerializeField]
+    private UILabel _under19Label;
+
     private void OnEnable()
     {
         var instance = ShareShop.Instance;

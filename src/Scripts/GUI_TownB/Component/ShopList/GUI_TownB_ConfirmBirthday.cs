@@ -5,6 +5,7 @@ public partial class GUI_TownB_ConfirmBirthday : MonoBehaviour
 {
     [SerializeField] public UIButton _btBack;
     [SerializeField] public UIButton _btRegist;
+    [SerializeField] private UILabel _Info;
     public event System.Action<bool> onClickedBtEvt = (b) => { };
 
     public void show(int year, int month)

@@ -6,6 +6,7 @@ public partial class GUI_TownB_ConfirmParentalAgree : MonoBehaviour
     [SerializeField] private UIButton _btBack;
     [SerializeField] private UIButton _btNext;
     [SerializeField] private UIButton _bt1;
+    [SerializeField] private UIButton _bt2;
 
     private System.Action<bool> _onClickedBtEvt;
     private static System.Action<bool> instEvt;

@@ -22,7 +22,7 @@ public class GUI_TownB_ShopPopulationList : IGUI_TownB_ShopList
         var playerData = SharePlayerDB.instance.GetPlayerData();
         playerPopulationNum = playerData.population;
         var factoryData = ShareFactoryDB.Instance.GetCastleData();
-        castlePopulationMaxNum = factoryData.PopulationMax;
+        castlePopulationMaxNum = factoryData.maxPopulation;
     }
 
     public void unload()
@@ -47,7 +47,7 @@ public class GUI_TownB_ShopPopulationList : IGUI_TownB_ShopList
         var castleData = ShareFactoryDB.Instance.GetCastleData();
 
         var addPopulation = ShareShop.Instance.GetPopulationNumByRate(itemData.addAmount);
-        if (castleData.PopulationMax < playerData.population + addPopulation)
+        if (castleData.maxPopulation < playerData.population + addPopulation)
         {
             var window = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
             window.thisWindow.panelDepth = 1000;

@@ -234,15 +234,15 @@ public partial class GUI_TownB_ShopItemData : MonoBehaviour
         switch (a_data.m_frameType)
         {
             case ShopStoreFrameData.FRAME_TYPE.TROOPS:
-                isOver = ShareTroopsDB.inst.m_frameNum < (a_haveNum + a_data.addAmount);
+                isOver = ShareTroopsDB.inst.troopStoreLimitNum < (a_haveNum + a_data.addAmount);
                 targetText = "武将";
                 break;
             case ShopStoreFrameData.FRAME_TYPE.ITEM:
-                isOver = ShareItemDB.Instance.m_frameNum < (a_haveNum + a_data.addAmount);
+                isOver = ShareItemDB.Instance.MaxStoreNum < (a_haveNum + a_data.addAmount);
                 targetText = "アイテム";
                 break;
             case ShopStoreFrameData.FRAME_TYPE.GUARDIAN:
-                isOver = ShareDefenseDB.ins.m_maxFrameNum < (a_haveNum + a_data.addAmount);
+                isOver = ShareDefenseDB.ins.storeFrameNum < (a_haveNum + a_data.addAmount);
                 targetText = "ガーディアン";
                 break;
             default:

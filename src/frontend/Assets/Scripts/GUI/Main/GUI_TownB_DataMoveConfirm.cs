@@ -14,6 +14,15 @@ public partial class GUI_TownB_DataMoveConfirm : MonoBehaviour
 	[SerializeField]
 	private UIButton m_DataMoveCheckButton	= null;
 
+	[SerializeField]
+	private UIButton m_CloseButton	= null;
+
+	[SerializeField]
+	private Transform m_ConfirmWindow	= null;
+
+	[SerializeField]
+	private Transform m_DataMoveCheckArea	= null;
+
 	//連携ページURL
 	[SerializeField]
 	private string m_GuideURL;

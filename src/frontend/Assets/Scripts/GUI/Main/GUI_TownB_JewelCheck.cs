@@ -11,6 +11,12 @@ public partial class GUI_TownB_JewelCheck : GUI_TownB_Contents
 	private int mOriginalFree;
 	[SerializeField]
 	private int mMaxJewelNum = 999999;
+	[SerializeField]
+	private UILabel numPurchasedRN;
+	[SerializeField]
+	private UILabel numFreeRN;
+	[SerializeField]
+	private UILabel numTotalRN;
 
 	// setter, getter
 	public int purchased
@@ -66,7 +72,7 @@ public partial class GUI_TownB_JewelCheck : GUI_TownB_Contents
 
 			//---表示
 
-			m_ContentsController.Open( GUIEnum.MainContents.JewelCheck );
+			controller.Open( GUIEnum.MainContents.JewelCheck );
 		} );
 	}
 
