@@ -88,7 +88,7 @@ public class ShareGacha {
             a_cb( a_gachaData.Texture );
         }
         else {
-            string path = SharePathManager.Instance.GetGachaBannerPath() + string.Format( "gacha_{0:D4}.unity3d", a_gachaData.GachaId );
+            string path = SharePathManager.instance.GetGachaBannerPath() + string.Format( "gacha_{0:D4}.unity3d", a_gachaData.GachaId );
             Debug.Log( "gacha banner : " + path );
             WWW a_www = new WWW( path );
             yield return a_www;

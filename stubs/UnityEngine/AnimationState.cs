@@ -6,6 +6,7 @@ namespace UnityEngine
 		public string name;
 		public float time;
 		public float speed = 1f;
+		public float length;
 
 		public AnimationState(string name) { this.name = name; }
 

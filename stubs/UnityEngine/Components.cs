@@ -66,6 +66,7 @@ namespace UnityEngine
 		private readonly System.Collections.Generic.List<Particle> particles = new System.Collections.Generic.List<Particle>();
 		public int particleCount => particles.Count;
 		public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color32 color) { particles.Add(new Particle { position = position, velocity = velocity, size = size, lifetime = lifetime, color = color }); }
+		public void Emit(int count) { for (int i = 0; i < count; i++) Emit(transform.position, Vector3.zero, startSize, startLifetime, startColor); }
 		public int GetParticles(Particle[] buffer) { int n = System.Math.Min(buffer.Length, particles.Count); particles.CopyTo(0, buffer, 0, n); return n; }
 		public void SetParticles(Particle[] buffer, int size) { particles.Clear(); for (int i = 0; i < size; i++) if (buffer[i].lifetime > 0f) particles.Add(buffer[i]); }
 	}

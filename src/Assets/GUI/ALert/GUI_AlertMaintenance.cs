@@ -51,11 +51,11 @@ public class GUI_AlertMaintenance : SingletonMonoBehaviour<GUI_AlertMaintenance>
 	{
 		get
 		{
-			return _htmlView.data;
+			return _contentText;
 		}
 		set
 		{
-			_htmlView.data = value;
+			_contentText = value;
 		}
 	}
 

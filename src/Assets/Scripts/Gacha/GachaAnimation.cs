@@ -287,7 +287,7 @@ public class GachaAnimation : SingletonMonoBehaviour<GachaAnimation>
 
 	void AddEffect(MeshRenderer parent, RARITY rarity)
 	{
-		parent.DestroyAllChildren();
+		Utils.DestroyAllChildren(parent);
 		GameObject effect = null;
 		switch(rarity)
 		{

@@ -91,7 +91,7 @@ public class DataDownload : MonoBehaviour {
         {
             this.guiLoadB.gameObject.SetActive(false);
             this.flagParam = false;
-            GUI_AlertBasic.Object.isShowButtonAni = false;
+            GUI_AlertBasic.Object.IsEventButtonEnable = false;
             GUI_AlertBasic.Object.show( "ダウンロードの確認", "ダウンロードするデータ量が大きいため\nWi-Fi環境でのダウンロードをおすすめします。\n「ＯＫ」をタップすると\nダウンロードを開始します。", okCB );
 
             while(this.flagParam == false) {

@@ -60,11 +60,11 @@ public partial class GUI_TownB_PrivilegeCompletionWindow : MonoBehaviour
 				m_FriendInfoForInvitation.gameObject);
 			infoUI = infoUIObj.GetComponent<GUI_TownB_FriendInfoSimple>();
 
-			infoUI.bgDepthOffset = 2;
-			infoUI.friendItem.collider.enabled = false;
+			infoUI.SpriteDepth = 2;
+			infoUI.CharacterView.collider.enabled = false;
 		}
 		infoUI.SetFriendData(data);
-		infoUI.friendItem.isEnabled = false;
+		infoUI.CharacterView.collider.enabled = false;
 
 		m_ShowingWindow = m_InvitationArea;
 	}
