@@ -1945,4 +1945,84 @@ public partial class GameDataHolder
 		}
 		return helpers[0];
 	}
+
+	/// <summary>
+	/// 進行ステップに合わせてチュートリアルの状態を整える
+	/// </summary>
+	/// <param name="step">進行ステップ(-1:チュートリアルを飛ばした)</param>
+	/// <param name="isTownTutorialEnd">休憩ポイントの案内を終えた時</param>
+	private void SetupNewGameDataByStep(int step, bool isTownTutorialEnd)
+	{
+		NewGameTutorialData tutorialData = ShareTutorial.NowInstance.GetNewGameTutorialData();
+		if (step < 0)
+		{
+			// チュートリアルを飛ばしたので終了済みにする
+			tutorialData.IsFinished = true;
+			tutorialData.modeTutorial = false;
+			return;
+		}
+		if (isTownTutorialEnd)
+		{
+			// 案内を終えた休憩ポイントを覚えておく
+			tutorialData.EndTutorialRestIndex = step;
+		}
+	}
+
+	/// <summary>
+	/// 退避した部隊が無い時、編成を初期化してチュートリアルの部隊を組み直す
+	/// </summary>
+	/// <param name="step">進行ステップ</param>
+	/// <param name="isTownTutorialEnd">休憩ポイントの案内を終えた時</param>
+	/// <param name="leaderTroopsUid">先頭に置く部隊(0:置かない)</param>
+	private void SetupTroopsAndDefenseByStep(int step, bool isTownTutorialEnd, long leaderTroopsUid)
+	{
+		SetRentalTroopsParty(false);
+		if (leaderTroopsUid > 0)
+		{
+			ShareTroopsDB.GetPartyByIndex(0).SetLeaderTroopsUid((int)leaderTroopsUid);
+		}
+	}
+
+	/// <summary>
+	/// チュートリアルの進行状況を進行ステップに合わせる
+	/// </summary>
+	public void SetupTutorialStatus()
+	{
+		int step = SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep;
+		NewGameTutorialData tutorialData = ShareTutorial.NowInstance.GetNewGameTutorialData();
+		// 9:VS説明 から先は最初のチュートリアルを終えている
+		tutorialData.step = step;
+		tutorialData.IsFinished = step >= 9;
+		tutorialData.modeTutorial = step < 9;
+	}
+
+	/// <summary>
+	/// サーバーを使わずに遊ぶ時の共有データを作り直す
+	/// </summary>
+	public void SetupStandaloneShareData()
+	{
+		RemoveShareInstances();
+		Init();
+	}
+
+	/// <summary>
+	/// 貸与部隊で遊んでいる間の援軍(チュートリアルの援軍)。無ければnull
+	/// </summary>
+	public Share.HelperTroopsData[] GetAnyHelpers(int num)
+	{
+		if (backupTroopsBeforeRentalTroops == null || SelectedFriend == null || num <= 0)
+		{
+			return null;
+		}
+		return new Share.HelperTroopsData[] { SelectedFriend };
+	}
+
+	/// <summary>
+	/// パーティの出撃ゲージと、編成コストが兵士生産力に収まっているか
+	/// </summary>
+	public void GetSortieGaugeInParty(TroopsPartyInformation party, out int sortieGauge, out bool isAvailableCost)
+	{
+		sortieGauge = party.GetSortieGauge();
+		isAvailableCost = party.GetCost() <= ShareFactoryDB.GetCastleData().SoldierProduction;
+	}
 }
