@@ -140,6 +140,7 @@ namespace UnityEngine
 		public bool CompareTag(string t) => tag == t;
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+		public Component AddComponent(string className) => AddComponent(Type.GetType("UnityEngine." + className) ?? Type.GetType(className));
 		public Component AddComponent(Type type)
 		{
 			Component c = (Component)Activator.CreateInstance(type, true);

@@ -2025,4 +2025,17 @@ public partial class GameDataHolder
 		sortieGauge = party.GetSortieGauge();
 		isAvailableCost = party.GetCost() <= ShareFactoryDB.GetCastleData().SoldierProduction;
 	}
+
+	/// <summary>
+	/// 防衛テストから戻った時に開く防衛編成のページ
+	/// </summary>
+	public int DefenseFocusIndex { get; set; }
+
+	/// <summary>
+	/// VSチュートリアルを中断したので貸与部隊を外す
+	/// </summary>
+	public void PvpTutorialCanceled()
+	{
+		ClearRentalTroopsData(true);
+	}
 }

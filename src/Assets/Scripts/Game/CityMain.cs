@@ -588,7 +588,7 @@ public class CityMain : MonoBehaviour
 			yield return SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Battle_GetHelperInfo(
 				(Share.HelperTroopsData[] serverHelpers, Share.SERVER_CODE code) => 
 				{
-					ShareTroopsDB.inst.HelperTroopDatas = serverHelpers;
+					ShareTroopsDB.inst.helpers = serverHelpers;
 				}
 			));
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
@@ -600,13 +600,13 @@ public class CityMain : MonoBehaviour
 			GUI_TownB_MainContentController uiMain = GUI_TownB_MainContentController.instance;
 			if (RexOnlineProc.IsCampaignOpen)
 			{
-				uiMain.mainMenu.GetOtherSubMenu().setDefaultMenu();
+				GUI_Town.GetOtherSubMenu().setDefaultMenu();
 				GUI_TownB_Privilege privilege = uiMain.getContents<GUI_TownB_Privilege>();
 				privilege.privilegeInfo = RexOnlineProc.PrivilegeInfo;
 			}
 			else
 			{
-				uiMain.mainMenu.GetOtherSubMenu().setNonCampaignMenu();
+				GUI_Town.GetOtherSubMenu().setNonCampaignMenu();
 			}
 		}
 
@@ -1836,7 +1836,7 @@ public class CityMain : MonoBehaviour
 		}
 		
 		//----------------------------------------------------- 対戦開始の演出
-		GUI_TownB_MainContentController.instance.fadeInLayer_black.fadeout(0.1f);
+		GUI_TownB_MainContentController.instance.fade.fadeout(0.1f);
 		
 		yield return new WaitForSeconds(0.2f);
 	
@@ -1865,7 +1865,7 @@ public class CityMain : MonoBehaviour
 			}
 			else
 			{
-				GUI_TownB_MainContentController.instance.fadeInLayer_black.fadeout(0.1f);
+				GUI_TownB_MainContentController.instance.fade.fadeout(0.1f);
 				GUI_TownB_MainContentController.instance.getContents<GUI_TownB_Versus>().disposeBanner();
 			}
 		}
@@ -1902,7 +1902,7 @@ public class CityMain : MonoBehaviour
 					
 					var uiMain = GUI_TownB_MainContentController.instance;
 					var versus = uiMain.getContents<GUI_TownB_EditDefense>();
-					GameDataHolder.Instance.DebugDefenseTestTrys = versus._Data;
+					GameDataHolder.Instance.DefenseFocusIndex = versus.pageNo;
 				}
 				sceneId = 3;
 				GameDataHolder.Instance.SegmentId = 0;
@@ -2711,13 +2711,13 @@ public class CityMain : MonoBehaviour
 			{
 				ShareTroopsDB troopsDB = ShareTroopsDB.inst;
 				gd.CheckTutorialQuestGetTroopUids();
-				int tutorialTroopsUid = tutorialData.QuestGetTroopsUid;
+				int tutorialTroopsUid = tutorialData.QuestGetTroopsUid(0);
 				
 				Share.TroopsData mainTroops = troopsDB.GetTroopsDataByUid(tutorialTroopsUid);
 				for (int i = 0; i < 5; i++)
 				{
 #pragma warning disable 0618
-					gd.AddGoldUsePerSecond += ShareCombine.Instance.GetCombineRequireGold(mainTroops);
+					gd.PossessionGold += ShareCombine.Instance.GetCombineRequireGold(mainTroops);
 #pragma warning restore 0618
 				}
 			}
@@ -2739,11 +2739,11 @@ public class CityMain : MonoBehaviour
 					itemDB.AddCrystal(tutorialCrystalInfo);
 				}
 				
-				CrystalData.WeaponMaterialSelectCountParam materialBoxCountParam = CrystalData.SafeGetWeaponMaterialCountParam(tutorialCrystalInfo.lastWeaponPowerCheckValue);
+				CrystalData.WeaponMaterialSelectCountParam materialBoxCountParam = CrystalData.SafeGetWeaponMaterialCountParam(tutorialCrystalInfo.requireFactoryLevel);
 				if (materialBoxCountParam != null)
 				{
-					int currentPower = tutorialCrystalInfo.TotalWeaponPower;
-					int crystalColorNo = tutorialCrystalInfo.lastWeaponPowerCheckValue;
+					int currentPower = tutorialCrystalInfo.getID;
+					int crystalColorNo = tutorialCrystalInfo.requireFactoryLevel;
 					int materialCount = materialBoxCountParam.Count;
 					int[] materialNos = itemDB.GetWeaponMaterialNosInRateParamList(currentPower, crystalColorNo, materialCount, false);
 					foreach (int materialNo in materialNos)
@@ -2755,21 +2755,21 @@ public class CityMain : MonoBehaviour
 				
 				Share.PlantLevelInformation plantInfo = ShareFactoryDB.Instance.GetPlantLevelInfoByLevel(2);
 #pragma warning disable 0618
-				gd.AddGoldUsePerSecond += plantInfo.RequireGold;
+				gd.PossessionGold += plantInfo.RequireGold;
 #pragma warning restore 0618
 
-				System.TimeSpan levelUpTime = plantInfo.LevelUpClockTime.ToTimeSpan();
+				System.TimeSpan levelUpTime = plantInfo.NecessareyLevelUpTime.ToTimeSpan();
 				jewel += shareShop.GetFactoryLevelUpRequireJewel(levelUpTime);
 				
-				System.TimeSpan productCompleteRequireTime = tutorialCrystalInfo.ProductCompleteTimeInfo.ReqireTimespan;
+				System.TimeSpan productCompleteRequireTime = tutorialCrystalInfo.makeTimeSpan;
 				jewel += shareShop.GetProductCompleteRequireJewel(productCompleteRequireTime);
 
 				int tutorialWeaponRecipeNo;
 				int tutorialWeaponNo = TutorialData.GetTutorialWeaponNo(out tutorialWeaponRecipeNo);
 #pragma warning disable 0618
-				gd.AddGoldUsePerSecond += itemDB.GetWeaponRecipeInfoByNo(tutorialWeaponRecipeNo).RequireGold;
+				gd.PossessionGold += itemDB.GetWeaponRecipeInfoByNo(tutorialWeaponRecipeNo).getPoint;
 				Share.WeaponParameterInformation normalWeaponInfo = itemDB.GetWeaponParamInfoByNo(tutorialWeaponNo);
-				gd.AddGoldUsePerSecond += ShareCombine.Instance.GetRequireGoldEquipWEapon(normalWeaponInfo);
+				gd.PossessionGold += ShareCombine.Instance.GetRequireGoldEquipWEapon(normalWeaponInfo);
 #pragma warning restore 0618
 				itemDB.IncrementWeaponStore(normalWeaponInfo, 1);
 			}
@@ -3046,7 +3046,7 @@ public class CityMain : MonoBehaviour
 								// データを走査
 								for (int i = 0; i < troopsDatas.Length; i++)
 								{
-									if (troopsDatas[i]._uid == uid)
+									if (troopsDatas[i].Uid == uid)
 									{
 										scrollNo = i;
 										break;
@@ -3479,7 +3479,7 @@ public class CityMain : MonoBehaviour
 					{
 						if (data.TapTarget == TownTutorial.TARGET_LIST.TROOPS_LIST_TOP)
 						{
-							checkNo = troopsDatas[0]._uid;
+							checkNo = troopsDatas[0].Uid;
 						}
 						else
 						{
@@ -3507,7 +3507,7 @@ public class CityMain : MonoBehaviour
 							if (data2 != null)
 							{
 								// ターゲット指定が入っていて、指定先ではない
-								if (checkNo != 0 && data2._uid != checkNo)
+								if (checkNo != 0 && data2.Uid != checkNo)
 								{
 									break;
 								}

@@ -13,6 +13,13 @@ public class GUI_KingCastleProperties
 	[SerializeField] private GUI_TownB_ContentEventCount m_stoneEC;
 	[SerializeField] private GUI_TownB_ContentEventCount m_oreEC;
 	
+	[SerializeField] private int m_newFriendEventCount;
+	[SerializeField] private int m_treasureEventLv;
+	[SerializeField] private int m_treasureEventCount;
+	
+	[SerializeField] private GUI_TownB_ContentEventCount m_newFriendEC;
+	[SerializeField] private GUI_TownB_ContentEventCount m_treasureEC;
+	
 	public int level
 	{
 		get{ return m_level; }
@@ -58,6 +65,36 @@ public class GUI_KingCastleProperties
 			
 			if(m_oreEC != null)
 				m_oreEC.eventCount = value;
+		}
+	}
+	
+	public int NewFriendEventCount
+	{
+		get{ return m_newFriendEventCount; }
+		set
+		{
+			m_newFriendEventCount = value;
+			
+			if(m_newFriendEC != null)
+				m_newFriendEC.eventCount = value;
+		}
+	}
+	
+	public int TreasureEventLv
+	{
+		get{ return m_treasureEventLv; }
+		set{ m_treasureEventLv = value; }
+	}
+	
+	public int TreasureEventCount
+	{
+		get{ return m_treasureEventCount; }
+		set
+		{
+			m_treasureEventCount = value;
+			
+			if(m_treasureEC != null)
+				m_treasureEC.eventCount = value;
 		}
 	}
 	
