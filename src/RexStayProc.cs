@@ -413,7 +413,7 @@ public class RexStayProc : SingletonMonoBehaviour<RexStayProc>
                     CityMain cp = cgo.GetComponent<CityMain>();
                     if (cp != null)
                     {
-                        if (cp.IsCityLoadCompletion)
+                        if (cp.SetupCompleteFlag)
                         {
                             PopStat();
                             m_loadProgressPrefab.DisableUserAction();
