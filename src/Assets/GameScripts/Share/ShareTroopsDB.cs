@@ -664,7 +664,7 @@ public class ShareTroopsDB
 	public void ApplyPartyAsync( Action<SERVER_BARRACKS_CODE, SERVER_CODE> result )
 	{
 		// 部隊情報に手が加えられている場合のみサーバー側に書込
-		if( !SingletonMonoBehaviour<RexStayProc>.Instance.isTroopIRearrange
+		if( !SingletonMonoBehaviour<RexStayProc>.Instance.IsTutorial
 			&& indexesRefreshFlg && RexOnlineProc.IsEnabled() )
 		{
 			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(

@@ -40,7 +40,7 @@ public class ShareProduction
 
 	public void ProduceWeaponAsync(int recipeNo, Action<WeaponParameterInformation, SUCCESS_GRADE, SERVER_BARRACKS_CODE, SERVER_CODE> action)
 	{
-		if (SingletonMonoBehaviour<RexStayProc>.Instance.IsShareStay == false
+		if (SingletonMonoBehaviour<RexStayProc>.Instance.IsTutorial == false
 			&&RexOnlineProc.IsEnabled())
 		{
 			// オンライン
@@ -56,7 +56,7 @@ public class ShareProduction
 			var data = db.GetPlayerData();
 			var weaponRecipePara = idb.GetWeaponRecipeInfoByNo(recipeNo);
 			idb.useWeaponMaterialOfRecipe(recipeNo);
-			data.SetGold(data.Gold - weaponRecipePara.getPoint);
+			data.SetGold(data.gold - weaponRecipePara.getPoint);
 			var weaponNo = 0;
 			var material = 0;
 			Share.WeaponParameterInformation weaponPara;
@@ -99,14 +99,14 @@ public class ShareProduction
 			.Distinct()
 			.ToDictionary(a => a, a => materialNos.Where(b => b == a).Count());
 
-		bool isLack = i.Any(a => idb.GetWeaponMaterialStoreByNo(a.Key).Count < a.Value);
+		bool isLack = i.Any(a => idb.GetWeaponMaterialStoreByNo(a.Key).holdCount < a.Value);
 		if (isLack)
 		{
 			return SERVER_BARRACKS_CODE.GEN_WEAPON_LACK_MATERIAL;
 		}
 
 		//お金足りてるか
-		shortOfGold = recipe.getPoint - SharePlayerDB.instance.GetPlayerData().Gold;
+		shortOfGold = recipe.getPoint - SharePlayerDB.instance.GetPlayerData().gold;
 		if(shortOfGold > 0)
 		{
 			return SERVER_BARRACKS_CODE.GEN_WEAPON_LACK_GOLD;
@@ -133,12 +133,12 @@ public class ShareProduction
 		// オフライン
 		else
 		{
-			var completeDateTime = ShareTime.Now + cristalPara.GuardianProductParam.ProductTime;
-			var productTime = cristalPara.GuardianProductParam.ProductTime;
+			var completeDateTime = ShareTime.Now + cristalPara.normalSuccessProductTimeEx.spanTime;
+			var productTime = cristalPara.normalSuccessProductTimeEx.spanTime;
 			var plantData = ShareFactoryDB.Instance.GetPlantData();
 			plantData.StartProduction(
-				cristalPara.No,
-				cristalPara.SearchModeId,
+				cristalPara.guardian,
+				cristalPara.productCategory,
 				true,
 				productTime,
 				completeDateTime
@@ -159,10 +159,10 @@ public class ShareProduction
 		else
 		{
 			var plantData = ShareFactoryDB.Instance.GetPlantData();
-			var guardianInfo = ShareDefenseDB.ins.GetGuardianInfoByNo(plantData.CrystalNo);
-			var param = new GuardianParameterInformation(guardianInfo.No, guardianInfo.MaxHp, guardianInfo.MaxAttack, guardianInfo.MaxMoveSpeed, guardianInfo.AttackRange, false, new int[4], GuardianAdjustmentInformation.NewRand(), GUARDIAN_TYPE.GP);
+			var guardianInfo = ShareDefenseDB.ins.GetGuardianInfoByNo(plantData.ProductionItemNo);
+			var param = new GuardianParameterInformation(guardianInfo.element, guardianInfo.baseHP, guardianInfo.baseATK, guardianInfo.baseRUN, guardianInfo.personarity, false, new int[4], GuardianAdjustmentInformation.NewRand(), GUARDIAN_TYPE.GP);
 			var slotNo = 0;
-			var data = new GuardianData(slotNo, guardianInfo.Name, param);
+			var data = new GuardianData(slotNo, guardianInfo.guardianNo, param);
 
 			action(data, SERVER_PLANT_CODE.OK, SERVER_CODE.OK);
 		}
@@ -232,9 +232,9 @@ public class ShareProduction
 			// 最大
 			var db = ShareDefenseDB.ins;
 			var info = db.GetGuardianInfoByNo(guardianNo);
-			hp2 = info.MaxHp;
-			attack2 = info.MaxAttack;
-			rate2 = info.MaxMoveSpeed;
+			hp2 = info.baseHP;
+			attack2 = info.baseATK;
+			rate2 = info.baseRUN;
 			skillCount2 = 4;
 			max = me.SumGuradianProductTime(hp2, attack2, rate2, null);
 			max += me.GetGuradianProductTimeBySkillCount(skillCount2, true);
@@ -309,7 +309,7 @@ public class ShareProduction
 	{
 		var d = data;
 		if (d == null) return TimeSpan.Zero;
-		return SumGuradianProductTime(d.Parameter.Hp, d.Parameter.Attack, d.Parameter.MoveSpeed, Enumerable.Range(0, 4).Select(i => d.Parameter.GetSkillNo(i)).ToArray());
+		return SumGuradianProductTime(d.ParamInfo.BaseHp, d.ParamInfo.BaseAtk, d.ParamInfo.BaseDef, Enumerable.Range(0, 4).Select(i => d.ParamInfo.GetSkillNo(i)).ToArray());
 	}
 
 	public TimeSpan SumGuradianProductTime(int hp, int pa, float rate, int[] skillNos)
@@ -326,7 +326,7 @@ public class ShareProduction
 	{
 		var minute = 0;
 		var crystalData = CrystalData.LoadAsset();
-		var crystalDatas = (crystalData != null)? crystalData.HpToProductTimeParams : null;
+		var crystalDatas = (crystalData != null)? crystalData.VitarityProductTimeParams : null;
 		if (crystalDatas != null)
 		{
 			for (int i = 0; i < crystalDatas.Length; i++)
@@ -343,7 +343,7 @@ public class ShareProduction
 	{
 		var minute = 0;
 		var crystalData = CrystalData.LoadAsset();
-		var crystalDatas = (crystalData != null) ? crystalData.AttackToProductTimeParams : null;
+		var crystalDatas = (crystalData != null) ? crystalData.AttackProductTimeParams : null;
 		if (crystalDatas != null)
 		{
 			for (int i = 0; i < crystalDatas.Length; i++)
@@ -360,7 +360,7 @@ public class ShareProduction
 	{
 		var minute = 0;
 		var crystalData = CrystalData.LoadAsset();
-		var crystalDatas = (crystalData != null) ? crystalData.MoveSpeedToProductTimeParams : null;
+		var crystalDatas = (crystalData != null) ? crystalData.MoveSpeedProductTimeParams : null;
 		if (crystalDatas != null)
 		{
 			for (int i = 0; i < crystalDatas.Length; i++)
@@ -410,7 +410,7 @@ public class ShareProduction
 	{
 		var type = skillType;
 		var crystalData = CrystalData.LoadAsset();
-		var item = (crystalData != null) ? crystalData.SkillTypeToProductTimeParams.FirstOrDefault(a => a.Key == type) : null;
+		var item = (crystalData != null) ? crystalData.SkillTypeProductTimeParams.FirstOrDefault(a => a.Key == type) : null;
 		var time = (item != null) ? TimeSpan.FromMinutes(item.Value) : TimeSpan.Zero;
 		return time;
 	}
@@ -420,7 +420,7 @@ public class ShareProduction
 	public void StartWeaponMaterialsProductionAsync(int crystalNo, Action<SERVER_PLANT_CODE, SERVER_CODE> action)
 	{
 		// オンライン
-		if (!SingletonMonoBehaviour<RexStayProc>.Instance.IsShareStay && RexOnlineProc.IsEnabled())
+		if (!SingletonMonoBehaviour<RexStayProc>.Instance.IsTutorial && RexOnlineProc.IsEnabled())
 		{
 			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.PlantProduction(crystalNo, action));
 		}
@@ -429,11 +429,11 @@ public class ShareProduction
 		{
 			var plantData = ShareFactoryDB.Instance.GetPlantData();
 			var cristalPara = ShareItemDB.Instance.GetCrystalInfoByUid(crystalNo);
-			var productTime = cristalPara.WeaponMaterialProductParam.ProductTime;
+			var productTime = cristalPara.almostSuccessProductTimeEx.spanTime;
 			var completeDateTime = ShareTime.Now + productTime;
 			plantData.StartProduction(
-				cristalPara.No,
-				cristalPara.SearchModeId,
+				cristalPara.guardian,
+				cristalPara.productCategory,
 				false,
 				productTime,
 				completeDateTime
@@ -446,7 +446,7 @@ public class ShareProduction
 	public void PlantEndUsingJewelAsync(Action<Share.SERVER_PLANT_CODE, Share.SERVER_CODE> action)
 	{
 		// オンライン
-		if (!SingletonMonoBehaviour<RexStayProc>.Instance.IsShareStay && RexOnlineProc.IsEnabled())
+		if (!SingletonMonoBehaviour<RexStayProc>.Instance.IsTutorial && RexOnlineProc.IsEnabled())
 		{
 			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.PlantProductionSkip(action));
 		}
@@ -455,8 +455,8 @@ public class ShareProduction
 		{
 			var player = SharePlayerDB.instance.GetPlayerData();
 			var plantData = ShareFactoryDB.Instance.GetPlantData();
-			var requireJewel = ShareShop.Instance.GetProductCompleteRequireJewel(plantData.RemainingTime);
-			player.SetJewel(player.Jewel - requireJewel);
+			var requireJewel = ShareShop.Instance.GetProductCompleteRequireJewel(plantData.ProductionRemainingTime);
+			player.SetJewel(player.jewel - requireJewel);
 			plantData.CompleteProduction();
 			ShareFactoryDB.Instance.NotifyCompletePlantResearch();
 			action(Share.SERVER_PLANT_CODE.OK, Share.SERVER_CODE.OK);
@@ -466,7 +466,7 @@ public class ShareProduction
 	public void GetProductedWeaponMaterialsAsync(Action<Pair<int, int>[], SERVER_PLANT_CODE, SERVER_CODE> action)
 	{
 		// オンライン
-		if (!SingletonMonoBehaviour<RexStayProc>.Instance.IsShareStay && RexOnlineProc.IsEnabled())
+		if (!SingletonMonoBehaviour<RexStayProc>.Instance.IsTutorial && RexOnlineProc.IsEnabled())
 		{
 			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Product_GetProductedWeaponMaterials(action));
 		}
@@ -474,8 +474,8 @@ public class ShareProduction
 		else
 		{
 			var plantData = ShareFactoryDB.Instance.GetPlantData();
-			var crystalNo = plantData.CrystalNo;
-			var searchModeId = plantData.SearchModeId;
+			var crystalNo = plantData.ProductionItemNo;
+			var searchModeId = plantData.ProductionCount;
 			var counts = new Dictionary<int, int>();
 
 
@@ -506,7 +506,7 @@ public class ShareProduction
 				var test = ShareUtils.GetAnyRandom(ShareItemDB.Instance.GetWeaponMaterialParamInfos(), UnityEngine.Random.Range(2, 10), false);
 				foreach (var info in test)
 				{
-					counts.Add(info.No, UnityEngine.Random.Range(1, 100));
+					counts.Add(info.id, UnityEngine.Random.Range(1, 100));
 				}
 			
 			}
@@ -592,9 +592,9 @@ public class ShareProduction
 		}
 
 		var sum = TimeSpan.Zero;
-		foreach (var itemMaterialInfo in datas.Where(info => info.No > 0))
+		foreach (var itemMaterialInfo in datas.Where(info => info.id > 0))
 		{
-			var t = GetProductTimeByRarity(itemMaterialInfo.Rarity);
+			var t = GetProductTimeByRarity(itemMaterialInfo.rarity);
 			if (t > TimeSpan.Zero)
 			{
 				sum += t;
@@ -607,7 +607,7 @@ public class ShareProduction
 	{
 		var target = rarity;
 		var crystalData = CrystalData.LoadAsset();
-		var item = (crystalData != null) ? crystalData.RarityToProductTimeParams.FirstOrDefault(a => a.Key == target) : null;
+		var item = (crystalData != null) ? crystalData.RarityProductTimeParams.FirstOrDefault(a => a.Key == target) : null;
 		var time = (item != null) ? TimeSpan.FromMinutes(item.Value) : TimeSpan.Zero;
 		return time;
 	}
