@@ -175,6 +175,7 @@ public class ShareDummyData
 	{
 		return Enumerable.Range(1, maxLevel).Select(lv => {
 			TroopsLevelParameterInformation info = new TroopsLevelParameterInformation();
+			info.Level = lv;
 			info.LeaderPoint = lv - 1;
 			info.SupportPoint = lv - 1;
 			info.SortieGauge = lv - 1;

@@ -244,7 +244,7 @@ public class ShareTroopsDB
 	public TroopsInformation GetEvolutionTroopsInfo(int no)
 	{
 		var tempNo = no;
-		return GetInfos().FirstOrDefault(a => a != null && tempNo == a.evolutionInfo.evolutionTroopsNo);
+		return GetInfos().FirstOrDefault(a => a != null && tempNo == a.ParamInfo.Level1No && tempNo != a.ParamInfo.No);
 	}
 
 
@@ -364,7 +364,7 @@ public class ShareTroopsDB
 		var infos = GetLevelParameterInfos();
 		for (var i = 0; i < infos.Length; i++)
 		{
-			if (infos[i].levelType == lvType && infos[i].Level == lv)
+			if (infos[i].LevelType == lvType && infos[i].Level == lv)
 			{
 				return infos[i];
 			}
@@ -412,7 +412,7 @@ public class ShareTroopsDB
 			// 対象レベルが見つからない場合、対象の最大レベルのパラメータを返す。
 			var infos = GetLevelParameterInfos().Where(r =>
 				{
-					return r.levelType == tmpLvType;
+					return r.LevelType == tmpLvType;
 				}).ToArray();
 			if( infos.Length > 0 )
 			{
@@ -420,7 +420,7 @@ public class ShareTroopsDB
 				lvParamInfo = infos[infos.Length - 1];
 			}
 		}
-		return lvParamInfo != null ? lvParamInfo.cumulativeExp : 0;
+		return lvParamInfo != null ? lvParamInfo.Exp : 0;
 	}
 
 	// 最大レベルに至るまでの経験値を返す。
@@ -587,7 +587,7 @@ public class ShareTroopsDB
 		{
 			// 作成したそれぞれに必用な部隊数を参照し、それぞれ用意する。
 			var castleData = ShareFactoryDB.Instance.GetCastleData();
-			parties = Enumerable.Range(0, castleData.troopsPartyMax)
+			parties = Enumerable.Range(0, CommonData.MaxPartyNum)
 				.Select(r => new TroopsPartyInformation(r)).ToArray();
 		}
 
@@ -610,7 +610,7 @@ public class ShareTroopsDB
 	public void GetTroopsDataInParty(int partyIndex, out TroopsData mainData, out TroopsData[] subDatas)
 	{
 		var partyInfo = GetParties()[partyIndex];
-		mainData = GetTroopsDataByUid( partyInfo.troopsUid );
+		mainData = GetTroopsDataByUid( partyInfo.LeaderTroopsUid );
 
 		var num =  TroopsPartyInformation.MAX_PARTY_SIZE - 1;
 		subDatas = new TroopsData[num];
@@ -697,7 +697,7 @@ public class ShareTroopsDB
 		TroopsData[] troopsDataSets = GetDataSet();
 		
 		int maxNum = TroopsPartyInformation.MAX_PARTY_SIZE;
-		int populationWithdrawl = castleData.partyLimitPoint; // パーティ数に応じて取り下げ人口数を渡す
+		int populationWithdrawl = castleData.SoldierProduction; // パーティ数に応じて取り下げ人口数を渡す
 		int age = 0;
 		List<int> filters = new List<int>();
 		
@@ -833,7 +833,7 @@ public class ShareTroopsDB
 
 		// 補正を求める場合。
 		return (o_orderByFinal != null) 
-			? results.ToArray().OrdersBy(o_orderByFinal).ToArray() 
+			? ShareUtils.OrdersBy(results.ToArray(), o_orderByFinal).ToArray() 
 			: results.ToArray();
 	}
 
@@ -854,7 +854,7 @@ public class ShareTroopsDB
 		{
 			tmpOrders = GetTroopsSetectOrderInfo();
 		}
-		var results = dataSets.GetShuffle(targeting).OrdersBy(tmpOrders).ToArray();
+		var results = ShareUtils.OrdersBy(ShareUtils.GetShuffle(dataSets, targeting), tmpOrders).ToArray();
 
 		return results[0];
 		

@@ -1945,4 +1945,26 @@ public partial class GameDataHolder
 		}
 		return helpers[0];
 	}
+
+	/// <summary>
+	/// 保持しているヘルパー候補 (チュートリアル中はチュートリアルのヘルパーのみ、それ以外は無し)
+	/// </summary>
+	public Share.HelperTroopsData[] GetAnyHelpers(int num)
+	{
+		Share.HelperTroopsData helper = GetToturialHelper(SingletonMonoBehaviour<RexStayProc>.Instance.IsTutorial);
+		if (helper == null || num <= 0)
+		{
+			return null;
+		}
+		return new Share.HelperTroopsData[] { helper };
+	}
+
+	/// <summary>
+	/// パーティの出撃ゲージと、編成コストが兵士生産力の範囲内か
+	/// </summary>
+	public void GetSortieGaugeInParty(TroopsPartyInformation party, out int sortieGauge, out bool isAvailableCost)
+	{
+		sortieGauge = party.GetSortieGauge();
+		isAvailableCost = party.GetCost() <= ShareFactoryDB.Instance.GetCastleData().SoldierProduction;
+	}
 }

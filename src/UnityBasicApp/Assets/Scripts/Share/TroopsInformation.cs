@@ -687,6 +687,12 @@ namespace Share
 		[SerializeField]
 		private	int		m_exp;
 		
+		/// <summary>
+		/// レベル
+		/// </summary>
+		[SerializeField]
+		private	int		m_level;
+		
 		public TroopsLevelParameterInformation()
 		{
 		}
@@ -750,6 +756,14 @@ namespace Share
 		public int Exp {
 			get	{	return m_exp;		}
 			set	{	m_exp = value;		}
+		}
+		
+		/// <summary>
+		/// レベル
+		/// </summary>
+		public int Level {
+			get	{	return m_level;		}
+			set	{	m_level = value;		}
 		}
 	}
 }
