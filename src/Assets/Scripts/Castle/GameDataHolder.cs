@@ -2019,6 +2019,20 @@ public partial class GameDataHolder
 
 	/// <summary>
 	/// パーティの出撃ゲージと、編成コストが兵士生産力に収まっているか
+	/// 保持しているヘルパー候補 (チュートリアル中はチュートリアルのヘルパーのみ、それ以外は無し)
+	/// </summary>
+	public Share.HelperTroopsData[] GetAnyHelpers(int num)
+	{
+		Share.HelperTroopsData helper = GetToturialHelper(SingletonMonoBehaviour<RexStayProc>.Instance.IsTutorial);
+		if (helper == null || num <= 0)
+		{
+			return null;
+		}
+		return new Share.HelperTroopsData[] { helper };
+	}
+
+	/// <summary>
+	/// パーティの出撃ゲージと、編成コストが兵士生産力の範囲内か
 	/// </summary>
 	public void GetSortieGaugeInParty(TroopsPartyInformation party, out int sortieGauge, out bool isAvailableCost)
 	{
@@ -2037,5 +2051,6 @@ public partial class GameDataHolder
 	public void PvpTutorialCanceled()
 	{
 		ClearRentalTroopsData(true);
+		isAvailableCost = party.GetCost() <= ShareFactoryDB.Instance.GetCastleData().SoldierProduction;
 	}
 }
