@@ -35,6 +35,12 @@ namespace Share
 	
 		[SerializeField]
 		private Share.ReceivedItemInformation _item_info;
+
+		[SerializeField]
+		private string _text = null;
+
+		[SerializeField]
+		private bool _isSelected = default(bool);
 	
 		public MessageData (int id, string iconPath, string caption, bool isRead, bool isLock, DateTime date, Share.MESSAGE_DATA_TYPE type, Share.RECEIVED_ITEM_TYPE rType, int id1, int id2, int num)
 		{
@@ -66,6 +72,25 @@ namespace Share
 		public string icon_path { get { return _icon_path; } }
 	
 		public string caption { get { return _caption; } }
+
+		// 本文 (HTMLのURL)
+		public string text {
+			get {
+				return _text;
+			}
+			set {
+				_text = value;
+			}
+		}
+
+		public bool isSelected {
+			get {
+				return _isSelected;
+			}
+			set {
+				_isSelected = value;
+			}
+		}
 	
 		public bool IsRead {
 			get {

@@ -46,12 +46,12 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
         m_backgorundWindow.gameObject.SetActive(true);
 
         refresh();
-        if (!message.isOpen &&
-            message.attachmentType == Share.MESSAGE_DATA_TYPE.NONE)
+        if (!message.IsRead &&
+            message.Type == Share.MESSAGE_DATA_TYPE.TEXT_ONLY)
         {
             // すでに一度表示後に閉じていず、かつ添付物はないメッセージ
             // 表示した場合は、既読にする。添付物の場合はここでは既読にしない。
-            m_inboxWindow.readMsg(message.identificationNo);
+            m_inboxWindow.readMsg(message.id);
         }
     }
 
@@ -77,25 +77,25 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
         };
 
         // 添付物受け取り。
-        GUI_TownB_GetItem itemReceiveWindow = GUI_TownB_AlertWindowEx.Instance.m_contents.m_itemReceiveAlert;
+        GUI_TownB_GetItem itemReceiveWindow = GUI_TownB_AlertWindowEx.Instance.contents.alertLoginBonusItem;
         Action onCloseItemReceiveCallback = null;
         onCloseItemReceiveCallback = () =>
         {
             closeOtherWindowAfter();
-            m_message.isOpen = true;
-            m_message.attachmentType = Share.MESSAGE_DATA_TYPE.GOT_ATTACHMENT;
+            m_message.IsRead = true;
+            m_message.Type = Share.MESSAGE_DATA_TYPE.GOT_ATTACHMENT;
 
             // ベースウィンドウの表示を更新する。
             refresh();
 
             // メッセージを受け取った状態にする。
-            m_inboxWindow.readMsg(m_message.identificationNo);
+            m_inboxWindow.readMsg(m_message.id);
         };
 
         // 削除ボタンが押された。
         UIEventListener.Get(m_deleteButton.gameObject).onClick += (GameObject go) =>
         {
-            if (m_message.attachmentType == Share.MESSAGE_DATA_TYPE.ATTACHMENT)
+            if (m_message.Type == Share.MESSAGE_DATA_TYPE.ATTACHMENT)
             {
                 if (this.checkStoreOver(m_message) == false)
                 {
@@ -103,28 +103,28 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
                 }
 
                 // アイテム受け取り通信中をアクティブにする。
-                GUI_ServerCommunicate.Instance.m_isActive = true;
-                ShareMessageBox.instance.GetAppendDataAsync(m_message.identificationNo, (resultValue, castleErrorCode, serverErrorCode) =>
+                GUI_ServerCommunicate.Instance.communicating = true;
+                ShareMessageBox.instance.GetAppendDataAsync(m_message.id, (resultValue, castleErrorCode, serverErrorCode) =>
                     {
                         // アイテム受け取り通信中を非アクティブにする。
-                        GUI_ServerCommunicate.Instance.m_isActive = false;
-                        if (castleErrorCode != Share.SERVER_CASTLE_CODE.NONE || serverErrorCode != Share.SERVER_CODE.SUCCESS)
+                        GUI_ServerCommunicate.Instance.communicating = false;
+                        if (castleErrorCode != Share.SERVER_CASTLE_CODE.OK || serverErrorCode != Share.SERVER_CODE.OK)
                         {
-                            GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.m_contents.m_basicAlert;
-                            alert.m_topFromWindow = GUI_TownB_MainContentController.instance.m_startupInfomation.m_mainContentsLayer - 1;
+                            GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+                            alert.thisWindow.panelDepth = GUI_TownB_MainContentController.instance.panel.depth - 1;
                             
                             showOtherWindowBefore();
                             alert.showServerCommonError((int)castleErrorCode, serverErrorCode, closeOtherWindowAfter);
                             return;
                         }
 
-                        m_inboxWindow.readMsg(m_message.identificationNo);
+                        m_inboxWindow.readMsg(m_message.id);
                         showOtherWindowBefore();
                         {
-                            itemReceiveWindow.m_topFromWindow = 650;
+                            itemReceiveWindow.thisWindow.panelDepth = 650;
                             string windowName = "プレゼント獲得";
                             itemReceiveWindow.show(Share.RECEIVED_ITEM_VIEW_TYPE.INBOX,
-                                windowName, new Share.ReceivedItemInformation[] { m_message.receivedItem }, onCloseItemReceiveCallback);
+                                windowName, new Share.ReceivedItemInformation[] { m_message.get_item_info }, onCloseItemReceiveCallback);
                         }
                     }
                 );
@@ -132,10 +132,10 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
             else
             {
                 // ポップアップ表示。削除してよいか尋ねる。
-                GUI_TownB_AlertConfirmBasic alertWindow = GUI_TownB_AlertWindowEx.Instance.m_contents.m_basicAlertConfirm;
-                alertWindow.m_topFromWindow = 650;
-                alertWindow.m_titleColor = GUIEnum.ButtonColor.deepRed;
-                alertWindow.m_isCancelable = false;
+                GUI_TownB_AlertConfirmBasic alertWindow = GUI_TownB_AlertWindowEx.Instance.contents.alertConfirmBasic;
+                alertWindow.thisWindow.panelDepth = 650;
+                alertWindow.cancelbuttonColor = GUIEnum.ButtonColor.deepRed;
+                alertWindow.closeOnly = false;
 
                 StringBuilder sbMessage = new StringBuilder();
                 sbMessage.AppendLine("このメッセージを削除します。");
@@ -145,7 +145,7 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
                 showOtherWindowBefore();
                 alertWindow.show("削除の確認", sbMessage.ToString(), "削除する", "やめる", () =>
                     {
-                        m_inboxWindow.deleteMsgAsync(new int[] { m_message.identificationNo }, () =>
+                        m_inboxWindow.deleteMsgAsync(new int[] { m_message.id }, () =>
                         {
                             closeOtherWindowAfter();
 
@@ -168,7 +168,7 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
         string itemName = string.Empty;
 
         // 所持数オーバーチェック。
-        switch (msgData.itemType)
+        switch (msgData.item_type)
         {
             case Share.RECEIVED_ITEM_TYPE.TROOPS:
                 {
@@ -192,7 +192,7 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
             case Share.RECEIVED_ITEM_TYPE.WEAPON:
                 {
                     if (!ShareItemDB.Instance.IsStoreOverItemData(Share.ITEM_TYPE.WEAPON,
-                        msgData.itemInterchangeKey, msgData.itemNum))
+                        msgData.item_id, msgData.num))
                     {
                         return true;
                     }
@@ -206,7 +206,7 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
             case Share.RECEIVED_ITEM_TYPE.CRYSTAL:
                 {
                     if (!ShareItemDB.Instance.IsStoreOverItemData(Share.ITEM_TYPE.CRYSTAL,
-                        0, msgData.itemNum))
+                        0, msgData.num))
                     {
                         return true;
                     }
@@ -220,7 +220,7 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
             case Share.RECEIVED_ITEM_TYPE.WEAPON_MATERIAL:
                 {
                     if (!ShareItemDB.Instance.IsStoreOverItemData(Share.ITEM_TYPE.WEAPON_MATERIAL,
-                        msgData.itemInterchangeKey, msgData.itemNum))
+                        msgData.item_id, msgData.num))
                     {
                         return true;
                     }
@@ -234,7 +234,7 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
             case Share.RECEIVED_ITEM_TYPE.EVOLUTION_MATERIAL:
                 {
                     if (!ShareItemDB.Instance.IsStoreOverItemData(Share.ITEM_TYPE.EVOLUTION_MATERIAL,
-                        msgData.itemInterchangeKey, msgData.itemNum))
+                        msgData.item_id, msgData.num))
                     {
                         return true;
                     }
@@ -247,7 +247,7 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
 
             case Share.RECEIVED_ITEM_TYPE.JEWEL:
                 {
-                    if (!ShareShop.Instance.IsOverJewel(msgData.itemNum))
+                    if (!ShareShop.Instance.IsOverJewel(msgData.num))
                     {
                         return true;
                     }
@@ -260,7 +260,7 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
 
             case Share.RECEIVED_ITEM_TYPE.GOLD:
                 {
-                    if (!ShareShop.Instance.IsOverGold(msgData.itemNum))
+                    if (!ShareShop.Instance.IsOverGold(msgData.num))
                     {
                         return true;
                     }
@@ -273,7 +273,7 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
 
             case Share.RECEIVED_ITEM_TYPE.FRIEND_POINT:
                 {
-                    if (!ShareFriendDB.Instance.IsOverFriendPoint(msgData.itemNum))
+                    if (!ShareFriendDB.Instance.IsOverFriendPoint(msgData.num))
                     {
                         return true;
                     }
@@ -288,8 +288,8 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
                 break;
         }
 
-        GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.m_contents.m_basicAlert;
-        alert.m_topFromWindow = GUI_TownB_MainContentController.instance.m_startupInfomation.m_mainContentsLayer - 1;
+        GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+        alert.thisWindow.panelDepth = GUI_TownB_MainContentController.instance.panel.depth - 1;
 
         StringBuilder errorMsgBodySB = new StringBuilder();
         errorMsgBodySB.AppendLine("このプレゼントを受け取ると");
@@ -320,9 +320,9 @@ public partial class GUI_TownB_MsgBody : MonoBehaviour
 
     private void refresh()
     {
-        m_receiveButton.gameObject.SetActive(m_message.attachmentType == Share.MESSAGE_DATA_TYPE.GOT_ATTACHMENT);
+        m_receiveButton.gameObject.SetActive(m_message.Type == Share.MESSAGE_DATA_TYPE.GOT_ATTACHMENT);
 
-        bool isAttachmentExist = m_message.attachmentType == Share.MESSAGE_DATA_TYPE.ATTACHMENT;
+        bool isAttachmentExist = m_message.Type == Share.MESSAGE_DATA_TYPE.ATTACHMENT;
 
         // ボタンの色を添付物の有無に応じて変更する。
         UISprite btnSprite = m_deleteButton.GetComponent<UISprite>();

@@ -41,16 +41,16 @@ public partial class GUI_TownB_MsgItem : MonoBehaviour
     public void set(Share.MessageData messageInfo)
     {
         m_selectedObject.gameObject.SetActive(messageInfo.isSelected);
-        m_titleIconSprite.spriteName = messageInfo.isOpen ? "MailOpen_01" : "MailClose_01";
-        m_titleLabel.text = messageInfo.title;
-        TimeSpan elapsedTime = Share.ShareTime.Now - messageInfo.sentTime;
+        m_titleIconSprite.spriteName = messageInfo.IsRead ? "MailOpen_01" : "MailClose_01";
+        m_titleLabel.text = messageInfo.caption;
+        TimeSpan elapsedTime = Share.ShareTime.Now - messageInfo.date;
         if (elapsedTime > m_maxElapsedTime)
         {
             elapsedTime = m_maxElapsedTime;
         }
         m_elapsedTimeLabel.text = ShareUtils.ToTimeString(elapsedTime, ms_elapsedTimeFmts);
 
-        Color color = messageInfo.isOpen ? Color.gray : Color.white;
+        Color color = messageInfo.IsRead ? Color.gray : Color.white;
         bgSprite.color = color;
         m_frameSprite.color = color;
         m_selectedObject.color = color;

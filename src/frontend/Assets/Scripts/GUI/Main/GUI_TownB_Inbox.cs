@@ -39,16 +39,16 @@ public partial class GUI_TownB_Inbox : GUI_TownB_Contents
 	// 入出力
 	public void showInbox()
 	{
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isIndicate = true;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 
 		var shareMessageBox = ShareMessageBox.instance;
 		shareMessageBox.GetMessageAsync( ( messageList, ecode ) =>
 		{
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isIndicate = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 
-			if ( ecode != SERVER_CODE.NONE )
+			if ( ecode != SERVER_CODE.OK )
 			{
-				GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.alerts.mainAlert;
+				GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
 				alert.showServerCommonError( 0, ecode );
 				return;
 			}
@@ -68,7 +68,7 @@ public partial class GUI_TownB_Inbox : GUI_TownB_Contents
 	// Use this for initialization
 	void Start()
 	{
-		base.m_Header.countLabel.show( true );
+		base.side.StoreInfo.show( true );
 		this.refresh();
 	}
 
@@ -80,13 +80,13 @@ public partial class GUI_TownB_Inbox : GUI_TownB_Contents
 			return;
 		}
 
-		base.m_Header.countLabel.show( true );
+		base.side.StoreInfo.show( true );
 		this.refresh();
 	}
 
 	void OnDisable()
 	{
-		m_Header.hide();
+		side.hide();
 	}
 
 	public override bool checkCloseAsync(Action<bool> callback)
@@ -98,17 +98,17 @@ public partial class GUI_TownB_Inbox : GUI_TownB_Contents
 		{
 			return false;
 		}
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isIndicate = true;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 
 		var shareMessageBox = ShareMessageBox.instance;
 		shareMessageBox.SetMessageReadAsync(m_ReadSendersMsgIds,(ecode2) =>
 			{
-				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isIndicate = false;
+				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 
-				if (ecode2 != SERVER_CODE.NONE)
+				if (ecode2 != SERVER_CODE.OK)
 				{
-					GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.alerts.mainAlert;
-					alert.depthInMin = controller.contentsPanel.depth - 1;
+					GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+					alert.thisWindow.panelDepth = controller.panel.depth - 1;
 
 					alert.showServerCommonError(0, ecode2);
 
@@ -126,7 +126,7 @@ public partial class GUI_TownB_Inbox : GUI_TownB_Contents
 		var messageID = MsgID;
 
 		//リストから指定のメッセージを探す
-		MessageData msg = m_Messages.FirstOrDefault(a => a.messageID == messageID);
+		MessageData msg = m_Messages.FirstOrDefault(a => a.id == messageID);
 		if (msg == null)
 		{
 			return;
@@ -134,12 +134,11 @@ public partial class GUI_TownB_Inbox : GUI_TownB_Contents
 
 		//未読管理
 		var isNew= false;
-		if ( msg.isBadgeOn== true && msg.isRead== false )
+		if ( msg.IsRead== false )
 		{
 			isNew= true;
 		}
-		msg.isRead= true;
-		msg.isBadgeOn= false;
+		msg.IsRead= true;
 
 		if ( isNew== true )
 		{
@@ -150,20 +149,20 @@ public partial class GUI_TownB_Inbox : GUI_TownB_Contents
 	}
 	public void deleteMsgAsync(int[] deleteMessageIDs, Action OnDeleteCallback=null)
 	{
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isIndicate = true;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 
 		var shareMessageBox = ShareMessageBox.instance;
 		shareMessageBox.DeleteMessageAsync(deleteMessageIDs,(ecode) =>
 			{
-				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isIndicate = false;
+				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 
-				if (ecode != SERVER_CODE.NONE)
+				if (ecode != SERVER_CODE.OK)
 				{
 
 					ShareAction.Instance.GameAction( ACTION.TAP );
 
-					GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.alerts.mainAlert;
-					alert.depthInMin = controller.contentsPanel.depth - 1;
+					GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+					alert.thisWindow.panelDepth = controller.panel.depth - 1;
 
 					alert.showServerCommonError(0, ecode);
 
@@ -174,14 +173,14 @@ public partial class GUI_TownB_Inbox : GUI_TownB_Contents
 				foreach ( int delMessageID in deleteMessageIDs )
 				{
 					int messageID= delMessageID;
-					var delMeg = m_Messages.FirstOrDefault( a => a.messageID == messageID );
+					var delMeg = m_Messages.FirstOrDefault( a => a.id == messageID );
 					if ( delMeg == null )
 					{
 						continue;
 					}
 
 					//削除対象の既読記録を削除
-					m_ReadSendersMsgIds.Remove( delMeg.messageID );
+					m_ReadSendersMsgIds.Remove( delMeg.id );
 
 					//削除対象のメッセージを削除
 					m_Messages.Remove( delMeg );
@@ -234,9 +233,9 @@ public partial class GUI_TownB_Inbox : GUI_TownB_Contents
 		m_NoItemLabel.gameObject.SetActive( msgExist == false );
 
 		int data_num = m_Messages.Count;
-		base.m_Header.countLabel.set( "受信数", data_num, 60 );
+		base.side.StoreInfo.set( "受信数", data_num, 60 );
 
-		m_Scroll.elementNum = m_Messages.Count;
+		m_Scroll.count = m_Messages.Count;
 		if ( resetPos )
 		{
 			m_Scroll.updatePosition( 0 );
@@ -269,16 +268,16 @@ public partial class GUI_TownB_Inbox : GUI_TownB_Contents
 
 		foreach ( MessageData msg in m_Messages )
 		{
-			if ( msg.isRead )
+			if ( msg.IsRead )
 			{
-				delTargetList.Add( msg.messageID );
+				delTargetList.Add( msg.id );
 			}
 		}
 
-		GUI_TownB_AlertConfirmBasic alert1 = GUI_TownB_AlertWindowEx.Instance.alerts.confirm;
-		alert1.depthInMin = 650;
-		alert1.colorType = GUIEnum.ButtonColor.deepRed;
-		alert1.close_flag = false;
+		GUI_TownB_AlertConfirmBasic alert1 = GUI_TownB_AlertWindowEx.Instance.contents.alertConfirmBasic;
+		alert1.thisWindow.panelDepth = 650;
+		alert1.cancelbuttonColor = GUIEnum.ButtonColor.deepRed;
+		alert1.closeOnly = false;
 
 		string title = "削除の確認";
 		if ( delTargetList.Count > 0 )
@@ -304,7 +303,7 @@ public partial class GUI_TownB_Inbox : GUI_TownB_Contents
 		{
 			string text = "削除出来る確認済みのメッセージはありません。";
 
-			GUI_TownB_AlertWindowEx.Instance.alerts.mainAlert.show(
+			GUI_TownB_AlertWindowEx.Instance.contents.alertBasic.show(
 				title,
 				text,
 				null );
@@ -313,19 +312,19 @@ public partial class GUI_TownB_Inbox : GUI_TownB_Contents
 
 	public override void setupLayout(GUI_TownB_ContentsLayout layout, UIPanel parent)
 	{
-		m_ScrollPanelWidget.topAnchor.target= layout.lt;
-		m_ScrollPanelWidget.rightAnchor.target= layout.lt;
-		m_ScrollPanelWidget.bottomAnchor.target= layout.lt;
-		m_ScrollPanelWidget.leftAnchor.target= layout.lt;
+		m_ScrollPanelWidget.topAnchor.target= layout.middleTransform;
+		m_ScrollPanelWidget.rightAnchor.target= layout.middleTransform;
+		m_ScrollPanelWidget.bottomAnchor.target= layout.middleTransform;
+		m_ScrollPanelWidget.leftAnchor.target= layout.middleTransform;
 
-		m_NoItemLabel.rightAnchor.target= layout.lt;
-		m_NoItemLabel.bottomAnchor.target= layout.lt;
-		m_NoItemLabel.leftAnchor.target= layout.lt;
+		m_NoItemLabel.rightAnchor.target= layout.middleTransform;
+		m_NoItemLabel.bottomAnchor.target= layout.middleTransform;
+		m_NoItemLabel.leftAnchor.target= layout.middleTransform;
 
 		var allDeleteButton_widget = m_AllDeleteButton.GetComponent<UIWidget>();
-		allDeleteButton_widget.rightAnchor.target= layout.bt;
-		allDeleteButton_widget.bottomAnchor.target= layout.bt;
-		allDeleteButton_widget.leftAnchor.target= layout.bt;
+		allDeleteButton_widget.rightAnchor.target= layout.footerTransform;
+		allDeleteButton_widget.bottomAnchor.target= layout.footerTransform;
+		allDeleteButton_widget.leftAnchor.target= layout.footerTransform;
 	}
 
 	public void showOtherWindowBefore()
