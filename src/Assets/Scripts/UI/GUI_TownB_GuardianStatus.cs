@@ -13,6 +13,7 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
     {
         public UILabel name;
         public UISprite element;
+        public UISprite background;
         public void setInfo(Share.GuardianInformation guardian)
         {
             name.text = guardian.Name;
@@ -30,16 +31,16 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
         public UILabel speed;
         public void setInfo(Share.GuardianInformation guardian)
         {
-            img.spriteName = GUI_SpriteName.instance.GetGuardianSlotImage(guardian.kind);
+            img.spriteName = GUI_SpriteName.instance.GetGuardianSlotImage(guardian.guardianNo);
             element.spriteName = GUI_SpriteName.instance.GetElementType(guardian.element);
 
-            var data = guardian.model.param;
+            var data = guardian.guardiaoData.ParamInfo;
             var withPlus = "{0}({1}{2})";
             var plain = "{0}";
-            hp.text = string.Format(data.plusPoint != 0 ? withPlus : plain, data.hp, data.plusPoint >= 0 ? "+" : "-", Mathf.Abs(data.plusPoint));
-            attack.text = string.Format(data.plusAttack != 0 ? withPlus : plain, data.attack, data.plusAttack >= 0 ? "+" : "-", Mathf.Abs(data.plusAttack));
-            speed.text = string.Format(data.plusSpeed != 0 ? withPlus : plain,
-                         getSpeedString(data.speed), data.plusSpeed >= 0 ? "+" : "-", getSpeedString(Mathf.Abs(data.plusSpeed)));
+            hp.text = string.Format(data.FixedHp != 0 ? withPlus : plain, data.BaseHp, data.FixedHp >= 0 ? "+" : "-", Mathf.Abs(data.FixedHp));
+            attack.text = string.Format(data.FixedAtk != 0 ? withPlus : plain, data.BaseAtk, data.FixedAtk >= 0 ? "+" : "-", Mathf.Abs(data.FixedAtk));
+            speed.text = string.Format(data.FixedDef != 0 ? withPlus : plain,
+                         getSpeedString(data.BaseDef), data.FixedDef >= 0 ? "+" : "-", getSpeedString(Mathf.Abs(data.FixedDef)));
         }
 
         string getSpeedString(float speed)
@@ -62,7 +63,7 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
         public int skillIndex = 0;
         public void setInfo(Share.GuardianInformation guardian)
         {
-            var data = guardian.model.param.GetSkillParameterInformation(skillIndex);
+            var data = guardian.guardiaoData.ParamInfo.GetSkillParameterInformation(skillIndex);
             if(data != null)
             {
                 name.text = data.skill_name;
@@ -115,9 +116,9 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
             _guardian = value;
 
             _title.setInfo(_guardian);
-            _count.text = string.Format("{0}体所持", ShareDefenseDB.ins.GetStoreNumOfGuardian(_guardian.kind));
+            _count.text = string.Format("{0}体所持", ShareDefenseDB.ins.GetStoreNumOfGuardian(_guardian.guardianNo));
 
-            _lock.locked = guardian.model.param.resist;
+            _lock.isLocked = guardian.guardiaoData.IsLocked;
 
             _status.setInfo(_guardian);
 
@@ -136,9 +137,9 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
         }
         _lock.gameObject.SetActive(fIsVisibleLockButton);
 
-        guardian = data.model;
+        guardian = data.GuardianInfo;
 
-        ShareFlagDB.instance.RemoveGuardianDataNewFlag(data.uid);
+        ShareFlagDB.instance.RemoveGuardianDataNewFlag(data.UniqNo);
 
         controller.Open(GUIEnum.MainContents.GuardianStatus);
     }
@@ -170,16 +171,16 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
     public override void setupLayout(GUI_TownB_ContentsLayout layout, UIPanel parent)
     {
         var spr = _title.background;
-        spr.leftAnchor.target = layout.left_col;
-        spr.rightAnchor.target = layout.left_col;
-        spr.topAnchor.target = layout.left_col;
+        spr.leftAnchor.target = layout.headerTransform;
+        spr.rightAnchor.target = layout.headerTransform;
+        spr.topAnchor.target = layout.headerTransform;
         var pos = spr.transform.localPosition;
         pos.z = -2000.0f;
         spr.transform.localPosition = pos;
 
-        _scroller.rightAnchor.target = layout.right_col;
-        _scroller.bottomAnchor.target = layout.right_col;
-        _scroller.topAnchor.target = layout.right_col;
+        _scroller.rightAnchor.target = layout.middleTransform;
+        _scroller.bottomAnchor.target = layout.middleTransform;
+        _scroller.topAnchor.target = layout.middleTransform;
         pos = _scroller.transform.localPosition;
         pos.z = -2000.0f;
         _scroller.transform.localPosition = pos;
@@ -193,14 +194,14 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
             {
                 return;
             }
-            GUI_ServerCommunicate.Instance.visibleMistEffect = true;
-            ShareDefenseDB.ins.LockGuardianAsync(guardian.model.uid, isLock, (result, ret) => {
-                GUI_ServerCommunicate.Instance.visibleMistEffect = false;
-                if(ret != Share.SERVER_CODE.SUCCESS)
+            GUI_ServerCommunicate.Instance.communicating = true;
+            ShareDefenseDB.ins.LockGuardianAsync(guardian.guardiaoData.UniqNo, isLock, (result, ret) => {
+                GUI_ServerCommunicate.Instance.communicating = false;
+                if(ret != Share.SERVER_CODE.OK)
                 {
-                    var alert = GUI_TownB_AlertWindowEx.Instance.alert.basic;
-                    alert.parent_depth = controller.panel.depth - 1;
-                    GUI_TownB_AlertWindowEx.Instance.parent_z_pos = -2000.0f;
+                    var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+                    alert.thisWindow.panelDepth = controller.panel.depth - 1;
+                    GUI_TownB_AlertWindowEx.Instance.backDepth = -2000.0f;
                     alert.showServerCommonError(0, ret, null);
                     return;
                 }
@@ -282,12 +283,12 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
         Utils.DestroyAllChildren(_model_parent);
         _rotation_y = 0.0f;
         _is_dragging = true;
-        GUI_TownB_Properties.Instance.dv_active = false;
+        GUI_TownB_Properties.Instance.isButtonUse = false;
 
-        ShareDefenseDB.ins.LoadGuardianAssetAsync(_guardian.kind, (prefab) => {
+        ShareDefenseDB.ins.LoadGuardianAssetAsync(_guardian.guardianNo, (prefab) => {
 
             _is_dragging = false;
-            GUI_TownB_Properties.Instance.dv_active = true;
+            GUI_TownB_Properties.Instance.isButtonUse = true;
 
             _model_prefab = prefab;
             _model = prefab.transform;
