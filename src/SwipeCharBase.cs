@@ -68,7 +68,7 @@ public class SwipeCharBase : UnitBase
         {
             posTarget = Vector3.zero;
         }
-        GoalPos = baseTransform.position;
+        initPosition = baseTransform.position;
     }
 
     /// <summary>
@@ -196,7 +196,7 @@ public class SwipeCharBase : UnitBase
             AddDamagePop(data);
         }
 
-        if (PlayerNumber == 1 && data.reflasheCombo == true)
+        if (PlayerNumber == 1 && data.isSpecialAttack == true)
         {
 			psbSwipeBattle.AddCombo(gameObject, oldVitality, oldVitality - data.addDamage <= 0, data.attaker);
         }

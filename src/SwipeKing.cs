@@ -62,7 +62,7 @@ public class SwipeKing : SwipeCharBase
 		{
 				CharStart ();
 				SetHPGauge ();
-				unitRadiusPow = (UnitRadius * UnitRadius);
+				UnitRadiusSqr = (UnitRadius * UnitRadius);
 				kingState = KingState.Standby;
 				animationNum = KingAnimNum.Standby;
 				lowHPCheck = false;
@@ -279,9 +279,9 @@ public class SwipeKing : SwipeCharBase
 		{
 				Vector3 pos = baseTransform.position;
 				if (psbSwipeBattle.GetGameStat () == SwipeBattle.GameStat.WinSeq) {
-						pos.z = psbSwipeBattle.GetCameraPos ().z + 18f;
+						pos.z = psbSwipeBattle.CameraScript.GetBasePos ().z + 18f;
 				} else if (psbSwipeBattle.IsTeamBattle ()) {
-						pos.z = psbSwipeBattle.team_mgr.GetBorderline () + normalDarkSizeOffset;
+						pos.z = psbSwipeBattle.Forbarrier.transform.position.z + normalDarkSizeOffset;
 				} else if (psbSwipeBattle.IsInvasionBattle ()) {
 						var boss = psbSwipeBattle.GetBoss ((int)Player.One, false);
 						pos.z = boss.baseTransform.position.z + limitDarkSizeOffset;
@@ -348,7 +348,7 @@ public class SwipeKing : SwipeCharBase
 
 		private void InitBodyguards ()
 		{
-				int boardedNum = GameDataHolder.UserData.BoardedUnitNum;
+				int boardedNum = GameDataHolder.Instance.PlayerData.BarracksProperties.TroopsDataSet.Length;
 				Transform tf_boneset = kingSpriteAnime.transform.FindChild ("BoneSet");
 				for (int i = 0; i < tf_boneset.childCount; i++) {
 						Transform tf_child = tf_boneset.GetChild (i);

@@ -60,7 +60,7 @@ public class SwipeObstacle : SwipeCharBase
 				}
 				psbSwipeBattle.CheckRemoveAllTarget (this);
 				psbSwipeBattle.MoveOutsideUnit (this, 0f);
-				psbSwipeBattle.ShowDropItem (dropItemNum, baseTransform.position, this);
+				psbSwipeBattle.ShowDropItem (ItemData, baseTransform.position, this);
 		}
 
 		public override Vector3 GetHPGaugeOffset ()

@@ -91,16 +91,16 @@ public class SwipeTeam_Gunner : SwipeTeam
 			//ASはこれと言って攻撃しないので仕方ないとして、ASZのBY機体は、ターゲットがいない場合、攻撃判定にかぶることで、執拗に攻撃が続くので、音はならさせない
 			if ( fast_cameramove_playing_SE == false ) {
 				SwipeRampart rampart = psbSwipeBattle.GetRampartList().Find( ( SwipeRampart act_data ) => {
-					return ( act_data.RampartNo == psbSwipeBattle.EndRampartNo );
+					return ( act_data.RampartNo == psbSwipeBattle.LastRampartNo );
 				} );
 
 				if ( rampart ) {
-					end_map_end_position = rampart.baseTransform.position.z + rampart.RampartLimit;
+					end_map_end_position = rampart.baseTransform.position.z + rampart.TEST_RampartOffset;
 				}
 				fast_cameramove_playing_SE = true;
 			}
 			
-			if ( psbSwipeBattle.GetCameraPos().z - end_map_end_position > MARKER_OVERLAP_OFFSET ) {
+			if ( psbSwipeBattle.CameraScript.GetBasePos().z - end_map_end_position > MARKER_OVERLAP_OFFSET ) {
 				is_play_sound_effect = false;
 			}
 		}

@@ -49,7 +49,7 @@ namespace UnityEngine
 		public Material[] materials { get => new[] { sharedMaterial }; set => sharedMaterial = value.Length > 0 ? value[0] : null; }
 	}
 	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
-	public class Mesh : Object { }
+	public class Mesh : Object { public Vector2[] uv = new Vector2[0]; }
 	public class ParticleSystem : Component
 	{
 		public float startSpeed = 5f, startSize = 1f, gravityModifier;
@@ -73,11 +73,13 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
+		public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 		public virtual bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
 	}
 	public class BoxCollider : Collider
 	{
 		public Vector3 center, size = Vector3.one;
+		public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.Scale(transform.lossyScale, size));
 		public override bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
 		{
 			hitInfo = new RaycastHit();

@@ -85,6 +85,14 @@ namespace UnityEngine
 		public static implicit operator Vector3(Vector4 v) => new Vector3(v.x, v.y, v.z);
 	}
 
+	/// <summary>An affine transform held as its three axis columns and its translation.</summary>
+	public struct Matrix4x4
+	{
+		Vector3 c0, c1, c2, c3;
+		public Matrix4x4(Vector3 c0, Vector3 c1, Vector3 c2, Vector3 c3) { this.c0 = c0; this.c1 = c1; this.c2 = c2; this.c3 = c3; }
+		public Vector3 MultiplyPoint3x4(Vector3 p) => c0 * p.x + c1 * p.y + c2 * p.z + c3;
+	}
+
 	public struct Quaternion
 	{
 		public float x, y, z, w;
@@ -243,6 +251,7 @@ namespace UnityEngine
 		public static float value => (float)rng.NextDouble();
 		public static int Range(int min, int max) => max > min ? rng.Next(min, max) : min;
 		public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
+		public static Vector3 insideUnitSphere { get { Vector3 d = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (d.sqrMagnitude > 1f) d = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); return d; } }
 		public static Vector2 insideUnitCircle { get { float a = Range(0, 2 * Mathf.PI), r = Mathf.Sqrt(value); return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r); } }
 	}
 }

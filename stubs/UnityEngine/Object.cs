@@ -120,6 +120,7 @@ namespace UnityEngine
 		public bool activeInHierarchy => _activeSelf && !destroyed && !isAsset && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 		public bool isStatic;
 		public Collider collider => GetComponent<Collider>();
+		public Animation animation => GetComponent<Animation>();
 
 		public void SetActive(bool value)
 		{
@@ -260,6 +261,7 @@ namespace UnityEngine
 		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 		public Renderer renderer => GetComponent<Renderer>();
 		public Collider collider => GetComponent<Collider>();
+		public Animation animation => GetComponent<Animation>();
 		internal MonoBehaviourState state;
 
 		internal object CloneComponent()

@@ -106,7 +106,7 @@ public class SwipeBattery : SwipeCharBase
             m_TargetAreaObj.transform.position = new Vector3(0, 10000, 0);
         }
 
-        VitalityType = Share.UNIT_TYPE.BATTERY;
+        UnitType = Share.UNIT_TYPE.BATTERY;
     }
 
     protected override void StartAfter()
@@ -181,14 +181,14 @@ public class SwipeBattery : SwipeCharBase
                 NextTargetAreaIndex();
             }
             TargetPos = baseTransform.position + TargetAreaList[TargetAreaListIndex];
-            RotationTargetPos = TargetPos;
+            posTarget = TargetPos;
         }
 
     }
 
     private void Update()
     {
-        if (!psbSwipeBattle.IsReady)
+        if (psbSwipeBattle.GetGameStat() != SwipeBattle.GameStat.Battle)
         {
             // update HP gauge
             UpdateHPGauge();
@@ -227,8 +227,8 @@ public class SwipeBattery : SwipeCharBase
             return;
         }
 
-        Vector3 TurnVec = RotationTargetPos - baseTransform.position;
-        if (RotationTargetPos != Vector3.zero)
+        Vector3 TurnVec = posTarget - baseTransform.position;
+        if (posTarget != Vector3.zero)
         {
             Quaternion ToLotate = Quaternion.LookRotation(TurnVec);
             Vector3 gunEulerAngles = GunObject.transform.localEulerAngles;
@@ -247,7 +247,7 @@ public class SwipeBattery : SwipeCharBase
             Quaternion FromRotate = Quaternion.Euler(new Vector3(0, gunEulerAngles.z, 0));
 
             // rotation
-            Quaternion ResultRotate = Quaternion.Lerp(FromRotate, ToLotate, RotationEasingTime * Time.deltaTime);
+            Quaternion ResultRotate = Quaternion.Lerp(FromRotate, ToLotate, RotateLerpBase * Time.deltaTime);
             Vector3 NextEulerAngles = ResultRotate.eulerAngles;
             GunObject.transform.localEulerAngles = new Vector3(gunEulerAngles.x, gunEulerAngles.y, NextEulerAngles.y);                        
         }
@@ -264,7 +264,7 @@ public class SwipeBattery : SwipeCharBase
 
         if (TargetType == TARGET_TYPE.NEAR)
         {
-            Vector3 Dist = RotationTargetPos - baseTransform.position;
+            Vector3 Dist = posTarget - baseTransform.position;
             if (TargetScript != null && Dist.sqrMagnitude <= AttackRadiusSqr + GetTargetUnitRadiusSqr())
             {
                 Quaternion ToLotate = Quaternion.LookRotation(Dist); // nextPos(targtPos) lotation
@@ -283,7 +283,7 @@ public class SwipeBattery : SwipeCharBase
                 if (TargetUnit != null && MinDist <= AttackRadiusSqr + TargetUnit.UnitRadiusSqr)
                 {
                     TargetPos = TargetUnit.baseTransform.position;
-                    RotationTargetPos = TargetPos;
+                    posTarget = TargetPos;
 
                     isAttack = true;
                 }
@@ -320,7 +320,7 @@ public class SwipeBattery : SwipeCharBase
             if (TargetType == TARGET_TYPE.POS)
             {
                 TargetPos = baseTransform.position + TargetAreaList[TargetAreaListIndex];
-                RotationTargetPos = TargetPos;
+                posTarget = TargetPos;
                 NextTargetAreaIndex();
             }
             Vector3 TargetBulletHitPos = TargetPos;
@@ -623,7 +623,7 @@ public class SwipeBattery : SwipeCharBase
         psbSwipeBattle.MoveOutsideUnit(this, 0f);
 
         // drop item
-        psbSwipeBattle.ShowDropItem(DropID, baseTransform.position, this);
+        psbSwipeBattle.ShowDropItem(ItemData, baseTransform.position, this);
     }
 
     public override void CheckRemoveTarget(UnitBase Unit)
@@ -716,7 +716,7 @@ public class SwipeBattery : SwipeCharBase
         ElementType = Data.ElementType;
 
         MaxVitality = Data.MaxVitality;
-        Vitality = MaxVitality;
+        vitality = MaxVitality;
 
         AttackRadius = Data.AttackRadius;
         AttackRadiusSqr = AttackRadius * AttackRadius;

@@ -182,16 +182,16 @@ public class SwipeRampart : SwipeCharBase
 
 	private void HPGaugeCallBack()
 	{
-		this.psbSwipeBattle.GUI_Battle.CurrentRate = this.GetVitality() / this.MaxVitality;
-		this.psbSwipeBattle.GUI_Battle.GaugeType = GUI_BattleB_Properties.LifeGaugeType.NORMAL;
-		this.psbSwipeBattle.GUI_Battle.Element = this.ElementType;
+		this.psbSwipeBattle.GUI_Battle.lifeProgress = this.GetVitality() / this.MaxVitality;
+		this.psbSwipeBattle.GUI_Battle.lifeGaugeType = GUI_BattleB_Properties.LifeGaugeType.NORMAL;
+		this.psbSwipeBattle.GUI_Battle.lifeGaugeElementType = this.ElementType;
 		if (this.psbSwipeBattle.LastRampartNo == this.RampartNo)
 		{
-			this.psbSwipeBattle.GUI_Battle.LifeGaugeMessage = "最終城壁";
+			this.psbSwipeBattle.GUI_Battle.lifeGaugeUnitName = "最終城壁";
 		}
 		else
 		{
-			this.psbSwipeBattle.GUI_Battle.LifeGaugeMessage = "第" + this.RampartNo + "城壁";
+			this.psbSwipeBattle.GUI_Battle.lifeGaugeUnitName = "第" + this.RampartNo + "城壁";
 		}
 		this.psbSwipeBattle.GUI_Battle.ShowLifeGauge(true, delegate
 		{
@@ -203,7 +203,7 @@ public class SwipeRampart : SwipeCharBase
 		SwipeCharBase boss = this.psbSwipeBattle.GetBoss(1, false);
 		if (this.psbSwipeBattle.IsTeamBattle() || boss == null || boss.IsDead())
 		{
-			this.psbSwipeBattle.GUI_Battle.CurrentRate = this.GetVitality() / this.MaxVitality;
+			this.psbSwipeBattle.GUI_Battle.lifeProgress = this.GetVitality() / this.MaxVitality;
 		}
 	}
 
@@ -384,10 +384,10 @@ public class SwipeRampart : SwipeCharBase
 					team.SetMemberCount(1);
 					team.SetMemberPosition(0, new Vector3(0f, 0f, 0f));
 					team.PlayerNumber = base.PlayerNumber;
-					team.IsRampartTeam = true;
+					team.IsDefenseSoldier = true;
 					team.DefenseTeamInitStat();
-					team.Base = new Vector3(point.transform.position.x, 0f, base.baseTransform.position.z + this.TEST_RampartOffset);
-					team.RampartTeamRange = this.TEST_RampartOffset;
+					team.ThrowPos = new Vector3(point.transform.position.x, 0f, base.baseTransform.position.z + this.TEST_RampartOffset);
+					team.ThrowPosRange = this.TEST_RampartOffset;
 					stationUnitData.StationTeamList.Add(team);
 				}
 				this.stationUnitDataList[unitIndexes[k]] = stationUnitData;

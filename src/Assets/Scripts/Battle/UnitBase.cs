@@ -1112,10 +1112,10 @@ public class UnitBase : MonoBehaviour
 		if(team)
 		{
 			// LifeGaugeを表示する
-			this.psbSwipeBattle.GUI_Battle.lifeValue = GetVitality() / MaxVitality;
+			this.psbSwipeBattle.GUI_Battle.lifeProgress = GetVitality() / MaxVitality;
 			this.psbSwipeBattle.GUI_Battle.lifeGaugeType = GUI_BattleB_Properties.LifeGaugeType.BOSS;
-			this.psbSwipeBattle.GUI_Battle.UserName = team.TeamData.GeneralName;
-			this.psbSwipeBattle.GUI_Battle.ElementType = this.ElementType;
+			this.psbSwipeBattle.GUI_Battle.lifeGaugeUnitName = team.Param.GeneralName;
+			this.psbSwipeBattle.GUI_Battle.lifeGaugeElementType = this.ElementType;
 			this.psbSwipeBattle.GUI_Battle.ShowLifeGauge(true, () => {});
 		}
 	}
@@ -1140,7 +1140,7 @@ public class UnitBase : MonoBehaviour
 			float lifeValue = GetVitality() / MaxVitality;
 			// 負けた時の最後の1発ゲージ消えないようにする
 			if(this.psbSwipeBattle.IsInvasionBattle() == false || lifeValue > 0){
-				this.psbSwipeBattle.GUI_Battle.lifeValue = lifeValue;
+				this.psbSwipeBattle.GUI_Battle.lifeProgress = lifeValue;
 			}
 		}
 		else if(this.hpGauge != null)
