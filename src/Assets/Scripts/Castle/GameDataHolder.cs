@@ -621,7 +621,7 @@ public partial class GameDataHolder
 		{
 			if (RexOnlineProc.IsEnabled())
 			{
-				return RS.Generic.OnlineCache.ReservePopulation;
+				return ShareFactoryDB.GetCastleData().reservePopulation;
 			}
 
 			return ShareFactoryDB.GetCastleData().reservePopulation;
@@ -690,7 +690,7 @@ public partial class GameDataHolder
 	{
 		get
 		{
-			return SharePlayerDB.GetPlayerData().isEnableVsMedal;
+			return SharePlayerDB.GetPlayerData().vs_medal > 0;
 		}
 	}
 
@@ -1403,7 +1403,7 @@ public partial class GameDataHolder
 			}
 
 			Share.SharePlayerData bufferPlayer  = SharePlayerDB.GetPlayerData();
-			int plaJwel = CommonData.ChargeInitialSetJewel;
+			int plaJwel = CommonData.Jewel;
 			if(plaJwel < 0)
 			{
 				plaJwel = 0;
@@ -1414,7 +1414,7 @@ public partial class GameDataHolder
 				PossessionVsMedal = 3;// PVPは有効化しておく
 				SharePlayerDB.GetPlayerData().UpdateRecoverDate();
 			}
-			tutorialData.bIsTutorialEnd = false;
+			tutorialData.IsFinished = false;
 			if(3 <= step && step <= 7)
 			{
 				tutorialData.step = step;
@@ -1423,7 +1423,7 @@ public partial class GameDataHolder
 			{
 				tutorialData.step = 0;
 			}
-			pvpTutorialData.bIsTutorialEnd = false;
+			pvpTutorialData.IsFinished = false;
 			pvpTutorialData.isFirstPvpBattleWin = false;
 		}
 		SetupNewGameDataByStep(step, false);
