@@ -482,6 +482,13 @@ public partial class SwipeBattle : MonoBehaviour
 	public Vector3 NewCameraRot;
 	public float NewCameraFOV;
 
+	public bool isTitleBattle = false;				// タイトル画面のデモバトル(敵のHPゲージを出さない)
+	public bool bPvpTest = false;					// PvPテスト(部隊は動かずHPゲージだけ出す)
+	public bool isLaneBattle = false;				// レーンバトル(自軍は慣性移動せず速度ボーナスを得る)
+	public float laneBattleBonusSpeed = 0f;			// レーンバトルの自軍速度ボーナス
+	public bool isCheckObstacle = false;			// 城壁を攻撃するとき障害物も守備側に数えるか
+	private bool isBossLifeGaugeVisible = false;	// ボスのライフゲージ表示中
+
 	//自動カメラモード	演出スクリプトから実行
 	public bool isAutoCamera = false;
 	private float autoCameraWait;
@@ -879,5 +886,98 @@ public partial class SwipeBattle : MonoBehaviour
 			}
 		}
 		return waveManager;
+	}
+
+	/// <summary>
+	/// 最初のウェーブを待機状態で生成中か
+	/// </summary>
+	private bool _isFirstWavePlayerStandby;
+	public bool _IsFirstWavePlayerStandby {
+		get { return _isFirstWavePlayerStandby; }
+		private set { _isFirstWavePlayerStandby = value; }
+	}
+
+	/// <summary>
+	/// チャージ中の経過時間
+	/// </summary>
+	public float ChargeTime {
+		get { return mChargeTime; }
+	}
+
+	/// <summary>
+	/// 城壁の駐屯部隊が攻撃するか(バトル中のみ)
+	/// </summary>
+	public bool IsActiveStationUnit {
+		get { return GetGameStat() == GameStat.Battle; }
+	}
+
+	/// <summary>
+	/// 最終城壁の番号
+	/// </summary>
+	public int LastRampartNo {
+		get {
+			int rampartNo = 0;
+			foreach (SwipeRampart rampart in GetRampartList())
+			{
+				rampartNo = Mathf.Max(rampartNo, rampart.RampartNo);
+			}
+			return rampartNo;
+		}
+	}
+
+	/// <summary>
+	/// 最終城壁
+	/// </summary>
+	public SwipeRampart LastRampart {
+		get { return GetRampartList().Find(rampart => rampart.RampartNo == LastRampartNo); }
+	}
+
+	/// <summary>
+	/// 城壁が壊れた: 次の城壁のゲージに切り替える。残りがなければ勝敗判定
+	/// </summary>
+	public void CrashedRampart()
+	{
+		int rampartNo = ActiveRampartNo;
+		SwipeRampart next = GetRampartList().Find(rampart => rampart.RampartNo == rampartNo);
+		if (next != null)
+		{
+			next.SetHPGauge();
+		}
+		else
+		{
+			BattleEndCheck();
+		}
+	}
+
+	/// <summary>
+	/// ボスのライフゲージを出す/消す(別のボスを表示中なら一度閉じてから開く)
+	/// </summary>
+	public void ShowBossLifeGauge(bool isShow, Action callback)
+	{
+		if (isBossLifeGaugeVisible)
+		{
+			GUI_Battle.ShowLifeGauge(false, callback);
+		}
+		else
+		{
+			callback();
+		}
+		isBossLifeGaugeVisible = isShow;
+	}
+
+	/// <summary>
+	/// 画面(カメラの見える範囲)の外に出たか
+	/// </summary>
+	public bool IsMapOut(Vector3 pos)
+	{
+		return Mathf.Abs(pos.x) > LIMIT_DISTANCE || Mathf.Abs(pos.z - CameraScript.GetBasePos().z) > LIMIT_DISTANCE;
+	}
+
+	/// <summary>
+	/// アニメーションのタグイベント(タグ名の効果音を鳴らす)
+	/// </summary>
+	public void TagEvent(GameObject obj, string eventName)
+	{
+		SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE(eventName, false, true);
 	}
 }

@@ -76,7 +76,7 @@ public class SwipeRampart : SwipeCharBase
 		}
 		float remainVitality = 0f;
 		List<UnitBase> enemyList;
-		if (this.psbSwipeBattle.BattleMap.isCheckObstacle)
+		if (this.psbSwipeBattle.isCheckObstacle)
 		{
 			enemyList = this.psbSwipeBattle.GetUnitList(delegate(UnitBase unit)
 			{
@@ -464,6 +464,12 @@ public class SwipeRampart : SwipeCharBase
 			}
 		}
 		this.stationUnitDataList.Clear();
+	}
+
+	public bool IsLastRampartNotDie()
+	{
+		SwipeCharBase boss = this.psbSwipeBattle.GetBoss(1, false);
+		return boss != null && !boss.IsDead();
 	}
 
 	public void SetStationUnitEnable(bool isEnable)
