@@ -223,7 +223,7 @@ public class SprAnimControl : MonoBehaviour
 		for(int i = 0;i < motionNameTable.Length;i++)
 		{
 
-			var motionInfo = spriteInfo.bxa.FirstOrDefault(a => a.name == motionNameTable[i]);
+			var motionInfo = spriteInfo.motionInfos.FirstOrDefault(a => a.name == motionNameTable[i]);
 			if(motionInfo != null)
 			{
 

@@ -178,6 +178,7 @@ public class SwipeTeam : UnitBase
 	private bool isLockBreaking_;
 	private float speedRate_;
 	private bool isDefenseSoldier_;
+	private bool isRoping_;
 	private Vector3 throwPos_;
 	private float throwPosRange_;
 	private int teamIndex_;
@@ -241,6 +242,11 @@ public class SwipeTeam : UnitBase
 	public bool IsDefenseSoldier {
 		get { return isDefenseSoldier_; }
 		set { isDefenseSoldier_ = value; }
+	}
+
+	public bool IsRoping {
+		get { return isRoping_; }
+		set { isRoping_ = value; }
 	}
 
 	public Vector3 ThrowPos {

@@ -142,7 +142,7 @@ public class SwipeRope : MonoBehaviour
 						this.ropeShotObject[i].animation.Play("Shot01");
 						Vector3 shotDirection = this.targetsTransform[i].position - this.ropeShotObject[i].transform.position;
 						Quaternion rotation = Quaternion.LookRotation(shotDirection);
-						this.shotEffect[i] = this.colorEmiterTeam.Battle.ViewRopeShotEffect(this.ropeShotObject[i].transform.position, rotation);
+						this.shotEffect[i] = this.colorEmiterTeam.psbSwipeBattle.ViewRopeShotEffect(this.ropeShotObject[i].transform.position, rotation);
 						this.lineShotRenderer[i].enabled = true;
 						this.ropeShotObject[i].transform.localScale = Vector3.zero;
 					}
@@ -164,7 +164,7 @@ public class SwipeRope : MonoBehaviour
 								this.lineShotRenderer[i].SetPosition(j, Vector3.zero);
 							}
 							this.lineRangeRenderer[i].enabled = false;
-							this.colorEmiterTeam.Battle.ViewRopeBreakEffect(this.targetsTransform[i].position);
+							this.colorEmiterTeam.psbSwipeBattle.ViewRopeBreakEffect(this.targetsTransform[i].position);
 						}
 					}
 					if (this.lineShotRenderer[i].enabled && !this.ropeShotObject[i].animation.IsPlaying("Shot01") && !this.lineRangeRenderer[i].enabled)

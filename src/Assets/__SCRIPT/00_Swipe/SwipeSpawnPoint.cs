@@ -430,7 +430,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 			if(ambushParam != null )
 			{
 				swipeTeam.AttackPower *= ambushParam.AttackMulValue;
-				swipeTeam.BaseAttackPower *= ambushParam.AttackMulValue;
+				swipeTeam.RangeAttackPower *= ambushParam.AttackMulValue;
 				swipeTeam.MaxMoveSpeed *= ambushParam.SpeedMulValue;
 				swipeTeam.CalcMaxMoveSpeed();
 				swipeTeam.InitVitality(swipeTeam.MaxVitality * ambushParam.VitalityMulValue);
@@ -512,7 +512,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 
 		SwipeObstacle baseData = baseObj.GetComponent<SwipeObstacle>();
 
-		GameObject modelPrefab = Instantiate(baseData.ModelPref) as GameObject;
+		GameObject modelPrefab = Instantiate(baseData.obstacle1Prefab) as GameObject;
 		modelPrefab.transform.parent = baseObj.transform;
 		modelPrefab.transform.localPosition = Vector3.zero;
 		
@@ -573,7 +573,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 
 		SwipeMarshy baseData = baseObj.GetComponent<SwipeMarshy>();
 
-		GameObject modelPrefab = Instantiate(baseData.ModelPref) as GameObject;
+		GameObject modelPrefab = Instantiate(baseData.skillGraphicPrefab) as GameObject;
 		modelPrefab.transform.parent = baseObj.transform;
 		modelPrefab.transform.localPosition = Vector3.zero;
 		
@@ -583,7 +583,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 		baseData.PlayerNumber = 1;	// プレイヤー生成時はプレイヤー１.
 		baseData.RampartNo = rampartNo;
 		// 固有情報.
-		baseData.attackMulValue = gameData.MulSpeed;
+		baseData.DARK_SPEED_RATE = gameData.MulSpeed;
 
 		//システム登録
 		_battle.AddUnit(baseData);
@@ -599,7 +599,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 
 		SwipePoisonMarshy baseData = baseObj.GetComponent<SwipePoisonMarshy>();
 
-		GameObject modelPrefab = Instantiate(baseData.ModelPref) as GameObject;
+		GameObject modelPrefab = Instantiate(baseData.skillGraphicPrefab) as GameObject;
 		modelPrefab.transform.parent = baseObj.transform;
 		modelPrefab.transform.localPosition = Vector3.zero;
 		
@@ -609,8 +609,8 @@ public class SwipeSpawnPoint : MonoBehaviour
 		baseData.PlayerNumber = 1;	// プレイヤー生成時はプレイヤー１.
 		baseData.RampartNo = rampartNo;
 		// 固有情報.
-		baseData.damage = gameData.Damage;
-		baseData.damageInterval = gameData.DamageInterval;
+		baseData.POISON_DAMAGE = gameData.Damage;
+		baseData.POISON_INTERVAL = gameData.DamageInterval;
 
 		//システム登録
 		_battle.AddUnit(baseData);
@@ -632,8 +632,8 @@ public class SwipeSpawnPoint : MonoBehaviour
 		baseData.PlayerNumber = 1;	// プレイヤー生成時はプレイヤー１.
 		baseData.RampartNo = rampartNo;
 		// 固有情報.
-		baseData.attackPower = gameData.Damage;
-		baseData.explosionRange = gameData.ExplosionRange;
+		baseData.EXPLOSION_DAMAGE = gameData.Damage;
+		baseData.EXPLOSION_SIZE = gameData.ExplosionRange;
 
 		//システム登録
 		_battle.AddUnit(baseData);
