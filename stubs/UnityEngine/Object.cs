@@ -120,6 +120,7 @@ namespace UnityEngine
 		public bool activeInHierarchy => _activeSelf && !destroyed && !isAsset && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 		public bool isStatic;
 		public Collider collider => GetComponent<Collider>();
+		public Animation animation => GetComponent<Animation>();
 
 		public void SetActive(bool value)
 		{
