@@ -538,196 +538,6 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 			doProc( ( SERVER_CODE )exception_ReturnParam );
 	}
 
-	/// <summary>
-	/// 兵士のステータス更新を行う
-	/// </summary>
-	/// <param name="doProc">成否</param>
-	public static IEnumerator UpdateTroops( Action<SERVER_CODE> doProc = null )
-	{
-		//! データ更新してきました
-		isTroopsStatus = true;
-		yield return null;
-
-		//---------------------------------------------------
-		// 兵士の一覧取得API（Troops.do）
-		//---------------------------------------------------
-		yield return null;
-
-		while( isTroopsStatus )
-		{
-			yield return null;
-		}
-
-		if( doProc != null )
-			doProc( ( SERVER_CODE )exception_ReturnParam );
-	}
-
-	// 進化素材リストの更新
-	public static IEnumerator UpdateEvolutionMaterials( Action<SERVER_CODE> doProc = null )
-	{
-		//! データ更新してきました
-		isMaterial = true;
-		yield return null;
-
-		//---------------------------------------------------
-		// 進化素材取得API（EvolutionMaterial.do）
-		//---------------------------------------------------
-		yield return null;
-
-		while( isMaterial )
-		{
-			yield return null;
-		}
-
-		if( doProc != null )
-			doProc( ( SERVER_CODE )exception_ReturnParam );
-	}
-
-	// ガーディアン
-	public static IEnumerator UpdateGuardians( Action<SERVER_CODE> doProc = null )
-	{
-		//! データ更新してきました
-		isGuardianStatus = true;
-		yield return null;
-
-		//---------------------------------------------------
-		// ガーディアンの一覧取得API（Guardians.do）
-		//---------------------------------------------------
-		yield return null;
-
-		while( isGuardianStatus )
-		{
-			yield return null;
-		}
-
-		if( doProc != null )
-			doProc( ( SERVER_CODE )exception_ReturnParam );
-	}
-
-	// クリスタル
-	public static IEnumerator UpdateCrystals( Action<SERVER_CODE> doProc = null, bool isGetAfter = true )
-	{
-		//! データ更新してきました
-		isCrystalStatus = true;
-		yield return null;
-
-		//---------------------------------------------------
-		// クリスタルの一覧取得API（Crystals.do）
-		//---------------------------------------------------
-		yield return null;
-
-		while( isCrystalStatus )
-		{
-			yield return null;
-		}
-
-		if( doProc != null )
-			doProc( ( SERVER_CODE )exception_ReturnParam );
-	}
-
-	// 武器
-	public static IEnumerator UpdateWeapons( Action<SERVER_CODE> doProc = null )
-	{
-		//! データ更新してきました
-		isWeaponStatus = true;
-		yield return null;
-
-		//---------------------------------------------------
-		// 武器の一覧取得API（Weapons.do）
-		//---------------------------------------------------
-		yield return null;
-
-		while( isWeaponStatus )
-		{
-			yield return null;
-		}
-
-		if( doProc != null )
-			doProc( ( SERVER_CODE )exception_ReturnParam );
-	}
-
-	// Weapon素材リストの取得
-	public static IEnumerator UpdateWeaponMaterials( Action<SERVER_CODE> doProc = null )
-	{
-		//! データ更新してきました
-		isWeaponMaterial = true;
-
-		//---------------------------------------------------
-		// Weapon素材取得API（WeaponMaterial.do）
-		//---------------------------------------------------
-		yield return null;
-
-		while( isWeaponMaterial )
-		{
-			yield return null;
-		}
-
-		if( doProc != null )
-			doProc( ( SERVER_CODE )exception_ReturnParam );
-	}
-
-	// 攻撃パーティの更新
-	public static IEnumerator UpdateOffenseParty( Action<SERVER_CODE> doProc = null )
-	{
-		//! データ更新してきました
-		isAttributeSortie = true;
-		yield return null;
-
-		//---------------------------------------------------
-		// プレイヤーの部隊編成情報取得API（Attribute_Sortie.do）
-		//---------------------------------------------------
-		yield return null;
-
-		while( isAttributeSortie )
-		{
-			yield return null;
-		}
-
-		if( doProc != null )
-			doProc( ( SERVER_CODE )exception_ReturnParam );
-	}
-
-	// 防御パーティの更新
-	public static IEnumerator UpdateDefenseParty( Action<SERVER_CODE> doProc = null )
-	{
-		//! データ更新してきました
-		isAttributeDefense = true;
-		yield return null;
-
-		//---------------------------------------------------
-		// プレイヤーの防衛編成情報取得API（Attribute_Defense.do）
-		//---------------------------------------------------
-		yield return null;
-
-		while( isAttributeDefense )
-		{
-			yield return null;
-		}
-
-		if( doProc != null )
-			doProc( ( SERVER_CODE )exception_ReturnParam );
-	}
-
-	// インベントリの情報を更新
-	public static IEnumerator UpdateInventories( Action<SERVER_CODE> doProc = null )
-	{
-		//! データ更新してきました
-		isAttributeBackpack = true;
-		yield return null;
-
-		//---------------------------------------------------
-		// インベントリのアイテム一覧取得API（Attribute_Backpack.do）
-		//---------------------------------------------------
-		yield return null;
-
-		while( isAttributeBackpack )
-		{
-			yield return null;
-		}
-
-		if( doProc != null )
-			doProc( ( SERVER_CODE )exception_ReturnParam );
-	}
 	#endregion
 
 	#region 兵舎
@@ -1305,22 +1115,16 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	/// <param name="doProc">成否、取得ジュエル数、取得ジュエルボーナス数</param>
 	public static IEnumerator Others_JewelDetail( Action<int, int, SERVER_CHARGE_CODE, SERVER_CODE> doProc )
 	{
-		//! データ更新してきました
-		is_JewelDetail = true;
-		yield return null;
+		SERVER_CHARGE_CODE serverCode = SERVER_CHARGE_CODE.OK;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
 
 		//---------------------------------------------------
 		// ジュエル情報の取得API（JewelDetail.do）
 		//---------------------------------------------------
-		yield return null;
-
-		while( is_JewelDetail )
-		{
-			yield return null;
-		}
+		yield return Instance.StartCoroutine( Request<Generic>( () => Generic.check( Instance, "jewel" ), ( code, result ) => { serverCode = ( SERVER_CHARGE_CODE )code; serverResult = result; } ) );
 
 		if( doProc != null )
-			doProc( JewelDetail_JewelNum, JewelDetail_JewelBonusNum, (SERVER_CHARGE_CODE)chargeResult_OutputReason, ( SERVER_CODE )exception_ReturnParam );
+			doProc( 0, Generic.Jewel.castle_jewel, serverCode, serverResult );
 	}
 
 	/// <summary>
