@@ -146,7 +146,7 @@ namespace Share
 		public void StartLevelUp(long startTime)
 		{
 			this._isLevelUp = true;
-			this._levelUpStartTime.setDateTime(DateTimeOffset.FromUnixTimeMilliseconds(startTime).UtcDateTime);
+			this._levelUpStartTime.setDateTime(DateTimeOffset.FromUnixTimeSeconds(startTime).UtcDateTime);
 		}
 
 		/// <summary>レベルアップを完了する</summary>

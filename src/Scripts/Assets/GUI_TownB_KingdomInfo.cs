@@ -68,8 +68,8 @@ public partial class GUI_TownB_KingdomInfo : GUI_TownB_Contents
 		ࡳ.khq	= string.Format("{0:#,###0} / {1:#,###0}", castleData.lbz, castleData.ࠤ);	// スコア
 
 		ibc.ࡰ					= castleData.ࡕ;			// プレイヤー名
-		ibe.ࣈ	= castleData.lcf;			// 活動地域
-		ibf.ࣈ	= castleData.ࡑ;			// 本拠地所在地
+		ibe.SelectArea	= castleData.lcf;			// 活動地域
+		ibf.SelectArea	= castleData.ࡑ;			// 本拠地所在地
 	}
 	#endregion	// Unity function
 

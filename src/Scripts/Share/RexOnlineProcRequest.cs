@@ -136,6 +136,105 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         doProc(serverCode, serverResult);
     }
 
+    #region 共通
+    //! 街に入るときに取り直す所持データ (chkGenericのセクション名)
+    private const string GENERIC_ALL = "basic,jewel,pvp,friend,troops,guardian,crystal,weapon,weaponMaterial,evolutionMaterial,ticket,msg,helper,profile,info,loginBonus,feed,offenseParty,defenseParty,slot,setting";
+
+    // chkGenericの結果を手元のデータにする (新着フラグは更新前になかったものに付く)
+    private static void ApplyGeneric()
+    {
+        PreUpdateNewAll();
+
+        SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
+        playerData.SetJewel(Generic.Jewel.castle_jewel);
+        playerData.SetFriendPoint(Generic.Helper.FriendPt);
+        playerData.SetMaxTroopsStoreNum(Generic.Slot.TroopsMax);
+        playerData.SetMaxItemStoreNum(Generic.Slot.ItemMax);
+        playerData.SetMaxGuardianStoreNum(Generic.Slot.GuardianMax);
+
+        CastleData castleData = ShareFactoryDB.Instance.GetCastleData();
+        castleData.UserName = Generic.Profile.UserName;
+        castleData.Area = (AREA)Generic.Profile.LivingArea;
+        castleData.Area2 = (AREA)Generic.Profile.HomeTownArea;
+
+        List<TroopsData> troops = new List<TroopsData>();
+        for (int i = 0; i < Generic.Troops.ListCnt; i++)
+        {
+            GenericTroopsListItem item = Generic.Troops.list(i);
+            TroopsData data = SafeGetTroopsData(item.No);
+            if (data == null)
+                continue;
+            data.Uid = GetRefIndex(item.UIdx, uIdxType.TROOPS);
+            data.Level = item.Lvl;
+            data.SkillLevel = item.SpAttackLvl;
+            data.Exp = item.Exp;
+            data.LimitExceedCount = item.LimitBreakCnt;
+            data.IsLocked = item.IsProtect != 0;
+            data.AcquisitionDate = UnixTimeToSystemDate(item.Date);
+            if (item.WeaponNo != 0)
+                data.EquipWeapon(item.WeaponNo);
+            troops.Add(data);
+        }
+        ShareTroopsDB.inst.dataSets = troops.ToArray();
+
+        ShareDefenseDB defenseDB = ShareDefenseDB.ins;
+        GuardianData[] oldGuardians = defenseDB.GetGuardianDataSet() ?? new GuardianData[0];
+        List<GuardianData> guardians = new List<GuardianData>();
+        for (int i = 0; i < Generic.Guardian.ListCnt; i++)
+        {
+            GenericGuardianListItem item = Generic.Guardian.list(i);
+            GuardianInformation info = defenseDB.GetGuardianInfoByNo(item.No);
+            if (info == null)
+                continue;
+            int uid = GetRefIndex(item.UIdx, uIdxType.GUARDIAN);
+            int[] skills = new int[item.SkillListCnt];
+            for (int j = 0; j < skills.Length; j++)
+            {
+                skills[j] = item.skillList(j).SkillNo;
+            }
+            // 補正値はサーバーが持たないので、手元にある守護者のものを引き継ぐ
+            GuardianData old = Array.Find(oldGuardians, a => a != null && a.UniqNo == uid);
+            GuardianParameterInformation param = new GuardianParameterInformation(info.element, item.Hp, item.Attack, (float)item.Speed, info.personarity, false, skills,
+                                                                                  old != null ? old.ParamInfo.Adjustment : GuardianAdjustmentInformation.NewRand(), info.guardianType);
+            GuardianData data = new GuardianData(uid, item.No, param);
+            data.IsLocked = item.IsProtect != 0;
+            guardians.Add(data);
+        }
+        defenseDB.guardianDataSet = guardians.ToArray();
+
+        ShareItemDB itemDB = ShareItemDB.Instance;
+        List<CrystalParameterInformation> crystals = new List<CrystalParameterInformation>();
+        for (int i = 0; i < Generic.Crystal.ListCnt; i++)
+        {
+            GenericCrystalListItem item = Generic.Crystal.list(i);
+            crystals.Add(itemDB.CreateNewCrystalStoreInfo(GetRefIndex(item.UIdx, uIdxType.ITEM), item.No, item.Lvl));
+        }
+        itemDB.CrystalList = crystals;
+        List<ItemStoreData> weapons = new List<ItemStoreData>();
+        for (int i = 0; i < Generic.Weapon.ListCnt; i++)
+        {
+            weapons.Add(new ItemStoreData(Generic.Weapon.list(i).No, Generic.Weapon.list(i).Cnt, ITEM_TYPE.WEAPON));
+        }
+        itemDB.WeaponStoreList = weapons;
+        List<ItemStoreData> weaponMaterials = new List<ItemStoreData>();
+        for (int i = 0; i < Generic.WeaponMaterial.ListCnt; i++)
+        {
+            weaponMaterials.Add(new ItemStoreData(Generic.WeaponMaterial.list(i).No, Generic.WeaponMaterial.list(i).Cnt, ITEM_TYPE.WEAPON_MATERIAL));
+        }
+        itemDB.WeaponMaterialStoreList = weaponMaterials;
+        List<ItemStoreData> evolutionMaterials = new List<ItemStoreData>();
+        for (int i = 0; i < Generic.EvolutionMaterial.ListCnt; i++)
+        {
+            evolutionMaterials.Add(new ItemStoreData(Generic.EvolutionMaterial.list(i).No, Generic.EvolutionMaterial.list(i).Cnt, ITEM_TYPE.EVOLUTION_MATERIAL));
+        }
+        itemDB.EvolutionMaterialStoreList = evolutionMaterials;
+
+        unReadMessageNum = Generic.Message.NotReadMessageCnt;
+        PostUpdateNewAll();
+        UpdateTownCountProperties();
+    }
+    #endregion
+
     #region ダウンロード
     // リソースリストの取得
     public static IEnumerator Download_Start(Action<SERVER_CODE> doProc)

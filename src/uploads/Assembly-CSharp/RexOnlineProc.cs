@@ -506,36 +506,32 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	#region API CommonFunction
 	public static IEnumerator SetupPlayerProperties( Action<SERVER_CODE> doProc = null )
 	{
+		SERVER_CODE serverResult = SERVER_CODE.OK;
+
 		//---------------------------------------------------
 		//  Common処理
 		//---------------------------------------------------
-		yield return null;
+		yield return Instance.StartCoroutine( Request<Generic>( () => Generic.check( Instance, GENERIC_ALL ), ( code, result ) => serverResult = result ) );
+		if( serverResult == SERVER_CODE.OK )
+			ApplyGeneric();
 		if (doProc != null)
-			doProc ((SERVER_CODE)exception_ReturnParam);
+			doProc (serverResult);
 	}
 
 	// タウンランクアップ
 	public static IEnumerator CheckTownLevelUp( Action<SERVER_CODE> doProc = null )
 	{
-		//! データ更新してきました
-		is_AttributePlayerStatus = true;
-		yield return null;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
 
 		//---------------------------------------------------
 		// タウンランクアップのチェック
 		// プレイヤーのステータス取得API（Attribute_PlayerStatus.do）
 		//---------------------------------------------------
-		yield return null;
-
-		//! データ更新してきました
-		while( is_AttributePlayerStatus )
-		{
-			yield return null;
-		}
+		yield return Instance.StartCoroutine( Request<Generic>( () => Generic.check( Instance, "basic" ), ( code, result ) => serverResult = result ) );
 
 		// 返却処理
 		if( doProc != null )
-			doProc( ( SERVER_CODE )exception_ReturnParam );
+			doProc( serverResult );
 	}
 
 	#endregion
@@ -1133,22 +1129,20 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	/// <param name="doProc">成否、アイテムリスト、有効検証結果</param>
 	public static IEnumerator Others_CampaignCode( string code, Action<ReceivedItemInformation[], SERVER_FRIEND_CODE, SERVER_CODE> doProc )
 	{
-		//! データ更新してきました
-		isCampaignCode = true;
-		yield return null;
+		SERVER_FRIEND_CODE campaignResult = SERVER_FRIEND_CODE.OK;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
 
 		//---------------------------------------------------
 		// キャンペーンコードの処理API（CampainCode.do）
 		//---------------------------------------------------
-		yield return null;
+		yield return Instance.StartCoroutine( Request<WebAPI>( () => WebAPI.setCampaignCode( Instance, code ), ( fcode, result ) => { campaignResult = ( SERVER_FRIEND_CODE )fcode; serverResult = result; } ) );
 
-		while( isCampaignCode )
-		{
-			yield return null;
-		}
+		// もらったアイテムは所持データ・受信箱の取り直しで届く
+		if( campaignResult == SERVER_FRIEND_CODE.OK && serverResult == SERVER_CODE.OK )
+			yield return Instance.StartCoroutine( SetupPlayerProperties( result => serverResult = result ) );
 
 		if( doProc != null )
-			doProc( Campaign_ItemList, ( SERVER_FRIEND_CODE )campaignResult , ( SERVER_CODE )exception_ReturnParam );
+			doProc( new ReceivedItemInformation[0], campaignResult , serverResult );
 	}
 
 	/// <summary>
@@ -1157,22 +1151,21 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	/// <param name="doProc">成否、招待結果</param>
 	public static IEnumerator Others_InviteCode( int uIdx, Action<FriendData, SERVER_FRIEND_CODE, SERVER_CODE> doProc )
 	{
-		//! データ更新してきました
-		isInvite_Friend = true;
-		yield return null;
+		FriendData resInviteFriend = null;
+		SERVER_FRIEND_CODE inviteResult = SERVER_FRIEND_CODE.OK;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
 
 		//---------------------------------------------------
 		// 招待コードを通知する API (Invite_Friend.do)
 		//---------------------------------------------------
-		yield return null;
+		yield return Instance.StartCoroutine( Request<WebAPI>( () => WebAPI.setCampaignCode( Instance, uIdx.ToString() ), ( fcode, result ) => { inviteResult = ( SERVER_FRIEND_CODE )fcode; serverResult = result; } ) );
 
-		while( isInvite_Friend )
-		{
-			yield return null;
-		}
+		// 招待してくれたプレイヤー
+		if( inviteResult == SERVER_FRIEND_CODE.OK && serverResult == SERVER_CODE.OK )
+			yield return Instance.StartCoroutine( Friend_SearchFriend( uIdx, ( data, fcode, result ) => { resInviteFriend = data; inviteResult = fcode; serverResult = result; } ) );
 
 		if( doProc != null )
-			doProc( resInviteFriend, ( Share.SERVER_FRIEND_CODE )inviteResult, ( SERVER_CODE )exception_ReturnParam );
+			doProc( resInviteFriend, ( Share.SERVER_FRIEND_CODE )inviteResult, serverResult );
 	}
 	#endregion
 
