@@ -541,23 +541,30 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	// 編成パーティ取得
 	public static IEnumerator Troops_ApplyParty( Action<SERVER_BARRACKS_CODE, SERVER_CODE> doProc )
 	{
-		//! データ更新してきました
-		isAttributeSortie = true;
-		yield return null;
+		int serverCode = 0;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
+
+		// 手元の編成をサーバーの編成リストにする
+		PartyList partyList = Barracks.getPartyList();
+		while( partyList.partyListCnt > 0 )
+		{
+			partyList.deleteParty( 0 );
+		}
+		foreach( TroopsPartyInformation party in ShareTroopsDB.inst.GetParties() )
+		{
+			partyList.addParty( new PartyListItem( party.PartyNo, GetuIdx( party.LeaderTroopsUid, uIdxType.TROOPS ),
+				GetuIdx( party.GetSubTroopsUid( 0 ), uIdxType.TROOPS ), GetuIdx( party.GetSubTroopsUid( 1 ), uIdxType.TROOPS ),
+				GetuIdx( party.GetSubTroopsUid( 2 ), uIdxType.TROOPS ), GetuIdx( party.GetSubTroopsUid( 3 ), uIdxType.TROOPS ) ) );
+		}
 
 		//---------------------------------------------------
 		// 攻撃部隊編成更新API（Attribute_Sortie.do）
 		//---------------------------------------------------
-		yield return null;
-
-		while( isAttributeSortie )
-		{
-			yield return null;
-		}
+		yield return Instance.StartCoroutine( Request<Barracks>( () => Barracks.setOffenseParty( Instance ), ( code, result ) => { serverCode = code; serverResult = result; } ) );
 
 		// パーティ情報
 		if( doProc != null )
-			doProc( ( SERVER_BARRACKS_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
+			doProc( ( SERVER_BARRACKS_CODE )serverCode, serverResult );
 	}
 
 	public static IEnumerator Troops_PowerUp( TroopsData baseTroop, List<TroopsData> materials, Share.Action<TroopsData[], SUCCESS_GRADE, int, GUI_TownB_TroopsCombineResult.TroopsLevelUpData[], int, SERVER_BARRACKS_CODE, SERVER_CODE> doProc )
@@ -584,69 +591,90 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	// 兵士進化
 	public static IEnumerator Troops_Evolution( TroopsData troopData, TroopsInformation material, Action<TroopsData, SERVER_BARRACKS_CODE, SERVER_CODE> doProc )
 	{
-		//! データ更新してきました
-		isEvolution = true;
-		yield return null;
+		int serverCode = 0;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
+		TroopsData evolutedTroopID = null;
 
 		//---------------------------------------------------
 		// 兵士の進化API（Evolution.do）
 		//---------------------------------------------------
-		yield return null;
+		yield return Instance.StartCoroutine( Request<Barracks>( () => Barracks.evoTroops( Instance, GetuIdx( troopData.Uid, uIdxType.TROOPS ) ), ( code, result ) => { serverCode = code; serverResult = result; } ) );
 
-		//! データ更新してきました
-		while( isEvolution )
+		if( serverCode == 0 && serverResult == SERVER_CODE.OK )
 		{
-			yield return null;
+			// 素材とゴールドを使い、同じUIDの進化後の兵士にする
+			EvoResult evo = Barracks.getEvoTroopsResult();
+			foreach( ItemMaterialParameterInformation item in material.GetEvolutionMaterials() )
+			{
+				ShareItemDB.Instance.DecrementItemMaterialStore( item, 1 );
+			}
+			SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
+			playerData.SetGold( playerData.gold - material.DetailInfo.EvolutionGold );
+			evolutedTroopID = SafeGetTroopsData( evo.troopsNo );
+			evolutedTroopID.Uid = troopData.Uid;
+			evolutedTroopID.Level = evo.nowLvl;
+			evolutedTroopID.SkillLevel = evo.spAttackLvl;
+			evolutedTroopID.LimitExceedCount = evo.limitBreakCnt;
+			evolutedTroopID.IsLocked = troopData.IsLocked;
+			evolutedTroopID.AcquisitionDate = troopData.AcquisitionDate;
+			evolutedTroopID.EquipWeapon( troopData.TownWeaponParam );
+			ShareTroopsDB.inst.dataSets = ShareTroopsDB.inst.GetDataSet().Select( a => a.Uid == troopData.Uid ? evolutedTroopID : a ).ToArray();
+			ShareCombine.Instance.defenseCostOverAlert = evo.isDefenseCostOver != 0;
 		}
 
 		// 処理結果
 		if( doProc != null )
-			doProc( evolutedTroopID, ( SERVER_BARRACKS_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
+			doProc( evolutedTroopID, ( SERVER_BARRACKS_CODE )serverCode, serverResult );
 	}
 
 	// 兵士装備
 	public static IEnumerator Troops_Equip( TroopsData troopData, WeaponParameterInformation weaponData, Action<SERVER_BARRACKS_CODE, SERVER_CODE> doProc )
 	{
-		//! データ更新してきました
-		is_EquipmentWeapon = true;
-		yield return null;
+		int serverCode = 0;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
 
 		//---------------------------------------------------
 		// 兵士の装備API（Weapons_Equipment.do）
 		//---------------------------------------------------
-		yield return null;
+		yield return Instance.StartCoroutine( Request<Barracks>( () => Barracks.setWeapon( Instance, GetuIdx( troopData.Uid, uIdxType.TROOPS ), weaponData.id ), ( code, result ) => { serverCode = code; serverResult = result; } ) );
 
-		//! データ更新してきました
-		while( is_EquipmentWeapon )
+		if( serverCode == 0 && serverResult == SERVER_CODE.OK )
 		{
-			yield return null;
+			// 装備の費用を払い、倉庫の武具を兵士に持たせる
+			SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
+			playerData.SetGold( playerData.gold - ShareCombine.Instance.GetRequireGoldEquipWEapon( weaponData ) );
+			ShareItemDB.Instance.DecrementWeaponStore( weaponData, 1 );
+			troopData.EquipWeapon( weaponData );
 		}
 
 		// 処理結果
 		if( doProc != null )
-			doProc( ( SERVER_BARRACKS_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
+			doProc( ( SERVER_BARRACKS_CODE )serverCode, serverResult );
 	}
 
 	// 兵士装備解除
 	public static IEnumerator Troops_UnEquip( TroopsData troopData, Action<SERVER_BARRACKS_CODE, SERVER_CODE> doProc )
 	{
-		//! データ更新してきました
-		is_UnEquipmentWeapon = true;
-		yield return null;
+		int serverCode = 0;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
+		WeaponParameterInformation weaponData = troopData.TownWeaponParam;
 
 		//---------------------------------------------------
 		// 兵士の装備解除API（Weapons_Unequipment.do）
 		//---------------------------------------------------
-		yield return null;
+		yield return Instance.StartCoroutine( Request<Barracks>( () => Barracks.unsetWeapon( Instance, GetuIdx( troopData.Uid, uIdxType.TROOPS ) ), ( code, result ) => { serverCode = code; serverResult = result; } ) );
 
-		//! データ更新してきました
-		while( is_UnEquipmentWeapon )
+		if( serverCode == 0 && serverResult == SERVER_CODE.OK && weaponData != null )
 		{
-			yield return null;
+			// はずす費用(ジュエル)を払い、武具を倉庫に戻す
+			SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
+			playerData.SetJewel( playerData.jewel - ShareCombine.Instance.GetRequireJewelUnEquipWeapon( weaponData ) );
+			ShareItemDB.Instance.IncrementWeaponStore( weaponData, 1 );
+			troopData.EquipWeapon( ( WeaponParameterInformation )null );
 		}
 		// 処理結果
 		if( doProc != null )
-			doProc( ( SERVER_BARRACKS_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
+			doProc( ( SERVER_BARRACKS_CODE )serverCode, serverResult );
 	}
 	#endregion
 
