@@ -14,8 +14,8 @@ public partial class GUI_TownB_SideKingdomInfo : GUI_TownB_SideContents
     public override void setupLayout(GUI_TownB_ContentsLayout layout)
     {
         var widget = this.GetComponent<UIWidget>();
-        widget.leftAnchor.target = layout.fitView;
-        widget.rightAnchor.target = layout.fitView;
-        widget.topAnchor.target = layout.fitView;
+        widget.leftAnchor.target = layout.middleTransform;
+        widget.rightAnchor.target = layout.middleTransform;
+        widget.topAnchor.target = layout.middleTransform;
     }
 }

@@ -66,6 +66,8 @@ public class UIInput : MonoBehaviour
 	public string value = "";
 	public List<EventDelegate> onSubmit = new List<EventDelegate>(), onChange = new List<EventDelegate>();
 	public UILabel label;
+	/// <summary>Whether the field has the keyboard focus; setting it true opens the keyboard on a device.</summary>
+	public bool isSelected;
 	/// <summary>What the keyboard's return key does: hands the text to the onSubmit list.</summary>
 	public void Submit() { current = this; EventDelegate.Execute(onSubmit); current = null; }
 }

@@ -15,6 +15,36 @@ public partial class GUI_TownB_FactoryLevelUp : GUI_TownB_Contents
 	[SerializeField]
 	private kgRingScrollView yWeaponsRing;
 
+	[SerializeField]
+	private UILabel yFactoryDescription;
+
+	[SerializeField]
+	private UILabel yMessageLabel;
+
+	[SerializeField]
+	private UISprite yMiniIcon;
+
+	[SerializeField]
+	private UILabel yLevelLabel;
+
+	[SerializeField]
+	private UILabel yRequireArea;
+
+	[SerializeField]
+	private UILabel yLackOfArea;
+
+	[SerializeField]
+	private UILabel yLackOfGold;
+
+	[SerializeField]
+	private UILabel yUpgradeTimeLabel;
+
+	[SerializeField]
+	private UIWidget yPlant;
+
+	[SerializeField]
+	private UILabel yPlantInfo;
+
 	private bool bLackOfArea;
 
 	private bool bLackOfGold;
@@ -79,20 +109,20 @@ public partial class GUI_TownB_FactoryLevelUp : GUI_TownB_Contents
 				{
 					if (factory_TYPE == FACTORY_TYPE.PLANT)
 					{
-						this.HeaderTitle = "研究所レベルアップ";
-						this.HeaderButtonPressActionName = "levelUpPlant";
+						this.title = "研究所レベルアップ";
+						this.subTitle = "levelUpPlant";
 					}
 				}
 				else
 				{
-					this.HeaderTitle = "防衛施設レベルアップ";
-					this.HeaderButtonPressActionName = "levelUpDefense";
+					this.title = "防衛施設レベルアップ";
+					this.subTitle = "levelUpDefense";
 				}
 			}
 			else
 			{
-				this.HeaderTitle = "兵舎レベルアップ";
-				this.HeaderButtonPressActionName = "levelUpBarracks";
+				this.title = "兵舎レベルアップ";
+				this.subTitle = "levelUpBarracks";
 			}
 			this.yRequireArea.text = this.TypeName;
 		}
@@ -122,9 +152,9 @@ public partial class GUI_TownB_FactoryLevelUp : GUI_TownB_Contents
 	public override void setupLayout(GUI_TownB_ContentsLayout layout, UIPanel root)
 	{
 		UIWidget component = base.GetComponent<UIWidget>();
-		component.leftAnchor.target = layout.UpperLeft;
-		component.rightAnchor.target = layout.UpperLeft;
-		component.topAnchor.target = layout.UpperLeft;
+		component.leftAnchor.target = layout.middleTransform;
+		component.rightAnchor.target = layout.middleTransform;
+		component.topAnchor.target = layout.middleTransform;
 	}
 
 	private void Awake()
@@ -145,15 +175,15 @@ public partial class GUI_TownB_FactoryLevelUp : GUI_TownB_Contents
 
 	private void OnEnable()
 	{
-		this.ySidePlayerData.Window.show(true);
-		this.ySidePlayerData.setY(this.ySidePlayerData.panel, 120f);
-		this.ySidePlayerData.panel.showItems(GUI_TownB_SidePlayerDataInfo.DataType.gold);
+		this.side.PlayerDataInfo.show(true);
+		this.side.setY(this.side.PlayerDataInfo, 120f);
+		this.side.PlayerDataInfo.showItems(GUI_TownB_SidePlayerDataInfo.DataType.gold);
 	}
 
 	private void OnDisable()
 	{
-		this.ySidePlayerData.restoreY(this.ySidePlayerData.panel);
-		this.ySidePlayerData.hide();
+		this.side.restoreY(this.side.PlayerDataInfo);
+		this.side.hide();
 		this.xScrollview.gameObject.SetActive(false);
 		this.yPlant.gameObject.SetActive(false);
 	}
@@ -177,8 +207,8 @@ public partial class GUI_TownB_FactoryLevelUp : GUI_TownB_Contents
 			if (this.isLackOfArea)
 			{
 				ShareAction.Instance.GameAction(ACTION.TAP, null);
-				GUI_TownB_AlertBasic alertBasic = GUI_TownB_AlertWindowEx.Instance.Windows.BasicAlert;
-				alertBasic.Depth = 650;
+				GUI_TownB_AlertBasic alertBasic = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+				alertBasic.thisWindow.panelDepth = 650;
 				string message = "国家ランクが足りません";
 				StringBuilder stringBuilder = new StringBuilder();
 				stringBuilder.AppendLine("まだレベルアップできる");
@@ -190,8 +220,8 @@ public partial class GUI_TownB_FactoryLevelUp : GUI_TownB_Contents
 			{
 				ShareAction.Instance.GameAction(ACTION.TAP, null);
 				int depth = GameSetting.Instance.MaxDepth - 1;
-				GUI_TownB_AlertBasic lackGoldAlert = GUI_TownB_AlertWindowEx.Instance.Windows.BasicAlert;
-				lackGoldAlert.Depth = depth;
+				GUI_TownB_AlertBasic lackGoldAlert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+				lackGoldAlert.thisWindow.panelDepth = depth;
 				lackGoldAlert.showLackGold(this.TypeName + "のレベルアップ", "レベルアップすることができません。");
 			}
 			else
@@ -210,8 +240,8 @@ public partial class GUI_TownB_FactoryLevelUp : GUI_TownB_Contents
 			if (resultCode != 0 || resCode != SERVER_CODE.OK)
 			{
 				ShareAction.Instance.GameAction(ACTION.TAP, null);
-				GUI_TownB_AlertBasic alertBasic = GUI_TownB_AlertWindowEx.Instance.Windows.BasicAlert;
-				alertBasic.Depth = GameSetting.Instance.MaxDepth - 1;
+				GUI_TownB_AlertBasic alertBasic = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+				alertBasic.thisWindow.panelDepth = GameSetting.Instance.MaxDepth - 1;
 				alertBasic.showServerCommonError(resultCode, resCode, null);
 			}
 			else
@@ -273,29 +303,29 @@ public partial class GUI_TownB_FactoryLevelUp : GUI_TownB_Contents
 		{
 			return;
 		}
-		this.yMessageLabel.text = string.Format("{0}を レベル{1} にしますか？", this.TypeName, this.xFactoryData.mLevel + 1);
-		this.yMiniIcon.spriteName = GUI_SpriteName.Instance.GetFactoryIcon(this.Type, this.xFactoryData.mLevel);
-		this.yLevelLabel.text = "レベル:" + this.xFactoryData.mLevel;
-		this.yLackOfArea.text = this.xFactoryData.mRequiredArea.ToString();
+		this.yMessageLabel.text = string.Format("{0}を レベル{1} にしますか？", this.TypeName, this.xFactoryData.Level + 1);
+		this.yMiniIcon.spriteName = GUI_SpriteName.instance.GetFactoryIcon(this.Type, this.xFactoryData.Level);
+		this.yLevelLabel.text = "レベル:" + this.xFactoryData.Level;
+		this.yLackOfArea.text = (this.xFactoryData.Level + 1).ToString();
 		this.yLackOfGold.text = this.xFactoryData.LevelUpCost.ToString("#,###0");
-		this.yUpgradeTimeLabel.text = ShareUtils.ToTimeString(this.xFactoryData.mUpgradeTime, this.abTimeFormat);
-		this.isLackOfArea = (this.xCastleData.Rank < this.xFactoryData.mRequiredArea);
+		this.yUpgradeTimeLabel.text = ShareUtils.ToTimeString(this.xFactoryData.NecessareyLevelUpTime, this.abTimeFormat);
+		this.isLackOfArea = (this.xCastleData.Rank < this.xFactoryData.Level + 1);
 		this.isLackOfGold = (this.xPlayerData.gold < this.xFactoryData.LevelUpCost);
 		this.enableBtLevelUp(!this.isLackOfGold && !this.isLackOfArea);
 		if (this.Type == FACTORY_TYPE.BARRACKS)
 		{
 			this.xScrollview.gameObject.SetActive(true);
 			BarracksData barracksData = this.xFactoryData as BarracksData;
-			if (barracksData.mWeaponRelease.Length == 0)
+			if (barracksData.NextLevelWeaponRecipeInfos.Length == 0)
 			{
-				this.yWeaponsRing.myItemCount = 0;
+				this.yWeaponsRing.count = 0;
 			}
 			else
 			{
-				WeaponRecipeParameterInformation[] array = (from weapon in barracksData.mWeaponRelease
-				orderby weapon.RECIPE.RARITY descending
+				WeaponRecipeParameterInformation[] array = (from weapon in barracksData.NextLevelWeaponRecipeInfos
+				orderby weapon.recipeCrystal.rarity descending
 				select weapon).ToArray<WeaponRecipeParameterInformation>();
-				this.yWeaponsRing.myItemCount = array.Length;
+				this.yWeaponsRing.count = array.Length;
 				int num;
 				UIWidget[] widgets;
 				this.yWeaponsRing.getAvailableWidget(out num, out widgets);
@@ -322,16 +352,16 @@ public partial class GUI_TownB_FactoryLevelUp : GUI_TownB_Contents
 				{
 					text = "城壁の耐久力";
 					DefenseData defenseData = this.xFactoryData as DefenseData;
-					num3 = defenseData.mCurrentHp;
-					num4 = defenseData.mMaximumHp;
+					num3 = defenseData.DefensePower;
+					num4 = defenseData.NextDefensePower;
 				}
 			}
 			else
 			{
 				text = "錬成できる結晶のレベル";
 				PlantData plantData = this.xFactoryData as PlantData;
-				num3 = plantData.mCurrentCrystalLevel;
-				num4 = plantData.mMaximumCrystalLevel;
+				num3 = plantData.Level;
+				num4 = plantData.Level + 1;
 			}
 			this.yPlantInfo.text = string.Format("{0}\n{1} → {2}", text, num3, num4);
 		}

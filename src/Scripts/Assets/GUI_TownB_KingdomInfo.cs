@@ -1,4 +1,5 @@
 using UnityEngine;
+using Share;
 
 public partial class GUI_TownB_KingdomInfo : GUI_TownB_Contents
 {
@@ -28,6 +29,21 @@ public partial class GUI_TownB_KingdomInfo : GUI_TownB_Contents
 
 	/// 本拠地所在地選択
 	[SerializeField] private GUI_TownB_AreaSelection ibf;
+
+	// プレイヤーID
+	[SerializeField] private UILabel ࢲ;
+
+	// 兵士生産力
+	[SerializeField] private UILabel iba;
+
+	// 総人口
+	[SerializeField] private UILabel ibb;
+
+	// 名声
+	[SerializeField] private UILabel ࡳ;
+
+	/// プレイヤー名編集ボタン
+	[SerializeField] private UIButton ibd;
 	#endregion	// serialize member
 
 
@@ -58,18 +74,18 @@ public partial class GUI_TownB_KingdomInfo : GUI_TownB_Contents
 		// 王宮情報取得
 		castleData = ShareFactoryDB.Instance.GetCastleData();
 		
-		playerName		= castleData.ࡕ;					// プレイヤー名を取得する
-		livingArea	= castleData.lcf;		// 活動地域エリア
-		homeTownArea	= castleData.ࡑ;		// 本拠地エリア
+		playerName		= castleData.UserName;					// プレイヤー名を取得する
+		livingArea	= castleData.Area;		// 活動地域エリア
+		homeTownArea	= castleData.Area2;		// 本拠地エリア
 
-		ࢲ.khq		= castleData.ࢁ.ToString();									// プレイヤーID
-		iba.khq		= castleData.lcb.ToString("#,###0");						// 魔力
-		ibb.khq		= castleData.lcc.ToString("#,###0");			// スタミナ
-		ࡳ.khq	= string.Format("{0:#,###0} / {1:#,###0}", castleData.lbz, castleData.ࠤ);	// スコア
+		ࢲ.text		= SharePlayerDB.instance.GetPlayerData().ID.ToString();									// プレイヤーID
+		iba.text		= castleData.SoldierProduction.ToString("#,###0");						// 魔力
+		ibb.text		= castleData.maxPopulation.ToString("#,###0");			// スタミナ
+		ࡳ.text	= string.Format("{0:#,###0} / {1:#,###0}", castleData.Fame, castleData.RequiredFame);	// スコア
 
-		ibc.ࡰ					= castleData.ࡕ;			// プレイヤー名
-		ibe.ࣈ	= castleData.lcf;			// 活動地域
-		ibf.ࣈ	= castleData.ࡑ;			// 本拠地所在地
+		ibc.value					= castleData.UserName;			// プレイヤー名
+		ibe.SelectArea	= castleData.Area;			// 活動地域
+		ibf.SelectArea	= castleData.Area2;			// 本拠地所在地
 	}
 	#endregion	// Unity function
 
@@ -86,7 +102,7 @@ public partial class GUI_TownB_KingdomInfo : GUI_TownB_Contents
 
 		// プロフィール情報の上書き
 		ShareFactoryDB.Instance.UpdateCastleDataAsync (
-			ibc.ࡰ,			// プレイヤー名
+			ibc.value,			// プレイヤー名
 			livingArea,		// 活動地域
 			homeTownArea,		// 本拠地所在地
 			(titleCode,serverCode) => 
@@ -94,8 +110,8 @@ public partial class GUI_TownB_KingdomInfo : GUI_TownB_Contents
 				// ローディング画面を非表示にする
 				GUI_ServerCommunicate.Instance.communicating = false;
 
-				GUI_TownB_AlertBasic _outChronoReel = GUI_TownB_AlertWindowEx.Instance.lpx.lqf;
-				_outChronoReel.ࢁ = 650;
+				GUI_TownB_AlertBasic _outChronoReel = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+				_outChronoReel.thisWindow.panelDepth = 650;
 
 				// サーバー側のエラー
 				if (serverCode != SERVER_CODE.OK || titleCode != SERVER_TITLE_CODE.OK) {
@@ -188,7 +204,7 @@ public partial class GUI_TownB_KingdomInfo : GUI_TownB_Contents
 		// プレイヤー名編集ボタン
 		UIEventListener.Get(ibd.gameObject).onClick += (go) =>
 		{
-			ibc.khj = true;
+			ibc.isSelected = true;
 		};
 	}
 	
@@ -197,8 +213,8 @@ public partial class GUI_TownB_KingdomInfo : GUI_TownB_Contents
 	//------------------------------------------------------------
 	private void showChangeAreaAlert()
 	{
-		var _outChronoReel = GUI_TownB_AlertWindowEx.Instance.lpx.lqf;
-		_outChronoReel.ࢁ = 650;
+		var _outChronoReel = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+		_outChronoReel.thisWindow.panelDepth = 650;
 		_outChronoReel.show("地域の設定を変更しました", "地域の設定は\n次回ランキング開始時に有効になります。");
 	}
 
@@ -211,26 +227,26 @@ public partial class GUI_TownB_KingdomInfo : GUI_TownB_Contents
 		// フォーカスを外したとき
 		ibc.onSubmit.Add( new EventDelegate( () => {
 			// 長さの調整
-			if( maxPlayerNameCount < ibc.ࡰ.Length ) {
-				ibc.ࡰ = ibc.ࡰ.Substring( 0, maxPlayerNameCount );
+			if( maxPlayerNameCount < ibc.value.Length ) {
+				ibc.value = ibc.value.Substring( 0, maxPlayerNameCount );
 			}
 			
 			// なにも入力されてない場合
-			if ( ibc.ࡰ == string.Empty ) {
-				ibc.ࡰ = "ムゲンナイツ";
+			if ( ibc.value == string.Empty ) {
+				ibc.value = "ムゲンナイツ";
 			}
 
 			// 名前を保存する
-			playerName = ibc.ࡰ;
+			playerName = ibc.value;
 			
 			// 名前の表示を入力する
-			ibc.label.khq = ibc.ࡰ;
+			ibc.label.text = ibc.value;
 		} ) );
 
 		// ユーザー名をタップしたとき
 		UIEventListener.Get(ibc.gameObject ).onClick += ( go ) => {
 			// 名前を戻す
-			ibc.ࡰ = playerName;
+			ibc.value = playerName;
 			ShareAction.Instance.GameAction( Share.ACTION.TAP );
 		};
 	}
