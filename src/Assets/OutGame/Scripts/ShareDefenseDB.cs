@@ -87,6 +87,14 @@ public class ShareDefenseDB {
 		return defenseInfo;
 	}
 
+	//!< 防衛テストに出す編成があるか
+	public bool ExistsDefenseTestTeamData {
+		get {
+			var info = GetDefenseInfo();
+			return info != null && (info.TroopsUids().Length > 0 || info.GetGuardianUid() != 0);
+		}
+	}
+
 	public GuardianInformation[] GetGuardianInfos() {
 		if (guardianInfoSet != null) { return guardianInfoSet; }
 

@@ -2038,6 +2038,59 @@ public partial class GameDataHolder
 	public void PvpTutorialCanceled()
 	{
 		ClearRentalTroopsData(true);
-		isAvailableCost = party.GetCost() <= ShareFactoryDB.Instance.GetCastleData().SoldierProduction;
+	}
+
+	/// <summary>
+	/// サーバーを使わずに遊ぶ時、チュートリアルの進行ステップを端末のチュートリアルデータが持つ休憩ポイントに合わせる
+	/// </summary>
+	/// <param name="restIndex">進行ステップ(合わせた休憩ポイントが返る)</param>
+	/// <returns>チュートリアルデータが進行ステップを持っていた時</returns>
+	public bool CheckTutorialDebugSetting(ref int restIndex)
+	{
+		NewGameTutorialData tutorialData = ShareTutorial.NowInstance.GetNewGameTutorialData();
+		if (tutorialData.IsFinished || tutorialData.step <= 0)
+		{
+			return false;
+		}
+		restIndex = tutorialData.step;
+		return true;
+	}
+
+	/// <summary>
+	/// チュートリアルのクエストで手に入れた部隊が手元に無ければ、初期部隊以外の手持ちの部隊から選び直す
+	/// </summary>
+	public void CheckTutorialQuestGetTroopUids()
+	{
+		NewGameTutorialData tutorialData = ShareTutorial.NowInstance.GetNewGameTutorialData();
+		ShareTroopsDB troopsDB = ShareTroopsDB;
+		int[] questUids = (tutorialData.initQuestGroup ?? new int[0]).Where(uid => troopsDB.GetTroopsDataByUid(uid) != null).ToArray();
+		if (questUids.Length == 0)
+		{
+			int[] defaultUids = tutorialData.initTroopsGroup ?? new int[0];
+			TroopsData[] troops = troopsDB.GetDataSet() ?? new TroopsData[0];
+			questUids = troops.Select(t => t.Uid).Where(uid => !defaultUids.Contains(uid)).ToArray();
+			if (questUids.Length == 0)
+			{
+				questUids = troops.Select(t => t.Uid).ToArray();
+			}
+		}
+		tutorialData.initQuestGroup = questUids;
+	}
+
+	/// <summary>
+	/// VSチュートリアルを終えた褒美のガーディアンを、まだ一体も持っていなければ付与する
+	/// </summary>
+	public void AddTutorialGetGaurdian()
+	{
+		ShareDefenseDB defenseDB = ShareDefenseDB.ins;
+		GuardianData[] guardians = defenseDB.GetGuardianDataSet() ?? new GuardianData[0];
+		GuardianInformation[] infos = defenseDB.GetGuardianInfos();
+		if (guardians.Length > 0 || infos == null || infos.Length == 0)
+		{
+			return;
+		}
+		GuardianInformation info = infos[0];
+		GuardianParameterInformation param = new GuardianParameterInformation(info.element, info.baseHP, info.baseATK, info.baseRUN, info.personarity, false, new int[4], GuardianAdjustmentInformation.NewRand(), info.guardianType);
+		defenseDB.guardianDataSet = new GuardianData[] { new GuardianData(1, info.guardianNo, param) };
 	}
 }

@@ -3032,7 +3032,7 @@ public class CityMain : MonoBehaviour
 			case TownTutorial.TARGET_LIST.TROOPS_LIST_TOP:
 				{
 					GUI_TownB_TroopsList troopsList = parent.getContents<GUI_TownB_TroopsList>();
-					Share.TroopsData[] troopsDatas = (troopsList != null) ? troopsList._troops : null;
+					Share.TroopsData[] troopsDatas = (troopsList != null) ? troopsList.troops_ : null;
 					if (troopsDatas != null && troopsDatas.Length > 0)
 					{
 						var ring = (troopsList != null) ? troopsList.GetComponentInChildren<kgRingScrollView>() : null;
@@ -3069,7 +3069,7 @@ public class CityMain : MonoBehaviour
 					GUI_TownB_HelperInfo[] helperInfo = GameObject.FindObjectsOfType<GUI_TownB_HelperInfo>();
 					if (helperInfo != null && helperInfo.Length > 0)
 					{
-						var normalHelper = helperInfo.FirstOrDefault(w => w._HelperType == GUI_TownB_HelperInfo.HelperType.normalHelper);	///< 一人しかいないのでそれを探す
+						var normalHelper = helperInfo.FirstOrDefault(w => w.HelperData != null);	///< 一人しかいないのでそれを探す
 						var button = (normalHelper != null) ? normalHelper.GetComponentInChildren<UIButton>() : null;
 						if (button != null)
 						{
@@ -3098,7 +3098,7 @@ public class CityMain : MonoBehaviour
 				{
 					// 選択項目は一番先頭
 					GUI_TownB_ItemList itemList = parent.getContents<GUI_TownB_ItemList>();
-					object[] itemDatas = (itemList != null) ? itemList._itemDM._data : null;
+					object[] itemDatas = (itemList != null) ? itemList.view.currentParams : null;
 					if (itemDatas != null && itemDatas.Length > 0)
 					{
 						var ring = (itemList != null) ? itemList.GetComponentInChildren<kgRingScrollView>() : null;
@@ -3474,7 +3474,7 @@ public class CityMain : MonoBehaviour
 			case TownTutorial.TARGET_LIST.TROOPS_LIST_TOP:
 				{
 					GUI_TownB_TroopsList troopsList = uiManager.getContents<GUI_TownB_TroopsList>();
-					Share.TroopsData[] troopsDatas = (troopsList != null) ? troopsList._troops : null;
+					Share.TroopsData[] troopsDatas = (troopsList != null) ? troopsList.troops_ : null;
 					if (troopsDatas != null && troopsDatas.Length > 0)
 					{
 						if (data.TapTarget == TownTutorial.TARGET_LIST.TROOPS_LIST_TOP)
@@ -3487,14 +3487,14 @@ public class CityMain : MonoBehaviour
 						}
 						
 						var ring = (troopsList != null) ? troopsList.GetComponentInChildren<kgRingScrollView>() : null;
-						var col = (ring != null) ? ring.checkButtonCollider : null;
+						var col = (ring != null) ? ring.touchRect : null;
 						if (col == null || !col.enabled)
 						{
 							return false;
 						}
 						if (col.Raycast(_ray, out this._hit, Mathf.Infinity))
 						{
-							Vector3 hitPoint = ring._ringScrollPanel.transform.InverseTransformPoint(this._hit.point);
+							Vector3 hitPoint = ring.wigetsContainer.transform.InverseTransformPoint(this._hit.point);
 							int widgetNo = 0;
 							UIWidget widget = ring.getWidgetOnHit(new Vector2(hitPoint.x, -hitPoint.y), out widgetNo);
 							if (widget == null)
@@ -3503,7 +3503,7 @@ public class CityMain : MonoBehaviour
 							}
 							
 							GUI_TownB_UnitSimpleView unit = widget.GetComponent<GUI_TownB_UnitSimpleView>();
-							Share.TroopsData data2 = unit.OBJ as Share.TroopsData;
+							Share.TroopsData data2 = unit.data as Share.TroopsData;
 							if (data2 != null)
 							{
 								// ターゲット指定が入っていて、指定先ではない
@@ -3526,18 +3526,18 @@ public class CityMain : MonoBehaviour
 			case TownTutorial.TARGET_LIST.WEAPON_LIST_TOP:
 				{
 					GUI_TownB_ItemList itemList = uiManager.getContents<GUI_TownB_ItemList>();
-					object[] itemDatas = (itemList != null) ? itemList._itemDM._data : null;
+					object[] itemDatas = (itemList != null) ? itemList.view.currentParams : null;
 					if (itemDatas != null && itemDatas.Length > 0)
 					{
 						var ring = (itemList != null) ? itemList.GetComponentInChildren<kgRingScrollView>() : null;
-						var col = (ring != null) ? ring.checkButtonCollider : null;
+						var col = (ring != null) ? ring.touchRect : null;
 						if (col == null || !col.enabled)
 						{
 							return false;
 						}
 						if (col.Raycast(_ray, out this._hit, Mathf.Infinity))
 						{
-							Vector3 hitPoint = ring._ringScrollPanel.transform.InverseTransformPoint(this._hit.point);
+							Vector3 hitPoint = ring.wigetsContainer.transform.InverseTransformPoint(this._hit.point);
 							int widgetNo = 0;
 							UIWidget widget = ring.getWidgetOnHit(new Vector2(hitPoint.x, -hitPoint.y), out widgetNo);
 							if (widget == null)
@@ -3554,7 +3554,7 @@ public class CityMain : MonoBehaviour
 									return false;
 								}
 								
-								Share.CrystalParameterInformation crystalData = item.OBJ as Share.CrystalParameterInformation;
+								Share.CrystalParameterInformation crystalData = item.data as Share.CrystalParameterInformation;
 								if (crystalData != null)
 								{
 									if (widgetNo != 0)
@@ -3567,7 +3567,7 @@ public class CityMain : MonoBehaviour
 							}
 							else if (data.TapTarget == TownTutorial.TARGET_LIST.WEAPON_RECIPE_TOP)
 							{
-								Share.WeaponRecipeParameterInformation recipe = item.OBJ as Share.WeaponRecipeParameterInformation;
+								Share.WeaponRecipeParameterInformation recipe = item.data as Share.WeaponRecipeParameterInformation;
 								if (recipe != null)
 								{
 									if (widgetNo != 0)
@@ -3580,7 +3580,7 @@ public class CityMain : MonoBehaviour
 							}
 							else if (data.TapTarget == TownTutorial.TARGET_LIST.WEAPON_LIST_TOP)
 							{
-								Share.WeaponParameterInformation weapon = item.OBJ as Share.WeaponParameterInformation;
+								Share.WeaponParameterInformation weapon = item.data as Share.WeaponParameterInformation;
 								if (weapon != null)
 								{
 									if (widgetNo != 0)
@@ -3603,7 +3603,7 @@ public class CityMain : MonoBehaviour
 						GUI_TownB_HelperInfo[] helperInfo = GameObject.FindObjectsOfType<GUI_TownB_HelperInfo>();
 						if (helperInfo != null && helperInfo.Length > 0)
 						{
-							var normalHelper = helperInfo.FirstOrDefault(w => w._HelperType == GUI_TownB_HelperInfo.HelperType.normalHelper);	///< 一人しかいないのでそれを探す
+							var normalHelper = helperInfo.FirstOrDefault(w => w.HelperData != null);	///< 一人しかいないのでそれを探す
 							var buttons = (normalHelper != null) ? normalHelper.GetComponentsInChildren<UIButton>() : null;
 							if (buttons != null)
 							{
