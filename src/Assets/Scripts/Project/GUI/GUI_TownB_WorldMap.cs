@@ -100,6 +100,39 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 	[SerializeField]
 	UIButton closeButton;
 
+	[SerializeField]
+	UISprite questIconSprite;
+
+	[SerializeField]
+	UILabel questTypeLbl;
+
+	[SerializeField]
+	UISprite questListWindowSprite;
+
+	[SerializeField]
+	UISprite stageListWindowSprite;
+
+	[SerializeField]
+	UISprite normalQuestMark;
+
+	[SerializeField]
+	UISprite technicalQuestMark;
+
+	[SerializeField]
+	UISprite specialQuestMark;
+
+	[SerializeField]
+	UISprite questScrollUpArrow;
+
+	[SerializeField]
+	UISprite questScrollDownArrow;
+
+	[SerializeField]
+	UISprite stageScrollUpArrow;
+
+	[SerializeField]
+	UISprite stageScrollDownArrow;
+
 	UIRoot uiRoot;
 
 	Share.QUEST_TYPE previousQuestType;
@@ -340,11 +373,11 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 			base.StopCoroutine(bonusTimeLimitCoroutine);
 			bonusTimeLimitCoroutine = null;
 		}
-		ࡖ.ࡰ = QuestIconSpriteName;
-		ito.khq = QuestTypeLabel;
-		ࡖ.MakePixelPerfect();
-		itq.ࡰ = ListWindowSpriteName;
-		ito.khq = QuestTypeLabel;
+		questIconSprite.spriteName = QuestIconSpriteName;
+		questTypeLbl.text = QuestTypeLabel;
+		questIconSprite.MakePixelPerfect();
+		questListWindowSprite.spriteName = ListWindowSpriteName;
+		questTypeLbl.text = QuestTypeLabel;
 		List<int> list = new List<int>();
 		for (int i = 0; i < questButtons.Length; i++)
 		{
@@ -356,9 +389,9 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 			{
 				questButtons[i].gameObject.SetActive(true);
 				Share.QuestData questData = CurrentQuests[CurrentQuests.Length - 1 - i];
-				questButtons[i].ࢁ = questData;
-				questButtons[i].ࡼ = QuestType;
-				int num = questData.ࢄ;
+				questButtons[i].questData = questData;
+				questButtons[i].questType = QuestType;
+				int num = questData.MapNo;
 				num = ShareUtils.ClampIndex(num, CurrentMapPoints.Length);
 				if (!list.Contains(num))
 				{
@@ -421,7 +454,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 					GUI_TownB_QuestButton questButton = array[i];
 					questButton.UpdateTimeLeft();
 				}
-				if (questTitle.ࢁ != null)
+				if (questTitle.questData != null)
 				{
 					questTitle.UpdateTimeLeft();
 				}
@@ -432,10 +465,10 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 
 	void CreateStageList(int questIndex)
 	{
-		ࡰ.ࡰ = ListWindowSpriteName;
+		stageListWindowSprite.spriteName = ListWindowSpriteName;
 		Share.StageData[] stages = CurrentQuests[questIndex].stages;
-		questTitle.ࢁ = CurrentQuests[questIndex];
-		questTitle.ࡼ = QuestType;
+		questTitle.questData = CurrentQuests[questIndex];
+		questTitle.questType = QuestType;
 		for (int i = 0; i < stageButtons.Length; i++)
 		{
 			if (i >= stages.Length)
@@ -445,7 +478,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 			else
 			{
 				stageButtons[i].gameObject.SetActive(true);
-				stageButtons[i].ࢩ = stages[stages.Length - 1 - i];
+				stageButtons[i].stageData = stages[stages.Length - 1 - i];
 			}
 		}
 		stageScrollView.enabled = true;
@@ -502,7 +535,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 
 	IEnumerator ChangeMap()
 	{
-		GameObject gameObject = ࠊ.gameObject;
+		GameObject gameObject = mapOverlay;
 		gameObject.SetActive(true);
 		TweenAlpha.Begin(gameObject, 0.3f, 1f);
 		yield return new WaitForSeconds(0.3f);
@@ -549,9 +582,9 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 
 	void ToggleQuestTypeChangeButtons()
 	{
-		ࢽ.gameObject.SetActive(QuestType == Share.QUEST_TYPE.NORMAL);
-		ࢲ.gameObject.SetActive(QuestType == Share.QUEST_TYPE.TECHNICAL);
-		itp.gameObject.SetActive(QuestType == Share.QUEST_TYPE.SPECIAL);
+		normalQuestMark.gameObject.SetActive(QuestType == Share.QUEST_TYPE.NORMAL);
+		technicalQuestMark.gameObject.SetActive(QuestType == Share.QUEST_TYPE.TECHNICAL);
+		specialQuestMark.gameObject.SetActive(QuestType == Share.QUEST_TYPE.SPECIAL);
 	}
 
 	void UpdateButtonChildrenColor(UIButton button)
@@ -647,7 +680,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 			TownProperties.selectedStageIndex = stageIndex;
 			Share.StageData stageData = CurrentQuests[CurrentQuestIndex].stages[stageIndex];
 			Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
-			if (stageData.population <= playerData.lfx)
+			if (stageData.population <= playerData.population)
 			{
 				helperSelect.gameObject.SetActive(true);
 			}
@@ -665,7 +698,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 	public void OnClickCloseBox()
 	{
 		iTween.Stop(base.gameObject, true);
-		TownProperties.ࣅ = true;
+		TownProperties.isButtonUse = true;
 		base.gameObject.SetActive(false);
 		mapRoot.localScale = zoomOutScale;
 		mapRoot.localPosition = Vector3.zero;
@@ -679,8 +712,8 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 		bool canScroll = questScrollView.shouldMoveVertically;
 		bool flag = canScroll && questScrollBar.value > 0f;
 		bool flag2 = canScroll && questScrollBar.value < 1f;
-		ࡔ.gameObject.SetActive(flag);
-		itr.gameObject.SetActive(flag2);
+		questScrollUpArrow.gameObject.SetActive(flag);
+		questScrollDownArrow.gameObject.SetActive(flag2);
 	}
 
 	void OnDragFinishedStageScrollView()
@@ -688,8 +721,8 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 		bool canScroll = stageScrollView.shouldMoveVertically;
 		bool flag = canScroll && stageScrollBar.value > 0f;
 		bool flag2 = canScroll && stageScrollBar.value < 1f;
-		ࢃ.gameObject.SetActive(flag);
-		its.gameObject.SetActive(flag2);
+		stageScrollUpArrow.gameObject.SetActive(flag);
+		stageScrollDownArrow.gameObject.SetActive(flag2);
 	}
 
 	public void CheckTimeOverQuest(Action onAvailable)
@@ -708,7 +741,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 					SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 					if (serverCode != Share.SERVER_CODE.OK)
 					{
-						GUI_TownB_AlertBasic lqf = GUI_TownB_AlertWindowEx.Instance.lpx.lqf;
+						GUI_TownB_AlertBasic lqf = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
 						lqf.thisWindow.panelDepth = 1000;
 						lqf.showServerCommonError(0, serverCode, new Action(OnClickCloseBox));
 					}
@@ -757,7 +790,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 	{
 		get
 		{
-			int pointIndex = CurrentQuests[CurrentQuestIndex].ࢄ;
+			int pointIndex = CurrentQuests[CurrentQuestIndex].MapNo;
 			return ShareUtils.ClampIndex(pointIndex, CurrentMapPoints.Length);
 		}
 	}
