@@ -7,6 +7,16 @@ using Share;
 /// </summary>
 public partial class GUI_TownB_TroopsSimpleStatus : MonoBehaviour {
     /// <summary>
+    /// 値なしの文字色.
+    /// </summary>
+    private static readonly Color LabelColor_No_Value = new Color32(0x50, 0x40, 0x1f, 0xff);
+
+    [SerializeField] UILabel _stateLabel_Atk;
+    [SerializeField] UILabel _stateLabel_GageCount;
+    [SerializeField] UILabel _stateLabel_Def;
+    [SerializeField] UILabel _stateLabel_Speed;
+
+    /// <summary>
     /// No Value色.
     /// </summary>
     private Color noValueColor;
@@ -39,9 +49,9 @@ public partial class GUI_TownB_TroopsSimpleStatus : MonoBehaviour {
     /// </summary>
     public void setEvolutionTroopsInfo(TroopsInformation info, int currentGage) {
 
-        var data = info.evolutions.GetTroopsLevel1Data();
+        var data = info.ParamInfo.GetTroopsLevel1Data();
         // 新しい情報であれば
-        bool isNew = ShareFlagDB.instance.IsNewTroopsInfo( data.last_update_time );
+        bool isNew = ShareFlagDB.instance.IsNewTroopsInfo( data.No );
 
         isNewStatus = isNew;
 
@@ -77,19 +87,19 @@ public partial class GUI_TownB_TroopsSimpleStatus : MonoBehaviour {
 		
 		_stateLabel_Atk.color = Color.white;
 
-		string cost_color16 = ((Color32)noValueColor).UILabelColorText();
+		string cost_color16 = Utils.UILabelColorText((Color32)noValueColor);
 
 		// 部隊レベル.
 		if( is_detail ) {
-			string inc_color16 = ((Color32)TroopsData.INCREASE_ATK_COLOR).UILabelColorText();
+			string inc_color16 = Utils.UILabelColorText((Color32)TroopsData.INCREASE_ATK_COLOR);
 
 			string cost_str = cost_color16;
-			if (! data.IsHpNormal ()) {
+			if (data.IsLevelMax) {
 				// 赤
 				cost_str += "[FF0000]{0}[-]";
 			} else {
 				// 上がっていたら.
-				if( data.isMaxHpUp ) {
+				if( data.CanExceedLimit ) {
 					cost_str += inc_color16 + "{0}[-]";
 				} else {
 					cost_str += "{0}";
@@ -98,24 +108,24 @@ public partial class GUI_TownB_TroopsSimpleStatus : MonoBehaviour {
 			cost_str += "/";
 
 			// 上昇値のステータスあったら青にしてあげる.
-			string max_text = (data.isMaxHpUp) ? "{1}{2}[-]" : "{2}";
+			string max_text = (data.CanExceedLimit) ? "{1}{2}[-]" : "{2}";
 			cost_str += max_text + "[-]";
 
 			string lv_str = (data.IsLevelMax) ? "最大" : data.Level.ToString();
 
 			_stateLabel_Atk.text =
-				string.Format (cost_str,lv_str, inc_color16, data.DispHp );
+				string.Format (cost_str,lv_str, inc_color16, data.LimitExceedMaxLevel );
         } else {
 			_stateLabel_Atk.text =
                 // ここは値を表示するのみ.
 
-				string.Format("{0}{1}/{2}[-]" , cost_color16 , data.Level , data.kindInfo.lv_max );
+				string.Format("{0}{1}/{2}[-]" , cost_color16 , data.Level , data.TroopsParam.LevelMax );
 		}
 
 		// 必殺技ゲージ情報を作る.
-		var gageInfo = data.TroopsInfo.unitInfo.specialAttackInfo;
-        if( gageInfo != null && gageInfo.turnCount != 0 ) {
-			_stateLabel_GageCount.text = string.Format("{0}/{1}" , currentGage , gageInfo.reqAttackPoint );
+		var gageInfo = data.TroopsInfo.SpecialAttack;
+        if( gageInfo != null && gageInfo.skillLevel != 0 ) {
+			_stateLabel_GageCount.text = string.Format("{0}/{1}" , currentGage , data.SpecialAttackRecastComboCount );
 		} else {
 			_stateLabel_GageCount.text = "--/--";
 		}

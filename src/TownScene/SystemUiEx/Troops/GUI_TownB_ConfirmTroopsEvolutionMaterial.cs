@@ -10,6 +10,7 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 		[ SerializeField ] GUI_TownB_TroopsSimpleStatus		currentStatus;
 		[ SerializeField ] GUI_TownB_TroopsSimpleStatus		evolvedStatus;
 		[ SerializeField ] UIButton							evolutionButton;
+		[ SerializeField ] UILabel							priceLabel;
 
 		GUI_TownB_ItemInfoViewS[]							itemViews;
 		Share.TroopsData									troops;
@@ -23,6 +24,8 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 		{
 				public GUI_TownB_UnitSimpleView				_unitPrefab;
 				public int									itemViewMergin = 2;
+				public Transform							_bgItemViews;
+				public UISprite								_itemSimpleViewNoText;
 		}
 
 		public void show(Share.TroopsData data)
@@ -38,14 +41,14 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 
     void Awake()
     {
-				defaultPriceColor		= ࢌ.kfm;
+				defaultPriceColor		= priceLabel.color;
 				setupSimpleStateViews();
 				observeEvt();
     }
 
 		void OnEnable()
 		{
-				side.ࠂ.showItems(GUI_TownB_SidePlayerDataInfo.DataType.gold);
+				side.PlayerDataInfo.showItems(GUI_TownB_SidePlayerDataInfo.DataType.gold);
 		}
 
 		void OnDisable()
@@ -68,27 +71,27 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 				setupItemSimpleViews(mats.Length);
 				var itemDB = ShareItemDB.Instance;
 				var itemDic = mats
-						.Select(m => m.ࢸ)
+						.Select(m => m.id)
 						.Distinct()
 						.Select(no => itemDB.GetEvolutionMaterialStoreByNo(no))
-						.ToDictionary(s => s.ࡇ, s => s.lea);
+						.ToDictionary(s => s.no, s => s.holdCount);
 				var stackItemDic = new Dictionary<int, int>(itemDic);
 				for (int i=0; i<mats.Length; i++) {
 						var v					= itemViews[i];
 						Share.ItemMaterialParameterInformation mat = mats[i];
-						v.setItemMaterial(mat, itemDic[mat.ࢸ], true);
-						int count				= stackItemDic[mat.ࢸ];
-						v.lvz					= 0 < count;
+						v.setItemMaterial(mat, itemDic[mat.id], true);
+						int count				= stackItemDic[mat.id];
+						v.isLit					= 0 < count;
 						count--;
-						stackItemDic[mat.ࢸ]	= count;
+						stackItemDic[mat.id]	= count;
 				}
 
 				int price				= evolutionInfo.DetailInfo.EvolutionGold;
-				ࢌ.khq	= price.ToString("#,###0");
+				priceLabel.text	= price.ToString("#,###0");
 				
 				// 金欠の場合は赤くしておく
 				var pData				= SharePlayerDB.instance.GetPlayerData();
-				ࢌ.kfm	= (pData.ࡉ < price) ? Color.red : defaultPriceColor;
+				priceLabel.color	= (pData.gold < price) ? Color.red : defaultPriceColor;
 		}
 
 		void setupSimpleStateViews()
@@ -112,14 +115,14 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 						view.setDepth(10);
 						var position			= bg.transform.localPosition;
 						var row				= i % 3;
-						position.y			-= bg.ࡉ * row + setup.itemViewMergin * row;
+						position.y			-= bg.height * row + setup.itemViewMergin * row;
 						var maxRow				= (num < 3) ? (num - 1) : 2;
-						position.y			+= (bg.ࡉ + setup.itemViewMergin) / 2.0f * maxRow;
+						position.y			+= (bg.height + setup.itemViewMergin) / 2.0f * maxRow;
 						if (3 < num) {
 								if (i < 3) {
-										position.x		-= (bg.ࠔ + setup.itemViewMergin) / 2.0f;
+										position.x		-= (bg.width + setup.itemViewMergin) / 2.0f;
 								} else {
-										position.x		+= (bg.ࠔ + setup.itemViewMergin) / 2.0f;
+										position.x		+= (bg.width + setup.itemViewMergin) / 2.0f;
 								}
 						}
 						bg.transform.localPosition	= position;
@@ -131,16 +134,16 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 		{
 				var action	= ShareAction.Instance;
 				var main		= controller.getContents<GUI_TownB_TroopsStatus>();
-				currentStatus.ࢻ.onLongPressed	+= (view) => {
+				currentStatus.simpleView.onLongPressed	+= (view) => {
 						action.GameAction(ACTION.LONG_PRESS);
-						main.Show(view.lum as Share.TroopsData, true);
+						main.Show(view.data as Share.TroopsData, true);
 				};
-				evolvedStatus.ࢻ.onLongPressed	+= (view) => {
-						if (evolvedStatus.lyc) {
+				evolvedStatus.simpleView.onLongPressed	+= (view) => {
+						if (evolvedStatus.isNewStatus) {
 								return;
 						}
 						action.GameAction(ACTION.LONG_PRESS);
-						main.Show(view.lum as Share.TroopsData, true);
+						main.Show(view.data as Share.TroopsData, true);
 				};
 				UIEventListener.Get(evolutionButton.gameObject).onClick += (go) => {
 						if (evolutionState == EVOLUTION_TROOPS_STATE.OK) {
@@ -181,8 +184,8 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 						GUI_ServerCommunicate.Instance.communicating	= false;
 						if (barracksCode != SERVER_BARRACKS_CODE.OK || serverCode != SERVER_CODE.OK) {
 								ShareAction.Instance.GameAction(ACTION.TAP);
-								var act					= GUI_TownB_AlertWindowEx.Instance.lpx.lqf;
-								act.ࢁ					= controller.ltc.ࣉ - 1;
+								var act					= GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+								act.thisWindow.panelDepth					= controller.fade.depth - 1;
 								act.showServerCommonError((int)barracksCode, serverCode);
 								return;
 						}
@@ -196,7 +199,7 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 				ShareAction.Instance.GameAction(ACTION.START, "Troops");
 				int no						= evolved.No;
 				RARITY rare				= evolved.TroopsParam.Rarity;
-				string name				= evolved.TroopsInfo.DetailInfo.lkw;
+				string name				= evolved.Name;
 				SingletonMonoBehaviour<GachaOpen>.Instance.Play(no, rare, name, null, () => {
 						setEnableBtEvent(true);
 						controller.Back(true);
@@ -206,11 +209,11 @@ public partial class GUI_TownB_ConfirmTroopsEvolutionMaterial : GUI_TownB_Conten
 		void setEnableBtEvent(bool enable)
 		{
 				evolutionButton.collider.enabled		= enable;
-        var navi				= controller.ࡀ;
-        navi.ltq.collider.enabled		= enable;
-        navi.ࣂ.collider.enabled		= enable;
-				currentStatus.ࢻ.collider.enabled	= enable;
-				evolvedStatus.ࢻ.collider.enabled	= enable;
+        var navi				= controller.navigate;
+        navi.leftBt.collider.enabled		= enable;
+        navi.rightBt.collider.enabled		= enable;
+				currentStatus.simpleView.collider.enabled	= enable;
+				evolvedStatus.simpleView.collider.enabled	= enable;
 		}
 
 		#region implements

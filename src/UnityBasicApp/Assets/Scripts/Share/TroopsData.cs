@@ -73,6 +73,8 @@ namespace Share
 		
 		public static Color			        NewColor			{ get { return Color.cyan; } }
 		public static Color			        PvpColor			{ get { return new Color32(  0, 102, 255, 255 ); } }
+		public static Color			        INCREASE_ATK_COLOR	{ get { return new Color32(  0, 102, 255, 255 ); } }
+		public static Color			        SPECIAL_COLOR		{ get { return new Color32(  0, 102, 255, 255 ); } }
 		public TroopsData(int no)
 		{
 			m_no = no;
@@ -560,6 +562,81 @@ namespace Share
 			}
 			
 			return specialAttackInfo.GetRecastComboCountByLevel(skilLlevel);
+		}
+		
+		/// <summary>
+		/// 戦闘データ上の武将パラメータ
+		/// </summary>
+		private GameData.GeneralParameter GeneralParam {
+			get {
+				GameData gameData = GameDataHolder.Instance.GameData;
+				return ( gameData != null ) ? gameData.GetGeneralParameter(No) : null;
+			}
+		}
+		
+		/// <summary>
+		/// 戦闘データ上の武将レベルパラメータ
+		/// </summary>
+		private GameData.GeneralLevelParameter GeneralLevelParam {
+			get {
+				GameData gameData = GameDataHolder.Instance.GameData;
+				GameData.GeneralLevelParameter levelParam;
+				if ( gameData == null || TroopsParam == null || !gameData.GetGeneralLevelParameter(TroopsParam.LevelType, Level, out levelParam, true) )
+				{
+					return null;
+				}
+				return levelParam;
+			}
+		}
+		
+		/// <summary>
+		/// 武将名 (戦闘データ上の名前)
+		/// </summary>
+		public string Name {
+			get {
+				GameData.GeneralParameter general = GeneralParam;
+				return ( general != null ) ? general.GeneralName : string.Empty;
+			}
+		}
+		
+		/// <summary>
+		/// 体力 (武将の最大体力 + レベル補正)
+		/// </summary>
+		public int hp {
+			get {
+				GameData.GeneralParameter general = GeneralParam;
+				if ( general == null )
+				{
+					return 0;
+				}
+				GameData.GeneralLevelParameter levelParam = GeneralLevelParam;
+				return (int)( general.MaxVitality + ( ( levelParam != null ) ? levelParam.MaxVitalityAdd : 0f ) );
+			}
+		}
+		
+		/// <summary>
+		/// 防衛 (防衛チームでの体力補正)
+		/// </summary>
+		public int defence {
+			get {
+				GameData.GeneralLevelParameter levelParam = GeneralLevelParam;
+				return ( levelParam != null ) ? (int)levelParam.DefenseMaxVitalityAdd : 0;
+			}
+		}
+		
+		/// <summary>
+		/// 素早さ (兵士の最大移動速度)
+		/// </summary>
+		public float speed {
+			get {
+				GameData.GeneralParameter general = GeneralParam;
+				if ( general == null )
+				{
+					return 0f;
+				}
+				GameData.SoldierParameter soldier = GameDataHolder.Instance.GameData.GetSoldierParameter(general.UnitType, 0, false, general.ModelType);
+				return ( soldier != null ) ? soldier.MaxMoveSpeed : 0f;
+			}
 		}
 	}
 }
