@@ -128,6 +128,17 @@ namespace Share
         public int maxHp =>
             this._MaxHp;
 
+        // 有利効果の値 (maxHp) は有利効果の種類の能力に足される
+        public int Attack =>
+            ((this._WeaponAdvantage == WEAPON_ADVANTAGE_TYPE.ATTACK) ? this._MaxHp : 0);
+
+        public int SortieGauge =>
+            ((this._WeaponAdvantage == WEAPON_ADVANTAGE_TYPE.SORTIE_GAUGE) ? this._MaxHp : 0);
+
+        // 兵役を減らす有利効果の種類は無い
+        public int PopulationLostReduce =>
+            0;
+
         public WeaponEquipmentCondition[] conditionEx
         {
             get

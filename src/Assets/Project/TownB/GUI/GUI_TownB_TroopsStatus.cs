@@ -174,7 +174,7 @@ public partial class GUI_TownB_TroopsStatus :
 		else             { _atk.text   = orgVal.ToString(); }
 	} }
 	public Int32	Speed	{ set{
-		Int32 orgVal = TroopsInfo.TroopsData.speed;
+		Int32 orgVal = (Int32)TroopsInfo.TroopsData.speed;
 		if( value != 0 ) { _speed.text = String.Format( "{0}(+{1})", orgVal, value ); }
 		else             { _speed.text = orgVal.ToString(); }
 	} }
@@ -195,7 +195,7 @@ public partial class GUI_TownB_TroopsStatus :
 		_storeNum.text = String.Format( "{0}体所持", ShareTroopsDB.inst.GetStoreNumOfTroops(_troopsInfo.ParamInfo.No) );
 		
 		if( _lock != null ){
-		_lock.isLocked = TroopsInfo.TroopsData.isLocked;
+		_lock.isLocked = TroopsInfo.TroopsData.IsLocked;
 		}
 	}}
 	//-------------------------------------------
@@ -390,9 +390,9 @@ public partial class GUI_TownB_TroopsStatus :
 			Atk   = 0;
 			Speed = 0;
 		} else {
-			Hp  = weapon.hpUp;
-			Atk   = weapon.atkUp;
-			Speed = weapon.speedUp;
+			Hp  = 0;
+			Atk   = weapon.Attack;
+			Speed = 0;
 		}
 	}
 
@@ -440,7 +440,7 @@ public partial class GUI_TownB_TroopsStatus :
 		_troopsType.text      = "タイプ：" + ShareTroopsDB.inst.TroopsTypeStr( this.TroopsInfo.DetailInfo.TroopsType );
 
 		//----- キャラクタ名 -----
-		CharaName = Prestige.name;
+		CharaName = troopsData.Name;
 
 		//----- レア度(星表示) -----
 		Rarity = Soldier.Rarity;
@@ -449,14 +449,14 @@ public partial class GUI_TownB_TroopsStatus :
 		String tmp = evrovel.unity.Utils.UILabelColorText( new Color32(0x50, 0x40, 0x1f, 0) );
 		{
 			String  maxStr;
-			if( troopsData.isStaminaMax == false ){ maxStr =     troopsData.stamina.ToString(); }
+			if( troopsData.IsLevelMax == false ){ maxStr =     troopsData.Level.ToString(); }
 			else                       { maxStr = "最大"; }
 
-			if( troopsData.isStaminaUp == true ){
-				String yellow = evrovel.unity.Utils.UILabelColorText( Share.TroopsData.StaminaUpColor );
-				_stamina.text = String.Format( "{0}{1}{2}[-]/{1}{3}[-][-]", tmp, yellow, maxStr, troopsData.maxStamina );
+			if( troopsData.CanExceedLimit == true ){
+				String yellow = evrovel.unity.Utils.UILabelColorText( Share.TroopsData.INCREASE_ATK_COLOR );
+				_stamina.text = String.Format( "{0}{1}{2}[-]/{1}{3}[-][-]", tmp, yellow, maxStr, troopsData.LimitExceedMaxLevel );
 			} else {
-				_stamina.text   = String.Format( "{0}{1}/{2}[-]", tmp, maxStr, troopsData.maxStamina );
+				_stamina.text   = String.Format( "{0}{1}/{2}[-]", tmp, maxStr, troopsData.LimitExceedMaxLevel );
 			}
 		}
 	
