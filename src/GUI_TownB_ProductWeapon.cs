@@ -10,6 +10,8 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
     public partial class Prefab
     {
         public GUI_TownB_ItemSimpleView itemSimpleView;
+
+        public UISprite itemSimpleViewNoText;
     }
 
     [Serializable]
@@ -26,6 +28,9 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
 
     [SerializeField]
     private UIButton produceButton;
+
+    [SerializeField]
+    private UILabel referenceCostText;
 
     private GUI_TownB_ItemSimpleView weaponSimpleView;
 
@@ -102,7 +107,7 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
     {
         // 武器
         var weaponPair = ShareItemDB.Instance.GetWeaponStorePairByNo(_weaponReceipInfo.crystalNoInRecipe, SUCCESS_GRADE.NORMAL);
-        weaponSimpleView.setWeapon(weaponPair.Key, weaponPair.Value.possesionTotal, weaponPair.Value.possesionAppend, false);
+        weaponSimpleView.setWeapon(weaponPair.first, weaponPair.second.successGrade, weaponPair.second.holdCount, false);
 
         refreshRequireMaterialsUI();
         refreshGoldText();
@@ -132,9 +137,9 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
             var item = itemsSimpleView[i];
 
             // 現在の所持数
-            var stockPair = itemDB.GetWeaponMaterialStorePairByNo(itemMat.ID);
+            var stockPair = itemDB.GetWeaponMaterialStorePairByNo(itemMat.id);
 
-            int stockCount = stockPair == null ? 0 : stockPair.Value.possesionAppend;
+            int stockCount = stockPair == null ? 0 : stockPair.second.holdCount;
 
             item.setItemMaterial(itemMat, stockCount, false);
 
@@ -151,7 +156,7 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
             }
 
 
-            item.isEnough = stockCount >= needPossessionCount;
+            item.isLit = stockCount >= needPossessionCount;
 
             listItemmat.Add(itemMat);
         }
@@ -183,13 +188,13 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
                 // 素材不足
                 case SERVER_BARRACKS_CODE.GEN_WEAPON_LACK_MATERIAL:
                     ShareAction.Instance.GameAction(ACTION.TAP);
-                    alert.alertBasic.activeWindow = window;
+                    alert.alertBasic.thisWindow.panelDepth = window;
                     alert.alertBasic.show("素材が足りません", "この武具の生産に必要な\n素材が不足しているため\n生産することができません。", (Action)null);
                     break;
                 //　ゴールド不足
                 case SERVER_BARRACKS_CODE.GEN_WEAPON_LACK_GOLD:
                     ShareAction.Instance.GameAction(ACTION.TAP);
-                    alert.alertBasic.activeWindow = window;
+                    alert.alertBasic.thisWindow.panelDepth = window;
                     alert.alertBasic.showLackGold("この武具の生産", "生産することができません。");
                     break;
                 case SERVER_BARRACKS_CODE.OK:
@@ -239,7 +244,7 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
 
     public override void setupLayout(GUI_TownB_ContentsLayout contentsLayout, UIPanel panel)
     {
-        var contents = transform.findComponentInChildren<UIWidget>(false);
+        var contents = evrovel.unity.ComponentExtensions.findComponentInChildren<UIWidget>(transform, false);
 
         contents.topAnchor.target = contentsLayout.middleTransform;
         contents.leftAnchor.target = contentsLayout.middleTransform;
@@ -259,7 +264,7 @@ public partial class GUI_TownB_ProductWeapon : GUI_TownB_Contents
             return;
         }
 
-        parent.materials.DestroyAllChildren();
+        evrovel.unity.Utils.DestroyAllChildren(parent.materials);
         itemsSimpleView = new GUI_TownB_ItemInfoViewS[matCount];
 
         for (int i = 0; i < matCount; i++)

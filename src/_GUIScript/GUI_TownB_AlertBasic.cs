@@ -28,8 +28,8 @@ public partial class GUI_TownB_AlertBasic : GUI_TownB_AlertContentBase {
 		thisWindow.onShow += () => {
 			
 			float height = bgSprite.height;
-			bgSprite.height = height - 0.01f;
-			bgSprite.height = height;
+			bgSprite.height = (int)(height - 0.01f);
+			bgSprite.height = (int)height;
 		};
 	}
 
@@ -69,6 +69,12 @@ public partial class GUI_TownB_AlertBasic : GUI_TownB_AlertContentBase {
 	public bool closeOnly{
 		get{ return _closeOnly; }
 		set{ _closeOnly = value; }
+	}
+	bool _playSE = true;
+	// 閉じるタップで効果音を鳴らすか
+	public bool playSE{
+		get{ return _playSE; }
+		set{ _playSE = value; }
 	}
 
 	public void show(string title, string msg, System.Action onOk = null)
@@ -281,6 +287,9 @@ public partial class GUI_TownB_AlertBasic : GUI_TownB_AlertContentBase {
 		GameObject tapObj = _btBG.gameObject;
 		UIEventListener.Get(tapObj).onClick += ( GameObject cmp ) =>{
 
+			if(playSE){
+				ShareAction.Instance.GameAction(ACTION.OK);
+			}
 			if(closeOnly){
 				if(_onOk != null){
 					_onOk();
@@ -297,5 +306,6 @@ public partial class GUI_TownB_AlertBasic : GUI_TownB_AlertContentBase {
 	void OnDisable()
 	{
 		closeOnly = false;
+		playSE = true;
 	}
 }

@@ -199,7 +199,7 @@ public partial class GUI_TownB_OtherSubMenu : GUI_TownB_SubMenu
 			if( isRegisteredBridge ) {
 				var window = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
 				window.thisWindow.panelDepth = 150;
-				window.ࢺ = false;
+				window.closeOnly = false;
 				window.show( "BRIDGEに登録済み", "BRIDGEに登録済みです。\nデータはバックアップされています。", null );
 			} else {
 				// 確認を表示

@@ -15,7 +15,7 @@ public class GUI_TownB_ProductWeaponMaterial : GUI_TownB_PlantProductBase {
     /// <summary> 素材の生産時間. </summary>
     protected override CrystalParameterInformation.ProductTime productTime {
         get {
-            return this.crystal.materialProductTime;
+            return this.crystal.almostSuccessProductTimeEx;
         }
     }
 
@@ -37,11 +37,11 @@ public class GUI_TownB_ProductWeaponMaterial : GUI_TownB_PlantProductBase {
         base.showing();
 
         //ソート.
-        this._baseMaterials = this.crystal.materials.OrderByDescending((mat) => (int)mat.itemKind).ToArray();
+        this._baseMaterials = this.crystal.materialInfos.OrderByDescending((mat) => (int)mat.rarity).ToArray();
 
         //表示.
-        this._materialList.Length = this._baseMaterials.Length;
-        this._materialList.updatePosition(this._materialList.currentIndex);
+        this._materialList.count = this._baseMaterials.Length;
+        this._materialList.updatePosition(this._materialList._scrollBarSize);
 
         int startIndex;
         UIWidget[] widgets;
@@ -78,13 +78,13 @@ public class GUI_TownB_ProductWeaponMaterial : GUI_TownB_PlantProductBase {
             if (code != SERVER_PLANT_CODE.OK || apiCode != SERVER_CODE.OK) {
                 ShareAction.Instance.GameAction(ACTION.TAP, null);
                 var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
-                alert.BtnIndex = this.parentController.container.index - 1;
+                alert.thisWindow.panelDepth = this.controller.fade.depth - 1;
                 alert.showServerCommonError((int)code, apiCode, null);
             } else {
                 ShareAction.Instance.GameAction(ACTION.START, "Crystal");
                 SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.BackTown(false);
 
-                this.parentController.Close(true);
+                this.controller.Close(true);
             }
         });
     }
