@@ -49,7 +49,7 @@ namespace UnityEngine
 		public Material[] materials { get => new[] { sharedMaterial }; set => sharedMaterial = value.Length > 0 ? value[0] : null; }
 	}
 	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
-	public class Mesh : Object { }
+	public class Mesh : Object { public Vector2[] uv = new Vector2[0]; }
 	public class ParticleSystem : Component
 	{
 		public float startSpeed = 5f, startSize = 1f, gravityModifier;
@@ -66,6 +66,7 @@ namespace UnityEngine
 		private readonly System.Collections.Generic.List<Particle> particles = new System.Collections.Generic.List<Particle>();
 		public int particleCount => particles.Count;
 		public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color32 color) { particles.Add(new Particle { position = position, velocity = velocity, size = size, lifetime = lifetime, color = color }); }
+		public void Emit(int count) { for (int i = 0; i < count; i++) Emit(transform.position, Vector3.zero, startSize, startLifetime, startColor); }
 		public int GetParticles(Particle[] buffer) { int n = System.Math.Min(buffer.Length, particles.Count); particles.CopyTo(0, buffer, 0, n); return n; }
 		public void SetParticles(Particle[] buffer, int size) { particles.Clear(); for (int i = 0; i < size; i++) if (buffer[i].lifetime > 0f) particles.Add(buffer[i]); }
 	}
@@ -73,11 +74,13 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
+		public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 		public virtual bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
 	}
 	public class BoxCollider : Collider
 	{
 		public Vector3 center, size = Vector3.one;
+		public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.Scale(transform.lossyScale, size));
 		public override bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
 		{
 			hitInfo = new RaycastHit();
