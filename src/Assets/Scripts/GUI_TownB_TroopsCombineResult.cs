@@ -384,7 +384,7 @@ public partial class GUI_TownB_TroopsCombineResult : MonoBehaviour
 		string prev	= string.Empty;
 		string strPrev = troopsLevelUpData[0].strLevel;
 		
-		if (_troopsData._isCombine)
+		if (_troopsData.CanExceedLimit)
 		{
 			if (_outputCount > 0)
 			{

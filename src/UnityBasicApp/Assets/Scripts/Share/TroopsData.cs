@@ -116,6 +116,16 @@ namespace Share
 		}
 		
 		/// <summary>
+		/// 次のレベルまでの残り経験値 (累計経験値から)
+		/// </summary>
+		public int onceExp {
+			get	{
+				int nextExp = ShareTroopsDB.inst.GetTotalExpRequireNextLevelUp(Level, No, LimitExceedCount);
+				return ( nextExp > Exp ) ? ( nextExp - Exp ) : 0;
+			}
+		}
+		
+		/// <summary>
 		/// 兵士のスキルレベル。各兵士の必殺攻撃に用いる
 		/// </summary>
 		public int	SkillLevel	{

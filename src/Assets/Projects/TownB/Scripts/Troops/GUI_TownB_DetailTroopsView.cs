@@ -35,7 +35,7 @@ public partial class GUI_TownB_DetailTroopsView:MonoBehaviour{
         var releaseTroops = data.TroopsInfo;
         var grayColor = Utils.UILabelColorText(new Color32(0x50,0x40,0x1f,0));
         var maxString = data.IsLevelMax ? "最大" : data.Level.ToString();
-        if (data.IsSpecial) {
+        if (data.CanExceedLimit) {
             var blueColor = Utils.UILabelColorText (Share.TroopsData.SPECIAL_COLOR);
             _levelLabel.text = string.Format ("{0}{1}{2}[-]/{1}{3}[-][-]", grayColor, blueColor, maxString,data.LimitExceedMaxLevel);
         } else {
@@ -48,8 +48,8 @@ public partial class GUI_TownB_DetailTroopsView:MonoBehaviour{
             _skillLvLabel.text = "--/--";
         }
 
-        _attackLabel.text = string.Format("{0}{1}[-]", Utils. UILabelColorText (_orgColor), isSkip ? data.AttackWithWeapon : data.attackInsurance);
-        _sortieLabel.text = string.Format("{0}{1}[-]", Utils. UILabelColorText (_orgColor), isSkip ? data.TownSortieGauge : data.sortieGaugeInsurance);
+        _attackLabel.text = string.Format("{0}{1}[-]", Utils. UILabelColorText (_orgColor), isSkip ? data.AttackWithWeapon : data.BattleAttack);
+        _sortieLabel.text = string.Format("{0}{1}[-]", Utils. UILabelColorText (_orgColor), isSkip ? data.TownSortieGauge : data.BaseSortieGauge);
         if (!data.IsLevelMax) {
             _restExpLabel.text = data.onceExp.ToString ();
             var nextExp = ShareTroopsDB.inst.GetTotalExpRequireNextLevelUp( data.Level,data.No, data.LimitExceedCount);
