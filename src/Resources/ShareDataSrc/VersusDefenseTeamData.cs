@@ -197,7 +197,7 @@ namespace Share
 					defInfo= shareFactoryDB.GetDefenseLevelInfoByLevel(tLevel);
 				}
 
-				return (defInfo!=null)?(defInfo.BossLevel):0;				
+				return (defInfo!=null)?(defInfo.Level):0;				
 			}
 		}
 		
@@ -254,11 +254,11 @@ namespace Share
 				defInfo = shareDefenseDB.GetDefenseInfo();
 
 				if( this.castleLevel==0){
-					this.castleLevel = ShareFactoryDB.Instance.GetCastleData().CastleLevel;
+					this.castleLevel = ShareFactoryDB.Instance.GetCastleData().Rank;
 				}
 				
 				if( this.turretLevel==0 ){
-					this.turretLevel = ShareFactoryDB.Instance.GetDefenseData().currentLevel;
+					this.turretLevel = ShareFactoryDB.Instance.GetDefenseData().Level;
 				}
 
 			}
@@ -279,7 +279,7 @@ namespace Share
 				CastleWallInformation     castleWall = defInfo.GetCastelWallInfo( i );
 
 				//守護者設置フラグの判定.
-				if( castleWall.IsGuardianInstalled ){
+				if( castleWall.isGuardian ){
 					wallData.Guardian   = castleWall.getGuardianData();
 					wallData.TroopsSet  = null;
 				}else{

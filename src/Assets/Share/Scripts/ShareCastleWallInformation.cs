@@ -110,13 +110,13 @@ namespace Share
 
 		// 防衛データのセット
 		public int SetTroopsData(int index, TroopsData troops) {
-			return SetTroopsUid(index, troops.uid);
+			return SetTroopsUid(index, troops.Uid);
 		}
 
 		// 指定箇所を返す
 		// 未検出の場合は-1を返す
 		public int FindSlotIndex(TroopsData troops) {
-			return FindSlotIndex(troops.uid);
+			return FindSlotIndex(troops.Uid);
 		}
 
 		// ガーディアン
@@ -135,7 +135,7 @@ namespace Share
 				if (i == _exceptTroopsNo) { continue; }
 				TroopsData troops = GetTroops(i);
 				if (troops == null) { continue; }
-				costSum += troops.cost.constCost;
+				costSum += troops.TroopsParam.LeaderPoint;
 			}
 
 			return costSum;
@@ -150,7 +150,7 @@ namespace Share
 				if (i == _exceptTroopsNo) { continue; }
 				TroopsData troops = GetTroops(i);
 				if (troops == null) { continue; }
-				baseNos.Add(troops.cost.baseNo);
+				baseNos.Add(troops.TroopsParam.Level1No);
 			}
 
 			return baseNos.ToArray();

@@ -38,7 +38,7 @@ namespace Share
 			get {
 				if(formationLevel <= 0) {
 					var defData = ShareFactoryDB.Instance.GetDefenseData();
-					return defData.factionLv;
+					return defData.Level;
 				}
 				return formationLevel;
 			}
@@ -90,7 +90,7 @@ namespace Share
 					if(wallIndex == _exceptWallNo && troopsIndex == _exceptTroopsNo) { continue; }
 					TroopsData data = wallInfo.GetTroops(troopsIndex);
 					if(data == null) { continue; }
-					tempUidSet.Add(data.uid);
+					tempUidSet.Add(data.Uid);
 				}
 			}
 			return tempUidSet.ToArray();

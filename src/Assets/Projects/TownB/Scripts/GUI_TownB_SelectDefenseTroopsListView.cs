@@ -15,7 +15,7 @@ public class GUI_TownB_SelectDefenseTroopsListView : GUI_TownB_TroopsListView{
     int _nAddCost;
 
     public GUI_TownB_SelectDefenseTroopsListView(GUI_TownB_TroopsList.SelectDefenseInfo info) : base(GUIEnum.UnitSimpleViewType.defense){
-        sortRule = new[]{
+        sortTypes = new[]{
             Share.SORT_TROOPS_TYPE.RARITY,
             Share.SORT_TROOPS_TYPE.ELEMENT,
             Share.SORT_TROOPS_TYPE.UNIT,
@@ -26,15 +26,15 @@ public class GUI_TownB_SelectDefenseTroopsListView : GUI_TownB_TroopsListView{
             Share.SORT_TROOPS_TYPE.TROOPS_TYPE
         };
         _defenseInfo = info;
-        _castleWallInfo = _defenseInfo.defense.GetCastelWallInfo (info.part);
+        _castleWallInfo = _defenseInfo.defenseInfo_.GetCastelWallInfo (info.castleWallId);
 
         _useTroopsUids = _castleWallInfo.GetTroopsUids ();
         _useView = new GUI_TownB_UnitSimpleView[_useTroopsUids.Length]; 
-        _useTroops = info.defense.TroopsUids (info.part, info.lineNo);
+        _useTroops = info.defenseInfo_.TroopsUids (info.castleWallId, info.pos_);
 
-        _nCost = info.defense.kCost;
-        _nUsedCost = info.defense.GetCost (info.part, info.lineNo);
-        _nAddCost = _castleWallInfo.GetCost (info.lineNo);
+        _nCost = info.defenseInfo_.castleCost;
+        _nUsedCost = info.defenseInfo_.GetCost (info.castleWallId, info.pos_);
+        _nAddCost = _castleWallInfo.GetCost (info.pos_);
     }
 
     public int nCost{
@@ -57,7 +57,7 @@ public class GUI_TownB_SelectDefenseTroopsListView : GUI_TownB_TroopsListView{
         foreach (var item in _useView) {
             if (item != null) {
                 item.hideInfoLabel ();
-                item.selectFlg = 0;
+                item.lvg = 0;
             }
         }
         base.Dispose ();
@@ -70,33 +70,33 @@ public class GUI_TownB_SelectDefenseTroopsListView : GUI_TownB_TroopsListView{
             var simple = view [i];
             var troops = data [i];
 
-            var currentIndex = _useTroopsUids.kgIndexOf (a => a == troops.uid);
+            var currentIndex = _useTroopsUids.kgIndexOf (a => a == troops.Uid);
             if (0 <= currentIndex) {
                 simple.showInfoLabelWithFrame (infoText (currentIndex), Color.red,  120);
-                simple.selectFlg = 1;
+                simple.lvg = 1;
                 _useView [currentIndex] = simple;
                 simple.selectError = SelectError.NONE;
                 continue;
             } else {
                 var _currentIndex = _useView.kgIndexOf (a => a == simple);
                 if (0 <= _currentIndex) {
-                    simple.selectFlg = 0;
+                    simple.lvg = 0;
                     simple.hideInfoLabel ();
                     _useView [_currentIndex] = null;
                 }
             }
 
-            if (_useTroops.Any (a => a == troops.uid)) {
-                simple.selectFlg = 1;
+            if (_useTroops.Any (a => a == troops.Uid)) {
+                simple.lvg = 1;
                 simple.selectError = SelectError.OTHER_LINE;
                 simple.showInfoLabel ("選択不可");
-            } else if (nCost - nUsedCost - troops.DefenseParameterInformation.DefenseCost < 0) {
-                simple.selectFlg = 1;
+            } else if (nCost - nUsedCost - troops.TroopsParam.LeaderPoint < 0) {
+                simple.lvg = 1;
                 simple.selectError = SelectError.COST_OVER;
                 simple.showInfoLabel ("コスト\nオーバー");
             } else {
                 simple.selectError = SelectError.NONE;
-                simple.selectFlg = 0;
+                simple.lvg = 0;
                 simple.hideInfoLabel ();
             }
 
@@ -126,6 +126,6 @@ public class GUI_TownB_SelectDefenseTroopsListView : GUI_TownB_TroopsListView{
     }
 
     string infoText(int index){
-        return _defenseInfo.lineNo == index ? "選択中" :  (index+1).ToString() ;
+        return _defenseInfo.pos_ == index ? "選択中" :  (index+1).ToString() ;
     }
 }

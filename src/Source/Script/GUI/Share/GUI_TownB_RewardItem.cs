@@ -32,25 +32,25 @@ public partial class GUI_TownB_RewardItem : MonoBehaviour
 		switch( inItem.rewardType )
 		{
 		case PVP_REWARD_TYPE.TROOPS:
-			TroopsInformation troop_info = ShareTroopsDB.inst.GetTroopsInfoByNo( inItem.Id );
-			setTroops( troop_info, inItem.num );
+			TroopsInformation troop_info = ShareTroopsDB.inst.GetTroopsInfoByNo( inItem.dataId );
+			setTroops( troop_info, inItem.value );
 			break;
 		case PVP_REWARD_TYPE.CRYSTAL:
-			GuardianInformation crystal_info = ShareDefenseDB.ins.GetGuardianInfoByNo( inItem.Id );
-			setCrystal( crystal_info, inItem.crystalLv, inItem.num );
+			GuardianInformation crystal_info = ShareDefenseDB.ins.GetGuardianInfoByNo( inItem.dataId );
+			setCrystal( crystal_info, inItem.crystalLv, inItem.value );
 			break;
 		case PVP_REWARD_TYPE.WEAPON:
-			WeaponParameterInformation weapon_info = ShareItemDB.Instance.GetWeaponParamInfoByNo( inItem.Id );
-			setWeapon( weapon_info, inItem.num );
+			WeaponParameterInformation weapon_info = ShareItemDB.Instance.GetWeaponParamInfoByNo( inItem.dataId );
+			setWeapon( weapon_info, inItem.value );
 			break;
 		case PVP_REWARD_TYPE.GOLD:
-			setGold( inItem.num );
+			setGold( inItem.value );
 			break;
 		case PVP_REWARD_TYPE.FRIENDPOINT:
-			setFriendPoint( inItem.num );
+			setFriendPoint( inItem.value );
 			break;
 		case PVP_REWARD_TYPE.JEWEL:
-			setJewel( inItem.num );
+			setJewel( inItem.value );
 			break;
 		default:
 			setEmpty();
@@ -86,7 +86,7 @@ public partial class GUI_TownB_RewardItem : MonoBehaviour
 		mSpriteIcon.gameObject.SetActive( false );
 		m_Troops.set( inTroops );
 		mLevel.gameObject.SetActive( false );
-		setRarity( inTroops.param.rarity );
+		setRarity( inTroops.ParamInfo.Rarity );
 		setNum( inNum );
 	}
 
@@ -107,9 +107,9 @@ public partial class GUI_TownB_RewardItem : MonoBehaviour
 	{
 		m_Troops.hide();
 		mSpriteIcon.gameObject.SetActive( true );
-		mSpriteIcon.spriteName = GUI_SpriteName.instance.GetWeaponIcon( inWeapon.weaponCategory );
+		mSpriteIcon.spriteName = GUI_SpriteName.instance.GetWeaponIcon( inWeapon.type );
 		mLevel.gameObject.SetActive( false );
-		setRarity( inWeapon.weaponRarity );
+		setRarity( inWeapon.rarity );
 		setNum( inNum );
 	}
 
@@ -179,9 +179,9 @@ public partial class GUI_TownB_RewardItem : MonoBehaviour
 		public void set( TroopsInformation inInfo )
 		{
 			GUI_SpriteName sprite_name = GUI_SpriteName.instance;
-			mSlot.spriteName	= sprite_name.GetTroopsSlotImage( inInfo.param.cardPosition );
-			mEntry.spriteName	= sprite_name.GetAttackType( inInfo.param.job );
-			mElement.spriteName	= sprite_name.GetElementType( inInfo.param.property );
+			mSlot.spriteName	= sprite_name.GetTroopsSlotImage( inInfo.ParamInfo.No );
+			mEntry.spriteName	= sprite_name.GetAttackType( inInfo.ParamInfo.AttackIcon );
+			mElement.spriteName	= sprite_name.GetElementType( inInfo.ParamInfo.Element );
 		}
 		//! 表示するか
 		public void show( bool inFlag = true )
