@@ -9,6 +9,9 @@ public partial class GUI_TownB_ProductGuardian : GUI_TownB_PlantProductBase {
     [SerializeField]
     /// <summary> 単純ガーディアンコンポーネント. </summary>
     GUI_TownB_GuardianSimpleView _simpleGuardianPrefab = null;
+    [SerializeField]
+    /// <summary> 単純ガーディアンを置く層. </summary>
+    UIWidget _productGuardianConfirmLayer = null;
     #endregion
 
     /// <summary> 単純ガーディアンコンポーネント. </summary>
@@ -17,7 +20,7 @@ public partial class GUI_TownB_ProductGuardian : GUI_TownB_PlantProductBase {
     /// <summary> ガーディアンの生産時間. </summary>
     protected override CrystalParameterInformation.ProductTime productTime {
         get {
-            return this.crystal.guardianProductTime;
+            return this.crystal.normalSuccessProductTimeEx;
         }
     }
 
@@ -30,7 +33,7 @@ public partial class GUI_TownB_ProductGuardian : GUI_TownB_PlantProductBase {
         }
 
         this.crystal = crystal;
-        this.parentController.Open(GUIEnum.MainContents.ProductGuardian);
+        this.controller.Open(GUIEnum.MainContents.ProductGuardian);
     }
 
     protected override void showing() {
@@ -40,19 +43,19 @@ public partial class GUI_TownB_ProductGuardian : GUI_TownB_PlantProductBase {
 
     #region Private In Methods
     protected override void onProduct() {
-        GUI_ServerCommunicate.Instance.loading = true;
-        ShareProduction.Instance.StartGuardianProductionAsync(this.crystal.id, (code, apiCode) => {
-            GUI_ServerCommunicate.Instance.loading = false;
-            if (code != SERVER_PLANT_CODE.NONE || apiCode != SERVER_CODE.NONE) {
+        GUI_ServerCommunicate.Instance.communicating = true;
+        ShareProduction.Instance.StartGuardianProductionAsync(this.crystal.getID, (code, apiCode) => {
+            GUI_ServerCommunicate.Instance.communicating = false;
+            if (code != SERVER_PLANT_CODE.OK || apiCode != SERVER_CODE.OK) {
                 ShareAction.Instance.GameAction(ACTION.TAP, null);
-                var alert = GUI_TownB_AlertWindowEx.singleton.alertContainer.basicAlert;
-                alert.BtnIndex = this.parentController.container.index - 1;
+                var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+                alert.thisWindow.panelDepth = this.controller.panel.depth - 1;
                 alert.showServerCommonError((int)code, apiCode, null);
             } else {
                 ShareAction.Instance.GameAction(ACTION.START, "Crystal");
                 SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.BackTown(false);
 
-                this.parentController.Close(true);
+                this.controller.Close(true);
             }
         });
     }
