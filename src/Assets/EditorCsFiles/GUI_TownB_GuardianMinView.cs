@@ -5,6 +5,8 @@ public partial class GUI_TownB_GuardianMinView : MonoBehaviour
 {
 	[SerializeField] UISprite _mask;
 	[SerializeField] UISprite _elemIcon;
+	public enum type { normal, sell }
+	public type viewType { get; set; }
 	public int depth{get{return GetComponent<UISprite>().depth;}set{var main = GetComponent<UISprite>();var diff = value - main.depth;main.depth+= diff; _mask.depth += diff ; _elemIcon.depth += diff;}
 }
 

@@ -19,9 +19,9 @@ public class GUI_TownB_SelectDefenseGuardianListView : GUI_TownB_GuardianListVie
 
 			if(uid == data.UniqNo){
 				view.showInfoLabelWithFrame("使用中", Color.red, 120 );
-				view.isMarked=true;
+				view.isLocked=true;
 			}else{
-				view.isMarked=false;
+				view.isLocked=false;
 				view.hideInfoLabel();
 			}
 		}

@@ -36,7 +36,7 @@ public class GUI_TownB_SelectSellGuardianListView : GUI_TownB_GuardianListView
 			}
 			return;
 		} else {
-			view.isMarked = true;
+			view.isLocked = true;
 			selectedGuardians.RemoveAt(index);
 			updateUi(new[] {data}, new[]{view});
 			for(int i=index; i < selectedGuardians.Count; i++) {
@@ -58,7 +58,7 @@ public class GUI_TownB_SelectSellGuardianListView : GUI_TownB_GuardianListView
 			int v_index = selectedGuardians.IndexOf(data);
 			if(0 <= v_index) {
 				view.showInfoLabelWithFrame((v_index + 1).ToString(), 46);
-				view.isMarked = true;
+				view.isLocked = true;
 				view.selectError = Share.SELECT_ERROR.NONE;
 				_selectedViews[v_index] = view;
 			} else {
@@ -68,13 +68,13 @@ public class GUI_TownB_SelectSellGuardianListView : GUI_TownB_GuardianListView
 				}
 				view.hideInfoLabel();
 				view.selectError = Share.SELECT_ERROR.NONE;
-				view.isMarked = false;
+				view.isLocked = false;
 				if(_usedUid==data.UniqNo) {
-					view.isMarked = true;
+					view.isLocked = true;
 					view.showInfoLabelWithFrame("使用中", Color.red, 92);
 					view.selectError = Share.SELECT_ERROR.USED;
 				} else if( data.IsLocked ) {
-					view.isMarked = true;
+					view.isLocked = true;
 					view.showInfoLabel("保護" );
 					view.selectError = Share.SELECT_ERROR.LOCKED;
 				}

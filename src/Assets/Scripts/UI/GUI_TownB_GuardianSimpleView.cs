@@ -19,6 +19,7 @@ public partial class GUI_TownB_GuardianSimpleView : GUI_TownB_SimpleView
 	[SerializeField] UISprite _slot1_icon;
 	[SerializeField] UISprite _slot2_icon;
 	[SerializeField] UILabel _no_data_info;
+	[SerializeField] UISprite _new_icon;
 
 	private bool				_fIsLocked;
 
@@ -40,6 +41,8 @@ public partial class GUI_TownB_GuardianSimpleView : GUI_TownB_SimpleView
 		}
 		
 	}}
+
+	public bool					isNew	{ get { return _new_icon.gameObject.activeSelf; } set { _new_icon.gameObject.SetActive(value); } }
 
 	public bool					slot1_visible	{ get { return _fIsSlot1Visible; } set {
 		_fIsSlot1Visible = value;

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
+using evrovel.unity.linq;
 
 public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 {
@@ -241,11 +242,9 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 		_scrollView.getAvailableWidget<GUI_TownB_GuardianSimpleView>(out availableCount, out views);
 		for(int i=0 ; i!=views.Length ; ++i){
 			var view = views[i];
-			view.enable = false;
+			view.enableTouch = false;
 			view.hideInfoLabel();
 			view.removeButtionComponent();
-			view.isPressed = false;
-			view.isSelected = false;
 		}
 		sort(false);
 
@@ -323,7 +322,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 			key = (g) => g.ParamInfo.Personality; isAsc = false;
 			break;
 		case Share.SORT_GUARDIAN_TYPE.AVAILABILITY:
-			key = (g) => g.availability; break;
+			key = (g) => g.UniqNo; break;
 		}
 
 		return new ShareUtils.OrderInfo<Share.GuardianData>(key, isAsc);
@@ -384,7 +383,6 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 			var guardian = _guardianDataSet[index];
 
 			controller.onDisableAtOnce += ()=>{
-				w.GetComponent<GUI_TownB_GuardianSimpleView>().isPressed = false;
 			};
 
 			{ // 画面に表示したいといフラグ初期値
@@ -419,7 +417,7 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 			{ // ガーディアン売却モード
 				var view = w.GetComponent<GUI_TownB_GuardianSimpleView>();
 				// 選択状態ではない場合.
-				if(view.stateSelect == GUI_TownB_GuardianSimpleView.SELECT_STATE.NONE){
+				if(view.selectError == Share.SELECT_ERROR.NONE){
 					var sortData = _status as GUI_TownB_SelectSellGuardianListView;
 					// 売却リストへ追加.
 					sortData.selectGuardian(_guardianDataSet[index], view);
