@@ -19,8 +19,8 @@ public class GUI_TownB_AlertGuardianDataOver : GUI_TownB_AlertContentBase
 	{
 		this.onClose = onClose;
 		this.titleText = "ガーディアンの所持枠がいっぱいです";
-		this.alertRoot.isExpansion = isLimitTroops;
-		this.alertRoot.isButtonPositionUpdate = isLimitTroops;
+		this.useExtendBar = isLimitTroops;
+		this.useOkBtnSize = isLimitTroops;
 		this.show();
 	}
 
