@@ -6,6 +6,10 @@ public partial class SwipeBattle : MonoBehaviour
 	// Charge started from this unit slot
 	private int new_charge_Sideid = 0;
 
+	// Special attack recast (combos) of the leader slot and of the last slot
+	private int new_special_attack_recast_time = 0;
+	private int new_generalindex_spawn_recast_time = 0;
+
 	// Sortie gauge: passive trait add/mul on the max and on the recovery
 	private float sortieGaugeMax = 0f;
 	private float sortieGaugeMaxMul = 1f;

@@ -210,8 +210,8 @@ public partial class SwipeBattle : MonoBehaviour
 		GUI_BattleB_DropItem dropItemUI = GUI_Battle.AddDropItemPopup( itemType, _pos, DropAnimEnd );
 		DroppedItemDatas.Add( _item );
 		
-        if( battleData != null ) {
-            battleData.StartCheck_ItemDrop( dropItemUI, _unit);
+        if( Tutorial != null ) {
+            Tutorial.StartCheck_ItemDrop( dropItemUI, _unit);
         }
 	}
 	
@@ -270,7 +270,7 @@ public partial class SwipeBattle : MonoBehaviour
 	public void OnPauseButton()
 	{
 		if( !isEnableEscapeButton ){																		// 脱出ウィンドウ表示中でない場合
-			if( IsPvP() && !isFirstSwipe && !saveData.isPvpAuto && battleData == null ){			// マルチプレイ
+			if( IsPvP() && !isFirstSwipe && !saveData.isPvpAuto && Tutorial == null ){			// マルチプレイ
 				if( !GUI_Battle.IsEscapePvPWindowVisible() ){
 					GUI_Battle.ShowEscapePvPWindow();													// 本当に脱出するかＧＵＩ
 				}
@@ -280,8 +280,8 @@ public partial class SwipeBattle : MonoBehaviour
 				GUIPause();
 				SoundPlayer.Instance.Pause();
 				CameraShakePause( true );
-				if( battleData != null ){
-					battleData.SetIconActive( false );
+				if( Tutorial != null ){
+					Tutorial.SetIconActive( false );
 				}
 			}else{																							// ポーズ解除
 				SetButtonActive( true );
@@ -290,8 +290,8 @@ public partial class SwipeBattle : MonoBehaviour
 				GUIResume();
 				SoundPlayer.Instance.Resume();
 				CameraShakePause( false );
-				if( battleData != null ){
-					battleData.SetIconActive( true );
+				if( Tutorial != null ){
+					Tutorial.SetIconActive( true );
 				}
 			}
 		}
@@ -321,8 +321,8 @@ public partial class SwipeBattle : MonoBehaviour
 		GUI_Battle.isPauseWindowVisible = false;
 		GUIResume();
 		SoundPlayer.Instance.Resume();
-		if( battleData != null ){
-			battleData.SetIconActive( true );
+		if( Tutorial != null ){
+			Tutorial.SetIconActive( true );
 		}
 	}
 	
@@ -697,7 +697,7 @@ public partial class SwipeBattle : MonoBehaviour
 			if( _isSlave ){
 				spawnTeam.SetMemberCount( 1 );							// 隊人数を１人にする
 			}
-			if( _nPlayerNo == 1 && battleData != null && battleData.IsInvalidEnemyMove() ){	// 敵側 and ラストバトル and 敵移動無効
+			if( _nPlayerNo == 1 && Tutorial != null && Tutorial.IsInvalidEnemyMove() ){	// 敵側 and ラストバトル and 敵移動無効
 				spawnTeam.MaxMoveSpeed = 0.0f;
 				spawnTeam.MoveVelocity = 0.0f;
 			}

@@ -160,6 +160,7 @@ public class SwipeTeam : UnitBase
 	public string AttackSEName;
 	public string MoveSEName;
 	public string ShoutSEName;
+	public bool isPassObstacleAttack;	// 障害物を越えて攻撃できるか
 	protected float rockFlightTime_;
 	private float poisonTime_;
 	private float poisonInterval_;

@@ -13,6 +13,47 @@ using UnityEngine;
 public partial class SwipeBattle : MonoBehaviour
 {
     /// <summary>
+    /// 出撃ゲージの回復率(最大値の20%).
+    /// </summary>
+    private const float SORTIE_REPAIR_RATE = 0.2f;
+
+    /// <summary>
+    /// 出撃ゲージの現在値と基礎最大値、溜められる上限の割合(0なら上限なし).
+    /// </summary>
+    private float sortieGauge = 0.0f;
+    private float baseMaxSortie = 0.0f;
+    private float sortieGaugeLimitRate = 0.0f;
+
+    /// <summary>
+    /// 出撃ゲージが満ちた時のコイン表示.
+    /// </summary>
+    private bool isShowSortieCoin = false;
+
+    /// <summary>
+    /// 出撃に要する最小コストと、出撃できなくなった時の敗北カウント.
+    /// </summary>
+    private float minSortieCost = 0.0f;
+    private float lostPopulationCountdown = 0.0f;
+    private Predicate<UnitBase> playerSoldierCondition = null;
+
+    /// <summary>
+    /// 倒すと勝利になるボスと、その禁止区間のオブジェクト.
+    /// </summary>
+    private SwipeCharBase bossUnit = null;
+    private GameObject bossForbiddenObj = null;
+    private Predicate<UnitBase> bossCondition = null;
+
+    /// <summary>
+    /// コンボ数(必殺技のリキャストに使う).
+    /// </summary>
+    private int m_Combos = 0;
+
+    /// <summary>
+    /// 必殺技ボタンが押せるか(カットイン中は押せない).
+    /// </summary>
+    private bool IsButtonActive = true;
+
+    /// <summary>
     /// 兵隊のパラメータを設定する.
     /// </summary>
     /// <param name="tsb">Tsb.</param>
@@ -24,10 +65,10 @@ public partial class SwipeBattle : MonoBehaviour
             tsb.MaxMoveSpeed = param.MaxMoveSpeed;
             tsb.MoveVelocity = param.MoveVelocity;
             tsb.AttackDuration = param.AttackDuration;
-            tsb.AttackRangeSqr = param.AttackRadius * param.AttackRadius;
+            tsb.AttackRadiusSqr = param.AttackRadius * param.AttackRadius;
             tsb.AttackRadius = param.AttackRadius;
-            tsb.RangeAttackRadiusSqr = param.RangeAttackRadius * param.RangeAttackRadius;
-            tsb.RangeAttackRadius = param.RangeAttackRadius;
+            tsb.AttackRangeRadiusSqr = param.RangeAttackRadius * param.RangeAttackRadius;
+            tsb.AttackRangeRadius = param.RangeAttackRadius;
             tsb.ActionCount = param.ActionCount;
             tsb.MoveInertiaDistSqr = param.MoveInertiaDist * param.MoveInertiaDist;
             tsb.MoveInertiaDist = param.MoveInertiaDist;
@@ -59,7 +100,7 @@ public partial class SwipeBattle : MonoBehaviour
         {
             pData = PlayerData[i];
 
-            if (pData.Cost != null && Mathf.Ceil(fhv) >= pData.General.Cost)
+            if (pData.mTroopData != null && Mathf.Ceil(sortieGauge) >= pData.mTroopData.TownSortieGauge)
             {
                 GUI_BattleB_UnitSlots[i].setActiveButtonIcon = true;
             }
@@ -155,7 +196,7 @@ public partial class SwipeBattle : MonoBehaviour
             return;
         }
 
-        GameData.SoldierParameter param = SoldierParameterTable.GetSoldierParameter(generalParam.UnitType, level, isDefenseTeam, generalParam.ModelType);
+        GameData.SoldierParameter param = gameData.GetSoldierParameter(generalParam.UnitType, level, isDefenseTeam, generalParam.ModelType);
 
         int instRequestCount = param.PreInstanceTeamCount;
 
@@ -298,12 +339,12 @@ public partial class SwipeBattle : MonoBehaviour
         if (IsInvasionBattle() == true)
         {
             // 占領報告された数で判定.
-            if (ࢣ.Count == 0)
+            if (ActiveRampartNo == 0)
             {
                 GameSet(GameStat.WinSeq);
 
                 // キングが敵を倒し終わった後にWin演出をされる様にする.
-                WinSeqKingMove();
+                GetKing().StartMovePosition();
                 UpdateSwipeChargeEffect(false, Vector3.zero);
                 UpdateSwipeEffect(false, Vector3.zero, false);
             }
@@ -325,7 +366,7 @@ public partial class SwipeBattle : MonoBehaviour
                 GameSet(GameStat.WinSeq);
 
                 // キングが敵を倒し終わった後にWin演出をされる様にする.
-                WinSeqKingMove();
+                GetKing().StartMovePosition();
                 UpdateSwipeChargeEffect(false, Vector3.zero);
                 UpdateSwipeEffect(false, Vector3.zero, false);
             }
@@ -392,7 +433,7 @@ public partial class SwipeBattle : MonoBehaviour
             GUI_Battle.coninueJewelCost = 10;
         }
 
-        GUI_Battle.IsShowingReloadContinueWindow = true;
+        GUI_Battle.isContinueWindowVisible = true;
 
         // ラストシーンを隠して、コンティニューを表示.
         GUI_Battle.HideLoseAnim();
@@ -434,9 +475,9 @@ public partial class SwipeBattle : MonoBehaviour
                 GUI_ServerCommunicate svComm = SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance;
                 if (svComm != null)
                 {
-                    svComm.isStartReLoginWait = true;
+                    svComm.communicating = true;
                 }
-                SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Battle_ContinueBattle(fju, callback));
+                SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Battle_ContinueBattle(mContinueCount, callback));
                 return;
             }
             else
@@ -460,7 +501,7 @@ public partial class SwipeBattle : MonoBehaviour
             GUI_ServerCommunicate svComm = SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance;
             if (svComm != null)
             {
-                svComm.isStartReLoginWait = false;
+                svComm.communicating = false;
             }
         }
 
@@ -490,7 +531,7 @@ public partial class SwipeBattle : MonoBehaviour
     private void BattleGiveup()
     {
         // 戦闘実行中だったら戦闘終了.
-        if (LoadSceneBase.Instance && LoadSceneBase.Instance.IsDevelopmentMode() == false)
+        if (StayBarrier && StayBarrier.IsDevelopmentMode() == false)
         {
             // 得られる人口カウントを送信する.
             CalcLostPopulation();
@@ -530,7 +571,7 @@ public partial class SwipeBattle : MonoBehaviour
         }
 
         // ★ボス戦専用ボスへのダメージ量をServerに送る.
-        if (questPlayType == QUEST_PLAY_TYPE.BOSS)
+        if (IsBossBattle())
         {
             GUI_Battle.SendBossBattleModeUnitDamageToServer();
         }
@@ -554,7 +595,7 @@ public partial class SwipeBattle : MonoBehaviour
 
             PreQuestBooster.SaveData();
 
-            LoadSceneBase.GoNextScene();
+            StayBarrier.ChangeScene(RexStayProc.SceneType.City, 0, null);
         }
     }
 
@@ -574,7 +615,7 @@ public partial class SwipeBattle : MonoBehaviour
     /// <param name="boss">Boss base.</param>
     private void InitBoss(SwipeBossBase boss)
     {
-        if (fid == null)
+        if (bossUnit == null)
         {
             SwipeCharBase character = null;
 
@@ -599,18 +640,18 @@ public partial class SwipeBattle : MonoBehaviour
                     GameObject go = character.GetForbiddenObj();
                     if (go)
                     {
-                        ࣀ = go;
+                        bossForbiddenObj = go;
                     }
                 }
             }
 
             if (character == null)
             {
-                if (ࠚ == null)
+                if (bossCondition == null)
                 {
-                    ࠚ = x => (x.PlayerNumber == 1 && x.IsBoss() == true);
+                    bossCondition = x => (x.PlayerNumber == 1 && x.IsBoss() == true);
                 }
-                List<UnitBase> unitList = this.GetUnitList(ࠚ);
+                List<UnitBase> unitList = this.GetUnitList(bossCondition);
 
                 foreach (UnitBase unit in unitList)
                 {
@@ -624,7 +665,7 @@ public partial class SwipeBattle : MonoBehaviour
                 }
             }
 
-            fid = character;
+            bossUnit = character;
         }
     }
 
@@ -637,11 +678,11 @@ public partial class SwipeBattle : MonoBehaviour
         // 守護神側のDamage与える対象取得.
         if (roleTeam == 1)
         {
-            if (fid)
+            if (bossUnit)
             {
-                if (fid.enabled || force == true)   // 通常ゲームオブジェクトの起動不可能状態.
+                if (bossUnit.enabled || force == true)   // 通常ゲームオブジェクトの起動不可能状態.
                 {
-                    return fid;
+                    return bossUnit;
                 }
             }
         }
@@ -704,7 +745,7 @@ public partial class SwipeBattle : MonoBehaviour
         unit.DestroyHPGauge();
 
         unitList.Remove(unit);
-        unit.thisTransform.position = new Vector3(0, 10000, 0); // ENEMYを上の方に非表示する感じ.
+        unit.baseTransform.position = new Vector3(0, 10000, 0); // ENEMYを上の方に非表示する感じ.
         DestroyEffectStruct des;
         des.obj = unit.gameObject;
         des.lifeTime = waitTime;
@@ -744,7 +785,7 @@ public partial class SwipeBattle : MonoBehaviour
     /// <returns>経過時間.</returns>
     public double GetElapsedTime()
     {
-        return ((TimeLimit * 1000 - m_TimeLimit * 1000 + ࡎ) / 1000);
+        return ((TimeLimit * 1000 - remainingDeadLineSecond * 1000 + wave_ClearTimeLong) / 1000);
     }
 
     /// <summary>
@@ -761,9 +802,9 @@ public partial class SwipeBattle : MonoBehaviour
         else
         {
             //目標クリアタイムが設定されている場合、基準タイムを越していたら別の色になる（特別ルール）.
-            if (this.IsPvP() == false && m_ChallengeQuestStepCombo == null && this.stageInfo.TargetTime > 0.0f)
+            if (this.IsPvP() == false && Tutorial == null && this.stageInfo.TargetTime > 0.0f)
             {
-                float elapsedTime = ((float)this.TimeLimit - timeLimit) + (this.ࡎ / 1000f);
+                float elapsedTime = ((float)this.TimeLimit - timeLimit) + (this.wave_ClearTimeLong / 1000f);
 
                 if (elapsedTime <= stageInfo.TargetTime)
                 {
@@ -788,9 +829,9 @@ public partial class SwipeBattle : MonoBehaviour
             SwipeTeam swc = pLast as SwipeTeam;
             if (swc)
             {
-                if (swc.bonusCombo != 1.0f)
+                if (swc.ComboCountRate != 1.0f)
                 {
-                    comboBonus = (int)((float)swc.TotalCombo * swc.bonusCombo);
+                    comboBonus = (int)((float)swc.TotalCombo * swc.ComboCountRate);
                 }
                 else
                 {
@@ -814,9 +855,9 @@ public partial class SwipeBattle : MonoBehaviour
         }
 
         remainingComboSecond = ComboTime;
-        if (m_ChallengeQuestStepCombo != null && orgCombo < 200 && 200 <= m_Combos)
+        if (Tutorial != null && orgCombo < 200 && 200 <= m_Combos)
         {
-            m_ChallengeQuestStepCombo.StartCheck_200Combo();
+            Tutorial.StartCheck_200Combo();
         }
         UpdateSpecialAttackRecast(comboBonus);
     }
@@ -826,37 +867,37 @@ public partial class SwipeBattle : MonoBehaviour
     /// </summary>
     public void UpdateSpecialAttackRecast(int addRecast)
     {
-        if (m_ChallengeQuestStepCombo == null ||
-           m_ChallengeQuestStepCombo.IsInvalidSpecialAttack() == false)
+        if (Tutorial == null ||
+           Tutorial.IsInvalidSpecialAttack() == false)
         {
             int sub = this.PlayerData.Count - 1;
-            GameData.SpecialAttackParameter sub7gou = this.PlayerData[0].SpAttack;
-            GameData.SpecialAttackParameter sub8gou = this.PlayerData[sub].SpAttack;
+            GameData.SpecialAttackParameter sub7gou = this.PlayerData[0].specialAttackParameter;
+            GameData.SpecialAttackParameter sub8gou = this.PlayerData[sub].specialAttackParameter;
 
-            int sub7gouCost = this.PlayerData[0].UseSpecialAttackCost;
-            int sub8gouCost = this.PlayerData[sub].UseSpecialAttackCost;
+            int sub7gouCost = this.PlayerData[0].mTroopData.SpecialAttackRecastComboCount;
+            int sub8gouCost = this.PlayerData[sub].mTroopData.SpecialAttackRecastComboCount;
 
             // 7弾目コスト.
             if (sub7gou != null)
             {
                 // まだ最大じゃない場合.
-                if (fig < sub7gouCost)
+                if (new_special_attack_recast_time < sub7gouCost)
                 {
                     // リキャスト増加.
-                    fig += addRecast;
-                    GUI_BattleB_UnitSlots[0].buttonCollTimeProgress = (float)fig / (float)sub7gouCost;
+                    new_special_attack_recast_time += addRecast;
+                    GUI_BattleB_UnitSlots[0].buttonCollTimeProgress = (float)new_special_attack_recast_time / (float)sub7gouCost;
 
-                    if (fig >= sub7gouCost)
+                    if (new_special_attack_recast_time >= sub7gouCost)
                     {
                         GUI_BattleB_UnitSlots[0].isVisibleEffect = true;
 
-                        fig = sub7gouCost;
+                        new_special_attack_recast_time = sub7gouCost;
 
                         SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE("SE_108", false, true);
 
-                        if (m_ChallengeQuestStepCombo != null)
+                        if (Tutorial != null)
                         {
-                            m_ChallengeQuestStepCombo.StartCheck_SkillEnabled();
+                            Tutorial.StartCheck_SkillEnabled();
                         }
                     }
                 }
@@ -864,23 +905,23 @@ public partial class SwipeBattle : MonoBehaviour
             if (GUI_BattleB_UnitSlots.Length > sub && sub8gou != null)
             {
                 // まだ最大じゃない場合.
-                if (ࢩ < sub8gouCost)
+                if (new_generalindex_spawn_recast_time < sub8gouCost)
                 {
                     // リキャスト増加.
-                    ࢩ += addRecast;
-                    GUI_BattleB_UnitSlots[sub].buttonCollTimeProgress = (float)ࢩ / (float)sub8gouCost;
+                    new_generalindex_spawn_recast_time += addRecast;
+                    GUI_BattleB_UnitSlots[sub].buttonCollTimeProgress = (float)new_generalindex_spawn_recast_time / (float)sub8gouCost;
 
-                    if (ࢩ >= sub8gouCost)
+                    if (new_generalindex_spawn_recast_time >= sub8gouCost)
                     {
                         GUI_BattleB_UnitSlots[sub].isVisibleEffect = true;
 
-                        ࢩ = sub8gouCost;
+                        new_generalindex_spawn_recast_time = sub8gouCost;
 
                         SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE("SE_108", false, true);
 
-                        if (m_ChallengeQuestStepCombo != null)
+                        if (Tutorial != null)
                         {
-                            m_ChallengeQuestStepCombo.StartCheck_SkillEnabled();
+                            Tutorial.StartCheck_SkillEnabled();
                         }
                     }
                 }
@@ -900,20 +941,20 @@ public partial class SwipeBattle : MonoBehaviour
     //　出撃ゲージ変更.
     private void SetSortie(float n)
     {
-        fhv = n;
-        if (fhv >= MaxSortie)
+        sortieGauge = n;
+        if (sortieGauge >= MaxSortie)
         {
-            fhv = MaxSortie;
+            sortieGauge = MaxSortie;
 
             // コイン表示を行う.
-            fhm = true;
+            isShowSortieCoin = true;
         }
-        else if (fhv < 0.0f)
+        else if (sortieGauge < 0.0f)
         {
-            fhv = 0.0f;
+            sortieGauge = 0.0f;
         }
 
-        GUI_Battle.sortieProgress = Mathf.Ceil(fhv) / MaxSortie;
+        GUI_Battle.sortieProgress = Mathf.Ceil(sortieGauge) / MaxSortie;
     }
 
     /// <summary>
@@ -924,13 +965,13 @@ public partial class SwipeBattle : MonoBehaviour
     {
         // 最大参謀力ゲージで換算
         float maxLeftSortieGauge;
-        if (ࠅ > 0.0f)
+        if (sortieGaugeLimitRate > 0.0f)
         {
-            maxLeftSortieGauge = MaxSortie * ࠅ;
+            maxLeftSortieGauge = MaxSortie * sortieGaugeLimitRate;
 
-            if (maxLeftSortieGauge < fhv)
+            if (maxLeftSortieGauge < sortieGauge)
             {
-                maxLeftSortieGauge = fhv;
+                maxLeftSortieGauge = sortieGauge;
             }
         }
         else
@@ -939,12 +980,12 @@ public partial class SwipeBattle : MonoBehaviour
         }
 
         // 最大値を超えない.
-        if (n >= maxLeftSortieGauge - fhv)
+        if (n >= maxLeftSortieGauge - sortieGauge)
         {
-            n = maxLeftSortieGauge - fhv;
+            n = maxLeftSortieGauge - sortieGauge;
 
             // コイン表示を行う.
-            fhm = true;
+            isShowSortieCoin = true;
         }
 
         // 必要数を超えない.
@@ -953,7 +994,7 @@ public partial class SwipeBattle : MonoBehaviour
             n = (float)mSortiePopulation;
 
             // コイン表示を行う.
-            fhm = true;
+            isShowSortieCoin = true;
         }
 
         if (n > 0)
@@ -962,21 +1003,21 @@ public partial class SwipeBattle : MonoBehaviour
             GUI_Battle.totalSortieNum = (long)System.Math.Round(mSortiePopulation);
         }
 
-        SetSortie(fhv + n);
+        SetSortie(sortieGauge + n);
 
-        if (mSortiePopulation + Mathf.Ceil(fhv) < ࡾ && GUI_Battle.isLifePointShown == false && GUI_Battle.lockButton == false)
+        if (mSortiePopulation + Mathf.Ceil(sortieGauge) < minSortieCost && GUI_Battle.lostPopulationLoseInfoHasEffect == false && GUI_Battle.lockButton == false)
         {
-            if (ࢺ == null)
+            if (playerSoldierCondition == null)
             {
-                ࢺ = (x => (x.PlayerNumber == 0 && x.IsSoldier() == true && x.IsDead() == false && x.IsEffectUnit() == false));
+                playerSoldierCondition = (x => (x.PlayerNumber == 0 && x.IsSoldier() == true && x.IsDead() == false && x.IsEffectUnit() == false));
             }
-            List<UnitBase> unitList = this.GetUnitList(ࢺ);
+            List<UnitBase> unitList = this.GetUnitList(playerSoldierCondition);
 
             if (unitList.Count == 0)
             {
-                ࢭ = 10.0f;
-                GUI_Battle.m_LifePointNum = (int)System.Math.Ceiling(ࢭ);
-                GUI_Battle.isLifePointShown = true;
+                lostPopulationCountdown = 10.0f;
+                GUI_Battle.lostPopulationLoseCountValue = (int)System.Math.Ceiling(lostPopulationCountdown);
+                GUI_Battle.lostPopulationLoseInfoHasEffect = true;
             }
         }
     }
@@ -986,7 +1027,7 @@ public partial class SwipeBattle : MonoBehaviour
     /// </summary>
     private void CalcMaxSortie()
     {
-        float max = ࢽ;    // 基礎値.
+        float max = baseMaxSortie;    // 基礎値.
         max += sortieGaugeMax;             // 加算参謀力.
         max *= sortieGaugeMaxMul;             // 乗算乗算参謀力.
 
@@ -998,7 +1039,7 @@ public partial class SwipeBattle : MonoBehaviour
     /// </summary>
     private void CalcSortieRepair()
     {
-        float repairbase = MaxSortie * ࡽ;	// 基礎値 * 20%(定数).
+        float repairbase = MaxSortie * SORTIE_REPAIR_RATE;	// 基礎値 * 20%(定数).
         repairbase += sortieGaugeRepair;                             // 加算回復値.
         repairbase *= sortieGaugeRepairMul;                             // 加算回復乗数.
         repairbase += specialAttackSortieRepairAdd;                         // 加算回復値(一時的).
@@ -1010,9 +1051,9 @@ public partial class SwipeBattle : MonoBehaviour
 
     private void ChangeSortieSplit()
     {
-        PlayerGeneralData generalData = PlayerData[GUI_Battle.selectedGeneralIndex];
+        PlayerGeneralData generalData = PlayerData[GUI_Battle.sortieUnit];
 
-        GUI_Battle.m_CurrentCost = generalData.General.Cost / MaxSortie;
+        GUI_Battle.totalSpawnLimit = generalData.mTroopData.TownSortieGauge / MaxSortie;
     }
 
     private void CheckSortieLimit()
@@ -1063,7 +1104,7 @@ public partial class SwipeBattle : MonoBehaviour
             PlayerGeneralData pData = PlayerData[GUI_Battle.selectedSkillIndex];
             GUI_Battle.StartSkillAnimation(
                 GUI_Battle.selectedSkillIndex,
-                pData.SpAttack.Info.Name
+                pData.mTroopData.TroopsInfo.SpecialAttack.name
             );
 
             SetButtonActive(false);
@@ -1074,7 +1115,7 @@ public partial class SwipeBattle : MonoBehaviour
 
             GUIPause();
             GameSet(GameStat.SpecialAttack);
-            ࡨ = false;
+            IsButtonActive = false;
 
             // 必殺技使用回数.
             if (GUI_Battle.selectedSkillIndex == 0)
@@ -1095,9 +1136,9 @@ public partial class SwipeBattle : MonoBehaviour
 
             SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE("SE_109", false, true);
 
-            if (m_ChallengeQuestStepCombo != null)
+            if (Tutorial != null)
             {
-                m_ChallengeQuestStepCombo.ClearIconList();
+                Tutorial.ClearIconList();
             }
         }
     }
@@ -1113,7 +1154,7 @@ public partial class SwipeBattle : MonoBehaviour
         SetButtonActive(true);
         GUIResume();
 
-        ࡨ = true;
+        IsButtonActive = true;
     }
 
     /// <summary>
@@ -1158,7 +1199,7 @@ public partial class SwipeBattle : MonoBehaviour
                     {
                         for (int count = 0; count < GUI_BattleB_UnitSlots.Length; count++)
                         {
-                            if (this.PlayerData[count].CostData != null)
+                            if (this.PlayerData[count].mTroopData != null)
                             {
                                 AddSkillStatusIcon(
                                     count,
@@ -1185,7 +1226,7 @@ public partial class SwipeBattle : MonoBehaviour
         {
             case GameData.SPECIAL_ATTACK_TYPE.DAMAGE:
                 // キングの位置.
-                Vector3 oldPos = this.KingObject.cachedTransform.position;
+                Vector3 oldPos = this.Forbarrier.transform.position;
 
                 UnitBase isKillAtDamageUnit = null;
 
@@ -1196,10 +1237,10 @@ public partial class SwipeBattle : MonoBehaviour
                 {
                     PlayerGeneralData playerGeneralData = PlayerData[useInfo.SkillIndex];
 
-                    float levelCorrection = playerGeneralData.General.AddAttack * spAttack.EffectValue2;                // レベル補正.
+                    float levelCorrection = playerGeneralData.generalLevelParameter.AttackAdd * spAttack.EffectValue2;                // レベル補正.
 
                     afterDamage += levelCorrection;
-                    afterDamage += playerGeneralData.General.BaseAttack * spAttack.EffectValue2;
+                    afterDamage += playerGeneralData.generalParameter.Attack * spAttack.EffectValue2;
                 }
 
                 // ターゲットグループにダメージを与える.
@@ -1212,7 +1253,7 @@ public partial class SwipeBattle : MonoBehaviour
                     // ダメージがあったか.
                     if ((target.IsDead() == true) || (afterDamageResult > 0.0f))
                     {
-                        Vector3 hitPos = target.thisTransform.position;
+                        Vector3 hitPos = target.baseTransform.position;
                         ViewHitEffect(hitPos, 0.0f, (int)spAttack.ElementType + 1);
                     }
 
@@ -1220,7 +1261,7 @@ public partial class SwipeBattle : MonoBehaviour
                     if (target.IsDead() == true)
                     {
                         if (isKillAtDamageUnit == null
-                            || (isKillAtDamageUnit.thisTransform.position.z > target.thisTransform.position.z)
+                            || (isKillAtDamageUnit.baseTransform.position.z > target.baseTransform.position.z)
                            )
                         {
                             isKillAtDamageUnit = target;
@@ -1228,9 +1269,9 @@ public partial class SwipeBattle : MonoBehaviour
                     }
                 }
 
-                if (oldPos != this.KingObject.cachedTransform.position)
+                if (oldPos != this.Forbarrier.transform.position)
                 {
-                    this.KingObject.ChangeForbiddenPosition(oldPos, isKillAtDamageUnit, true);
+                    this.Forbarrier.ChangeForbiddenPosition(oldPos, isKillAtDamageUnit, true);
                 }
 
                 // 攻撃したら画面を揺らす.
@@ -1303,7 +1344,7 @@ public partial class SwipeBattle : MonoBehaviour
                 }
 
                 // 行軍UIゲージ回復演出開始.
-                GUI_Battle.m_focusGaugeEffectNowSortieRecovery = true;
+                GUI_Battle.sortieRecoveryHasEffect = true;
                 StartCoroutine("StopSortieGaugeRecoveryEffect", 0.4f);
                 break;
 
@@ -1317,7 +1358,7 @@ public partial class SwipeBattle : MonoBehaviour
                 {
                     specialAttackSortieRepairMul += spAttack.MulValue - 1;
                     // 行軍UIゲージ回復演出開始.
-                    GUI_Battle.m_focusGaugeEffectNowSortieRecovery = true;
+                    GUI_Battle.sortieRecoveryHasEffect = true;
                 }
 
                 CalcSortieRepair(); // 回復計算.
@@ -1335,7 +1376,7 @@ public partial class SwipeBattle : MonoBehaviour
         yield return new WaitForSeconds(time);
 
         // 指定時間経過後に演出停止.
-        GUI_Battle.m_focusGaugeEffectNowSortieRecovery = false;
+        GUI_Battle.sortieRecoveryHasEffect = false;
     }
 
     /// <summary>
@@ -1368,7 +1409,7 @@ public partial class SwipeBattle : MonoBehaviour
             float shortestDist = 1000000.0f;
             foreach (UnitBase unit in targetUnitList)
             {
-                float dist = CalcDist2D(king.thisTransform.position, unit.thisTransform.position);
+                float dist = CalcDist2D(king.baseTransform.position, unit.baseTransform.position);
 
                 if (shortestDist > dist)
                 {
@@ -1396,7 +1437,7 @@ public partial class SwipeBattle : MonoBehaviour
             float shortestDist = 1000000.0f;
             foreach (UnitBase unit in targetUnitList)
             {
-                float dist = CalcDist2D(king.thisTransform.position, unit.thisTransform.position);
+                float dist = CalcDist2D(king.baseTransform.position, unit.baseTransform.position);
 
                 if (shortestDist > dist)
                 {
