@@ -120,6 +120,7 @@ namespace UnityEngine
 		public bool activeInHierarchy => _activeSelf && !destroyed && !isAsset && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 		public bool isStatic;
 		public Collider collider => GetComponent<Collider>();
+		public Animation animation => GetComponent<Animation>();
 
 		public void SetActive(bool value)
 		{
@@ -140,6 +141,7 @@ namespace UnityEngine
 		public bool CompareTag(string t) => tag == t;
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+		public Component AddComponent(string className) => AddComponent(Type.GetType("UnityEngine." + className) ?? Type.GetType(className));
 		public Component AddComponent(Type type)
 		{
 			Component c = (Component)Activator.CreateInstance(type, true);
@@ -260,6 +262,7 @@ namespace UnityEngine
 		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 		public Renderer renderer => GetComponent<Renderer>();
 		public Collider collider => GetComponent<Collider>();
+		public Animation animation => GetComponent<Animation>();
 		internal MonoBehaviourState state;
 
 		internal object CloneComponent()

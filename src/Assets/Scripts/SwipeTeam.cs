@@ -179,6 +179,7 @@ public class SwipeTeam : UnitBase
 	private bool isLockBreaking_;
 	private float speedRate_;
 	private bool isDefenseSoldier_;
+	private bool isRoping_;
 	private Vector3 throwPos_;
 	private float throwPosRange_;
 	private int teamIndex_;
@@ -242,6 +243,11 @@ public class SwipeTeam : UnitBase
 	public bool IsDefenseSoldier {
 		get { return isDefenseSoldier_; }
 		set { isDefenseSoldier_ = value; }
+	}
+
+	public bool IsRoping {
+		get { return isRoping_; }
+		set { isRoping_ = value; }
 	}
 
 	public Vector3 ThrowPos {
