@@ -167,7 +167,7 @@ public partial class SwipeBattle : MonoBehaviour
 					wait = 3.0f;	// 回復エフェクトは 回復の処理が動くので、一律3秒出しておく
 				}
 				// parent the child of the boss and set it to its center
-				particle.transform.parent = unit.HeadPos;
+				particle.transform.parent = unit.baseTransform;
 				particle.transform.localPosition = Vector3.zero;
 
 				DestroyEffectObject(particle, wait + 1f);
@@ -220,7 +220,7 @@ public partial class SwipeBattle : MonoBehaviour
 			if (particle)
 			{
 				particle.gameObject.name = "SPEffect_" + particle.gameObject.name;
-				particle.Emit(unit.HeadPos.position, unit.HeadPos.forward, particle.startSize, particle.startLifetime, particle.startColor);
+				particle.Emit(unit.baseTransform.position, unit.baseTransform.forward, particle.startSize, particle.startLifetime, particle.startColor);
 			}
 		}
 	}
@@ -393,7 +393,7 @@ public partial class SwipeBattle : MonoBehaviour
 				ChargeSPColorType = (GameData.CHARGE_COLOR_TYPE)chargeSkillParam.GetEffectColor(index);
 				SetVisibleSwipeChargeEffect(ChargeSPColorType);
 
-				if ((index + 1) == chargeSkillParam.EffectParameter[0].EffectStageParameter.Length)
+				if ((index + 1) == chargeSkillParam.EffectParameter[0].StageParameter.Length)
 				{
 					SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE("SE_107", false, true);
 				}
@@ -502,7 +502,7 @@ public partial class SwipeBattle : MonoBehaviour
 		// Strength Calculation
 		foreach (PlayerGeneralData player in PlayerData)
 		{
-			if (player.sGeneralParam == null)
+			if (player.offenseSkillParameter == null)
 			{
 				continue;
 			}
@@ -511,7 +511,7 @@ public partial class SwipeBattle : MonoBehaviour
 				continue;
 			}
 
-			foreach (GameData.OffenseSkillEffectParameter effect in player.sGeneralParam.EffectParameter)
+			foreach (GameData.OffenseSkillEffectParameter effect in player.offenseSkillParameter.EffectParameter)
 			{
 				// If the passive trait target and effect type match, merge them into the existing entry.
 				bool new_check = false;
@@ -821,7 +821,7 @@ public partial class SwipeBattle : MonoBehaviour
 		obj.transform.position = pos;
 
 		SwipeSpawnPoint spawnPoint = obj.GetComponent<SwipeSpawnPoint>();
-		spawnPoint.myRampartNo = manager.RampartNo;
+		spawnPoint.rampartNo = manager.RampartNo;
 
 		// Can only be a child of the wave manager
 		spawnPoint.transform.parent = manager.transform;
@@ -931,7 +931,7 @@ public partial class SwipeBattle : MonoBehaviour
 	// Determining if there is a bonus for the return of the surviving population
 	private bool CheckLostPopulationBonus()
 	{
-		if ((IsPvP() == false) && (mBeforeFieldSpecialAttackObject == null) && (RescuePopulation < stageInfo.Population) && (stageInfo.ClearReward.Ratio > 0))
+		if ((IsPvP() == false) && (mBeforeFieldSpecialAttackObject == null) && (mSpentPopulation < stageInfo.Population) && (stageInfo.ClearReward.Ratio > 0))
 		{
 			return true;
 		}
@@ -942,14 +942,14 @@ public partial class SwipeBattle : MonoBehaviour
 	private void ShowLostPopulationBonus()
 	{
 		long bonus_pop = (long)(System.Math.Ceiling((double)((float)stageInfo.Population * (float)stageInfo.ClearReward.Ratio * 0.01f)));
-		long return_pop = stageInfo.Population - RescuePopulation;
+		long return_pop = stageInfo.Population - (long)mSpentPopulation;
 		if (return_pop > bonus_pop)
 		{
 			return_pop = bonus_pop;
 		}
 
 		// Determining the number of owned people
-		long current_pop = PopulationOut;
+		long current_pop = GameDataHolder.Instance.PopulationNum;
 		long hit_pop = stageInfo.Population;
 		long after_pop = current_pop - hit_pop;
 		GameDataHolder.Instance.BonusPopulation = after_pop + return_pop;
@@ -981,25 +981,25 @@ public partial class SwipeBattle : MonoBehaviour
 		// Get the quest information
 		Share.QuestInformation qinfo = ShareQuestDB.Instance.GetQuestInfo(stageInfo.QuestType, stageInfo.QuestNo);
 
-		if (qinfo.clearReward == Share.CLEAR_BONUS_TYPE.JEWEL)
+		if (qinfo.ClearBonus == Share.CLEAR_BONUS_TYPE.JEWEL)
 		{
 			playerdata.SetJewel(playerdata.jewel + qinfo.rewardValue);
-			message = "[0066FF]" + qinfo.name + "[-] をクリアしました！";
+			message = "[0066FF]" + qinfo.Name + "[-] をクリアしました！";
 			message += "\n[0066FF]聖霊石 " + qinfo.rewardValue.ToString() + " 個[-]を獲得しました。";
 			message += "\n現在の聖霊石 [0066FF]" + playerdata.jewel.ToString("#,0") + "[-] 個";
 		}
-		else if (qinfo.clearReward == Share.CLEAR_BONUS_TYPE.GENERAL)
+		else if (qinfo.ClearBonus == Share.CLEAR_BONUS_TYPE.GENERAL)
 		{
 			GameData.GeneralParameter param = gameData.GetGeneralParameter(qinfo.rewardValue);
-			message = "[0066FF]" + qinfo.name + "[-] をクリアしました！";
+			message = "[0066FF]" + qinfo.Name + "[-] をクリアしました！";
 			message += "\n[0066FF]" + param.Rarity + " " + param.GeneralName + "[-]";
 			message += "\nを獲得しました。";
 			message += "\n受信ボックスより報酬を受け取ってください。";
 		}
-		else if (qinfo.clearReward == Share.CLEAR_BONUS_TYPE.WEAPON)
+		else if (qinfo.ClearBonus == Share.CLEAR_BONUS_TYPE.WEAPON)
 		{
 			ItemData.WeaponParam param = ItemData.GetWeaponParam(qinfo.rewardValue);
-			message = "[0066FF]" + qinfo.name + "[-] をクリアしました！";
+			message = "[0066FF]" + qinfo.Name + "[-] をクリアしました！";
 			message += "\n[0066FF]" + param.WeaponName + "[-]";
 			message += "\nを獲得しました。";
 			message += "\n受信ボックスより報酬を受け取ってください。";
@@ -1019,5 +1019,12 @@ public partial class SwipeBattle : MonoBehaviour
 			GUI_Battle.ShowAlertWindow("クエストクリアボーナス", message, OnPushAllStageClearBonusOKButton);
 			GameSet(GameStat.AllStageClearBonus);
 		}
+	}
+
+	// Quest clear bonus notification window processing
+	private void OnPushAllStageClearBonusOKButton()
+	{
+		GUI_Battle.HideAlertWindow();
+		GameSet(GameStat.OpenTechnicalQuestCheck);
 	}
 }

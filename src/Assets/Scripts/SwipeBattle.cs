@@ -18,6 +18,7 @@ public partial class SwipeBattle : MonoBehaviour
 	private int wave_ClearTimeLong;			// コンティニュー前に経過した時間(ms)
 	private System.Predicate<UnitBase> _GetFarFunction = null;
 	public float adjustDropGold = 1f;		// ドロップした資金の倍率
+	private Share.SharePlayerData playerData { get { return SharePlayerDB.instance.GetPlayerData(); } }	// プレイヤーデータ
 
 	// スワイプ時の線のエフェクトのアクティブ状態を変更する
 	private void SetVisibleSwipeChargeEffect(CHARGE_COLOR_TYPE _type)
@@ -80,7 +81,7 @@ public partial class SwipeBattle : MonoBehaviour
 			team.DestroyHPGauge();
 			
 			// ミドルボスのトランスフォームを戻す
-			if( team.isMiddleBoss ){
+			if( team.IsMiddleBoss() ){
 				team.ResetMiddleBossTransforms();
 			}
 			
@@ -88,7 +89,7 @@ public partial class SwipeBattle : MonoBehaviour
 				stockNum--;
 			}
 			// リストの中から、使用中のＩＮＳＴＡＮＣＩＮＧを探し、データ上の使用中フラグを戻す
-			List<PreInstancedObject> preInstancedList = GetPreInstanedObjectList( team.data, team.PlayerNumber );
+			List<PreInstancedObject> preInstancedList = GetPreInstanedObjectList( team.Param, team.PlayerNumber );
 			if( preInstancedList != null ){
 				for( int i = 0; i < preInstancedList.Count; i++ ){
 					if( preInstancedList[i].instance == _team.gameObject ){
@@ -458,16 +459,16 @@ public partial class SwipeBattle : MonoBehaviour
 			// 味方隊数分回す
 			for( int i = 0; i < PlayerData.Count; i++ ){
 				// 残り体力を取得する
-				if( PlayerData[i].partyData != null ){
+				if( PlayerData[i].mTroopData != null ){
 					if( IsPvP() ){
-						m_PvPEndParam.SetTroops( i, PlayerData[i].partyData.trpId,
+						m_PvPEndParam.SetTroops( i, PlayerData[i].mTroopData.Uid,
 												PlayerData[i].partyData.virId,
 												PlayerData[i].partyData.vir,
                                                 PlayerData[i].partyData.unitCost,
 		                                        (PlayerData[i].partyData.helperData == null ? (int)0 : PlayerData[i].partyData.helperData.lastHpRate),
                                             PlayerData[i].partyData.removeCnt );
 					}else{
-						m_BattleEndParam.SetTroops( i, PlayerData[i].partyData.trpId,
+						m_BattleEndParam.SetTroops( i, PlayerData[i].mTroopData.Uid,
 												PlayerData[i].partyData.virId,
 												PlayerData[i].partyData.vir,
                                             PlayerData[i].partyData.unitCost,
@@ -483,7 +484,7 @@ public partial class SwipeBattle : MonoBehaviour
 				}
 				m_PvPEndParam.plvId = GameDataHolder.Instance.pvp_plvId;
 			}else{
-				if( PlayerData[PlayerData.Count-1].helperPartyData != null ){
+				if( PlayerData[PlayerData.Count-1].mHelperTroopData != null ){
 					Share.HelperTroopsData helperData = GameDataHolder.Instance.SelectedFriend;
 					m_BattleEndParam.helpid = helperData.HelperUid;
 			        // bugfix #6976 助っ人が最初から元気な（HPが100%以上な）時にハイスコアの更新判定が行われないことへの対処
@@ -503,8 +504,8 @@ public partial class SwipeBattle : MonoBehaviour
 
 			if( IsPvP() ){
 				for( int i = 0; i < PlayerData.Count; i++ ){
-					if( PlayerData[i].partyData != null ){
-						m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_chara[i].fm_trpId = PlayerData[i].partyData.trpId;
+					if( PlayerData[i].mTroopData != null ){
+						m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_chara[i].fm_trpId = PlayerData[i].mTroopData.Uid;
 					}else{
 						m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_chara[i].fm_trpId = 0;
 					}
@@ -535,15 +536,15 @@ public partial class SwipeBattle : MonoBehaviour
 			}else{
 				for( int i = 0; i < PlayerData.Count; i++ ){
 					int cvr = 0;
-					if( PlayerData[i].partyData != null ){
+					if( PlayerData[i].mTroopData != null ){
 						if( i == PlayerData.Count - 1 ){
-							if( PlayerData[i].helperPartyData != null ){
+							if( PlayerData[i].mHelperTroopData != null ){
 								cvr = PlayerData[i].helperPartyData.cvr;
 							} else {
 								cvr = 0;
 							}
 						} else {
-							cvr = PlayerData[i].partyData.trpId;
+							cvr = PlayerData[i].mTroopData.Uid;
 						}
 					}else{
 						cvr = 0;
@@ -663,17 +664,19 @@ public partial class SwipeBattle : MonoBehaviour
 			SwipeTeam spawnTeam = spawnObject.GetComponent<SwipeTeam>();
 			spawnTeam.UnitType = inGeneral.UnitType;
 			spawnTeam.PlayerNumber = _nPlayerNo;
+			spawnTeam.UnitIndex = _generalData.Index;				// 武将の並び順( ダメージ集計・スキル対象に使う )
+			spawnTeam.TeamIndex = _generalData.Index;
 			spawnTeam.userPlate = GUI_Battle.unitPlate;
 
             InitSoldierParameter(ref spawnTeam, inSoldier);
 			if( inGeneralLevel != null ){							// ボスの場合は代入しない
-				spawnTeam.data = inGeneral;								// 武将情報を入れる
-				spawnTeam.generalLv = inGeneralLevel.Level;				// 武将のレベル( スキルの種類を決める )
+				spawnTeam.Param = inGeneral;								// 武将情報を入れる
+				spawnTeam.UnitLevel = inGeneralLevel.Level;				// 武将のレベル( スキルの種類を決める )
 				spawnTeam.MaxVitality = inGeneral.MaxVitality + inGeneralLevel.MaxVitalityAdd;
 				spawnTeam.AttackPower = inGeneral.Attack + inGeneralLevel.AttackAdd;
 				spawnTeam.RangeAttackPower = inGeneral.RangeAttack + inGeneralLevel.RangeAttackAdd;
-				spawnTeam.SoldierDefaultInTeam = inGeneralLevel.SoldierCount;
-				spawnTeam.targetType = inGeneral.TargetType;
+				spawnTeam.SetMemberCount( inGeneralLevel.SoldierCount );
+				spawnTeam.TargetType = inGeneral.TargetType;
 				spawnTeam.ElementType = inGeneral.ElementType;
                 if (IsPvP() && _nPlayerNo == 1) {   // bugfix #6987 マルチバトル攻めのとき防衛側の武将一人で兵士が居るときに、兵士も珠璣も体力増引き継ぎでＨＰが増えてしまっていた
                     spawnTeam.MaxVitality += inGeneralLevel.DefenseMaxVitalityAdd;
@@ -689,8 +692,8 @@ public partial class SwipeBattle : MonoBehaviour
 				
 				spawnTeam.AttackRadius = _generalData.skill_kimi.AttackRadius;
 				spawnTeam.AttackRadiusSqr = spawnTeam.AttackRadius * spawnTeam.AttackRadius;
-				spawnTeam.RangeAttackRadius = _generalData.skill_kimi.RangeAttackRadius;
-				spawnTeam.RangeAttackRadiusSqr = spawnTeam.RangeAttackRadius * spawnTeam.RangeAttackRadius;
+				spawnTeam.AttackRangeRadius = _generalData.skill_kimi.RangeAttackRadius;
+				spawnTeam.AttackRangeRadiusSqr = spawnTeam.AttackRangeRadius * spawnTeam.AttackRangeRadius;
                 
 			}
 

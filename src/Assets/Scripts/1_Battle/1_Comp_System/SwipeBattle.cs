@@ -133,6 +133,10 @@ public partial class SwipeBattle : MonoBehaviour
 		public Share.TroopsData mTroopData;
 
 		public Share.HelperTroopsData mHelperTroopData;
+
+		public GameObject[] mParticle;
+
+		public GameObject[] mBossParticle;
 	}
 
 	public enum HitEffectType
@@ -630,7 +634,7 @@ public partial class SwipeBattle : MonoBehaviour
 					{
 						foreach (SwipeSpawnPoint.SpawnParameter spawnParameter in spawnPoint.SpawnParameters)
 						{
-							if (spawnParameter.UnitType == SwipeSpawnPoint.SPAWN_UNIT_TYPE.NORMAL || spawnParameter.UnitType == SwipeSpawnPoint.SPAWN_UNIT_TYPE.MIDDLE_BOSS)
+							if (spawnParameter.UnitType == SwipeSpawnPoint.SPAWN_UNIT_TYPE.SOLDIER || spawnParameter.UnitType == SwipeSpawnPoint.SPAWN_UNIT_TYPE.MIDDLE_BOSS)
 							{
 								bool isMiddleBoss = false;
 								if (spawnParameter.UnitType == SwipeSpawnPoint.SPAWN_UNIT_TYPE.MIDDLE_BOSS)
@@ -650,7 +654,7 @@ public partial class SwipeBattle : MonoBehaviour
 								int generalNo = ambushParameter.GeneralNo;
 								if (generalNo == 0)
 								{
-									generalNo = spawnParameter.generalNo;
+									generalNo = spawnParameter.ambushGeneralNo;
 								}
 								GameData.GeneralParameter ambushGeneral = gameData.GetGeneralParameter(generalNo);
 								GameData.SoldierParameter ambushSoldier = gameData.GetSoldierParameter(ambushGeneral.UnitType, 1, false, ambushGeneral.ModelType);

@@ -598,6 +598,7 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
 
     protected override void ChildAwake() {
         loadedTextures = new List<Texture2D>();
+        GameScene.sortieGaugeWidth = _prefabSetting.sortieProgressBar.foregroundWidget.width;
         SharePlayerDB.instance.PlayerUpdateEvt += updatePlayerInfoUI;
         updatePlayerInfoUI();
         SetKingImage();
