@@ -906,8 +906,8 @@ public partial class SwipeBattle : MonoBehaviour
 	private void ShowClearTimeBonus()
 	{
 		int bonus_fp = stageInfo.ClearReward.FriendPoint;
-		GameDataHolder.Instance.BonusFriendPoint = bonus_fp;
-		int all_fp = GameDataHolder.Instance.FriendPoint;
+		GameDataHolder.Instance.BindFriendPoint = bonus_fp;
+		int all_fp = GameDataHolder.Instance.PossessionFriendPoint;
 
 		string message = "目標タイム以下のタイムでクリアしました！";
 		message += "\nフレンドポイント [0066FF]" + bonus_fp.ToString("#,0") + "[-] 獲得しました。";

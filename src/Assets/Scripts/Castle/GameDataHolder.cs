@@ -1532,6 +1532,10 @@ public partial class GameDataHolder
 	public bool isLevelUpWaiting;		// 首都のランクアップ演出待ち
 	public int normalLevelCache;		// ランクアップ前の首都ランク
 	public bool isRestoreLevelUping;	// レベルアップ状態を復元中
+	public bool isBattleRetry;			// 戦闘のリトライ中
+	public bool isBattleContinue;		// 戦闘のコンティニュー中
+	public bool isUseFreeGoldDoubleBell;	// 資金二倍の無料ベルを使う戦闘
+	public long BonusPopulation;		// 人口温存ボーナス後の人口
 
 	/// <summary>
 	/// 戦闘が終わって街に戻ったかどうか
