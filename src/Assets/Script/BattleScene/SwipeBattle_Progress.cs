@@ -12,6 +12,15 @@ using Share;
 /// </summary>
 public partial class SwipeBattle : MonoBehaviour
 {
+	private bool mbScout = false;					// 偵察中
+	private Vector3 mBasePos;						// 偵察前のカメラ位置
+	private float mZMax;							// 偵察前のカメラ移動範囲(奥)
+	private float mZMin;							// 偵察前のカメラ移動範囲(手前)
+	private bool mbUsedScoutTactics = false;		// 作戦「偵察」使用済み
+	private bool mbMatchingReturn = false;			// 次の対戦相手のマッチング応答あり
+	public GameObject[] mcPreviewDefenceGeneral = new GameObject[5];	// 防衛プレビュー: 城壁ごとの守備武将の表示
+	public GameObject[] mcPreviewWallGeneral = new GameObject[5];		// 防衛プレビュー: 城壁ごとの罠武将の表示
+
 	/// <summary>
 	/// ゲーム状態を設定
 	/// </summary>
@@ -260,11 +269,11 @@ public partial class SwipeBattle : MonoBehaviour
 	{
 		if(StayBarrier != null && StayBarrier.mbPreviewBattle)
 		{
-	        GUI_Battle.mLayoutMode = GUI_BattleB_Properties.LAYOUT_MODE.PREVIEW_SCOUT;
+	        GUI_Battle.layoutMode = GUI_BattleB_Properties.LAYOUT_MODE.PREVIEW_SCOUT;
 		}
 		else
 		{
-			GUI_Battle.mLayoutMode = GUI_BattleB_Properties.LAYOUT_MODE.PvP_SCOUT;
+			GUI_Battle.layoutMode = GUI_BattleB_Properties.LAYOUT_MODE.PvP_SCOUT;
 		}
         GUI_Battle.mbLayoutUpdate = true;
 
@@ -314,11 +323,11 @@ public partial class SwipeBattle : MonoBehaviour
 	{
 		if(StayBarrier != null && StayBarrier.mbPreviewBattle)
 		{
-	        GUI_Battle.mLayoutMode = GUI_BattleB_Properties.LAYOUT_MODE.PREVIEW_READY;
+	        GUI_Battle.layoutMode = GUI_BattleB_Properties.LAYOUT_MODE.PREVIEW_READY;
 		}
 		else
 		{
-			GUI_Battle.mLayoutMode = GUI_BattleB_Properties.LAYOUT_MODE.PvP_READY;
+			GUI_Battle.layoutMode = GUI_BattleB_Properties.LAYOUT_MODE.PvP_READY;
 		}
         GUI_Battle.mbLayoutUpdate = true;
 		CameraScript.SetEnabled(false);
@@ -376,8 +385,8 @@ public partial class SwipeBattle : MonoBehaviour
 		InitScoutParamView(rampartNo);
 		
 		// カメラ移動範囲・現在位置を調整する
-		CameraScript.MoveMaxZ = targetRampart.StationUnitTransform.position.z + GetRampartOffset(4);
-		CameraScript.MoveMinZ = targetRampart.StationUnitTransform.position.z + GetRampartOffset(0);
+		CameraScript.MoveMaxZ = targetRampart.baseTransform.position.z + GetRampartOffset(4);
+		CameraScript.MoveMinZ = targetRampart.baseTransform.position.z + GetRampartOffset(0);
 		Vector3 pos = CameraScript.GetBasePos();
 		pos.z = CameraScript.MoveMaxZ;
 		CameraScript.SetPos(pos);
@@ -411,7 +420,7 @@ public partial class SwipeBattle : MonoBehaviour
 		                    }
 		                }
 		            }
-					Vector3 mrPos = targetRampart.StationUnitTransform.position;
+					Vector3 mrPos = targetRampart.baseTransform.position;
 					mrPos.z += GetRampartOffset(i);
 					if(isWallGeneral)
 					{
@@ -462,7 +471,7 @@ public partial class SwipeBattle : MonoBehaviour
 
 			// 表示座標決定
             // パラメータを表示
-            Vector3 windowPos = clOpRampart.StationUnitTransform.position + new Vector3(0.0f, 2.0f, GetRampartOffset(i));
+            Vector3 windowPos = clOpRampart.baseTransform.position + new Vector3(0.0f, 2.0f, GetRampartOffset(i));
             if (ScoutSweepView[i] == null)
             {
 				ScoutSweepView[i] = GUI_Battle.AddScoutParamView(generalParam.Rarity, parame.Level, windowPos);
@@ -520,7 +529,7 @@ public partial class SwipeBattle : MonoBehaviour
 
             // 表示座標決定
             // パラメータを表示
-            Vector3 windowPos = clOpRampart.StationUnitTransform.position + new Vector3(-15.0f, 2.0f, GetRampartOffset(i));
+            Vector3 windowPos = clOpRampart.baseTransform.position + new Vector3(-15.0f, 2.0f, GetRampartOffset(i));
 
             PlayerData.TroopsDataMini poptroops = new PlayerData.TroopsDataMini();
             poptroops.TroopsNo = parame.GeneralNo;
@@ -622,7 +631,7 @@ public partial class SwipeBattle : MonoBehaviour
 
 		if(defList.Count > 0 || stationList.Count > 0)
 		{
-	        Vector3 windowPos = clOpRampart.StationUnitTransform.position + new Vector3(0.0f, 2.0f, 0.0f);
+	        Vector3 windowPos = clOpRampart.baseTransform.position + new Vector3(0.0f, 2.0f, 0.0f);
 	
 	        if (PreviewSafetyWallInfo == null)
 	        {
@@ -657,7 +666,7 @@ public partial class SwipeBattle : MonoBehaviour
 	public void OnClickTacticsAllButton()
 	{
 		GameSet(GameStat.WaitCallBack);
-		BuyTacticsAsync(1, GUI_Battle.mAllTacticPrice, BuyTacticsAllCallBack);
+		BuyTacticsAsync(1, GUI_Battle.TotalTacticsCost, BuyTacticsAllCallBack);
 	}
 
 	public void BuyTacticsAllCallBack(bool connected)
@@ -710,7 +719,7 @@ public partial class SwipeBattle : MonoBehaviour
 		else
 		{
 			GameSet(GameStat.WaitCallBack);
-			BuyTacticsAsync(2, GUI_Battle.mScoutTacticPrice, BuyTacticsScoutCallBack);
+			BuyTacticsAsync(2, GUI_Battle.ScoutCost, BuyTacticsScoutCallBack);
 		}
 	}
 
@@ -737,7 +746,7 @@ public partial class SwipeBattle : MonoBehaviour
 	public void OnClickTacticsPowerUpButton()
 	{
 		GameSet(GameStat.WaitCallBack);
-		BuyTacticsAsync(3, GUI_Battle.mPowerUpTacticPrice, BuyTacticsPowerUpCallBack);
+		BuyTacticsAsync(3, GUI_Battle.PowerUpCost, BuyTacticsPowerUpCallBack);
 	}
 
 	public void BuyTacticsPowerUpCallBack(bool connected)
@@ -782,7 +791,7 @@ public partial class SwipeBattle : MonoBehaviour
 	public void OnClickTacticsSPChargeButton()
 	{
 		GameSet(GameStat.WaitCallBack);
-		BuyTacticsAsync(4, GUI_Battle.mSPChargeTacticPrice, BuyTacticsSPChargeCallBack);
+		BuyTacticsAsync(4, GUI_Battle.SpChargeCost, BuyTacticsSPChargeCallBack);
 	}
 
 	public void BuyTacticsSPChargeCallBack(bool connected)

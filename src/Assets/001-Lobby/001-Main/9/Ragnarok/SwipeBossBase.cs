@@ -66,7 +66,6 @@ public class SwipeBossBase : SwipeCharBase
 
     public AttackEffect[] AttackEffects;
     public SwipeBossAttackHit attackHitObject;
-    public int spawnParameterNo;
 
     protected BossData.BossParam bossParam;
     protected BossData.BossParam.AttackParamStruct bossAttackData;
