@@ -2006,19 +2006,6 @@ public partial class GameDataHolder
 	}
 
 	/// <summary>
-	/// 貸与部隊で遊んでいる間の援軍(チュートリアルの援軍)。無ければnull
-	/// </summary>
-	public Share.HelperTroopsData[] GetAnyHelpers(int num)
-	{
-		if (backupTroopsBeforeRentalTroops == null || SelectedFriend == null || num <= 0)
-		{
-			return null;
-		}
-		return new Share.HelperTroopsData[] { SelectedFriend };
-	}
-
-	/// <summary>
-	/// パーティの出撃ゲージと、編成コストが兵士生産力に収まっているか
 	/// 保持しているヘルパー候補 (チュートリアル中はチュートリアルのヘルパーのみ、それ以外は無し)
 	/// </summary>
 	public Share.HelperTroopsData[] GetAnyHelpers(int num)
