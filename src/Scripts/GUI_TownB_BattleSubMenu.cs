@@ -17,6 +17,8 @@ public partial class GUI_TownB_BattleSubMenu : GUI_TownB_SubMenu
 	/// <summary>ボタンレイアウトのトランスフォーム</summary>
 	[SerializeField]
 	private GameObject					ButtonLayout	= null;
+
+	private UIWidget[]					mAllWidget		= null;
 	
 	/// <summary>ボタンレイアウト配下のUIWidgetコンポーネント配列</summary>
 	private UIWidget[] allWidget
@@ -34,12 +36,12 @@ public partial class GUI_TownB_BattleSubMenu : GUI_TownB_SubMenu
 	{
 		base.OnEnable();
 
-		var isPvpTutorialCompleted = ShareTutorial.GetInstance().GetPvpTutorialData().isTutorialCompleted;
+		var isPvpTutorialCompleted = ShareTutorial.NowInstance.GetPvpTutorialData().IsFinished;
 
 
 		// PVP導線を表示するか否か
-		this.pvpBtnAni.isEnable		= isPvpTutorialCompleted;
-		this.fieldDungeonBtnAni.isEnable		= isPvpTutorialCompleted;
+		this.pvpBtnAni.enable		= isPvpTutorialCompleted;
+		this.fieldDungeonBtnAni.enable		= isPvpTutorialCompleted;
 		foreach( UIWidget sprite in this.allWidget ){
 			sprite.color = isPvpTutorialCompleted ? Color.white : Color.gray;
 		}

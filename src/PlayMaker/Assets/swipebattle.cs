@@ -68,6 +68,15 @@ public partial class SwipeBattle : MonoBehaviour
 	public SwipeCamera CameraScript = null;			// 登録ファイル
 
 	/// <summary>
+	/// バトル中のイベント・入力の管理(無ければその機能は働かない)
+	/// </summary>
+	public CaptainManager captainManager_ = null;			// 登録ファイル
+	public WaveSmokeManager waveSmokeManager_ = null;		// 登録ファイル
+	public QuestManager QuestMgr = null;					// 登録ファイル
+	public SwipeInput SwipeInput = null;					// 登録ファイル
+	public ToyEventManager ToyEventManagerScript = null;	// 登録ファイル
+
+	/// <summary>
 	/// GUI:ボタンプレハブ
 	/// </summary>
 	public GameObject GUIPauseButton = null;		// 登録ファイル

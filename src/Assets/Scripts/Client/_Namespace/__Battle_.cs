@@ -19,6 +19,12 @@ public class GUI_BattleB_RegisterFriendWindow : GUI_BattleB_BaseWindow
 	private FRIEDN_POINT_WINDOW_TYPE	m_WindowType;
 	[SerializeField]
 	private GUI_TownB_FriendInfoSimple	m_FriendInfoSimple;
+	[SerializeField]
+	private UIWidget			m_Window;
+	[SerializeField]
+	private UILabel				m_TextTitle;
+	[SerializeField]
+	private UILabel				m_TextFriendPoint;
 
 
 	public FRIEDN_POINT_WINDOW_TYPE type
@@ -34,9 +40,9 @@ public class GUI_BattleB_RegisterFriendWindow : GUI_BattleB_BaseWindow
 		gameObject.SetActive( true );
 		
 		m_FriendInfoSimple.SetHelperData( a_Helper );
-		m_FriendInfoSimple.m_Button.removeButtionComponent();
+		m_FriendInfoSimple.CharacterView.removeButtionComponent();
 
-		m_TextFriendPoint.text = string.Format( "[504020]フレンドポイント [0066FF]{0:#,###0}[-]を獲得しました！\n現在のフレンドポイント [0066FF]{1:#,###0}[-][-]", a_Helper.FriendPoint, a_nGetFriendPoint );
+		m_TextFriendPoint.text = string.Format( "[504020]フレンドポイント [0066FF]{0:#,###0}[-]を獲得しました！\n現在のフレンドポイント [0066FF]{1:#,###0}[-][-]", CommonData.GetFriendPointFromHelper, a_nGetFriendPoint );
 	}
 
 

@@ -536,6 +536,9 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
     public List<EventDelegate> onClickScoutSecondLine = new List<EventDelegate>();
     public List<EventDelegate> onClickScoutLastLine = new List<EventDelegate>();
     public List<EventDelegate> onNextState = new List<EventDelegate>();
+    public List<EventDelegate> AlertNExclusion_OK_Button = new List<EventDelegate>();
+    public List<EventDelegate> FriendNConvertible_AcceptButton = new List<EventDelegate>();
+    public List<EventDelegate> FriendNConvertible_RefuseButton = new List<EventDelegate>();
 
     /// <summary>
     /// 選択中のユニットスロット

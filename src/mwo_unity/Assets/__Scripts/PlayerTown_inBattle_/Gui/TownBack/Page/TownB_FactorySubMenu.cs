@@ -21,6 +21,10 @@ public partial class GUI_TownB_FactorySubMenu : GUI_TownB_SubMenu
 
 	[SerializeField] private GUI_TownB_ResearchCompletion GUI_TownB_ResearchCompletion_Plant;
 
+	[SerializeField] private UILabel m_MaxLevel;
+	[SerializeField] private UILabel m_MaxLevel2;
+	[SerializeField] private UILabel m_MaxLevel3;
+
 	private FACTORY_TYPE factoryType;
 
 	protected override void Awake()
@@ -91,28 +95,28 @@ public partial class GUI_TownB_FactorySubMenu : GUI_TownB_SubMenu
 				{
 					var data = db.GetCastleData();
 					iconName = "王城";
-					level = data.LEVEL;
+					level = data.Rank;
 				}
 				break;
 			case FACTORY_TYPE.BARRACKS:
 				{
 					var data = db.GetBarracksData();
 					iconName = "兵舎";
-					level = data.currentLevel;
+					level = data.Level;
 				}
 				break;
 			case FACTORY_TYPE.PLANT:
 				{
 					var data = db.GetPlantData();
 					iconName = "研究所";
-					level = data.currentLevel;
+					level = data.Level;
 				}
 				break;
 			case FACTORY_TYPE.DEFENSE:
 				{
 					var data = db.GetDefenseData();
 					iconName = "防衛施設";
-					level = data.currentLevel;
+					level = data.Level;
 				}
 				break;
 			default: break;
@@ -120,7 +124,7 @@ public partial class GUI_TownB_FactorySubMenu : GUI_TownB_SubMenu
 
 		GUI_TownB_FactoryProperties.Instance.Label = iconName;
 		GUI_TownB_FactoryProperties.Instance.LabelLevel = "レベル:"+level;
-		GUI_TownB_FactoryProperties.Instance.Sprite = GUI_SpriteName.Instance.GetFactoryIcon(type, level);
+		GUI_TownB_FactoryProperties.Instance.Sprite = GUI_SpriteName.instance.GetFactoryIcon(type, level);
 	}
 
 	private void ObserveEvt()
@@ -157,35 +161,35 @@ public partial class GUI_TownB_FactorySubMenu : GUI_TownB_SubMenu
 	private void ShowBarracksLevelUpProgress()
 	{
 		BarracksData data = ShareFactoryDB.Instance.GetBarracksData();
-		if (data.isLevelUp == true) ShowProgressButton(GUI_TownB_LevelUpButton_Barracks, GUI_TownB_ProgressButton_Barracks);
+		if (data.IsLevelUp == true) ShowProgressButton(GUI_TownB_LevelUpButton_Barracks, GUI_TownB_ProgressButton_Barracks);
 		else HideProgressButton(GUI_TownB_LevelUpButton_Barracks, GUI_TownB_ProgressButton_Barracks);
 	}
 
 	private void ShowPlantLevelUpProgress()
 	{
 		var data = ShareFactoryDB.Instance.GetPlantData();
-		if (data.isLevelUp == true) ShowProgressButton(GUI_TownB_LevelUpButton_Plant, GUI_TownB_ProgressButton_Plant);
+		if (data.IsLevelUp == true) ShowProgressButton(GUI_TownB_LevelUpButton_Plant, GUI_TownB_ProgressButton_Plant);
 		else HideProgressButton(GUI_TownB_LevelUpButton_Plant, GUI_TownB_ProgressButton_Plant);
 	}
 
 	private void ShowDefenseLevelUpProgress()
 	{
 		var data = ShareFactoryDB.Instance.GetDefenseData();
-		if (data.isLevelUp == true) ShowProgressButton(GUI_TownB_LevelUpButton_Defence, GUI_TownB_ProgressButton_Defence);
+		if (data.IsLevelUp == true) ShowProgressButton(GUI_TownB_LevelUpButton_Defence, GUI_TownB_ProgressButton_Defence);
 		else HideProgressButton(GUI_TownB_LevelUpButton_Defence, GUI_TownB_ProgressButton_Defence);
 	}
 
 	private void ShowPlantDismantleProgress()
 	{
 		var data = ShareFactoryDB.Instance.GetPlantData();
-		if (data.isResearch == true) ShowProgressButton(GUI_TownB_ResearchButton_Plant, GUI_TownB_ProgressButton_PlantDismantle);
+		if (data.IsProducing == true) ShowProgressButton(GUI_TownB_ResearchButton_Plant, GUI_TownB_ProgressButton_PlantDismantle);
 		else HideProgressButton(GUI_TownB_ResearchButton_Plant, GUI_TownB_ProgressButton_PlantDismantle);
 	}
 
 	private void ShowPlantDismantleCompletion()
 	{
 		var data = ShareFactoryDB.Instance.GetPlantData();
-		if (data.isResearchFinishBeforeClose == true)
+		if (data.IsProductionCompleted == true)
 		{
 			GUI_TownB_ResearchButton_Plant.gameObject.SetActive(false);
 			GUI_TownB_ResearchCompletion_Plant.show(() =>
@@ -259,24 +263,24 @@ public partial class GUI_TownB_FactorySubMenu : GUI_TownB_SubMenu
 	{
 		var data = ShareFactoryDB.Instance.GetBarracksData();
 
-		m_MaxLevel.gameObject.SetActive(data.isMaxLevel);
-		GUI_TownB_LevelUpButton_Barracks.GetComponent<GUI_BasicButtonAnimation>().DisableWhenDisabled = !data.isMaxLevel;
+		m_MaxLevel.gameObject.SetActive(data.IsMaster);
+		GUI_TownB_LevelUpButton_Barracks.GetComponent<GUI_BasicButtonAnimation>().enable = !data.IsMaster;
 	}
 
 	private void ShowPlantMaxLevelLabel()
 	{
 		var data = ShareFactoryDB.Instance.GetPlantData();
 
-		m_MaxLevel2.gameObject.SetActive(data.isMaxLevel);
-		GUI_TownB_LevelUpButton_Plant.GetComponent<GUI_BasicButtonAnimation>().DisableWhenDisabled = !data.isMaxLevel;
+		m_MaxLevel2.gameObject.SetActive(data.IsMaster);
+		GUI_TownB_LevelUpButton_Plant.GetComponent<GUI_BasicButtonAnimation>().enable = !data.IsMaster;
 	}
 
 	private void ShowDefenceMaxLevelLabel()
 	{
 		var data = ShareFactoryDB.Instance.GetDefenseData();
 
-		m_MaxLevel3.gameObject.SetActive(data.isMaxLevel);
-		GUI_TownB_LevelUpButton_Defence.GetComponent<GUI_BasicButtonAnimation>().DisableWhenDisabled = !data.isMaxLevel;
+		m_MaxLevel3.gameObject.SetActive(data.IsMaster);
+		GUI_TownB_LevelUpButton_Defence.GetComponent<GUI_BasicButtonAnimation>().enable = !data.IsMaster;
 	}
 
 }
