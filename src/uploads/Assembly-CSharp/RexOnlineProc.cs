@@ -479,12 +479,12 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		}
 
 		// 制限リスト
-		if( Shop.getProductListResult().cesaLimitListNum > 0 )
+		if( Shop.getProductListResult().cesaLimitListCnt > 0 )
 		{
-			_cesaLimit = new cesaLimitList[Shop.getProductListResult().cesaLimitListNum];
-			for( int i = 0; i < Shop.getProductListResult().cesaLimitListNum; ++i )
+			_cesaLimit = new cesaLimitList[Shop.getProductListResult().cesaLimitListCnt];
+			for( int i = 0; i < Shop.getProductListResult().cesaLimitListCnt; ++i )
 			{
-				_cesaLimit[i] = new cesaLimitList( Shop.getProductListResult().cesaLimitList( i ).range, Shop.getProductListResult().cesaLimitList( i ).value );
+				_cesaLimit[i] = new cesaLimitList( Shop.getProductListResult().cesaLimitList( i ).age, Shop.getProductListResult().cesaLimitList( i ).limit );
 			}
 		}
 	}
@@ -839,24 +839,14 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	// 輸送品ボーナス受け取り処理
 	public static IEnumerator Shop_GetBonusNpcBonus( BonusNpcData data, Action<SERVER_CASTLE_CODE, SERVER_CODE, Action> succsessAction, Action fiualedAction )
 	{
-		//! データ更新してきました
-		isBonusNPCGetbonus = true;
-		yield return null;
-
 		//---------------------------------------------------
 		// 輸送品ボーナス受け取りAPI（BonusNPCGetbonus.do）
 		//---------------------------------------------------
-		yield return null;
-
-		//! データ更新してきました
-		while( isBonusNPCGetbonus )
-		{
-			yield return null;
-		}
-
-		// 処理結果
-		if( succsessAction != null )
-			succsessAction( ( SERVER_CASTLE_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam, fiualedAction );
+		yield return Instance.StartCoroutine( GetBonus( data, ( castleCode, serverCode, action ) => {
+			// 処理結果
+			if( succsessAction != null )
+				succsessAction( castleCode, serverCode, fiualedAction );
+		} ) );
 	}
 
 	// 人口回復アイテム登録

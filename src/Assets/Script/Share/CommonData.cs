@@ -167,6 +167,14 @@ public class CommonData : ScriptableObject {
 		}
 	}
 	/// <summary>
+	/// 端末の国コード (ISO 3166の2文字)
+	/// </summary>
+	public static string CountryCode{
+		get{
+			return System.Globalization.RegionInfo.CurrentRegion.TwoLetterISORegionName;
+		}
+	}
+	/// <summary>
 	/// ユーザ初期データとして設定されている初期ジェムの数　Instance参照
 	/// </summary>
 	/// <value>The gold.</value>

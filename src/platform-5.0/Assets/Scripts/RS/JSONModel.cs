@@ -22,6 +22,12 @@ public class ProductList : JSONSupport{
 	public int birthYear{ get{ return getInt("birthYear"); } }
 	//birthMonth [Int]
 	public int birthMonth{ get{ return getInt("birthMonth"); } }
+	//maxRating [Int]
+	public int maxRating{ get{ return getInt("maxRating"); } }
+	//evaluationOfDay [Int]
+	public int evaluationOfDay{ get{ return getInt("evaluationOfDay"); } }
+	//evaluationNum [Int]
+	public int evaluationNum{ get{ return getInt("evaluationNum"); } }
 	//cesaLimitListCnt [Int]
 	public int cesaLimitListCnt{ get{ return getInt("cesaLimitListCnt"); } }
 	//cesaLimitList [Obj/Cesa_Limit_List]
