@@ -410,20 +410,8 @@ public class ShareShop
 	/// <summary>行商人から素材を買う</summary>
 	public void BuyFromSpecialSellAsync(BonusNpcData data, Action<SERVER_CASTLE_CODE, SERVER_CODE> onComp)
 	{
-		if (RexOnlineProc.IsEnabled())
-		{
-			Run(RexOnlineProc.Shop_BuyFromSpecialSell(data, onComp));
-			return;
-		}
-		if (player.IsLackJewel(data.jewel))
-		{
-			onComp(SERVER_CASTLE_CODE.BONUS_LACK_JEWEL, SERVER_CODE.OK);
-			return;
-		}
-		player.SetJewel(player.jewel - data.jewel);
-		ShareItemDB.Instance.IncrementItemMaterialStore(ShareItemDB.Instance.GetWeaponMaterialInfoByNo(data.paramItemNo), data.num);
-		bonusNpcInfos.Remove(data);
-		onComp(SERVER_CASTLE_CODE.OK, SERVER_CODE.OK);
+		// サーバーに交換のAPIは無いので、オンラインでも手元で交換する
+		Run(RexOnlineProc.Shop_BuyFromSpecialSell(data, onComp));
 	}
 	#endregion
 

@@ -567,27 +567,6 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 			doProc( ( SERVER_BARRACKS_CODE )serverCode, serverResult );
 	}
 
-	public static IEnumerator Troops_PowerUp( TroopsData baseTroop, List<TroopsData> materials, Share.Action<TroopsData[], SUCCESS_GRADE, int, GUI_TownB_TroopsCombineResult.TroopsLevelUpData[], int, SERVER_BARRACKS_CODE, SERVER_CODE> doProc )
-	{
-		//! データ更新してきました
-		is_CombineTroops = true;
-		yield return null;
-
-		//---------------------------------------------------
-		// 兵士の合成API（Troops_Combine.do）
-		//---------------------------------------------------
-		yield return null;
-
-		//! データ更新してきました
-		while( is_CombineTroops )
-		{
-			yield return null;
-		}
-
-		if( doProc != null )
-			doProc( combineResult_CombineResult, ( SUCCESS_GRADE )combineResult_GrandeResult, combineResult_DisRemaining, combineResult_levelUp, combineResult_CombineLimitBreak, ( SERVER_BARRACKS_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
-	}
-
 	// 兵士進化
 	public static IEnumerator Troops_Evolution( TroopsData troopData, TroopsInformation material, Action<TroopsData, SERVER_BARRACKS_CODE, SERVER_CODE> doProc )
 	{
@@ -682,23 +661,29 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	// 編成パーティ取得
 	public static IEnumerator Defense_ApplyDefense( Action<SERVER_DEFENSE_CODE, SERVER_CODE> doProc = null, long setID = 0 )
 	{
-		//! データ更新してきました
-		isDefenseSortie = true;
-		yield return null;
+		int serverCode = 0;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
+
+		// 手元の防衛配置をサーバーのウェーブリストにする (空きは0)
+		Func<int, long> troops = uid => uid != 0 ? GetuIdx( uid, uIdxType.TROOPS ) : 0;
+		List<object> waveList = new List<object>();
+		foreach( CastleWallInformation wall in ShareDefenseDB.ins.GetDefenseInfo() )
+		{
+			waveList.Add( ( wall.isGuardian
+				? new PvPTutorialDoneWaveListParam( ( int )uIdxType.GUARDIAN, GetuIdx( wall.guardianUid, uIdxType.GUARDIAN ), 0, 0, 0, 0 )
+				: new PvPTutorialDoneWaveListParam( ( int )uIdxType.TROOPS, troops( wall.GetTroopsUid( 0 ) ), troops( wall.GetTroopsUid( 1 ) ),
+					troops( wall.GetTroopsUid( 2 ) ), troops( wall.GetTroopsUid( 3 ) ), troops( wall.GetTroopsUid( 4 ) ) ) ).getDictionary() );
+		}
+		Defense.InitWaveList( new GenericDefenseParty( new Dictionary<string, object> { { "list", waveList } } ) );
 
 		//---------------------------------------------------
 		// 防衛配置更新API（Attribute_Defense.do）
 		//---------------------------------------------------
-		yield return null;
-
-		while( isDefenseSortie )
-		{
-			yield return null;
-		}
+		yield return Instance.StartCoroutine( Request<Defense>( () => Defense.setDefenseParty( Instance ), ( code, result ) => { serverCode = code; serverResult = result; } ) );
 
 		// パーティ情報
 		if( doProc != null )
-			doProc( ( SERVER_DEFENSE_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
+			doProc( ( SERVER_DEFENSE_CODE )serverCode, serverResult );
 	}
 	#endregion
 
@@ -708,132 +693,167 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	public static IEnumerator Shop_UpdateJewelInfos( Action<ShopItemData[], SERVER_CHARGE_CODE, SERVER_CODE> doProc )
 	{
 		ShopItemData[] jewelInfos = null;
-
-		//! データ更新してきました
-		is_productList_Charge = true;
-		yield return null;
+		int serverCode = 0;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
 
 		//---------------------------------------------------
 		// ジュエル・人口のショップリスト取得API（ProductList_Charge.do）
 		//---------------------------------------------------
-		yield return null;
+		yield return Instance.StartCoroutine( Request<WebAPI>( () => WebAPI.getProductList( Instance ), ( code, result ) => { serverCode = code; serverResult = result; } ) );
 
-		//! データ更新してきました
-		while( is_productList_Charge )
+		if( serverCode == 0 && serverResult == SERVER_CODE.OK )
 		{
-			yield return null;
+			// 年齢別の購入上限を受け取り、値段(円)はストアの品目表から
+			SetRatingInfo( isMultiPlayVersion );
+			ShopItemData[] catalog = ShopCatalogData.GetDummyShopJewelInfos();
+			jewelInfos = ToShopItems( a => new ShopItemData( a.StringProductId, a.title, a.jewel + a.jewelFree,
+				catalog.Where( b => b.goods_id_number == a.StringProductId ).Select( b => b.price ).FirstOrDefault() ) );
 		}
 
 		if( doProc != null )
-			doProc( jewelInfos, ( SERVER_CHARGE_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
+			doProc( jewelInfos, ( SERVER_CHARGE_CODE )serverCode, serverResult );
 	}
 
 	public static IEnumerator Shop_UpdatePopulationInfos( Action<ShopItemData[], SERVER_SHOP_CODE, SERVER_CODE> doProc = null )
 	{
-		//! データ更新してきました
-		is_productList_Population = true;
-		yield return null;
+		ShopItemData[] populationInfos = null;
+		int serverCode = 0;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
 
 		//---------------------------------------------------
 		// 人口ショップのリストの取得API（ProductList_Population.do）
 		//---------------------------------------------------
-		yield return null;
+		yield return Instance.StartCoroutine( Request<WebAPI>( () => WebAPI.getPopulationProductList( Instance ), ( code, result ) => { serverCode = code; serverResult = result; } ) );
 
-		while( is_productList_Population )
+		if( serverCode == 0 && serverResult == SERVER_CODE.OK )
 		{
-			yield return null;
+			populationInfos = ToShopItems( a => new ShopItemData( a.StringProductId, a.title, a.value, a.jewel ) );
 		}
 
 		if( doProc != null )
-			doProc( productList_Population, ( SERVER_SHOP_CODE )productList_OutputReason_Population, ( SERVER_CODE )exception_ReturnParam );
+			doProc( populationInfos, ( SERVER_SHOP_CODE )serverCode, serverResult );
 	}
 
 	// コロシアムメダル
 	public static IEnumerator Shop_UpdateVsMedalInfos( Action<ShopItemData[], SERVER_SHOP_CODE, SERVER_CODE> doProc )
 	{
-		//! データ更新してきました
-		is_productList_Medal = true;
-		yield return null;
+		ShopItemData[] vsMedalInfos = null;
+		int serverCode = 0;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
 
 		//---------------------------------------------------
 		// コロシアムメダルのリストの取得API（ProductList_Medal.do）
 		//---------------------------------------------------
-		yield return null;
+		yield return Instance.StartCoroutine( Request<WebAPI>( () => WebAPI.getVsMedalProductList( Instance ), ( code, result ) => { serverCode = code; serverResult = result; } ) );
 
-		while( is_productList_Medal )
+		if( serverCode == 0 && serverResult == SERVER_CODE.OK )
 		{
-			yield return null;
+			vsMedalInfos = ToShopItems( a => new ShopItemData( a.StringProductId, a.title, a.value, a.jewel ) );
 		}
 
 		if( doProc != null )
-			doProc( productList_Medal, ( SERVER_SHOP_CODE )productList_OutputReason_Medal, ( SERVER_CODE )exception_ReturnParam );
+			doProc( vsMedalInfos, ( SERVER_SHOP_CODE )serverCode, serverResult );
 	}
 
 	// 拡張ストア枠
 	public static IEnumerator Shop_UpdateExpansionStoreFrameInfos( Action<ShopItemData[], SERVER_SHOP_CODE, SERVER_CODE> doProc )
 	{
-		//! データ更新してきました
-		is_productList_Fair = true;
-		yield return null;
+		ShopItemData[] storeFrameInfos = null;
+		int serverCode = 0;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
 
 		//---------------------------------------------------
 		// 販売リストの取得API（ProductList_Fair.do）
 		//---------------------------------------------------
-		yield return null;
+		yield return Instance.StartCoroutine( Request<WebAPI>( () => WebAPI.getBoxProductList( Instance ), ( code, result ) => { serverCode = code; serverResult = result; } ) );
 
-		while( is_productList_Fair )
+		if( serverCode == 0 && serverResult == SERVER_CODE.OK )
 		{
-			yield return null;
+			storeFrameInfos = ToShopItems( a => new ShopStoreFrameData( a.StringProductId, a.title, ( ShopStoreFrameData.FRAME_TYPE )a.boxType, a.value, a.jewel ) );
 		}
 
 		if( doProc != null )
-			doProc( productList_Fair, ( SERVER_SHOP_CODE )productList_OutputReason_Fair, ( SERVER_CODE )exception_ReturnParam );
+			doProc( storeFrameInfos, ( SERVER_SHOP_CODE )serverCode, serverResult );
+	}
+
+	// 商品リストの返答を商品にする
+	private static T[] ToShopItems<T>( Func<ProductListItem, T> toItem )
+	{
+		ProductList list = Shop.getProductListResult();
+		T[] items = new T[list.productListCnt];
+		for( int i = 0; i < items.Length; ++i )
+			items[i] = toItem( list.productList( i ) );
+		return items;
 	}
 
 	// 輸送品取得
 	public static IEnumerator Shop_GetBonusNPCList( Action<SERVER_CASTLE_CODE, SERVER_CODE> doProc )
 	{
-		//! データ更新してきました
-		is_Town = true;
-		yield return null;
+		int serverCode = 0;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
 
 		//---------------------------------------------------
 		// 輸送品の取得API（Town.do）
 		//---------------------------------------------------
-		yield return null;
+		yield return Instance.StartCoroutine( Request<WebAPI>( () => WebAPI.checkBonusNpc( Instance ), ( code, result ) => { serverCode = code; serverResult = result; } ) );
 
-		//! データ更新してきました
-		while( is_Town )
+		if( serverCode == 0 && serverResult == SERVER_CODE.OK )
 		{
-			yield return null;
+			// 来ているボーナスNPC(住人、妖精、行商人)
+			List<BonusNpcData> infos = new List<BonusNpcData>();
+			Dictionary<string, object> response = WebAPI.ResponseData;
+			for( int i = 0; i < JSONSupport.getInt( response, "bonusNpcListCnt" ); ++i )
+			{
+				Dictionary<string, object> item = JSONSupport.getListItem( response, "bonusNpcList", i );
+				DateTime start = UnixTimeToSystemDate( JSONSupport.getLong( item, "startTime" ) );
+				DateTime end = UnixTimeToSystemDate( JSONSupport.getLong( item, "endTime" ) );
+				BonusNpcData info;
+				switch( ( BONUS_NPC_TYPE )JSONSupport.getInt( item, "bonusNpcType" ) )
+				{
+					case BONUS_NPC_TYPE.FAIRY:
+						info = new BonusNpcData( JSONSupport.getInt( item, "value" ), start, end );
+						break;
+					case BONUS_NPC_TYPE.PEDDLER:
+						info = new BonusNpcData( JSONSupport.getInt( item, "itemNo" ), JSONSupport.getInt( item, "num" ), JSONSupport.getInt( item, "jewel" ), start, end );
+						break;
+					default:
+						info = new BonusNpcData( ( BONUS_TYPE )JSONSupport.getInt( item, "bonusType" ), JSONSupport.getInt( item, "value" ), JSONSupport.getDouble( item, "rate" ), start, end );
+						break;
+				}
+				info.IsSet = true;
+				infos.Add( info );
+			}
+			ShareShop.Instance.SetBonusNpcInfos( infos.ToArray() );
 		}
 
 		// 処理結果
 		if( doProc != null )
-			doProc( ( SERVER_CASTLE_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
+			doProc( ( SERVER_CASTLE_CODE )serverCode, serverResult );
 	}
 
 	// 輸送品購入
 	public static IEnumerator Shop_BuyFromSpecialSell( BonusNpcData data, Action<SERVER_CASTLE_CODE, SERVER_CODE> doProc )
 	{
-		//! データ更新してきました
-		isBonusNPCExchangeNPCItem = true;
-		yield return null;
-
 		//---------------------------------------------------
-		// 輸送品の交換API（BonusNPCExchangeNPCItem.do）
+		// 輸送品の交換APIはサーバーに無いので、オフラインと同じく手元で交換する
 		//---------------------------------------------------
-		yield return null;
-
-		//! データ更新してきました
-		while( isBonusNPCExchangeNPCItem )
+		SERVER_CASTLE_CODE castleCode = SERVER_CASTLE_CODE.OK;
+		SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
+		if( playerData.IsLackJewel( data.jewel ) )
 		{
-			yield return null;
+			castleCode = SERVER_CASTLE_CODE.BONUS_LACK_JEWEL;
 		}
+		else
+		{
+			playerData.SetJewel( playerData.jewel - data.jewel );
+			ShareItemDB.Instance.IncrementItemMaterialStore( ShareItemDB.Instance.GetWeaponMaterialInfoByNo( data.paramItemNo ), data.num );
+			ShareShop.Instance.SetBonusNpcInfos( ShareShop.Instance.GetBonusNpcInfos().Where( a => a != data ).ToArray() );
+		}
+		yield return null;
 
 		// 処理結果
 		if( doProc != null )
-			doProc( ( SERVER_CASTLE_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
+			doProc( castleCode, SERVER_CODE.OK );
 	}
 
 	// 輸送品ボーナス受け取り処理
@@ -847,29 +867,6 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 			if( succsessAction != null )
 				succsessAction( castleCode, serverCode, fiualedAction );
 		} ) );
-	}
-
-	// 人口回復アイテム登録
-	public static IEnumerator Shop_RegistBirth( int uIdx, int itemID, Action<ShopItemData[], SERVER_CHARGE_CODE, SERVER_CODE> doProc )
-	{
-		//! データ更新してきました
-		isBirth = true;
-		yield return null;
-
-		//---------------------------------------------------
-		// 人口回復アイテム登録API（Birth.do）
-		//---------------------------------------------------
-		yield return null;
-
-		//! データ更新してきました
-		while( isBirth )
-		{
-			yield return null;
-		}
-
-		// 処理結果
-		if( doProc != null )
-			doProc( productList_Charge, ( SERVER_CHARGE_CODE )birthResult_OutputReason, ( SERVER_CODE )exception_ReturnParam );
 	}
 
 	public static IEnumerator Shop_SellGuardian( GuardianData[] datas, ShareShop.SellCallback doProc )
