@@ -53,6 +53,9 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 		public GUI_TownB_Info headline;
 
 		public GUI_TownB_BonusInfo bonusInfo;
+
+		public UISprite effectSprite;
+		public UISprite subMenuEmptyArea;
 	}
 
 	[SerializeField]
@@ -264,11 +267,11 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 	{
 		get
 		{
-			return prefabSettingProperties.headline.messages;
+			return prefabSettingProperties.headline.texts;
 		}
 		set
 		{
-			prefabSettingProperties.headline.messages = value;
+			prefabSettingProperties.headline.texts = value;
 		}
 	}
 
@@ -277,7 +280,7 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 		get
 		{
 			GUI_TownB_MainContentController cont = prefabSettingProperties.mainContentController;
-			return cont.currentMainContents == GUIEnum.MainContents.Shop || cont.currentMainContents == GUIEnum.MainContents.ShopList;
+			return cont.currentContentType == GUIEnum.MainContents.Shop || cont.currentContentType == GUIEnum.MainContents.ShopList;
 		}
 	}
 
@@ -301,7 +304,7 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 						 prefabSettingProperties.worldMap.gameObject.activeSelf ||
 						 prefabSettingProperties.alertWindow.gameObject.activeSelf ||
 						 prefabSettingProperties.alertWindowEx.gameObject.activeSelf ||
-						 prefabSettingProperties.peddlerWindow.isPeddlerOpen;
+						 prefabSettingProperties.peddlerWindow.isActive;
 		}
 	}
 	
@@ -313,13 +316,13 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 		{
 			initShareCache();
 		}
-		prefabSettingProperties.mainContentController.execContent((content)=>
+		prefabSettingProperties.mainContentController.contents.execContent((content)=>
 		{
 			content.gameObject.SetActive(false);
 		});
 		defaultSubMenuEmptyAreaColor = prefabSettingProperties.subMenuEmptyArea.color;
 		
-		StartCoroutine(GUI_AssetBundle.Instance.UpdateTroopsIconAtlas( prefabSettingProperties.troopsIconAtlas, () =>
+		StartCoroutine(GUI_AssetBundle.instance.UpdateTroopsIconAtlas( prefabSettingProperties.troopsIconAtlas, () =>
 		{
 				Debug.Log("SuccessTroopsIconAtlas");
 
@@ -343,28 +346,28 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 	
 	void OnEnable()
 	{
-		SharePlayerDB.Instance.PlayerUpdateEvt+=updatePlayerInfoUI;
+		SharePlayerDB.instance.PlayerUpdateEvt+=updatePlayerInfoUI;
 		updatePlayerInfoUI();
 		showTown();
 	}
 	void OnDisable()
 	{
-		SharePlayerDB.Instance.PlayerUpdateEvt-=updatePlayerInfoUI;
+		SharePlayerDB.instance.PlayerUpdateEvt-=updatePlayerInfoUI;
 	}
 	
 	public void initShareCache()
 	{
-		ShareDefenseDB.Instance.shareData=shareData;
-		ShareItemDB.Instance.shareData=shareData;
+		ShareDefenseDB.ins.dummyData=shareData;
+		ShareItemDB.Instance.ShareDummyData=shareData;
 		ShareSkillDB.Instance.shareData=shareData;
-		ShareTroopsDB.Instance.shareData=shareData;
-		ShareFactoryDB.Instance.shareData=shareData;
-		SharePlayerDB.Instance.shareData=shareData;
-		ShareGacha.Instance.shareData=shareData;
-		ShareFlagDB.Instance.shareData=shareData;
-		ShareMessageBox.Instance.shareData=shareData;
-		ShareTutorial.Instance.shareData=shareData;
-		SharePvp.Instance.shareData=shareData;
+		ShareTroopsDB.inst.dummyData=shareData;
+		ShareFactoryDB.Instance.DummyData=shareData;
+		SharePlayerDB.instance.SetDummyData=shareData;
+		ShareGacha.Instance.DummyData=shareData;
+		ShareFlagDB.instance.dummyData=shareData;
+		ShareMessageBox.instance.SetDummyData=shareData;
+		ShareTutorial.NowInstance.DmyData=shareData;
+		SharePvp.Instance.shareDummyData=shareData;
 	}
 
 	
@@ -383,7 +386,7 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 	[Obsolete("Don't use")]
 	public void ShowWorldMap(bool isNormalQuest)
 	{
-		var helpers = ShareTroopsDB.Instance.GetAnyHelpers(10); // 適当な援軍を取得
+		var helpers = ShareTroopsDB.inst.GetAnyHelpers(10); // 適当な援軍を取得
 		ShowWorldMap(isNormalQuest, helpers, true);
 	}
 
@@ -394,7 +397,7 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 			if(!checkStoreOverBeforeShowWorldMap()) return;
 		}
 
-		prefabSettingProperties.helperSelect.helpers = helpers; //援軍配列をセット
+		prefabSettingProperties.helperSelect.selectHelperTroopsDatas = helpers; //援軍配列をセット
 
 		StartCoroutine(OpenWorldMap(isNormalQuest));
 	}
@@ -420,7 +423,7 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 	public void ShowPartyCostOverAlert(int editPartyListIndex)
 	{
 		var listIndex = editPartyListIndex;
-		var alert = GUI_TownB_AlertWindowEx.Instance.alertLayoutProperties.basicAlert;
+		var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
 		alert.depth = 1000;
 		alert.showPartyCostOver(()=>
 		{
@@ -567,8 +570,8 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isDelayAlertDisp = true;
 			ShareQuestDB.Instance.GetHelperAsync((helpers, retCode) =>{
 				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isDelayAlertDisp = false;
-				if (retCode != Share.SERVER_CODE.NOERROR) {
-					var alert = GUI_TownB_AlertWindowEx.Instance.alertLayoutProperties.basicAlert;
+				if (retCode != Share.SERVER_CODE.OK) {
+					var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
 					alert.depth = 1000;
 					alert.showServerCommonError(0, retCode);
 					return;
@@ -593,14 +596,14 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 		{
 			return;
 		}
-		if (info.contentsType != GUIEnum.MainContents.None)
+		if (info.Type != GUIEnum.MainContents.None)
 		{
 			GUI_TownB_MainContentController cont = prefabSettingProperties.mainContentController;
 
-			switch (info.contentsType)
+			switch (info.Type)
 			{
 				case GUIEnum.MainContents.Privilege:
-					cont.Open (info.contentsType);
+					cont.Open (info.Type);
 					break;
 
 				case GUIEnum.MainContents.JewelCheck:
@@ -612,7 +615,7 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 					break;
 				
 				case GUIEnum.MainContents.Option:
-					cont.Open (info.contentsType);
+					cont.Open (info.Type);
 					break;
 			}
 			return;
@@ -623,7 +626,7 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 		}
 
 		if(info.isExternalUri){
-			var alert = GUI_TownB_AlertWindowEx.Instance.alertLayoutProperties.confirmAlert;
+			var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertConfirmBasic;
 			alert.buttonColor = GUIEnum.ButtonColor.yellow;
 			alert.depth = 150;
 			var url = info.url;
@@ -655,11 +658,11 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 			textBuilder.Append("よろしいですか？");
 
 			var otherSubMenu = prefabSettingProperties.otherMenu;
-			otherSubMenu.backgroundImageColor = new Color32(0,0,0,1); // HACK:フェードアウト防止
+			otherSubMenu.color = new Color32(0,0,0,1); // HACK:フェードアウト防止
 			System.Action OpenUrlAlertCloseSeq = null;
 			OpenUrlAlertCloseSeq = ()=>
 			{
-				otherSubMenu.backgroundImageColor = otherSubMenu.defaultBackgroundColor; // HACK:フェードアウト防止解除
+				otherSubMenu.color = otherSubMenu.animationLayoutColor; // HACK:フェードアウト防止解除
 				alert.alertWindow.onClose-=OpenUrlAlertCloseSeq;
 			};
 			alert.alertWindow.onClose+=OpenUrlAlertCloseSeq;
@@ -675,7 +678,7 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 			alert.isDisableMonkeyClick = true;
 			alert.alertWindow.copyDisplayLayoutParameter = true;
 		}else{
-			showFullHtmlWindow(info.title, info.url);
+			showFullHtmlWindow(info.label, info.url);
 		}
 
 	}
@@ -699,19 +702,19 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 			while(curTime < disableTime)
 			{
 				progress = curTime / disableTime;
-				eff.spriteAlpha = progress;
+				eff.alpha = progress;
 
 				curTime += Time.deltaTime;
 				yield return null;
 			}
 			
-			eff.spriteAlpha = 1;
+			eff.alpha = 1;
 			
 			// ５分の１秒は待つ
 			yield return new WaitForSeconds(0.2f);
 		}
 
-		prefabSettingProperties.worldMapClass.isBusy = !isNormalQuest;
+		prefabSettingProperties.worldMapClass.SkipAnimation = !isNormalQuest;
 		trans.gameObject.SetActive(true); //WorldMapオブジェクト有効化
 		prefabSettingProperties.battleMenu.gameObject.SetActive(false); //個人バトルメニュー無効化
 		if(isNormalQuest)
@@ -723,11 +726,11 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 			while(curTime < disableTime)
 			{
 				progress = curTime / disableTime;
-				eff.spriteAlpha = 1 - progress;
+				eff.alpha = 1 - progress;
 				curTime += Time.deltaTime;
 				yield return null;
 			}
-			eff.spriteAlpha = 0;
+			eff.alpha = 0;
 			eff.gameObject.SetActive(false);
 		}
 		
@@ -816,9 +819,9 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 		var newIcon = prefabSettingProperties.balloonIconObjectPool.GetInstance();
 		var balloonIcon = newIcon.GetComponent<GUI_TownB_BalloonIcon>();
 
-		balloonIcon.balloonType = balloonType;
+		balloonIcon.iconType = balloonType;
 		balloonIcon.SetDepth(depthIndex*3); // HACK:ルートキャンバスの切り替え忘れのつじつま合わせ
-		balloonIcon.screenPosition = targetPosition;
+		balloonIcon.localPosition = targetPosition;
 
 		return balloonIcon;
 	}
@@ -828,9 +831,9 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 		var newText = prefabSettingProperties.balloonTextObjectPool.GetInstance();
 		var balloonText = newText.GetComponent<GUI_TownB_BalloonText>();
 
-		balloonText.message = message;
+		balloonText.text = message;
 		balloonText.SetDepth(depthIndex*3); // HACK:ルートキャンバスの切り替え忘れのつじつま合わせ
-		balloonText.screenPosition = screenPosition;
+		balloonText.localPosition = screenPosition;
 
 		return balloonText;
 	}
@@ -867,14 +870,14 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 
 	public void ShowLoginBonus(GUI_TownB_AlertLoginBonus.LoginBonusType[] loginBonusTypes, int startIconIndex, int currentStampNo, int totalStampNo, int totalStampImgs, System.Action closeCallback=null)
 	{
-		var alert = GUI_TownB_AlertWindowEx.Instance.alertLayoutProperties.loginBonusAlert;
+		var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertLoginBonus;
 		alert.depth = 650;
 		alert.show(loginBonusTypes, startIconIndex, currentStampNo, totalStampNo, totalStampImgs,closeCallback);
 	}
 
 	public void HideLoginBonus()
 	{
-		var alert = GUI_TownB_AlertWindowEx.Instance.alertLayoutProperties.loginBonusAlert;
+		var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertLoginBonus;
 		alert.hide();
 	}
 
@@ -899,7 +902,7 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 
 		sb.AppendFormat("援軍のお礼に\nフレンドポイントを{0:#,###0}獲得しました。", friendPoint);
 
-		var alert = GUI_TownB_AlertWindowEx.Instance.alertLayoutProperties.basicAlert;
+		var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
 		alert.depth = 650;
 		alert.show("援軍報告", sb.ToString(), okClicked);
 		alert.basicAlertStandard.setBackgorundPosSize(new Rect(0, 0, 750, 520) );
@@ -909,7 +912,7 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 	{
 		string message = string.Format("{0}人から攻撃されました！\n対戦結果を確認してください。", defenseCount);
 
-		var alert = GUI_TownB_AlertWindowEx.Instance.alertLayoutProperties.basicAlert;
+		var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
 		alert.depth = 650;
 		alert.show("防衛報告", message, onClosedCallback);
 	}
@@ -918,14 +921,14 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 	{
 		string message = string.Format("{0}件のメッセージを受信しました。", count);
 
-		var alert = GUI_TownB_AlertWindowEx.Instance.alertLayoutProperties.basicAlert;
+		var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
 		alert.depth = 650;
 		alert.show("メッセージ報告", message, onClosedCallback);
 	}
 
 	public void HideBasicAlert()
 	{
-		var alert = GUI_TownB_AlertWindowEx.Instance.alertLayoutProperties.basicAlert;
+		var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
 		alert.hide();
 	}
 
@@ -956,7 +959,7 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 	
 	private void updatePlayerInfoUI()
 	{
-		Share.SharePlayerData playerData = SharePlayerDB.Instance.GetPlayerData();
+		Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 
 		prefabSettingProperties.header.populationLengthLabel.text = string.Format("{0:#,###0}", playerData.population);
 		prefabSettingProperties.header.goldLengthLabel.text = string.Format("{0:#,###0}", playerData.gold);
@@ -977,29 +980,29 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 	{
 		Share.CastleData castleData = ShareFactoryDB.Instance.GetCastleData();
 
-		prefabSettingProperties.header.kingdomRankLabel.text = castleData.lv.ToString();
-		prefabSettingProperties.header.kingdomRankProgressSprite.spriteName = castleData.nextLvRateIndexImageName;
+		prefabSettingProperties.header.kingdomRankLabel.text = castleData.Rank.ToString();
+		prefabSettingProperties.header.kingdomRankProgressSprite.fillAmount = castleData.FameRatio;
 	}
 
 	public void hideBonusWindow()
 	{
-		prefabSettingProperties.alertWindowEx.alertLayoutProperties.bonusAlert.hide();
+		prefabSettingProperties.alertWindowEx.contents.alertBonus.hide();
 	}
 	public void showGoldBonusWindow(int goldBonusValue, System.Action okCallback = null)
 	{
-		prefabSettingProperties.alertWindowEx.alertLayoutProperties.bonusAlert.showGold(goldBonusValue, okCallback);
+		prefabSettingProperties.alertWindowEx.contents.alertBonus.showGold(goldBonusValue, okCallback);
 	}
 	public void showJewelBonusWindow(int goldJewelValue, System.Action okCallback = null)
 	{
-		prefabSettingProperties.alertWindowEx.alertLayoutProperties.bonusAlert.showJewel(goldJewelValue, okCallback);
+		prefabSettingProperties.alertWindowEx.contents.alertBonus.showJewel(goldJewelValue, okCallback);
 	}
 	public void showProductionGradeRateUpBonusWindow(float rate, System.Action okCallback = null)
 	{
-		prefabSettingProperties.alertWindowEx.alertLayoutProperties.bonusAlert.showProductionGradeRateUp(rate, okCallback);
+		prefabSettingProperties.alertWindowEx.contents.alertBonus.showProductionGradeRateUp(rate, okCallback);
 	}
 	public void showCutPlantTimeBonusWindow(int seconds, System.Action okCallback = null)
 	{
-		prefabSettingProperties.alertWindowEx.alertLayoutProperties.bonusAlert.showCutPlantTime(seconds, okCallback);
+		prefabSettingProperties.alertWindowEx.contents.alertBonus.showCutPlantTime(seconds, okCallback);
 	}
 
 	public void hideBonusInfo()
@@ -1018,11 +1021,11 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 	private bool checkStoreOverBeforeShowWorldMap()
 	{
 		GUI_TownB_MainContentController cont = prefabSettingProperties.mainContentController;
-		if (ShareTroopsDB.Instance.IsStoreOverTroopsData())
+		if (ShareTroopsDB.inst.IsStoreOverTroopsData())
 		{
 			invisibleSubMenuEmptyArea();
-			var alertTroopsDataOver = GUI_TownB_AlertWindowEx.Instance.alertLayoutProperties.alertTroopsDataOver;
-			alertTroopsDataOver.depth = cont.overlayAlertPanel.depth - 1;
+			var alertTroopsDataOver = GUI_TownB_AlertWindowEx.Instance.contents.alertTroopsDataOver;
+			alertTroopsDataOver.depth = cont.panel.depth - 1;
 			alertTroopsDataOver.showAlert(true, ()=>
 			{
 				setDefaultSubMenuEmptyAreaColor();
@@ -1033,8 +1036,8 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 		if (ShareItemDB.Instance.IsStoreOverItemData())
 		{
 			invisibleSubMenuEmptyArea();
-			var alertItemDataOver = GUI_TownB_AlertWindowEx.Instance.alertLayoutProperties.alertItemDataOver;
-			alertItemDataOver.depth = cont.overlayAlertPanel.depth - 1;
+			var alertItemDataOver = GUI_TownB_AlertWindowEx.Instance.contents.alertItemDataOver;
+			alertItemDataOver.depth = cont.panel.depth - 1;
 			alertItemDataOver.showAlert(true, ()=>
 			{
 				setDefaultSubMenuEmptyAreaColor();
@@ -1045,9 +1048,9 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 	}
 
 	private void showTown(){
-		int unreadCount = ShareMessageBox.Instance.GetUnreadMessageCount();
+		int unreadCount = ShareMessageBox.instance.GetUnreadMessageCount();
 		prefabSettingProperties.otherMenu.showEventMark(!(unreadCount == 0));
-		prefabSettingProperties.otherMenu.messageCount=unreadCount;
+		prefabSettingProperties.otherMenu.eventCount=unreadCount;
 	}
 	#endregion
 }

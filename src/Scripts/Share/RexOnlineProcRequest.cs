@@ -31,6 +31,9 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
     //! キャンペーン (特典UI) を表示するか
     public static bool IsCampaignOpen { get { return Generic.Setting != null && Generic.Setting.ShowPrivilegeUI != 0; } }
 
+    //! 特典UIの設定 (サーバーの設定ブロック)
+    public static GenericSetting PrivilegeInfo { get { return Generic.Setting; } }
+
     //! お知らせを表示済みか
     public static bool IsShownInformation;
 

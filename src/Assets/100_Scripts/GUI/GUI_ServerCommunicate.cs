@@ -21,6 +21,9 @@ public partial class GUI_ServerCommunicate : SingletonMonoBehaviour<GUI_ServerCo
 	private evrovel.unity.kgCoroutineDelay _showWidgetCoroutine = null;
 	private evrovel.unity.kgCoroutineDelay _simulateCoroutine = null;
 
+	// 通信エラーのアラートを後で出すか (呼び出し側が自分で出す)
+	public bool isDelayAlertDisp;
+
 	private bool _communicating = false;
 	public bool communicating
 	{

@@ -16,6 +16,16 @@ public class GUI_UserActionEventSetting : MonoBehaviour
 	public bool isNomal = true;
 
 	/// <summary>
+	/// ゲーム操作を止めているか (止めている間はタッチを受け付けない)
+	/// </summary>
+	public bool lockControls
+	{
+		get { return m_lockControls; }
+		set { m_lockControls = value; SetUseAction(!value); }
+	}
+	private bool m_lockControls;
+
+	/// <summary>
 	/// タッチの受付を切り替える。受け付けない間、UI カメラはイベントを送らない。
 	/// </summary>
 	public static void SetUseAction(bool isUse)

@@ -19,6 +19,13 @@ public partial class GUI_TownB_Header : MonoBehaviour
 	[SerializeField]
 	GameObject _popup_capacity;
 
+	public UILabel playerNameLabel;
+	public UILabel populationLengthLabel;
+	public UILabel goldLengthLabel;
+	public UILabel jewelLengthLabel;
+	public UILabel kingdomRankLabel;
+	public UISprite kingdomRankProgressSprite;
+
 	#endregion
 
 

@@ -51,6 +51,9 @@ public class GUI_TownB_Privilege : GUI_TownB_Contents
 
 	private bool m_InvitationCodeRegisted = false;
 
+	// 特典UIの設定 (サーバーの設定ブロック)
+	public RS.GenericSetting privilegeInfo;
+
 	private Dictionary<string, string> m_CodeErrorTable;
 
 	public bool draftFlag
