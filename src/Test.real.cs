@@ -429,7 +429,7 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 		{
 			var conts = prefabSettingProperties.mainContentController;
 			conts.getContents<GUI_TownB_EditParty>().show(listIndex, true);
-			conts.overlayAlertPanel.fadeoutEvtAtOnce+=()=>
+			conts.onDisableAtOnce+=()=>
 			{
 				alert.hide();
 			};
@@ -663,9 +663,9 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 			OpenUrlAlertCloseSeq = ()=>
 			{
 				otherSubMenu.color = otherSubMenu.animationLayoutColor; // HACK:フェードアウト防止解除
-				alert.alertWindow.onClose-=OpenUrlAlertCloseSeq;
+				alert.thisWindow.onClose-=OpenUrlAlertCloseSeq;
 			};
-			alert.alertWindow.onClose+=OpenUrlAlertCloseSeq;
+			alert.thisWindow.onClose+=OpenUrlAlertCloseSeq;
 			alert.show("外部サイトの表示", textBuilder.ToString(), "表示する", "表示しない", ()=>
 			{
 					Application.OpenURL(url);
@@ -676,7 +676,7 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 			});
 
 			alert.isDisableMonkeyClick = true;
-			alert.alertWindow.copyDisplayLayoutParameter = true;
+			alert.thisWindow.copyDisplayLayoutParameter = true;
 		}else{
 			showFullHtmlWindow(info.label, info.url);
 		}
@@ -905,7 +905,7 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 		var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
 		alert.depth = 650;
 		alert.show("援軍報告", sb.ToString(), okClicked);
-		alert.basicAlertStandard.setBackgorundPosSize(new Rect(0, 0, 750, 520) );
+		alert.thisWindow.setBackgorundPosSize(new Rect(0, 0, 750, 520) );
 	}
 
 	public void ShowDefenseInfo(int defenseCount, System.Action onClosedCallback)

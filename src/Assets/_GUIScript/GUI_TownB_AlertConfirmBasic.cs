@@ -110,6 +110,18 @@ public partial class GUI_TownB_AlertConfirmBasic : GUI_TownB_AlertContentBase {
 	}
 	
 	
+	// OKボタンの色
+	public GUIEnum.ButtonColor buttonColor{
+		set{
+			UISprite uisp = _btOk.GetComponent<UISprite> ();
+			uisp.spriteName = GUI_SpriteName.instance.GetButtonIcon (GUIEnum.ButtonSize.M, value);
+		}
+	}
+
+	// 連打を受け付けないか
+	public bool isDisableMonkeyClick { get; set; }
+
+
 	bool _closeOnly;
 	public bool closeOnly{
 		set{ _closeOnly = value; }

@@ -44,6 +44,26 @@ public class GUI_TownB_OtherMenuInfo : MonoBehaviour
     [SerializeField]
     private int m_titolaIndex;              // トリノアウィンドウ配列番号。
 
+    [SerializeField]
+    private string m_url = null;            // 開くページのURL。
+
+    [SerializeField]
+    private string m_category = null;       // 外部ページの種類 (inquiry, recommend, agreement)。
+
+    [SerializeField]
+    private bool m_isExternalUri = false;   // ブラウザで開く外部ページか。
+
+    [SerializeField]
+    private bool m_isDisableMonkeyClick = false; // 押せないメニューか。
+
+    public string url { get { return m_url; } }
+
+    public string category { get { return m_category; } }
+
+    public bool isExternalUri { get { return m_isExternalUri; } }
+
+    public bool isDisableMonkeyClick { get { return m_isDisableMonkeyClick; } }
+
 		////////////////////////////////////////
 		// public methods
 

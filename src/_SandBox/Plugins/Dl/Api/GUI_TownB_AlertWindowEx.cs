@@ -368,6 +368,8 @@ public partial class GUI_TownB_AlertWindowEx : MonoBehaviour
 	public bool useExtendBar { get; set; }
 	// OKボタンのサイズを使うか
 	public bool useOkBtnSize { get; set; }
+	// 表示のレイアウトを引き継ぐか
+	public bool copyDisplayLayoutParameter { get; set; }
 
 
 	//
