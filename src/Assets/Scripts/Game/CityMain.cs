@@ -1591,11 +1591,11 @@ public class CityMain : MonoBehaviour
 		// フィールドに出発するボタンに関数を登録
 		EventDelegate.Add (GUI_Town.sortieStartButton,	OnClickQuestBattleStartConfirmButton);
 		// 対戦に出発するボタンに関数を登録
-		EventDelegate.Add(GUI_Town.eventDelegates2, OnClickVersusBattleStartConfirmButton);
+		EventDelegate.Add(GUI_Town.VsBattleStartButton, OnClickVersusBattleStartConfirmButton);
 		// 初回ゲーム時にVSへ入れない警告を出して終了するボタンに関数を登録
-		EventDelegate.Add(GUI_Town.eventDelegates3, OnClickVersusWhenNotCompleteTutorialEvents);
+		EventDelegate.Add(GUI_Town.VsActionStartButton, OnClickVersusWhenNotCompleteTutorialEvents);
 		// プレビューボタンに関数を登録
-		EventDelegate.Add(GUI_Town.eventDelegates4, OnClickPreviewButton);
+		EventDelegate.Add(GUI_Town.PreviewButton, OnClickPreviewButton);
 		
 		// ガチャWindow関連のイベントを登録
 		GUI_Town.gachaContent.openEvt += () => {
