@@ -19,6 +19,13 @@ public partial class GUI_TownB_OverlapSimpleView : MonoBehaviour
 
     private GameObject _prefab;
 
+    [SerializeField]
+    private UISprite _background;
+
+    [SerializeField]
+    private UILabel _switchableText;
+
+
     public string text
     {
         get => _text;

@@ -7,6 +7,19 @@ public partial class GUI_TownB_SideCombineInfo : GUI_TownB_SideContents
     [SerializeField]
     private UIButtonScale _backButton;
 
+    /// <summary> 背景 </summary>
+    [SerializeField]
+    private UISprite _backGround;
+
+    /// <summary> 合成に使用される費用合計値のテキスト </summary>
+    [SerializeField]
+    private UILabel _sumText;
+
+    /// <summary> 合成に必要な金額のテキスト </summary>
+    [SerializeField]
+    private UILabel _moneyValText;
+
+
     /// <summary> デフォルト時のテキストカラー </summary>
     private Color defaultTextColor;
     /// <summary> 合成情報 </summary>

@@ -4,7 +4,11 @@ using UnityEngine;
 
 public partial class GUI_TownB_AreaItem : MonoBehaviour
 {
-    public UILabel   nameLabel { get { return hhr; } }
+    [SerializeField] UILabel    hhr;    // 名前
+    [SerializeField] UISprite   ࠄ;    // アイコン
+
+    public UILabel   nameLabel
+ { get { return hhr; } }
 
     public void showIcon( bool visible = true )
     {

@@ -7,6 +7,15 @@ public partial class GUI_TownB_OffenseSkillInfoView : MonoBehaviour
 {
     bool    mEnable;
 
+    [SerializeField]    UISprite  hhf;    // 無効時の表示
+    [SerializeField]    UISprite  ࡿ;    // 有効時の表示
+    [SerializeField]    UISprite  hhg;    // 武将アイコン
+    [SerializeField]    UISprite  hhh;    // レアリティ
+    [SerializeField]    UISprite  hhi;    // 攻撃タイプ
+    [SerializeField]    UISprite  hhj;    // 属性
+    [SerializeField]    UILabel   ࡳ;    // スキル名
+    [SerializeField]    UILabel   hhk;    // スキル説明
+
 
     public bool   Enableobject
     {
@@ -29,24 +38,25 @@ public partial class GUI_TownB_OffenseSkillInfoView : MonoBehaviour
         {
             var  mres = GUI_SpriteName.instance;
 
-            hhg.ࡰ    = mres.GetTroopsSlotImage( troops.No );
-            hhh.ࡰ        = mres.GetUnitRarityNumber( troops.TroopsParam.Rarity );
-            hhi.ࡰ     = mres.GetAttackType(  troops.TroopsParam.AttackIcon );
-            hhj.ࡰ    = mres.GetElementType( troops.TroopsParam.Element );
+            hhg.spriteName    = mres.GetTroopsSlotImage( troops.No );
+            hhh.spriteName        = mres.GetUnitRarityNumber( troops.TroopsParam.Rarity );
+            hhi.spriteName     = mres.GetAttackType(  troops.TroopsParam.AttackIcon );
+            hhj.spriteName    = mres.GetElementType( troops.TroopsParam.Element );
 
             var   mskill = troops.TroopsInfo.OffenseSkill;
-            ࡳ.khq            = mskill.ࡩ;
-            hhk.khq             = mskill.ࠤ;
+            ࡳ.text            = mskill.name;
+            hhk.text             = mskill.info;
         }
         else
         {
-            hhg.ࡰ    = "none";
-            hhh.ࡰ        = "none";
-            hhi.ࡰ     = "none";
-            hhj.ࡰ    = "none";
+            hhg.spriteName    = "none";
+            hhh.spriteName        = "none";
+            hhi.spriteName     = "none";
+            hhj.spriteName    = "none";
 
-            ࡳ.khq               =  string.Empty;
-            hhk.khq    =  string.Empty;
+            ࡳ.text               =  string.Empty;
+            hhk.text    =  string.Empty;
+
         }
     }
 }

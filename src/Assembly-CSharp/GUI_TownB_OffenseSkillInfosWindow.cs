@@ -8,6 +8,7 @@ public partial class GUI_TownB_OffenseSkillInfosWindow : MonoBehaviour
     [SerializeField]    UIButton  btClose;
     [SerializeField]    UIButton  btBack;
     [SerializeField]    UIGrid    grid;
+    [SerializeField]    UISprite  ࡂ;    // 背景（押すと閉じる）
 
     [SerializeField]
     public GUI_TownB_OffenseSkillInfoView   _infoView_prefab;
@@ -57,7 +58,8 @@ public partial class GUI_TownB_OffenseSkillInfosWindow : MonoBehaviour
         UIEventListener.Get( btBack.gameObject ).onClick += ( mbutton )=> { hide(); };
         UIEventListener.Get( ࡂ.gameObject ).onClick  += ( go )=>
         {
-            ShareAction.ࠆ.GameAction( ACTION.CLOSE );
+            ShareAction.Instance.GameAction( ACTION.CLOSE );
+
             hide();
         };
     }

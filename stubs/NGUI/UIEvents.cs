@@ -75,6 +75,8 @@ public class UIButtonColor : MonoBehaviour
 	public Color defaultColor = Color.white, disabledColor = Color.gray;
 	public State state { get; set; }
 	public Color hover = Color.white, pressed = Color.gray;
+	public Color pressedTone = Color.gray;
+
 	public void UpdateColor(bool shouldBeEnabled, bool immediate) { state = shouldBeEnabled ? State.Normal : State.Disabled; }
 }
 

@@ -24,6 +24,8 @@ public class UIWidget : UIRect
 	public Color color = Color.white;
 	public int width = 100, height = 100, depth;
 	public Pivot pivot = Pivot.Center;
+	public float pivotOffset;
+
 	public override float alpha { get => color.a; set => color.a = value; }
 	public Vector2 localSize => new Vector2(width, height);
 	public void MarkAsChanged() { }

@@ -8,6 +8,15 @@ public partial class GUI_TownB_ProvideWindow : MonoBehaviour
 	[SerializeField]
 	private kgHtmlView _view;
 
+	[SerializeField]
+	private UILabel _title;
+
+	[SerializeField]
+	private UISprite _jawaku;
+
+	[SerializeField]
+	private UISprite _bg_black;
+
 	string _htmlkey;
 
 	void Awake()
@@ -17,9 +26,10 @@ public partial class GUI_TownB_ProvideWindow : MonoBehaviour
 
 	public void show(Share.GachaData data)
 	{
-		_htmlkey = data.htmlKey;
+		_htmlkey = data.LinkName;
 
-		switch (data.type) {
+		switch (data.GachaType) {
+
 		case Share.GACHA_TYPE.RARE:
 			_title.text = "レアガチャの内容";
 			break;

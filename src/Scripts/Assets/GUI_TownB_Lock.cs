@@ -16,6 +16,8 @@ public partial class GUI_TownB_Lock : MonoBehaviour
 	[SerializeField] Text		ibo;	//!< ロックしている時のテキスト
 	[SerializeField] Text		ࡂ;	//!< ロックしていない時のテキスト
 	[SerializeField] float		ibp	= 2.0f;						//!< ロック案内表示時間
+	[SerializeField] UISprite	ibq;	//!< ロックボタンのアイコン
+	[SerializeField] UILabel	ࡎ;	//!< ロック案内のラベル
 
 	private kgCoroutineDelay	labelDelay;
 
@@ -46,7 +48,7 @@ public partial class GUI_TownB_Lock : MonoBehaviour
 		set
 		{
 			ࠚ = value;
-			ibq.ࡰ = ࠚ ? "Lock_01" : "Lock_02";
+			ibq.spriteName = ࠚ ? "Lock_01" : "Lock_02";
 		}
 	}
 
@@ -87,7 +89,7 @@ public partial class GUI_TownB_Lock : MonoBehaviour
 	{
 		UIEventListener.Get(ibq.gameObject).onClick += (UnityEngine.GameObject go) =>
 		{
-			ShareAction.ࠆ.GameAction(Share.ACTION.TAP);
+			ShareAction.Instance.GameAction(Share.ACTION.TAP);
 			onClicked(!isLocked);
 		};
 	}
@@ -100,9 +102,9 @@ public partial class GUI_TownB_Lock : MonoBehaviour
 		var _in			= isLocked ? ibo : ࡂ;
 
 		// ラベルを表示する
-		ࡎ.khq	= _in.str;
-		ࡎ.kfm	= _in.color;
-		ࡎ.kfi	= 1.0f;
+		ࡎ.text	= _in.str;
+		ࡎ.color	= _in.color;
+		ࡎ.alpha	= 1.0f;
 		
 		ࡎ.gameObject.SetActive( true );
 
@@ -115,13 +117,14 @@ public partial class GUI_TownB_Lock : MonoBehaviour
 		while( _localTime < _WAIT_TIME ) {
 			float	value = 1.0f - _localTime / _WAIT_TIME;
 			
-			ࡎ.kfi = value;
+			ࡎ.alpha = value;
 			_localTime += Time.deltaTime;
 
 			yield return null;
 		}
 		
 		ࡎ.gameObject.SetActive( false );
-		ࡎ.kfi = 1.0f;
+		ࡎ.alpha = 1.0f;
+
 	}
 }

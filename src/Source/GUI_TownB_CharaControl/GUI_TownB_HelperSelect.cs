@@ -50,9 +50,9 @@ public class GUI_TownB_HelperSelect : MonoBehaviour {
 		for ( int i = 0; i < helperInfoCount; ++i ) {
 			GameObject temp = NGUITools.AddChild( helperInfoParent, helperInfoPrefab );
 			helperInfos[i] = temp.GetComponent<GUI_TownB_HelperInfo>();
-			helperInfos[i].	GUI_TownB_HelperSelect	= this;
+			helperInfos[i].	select	= this;
 			helperInfos[i].transform.localPosition = Vector3.down * 200 * i;
-			helperInfos[i].	view.	UnitSimpleViewType	= GUIEnum.UnitSimpleViewType.helper;
+			helperInfos[i].	CharacterView.	ࡨ	= GUIEnum.UnitSimpleViewType.helper;
 		}
 
 		GameObject sortGameObject = NGUITools.AddChild( base.gameObject, sortInfoPrefab );
@@ -130,16 +130,17 @@ public class GUI_TownB_HelperSelect : MonoBehaviour {
 			GUI_TownB_HelperInfo temp = helperInfos[i];
 			if ( i < selectHelperTroopsDatas.Length ) {
 				HelperTroopsData data = selectHelperTroopsDatas[i];
-				temp.buttonIndex = i;
+				temp.gameObject.SetActive(true);
+				temp.index = i;
 				temp.SetHelperData( data );
-				temp.unitKind = data.kind;
-				temp.level = data.level;
+				temp.unitKind = data.HelperTrpData.TroopsParam.UnitType;
+				temp.LevelLabel = data.AssistLv;
 
 				if ( sortTypes[sortIndex] == SORT_HELPER_TYPE.ATTACK ) {
-					temp.view.showParameter( data.spec.baseAttack );
+					temp.CharacterView.showParameter( data.HelperTrpData.AttackWithWeapon );
 				}
 				else {
-					temp.view.showRarity();
+					temp.CharacterView.showRarity();
 				}
 			}
 			else {
@@ -166,25 +167,25 @@ public class GUI_TownB_HelperSelect : MonoBehaviour {
 		bool	ascending = true;
 		switch ( hoge ) {
 			case SORT_HELPER_TYPE.RARE:
-				keySelector = ( (a) => { return a.masterData.raretyData.rarity; } );
+				keySelector = ( (a) => { return a.HelperTrpData.TroopsParam.Rarity; } );
 			break;
 
 			case SORT_HELPER_TYPE.ELEMENT:
-				keySelector = ( (a) => { return a.masterData.raretyData.element; } );
+				keySelector = ( (a) => { return a.HelperTrpData.TroopsParam.Element; } );
 				ascending = false;
 			break;
 
 			case SORT_HELPER_TYPE.ATTACK:
-				keySelector = ( (a) => { return a.spec.baseAttack; } );
+				keySelector = ( (a) => { return a.HelperTrpData.AttackWithWeapon; } );
 				break;
 
 			case SORT_HELPER_TYPE.UNIT:
-				keySelector = ( (a) => { return OrderVal.ToInt( a.spec.unitData.type ); } );
+				keySelector = ( (a) => { return OrderVal.ToInt( a.HelperTrpData.TroopsParam.UnitType ); } );
 				ascending = false;
 				break;
 
 			case SORT_HELPER_TYPE.LEVEL:
-				keySelector = ( (a) => { return a.spec.level; } );
+				keySelector = ( (a) => { return a.AssistLv; } );
 				break;
 		}
 		return new ShareUtils.OrderInfo<HelperTroopsData>( keySelector, ascending );

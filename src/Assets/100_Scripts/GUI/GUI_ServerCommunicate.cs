@@ -10,6 +10,9 @@ public partial class GUI_ServerCommunicate : SingletonMonoBehaviour<GUI_ServerCo
 	private GUI_LoadB_ChangeText _loadingBar = null;
 
 	[SerializeField]
+	private UISprite _loading = null;
+
+	[SerializeField]
 	private UIButtonScale _simulateButton = null;
 
 	[SerializeField]
@@ -28,7 +31,8 @@ public partial class GUI_ServerCommunicate : SingletonMonoBehaviour<GUI_ServerCo
 		set
 		{
 			_communicating = value;
-			_userActionEventSetting.lockFlag = (_communicating == false);
+			GUI_UserActionEventSetting.SetUseAction(_communicating == false);
+
 			if (_communicating == true)
 			{
 				if (_showWidgetCoroutine == null)

@@ -118,8 +118,8 @@ public class GUI_TownB_SortieConfirm : MonoBehaviour
 			"easetype"  , iTween.EaseType.easeOutCubic
 		) );
 		
-		partyContentsShowing.SetHelperData(properties.selectedHelperTroopsData.troopsData);
-		partyContentsHidden.SetHelperData(properties.selectedHelperTroopsData.troopsData);
+		partyContentsShowing.SetHelperData(properties.selectedHelperTroopsData.HelperTrpData);
+		partyContentsHidden.SetHelperData(properties.selectedHelperTroopsData.HelperTrpData);
 
 		for (int i = 0; i < partyMarkToggles.Length; i++) {
 			int tmp = partyMarkToggles[i].group;
@@ -147,7 +147,7 @@ public class GUI_TownB_SortieConfirm : MonoBehaviour
     private void ObserveEvt() {
         if (gesture != null) {
             gesture.swipeEvt += (direction) => {
-                if (!SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.modalWindow) {
+                if (!SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isButtonUse) {
                     return;
                 }
 
@@ -216,19 +216,20 @@ public class GUI_TownB_SortieConfirm : MonoBehaviour
         
         partyContentsShowing.SetPartyData(troopsDataList);
         
-        nextPartyButton.gameObject.SetActive (selectedIndex > 0);
-        prevPartyButton.gameObject.SetActive (selectedIndex < troopsPartyNum - 1);
+        nextPartyButton.gameObject.SetActive (selectedIndex < troopsPartyNum - 1);
+        prevPartyButton.gameObject.SetActive (selectedIndex > 0);
+
         
         partyContentsShowing.partyIndex = "パーティー" + (selectedIndex + 1);
         
         partyMarkToggles[SelectedNum].value = true;
         
         partyContentsShowing.onClickEditButton = () => {
-            mainContent.enabledTouch = false;
+            mainContent.isTownButtonEnabled = false;
             mainContent.getContents<GUI_TownB_EditParty>().show(SelectedNum , false);
             
             mainContent.onDisableAtOnce += () => {
-                mainContent.enabledTouch = true;
+                mainContent.isTownButtonEnabled = true;
                 SetPartyData(SelectedNum);
             };
         };

@@ -9,9 +9,15 @@ public partial class GUI_TownB_SortieParty : MonoBehaviour {
     [SerializeField] Transform      leaderTransform;
     [SerializeField] Transform      subUnitTransform;
     [SerializeField] Transform      helperUnitTransform;
+    [SerializeField] UILabel        specialAttackName;
+    [SerializeField] UILabel        specialAttackDescription;
+    [SerializeField] UILabel        helperSpEnemyName;
+    [SerializeField] UILabel        helperSpEnemyDescription;
+    [SerializeField] UILabel        partyIndexLabel;
 	
     //ここだけ少し特殊でアニメーション用
     public  Transform trans;
+    public  UIWidget  widget;
 
 	public Action onClickEditButton;
 
@@ -74,16 +80,16 @@ public partial class GUI_TownB_SortieParty : MonoBehaviour {
             SetTroopData(unitSimpleViews[i], troopsData[i], false);
         }
         
-        var param = troopsData[0].leaderFactor.status;
-        specialAttackName.txt = (param != null) ? param.name : "なし";
+        var param = troopsData[0].TroopsInfo.SpecialAttack;
+        specialAttackName.text = (param != null) ? param.name : "なし";
 
         if (param == null) {
-            specialAttackDescription.txt = "";
+            specialAttackDescription.text = "";
         } else {
 
-            string desc = param.description;
+            string desc = param.info;
 
-            specialAttackDescription.txt = desc;
+            specialAttackDescription.text = desc;
         }
     }
     
@@ -92,15 +98,15 @@ public partial class GUI_TownB_SortieParty : MonoBehaviour {
         troopsData[5] = helperTroopsData;
         SetTroopData(unitSimpleViews[5], helperTroopsData, true);
 
-        var param = helperTroopsData.leaderFactor.status;
-        helperSpEnemyName.txt = (param != null) ? param.name : "なし";
+        var param = helperTroopsData.TroopsInfo.SpecialAttack;
+        helperSpEnemyName.text = (param != null) ? param.name : "なし";
 
         if (param == null) {
-            helperSpEnemyDescription.txt = "";
+            helperSpEnemyDescription.text = "";
         } else {
-            var text = param.description;
+            var text = param.info;
 
-            helperSpEnemyDescription.txt = text;
+            helperSpEnemyDescription.text = text;
         }
     }
 
@@ -112,7 +118,8 @@ public partial class GUI_TownB_SortieParty : MonoBehaviour {
     #region accecers & mutaters for unity
     public string partyIndex {
         set {
-            partyIndexLabel.txt = value;
+            partyIndexLabel.text = value;
+
         }
     }
     #endregion

@@ -8,6 +8,17 @@ public partial class GUI_TownB_StageButton : MonoBehaviour {
     public UIButton  uiButton;
 
     private bool isPlayable;
+
+    [SerializeField] private UISprite questStatus;
+    [SerializeField] private UILabel  stageName;
+    [SerializeField] private UILabel  numOfBattle;
+    [SerializeField] private UILabel  needPopulation;
+    [SerializeField] private UISprite elementTypeSprite;
+    [SerializeField] private UISprite populationCheck;
+    [SerializeField] private UISprite timeCheck;
+    [SerializeField] private UISprite bossIcon;
+
+    private UIWidget[] allChildWidget;
     
     #region unity override
     void Start () {
@@ -19,19 +30,19 @@ public partial class GUI_TownB_StageButton : MonoBehaviour {
     #region property
     public int completeStatus {
         set {
-            questStatus.spriteId = GUI_SpriteName.instance.GetQuestStatus (value);
+            questStatus.spriteName = GUI_SpriteName.instance.GetQuestStatus (value);
         }
     }
     
     public string name {
         set {
-            stageName.txt = value;
+            stageName.text = value;
         }
     }
     
     public int numberOfBattle {
         set {
-            numOfBattle.txt = "[3c2b07]" + value.ToString() + "[-]";
+            numOfBattle.text = "[3c2b07]" + value.ToString() + "[-]";
         }
     }
     
@@ -39,7 +50,7 @@ public partial class GUI_TownB_StageButton : MonoBehaviour {
     public long population {
         set {
             this.population_ = value;
-            needPopulation.txt = "[3c2b07]" + string.Format("{0:#,###0}", value) + "[-]";
+            needPopulation.text = "[3c2b07]" + string.Format("{0:#,###0}", value) + "[-]";
         }
         get {
             return population_;
@@ -48,7 +59,7 @@ public partial class GUI_TownB_StageButton : MonoBehaviour {
     
     public ELEMENT_TYPE elementType {
         set {
-            elementTypeSprite.spriteId = GUI_SpriteName.instance.GetElementType(value);
+            elementTypeSprite.spriteName = GUI_SpriteName.instance.GetElementType(value);
         }
     }
     
@@ -90,17 +101,19 @@ public partial class GUI_TownB_StageButton : MonoBehaviour {
 	
 	void CheckPlay(long stagePop) {
 		var castle = ShareFactoryDB.Instance.GetCastleData();
-		bool enable = castle.curPopulation >= stagePop;
-		bgAnimation.animationEnabled = enable; 
+		bool enable = SharePlayerDB.instance.GetPlayerData().population >= stagePop;
+		bgAnimation.enable = enable; 
+
 		foreach (var wid in allChildWidget) {
 			if ((wid.gameObject) != needPopulation.gameObject) {
 				wid.color = enable ? Color.white : new Color (0.3f, 0.3f, 0.3f, 1.0f);
 			}else {
 				wid.color = Color.white;
 				if (enable) {
-					needPopulation.txt = "[3c2b07]" + string.Format("{0:#,###0}", population) + "[-]";
+					needPopulation.text = "[3c2b07]" + string.Format("{0:#,###0}", population) + "[-]";
 				}else {
-					needPopulation.txt = "[FF0000]" + string.Format("{0:#,###0}", population) + "[-]";
+					needPopulation.text = "[FF0000]"
+ + string.Format("{0:#,###0}", population) + "[-]";
 				}
 			}
 		}

@@ -5,6 +5,10 @@ using Share;
 public partial class GUI_TownB_SubMenu : MonoBehaviour {
 	[SerializeField] protected Transform rootTransformForAnimation;
 	[SerializeField] protected UIEventTrigger boxEventTrigger;
+	[SerializeField] protected GUI_TownB_TabInfo tabInfo;
+
+	private UISprite animationLayout;
+
 
 	private Color _animationLayoutColor;
 

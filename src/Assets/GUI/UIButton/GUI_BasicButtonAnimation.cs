@@ -66,6 +66,11 @@ public partial class GUI_BasicButtonAnimation : MonoBehaviour
 
 	private Color						_defaultPressedImageColor;
 
+	private List<UIWidget>				_cacheWidgets;
+
+	private Dictionary<UIWidget, Color>	_cacheTextColors;
+
+
 	#region PUBLIC PROPERTIES
 
 

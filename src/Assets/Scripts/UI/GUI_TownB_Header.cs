@@ -19,6 +19,15 @@ public partial class GUI_TownB_Header : MonoBehaviour
 	[SerializeField]
 	GameObject _popup_capacity;
 
+	[SerializeField]
+	UILabel _populaton_number;
+
+	[SerializeField]
+	UILabel _rank_number;
+
+	[SerializeField]
+	UILabel _citylevelup_timevalue;
+
 	#endregion
 
 
@@ -56,7 +65,7 @@ public partial class GUI_TownB_Header : MonoBehaviour
 	{
 		var castle = ShareFactoryDB.Instance.GetCastleData();
 
-		_populaton_number.text = string.Format("{0:#,###0}", castle.population) + "/" + string.Format("{0:#,###0}", castle.populationMax);
+		_populaton_number.text = string.Format("{0:#,###0}", SharePlayerDB.instance.GetPlayerData().population) + "/" + string.Format("{0:#,###0}", castle.maxPopulation);
 		_populaton_number.AssumeNaturalSize();
 	}
 
@@ -65,7 +74,8 @@ public partial class GUI_TownB_Header : MonoBehaviour
 		var player = SharePlayerDB.instance.GetPlayerData();
 		var castle = ShareFactoryDB.Instance.GetCastleData();
 
-		_rank_number.text = string.Format("{0:#,###0}", player.rank) + "/" + string.Format("{0:#,###0}", castle.castleLevel);
+		_rank_number.text = string.Format("{0:#,###0}", castle.Rank) + "/" + string.Format("{0:#,###0}", ShareFactoryDB.Instance.GetMaxCastleRank());
+
 		_rank_number.AssumeNaturalSize();
 		_citylevelup_timevalue.text = ShareUtils.ToTimeString(SharePlayerDB.instance.GetMaxPoputaionRemainingTime());
 	}

@@ -6,16 +6,22 @@ public partial class GUI_TownB_HelperInfo : GUI_TownB_FriendInfoViewBase
 
 	public int index;
 	public GUI_TownB_HelperSelect select;
+	public Share.UNIT_TYPE unitKind;
+
+	[SerializeField] UILabel _rank;
+	[SerializeField] UILabel _rank_txt;
+	[SerializeField] UISprite _helper_flg;
 
 	#endregion
 
 	void Awake()
 	{
-		_view.onLongPressed += (GUI_TownB_SimpleView s) =>
+		CharacterView.onLongPressed += (GUI_TownB_SimpleView s) =>
 		{
 			
 			ShareAction.Instance.GameAction(Share.ACTION.LONG_PRESS, null);
-			GUI_TownB_MainContentController.Instance.getContents<GUI_TownB_TroopsStatus>().Show(data.partyNo, false);
+			GUI_TownB_MainContentController.Instance.getContents<GUI_TownB_TroopsStatus>().Show(HelperData.HelperTrpData, false);
+
 			
 		};
 

@@ -3,6 +3,10 @@ using UnityEngine;
 
 public partial class GUI_TownB_SearchWaitWindow : MonoBehaviour
 {
+    [SerializeField]
+    private UISprite searchWaitWindow;
+
+
     public int searchWaitWindowDepth
     {
         get { return searchWaitWindow.depth; }

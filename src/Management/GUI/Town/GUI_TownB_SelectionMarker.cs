@@ -2,6 +2,12 @@ using UnityEngine;
 
 public partial class GUI_TownB_SelectionMarker : MonoBehaviour
 {
+    private UISprite _sprite;
+
+    [SerializeField]
+    private UILabel text;
+
+
     public UISprite sprite
     {
         get

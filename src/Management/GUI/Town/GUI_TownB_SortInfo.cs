@@ -54,6 +54,12 @@ public partial class GUI_TownB_SortInfo : GUI_TownB_SideContents
         get { return _panel; }
     }
 
+    public Transform gridTransform
+    {
+        get { return elementGrid.transform; }
+    }
+
+
     /// <summary>
     /// このコンポーネントが持つボタンのテキストsetup
     /// </summary>

@@ -2,7 +2,11 @@ using UnityEngine;
 
 public partial class GUI_TownB_ItemsItem : MonoBehaviour
 {
+	[SerializeField] GameObject itemInfoView;
+	[SerializeField] GameObject itemIcon;
+
 	// ------------------------------------------------------------------------
+
 
 	void Awake()
 	{

@@ -67,9 +67,9 @@ public class GUI_SpriteName
         Share.GuardianInformation information = (guardianId > 0) ? db.GetGuardianInfoByNo(guardianId) : null;
         if (information != null)
         {
-            if (information.characterNo != 0)
+            if (information.guardianNo != 0)
             {
-                string spriteName = GetGuardianSlotImage(information.type, information.elementType, information.blessing);
+                string spriteName = GetGuardianSlotImage(information.guardianType, information.element);
                 if (!string.IsNullOrEmpty(spriteName))
                 {
                     return spriteName;
@@ -496,7 +496,7 @@ public class GUI_SpriteName
 		case Share.UNIT_SLOT_TYPE.FRIEND:
 				return "UnitSimpleViewBackground_Leader_01";
 
-		case Share.UNIT_SLOT_TYPE.MEMBER:
+		case Share.UNIT_SLOT_TYPE.SUB:
 				return "UnitSimpleViewBackground_Sub_01";
 		}
 		return "UnitSimpleViewBackground_Sub_01";
@@ -544,9 +544,10 @@ public class GUI_SpriteName
         // 新型 は個別設定
         Share.ItemMaterialParameterInformation infoMaterialParam = ShareItemDB.Instance.GetWeaponMaterialInfoByNo(selectNo);
         if ((infoMaterialParam != null)
-        &&  !string.IsNullOrEmpty(infoMaterialParam.icon) )
+        &&  !string.IsNullOrEmpty(infoMaterialParam.imageKey) )
         {
-            return infoMaterialParam.icon;
+            return infoMaterialParam.imageKey;
+
         }
 
         switch (selectNo)

@@ -3,6 +3,7 @@ using UnityEngine;
 public partial class GUI_TownB_ContentEventCount : MonoBehaviour
 {
 	private int count	= 0;
+	[SerializeField] UILabel	ࢪ;	// 件数
 
 	public int eventCount
 	{
@@ -12,7 +13,8 @@ public partial class GUI_TownB_ContentEventCount : MonoBehaviour
 				gameObject.SetActive(false);
 			} else {
 				gameObject.SetActive(true);
-				ࢪ.khq		= value.ToString();
+				ࢪ.text		= value.ToString();
+
 			}
 		}
 		get {

@@ -12,6 +12,10 @@ public partial class GUI_TownB_Navigate : MonoBehaviour
     [SerializeField, Range(0, 100)] float overlapRate;
     [SerializeField] UIButton   leftButton;
     [SerializeField] UIButton   rightButton;
+    [SerializeField] UISprite   idv;    //土台
+    [SerializeField] UIWidget   idw;    //左端
+    [SerializeField] UIWidget   idx;    //右端
+
 
     float prevOverlapRate;
     Stack<GUI_TownB_NaviLabel> labelStack = new Stack<GUI_TownB_NaviLabel>();

@@ -32,6 +32,9 @@ public partial class GUI_TownB_OtherSubMenu : GUI_TownB_SubMenu
 	[SerializeField] private UIButton                btDataMove;
 	[SerializeField] private GUI_TownB_DataMoveConfirm    dataMoveConfirm;
     [SerializeField] private GUI_TownB_ContentEventCount  contentEventCount;
+    [SerializeField] private UISprite                ࠅ;    //イベントマーク
+
+    private UILabel ien;    //データ移行ボタンのラベル
 
     private bool isRegisteredBridge;
     private Color defaultColor;
@@ -48,11 +51,11 @@ public partial class GUI_TownB_OtherSubMenu : GUI_TownB_SubMenu
     {
         get
         {
-            return contentEventCount.ࡩ;
+            return contentEventCount.eventCount;
         }
         set
         {
-            contentEventCount.ࡩ = value;
+            contentEventCount.eventCount = value;
         }
     }
 
@@ -88,7 +91,7 @@ public partial class GUI_TownB_OtherSubMenu : GUI_TownB_SubMenu
 				continue;
 
 			info.gameObject.SetActive(true);
-			info.lwm = i;
+			info.tolinaIndex = i;
 		}
 
 		for (int i = 0; i < information.Length; ++i)
@@ -185,7 +188,8 @@ public partial class GUI_TownB_OtherSubMenu : GUI_TownB_SubMenu
 		var ani = btDataMove.GetComponent<GUI_BasicButtonAnimation>();
 		ani.CacheColor();
 
-        ien.khq = isRegisteredBridge ? "データ\nバックアップ済" : "データ\nバックアップ";
+        ien.text = isRegisteredBridge
+ ? "データ\nバックアップ済" : "データ\nバックアップ";
 	}
 
 	/// <summary>
