@@ -37,8 +37,8 @@ public partial class GUI_TownB_SidePlayerDataInfo : GUI_TownB_SideContents
     /// <param name="_"> 出現位置情報 </param>
     public override void setupLayout(GUI_TownB_ContentsLayout _)
     {
-        this.widget.leftAnchor.target = _.fitView;
-        this.widget.rightAnchor.target = _.fitView;
+        this.widget.leftAnchor.target = _.middleTransform;
+        this.widget.rightAnchor.target = _.middleTransform;
     }
     void OnEnable()
     {

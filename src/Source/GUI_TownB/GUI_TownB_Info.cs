@@ -274,9 +274,9 @@ public partial class GUI_TownB_Info : MonoBehaviour {
 
 	//コリジョンがNGUIのAnchorで設定されてるので拡張したいというわけ
 	public void	setupLayout ( GUI_TownB_ContentsLayout contentsLayout ) {
-		collisionWidget.leftAnchor.target = contentsLayout.infoArea;
-		collisionWidget.rightAnchor.target = contentsLayout.infoArea;
-		collisionWidget.bottomAnchor.target = contentsLayout.infoArea;
-		collisionWidget.topAnchor.target = contentsLayout.infoArea;
+		collisionWidget.leftAnchor.target = contentsLayout.footerTransform;
+		collisionWidget.rightAnchor.target = contentsLayout.footerTransform;
+		collisionWidget.bottomAnchor.target = contentsLayout.footerTransform;
+		collisionWidget.topAnchor.target = contentsLayout.footerTransform;
 	}
 }

@@ -575,6 +575,10 @@ namespace Share
 		private int m_flagRate;
 		[SerializeField]
 		private int m_defaultFilterId;
+		[SerializeField]
+		private string m_lastResultUrl;
+		[SerializeField]
+		private int m_rank;
 
 		public PvpRankingInformation(int seasonId, bool isActive, DateTime rankingStartTime, DateTime rankingEndTime, int dailyApLimit, string dailyApLimitResetSerializedTime,
 			PvpRewardInformation rewardInformation, PvpRankingType[] rankingType, int rankingPoint, int attackPickUpId, int flagRate = -1, int dailyApLimitRate = -1, int defaultFilterId = -1, int useStaminaNum = -1)
@@ -594,6 +598,7 @@ namespace Share
 			m_rankingType = rankingType;
 			m_rankingPoint = rankingPoint;
 			this.m_flagRate = flagRate;
+			m_defaultFilterId = defaultFilterId;
 		}
 
 		/// <summary>
@@ -715,6 +720,35 @@ namespace Share
 			get
 			{
 				return m_defaultFilterId;
+			}
+		}
+
+		/// <summary>
+		/// 前回のランキング結果URL
+		/// </summary>
+		public string lastResultUrl
+		{
+			get
+			{
+				return m_lastResultUrl;
+			}
+			set
+			{
+				m_lastResultUrl = value;
+			}
+		}
+		/// <summary>
+		/// 自分の順位（未参加時：0）
+		/// </summary>
+		public int rank
+		{
+			get
+			{
+				return m_rank;
+			}
+			set
+			{
+				m_rank = value;
 			}
 		}
 
@@ -858,6 +892,8 @@ namespace Share
 		private int m_value;
 		[SerializeField]
 		private int m_order;
+		[SerializeField]
+		private int m_crystalLv;
 
 		public PvpRewardItem(PVP_REWARD_TYPE reqType, int dataId, int value, int order)
 		{
@@ -902,6 +938,20 @@ namespace Share
 			get
 			{
 				return m_order;
+			}
+		}
+		/// <summary>
+		/// 結晶レベル
+		/// </summary>
+		public int crystalLv
+		{
+			get
+			{
+				return m_crystalLv;
+			}
+			set
+			{
+				m_crystalLv = value;
 			}
 		}
 	}

@@ -16,7 +16,7 @@ public partial class GUI_TownB_StoreInfo : GUI_TownB_SideContents {
 	
 	public override void setupLayout(GUI_TownB_ContentsLayout l) {
 		UIWidget w = GetComponent<UIWidget>();
-		w.leftAnchor.target  = l.usageRegion;
-		w.rightAnchor.target = l.usageRegion;
+		w.leftAnchor.target  = l.middleTransform;
+		w.rightAnchor.target = l.middleTransform;
 	}
 }

@@ -123,8 +123,8 @@ public partial class GUI_TownB_TabInfo : GUI_TownB_SideContents {
 	///レイアウト
 	public override void setupLayout(GUI_TownB_ContentsLayout l) {
 		UISprite w = GetComponent<UISprite>();
-		w.leftAnchor.target  = l.usageRegion;
-		w.rightAnchor.target = l.usageRegion;
+		w.leftAnchor.target  = l.middleTransform;
+		w.rightAnchor.target = l.middleTransform;
 	}
 	
 	///############################################################################

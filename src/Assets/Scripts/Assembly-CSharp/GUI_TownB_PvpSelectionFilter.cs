@@ -19,7 +19,7 @@ public partial class GUI_TownB_PvpSelectionFilter : MonoBehaviour
     #endregion
 
     #region public property
-    public float scrollValue { get { return _filterScrollView.scrollValue; } }
+    public float scrollValue { get { return _filterScrollView._scrollBarSize; } }
     #endregion
 
     #region setVar
@@ -47,7 +47,7 @@ public partial class GUI_TownB_PvpSelectionFilter : MonoBehaviour
         for (int index = 0; index < 3; index++)
         {
             var filter = _rankType.GetFilter(index + 1, _rankType.GetSelectedFilterIndex(index + 1));
-            string label = filter == null ? string.Empty : filter.Name;
+            string label = filter == null ? string.Empty : filter.value;
             _filterUI[index]._filterName.text = label;
         }
     }
@@ -73,7 +73,7 @@ public partial class GUI_TownB_PvpSelectionFilter : MonoBehaviour
                 var index = startIndex + i;
                 var filter = _filters[index];
                 var selectedFilterItem = Widgets[i].GetComponent<GUI_TownB_PvpFilterItem>();
-                selectedFilterItem.set(_selectterFilterIndex == index, filter.Name);
+                selectedFilterItem.set(_selectterFilterIndex == index, filter.value);
             }
         };
 
@@ -98,7 +98,7 @@ public partial class GUI_TownB_PvpSelectionFilter : MonoBehaviour
         _pvpSelection.show(true);//バリア展開
         _showView.gameObject.SetActive(true);
 
-        _filterScrollView.totalItemSize = _filters.Length;
+        _filterScrollView.count = _filters.Length;
         _filterScrollView.updatePosition(scroll);
     }
 
@@ -124,6 +124,7 @@ public partial class GUI_TownB_PvpSelectionFilter : MonoBehaviour
     partial class FilterUI
     {
         public UIButton _btShowFilterView;
+        public UILabel _filterName;
         public UIWidget _root;
 
         public void show(bool isShow = true)

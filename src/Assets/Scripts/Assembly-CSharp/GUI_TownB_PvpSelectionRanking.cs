@@ -30,21 +30,21 @@ public partial class GUI_TownB_PvpSelectionRanking : MonoBehaviour
         set 
         { 
             _selectIndex = value;
-            _selectedLabel.text = _rankings[_selectIndex].Display;
+            _selectedLabel.text = _rankings[_selectIndex].value;
         }
     }
 
     Share.PvpRankingFilter[] _rankings;
 
     float _scrollValue;
-    public float scrollValue { get { return _scrollView.scrollValue; } }
+    public float scrollValue { get { return _scrollView._scrollBarSize; } }
 
     /// <param name="filter">Common の Key を取得して作る</param>
     /// <param name="scrollValue">共通のスクロールの値</param>
     public void set(Share.PvpRankingFilter[] filter, float scrollValue) 
     {
         _rankings = filter;
-        _scrollView.totalItemSize = filter.Length;
+        _scrollView.count = filter.Length;
         _scrollValue = scrollValue;
     }
 
@@ -73,7 +73,7 @@ public partial class GUI_TownB_PvpSelectionRanking : MonoBehaviour
             for (int i = 0; i < Widgets.Length; i++)
             {
                 var comp = _rankings[startIndex + i];
-                Widgets[i].findComponentInChildren<UILabel>().text = comp.Display;
+                Widgets[i].findComponentInChildren<UILabel>().text = comp.value;
             }
         };
         //リストのタッチ

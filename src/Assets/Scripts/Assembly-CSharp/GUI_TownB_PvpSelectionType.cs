@@ -34,7 +34,7 @@ public partial class GUI_TownB_PvpSelectionType : MonoBehaviour
         set 
         { 
             _selectIndex = value;
-            _selectedLabel.text = _selectType[_selectIndex].display;
+            _selectedLabel.text = _selectType[_selectIndex].rankingTypeName;
         }
     }
     public Share.PvpRankingType selectType { get { return _selectType[selectIndex]; } }
@@ -46,7 +46,7 @@ public partial class GUI_TownB_PvpSelectionType : MonoBehaviour
         selectIndex = 0;
 
         _btShowSelectionView.GetComponent<BoxCollider>().enabled = (1 < value.Length);
-        setTextSet(value.Select(x => x.display).ToArray());
+        setTextSet(value.Select(x => x.rankingTypeName).ToArray());
     }
 
     void Awake() 

@@ -65,8 +65,8 @@ public class GUI_TownB_TabInfoSingleLabel : GUI_TownB_SideContents {
 
   public override void setupLayout (GUI_TownB_ContentsLayout _layout) {
     var bg = GetComponent<UISprite>();
-    bg.leftAnchor.target = _layout.LEFT;
-    bg.rightAnchor.target = _layout.LEFT;
+    bg.leftAnchor.target = _layout.middleTransform;
+    bg.rightAnchor.target = _layout.middleTransform;
   }
 
   void Start () {}

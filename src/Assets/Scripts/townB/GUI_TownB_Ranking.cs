@@ -87,7 +87,7 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 		{
 			float scale = (float)_layout.width / (float)_background.width;
 			_background.transform.localScale = new Vector3( scale, 1.0f, 1.0f );
-			_ringView._scale = new Vector3( scale, scale, 1.0f );
+			_ringView.wigetsScale = new Vector3( scale, scale, 1.0f );
 		}
 		public void setExecute( bool value )
 		{
@@ -126,32 +126,37 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 	
 	int _masterTitle = 0;	//タイトルマスタ
 	int _rankBasisPoint = 0;//順位の開始
+	int _pageStart = 0;	//表示中のページの開始インデックス
+	const int PAGING = 100;	//1回の取得数
+
+	string _helpKey;
 
 	bool m_rankingMakeUp;
 	//--------------------------------------------------
 
 	public void showRanking()
 	{
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.ShowIconLoading = true;
- 		SharePvp.it.GetPvpRankingInfoAsync( (info,list,my,code,enumCode)=>{
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.ShowIconLoading = false;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
+ 		SharePvp.Instance.GetPvpRankingInfoAsync( (info,list,my,code,enumCode)=>{
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 			m_rankingMakeUp = false;
-			if( code == Share.SERVER_PVP_CODE.PVP_NOT_USER && enumCode == Share.SERVER_CODE.NO_ERROR ){
+			if( code == Share.SERVER_PVP_CODE.PVP_NOT_USER && enumCode == Share.SERVER_CODE.OK ){
 				m_rankingMakeUp = true;
-			}else if( code != Share.SERVER_PVP_CODE.NO_ERROR || enumCode != Share.SERVER_CODE.NO_ERROR ){
-				GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.alert.commonAlert;
-				alert._tutorialHint = controller._local.TownB_TutorialPanelOrder - 1;
+			}else if( code != Share.SERVER_PVP_CODE.OK || enumCode != Share.SERVER_CODE.OK ){
+				GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+				alert.thisWindow.panelDepth = controller.panel.depth - 1;
 				alert.showServerCommonError( (int)code, enumCode );
 				return;
 			}
 			_info = info;
 			
-			_masterTitle = _info._blank;
+			_masterTitle = _info.seasonId;
 			_rankBasisPoint = my;
+			_pageStart = Mathf.Max( 0, _info.rank - 1 - my );
 			
 			_dataList = list;
 
-			_helpKey = _info._execute ? "ranking" : "rankingNotExec";
+			_helpKey = _info.isActive ? "ranking" : "rankingNotExec";
 			controller.Open( GUIEnum.MainContents.Ranking );
 
 		});
@@ -160,14 +165,14 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 
 	public override void setupLayout( GUI_TownB_ContentsLayout screen, UIPanel clippingPanel )
 	{
-		this._side._layout.leftAnchor.target = screen._left;
-		this._side._layout.rightAnchor.target = screen._left;
-		this._side._layout.bottomAnchor.target = screen._left;
-		this._side._layout.topAnchor.target = screen._left;
+		this._side._layout.leftAnchor.target = screen.middleTransform;
+		this._side._layout.rightAnchor.target = screen.middleTransform;
+		this._side._layout.bottomAnchor.target = screen.middleTransform;
+		this._side._layout.topAnchor.target = screen.middleTransform;
 
-		this._data._layout.rightAnchor.target = screen._right;
-		this._data._layout.bottomAnchor.target = screen._right;
-		this._data._layout.topAnchor.target = screen._right;
+		this._data._layout.rightAnchor.target = screen.middleTransform;
+		this._data._layout.bottomAnchor.target = screen.middleTransform;
+		this._data._layout.topAnchor.target = screen.middleTransform;
 	}
 	
 	//--------------------------------------------------
@@ -194,7 +199,7 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 
 		//レイアウトが終わった後に座標をいじらないと意味が無い。かつ、データを貰った段階でVIEWを構築しないと
 		//変になる。仕方が無いので、ここに移動。
-		updateData( _dataList.kgIndexOf( (d)=>{ return d._base; } ) );
+		updateData( _dataList.kgIndexOf( (d)=>{ return d.viewFlag; } ) );
 	}
 
 	/// <summary>
@@ -204,14 +209,14 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 	{
 		_info.ResetParameter(); //毎回リセットしておく
 
-		if( !_info._execute )
+		if( !_info.isActive )
 		{
 			//実施期間外
 			_side.setExecute(false);
 			_data.setExecute(false);
 
 			//前回のランキング情報が無い場合　前回のランキングの結果画像を非表示
-			_side._btPrevResult.gameObject.SetActive( !string.IsNullOrEmpty(_info._prevResultImgURL) );
+			_side._btPrevResult.gameObject.SetActive( !string.IsNullOrEmpty(_info.lastResultUrl) );
 			return;
 		}
 		else	//PVP対象のランキング情報がある
@@ -230,22 +235,23 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 				_data.setMakeUpState(false);
 
 				//ランキングの開催期間を表示する
-				_side.setPeriod( _info._sPeriod, _info._ePeriod );
+				_side.setPeriod( _info.rankingStartTime, _info.rankingEndTime );
 		
 				//選択肢のテキスト入力
 				_side._selection.set( _info );
 
 				//isNotUserのキャッシュ作成
 				_dictPostData = new Dictionary<int, Share.PvpGetRankingPostData>();
-				foreach( Share.PvpRankingType type in _info._rankingTypes )
+				foreach( Share.PvpRankingType type in _info.rankingType )
 				{
 					Share.PvpGetRankingPostData package = new Share.PvpGetRankingPostData();
-					package.titleId = _info._titleId;
-					package.rankingType = type._id;
-					package.selectType = type._selectType;
-					package.selectFilter = type._selectFilter;
+					package.rankingId = _info.seasonId;
+					package.rankingType = type.rankingTypeId;
+					package.FilterType = type.defaultFilterCategory;
+					package.FilterId = type.defaultFilterId;
+					package.Paging = PAGING;
 					
-					_dictPostData[ type._id ] = package;
+					_dictPostData[ type.rankingTypeId ] = package;
 				}
 
 				//ランキングタイプのデフォルト値を見る
@@ -257,7 +263,7 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 		}
 			
 		//前回のランキング情報が無い場合　前回のランキングの結果画像を非表示
-		_side._btPrevResult.gameObject.SetActive( !string.IsNullOrEmpty(_info._prevResultImgURL) );
+		_side._btPrevResult.gameObject.SetActive( !string.IsNullOrEmpty(_info.lastResultUrl) );
 			
 		if( _dataList.Length == 0 ){
 			showRankingSearchError();
@@ -269,7 +275,7 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 
 	void updateData( int manualSetNo = 0 ) {
 
-		_data._ringView._data_length = _dataList.Length;
+		_data._ringView.count = _dataList.Length;
 		_data._ringView.updatePosition( manualSetNo);
 	}
 
@@ -291,13 +297,13 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 
 
 		//フィルタの選択時
-		_side._selection._notice.selectedEvt += ( select )=>
+		_side._selection._selectionType.selectedEvt += ( select )=>
 		{
 			// 現在のランキングの選択SelectionのIndex
 			int selection = select;
 
 			//該当の要素の設定を取る
-			Share.PvpRankingType type = _info._rankingTypes[ selection ];
+			Share.PvpRankingType type = _info.rankingType[ selection ];
 						
 			if( _curType == type )
 			{
@@ -307,8 +313,8 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 			}
 			
 			//一時的なものにしてデータを取ってくる
-			Share.PvpGetRankingPostData data = _dictPostData[ type._id ];
-			data.nowPage = 0;
+			Share.PvpGetRankingPostData data = _dictPostData[ type.rankingTypeId ];
+			data.StartIdx = 0;
 		
 			onSearch(data, true, ()=>{
 			
@@ -322,32 +328,32 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 		};
 
 		//ランキングフィルタの選択
-		_side._selection._filter.selectedEvt += ( select )=>
+		_side._selection._rankingDetail.selectedEvt += ( select )=>
 		{
 			// 現在のランキングフィルタの選択SelectionのIndex
 			int selection = select;
 			
 			//該当の要素の設定を取る
-			Share.PvpRankingFilter rank = _curType._filters[ selection ];
+			Share.PvpRankingFilter rank = _curType.filters[ selection ];
 			
-			Share.PvpGetRankingPostData data = _dictPostData[ _curType._id ];
-			data.filterId = rank._id;
-			data.fetchType = rank._fecthType;
+			Share.PvpGetRankingPostData data = _dictPostData[ _curType.rankingTypeId ];
+			data.rankingFilterId = rank.filterId;
+			data.fetchType = rank.fetchType;
 			
 			//置き換えた後の数値に更新する
-			data.nowPage = 0;
+			data.StartIdx = 0;
 			
 			onSearch(data, true, ()=>{
 			
 				//検索ばんとして値をセットした後、変更
-				_curType._selectedFilterIndex = selection;
+				_curType.selectedFilterIndex = selection;
 							
 				_side._selection.changeRanking();
 			});
 		};
 
 		//各フィルタの選択
-		_side._selection._selections.selectedEvt += (type, filter )=>{
+		_side._selection._filterDetail.selectedEvt += (type, filter )=>{
 			
 			int sType = type;
 			int sFilter = filter;
@@ -362,20 +368,20 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 			}
 			
 			//一時的なものにしてデータを取ってくる
-			Share.PvpGetRankingPostData data = _dictPostData[ _curType._id ];
-			data.nowPage = 0;
-			data.selectType = sType;
-			data.selectFilter = vf._id;
+			Share.PvpGetRankingPostData data = _dictPostData[ _curType.rankingTypeId ];
+			data.StartIdx = 0;
+			data.FilterType = sType;
+			data.FilterId = vf.filterId;
 			
 			onSearch(data, false, ()=>{
 			
 				//探して値をセットした後、データを更新する
-				_curType.SetFilterScrollValue( sType, _side._selection._selections._scrollValue );
+				_curType.SetFilterScrollValue( sType, _side._selection._filterDetail.scrollValue );
 				_curType.SetSelectedFilterIndex( sType, sFilter );
 
 				_side._selection.changeFilter();
 
-				_side._selection._selections.updateCheckMarkAndAfterHide();
+				_side._selection._filterDetail.updateCheckMarkAndAfterHide();
 			});
 			
 		};
@@ -385,9 +391,9 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 		//ランキングの上位ボタン
 		UIEventListener.Get( _data._btHighOrder.gameObject ).onClick += (go)=>{
 
-			Share.PvpGetRankingPostData data = _dictPostData[ _curType._id ];
+			Share.PvpGetRankingPostData data = _dictPostData[ _curType.rankingTypeId ];
 			data.fetchType = Share.PVP_FETCH_TYPE.FREE;
-			data.nowPage = 1;
+			data.StartIdx = Mathf.Max( 0, _pageStart - data.Paging );
 			
 			onSearch(data, true, null);
 			
@@ -396,9 +402,9 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 		//ランキングの下位ボタン
 		UIEventListener.Get( _data._btLowOrder.gameObject ).onClick += (go)=>{
 
-			Share.PvpGetRankingPostData data = _dictPostData[ _curType._id ];
+			Share.PvpGetRankingPostData data = _dictPostData[ _curType.rankingTypeId ];
 			data.fetchType = Share.PVP_FETCH_TYPE.FREE;
-			data.nowPage = 2;
+			data.StartIdx = _pageStart + data.Paging;
 			
 			onSearch(data, true, null);
 		};
@@ -406,12 +412,12 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 		//前回のランキング時
 		UIEventListener.Get( _side._btPrevResult.gameObject ).onClick += (go)=>{
 
-			SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.showFullHtmlWindow( "前回のランキング結果", _info._prevResultImgURL );
+			SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.showFullHtmlWindow( "前回のランキング結果", _info.lastResultUrl );
 		};
 
 
 		UIEventListener.Get( _side._btReward.gameObject ).onClick += (go)=>{
-			GUI_TownB_MainContentController content = GUI_TownB_MainContentController.main;
+			GUI_TownB_MainContentController content = controller;
 			content.getContents<GUI_TownB_Reward>().showReward( GUI_TownB_Reward.RewardType.ranking );
 		};
 		
@@ -427,28 +433,29 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 		Share.PvpGetRankingPostData postdata = data;
 
 		//タイトルを入れる
-		postdata.master = _masterTitle;
+		postdata.rankingId = _masterTitle;
 
 		//通信開始
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.ShowIconLoading = true;
-		SharePvp.it.GetPvpRankingDataAsync( postdata, (list,my,length,code,enumCode)=>{
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
+		SharePvp.Instance.GetPvpRankingDataAsync( postdata, (list,my,length,code,enumCode)=>{
 
 			//通信終了
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.ShowIconLoading = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 			
-			if(code != Share.SERVER_PVP_CODE.NO_ERROR || enumCode != Share.SERVER_CODE.NO_ERROR ){
+			if(code != Share.SERVER_PVP_CODE.OK || enumCode != Share.SERVER_CODE.OK ){
 
-				ShareAction.Action.GameAction( Share.ACTION.TAP, null );
+				ShareAction.Instance.GameAction( Share.ACTION.TAP, null );
 				
-				GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.alert.commonAlert;
-				alert._tutorialHint = _side._selection._popup._hint + 1;
+				GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+				alert.thisWindow.panelDepth = _side._selection._panel.depth + 1;
 				alert.showServerCommonError( (int)code, enumCode );
 
 				return;
 			}
-			ShareAction.Action.GameAction( Share.ACTION.SELECT, null );
+			ShareAction.Instance.GameAction( Share.ACTION.SELECT, null );
 			
 			//結果を格納する
+			_pageStart = my;
 			_rankBasisPoint = length;
 			
 			if( hideSelect )
@@ -484,8 +491,8 @@ public partial class GUI_TownB_Ranking : GUI_TownB_Contents {
 	void showRankingSearchError()
 	{
 		//絞込みの圏外警告
-		GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.alert.commonAlert;
-		alert._tutorialHint = controller._local.TownB_TutorialPanelOrder - 1;
+		GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+		alert.thisWindow.panelDepth = controller.panel.depth - 1;
 		alert.show("ランキング圏外です","ランキング圏外のため\n順位サーチできません。");
 	}
 

@@ -136,13 +136,13 @@ public partial class GUI_TownB_SortInfo : GUI_TownB_SideContents
 	public override void setupLayout(GUI_TownB_ContentsLayout layout)
 	{
         var w = base.GetComponent<UIWidget>();
-        w.leftAnchor.target = layout.bottomLeft;
-        w.rightAnchor.target = layout.bottomLeft;
+        w.leftAnchor.target = layout.middleTransform;
+        w.rightAnchor.target = layout.middleTransform;
 
         w = elementGrid.GetComponent<UIWidget>();
-        w.leftAnchor.target = layout.bottomLeft;
-        w.rightAnchor.target = layout.bottomLeft;
-        w.topAnchor.target = layout.bottomLeft;
+        w.leftAnchor.target = layout.middleTransform;
+        w.rightAnchor.target = layout.middleTransform;
+        w.topAnchor.target = layout.middleTransform;
 	}
     #endregion
 }

@@ -1,6 +1,11 @@
 using UnityEngine;
 
 public partial class GUI_TownB_PvpFilterItem : MonoBehaviour {
+    [SerializeField]
+    UISprite _check;
+    [SerializeField]
+    UILabel _label;
+
     /// 選択状態フラグ
     private bool _checkState = false;
 

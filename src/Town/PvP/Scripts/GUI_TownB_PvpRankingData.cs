@@ -11,7 +11,21 @@ public partial class GUI_TownB_PvpRankingData : MonoBehaviour {
 	[SerializeField]
 	/// <summary> 部隊表示. </summary>
 	Troops _troops;
+	[SerializeField]
+	/// <summary> 戦力. </summary>
+	UILabel _power;
+	[SerializeField]
+	/// <summary> プレイヤー名. </summary>
+	UILabel _playerName;
+	[SerializeField]
+	/// <summary> レベル. </summary>
+	UILabel _level;
+	[SerializeField]
+	/// <summary> 強調時のボタン. </summary>
+	UIButton _plusButton;
 	#endregion
+
+	UISprite __mySprite;
 
 	/// <summary> スプライトコンポーネント. </summary>
 	public UISprite _mySprite {
@@ -39,12 +53,12 @@ public partial class GUI_TownB_PvpRankingData : MonoBehaviour {
 	#region public In Methods
 	/// <summary> データセット. </summary>
 	public void set(PvpRankingData data) {
-		this.toggleState = data.isMyData;
-		this._ranking.ranking = data.ranking;
-		this._troops.set(data.troopsInformations, ShareFriendDB.Instance.IsFriend(data.playerId));
-		this._power.text = data.power.ToString();
-		this._playerName.text = data.playerName;
-		this._level.text = data.level.ToString();
+		this.toggleState = data.viewFlag;
+		this._ranking.ranking = data.rankingNo;
+		this._troops.set(data.leaderTroops, ShareFriendDB.Instance.IsFriend(data.Id));
+		this._power.text = data.battlePoint.ToString();
+		this._playerName.text = data.userName;
+		this._level.text = data.userRank.ToString();
 	}
 	#endregion
 
@@ -61,6 +75,10 @@ public partial class GUI_TownB_PvpRankingData : MonoBehaviour {
 
 	[Serializable]
 	partial class Ranking {
+		[SerializeField]
+		UILabel _rankingLabel;
+		[SerializeField]
+		UISprite _bg;
 		int __ranking;
 
 		/// <summary> ランキング. </summary>
@@ -93,6 +111,14 @@ public partial class GUI_TownB_PvpRankingData : MonoBehaviour {
 
 	[Serializable]
 	partial class Troops {
+		[SerializeField]
+		UISprite _icon;
+		[SerializeField]
+		UISprite _attack;
+		[SerializeField]
+		UISprite _element;
+		[SerializeField]
+		UISprite _friend;
 		bool __isFriend;
 		public bool isFriend {
 			get {
@@ -113,9 +139,9 @@ public partial class GUI_TownB_PvpRankingData : MonoBehaviour {
 			}
 
 			var sprName = GUI_SpriteName.instance;
-			this._icon	   .spriteName = sprName.GetTroopsSlotImage (data.troopsData.troopsImage);
-			this._attack   .spriteName = sprName.GetAttackType		(data.troopsData.attackType);
-			this._element  .spriteName = sprName.GetElementType		(data.troopsData.elementType);
+			this._icon	   .spriteName = sprName.GetTroopsSlotImage (data.ParamInfo.No);
+			this._attack   .spriteName = sprName.GetAttackType		(data.ParamInfo.AttackIcon);
+			this._element  .spriteName = sprName.GetElementType		(data.ParamInfo.Element);
 			this.isFriend = isFriend;
 		}
 	}

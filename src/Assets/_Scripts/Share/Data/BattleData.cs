@@ -28,6 +28,12 @@ namespace Share
         /// <summary>抽出条件を表す任意の文字列</summary>
         public string value { get { return this._value; } }
 
+        /// <summary>ランキングフィルタID</summary>
+        [SerializeField]
+        private int _filterId;
+        /// <summary>ランキングフィルタID</summary>
+        public int filterId { get { return this._filterId; } set { this._filterId = value; } }
+
         /// <summary>
         /// コンストラクタ
         /// </summary>
@@ -59,6 +65,12 @@ namespace Share
         private string _value;
         /// <summary>抽出条件を表す任意の文字列</summary>
         public string value { get { return this._value; } }
+
+        /// <summary>フィルタID</summary>
+        [SerializeField]
+        private int _filterId;
+        /// <summary>フィルタID</summary>
+        public int filterId { get { return this._filterId; } set { this._filterId = value; } }
 
         /// <summary>
         /// コンストラクタ

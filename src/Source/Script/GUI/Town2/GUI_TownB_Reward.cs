@@ -16,25 +16,25 @@ public class GUI_TownB_Reward : GUI_TownB_Contents
 	public void showReward( RewardType inType )
 	{
 		var reward_type = inType;
-		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isWaiting = true;
+		SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 
 		SharePvp.Instance.GetPvpRankingInfoAsync( ( inPvpRankingInfo, inPvpRankingDataList, inResult, inCode, inTaskCode ) =>
 		{
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.isWaiting = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 			if( ( inCode != SERVER_PVP_CODE.PVP_NOT_USER && inCode != 0 ) || inTaskCode != 0 )
 			{
-				GUI_TownB_AlertBasic alertBasic = GUI_TownB_AlertWindowEx.Instance.alerts.basicAlert;
-				alertBasic.hierarchyOffset = controller.layer.hierarchyOffset - 1;
+				GUI_TownB_AlertBasic alertBasic = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+				alertBasic.thisWindow.panelDepth = controller.panel.depth - 1;
 				alertBasic.showServerCommonError( (int)inCode, inTaskCode );
 				return;
 			}
 
 			pvpRankingInfo = inPvpRankingInfo;
 
-			if( !( pvpRankingInfo.isBusinessHours ) )
+			if( !( pvpRankingInfo.isActive ) )
 			{
-				GUI_TownB_AlertBasic alertBasic = GUI_TownB_AlertWindowEx.Instance.alerts.basicAlert;
-				alertBasic.hierarchyOffset = controller.layer.hierarchyOffset - 1;
+				GUI_TownB_AlertBasic alertBasic = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+				alertBasic.thisWindow.panelDepth = controller.panel.depth - 1;
 				alertBasic.show( "ランキングは休止期間中です", "ランキングが休止期間中のため\nランキング画面は表示出来ません。" );
 				return;
 			}
@@ -47,14 +47,14 @@ public class GUI_TownB_Reward : GUI_TownB_Contents
 	/// @brief 初期化
 	public override void setupLayout( GUI_TownB_ContentsLayout inGUIMainLayout, UIPanel inWindowPanel )
 	{
-		m_RewardAnchor.leftAnchor.target	= inGUIMainLayout.topLeftWidget;
+		m_RewardAnchor.leftAnchor.target	= inGUIMainLayout.middleTransform;
 		m_RewardAnchor.bottomAnchor.target	= inWindowPanel.transform;
-		m_RewardAnchor.topAnchor.target		= inGUIMainLayout.topLeftWidget;
+		m_RewardAnchor.topAnchor.target		= inGUIMainLayout.middleTransform;
 
-		m_TabButtonAnchor.leftAnchor.target		= inGUIMainLayout.topWidget;
-		m_TabButtonAnchor.rightAnchor.target	= inGUIMainLayout.topWidget;
+		m_TabButtonAnchor.leftAnchor.target		= inGUIMainLayout.headerTransform;
+		m_TabButtonAnchor.rightAnchor.target	= inGUIMainLayout.headerTransform;
 		m_TabButtonAnchor.bottomAnchor.target	= inWindowPanel.transform;
-		m_TabButtonAnchor.topAnchor.target		= inGUIMainLayout.topWidget;
+		m_TabButtonAnchor.topAnchor.target		= inGUIMainLayout.headerTransform;
 	}
 
 	private void Awake()
@@ -66,7 +66,7 @@ public class GUI_TownB_Reward : GUI_TownB_Contents
 	{
 		yield return null;
 		yield return null;
-		int resolution_width = controller.layout.rootWidget.width;
+		int resolution_width = controller.layout.middle.width;
 		m_BarWidth = (float)resolution_width / m_RewardAnchor.width;
 		m_RewardAnchor.transform.localScale = new Vector3( m_BarWidth, 1, 1);
 		m_BarAlive = true;
@@ -74,28 +74,28 @@ public class GUI_TownB_Reward : GUI_TownB_Contents
 
 	protected override void showing()
 	{
-		var start_date = pvpRankingInfo.rankingStart;
-		var end_date = pvpRankingInfo.rankingEnd;
+		var start_date = pvpRankingInfo.rankingStartTime;
+		var end_date = pvpRankingInfo.rankingEndTime;
 		m_TermLabel.text	= string.Format( "{0}/{1}～{2}/{3}まで", start_date.Month, start_date.Day, end_date.Month, end_date.Day );
-		m_ScoreLabel.text	= pvpRankingInfo.score.ToString( "#,###0" );
-		var rankingDataList = from x in pvpRankingInfo.lstRankingData.rankingList
-							  orderby x.vsPoint
+		m_ScoreLabel.text	= pvpRankingInfo.rankingPoint.ToString( "#,###0" );
+		var rankingDataList = from x in pvpRankingInfo.rewardInformation.pvpRewardData
+							  orderby x.dropTime
 							  select x;
 		
-		var rankingData = rankingDataList.FirstOrDefault( inData => { return( pvpRankingInfo.score < inData.vsPoint) ; });
+		var rankingData = rankingDataList.FirstOrDefault( inData => { return( pvpRankingInfo.rankingPoint < inData.dropTime) ; });
 		if( null == rankingData )
 		{
 			m_NextScoreLabel.text = "--";
 		}
 		else
 		{
-			m_NextScoreLabel.text = (rankingData.vsPoint - pvpRankingInfo.score).ToString( "#,###0" );
+			m_NextScoreLabel.text = (rankingData.dropTime - pvpRankingInfo.rankingPoint).ToString( "#,###0" );
 		}
 
-		m_MyRankURL = pvpRankingInfo.lstRankingData.message;
+		m_MyRankURL = pvpRankingInfo.rewardInformation.pvpReward;
 		m_RankingUpdateFlag = true;
 
-		mListView.dataCount = pvpRankingInfo.lstRankingData.rankingList.Length;
+		mListView.count = pvpRankingInfo.rewardInformation.pvpRewardData.Length;
 
 		switch( rewardType )
 		{
@@ -150,8 +150,8 @@ public class GUI_TownB_Reward : GUI_TownB_Contents
 		}
 		yield return null;
 		UIPanel window = mListView.GetComponent<UIPanel>();
-		float widthScale = window.width / mListView.cellSize.x;
-		mListView.itemScale = new Vector3( widthScale, widthScale, 1f );
+		float widthScale = window.width / mListView.tileSize.x;
+		mListView.wigetsScale = new Vector3( widthScale, widthScale, 1f );
 		yield return null;
 		yield return null;
 		window.leftAnchor.target	= null;
@@ -212,11 +212,11 @@ public class GUI_TownB_Reward : GUI_TownB_Contents
 		{
 			for( int i = 0 ; i < inWidgets.Length ; ++i )
 			{
-				var data = pvpRankingInfo.lstRankingData.rankingList[ inInex + i ];
+				var data = pvpRankingInfo.rewardInformation.pvpRewardData[ inInex + i ];
 				var item = inWidgets[ i ].GetComponent<GUI_TownB_RewardListView>();
-				item.targetScoreLabelText = data.vsPoint;
-				item.set( data.rewardData );
-				item.currentScoreLabelActive = data.vsPoint <= pvpRankingInfo.score ? true : false;
+				item.targetScoreLabelText = data.dropTime;
+				item.set( data.pvpRewardItem );
+				item.currentScoreLabelActive = data.dropTime <= pvpRankingInfo.rankingPoint ? true : false;
 			}
 		};
 	}

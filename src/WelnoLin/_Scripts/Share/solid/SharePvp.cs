@@ -67,7 +67,7 @@ public class SharePvp
 				continue;
 			}
 
-			result[bannerIndex] = new Share.BannerData(www.assetBundle, RexOnlineProc.S_isSalePeriodTest);
+			result[bannerIndex] = new Share.BannerData(www.assetBundle, RexOnlineProc.infoURL);
 		}
 		action(result);
 	}
@@ -114,7 +114,7 @@ public class SharePvp
 			// 100個の情報に絞る
 			Share.PvpRankingData[] filterRankingData;
 			int selfRankingIndex = 0;
-			int selfRankingPvpIndex = kgLinq.kgIndexOf(_shareDummyData.pvpRankingData, (v) => v.isSelfData);
+			int selfRankingPvpIndex = kgLinq.kgIndexOf(_shareDummyData.pvpRankingData, (v) => v.viewFlag);
 			if (selfRankingPvpIndex == -1)
 			{
 				// 自分のデータが見つからない
@@ -146,9 +146,9 @@ public class SharePvp
 		else if (_shareDummyData != null)
 		{
 			int filterPageIndex = 30;
-			if ((int)postData.resId == 0)
+			if (postData.fetchType == Share.PVP_FETCH_TYPE.SELF)
 			{
-				int searchIndex = evrovel.unity.linq.kgLinq.kgIndexOf(_shareDummyData.pvpRankingData, (v) => v.isSelfData);
+				int searchIndex = evrovel.unity.linq.kgLinq.kgIndexOf(_shareDummyData.pvpRankingData, (v) => v.viewFlag);
 				if (searchIndex == -1)
 				{
 					action(new Share.PvpRankingData[0], 0, 0, Share.SERVER_PVP_CODE.OK, Share.SERVER_CODE.OK);
@@ -158,21 +158,9 @@ public class SharePvp
 			}
 			else
 			{
-				switch (postData.requestType)
+				if (postData.StartIdx < _shareDummyData.pvpRankingData.Length)
 				{
-					case 0:
-						filterPageIndex = evrovel.unity.linq.kgLinq.kgIndexOf(_shareDummyData.pvpRankingData, (a) => a.rank == (postData.page - 1) * 100);
-						break;
-					case 1:
-						filterPageIndex = postData.startIndex - 100;
-						break;
-					case 2:
-						int nextIndex = postData.startIndex + 100;
-						if (nextIndex < _shareDummyData.pvpRankingData.Length)
-						{
-							filterPageIndex = nextIndex;
-						}
-						break;
+					filterPageIndex = postData.StartIdx;
 				}
 			}
 			if (filterPageIndex < 0)
@@ -186,9 +174,9 @@ public class SharePvp
 				filterRankingData = new Share.PvpRankingData[0];
 			}
 			int selfRankingPvpIndex = 0;
-			if ((int)postData.resId == 0)
+			if (postData.fetchType == Share.PVP_FETCH_TYPE.SELF)
 			{
-				selfRankingPvpIndex = evrovel.unity.linq.kgLinq.kgIndexOf(filterRankingData, (v) => v.isSelfData);
+				selfRankingPvpIndex = evrovel.unity.linq.kgLinq.kgIndexOf(filterRankingData, (v) => v.viewFlag);
 			}
 			action(filterRankingData, filterPageIndex, selfRankingPvpIndex, Share.SERVER_PVP_CODE.OK, Share.SERVER_CODE.OK);
 		}

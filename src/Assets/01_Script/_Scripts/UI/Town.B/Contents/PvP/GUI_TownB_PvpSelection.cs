@@ -84,7 +84,7 @@ public class GUI_TownB_PvpSelection : MonoBehaviour {
 	/// </summary>
 	public void set(Share.PvpRankingInformation info) {
 		this._info = info;
-		this._type.set(this._info.filter);
+		this._type.set(this._info.rankingType);
 
 		var rankingTypeIndex = this._info.GetDefaultRankingTypeIndex();
 		this.changeType(rankingTypeIndex);
@@ -93,10 +93,10 @@ public class GUI_TownB_PvpSelection : MonoBehaviour {
 	/// <summary> ランキングタイプの切り替え.
 	/// </summary>
 	public void changeType(int index) {
-		this._type._type.filterState 	= this._ranking.filterState;
-		this._selectionType.index 				= index;
-		this._ranking.set(this._type._type.data, this._type._type.filterState);
-		this._filter.set(this._type._type);
+		this._type.selectType.scrollValue 	= this._ranking.scrollValue;
+		this._selectionType.selectIndex 				= index;
+		this._ranking.set(this._type.selectType.filters, this._type.selectType.scrollValue);
+		this._filter.set(this._type.selectType);
 
 		this.changeRanking();
 		this.changeFilter();
@@ -104,7 +104,7 @@ public class GUI_TownB_PvpSelection : MonoBehaviour {
 
 	/// <summary> ランキングの変更. </summary>
 	public void changeRanking() {
-		this._ranking.index = this._selectionType._type.displayPageIndex;
+		this._ranking.selectIndex = this._selectionType.selectType.selectedFilterIndex;
 	}
 
 	/// <summary> フィルターの変更. </summary>
