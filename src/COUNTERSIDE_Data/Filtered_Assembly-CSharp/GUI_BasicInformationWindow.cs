@@ -5,6 +5,15 @@ public partial class GUI_BasicInformationWindow : MonoBehaviour
 	[SerializeField]
 	private Transform windowLayer;
 
+	[SerializeField]
+	private UILabel yTitleLabel;
+
+	[SerializeField]
+	private UILabel yMessageLabel;
+
+	[SerializeField]
+	private UIWidget ySizePanel;
+
 	private void Start()
 	{
 	}
@@ -16,7 +25,7 @@ public partial class GUI_BasicInformationWindow : MonoBehaviour
 	private void OnEnable()
 	{
 		this.windowLayer.localScale = Vector3.one * 0.9f;
-		iTween.ScaleTo(base.gameObject, iTween.Hash(new object[]
+		iTween.ScaleTo(this.windowLayer.gameObject, iTween.Hash(new object[]
 		{
 			"scale",
 			Vector3.one,

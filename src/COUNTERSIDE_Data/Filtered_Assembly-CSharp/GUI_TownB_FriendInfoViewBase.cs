@@ -149,10 +149,10 @@ public partial class GUI_TownB_FriendInfoViewBase : MonoBehaviour
 		}
 		this.InformationLabel = ShareUtils.ToTimeString(timeSpan, this.timeFormat) + "前";
 		this.LevelLabel = friendData.UnitLevel;
-		this.GuildLabel = ((friendData.GuildProfile.GuildStd == null) ? string.Empty : friendData.GuildProfile.GuildStd.GuildName);
-		this.KlassLabel = ((friendData.GuildProfile.GuildStd == null) ? string.Empty : friendData.GuildProfile.GuildStd.GuildType);
+		this.GuildLabel = string.Empty;
+		this.KlassLabel = string.Empty;
 		this.CharacterView.setDataFromTroopsInfo(friendData.TroopsData);
-		this.CharacterView.State = friendData.subState;
+		this.CharacterView.lvg = friendData.IsConfirm ? 0 : 1;
 	}
 
 	public void SetHelperData(HelperTroopsData helperData)
@@ -167,8 +167,8 @@ public partial class GUI_TownB_FriendInfoViewBase : MonoBehaviour
 		}
 		this.InformationLabel = ShareUtils.ToTimeString(timeSpan, this.timeFormat) + "前";
 		this.LevelLabel = helperData.AssistLv;
-		this.GuildLabel = ((helperData.GuildProfile.GuildStd == null) ? string.Empty : helperData.GuildProfile.GuildStd.GuildName);
-		this.KlassLabel = ((helperData.GuildProfile.GuildStd == null) ? string.Empty : helperData.GuildProfile.GuildStd.GuildType);
+		this.GuildLabel = string.Empty;
+		this.KlassLabel = string.Empty;
 		this.CharacterView.setDataFromTroopsInfo(helperData.HelperTrpData);
 	}
 

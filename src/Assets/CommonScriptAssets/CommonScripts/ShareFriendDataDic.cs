@@ -106,7 +106,7 @@ namespace Share {
                 m_unitData = new TroopsData( TroopsInfo );
                 m_unitData.LimitExceedCount = LimitOver;
                 m_unitData.Level = UnitLevel;
-                m_unitData.EnhanceExtend = EnhanceExtend;
+                m_unitData.SkillLevel = EnhanceExtend;
                 m_unitData.EquipWeapon( WeaponId );
                 return m_unitData;
             }

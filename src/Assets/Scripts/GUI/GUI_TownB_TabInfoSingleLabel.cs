@@ -37,7 +37,7 @@ public class GUI_TownB_TabInfoSingleLabel : GUI_TownB_SideContents {
   public void setTabText (string[] texts, int activeIndex=0) {
     m_texts = texts.Select(text => text).ToArray();
 
-    m_parentGrid.DestroyAllChildren(true);
+    Utils.DestroyAllChildren(m_parentGrid, true);
 
     m_buttons = new BtTab[m_texts.Length];
     for (int i = 0; i < m_texts.Length; ++i) {
@@ -50,7 +50,7 @@ public class GUI_TownB_TabInfoSingleLabel : GUI_TownB_SideContents {
       if ( Application.isPlaying ) {
         int j = i;
         UIEventListener.Get(go).onClick += (_)=>{
-          ShareAction.Sound.GameAction( Share.ACTION.SELECT, null );
+          ShareAction.Instance.GameAction( Share.ACTION.SELECT, null );
           setActive( j );
           onSelected( j );
         };

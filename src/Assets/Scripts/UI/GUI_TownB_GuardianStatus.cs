@@ -216,9 +216,9 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
 
         GUI_ServerCommunicate.Instance.transform.localPosition = new Vector3(0.0f, 0.0f, -2000.0f);
 
-        var l_p = controller.controller._city_editor.transform.localPosition;
+        var l_p = controller.side.transform.localPosition;
         l_p.z = -2000;
-        controller.controller._city_editor.transform.localPosition = l_p;
+        controller.side.transform.localPosition = l_p;
     }
 
     bool _is_start_rotation = false;
@@ -266,9 +266,9 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
         disposeModel();
         GUI_ServerCommunicate.Instance.transform.localPosition = Vector3.zero;
 
-        var l_p = controller.controller._city_editor.transform.localPosition;
+        var l_p = controller.side.transform.localPosition;
         l_p.z = 0;
-        controller.controller._city_editor.transform.localPosition = l_p;
+        controller.side.transform.localPosition = l_p;
     }
 
     override protected  void showing()

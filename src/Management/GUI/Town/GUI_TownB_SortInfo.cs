@@ -35,6 +35,11 @@ public partial class GUI_TownB_SortInfo : GUI_TownB_SideContents
     [SerializeField]
     private UIWidget mask;
     /// <summary>
+    /// ソート項目ボタンの元
+    /// </summary>
+    [SerializeField]
+    private UIButton _button;
+    /// <summary>
     /// ソートの種類
     /// </summary>
     string[] sortNames;

@@ -45,7 +45,7 @@ public partial class GUI_TownB_AlertLoginBonus : GUI_TownB_AlertContentBase
 			GameObject gameObject = NGUITools.AddChild(this.iconsRoot.gameObject, this.iconBase.gameObject);
 			GUI_TownB_LoginBonusIcon component = gameObject.GetComponent<GUI_TownB_LoginBonusIcon>();
 			this.icons[i] = component;
-			component.iconType = typeList[i];
+			component.loginType = typeList[i];
 			gameObject.transform.localPosition = new Vector3((float)(-290 + 145 * (i % 5)), 76f - (float)(130 * Mathf.Floor((float)(i / 5))), 0f);
 		}
 	}
@@ -68,14 +68,14 @@ public partial class GUI_TownB_AlertLoginBonus : GUI_TownB_AlertContentBase
 		for (int i = 0; i < bonusIcons.Length; i++)
 		{
 			GUI_TownB_LoginBonusIcon bonusIcon = bonusIcons[i];
-			bonusIcon.iconIndex = i + 1;
-			bonusIcon.isGotoday = i <= (bonusDateNum - 1) % bonusIcons.Length;
+			bonusIcon.loginCount = i + 1;
+			bonusIcon.nonGetFlag = i <= (bonusDateNum - 1) % bonusIcons.Length;
 		}
-		SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isNotFadeoutProc = false;
+		SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isButtonUse = false;
 		this.closeBtn.gameObject.SetActive(false);
 		bonusIcons[(bonusDateNum - 1) % bonusIcons.Length].PlayGetAnim(delegate
 		{
-			SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isNotFadeoutProc = true;
+			SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.isButtonUse = true;
 			this.closeBtn.gameObject.SetActive(true);
 		});
 		string str = string.Empty;
@@ -95,7 +95,7 @@ public partial class GUI_TownB_AlertLoginBonus : GUI_TownB_AlertContentBase
 		{
 			str = "聖霊石 {2:#,###0}個";
 		}
-		this.contents.text = string.Format(str, getNumFriendPoint, getNumGold, getNumGem);
+		this.infoMsg.text = string.Format(str, getNumFriendPoint, getNumGold, getNumGem);
 		this.show(new Rect(0f, -40f, 880f, 640f));
 	}
 

@@ -10,6 +10,7 @@ public partial class GUI_TownB_NewsHeadline : MonoBehaviour
     [SerializeField] UIPanel               panel;
     [SerializeField] Transform             scrollRoot;
     [SerializeField] Transform             anchor;
+    [SerializeField] UILabel               iea;        //ニュースのラベル
 
     //メソッド
     void Start()
@@ -19,13 +20,14 @@ public partial class GUI_TownB_NewsHeadline : MonoBehaviour
             return;
         }
 
-        if( properties.luf.Length == 0 ) {
+        if( properties.headlines.Length == 0 ) {
             this.enabled = false;
             return;
         }
 
-        iea.text = string.Join("\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000", properties.luf);
+        iea.text = string.Join("\u3000\u3000\u3000\u3000\u3000\u3000\u3000\u3000", properties.headlines);
         iea.MakePixelPerfect();
+        clipRange = panel.baseClipRegion;
         scrollRoot.localPosition = Vector3.right * clipRange.z * 0.5f;
     }
 
@@ -33,7 +35,7 @@ public partial class GUI_TownB_NewsHeadline : MonoBehaviour
     {
         if( Time.frameCount % 2 == 0 ) return;
         scrollRoot.Translate( Vector3.left * Time.deltaTime * 0.3f );
-        if( scrollRoot.localPosition.x < -clipRange.z * 0.5f - iea.ࠔ ) {
+        if( scrollRoot.localPosition.x < -clipRange.z * 0.5f - iea.width ) {
             scrollRoot.localPosition = Vector3.right * clipRange.z * 0.5f;
         }
     }
