@@ -84,7 +84,7 @@ public partial class GUI_TownB_SidePlayerDataInfo : GUI_TownB_SideContents
 
         // 人口アップゲージ
         var castle = ShareFactoryDB.Instance.GetCastleData();
-        var populationMaxVal = castle.nextPop;
+        var populationMaxVal = castle.maxPopulation;
         var percentVal = 0.0;
         if (populationMaxVal > 0)
         {

@@ -221,11 +221,11 @@ namespace Share {
 					wall.TroopsSet = new TroopsData[5];
 					for( int j=0; j<5; ++j ) {
 						wall.TroopsSet[j] = new TroopsData( wall_datas[i].TroopsKinds[j] );
-						wall.TroopsSet[j].fixLevel = wall_datas[i].TroopsLevels[j];
+						wall.TroopsSet[j].Level = wall_datas[i].TroopsLevels[j];
 						wall.TroopsSet[j].fixedHpRate = wall_datas[i].HPPers[j];
 						wall.TroopsSet[j].fixedAtkRate = wall_datas[i].ATKSets[j];
 						if( wall_datas[i].Equips[j]!=-1 ) {
-							wall.TroopsSet[j].weaponParamInfo = ShareItemDB.Instance.GetWeaponParamInfoByNo( wall_datas[i].Equips[j] );
+							wall.TroopsSet[j].EquipWeapon( ShareItemDB.Instance.GetWeaponParamInfoByNo( wall_datas[i].Equips[j] ) );
 						}
 					}
 				}
@@ -235,7 +235,7 @@ namespace Share {
 					for( int j=0; j<GuardianSkills.Length; ++j ) {
 						skillNos[j] = GuardianSkills[j].SkillNo;
 					}
-					GuardianAdjustmentInformation adjInfo = GameDataHolder.Instance.GameMasterDB.GetGuardianAdjustmentInfoFromSkills( skillNos );
+					GuardianAdjustmentInformation adjInfo = GameDataHolder.Instance.BossData.GetGuardianAdjustmentInfoFromSkills( skillNos );
 					GuardianParameterInformation paramInfo = new GuardianParameterInformation( guardianInfo.element, guardianInfo.baseHP+MarkPoint, guardianInfo.baseATK+MarkVariationNo, guardianInfo.baseRUN+(float)MarkDegree, guardianInfo.personarity, false, skillNos, adjInfo, guardianInfo.guardianType );
 					wall.Guardian = new GuardianData( Led, MarkNo, paramInfo );
 				}

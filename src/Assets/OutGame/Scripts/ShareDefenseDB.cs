@@ -187,7 +187,7 @@ public class ShareDefenseDB {
 	}
 
 	public int GetCastleWallAdditionHp(CastleWallInformation _wallData, int _cnWallLevel) {
-		return GameDataHolder.sGameData.CalcCastleWallAdditionHp(_wallData, _cnWallLevel);
+		return GameDataHolder.Instance.CalcCastleWallAdditionHp(_wallData, _cnWallLevel);
 	}
 
 	void DeleteGuardianData(int[] _uids) {
@@ -218,7 +218,7 @@ public class ShareDefenseDB {
 	#region[SendServer]
 	//!< サーバーへデフェンス送信
 	public void ApplyDefenseAsync(Action<SERVER_DEFENSE_CODE, SERVER_CODE> _cb) {
-		if(!SingletonMonoBehaviour<RexStayProc>.Instance.isBossStayMode && m_isAddBossGuardian && RexOnlineProc.IsEnabled()) {
+		if(!SingletonMonoBehaviour<RexStayProc>.Instance._IsSetDefenseTest && m_isAddBossGuardian && RexOnlineProc.IsEnabled()) {
 			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Defense_ApplyDefense(_cb));
 		}
 		else {
@@ -268,7 +268,7 @@ public class ShareDefenseDB {
 		}
 
 		var castleData = ShareFactoryDB.Instance.GetCastleData();
-		var checkCost = castleData.cost;
+		var checkCost = castleData.SoldierProduction;
 		var cost = 0;
 		var ignoreUids = new List<int>();
 
@@ -307,7 +307,7 @@ public class ShareDefenseDB {
 			orderNum--;
 
 			for (var troopsIndex = 0; troopsIndex < selectedTroopsSet.Length; troopsIndex++) {
-				var uid = selectedTroopsSet[troopsIndex].uid;
+				var uid = selectedTroopsSet[troopsIndex].Uid;
 				wallData.SetTroopsUid(troopsIndex, uid);
 			}
 		}

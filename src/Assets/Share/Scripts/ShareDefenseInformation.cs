@@ -45,7 +45,7 @@ namespace Share
 		}
 
 		//!< 領主の所持金　城壁のRPに作用
-		public int castleCost { get { return ShareFactoryDB.Instance.GetCastleData().cost; } }
+		public int castleCost { get { return ShareFactoryDB.Instance.GetCastleData().SoldierProduction; } }
 		#endregion[Properties]
 
 		// 指定の城壁格納兵器データを返す

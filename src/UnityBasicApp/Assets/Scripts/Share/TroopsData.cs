@@ -71,6 +71,16 @@ namespace Share
 		[System.NonSerialized]
 		private TroopsParameterInformation				m_paramInfo;
 		
+		/// <summary>
+		/// 対戦相手の兵士のHP割合(%)
+		/// </summary>
+		public int fixedHpRate { get; set; }
+		
+		/// <summary>
+		/// 対戦相手の兵士の攻撃力設定
+		/// </summary>
+		public int fixedAtkRate { get; set; }
+		
 		public static Color			        NewColor			{ get { return Color.cyan; } }
 		public static Color			        PvpColor			{ get { return new Color32(  0, 102, 255, 255 ); } }
 		public static Color			        INCREASE_ATK_COLOR	{ get { return new Color32(  0, 102, 255, 255 ); } }

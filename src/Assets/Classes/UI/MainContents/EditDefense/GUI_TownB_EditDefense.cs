@@ -260,7 +260,7 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
         }
 
         int hp = _defenseInfo.GetCastleWallAdditionHp( prop.wallIndex);
-        prop.setHp(_defenseInfo._castleHp, hp);
+        prop.setHp(ShareFactoryDB.Instance.GetDefenseData().DefensePower, hp);
 
         // 作戦編成の編集フラグを編集に
         ShareDefenseDB.ins.isAddBossGuardian = true;
@@ -279,7 +279,7 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
         prop.exhangeGuardian(guardian);
 
         int hp = _defenseInfo.GetCastleWallAdditionHp(prop.wallIndex);
-        prop.setHp(_defenseInfo._castleHp, hp);
+        prop.setHp(ShareFactoryDB.Instance.GetDefenseData().DefensePower, hp);
 
         GUI_TownB_WallMiniMapView mm = _miniViews[prop.wallIndex];
         mm.exchangeGurdian(guardian.GuardianNo);

@@ -131,7 +131,7 @@ public class GUI_TownB_EditDefenseProperties : MonoBehaviour
         // 防衛HPを設定
         Share.DefenseInformation defense = ShareDefenseDB.ins.GetDefenseInfo();
         int hp = defense.GetCastleWallAdditionHp(info.index);
-        setHp(defense._castleHp, hp);
+        setHp(ShareFactoryDB.Instance.GetDefenseData().DefensePower, hp);
     }
 
     /// <summary>
