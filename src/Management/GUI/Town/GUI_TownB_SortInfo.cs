@@ -35,6 +35,11 @@ public partial class GUI_TownB_SortInfo : GUI_TownB_SideContents
     [SerializeField]
     private UIWidget mask;
     /// <summary>
+    /// ソート項目ボタンの元
+    /// </summary>
+    [SerializeField]
+    private UIButton _button;
+    /// <summary>
     /// ソートの種類
     /// </summary>
     string[] sortNames;
@@ -142,13 +147,13 @@ public partial class GUI_TownB_SortInfo : GUI_TownB_SideContents
 	public override void setupLayout(GUI_TownB_ContentsLayout layout)
 	{
         var w = base.GetComponent<UIWidget>();
-        w.leftAnchor.target = layout.bottomLeft;
-        w.rightAnchor.target = layout.bottomLeft;
+        w.leftAnchor.target = layout.middleTransform;
+        w.rightAnchor.target = layout.middleTransform;
 
         w = elementGrid.GetComponent<UIWidget>();
-        w.leftAnchor.target = layout.bottomLeft;
-        w.rightAnchor.target = layout.bottomLeft;
-        w.topAnchor.target = layout.bottomLeft;
+        w.leftAnchor.target = layout.middleTransform;
+        w.rightAnchor.target = layout.middleTransform;
+        w.topAnchor.target = layout.middleTransform;
 	}
     #endregion
 }
