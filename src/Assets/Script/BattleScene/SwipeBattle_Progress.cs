@@ -52,9 +52,9 @@ public partial class SwipeBattle : MonoBehaviour
 		}
 		if(StatusGame == GameStat.GameOver)
 		{
-			GUI_Battle.mMenuWindowEnable = false;
+			GUI_Battle.isPauseWindowVisible = false;
 			GUI_Battle.mbShowTacticsWindow = false;
-			GUI_Battle.mbShowEmergencyTacticsWindow = false;
+			GUI_Battle.isPauseWindowVisible = false;
 
 			SoundPlayer sp = SingletonMonoBehaviour<SoundPlayer>.Instance;
 			sp.StopAllSE();
@@ -65,9 +65,9 @@ public partial class SwipeBattle : MonoBehaviour
 		{
 			if(StatusGame == GameStat.GameOver || StatusGame == GameStat.GameOverShowed || StatusGame == GameStat.WaitForEscape)
 			{
-				if(!mbPreviewSearch && SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
+				if(!StayBarrier._IsSetDefenseTest && SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
 				{
-					SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.mbBlockUpdate = true;
+					SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 				}
 			}
 		}
@@ -100,19 +100,19 @@ public partial class SwipeBattle : MonoBehaviour
 	{
 		if(StayBarrier != null && !StayBarrier.IsDevelopmentMode())
 		{
-			GUI_Battle.mbShowNextSearchWindow = false;
-			GUI_Battle.mbShowNextSearchAnim = false;
-			GUI_Battle.mbNextSearchEnable = false;
+			GUI_Battle.HideNextSearchWidnow();
+			GUI_Battle.showSearchWaitWindow(false);
+			GUI_Battle.isTacticsIconC = false;
 			GUI_Battle.HideNextSearchWidnow();
 			//GameStat.WaitLoadingの間に、GUI_Battleからの悪さを防ぎたい
 			GameSet(GameStat.WaitLoading);
-			if(!SingletonMonoBehaviour<RexStayProc>.Instance.enablePvPManual && RexOnlineProc.IsEnabled() && !StayBarrier.mbPreviewBattle)
+			if(SingletonMonoBehaviour<RexStayProc>.Instance.m_nDevPvPSelect < 0 && RexOnlineProc.IsEnabled() && !StayBarrier._IsSetDefenseTest)
 			{
 				StartCoroutine(PvPMachingCo());
 			}
 			else
 			{
-				StayBarrier.ChangeScene(RexStayProc.SceneType.Battle);
+				StayBarrier.ChangeScene(RexStayProc.SceneType.Battle, 0);
 			}
 		}
 	}
@@ -130,7 +130,7 @@ public partial class SwipeBattle : MonoBehaviour
 				checkOn = false;
 			}
 		}
-		StayBarrier.ChangeScene(RexStayProc.SceneType.Battle);
+		StayBarrier.ChangeScene(RexStayProc.SceneType.Battle, 0);
 	}
 	/// <summary>
 	/// 相手コマンド確認ボタン押下イベント
@@ -140,7 +140,7 @@ public partial class SwipeBattle : MonoBehaviour
 	}
 	private void PvpMatchingDataCallback(VersusDefenseTeamData data, SERVER_BATTLE_CODE battleCode, SERVER_CODE returnCode)
 	{
-		if (returnCode == SERVER_CODE.SUCCESS)
+		if (returnCode == SERVER_CODE.OK)
 		{
 			mbMatchingReturn = true;
 		}
@@ -168,7 +168,7 @@ public partial class SwipeBattle : MonoBehaviour
 			{
 				CalcLostPopulation();			//再起動や進行で生存判定が取れないので先に
 				SetEnableTacticsPowerUp(false);	//戦術維持防止
-				GameDataHolder.mPlayer.mSPReqreshDebuff = false;
+				GameDataHolder.Instance.mSPReqreshDebuff = false;
 				GameSet(GameStat.WaitLoading);
 				BattleEndSetEndParam(4);
 				StartCoroutine(PvPEscapeCo());
@@ -186,7 +186,7 @@ public partial class SwipeBattle : MonoBehaviour
 	    {
 	        yield return null;
 	    }
-		mcRexOnlineProc.PvpBattleEndAsync(Share.SERVER_BATTLE_CODE.LOSE, 
+		RexOnlineProc.Instance.PvpBattleEndAsync(Share.SERVER_BATTLE_CODE.LOSE, 
 		                                  mcPlayer.GetLimitCost() - mnLeftCost, 
 		                                  mcPlayer.mGiveUpCount,
 		                                  GetDamagePoint(0), GetDamagePoint(1),
@@ -208,12 +208,12 @@ public partial class SwipeBattle : MonoBehaviour
 		if (soldiers.Count == 0 && !bFinishFlg && Tutorial == null)
 		{
 			//変更
-			GameDataHolder.mPlayer.mBattlePointerTroopNo++;
-			if(GameDataHolder.mPlayer.mBattlePointerTroopNo >= ShareTroopsDB.Instance.GetParties().Length)
+			ShareFactoryDB.Instance.GetCastleData().SelectedTroopsPartyIndex++;
+			if(ShareFactoryDB.Instance.GetCastleData().SelectedTroopsPartyIndex >= ShareTroopsDB.inst.GetParties().Length)
 			{
-				GameDataHolder.mPlayer.mBattlePointerTroopNo = 0;
+				ShareFactoryDB.Instance.GetCastleData().SelectedTroopsPartyIndex = 0;
 			}
-			GUI_Battle.mCurrentTroopNo = GameDataHolder.mPlayer.mBattlePointerTroopNo+1;
+			GUI_Battle.nowPartyIndex = ShareFactoryDB.Instance.GetCastleData().SelectedTroopsPartyIndex+1;
 			//再初期化
 			InitParty();
 			
@@ -227,7 +227,7 @@ public partial class SwipeBattle : MonoBehaviour
 			ChangeSortieSplit();
 			
 			GUI_Battle.mbMenuButtonEnable = false;
-			GUI_Battle.mbLoadingEnabled = true;
+			GUI_Battle.isCahngingParty = true;
 			
 			StartCoroutine(PartyChangeLoad());
 		}
@@ -267,7 +267,7 @@ public partial class SwipeBattle : MonoBehaviour
 
 	private void StartScout()
 	{
-		if(StayBarrier != null && StayBarrier.mbPreviewBattle)
+		if(StayBarrier != null && StayBarrier._IsSetDefenseTest)
 		{
 	        GUI_Battle.layoutMode = GUI_BattleB_Properties.LAYOUT_MODE.PREVIEW_SCOUT;
 		}
@@ -275,7 +275,7 @@ public partial class SwipeBattle : MonoBehaviour
 		{
 			GUI_Battle.layoutMode = GUI_BattleB_Properties.LAYOUT_MODE.PvP_SCOUT;
 		}
-        GUI_Battle.mbLayoutUpdate = true;
+        GUI_Battle.layoutMode = GUI_Battle.layoutMode;
 
 		if (GetGameStat() != GameStat.TutorialExplain)
 		{
@@ -301,7 +301,7 @@ public partial class SwipeBattle : MonoBehaviour
 				}
 			}
 
-			if(StayBarrier != null && StayBarrier.mbPreviewBattle)
+			if(StayBarrier != null && StayBarrier._IsSetDefenseTest)
 			{
                 for (int i = 0; i < PreviewSafetyZoneInfo.Length; i++)
                 {
@@ -321,7 +321,7 @@ public partial class SwipeBattle : MonoBehaviour
 
 	private void EndScout()
 	{
-		if(StayBarrier != null && StayBarrier.mbPreviewBattle)
+		if(StayBarrier != null && StayBarrier._IsSetDefenseTest)
 		{
 	        GUI_Battle.layoutMode = GUI_BattleB_Properties.LAYOUT_MODE.PREVIEW_READY;
 		}
@@ -329,14 +329,14 @@ public partial class SwipeBattle : MonoBehaviour
 		{
 			GUI_Battle.layoutMode = GUI_BattleB_Properties.LAYOUT_MODE.PvP_READY;
 		}
-        GUI_Battle.mbLayoutUpdate = true;
+        GUI_Battle.layoutMode = GUI_Battle.layoutMode;
 		CameraScript.SetEnabled(false);
 		CameraScript.MoveMaxZ = mZMax;
 		CameraScript.MoveMinZ = mZMin;
 		CameraScript.SetPos(mBasePos);
 		CameraScript.ForceTouchEnd();
 		HideScoutParamView();
-		if(StayBarrier != null && StayBarrier.mbPreviewBattle)
+		if(StayBarrier != null && StayBarrier._IsSetDefenseTest)
 		{
 			for (int i = 0; i < 5; i++)
 		    {
@@ -391,7 +391,7 @@ public partial class SwipeBattle : MonoBehaviour
 		pos.z = CameraScript.MoveMaxZ;
 		CameraScript.SetPos(pos);
 
-		if(StayBarrier != null && StayBarrier.mbPreviewBattle)
+		if(StayBarrier != null && StayBarrier._IsSetDefenseTest)
 		{
 		    for (int i = 0; i < 5; i++)
 		    {
@@ -479,9 +479,9 @@ public partial class SwipeBattle : MonoBehaviour
             else
             {
 				ScoutSweepView[i].gameObject.SetActive(true);
-				ScoutSweepView[i].mRarity = generalParam.Rarity;
-				ScoutSweepView[i].mLevel = parame.Level;
-				ScoutSweepView[i].mWindowPos = windowPos;
+				ScoutSweepView[i].RaritySpriteRate = generalParam.Rarity;
+				ScoutSweepView[i].ZoumeiCaptionText = parame.Level;
+				ScoutSweepView[i].fromPosition = windowPos;
             }
 
 			ScoutSweepView[i].UpdatePosition();
@@ -535,7 +535,7 @@ public partial class SwipeBattle : MonoBehaviour
             poptroops.TroopsNo = parame.GeneralNo;
             poptroops.Level = parame.Level;
             poptroops.LimitExceedCount = parame.LimitExceedCount;
-            TroopsData popdata = GameDataHolder.mPlayer.ConvertTroopsData(poptroops);
+            TroopsData popdata = GameDataHolder.Instance.ConvertTroopsData(poptroops);
 
             if (PreviewSafetyZoneInfo[i] == null)
             {
@@ -544,9 +544,9 @@ public partial class SwipeBattle : MonoBehaviour
             else
             {
                 PreviewSafetyZoneInfo[i].gameObject.SetActive(true);
-				PreviewSafetyZoneInfo[i].mTroopsData = popdata;
-                PreviewSafetyZoneInfo[i].mPreviewNo = i + 1;
-                PreviewSafetyZoneInfo[i].mWindowPos = windowPos;
+				PreviewSafetyZoneInfo[i].troops = popdata;
+                PreviewSafetyZoneInfo[i].lv = i + 1;
+                PreviewSafetyZoneInfo[i].fromPosition = windowPos;
             }
 
             PreviewSafetyZoneInfo[i].UpdatePosition();
@@ -617,7 +617,7 @@ public partial class SwipeBattle : MonoBehaviour
 	            poptroops.TroopsNo = parame.GeneralNo;
 	            poptroops.Level = parame.Level;
 				poptroops.LimitExceedCount = parame.LimitExceedCount;
-	            TroopsData popdata = GameDataHolder.mPlayer.ConvertTroopsData(poptroops);
+	            TroopsData popdata = GameDataHolder.Instance.ConvertTroopsData(poptroops);
 	            if (def)
 				{
 					defList.Add(popdata);
@@ -640,9 +640,9 @@ public partial class SwipeBattle : MonoBehaviour
 	        else
 	        {
 	            PreviewSafetyWallInfo.gameObject.SetActive(true);
-				PreviewSafetyWallInfo.mDefTroopsData = defList.ToArray();
-	            PreviewSafetyWallInfo.mStationUnitTroopsData = stationList.ToArray();
-	            PreviewSafetyWallInfo.mWindowPos = windowPos;
+				PreviewSafetyWallInfo.PlayerUnitsDatas = defList.ToArray();
+	            PreviewSafetyWallInfo.EnemyUnitDatas = stationList.ToArray();
+	            PreviewSafetyWallInfo.fromPosition = windowPos;
 	        }
 	
 	        PreviewSafetyWallInfo.UpdatePosition();
@@ -671,9 +671,9 @@ public partial class SwipeBattle : MonoBehaviour
 
 	public void BuyTacticsAllCallBack(bool connected)
 	{
-		if(RexOnlineProc.IsEnabled() && !StayBarrier.mbOfflineMode && SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
+		if(RexOnlineProc.IsEnabled() && !StayBarrier.IsDevelopmentMode() && SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
 		{
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.mbBlockUpdate = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 		}
 		if(connected)
 		{
@@ -690,7 +690,7 @@ public partial class SwipeBattle : MonoBehaviour
 	{
 		//ここで戦術入手情報送信する
 		OrderInfo oi = new OrderInfo();
-		oi.Index = (int)GUI_Battle.mPrevTacticsMoveStr;
+		oi.Index = (int)Share.TACTICS_TYPE.ALL;
 		oi.Pow = waitSec;
 		List<OrderInfo> myOrderList = new List<OrderInfo>();
 		myOrderList.Add(oi);
@@ -725,9 +725,9 @@ public partial class SwipeBattle : MonoBehaviour
 
 	public void BuyTacticsScoutCallBack(bool connected)
 	{
-		if(RexOnlineProc.IsEnabled() && !StayBarrier.mbOfflineMode && SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
+		if(RexOnlineProc.IsEnabled() && !StayBarrier.IsDevelopmentMode() && SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
 		{
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.mbBlockUpdate = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 		}
 		GameSet(GameStat.Battle);
 		if(connected)
@@ -751,9 +751,9 @@ public partial class SwipeBattle : MonoBehaviour
 
 	public void BuyTacticsPowerUpCallBack(bool connected)
 	{
-		if(RexOnlineProc.IsEnabled() && !StayBarrier.mbOfflineMode && SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
+		if(RexOnlineProc.IsEnabled() && !StayBarrier.IsDevelopmentMode() && SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
 		{
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.mbBlockUpdate = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 		}
 		if(connected)
 		{
@@ -770,7 +770,7 @@ public partial class SwipeBattle : MonoBehaviour
 	{
 		//テーブルからこの戦術の移動状態と対応文字列を取得
 		OrderInfo oi = new OrderInfo();
-		oi.Index = (int)GUI_Battle.mPrevTacticsMoveStr;
+		oi.Index = (int)Share.TACTICS_TYPE.POWER_UP;
 		oi.Pow = waitSec;
 
 		List<OrderInfo> myOrderList = new List<OrderInfo>();
@@ -796,9 +796,9 @@ public partial class SwipeBattle : MonoBehaviour
 
 	public void BuyTacticsSPChargeCallBack(bool connected)
 	{
-		if(RexOnlineProc.IsEnabled() && !StayBarrier.mbOfflineMode && SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
+		if(RexOnlineProc.IsEnabled() && !StayBarrier.IsDevelopmentMode() && SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
 		{
-			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.mbBlockUpdate = false;
+			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 		}
 		if(connected)
 		{
@@ -815,7 +815,7 @@ public partial class SwipeBattle : MonoBehaviour
 	{
 		//テーブルからこの戦術の移動状態と対応文字列を取得
 		OrderInfo oi = new OrderInfo();
-		oi.Index = (int)GUI_Battle.mPrevTacticsMoveStr;
+		oi.Index = (int)Share.TACTICS_TYPE.SP_CHARGE;
 		oi.Pow = waitSec;
 
 		List<OrderInfo> myOrderList = new List<OrderInfo>();
@@ -841,7 +841,7 @@ public partial class SwipeBattle : MonoBehaviour
 	/// <param name="callback">通信完了時コールバック</param>
 	public void BuyTacticsAsync(int kind, int juwel, Action<bool> callback)
 	{
-		Share.SharePlayerData cPlayerData = SharePlayerDB.Instance.GetPlayerData();
+		Share.SharePlayerData cPlayerData = SharePlayerDB.instance.GetPlayerData();
 		
 		// 宝石が足りているかチェック
 		if (cPlayerData.IsLackJewel(juwel))
@@ -849,18 +849,18 @@ public partial class SwipeBattle : MonoBehaviour
 			//宝石足りないのでキャンセル
 			callback(false);
 		}
-		else if(RexOnlineProc.IsEnabled() && !StayBarrier.mbOfflineMode)
+		else if(RexOnlineProc.IsEnabled() && !StayBarrier.IsDevelopmentMode())
 		{
 			if(SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance != null)
 			{
-				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.mbBlockUpdate = true;
+				SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 			}
 			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.Battle_BuyStrategy(kind, callback));
 		}
 		else
 		{
 			// 宝石を引く
-			cPlayerData.SetJewel(cPlayerData.mJewel - juwel);
+			cPlayerData.SetJewel(cPlayerData.jewel - juwel);
 			
 			callback(true);
 		}
@@ -868,7 +868,7 @@ public partial class SwipeBattle : MonoBehaviour
 
 	private void SetEnableTacticsPowerUp(bool flag)
 	{
-		if (GameDataHolder.mPlayer.mIsTacticsUsePowerUp != flag)
+		if (GameDataHolder.Instance.mIsTacticsUsePowerUp != flag)
 		{
 			if (flag)
 			{
@@ -881,13 +881,13 @@ public partial class SwipeBattle : MonoBehaviour
 				}
 			}
 
-			GameDataHolder.mPlayer.mIsTacticsUsePowerUp = flag;
+			GameDataHolder.Instance.mIsTacticsUsePowerUp = flag;
 		}
 	}
 
 	public float GetTacticsMulPower()
 	{
-		if (GameDataHolder.mPlayer.mIsTacticsUsePowerUp)
+		if (GameDataHolder.Instance.mIsTacticsUsePowerUp)
 		{
 			return TacticsMulPower;
 		}
@@ -896,7 +896,7 @@ public partial class SwipeBattle : MonoBehaviour
 
 	private void SetEnableSPCharge(bool flag)
 	{
-		GameDataHolder.mPlayer.mSPReqreshDebuff = flag;
+		GameDataHolder.Instance.mSPReqreshDebuff = flag;
 
 		for(int i = 0; i < mRestoreParamView.Count; i++)
 		{
@@ -948,7 +948,7 @@ public partial class SwipeBattle : MonoBehaviour
 
 	public void OnClickPreviewEndButton()
 	{
-		GUI_Battle.mbStartNextSearch = false;
+		GUI_Battle.showSearchWaitWindow(false);
 		GUI_Battle.mbMenuButtonEnable = false;
 		StartCoroutine("ChangeSceneToCity", 0.3f);//演出中にタッチできるようにしたので遅らせる
 	}
@@ -963,23 +963,23 @@ public partial class SwipeBattle : MonoBehaviour
 		//戦術維持を切って出る
 		if(GetGameStat() == GameStat.PreviewResult)
 		{
-			GameDataHolder.mPlayer.mSPReqreshDebuff = false;
-			GameDataHolder.mPlayer.mIsTacticsUsePowerUp = false;
+			GameDataHolder.Instance.mSPReqreshDebuff = false;
+			GameDataHolder.Instance.mIsTacticsUsePowerUp = false;
 			SetEnableTacticsPowerUp(false);//戦術維持防止
-			StayBarrier.ChangeScene(RexStayProc.SceneType.Battle);
+			StayBarrier.ChangeScene(RexStayProc.SceneType.Battle, 0);
 			GameSet(GameStat.WaitLoading);
 		}
 		else
 		{
 			OnPauseWindowResumeButton();
 		}
-		GUI_Battle.mbShowEmergencyTacticsWindow = false;
+		GUI_Battle.isPauseWindowVisible = false;
 	}
 
 	public void OnClickPreviewEndAcceptButton()
 	{
-		GUI_Battle.mbStartNextSearch = false;
-        GUI_Battle.mbShowEmergencyTacticsWindow = false;
+		GUI_Battle.showSearchWaitWindow(false);
+        GUI_Battle.isPauseWindowVisible = false;
 		GUI_Battle.mbMenuButtonEnable = false;
 		StartCoroutine("ChangeSceneToCity", 0.3f);//演出中にタッチできるようにしたので遅らせる
 	}
