@@ -139,6 +139,9 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 
 	private static int unReadMessageNum = 0;
 
+	//! 受信箱のメッセージ
+	private static MessageData[] MessageList = new MessageData[0];
+
 	// REFIDXがなければ取得に行く
 	private static Dictionary<long, int> deviTroopsList = new Dictionary<long, int>();
 	private static Dictionary<long, int> deviGuardianList = new Dictionary<long, int>();
@@ -476,12 +479,12 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		}
 
 		// 制限リスト
-		if( Shop.getProductListResult().cesaLimitListNum > 0 )
+		if( Shop.getProductListResult().cesaLimitListCnt > 0 )
 		{
-			_cesaLimit = new cesaLimitList[Shop.getProductListResult().cesaLimitListNum];
-			for( int i = 0; i < Shop.getProductListResult().cesaLimitListNum; ++i )
+			_cesaLimit = new cesaLimitList[Shop.getProductListResult().cesaLimitListCnt];
+			for( int i = 0; i < Shop.getProductListResult().cesaLimitListCnt; ++i )
 			{
-				_cesaLimit[i] = new cesaLimitList( Shop.getProductListResult().cesaLimitList( i ).range, Shop.getProductListResult().cesaLimitList( i ).value );
+				_cesaLimit[i] = new cesaLimitList( Shop.getProductListResult().cesaLimitList( i ).age, Shop.getProductListResult().cesaLimitList( i ).limit );
 			}
 		}
 	}
@@ -503,228 +506,34 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	#region API CommonFunction
 	public static IEnumerator SetupPlayerProperties( Action<SERVER_CODE> doProc = null )
 	{
+		SERVER_CODE serverResult = SERVER_CODE.OK;
+
 		//---------------------------------------------------
 		//  Common処理
 		//---------------------------------------------------
-		yield return null;
+		yield return Instance.StartCoroutine( Request<Generic>( () => Generic.check( Instance, GENERIC_ALL ), ( code, result ) => serverResult = result ) );
+		if( serverResult == SERVER_CODE.OK )
+			ApplyGeneric();
 		if (doProc != null)
-			doProc ((SERVER_CODE)exception_ReturnParam);
+			doProc (serverResult);
 	}
 
 	// タウンランクアップ
 	public static IEnumerator CheckTownLevelUp( Action<SERVER_CODE> doProc = null )
 	{
-		//! データ更新してきました
-		is_AttributePlayerStatus = true;
-		yield return null;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
 
 		//---------------------------------------------------
 		// タウンランクアップのチェック
 		// プレイヤーのステータス取得API（Attribute_PlayerStatus.do）
 		//---------------------------------------------------
-		yield return null;
-
-		//! データ更新してきました
-		while( is_AttributePlayerStatus )
-		{
-			yield return null;
-		}
+		yield return Instance.StartCoroutine( Request<Generic>( () => Generic.check( Instance, "basic" ), ( code, result ) => serverResult = result ) );
 
 		// 返却処理
 		if( doProc != null )
-			doProc( ( SERVER_CODE )exception_ReturnParam );
+			doProc( serverResult );
 	}
 
-	/// <summary>
-	/// 兵士のステータス更新を行う
-	/// </summary>
-	/// <param name="doProc">成否</param>
-	public static IEnumerator UpdateTroops( Action<SERVER_CODE> doProc = null )
-	{
-		//! データ更新してきました
-		isTroopsStatus = true;
-		yield return null;
-
-		//---------------------------------------------------
-		// 兵士の一覧取得API（Troops.do）
-		//---------------------------------------------------
-		yield return null;
-
-		while( isTroopsStatus )
-		{
-			yield return null;
-		}
-
-		if( doProc != null )
-			doProc( ( SERVER_CODE )exception_ReturnParam );
-	}
-
-	// 進化素材リストの更新
-	public static IEnumerator UpdateEvolutionMaterials( Action<SERVER_CODE> doProc = null )
-	{
-		//! データ更新してきました
-		isMaterial = true;
-		yield return null;
-
-		//---------------------------------------------------
-		// 進化素材取得API（EvolutionMaterial.do）
-		//---------------------------------------------------
-		yield return null;
-
-		while( isMaterial )
-		{
-			yield return null;
-		}
-
-		if( doProc != null )
-			doProc( ( SERVER_CODE )exception_ReturnParam );
-	}
-
-	// ガーディアン
-	public static IEnumerator UpdateGuardians( Action<SERVER_CODE> doProc = null )
-	{
-		//! データ更新してきました
-		isGuardianStatus = true;
-		yield return null;
-
-		//---------------------------------------------------
-		// ガーディアンの一覧取得API（Guardians.do）
-		//---------------------------------------------------
-		yield return null;
-
-		while( isGuardianStatus )
-		{
-			yield return null;
-		}
-
-		if( doProc != null )
-			doProc( ( SERVER_CODE )exception_ReturnParam );
-	}
-
-	// クリスタル
-	public static IEnumerator UpdateCrystals( Action<SERVER_CODE> doProc = null, bool isGetAfter = true )
-	{
-		//! データ更新してきました
-		isCrystalStatus = true;
-		yield return null;
-
-		//---------------------------------------------------
-		// クリスタルの一覧取得API（Crystals.do）
-		//---------------------------------------------------
-		yield return null;
-
-		while( isCrystalStatus )
-		{
-			yield return null;
-		}
-
-		if( doProc != null )
-			doProc( ( SERVER_CODE )exception_ReturnParam );
-	}
-
-	// 武器
-	public static IEnumerator UpdateWeapons( Action<SERVER_CODE> doProc = null )
-	{
-		//! データ更新してきました
-		isWeaponStatus = true;
-		yield return null;
-
-		//---------------------------------------------------
-		// 武器の一覧取得API（Weapons.do）
-		//---------------------------------------------------
-		yield return null;
-
-		while( isWeaponStatus )
-		{
-			yield return null;
-		}
-
-		if( doProc != null )
-			doProc( ( SERVER_CODE )exception_ReturnParam );
-	}
-
-	// Weapon素材リストの取得
-	public static IEnumerator UpdateWeaponMaterials( Action<SERVER_CODE> doProc = null )
-	{
-		//! データ更新してきました
-		isWeaponMaterial = true;
-
-		//---------------------------------------------------
-		// Weapon素材取得API（WeaponMaterial.do）
-		//---------------------------------------------------
-		yield return null;
-
-		while( isWeaponMaterial )
-		{
-			yield return null;
-		}
-
-		if( doProc != null )
-			doProc( ( SERVER_CODE )exception_ReturnParam );
-	}
-
-	// 攻撃パーティの更新
-	public static IEnumerator UpdateOffenseParty( Action<SERVER_CODE> doProc = null )
-	{
-		//! データ更新してきました
-		isAttributeSortie = true;
-		yield return null;
-
-		//---------------------------------------------------
-		// プレイヤーの部隊編成情報取得API（Attribute_Sortie.do）
-		//---------------------------------------------------
-		yield return null;
-
-		while( isAttributeSortie )
-		{
-			yield return null;
-		}
-
-		if( doProc != null )
-			doProc( ( SERVER_CODE )exception_ReturnParam );
-	}
-
-	// 防御パーティの更新
-	public static IEnumerator UpdateDefenseParty( Action<SERVER_CODE> doProc = null )
-	{
-		//! データ更新してきました
-		isAttributeDefense = true;
-		yield return null;
-
-		//---------------------------------------------------
-		// プレイヤーの防衛編成情報取得API（Attribute_Defense.do）
-		//---------------------------------------------------
-		yield return null;
-
-		while( isAttributeDefense )
-		{
-			yield return null;
-		}
-
-		if( doProc != null )
-			doProc( ( SERVER_CODE )exception_ReturnParam );
-	}
-
-	// インベントリの情報を更新
-	public static IEnumerator UpdateInventories( Action<SERVER_CODE> doProc = null )
-	{
-		//! データ更新してきました
-		isAttributeBackpack = true;
-		yield return null;
-
-		//---------------------------------------------------
-		// インベントリのアイテム一覧取得API（Attribute_Backpack.do）
-		//---------------------------------------------------
-		yield return null;
-
-		while( isAttributeBackpack )
-		{
-			yield return null;
-		}
-
-		if( doProc != null )
-			doProc( ( SERVER_CODE )exception_ReturnParam );
-	}
 	#endregion
 
 	#region 兵舎
@@ -732,23 +541,30 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	// 編成パーティ取得
 	public static IEnumerator Troops_ApplyParty( Action<SERVER_BARRACKS_CODE, SERVER_CODE> doProc )
 	{
-		//! データ更新してきました
-		isAttributeSortie = true;
-		yield return null;
+		int serverCode = 0;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
+
+		// 手元の編成をサーバーの編成リストにする
+		PartyList partyList = Barracks.getPartyList();
+		while( partyList.partyListCnt > 0 )
+		{
+			partyList.deleteParty( 0 );
+		}
+		foreach( TroopsPartyInformation party in ShareTroopsDB.inst.GetParties() )
+		{
+			partyList.addParty( new PartyListItem( party.PartyNo, GetuIdx( party.LeaderTroopsUid, uIdxType.TROOPS ),
+				GetuIdx( party.GetSubTroopsUid( 0 ), uIdxType.TROOPS ), GetuIdx( party.GetSubTroopsUid( 1 ), uIdxType.TROOPS ),
+				GetuIdx( party.GetSubTroopsUid( 2 ), uIdxType.TROOPS ), GetuIdx( party.GetSubTroopsUid( 3 ), uIdxType.TROOPS ) ) );
+		}
 
 		//---------------------------------------------------
 		// 攻撃部隊編成更新API（Attribute_Sortie.do）
 		//---------------------------------------------------
-		yield return null;
-
-		while( isAttributeSortie )
-		{
-			yield return null;
-		}
+		yield return Instance.StartCoroutine( Request<Barracks>( () => Barracks.setOffenseParty( Instance ), ( code, result ) => { serverCode = code; serverResult = result; } ) );
 
 		// パーティ情報
 		if( doProc != null )
-			doProc( ( SERVER_BARRACKS_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
+			doProc( ( SERVER_BARRACKS_CODE )serverCode, serverResult );
 	}
 
 	public static IEnumerator Troops_PowerUp( TroopsData baseTroop, List<TroopsData> materials, Share.Action<TroopsData[], SUCCESS_GRADE, int, GUI_TownB_TroopsCombineResult.TroopsLevelUpData[], int, SERVER_BARRACKS_CODE, SERVER_CODE> doProc )
@@ -775,69 +591,90 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	// 兵士進化
 	public static IEnumerator Troops_Evolution( TroopsData troopData, TroopsInformation material, Action<TroopsData, SERVER_BARRACKS_CODE, SERVER_CODE> doProc )
 	{
-		//! データ更新してきました
-		isEvolution = true;
-		yield return null;
+		int serverCode = 0;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
+		TroopsData evolutedTroopID = null;
 
 		//---------------------------------------------------
 		// 兵士の進化API（Evolution.do）
 		//---------------------------------------------------
-		yield return null;
+		yield return Instance.StartCoroutine( Request<Barracks>( () => Barracks.evoTroops( Instance, GetuIdx( troopData.Uid, uIdxType.TROOPS ) ), ( code, result ) => { serverCode = code; serverResult = result; } ) );
 
-		//! データ更新してきました
-		while( isEvolution )
+		if( serverCode == 0 && serverResult == SERVER_CODE.OK )
 		{
-			yield return null;
+			// 素材とゴールドを使い、同じUIDの進化後の兵士にする
+			EvoResult evo = Barracks.getEvoTroopsResult();
+			foreach( ItemMaterialParameterInformation item in material.GetEvolutionMaterials() )
+			{
+				ShareItemDB.Instance.DecrementItemMaterialStore( item, 1 );
+			}
+			SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
+			playerData.SetGold( playerData.gold - material.DetailInfo.EvolutionGold );
+			evolutedTroopID = SafeGetTroopsData( evo.troopsNo );
+			evolutedTroopID.Uid = troopData.Uid;
+			evolutedTroopID.Level = evo.nowLvl;
+			evolutedTroopID.SkillLevel = evo.spAttackLvl;
+			evolutedTroopID.LimitExceedCount = evo.limitBreakCnt;
+			evolutedTroopID.IsLocked = troopData.IsLocked;
+			evolutedTroopID.AcquisitionDate = troopData.AcquisitionDate;
+			evolutedTroopID.EquipWeapon( troopData.TownWeaponParam );
+			ShareTroopsDB.inst.dataSets = ShareTroopsDB.inst.GetDataSet().Select( a => a.Uid == troopData.Uid ? evolutedTroopID : a ).ToArray();
+			ShareCombine.Instance.defenseCostOverAlert = evo.isDefenseCostOver != 0;
 		}
 
 		// 処理結果
 		if( doProc != null )
-			doProc( evolutedTroopID, ( SERVER_BARRACKS_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
+			doProc( evolutedTroopID, ( SERVER_BARRACKS_CODE )serverCode, serverResult );
 	}
 
 	// 兵士装備
 	public static IEnumerator Troops_Equip( TroopsData troopData, WeaponParameterInformation weaponData, Action<SERVER_BARRACKS_CODE, SERVER_CODE> doProc )
 	{
-		//! データ更新してきました
-		is_EquipmentWeapon = true;
-		yield return null;
+		int serverCode = 0;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
 
 		//---------------------------------------------------
 		// 兵士の装備API（Weapons_Equipment.do）
 		//---------------------------------------------------
-		yield return null;
+		yield return Instance.StartCoroutine( Request<Barracks>( () => Barracks.setWeapon( Instance, GetuIdx( troopData.Uid, uIdxType.TROOPS ), weaponData.id ), ( code, result ) => { serverCode = code; serverResult = result; } ) );
 
-		//! データ更新してきました
-		while( is_EquipmentWeapon )
+		if( serverCode == 0 && serverResult == SERVER_CODE.OK )
 		{
-			yield return null;
+			// 装備の費用を払い、倉庫の武具を兵士に持たせる
+			SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
+			playerData.SetGold( playerData.gold - ShareCombine.Instance.GetRequireGoldEquipWEapon( weaponData ) );
+			ShareItemDB.Instance.DecrementWeaponStore( weaponData, 1 );
+			troopData.EquipWeapon( weaponData );
 		}
 
 		// 処理結果
 		if( doProc != null )
-			doProc( ( SERVER_BARRACKS_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
+			doProc( ( SERVER_BARRACKS_CODE )serverCode, serverResult );
 	}
 
 	// 兵士装備解除
 	public static IEnumerator Troops_UnEquip( TroopsData troopData, Action<SERVER_BARRACKS_CODE, SERVER_CODE> doProc )
 	{
-		//! データ更新してきました
-		is_UnEquipmentWeapon = true;
-		yield return null;
+		int serverCode = 0;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
+		WeaponParameterInformation weaponData = troopData.TownWeaponParam;
 
 		//---------------------------------------------------
 		// 兵士の装備解除API（Weapons_Unequipment.do）
 		//---------------------------------------------------
-		yield return null;
+		yield return Instance.StartCoroutine( Request<Barracks>( () => Barracks.unsetWeapon( Instance, GetuIdx( troopData.Uid, uIdxType.TROOPS ) ), ( code, result ) => { serverCode = code; serverResult = result; } ) );
 
-		//! データ更新してきました
-		while( is_UnEquipmentWeapon )
+		if( serverCode == 0 && serverResult == SERVER_CODE.OK && weaponData != null )
 		{
-			yield return null;
+			// はずす費用(ジュエル)を払い、武具を倉庫に戻す
+			SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
+			playerData.SetJewel( playerData.jewel - ShareCombine.Instance.GetRequireJewelUnEquipWeapon( weaponData ) );
+			ShareItemDB.Instance.IncrementWeaponStore( weaponData, 1 );
+			troopData.EquipWeapon( ( WeaponParameterInformation )null );
 		}
 		// 処理結果
 		if( doProc != null )
-			doProc( ( SERVER_BARRACKS_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
+			doProc( ( SERVER_BARRACKS_CODE )serverCode, serverResult );
 	}
 	#endregion
 
@@ -1002,24 +839,14 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	// 輸送品ボーナス受け取り処理
 	public static IEnumerator Shop_GetBonusNpcBonus( BonusNpcData data, Action<SERVER_CASTLE_CODE, SERVER_CODE, Action> succsessAction, Action fiualedAction )
 	{
-		//! データ更新してきました
-		isBonusNPCGetbonus = true;
-		yield return null;
-
 		//---------------------------------------------------
 		// 輸送品ボーナス受け取りAPI（BonusNPCGetbonus.do）
 		//---------------------------------------------------
-		yield return null;
-
-		//! データ更新してきました
-		while( isBonusNPCGetbonus )
-		{
-			yield return null;
-		}
-
-		// 処理結果
-		if( succsessAction != null )
-			succsessAction( ( SERVER_CASTLE_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam, fiualedAction );
+		yield return Instance.StartCoroutine( GetBonus( data, ( castleCode, serverCode, action ) => {
+			// 処理結果
+			if( succsessAction != null )
+				succsessAction( castleCode, serverCode, fiualedAction );
+		} ) );
 	}
 
 	// 人口回復アイテム登録
@@ -1151,29 +978,31 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	// 受信箱取得
 	public static IEnumerator MessageBox_GetMessage( Action<MessageData[], SERVER_CODE> doProc )
 	{
-		//! データ更新してきました
-		isGetMessageList = true;
-		yield return null;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
 
 		//---------------------------------------------------
 		// メッセージBOXの一覧取得API（MessageList.do）
 		//---------------------------------------------------
-		yield return null;
+		yield return Instance.StartCoroutine( Request<Message>( () => Message.check( Instance ), ( code, result ) => serverResult = result ) );
 
-		//! データ更新してきました
-		while( isGetMessageList )
+		if( serverResult == SERVER_CODE.OK )
 		{
-			yield return null;
-		}
-
-		for( int i = 0; i < MessageList.Length; ++i )
-		{
-			MessageBox_SetRefIndex( MessageList[i].uIdx );
+			RS.MessageList list = Message.message;
+			MessageList = new MessageData[list.messageListCnt];
+			for( int i = 0; i < MessageList.Length; ++i )
+			{
+				MessageListItem item = list.messageList( i );
+				MessageList[i] = new MessageData( GetRefIndex( item.messageNo, uIdxType.MESSAGE ), string.Empty, item.title, item.isRead != 0, false, UnixTimeToSystemDate( item.receiveDate ),
+					( item.appendDataType == ( int )RECEIVED_ITEM_TYPE.NONE ) ? MESSAGE_DATA_TYPE.TEXT_ONLY : MESSAGE_DATA_TYPE.ATTACHMENT,
+					( RECEIVED_ITEM_TYPE )item.appendDataType, item.appendDataValue1, item.appendDataValue2, item.appendDataCnt );
+				CreateMessageBoxHtmlFile( MakeMessageBoxHtmlFileName( item.messageNo.ToString() ), item.textBody );
+			}
+			unReadMessageNum = MessageList.Count( x => !x.IsRead );
 		}
 
 		// 処理結果
 		if( doProc != null )
-			doProc( MessageList, ( SERVER_CODE )exception_ReturnParam );
+			doProc( MessageList, serverResult );
 	}
 
 	// htmlファイル名生成
@@ -1202,83 +1031,71 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	// メッセージ既読化
 	public static IEnumerator MessageBox_SetRead( List<int> list, Action<SERVER_CODE> doProc )
 	{
-		//! データ更新してきました
-		is_SetReadMessageBoxStatus = true;
-		yield return null;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
+		List<long> readList = list.Select( id => GetuIdx( id, uIdxType.MESSAGE ) ).ToList();
 
 		//---------------------------------------------------
 		// メッセージBOXの既読化API（SetReadMessageBoxStatus.do）
 		//---------------------------------------------------
-		yield return null;
+		yield return Instance.StartCoroutine( Request<Message>( () => Message.read( Instance, readList, new List<long>() ), ( code, result ) => serverResult = result ) );
 
-		//! データ更新してきました
-		while( is_SetReadMessageBoxStatus )
+		if( serverResult == SERVER_CODE.OK )
 		{
-			yield return null;
+			foreach( MessageData data in MessageList.Where( x => list.Contains( x.id ) ) )
+			{
+				data.IsRead = true;
+			}
+			unReadMessageNum = MessageList.Count( x => !x.IsRead );
 		}
 
 		// 処理結果
 		if( doProc != null )
-			doProc( ( SERVER_CODE )exception_ReturnParam );
+			doProc( serverResult );
 	}
 
 	// メッセージの追加情報を取得
 	public static IEnumerator MessageBox_GetAppendData( int tab, MessageData message, Action<int, SERVER_CASTLE_CODE, SERVER_CODE> doProc )
 	{
-		//! データ更新してきました
-		isGetMessage = true;
-		yield return null;
+		SERVER_CASTLE_CODE serverCode = SERVER_CASTLE_CODE.OK;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
 
 		//---------------------------------------------------
 		// メッセージの添付情報取得API（Message.do）
 		//---------------------------------------------------
-		yield return null;
-
-		//! データ更新してきました
-		while( isGetMessage )
-		{
-			yield return null;
-		}
+		yield return Instance.StartCoroutine( Request<Message>( () => Message.getAppendData( Instance, GetuIdx( message.id, uIdxType.MESSAGE ) ), ( code, result ) => { serverCode = ( SERVER_CASTLE_CODE )code; serverResult = result; } ) );
 
 		// 処理結果
 		if( doProc != null )
-			doProc( tab, ( SERVER_CASTLE_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
+			doProc( tab, serverCode, serverResult );
 	}
 
 	// メッセージを削除
 	public static IEnumerator MessageBox_Delete( List<MessageData> list, List<int> list_id, Action<List<int>, SERVER_CODE, Action<SERVER_CODE>> successAction, Action<SERVER_CODE> failedAction )
 	{
-		//! データ更新してきました
-		is_MessageReceiptStatus = true;
-		yield return null;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
+		List<long> deleteList = list_id.Select( id => GetuIdx( id, uIdxType.MESSAGE ) ).ToList();
 
 		//---------------------------------------------------
 		// メッセージ削除API（MessageReceiptStatus.do）
 		//---------------------------------------------------
-		yield return null;
-
-		//! データ更新してきました
-		while( is_MessageReceiptStatus )
-		{
-			yield return null;
-		}
+		yield return Instance.StartCoroutine( Request<Message>( () => Message.delete( Instance, deleteList ), ( code, result ) => serverResult = result ) );
 
 		// 処理結果
-		if( ( ( SERVER_CODE )exception_ReturnParam == SERVER_CODE.OK ) )
+		if( ( serverResult == SERVER_CODE.OK ) )
 		{
-			for( int i = 0; i < list.Count; ++i )
+			foreach( MessageData data in list.Where( x => list_id.Contains( x.id ) ) )
 			{
-				list[i].DeleteMessageBoxHtmlFile();
-				MessageList = MessageList.Where( ( val, idx ) => val != list[i] ).ToArray();
+				File.Delete( Path.Combine( SharePathManager.instance.GetMBoxPath(), MakeMessageBoxHtmlFileName( GetuIdx( data.id, uIdxType.MESSAGE ).ToString() ) ) );
+				MessageList = MessageList.Where( ( val, idx ) => val != data ).ToArray();
 			}
 			// 各画面で削除してもらう
-			successAction( list_id, ( SERVER_CODE )exception_ReturnParam, failedAction );
+			successAction( list_id, serverResult, failedAction );
 		}
 		else
 		{
 			// 処理結果
 			if( failedAction != null )
-				failedAction( ( SERVER_CODE )exception_ReturnParam );
+				failedAction( serverResult );
 		}
 	}
 
@@ -1293,23 +1110,15 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	/// <param name="doProc">成否、未読メッセージ数</param>
 	public static IEnumerator MessageBox_GetUnRead( Action<int, SERVER_CODE> doProc = null )
 	{
-		//! データ更新してきました
-		isGetMessageList = true;
-		yield return null;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
 
 		//---------------------------------------------------
 		// メッセージ一覧取得API（MessageList.do）
 		//---------------------------------------------------
-		yield return null;
-
-		//! データ更新してきました
-		while( isGetMessageList )
-		{
-			yield return null;
-		}
+		yield return Instance.StartCoroutine( MessageBox_GetMessage( ( list, result ) => serverResult = result ) );
 
 		if( doProc != null )
-			doProc( MessageList.Where( x => x.readFlag == (int)MessageStatus.UNREAD ).Count(), ( SERVER_CODE )exception_ReturnParam );
+			doProc( MessageList.Where( x => !x.IsRead ).Count(), serverResult );
 	}
 	#endregion
 
@@ -1320,22 +1129,16 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	/// <param name="doProc">成否、取得ジュエル数、取得ジュエルボーナス数</param>
 	public static IEnumerator Others_JewelDetail( Action<int, int, SERVER_CHARGE_CODE, SERVER_CODE> doProc )
 	{
-		//! データ更新してきました
-		is_JewelDetail = true;
-		yield return null;
+		SERVER_CHARGE_CODE serverCode = SERVER_CHARGE_CODE.OK;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
 
 		//---------------------------------------------------
 		// ジュエル情報の取得API（JewelDetail.do）
 		//---------------------------------------------------
-		yield return null;
-
-		while( is_JewelDetail )
-		{
-			yield return null;
-		}
+		yield return Instance.StartCoroutine( Request<Generic>( () => Generic.check( Instance, "jewel" ), ( code, result ) => { serverCode = ( SERVER_CHARGE_CODE )code; serverResult = result; } ) );
 
 		if( doProc != null )
-			doProc( JewelDetail_JewelNum, JewelDetail_JewelBonusNum, (SERVER_CHARGE_CODE)chargeResult_OutputReason, ( SERVER_CODE )exception_ReturnParam );
+			doProc( 0, Generic.Jewel.castle_jewel, serverCode, serverResult );
 	}
 
 	/// <summary>
@@ -1344,22 +1147,20 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	/// <param name="doProc">成否、アイテムリスト、有効検証結果</param>
 	public static IEnumerator Others_CampaignCode( string code, Action<ReceivedItemInformation[], SERVER_FRIEND_CODE, SERVER_CODE> doProc )
 	{
-		//! データ更新してきました
-		isCampaignCode = true;
-		yield return null;
+		SERVER_FRIEND_CODE campaignResult = SERVER_FRIEND_CODE.OK;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
 
 		//---------------------------------------------------
 		// キャンペーンコードの処理API（CampainCode.do）
 		//---------------------------------------------------
-		yield return null;
+		yield return Instance.StartCoroutine( Request<WebAPI>( () => WebAPI.setCampaignCode( Instance, code ), ( fcode, result ) => { campaignResult = ( SERVER_FRIEND_CODE )fcode; serverResult = result; } ) );
 
-		while( isCampaignCode )
-		{
-			yield return null;
-		}
+		// もらったアイテムは所持データ・受信箱の取り直しで届く
+		if( campaignResult == SERVER_FRIEND_CODE.OK && serverResult == SERVER_CODE.OK )
+			yield return Instance.StartCoroutine( SetupPlayerProperties( result => serverResult = result ) );
 
 		if( doProc != null )
-			doProc( Campaign_ItemList, ( SERVER_FRIEND_CODE )campaignResult , ( SERVER_CODE )exception_ReturnParam );
+			doProc( new ReceivedItemInformation[0], campaignResult , serverResult );
 	}
 
 	/// <summary>
@@ -1368,22 +1169,21 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	/// <param name="doProc">成否、招待結果</param>
 	public static IEnumerator Others_InviteCode( int uIdx, Action<FriendData, SERVER_FRIEND_CODE, SERVER_CODE> doProc )
 	{
-		//! データ更新してきました
-		isInvite_Friend = true;
-		yield return null;
+		FriendData resInviteFriend = null;
+		SERVER_FRIEND_CODE inviteResult = SERVER_FRIEND_CODE.OK;
+		SERVER_CODE serverResult = SERVER_CODE.OK;
 
 		//---------------------------------------------------
 		// 招待コードを通知する API (Invite_Friend.do)
 		//---------------------------------------------------
-		yield return null;
+		yield return Instance.StartCoroutine( Request<WebAPI>( () => WebAPI.setCampaignCode( Instance, uIdx.ToString() ), ( fcode, result ) => { inviteResult = ( SERVER_FRIEND_CODE )fcode; serverResult = result; } ) );
 
-		while( isInvite_Friend )
-		{
-			yield return null;
-		}
+		// 招待してくれたプレイヤー
+		if( inviteResult == SERVER_FRIEND_CODE.OK && serverResult == SERVER_CODE.OK )
+			yield return Instance.StartCoroutine( Friend_SearchFriend( uIdx, ( data, fcode, result ) => { resInviteFriend = data; inviteResult = fcode; serverResult = result; } ) );
 
 		if( doProc != null )
-			doProc( resInviteFriend, ( Share.SERVER_FRIEND_CODE )inviteResult, ( SERVER_CODE )exception_ReturnParam );
+			doProc( resInviteFriend, ( Share.SERVER_FRIEND_CODE )inviteResult, serverResult );
 	}
 	#endregion
 
