@@ -1532,6 +1532,23 @@ public partial class GameDataHolder
 	public bool isLevelUpWaiting;		// 首都のランクアップ演出待ち
 	public int normalLevelCache;		// ランクアップ前の首都ランク
 	public bool isRestoreLevelUping;	// レベルアップ状態を復元中
+	public bool mIsTacticsUsePowerUp;	// 戦術「自軍強化」を次の戦闘にも維持中
+	public bool mSPReqreshDebuff;		// 戦術「SPチャージ」を次の戦闘にも維持中
+
+	/// <summary>
+	/// 保存用の兵士データから兵士データを作る
+	/// </summary>
+	public TroopsData ConvertTroopsData(PlayerData.TroopsDataMini mini)
+	{
+		TroopsData data = new TroopsData(mini.TroopsNo);
+		data.Uid = mini.Uid;
+		data.IsLocked = mini.IsLock;
+		data.Level = mini.Level;
+		data.Exp = mini.Exp;
+		data.LimitExceedCount = mini.LimitExceedCount;
+		data.SkillLevel = mini.SpecialAttackLevel;
+		return data;
+	}
 	public bool isBattleRetry;			// 戦闘のリトライ中
 	public bool isBattleContinue;		// 戦闘のコンティニュー中
 	public bool isUseFreeGoldDoubleBell;	// 資金二倍の無料ベルを使う戦闘

@@ -18,4 +18,9 @@ public class GUI_BattleB_PreviewProtectionInfo : GUI_WorldToScreenPointObject
 	public int lv {
 		set { _levelLabel.text = "Lv." + value.ToString(); }
 	}
+
+	public void Hide()
+	{
+		gameObject.SetActive(false);
+	}
 }

@@ -1343,6 +1343,27 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
         }
     }
 
+    /// <summary>
+    /// メニューのボタンを押せるか (押せない間は戦場へのタッチも受け付けない)
+    /// </summary>
+    public bool mbMenuButtonEnable
+    {
+        get { return _prefabSetting.pauseButton.isEnabled; }
+        set { _prefabSetting.pauseButton.isEnabled = value; }
+    }
+
+    /// <summary>
+    /// 戦術の確認ウィンドウを表示しているか
+    /// </summary>
+    public bool mbShowTacticsWindow
+    {
+        get { return _prefabSetting.tacticsConfirmWindow.gameObject.activeSelf; }
+        set {
+            _prefabSetting.tacticsConfirmWindow.gameObject.SetActive(value);
+            _prefabSetting.tacticsTipsConfirmWindow.gameObject.SetActive(value);
+        }
+    }
+
     public bool isSkipWaitIcon
     {
         get

@@ -21,4 +21,12 @@ public class GUI_WorldToScreenPointObject : MonoBehaviour
 		temp.y *= props.coefficient;
 		transform.localPosition = temp;
 	}
+
+	/// <summary>
+	/// 今の追従位置に表示位置を合わせる
+	/// </summary>
+	public void UpdatePosition()
+	{
+		LateUpdate();
+	}
 }
