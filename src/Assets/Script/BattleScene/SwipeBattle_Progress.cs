@@ -20,6 +20,7 @@ public partial class SwipeBattle : MonoBehaviour
 	private bool mbMatchingReturn = false;			// 次の対戦相手のマッチング応答あり
 	public GameObject[] mcPreviewDefenceGeneral = new GameObject[5];	// 防衛プレビュー: 城壁ごとの守備武将の表示
 	public GameObject[] mcPreviewWallGeneral = new GameObject[5];		// 防衛プレビュー: 城壁ごとの罠武将の表示
+	private List<UnitBase> mStandbyUnits = new List<UnitBase>();		// 偵察中に待機状態で出したユニット
 
 	/// <summary>
 	/// ゲーム状態を設定
@@ -439,6 +440,46 @@ public partial class SwipeBattle : MonoBehaviour
 			HidePreviewWallInfo();
 			InitPreviewWallInfo(rampartNo);
 		}
+	}
+
+	/// <summary>
+	/// 偵察する城壁の最初のウェーブを待機状態で出す
+	/// </summary>
+	private void SpawnStandbyUnit(int rampartNo)
+	{
+		DestroyStandbyUnit();
+		if (waveManagers == null)
+		{
+			return;
+		}
+		List<UnitBase> spawnedUnits = new List<UnitBase>(GetUnitList());
+		foreach (WaveManager manager in waveManagers)
+		{
+			if (manager.RampartNo != rampartNo)
+			{
+				continue;
+			}
+			foreach (SwipeSpawnPoint spawnPoint in manager.GetSpawnPointList(1))
+			{
+				spawnPoint.SpawnStandbyUnit();
+			}
+		}
+		mStandbyUnits = GetUnitList(unit => !spawnedUnits.Contains(unit));
+	}
+
+	/// <summary>
+	/// 偵察で待機状態に出したユニットを消す
+	/// </summary>
+	private void DestroyStandbyUnit()
+	{
+		foreach (UnitBase unit in mStandbyUnits)
+		{
+			if (unit != null)
+			{
+				DestroyUnit(unit);
+			}
+		}
+		mStandbyUnits.Clear();
 	}
 
 	private void InitScoutParamView(int rampartNo)
