@@ -77,7 +77,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
         public void init() {
             UIEventListener.Get(emptyArea.gameObject).onClick += (go) => {
                 // 閉じるSE
-                ShareAction.get.GameAction(ACTION.CLOSE);
+                ShareAction.Instance.GameAction(ACTION.CLOSE);
 
                 hide();
             };
@@ -488,7 +488,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
             haveSellNum = 1;
 
             // 情報を更新
-            GuardianInformation guardianInfo = ShareDefenseDB.get.GetGuardianInfoByNo(crystal.guardianNo);
+            GuardianInformation guardianInfo = ShareDefenseDB.ins.GetGuardianInfoByNo(crystal.guardianNo);
             sellItemName = string.Format("{0}の結晶（Lv{1}）", guardianInfo.name, crystal.level);
 
             // 結晶は確認対象外
@@ -883,7 +883,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
         type = ListType.view;
 
         // 開く
-        mainController.Open(GUIEnum.MainContents.ItemList);
+        controller.Open(GUIEnum.MainContents.ItemList);
     }
 
     /// <summary>
@@ -894,7 +894,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
         type = ListType.selectEquipment;
 
         // 開く
-        mainController.Open(GUIEnum.MainContents.ItemList);
+        controller.Open(GUIEnum.MainContents.ItemList);
 
         // 武器を所持していないときのメッセージ
         listInfoLabel.text = "武具を所持していません。";
@@ -905,9 +905,9 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
     /// </summary>
     public void showSelectRecipe() {
         // アイテムデータ保存ケースが超過した状態で生産画面を開こうとした
-        if(ShareItemDB.get.IsStoreOverItemData()) {
-            var message = GUI_TownB_AlertWindowEx.get.mainWindow.itemDataOver;
-            message.ModelType = mainController.mainContentsInfo.depth - 1;
+        if(ShareItemDB.Instance.IsStoreOverItemData()) {
+            var message = GUI_TownB_AlertWindowEx.Instance.contents.alertItemDataOver;
+            message.ModelType = controller.panel.depth - 1;
             message.showAlert(true, null);
             return;
         }
@@ -916,23 +916,23 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
         type = ListType.selectRecipe;
 
         // 開く
-        mainController.Open(GUIEnum.MainContents.ItemList);
+        controller.Open(GUIEnum.MainContents.ItemList);
     }
 
     /// <summary>
     /// 結晶種類一覧画面を出す
     /// </summary>
     public void showSelectCrystal() {
-        var properties = GUI_TownB_MainContentController.get.properties;
+        var properties = GUI_TownB_MainContentController.instance.properties;
 
         // アイテムデータの保存ケースを超過している場合は
         // 結晶を作れないようにする
-        if(ShareItemDB.get.IsStoreOverItemData()) {
+        if(ShareItemDB.Instance.IsStoreOverItemData()) {
             // このウィンドウの下にあるアイテム一覧ボタンを無効にする
             properties.invisibleSubMenuEmptyArea();
 
-            var message = GUI_TownB_AlertWindowEx.get.mainWindow.itemDataOver;
-            message.ModelType = mainController.mainContentsInfo.depth - 1;
+            var message = GUI_TownB_AlertWindowEx.Instance.contents.alertItemDataOver;
+            message.ModelType = controller.panel.depth - 1;
             message.showAlert(
                 true,
                 properties.setDefaultSubMenuEmptyAreaColor);
@@ -942,12 +942,12 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
 
         // ガーディアンDBの保存ケースを超過している場合は
         // 結晶を作れないようにする
-        if(ShareDefenseDB.get.IsStoreOverGuardianData()) {
+        if(ShareDefenseDB.ins.IsStoreOverGuardianData()) {
             // このウィンドウの下にあるアイテム一覧ボタンを無効する
             properties.invisibleSubMenuEmptyArea();
 
-            var message = GUI_TownB_AlertWindowEx.get.mainWindow.guardianDataOver;
-            message.ModelType = mainController.mainContentsInfo.depth - 1;
+            var message = GUI_TownB_AlertWindowEx.Instance.contents.alertGuardianDataOver;
+            message.ModelType = controller.panel.depth - 1;
             message.showAlert(
                 true,
                 properties.setDefaultSubMenuEmptyAreaColor);
@@ -956,14 +956,14 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
         }
 
         // チュートリアル処理を挟む: ： PVPモードまで到達しているか
-        PvpTutorialData pvpData = ShareTutorial.get.GetPvpTutorialData();
+        PvpTutorialData pvpData = ShareTutorial.NowInstance.GetPvpTutorialData();
         plantPanel.btGuardian.GetComponent<GUI_BasicButtonAnimation>().isDisable = pvpData.isLastTrialAndComplete;
 
         // 開いているメニューを指定
         type = ListType.selectCrystal;
 
         // 開く
-        mainController.Open(GUIEnum.MainContents.ItemList);
+        controller.Open(GUIEnum.MainContents.ItemList);
 
         // 結晶を所持していないときのメッセージ
         listInfoLabel.text = "結晶を所持していません。";
@@ -977,7 +977,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
         type = ListType.selectCashOut;
 
         // 開く
-        mainController.Open(GUIEnum.MainContents.ItemList);
+        controller.Open(GUIEnum.MainContents.ItemList);
     }
 
 
@@ -985,9 +985,9 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
     /// メインスクリーンのレイアウト処理
     /// </summary>
     public override void setupLayout(GUI_TownB_ContentsLayout layout, UIPanel scroll) {
-        contents.leftAnchor.target = layout.centor;
-        contents.rightAnchor.target = layout.centor;
-        contents.topAnchor.target = layout.centor;
+        panel.leftAnchor.target = layout.centor;
+        panel.rightAnchor.target = layout.centor;
+        panel.topAnchor.target = layout.centor;
     }
 
 
@@ -1004,7 +1004,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
         }
 
         // 決定SE
-        ShareAction.get.GameAction(ACTION.SELECT);
+        ShareAction.Instance.GameAction(ACTION.SELECT);
 
         // 表示しているリストの種類で動作が異なる
         switch(type) {
@@ -1017,8 +1017,8 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
             case ListType.selectCrystal:
                 //水晶が錬成できない（研究所のレベルが足りない）
                 if(selectedItemView.errorCode == Share.SELECT_ERROR.LACK_PLANT_LV) {
-                    var message = GUI_TownB_AlertWindowEx.get.mainWindow.basic;
-                    message.ModelType = mainController.mainContentsInfo.depth - 1;
+                    var message = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+                    message.ModelType = controller.panel.depth - 1;
                     message.show(
                         "研究所のレベルが足りません",
                         "現在の研究所のレベルでは\n" +
@@ -1035,15 +1035,15 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
             case ListType.selectEquipment:
                 //装備できない
                 if(selectedItemView.errorCode == Share.SELECT_ERROR.CANT_EQUIP) {
-                    var message = GUI_TownB_AlertWindowEx.get.mainWindow.basic;
-                    message.ModelType = mainController.mainContentsInfo.depth - 1;
+                    var message = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+                    message.ModelType = controller.panel.depth - 1;
                     message.show(
                         "装備できません",
                         "この武具を装備する条件を\n満たしていません。");
                     return;
                 }
 
-                mainController.getContents<GUI_TownB_EquipmentWeapon>().selectWeapon(selectedItemView.info as WeaponParameterInformation);
+                controller.getContents<GUI_TownB_EquipmentWeapon>().selectWeapon(selectedItemView.info as WeaponParameterInformation);
                 break;
 
             // 売却アイテムを選択する場合
@@ -1068,8 +1068,8 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
         // パネルの大きさを先にキャッシュしておく
         impossible = new Vector2();
         if(contents != null) {
-            impossible.x = contents.width;
-            impossible.y = contents.height;
+            impossible.x = panel.width;
+            impossible.y = panel.height;
         }
 
         // 結晶設置パネルの初期化
@@ -1095,36 +1095,36 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
     /// </summary>
     void OnEnable() {
         // サイドメニューを全表示にしておく
-        mainMenu.playerInfo.show(true);
-        mainMenu.subStickTab.show(true);
+        side.StoreInfo.show(true);
+        side.TabInfo.show(true);
 
         // 表示数に応じてサイドメニューの表示項目を変更する
         switch(type) {
             case GUI_TownB_ItemList.ListType.selectRecipe:
-                mainMenu.sidePlayerInfo.showItems(GUI_TownB_SidePlayerDataInfo.DataType.gold);
-                mainMenu.setY(mainMenu.sidePlayerInfo, 460);
+                side.PlayerDataInfo.showItems(GUI_TownB_SidePlayerDataInfo.DataType.gold);
+                side.setY(side.PlayerDataInfo, 460);
                 break;
             case GUI_TownB_ItemList.ListType.selectEquipment:
             case GUI_TownB_ItemList.ListType.selectCashOut:
-                mainMenu.sidePlayerInfo.showItems(GUI_TownB_SidePlayerDataInfo.DataType.jewelAndGold);
-                mainMenu.setY(mainMenu.sidePlayerInfo, 460);
+                side.PlayerDataInfo.showItems(GUI_TownB_SidePlayerDataInfo.DataType.jewelAndGold);
+                side.setY(side.PlayerDataInfo, 460);
                 break;
         }
 
         // サイドメニューのタブが押されたイベントを聞いておく
         // トップまで戻るボタンと重複してるしそんなに重い処理じゃないのでやっとく
-        mainMenu.subStickTab.onSelected += onSelectedTab;
+        side.TabInfo.onSelected += onSelectedTab;
     }
 
     /// <summary>
     /// 非表示時
     /// </summary>
     void OnDisable() {
-        mainMenu.subStickTab.onSelected -= onSelectedTab;
+        side.TabInfo.onSelected -= onSelectedTab;
 
         // 表示数に応じてサイドメニューの表示項目を戻す
-        mainMenu.restoreY(mainMenu.sidePlayerInfo);
-        mainMenu.hide();
+        side.restoreY(side.PlayerDataInfo);
+        side.hide();
 
         // リスト表示メッセージを元に戻す
         listInfoLabel.text = MESSAGE_DEFAULT_LIST;
@@ -1275,20 +1275,20 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
 
         if(isFirstResize) {
             // 元のコンテンツの大きさを覚えておく
-            impossible = new Vector2((float)contents.width, (float)contents.height);
+            impossible = new Vector2((float)panel.width, (float)panel.height);
             isFirstResize = false;
         }
 
 
         // 読み込むためのスケールそろえ
-        contents.transform.localScale = Vector3.one;
+        panel.transform.localScale = Vector3.one;
 
         // サイズを下に伸ばす
-        contents.height = (int)(impossible.y + view.cellHeight);
+        panel.height = (int)(impossible.y + view.cellHeight);
 
         // サイズ変更
-        var rate = (float)mainController.layout.screen.height / (float)contents.height;
-        contents.transform.localScale = new Vector3(1.0f, rate, 1.0f);
+        var rate = (float)controller.layout.screen.height / (float)panel.height;
+        panel.transform.localScale = new Vector3(1.0f, rate, 1.0f);
         ringScrollView.itemScale = new Vector3(rate, rate, 1.0f);
         ringScrollView.notifyUpdate();
 
@@ -1312,7 +1312,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
 
 
         // タブにテキストを割り当てる
-        mainMenu.subStickTab.setTabText(
+        side.TabInfo.setTabText(
             view.tagData.Select((item) => item.first).ToArray(),
             view.tagData.Select((item) => item.second.ToString()).ToArray(),
             listViewNumber);
@@ -1327,10 +1327,10 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
 
 
         // 所持数を表示
-        var data = SharePlayerDB.get.GetPlayerData();
-        mainMenu.playerInfo.set(
+        var data = SharePlayerDB.instance.GetPlayerData();
+        side.StoreInfo.set(
             "所持数",
-            ShareItemDB.get.GetAllStoresFrameNum(),
+            ShareItemDB.Instance.GetAllStoresFrameNum(),
             data.itemNum);
 
         // 一番前のリストを表示
@@ -1361,18 +1361,18 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
             var item = selectedItemView.info as CrystalParameterInformation;
 
             // 結晶設置パネルを閉じてからおこること
-            mainController.mainContentsInfo.fadeoutEvtAtOnce += () => {
+            controller.mainContentsInfo.fadeoutEvtAtOnce += () => {
                 plantPanel.hide();
             };
 
             // 結晶を設置した場合の流れ
             if(isGuardian) {
                 // ガーディアンを生産
-                var guardian = mainController.getContents<GUI_TownB_ProductGuardian>();
+                var guardian = controller.getContents<GUI_TownB_ProductGuardian>();
                 guardian.show(item);
             }else {
                 // 武具素材を生産
-                var material = mainController.getContents<GUI_TownB_ProductWeaponMaterial>();
+                var material = controller.getContents<GUI_TownB_ProductWeaponMaterial>();
                 material.show(item);
             }
 
@@ -1392,20 +1392,20 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
 
         // 売却確認パネルの売却ボタン
         UIEventListener.Get(this.sellConfirmPanel.btnSell.gameObject).onClick += (go) => {
-            var playerData = SharePlayerDB.get.GetPlayerData();
+            var playerData = SharePlayerDB.instance.GetPlayerData();
 
             // 売却後の所持金が上限を超える場合は確認を出す
             if(999999999 < sellNumPanel.sellGold + playerData.gold) {
-                ShareAction.get.GameAction(ACTION.TAP);
+                ShareAction.Instance.GameAction(ACTION.TAP);
 
                 sellConfirmPanel.windowColor = new Color32(0, 0, 0, 1);
                 Action restoreColor = () => {
                     sellConfirmPanel.windowColor = sellConfirmPanel.windowSpriteColor;
                 };
 
-                var confirm = GUI_TownB_AlertWindowEx.get.mainWindow.confirmBasic;
+                var confirm = GUI_TownB_AlertWindowEx.Instance.contents.alertConfirmBasic;
                 confirm.window.onClose += restoreColor;
-                confirm.ModelType = mainController.mainContentsInfo.depth - 1;
+                confirm.ModelType = controller.panel.depth - 1;
                 confirm.showGoldOverConfirmWhenSell(
                     () => {
                         sellProc();
@@ -1422,7 +1422,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
         // 売却確認パネルのウィンドウを押して閉じる
         UIEventListener.Get(this.sellConfirmPanel.windowSprite.gameObject).onClick += (go) => {
             // 戻るSE
-            ShareAction.get.GameAction(ACTION.CLOSE);
+            ShareAction.Instance.GameAction(ACTION.CLOSE);
 
             sellConfirmPanel.hide();
         };
@@ -1446,7 +1446,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
         var recipe = localData.info as WeaponRecipeParameterInformation;
 
         // 1アイテム生産画面へ
-        var productWeapon = mainController.getContents<GUI_TownB_ProductWeapon>();
+        var productWeapon = controller.getContents<GUI_TownB_ProductWeapon>();
         productWeapon.show(recipe.weaponNo);
 
         // 生産画面が消えたらレシピ表示を戻す
@@ -1468,7 +1468,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
     /// 売却リクエスト
     /// </summary>
     void sellProc() {
-        SingletonMonoBehaviour<GUI_ServerCommunicate>.get.IsCommunication = true;
+        SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 
         var shop = ShareShop.Instance;
         var item = sellNumPanel.sellItem;
@@ -1494,7 +1494,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
     /// <param name="castleCode"></param>
     /// <param name="svCode"></param>
     void onSold(SERVER_CASTLE_CODE castleCode, SERVER_CODE svCode) {
-        SingletonMonoBehaviour<GUI_ServerCommunicate>.get.IsCommunication = false;
+        SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 
         // 再度表示すると表示がバグるので確認画面は非表示にしておく
         sellConfirmPanel.hide();
@@ -1504,18 +1504,18 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
 
 
         // 売却処理失敗時の表示
-        if(castleCode != SERVER_CASTLE_CODE.NONE || svCode != SERVER_CODE.NONE) {
-            ShareAction.get.GameAction(ACTION.TAP);
+        if(castleCode != SERVER_CASTLE_CODE.OK || svCode != SERVER_CODE.OK) {
+            ShareAction.Instance.GameAction(ACTION.TAP);
 
             // エラー表示
-            var message = GUI_TownB_AlertWindowEx.get.mainWindow.basic;
+            var message = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
             message.showServerCommonError((int)castleCode, svCode);
             return;
         }
 
 
         // 売却成功した後の表示順を決める OK音を流す
-        ShareAction.get.GameAction(Share.ACTION.OK);
+        ShareAction.Instance.GameAction(Share.ACTION.OK);
 
         // 表示状態を更新
         refresh();
