@@ -14,6 +14,10 @@ public class UIProgressBar : MonoBehaviour
 		set { float v = Mathf.Clamp01(value); if (v == _value) return; _value = v; current = this; EventDelegate.Execute(onChange); current = null; }
 	}
 	public float alpha = 1f;
+	/// <summary>How many positions the bar snaps to (0 or 1: any position).</summary>
+	public int numberOfSteps = 0;
+	/// <summary>Redraws the bar at its value; nothing is drawn here.</summary>
+	public void ForceUpdate() { }
 }
 
 public class UISlider : UIProgressBar

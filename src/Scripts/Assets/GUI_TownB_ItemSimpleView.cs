@@ -33,6 +33,9 @@ public class GUI_TownB_ItemSimpleView : GUI_TownB_SimpleView
 	
 	//! !< L_res ID
 	public int resId { get { return iax.itemId; } }
+
+	//! 所持数（表示している個数）
+	public int haveNum { get { return iax.storeNum; } }
 	
 	//------------------------------------------------------------
 	// 表示情報入れ替え

@@ -150,6 +150,31 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
         /// </summary>
         [SerializeField]
         UIButton btOk;
+        /// <summary>
+        /// 選択個数のラベル
+        /// </summary>
+        [SerializeField]
+        UILabel sellNumLabel;
+        /// <summary>
+        /// 個数表示ラベル
+        /// </summary>
+        [SerializeField]
+        UILabel numLabel;
+        /// <summary>
+        /// 売却金額ラベル
+        /// </summary>
+        [SerializeField]
+        UILabel sellGoldLabel;
+        /// <summary>
+        /// アイテム詳細画面の親
+        /// </summary>
+        [SerializeField]
+        Transform infoPanelRoot;
+        /// <summary>
+        /// アイテム詳細画面のプレハブ
+        /// </summary>
+        [SerializeField]
+        GameObject prefabInfoPanel;
 
 
         /// <summary>
@@ -437,7 +462,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
 
             // 素材を売却する場合
             if(item as ItemMaterialParameterInformation != null) {
-                sellItemType_ = ((ItemMaterialParameterInformation)item).itemType;
+                sellItemType_ = ((ItemMaterialParameterInformation)item).type;
 
                 setSellItem((ItemMaterialParameterInformation)item, num);
             }
@@ -466,7 +491,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
             unitSellGold = ShareShop.Instance.GetGoldSellItem(weapon);
 
             // 売却アイテムの表示
-            itemInfo.setWeapon(weapon, weapon.level, num, true);
+            itemInfo.setWeapon(weapon, weapon.successGrade, num, true);
 
             // 情報を更新
             sellItemName = weapon.name;
@@ -488,8 +513,8 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
             haveSellNum = 1;
 
             // 情報を更新
-            GuardianInformation guardianInfo = ShareDefenseDB.ins.GetGuardianInfoByNo(crystal.guardianNo);
-            sellItemName = string.Format("{0}の結晶（Lv{1}）", guardianInfo.name, crystal.level);
+            GuardianInformation guardianInfo = ShareDefenseDB.ins.GetGuardianInfoByNo(crystal.guardian);
+            sellItemName = string.Format("{0}の結晶（Lv{1}）", guardianInfo.Name, crystal.productCategory);
 
             // 結晶は確認対象外
             isRareItem = false;
@@ -573,6 +598,26 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
         /// </summary>
         [SerializeField]
         UIButton btSell;
+        /// <summary>
+        /// ウィンドウ
+        /// </summary>
+        [SerializeField]
+        UISprite windowSprite_;
+        /// <summary>
+        /// 確認メッセージ
+        /// </summary>
+        [SerializeField]
+        UILabel msgLabel;
+        /// <summary>
+        /// アイテム詳細画面の親
+        /// </summary>
+        [SerializeField]
+        Transform infoPanelRoot;
+        /// <summary>
+        /// アイテム詳細画面のプレハブ
+        /// </summary>
+        [SerializeField]
+        GameObject prefabInfoPanel;
 
         /// <summary>
         /// アイテム詳細画面
@@ -664,7 +709,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
             switch(sellItemType_) {
                 case ITEM_TYPE.WEAPON:
                     var weapon = (item as WeaponParameterInformation);
-                    itemInfo.setWeapon(weapon, weapon.level, num, true);
+                    itemInfo.setWeapon(weapon, weapon.successGrade, num, true);
                     typeTxt = "武具";
                     break;
                 case ITEM_TYPE.CRYSTAL:
@@ -756,6 +801,17 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
     /// </summary>
     [SerializeField]
     UIDragScrollView listScrollView;
+
+    /// <summary>
+    /// リストが空のときに表示するメッセージ
+    /// </summary>
+    [SerializeField]
+    UILabel listInfoLabel;
+
+    /// <summary>
+    /// 表示中のページのキー
+    /// </summary>
+    string pageKey;
 
     /// <summary>
     /// リストの実体
@@ -907,7 +963,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
         // アイテムデータ保存ケースが超過した状態で生産画面を開こうとした
         if(ShareItemDB.Instance.IsStoreOverItemData()) {
             var message = GUI_TownB_AlertWindowEx.Instance.contents.alertItemDataOver;
-            message.ModelType = controller.panel.depth - 1;
+            message.depth = controller.panel.depth - 1;
             message.showAlert(true, null);
             return;
         }
@@ -932,7 +988,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
             properties.invisibleSubMenuEmptyArea();
 
             var message = GUI_TownB_AlertWindowEx.Instance.contents.alertItemDataOver;
-            message.ModelType = controller.panel.depth - 1;
+            message.depth = controller.panel.depth - 1;
             message.showAlert(
                 true,
                 properties.setDefaultSubMenuEmptyAreaColor);
@@ -947,7 +1003,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
             properties.invisibleSubMenuEmptyArea();
 
             var message = GUI_TownB_AlertWindowEx.Instance.contents.alertGuardianDataOver;
-            message.ModelType = controller.panel.depth - 1;
+            message.depth = controller.panel.depth - 1;
             message.showAlert(
                 true,
                 properties.setDefaultSubMenuEmptyAreaColor);
@@ -957,7 +1013,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
 
         // チュートリアル処理を挟む: ： PVPモードまで到達しているか
         PvpTutorialData pvpData = ShareTutorial.NowInstance.GetPvpTutorialData();
-        plantPanel.btGuardian.GetComponent<GUI_BasicButtonAnimation>().isDisable = pvpData.isLastTrialAndComplete;
+        plantPanel.btGuardian.GetComponent<GUI_BasicButtonAnimation>().enable = pvpData.IsUnlocked;
 
         // 開いているメニューを指定
         type = ListType.selectCrystal;
@@ -985,9 +1041,9 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
     /// メインスクリーンのレイアウト処理
     /// </summary>
     public override void setupLayout(GUI_TownB_ContentsLayout layout, UIPanel scroll) {
-        panel.leftAnchor.target = layout.centor;
-        panel.rightAnchor.target = layout.centor;
-        panel.topAnchor.target = layout.centor;
+        panel.leftAnchor.target = layout.middleTransform;
+        panel.rightAnchor.target = layout.middleTransform;
+        panel.topAnchor.target = layout.middleTransform;
     }
 
 
@@ -1016,9 +1072,9 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
             // 結晶を選択する場合
             case ListType.selectCrystal:
                 //水晶が錬成できない（研究所のレベルが足りない）
-                if(selectedItemView.errorCode == Share.SELECT_ERROR.LACK_PLANT_LV) {
+                if(selectedItemView.selectError == Share.SELECT_ERROR.LACK_PLANT_LV) {
                     var message = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
-                    message.ModelType = controller.panel.depth - 1;
+                    message.depth = controller.panel.depth - 1;
                     message.show(
                         "研究所のレベルが足りません",
                         "現在の研究所のレベルでは\n" +
@@ -1034,21 +1090,21 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
             // 装備する武具を選択する場合
             case ListType.selectEquipment:
                 //装備できない
-                if(selectedItemView.errorCode == Share.SELECT_ERROR.CANT_EQUIP) {
+                if(selectedItemView.selectError == Share.SELECT_ERROR.CANT_EQUIP) {
                     var message = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
-                    message.ModelType = controller.panel.depth - 1;
+                    message.depth = controller.panel.depth - 1;
                     message.show(
                         "装備できません",
                         "この武具を装備する条件を\n満たしていません。");
                     return;
                 }
 
-                controller.getContents<GUI_TownB_EquipmentWeapon>().selectWeapon(selectedItemView.info as WeaponParameterInformation);
+                controller.getContents<GUI_TownB_EquipmentWeapon>().selectWeapon(selectedItemView.data as WeaponParameterInformation);
                 break;
 
             // 売却アイテムを選択する場合
             case ListType.selectCashOut:
-                sellNumPanel.setSellItem(selectedItemView.info, selectedItemView.haveNum);
+                sellNumPanel.setSellItem(selectedItemView.data, selectedItemView.haveNum);
                 break;
 
 
@@ -1067,7 +1123,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
     void Awake() {
         // パネルの大きさを先にキャッシュしておく
         impossible = new Vector2();
-        if(contents != null) {
+        if(panel != null) {
             impossible.x = panel.width;
             impossible.y = panel.height;
         }
@@ -1140,11 +1196,11 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
         // リストを変更
         if(view != null) {
             // 前のリストの表示位置を保存
-            listScrollRate[listViewNumber] = ringScrollView.rate;
+            listScrollRate[listViewNumber] = ringScrollView._scrollBarSize;
 
             // リスト表示位置を更新
             listViewNumber = tab;
-            ringScrollView.maxValue = view.tagData[listViewNumber].second;
+            ringScrollView.count = view.tagData[listViewNumber].second;
 
             // 表示位置を更新
             float saveRate = 0.0f;
@@ -1155,7 +1211,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
             view.showList(listViewNumber, ringScrollView);
 
             // 文字列は空の時だけ表示
-            listInfoLabel.gameObject.SetActive(ringScrollView.maxValue == 0);
+            listInfoLabel.gameObject.SetActive(ringScrollView.count == 0);
         }
     }
 
@@ -1193,7 +1249,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
                 continue;
             }
 
-            simpleView.updateColor = true;
+            simpleView.isSelected = true;
             simpleView.setInfoText(null);
         }
 
@@ -1287,9 +1343,9 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
         panel.height = (int)(impossible.y + view.cellHeight);
 
         // サイズ変更
-        var rate = (float)controller.layout.screen.height / (float)panel.height;
+        var rate = (float)controller.layout.middle.height / (float)panel.height;
         panel.transform.localScale = new Vector3(1.0f, rate, 1.0f);
-        ringScrollView.itemScale = new Vector3(rate, rate, 1.0f);
+        ringScrollView.wigetsScale = new Vector3(rate, rate, 1.0f);
         ringScrollView.notifyUpdate();
 
         yield return null;
@@ -1331,7 +1387,7 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
         side.StoreInfo.set(
             "所持数",
             ShareItemDB.Instance.GetAllStoresFrameNum(),
-            data.itemNum);
+            data.max_item);
 
         // 一番前のリストを表示
         onSelectedTab(listViewNumber);
@@ -1358,10 +1414,10 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
         // 結晶錬成リクエスト
         plantPanel.onClickedEvt += (isGuardian) => {
             // 結晶情報を取得
-            var item = selectedItemView.info as CrystalParameterInformation;
+            var item = selectedItemView.data as CrystalParameterInformation;
 
             // 結晶設置パネルを閉じてからおこること
-            controller.mainContentsInfo.fadeoutEvtAtOnce += () => {
+            controller.fade.fadeoutEvtAtOnce += () => {
                 plantPanel.hide();
             };
 
@@ -1404,8 +1460,8 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
                 };
 
                 var confirm = GUI_TownB_AlertWindowEx.Instance.contents.alertConfirmBasic;
-                confirm.window.onClose += restoreColor;
-                confirm.ModelType = controller.panel.depth - 1;
+                confirm.thisWindow.onClose += restoreColor;
+                confirm.depth = controller.panel.depth - 1;
                 confirm.showGoldOverConfirmWhenSell(
                     () => {
                         sellProc();
@@ -1443,11 +1499,11 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
     void showWeaponProductPage(GUI_TownB_ItemSimpleView data) {
         var localData = data;
 
-        var recipe = localData.info as WeaponRecipeParameterInformation;
+        var recipe = localData.data as WeaponRecipeParameterInformation;
 
         // 1アイテム生産画面へ
         var productWeapon = controller.getContents<GUI_TownB_ProductWeapon>();
-        productWeapon.show(recipe.weaponNo);
+        productWeapon.show(recipe.crystalNoInRecipe);
 
         // 生産画面が消えたらレシピ表示を戻す
         hideEvtOnce += () => {
@@ -1519,6 +1575,6 @@ public partial class GUI_TownB_ItemList : GUI_TownB_Contents {
 
         // 表示状態を更新
         refresh();
-        ringScrollView.updatePosition(ringScrollView.rate);
+        ringScrollView.updatePosition(ringScrollView._scrollBarSize);
     }
 }

@@ -348,6 +348,33 @@ public partial class kgRingScrollView : MonoBehaviour
         set { _isTouch = value; }
     }
 
+    /// <summary>
+    /// 拡大率を考慮しない1要素のサイズ。
+    /// </summary>
+    public Vector2 itemSize
+    {
+        get { return this._tileSize; }
+        set { this._tileSize = value; }
+    }
+
+    /// <summary>
+    /// スクロール方向と直交する1行の表示数を2にするか。false なら3。
+    /// </summary>
+    public bool isTwoColumn
+    {
+        get { return 2 == ((Movement.Horizonal == this._movement) ? this._maxPerLineOnX : this._maxPerLineOnY); }
+        set
+        {
+            if (Movement.Horizonal == this._movement)
+            {
+                this._maxPerLineOnX = value ? 2 : 3;
+            } else
+            {
+                this._maxPerLineOnY = value ? 2 : 3;
+            }
+        }
+    }
+
     int _showFirstIdx
     {
         get
