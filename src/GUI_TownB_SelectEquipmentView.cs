@@ -130,25 +130,28 @@ public class GUI_TownB_SelectEquipmentView : IGUI_TownB_ItemListView
 			int datIndex = index + index2;
 			if (datIndex < 0 || currentWeapons.Length <= datIndex) {
 				Debug.LogError("index is out of range." + datIndex + ":" + currentWeapons.Length);
+				continue;
 			}
+
 
 			evrovel.Pair<Share.WeaponParameterInformation, Share.ItemStoreData> param = currentWeapons[datIndex];
 			GUI_TownB_ItemSimpleView widget = widgets[index2];
 			widget.setWeapon(
 				param.first,
 				Share.SUCCESS_GRADE.NORMAL,
-				param.second.haveNum,
+				param.second.holdCount,
 				true
 			);
 
-			widget.select_error = Share.SELECT_ERROR.NONE;
+			widget.selectError = Share.SELECT_ERROR.NONE;
 			widget.enableTouch = true;
 			widget.setInfoText(null);
 			
-			Share.WeaponParameterInformation currentWeapon = widget.currentParam as Share.WeaponParameterInformation;
+			Share.WeaponParameterInformation currentWeapon = widget.data as Share.WeaponParameterInformation;
 
-			if (!currentWeapon.IsSatisfy(this.troopsData_.field_level)) {
-				widget.select_error = Share.SELECT_ERROR.CANT_EQUIP;
+			if (!currentWeapon.IsSatisfy(this.troopsData_.TroopsInfo)) {
+				widget.selectError =
+ Share.SELECT_ERROR.CANT_EQUIP;
 				widget.enableTouch = false;
 				widget.setInfoText("装備不可");
 			}

@@ -68,7 +68,7 @@ public class GUI_TownB_WeaponRecipeView : IGUI_TownB_ItemListView
 		ShareItemDB sharedItemDB = ShareItemDB.Instance;
 
 		// ソートする
-		this.weaponRecipeParams = sharedItemDB.GetAvailableWeaponRecipe().OrdersBy(this.sortInfos).ToArray();
+		this.weaponRecipeParams = ShareUtils.OrdersBy(sharedItemDB.GetAvailableWeaponRecipe(), this.sortInfos).ToArray();
 		this.weaponRecipeParams_atk = this.weaponRecipeParams.Where((e) => e.recipeCrystal.type == Share.WEAPON_TYPE.ATTACK).ToArray();
 		this.weaponRecipeParams_def = this.weaponRecipeParams.Where((e) => e.recipeCrystal.type == Share.WEAPON_TYPE.DEFENSE).ToArray();
 		this.weaponRecipeParams_acc = this.weaponRecipeParams.Where((e) => e.recipeCrystal.type == Share.WEAPON_TYPE.ACCESSORY).ToArray();
@@ -144,7 +144,9 @@ public class GUI_TownB_WeaponRecipeView : IGUI_TownB_ItemListView
 			int datIndex = index + index2;
 			if (datIndex < 0 || currentWeapons.Length <= datIndex) {
 				Debug.LogError("index is out of range." + datIndex + ":" + currentWeapons.Length);
+				continue;
 			}
+
 
 			Share.WeaponRecipeParameterInformation param = currentWeapons[datIndex];
 
@@ -155,7 +157,8 @@ public class GUI_TownB_WeaponRecipeView : IGUI_TownB_ItemListView
 			widgets[index2].setRecipe(param, isNew);
 
 			bool isSatisfy = false;
-			Share.WeaponRecipeParameterInformation currentWeapon = widgets[index2].currentParam as Share.WeaponRecipeParameterInformation;
+			Share.WeaponRecipeParameterInformation currentWeapon = widgets[index2].data as
+ Share.WeaponRecipeParameterInformation;
 
 			this.weaponCreateFlag.TryGetValue(
 				currentWeapon.crystalNoInRecipe,

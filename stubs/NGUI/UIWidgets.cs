@@ -96,5 +96,6 @@ public class UIAtlas : MonoBehaviour
 	}
 }
 public class UISpriteData { public string name; public int x, y, width, height; }
-public class UISpriteAnimation : MonoBehaviour { }
+public class UISpriteAnimation : MonoBehaviour { public void Reset() { } }
+
 public class UIFont : MonoBehaviour { }

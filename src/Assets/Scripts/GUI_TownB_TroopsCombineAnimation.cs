@@ -124,11 +124,12 @@ public partial class GUI_TownB_TroopsCombineAnimation : MonoBehaviour
 		Material material = texTroops.material;
 		material.SetTexture("_MainTex", mainTex);
 		material.SetTexture("_AlphaTex", alphaTex);
-		texTroops.panel.MarkAsChanged();
+		texTroops.panel.Refresh();
 
 		material = texFade.material;
 		material.SetTexture("_MainTex", alphaTex);
-		texFade.panel.MarkAsChanged();
+		texFade.panel.Refresh();
+
 
 		guiTroopsCombineFade.fadeIn(0.2f, null);
 		texBackground.color = new Color(0.3f, 0.3f, 0.3f, 1f);

@@ -100,7 +100,7 @@ public class GUI_TownB_TroopsListView : IDisposable , IGUI_TownB_TroopsListView 
 
 			case SORT_TROOPS_TYPE.ATTACK:
                 // 力の表示.
-                box.showParameter(data.capabilityPoint);
+                box.showParameter(data.AttackWithWeapon);
 				break;
 
 			case SORT_TROOPS_TYPE.SORTIE_GAUGE:
@@ -111,7 +111,8 @@ public class GUI_TownB_TroopsListView : IDisposable , IGUI_TownB_TroopsListView 
             case SORT_TROOPS_TYPE.TROOPS_TYPE:
                 // 兵科を表示する.
                 box.showParameter(
-                    ShareTroopsDB.inst.TroopsTypeStr(data.TroopsInfo.unitInfo.ltID));
+                    ShareTroopsDB.inst.TroopsTypeStr(data.TroopsInfo.DetailInfo.TroopsType));
+
                 break;
             }
 

@@ -64,12 +64,27 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 	[SerializeField] UISprite	iqz;	//閉じたアイコン
 	[SerializeField] UISprite	irb;	//装備中マーク
 	[SerializeField] UISprite	ࠑ;		//リーダーマーク
+	[SerializeField] UISprite	_new_icon;	//NEWマーク
+
+	//選択中かどうか
+	public bool selected;
+
+	//空き枠の数
+	public int spaceNum;
+
+	//選択時に音を鳴らすか
+	public bool isSelectedSoundPlay;
     #endregion
 
     //--------------------------------------------------------------------------------------------------
     //	プロパティ
     //--------------------------------------------------------------------------------------------------
     #region property
+	/// <summary>
+	/// NEWマーク表示フラグ
+	/// </summary>
+	public bool isNew { get { return _new_icon.gameObject.activeSelf; } set { _new_icon.gameObject.SetActive(value); } }
+
 	public Share.UNIT_SLOT_TYPE ࡶ {
 		set {
 			ࠑ.gameObject.SetActive(value == Share.UNIT_SLOT_TYPE.LEADER);
@@ -149,7 +164,7 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 			showInImage(false);
 			return;
 		}
-		isOwned = troopsData.ࡒ;
+		isOwned = troopsData.CanExceedLimit;
 
 		showInImage(true);
 		setTroopsParameter(troopsData.TroopsParam);
@@ -346,7 +361,7 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 		}
 
 		if(isOwned)	{
-			var green = TroopsData.ࢌ;
+			var green = TroopsData.INCREASE_ATK_COLOR;
 			lvStr = string.Format("{0}{1}[-]", Utils.UILabelColorText(green),lvStr);
 		}
 
@@ -369,7 +384,8 @@ public partial class GUI_TownB_UnitSimpleView : GUI_TownB_SimpleView {
 			}
 			else
 			{
-				str.Append( troop.TownWeaponParam.ࢧ);
+				str.Append( troop.TownWeaponParam.ShortName);
+
 			}
             ࢄ.text = str.ToString();
         }

@@ -150,7 +150,8 @@ public class GUI_TownB_CreateAnimation : MonoBehaviour
 				return Enumerable.Range(0, 11).Select((i) => {
 						var troop	= ShareTroopsDB.inst.GetAnyRareTroopsInfo(RARITY.N, RARITY.UR, true);
 						bool isNew = UnityEngine.Random.Range(0, 2) == 1;
-						return new TurnGachaData(troop.ࢭ.ࡾ, troop.ࢭ.ࡑ, isNew, 0);
+						return new TurnGachaData(troop.ParamInfo.No, troop.ParamInfo.Rarity, isNew, 0);
+
 				}).ToArray();
 		}
 }

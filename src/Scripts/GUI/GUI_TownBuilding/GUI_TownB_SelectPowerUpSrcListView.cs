@@ -25,7 +25,7 @@ public class GUI_TownB_SelectPowerUpSrcListView : GUI_TownB_TroopsListView
 				gUI_TownB_UnitSimpleView.showInfoLabel("強化限界");
 				gUI_TownB_UnitSimpleView.selectError = Share.SELECT_ERROR.LIMIT_POWER_UP;
 			}
-			else if (usedTroopsUids.Any((int uid) => uid == troopsData.Uid))
+			else if (_equipTroopsUid.Any((int uid) => uid == troopsData.Uid))
 			{
 				gUI_TownB_UnitSimpleView.lvg = 0;
 				gUI_TownB_UnitSimpleView.showInfoLabelWithFrame("使用中", Color.red, 92);

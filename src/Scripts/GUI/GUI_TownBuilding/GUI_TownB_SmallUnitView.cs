@@ -26,10 +26,11 @@ public class GUI_TownB_SmallUnitView : MonoBehaviour
 		GUI_SpriteName gUI_SpriteName = GUI_SpriteName.instance;
 		if (troopsInfo != null)
 		{
-			base.GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetTroopsSlotImage(troopsInfo.status.thumbnail));
-			base.transform.Find("rare").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetUnitRarityNumber(troopsInfo.status.rarity));
-			base.transform.Find("type").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetAttackType(troopsInfo.status.offense_type));
-			base.transform.Find("element").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetElementType(troopsInfo.status.element));
+			base.GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetTroopsSlotImage(troopsInfo.ParamInfo.No));
+			base.transform.Find("rare").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetUnitRarityNumber(troopsInfo.ParamInfo.Rarity));
+			base.transform.Find("type").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetAttackType(troopsInfo.ParamInfo.AttackIcon));
+			base.transform.Find("element").GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(gUI_SpriteName.GetElementType(troopsInfo.ParamInfo.Element)
+);
 		}
 		else
 		{

@@ -22,12 +22,12 @@ public class GUI_TownB_SelectCombineTroopsListView: GUI_TownB_TroopsListView{
 
         var defDef = ShareDefenseDB.ins.GetDefenseInfo ();
 
-        var defDef2 = defDef .Where (x => x != null && !x.isLock)
+        var defDef2 = defDef .Where (x => x != null && !x.isGuardian)
                                 .SelectMany (x => x.GetTroopsUids())
                                 .Distinct()
                                 .Where (x => x != 0);
 
-        _useTroopsUids = filteredUids.Concat (defDef2) .Distinct() .ToArray();
+        _equipTroopsUid = filteredUids.Concat (defDef2) .Distinct() .ToArray();
     }
 
     public override void updateUi(int cnt, Share.TroopsData[] data, GUI_TownB_UnitSimpleView[] view){
@@ -82,7 +82,7 @@ public class GUI_TownB_SelectCombineTroopsListView: GUI_TownB_TroopsListView{
                 simple.lvg = 0;
                 simple.selectError = SelectError.NONE;
 
-                if( _useTroopsUids.Any(a=> a == troops.Uid) ){
+                if( _equipTroopsUid.Any(a=> a == troops.Uid) ){
                     simple.lvg = 1;
                     simple.showInfoLabelWithFrame ("使用中",Color.red,92);
                     simple.selectError = SelectError.USED;

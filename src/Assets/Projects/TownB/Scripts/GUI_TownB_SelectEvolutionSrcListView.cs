@@ -27,7 +27,7 @@ public class GUI_TownB_SelectEvolutionSrcListView : GUI_TownB_TroopsListView{
                 if (evoState == Share.EVOLUTION_TROOPS_STATE.LACK_MATERIAL) {
                     simpleView.lvg = 1;
                 }
-                if (_useTroopsUids.Any (a => a == troopsData.Uid)) {
+                if (_equipTroopsUid.Any (a => a == troopsData.Uid)) {
                     simpleView.showInfoLabelWithFrame ("使用中", Color.red, 92);
                 }
             }
