@@ -55,6 +55,8 @@ namespace Share
 		[SerializeField]
 		private int _gold_sale_step = 0;
 
+		public int fourGdgId;	// 着せ替え兵士 (対人戦の終了時に記録する)
+
 		// 金貨の売却ステップ
 		public int goldSaleStep {
 			get {

@@ -93,15 +93,6 @@ public partial class SwipeBattle : MonoBehaviour
 					{
 						new_generalindex_spawn_recast_time = 0;	// Reset waiting time from production standby to production
 					}
-
-					// Update the cooldown time of the field special attack skill function.
-					if ((mTrumpEvent != null) && (mTrumpEvent.TrumpCardController != null))
-					{
-						if (mTrumpEvent.TrumpCardController.IsFieldSpecialAttack == true)
-						{
-							UpdateSpecialAttackRecast(100000);
-						}
-					}
 				}
 				else
 				{
@@ -346,14 +337,6 @@ public partial class SwipeBattle : MonoBehaviour
 	// Charging start
 	private void StartCharge(PlayerGeneralData side)
 	{
-		// field trap check
-		if (mBeforeFieldSpecialAttackObject != null)
-		{
-			if (mBeforeFieldSpecialAttackObject.IsInvalidChargeSkill() == true)
-			{
-				return;
-			}
-		}
 		if (chargeSkillParam != side.chargeSkillParameter)
 		{
 			chargeSkillParam = side.chargeSkillParameter;
@@ -370,6 +353,13 @@ public partial class SwipeBattle : MonoBehaviour
 		{
 			ChargeSPColorType = GameData.CHARGE_COLOR_TYPE.NONE;
 		}
+	}
+	// Point where the ray hits the ground (spawn position)
+	private bool calcSpawnPos(Ray ray, out RaycastHit hit, out Vector3 spawnPos)
+	{
+		bool isHit = Physics.Raycast(ray, out hit, Mathf.Infinity, 1 << LayerMask.NameToLayer("Ground"));
+		spawnPos = isHit ? hit.point : Vector3.zero;
+		return isHit;
 	}
 	// Charging during update
 	private void UpdateCharge()
@@ -506,7 +496,7 @@ public partial class SwipeBattle : MonoBehaviour
 			{
 				continue;
 			}
-			if (player.sGeneralParam.SkillType != GameData.SkillType.Offense)
+			if (player.generalParameter.SkillType != GameData.SkillType.Offense)
 			{
 				continue;
 			}
@@ -889,7 +879,7 @@ public partial class SwipeBattle : MonoBehaviour
 	// Process related to clear time bonus
 	private bool CheckClearTimeBonus()
 	{
-		if ((IsPvP() == false) && (mBeforeFieldSpecialAttackObject == null))
+		if ((IsPvP() == false))
 		{
 			// Clear only in quest mode if there is no field trap
 			int time = (int)(GetElapsedTime() * 1000);
@@ -905,7 +895,7 @@ public partial class SwipeBattle : MonoBehaviour
 	// Clear time bonus notification
 	private void ShowClearTimeBonus()
 	{
-		int bonus_fp = stageInfo.ClearReward.FriendPoint;
+		int bonus_fp = stageInfo.ClearReward.RewardCatfoodCommon;
 		GameDataHolder.Instance.BindFriendPoint = bonus_fp;
 		int all_fp = GameDataHolder.Instance.PossessionFriendPoint;
 
@@ -931,7 +921,7 @@ public partial class SwipeBattle : MonoBehaviour
 	// Determining if there is a bonus for the return of the surviving population
 	private bool CheckLostPopulationBonus()
 	{
-		if ((IsPvP() == false) && (mBeforeFieldSpecialAttackObject == null) && (mSpentPopulation < stageInfo.Population) && (stageInfo.ClearReward.Ratio > 0))
+		if ((IsPvP() == false) && (mSpentPopulation < stageInfo.Population) && (stageInfo.ClearReward.RewardMasterLevel > 0))
 		{
 			return true;
 		}
@@ -941,7 +931,7 @@ public partial class SwipeBattle : MonoBehaviour
 	// Notify return bonus for survivors
 	private void ShowLostPopulationBonus()
 	{
-		long bonus_pop = (long)(System.Math.Ceiling((double)((float)stageInfo.Population * (float)stageInfo.ClearReward.Ratio * 0.01f)));
+		long bonus_pop = (long)(System.Math.Ceiling((double)((float)stageInfo.Population * (float)stageInfo.ClearReward.RewardMasterLevel * 0.01f)));
 		long return_pop = stageInfo.Population - (long)mSpentPopulation;
 		if (return_pop > bonus_pop)
 		{
@@ -983,14 +973,14 @@ public partial class SwipeBattle : MonoBehaviour
 
 		if (qinfo.ClearBonus == Share.CLEAR_BONUS_TYPE.JEWEL)
 		{
-			playerdata.SetJewel(playerdata.jewel + qinfo.rewardValue);
+			playerdata.SetJewel(playerdata.jewel + qinfo.PreQuestNo);
 			message = "[0066FF]" + qinfo.Name + "[-] をクリアしました！";
-			message += "\n[0066FF]聖霊石 " + qinfo.rewardValue.ToString() + " 個[-]を獲得しました。";
+			message += "\n[0066FF]聖霊石 " + qinfo.PreQuestNo.ToString() + " 個[-]を獲得しました。";
 			message += "\n現在の聖霊石 [0066FF]" + playerdata.jewel.ToString("#,0") + "[-] 個";
 		}
 		else if (qinfo.ClearBonus == Share.CLEAR_BONUS_TYPE.GENERAL)
 		{
-			GameData.GeneralParameter param = gameData.GetGeneralParameter(qinfo.rewardValue);
+			GameData.GeneralParameter param = gameData.GetGeneralParameter(qinfo.PreQuestNo);
 			message = "[0066FF]" + qinfo.Name + "[-] をクリアしました！";
 			message += "\n[0066FF]" + param.Rarity + " " + param.GeneralName + "[-]";
 			message += "\nを獲得しました。";
@@ -998,7 +988,7 @@ public partial class SwipeBattle : MonoBehaviour
 		}
 		else if (qinfo.ClearBonus == Share.CLEAR_BONUS_TYPE.WEAPON)
 		{
-			ItemData.WeaponParam param = ItemData.GetWeaponParam(qinfo.rewardValue);
+			ItemData.WeaponParam param = ItemData.GetWeaponParam(qinfo.PreQuestNo);
 			message = "[0066FF]" + qinfo.Name + "[-] をクリアしました！";
 			message += "\n[0066FF]" + param.WeaponName + "[-]";
 			message += "\nを獲得しました。";

@@ -16,6 +16,8 @@ public partial class SwipeBattle : MonoBehaviour
 	private bool isBattleEndRecieved = true;	// 戦闘終了の応答受信済み
 	private int battleTime_MAXMilliSecond;	// 前ウェーブ終了時の残り時間(ms)
 	private int wave_ClearTimeLong;			// コンティニュー前に経過した時間(ms)
+	private int crystalMAXHp;				// 前ウェーブ終了時のキングの体力
+	public int selectedArea = -1;			// 選んだ地域 (キングのモデル、-1 なら標準)
 	private System.Predicate<UnitBase> _GetFarFunction = null;
 	public float adjustDropGold = 1f;		// ドロップした資金の倍率
 	private Share.SharePlayerData playerData { get { return SharePlayerDB.instance.GetPlayerData(); } }	// プレイヤーデータ
@@ -271,7 +273,7 @@ public partial class SwipeBattle : MonoBehaviour
 	public void OnPauseButton()
 	{
 		if( !isEnableEscapeButton ){																		// 脱出ウィンドウ表示中でない場合
-			if( IsPvP() && !isFirstSwipe && !saveData.isPvpAuto && Tutorial == null ){			// マルチプレイ
+			if( IsPvP() && !isFirstSwipe && !GUI_Battle.isPlayingAutoBattle && Tutorial == null ){			// マルチプレイ
 				if( !GUI_Battle.IsEscapePvPWindowVisible() ){
 					GUI_Battle.ShowEscapePvPWindow();													// 本当に脱出するかＧＵＩ
 				}
@@ -280,7 +282,7 @@ public partial class SwipeBattle : MonoBehaviour
 				GUI_Battle.isPauseWindowVisible = true;
 				GUIPause();
 				SoundPlayer.Instance.Pause();
-				CameraShakePause( true );
+				CameraScript.PauseShake( true );
 				if( Tutorial != null ){
 					Tutorial.SetIconActive( false );
 				}
@@ -290,7 +292,7 @@ public partial class SwipeBattle : MonoBehaviour
 				GameSet( StatusGamePast );
 				GUIResume();
 				SoundPlayer.Instance.Resume();
-				CameraShakePause( false );
+				CameraScript.PauseShake( false );
 				if( Tutorial != null ){
 					Tutorial.SetIconActive( true );
 				}
@@ -450,11 +452,21 @@ public partial class SwipeBattle : MonoBehaviour
 		return (float)remainingDeadLineSecond;
 	}
 	
+	// ウェーブの城壁の残り体力
+	private int GetRampartVitality( int rampartNo )
+	{
+		int vitality = 0;
+		foreach( UnitBase unit in GetUnitList( x => x is SwipeRampart && x.RampartNo == rampartNo ) ){
+			vitality += (int)unit.GetVitality();
+		}
+		return vitality;
+	}
+	
 	// 戦闘終了時の引数をチェック
 	public void BattleEndSetEndParam( int _result )
 	{
 		// bugfix #6792 手動開始時は戦闘終了時専用データ更新を無効にしてチート対策する。
-		if( saveData != null && !saveData.isManualStart )
+		if( StayBarrier && !StayBarrier.IsDevelopmentMode() )
 		{
 			// 味方隊数分回す
 			for( int i = 0; i < PlayerData.Count; i++ ){
@@ -479,7 +491,7 @@ public partial class SwipeBattle : MonoBehaviour
 			}
 			if( IsPvP() ){
 				// 一番最後に着せ替え兵士を記録する
-				if( RexOnlineProc.IsEnabled() && !saveData.isPvpAuto && !saveData.isManualStart ){
+				if( RexOnlineProc.IsEnabled() && !GUI_Battle.isPlayingAutoBattle && !StayBarrier.IsDevelopmentMode() ){
 					m_PvPEndParam.gdgId = playerData.fourGdgId;
 				}
 				m_PvPEndParam.plvId = GameDataHolder.Instance.pvp_plvId;
@@ -510,19 +522,19 @@ public partial class SwipeBattle : MonoBehaviour
 						m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_chara[i].fm_trpId = 0;
 					}
 				}
-				m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_castle_gauge = crystalMAXHp - (int)crystal.GetVitality();
-				crystalMAXHp = (int)crystal.GetVitality();
+				m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_castle_gauge = crystalMAXHp - (int)GetKing().GetVitality();
+				crystalMAXHp = (int)GetKing().GetVitality();
 				m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_time = battleTime_MAXMilliSecond - (int)(remainingDeadLineSecond*1000);
 				m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_result = ( _result == 1 ? 1 : 2 );
 				battleTime_MAXMilliSecond = (int)(remainingDeadLineSecond*1000);
 				m_PvPEndParam.fWaveCharaHp[WaveNumber-1].fm_rampart_vitality = GetRampartVitality( WaveNumber );
 				m_PvPEndParam.fm_clear_time = (int)(TimeLimit*1000) - (int)(remainingDeadLineSecond*1000);
 				m_PvPEndParam.fm_result = _result;
-				m_PvPEndParam.fm_castle_damage = (int)(crystal.GetMaxVitality() - crystal.GetVitality());
+				m_PvPEndParam.fm_castle_damage = (int)(GetKing().GetMaxVitality() - GetKing().GetVitality());
 				if( _result == 1 ){
 					m_PvPEndParam.fm_win_count++;
 				}
-				if( !saveData.isPvpAuto && RexOnlineProc.IsEnabled() && !saveData.isManualStart ){	// サーバー接続するので
+				if( !GUI_Battle.isPlayingAutoBattle && RexOnlineProc.IsEnabled() && !StayBarrier.IsDevelopmentMode() ){	// サーバー接続するので
 					isBattleEndRecieved = false;
 					if( _result == 4 ){
 						m_PvPEndParam.fm_win_count = 0;
@@ -551,8 +563,8 @@ public partial class SwipeBattle : MonoBehaviour
 					}
 					m_BattleEndParam.fWaveCharaHp[WaveNumber-1].fm_chara[i].fm_hp = cvr;
 				}
-				m_BattleEndParam.fWaveCharaHp[WaveNumber-1].fm_castle_gauge = crystalMAXHp - (int)crystal.GetVitality(); 
-				crystalMAXHp =(int)crystal.GetVitality();
+				m_BattleEndParam.fWaveCharaHp[WaveNumber-1].fm_castle_gauge = crystalMAXHp - (int)GetKing().GetVitality(); 
+				crystalMAXHp =(int)GetKing().GetVitality();
 				m_BattleEndParam.fWaveCharaHp[WaveNumber-1].fm_time = battleTime_MAXMilliSecond - (int)(remainingDeadLineSecond*1000); 
 				battleTime_MAXMilliSecond = (int)(remainingDeadLineSecond*1000);
 				Debug.Log( "wave time " + m_BattleEndParam.fWaveCharaHp[WaveNumber-1].fm_time + " " + (int)(TimeLimit*1000) + " " + (int)(remainingDeadLineSecond*1000) );
@@ -666,7 +678,6 @@ public partial class SwipeBattle : MonoBehaviour
 			spawnTeam.PlayerNumber = _nPlayerNo;
 			spawnTeam.UnitIndex = _generalData.Index;				// 武将の並び順( ダメージ集計・スキル対象に使う )
 			spawnTeam.TeamIndex = _generalData.Index;
-			spawnTeam.userPlate = GUI_Battle.unitPlate;
 
             InitSoldierParameter(ref spawnTeam, inSoldier);
 			if( inGeneralLevel != null ){							// ボスの場合は代入しない
@@ -681,20 +692,6 @@ public partial class SwipeBattle : MonoBehaviour
                 if (IsPvP() && _nPlayerNo == 1) {   // bugfix #6987 マルチバトル攻めのとき防衛側の武将一人で兵士が居るときに、兵士も珠璣も体力増引き継ぎでＨＰが増えてしまっていた
                     spawnTeam.MaxVitality += inGeneralLevel.DefenseMaxVitalityAdd;
                 }
-			}
-			if( spawnTeam.PlayerNumber == 0 ){							// 君
-				spawnTeam.AttackPower = _generalData.skill_kimi.Attack;			// 攻撃力（ 遠距離ダメージになるよ！ ）
-				spawnTeam.RangeAttackPower = _generalData.skill_kimi.RangeAttack;		// 近距離攻撃力
-				spawnTeam.MaxMoveSpeed = _generalData.skill_kimi.MaxMoveSpeed;
-				spawnTeam.MoveVelocity = _generalData.skill_kimi.MoveVelocity;
-				spawnTeam.ActionCount = _generalData.skill_kimi.ActionCount;
-				spawnTeam.ActionTime = _generalData.skill_kimi.ActionTime;
-				
-				spawnTeam.AttackRadius = _generalData.skill_kimi.AttackRadius;
-				spawnTeam.AttackRadiusSqr = spawnTeam.AttackRadius * spawnTeam.AttackRadius;
-				spawnTeam.AttackRangeRadius = _generalData.skill_kimi.RangeAttackRadius;
-				spawnTeam.AttackRangeRadiusSqr = spawnTeam.AttackRangeRadius * spawnTeam.AttackRangeRadius;
-                
 			}
 
 			if( _isSlave ){
@@ -761,8 +758,8 @@ public partial class SwipeBattle : MonoBehaviour
 		
 		if( _isKing ){						// 君！
 			string _modelPath;
-			if( saveData && saveData.selectedArea != -1 ){
-				_modelPath = "Models/2D/02" + saveData.selectedArea.ToString() + "1_Knight_Mu";
+			if( selectedArea != -1 ){
+				_modelPath = "Models/2D/02" + selectedArea.ToString() + "1_Knight_Mu";
 			} else {
 				_modelPath = "Models/2D/0201_Knight_Mu";
 			}

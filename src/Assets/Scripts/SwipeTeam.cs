@@ -161,6 +161,7 @@ public class SwipeTeam : UnitBase
 	public string MoveSEName;
 	public string ShoutSEName;
 	public bool isPassObstacleAttack;	// 障害物を越えて攻撃できるか
+	public int TotalCombo = 1;				// 撃破1回で入るコンボ数
 	protected float rockFlightTime_;
 	private float poisonTime_;
 	private float poisonInterval_;

@@ -14,6 +14,10 @@ public class SwipeCamera : MonoBehaviour
 	private bool _isEnabled = true;
 	private bool _isTouching = false;
 	private Vector3 _touchPos;
+	private SwipeBossBase.CameraShakeParamData _shake = null;	// 揺れのリクエスト
+	private float _shakeElapsed = 0f;
+	private bool _isShakePaused = false;
+	private Vector3 _shakeOffset = Vector3.zero;				// 今のフレームで揺らした分
 
 	// ドラッグ操作の有効/無効.
 	public void SetEnabled(bool isEnabled)
@@ -42,6 +46,43 @@ public class SwipeCamera : MonoBehaviour
 	public void ForceTouchEnd()
 	{
 		_isTouching = false;
+	}
+
+	// 画面を揺らす (DelayTime 後に ShakeTime の間、横 ShakeWidth・縦 ShakeHeight の幅で).
+	public void Shake(SwipeBossBase.CameraShakeParamData param)
+	{
+		_shake = param;
+		_shakeElapsed = 0f;
+	}
+
+	// 揺れの一時停止 (ポーズ中).
+	public void PauseShake(bool isPause)
+	{
+		_isShakePaused = isPause;
+	}
+
+	// 揺れは基準位置からのずれとして毎フレーム付け直す.
+	void LateUpdate()
+	{
+		transform.position -= _shakeOffset;
+		_shakeOffset = Vector3.zero;
+		if (_shake == null || _isShakePaused)
+		{
+			return;
+		}
+
+		_shakeElapsed += Time.deltaTime;
+		float time = _shakeElapsed - _shake.DelayTime;
+		if (time >= _shake.ShakeTime)
+		{
+			_shake = null;
+			return;
+		}
+		if (time >= 0f)
+		{
+			_shakeOffset = new Vector3(Random.Range(-1f, 1f) * _shake.ShakeWidth, Random.Range(-1f, 1f) * _shake.ShakeHeight, 0f);
+			transform.position += _shakeOffset;
+		}
 	}
 
 	// 更新.

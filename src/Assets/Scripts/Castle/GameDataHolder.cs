@@ -1536,6 +1536,7 @@ public partial class GameDataHolder
 	public bool isBattleContinue;		// 戦闘のコンティニュー中
 	public bool isUseFreeGoldDoubleBell;	// 資金二倍の無料ベルを使う戦闘
 	public long BonusPopulation;		// 人口温存ボーナス後の人口
+	public int pvp_plvId;				// 対人戦の終了時に送るプレイヤーレベルID
 
 	/// <summary>
 	/// 戦闘が終わって街に戻ったかどうか

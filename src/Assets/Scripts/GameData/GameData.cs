@@ -158,6 +158,7 @@ public class GameData : MonoBehaviour
 		public float Attack;
 		public float RangeAttack;
 		public int DefenseSkillNo;
+		public SkillType SkillType;			// 武将のスキルの種類 (攻撃/防衛)
 	}
 
 	/// <summary>
@@ -270,6 +271,28 @@ public class GameData : MonoBehaviour
 				return (int)CHARGE_COLOR_TYPE.NONE;
 			}
 			return EffectColor[stageNo];
+		}
+
+		/// <summary>
+		/// チャージ段階で出すポップアップのアイコン (最初の効果の種類、最大段階なら MAX)
+		/// </summary>
+		public Share.CHARGE_STATUS_ICON_TYPE GetPopupIconType(int stageNo)
+		{
+			bool isMax = IsChargeStageMax(stageNo);
+			CHARGE_SKILL_EFFECT_TYPE effectType = (EffectParameter.Length > 0) ? (CHARGE_SKILL_EFFECT_TYPE)EffectParameter[0].EffectType : CHARGE_SKILL_EFFECT_TYPE.POWER;
+			switch (effectType) {
+			case CHARGE_SKILL_EFFECT_TYPE.SPEED:
+			case CHARGE_SKILL_EFFECT_TYPE.MOVEVELOCITY:
+				return isMax ? Share.CHARGE_STATUS_ICON_TYPE.SPEED_MAX_UP : Share.CHARGE_STATUS_ICON_TYPE.SPEED_UP;
+			case CHARGE_SKILL_EFFECT_TYPE.ATTACK_RANGE:
+				return isMax ? Share.CHARGE_STATUS_ICON_TYPE.ATTACK_RANGE_MAX_UP : Share.CHARGE_STATUS_ICON_TYPE.ATTACK_RANGE_UP;
+			case CHARGE_SKILL_EFFECT_TYPE.RANGEATTACK_SIZE:
+				return isMax ? Share.CHARGE_STATUS_ICON_TYPE.BOW_RANGE_MAX_UP : Share.CHARGE_STATUS_ICON_TYPE.BOW_RANGE_UP;
+			case CHARGE_SKILL_EFFECT_TYPE.ACTION_COUNT:
+				return isMax ? Share.CHARGE_STATUS_ICON_TYPE.BULLET_MAX_UP : Share.CHARGE_STATUS_ICON_TYPE.BULLET_UP;
+			default:
+				return isMax ? Share.CHARGE_STATUS_ICON_TYPE.POWER_MAX_UP : Share.CHARGE_STATUS_ICON_TYPE.POWER_UP;
+			}
 		}
 	}
 

@@ -230,88 +230,6 @@ public partial class SwipeBattle : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// プレハブ生成された一般達.
-    /// 重い処理の為、複数回フレーム分けをして実行する.
-    /// </summary>
-    /// <returns></returns>
-    private IEnumerator CreatePreInstancedGenerals(bool keepPreInsanceObject)
-    {
-        if (isUsePreInstancedObject == true)
-        {
-            LoadingCtrl.SetGage(1.0f);
-
-            // 生成物の数をまず計算してから生成する.
-            int objectCount = 0; 
-
-            for (int i = 0; i < this.preInstancedList.Count; i++)
-            {
-                int generalNum = preInstancedList[i].Num;
-
-                this.preInstancedList[i].Param.Object = new string[] { };
-
-                for (int n = 1; n <= generalNum; n++)
-                {
-                    GameObject obj = (GameObject)GameObject.Instantiate(preInstancedList[i].Param.WorldModel);
-                    obj.transform.position += new Vector3(0.0f, 0.0f, objectCount * -5.0f);
-                    obj.transform.localScale = new Vector3(0.006f, 0.006f, 0.006f);
-
-                    LoadingCtrl.SetGage(4f);
-
-                    // SkilledSwordIconを無効にする.
-                    if (this.IsEnableFaceIcon() == false)
-                    {
-                        obj.GetComponent<SwipeTeam>().m_isEditSkilledSordIcon = true;
-                    }
-
-                    obj.SetActive(false);
-
-                    // 通常の場合はMeshRedererを全て無効にしておく( クエスト上は無効を標準にしない).
-                    SkinnedMeshRenderer[] skinnedMeshRenderers = obj.GetComponentsInChildren<SkinnedMeshRenderer>();
-                    for (int j = 0; j < skinnedMeshRenderers.Length; j++)
-                    {
-                        skinnedMeshRenderers[j].enabled = false;
-                    }
-
-                    MeshRenderer[] meshRenderers = obj.GetComponentsInChildren<MeshRenderer>();
-                    for (int j = 0; j < meshRenderers.Length; j++)
-                    {
-                        meshRenderers[j].enabled = false;
-                    }
-                    LoadingCtrl.SetGage(4f/5f);
-
-                    // SwipeTeamを動作させない.
-                    obj.GetComponent<SwipeTeam>().enabled = false;
-                    obj.GetComponent<SphereCollider>().enabled = false;
-                    LoadingCtrl.SetGage(3f / 5f);
-                    SwipeTeam team = obj.GetComponent<SwipeTeam>();
-
-                    team.Init((obj.GetComponent<SwipeTeam>().leader.GetRemainHp()), 0.0f, this.IsEnableFaceIcon(), this.GetFaceIconType());
-                    obj.transform.parent = null;
-
-                    LoadingCtrl.SetGage(2f / 5f);
-
-                    PreInstancedObject newObj = new PreInstancedObject();
-                    newObj.instance = obj;
-                    newObj.isFree = true;
-                    preInstancedList[i].ObjectList.Add(newObj);
-
-                    objectCount++;
-                    LoadingCtrl.SetGage(1f/5f);
-                    yield return new WaitForEndOfFrame();
-                    LoadingCtrl.SetGage(0.0f);
-
-                    if (CheckBatchInstanceCount() == true)
-                    {
-                        yield return 0; // 処理を一旦停止し、処理を次フレームへと送る.
-                    }
-                }
-            }
-        }
-
-        yield return 0;
-    }
-
     // プレハブ生成された一般達から引数で設定された一般達のListを返す.
     private List<PreInstancedObject> GetPreInstanedObjectList(GameData.GeneralParameter general, int level)
     {
@@ -526,6 +444,14 @@ public partial class SwipeBattle : MonoBehaviour
     }
 
     /// <summary>
+    /// 戦闘を途中で終える時、残っていない人口(出撃して戻らない分も含む)を消費した人口に加える.
+    /// </summary>
+    private void CalcLostPopulation()
+    {
+        mSpentPopulation += mStartPopulation - (mPopulation + mSortiePopulation);
+    }
+
+    /// <summary>
     /// 降参選択のコールバック.
     /// </summary>
     private void BattleGiveup()
@@ -553,47 +479,16 @@ public partial class SwipeBattle : MonoBehaviour
         // 指定の時間が来たら、次の画面に遷移させる.
         yield return new WaitForSeconds(0.0f);
 
-        // クリアデータ送信.
-        if (IsPvP() == false)
-        {
-            GameData.CategoryModeData categoryModeData = null;
-            QuestData questData = GetQuestData();
-            if (questData != null)
-            {
-                categoryModeData = questData.GetCategoryModeData();
-            }
-            ࡷ = SendClearData(
-                fjr,
-                m_StageLevelParam,
-                questData,
-                categoryModeData
-            );
-        }
-
-        // ★ボス戦専用ボスへのダメージ量をServerに送る.
-        if (IsBossBattle())
-        {
-            GUI_Battle.SendBossBattleModeUnitDamageToServer();
-        }
-
         // 次のシーンへ移行するべき.
         if (IsPvP() == true)
         {
             yield return new WaitForEndOfFrame();
 
-            // 事前にいる試合データを削除しておく.
-            if (IsDefenseMode() == false && SQUARE_BUILDER != null)
-            {
-                SQUARE_BUILDER.OnDestroy();
-            }
-
-            Application.LoadLevel(g_NextScene);
+            StayBarrier.ChangeScene(RexStayProc.SceneType.City, 0, null);
         }
         else
         {
             yield return new WaitForEndOfFrame();
-
-            PreQuestBooster.SaveData();
 
             StayBarrier.ChangeScene(RexStayProc.SceneType.City, 0, null);
         }
@@ -1122,16 +1017,16 @@ public partial class SwipeBattle : MonoBehaviour
             {
                 if (this.IsPvP() == false)
                 {
-                    fjr.Skill[this.m_bossMode - 1].SkillNum++;
+                    m_BattleEndParam.fWaveCharaHp[WaveNumber - 1].SkillNum++;
                 }
                 else
                 {
-                    fjs.Skill[this.m_bossMode - 1].SkillNum++;
+                    m_PvPEndParam.fWaveCharaHp[WaveNumber - 1].SkillNum++;
                 }
             }
             else if (this.IsPvP() == false)
             {
-                fjr.Skill[this.m_bossMode - 1].SubSkillNum++;
+                m_BattleEndParam.fWaveCharaHp[WaveNumber - 1].SubSkillNum++;
             }
 
             SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE("SE_109", false, true);
@@ -1276,7 +1171,7 @@ public partial class SwipeBattle : MonoBehaviour
 
                 // 攻撃したら画面を揺らす.
                 SwipeBossBase.CameraShakeParamData shakeParamData = new SwipeBossBase.CameraShakeParamData(0.0f, cameraShakeTimer, 0.5f, 0.5f);
-                CameraShake(shakeParamData);
+                CameraScript.Shake(shakeParamData);
                 break;
 
             case GameData.SPECIAL_ATTACK_TYPE.STUN:

@@ -137,6 +137,38 @@ public partial class SwipeBattle : MonoBehaviour
 		public GameObject[] mParticle;
 
 		public GameObject[] mBossParticle;
+
+		public PartyData partyData;
+
+		public HelperPartyData helperPartyData;
+	}
+
+	/// <summary>
+	/// 出撃部隊の編成データ (戦闘終了時に送る)
+	/// </summary>
+	public struct PartyData
+	{
+		public int virId;
+
+		public int vir;
+
+		public int unitCost;
+
+		public int removeCnt;
+
+		public TroopsResult helperData;
+	}
+
+	/// <summary>
+	/// 助っ人部隊の編成データ (戦闘終了時に送る)
+	/// </summary>
+	public struct HelperPartyData
+	{
+		public int cvr;
+
+		public int GdgId;
+
+		public int plvId;
 	}
 
 	public enum HitEffectType
@@ -241,6 +273,10 @@ public partial class SwipeBattle : MonoBehaviour
 		public int fm_result;
 
 		public int fm_rampart_vitality;
+
+		public int SkillNum;
+
+		public int SubSkillNum;
 
 		public WaveResult()
 		{
@@ -348,9 +384,9 @@ public partial class SwipeBattle : MonoBehaviour
 	/// <summary>
 	/// 戦闘終了時に送るパラメータ
 	/// </summary>
-	private BattleEndParam m_BattleEndParam;
+	private BattleEndParam m_BattleEndParam = new BattleEndParam();
 
-	private PvPEndParam m_PvPEndParam;
+	private PvPEndParam m_PvPEndParam = new PvPEndParam();
 
 	/// <summary>
 	/// コンティニュー時のフェード
@@ -405,6 +441,29 @@ public partial class SwipeBattle : MonoBehaviour
 	public bool IsBossBattle()
 	{
 		return StayBarrier != null && StayBarrier.GetBattleMode() == RexStayProc.RexBattleMode.Quest_Boss;
+	}
+
+	/// <summary>
+	/// 出撃に使える人口を、人口とステージの上限人口の少ない方にする
+	/// </summary>
+	private void SetLimitPopulation()
+	{
+		mSortiePopulation = mPopulation;
+		if (stageInfo != null && stageInfo.LimitPopulation > 0 && mSortiePopulation > stageInfo.LimitPopulation)
+		{
+			mSortiePopulation = stageInfo.LimitPopulation;
+		}
+		GUI_Battle.totalSortieNum = (long)System.Math.Round(mSortiePopulation);
+	}
+
+	/// <summary>
+	/// 戦場の環境音 (シーンで設定)
+	/// </summary>
+	public string EnvironmentalSoundName = string.Empty;
+
+	private string GetEnvironmentalSoundName()
+	{
+		return EnvironmentalSoundName;
 	}
 
 	private IEnumerator WaitBattleStart(float waitTime)
@@ -548,7 +607,6 @@ public partial class SwipeBattle : MonoBehaviour
 		{
 			GUI_Battle.sortieMode = Share.SORTIE_MODE.NORMAL;
 		}
-		SetWinSeqTime();
 		yield return 0f;
 	}
 

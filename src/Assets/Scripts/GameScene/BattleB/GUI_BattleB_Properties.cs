@@ -259,6 +259,24 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
     public int coninueJewelCost;
 
     /// <summary>
+    /// バトルから知らされる状態 (開始済み・必殺技終了・事前生成済み・読み込み中・タイマー表示・メッセージ表示・ゲージ停止・ボタンのロック)
+    /// </summary>
+    public bool isBattleStart;
+    public bool isSpecialAttackEnd;
+    public bool isPreInstanceCreated;
+    public bool isLoading;
+    public bool isTimerVisible;
+    public bool isShowMessage;
+    public bool isStop;
+    public bool lockButton;
+
+    /// <summary>
+    /// チャージの回数とゲージ
+    /// </summary>
+    public int chargeCount;
+    public float chargeGauge;
+
+    /// <summary>
     /// まとめて戦術にかかる宝石数
     /// </summary>
     [SerializeField]
