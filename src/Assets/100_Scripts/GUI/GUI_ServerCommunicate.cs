@@ -10,6 +10,9 @@ public partial class GUI_ServerCommunicate : SingletonMonoBehaviour<GUI_ServerCo
 	private GUI_LoadB_ChangeText _loadingBar = null;
 
 	[SerializeField]
+	private UISprite _loading = null;
+
+	[SerializeField]
 	private UIButtonScale _simulateButton = null;
 
 	[SerializeField]
@@ -21,6 +24,9 @@ public partial class GUI_ServerCommunicate : SingletonMonoBehaviour<GUI_ServerCo
 	private evrovel.unity.kgCoroutineDelay _showWidgetCoroutine = null;
 	private evrovel.unity.kgCoroutineDelay _simulateCoroutine = null;
 
+	// 通信エラーのアラートを後で出すか (呼び出し側が自分で出す)
+	public bool isDelayAlertDisp;
+
 	private bool _communicating = false;
 	public bool communicating
 	{
@@ -28,7 +34,8 @@ public partial class GUI_ServerCommunicate : SingletonMonoBehaviour<GUI_ServerCo
 		set
 		{
 			_communicating = value;
-			_userActionEventSetting.lockFlag = (_communicating == false);
+			GUI_UserActionEventSetting.SetUseAction(_communicating == false);
+
 			if (_communicating == true)
 			{
 				if (_showWidgetCoroutine == null)
