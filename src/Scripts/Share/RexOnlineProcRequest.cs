@@ -323,7 +323,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 
             // コスト分のゴールドを減らす
             playerData.SetGold(playerData.gold - barracksData.LevelUpCost);
-            barracksData.StartLevelUp(RexOnlineProc.UnixTimeToSystemDate(Barracks.getLevelUpTime()) - barracksData.NecessareyLevelUpTime);
+            barracksData.StartLevelUp(RexOnlineProc.UnixTimeToSystemDate(Barracks.getLevelUpTime()));
             ShareFactoryDB.Instance.NotifyStartBarracksLevelUp();
 
             // ローカル通知追加
