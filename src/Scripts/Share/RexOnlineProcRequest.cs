@@ -797,6 +797,143 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
     {
         yield return Instance.StartCoroutine(Request<Battle>(() => Battle.setPvpStatus(Instance, (int)type), (code, result) => callback(result)));
     }
+
+    // 対人戦の終了を送る (pvpResult はサーバーの 0:負け 1:勝ち、相手は最後にマッチングした対戦)
+    private static IEnumerator EndPvpBattle(SharePlayerData playerData, SwipeBattle.PvPEndParam param, int pvpResult, Action<SwipeBattle.PvpEndResult, SERVER_BATTLE_CODE, SERVER_CODE> callback)
+    {
+        MachtPvPPlayer enemy = lastMatchPvpPlayer;
+        List<PvPTroopsListItem> troopsList = new List<PvPTroopsListItem>();
+        List<PvPTroopsConsumePopulationListItem> consumeList = new List<PvPTroopsConsumePopulationListItem>();
+        long consumePopulation = 0;
+        foreach (SwipeBattle.TroopsResult troops in param.troops)
+        {
+            TroopsData data = (troops != null) ? ShareTroopsDB.inst.GetTroopsDataByUid(troops.trpId) : null;
+            if (data == null)
+                continue;
+            long uIdx = GetuIdx(data.Uid, uIdxType.TROOPS);
+            troopsList.Add(new PvPTroopsListItem(uIdx, data.No, data.Level, data.SkillLevel, data.TownWeaponNo, data.LimitExceedCount));
+            consumeList.Add(new PvPTroopsConsumePopulationListItem(uIdx, troops.unitCost, 0));
+            consumePopulation += troops.unitCost;
+        }
+        List<PvPGuardianSkillListItem> guardianSkills = new List<PvPGuardianSkillListItem>();
+        for (int i = 0; i < enemy.guardianSkillListCnt; i++)
+        {
+            guardianSkills.Add(new PvPGuardianSkillListItem(enemy.guardianSkillList(i).skillNo));
+        }
+        // 戦ったウェーブ (相手の防衛部隊とこちらの結果)
+        List<PvPWavePlayDataListItem> waveList = new List<PvPWavePlayDataListItem>();
+        int destructWallCnt = 0;
+        for (int i = 0; i < param.fWaveCharaHp.Length && i < enemy.waveListCnt && param.fWaveCharaHp[i].fm_time > 0; i++)
+        {
+            SwipeBattle.WaveResult wave = param.fWaveCharaHp[i];
+            PvPWaveListItem defense = enemy.waveList(i);
+            int waveResult = (wave.fm_result == 1) ? 1 : 0;
+            destructWallCnt += waveResult;
+            waveList.Add(new PvPWavePlayDataListItem(wave.fm_time, wave.SkillNum, wave.fm_castle_gauge, defense.type,
+                defense.troopsNo1, defense.troopsLvl1, defense.spAttackLvl1, defense.weaponNo1, defense.troopsLimitBreakCnt1,
+                defense.troopsNo2, defense.troopsLvl2, defense.spAttackLvl2, defense.weaponNo2, defense.troopsLimitBreakCnt2,
+                defense.troopsNo3, defense.troopsLvl3, defense.spAttackLvl3, defense.weaponNo3, defense.troopsLimitBreakCnt3,
+                defense.troopsNo4, defense.troopsLvl4, defense.spAttackLvl4, defense.weaponNo4, defense.troopsLimitBreakCnt4,
+                defense.troopsNo5, defense.troopsLvl5, defense.spAttackLvl5, defense.weaponNo5, defense.troopsLimitBreakCnt5,
+                enemy.guardianBossNo, enemy.guardianAttack, enemy.guardianHp, (int)enemy.guardianSpeed, wave.fm_rampart_vitality, waveResult,
+                consumeList, guardianSkills));
+        }
+        EndPvPBattleParam endParam = new EndPvPBattleParam(enemy.pvpId, enemy.publicUserId, Generic.OffenseParty.MainPartyNo, pvpResult, param.fm_clear_time,
+            param.fm_castle_damage, consumePopulation, destructWallCnt, waveList, troopsList);
+
+        yield return Instance.StartCoroutine(Request<Battle>(() => Battle.endPvpBattle(Instance, endParam), (code, result) => {
+            if (code != 0)
+            {
+                callback(null, (SERVER_BATTLE_CODE)code, result);
+                return;
+            }
+            // 獲得したゴールドと経験値を反映する
+            PvPBattleResult battleResult = Battle.getPvPBattleResult();
+            playerData.SetGold(battleResult.goldTotal);
+            for (int i = 0; i < battleResult.troopsListCnt; i++)
+            {
+                PvPBattleTroopsResultListItem item = battleResult.troopsList(i);
+                TroopsData data = ShareTroopsDB.inst.GetTroopsDataByUid(GetRefIndex(item.uTroopsIdx, uIdxType.TROOPS));
+                if (data == null)
+                    continue;
+                data.Exp = item.expTotal;
+                data.Level = item.lvl;
+            }
+            callback(new SwipeBattle.PvpEndResult(), SERVER_BATTLE_CODE.OK, result);
+        }));
+    }
+
+    // 対人戦の終了
+    public static IEnumerator PvP_EndBattle(SharePlayerData playerData, SwipeBattle.PvPEndParam param, Action<SwipeBattle.PvpEndResult, SERVER_BATTLE_CODE, SERVER_CODE> callback)
+    {
+        yield return Instance.StartCoroutine(EndPvpBattle(playerData, param, (param.fm_result == 1) ? 1 : 0, callback));
+    }
+
+    // 対人戦の中止 (負けとして送る)
+    public static IEnumerator PvP_CancelBattle(SharePlayerData playerData, SwipeBattle.PvPEndParam param, Action<SwipeBattle.PvpEndResult, SERVER_BATTLE_CODE, SERVER_CODE> callback)
+    {
+        yield return Instance.StartCoroutine(EndPvpBattle(playerData, param, 0, callback));
+    }
+    #endregion
+
+    #region ガチャ
+    // ガチャ一覧の取得
+    public static IEnumerator Gacha_GetGacaData(Action<GachaData[], SERVER_CODE> callback)
+    {
+        yield return Instance.StartCoroutine(Request<WebAPI>(() => WebAPI.getGachaList(Instance), (code, result) => {
+            GachaData[] gachaData = null;
+            if (code == 0)
+            {
+                List<object> list = WebAPI.getResponseKeyList("gachaList");
+                gachaData = new GachaData[list.Count];
+                for (int i = 0; i < gachaData.Length; i++)
+                {
+                    Dictionary<string, object> item = (Dictionary<string, object>)list[i];
+                    gachaData[i] = new GachaData((GACHA_TYPE)JSONSupport.getInt(item, "gachaType"), JSONSupport.getInt(item, "gachaNo"),
+                                                 (GACHA_CONSUME_PT_TYPE)JSONSupport.getInt(item, "consumePtType"), JSONSupport.getInt(item, "pt1Draw"),
+                                                 JSONSupport.getInt(item, "pt10Draw"), JSONSupport.getString(item, "linkName"), JSONSupport.getString(item, "poolName"));
+                }
+            }
+            callback(gachaData, result);
+        }));
+    }
+
+    // ガチャを回す (引いた部隊・アイテムは所持データの取り直しで届く)
+    public static IEnumerator Gacha_ExecGacha(GachaData gachaData, int gachaNum, Action<TurnGachaData[], ReceivedItemInformation[], SERVER_CASTLE_CODE, SERVER_CODE> callback)
+    {
+        int serverCode = 0;
+        SERVER_CODE serverResult = SERVER_CODE.OK;
+        TurnGachaData[] turnGachaData = null;
+        ReceivedItemInformation[] receivedItems = null;
+        yield return Instance.StartCoroutine(Request<WebAPI>(() => WebAPI.turnGacha(Instance, gachaData.GachaId, (int)gachaData.ConsumePtType, gachaNum), (code, result) => {
+            serverCode = code;
+            serverResult = result;
+            if (code != 0)
+                return;
+            List<object> troopsList = WebAPI.getResponseKeyList("troopsList");
+            turnGachaData = new TurnGachaData[troopsList.Count];
+            for (int i = 0; i < turnGachaData.Length; i++)
+            {
+                Dictionary<string, object> item = (Dictionary<string, object>)troopsList[i];
+                turnGachaData[i] = new TurnGachaData(JSONSupport.getInt(item, "troopsNo"), (RARITY)JSONSupport.getInt(item, "rarity"),
+                                                     JSONSupport.getInt(item, "isEquipWeapon") != 0, JSONSupport.getInt(item, "limitBreakCnt"));
+            }
+            List<object> itemList = WebAPI.getResponseKeyList("itemList");
+            receivedItems = new ReceivedItemInformation[itemList.Count];
+            for (int i = 0; i < receivedItems.Length; i++)
+            {
+                Dictionary<string, object> item = (Dictionary<string, object>)itemList[i];
+                receivedItems[i] = new ReceivedItemInformation((RECEIVED_ITEM_TYPE)JSONSupport.getInt(item, "itemType"), JSONSupport.getInt(item, "itemNo"),
+                                                               JSONSupport.getInt(item, "itemLvl"), JSONSupport.getInt(item, "limitBreakCnt"));
+            }
+            receivedItems = ReceivedItemInformation.Sort(receivedItems);
+        }));
+
+        if (serverCode == 0 && serverResult == SERVER_CODE.OK)
+            yield return Instance.StartCoroutine(SetupPlayerProperties(result => serverResult = result));
+
+        callback(turnGachaData, receivedItems, (SERVER_CASTLE_CODE)serverCode, serverResult);
+    }
     #endregion
 
     #region 錬成
