@@ -824,4 +824,188 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         callback(new GuardianData(0, info.bossNo, param), SERVER_PLANT_CODE.OK, serverResult);
     }
     #endregion
+
+    #region 対人戦の履歴・ランキング
+    // 対人戦の部隊データ (No が 0 なら未設定)
+    private static TroopsData ToPvpTroopsData(int no, int level, int skillLevel, int weaponNo, int limitBreakCnt)
+    {
+        if (no == 0)
+            return null;
+        TroopsData data = new TroopsData(no);
+        data.Level = level;
+        data.SkillLevel = skillLevel;
+        data.LimitExceedCount = limitBreakCnt;
+        data.EquipWeapon(weaponNo);
+        return data;
+    }
+
+    // 受け取った履歴を履歴データにする (勝敗の詳細が無ければ勝ち負けから)
+    private static PvpHistoryData ToPvpHistoryData(PVP_TYPE type, PvPHistListItem item)
+    {
+        TroopsData[] attackTroops = new TroopsData[] {
+            ToPvpTroopsData(item.leaderTroopsNo, item.leaderTroopsLvl, item.leaderTroopsSpAttackLvl, item.leaderTroopsWeaponNo, item.leaderTroopsLimitBreakCnt),
+            ToPvpTroopsData(item.troopsNo1, item.troopsLvl1, item.troopsSpAttackLvl1, item.troopsWeaponNo1, item.troopsLimitBreakCnt1),
+            ToPvpTroopsData(item.troopsNo2, item.troopsLvl2, item.troopsSpAttackLvl2, item.troopsWeaponNo2, item.troopsLimitBreakCnt2),
+            ToPvpTroopsData(item.troopsNo3, item.troopsLvl3, item.troopsSpAttackLvl3, item.troopsWeaponNo3, item.troopsLimitBreakCnt3),
+            ToPvpTroopsData(item.troopsNo4, item.troopsLvl4, item.troopsSpAttackLvl4, item.troopsWeaponNo4, item.troopsLimitBreakCnt4) };
+        int breakthroughCount = 0;
+        PvpHistoryData.DefenseData[] defenses = new PvpHistoryData.DefenseData[item.waveListCnt];
+        for (int i = 0; i < defenses.Length; i++)
+        {
+            PvPWaveListItem wave = item.waveList(i);
+            TroopsData[] troops = new TroopsData[] {
+                ToPvpTroopsData(wave.troopsNo1, wave.troopsLvl1, wave.spAttackLvl1, wave.weaponNo1, wave.troopsLimitBreakCnt1),
+                ToPvpTroopsData(wave.troopsNo2, wave.troopsLvl2, wave.spAttackLvl2, wave.weaponNo2, wave.troopsLimitBreakCnt2),
+                ToPvpTroopsData(wave.troopsNo3, wave.troopsLvl3, wave.spAttackLvl3, wave.weaponNo3, wave.troopsLimitBreakCnt3),
+                ToPvpTroopsData(wave.troopsNo4, wave.troopsLvl4, wave.spAttackLvl4, wave.weaponNo4, wave.troopsLimitBreakCnt4),
+                ToPvpTroopsData(wave.troopsNo5, wave.troopsLvl5, wave.spAttackLvl5, wave.weaponNo5, wave.troopsLimitBreakCnt5) };
+            PvpHistoryData.AttackRate rate = new PvpHistoryData.AttackRate(0, 0, 0, 0, 0, 0, 0);
+            for (int j = 0; j < wave.unitAttackRatioListCnt; j++)
+            {
+                PvPUnitAttackRatioListItem ratio = wave.unitAttackRatioList(j);
+                if (0 <= ratio.unitType && ratio.unitType < rate.typeRates.Length)
+                    rate.typeRates[ratio.unitType] = ratio.attackRatio / 100f;
+            }
+            defenses[i] = new PvpHistoryData.DefenseData(troops, null, wave.type, 0, 0, 0, rate);
+            defenses[i].obliterationTime = wave.wallBreakTime;
+            defenses[i].spGuardCount = wave.spSkillCnt;
+            // 攻撃側がウェーブに勝った = 防衛ラインを突破された
+            if (wave.waveResult != 0)
+                breakthroughCount++;
+        }
+        PVP_ATTACK_RESULT attackResult = (item.offPvpResultDetail != 0) ? (PVP_ATTACK_RESULT)item.offPvpResultDetail : ((item.offPvpResult != 0) ? PVP_ATTACK_RESULT.WINNING : PVP_ATTACK_RESULT.LOSING);
+        PVP_DEFENSE_RESULT defenseResult = (item.defPvpResultDetail != 0) ? (PVP_DEFENSE_RESULT)item.defPvpResultDetail : ((item.defPvpResult != 0) ? PVP_DEFENSE_RESULT.DEFENDER : PVP_DEFENSE_RESULT.ONE_STEP);
+        bool isWin = (type == PVP_TYPE.DEFENSE) ? item.defPvpResult != 0 : item.offPvpResult != 0;
+        PvpHistoryData data = new PvpHistoryData(type, item.isNew != 0, isWin, item.userName, defenseResult, attackResult, item.rankingPt, UnixTimeToSystemDate(item.date),
+                                                 0, 0, 0, item.rankingPt, false, false, false, 0, 0, 0, attackTroops, 0, defenses);
+        data.attackRank = item.offNationRank;
+        data.defenseRank = item.defNationRank;
+        data.attackRanking = item.offRankingRank;
+        data.defenseRanking = item.defRankingRank;
+        data.battleTime = item.elapseTime;
+        data.breakthroughCount = breakthroughCount;
+        return data;
+    }
+
+    // 対人戦の履歴 (防衛・攻撃) の取得
+    public static IEnumerator PvP_GetHistories(Action<PvpHistoryData[], PvpHistoryData[], SERVER_CODE> callback)
+    {
+        yield return Instance.StartCoroutine(Request<Battle>(() => Battle.getPvpHist(Instance), (code, result) => {
+            if (code != 0)
+            {
+                callback(null, null, result);
+                return;
+            }
+            PvPHistory hist = Battle.getPvpHistResult();
+            PvpHistoryData[] defenses = new PvpHistoryData[hist.defenseHistListCnt];
+            for (int i = 0; i < defenses.Length; i++)
+                defenses[i] = ToPvpHistoryData(PVP_TYPE.DEFENSE, hist.defenseHistList(i));
+            PvpHistoryData[] attacks = new PvpHistoryData[hist.offenseHistListCnt];
+            for (int i = 0; i < attacks.Length; i++)
+                attacks[i] = ToPvpHistoryData(PVP_TYPE.ATTACK, hist.offenseHistList(i));
+            callback(defenses, attacks, result);
+        }));
+    }
+
+    // 受け取ったフィルターのリストをフィルターにする
+    private static PvpFilter[] ToPvpFilters(int count, Func<int, PvPFilterListItem> getItem)
+    {
+        PvpFilter[] filters = new PvpFilter[count];
+        for (int i = 0; i < count; i++)
+        {
+            PvPFilterListItem item = getItem(i);
+            filters[i] = new PvpFilter(item.type, item.dispName);
+            filters[i].filterId = item.id;
+        }
+        return filters;
+    }
+
+    // 受け取ったランキング情報をランキング情報にする
+    private static PvpRankingInformation ToPvpRankingInformation(PvPRanking ranking)
+    {
+        PvpRewardData[] rewards = new PvpRewardData[ranking.pointRewardListCnt];
+        for (int i = 0; i < rewards.Length; i++)
+        {
+            PvPPointRewardListItem point = ranking.pointRewardList(i);
+            PvpRewardItem[] items = new PvpRewardItem[point.rewardListCnt];
+            for (int j = 0; j < items.Length; j++)
+            {
+                PvPRewardListItem reward = point.rewardList(j);
+                items[j] = new PvpRewardItem((PVP_REWARD_TYPE)reward.type, reward.no, reward.cnt, j);
+                items[j].crystalLv = reward.lvl;
+            }
+            rewards[i] = new PvpRewardData(point.point, items);
+        }
+        PvpRankingType[] types = new PvpRankingType[ranking.rankingTypeListCnt];
+        for (int i = 0; i < types.Length; i++)
+        {
+            PvPRankingTypeListCntItem type = ranking.rankingTypeList(i);
+            PvpRankingFilter[] rankFilters = new PvpRankingFilter[type.rankFilterListCnt];
+            for (int j = 0; j < rankFilters.Length; j++)
+            {
+                PvPFilterListItem item = type.rankFilterList(j);
+                rankFilters[j] = new PvpRankingFilter(PVP_FETCH_TYPE.SELF, item.type, item.dispName);
+                rankFilters[j].filterId = item.id;
+            }
+            types[i] = new PvpRankingType(type.rankingType, type.rankingTypeName, type.defaultFilter, rankFilters,
+                                          ToPvpFilters(type.filterList1Cnt, type.rankFilterList1), ToPvpFilters(type.filterList2Cnt, type.rankFilterList2),
+                                          ToPvpFilters(type.filterList3Cnt, type.rankFilterList3), type.defaultFilter, type.defaultFilterId);
+        }
+        PvpRankingInformation info = new PvpRankingInformation(ranking.rankingId, ranking.isExec == 1, UnixTimeToSystemDate(ranking.startDate), UnixTimeToSystemDate(ranking.endDate), 0, string.Empty,
+                                                               new PvpRewardInformation(ranking.rankingRewardUrl, rewards), types, ranking.rankingPoint, 0, ranking.defaultRankingType);
+        info.lastResultUrl = ranking.lastResultUrl;
+        info.rank = ranking.rank;
+        return info;
+    }
+
+    // ランキング情報の取得 (開催中なら標準のランキング種別で自分の周りの順位も取得)
+    public static IEnumerator PvP_GetPvpRankingInfo(Share.Action<PvpRankingInformation, PvpRankingData[], int, SERVER_PVP_CODE, SERVER_CODE> callback)
+    {
+        int serverCode = 0;
+        SERVER_CODE serverResult = SERVER_CODE.OK;
+        yield return Instance.StartCoroutine(Request<Battle>(() => Battle.getPvpRanking(Instance), (code, result) => { serverCode = code; serverResult = result; }));
+        if (serverCode != 0)
+        {
+            callback(null, null, -1, (SERVER_PVP_CODE)serverCode, (serverCode == (int)SERVER_PVP_CODE.PVP_NOT_USER) ? SERVER_CODE.OK : serverResult);
+            yield break;
+        }
+        PvpRankingInformation info = ToPvpRankingInformation(Battle.getPvpRankingResult());
+        if (!info.isActive || info.rankingType.Length == 0)
+        {
+            callback(info, new PvpRankingData[0], 0, SERVER_PVP_CODE.OK, serverResult);
+            yield break;
+        }
+        PvpRankingType type = info.GetDefaultRankingType();
+        PvpGetRankingPostData postData = new PvpGetRankingPostData();
+        postData.rankingId = info.seasonId;
+        postData.rankingType = type.rankingTypeId;
+        postData.FilterType = type.defaultFilterCategory;
+        postData.FilterId = type.defaultFilterId;
+        postData.fetchType = PVP_FETCH_TYPE.SELF;
+        postData.Paging = 100;
+        yield return Instance.StartCoroutine(PvP_GetPvpRankingData(postData, (list, startIdx, selfIdx, pvpCode, result) => callback(info, list, Mathf.Max(0, selfIdx), pvpCode, result)));
+    }
+
+    // ランキングの取得 (フィルター/スクロール時)
+    public static IEnumerator PvP_GetPvpRankingData(PvpGetRankingPostData postData, Share.Action<PvpRankingData[], int, int, SERVER_PVP_CODE, SERVER_CODE> callback)
+    {
+        yield return Instance.StartCoroutine(Request<Battle>(() => Battle.getPvpRankingDetail(Instance, postData.rankingId, postData.rankingType, postData.rankingFilterId, (int)postData.fetchType,
+            postData.FilterType, postData.FilterId, postData.StartIdx, postData.Paging), (code, result) => {
+            if (code != 0)
+            {
+                callback(null, -1, -1, (SERVER_PVP_CODE)code, (code == (int)SERVER_PVP_CODE.PVP_NOT_USER) ? SERVER_CODE.OK : result);
+                return;
+            }
+            PvPRankingDetail detail = Battle.getPvpRankingDetailResult();
+            PvpRankingData[] list = new PvpRankingData[detail.rankingListCnt];
+            for (int i = 0; i < list.Length; i++)
+            {
+                PvPRankingDetailListItem item = detail.rankingList(i);
+                list[i] = new PvpRankingData(item.publicUserId, item.ranking, item.rankingPoint, item.userName, item.nationRank, item.leaderTroopsNo, item.isSelf != 0);
+            }
+            int selfIdx = (postData.fetchType == PVP_FETCH_TYPE.SELF) ? evrovel.unity.linq.kgLinq.kgIndexOf(list, (v) => v.viewFlag) : 0;
+            callback(list, detail.startIdx, selfIdx, SERVER_PVP_CODE.OK, result);
+        }));
+    }
+    #endregion
 }
