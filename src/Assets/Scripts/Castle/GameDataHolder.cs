@@ -2114,4 +2114,17 @@ public partial class GameDataHolder
 		GuardianParameterInformation param = new GuardianParameterInformation(info.element, info.baseHP, info.baseATK, info.baseRUN, info.personarity, false, new int[4], GuardianAdjustmentInformation.NewRand(), info.guardianType);
 		defenseDB.guardianDataSet = new GuardianData[] { new GuardianData(1, info.guardianNo, param) };
 	}
+
+	/// <summary>
+	/// 城壁の追加HP (城壁に置いたガーディアンの補正込みHP。兵士を置いた城壁は0)
+	/// </summary>
+	public int CalcCastleWallAdditionHp(CastleWallInformation wallData, int wallLevel)
+	{
+		if (wallData == null || !wallData.isGuardian)
+		{
+			return 0;
+		}
+		GuardianData guardian = wallData.getGuardianData();
+		return (guardian != null) ? guardian.ParamInfo.ParamFixedHp : 0;
+	}
 }
