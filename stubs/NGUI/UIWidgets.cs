@@ -58,6 +58,7 @@ public class UISprite : UIWidget
 	public float fillAmount = 1f;
 	public int spriteIndex;
 	public Material material => atlas != null ? atlas.material : null;
+	public UISpriteData GetAtlasSprite() => atlas != null ? atlas.spriteList.Find(s => s.name == spriteName) : null;
 }
 
 public class UITexture : UIWidget

@@ -83,7 +83,7 @@ public partial class GUI_TownB_ItemInfoViewS : MonoBehaviour
 		storeNum = num;
 		setRarity(parameter.rarity);
 		setItemType(Share.ITEM_TYPE.WEAPON);
-		_icon.spriteName = GUI_SpriteName.instance.GetWeaponIcon(parameter.iconNo);
+		_icon.spriteName = GUI_SpriteName.instance.GetWeaponIcon(parameter.type);
 		_new.gameObject.SetActive(hasNew && (ShareFlagDB.instance.IsNewWeapon(parameter.id)));
 	}
 
@@ -108,7 +108,7 @@ public partial class GUI_TownB_ItemInfoViewS : MonoBehaviour
 		if(hasNum) storeNum = 1;
 		else setStoreNum(-1);
 
-		_lvLabel.text = "Lv"+parameter.level;
+		_lvLabel.text = "Lv"+parameter.requireFactoryLevel;
 		setItemType(Share.ITEM_TYPE.CRYSTAL);
 		setRarity(guard.RareList);
 		_icon.spriteName = GUI_SpriteName.instance.GetCrystalIcon(guard.element);
@@ -167,7 +167,7 @@ public partial class GUI_TownB_ItemInfoViewS : MonoBehaviour
 
 	public void setRecipe(Share.WeaponRecipeParameterInformation parameter, bool isPade)
 	{
-		setWeapon(parameter.weapon, Share.SUCCESS_GRADE.NORMAL, -1, true);
+		setWeapon(parameter.recipeCrystal, Share.SUCCESS_GRADE.NORMAL, -1, true);
 		_new.gameObject.SetActive(isPade);
 	}
 

@@ -67,7 +67,7 @@ public partial class GUI_TownB_GuardianStatus : GUI_TownB_Contents
             if(data != null)
             {
                 name.text = data.skill_name;
-                text.text = data.FormattedText(guardian.model.param.guardian_level);
+                text.text = data.FormattedText(1); // ガーディアンにレベルが無いのでレベル１の効果値
             }
             else
             {

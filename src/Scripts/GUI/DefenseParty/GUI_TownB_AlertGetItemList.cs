@@ -36,7 +36,7 @@ public partial class GUI_TownB_AlertGetItemListItem : MonoBehaviour
 	{
 		get
 		{
-			return this.lbl.leftPosition;
+			return edgeX(this.lbl, 0f);
 		}
 	}
 
@@ -44,8 +44,33 @@ public partial class GUI_TownB_AlertGetItemListItem : MonoBehaviour
 	{
 		get
 		{
-			return this.itemNum.rightPosition;
+			return edgeX(this.itemNum, 1f);
 		}
+	}
+
+	//!< 名前ラベルの幅 (一覧の最大に揃える)
+	public float resourceWidth
+	{
+		get
+		{
+			return this.lbl.width;
+		}
+	}
+
+	//!< 個数ラベルの幅 (一覧の最大に揃える)
+	public float descriptionWidth
+	{
+		get
+		{
+			return this.itemNum.width;
+		}
+	}
+
+	//!< ウィジェットの左端(side=0)・右端(side=1)の位置 (位置・幅・ピボットから)
+	private static float edgeX(UIWidget widget, float side)
+	{
+		float pivotX = (int)widget.pivot % 3 * 0.5f;
+		return widget.transform.localPosition.x + widget.width * (side - pivotX);
 	}
 
 	public int itemInfoOffset
@@ -93,7 +118,7 @@ public partial class GUI_TownB_AlertGetItemListItem : MonoBehaviour
 			case Share.RECEIVED_ITEM_TYPE.TROOPS:
 			{
 				Share.TroopsInformation troopsInfoByNo = ShareTroopsDB.inst.GetTroopsInfoByNo(item.no);
-				itemName = troopsInfoByNo.profile.name;
+				itemName = troopsInfoByNo.Name;
 				this.setTroops(troopsInfoByNo);
 				break;
 			}

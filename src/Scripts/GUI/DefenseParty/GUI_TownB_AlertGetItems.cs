@@ -17,6 +17,9 @@ public partial class GUI_TownB_AlertGetItems : GUI_TownB_AlertContentBase
 
 	private string numFormat;
 
+	// ウィンドウを内容に合わせて伸縮するか (一覧は固定の大きさで出す)
+	private bool isAutoResize;
+
 	private Action onClose = delegate
 	{
 	};
