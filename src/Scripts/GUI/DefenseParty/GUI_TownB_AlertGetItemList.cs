@@ -118,7 +118,7 @@ public partial class GUI_TownB_AlertGetItemListItem : MonoBehaviour
 			case Share.RECEIVED_ITEM_TYPE.TROOPS:
 			{
 				Share.TroopsInformation troopsInfoByNo = ShareTroopsDB.inst.GetTroopsInfoByNo(item.no);
-				itemName = troopsInfoByNo.Name;
+				itemName = troopsInfoByNo.ParamInfo.GetTroopsLevel1Data().Name;
 				this.setTroops(troopsInfoByNo);
 				break;
 			}

@@ -276,7 +276,7 @@ public partial class GUI_TownB_GetItem : GUI_TownB_AlertContentBase
 		UIWidget widget		= _smallUnitView.GetComponent<UIWidget>();
 		int windowHeight	= _unitLayout.windowH;
 
-		updateView(_info, _data.Name, _getCount, "体", _unitLayout, view, widget.width, ref windowHeight);
+		updateView(_info, _data.ParamInfo.GetTroopsLevel1Data().Name, _getCount, "体", _unitLayout, view, widget.width, ref windowHeight);
 
 		show(720, windowHeight);
 	}

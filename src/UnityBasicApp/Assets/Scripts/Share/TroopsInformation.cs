@@ -34,19 +34,6 @@ namespace Share
 		/// </summary>
 		public int AcquisitionOrder;
 		
-		/// <summary>
-		/// 兵士名
-		/// </summary>
-		[SerializeField]
-		private string		m_name;
-		
-		/// <summary>
-		/// 兵士名
-		/// </summary>
-		public string Name	{
-			get { return m_name;		}
-			}
-		
 		public TroopsInformation()
 		{
 			m_paramInfo = new TroopsParameterInformation();
