@@ -983,7 +983,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         postData.FilterId = type.defaultFilterId;
         postData.fetchType = PVP_FETCH_TYPE.SELF;
         postData.Paging = 100;
-        yield return Instance.StartCoroutine(PvP_GetPvpRankingData(postData, (list, startIdx, selfIdx, pvpCode, result) => callback(info, list, Mathf.Max(0, selfIdx), pvpCode, result)));
+        yield return Instance.StartCoroutine(PvP_GetPvpRankingData(postData, (list, startIdx, selfIdx, pvpCode, result) => callback(info, list ?? new PvpRankingData[0], Mathf.Max(0, selfIdx), pvpCode, result)));
     }
 
     // ランキングの取得 (フィルター/スクロール時)
