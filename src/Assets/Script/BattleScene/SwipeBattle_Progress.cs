@@ -21,6 +21,13 @@ public partial class SwipeBattle : MonoBehaviour
 	public GameObject[] mcPreviewDefenceGeneral = new GameObject[5];	// 防衛プレビュー: 城壁ごとの守備武将の表示
 	public GameObject[] mcPreviewWallGeneral = new GameObject[5];		// 防衛プレビュー: 城壁ごとの罠武将の表示
 	private List<UnitBase> mStandbyUnits = new List<UnitBase>();		// 偵察中に待機状態で出したユニット
+	private int mGiveUpCount = 0;					// 降参した回数
+	private bool mbSortieSplit = false;				// 出撃ゲージを部隊ごとに分けて使うか
+	private int mnUnitListStatusMode = 0;			// 武将リストの表示モード(0:通常)
+	private int mSendBattleStart = 0;				// バトル開始までの残り秒数
+	private SoldierSkillStatus[] mSoldierSkillStatus = new SoldierSkillStatus[0];	// 武将ごとのSPチャージ状態
+	private int mnBenchChargeRate = 0;				// 指揮官のSPチャージ量
+	private int mnDeckChargeRate = 0;				// 副官のSPチャージ量
 
 	/// <summary>
 	/// ゲーム状態を設定
@@ -168,6 +175,7 @@ public partial class SwipeBattle : MonoBehaviour
 			if(!IsBattleEnded())
 			{
 				CalcLostPopulation();			//再起動や進行で生存判定が取れないので先に
+				mGiveUpCount++;
 				SetEnableTacticsPowerUp(false);	//戦術維持防止
 				GameDataHolder.Instance.mSPReqreshDebuff = false;
 				GameSet(GameStat.WaitLoading);
@@ -188,14 +196,54 @@ public partial class SwipeBattle : MonoBehaviour
 	        yield return null;
 	    }
 		RexOnlineProc.Instance.PvpBattleEndAsync(Share.SERVER_BATTLE_CODE.LOSE, 
-		                                  mcPlayer.GetLimitCost() - mnLeftCost, 
-		                                  mcPlayer.mGiveUpCount,
+		                                  (long)(mStartPopulation - mPopulation), 
+		                                  mGiveUpCount,
 		                                  GetDamagePoint(0), GetDamagePoint(1),
-		                                  OnPvpResultAsyncCallBack, -1,
-		                                  mnBattleType,
+		                                  PvpEndResultCallback, -1,
+		                                  (int)BattleType,
 		                                  prm);
-		bWaitCallBack = true;
+		isServerResponded = false;
 		StartCoroutine("BattleEndSetEndTime");
+	}
+
+	/// <summary>
+	/// 陣営ごとの与ダメージ(0:自軍の部隊が与えた分、1:敵がキングに与えた分)
+	/// </summary>
+	private int GetDamagePoint(int playerNumber)
+	{
+		int damage = 0;
+		if (playerNumber == PLAYER_TEAM)
+		{
+			foreach (WaveResult wave in m_PvPEndParam.fWaveCharaHp)
+			{
+				foreach (CharaResult chara in wave.fm_chara)
+				{
+					damage += chara.fm_damage;
+				}
+			}
+		}
+		else
+		{
+			SwipeKing king = GetKing();
+			damage = (int)(king.GetMaxVitality() - king.GetVitality());
+		}
+		return damage;
+	}
+
+	/// <summary>
+	/// 失った人口を消費人口に加える(残りの人口と生き残っている部隊の分は失わない)
+	/// </summary>
+	private void CalcLostPopulation()
+	{
+		double keptPopulation = mPopulation + mSortiePopulation;
+		foreach (UnitBase unit in GetUnitList(a => a.PlayerNumber == PLAYER_TEAM && a.IsSoldier() && !a.IsDead() && !a.IsEffectUnit()))
+		{
+			if (unit.UnitIndex < PlayerData.Count && PlayerData[unit.UnitIndex].mTroopData != null)
+			{
+				keptPopulation += PlayerData[unit.UnitIndex].mTroopData.TownSortieGauge;
+			}
+		}
+		mSpentPopulation += mStartPopulation - keptPopulation;
 	}
 
     #region 出撃部隊編成関係
@@ -206,7 +254,7 @@ public partial class SwipeBattle : MonoBehaviour
     {
 		List<UnitBase> soldiers = GetUnitList(a => a.PlayerNumber == 0 && a.IsSoldier() && !a.IsEffectUnit());
 
-		if (soldiers.Count == 0 && !bFinishFlg && Tutorial == null)
+		if (soldiers.Count == 0 && !IsBattleEnded() && Tutorial == null)
 		{
 			//変更
 			ShareFactoryDB.Instance.GetCastleData().SelectedTroopsPartyIndex++;
@@ -219,8 +267,8 @@ public partial class SwipeBattle : MonoBehaviour
 			InitParty();
 			
 			//再計算
-			mnLeftCost = mLimitCost;
-			GUI_Battle.mCost = mnLeftCost;
+			mPopulation = mStartPopulation;
+			GUI_Battle.liveNum = (long)mPopulation;
 			
 			//部隊ひとつ分だけ配置
 			mbSortieSplit = false;
@@ -242,6 +290,51 @@ public partial class SwipeBattle : MonoBehaviour
 		sow.SendOrder(SENDORDER_TYPE.PARTY_CHANGE);
 
 		yield break;
+	}
+
+	/// <summary>
+	/// 選択中の出撃部隊から武将データと武将ボタンを作り直す
+	/// </summary>
+	private void InitParty()
+	{
+		TroopsPartyInformation party = ShareTroopsDB.inst.GetParties()[ShareFactoryDB.Instance.GetCastleData().SelectedTroopsPartyIndex];
+		List<GUI_BattleB_Properties.TroopsSetData> troopsSetData = new List<GUI_BattleB_Properties.TroopsSetData>();
+		PlayerData.Clear();
+		foreach (int uid in party.GetTroopsUids())
+		{
+			PlayerGeneralData data = new PlayerGeneralData();
+			data.Index = PlayerData.Count;
+			data.mTroopData = ShareTroopsDB.inst.GetTroopsDataByUid(uid);
+			if (data.mTroopData != null)
+			{
+				data.generalParameter = gameData.GetGeneralParameter(data.mTroopData.No);
+				gameData.GetGeneralLevelParameter(data.generalParameter.LevelType, data.mTroopData.Level, out data.generalLevelParameter, true);
+			}
+			PlayerData.Add(data);
+			troopsSetData.Add(new GUI_BattleB_Properties.TroopsSetData(data.mTroopData));
+		}
+
+		mSoldierSkillStatus = new SoldierSkillStatus[PlayerData.Count];
+		for (int i = 0; i < mSoldierSkillStatus.Length; i++)
+		{
+			mSoldierSkillStatus[i] = new SoldierSkillStatus();
+		}
+		GUI_BattleB_UnitSlots = GUI_Battle.SetTroopsData(troopsSetData.ToArray());
+	}
+
+	/// <summary>
+	/// 出撃順(部隊のいる武将の並び)を作り直す
+	/// </summary>
+	private void RefreshOrder()
+	{
+		sortieOrderList.Clear();
+		foreach (PlayerGeneralData data in PlayerData)
+		{
+			if (data.mTroopData != null)
+			{
+				sortieOrderList.Add(data.Index);
+			}
+		}
 	}
     #endregion
 
@@ -738,7 +831,7 @@ public partial class SwipeBattle : MonoBehaviour
 		RefreshOrder();
 		SendOrderWindow sow = SendOrderWindow.Instance;
 		sow.SendOrder(SENDORDER_TYPE.USE_TACTICS, DIRECTION.LEFT_TO_RIGHT, myOrderList);//戦術を使った
-		mMyPlayerData.powerup = 1;
+		GUI_Battle.isAlreadyUsePowerUp = true;
 		
 		yield return new WaitForSeconds(waitSec);
 		
@@ -784,6 +877,15 @@ public partial class SwipeBattle : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// バトル開始までの残り秒数を設定する
+	/// </summary>
+	private void SetBattleStartCount(int count)
+	{
+		mSendBattleStart = count;
+		GUI_Battle.battleStartCountDownLabelValue = count;
+	}
+
 	public void OnClickTacticsPowerUpButton()
 	{
 		GameSet(GameStat.WaitCallBack);
@@ -821,7 +923,7 @@ public partial class SwipeBattle : MonoBehaviour
 
 		SendOrderWindow sow = SendOrderWindow.Instance;
 		sow.SendOrder(SENDORDER_TYPE.USE_TACTICS, DIRECTION.LEFT_TO_RIGHT, myOrderList);	//戦術を使った
-		mMyPlayerData.powerup = 1;
+		GUI_Battle.isAlreadyUsePowerUp = true;
 
 		yield return new WaitForSeconds(waitSec);
 
@@ -864,7 +966,7 @@ public partial class SwipeBattle : MonoBehaviour
 		RefreshOrder();
 
 		SendOrderWindow sow = SendOrderWindow.Instance;
-		mMyPlayerData.charge = 1;
+		GUI_Battle.isAlreadyUseSPCharge = true;
 		sow.SendOrder(SENDORDER_TYPE.USE_TACTICS, DIRECTION.LEFT_TO_RIGHT, myOrderList);//戦術を使った
 
 		yield return new WaitForSeconds(waitSec);
@@ -915,7 +1017,7 @@ public partial class SwipeBattle : MonoBehaviour
 			{
 				for(int i = 0; i < mSoldierSkillStatus.Length; i++)
 				{
-					if(mRestoreParamView[i].mRestoreData != null)
+					if(PlayerData[i].mTroopData != null)
 					{
 						AddSkillStatusIcon(i, SKILL_STATUS_ICON_TYPE.UP, 1000.0f);
 					}
@@ -939,14 +1041,14 @@ public partial class SwipeBattle : MonoBehaviour
 	{
 		GameDataHolder.Instance.mSPReqreshDebuff = flag;
 
-		for(int i = 0; i < mRestoreParamView.Count; i++)
+		for(int i = 0; i < PlayerData.Count; i++)
 		{
-			if(mRestoreParamView[i].mTroopsData != null)
+			if(PlayerData[i].mTroopData != null)
 			{
 				int value = 0;
 				if(flag)
 				{
-					value = mRestoreParamView[i].mChargeDefault;
+					value = PlayerData[i].mTroopData.SpecialAttackRecastComboCount;
 					mSoldierSkillStatus[i].mSpdMul = 1.0f;
 					mSoldierSkillStatus[i].mEnableCostCharge = true;
 				}
@@ -1034,6 +1136,15 @@ public partial class SwipeBattle : MonoBehaviour
 		public int GeneralNo;
 		public int Level;
 		public int LimitExceedCount;
+	}
+
+	/// <summary>
+	/// 武将ごとのSPチャージ状態
+	/// </summary>
+	private class SoldierSkillStatus
+	{
+		public float mSpdMul = 1.0f;			// チャージ速度の倍率
+		public bool mEnableCostCharge = true;	// チャージするか
 	}
 
 	/// <summary>

@@ -5,6 +5,7 @@ public class CommonData : ScriptableObject {
 	public const int BASE_MAX_TROOPS_NUM			= 900;
 	public const int BASE_MAX_ITEM_STORE_NUM		= 900;
 	public const int BASE_MAX_GUARDIAN_NUM			= 900;
+	public const int BattleMoveReadySec				= 30;	// 偵察戦術を使った時に延ばすバトル開始までの秒数
 	
 	public static string ASSETPATH					= "GameData/CommonDataAsset";
 	private static CommonData instance		 	= null;	//なるべくアクセスしないように

@@ -422,6 +422,7 @@ namespace Share
         MATCH_PVP_ALREADY = 170103,
         MATCH_PVP_OVER = 170104,
         MATCH_PVP_ESCAPE_ERR = 170105,
+        LOSE = 2,   // 敗北 (戦闘結果として送る)
     }
 
     public enum SERVER_CASTLE_CODE

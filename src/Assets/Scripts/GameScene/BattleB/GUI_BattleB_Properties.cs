@@ -259,6 +259,11 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
     public int coninueJewelCost;
 
     /// <summary>
+    /// 偵察戦術を使ったので、バトル開始時に全戦術の効果を掛ける
+    /// </summary>
+    public bool mbBattleStartAllBuff;
+
+    /// <summary>
     /// まとめて戦術にかかる宝石数
     /// </summary>
     [SerializeField]
