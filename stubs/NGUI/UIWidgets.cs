@@ -24,6 +24,8 @@ public class UIWidget : UIRect
 	public Color color = Color.white;
 	public int width = 100, height = 100, depth;
 	public Pivot pivot = Pivot.Center;
+	public float pivotOffset;
+
 	public override float alpha { get => color.a; set => color.a = value; }
 	public Vector2 localSize => new Vector2(width, height);
 	public void MarkAsChanged() { }
@@ -94,5 +96,6 @@ public class UIAtlas : MonoBehaviour
 	}
 }
 public class UISpriteData { public string name; public int x, y, width, height; }
-public class UISpriteAnimation : MonoBehaviour { }
+public class UISpriteAnimation : MonoBehaviour { public void Reset() { } }
+
 public class UIFont : MonoBehaviour { }
