@@ -230,22 +230,6 @@ public partial class SwipeBattle : MonoBehaviour
 		return damage;
 	}
 
-	/// <summary>
-	/// 失った人口を消費人口に加える(残りの人口と生き残っている部隊の分は失わない)
-	/// </summary>
-	private void CalcLostPopulation()
-	{
-		double keptPopulation = mPopulation + mSortiePopulation;
-		foreach (UnitBase unit in GetUnitList(a => a.PlayerNumber == PLAYER_TEAM && a.IsSoldier() && !a.IsDead() && !a.IsEffectUnit()))
-		{
-			if (unit.UnitIndex < PlayerData.Count && PlayerData[unit.UnitIndex].mTroopData != null)
-			{
-				keptPopulation += PlayerData[unit.UnitIndex].mTroopData.TownSortieGauge;
-			}
-		}
-		mSpentPopulation += mStartPopulation - keptPopulation;
-	}
-
     #region 出撃部隊編成関係
     /// <summary>
     ///「出撃部隊編成」ボタン押下時イベント
