@@ -259,6 +259,11 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
     public int coninueJewelCost;
 
     /// <summary>
+    /// 偵察戦術を使ったので、バトル開始時に全戦術の効果を掛ける
+    /// </summary>
+    public bool mbBattleStartAllBuff;
+
+    /// <summary>
     /// バトルから知らされる状態 (開始済み・必殺技終了・事前生成済み・読み込み中・タイマー表示・メッセージ表示・ゲージ停止・ボタンのロック)
     /// </summary>
     public bool isBattleStart;
