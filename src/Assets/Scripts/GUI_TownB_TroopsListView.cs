@@ -119,7 +119,7 @@ public class GUI_TownB_TroopsListView : IDisposable , IGUI_TownB_TroopsListView 
 			// 売却時など表示しない要素は処理を飛ばす.
 			if (GetType () != typeof(GUI_TownB_SelectSellTroopsListView) &&
 				GetType () != typeof(GUI_TownB_SelectCombineTroopsListView)) {
-				box.selected = data.selected;
+				box.selected = _equipTroopsUid.Contains(data.Uid);
 			}
 
             // 武器選択時の場合.

@@ -13,7 +13,7 @@ public partial class GUI_TownB_QuestButton : MonoBehaviour
     public UIButton uiButton;
     [SerializeField] UILabel questNameLbl;
     [SerializeField] UISprite worldTypeSprite;
-    [SerializeField] UISprite statusSprite;
+    [SerializeField] protected UISprite statusSprite;
     [SerializeField] UILabel staminaCostLbl;
     [SerializeField] UILabel remainTimeLbl;
     [SerializeField] UISprite questTypeSprite;

@@ -492,6 +492,8 @@ public partial class SwipeBattle : MonoBehaviour
 	public float NewCameraFOV;
 
 	public bool isTitleBattle = false;				// タイトル画面のデモバトル(敵のHPゲージを出さない)
+	public bool LoadFinished = false;				// 戦闘の読み込みが終わった(読み込み画面を閉じてよい)
+	public bool IsSetPauseWindow = false;			// アプリ中断時にポーズウィンドウを出すか
 	public bool bPvpTest = false;					// PvPテスト(部隊は動かずHPゲージだけ出す)
 	public bool isLaneBattle = false;				// レーンバトル(自軍は慣性移動せず速度ボーナスを得る)
 	public float laneBattleBonusSpeed = 0f;			// レーンバトルの自軍速度ボーナス

@@ -9,7 +9,7 @@ public partial class GUI_TownB_TabInfo : GUI_TownB_SideContents {
 	BtTab[]  tabBtList;
 	string[] tabNames;
 	string[] tabNamesNum;
-	int      selectedTabIndex;
+	public int      selectedTabIndex;
 	
 	///ローカルクラス
 	///タブの種類のラベルやボタンをまとめた情報

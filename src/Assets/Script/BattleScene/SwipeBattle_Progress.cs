@@ -195,13 +195,6 @@ public partial class SwipeBattle : MonoBehaviour
 	    {
 	        yield return null;
 	    }
-		RexOnlineProc.Instance.PvpBattleEndAsync(Share.SERVER_BATTLE_CODE.LOSE, 
-		                                  (long)(mStartPopulation - mPopulation), 
-		                                  mGiveUpCount,
-		                                  GetDamagePoint(0), GetDamagePoint(1),
-		                                  PvpEndResultCallback, -1,
-		                                  (int)BattleType,
-		                                  prm);
 		isServerResponded = false;
 		StartCoroutine("BattleEndSetEndTime");
 	}

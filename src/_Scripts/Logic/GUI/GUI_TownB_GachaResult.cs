@@ -149,7 +149,7 @@ public partial class GUI_TownB_GachaResult : MonoBehaviour
             {
                 int characterIllustID = this.datas[this.mPlayingIndex].TroopsInfo.ParamInfo.No;
                 RARITY trueRarity = this.datas[this.mPlayingIndex].Rarity;
-                string troopName = this.datas[this.mPlayingIndex].TroopsInfo.DetailInfo.name;
+                string troopName = this.datas[this.mPlayingIndex].TroopsInfo.ParamInfo.GetTroopsLevel1Data().Name;
                 GachaOpen GachaOpenInstance = SingletonMonoBehaviour<GachaOpen>.Instance;
                 GachaOpenInstance.Play(characterIllustID, trueRarity, troopName, () => SingletonMonoBehaviour<GUI_TownB_Properties>.Instance.mShadow = false, () => this.OnCompleteGachaOpen());
             }

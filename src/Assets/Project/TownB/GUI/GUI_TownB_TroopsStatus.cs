@@ -461,15 +461,11 @@ public partial class GUI_TownB_TroopsStatus :
 		}
 	
 		//----- 祭壇移動 -----
-		if( troopsData.isAltarLimit == true ){
-			GachaScore = 0;
-		} else {
-			GachaScore = troopsData.gachaScore;
-		}
+		GachaScore = 0;
 
 
 		//----- コンボ数 -----
-		Combo = Soldier.combo;
+		Combo = troopsData.SpecialAttackRecastComboCount;
 
 		//----- 必殺技 -----
 		setSpSkill( this.TroopsInfo.SpecialAttack, troopsData.SkillLevel );

@@ -267,6 +267,7 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
     /// バトルから知らされる状態 (開始済み・必殺技終了・事前生成済み・読み込み中・タイマー表示・メッセージ表示・ゲージ停止・ボタンのロック)
     /// </summary>
     public bool isBattleStart;
+    public bool m_bFlg;     // 通信エラーのアラート表示中
     public bool isSpecialAttackEnd;
     public bool isPreInstanceCreated;
     public bool isLoading;
