@@ -7,7 +7,7 @@ public class AlertWindowTests
 	[Fact]
 	public void AcceptRunsTheCallbackClosesTheAlertAndGivesThePanelItsDepthBack()
 	{
-		Player.NewStart();
+		Device.NewStart();
 		UIPanel panel = EngineLoop.CreateSceneObject<UIPanel>();
 		panel.depth = 5;
 		GUI_TownB_AlertWindow alert = EngineLoop.CreateSceneObject<GUI_TownB_AlertWindow>();

@@ -6,7 +6,7 @@ public class AssetTests
 	[Fact]
 	public void TextDownloadedIntoItsBundleFolderIsReadInsteadOfTheBuiltInAsset()
 	{
-		string dir = Player.NewStart();
+		string dir = Device.NewStart();
 		Directory.CreateDirectory(Path.Combine(dir, "Information"));
 		File.WriteAllText(Path.Combine(dir, "Information", "infoTextSet.txt"), "# talk\nGreet\tHello\n\tWelcome back\n");
 		RexAssetBundle.RemoveAllAssets();

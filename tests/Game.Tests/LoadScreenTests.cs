@@ -8,7 +8,7 @@ public class LoadScreenTests
 	[Fact]
 	public void ProgressCountsUpAndHidingFadesThePartsOut()
 	{
-		Player.NewStart();
+		Device.NewStart();
 		GUI_LoadB load = EngineLoop.CreateSceneObject<GUI_LoadB>();
 
 		load.showProgress("データをダウンロードしています", new[] { "しばらくお待ちください" }, 8, new[] { "tip" });
@@ -26,7 +26,7 @@ public class LoadScreenTests
 	[Fact]
 	public void ShownAgainTheTextsStillStepOnceAFrameInOrder()
 	{
-		Player.NewStart();
+		Device.NewStart();
 		GUI_LoadB_ChangeText text = EngineLoop.CreateSceneObject<GUI_LoadB_ChangeText>();
 		UILabel message = Part<UILabel>(text, "labelMessage");
 

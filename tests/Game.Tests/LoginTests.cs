@@ -31,7 +31,7 @@ public class LoginTests
 			MonoBehaviour mb = Start(srv.BaseUrl);
 			TitleLogin(mb);
 			Assert.False(Shop.isError());
-			Player.Restart();
+			Device.Restart();
 			mb = new GameObject("online").AddComponent<Host>();
 			TitleLogin(mb);
 			Assert.False(User.isSetUserName());

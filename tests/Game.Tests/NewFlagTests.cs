@@ -6,14 +6,14 @@ public class NewFlagTests
 	[Fact]
 	public void NewMarksSavedAreReadBackAfterARestartAndGoneOnceRemoved()
 	{
-		Player.NewStart();
+		Device.NewStart();
 		Assert.Null(NewFlag.Load());
 
 		NewFlag flag = new NewFlag();
 		flag.SetNewWeaponNo(new List<int> { 3, 7 });
 		flag.SetNewTroopsUidx(new List<long> { 10000000001L });
 		flag.Save();
-		Player.Restart();
+		Device.Restart();
 
 		NewFlag loaded = NewFlag.Load();
 		Assert.Equal(new[] { 3, 7 }, loaded.GetNewWeaponNo());

@@ -6,24 +6,24 @@ public class OptionTests
 	[Fact]
 	public void BgmSliderStepSetsTheMasterVolumeAndAStartLaterReadsItBack()
 	{
-		Player.NewStart();
+		Device.NewStart();
 		SoundPlayer sound = EngineLoop.CreateSceneObject<SoundPlayer>();
 		kgSlider bgm = EngineLoop.CreateSceneObject<kgSlider>();
 		bgm.onChanged += OptionData.SetBGMVol;
 		EngineLoop.Frame();
 
-		Player.Tap(bgm.transform.Find("bakUp").gameObject);
+		Device.Tap(bgm.transform.Find("bakUp").gameObject);
 
 		Assert.Equal(0.1f, bgm.value, 3);
 		Assert.Equal(0.1f, sound.BGMMasterVolume, 3);
-		Player.Restart();
+		Device.Restart();
 		Assert.Equal(0.1f, OptionData.GetBGMVol(), 3);
 	}
 
 	[Fact]
 	public void StoredVolumeOutOfRangeFallsBackToTheDefault()
 	{
-		Player.NewStart();
+		Device.NewStart();
 		EngineLoop.CreateSceneObject<SoundPlayer>();
 		PlayerPrefs.SetFloat("SEVol", 3f);
 
@@ -34,10 +34,10 @@ public class OptionTests
 	[Fact]
 	public void PushSettingIsOnUntilTurnedOff()
 	{
-		Player.NewStart();
+		Device.NewStart();
 		Assert.True(OptionData.GetPushNotification());
 		OptionData.SetPushNotification(false);
-		Player.Restart();
+		Device.Restart();
 		Assert.False(OptionData.GetPushNotification());
 	}
 }

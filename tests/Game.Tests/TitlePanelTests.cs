@@ -6,7 +6,7 @@ public class TitlePanelTests
 	[Fact]
 	public void CautionSkipsItselfAfterFiveSecondsOrOnceWhenTapped()
 	{
-		Player.NewStart();
+		Device.NewStart();
 		GUI_TitleB_Caution caution = EngineLoop.CreateSceneObject<GUI_TitleB_Caution>();
 		int skips = 0;
 		caution.onSkip += () => skips++;
@@ -18,7 +18,7 @@ public class TitlePanelTests
 		Assert.Equal(1, skips);
 
 		caution.show();
-		Player.Tap(caution.transform.Find("_btSkip").gameObject);
+		Device.Tap(caution.transform.Find("_btSkip").gameObject);
 		EngineLoop.Run(6f);
 		Assert.Equal(2, skips);
 	}

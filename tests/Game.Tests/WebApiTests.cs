@@ -25,7 +25,7 @@ public class WebApiTests
 
 	internal static MonoBehaviour Start(string baseUrl)
 	{
-		Player.NewStart();
+		Device.NewStart();
 		System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", baseUrl);
 		WebAPI.Initialize();
 		return new GameObject("online").AddComponent<Host>();

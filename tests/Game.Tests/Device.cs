@@ -5,7 +5,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>A fresh start of the player: no objects, time at zero, PlayerPrefs in a new folder.</summary>
-static class Player
+static class Device
 {
 	public static string NewStart()
 	{
