@@ -10,15 +10,44 @@ using UnityEngine;
 
 public class GameHost
 {
-	/// <summary>The root objects of each scene the game loads, by the scripts they hold.</summary>
+	/// <summary>The root objects of each scene the game loads: each root's name, then the scripts it holds.</summary>
 	public static readonly Dictionary<string, string[][]> Scenes = new Dictionary<string, string[][]>
 	{
-		["Title"] = new[] { new[] { "RexStayProc", "RexDataHolder" }, new[] { "GameTitle" } },
-		["Default"] = new[] { new[] { "RexStayProc", "RexDataHolder" }, new[] { "GameTitle" } },
-		["DataDownload"] = new[] { new[] { "DataDownload" } },
-		["Prologue"] = new[] { new[] { "RexStory_Prologue" } },
-		["City_RS"] = new[] { new[] { "CityMain" } },
-		["BattleBase"] = new[] { new[] { "SwipeBattle" } },
+		["Title"] = new[] { new[] { "StayProc", "RexStayProc", "RexDataHolder" }, new[] { "GameTitle", "GameTitle" }, new[] { "Alert", "GUI_AlertBasic" } },
+		["Default"] = new[] { new[] { "StayProc", "RexStayProc", "RexDataHolder" }, new[] { "GameTitle", "GameTitle" }, new[] { "Alert", "GUI_AlertBasic" } },
+		["DataDownload"] = new[] { new[] { "DataDownload", "DataDownload" }, new[] { "Alert", "GUI_AlertBasic" } },
+		["Prologue"] = new[] { new[] { "Prologue", "RexStory_Prologue" } },
+		["City_RS"] = new[] { new[] { "CityMain", "CityMain" } },
+		["BattleBase"] = new[] { new[] { "SwipeBattle", "SwipeBattle" } },
+	};
+
+	/// <summary>What each prefab the game loads holds: its tag, then its scripts. Other prefabs load blank.</summary>
+	public static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
+	{
+		["Sound/SoundPlayerPrefabTitle"] = new[] { "SoundPlayer", "SoundPlayer" },
+		["Sound/SoundPlayerPrefab"] = new[] { "SoundPlayer", "SoundPlayer" },
+	};
+
+	/// <summary>Where each scene nests objects under others (paths from a root): child, then its parent.</summary>
+	public static readonly Dictionary<string, string[][]> Nesting = new Dictionary<string, string[][]>
+	{
+		["Title"] = new[] {
+			new[] { "Alert/m_buttonClose", "Alert/TopPanel" }, new[] { "Alert/m_buttonEvent", "Alert/TopPanel" },
+			new[] { "Alert/labelTitle", "Alert/TopPanel" }, new[] { "Alert/labelMessage", "Alert/TopPanel" }, new[] { "Alert/m_EventReceiver", "Alert/TopPanel" },
+			new[] { "GameTitle/m_confirmAgree/_btOk", "GameTitle/m_confirmAgree/_root" }, new[] { "GameTitle/m_confirmAgree/_btCancel", "GameTitle/m_confirmAgree/_root" },
+			new[] { "GameTitle/m_confirmAgree/_btClose", "GameTitle/m_confirmAgree/_root" }, new[] { "GameTitle/m_confirmAgree/_emptyArea", "GameTitle/m_confirmAgree/_root" },
+			new[] { "GameTitle/m_title/_btCancel", "GameTitle/m_title/_window" }, new[] { "GameTitle/m_title/_btRepair", "GameTitle/m_title/_window" },
+		},
+	};
+
+	/// <summary>Objects each scene saves hidden (paths from a root), shown by the game when their time comes.</summary>
+	public static readonly Dictionary<string, string[]> Hidden = new Dictionary<string, string[]>
+	{
+		["Title"] = new[] { "GameTitle/m_signature", "GameTitle/m_confirmAgree", "GameTitle/m_confirmAgree/_root", "GameTitle/m_confirmAgree/_agreeAlert",
+			"GameTitle/m_caution", "GameTitle/m_title", "GameTitle/m_title/_window", "GameTitle/m_selectPlay", "GameTitle/m_agreement",
+			"GameTitle/m_confirmLoginBridge", "GameTitle/m_newVesion", "GameTitle/m_navi", "Alert/TopPanel",
+			"GameTitle/m_loading/m_EventReceiver", "GameTitle/m_loading/m_basicParts", "GameTitle/m_loading/m_progressParts", "GameTitle/m_loading/m_tips" },
+		["DataDownload"] = new[] { "Alert/TopPanel" },
 	};
 
 	/// <summary>The scripts every scene's camera holds.</summary>
@@ -40,6 +69,7 @@ public class GameHost
 			Directory.CreateDirectory(dir);
 		PlayerPrefs.Reload();
 		Application.sceneBuilder = Build;
+		Resources.prefabBuilder = BuildPrefab;
 		Application.LoadLevel("Title");
 	}
 
@@ -47,17 +77,34 @@ public class GameHost
 	{
 		if (!Scenes.TryGetValue(scene, out string[][] roots)) { Debug.LogError("No scene " + scene); return; }
 		CreateRoot("Main Camera", CameraScripts);
-		foreach (string[] scripts in roots) CreateRoot(scripts[0], scripts);
+		foreach (string[] root in roots) CreateRoot(root[0], root.Skip(1).ToArray());
+		if (Nesting.TryGetValue(scene, out string[][] nesting))
+			foreach (string[] pair in nesting) ScenePath(pair[0])?.SetParent(ScenePath(pair[1]), false);
+		if (Hidden.TryGetValue(scene, out string[] hidden))
+			foreach (string path in hidden) ScenePath(path)?.gameObject.SetActive(false);
+	}
+
+	static Transform ScenePath(string path)
+	{
+		string[] parts = path.Split(new[] { '/' }, 2);
+		return GameObject.Find(parts[0])?.transform.Find(parts[1]);
+	}
+
+	void BuildPrefab(string path, GameObject prefab)
+	{
+		if (!Prefabs.TryGetValue(path, out string[] content)) return;
+		prefab.tag = content[0];
+		foreach (string script in content.Skip(1)) prefab.GetComponent(FindScript(script));
 	}
 
 	void CreateRoot(string name, string[] scripts)
 	{
-		GameObject go = new GameObject(name);
+		GameObject go = EngineLoop.CreateSceneRoot(name);
 		foreach (string script in scripts)
 		{
 			Type type = FindScript(script);
 			if (type == null) { missingScripts.Add(script); Debug.LogWarning("The referenced script (" + script + ") on " + name + " is missing!"); continue; }
-			if (go.GetComponent(type) == null) EngineLoop.AddSceneComponent(go, type);
+			go.GetComponent(type);
 		}
 	}
 
@@ -82,7 +129,7 @@ public class GameHost
 	/// <summary>Types text into the active input field and submits it. False if there is none.</summary>
 	public bool Type(string text)
 	{
-		UIInput input = ActiveObjects().Select(g => g.GetComponent<UIInput>()).FirstOrDefault(i => i != null && i.enabled);
+		UIInput input = ActiveObjects().SelectMany(g => g.GetComponents<UIInput>()).FirstOrDefault(i => i.enabled);
 		if (input == null) return false;
 		input.value = text;
 		input.Submit();
@@ -94,8 +141,8 @@ public class GameHost
 		UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject);
 
 	static IEnumerable<GameObject> Tappable() => ActiveObjects().Where(g =>
-		(g.GetComponent<UIButton>() is UIButton b && b.isEnabled) || g.GetComponent<UIEventListener>()?.onClick != null
-		|| g.GetComponent<UIEventTrigger>()?.onClick.Count > 0);
+		g.GetComponents<UIButton>().Any(b => b.isEnabled) || g.GetComponents<UIEventListener>().Any(l => l.onClick != null)
+		|| g.GetComponents<UIEventTrigger>().Any(t => t.onClick.Count > 0));
 
 	/// <summary>The screen as text: under each active root, the active labels' texts and the active buttons' names.</summary>
 	public string Screen()
@@ -107,8 +154,8 @@ public class GameHost
 			List<string> lines = new List<string>();
 			foreach (Transform t in root.GetComponentsInChildren<Transform>())
 			{
-				UILabel label = t.GetComponent<UILabel>();
-				if (label != null && label.enabled && label.text.Length > 0) lines.Add("  " + label.text.Replace("\n", "\n  "));
+				foreach (UILabel label in t.GetComponents<UILabel>())
+					if (label.enabled && label.text.Length > 0) lines.Add("  " + label.text.Replace("\n", "\n  "));
 				if (tappable.Contains(t.gameObject)) lines.Add("  [" + t.name + "]");
 			}
 			if (lines.Count > 0) sb.AppendLine(root.name).Append(string.Join(Environment.NewLine, lines)).AppendLine();

@@ -199,7 +199,9 @@ namespace UnityEngine
 		/// <summary>Creates an object as a scene holds it: as Unity fills serialized references from the scene, each null
 		/// serialized field of a Component or GameObject type gets a new child holding it (arrays and lists empty), before Awake.</summary>
 		public static T CreateSceneObject<T>(string name = null) where T : Component => (T)CreateSceneObject(typeof(T), name);
-		public static Component CreateSceneObject(Type type, string name = null) => AddSceneComponent(new GameObject(name ?? type.Name), type);
+		public static Component CreateSceneObject(Type type, string name = null) => AddSceneComponent(CreateSceneRoot(name ?? type.Name), type);
+		/// <summary>A blank root object of a scene: GetComponent on it adds the asked component, filled.</summary>
+		public static GameObject CreateSceneRoot(string name) => new GameObject(name) { isPlaceholder = true };
 		public static Component AddSceneComponent(GameObject go, Type type)
 		{
 			fillDepth++;
@@ -224,7 +226,7 @@ namespace UnityEngine
 					Type ft = f.FieldType;
 					if (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract))
 					{
-						GameObject go = new GameObject(f.Name);
+						GameObject go = new GameObject(f.Name) { isPlaceholder = true };
 						go.transform.SetParent(parent, false);
 						f.SetValue(o, ft == typeof(GameObject) ? go : ft == typeof(Transform) ? go.transform : (object)go.AddComponent(ft));
 					}

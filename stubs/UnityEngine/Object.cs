@@ -97,8 +97,11 @@ namespace UnityEngine
 		internal static readonly List<GameObject> roots = new List<GameObject>();
 		internal readonly List<Component> components = new List<Component>();
 		internal bool keepOnLoad;
-		/// <summary>A prefab loaded as an asset: not in the scene; GetComponent adds the asked component, filled as a scene fills it.</summary>
+		/// <summary>A prefab loaded as an asset: not in the scene.</summary>
 		internal bool isAsset;
+		/// <summary>An object of a scene or prefab that the stand-in builds blank: GetComponent adds the asked component
+		/// (filled as a scene fills it), as the real scene or prefab would have held it.</summary>
+		internal bool isPlaceholder;
 		bool _activeSelf = true;
 		public string tag = "Untagged";
 		public int layer;
@@ -152,19 +155,23 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-		public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed)
-			?? (isAsset && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract ? EngineLoop.AddSceneComponent(this, type) : null);
+		public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed) ?? Placeholder(type);
+		Component Placeholder(Type type) => isPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract ? EngineLoop.AddSceneComponent(this, type) : null;
 		public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
 		public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
-		public T GetComponentInChildren<T>() => GetComponentsInChildren<T>(false).FirstOrDefault();
-		public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
+		public T GetComponentInChildren<T>(bool includeInactive)
+		{
+			T c = GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+			return c != null ? c : (T)(object)Placeholder(typeof(T));
+		}
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) =>
 			SelfAndDescendants().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray();
 		public T GetComponentInParent<T>()
 		{
-			for (Transform t = transform; t != null; t = t.parent) { T c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
-			return default;
+			for (Transform t = transform; t != null; t = t.parent) { T c = t.gameObject.GetComponents<T>().FirstOrDefault(); if (c != null) return c; }
+			return (T)(object)Placeholder(typeof(T));
 		}
 
 		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
@@ -233,7 +240,7 @@ namespace UnityEngine
 
 		GameObject CloneInto(Dictionary<Object, Object> map)
 		{
-			GameObject copy = new GameObject(name) { tag = tag, layer = layer, _activeSelf = _activeSelf };
+			GameObject copy = new GameObject(name) { tag = tag, layer = layer, _activeSelf = _activeSelf, isPlaceholder = isPlaceholder };
 			map[this] = copy;
 			Transform src = transform, dst = copy.transform;
 			dst.localPosition = src.localPosition; dst.localRotation = src.localRotation; dst.localScale = src.localScale;

@@ -24,19 +24,23 @@ namespace UnityEngine
 				if (file != null) return new TextAsset { bytes = File.ReadAllBytes(file), name = name };
 				if (type == typeof(TextAsset)) return null;
 			}
-			if (type == typeof(GameObject) || type == typeof(Object)) return Placeholder(name);
-			if (typeof(Component).IsAssignableFrom(type)) return Placeholder(name).GetComponent(type);
+			if (type == typeof(GameObject) || type == typeof(Object)) return Placeholder(path);
+			if (typeof(Component).IsAssignableFrom(type)) return Placeholder(path).GetComponent(type);
 			Object asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type)
 				: type == typeof(Texture2D) || type == typeof(Texture) ? new Texture2D(1, 1) : (Object)Activator.CreateInstance(type, true);
 			asset.name = name;
 			return asset;
 		}
 
+		/// <summary>Adds what a prefab holds to its blank placeholder; the host sets it (prefabs are not part of the scripts).</summary>
+		public static Action<string, GameObject> prefabBuilder;
+
 		/// <summary>A blank prefab: an object outside the scene, cloned by Instantiate.</summary>
-		public static GameObject Placeholder(string name)
+		public static GameObject Placeholder(string path)
 		{
-			GameObject go = new GameObject(name) { isAsset = true };
+			GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1)) { isAsset = true, isPlaceholder = true };
 			GameObject.roots.Remove(go);
+			prefabBuilder?.Invoke(path, go);
 			return go;
 		}
 
