@@ -28,16 +28,26 @@ public class GameHost
 		["Sound/SoundPlayerPrefab"] = new[] { "SoundPlayer", "SoundPlayer" },
 	};
 
+	/// <summary>Fields a scene leaves empty (root, script, field), though their type would have the stand-in fill them.</summary>
+	public static readonly Dictionary<string, string[][]> Empty = new Dictionary<string, string[][]>
+	{
+		["Title"] = new[] { new[] { "StayProc", "RexStayProc", "m_loadProgress" } },
+	};
+
 	/// <summary>Where each scene nests objects under others (paths from a root): child, then its parent.</summary>
 	public static readonly Dictionary<string, string[][]> Nesting = new Dictionary<string, string[][]>
 	{
-		["Title"] = new[] {
-			new[] { "Alert/m_buttonClose", "Alert/TopPanel" }, new[] { "Alert/m_buttonEvent", "Alert/TopPanel" },
-			new[] { "Alert/labelTitle", "Alert/TopPanel" }, new[] { "Alert/labelMessage", "Alert/TopPanel" }, new[] { "Alert/m_EventReceiver", "Alert/TopPanel" },
+		["DataDownload"] = AlertNesting,
+		["Title"] = AlertNesting.Concat(new[] {
 			new[] { "GameTitle/m_confirmAgree/_btOk", "GameTitle/m_confirmAgree/_root" }, new[] { "GameTitle/m_confirmAgree/_btCancel", "GameTitle/m_confirmAgree/_root" },
 			new[] { "GameTitle/m_confirmAgree/_btClose", "GameTitle/m_confirmAgree/_root" }, new[] { "GameTitle/m_confirmAgree/_emptyArea", "GameTitle/m_confirmAgree/_root" },
 			new[] { "GameTitle/m_title/_btCancel", "GameTitle/m_title/_window" }, new[] { "GameTitle/m_title/_btRepair", "GameTitle/m_title/_window" },
-		},
+		}).ToArray(),
+	};
+
+	static string[][] AlertNesting => new[] {
+		new[] { "Alert/m_buttonClose", "Alert/TopPanel" }, new[] { "Alert/m_buttonEvent", "Alert/TopPanel" },
+		new[] { "Alert/labelTitle", "Alert/TopPanel" }, new[] { "Alert/labelMessage", "Alert/TopPanel" }, new[] { "Alert/m_EventReceiver", "Alert/TopPanel" },
 	};
 
 	/// <summary>Objects each scene saves hidden (paths from a root), shown by the game when their time comes.</summary>
@@ -78,6 +88,15 @@ public class GameHost
 		if (!Scenes.TryGetValue(scene, out string[][] roots)) { Debug.LogError("No scene " + scene); return; }
 		CreateRoot("Main Camera", CameraScripts);
 		foreach (string[] root in roots) CreateRoot(root[0], root.Skip(1).ToArray());
+		if (Empty.TryGetValue(scene, out string[][] empty))
+			foreach (string[] e in empty)
+			{
+				Component c = GameObject.Find(e[0]).GetComponents<Component>().First(x => x.GetType().Name == e[1]);
+				System.Reflection.FieldInfo f = c.GetType().GetField(e[2], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+				object v = f.GetValue(c);
+				UnityEngine.Object.DestroyImmediate(v as GameObject ?? ((Component)v).gameObject);
+				f.SetValue(c, null);
+			}
 		if (Nesting.TryGetValue(scene, out string[][] nesting))
 			foreach (string[] pair in nesting) ScenePath(pair[0])?.SetParent(ScenePath(pair[1]), false);
 		if (Hidden.TryGetValue(scene, out string[] hidden))

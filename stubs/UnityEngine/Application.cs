@@ -53,6 +53,7 @@ namespace UnityEngine
 
 		static void Load(string name, bool additive)
 		{
+			Debug.Log("Load scene " + name);
 			if (!additive)
 			{
 				foreach (GameObject go in GameObject.roots.ToArray())

@@ -1,22 +1,27 @@
-// Stand-in for the Unity engine's Resources: a text asset is read from a file under Resources.root; the game ships no
-// other assets here, so a prefab loads as a blank placeholder (GetComponent on it adds the asked component, filled as a
-// scene fills it) and other assets as blank ones.
+// Stand-in for the Unity engine's Resources: a text asset is read from a file under Resources.root, and a data asset
+// (ScriptableObject) from a NAME.asset file there holding its fields as JSON with its script's class in "$type"; the game
+// ships no other assets here, so a prefab loads as a blank placeholder (GetComponent on it adds the asked component,
+// filled as a scene fills it) and other assets as blank ones.
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
 
 namespace UnityEngine
 {
 	public static class Resources
 	{
 		/// <summary>The folder that stands for the merged Resources folders.</summary>
-		public static string root = "Resources";
+		public static string root = Path.Combine(AppContext.BaseDirectory, "Resources");
 
 		public static Object Load(string path) => Load(path, typeof(Object));
 		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 		public static Object Load(string path, Type type)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
+			string assetFile = Path.Combine(root, path + ".asset");
+			if (File.Exists(assetFile) && !type.IsSubclassOf(typeof(Component)) && type != typeof(GameObject)) return LoadAsset(assetFile, name);
 			if (type == typeof(TextAsset) || type == typeof(Object))
 			{
 				string dir = Path.Combine(root, Path.GetDirectoryName(path) ?? string.Empty);
@@ -28,6 +33,17 @@ namespace UnityEngine
 			if (typeof(Component).IsAssignableFrom(type)) return Placeholder(path).GetComponent(type);
 			Object asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type)
 				: type == typeof(Texture2D) || type == typeof(Texture) ? new Texture2D(1, 1) : (Object)Activator.CreateInstance(type, true);
+			asset.name = name;
+			return asset;
+		}
+
+		static Object LoadAsset(string file, string name)
+		{
+			JsonNode json = JsonNode.Parse(File.ReadAllText(file));
+			string typeName = (string)json["$type"];
+			Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).First(t => t != null);
+			json.AsObject().Remove("$type");
+			Object asset = (Object)json.Deserialize(type, new JsonSerializerOptions { IncludeFields = true });
 			asset.name = name;
 			return asset;
 		}
