@@ -1232,6 +1232,11 @@ namespace RS.SelvaTec
 				if (www.isDone)
 				{
 					strError = www.error;
+					if (!string.IsNullOrEmpty(strError))
+					{
+						WebAPI.setError(5);
+						break;
+					}
 					string responseText;
 					byte[] content;
 					if (WebAPI.getAPICryptLevel(url) == APICRYPTLEVEL.TYPE1 || WebAPI.getAPICryptLevel(url) == APICRYPTLEVEL.TYPE2)
@@ -1481,6 +1486,11 @@ namespace RS.SelvaTec
 				if (www.isDone)
 				{
 					strError = www.error;
+					if (!string.IsNullOrEmpty(strError))
+					{
+						WebAPI.setError(5);
+						break;
+					}
 					string responseText = www.text;
 					_Message = responseText;
 					_Content = www.bytes;

@@ -81,7 +81,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				request.Wait();
+				Task.WaitAny(request);
 				Finish();
 				return body;
 			}
