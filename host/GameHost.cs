@@ -133,11 +133,15 @@ public class GameHost
 	/// <summary>Runs the frame loop for the given seconds of game time.</summary>
 	public void Wait(float seconds) => EngineLoop.Run(seconds);
 
-	/// <summary>A touch on the active button of that name: NGUI sends it OnPress and OnClick. False if there is none.</summary>
+	/// <summary>Whether touches reach the UI: the game turns its UI cameras off while a fade or a load runs.</summary>
+	public bool InputEnabled => UnityEngine.Object.FindObjectsOfType<UICamera>().Any(c => c.enabled);
+
+	/// <summary>A touch on the active button of that name: NGUI sends it OnPress and OnClick. False if there is none,
+	/// or if touches don't reach the UI now.</summary>
 	public bool Tap(string name)
 	{
 		GameObject go = Tappable().FirstOrDefault(g => g.name == name);
-		if (go == null) return false;
+		if (go == null || !InputEnabled) return false;
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);

@@ -18,7 +18,7 @@ public static class Program
 			string arg = parts.Length > 1 ? parts[1] : "";
 			switch (parts[0])
 			{
-				case "tap": if (!host.Tap(arg)) Console.WriteLine("no button " + arg); break;
+				case "tap": if (!host.Tap(arg)) Console.WriteLine(host.InputEnabled ? "no button " + arg : "the screen takes no touch now"); break;
 				case "type": if (!host.Type(arg)) Console.WriteLine("no input field"); break;
 				case "wait": host.Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
 				case "quit": return;

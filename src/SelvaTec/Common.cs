@@ -22,7 +22,7 @@ namespace RS
 		{
 			get
 			{
-				return Application.persistentDataPath;
+				return Application.persistentDataPath + "/AssetBundle";
 			}
 		}
 

@@ -59,6 +59,7 @@ namespace UnityEngine
 				foreach (GameObject go in GameObject.roots.ToArray())
 					if (!go.keepOnLoad) go.DestroyNow();
 				loadedLevelName = name;
+				EngineLoop.sceneScripts.Clear();
 				Time.timeSinceLevelLoad = 0;
 			}
 			sceneBuilder?.Invoke(name);

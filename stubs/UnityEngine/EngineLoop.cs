@@ -98,7 +98,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject go in GameObject.roots.ToArray()) go.DestroyNow();
-			behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); frameActions.Clear();
+			behaviours.Clear(); coroutines.Clear(); sceneScripts.Clear(); invokes.Clear(); destroys.Clear(); frameActions.Clear();
 			Time.Reset();
 		}
 
@@ -217,18 +217,27 @@ namespace UnityEngine
 			finally { fillDepth--; }
 		}
 
+		// A scene holds each of the game's own scripts once, however many others refer to it: the first object built for a
+		// script type serves the references of other owners (an owner's own fields of one type each get their own object).
+		internal static readonly Dictionary<Type, Component> sceneScripts = new Dictionary<Type, Component>();
+
 		static void FillFields(object o, Transform parent)
 		{
+			HashSet<Type> own = new HashSet<Type>();
 			for (Type t = o.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsNotSerialized || f.IsInitOnly || f.GetValue(o) != null) continue;
 					Type ft = f.FieldType;
-					if (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract))
+					bool gameScript = typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly != typeof(MonoBehaviour).Assembly;
+					if (gameScript && own.Add(ft) && sceneScripts.TryGetValue(ft, out Component shared) && !shared.destroyed)
+						f.SetValue(o, shared);
+					else if (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract))
 					{
 						GameObject go = new GameObject(f.Name) { isPlaceholder = true };
 						go.transform.SetParent(parent, false);
-						f.SetValue(o, ft == typeof(GameObject) ? go : ft == typeof(Transform) ? go.transform : (object)go.AddComponent(ft));
+						Component c = ft == typeof(GameObject) ? null : ft == typeof(Transform) ? go.transform : go.AddComponent(ft);
+						f.SetValue(o, ft == typeof(GameObject) ? go : (object)c);
 					}
 					else if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
@@ -246,6 +255,7 @@ namespace UnityEngine
 			if (!(c is MonoBehaviour mb)) return;
 			mb.state = new MonoBehaviourState();
 			behaviours.Add(mb);
+			if (fillDepth > 0 && mb.GetType().Assembly != typeof(MonoBehaviour).Assembly && !sceneScripts.ContainsKey(mb.GetType())) sceneScripts[mb.GetType()] = mb;
 			if (fillDepth > 0) Fill(mb);
 			int depth = fillDepth;
 			fillDepth = 0;

@@ -6,7 +6,7 @@ public class AssetTests
 	[Fact]
 	public void TextDownloadedIntoItsBundleFolderIsReadInsteadOfTheBuiltInAsset()
 	{
-		string dir = Device.NewStart();
+		string dir = Path.Combine(Device.NewStart(), "AssetBundle");
 		Directory.CreateDirectory(Path.Combine(dir, "Information"));
 		File.WriteAllText(Path.Combine(dir, "Information", "infoTextSet.txt"), "# talk\nGreet\tHello\n\tWelcome back\n");
 		RexAssetBundle.RemoveAllAssets();

@@ -108,7 +108,7 @@ public class LoginTests
 			RS.Resource.getResourceDownload(mb);
 			Wait(RS.Resource.isDone);
 			ResourceFile image = RS.Resource.ResourceFileList.Find(f => f.resourcePath.EndsWith("img_a_0001.dat"));
-			string path = Path.Combine(Application.persistentDataPath, "TroopsImages", "img_a_0001.dat");
+			string path = Path.Combine(RS.Common.AppContentsPathSandbox, "TroopsImages", "img_a_0001.dat");
 			Assert.Equal(image.hash, Encryption.MD5Encode(File.ReadAllBytes(path)));
 
 			File.WriteAllBytes(path, new byte[] { 1, 2, 3 });

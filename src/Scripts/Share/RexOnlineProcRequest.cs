@@ -143,10 +143,10 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
     //! 街に入るときに取り直す所持データ (chkGenericのセクション名)
     private const string GENERIC_ALL = "basic,jewel,pvp,friend,troops,guardian,crystal,weapon,weaponMaterial,evolutionMaterial,ticket,msg,helper,profile,info,loginBonus,feed,offenseParty,defenseParty,slot,setting";
 
-    // chkGenericの結果を手元のデータにする (新着フラグは更新前になかったものに付く)
+    // chkGenericの結果を手元のデータにする (新着フラグは更新前になかったものに付く。手元にまだ何もなければ付けない)
     private static void ApplyGeneric()
     {
-        PreUpdateNewAll();
+        if (ShareTroopsDB.inst.GetDataSet() != null && ShareDefenseDB.ins.GetGuardianDataSet() != null) PreUpdateNewAll();
 
         SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
         playerData.SetJewel(Generic.Jewel.castle_jewel);

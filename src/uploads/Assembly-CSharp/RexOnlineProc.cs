@@ -213,6 +213,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		InitStates();
 
 		WebAPI.Initialize();
+		RS.Resource.Initialize();
 
 		// Partytrack
 		Partytrack.start(0,

@@ -1,0 +1,99 @@
+extern alias server;
+using System;
+using System.Diagnostics;
+using System.IO;
+using RS;
+using UnityEngine;
+using Xunit;
+using static WebApiTests;
+
+/// <summary>The game from its start, as a user drives it through the host example's commands, one device start a process.</summary>
+public class StartTests : IDisposable
+{
+	readonly server::GameServer.Server srv = new server::GameServer.Server();
+	readonly string dir = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
+
+	public StartTests() => srv.Start(FreePort());
+
+	public void Dispose() => srv.Stop();
+
+	// Starts the game on this device, types the commands, and returns what the screen and the log showed.
+	string Play(params string[] commands)
+	{
+		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + typeof(GameHost).Assembly.Location + "\" \"" + dir + "\"")
+		{
+			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
+		};
+		start.Environment["GAME_SERVER_URL"] = srv.BaseUrl;
+		using Process game = Process.Start(start);
+		var screen = game.StandardOutput.ReadToEndAsync();
+		var log = game.StandardError.ReadToEndAsync();
+		game.StandardInput.Write(string.Join("\n", commands) + "\nquit\n");
+		game.StandardInput.Close();
+		bool quit = game.WaitForExit(60000);
+		if (!quit) game.Kill();
+		game.WaitForExit();
+		Assert.True(quit, "the game did not take its quit:\n" + screen.Result + log.Result);
+		return screen.Result + log.Result;
+	}
+
+	// The title from a first start (terms) or a later one (caution) as far as the title screen.
+	static readonly string[] FirstTitle = { "wait 4", "tap _btAgree", "wait 8" }, LaterTitle = { "wait 10" };
+
+	static string[] Then(string[] first, params string[] more) => [.. first, .. more];
+
+	// The screen after the last command: the text below the last "---- screen ----" line.
+	static string LastScreen(string shown) => shown.Substring(shown.LastIndexOf("---- screen ----"));
+
+	[Fact]
+	public void TermsOnAFirstStartAreAgreedOnceAndALaterStartShowsTheCaution()
+	{
+		string shown = Play("wait 4", "tap _btAgreement", "wait 1", "tap _btClose", "wait 1", "tap _btAgree", "wait 2");
+		Assert.Contains("[_btAgree]", shown);
+		Assert.DoesNotContain("no button", shown);
+		Assert.Contains("[_btSkip]", LastScreen(shown.Split("Load scene")[0]));
+
+		shown = Play("wait 4");
+		Assert.Contains("[_btSkip]", shown);
+		Assert.DoesNotContain("[_btAgree]", shown);
+	}
+
+	[Fact]
+	public void NewGameLogsInDownloadsTheDataAndGoesOnToThePrologue()
+	{
+		string shown = Play(Then(FirstTitle, "tap m_title", "wait 1", "tap _btNewGame", "wait 10", "tap m_buttonClose", "wait 20"));
+		Assert.Contains("ダウンロードの確認", shown);
+		Assert.Contains("データのダウンロード中", shown);
+		Assert.Contains("Load scene DataDownload", shown);
+		Assert.True(shown.IndexOf("Load scene Prologue") > shown.IndexOf("Load scene DataDownload"), shown);
+		Assert.True(File.Exists(Path.Combine(dir, "persistent", "AssetBundle", "TroopsImages", "img_a_0001.dat")));
+	}
+
+	[Fact]
+	public void AnAccountThatIsSetUpGoesToTheTown()
+	{
+		Play(Then(FirstTitle, "tap m_title", "wait 1", "tap _btNewGame", "wait 10", "tap m_buttonClose", "wait 20"));
+		MonoBehaviour mb = WebApiTests.Start(srv.BaseUrl);
+		Application.persistentDataPath = Path.Combine(dir, "persistent");
+		PlayerPrefs.Reload();
+		User.Login(mb);
+		Wait(User.isDone);
+		foreach (Action setup in new Action[] { () => User.setName(mb, "Alice"), () => User.setHomeTown(mb, 1), () => User.setlivingArea(mb, 2), () => User.makeUserInit(mb) })
+		{
+			setup();
+			Wait(User.isDone);
+		}
+
+		string shown = Play(Then(LaterTitle, "tap m_title", "wait 10", "tap m_buttonClose", "wait 20", "wait 10", "tap m_title", "wait 15"));
+		Assert.True(shown.Contains("Load scene City_RS"), shown);
+	}
+
+	[Fact]
+	public void WithTheServerDownTheTapShowsTheGamesErrorAlert()
+	{
+		srv.Stop();
+		string shown = Play(Then(FirstTitle, "tap m_title", "wait 1", "tap _btNewGame", "wait 10"));
+		Assert.Contains("エラーコード：5", LastScreen(shown));
+		Assert.DoesNotContain("Load scene DataDownload", shown);
+	}
+}
