@@ -234,9 +234,10 @@ namespace UnityEngine
 						f.SetValue(o, shared);
 					else if (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract))
 					{
-						GameObject go = new GameObject(f.Name) { isPlaceholder = true };
+						// a child the scene already holds under the field's name, else a new one
+						GameObject go = parent.Find(f.Name)?.gameObject ?? new GameObject(f.Name) { isPlaceholder = true };
 						go.transform.SetParent(parent, false);
-						Component c = ft == typeof(GameObject) ? null : ft == typeof(Transform) ? go.transform : go.AddComponent(ft);
+						Component c = ft == typeof(GameObject) ? null : ft == typeof(Transform) ? go.transform : go.GetComponent(ft) ?? go.AddComponent(ft);
 						f.SetValue(o, ft == typeof(GameObject) ? go : (object)c);
 					}
 					else if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));

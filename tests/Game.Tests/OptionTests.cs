@@ -4,20 +4,30 @@ using Xunit;
 public class OptionTests
 {
 	[Fact]
-	public void BgmSliderStepSetsTheMasterVolumeAndAStartLaterReadsItBack()
+	public void OptionPanelsBgmStepSetsTheMasterVolumeAndPushButtonsToggleTheSettingForTheNextStart()
 	{
 		Device.NewStart();
 		SoundPlayer sound = EngineLoop.CreateSceneObject<SoundPlayer>();
-		kgSlider bgm = EngineLoop.CreateSceneObject<kgSlider>();
-		bgm.onChanged += OptionData.SetBGMVol;
+		GameObject panel = EngineLoop.CreateSceneRoot("Option");
+		foreach (string button in new[] { "m_pushNotifyOnBt", "m_pushNotifyOffBt" })   // each button shows an "Active" mark when chosen
+		{
+			GameObject bt = new GameObject(button);
+			bt.transform.SetParent(panel.transform);
+			new GameObject("Active", typeof(UISprite)).transform.SetParent(bt.transform);
+		}
+		GUI_TownB_Option option = (GUI_TownB_Option)EngineLoop.AddSceneComponent(panel, typeof(GUI_TownB_Option));
 		EngineLoop.Frame();
+		Transform bgm = option.transform.Find("m_bgmVol");
 
-		Device.Tap(bgm.transform.Find("bakUp").gameObject);
+		Device.Tap(bgm.Find("bakUp").gameObject);
+		Device.Tap(option.transform.Find("m_pushNotifyOffBt").gameObject);
 
-		Assert.Equal(0.1f, bgm.value, 3);
-		Assert.Equal(0.1f, sound.BGMMasterVolume, 3);
+		Assert.Equal(0.6f, bgm.GetComponent<kgSlider>().value, 3);
+		Assert.Equal(0.6f, sound.BGMMasterVolume, 3);
+		Assert.True(option.transform.Find("m_iosNotifyOffMessage").gameObject.activeSelf);
 		Device.Restart();
-		Assert.Equal(0.1f, OptionData.GetBGMVol(), 3);
+		Assert.Equal(0.6f, OptionData.GetBGMVol(), 3);
+		Assert.False(OptionData.GetPushNotification());
 	}
 
 	[Fact]
