@@ -128,6 +128,10 @@ namespace GameServer
 				case "getResListFileURL":
 					return Answer(0, "resListFileURL", resListUrl);
 				case "getTransferInfo":
+					// a device taking over an account: its own account's uuid, or a new one the transfer will bind
+					string transferUuid = accessToken != null && byToken.TryGetValue(accessToken, out Account owner) ? owner.Uuid : NewId();
+					issuedUuids.Add(transferUuid);
+					return Answer(0, "uuid", transferUuid, "bridgeTransferUrl", baseUrl + "native/transfer?uuid=" + transferUuid);
 				case "getBridgeRegInfo":
 				case "setUserProfile":
 				case "setTutorialStep":
@@ -145,8 +149,6 @@ namespace GameServer
 				}
 				switch (name)
 				{
-				case "getTransferInfo":
-					return Answer(0, "uuid", account.Uuid, "bridgeTransferUrl", baseUrl + "native/transfer?uuid=" + account.Uuid);
 				case "getBridgeRegInfo":
 					return Answer(0, "bridgeRegUrl", baseUrl + "native/regist?uuid={UUID}");
 				case "setUserProfile":

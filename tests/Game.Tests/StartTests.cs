@@ -89,6 +89,16 @@ public class StartTests : IDisposable
 	}
 
 	[Fact]
+	public void ContinueOpensTheAccountTransferPageForANewUuid()
+	{
+		string shown = Play(Then(FirstTitle, "tap m_title", "wait 1", "tap _btContinue", "wait 1", "tap _btLogin", "wait 5"));
+		Application.persistentDataPath = Path.Combine(dir, "persistent");
+		PlayerPrefs.Reload();
+		Assert.Contains("OpenURL " + srv.BaseUrl + "native/transfer?uuid=" + Save.getUUID(), shown);
+		Assert.Equal("1", PlayerPrefs.GetString("UserTransfer"));
+	}
+
+	[Fact]
 	public void WithTheServerDownTheTapShowsTheGamesErrorAlert()
 	{
 		srv.Stop();
