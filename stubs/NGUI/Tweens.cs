@@ -25,7 +25,6 @@ public abstract class UITweener : MonoBehaviour
 	}
 
 	public void ResetToBeginning() { started = -1f; tweenFactor = forward ? 0f : 1f; }
-	public void PlayForward() { Play(true); }
 	public void PlayReverse() { Play(false); }
 	public void Play(bool forward) { this.forward = forward; started = -1f; enabled = true; }
 

@@ -36,8 +36,6 @@ public class UICamera : MonoBehaviour
 	public static RaycastHit lastHit;
 	public static Camera mainCamera => Camera.main;
 	public static Camera lastCamera => Camera.main;
-	public static GameObject selectedObject, hoveredObject;
-	public static Vector3 lastTouchPosition;
 }
 
 /// <summary>Receives NGUI's touch messages (OnClick, OnPress, OnDrag) and hands them to its delegates.</summary>
@@ -85,7 +83,6 @@ public class UIButton : UIButtonColor
 	public static UIButton current;
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 	bool _isEnabled = true;
-	public string normalSprite;
 	public virtual bool isEnabled
 	{
 		get => _isEnabled && enabled;

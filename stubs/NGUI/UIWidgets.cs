@@ -13,9 +13,6 @@ public abstract class UIRect : MonoBehaviour
 	public AnchorPoint leftAnchor = new AnchorPoint(), rightAnchor = new AnchorPoint(), topAnchor = new AnchorPoint(), bottomAnchor = new AnchorPoint();
 	public virtual float alpha { get; set; } = 1f;
 	public UIPanel panel => GetComponentInParent<UIPanel>();
-	public void SetAnchor(Transform t) { leftAnchor.target = rightAnchor.target = topAnchor.target = bottomAnchor.target = t; }
-	public void ResetAnchors() { }
-	public void UpdateAnchors() { }
 }
 
 public class UIWidget : UIRect
@@ -28,7 +25,6 @@ public class UIWidget : UIRect
 
 	public override float alpha { get => color.a; set => color.a = value; }
 	public Vector2 localSize => new Vector2(width, height);
-	public void MarkAsChanged() { }
 	public virtual void MakePixelPerfect() { }
 	public void SetDimensions(int w, int h) { width = w; height = h; }
 }
@@ -37,7 +33,6 @@ public class UILabel : UIWidget
 {
 	public string text = "";
 	public int fontSize = 16;
-	public bool supportEncoding = true;
 	public Color effectColor = Color.black;
 	public int spacingX;
 	public UIFont bitmapFont;

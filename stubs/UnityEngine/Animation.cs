@@ -18,7 +18,6 @@ namespace UnityEngine
 
 		public bool isPlaying => false;
 		public bool IsPlaying(string name) => false;
-		public void AddClip(AnimationClip c, string name) { clips[name] = c; states[name] = new AnimationState(name) { length = c != null ? c.length : 0f }; }
 		public AnimationState this[string name] { get { AnimationState st; return states.TryGetValue(name, out st) ? st : null; } }
 		public IEnumerator GetEnumerator() => states.Values.GetEnumerator();
 		public AnimationClip GetClip(string name) { AnimationClip c; return clips.TryGetValue(name, out c) ? c : null; }

@@ -8,23 +8,15 @@ using System.Text.Json;
 namespace UnityEngine
 {
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-	public enum SystemLanguage { Japanese = 22, English = 10, Unknown = 42 }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
 	public static class Application
 	{
 		/// <summary>Folders the host sets before the first scene loads.</summary>
 		public static string persistentDataPath = "", temporaryCachePath = "", streamingAssetsPath = "", dataPath = "";
 		public static RuntimePlatform platform = RuntimePlatform.Android;
-		public static bool isEditor => false;
 		public static bool isPlaying => true;
-		public static bool isMobilePlatform => true;
 		public static int targetFrameRate = 30;
-		public static bool runInBackground;
 		public static string version = "1.0.0";
-		public static string bundleIdentifier = "";
-		public static SystemLanguage systemLanguage = SystemLanguage.Japanese;
-		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		/// <summary>The URLs the game asked the device to open, last one last.</summary>
 		public static readonly List<string> openedURLs = new List<string>();
 		public static void OpenURL(string url) { openedURLs.Add(url); Debug.Log("OpenURL " + url); }
@@ -75,8 +67,6 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup => unscaledTime;
 		public static float timeSinceLevelLoad { get; internal set; }
-		public static float smoothDeltaTime => deltaTime;
-		public static float fixedDeltaTime = 0.02f;
 		public static float timeScale = 1f;
 		public static int frameCount { get; private set; }
 		internal static void Advance(float step)
@@ -92,7 +82,6 @@ namespace UnityEngine
 	{
 		/// <summary>Where the log goes; the host may point it elsewhere.</summary>
 		public static TextWriter log = Console.Error;
-		public static bool isDebugBuild => true;
 		public static void Log(object message) => log.WriteLine(message);
 		public static void Log(object message, Object context) => Log(message);
 		public static void LogWarning(object message) => log.WriteLine("Warning: " + message);
@@ -100,13 +89,8 @@ namespace UnityEngine
 		public static void LogError(object message) => log.WriteLine("Error: " + message);
 		public static void LogError(object message, Object context) => LogError(message);
 		public static void LogException(Exception e) => log.WriteLine("Exception: " + e);
-		public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-		public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
-		public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
 		public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
 		public static void Assert(bool condition, object message) { if (!condition) LogError(message); }
-		public static void Break() { }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
 	}
 
 	/// <summary>Keeps its values in a file under Application.persistentDataPath.</summary>
@@ -157,18 +141,5 @@ namespace UnityEngine
 	{
 		public static int width = 640, height = 1136;
 		public static float dpi = 326;
-		public static bool fullScreen = true;
-		public static int sleepTimeout;
-	}
-
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
-
-	public static class SystemInfo
-	{
-		public static string deviceUniqueIdentifier = "0000-stand-in-device";
-		public static string deviceModel = "Stand-in";
-		public static string operatingSystem = "Android OS 4.4";
-		public static string deviceName = "Stand-in";
-		public static int systemMemorySize = 2048;
 	}
 }

@@ -24,7 +24,6 @@ namespace UnityEngine
 	public class Texture : Object
 	{
 		public int width, height;
-		public FilterMode filterMode;
 	}
 
 	public class Texture2D : Texture

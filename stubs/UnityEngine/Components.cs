@@ -20,9 +20,7 @@ namespace UnityEngine
 	{
 		public static Camera main => Object.FindObjectOfType<Camera>();
 		public float orthographicSize = 1f, fieldOfView = 60f, depth;
-		public bool orthographic = true;
 		public Color backgroundColor;
-		public int cullingMask = -1;
 		public Vector3 ScreenToWorldPoint(Vector3 p) => transform.TransformPoint(new Vector3((p.x - Screen.width / 2f) / Screen.height * 2f * orthographicSize, (p.y - Screen.height / 2f) / Screen.height * 2f * orthographicSize, p.z));
 		public Ray ScreenPointToRay(Vector3 p) => new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0)), transform.forward);
 		public Vector3 WorldToScreenPoint(Vector3 p) { Vector3 l = transform.InverseTransformPoint(p); return new Vector3(l.x / (2f * orthographicSize) * Screen.height + Screen.width / 2f, l.y / (2f * orthographicSize) * Screen.height + Screen.height / 2f, l.z); }
@@ -109,7 +107,6 @@ namespace UnityEngine
 	{
 		public Vector2 position, deltaPosition;
 		public TouchPhase phase;
-		public int fingerId;
 	}
 
 	/// <summary>No device input reaches the stand-in: taps come through the UI's touch messages.</summary>

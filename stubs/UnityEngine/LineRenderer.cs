@@ -11,6 +11,5 @@ namespace UnityEngine
 			positions[index] = position;
 		}
 
-		public Vector3 GetPosition(int index) => positions[index];
 	}
 }

@@ -19,7 +19,6 @@ namespace UnityEngine
 		public HideFlags hideFlags;
 
 		public virtual string name { get => _name; set => _name = value; }
-		public int GetInstanceID() => id;
 
 		public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
 		public static bool operator ==(Object a, Object b)
@@ -39,7 +38,6 @@ namespace UnityEngine
 		}
 		public static void DestroyImmediate(Object o) { if (o) o.DestroyNow(); }
 		public static void DestroyImmediate(Object o, bool allowDestroyingAssets) => DestroyImmediate(o);
-		public static void DestroyObject(Object o) => Destroy(o);
 		internal virtual void DestroyNow() { destroyed = true; }
 
 		public static void DontDestroyOnLoad(Object o)
@@ -121,7 +119,6 @@ namespace UnityEngine
 		public bool activeSelf => _activeSelf;
 		public bool active { get => activeInHierarchy; set => SetActive(value); }
 		public bool activeInHierarchy => _activeSelf && !destroyed && !isAsset && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-		public bool isStatic;
 		public Collider collider => GetComponent<Collider>();
 		public Animation animation => GetComponent<Animation>();
 
@@ -132,7 +129,6 @@ namespace UnityEngine
 			_activeSelf = value;
 			if (was != activeInHierarchy) EngineLoop.ActiveChanged(this, activeInHierarchy);
 		}
-		public void SetActiveRecursively(bool value) { foreach (GameObject go in SelfAndDescendants()) go.SetActive(value); }
 
 		internal IEnumerable<GameObject> SelfAndDescendants()
 		{
@@ -189,10 +185,6 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in SelfAndDescendants().Where(g => g.activeInHierarchy).ToArray()) go.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
 		}
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			for (Transform t = transform; t != null; t = t.parent) t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-		}
 
 		public static GameObject Find(string name)
 		{
@@ -209,7 +201,6 @@ namespace UnityEngine
 			return null;
 		}
 		public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-		public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
 		public static GameObject[] FindGameObjectsWithTag(string tag) =>
 			roots.ToArray().SelectMany(r => r.SelfAndDescendants()).Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 
@@ -318,7 +309,6 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.StartCoroutine(this, routine, null);
 		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
@@ -328,20 +318,17 @@ namespace UnityEngine
 			object r = m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
 			return EngineLoop.StartCoroutine(this, (IEnumerator)r, methodName);
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
 		public void StopCoroutine(Coroutine routine) => EngineLoop.StopCoroutines(this, c => c == routine);
 		public void StopCoroutine(IEnumerator routine) => EngineLoop.StopCoroutines(this, c => c.routine == routine);
 		public void StopCoroutine(string methodName) => EngineLoop.StopCoroutines(this, c => c.methodName == methodName);
 		public void StopAllCoroutines() => EngineLoop.StopCoroutines(this, c => true);
 
 		public void Invoke(string methodName, float time) => EngineLoop.Invoke(this, methodName, time, -1);
-		public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineLoop.Invoke(this, methodName, time, repeatRate);
 		public void CancelInvoke() => EngineLoop.CancelInvoke(this, null);
 		public void CancelInvoke(string methodName) => EngineLoop.CancelInvoke(this, methodName);
 		public bool IsInvoking(string methodName) => EngineLoop.IsInvoking(this, methodName);
 		public bool IsInvoking() => EngineLoop.IsInvoking(this, null);
 
-		public static void print(object message) => Debug.Log(message);
 
 		internal bool CallMessage(string methodName, object value)
 		{

@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		public Vector3 origin, direction;
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-		public Vector3 GetPoint(float distance) => origin + direction * distance;
 	}
 
 	public static class Physics
@@ -54,6 +53,5 @@ namespace UnityEngine
 			return layer;
 		}
 
-		public static string LayerToName(int layer) => (layer >= 0 && layer < names.Count) ? names[layer] : "";
 	}
 }

@@ -6,7 +6,6 @@ using UnityEngine;
 public class iTween : MonoBehaviour
 {
 	public enum EaseType { linear, easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic, easeOutBack, easeInBack, easeOutBounce, spring, punch, easeOutElastic, easeOutQuint, easeOutSine }
-	public enum LoopType { none, loop, pingPong }
 
 	Hashtable args;
 	string kind;
