@@ -26,6 +26,13 @@ public class GameHost
 	{
 		["Sound/SoundPlayerPrefabTitle"] = new[] { "SoundPlayer", "SoundPlayer" },
 		["Sound/SoundPlayerPrefab"] = new[] { "SoundPlayer", "SoundPlayer" },
+		["Tutorial/GUI_Tutorial_Prefab"] = new[] { "Untagged", "GUI_Tutorial_Properties" },
+	};
+
+	/// <summary>The buttons a prefab wires in its inspector (paths from its root): the button, then the method its parent gets on a click.</summary>
+	public static readonly Dictionary<string, string[][]> Buttons = new Dictionary<string, string[][]>
+	{
+		["Tutorial/GUI_Tutorial_Prefab"] = new[] { new[] { "_confirmDownloadWindow/_btAccept", "OnClickAccept" } },
 	};
 
 	/// <summary>Fields a scene leaves empty (root, script, field), though their type would have the stand-in fill them.</summary>
@@ -50,7 +57,7 @@ public class GameHost
 		new[] { "Alert/labelTitle", "Alert/TopPanel" }, new[] { "Alert/labelMessage", "Alert/TopPanel" }, new[] { "Alert/m_EventReceiver", "Alert/TopPanel" },
 	};
 
-	/// <summary>Objects each scene saves hidden (paths from a root), shown by the game when their time comes.</summary>
+	/// <summary>Objects each scene or prefab saves hidden (paths from a root), shown by the game when their time comes.</summary>
 	public static readonly Dictionary<string, string[]> Hidden = new Dictionary<string, string[]>
 	{
 		["Title"] = new[] { "GameTitle/m_signature", "GameTitle/m_confirmAgree", "GameTitle/m_confirmAgree/_root", "GameTitle/m_confirmAgree/_agreeAlert",
@@ -58,6 +65,10 @@ public class GameHost
 			"GameTitle/m_confirmLoginBridge", "GameTitle/m_newVesion", "GameTitle/m_navi", "Alert/TopPanel",
 			"GameTitle/m_loading/m_EventReceiver", "GameTitle/m_loading/m_basicParts", "GameTitle/m_loading/m_progressParts", "GameTitle/m_loading/m_tips" },
 		["DataDownload"] = new[] { "Alert/TopPanel" },
+		["Tutorial/GUI_Tutorial_Prefab"] = new[] { "_userNameInputWindow", "_userNameErrorWindow", "_confirmDownloadWindow", "_settingPushAlertWindow",
+			"_settingBirthplaceWindow", "_settingCurrentplaceWindow", "_confirmStartTutorialWindow", "_reConfirmStartTutorialWindow", "_howStartTutorialWindow",
+			"_battleEndDecisionWindow", "_elementDiagramWindow", "_damageInfoWindow", "_rarityInfoWindow", "_spSkillInfoWindow", "_troopsTypeInfoWindow",
+			"_chargeInfoWindow", "_comboInfoWindow", "_comboInfoBWindow", "_dontSpawnAreaWindow", "_tapOrSwipeSpawnWindow" },
 	};
 
 	/// <summary>The scripts every scene's camera holds.</summary>
@@ -114,6 +125,17 @@ public class GameHost
 		if (!Prefabs.TryGetValue(path, out string[] content)) return;
 		prefab.tag = content[0];
 		foreach (string script in content.Skip(1)) prefab.GetComponent(FindScript(script));
+		if (Buttons.TryGetValue(path, out string[][] buttons))
+			foreach (string[] b in buttons)
+			{
+				int cut = b[0].LastIndexOf('/');
+				GameObject go = new GameObject(b[0].Substring(cut + 1));
+				go.transform.SetParent(prefab.transform.Find(b[0].Substring(0, cut)), false);
+				string method = b[1];
+				EventDelegate.Add(go.AddComponent<UIButton>().onClick, () => UIButton.current.transform.parent.SendMessage(method));
+			}
+		if (Hidden.TryGetValue(path, out string[] hidden))
+			foreach (string p in hidden) prefab.transform.Find(p)?.gameObject.SetActive(false);
 	}
 
 	void CreateRoot(string name, string[] scripts)

@@ -1,4 +1,4 @@
-// Stand-in for the game's server: accounts in memory and the game-api calls of login, first setup, data download and a purchase's end.
+// Stand-in for the game's server: accounts in memory and the game-api calls of login, first setup, data download, the gacha and a purchase's end.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -74,6 +74,8 @@ namespace GameServer
 		private int nextPublicUserId = 100001;
 
 		// the store's receipts of purchases paid, with the jewels each buys; none unless a test pays one
+		private readonly Random random = new Random();
+
 		private readonly Dictionary<string, long> paidReceipts = new Dictionary<string, long>();
 
 		public GameApi(string baseUrl, string resListUrl)
@@ -138,6 +140,7 @@ namespace GameServer
 				case "makeUserInit":
 				case "chkGeneric":
 				case "chargeEnd":
+				case "turnGacha":
 					break;
 				default:
 					return Answer(ERR_SYSTEM);
@@ -166,6 +169,8 @@ namespace GameServer
 					return Answer(0);
 				case "chargeEnd":
 					return ChargeEnd(account, p);
+				case "turnGacha":
+					return TurnGacha(account, p);
 				default:
 					return ChkGeneric(account, p);
 				}
@@ -303,6 +308,30 @@ namespace GameServer
 			paidReceipts.Remove(receipt);
 			account.Jewel += jewel;
 			return Answer(0, "jewel", jewel, "jewelTotal", account.Jewel);
+		}
+
+		// turnCnt troops drawn from troop numbers 1..TROOPS_DRAWN; the first draw is the one login reports. The draws are not kept in the
+		// troops section: the client has no troop data (ShareTroopsDB) to read them with yet
+		private const int TROOPS_DRAWN = 10;
+
+		private Dictionary<string, object> TurnGacha(Account account, Dictionary<string, JsonElement> p)
+		{
+			long count = Num(p, "turnCnt") ?? 0;
+			if (count <= 0)
+			{
+				return Answer(ERR_VALIDATION);
+			}
+			List<object> drawn = new List<object>();
+			for (int i = 0; i < count; i++)
+			{
+				drawn.Add(Obj("troopsNo", random.Next(1, TROOPS_DRAWN + 1), "rarity", 0, "isEquipWeapon", 0, "limitBreakCnt", 0));
+			}
+			if (!account.IsTurnGacha)
+			{
+				account.IsTurnGacha = true;
+				account.GachaTroopsNo = (int)((Dictionary<string, object>)drawn[0])["troopsNo"];
+			}
+			return Answer(0, "troopsList", drawn, "itemList", new List<object>());
 		}
 
 		// the town is founded: facilities at level 1 and the first slot sizes

@@ -209,7 +209,7 @@ namespace UnityEngine
 			if (destroyed) return;
 			foreach (Transform c in transform.children.ToArray()) c.gameObject.DestroyNow();
 			bool wasActive = activeInHierarchy;
-			foreach (Component c in components.ToArray()) EngineLoop.Removed(c, wasActive);
+			foreach (Component c in components.ToArray()) { EngineLoop.Removed(c, wasActive); c.destroyed = true; }
 			transform.SetParent(null, false);
 			roots.Remove(this);
 			destroyed = true;

@@ -88,6 +88,33 @@ public class StartTests : IDisposable
 		Assert.True(shown.Contains("Load scene City_RS"), shown);
 	}
 
+	// The app closed after the tutorial gacha, at tutorial step 8: the next start downloads the rest, takes both areas and founds the town.
+	[Fact]
+	public void AnInterruptedFirstSetupDownloadsTheRestTakesTheAreasAndGoesToTheTown()
+	{
+		Play(Then(FirstTitle, "tap m_title", "wait 1", "tap _btNewGame", "wait 10", "tap m_buttonClose", "wait 20"));
+		MonoBehaviour mb = WebApiTests.Start(srv.BaseUrl);
+		Application.persistentDataPath = Path.Combine(dir, "persistent");
+		PlayerPrefs.Reload();
+		User.Login(mb);
+		Wait(User.isDone);
+		RS.SelvaTec.WebAPI.turnGacha(mb, 1, 1, 1);
+		Wait(RS.SelvaTec.WebAPI.isDone);
+		PlayerPrefs.SetInt("TutorialStep", 8);
+		PlayerPrefs.Save();
+
+		string shown = Play(Then(LaterTitle, "tap m_title", "wait 10", "tap _btAccept", "wait 10", "tap 北海道", "wait 3", "tap 東京都", "wait 20"));
+		Assert.Contains("更新データのダウンロード中", shown);
+		Assert.Matches("できることが増えていきます。|さらに強くなります。|部隊を出撃させましょう。", shown);
+		Assert.Contains("[沖縄県]", shown);
+		Assert.True(File.Exists(Path.Combine(dir, "persistent", "AssetBundle", "TroopsImages", "img_b_0001.dat")));
+		Assert.Contains("Load scene City_RS", shown);
+		User.Login(mb);
+		Wait(User.isDone);
+		Assert.True(User.isMakeUserInit());
+		Assert.Equal(new[] { 1, 13 }, new[] { User.HomeTownAreaNo(), User.LivingTownAreaNo() });
+	}
+
 	[Fact]
 	public void ContinueOpensTheAccountTransferPageForANewUuid()
 	{

@@ -6,14 +6,17 @@ public class GUI_Tutorial_SelectPlaceWindow : GUI_Tutorial_BaseWindow
 	public Action<Share.AREA> act;
 
 	[SerializeField]
-	private UIButton[] _areaButtons;	// エリア番号 1 から順のボタン
+	private UIButton _areaButton;	// 地域ボタンの雛形 (ShareFactoryDB.GetAreaNames の 1 番から順に並べる)
 
 	private void Awake()
 	{
-		for (int i = 0; i < _areaButtons.Length; i++)
+		string[] areaNames = ShareFactoryDB.GetAreaNames();
+		for (int i = 1; i < areaNames.Length; i++)
 		{
-			Share.AREA area = (Share.AREA)(i + 1);
-			UIEventListener.Get(_areaButtons[i].gameObject).onClick += (go) =>
+			GameObject button = NGUITools.AddChild(_areaButton.transform.parent.gameObject, _areaButton.gameObject);
+			button.name = areaNames[i];
+			Share.AREA area = (Share.AREA)i;
+			UIEventListener.Get(button).onClick += (go) =>
 			{
 				if (act != null)
 				{
@@ -21,5 +24,6 @@ public class GUI_Tutorial_SelectPlaceWindow : GUI_Tutorial_BaseWindow
 				}
 			};
 		}
+		_areaButton.gameObject.SetActive(false);
 	}
 }
