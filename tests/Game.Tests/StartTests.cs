@@ -69,8 +69,8 @@ public class StartTests : IDisposable
 		Assert.True(File.Exists(Path.Combine(dir, "persistent", "AssetBundle", "TroopsImages", "img_a_0001.dat")));
 	}
 
-	[Fact]
-	public void AnAccountThatIsSetUpGoesToTheTown()
+	// A new game on this device, then the same account logged in beside the game (this process, the device's saved data).
+	MonoBehaviour NewAccountLoggedInBeside()
 	{
 		Play(Then(FirstTitle, "tap m_title", "wait 1", "tap _btNewGame", "wait 10", "tap m_buttonClose", "wait 20"));
 		MonoBehaviour mb = WebApiTests.Start(srv.BaseUrl);
@@ -78,6 +78,13 @@ public class StartTests : IDisposable
 		PlayerPrefs.Reload();
 		User.Login(mb);
 		Wait(User.isDone);
+		return mb;
+	}
+
+	[Fact]
+	public void AnAccountThatIsSetUpGoesToTheTown()
+	{
+		MonoBehaviour mb = NewAccountLoggedInBeside();
 		foreach (Action setup in new Action[] { () => User.setName(mb, "Alice"), () => User.setHomeTown(mb, 1), () => User.setlivingArea(mb, 2), () => User.makeUserInit(mb) })
 		{
 			setup();
@@ -92,12 +99,7 @@ public class StartTests : IDisposable
 	[Fact]
 	public void AnInterruptedFirstSetupDownloadsTheRestTakesTheAreasAndGoesToTheTown()
 	{
-		Play(Then(FirstTitle, "tap m_title", "wait 1", "tap _btNewGame", "wait 10", "tap m_buttonClose", "wait 20"));
-		MonoBehaviour mb = WebApiTests.Start(srv.BaseUrl);
-		Application.persistentDataPath = Path.Combine(dir, "persistent");
-		PlayerPrefs.Reload();
-		User.Login(mb);
-		Wait(User.isDone);
+		MonoBehaviour mb = NewAccountLoggedInBeside();
 		RS.SelvaTec.WebAPI.turnGacha(mb, 1, 1, 1);
 		Wait(RS.SelvaTec.WebAPI.isDone);
 		PlayerPrefs.SetInt("TutorialStep", 8);
