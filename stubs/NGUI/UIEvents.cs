@@ -44,14 +44,13 @@ public class UIEventListener : MonoBehaviour
 	public delegate void VoidDelegate(GameObject go);
 	public delegate void BoolDelegate(GameObject go, bool state);
 	public delegate void VectorDelegate(GameObject go, Vector2 delta);
-	public VoidDelegate onClick, onDoubleClick;
-	public BoolDelegate onPress, onHover, onSelect;
+	public VoidDelegate onClick;
+	public BoolDelegate onPress;
 	public VectorDelegate onDrag;
 	public object parameter;
 
 	public static UIEventListener Get(GameObject go) => go.GetComponent<UIEventListener>() ?? go.AddComponent<UIEventListener>();
 	void OnClick() { onClick?.Invoke(gameObject); }
-	void OnDoubleClick() { onDoubleClick?.Invoke(gameObject); }
 	void OnPress(bool isPressed) { onPress?.Invoke(gameObject, isPressed); }
 	void OnDrag(Vector2 delta) { onDrag?.Invoke(gameObject, delta); }
 }
@@ -62,14 +61,13 @@ public class UIEventTrigger : MonoBehaviour
 	public List<EventDelegate> onClick = new List<EventDelegate>(), onPress = new List<EventDelegate>(), onRelease = new List<EventDelegate>();
 	void OnClick() { current = this; EventDelegate.Execute(onClick); current = null; }
 	void OnPress(bool pressed) { current = this; EventDelegate.Execute(pressed ? onPress : onRelease); current = null; }
-	public List<EventDelegate> onSelect = new List<EventDelegate>(), onDeselect = new List<EventDelegate>();
-	void OnSelect(bool selected) { current = this; EventDelegate.Execute(selected ? onSelect : onDeselect); current = null; }
+	public List<EventDelegate> onDeselect = new List<EventDelegate>();
+	void OnSelect(bool selected) { current = this; if (!selected) EventDelegate.Execute(onDeselect); current = null; }
 }
 
 public class UIButtonColor : MonoBehaviour
 {
 	public enum State { Normal, Hover, Pressed, Disabled }
-	public GameObject tweenTarget;
 	public Color defaultColor = Color.white, disabledColor = Color.gray;
 	public State state { get; set; }
 	public Color hover = Color.white, pressed = Color.gray;
@@ -95,6 +93,4 @@ public class UIButton : UIButtonColor
 		EventDelegate.Execute(onClick);
 		current = null;
 	}
-	public void SetState(State s, bool immediate) { state = s; }
-	public void UpdateColor(bool shouldBeEnabled, bool immediate) { SetState(shouldBeEnabled ? State.Normal : State.Disabled, immediate); }
 }

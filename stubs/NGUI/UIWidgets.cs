@@ -8,7 +8,7 @@ public abstract class UIRect : MonoBehaviour
 		public Transform target;
 		public float relative;
 		public int absolute;
-		public void Set(float relative, float absolute) { this.relative = relative; this.absolute = Mathf.FloorToInt(absolute + 0.5f); }
+		public void Set(float relative, float absolute) { this.relative = relative; this.absolute = (int)System.Math.Floor(absolute + 0.5f); }
 	}
 	public AnchorPoint leftAnchor = new AnchorPoint(), rightAnchor = new AnchorPoint(), topAnchor = new AnchorPoint(), bottomAnchor = new AnchorPoint();
 	public virtual float alpha { get; set; } = 1f;

@@ -6,23 +6,18 @@ public static class UnityNotificationPlugin
 {
 	public static readonly List<string> localNotifications = new List<string>();
 
-	static Action<string> errorCallback;
-	static Action<string> registeredCallback;
-	static Action<Dictionary<string, object>> messageCallback;
-	static Action<string> unregisteredCallback;
-	static Action<int> deleteMessagesCallback;
 	static bool registeredOnServer;
-	static long registerOnServerLifespan;
 
 	public static void Initialize()
 	{
 	}
 
-	public static void SetErrorCallback(Action<string> cb) { errorCallback = cb; }
-	public static void SetRegisteredCallback(Action<string> cb) { registeredCallback = cb; }
-	public static void SetMessageCallback(Action<Dictionary<string, object>> cb) { messageCallback = cb; }
-	public static void SetUnregisteredCallback(Action<string> cb) { unregisteredCallback = cb; }
-	public static void SetDeleteMessagesCallback(Action<int> cb) { deleteMessagesCallback = cb; }
+	// no push service: nothing ever calls these back
+	public static void SetErrorCallback(Action<string> cb) { }
+	public static void SetRegisteredCallback(Action<string> cb) { }
+	public static void SetMessageCallback(Action<Dictionary<string, object>> cb) { }
+	public static void SetUnregisteredCallback(Action<string> cb) { }
+	public static void SetDeleteMessagesCallback(Action<int> cb) { }
 
 	// no push service: a device is never registered, and a request to register goes unanswered
 	public static bool IsRegistered() { return false; }
@@ -31,7 +26,7 @@ public static class UnityNotificationPlugin
 
 	public static bool IsRegisteredOnServer() { return registeredOnServer; }
 	public static void SetRegisteredOnServer(bool flag) { registeredOnServer = flag; }
-	public static void SetRegisterOnServerLifespan(long lifespan) { registerOnServerLifespan = lifespan; }
+	public static void SetRegisterOnServerLifespan(long lifespan) { }
 
 	public static void SetLocalNotifications(string keyword, long time, string message, string title, string key)
 	{

@@ -17,16 +17,11 @@ namespace UnityEngine
 		public static bool isPlaying => true;
 		public static int targetFrameRate = 30;
 		public static string version = "1.0.0";
-		/// <summary>The URLs the game asked the device to open, last one last.</summary>
-		public static readonly List<string> openedURLs = new List<string>();
-		public static void OpenURL(string url) { openedURLs.Add(url); Debug.Log("OpenURL " + url); }
-		public static void Quit() { Debug.Log("Application.Quit"); }
+		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 		public static bool HasProLicense() => true;
 
 		/// <summary>Builds the root objects of a scene; the host sets it. Engine scenes are not part of the scripts.</summary>
 		public static Action<string> sceneBuilder;
-		public static string loadedLevelName { get; private set; } = "";
-		public static bool isLoadingLevel { get; private set; }
 
 		public static void LoadLevel(string name) => Load(name, false);
 		public static void LoadLevelAdditive(string name) => Load(name, true);
@@ -36,7 +31,6 @@ namespace UnityEngine
 		static AsyncOperation LoadAsync(string name, bool additive)
 		{
 			AsyncOperation op = new AsyncOperation();
-			isLoadingLevel = true;
 			Action a = null;
 			a = () => { EngineLoop.frameActions.Remove(a); Load(name, additive); op.isDone = true; };
 			EngineLoop.frameActions.Add(a);
@@ -50,12 +44,10 @@ namespace UnityEngine
 			{
 				foreach (GameObject go in GameObject.roots.ToArray())
 					if (!go.keepOnLoad) go.DestroyNow();
-				loadedLevelName = name;
 				EngineLoop.sceneScripts.Clear();
 				Time.timeSinceLevelLoad = 0;
 			}
 			sceneBuilder?.Invoke(name);
-			isLoadingLevel = false;
 		}
 	}
 
@@ -63,19 +55,16 @@ namespace UnityEngine
 	{
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float unscaledTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
-		public static float realtimeSinceStartup => unscaledTime;
+		public static float realtimeSinceStartup { get; private set; }
 		public static float timeSinceLevelLoad { get; internal set; }
-		public static float timeScale = 1f;
 		public static int frameCount { get; private set; }
 		internal static void Advance(float step)
 		{
 			frameCount++;
-			unscaledDeltaTime = step; unscaledTime += step;
-			deltaTime = step * timeScale; time += deltaTime; timeSinceLevelLoad += deltaTime;
+			realtimeSinceStartup += step;
+			deltaTime = step; time += deltaTime; timeSinceLevelLoad += deltaTime;
 		}
-		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = timeSinceLevelLoad = 0; frameCount = 0; timeScale = 1; }
+		internal static void Reset() { time = deltaTime = realtimeSinceStartup = timeSinceLevelLoad = 0; frameCount = 0; }
 	}
 
 	public static class Debug

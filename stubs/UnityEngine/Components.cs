@@ -35,8 +35,6 @@ namespace UnityEngine
 		public void Play() { isPlaying = clip != null; }
 		public void Stop() { isPlaying = false; time = 0; }
 		public void Pause() { isPlaying = false; }
-		public void PlayOneShot(AudioClip c) { }
-		public void PlayOneShot(AudioClip c, float v) { }
 	}
 
 	public class Renderer : Component
@@ -102,11 +100,9 @@ namespace UnityEngine
 		}
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch
 	{
-		public Vector2 position, deltaPosition;
-		public TouchPhase phase;
+		public Vector2 position;
 	}
 
 	/// <summary>No device input reaches the stand-in: taps come through the UI's touch messages.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's player loop: component life cycle (Awake, OnEnable, Start, Update, LateUpdate,
-// OnDisable, OnDestroy), coroutines, Invoke and deferred Destroy, run one frame at a time by the host.
+// OnDisable, OnDestroy), coroutines and deferred Destroy, run one frame at a time by the host.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,18 +13,7 @@ namespace UnityEngine
 
 	public class YieldInstruction { }
 	public class WaitForSeconds : YieldInstruction { internal readonly float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-	public class WaitForSecondsRealtime : WaitForSeconds { public WaitForSecondsRealtime(float seconds) : base(seconds) { } }
 	public class WaitForEndOfFrame : YieldInstruction { }
-	public class WaitForFixedUpdate : YieldInstruction { }
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current => null;
-		public bool MoveNext() => keepWaiting;
-		public void Reset() { }
-	}
-	public class WaitUntil : CustomYieldInstruction { readonly Func<bool> p; public WaitUntil(Func<bool> p) { this.p = p; } public override bool keepWaiting => !p(); }
-	public class WaitWhile : CustomYieldInstruction { readonly Func<bool> p; public WaitWhile(Func<bool> p) { this.p = p; } public override bool keepWaiting => p(); }
 
 	public sealed class Coroutine : YieldInstruction
 	{
@@ -50,13 +39,12 @@ namespace UnityEngine
 		public static float step = 1f / 30f;
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		static readonly List<(MonoBehaviour owner, string name, float time, float repeat)> invokes = new List<(MonoBehaviour, string, float, float)>();
 		static readonly List<(Object obj, float time)> destroys = new List<(Object, float)>();
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 		internal static readonly List<Task> pending = new List<Task>();
 		internal static readonly List<Action> frameActions = new List<Action>();
 
-		/// <summary>Runs one frame: Start, Update, Invoke, coroutines, LateUpdate, end of frame and Destroy.</summary>
+		/// <summary>Runs one frame: Start, Update, coroutines, LateUpdate, end of frame and Destroy.</summary>
 		public static void Frame()
 		{
 			pending.RemoveAll(t => t.IsCompleted);
@@ -71,14 +59,6 @@ namespace UnityEngine
 				}
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 				if (mb.state.started && mb.isActiveAndEnabled && !mb.destroyed) Call(mb, "Update");
-			foreach (var inv in invokes.ToArray())
-			{
-				if (inv.time > Time.time || !invokes.Contains(inv)) continue;
-				invokes.Remove(inv);
-				if (inv.owner.destroyed) continue;
-				if (inv.repeat >= 0) invokes.Add((inv.owner, inv.name, inv.time + Math.Max(inv.repeat, step), inv.repeat));
-				Call(inv.owner, inv.name);
-			}
 			ResumeCoroutines(false);
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 				if (mb.state.started && mb.isActiveAndEnabled && !mb.destroyed) Call(mb, "LateUpdate");
@@ -98,7 +78,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject go in GameObject.roots.ToArray()) go.DestroyNow();
-			behaviours.Clear(); coroutines.Clear(); sceneScripts.Clear(); invokes.Clear(); destroys.Clear(); frameActions.Clear();
+			behaviours.Clear(); coroutines.Clear(); sceneScripts.Clear(); destroys.Clear(); frameActions.Clear();
 			Time.Reset();
 		}
 
@@ -140,7 +120,7 @@ namespace UnityEngine
 					continue;
 				}
 				object y = top.Current;
-				if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { co.stack.Push(nested); continue; }
+				if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
 				co.endOfFrame = y is WaitForEndOfFrame;
 				int frame = Time.frameCount;
 				float until = y is WaitForSeconds w ? Time.time + w.seconds : 0;
@@ -149,7 +129,6 @@ namespace UnityEngine
 					WaitForSeconds _ => () => Time.time >= until - 1e-4f,
 					WaitForEndOfFrame _ => () => true,
 					Coroutine c => () => c.done,
-					CustomYieldInstruction c => () => !c.keepWaiting,
 					AsyncOperation op => () => op.isDone,
 					_ => () => Time.frameCount > frame,
 				};
@@ -163,9 +142,6 @@ namespace UnityEngine
 				if (co.owner == (object)owner && which(co)) { co.done = true; coroutines.Remove(co); }
 		}
 
-		internal static void Invoke(MonoBehaviour owner, string name, float time, float repeat) => invokes.Add((owner, name, Time.time + time, repeat));
-		internal static void CancelInvoke(MonoBehaviour owner, string name) => invokes.RemoveAll(i => i.owner == (object)owner && (name == null || i.name == name));
-		internal static bool IsInvoking(MonoBehaviour owner, string name) => invokes.Any(i => i.owner == (object)owner && (name == null || i.name == name));
 
 		internal static void ScheduleDestroy(Object o, float t)
 		{
@@ -301,7 +277,6 @@ namespace UnityEngine
 			if (wasActive) Deactivate(mb);
 			if (mb.state.awoken) Call(mb, "OnDestroy");
 			StopCoroutines(mb, co => true);
-			CancelInvoke(mb, null);
 			behaviours.Remove(mb);
 		}
 	}

@@ -56,13 +56,6 @@ namespace UnityEngine
 			return o;
 		}
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			T o = Instantiate(original);
-			Transform t = (o as GameObject)?.transform ?? (o as Component)?.transform;
-			t?.SetParent(parent, false);
-			return o;
-		}
 
 		static Object Clone(Object original)
 		{
@@ -117,7 +110,6 @@ namespace UnityEngine
 		public Transform transform => (Transform)components[0];
 		public GameObject gameObject => this;
 		public bool activeSelf => _activeSelf;
-		public bool active { get => activeInHierarchy; set => SetActive(value); }
 		public bool activeInHierarchy => _activeSelf && !destroyed && !isAsset && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 		public Collider collider => GetComponent<Collider>();
 		public Animation animation => GetComponent<Animation>();
@@ -153,7 +145,6 @@ namespace UnityEngine
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed) ?? Placeholder(type);
 		Component Placeholder(Type type) => isPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract ? EngineLoop.AddSceneComponent(this, type) : null;
-		public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
 		public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
 		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive)
@@ -180,10 +171,6 @@ namespace UnityEngine
 				if (!mb.destroyed) received |= mb.CallMessage(methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (GameObject go in SelfAndDescendants().Where(g => g.activeInHierarchy).ToArray()) go.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
 		}
 
 		public static GameObject Find(string name)
@@ -272,7 +259,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 		public Component GetComponent(Type type) => gameObject.GetComponent(type);
-		public Component GetComponent(string type) => gameObject.GetComponent(type);
 		public T[] GetComponents<T>() => gameObject.GetComponents<T>();
 		public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
 		public T GetComponentInChildren<T>(bool includeInactive) => gameObject.GetComponentInChildren<T>(includeInactive);
@@ -284,7 +270,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
 		public void SendMessage(string methodName, object value, SendMessageOptions options) => gameObject.SendMessage(methodName, value, options);
 		public void SendMessage(string methodName, SendMessageOptions options) => gameObject.SendMessage(methodName, options);
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => gameObject.BroadcastMessage(methodName, value, options);
 
 		internal override void DestroyNow()
 		{
@@ -322,12 +307,6 @@ namespace UnityEngine
 		public void StopCoroutine(IEnumerator routine) => EngineLoop.StopCoroutines(this, c => c.routine == routine);
 		public void StopCoroutine(string methodName) => EngineLoop.StopCoroutines(this, c => c.methodName == methodName);
 		public void StopAllCoroutines() => EngineLoop.StopCoroutines(this, c => true);
-
-		public void Invoke(string methodName, float time) => EngineLoop.Invoke(this, methodName, time, -1);
-		public void CancelInvoke() => EngineLoop.CancelInvoke(this, null);
-		public void CancelInvoke(string methodName) => EngineLoop.CancelInvoke(this, methodName);
-		public bool IsInvoking(string methodName) => EngineLoop.IsInvoking(this, methodName);
-		public bool IsInvoking() => EngineLoop.IsInvoking(this, null);
 
 
 		internal bool CallMessage(string methodName, object value)
