@@ -74,7 +74,6 @@ public class GameHost
 	/// <summary>The scripts every scene's camera holds.</summary>
 	static readonly string[] CameraScripts = { "Camera", "UICamera", "Fade" };
 
-	public readonly List<string> missingScripts = new List<string>();
 	string lastScreen = "";
 
 	/// <summary>Points the game's folders at <paramref name="dataFolder"/> and loads the first scene.</summary>
@@ -144,7 +143,7 @@ public class GameHost
 		foreach (string script in scripts)
 		{
 			Type type = FindScript(script);
-			if (type == null) { missingScripts.Add(script); Debug.LogWarning("The referenced script (" + script + ") on " + name + " is missing!"); continue; }
+			if (type == null) { Debug.LogWarning("The referenced script (" + script + ") on " + name + " is missing!"); continue; }
 			go.GetComponent(type);
 		}
 	}

@@ -32,8 +32,6 @@ namespace GameServer
 		public bool IsLoginToday;
 		public int ConsecutiveDays;
 		public int CumulativeDays;
-		// the player's troops, guardians, items, parties ... by chkGeneric section; none until an API in scope adds some
-		public Dictionary<string, List<object>> Lists = new Dictionary<string, List<object>>();
 	}
 
 	public class GameApi
@@ -51,6 +49,7 @@ namespace GameServer
 		public const int ERR_TOKEN_NO_USER = 110502;
 		public const int ERR_CHARGE_NO_TRAN = 200302;
 
+		// the player's troops, guardians, items, parties ...: no API served here gives any, so each of these sections lists none
 		private static readonly string[] ListSections = { "troops", "guardian", "crystal", "weapon", "weaponMaterial", "evolutionMaterial", "ticket", "feed", "offenseParty", "defenseParty" };
 
 		private readonly object sync = new object();
@@ -311,7 +310,7 @@ namespace GameServer
 		}
 
 		// turnCnt troops drawn from troop numbers 1..TROOPS_DRAWN; the first draw is the one login reports. The draws are not kept in the
-		// troops section: the client has no troop data (ShareTroopsDB) to read them with yet
+		// troops section: the client has no troop data (ShareTroopsDB) to read them with
 		private const int TROOPS_DRAWN = 10;
 
 		private Dictionary<string, object> TurnGacha(Account account, Dictionary<string, JsonElement> p)
@@ -377,15 +376,10 @@ namespace GameServer
 		{
 			if (Array.IndexOf(ListSections, section) >= 0)
 			{
-				List<object> list;
-				if (!account.Lists.TryGetValue(section, out list))
-				{
-					list = new List<object>();
-				}
-				Dictionary<string, object> value = Obj("listCnt", list.Count, "list", list);
+				Dictionary<string, object> value = Obj("listCnt", 0, "list", new List<object>());
 				if (section == "offenseParty")
 				{
-					value["mainPartyNo"] = list.Count > 0 ? 1 : 0;
+					value["mainPartyNo"] = 0;
 				}
 				return value;
 			}
