@@ -25,7 +25,6 @@ public partial class GUI_TownB_OverlapSimpleView : MonoBehaviour
     [SerializeField]
     private UILabel _switchableText;
 
-
     public string text
     {
         get => _text;

@@ -7,7 +7,6 @@ public class GUI_TownB_PartyCostInfo : GUI_TownB_SideContents
     [UnityEngine.SerializeField]
     UILabel warningText;
 
-
     public void set(int index, int catapultFreq, int cost)
     {
         costText.text = "パーティー" + (index + 1).ToString();

@@ -133,7 +133,6 @@ public class GUI_TownB_SelectEquipmentView : IGUI_TownB_ItemListView
 				continue;
 			}
 
-
 			evrovel.Pair<Share.WeaponParameterInformation, Share.ItemStoreData> param = currentWeapons[datIndex];
 			GUI_TownB_ItemSimpleView widget = widgets[index2];
 			widget.setWeapon(
@@ -150,8 +149,7 @@ public class GUI_TownB_SelectEquipmentView : IGUI_TownB_ItemListView
 			Share.WeaponParameterInformation currentWeapon = widget.data as Share.WeaponParameterInformation;
 
 			if (!currentWeapon.IsSatisfy(this.troopsData_.TroopsInfo)) {
-				widget.selectError =
- Share.SELECT_ERROR.CANT_EQUIP;
+				widget.selectError = Share.SELECT_ERROR.CANT_EQUIP;
 				widget.enableTouch = false;
 				widget.setInfoText("装備不可");
 			}

@@ -7,8 +7,7 @@ public partial class GUI_TownB_AreaItem : MonoBehaviour
     [SerializeField] UILabel    hhr;    // 名前
     [SerializeField] UISprite   ࠄ;    // アイコン
 
-    public UILabel   nameLabel
- { get { return hhr; } }
+    public UILabel   nameLabel { get { return hhr; } }
 
     public void showIcon( bool visible = true )
     {

@@ -112,7 +112,6 @@ public class GUI_TownB_TroopsListView : IDisposable , IGUI_TownB_TroopsListView 
                 // 兵科を表示する.
                 box.showParameter(
                     ShareTroopsDB.inst.TroopsTypeStr(data.TroopsInfo.DetailInfo.TroopsType));
-
                 break;
             }
 

@@ -125,6 +125,5 @@ public partial class GUI_TownB_Lock : MonoBehaviour
 		
 		ࡎ.gameObject.SetActive( false );
 		ࡎ.alpha = 1.0f;
-
 	}
 }

@@ -151,7 +151,6 @@ public class GUI_TownB_CreateAnimation : MonoBehaviour
 						var troop	= ShareTroopsDB.inst.GetAnyRareTroopsInfo(RARITY.N, RARITY.UR, true);
 						bool isNew = UnityEngine.Random.Range(0, 2) == 1;
 						return new TurnGachaData(troop.ParamInfo.No, troop.ParamInfo.Rarity, isNew, 0);
-
 				}).ToArray();
 		}
 }

@@ -34,8 +34,7 @@ public partial class GUI_ServerCommunicate : SingletonMonoBehaviour<GUI_ServerCo
 		set
 		{
 			_communicating = value;
-			GUI_UserActionEventSetting.SetUseAction(_communicating == false);
-
+			_userActionEventSetting.lockFlag = (_communicating == false);
 			if (_communicating == true)
 			{
 				if (_showWidgetCoroutine == null)

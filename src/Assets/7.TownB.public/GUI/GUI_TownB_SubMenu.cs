@@ -9,7 +9,6 @@ public partial class GUI_TownB_SubMenu : MonoBehaviour {
 
 	private UISprite animationLayout;
 
-
 	private Color _animationLayoutColor;
 
 	public Color animationLayoutColor {

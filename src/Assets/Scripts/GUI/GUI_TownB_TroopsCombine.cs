@@ -5,15 +5,15 @@ public class GUI_TownB_TroopsCombine : GUI_TownB_Contents {
   [SerializeField] UIButton bt_evolution;
 
   void Awake() {
-    var targetList = GUI_TownB_MainContentController.instance.getContents<GUI_TownB_TroopsList>();
+    var targetList = controller.getContents<GUI_TownB_TroopsList>();
     var nextGUI = GUIEnum.MainContents.TroopsList;
     UIEventListener.Get(bt_powerup.gameObject).onClick += (_) => {
       targetList.listType_ = GUI_TownB_TroopsList.ListType.powerUpSrcSelect;
-      GUI_TownB_MainContentController.instance.Open(nextGUI);
+      controller.Open(nextGUI);
     };
     UIEventListener.Get(bt_evolution.gameObject).onClick += (_) => {
       targetList.listType_ = GUI_TownB_TroopsList.ListType.evolutionSrcSelect;
-      GUI_TownB_MainContentController.instance.Open(nextGUI);
+      controller.Open(nextGUI);
     };
   }
 

@@ -20,9 +20,7 @@ public partial class GUI_TownB_HelperInfo : GUI_TownB_FriendInfoViewBase
 		{
 			
 			ShareAction.Instance.GameAction(Share.ACTION.LONG_PRESS, null);
-			GUI_TownB_MainContentController.instance.getContents
-<GUI_TownB_TroopsStatus>().Show(HelperData.HelperTrpData, false);
-
+			GUI_TownB_MainContentController.instance.getContents<GUI_TownB_TroopsStatus>().Show(HelperData.HelperTrpData, false);
 			
 		};
 

@@ -6,7 +6,6 @@ public partial class GUI_TownB_SearchWaitWindow : MonoBehaviour
     [SerializeField]
     private UISprite searchWaitWindow;
 
-
     public int searchWaitWindowDepth
     {
         get { return searchWaitWindow.depth; }

@@ -7,7 +7,6 @@ public partial class GUI_TownB_SelectionMarker : MonoBehaviour
     [SerializeField]
     private UILabel text;
 
-
     public UISprite sprite
     {
         get

@@ -547,7 +547,6 @@ public class GUI_SpriteName
         &&  !string.IsNullOrEmpty(infoMaterialParam.imageKey) )
         {
             return infoMaterialParam.imageKey;
-
         }
 
         switch (selectNo)

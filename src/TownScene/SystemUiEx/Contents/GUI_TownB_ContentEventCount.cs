@@ -14,7 +14,6 @@ public partial class GUI_TownB_ContentEventCount : MonoBehaviour
 			} else {
 				gameObject.SetActive(true);
 				ࢪ.text		= value.ToString();
-
 			}
 		}
 		get {

@@ -16,7 +16,6 @@ public partial class GUI_TownB_Navigate : MonoBehaviour
     [SerializeField] UIWidget   idw;    //左端
     [SerializeField] UIWidget   idx;    //右端
 
-
     float prevOverlapRate;
     Stack<GUI_TownB_NaviLabel> labelStack = new Stack<GUI_TownB_NaviLabel>();
 
