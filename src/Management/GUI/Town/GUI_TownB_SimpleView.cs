@@ -59,8 +59,8 @@ public partial class GUI_TownB_SimpleView : MonoBehaviour
     //タッチを受け付けるか
     public bool enableTouch
     {
-        get { var col = GetComponent<BoxCollider>(); return col != null && col.enabled; }
-        set { var col = GetComponent<BoxCollider>(); if (col != null) col.enabled = value; }
+        get { return collider != null && collider.enabled; }
+        set { if (collider != null) collider.enabled = value; }
     }
 
     protected virtual void Start()
