@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Share;
 
 /// <summary>
 /// 戦闘終了時に送るプレイヤー側の情報(部隊編成)
@@ -8,14 +7,8 @@ using Share;
 /// </summary>
 public class BattleEndPlayerSetParameter
 {
-	private TroopsPartyInformation[] parties;
 	private bool isSetupEnd = false;
 	private List<Action> waitEndCallbacks = new List<Action>();
-
-	public TroopsPartyInformation[] Parties
-	{
-		get { return parties; }
-	}
 
 	/// <summary>
 	/// 終了時の部隊編成を集める
@@ -24,7 +17,6 @@ public class BattleEndPlayerSetParameter
 	{
 		ShareTroopsDB.inst.GetPartiesAsync(result =>
 		{
-			parties = result;
 			isSetupEnd = true;
 			foreach (Action callback in waitEndCallbacks)
 			{

@@ -21,7 +21,6 @@ public partial class SwipeBattle : MonoBehaviour
 	public GameObject[] mcPreviewDefenceGeneral = new GameObject[5];	// 防衛プレビュー: 城壁ごとの守備武将の表示
 	public GameObject[] mcPreviewWallGeneral = new GameObject[5];		// 防衛プレビュー: 城壁ごとの罠武将の表示
 	private List<UnitBase> mStandbyUnits = new List<UnitBase>();		// 偵察中に待機状態で出したユニット
-	private int mGiveUpCount = 0;					// 降参した回数
 	private bool mbSortieSplit = false;				// 出撃ゲージを部隊ごとに分けて使うか
 	private int mnUnitListStatusMode = 0;			// 武将リストの表示モード(0:通常)
 	private int mSendBattleStart = 0;				// バトル開始までの残り秒数
@@ -175,7 +174,6 @@ public partial class SwipeBattle : MonoBehaviour
 			if(!IsBattleEnded())
 			{
 				CalcLostPopulation();			//再起動や進行で生存判定が取れないので先に
-				mGiveUpCount++;
 				SetEnableTacticsPowerUp(false);	//戦術維持防止
 				GameDataHolder.Instance.mSPReqreshDebuff = false;
 				GameSet(GameStat.WaitLoading);
@@ -197,30 +195,6 @@ public partial class SwipeBattle : MonoBehaviour
 	    }
 		isServerResponded = false;
 		StartCoroutine("BattleEndSetEndTime");
-	}
-
-	/// <summary>
-	/// 陣営ごとの与ダメージ(0:自軍の部隊が与えた分、1:敵がキングに与えた分)
-	/// </summary>
-	private int GetDamagePoint(int playerNumber)
-	{
-		int damage = 0;
-		if (playerNumber == PLAYER_TEAM)
-		{
-			foreach (WaveResult wave in m_PvPEndParam.fWaveCharaHp)
-			{
-				foreach (CharaResult chara in wave.fm_chara)
-				{
-					damage += chara.fm_damage;
-				}
-			}
-		}
-		else
-		{
-			SwipeKing king = GetKing();
-			damage = (int)(king.GetMaxVitality() - king.GetVitality());
-		}
-		return damage;
 	}
 
     #region 出撃部隊編成関係
