@@ -93,7 +93,7 @@ namespace Share
 					return m_attackCriticalProbability;
 				}
 			}
-			public float[] typeRates { get { return m_typeRates; } set { m_typeRates = value; } }
+			public float[] typeRates { get { return m_typeRates; } }
 			public float sword { get { return m_typeRates[(int)ATTACK_ICON_TYPE.SWORD]; } }
 			public float cavalry { get { return m_typeRates[(int)ATTACK_ICON_TYPE.CAVALRY]; } }
 			public float bow { get { return m_typeRates[(int)ATTACK_ICON_TYPE.BOW]; } }
@@ -203,7 +203,7 @@ namespace Share
 			}
 
 			/// <summary> 部隊ボーナス戦力 </summary>
-			public int divisionBonusPow { get { return m_divisionBonusPow; } set { m_divisionBonusPow = value; } }
+			public int divisionBonusPow { get { return m_divisionBonusPow; } }
 			/// <summary> 全滅までの時間 (ミリ秒) </summary>
 			public int obliterationTime { get { return m_obliterationTime; } set { m_obliterationTime = value; } }
 			/// <summary> SPガード回数 </summary>
@@ -478,9 +478,9 @@ namespace Share
 			}
 		}
 		/// <summary> 反撃 </summary>
-		public bool isBackAttack { get { return m_isBackAttack; } set { m_isBackAttack = value; } }
+		public bool isBackAttack { get { return m_isBackAttack; } }
 		/// <summary> 攻撃中 </summary>
-		public bool attacking { get { return m_attacking; } set { m_attacking = value; } }
+		public bool attacking { get { return m_attacking; } }
 		/// <summary> 突破された防衛ライン数 </summary>
 		public int breakthroughCount { get { return m_breakthroughCount; } set { m_breakthroughCount = value; } }
 		/// <summary> 攻撃側ランク </summary>
@@ -494,9 +494,9 @@ namespace Share
 		/// <summary> 戦闘時間 (ミリ秒) </summary>
 		public int battleTime { get { return m_battleTime; } set { m_battleTime = value; } }
 		/// <summary> 破壊率 (%) </summary>
-		public int destroyRate { get { return m_destroyRate; } set { m_destroyRate = value; } }
+		public int destroyRate { get { return m_destroyRate; } }
 		/// <summary> 残りHP率 (%) </summary>
-		public int hpRate { get { return m_hpRate; } set { m_hpRate = value; } }
+		public int hpRate { get { return m_hpRate; } }
 		public string GetResultString(bool isAttackResult)
 		{
 			if (isAttackResult)

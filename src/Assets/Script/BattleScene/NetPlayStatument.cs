@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 namespace Share
 {
 	/// <summary>
@@ -12,7 +10,7 @@ namespace Share
 }
 
 /// <summary>
-/// 対戦中のプレイ記録. 要求した戦略指令を順に残す
+/// 対戦中のプレイ記録 (戦略指令の要求を受ける)
 /// </summary>
 public class NetPlayStatument
 {
@@ -30,18 +28,10 @@ public class NetPlayStatument
 		}
 	}
 
-	private List<Share.STRATEGY_DEPLOY_CODE> requestedCodes = new List<Share.STRATEGY_DEPLOY_CODE>();
-
-	public List<Share.STRATEGY_DEPLOY_CODE> RequestedCodes
-	{
-		get { return requestedCodes; }
-	}
-
 	/// <summary>
 	/// 戦略指令の変更を要求する
 	/// </summary>
 	public void ReqOrdrSkillChange(Share.STRATEGY_DEPLOY_CODE code)
 	{
-		requestedCodes.Add(code);
 	}
 }
