@@ -29,40 +29,12 @@ public class OrderInfo
 
 /// <summary>
 /// 指令送信ウィンドウ
-/// 送った指令を順に記録し, 表示する
+/// 指令を送ったら表示する
 /// </summary>
 public class SendOrderWindow : SingletonMonoBehaviour<SendOrderWindow>
 {
-	/// <summary>
-	/// 送った指令
-	/// </summary>
-	public class SentOrder
+	public void SendOrder(SENDORDER_TYPE type, DIRECTION direction = DIRECTION.LEFT_TO_RIGHT, List<OrderInfo> orders = null)
 	{
-		public SENDORDER_TYPE Type;
-		public DIRECTION Direction;
-		public List<OrderInfo> Orders;
-	}
-
-	private List<SentOrder> sentOrders = new List<SentOrder>();
-
-	public List<SentOrder> SentOrders
-	{
-		get { return sentOrders; }
-	}
-
-	public void SendOrder(SENDORDER_TYPE type)
-	{
-		SendOrder(type, DIRECTION.LEFT_TO_RIGHT, new List<OrderInfo>());
-	}
-
-	public void SendOrder(SENDORDER_TYPE type, DIRECTION direction, List<OrderInfo> orders)
-	{
-		SentOrder order = new SentOrder();
-		order.Type = type;
-		order.Direction = direction;
-		order.Orders = orders;
-		sentOrders.Add(order);
-
 		gameObject.SetActive(true);
 	}
 }
