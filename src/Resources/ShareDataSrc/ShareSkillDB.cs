@@ -36,53 +36,29 @@ public class ShareSkillDB
 	{
 	}
 
-	#region getter setter
+	// パラメータ情報 (設定するデータは無く空のまま)
 	private SpecialAttackParameterInfomation[] m_SpecialParamInfos = new SpecialAttackParameterInfomation[0];
-	public SpecialAttackParameterInfomation[] SpecialParamInfos
-	{
-		private get{ return m_SpecialParamInfos; }
-		set{ m_SpecialParamInfos = value ?? new SpecialAttackParameterInfomation[0]; }
-	}
-
 	private OffenseSkillParameterInfomation[] m_OffenseParamInfos = new OffenseSkillParameterInfomation[0];
-	public OffenseSkillParameterInfomation[] OffenseParamInfos
-	{
-		private get{ return m_OffenseParamInfos; }
-		set{ m_OffenseParamInfos = value ?? new OffenseSkillParameterInfomation[0]; }
-	}
-
 	private DefenseSkillParameterInfomation[] m_DefenseParamInfos = new DefenseSkillParameterInfomation[0];
-	public DefenseSkillParameterInfomation[] DefenseParamInfos
-	{
-		private get{ return m_DefenseParamInfos; }
-		set{ m_DefenseParamInfos = value ?? new DefenseSkillParameterInfomation[0]; }
-	}
-
 	private GuardianSkillParameterInformation[] m_GuardianParamInfos = new GuardianSkillParameterInformation[0];
-	public GuardianSkillParameterInformation[] GuardianParamInfos
-	{
-		private get{ return m_GuardianParamInfos; }
-		set{ m_GuardianParamInfos = value ?? new GuardianSkillParameterInformation[0]; }
-	}
-	#endregion
 
 	public SpecialAttackParameterInfomation GetSpecialParamInfoByNo(int no)
 	{
-		return SpecialParamInfos.FirstOrDefault(info => info != null && info.No == no);
+		return m_SpecialParamInfos.FirstOrDefault(info => info != null && info.No == no);
 	}
 
 	public OffenseSkillParameterInfomation GetOffenseParamInfoByNo(int no)
 	{
-		return OffenseParamInfos.FirstOrDefault(info => info != null && info.OffenseSkillNo == no);
+		return m_OffenseParamInfos.FirstOrDefault(info => info != null && info.OffenseSkillNo == no);
 	}
 
 	public DefenseSkillParameterInfomation GetDefenseParamInfoByNo(int no)
 	{
-		return DefenseParamInfos.FirstOrDefault(info => info != null && info.No == no);
+		return m_DefenseParamInfos.FirstOrDefault(info => info != null && info.No == no);
 	}
 
 	public GuardianSkillParameterInformation GetGuardianParamInfoByNo(int no)
 	{
-		return GuardianParamInfos.FirstOrDefault(info => info != null && info.No == no);
+		return m_GuardianParamInfos.FirstOrDefault(info => info != null && info.No == no);
 	}
 }
