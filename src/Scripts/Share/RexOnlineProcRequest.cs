@@ -43,9 +43,6 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
     //! 名前が設定されていないコンテンツの名前
     public const string CATEGORY_TROPHY_NAME = "Rex";
 
-    //! セール期間のテスト表示
-    public static bool S_isSalePeriodTest;
-
     //! 最後の通信の結果
     public static SERVER_CODE osg_rcode = SERVER_CODE.OK;
 
@@ -551,36 +548,36 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
     #endregion
 
     #region ロック
-    // 部隊のロック (サーバーのprotectはロックを切り替える)
+    // 部隊のロック
     public static IEnumerator Troops_LockTroops(int uid, bool isLock, Action<bool, SERVER_CODE> callback)
     {
-        TroopsData troopsData = ShareTroopsDB.inst.GetTroopsDataByUid(uid);
-        if (troopsData == null || troopsData.IsLocked == isLock)
-        {
-            callback(troopsData != null && troopsData.IsLocked, troopsData == null ? SERVER_CODE.OTHER : SERVER_CODE.OK);
-            yield break;
-        }
-        SERVER_CODE serverResult = SERVER_CODE.OK;
-        yield return Instance.StartCoroutine(Request<Protect>(() => Protect.toggle(Instance, (int)uIdxType.TROOPS, GetuIdx(uid, uIdxType.TROOPS)), (code, result) => serverResult = result));
-        if (serverResult == SERVER_CODE.OK)
-            troopsData.IsLocked = isLock;
-        callback(troopsData.IsLocked, serverResult);
+        TroopsData data = ShareTroopsDB.inst.GetTroopsDataByUid(uid);
+        return ToggleLock(uIdxType.TROOPS, uid, data != null, data != null && data.IsLocked, isLock, locked => data.IsLocked = locked, callback);
     }
 
     // 守護者のロック
     public static IEnumerator Defense_LockGuardian(int uid, bool isLock, Action<bool, SERVER_CODE> callback)
     {
         GuardianData data = ShareDefenseDB.ins.GetGuardianDataByUid(uid);
-        if (data == null || data.IsLocked == isLock)
+        return ToggleLock(uIdxType.GUARDIAN, uid, data != null, data != null && data.IsLocked, isLock, locked => data.IsLocked = locked, callback);
+    }
+
+    // ロックを isLock にする (サーバーのprotectはロックを切り替える)
+    private static IEnumerator ToggleLock(uIdxType type, int uid, bool found, bool isLocked, bool isLock, Action<bool> setLocked, Action<bool, SERVER_CODE> callback)
+    {
+        if (!found || isLocked == isLock)
         {
-            callback(data != null && data.IsLocked, data == null ? SERVER_CODE.OTHER : SERVER_CODE.OK);
+            callback(isLocked, found ? SERVER_CODE.OK : SERVER_CODE.OTHER);
             yield break;
         }
         SERVER_CODE serverResult = SERVER_CODE.OK;
-        yield return Instance.StartCoroutine(Request<Protect>(() => Protect.toggle(Instance, (int)uIdxType.GUARDIAN, GetuIdx(uid, uIdxType.GUARDIAN)), (code, result) => serverResult = result));
+        yield return Instance.StartCoroutine(Request<Protect>(() => Protect.toggle(Instance, (int)type, GetuIdx(uid, type)), (code, result) => serverResult = result));
         if (serverResult == SERVER_CODE.OK)
-            data.IsLocked = isLock;
-        callback(data.IsLocked, serverResult);
+        {
+            setLocked(isLock);
+            isLocked = isLock;
+        }
+        callback(isLocked, serverResult);
     }
     #endregion
 
@@ -687,6 +684,16 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         }));
     }
 
+    // 戦闘で得た経験値とレベルを部隊に反映する
+    private static void SetTroopsExp(long uTroopsIdx, int expTotal, int lvl)
+    {
+        TroopsData data = ShareTroopsDB.inst.GetTroopsDataByUid(GetRefIndex(uTroopsIdx, uIdxType.TROOPS));
+        if (data == null)
+            return;
+        data.Exp = expTotal;
+        data.Level = lvl;
+    }
+
     // クエスト戦闘の終了
     public static IEnumerator Battle_EndBattle(SwipeBattle.BattleEndParam param, Action<SwipeBattle.BattleEndResult, SERVER_BATTLE_CODE, SERVER_CODE> callback)
     {
@@ -723,14 +730,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             BattleResult battleResult = Battle.getEndBattleResult();
             SharePlayerDB.instance.GetPlayerData().SetGold(battleResult.goldTotal);
             for (int i = 0; i < battleResult.troopsListCnt; i++)
-            {
-                BattleTroopsResultListItem item = battleResult.troopsList(i);
-                TroopsData data = ShareTroopsDB.inst.GetTroopsDataByUid(GetRefIndex(item.uTroopsIdx, uIdxType.TROOPS));
-                if (data == null)
-                    continue;
-                data.Exp = item.expTotal;
-                data.Level = item.lvl;
-            }
+                SetTroopsExp(battleResult.troopsList(i).uTroopsIdx, battleResult.troopsList(i).expTotal, battleResult.troopsList(i).lvl);
             callback(new SwipeBattle.BattleEndResult(), SERVER_BATTLE_CODE.OK, result);
         }));
     }
@@ -851,14 +851,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             PvPBattleResult battleResult = Battle.getPvPBattleResult();
             playerData.SetGold(battleResult.goldTotal);
             for (int i = 0; i < battleResult.troopsListCnt; i++)
-            {
-                PvPBattleTroopsResultListItem item = battleResult.troopsList(i);
-                TroopsData data = ShareTroopsDB.inst.GetTroopsDataByUid(GetRefIndex(item.uTroopsIdx, uIdxType.TROOPS));
-                if (data == null)
-                    continue;
-                data.Exp = item.expTotal;
-                data.Level = item.lvl;
-            }
+                SetTroopsExp(battleResult.troopsList(i).uTroopsIdx, battleResult.troopsList(i).expTotal, battleResult.troopsList(i).lvl);
             callback(new SwipeBattle.PvpEndResult(), SERVER_BATTLE_CODE.OK, result);
         }));
     }

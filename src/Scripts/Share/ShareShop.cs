@@ -373,37 +373,29 @@ public class ShareShop
 	/// <summary>ゴールドの購入 (サーバーにゴールド購入のAPIは無いので手元で計算する)</summary>
 	public void BuyGoldAsync(ShopItemData item, ShopCallback onComp)
 	{
-		if (IsOverGold(item.addAmount))
-		{
-			onComp(SERVER_SHOP_CODE.BUY_GOLD_OVER, SERVER_CODE.OK);
-			return;
-		}
-		if (player.IsLackJewel(item.price))
-		{
-			onComp(SERVER_SHOP_CODE.BUY_GOLD_LACK_JEWEL, SERVER_CODE.OK);
-			return;
-		}
-		player.SetJewel(player.jewel - item.price);
-		player.SetGold(player.gold + item.addAmount);
-		onComp(SERVER_SHOP_CODE.OK, SERVER_CODE.OK);
+		BuyGold(item.addAmount, item.price, SERVER_SHOP_CODE.BUY_GOLD_OVER, SERVER_SHOP_CODE.BUY_GOLD_LACK_JEWEL, onComp);
 	}
 
 	/// <summary>不足分のゴールドを聖霊石で買う</summary>
 	public void BuyLackGoldAsync(int lackGold, ShopCallback onComp)
 	{
-		int jewel = GoldToJewel(lackGold);
-		if (IsOverGold(lackGold))
+		BuyGold(lackGold, GoldToJewel(lackGold), SERVER_SHOP_CODE.BUY_GOLD_SHORTAGE_OVER, SERVER_SHOP_CODE.BUY_GOLD_SHORTAGE_LACK_JEWEL, onComp);
+	}
+
+	private void BuyGold(int gold, int jewel, SERVER_SHOP_CODE overCode, SERVER_SHOP_CODE lackJewelCode, ShopCallback onComp)
+	{
+		if (IsOverGold(gold))
 		{
-			onComp(SERVER_SHOP_CODE.BUY_GOLD_SHORTAGE_OVER, SERVER_CODE.OK);
+			onComp(overCode, SERVER_CODE.OK);
 			return;
 		}
 		if (player.IsLackJewel(jewel))
 		{
-			onComp(SERVER_SHOP_CODE.BUY_GOLD_SHORTAGE_LACK_JEWEL, SERVER_CODE.OK);
+			onComp(lackJewelCode, SERVER_CODE.OK);
 			return;
 		}
 		player.SetJewel(player.jewel - jewel);
-		player.SetGold(player.gold + lackGold);
+		player.SetGold(player.gold + gold);
 		onComp(SERVER_SHOP_CODE.OK, SERVER_CODE.OK);
 	}
 

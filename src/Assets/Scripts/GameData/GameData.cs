@@ -450,14 +450,6 @@ public class GameData : MonoBehaviour
 		public float ExplosionRange;
 	}
 
-	/// <summary>
-	/// クエストのカテゴリごとのモード
-	/// </summary>
-	[Serializable]
-	public class CategoryModeData
-	{
-	}
-
 	#endregion
 
 	#region データ
