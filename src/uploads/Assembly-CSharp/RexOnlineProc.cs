@@ -584,21 +584,11 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		{
 			// 素材とゴールドを使い、同じUIDの進化後の兵士にする
 			EvoResult evo = Barracks.getEvoTroopsResult();
-			foreach( ItemMaterialParameterInformation item in material.GetEvolutionMaterials() )
-			{
-				ShareItemDB.Instance.DecrementItemMaterialStore( item, 1 );
-			}
-			SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
-			playerData.SetGold( playerData.gold - material.DetailInfo.EvolutionGold );
 			evolutedTroopID = SafeGetTroopsData( evo.troopsNo );
-			evolutedTroopID.Uid = troopData.Uid;
 			evolutedTroopID.Level = evo.nowLvl;
 			evolutedTroopID.SkillLevel = evo.spAttackLvl;
 			evolutedTroopID.LimitExceedCount = evo.limitBreakCnt;
-			evolutedTroopID.IsLocked = troopData.IsLocked;
-			evolutedTroopID.AcquisitionDate = troopData.AcquisitionDate;
-			evolutedTroopID.EquipWeapon( troopData.TownWeaponParam );
-			ShareTroopsDB.inst.dataSets = ShareTroopsDB.inst.GetDataSet().Select( a => a.Uid == troopData.Uid ? evolutedTroopID : a ).ToArray();
+			ShareCombine.Instance.ReplaceEvolvedTroops( troopData, material, evolutedTroopID );
 			ShareCombine.Instance.defenseCostOverAlert = evo.isDefenseCostOver != 0;
 		}
 

@@ -132,22 +132,27 @@ public class ShareCombine
 			onComp(null, SERVER_BARRACKS_CODE.EVOLUTION_LACK_GOLD, SERVER_CODE.OK);
 			return;
 		}
+		TroopsData evolved = new TroopsData(evolution);
+		ReplaceEvolvedTroops(troops, evolution, evolved);
+		materialClass_isSee = true;
+		onComp(evolved, SERVER_BARRACKS_CODE.OK, SERVER_CODE.OK);
+	}
+
+	/// <summary>素材とゴールドを使い、武将を同じUIDの進化後の武将 evolved に入れ替える</summary>
+	public void ReplaceEvolvedTroops(TroopsData troops, TroopsInformation evolution, TroopsData evolved)
+	{
 		ShareItemDB itemDB = ShareItemDB.Instance;
 		foreach (ItemMaterialParameterInformation material in evolution.GetEvolutionMaterials())
 		{
 			itemDB.DecrementItemMaterialStore(material, 1);
 		}
 		player.SetGold(player.gold - evolution.DetailInfo.EvolutionGold);
-
-		TroopsData evolved = new TroopsData(evolution);
 		evolved.Uid = troops.Uid;
 		evolved.IsLocked = troops.IsLocked;
 		evolved.AcquisitionDate = troops.AcquisitionDate;
 		evolved.EquipWeapon(troops.TownWeaponParam);
 		ShareTroopsDB db = ShareTroopsDB.inst;
 		db.dataSets = db.GetDataSet().Select(a => a.Uid == troops.Uid ? evolved : a).ToArray();
-		materialClass_isSee = true;
-		onComp(evolved, SERVER_BARRACKS_CODE.OK, SERVER_CODE.OK);
 	}
 	#endregion
 

@@ -12,7 +12,6 @@ namespace Share
         public BONUS_TYPE KindOfBonus;       // ボーナスの種類（住人）
         public int Value1;                   // ゴールド、ジュエル、短縮時間
         public double Value2;                // 生産グレード率
-        public DateTime StartTime;           // 現れる時刻
         public DateTime Period;              // 終わる時刻（効果中は効果の終わる時刻）
         public bool IsSet;                   // 現れているか
         public bool IsShowInfo;              // 効果の情報を出すか
@@ -47,7 +46,6 @@ namespace Share
             KindOfBonus = kindOfBonus;
             Value1 = value1;
             Value2 = value2;
-            StartTime = startTime;
             Period = period;
         }
 
@@ -67,7 +65,6 @@ namespace Share
         {
             bonusType = BONUS_NPC_TYPE.FAIRY;
             Value1 = jewelValue;
-            StartTime = startTime;
             Period = period;
         }
 
@@ -80,7 +77,6 @@ namespace Share
             paramItemNo = itemNo;
             num = itemNum;
             jewel = price;
-            StartTime = startTime;
             Period = period;
         }
 
