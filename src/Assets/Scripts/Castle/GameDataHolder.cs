@@ -1521,14 +1521,6 @@ public partial class GameDataHolder
 
 	//---------------------------------------------------------------------------------------------
 
-	private bool isEndBattle;
-	private long localTownScore;
-	private bool isFirstPushStartButton;
-	private bool isRepeatClear;
-	private bool trainingVsGiveUp;
-	private int segmentId;
-	private UpdateStatusLabelStatus updateStatusLabel = new UpdateStatusLabelStatus();
-
 	public bool isLevelUpWaiting;		// 首都のランクアップ演出待ち
 	public int normalLevelCache;		// ランクアップ前の首都ランク
 	public bool isRestoreLevelUping;	// レベルアップ状態を復元中
@@ -1558,32 +1550,12 @@ public partial class GameDataHolder
 	/// <summary>
 	/// 戦闘が終わって街に戻ったかどうか
 	/// </summary>
-	public bool IsEndBattle
-	{
-		get
-		{
-			return isEndBattle;
-		}
-		set
-		{
-			isEndBattle = value;
-		}
-	}
+	public bool IsEndBattle { get; set; }
 
 	/// <summary>
 	/// 端末で保持している街の人口
 	/// </summary>
-	public long LocalTownScore
-	{
-		get
-		{
-			return localTownScore;
-		}
-		set
-		{
-			localTownScore = value;
-		}
-	}
+	public long LocalTownScore { get; set; }
 
 	/// <summary>
 	/// 毎秒増える人口 (兵士生産力)
@@ -1599,28 +1571,12 @@ public partial class GameDataHolder
 	/// <summary>
 	/// ステータスラベルの更新状態
 	/// </summary>
-	public UpdateStatusLabelStatus _UpdateStatusLabel
-	{
-		get
-		{
-			return updateStatusLabel;
-		}
-	}
+	public UpdateStatusLabelStatus _UpdateStatusLabel { get; } = new UpdateStatusLabelStatus();
 
 	/// <summary>
 	/// 出発ボタンをすぐ押すかどうか
 	/// </summary>
-	public bool IsFirstPushStartButton
-	{
-		get
-		{
-			return isFirstPushStartButton;
-		}
-		set
-		{
-			isFirstPushStartButton = value;
-		}
-	}
+	public bool IsFirstPushStartButton { get; set; }
 
 	/// <summary>
 	/// 街のチュートリアル中以外は出発ボタンをすぐ押す
@@ -1636,43 +1592,17 @@ public partial class GameDataHolder
 	/// <summary>
 	/// 訓練対戦をあきらめたかどうか
 	/// </summary>
-	public bool TrainingVsGiveUp
-	{
-		get
-		{
-			return trainingVsGiveUp;
-		}
-		set
-		{
-			trainingVsGiveUp = value;
-		}
-	}
+	public bool TrainingVsGiveUp { get; set; }
 
 	/// <summary>
 	/// 対戦のセグメントID
 	/// </summary>
-	public int SegmentId
-	{
-		get
-		{
-			return segmentId;
-		}
-		set
-		{
-			segmentId = value;
-		}
-	}
+	public int SegmentId { get; set; }
 
 	/// <summary>
 	/// 直前のクリアが再クリアだったかどうか
 	/// </summary>
-	public bool IsRepeatClear
-	{
-		get
-		{
-			return isRepeatClear;
-		}
-	}
+	public bool IsRepeatClear { get; private set; }
 
 	/// <summary>
 	/// 戦闘結果を消す
@@ -1740,8 +1670,8 @@ public partial class GameDataHolder
 	/// <returns>初めてクリアしたかどうか</returns>
 	public bool SetClearStageNo(int stageNo)
 	{
-		isRepeatClear = IsClearStage(stageNo);
-		if (isRepeatClear)
+		IsRepeatClear = IsClearStage(stageNo);
+		if (IsRepeatClear)
 		{
 			return false;
 		}
