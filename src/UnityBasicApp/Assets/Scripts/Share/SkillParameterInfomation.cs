@@ -47,27 +47,21 @@ namespace Share
 		
 		public int	No	{
 			get	{	return m_no;				}
-			set	{	m_no = value;				}
 		}
 		public string	name	{
 			get	{	return m_name;				}
-			set	{	m_name = value;				}
 		}
 		public string	info	{
 			get	{	return m_info;				}
-			set	{	m_info = value;				}
 		}
 		public int	skillLevel	{
 			get	{	return m_skillLevel;		}
-			set	{	m_skillLevel = value;		}
 		}
 		public int	SpecialType	{
 			get	{	return m_specialType;		}
-			set	{	m_specialType = value;		}
 		}
 		public int[]	RecastComboCount	{
 			get	{	return m_recastComboCount;	}
-			set	{	m_recastComboCount = value ?? new int[0];	}
 		}
 		
 		/// <summary>
@@ -108,19 +102,15 @@ namespace Share
 		
 		public int	OffenseSkillNo	{
 			get	{	return m_no;				}
-			set	{	m_no = value;				}
 		}
 		public string	name	{
 			get	{	return m_name;				}
-			set	{	m_name = value;				}
 		}
 		public string	info	{
 			get	{	return m_info;				}
-			set	{	m_info = value;				}
 		}
 		public int	skillLevel	{
 			get	{	return m_skillLevel;		}
-			set	{	m_skillLevel = value;		}
 		}
 	}
 	
@@ -141,19 +131,15 @@ namespace Share
 		
 		public int	No	{
 			get	{	return m_no;				}
-			set	{	m_no = value;				}
 		}
 		public string	name	{
 			get	{	return m_name;				}
-			set	{	m_name = value;				}
 		}
 		public string	info	{
 			get	{	return m_info;				}
-			set	{	m_info = value;				}
 		}
 		public int	skillLevel	{
 			get	{	return m_skillLevel;		}
-			set	{	m_skillLevel = value;		}
 		}
 	}
 }
