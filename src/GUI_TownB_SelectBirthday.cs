@@ -19,19 +19,9 @@ public class GUI_TownB_SelectBirthday : MonoBehaviour
     [SerializeField]
     private UIButton _cancel_BT;
     /// <summary> 選択決定コールバック（年, 月） </summary>
-    public event Action<int, int> onSelectEvt
-    {
-        add { onSelectEvt_ += value; }
-        remove { onSelectEvt_ -= value; }
-    }
+    public event Action<int, int> onSelectEvt = (a, b) => { };
     /// <summary> キャンセルコールバック </summary>
-    public event Action onCancelEvt
-    {
-        add { onCancelEvt_ += value; }
-        remove { onCancelEvt_ -= value; }
-    }
-    private Action<int, int> onSelectEvt_ = (a, b) => { };
-    private Action onCancelEvt_ = () => { };
+    public event Action onCancelEvt = () => { };
     /// <summary> 表示 </summary>
     public void show()
     {
@@ -60,11 +50,11 @@ public class GUI_TownB_SelectBirthday : MonoBehaviour
             {
                 return;
             }
-            this.onSelectEvt_(this._selectYear.selectedDate, this._selectMonth.selectedDate);
+            this.onSelectEvt(this._selectYear.selectedDate, this._selectMonth.selectedDate);
         };
         UIEventListener.Get(this._cancel_BT.gameObject).onClick += (_) =>
         {
-            this.onCancelEvt_();
+            this.onCancelEvt();
         };
     }
 }

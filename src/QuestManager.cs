@@ -2,12 +2,11 @@ using UnityEngine;
 
 /// <summary>
 /// バトル中のクエスト条件管理.
-/// 王の無敵状態と、地雷を爆発させたことを持つ.
+/// 王の無敵状態を持つ.
 /// </summary>
 public class QuestManager : MonoBehaviour
 {
 	public bool bKingInvincible = false;	// 王が倒れない(HPが1残る)
-	public bool bExplosionMine = false;		// 地雷を爆発させた
 
 	/// <summary>
 	/// 王が倒れないか
@@ -22,6 +21,5 @@ public class QuestManager : MonoBehaviour
 	/// </summary>
 	public void StartCheck_ExplosionMine()
 	{
-		bExplosionMine = true;
 	}
 }

@@ -3,22 +3,7 @@
 /// </summary>
 public class GameSetting
 {
-	private static GameSetting _instance;
-
-	private GameSetting()
-	{
-	}
-
-	public static GameSetting Instance
-	{
-		get {
-			if (_instance == null)
-			{
-				_instance = new GameSetting();
-			}
-			return _instance;
-		}
-	}
+	public static readonly GameSetting Instance = new GameSetting();
 
 	/// <summary>
 	/// 一番上に出すパネルのdepth

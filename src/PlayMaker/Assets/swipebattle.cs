@@ -902,11 +902,7 @@ public partial class SwipeBattle : MonoBehaviour
 	/// <summary>
 	/// 最初のウェーブを待機状態で生成中か
 	/// </summary>
-	private bool _isFirstWavePlayerStandby;
-	public bool _IsFirstWavePlayerStandby {
-		get { return _isFirstWavePlayerStandby; }
-		private set { _isFirstWavePlayerStandby = value; }
-	}
+	public bool _IsFirstWavePlayerStandby { get; private set; }
 
 	/// <summary>
 	/// チャージ中の経過時間

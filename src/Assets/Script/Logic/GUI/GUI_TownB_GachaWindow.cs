@@ -232,14 +232,14 @@ public partial class GUI_TownB_GachaWindow : MonoBehaviour
             GameObject gameObject = this.mBanner.gameObject;
             UIAtlas atlas = gameObject.AddComponent<UIAtlas>();
             atlas.replacement = this.mBanner.atlas.replacement;
-            atlas.spriteMaterial = UnityEngine.Object.Instantiate(this.mBanner.atlas.spriteMaterial) as Material;
+            atlas.material = UnityEngine.Object.Instantiate(this.mBanner.atlas.material) as Material;
             this.mBanner.atlas = atlas;
         }
 
         public void update(Texture2D tex, string url)
         {
             this.visible = true;
-            this.mBanner.atlas.spriteMaterial.mainTexture = tex;
+            this.mBanner.atlas.material.mainTexture = tex;
         }
     }
 }

@@ -78,7 +78,7 @@ public partial class GUI_TownB_ResearchCompletion : MonoBehaviour
                         }
                         ).ToArray();
 
-                    getItem.thisWindow.panelDepth = depth;
+                    getItem.depth = depth;
                     getItem.show(titleText, data, onOk);
                 });
             }

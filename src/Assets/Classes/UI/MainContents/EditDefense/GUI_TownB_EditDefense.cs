@@ -37,8 +37,6 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
     UIWidget _wallInfoPanel;
     [SerializeField]
     UIWidget _editArea;
-    [SerializeField]
-    GUI_TownB_Properties _uiTownB_Properties;
     Share.DefenseInformation _defenseInfo;
 
     /// <summary>
