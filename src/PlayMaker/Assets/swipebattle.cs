@@ -158,8 +158,8 @@ public partial class SwipeBattle : MonoBehaviour
 
 	private Vector3 cameraTargetPos;
 
-	private GameStat StatusGame	= GameStat.None;	//バトル状態
-	private GameStat StatusGamePast = GameStat.None;	//前回バトル状態
+	private GameStat StatusGame	= GameStat.BATTLE_INIT;	//バトル状態
+	private GameStat StatusGamePast = GameStat.BATTLE_INIT;	//前回バトル状態
 	
 	
 	// ----------------------------------------
@@ -855,7 +855,7 @@ public partial class SwipeBattle : MonoBehaviour
 	{
 		switch (StatusGame)
 		{
-		case GameStat.None:
+		case GameStat.BATTLE_INIT:
 		case GameStat.Start:
 		case GameStat.StartProduction:
 		case GameStat.Battle:

@@ -26,6 +26,15 @@ public class GUI_UserActionEventSetting : MonoBehaviour
 	private bool m_lockControls;
 
 	/// <summary>
+	/// 操作を受け付けているか (lockControls の逆)
+	/// </summary>
+	public bool lockFlag
+	{
+		get { return !lockControls; }
+		set { lockControls = !value; }
+	}
+
+	/// <summary>
 	/// タッチの受付を切り替える。受け付けない間、UI カメラはイベントを送らない。
 	/// </summary>
 	public static void SetUseAction(bool isUse)
