@@ -17,7 +17,8 @@ public class GameHost
 		["Default"] = new[] { new[] { "StayProc", "RexStayProc", "RexDataHolder" }, new[] { "GameTitle", "GameTitle" }, new[] { "Alert", "GUI_AlertBasic" } },
 		["DataDownload"] = new[] { new[] { "DataDownload", "DataDownload" }, new[] { "Alert", "GUI_AlertBasic" } },
 		["Prologue"] = new[] { new[] { "Prologue", "RexStory_Prologue" } },
-		["City_RS"] = new[] { new[] { "CityMain", "CityMain" } },
+		["City_RS"] = new[] { new[] { "World" }, new[] { "GUI_Town", "UIRoot", "UIPanel", "GUI_TownB_Properties" }, new[] { "ServerCommunicate", "GUI_ServerCommunicate" },
+			new[] { "FactoryProperties", "GUI_TownB_FactoryProperties" }, new[] { "NpcManager", "CityNpcManager" }, new[] { "Alert", "GUI_AlertBasic" }, new[] { "CityMain", "CityMain" } },
 		["BattleBase"] = new[] { new[] { "SwipeBattle", "SwipeBattle" } },
 	};
 
@@ -45,6 +46,7 @@ public class GameHost
 	public static readonly Dictionary<string, string[][]> Nesting = new Dictionary<string, string[][]>
 	{
 		["DataDownload"] = AlertNesting,
+		["City_RS"] = AlertNesting,
 		["Title"] = AlertNesting.Concat(new[] {
 			new[] { "GameTitle/m_confirmAgree/_btOk", "GameTitle/m_confirmAgree/_root" }, new[] { "GameTitle/m_confirmAgree/_btCancel", "GameTitle/m_confirmAgree/_root" },
 			new[] { "GameTitle/m_confirmAgree/_btClose", "GameTitle/m_confirmAgree/_root" }, new[] { "GameTitle/m_confirmAgree/_emptyArea", "GameTitle/m_confirmAgree/_root" },
@@ -57,6 +59,12 @@ public class GameHost
 		new[] { "Alert/labelTitle", "Alert/TopPanel" }, new[] { "Alert/labelMessage", "Alert/TopPanel" }, new[] { "Alert/m_EventReceiver", "Alert/TopPanel" },
 	};
 
+	/// <summary>Serialized fields a scene binds to an object it holds under another name ("PARENT/FIELD"), then that name.</summary>
+	public static readonly Dictionary<string, string> Same = new Dictionary<string, string>
+	{
+		["GUI_Town/worldMap"] = "worldMapClass",
+	};
+
 	/// <summary>Objects each scene or prefab saves hidden (paths from a root), shown by the game when their time comes.</summary>
 	public static readonly Dictionary<string, string[]> Hidden = new Dictionary<string, string[]>
 	{
@@ -65,11 +73,15 @@ public class GameHost
 			"GameTitle/m_confirmLoginBridge", "GameTitle/m_newVesion", "GameTitle/m_navi", "Alert/TopPanel",
 			"GameTitle/m_loading/m_EventReceiver", "GameTitle/m_loading/m_basicParts", "GameTitle/m_loading/m_progressParts", "GameTitle/m_loading/m_tips" },
 		["DataDownload"] = new[] { "Alert/TopPanel" },
+		["City_RS"] = new[] { "Alert/TopPanel" }.Concat(Under("GUI_Town", "mainContentController", "factorySubMenu", "otherMenu", "battleMenu", "effectSprite", "worldMapClass", "alertWindow",
+			"alertWindowEx", "peddlerWindow/m_window", "fullHtmlWindow/mWindow", "bonusInfo")).ToArray(),
 		["Tutorial/GUI_Tutorial_Prefab"] = new[] { "_userNameInputWindow", "_userNameErrorWindow", "_confirmDownloadWindow", "_settingPushAlertWindow",
 			"_settingBirthplaceWindow", "_settingCurrentplaceWindow", "_confirmStartTutorialWindow", "_reConfirmStartTutorialWindow", "_howStartTutorialWindow",
 			"_battleEndDecisionWindow", "_elementDiagramWindow", "_damageInfoWindow", "_rarityInfoWindow", "_spSkillInfoWindow", "_troopsTypeInfoWindow",
 			"_chargeInfoWindow", "_comboInfoWindow", "_comboInfoBWindow", "_dontSpawnAreaWindow", "_tapOrSwipeSpawnWindow" },
 	};
+
+	static IEnumerable<string> Under(string parent, params string[] children) => children.Select(c => parent + "/" + c);
 
 	/// <summary>The scripts every scene's camera holds.</summary>
 	static readonly string[] CameraScripts = { "Camera", "UICamera", "Fade" };
@@ -90,10 +102,13 @@ public class GameHost
 		PlayerPrefs.Reload();
 		Application.sceneBuilder = Build;
 		Resources.prefabBuilder = BuildPrefab;
+		foreach (var same in Same) EngineLoop.sameObjects[same.Key] = same.Value;
 		Application.LoadLevel("Title");
 	}
 
-	void Build(string scene)
+	void Build(string scene) => EngineLoop.Build(() => BuildScene(scene));
+
+	void BuildScene(string scene)
 	{
 		if (!Scenes.TryGetValue(scene, out string[][] roots)) { Debug.LogError("No scene " + scene); return; }
 		CreateRoot("Main Camera", CameraScripts);

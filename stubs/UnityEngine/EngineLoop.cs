@@ -78,7 +78,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject go in GameObject.roots.ToArray()) go.DestroyNow();
-			behaviours.Clear(); coroutines.Clear(); sceneScripts.Clear(); destroys.Clear(); frameActions.Clear();
+			behaviours.Clear(); coroutines.Clear(); sceneScripts.Clear(); built.Clear(); destroys.Clear(); frameActions.Clear();
 			Time.Reset();
 		}
 
@@ -173,29 +173,69 @@ namespace UnityEngine
 		static int fillDepth;
 
 		/// <summary>Creates an object as a scene holds it: as Unity fills serialized references from the scene, each null
-		/// serialized field of a Component or GameObject type gets a new child holding it (arrays and lists empty), before Awake.</summary>
+		/// serialized field of a Component or GameObject type gets a new child holding it (arrays and lists empty, materials blank), before Awake.</summary>
 		public static T CreateSceneObject<T>(string name = null) where T : Component => (T)CreateSceneObject(typeof(T), name);
 		public static Component CreateSceneObject(Type type, string name = null) => AddSceneComponent(CreateSceneRoot(name ?? type.Name), type);
 		/// <summary>A blank root object of a scene: GetComponent on it adds the asked component, filled.</summary>
 		public static GameObject CreateSceneRoot(string name) => new GameObject(name) { isPlaceholder = true };
 		public static Component AddSceneComponent(GameObject go, Type type)
 		{
-			fillDepth++;
-			try { return go.AddComponent(type); }
-			finally { fillDepth--; }
+			Component c = null;
+			Build(() =>
+			{
+				fillDepth++;
+				try { c = go.AddComponent(type); }
+				finally { fillDepth--; }
+			});
+			return c;
 		}
+
+		static int building;
+		static readonly List<MonoBehaviour> built = new List<MonoBehaviour>();
+
+		/// <summary>Builds objects as Unity loads a scene or a prefab: every serialized field of every object is set first,
+		/// then the active ones get Awake and OnEnable; an object saved hidden waits for its first show.</summary>
+		public static void Build(Action build)
+		{
+			building++;
+			try { build(); }
+			finally { if (--building == 0) Wake(); }
+		}
+
+		static void Wake()
+		{
+			int depth = fillDepth;
+			fillDepth = 0;
+			try
+			{
+				while (built.Count > 0)
+				{
+					MonoBehaviour[] list = built.ToArray();
+					built.Clear();
+					foreach (MonoBehaviour mb in list)
+						if (!mb.destroyed && mb.gameObject.activeInHierarchy) Activate(mb);
+				}
+			}
+			finally { fillDepth = depth; }
+		}
+
+		// the types whose objects are being filled, outermost first: a field of one of them gets no new object (it would nest without end)
+		static readonly HashSet<Type> filling = new HashSet<Type>();
 
 		static void Fill(Component c)
 		{
-			if (fillDepth > 5) return;
+			if (!filling.Add(c.GetType())) return;
 			fillDepth++;
 			try { FillFields(c, c.transform); }
-			finally { fillDepth--; }
+			finally { fillDepth--; filling.Remove(c.GetType()); }
 		}
 
 		// A scene holds each of the game's own scripts once, however many others refer to it: the first object built for a
 		// script type serves the references of other owners (an owner's own fields of one type each get their own object).
 		internal static readonly Dictionary<Type, Component> sceneScripts = new Dictionary<Type, Component>();
+
+		/// <summary>Fields a scene binds to an object it holds under another name: "PARENT/FIELD", then that object's name.</summary>
+		public static readonly Dictionary<string, string> sameObjects = new Dictionary<string, string>();
 
 		static void FillFields(object o, Transform parent)
 		{
@@ -206,23 +246,29 @@ namespace UnityEngine
 					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsNotSerialized || f.IsInitOnly || f.GetValue(o) != null) continue;
 					Type ft = f.FieldType;
 					bool gameScript = typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly != typeof(MonoBehaviour).Assembly;
-					if (gameScript && own.Add(ft) && sceneScripts.TryGetValue(ft, out Component shared) && !shared.destroyed)
+					bool first = own.Add(ft);
+					if (gameScript && (first || filling.Contains(ft)) && sceneScripts.TryGetValue(ft, out Component shared) && !shared.destroyed)
 						f.SetValue(o, shared);
+					else if (filling.Contains(ft)) continue;
 					else if (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract))
 					{
-						// a child the scene already holds under the field's name, else a new one
-						GameObject go = parent.Find(f.Name)?.gameObject ?? new GameObject(f.Name) { isPlaceholder = true };
+						// a child the scene already holds under the field's name (or the name of the object the scene binds it to), else a new one
+						string name = sameObjects.TryGetValue(parent.name + "/" + f.Name, out string same) ? same : f.Name;
+						GameObject go = parent.Find(name)?.gameObject ?? new GameObject(name) { isPlaceholder = true };
 						go.transform.SetParent(parent, false);
 						Component c = ft == typeof(GameObject) ? null : ft == typeof(Transform) ? go.transform : go.GetComponent(ft) ?? go.AddComponent(ft);
 						f.SetValue(o, ft == typeof(GameObject) ? go : (object)c);
 					}
+					else if (ft == typeof(Material)) f.SetValue(o, new Material((Shader)null)); // blank art
 					else if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
 					else if (ft.IsClass && ft.IsSerializable && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
 					{
 						object v = Activator.CreateInstance(ft, true);
 						f.SetValue(o, v);
-						FillFields(v, parent);
+						if (filling.Add(ft))
+							try { FillFields(v, parent); }
+							finally { filling.Remove(ft); }
 					}
 				}
 		}
@@ -234,10 +280,8 @@ namespace UnityEngine
 			behaviours.Add(mb);
 			if (fillDepth > 0 && mb.GetType().Assembly != typeof(MonoBehaviour).Assembly && !sceneScripts.ContainsKey(mb.GetType())) sceneScripts[mb.GetType()] = mb;
 			if (fillDepth > 0) Fill(mb);
-			int depth = fillDepth;
-			fillDepth = 0;
-			try { if (mb.gameObject.activeInHierarchy) Activate(mb); }
-			finally { fillDepth = depth; }
+			built.Add(mb);
+			if (building == 0) Wake();
 		}
 
 		static void Activate(MonoBehaviour mb)

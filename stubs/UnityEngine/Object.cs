@@ -211,8 +211,11 @@ namespace UnityEngine
 					for (Type t = c.GetType(); t != typeof(Component); t = t.BaseType)
 						foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 							if (f.GetValue(c) is Object r && map.TryGetValue(r, out Object nr)) f.SetValue(c, nr);
-			foreach (GameObject go in copy.SelfAndDescendants().ToArray())
-				foreach (Component c in go.components.ToArray()) EngineLoop.Added(c);
+			EngineLoop.Build(() =>
+			{
+				foreach (GameObject go in copy.SelfAndDescendants().ToArray())
+					foreach (Component c in go.components.ToArray()) EngineLoop.Added(c);
+			});
 			return copy;
 		}
 

@@ -16,6 +16,7 @@ public class OptionTests
 			new GameObject("Active", typeof(UISprite)).transform.SetParent(bt.transform);
 		}
 		GUI_TownB_Option option = (GUI_TownB_Option)EngineLoop.AddSceneComponent(panel, typeof(GUI_TownB_Option));
+		option.gameObject.SetActive(true);   // opened: the town it refers to hides every content at first
 		EngineLoop.Frame();
 		Transform bgm = option.transform.Find("m_bgmVol");
 
