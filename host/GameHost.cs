@@ -30,10 +30,58 @@ public class GameHost
 		["Tutorial/GUI_Tutorial_Prefab"] = new[] { "Untagged", "GUI_Tutorial_Properties" },
 	};
 
-	/// <summary>The buttons a prefab wires in its inspector (paths from its root): the button, then the method its parent gets on a click.</summary>
+	/// <summary>The town's 3D models a touch reaches: each prefab's layer and place (the facilities' grades 1 to 3, side by side,
+	/// and the NPCs, placed where the game spawns them); each holds a collider.</summary>
+	public static readonly Dictionary<string, (string layer, Vector3 place)> Models =
+		new[] { "Cstl", "Brck", "Fctr", "Dfns" }.SelectMany((kind, i) => Enumerable.Range(1, 3).Select(grade =>
+			("Maps/TM/BG_TM_" + kind + "_001_0" + grade, (layer: "CityObject", place: new Vector3(4f * i - 6f, 0f, 10f)))))
+		.Concat(TownNpcData.CreatePrefabNames().Select(npc => ("Models/2D/" + npc, (layer: "CityObject", place: Vector3.zero))))
+		.ToDictionary(m => m.Item1, m => m.Item2);
+
+	/// <summary>The buttons a scene or prefab wires in its inspector (paths from a root): the button, the method a click
+	/// sends, and the object that gets it (else the button's parent).</summary>
 	public static readonly Dictionary<string, string[][]> Buttons = new Dictionary<string, string[][]>
 	{
 		["Tutorial/GUI_Tutorial_Prefab"] = new[] { new[] { "_confirmDownloadWindow/_btAccept", "OnClickAccept" } },
+		["City_RS"] = TownButtons("menu", "BattleButton", "OtherButton").Select(b => new[] { b, "OnClickOpenMenuButton", "GUI_Town" })
+			.Concat(TownButtons("menu", "Gacha", "Shop", "Friend")
+			.Concat(TownButtons("header", "BuyPopulation", "BuyGold", "BuyJewel", "BuySoul"))
+			.Concat(TownButtons("factorySubMenu/GUI_TownB_KingcastleMenu", "KingdomInfo", "Items", "Sale"))
+			.Concat(TownButtons("factorySubMenu/GUI_TownB_BarracksMenu", "Troops", "TroopsOrganize", "TroopsMix", "WeaponCreate", "BarracksLevelUp"))
+			.Concat(TownButtons("factorySubMenu/GUI_TownB_PlantMenu", "PlantLevelUp", "Dismantle"))
+			.Concat(TownButtons("factorySubMenu/GUI_TownB_DefenceMenu", "DefenseOrganize", "Guardians", "DefenseLevelUp"))
+			.Concat(TownButtons("battleMenu/ButtonLayout", "Quest", "Versus"))
+			.Concat(TownButtons("otherMenu/grid", OtherMenu))
+			.Select(b => new[] { b, "OnClickOpenContentButton", "GUI_Town" })).ToArray(),
+	};
+
+	static IEnumerable<string> TownButtons(string under, params string[] names) => names.Select(n => "GUI_Town/" + under + "/" + n);
+
+	// the other menu's entries, as GUI_TownB_OtherSubMenu.menuNames names them
+	static string[] OtherMenu => new[] { "01_Message", "02_JewelCheck", "03_Agreement", "04_News", "05_Inquiry", "06_Credit", "07_Campaign", "08_Help",
+		"09_Copyright", "10_Option", "11_DataMove", "12_Recommend" };
+
+	/// <summary>Objects a scene holds that no serialized field names (paths from a root): the path, then its scripts.</summary>
+	public static readonly Dictionary<string, string[][]> Children = new Dictionary<string, string[][]>
+	{
+		["City_RS"] = new[] { "factorySubMenu", "otherMenu", "battleMenu" }.Select(m => new[] { "GUI_Town/" + m + "/boxEventTrigger/sprite", "UISprite" })
+			.Concat(new[] { "LeftAlignLabel", "RightAlignLabel" }.Select(l => new[] { "GUI_Town/battleMenu/tabInfo/tabButtonPrefab/" + l, "UILabel" }))
+			.Concat(new[] { new[] { "GUI_Town/battleMenu/tabInfo/tabButtonPrefab/selected", "UISprite" } })
+			.Concat(new[] { "m_RegistButton", "m_CancelButton" }.Select(b => new[] { "GUI_Town/otherMenu/dataMoveConfirm/" + b + "/label", "UILabel" }))
+			.Concat(new[] { "label0", "label1" }.Select(l => new[] { "GUI_Town/_info/" + l, "UILabel" }))
+			.Concat(TownButtons("otherMenu/grid", OtherMenu).Select(b => new[] { b, "GUI_TownB_OtherMenuInfo" })).ToArray(),
+	};
+
+	/// <summary>Serialized values a scene sets (path from a root, script, field, value); an array of components names the
+	/// children that hold them.</summary>
+	public static readonly Dictionary<string, string[][]> Values = new Dictionary<string, string[][]>
+	{
+		["City_RS"] = new[] {
+			new[] { "GUI_Town/_info", "GUI_TownB_Info", "labels", "label0,label1" },
+			new[] { "GUI_Town/otherMenu/grid/01_Message", "GUI_TownB_OtherMenuInfo", "m_type", "message" },
+			new[] { "GUI_Town/otherMenu/grid/02_JewelCheck", "GUI_TownB_OtherMenuInfo", "m_type", "jewel" },
+			new[] { "GUI_Town/otherMenu/grid/07_Campaign", "GUI_TownB_OtherMenuInfo", "m_type", "campain" },
+			new[] { "GUI_Town/otherMenu/grid/10_Option", "GUI_TownB_OtherMenuInfo", "m_type", "oprion" } },
 	};
 
 	/// <summary>Fields a scene leaves empty (root, script, field), though their type would have the stand-in fill them.</summary>
@@ -46,7 +94,11 @@ public class GameHost
 	public static readonly Dictionary<string, string[][]> Nesting = new Dictionary<string, string[][]>
 	{
 		["DataDownload"] = AlertNesting,
-		["City_RS"] = AlertNesting,
+		["City_RS"] = AlertNesting.Concat(new[] { new[] { "GUI_Town/mainContentController/_info", "GUI_Town" },
+			new[] { "GUI_Town/factorySubMenu/BarracksLevelUp", "GUI_Town/factorySubMenu/GUI_TownB_BarracksMenu" },
+			new[] { "GUI_Town/factorySubMenu/PlantLevelUp", "GUI_Town/factorySubMenu/GUI_TownB_PlantMenu" },
+			new[] { "GUI_Town/factorySubMenu/Dismantle", "GUI_Town/factorySubMenu/GUI_TownB_PlantMenu" },
+			new[] { "GUI_Town/factorySubMenu/DefenseLevelUp", "GUI_Town/factorySubMenu/GUI_TownB_DefenceMenu" } }).ToArray(),
 		["Title"] = AlertNesting.Concat(new[] {
 			new[] { "GameTitle/m_confirmAgree/_btOk", "GameTitle/m_confirmAgree/_root" }, new[] { "GameTitle/m_confirmAgree/_btCancel", "GameTitle/m_confirmAgree/_root" },
 			new[] { "GameTitle/m_confirmAgree/_btClose", "GameTitle/m_confirmAgree/_root" }, new[] { "GameTitle/m_confirmAgree/_emptyArea", "GameTitle/m_confirmAgree/_root" },
@@ -63,6 +115,8 @@ public class GameHost
 	public static readonly Dictionary<string, string> Same = new Dictionary<string, string>
 	{
 		["GUI_Town/worldMap"] = "worldMapClass",
+		["factorySubMenu/GUI_TownB_LevelUpButton_Barracks"] = "BarracksLevelUp", ["factorySubMenu/GUI_TownB_LevelUpButton_Plant"] = "PlantLevelUp",
+		["factorySubMenu/GUI_TownB_LevelUpButton_Defence"] = "DefenseLevelUp", ["factorySubMenu/GUI_TownB_ResearchButton_Plant"] = "Dismantle",
 	};
 
 	/// <summary>Objects each scene or prefab saves hidden (paths from a root), shown by the game when their time comes.</summary>
@@ -124,6 +178,13 @@ public class GameHost
 			}
 		if (Nesting.TryGetValue(scene, out string[][] nesting))
 			foreach (string[] pair in nesting) ScenePath(pair[0])?.SetParent(ScenePath(pair[1]), false);
+		if (Children.TryGetValue(scene, out string[][] children))
+			foreach (string[] c in children)
+				foreach (string script in c.Skip(1)) Held(null, c[0]).gameObject.GetComponent(FindScript(script));
+		if (Values.TryGetValue(scene, out string[][] values))
+			foreach (string[] v in values) SetValue(ScenePath(v[0]), v[1], v[2], v[3]);
+		if (Buttons.TryGetValue(scene, out string[][] buttons))
+			foreach (string[] b in buttons) Wire(Held(null, b[0]), b[1], b.Length > 2 ? ScenePath(b[2]) : null);
 		if (Hidden.TryGetValue(scene, out string[] hidden))
 			foreach (string path in hidden) ScenePath(path)?.gameObject.SetActive(false);
 	}
@@ -131,23 +192,61 @@ public class GameHost
 	static Transform ScenePath(string path)
 	{
 		string[] parts = path.Split(new[] { '/' }, 2);
-		return GameObject.Find(parts[0])?.transform.Find(parts[1]);
+		Transform root = GameObject.Find(parts[0])?.transform;
+		return parts.Length > 1 ? root?.Find(parts[1]) : root;
+	}
+
+	// the object at that path under the root (a scene's root when null), with blank objects made where the path has none
+	static Transform Held(Transform root, string path)
+	{
+		string[] parts = path.Split('/');
+		Transform t = root ?? GameObject.Find(parts[0]).transform;
+		foreach (string part in parts.Skip(root == null ? 1 : 0))
+		{
+			Transform child = t.Find(part);
+			if (child == null)
+			{
+				child = EngineLoop.CreateSceneRoot(part).transform;
+				child.SetParent(t, false);
+			}
+			t = child;
+		}
+		return t;
+	}
+
+	static void Wire(Transform button, string method, Transform target) =>
+		EventDelegate.Add(button.gameObject.GetComponent<UIButton>().onClick, () => (target ?? UIButton.current.transform.parent).SendMessage(method));
+
+	static void SetValue(Transform t, string script, string field, string value)
+	{
+		Component c = t.gameObject.GetComponent(FindScript(script));
+		System.Reflection.FieldInfo f = null;
+		for (Type type = c.GetType(); f == null; type = type.BaseType)
+			f = type.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+		Type ft = f.FieldType;
+		if (ft.IsArray)
+		{
+			string[] names = value.Split(',');
+			Array array = Array.CreateInstance(ft.GetElementType(), names.Length);
+			for (int i = 0; i < names.Length; i++) array.SetValue(Held(t, names[i]).gameObject.GetComponent(ft.GetElementType()), i);
+			f.SetValue(c, array);
+		}
+		else f.SetValue(c, ft.IsEnum ? Enum.Parse(ft, value) : Convert.ChangeType(value, ft, System.Globalization.CultureInfo.InvariantCulture));
 	}
 
 	void BuildPrefab(string path, GameObject prefab)
 	{
+		if (Models.TryGetValue(path, out var model))
+		{
+			prefab.layer = LayerMask.NameToLayer(model.layer);
+			prefab.transform.localPosition = model.place;
+			prefab.AddComponent<BoxCollider>();
+		}
 		if (!Prefabs.TryGetValue(path, out string[] content)) return;
 		prefab.tag = content[0];
 		foreach (string script in content.Skip(1)) prefab.GetComponent(FindScript(script));
 		if (Buttons.TryGetValue(path, out string[][] buttons))
-			foreach (string[] b in buttons)
-			{
-				int cut = b[0].LastIndexOf('/');
-				GameObject go = new GameObject(b[0].Substring(cut + 1));
-				go.transform.SetParent(prefab.transform.Find(b[0].Substring(0, cut)), false);
-				string method = b[1];
-				EventDelegate.Add(go.AddComponent<UIButton>().onClick, () => UIButton.current.transform.parent.SendMessage(method));
-			}
+			foreach (string[] b in buttons) Wire(Held(prefab.transform, b[0]), b[1], null);
 		if (Hidden.TryGetValue(path, out string[] hidden))
 			foreach (string p in hidden) prefab.transform.Find(p)?.gameObject.SetActive(false);
 	}
@@ -172,11 +271,22 @@ public class GameHost
 	/// <summary>Whether touches reach the UI: the game turns its UI cameras off while a fade or a load runs.</summary>
 	public bool InputEnabled => UnityEngine.Object.FindObjectsOfType<UICamera>().Any(c => c.enabled);
 
-	/// <summary>A touch on the active button of that name: NGUI sends it OnPress and OnClick. False if there is none,
-	/// or if touches don't reach the UI now.</summary>
+	/// <summary>A touch on the active button of that name: NGUI sends it OnPress and OnClick; or on the active 3D object of
+	/// that name: "Fire1" pressed for two frames at its place on the screen. False if there is none, or if touches don't
+	/// reach the UI now.</summary>
 	public bool Tap(string name)
 	{
 		GameObject go = Tappable().FirstOrDefault(g => g.name == name);
+		Collider model = go == null ? ActiveObjects().Where(g => g.name == name).SelectMany(g => g.GetComponentsInChildren<Collider>()).FirstOrDefault() : null;
+		if (model != null)
+		{
+			Input.mousePosition = Camera.main.WorldToScreenPoint(model.bounds.center);
+			Input.SetButton("Fire1", true);
+			EngineLoop.Run(2 * EngineLoop.step);
+			Input.SetButton("Fire1", false);
+			EngineLoop.Frame();
+			return true;
+		}
 		if (go == null || !InputEnabled) return false;
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);

@@ -105,9 +105,12 @@ namespace UnityEngine
 		public Vector2 position;
 	}
 
-	/// <summary>No device input reaches the stand-in: taps come through the UI's touch messages.</summary>
+	/// <summary>No device input reaches the stand-in: taps come through the UI's touch messages, and the host presses
+	/// the virtual buttons (a touch on the town's 3D objects is "Fire1" at the mouse position).</summary>
 	public static class Input
 	{
+		static readonly System.Collections.Generic.HashSet<string> held = new System.Collections.Generic.HashSet<string>();
+		public static void SetButton(string buttonName, bool down) { if (down) held.Add(buttonName); else held.Remove(buttonName); }
 		public static int touchCount => 0;
 		public static Vector3 mousePosition;
 		public static bool multiTouchEnabled = true;
@@ -115,7 +118,7 @@ namespace UnityEngine
 		public static bool GetMouseButton(int b) => false;
 		public static bool GetMouseButtonDown(int b) => false;
 		public static bool GetMouseButtonUp(int b) => false;
-		public static bool GetButton(string buttonName) => false;
+		public static bool GetButton(string buttonName) => held.Contains(buttonName);
 		public static bool GetKeyDown(KeyCode k) => false;
 		public static bool GetKey(KeyCode k) => false;
 	}
