@@ -159,6 +159,35 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 
 	private static bool isGetPortTime = false;
 
+	//! 通信処理から返却されたコード
+	private static int exception_ReturnParam = 0;
+
+	//! 各APIの通信中フラグ
+	private static bool isTroopsStatus = false;
+	private static bool isMaterial = false;
+	private static bool isGuardianStatus = false;
+	private static bool isCrystalStatus = false;
+	private static bool isWeaponStatus = false;
+	private static bool isWeaponMaterial = false;
+	private static bool isAttributeSortie = false;
+	private static bool isAttributeDefense = false;
+	private static bool isAttributeBackpack = false;
+	private static bool is_CombineTroops = false;
+	private static bool isBirth = false;
+	private static bool isShopPurchase = false;
+	private static bool isStoreFramePurchase = false;
+
+	//! 兵士合成の結果
+	private static TroopsData[] combineResult_CombineResult = null;
+	private static int combineResult_GrandeResult = 0;
+	private static int combineResult_DisRemaining = 0;
+	private static GUI_TownB_TroopsCombineResult.TroopsLevelUpData[] combineResult_levelUp = null;
+	private static int combineResult_CombineLimitBreak = 0;
+
+	//! 人口回復アイテム登録の結果
+	private static ShopItemData[] productList_Charge = null;
+	private static int birthResult_OutputReason = 0;
+
 	public static string CountryCode {
 		get { return CommonData.CountryCode; }
 	}
@@ -519,6 +548,26 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 			doProc (serverResult);
 	}
 
+	//URLスキーム情報の取得
+	public static IEnumerator GetInfoURL( Action<SERVER_CODE> doProc = null )
+	{
+		//更新フラグ
+		isInfoURL_proc = true;
+		yield return new WaitForEndOfFrame();
+
+		//リクエスト
+		WebAPI.getSupportInfo( Instance );
+
+		//レスポンス待ち
+		while( isInfoURL_proc )
+		{
+			yield return null;
+		}
+
+		if (doProc != null)
+			doProc ((SERVER_CODE)exception_ReturnParam);
+	}
+
 	// タウンランクアップ
 	public static IEnumerator CheckTownLevelUp( Action<SERVER_CODE> doProc = null )
 	{
@@ -533,6 +582,197 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		// 返却処理
 		if( doProc != null )
 			doProc( serverResult );
+	}
+
+	/// <summary>
+	/// 兵士のステータス更新を行う
+	/// </summary>
+	/// <param name="doProc">成否</param>
+	public static IEnumerator UpdateTroops( Action<SERVER_CODE> doProc = null )
+	{
+		//! データ更新してきました
+		isTroopsStatus = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 兵士の一覧取得API（Troops.do）
+		//---------------------------------------------------
+		yield return null;
+
+		while( isTroopsStatus )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// 進化素材リストの更新
+	public static IEnumerator UpdateEvolutionMaterials( Action<SERVER_CODE> doProc = null )
+	{
+		//! データ更新してきました
+		isMaterial = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 進化素材取得API（EvolutionMaterial.do）
+		//---------------------------------------------------
+		yield return null;
+
+		while( isMaterial )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// ガーディアン
+	public static IEnumerator UpdateGuardians( Action<SERVER_CODE> doProc = null )
+	{
+		//! データ更新してきました
+		isGuardianStatus = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// ガーディアンの一覧取得API（Guardians.do）
+		//---------------------------------------------------
+		yield return null;
+
+		while( isGuardianStatus )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// クリスタル
+	public static IEnumerator UpdateCrystals( Action<SERVER_CODE> doProc = null, bool isGetAfter = true )
+	{
+		//! データ更新してきました
+		isCrystalStatus = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// クリスタルの一覧取得API（Crystals.do）
+		//---------------------------------------------------
+		yield return null;
+
+		while( isCrystalStatus )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// 武器
+	public static IEnumerator UpdateWeapons( Action<SERVER_CODE> doProc = null )
+	{
+		//! データ更新してきました
+		isWeaponStatus = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 武器の一覧取得API（Weapons.do）
+		//---------------------------------------------------
+		yield return null;
+
+		while( isWeaponStatus )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// Weapon素材リストの取得
+	public static IEnumerator UpdateWeaponMaterials( Action<SERVER_CODE> doProc = null )
+	{
+		//! データ更新してきました
+		isWeaponMaterial = true;
+
+		//---------------------------------------------------
+		// Weapon素材取得API（WeaponMaterial.do）
+		//---------------------------------------------------
+		yield return null;
+
+		while( isWeaponMaterial )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// 攻撃パーティの更新
+	public static IEnumerator UpdateOffenseParty( Action<SERVER_CODE> doProc = null )
+	{
+		//! データ更新してきました
+		isAttributeSortie = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// プレイヤーの部隊編成情報取得API（Attribute_Sortie.do）
+		//---------------------------------------------------
+		yield return null;
+
+		while( isAttributeSortie )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// 防御パーティの更新
+	public static IEnumerator UpdateDefenseParty( Action<SERVER_CODE> doProc = null )
+	{
+		//! データ更新してきました
+		isAttributeDefense = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// プレイヤーの防衛編成情報取得API（Attribute_Defense.do）
+		//---------------------------------------------------
+		yield return null;
+
+		while( isAttributeDefense )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// インベントリの情報を更新
+	public static IEnumerator UpdateInventories( Action<SERVER_CODE> doProc = null )
+	{
+		//! データ更新してきました
+		isAttributeBackpack = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// インベントリのアイテム一覧取得API（Attribute_Backpack.do）
+		//---------------------------------------------------
+		yield return null;
+
+		while( isAttributeBackpack )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( ( SERVER_CODE )exception_ReturnParam );
 	}
 
 	#endregion
@@ -566,6 +806,27 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		// パーティ情報
 		if( doProc != null )
 			doProc( ( SERVER_BARRACKS_CODE )serverCode, serverResult );
+	}
+
+	public static IEnumerator Troops_PowerUp( TroopsData baseTroop, List<TroopsData> materials, Share.Action<TroopsData[], SUCCESS_GRADE, int, GUI_TownB_TroopsCombineResult.TroopsLevelUpData[], int, SERVER_BARRACKS_CODE, SERVER_CODE> doProc )
+	{
+		//! データ更新してきました
+		is_CombineTroops = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 兵士の合成API（Troops_Combine.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( is_CombineTroops )
+		{
+			yield return null;
+		}
+
+		if( doProc != null )
+			doProc( combineResult_CombineResult, ( SUCCESS_GRADE )combineResult_GrandeResult, combineResult_DisRemaining, combineResult_levelUp, combineResult_CombineLimitBreak, ( SERVER_BARRACKS_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
 	}
 
 	// 兵士進化
@@ -858,6 +1119,75 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 			if( succsessAction != null )
 				succsessAction( castleCode, serverCode, fiualedAction );
 		} ) );
+	}
+
+	// 人口回復アイテム登録
+	public static IEnumerator Shop_RegistBirth( int uIdx, int itemID, Action<ShopItemData[], SERVER_CHARGE_CODE, SERVER_CODE> doProc )
+	{
+		//! データ更新してきました
+		isBirth = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// 人口回復アイテム登録API（Birth.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( isBirth )
+		{
+			yield return null;
+		}
+
+		// 処理結果
+		if( doProc != null )
+			doProc( productList_Charge, ( SERVER_CHARGE_CODE )birthResult_OutputReason, ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// メダル購入
+	public static IEnumerator Shop_BuyVSMedal( ShopItemData data, ShareShop.ShopCallback doProc )
+	{
+		//! データ更新してきました
+		isShopPurchase = true;
+		yield return null;
+
+		//---------------------------------------------------
+		//コロシアムストア一括購入API（BothWinnerPurchase.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( isShopPurchase )
+		{
+			yield return null;
+		}
+
+		// 処理結果
+		if( doProc != null )
+			doProc( ( SERVER_SHOP_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// 拡張ストア口一括購入
+	public static IEnumerator Shop_BuyExpansionStore( ShopStoreFrameData data, ShareShop.ShopCallback doProc )
+	{
+		//! データ更新してきました
+		isStoreFramePurchase = true;
+		yield return null;
+
+		//---------------------------------------------------
+		// ストア枠一括購入API（StoreFramePurchase.do）
+		//---------------------------------------------------
+		yield return null;
+
+		//! データ更新してきました
+		while( isStoreFramePurchase )
+		{
+			yield return null;
+		}
+
+		// 処理結果
+		if( doProc != null )
+			doProc( ( SERVER_SHOP_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
 	}
 
 	public static IEnumerator Shop_SellGuardian( GuardianData[] datas, ShareShop.SellCallback doProc )

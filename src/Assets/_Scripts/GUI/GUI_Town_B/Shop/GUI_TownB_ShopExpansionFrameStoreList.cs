@@ -26,6 +26,8 @@ public class GUI_TownB_ShopExpansionFrameStoreList : IGUI_TownB_ShopList
             .ToArray();
     }
 
+    public ShopItemData[] dataSet { get { return m_storeList; } }
+
     public ShopItemData[] _ShopItems { get { return m_storeList; } }
 
     public void refreshParameter()

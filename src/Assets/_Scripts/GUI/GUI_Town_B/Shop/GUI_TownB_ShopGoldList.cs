@@ -13,6 +13,8 @@ public class GUI_TownB_ShopGoldList : IGUI_TownB_ShopList
         m_goldFrameList = a_itemList;
     }
 
+    public Share.ShopItemData[] dataSet { get { return m_goldFrameList; } }
+
     public Share.ShopItemData[] _ShopItems { get { return m_goldFrameList; } }
 
     public void refreshParameter()

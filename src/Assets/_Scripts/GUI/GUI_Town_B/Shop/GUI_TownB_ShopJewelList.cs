@@ -19,6 +19,8 @@ public class GUI_TownB_ShopJewelList : IGUI_TownB_ShopList
     /// <summary>
     /// データセットの取得
     /// </summary>
+    public Share.ShopItemData[] dataSet { get { return m_jewelItemList; } }
+
     public Share.ShopItemData[] _ShopItems { get { return m_jewelItemList; } }
 
     /// <summary>
