@@ -2646,5 +2646,45 @@ namespace RS.SelvaTec
 			};
 			parent.StartCoroutine(WebAPI.POST(_gameAPIPath + "chkGeneric", param, getHeaders()));
 		}
+
+		public static ServerTime GetServerTime(MonoBehaviour parent)
+		{
+			parent.StartCoroutine(WebAPI.POST(_gameAPIPath + "GetServerTime", _NullParam, getHeaders()));
+			return new ServerTime(null);
+		}
+
+		public static void Login_GetOption_KeyChainMode(MonoBehaviour parent, string deviceToken)
+		{
+			Dictionary<string, object> param = new Dictionary<string, object>
+			{
+				{
+					"deviceToken",
+					deviceToken
+				}
+			};
+			parent.StartCoroutine(WebAPI.POST(_gameAPIPath + "Login_GetOption_KeyChainMode", param, getHeaders()));
+		}
+
+		public static void GetOption_TitleChange(MonoBehaviour parent)
+		{
+			parent.StartCoroutine(WebAPI.POST(_gameAPIPath + "GetOption_TitleChange", _NullParam, getHeaders()));
+		}
+
+		public static void GetOption_Analytics(MonoBehaviour parent, int appIdentifier)
+		{
+			Dictionary<string, object> param = new Dictionary<string, object>
+			{
+				{
+					"appIdentifier",
+					appIdentifier
+				}
+			};
+			parent.StartCoroutine(WebAPI.POST(_gameAPIPath + "GetOption_Analytics", param, getHeaders()));
+		}
+
+		public static void Reflash(MonoBehaviour parent)
+		{
+			parent.StartCoroutine(WebAPI.POST(_gameAPIPath + "Reflash", _NullParam, getHeaders()));
+		}
 	}
 }

@@ -155,6 +155,7 @@ public class SwipeTeam : UnitBase
 	private ParticleSystem effectInstance_;
 	private ParticleSystem rampartEffectInstance_;
 	public int HitEffectType = 0;
+	public bool m_isEditSkilledSordIcon;	// 熟練の剣アイコンを無効にしたか
 
 	private SwipeTeam.StripTeamStat stripTeamStat_;
 	public string AttackSEName;

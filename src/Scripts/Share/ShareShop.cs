@@ -19,6 +19,13 @@ public class ShareShop
 		new cesaLimitList(20, 10000),
 	};
 
+	/// <summary>CESAランクごとの購入できる価格 (元の表はないので空)</summary>
+	public class CesaRatePrices
+	{
+		public int[] prices;
+	}
+	public static CesaRatePrices[] inRangeProductMaxByCesaRate = new CesaRatePrices[0];
+
 	/// <summary>時間短縮: 聖霊石1個で短縮できる分数</summary>
 	public const int SHORTEN_MINUTES_PER_JEWEL = 10;
 	/// <summary>不足ゴールド: 聖霊石1個で買えるゴールド</summary>

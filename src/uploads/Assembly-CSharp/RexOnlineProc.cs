@@ -52,6 +52,17 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	// Analyticsフラグの状態を取得中
 	public static bool isGetOption_Analytics;
 
+	// 認証モードと有効期限・タイトル遷移前ステータスを取得中
+	private static bool isGetOption_KeyChainMode;
+	private static bool isGetOption_TitleChange;
+
+	// 課金ログイン中・年齢制限中
+	private static bool isIabLogin;
+	private static bool isAgeLimit;
+
+	//! CESAランクごとの評価 (元の表はないので空)
+	private static int[] evaluationRatingList = new int[0];
+
 	public static DateTime serverDate;
 
 	// リフレッシュトークンの状態
@@ -468,6 +479,233 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 				break;
 		}
 		return localIndex;
+	}
+
+	// 起動時処理
+	public static IEnumerator CheckGeneric( string DeviceToken
+		, int expecteTitle
+		, Action<SERVER_TITLE_CODE, SERVER_CODE> OnFinished )
+	{
+		// 初期ステータスを設定
+		isEnabled = false;
+
+		isPortCheckExec = false;
+		yield return null;
+
+		// Webリクエスト用のステータスの設定
+		WebAPI.Initialize();
+
+		//---------------------------------------------------
+		//  GetServerTime
+		//---------------------------------------------------
+		isGetServerTime = true;
+		yield return null;
+
+		isPortCheckExec = true;
+		yield return null;
+
+		long GetServerTimeHash	=	WebAPI.GetServerTime( Instance ).result.hash;
+
+		if( BackupGetServerTimeHash == GetServerTimeHash )
+		{
+			SetTimeDifference( WebAPI.GetServerTime( Instance ).result.current_date.date );
+		}
+		
+		isGetServerTime = false;
+		BackupGetServerTimeHash =	GetServerTimeHash;
+
+		//---------------------------------------------------
+		// SDKツールと親和性の高いデバイストークンの利用を試みる
+		//---------------------------------------------------
+		DeviceToken = WebAPI.NativeToken;
+		if( string.IsNullOrEmpty( DeviceToken ) )
+		{
+			DeviceToken = Application.version;
+		}
+
+		// 現在の認証モードと有効期限を取得
+		isGetOption_KeyChainMode = true;
+		WebAPI.Login_GetOption_KeyChainMode( Instance, DeviceToken );
+		while( isGetOption_KeyChainMode )
+		{
+			yield return null;
+		}
+		if( IsWebError() )
+		{
+			OnFinished( ( SERVER_TITLE_CODE )expecteTitle, SERVER_CODE.NETWORK_ERROR );
+			yield break;
+		}
+		// ポートチェックの終了待ち
+		while( isPortCheckExec == false )
+		{
+			yield return null;
+		}
+
+		  // サーバ時刻を取得しなおしているか
+		while( isGetServerTime )
+		{
+			yield return null;
+		}
+
+		// サーバ時刻を利用して、クライアントの時刻を合わせる
+		ShareTime.UpdateSvTimeSpan();
+
+
+		//---------------------------------------------------
+		// 通信エラー：serverResult = 0  && isError = true
+		// タイトル遷移前ステータス取得API（GetOption.do）
+		//---------------------------------------------------
+		isGetOption_TitleChange = true;
+
+		// アプリバージョン、リソースバージョンチェック
+		// 決済情報の取得(CESAランク)
+		// タイトルの状態を取得
+		WebAPI.GetOption_TitleChange( Instance );
+		yield return null;
+		while( isGetOption_TitleChange )
+		{
+			yield return null;
+		}
+		if( IsWebError() )
+		{
+			OnFinished( ( SERVER_TITLE_CODE )expecteTitle, SERVER_CODE.NETWORK_ERROR );
+			yield break;
+		}
+
+		// Analyticsフラグの状態を取得
+		WebAPI.GetOption_Analytics( Instance, ( int )AppInfo.APP_IDENTIFIER_PC );
+		yield return null;
+		while( isGetOption_Analytics )
+		{
+			yield return null;
+		}
+		if( IsWebError() )
+		{
+			OnFinished( ( SERVER_TITLE_CODE )expecteTitle, SERVER_CODE.NETWORK_ERROR );
+			yield break;
+		}
+
+		// リフレッシュトークンの状態を取得
+		WebAPI.Reflash( Instance );
+		yield return null;
+		while( isNewDeviceLogin )
+		{
+			yield return null;
+		}
+		if( IsWebError() )
+		{
+			OnFinished( ( SERVER_TITLE_CODE )expecteTitle, SERVER_CODE.NETWORK_ERROR );
+			yield break;
+		}
+
+
+		//---------------------------------------------------
+		// サーバ本体のエラーチェック
+		//---------------------------------------------------
+		// サーバのResultをチェック
+		SERVER_CODE code = SERVER_CODE.OK;
+		// サーバ本体エラーなので、どこで処理されても問題なし
+		if( WebAPI.getResult() != ( int )SERVER_CODE.OK )
+		{
+			IsServerResultError( out code );
+		}
+		if( code != SERVER_CODE.OK )
+		{
+			if( code == SERVER_CODE.MAINTENANCE_ERROR )
+			{
+				Native.CleanAllCache();
+			}
+			// それら以外は再起動を促すエラー
+			OnFinished( ( SERVER_TITLE_CODE )expecteTitle, code );
+			yield break;
+		}
+
+		//タイトル遷移チェック
+
+		// クライアント側の終了処理を通っていない場合は遷移先をReOpenにする
+		if(
+			( ( expecteTitle == ( int )SERVER_TITLE_CODE.INITIAL ) && ( TitleChange != ( int )SERVER_TITLE_CODE.OPENED ) ) ||
+			(
+				( expecteTitle != ( int )SERVER_TITLE_CODE.INITIAL ) &&
+				( TitleChange != expecteTitle ) &&
+				( TitleChange != ( int )SERVER_TITLE_CODE.RE_OPENED )
+				)
+		)
+		{
+			// 再起動要請
+			OnFinished( ( SERVER_TITLE_CODE )expecteTitle, SERVER_CODE.RE_BOOT_REQUIRE );
+			yield break;
+		}
+
+		if( ResultCountry == ( int )SERVER_RESULT_CHARGE_TYPE.OVERSEAS )
+		{
+			// CESAランク取得
+			ShopPrice[] cesaLimitList =
+				new ShopPrice[System.Math.Min( evaluationNum, ShareShop.inRangeProductMaxByCesaRate[evaluationNum].prices.Length )];
+			for( int i = 0; i < System.Math.Min( evaluationNum, ShareShop.inRangeProductMaxByCesaRate[evaluationNum].prices.Length ); i++ )
+			{
+				Debug.Log( "数字" + i + "の内容は、" + evaluationNum + "で" + evaluationRatingList[i] );
+				cesaLimitList[i] = new ShopPrice( ShareShop.inRangeProductMaxByCesaRate[evaluationNum].prices[i], evaluationRatingList[i] );
+			}
+
+			//端末の通貨種別取得
+			CurrencySymbol.Symbols currencySymbol = ( CurrencySymbol.Symbols )( Native.GetCurrencySymbol() );
+			if( CurrencySymbol.symbolList.ContainsKey( currencySymbol ) )
+			{
+				string currency = CurrencySymbol.symbolList[currencySymbol];
+				Debug.Log( "currency" + currency );
+				SetRatingInfo( ResultCountry != ( int )SERVER_RESULT_CHARGE_TYPE.JAPAN );
+			}
+			else
+			{
+				Debug.Log( ResultCountry + "通貨の取得に失敗してるかも" + Native.GetCurrencySymbol() );
+			}
+			
+		}
+		//日本扱い
+		isIabLogin = false;
+		
+		//UserAccount:追加端末ログイン（リフレッシュトークン）
+		if( isNewDeviceLogin )
+		{
+			Native.AgencyConnectLogoutRequest();
+			yield break;
+		}
+
+		// 年齢制限中
+		isAgeStatus = false;
+		if( isAgeLimit )
+		{
+			isAgeStatus = true;
+		}
+
+		//数秒待機
+		yield return new WaitForSeconds( 1 );
+
+		//！　通信バック処理
+		if( WebAPI.isError() )
+		{
+			OnFinished( ( SERVER_TITLE_CODE )expecteTitle, SERVER_CODE.NETWORK_ERROR );	// 接続エラーxx
+			yield break;
+		}
+		else if( WebAPI.getErrorCode() == ( int )SERVER_CODE.OK )
+		{
+			OnFinished( (SERVER_TITLE_CODE)TitleChange, code );
+			yield break;
+		}
+		else
+		{
+			// 各種エラー処理
+			code = SERVER_CODE.NETWORK_ERROR;
+			ResultId = WebAPI.getResult();
+			//! エラーフラグの立ったリクエスト情報を出力する
+			if( CheckError.isExistError )
+			{
+				CheckError.JudgeConnect( CheckError.type.STARTGAME );
+			}
+			OnFinished( ( SERVER_TITLE_CODE )expecteTitle, code );
+		}
+		yield break;
 	}
 
 	private static void SetTimeDifference( long longServerNowTime )

@@ -1,5 +1,10 @@
 namespace Share
 {
+    public enum AppInfo
+    {
+        APP_IDENTIFIER_PC,
+    }
+
     public enum BALLOON_ICON_TYPE
     {
         EXCLAMATION,
@@ -566,6 +571,12 @@ namespace Share
         PVP_NOT_USER = 170806,
     }
 
+    public enum SERVER_RESULT_CHARGE_TYPE
+    {
+        JAPAN,
+        OVERSEAS,
+    }
+
     public enum SERVER_SHOP_CODE
     {
         OK = 0,
@@ -623,6 +634,9 @@ namespace Share
         PROFILE_INCLUDE_NG_WORD_IN_USER_NAME = 110705,
         PROFILE_NOT_EXIST_HOME_TOWN_AREA_NO = 110706,
         PROFILE_NOT_EXIST_LIVING_AREA_NO = 110707,
+        INITIAL = 1,    // タイトル遷移: 起動直後
+        OPENED = 2,     // 開いている
+        RE_OPENED = 3,  // 終了処理を通らずに開き直した
     }
 
     public enum SHOP_TYPE

@@ -204,6 +204,7 @@ public class GameData : MonoBehaviour
 		public string MoveSEName;
 		public string ShoutSEName;
 		public int PreInstanceTeamCount;	// 事前に生成しておくチーム数
+		public string[] Object;			// 事前生成したオブジェクト (生成前に空にする)
 
 		/// <summary>
 		/// 属性に合わせたモデル名

@@ -230,6 +230,107 @@ public partial class SwipeBattle : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// プレハブ生成された一般達.
+    /// 重い処理の為、複数回フレーム分けをして実行する.
+    /// </summary>
+    /// <returns></returns>
+    private IEnumerator CreatePreInstancedGenerals(bool keepPreInsanceObject)
+    {
+        if (isUsePreInstancedObject == true)
+        {
+            LoadingCtrl.SetGage(1.0f);
+
+            // 生成物の数をまず計算してから生成する.
+            int objectCount = 0; 
+
+            for (int i = 0; i < this.preInstancedList.Count; i++)
+            {
+                int generalNum = preInstancedList[i].Num;
+
+                this.preInstancedList[i].Param.Object = new string[] { };
+
+                for (int n = 1; n <= generalNum; n++)
+                {
+                    GameObject obj = CreateTeamInstance(preInstancedList[i].General, preInstancedList[i].Param, Vector3.zero);
+                    obj.transform.position += new Vector3(0.0f, 0.0f, objectCount * -5.0f);
+                    obj.transform.localScale = new Vector3(0.006f, 0.006f, 0.006f);
+
+                    LoadingCtrl.SetGage(4f);
+
+                    // SkilledSwordIconを無効にする.
+                    if (this.IsEnableFaceIcon() == false)
+                    {
+                        obj.GetComponent<SwipeTeam>().m_isEditSkilledSordIcon = true;
+                    }
+
+                    obj.SetActive(false);
+
+                    // 通常の場合はMeshRedererを全て無効にしておく( クエスト上は無効を標準にしない).
+                    SkinnedMeshRenderer[] skinnedMeshRenderers = obj.GetComponentsInChildren<SkinnedMeshRenderer>();
+                    for (int j = 0; j < skinnedMeshRenderers.Length; j++)
+                    {
+                        skinnedMeshRenderers[j].enabled = false;
+                    }
+
+                    MeshRenderer[] meshRenderers = obj.GetComponentsInChildren<MeshRenderer>();
+                    for (int j = 0; j < meshRenderers.Length; j++)
+                    {
+                        meshRenderers[j].enabled = false;
+                    }
+                    LoadingCtrl.SetGage(4f/5f);
+
+                    // SwipeTeamを動作させない.
+                    obj.GetComponent<SwipeTeam>().enabled = false;
+                    obj.GetComponent<SphereCollider>().enabled = false;
+                    LoadingCtrl.SetGage(3f / 5f);
+                    SwipeTeam team = obj.GetComponent<SwipeTeam>();
+
+                    team.InitVitality(obj.GetComponent<SwipeTeam>().GetVitality());
+                    obj.transform.parent = null;
+
+                    LoadingCtrl.SetGage(2f / 5f);
+
+                    PreInstancedObject newObj = new PreInstancedObject();
+                    newObj.instance = obj;
+                    newObj.isFree = true;
+                    preInstancedList[i].ObjectList.Add(newObj);
+
+                    objectCount++;
+                    LoadingCtrl.SetGage(1f/5f);
+                    yield return new WaitForEndOfFrame();
+                    LoadingCtrl.SetGage(0.0f);
+
+                    if (CheckBatchInstanceCount() == true)
+                    {
+                        yield return 0; // 処理を一旦停止し、処理を次フレームへと送る.
+                    }
+                }
+            }
+        }
+
+        yield return 0;
+    }
+
+    /// <summary>
+    /// 1フレームで生成する数(PreInstanceCreateCount)に達したか.
+    /// </summary>
+    private bool CheckBatchInstanceCount()
+    {
+        mPreInstancedCount++;
+        return PreInstanceCreateCount > 0 && mPreInstancedCount % PreInstanceCreateCount == 0;
+    }
+
+    /// <summary>
+    /// 部隊に顔アイコンを出すか(シーンで設定).
+    /// </summary>
+    public bool EnableFaceIcon = false;
+
+    private bool IsEnableFaceIcon()
+    {
+        return EnableFaceIcon;
+    }
+
     // プレハブ生成された一般達から引数で設定された一般達のListを返す.
     private List<PreInstancedObject> GetPreInstanedObjectList(GameData.GeneralParameter general, int level)
     {

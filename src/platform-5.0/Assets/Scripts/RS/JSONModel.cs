@@ -143,4 +143,20 @@ public class BuyResult : JSONSupport{
 	//jewelTotal [Long] *
 	public long jewelTotal{ get{ return getLong("jewelTotal"); } }
 }
+/* -------------------------------------------------
+ * GetServerTime Models (result は届いた応答)
+ */
+public class ServerTime : JSONSupport{
+	public ServerTime( Dictionary<string, object> json ){
+		m_dict = json;
+	}
+	//result [Obj/ServerTime]
+	public ServerTime result{ get{ return new ServerTime(RS.SelvaTec.WebAPI.ResponseData); } }
+	//hash [Long]
+	public long hash{ get{ return getLong("hash"); } }
+	//current_date [Obj/ServerTime]
+	public ServerTime current_date{ get{ return new ServerTime((Dictionary<string, object>)m_dict["current_date"]); } }
+	//date [Long]
+	public long date{ get{ return getLong("date"); } }
+}
 } // namespace
