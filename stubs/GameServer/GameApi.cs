@@ -1,4 +1,4 @@
-// Stand-in for the game's server: accounts in memory and the game-api calls of login, first setup, data download, the gacha and a purchase's end.
+// Stand-in for the game's server: accounts in memory and the game-api calls of login, first setup, data download, the gacha, a purchase's end and the town's bonus NPCs.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -21,6 +21,7 @@ namespace GameServer
 		public bool IsMakeUserInit;
 		public int GachaTroopsNo;
 		public long Jewel;
+		public int FriendPt;
 		public int BarracksLvl;
 		public int PlantLvl;
 		public int DefenseLvl;
@@ -32,6 +33,17 @@ namespace GameServer
 		public bool IsLoginToday;
 		public int ConsecutiveDays;
 		public int CumulativeDays;
+		// the bonus NPCs (resident, fairy) visiting the town today, each until its end time
+		public List<BonusNpc> BonusNpcs = new List<BonusNpc>();
+	}
+
+	// BONUS_NPC_TYPE 0: a resident with a BONUS_TYPE (0: gold), 2: the fairy with jewels
+	public class BonusNpc
+	{
+		public int Type;
+		public int Value;
+		public long StartTime;
+		public long EndTime;
 	}
 
 	public class GameApi
@@ -48,6 +60,13 @@ namespace GameServer
 		public const int ERR_TOKEN_BRIDGE = 110501;
 		public const int ERR_TOKEN_NO_USER = 110502;
 		public const int ERR_CHARGE_NO_TRAN = 200302;
+		public const int ERR_NO_BONUS = 121302;
+
+		// the login bonus of each day of a five-day run: {jewel, friendPt}; the store keeps no gold, so none pays gold
+		private static readonly int[][] LoginBonus = { new[] { 0, 50 }, new[] { 0, 100 }, new[] { 1, 0 }, new[] { 0, 150 }, new[] { 5, 0 } };
+
+		// a day's visitors stay six hours: a resident bringing 500 gold (the client adds it) and the fairy bringing 100 jewels
+		private const int BONUS_NPC_HOURS = 6;
 
 		// the player's troops, guardians, items, parties ...: no API served here gives any, so each of these sections lists none
 		private static readonly string[] ListSections = { "troops", "guardian", "crystal", "weapon", "weaponMaterial", "evolutionMaterial", "ticket", "feed", "offenseParty", "defenseParty" };
@@ -140,6 +159,8 @@ namespace GameServer
 				case "chkGeneric":
 				case "chargeEnd":
 				case "turnGacha":
+				case "checkBonusNpc":
+				case "getBonusNpc":
 					break;
 				default:
 					return Answer(ERR_SYSTEM);
@@ -170,6 +191,10 @@ namespace GameServer
 					return ChargeEnd(account, p);
 				case "turnGacha":
 					return TurnGacha(account, p);
+				case "checkBonusNpc":
+					return CheckBonusNpc(account);
+				case "getBonusNpc":
+					return GetBonusNpc(account, p);
 				default:
 					return ChkGeneric(account, p);
 				}
@@ -232,7 +257,7 @@ namespace GameServer
 			return uuid;
 		}
 
-		// a new access token each login; the first login of a day counts for the login bonus days
+		// a new access token each login; the first login of a day counts for the login bonus days, pays that day's bonus and brings the day's visitors
 		private void Login(Account account)
 		{
 			if (account.AccessToken != null)
@@ -247,6 +272,11 @@ namespace GameServer
 			{
 				account.ConsecutiveDays = (account.LastLogin.Date == today.AddDays(-1)) ? account.ConsecutiveDays + 1 : 1;
 				account.CumulativeDays++;
+				int[] bonus = TodaysLoginBonus(account);
+				account.Jewel += bonus[0];
+				account.FriendPt += bonus[1];
+				long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), end = now + BONUS_NPC_HOURS * 3600;
+				account.BonusNpcs = new List<BonusNpc> { new BonusNpc { Type = 0, Value = 500, StartTime = now, EndTime = end }, new BonusNpc { Type = 2, Value = 100, StartTime = now, EndTime = end } };
 			}
 			account.LastLogin = DateTime.Now;
 		}
@@ -333,6 +363,43 @@ namespace GameServer
 			return Answer(0, "troopsList", drawn, "itemList", new List<object>());
 		}
 
+		private static int[] TodaysLoginBonus(Account account)
+		{
+			return LoginBonus[(account.ConsecutiveDays - 1) % LoginBonus.Length];
+		}
+
+		// the visitors still in town
+		private static List<BonusNpc> Visiting(Account account)
+		{
+			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			return account.BonusNpcs.FindAll(npc => npc.StartTime <= now && now < npc.EndTime);
+		}
+
+		// rate (a resident's production grade rate) is read as a real number, so it is written with its decimal point (1.0m)
+		private static Dictionary<string, object> CheckBonusNpc(Account account)
+		{
+			List<object> list = Visiting(account).ConvertAll(npc => (object)Obj("bonusNpcType", npc.Type, "startTime", npc.StartTime, "endTime", npc.EndTime,
+				"value", npc.Value, "itemNo", 0, "num", 0, "jewel", 0, "bonusType", 0, "rate", 1.0m));
+			return Answer(0, "bonusNpcListCnt", list.Count, "bonusNpcList", list);
+		}
+
+		// the visitor of bonusNpcType leaves; the fairy's jewels are the account's
+		private static Dictionary<string, object> GetBonusNpc(Account account, Dictionary<string, JsonElement> p)
+		{
+			long type = Num(p, "bonusNpcType") ?? -1;
+			BonusNpc npc = Visiting(account).Find(v => v.Type == type);
+			if (npc == null)
+			{
+				return Answer(ERR_NO_BONUS);
+			}
+			account.BonusNpcs.Remove(npc);
+			if (npc.Type == 2)
+			{
+				account.Jewel += npc.Value;
+			}
+			return Answer(0);
+		}
+
 		// the town is founded: facilities at level 1 and the first slot sizes
 		private static void MakeUserInit(Account account)
 		{
@@ -399,17 +466,24 @@ namespace GameServer
 			case "msg":
 				return Obj("newMessageCnt", 0, "notReadMessageCnt", 0);
 			case "helper":
-				return Obj("friendsUsedHelperNum", 0, "nonFriendsUsedHelperNum", 0, "friendPt", 0);
+				return Obj("friendsUsedHelperNum", 0, "nonFriendsUsedHelperNum", 0, "friendPt", account.FriendPt);
 			case "profile":
 				return Obj("publicUserId", account.PublicUserId, "userName", account.UserName,
 					"homeTownArea", account.HomeTownAreaNo, "livingArea", account.LivingAreaNo);
 			case "info":
-				return Obj("url", string.Empty);
+				// the notice page the client ships (Resources/HTML)
+				return Obj("url", "information.html");
 			case "loginBonus":
+				int[] today = TodaysLoginBonus(account);
+				List<object> days = new List<object>();
+				for (int i = 0; i < LoginBonus.Length; i++)
+				{
+					days.Add(Obj("days", i + 1, "jewel", LoginBonus[i][0], "friendPt", LoginBonus[i][1], "gold", 0));
+				}
 				return Obj("isLogin", account.IsLoginToday ? 1 : 0, "consecutiveDays", account.ConsecutiveDays, "cumulativeDays", account.CumulativeDays,
-					"consecutiveBonusFriendPt", 0, "consecutiveBonusGold", 0, "consecutiveBonusJewel", 0,
+					"consecutiveBonusFriendPt", today[1], "consecutiveBonusGold", 0, "consecutiveBonusJewel", today[0],
 					"cumulativeBonusFriendPt", 0, "cumulativeBonusGold", 0, "cumulativeBonusJewel", 0,
-					"consecutiveListCnt", 0, "consecutiveList", new List<object>());
+					"consecutiveListCnt", days.Count, "consecutiveList", days);
 			case "slot":
 				return Obj("itemMax", account.ItemMax, "troopsMax", account.TroopsMax, "guardianMax", account.GuardianMax, "offensePartyMax", account.OffensePartyMax);
 			case "setting":

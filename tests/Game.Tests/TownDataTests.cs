@@ -1,11 +1,31 @@
+extern alias server;
+using System;
 using System.Linq;
+using RS;
 using UnityEngine;
 using Xunit;
 using static WebApiTests;
 
 /// <summary>The town's data: its assets and what its boot requests bring from the server stand-in.</summary>
-public class TownDataTests
+public class TownDataTests : IDisposable
 {
+	readonly server::GameServer.Server srv = new server::GameServer.Server();
+
+	public TownDataTests() => srv.Start(FreePort());
+
+	public void Dispose() => srv.Stop();
+
+	// A new account logged in, with the objects the town's requests run on.
+	MonoBehaviour LoggedIn()
+	{
+		MonoBehaviour mb = Start(srv.BaseUrl);
+		EngineLoop.CreateSceneObject<RexOnlineProc>();
+		RexOnlineProc.EnableOnlineProc();
+		User.Login(mb);
+		Wait(User.isDone);
+		return mb;
+	}
+
 	// The town's NPC manager, its NPCs spawned from their data and the camera the bonus balloons are placed by.
 	static CityNpcManager TownNpcs()
 	{
@@ -26,5 +46,36 @@ public class TownDataTests
 
 		Assert.Equal(new[] { 1, 2, 3 }, npcs.NpcNos);
 		Assert.Contains(npcs.NpcList[0].CheckTalkText(), NpcMessageData.GetNpcTextParams(1).Select(t => t.Text));
+	}
+
+	[Fact]
+	public void TheDaysVisitorsComeToTownWithoutAPeddler()
+	{
+		LoggedIn();
+		CityNpcManager npcs = TownNpcs();
+		bool listed = false;
+		RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.Shop_GetBonusNPCList((castle, code) => listed = true));
+		Wait(() => listed);
+		npcs.Setup(false);
+
+		Assert.Equal(100, ShareShop.Instance.GetBonusNpcInfos().Single(b => b.bonusType == Share.BONUS_NPC_TYPE.FAIRY).Value1);
+		Assert.True(npcs.IsFairyEnabled);
+		Assert.Equal(CityNpcBonus.NpcStat.None, npcs.CityPeddler.bonusNpcStat);
+	}
+
+	[Fact]
+	public void TheFairysJewelsAreThePlayersOnTheServerToo()
+	{
+		LoggedIn();
+		bool listed = false, taken = false, checkedAgain = false;
+		RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.Shop_GetBonusNPCList((castle, code) => listed = true));
+		Wait(() => listed);
+		Share.BonusNpcData fairy = ShareShop.Instance.GetBonusNpcInfos().Single(b => b.bonusType == Share.BONUS_NPC_TYPE.FAIRY);
+		RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.Shop_GetBonusNpcBonus(fairy, (castle, code, next) => taken = castle == Share.SERVER_CASTLE_CODE.OK, null));
+		Wait(() => taken);
+		RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.SetupPlayerProperties(code => checkedAgain = code == Share.SERVER_CODE.OK));
+		Wait(() => checkedAgain);
+
+		Assert.Equal(100, SharePlayerDB.instance.GetPlayerData().jewel);
 	}
 }

@@ -189,6 +189,11 @@ public class CityNpcBonus : MonoBehaviour
 	public void SetBonus(Share.BonusNpcData bonusData)
 	{
 		this._NpcInfo = bonusData;
+		if (bonusData == null)
+		{
+			this.NpcVisivleOff();
+			return;
+		}
 		if (bonusData.BonusStatus == Share.BONUS_STATUS.DOING)
 		{
 			Share.BONUS_NPC_TYPE bonusType = bonusData.bonusType;
