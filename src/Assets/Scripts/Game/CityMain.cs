@@ -943,6 +943,7 @@ public class CityMain : MonoBehaviour
 			}
 			else
 			{
+				GUI_UserActionEventSetting.SetUseAction(true);
 				StartTown();
 			}
 			
