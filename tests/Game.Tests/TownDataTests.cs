@@ -1,5 +1,6 @@
 extern alias server;
 using System;
+using System.IO;
 using System.Linq;
 using RS;
 using UnityEngine;
@@ -15,15 +16,24 @@ public class TownDataTests : IDisposable
 
 	public void Dispose() => srv.Stop();
 
-	// A new account logged in, with the objects the town's requests run on.
-	MonoBehaviour LoggedIn()
+	// A new account logged in with its town founded, and the object the town's requests run on.
+	static void LoggedIn(string baseUrl)
 	{
-		MonoBehaviour mb = Start(srv.BaseUrl);
+		MonoBehaviour mb = Start(baseUrl);
 		EngineLoop.CreateSceneObject<RexOnlineProc>();
 		RexOnlineProc.EnableOnlineProc();
 		User.Login(mb);
 		Wait(User.isDone);
-		return mb;
+		User.makeUserInit(mb);
+		Wait(User.isDone);
+	}
+
+	// The town's chkGeneric, as its first entry sends it
+	static void CheckIn()
+	{
+		bool checkedIn = false;
+		RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.SetupPlayerProperties(code => checkedIn = code == Share.SERVER_CODE.OK));
+		Wait(() => checkedIn);
 	}
 
 	// The town's NPC manager, its NPCs spawned from their data and the camera the bonus balloons are placed by.
@@ -51,7 +61,7 @@ public class TownDataTests : IDisposable
 	[Fact]
 	public void TheDaysVisitorsComeToTownWithoutAPeddler()
 	{
-		LoggedIn();
+		LoggedIn(srv.BaseUrl);
 		CityNpcManager npcs = TownNpcs();
 		bool listed = false;
 		RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.Shop_GetBonusNPCList((castle, code) => listed = true));
@@ -66,16 +76,27 @@ public class TownDataTests : IDisposable
 	[Fact]
 	public void TheFairysJewelsAreThePlayersOnTheServerToo()
 	{
-		LoggedIn();
-		bool listed = false, taken = false, checkedAgain = false;
+		LoggedIn(srv.BaseUrl);
+		bool listed = false, taken = false;
 		RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.Shop_GetBonusNPCList((castle, code) => listed = true));
 		Wait(() => listed);
 		Share.BonusNpcData fairy = ShareShop.Instance.GetBonusNpcInfos().Single(b => b.bonusType == Share.BONUS_NPC_TYPE.FAIRY);
 		RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.Shop_GetBonusNpcBonus(fairy, (castle, code, next) => taken = castle == Share.SERVER_CASTLE_CODE.OK, null));
 		Wait(() => taken);
-		RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.SetupPlayerProperties(code => checkedAgain = code == Share.SERVER_CODE.OK));
-		Wait(() => checkedAgain);
+		CheckIn();
 
 		Assert.Equal(100, SharePlayerDB.instance.GetPlayerData().jewel);
+	}
+
+	[Fact]
+	public void TheNoticeTheServerNamesIsAPageTheClientShips()
+	{
+		LoggedIn(srv.BaseUrl);
+		CheckIn();
+		Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "HTML"));
+		new GameObject("_Html").AddComponent<HTMLView>().Open(RS.Generic.Info.URL, 0, 0, 100, 100, url => { });
+		EngineLoop.Frame();
+
+		Assert.Contains("おしらせ", File.ReadAllText(Path.Combine(Application.persistentDataPath, "HTML", RS.Generic.Info.URL)));
 	}
 }
