@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Resources: a text asset is read from a file under Resources.root, and a data asset
-// (ScriptableObject) from a NAME.asset file there holding its fields as JSON with its script's class in "$type"; the game
+// (ScriptableObject) from a NAME.asset file there holding its serialized fields as JSON with its script's class in "$type"; the game
 // ships no other assets here, so a prefab loads as a blank placeholder (GetComponent on it adds the asked component,
 // filled as a scene fills it) and other assets as blank ones.
 using System;
@@ -7,6 +7,9 @@ using System.IO;
 using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.Json.Serialization.Metadata;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -43,9 +46,28 @@ namespace UnityEngine
 			string typeName = (string)json["$type"];
 			Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).First(t => t != null);
 			json.AsObject().Remove("$type");
-			Object asset = (Object)json.Deserialize(type, new JsonSerializerOptions { IncludeFields = true });
+			Object asset = (Object)json.Deserialize(type, AssetOptions);
 			asset.name = name;
 			return asset;
+		}
+
+		// Unity's serialization: public fields and non-public ones marked [SerializeField]; a class without a parameterless
+		// constructor is made without running one
+		static readonly JsonSerializerOptions AssetOptions = new JsonSerializerOptions { IncludeFields = true, TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { Serialized } } };
+
+		static void Serialized(JsonTypeInfo info)
+		{
+			if (info.Kind != JsonTypeInfoKind.Object) return;
+			if (!info.Type.IsValueType && info.Type.GetConstructor(Type.EmptyTypes) == null) info.CreateObject = () => RuntimeHelpers.GetUninitializedObject(info.Type);
+			for (Type t = info.Type; t != null && t != typeof(object); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+					if (f.IsDefined(typeof(SerializeField)) && info.Properties.All(p => p.Name != f.Name))
+					{
+						JsonPropertyInfo p = info.CreateJsonPropertyInfo(f.FieldType, f.Name);
+						p.Get = f.GetValue;
+						p.Set = f.SetValue;
+						info.Properties.Add(p);
+					}
 		}
 
 		/// <summary>Adds what a prefab holds to its blank placeholder; the host sets it (prefabs are not part of the scripts).</summary>
