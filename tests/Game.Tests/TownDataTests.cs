@@ -99,4 +99,17 @@ public class TownDataTests : IDisposable
 
 		Assert.Contains("おしらせ", File.ReadAllText(Path.Combine(Application.persistentDataPath, "HTML", RS.Generic.Info.URL)));
 	}
+
+	[Fact]
+	public void TheTownsCheckLeavesTheFacilitiesAsTheServerHasThem()
+	{
+		LoggedIn(srv.BaseUrl);
+		Share.BarracksData barracks = ShareFactoryDB.Instance.GetBarracksData();
+		barracks.StartLevelUp(DateTime.Now.AddHours(1));
+		CheckIn();
+
+		Assert.Equal(1, barracks.Level);
+		Assert.False(barracks.IsLevelUp);
+		Assert.Equal(1000, barracks.LevelUpCost);
+	}
 }

@@ -157,6 +157,20 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         castleData.Area = (AREA)Generic.Profile.LivingArea;
         castleData.Area2 = (AREA)Generic.Profile.HomeTownArea;
 
+        // 施設のレベルと、サーバーで進んでいるレベルアップ
+        BarracksData barracksData = ShareFactoryDB.Instance.GetBarracksData();
+        barracksData.CompleteLevelUp(Barracks.getLevel());
+        if (Barracks.isLevelUpWait())
+            barracksData.StartLevelUp(UnixTimeToSystemDate(Barracks.getLevelUpTime()));
+        PlantData plantData = ShareFactoryDB.Instance.GetPlantData();
+        plantData.CompleteLevelUp(Plant.getLevel());
+        if (Plant.isLevelUpWait())
+            plantData.StartLevelUp(UnixTimeToSystemDate(Plant.getLevelUpTime()));
+        DefenseData defenseData = ShareFactoryDB.Instance.GetDefenseData();
+        defenseData.CompleteLevelUp(Defense.getLevel());
+        if (Defense.isLevelUpWait())
+            defenseData.StartLevelUp(UnixTimeToSystemDate(Defense.getLevelUpTime()));
+
         List<TroopsData> troops = new List<TroopsData>();
         for (int i = 0; i < Generic.Troops.ListCnt; i++)
         {
