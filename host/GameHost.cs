@@ -28,10 +28,11 @@ public class GameHost
 		["Sound/SoundPlayerPrefabTitle"] = new[] { "SoundPlayer", "SoundPlayer" },
 		["Sound/SoundPlayerPrefab"] = new[] { "SoundPlayer", "SoundPlayer" },
 		["Tutorial/GUI_Tutorial_Prefab"] = new[] { "Untagged", "GUI_Tutorial_Properties" },
-	};
+	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[]>("Models/2D/" + npc, new[] { "Untagged", "SprAnimControlTown" })))
+	.ToDictionary(p => p.Key, p => p.Value);
 
 	/// <summary>The town's 3D models a touch reaches: each prefab's layer and place (the facilities' grades 1 to 3, side by side,
-	/// and the NPCs, placed where the game spawns them); each holds a collider.</summary>
+	/// and the NPCs, placed where the game spawns them); each holds a collider standing on the ground.</summary>
 	public static readonly Dictionary<string, (string layer, Vector3 place)> Models =
 		new[] { "Cstl", "Brck", "Fctr", "Dfns" }.SelectMany((kind, i) => Enumerable.Range(1, 3).Select(grade =>
 			("Maps/TM/BG_TM_" + kind + "_001_0" + grade, (layer: "CityObject", place: new Vector3(4f * i - 6f, 0f, 10f)))))
@@ -72,17 +73,22 @@ public class GameHost
 			.Concat(TownButtons("otherMenu/grid", OtherMenu).Select(b => new[] { b, "GUI_TownB_OtherMenuInfo" })).ToArray(),
 	};
 
-	/// <summary>Serialized values a scene sets (path from a root, script, field, value); an array of components names the
-	/// children that hold them.</summary>
+	/// <summary>Serialized values a scene or prefab sets (path from a root, empty for a prefab's root; script, field or
+	/// CLASSFIELD.FIELD, value):
+	/// an array of components names the children that hold them, another array its elements, an asset its Resources path.</summary>
 	public static readonly Dictionary<string, string[][]> Values = new Dictionary<string, string[][]>
 	{
 		["City_RS"] = new[] {
 			new[] { "GUI_Town/_info", "GUI_TownB_Info", "labels", "label0,label1" },
+			new[] { "GUI_Town/mainContentController/_side/playerDataInfo", "GUI_TownB_SidePlayerDataInfo", "_val.vsMedals", "medal0,medal1,medal2" },
 			new[] { "GUI_Town/otherMenu/grid/01_Message", "GUI_TownB_OtherMenuInfo", "m_type", "message" },
 			new[] { "GUI_Town/otherMenu/grid/02_JewelCheck", "GUI_TownB_OtherMenuInfo", "m_type", "jewel" },
 			new[] { "GUI_Town/otherMenu/grid/07_Campaign", "GUI_TownB_OtherMenuInfo", "m_type", "campain" },
 			new[] { "GUI_Town/otherMenu/grid/10_Option", "GUI_TownB_OtherMenuInfo", "m_type", "oprion" } },
-	};
+	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[][]>("Models/2D/" + npc, new[] {   // a blank one-frame sprite
+		new[] { "", "SprAnimControlTown", "motionNameTable", "Action01" }, new[] { "", "SprAnimControlTown", "motionTotalTime", "1" },
+		new[] { "", "SprAnimControlTown", "spriteInfo", "Models/2D/NpcSpriteInfo" } })))
+	.ToDictionary(p => p.Key, p => p.Value);
 
 	/// <summary>Fields a scene leaves empty (root, script, field), though their type would have the stand-in fill them.</summary>
 	public static readonly Dictionary<string, string[][]> Empty = new Dictionary<string, string[][]>
@@ -94,11 +100,19 @@ public class GameHost
 	public static readonly Dictionary<string, string[][]> Nesting = new Dictionary<string, string[][]>
 	{
 		["DataDownload"] = AlertNesting,
-		["City_RS"] = AlertNesting.Concat(new[] { new[] { "GUI_Town/mainContentController/_info", "GUI_Town" },
+		["City_RS"] = AlertNesting.Concat(new[] { new[] { "GUI_Town/mainContentController/_info", "GUI_Town" }, new[] { "GUI_Town/mainContentController/_fade", "GUI_Town" },
 			new[] { "GUI_Town/factorySubMenu/BarracksLevelUp", "GUI_Town/factorySubMenu/GUI_TownB_BarracksMenu" },
 			new[] { "GUI_Town/factorySubMenu/PlantLevelUp", "GUI_Town/factorySubMenu/GUI_TownB_PlantMenu" },
 			new[] { "GUI_Town/factorySubMenu/Dismantle", "GUI_Town/factorySubMenu/GUI_TownB_PlantMenu" },
-			new[] { "GUI_Town/factorySubMenu/DefenseLevelUp", "GUI_Town/factorySubMenu/GUI_TownB_DefenceMenu" } }).ToArray(),
+			new[] { "GUI_Town/factorySubMenu/DefenseLevelUp", "GUI_Town/factorySubMenu/GUI_TownB_DefenceMenu" },
+			new[] { "GUI_Town/fullHtmlWindow/mCloseButton", "GUI_Town/fullHtmlWindow/mWindow" } })
+			.Concat(new[] { "BarracksMenu:ProgressButton_Barracks", "PlantMenu:ProgressButton_Plant", "DefenceMenu:ProgressButton_Defence",
+				"PlantMenu:ProgressButton_PlantDismantle", "PlantMenu:ResearchCompletion_Plant" }.Select(n => n.Split(':'))
+				.Select(n => new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + n[1], "GUI_Town/factorySubMenu/GUI_TownB_" + n[0] }))
+			.Concat(new[] { "BarracksMenu:m_MaxLevel", "PlantMenu:m_MaxLevel2", "DefenceMenu:m_MaxLevel3" }.Select(n => n.Split(':'))
+				.Select(n => new[] { "GUI_Town/factorySubMenu/" + n[1], "GUI_Town/factorySubMenu/GUI_TownB_" + n[0] }))
+			.Concat(new[] { "m_dummy", "m_recieveLabel", "m_materialSprite", "m_materialLabel", "m_jewelLabel", "m_timeRemainLabel", "m_closeButton", "m_buyButton" }
+				.Select(c => new[] { "GUI_Town/peddlerWindow/" + c, "GUI_Town/peddlerWindow/m_window" })).ToArray(),
 		["Title"] = AlertNesting.Concat(new[] {
 			new[] { "GameTitle/m_confirmAgree/_btOk", "GameTitle/m_confirmAgree/_root" }, new[] { "GameTitle/m_confirmAgree/_btCancel", "GameTitle/m_confirmAgree/_root" },
 			new[] { "GameTitle/m_confirmAgree/_btClose", "GameTitle/m_confirmAgree/_root" }, new[] { "GameTitle/m_confirmAgree/_emptyArea", "GameTitle/m_confirmAgree/_root" },
@@ -111,10 +125,10 @@ public class GameHost
 		new[] { "Alert/labelTitle", "Alert/TopPanel" }, new[] { "Alert/labelMessage", "Alert/TopPanel" }, new[] { "Alert/m_EventReceiver", "Alert/TopPanel" },
 	};
 
-	/// <summary>Serialized fields a scene binds to an object it holds under another name ("PARENT/FIELD"), then that name.</summary>
+	/// <summary>Serialized fields a scene binds to an object of their own it holds under that name ("PARENT/FIELD"), then the name.</summary>
 	public static readonly Dictionary<string, string> Same = new Dictionary<string, string>
 	{
-		["GUI_Town/worldMap"] = "worldMapClass",
+		["GUI_Town/worldMap"] = "worldMapClass", ["fullHtmlWindow/mWindow"] = "mWindow",
 		["factorySubMenu/GUI_TownB_LevelUpButton_Barracks"] = "BarracksLevelUp", ["factorySubMenu/GUI_TownB_LevelUpButton_Plant"] = "PlantLevelUp",
 		["factorySubMenu/GUI_TownB_LevelUpButton_Defence"] = "DefenseLevelUp", ["factorySubMenu/GUI_TownB_ResearchButton_Plant"] = "Dismantle",
 	};
@@ -128,7 +142,12 @@ public class GameHost
 			"GameTitle/m_loading/m_EventReceiver", "GameTitle/m_loading/m_basicParts", "GameTitle/m_loading/m_progressParts", "GameTitle/m_loading/m_tips" },
 		["DataDownload"] = new[] { "Alert/TopPanel" },
 		["City_RS"] = new[] { "Alert/TopPanel" }.Concat(Under("GUI_Town", "mainContentController", "factorySubMenu", "otherMenu", "battleMenu", "effectSprite", "worldMapClass", "alertWindow",
-			"alertWindowEx", "peddlerWindow/m_window", "fullHtmlWindow/mWindow", "bonusInfo")).ToArray(),
+			"alertWindowEx", "peddlerWindow/m_window", "fullHtmlWindow/mWindow", "bonusInfo/_window", "factoryLevelUpWindow", "balloonIconObjectPool/_prefab", "balloonTextObjectPool/_prefab"))
+			.Concat(Under("GUI_Town/factorySubMenu/GUI_TownB_BarracksMenu", "GUI_TownB_ProgressButton_Barracks"))
+			.Concat(Under("GUI_Town/factorySubMenu/GUI_TownB_PlantMenu", "GUI_TownB_ProgressButton_Plant", "GUI_TownB_ProgressButton_PlantDismantle", "GUI_TownB_ResearchCompletion_Plant"))
+			.Concat(Under("GUI_Town/factorySubMenu/GUI_TownB_DefenceMenu", "GUI_TownB_ProgressButton_Defence"))
+			.Concat(Under("GUI_Town/alertWindowEx", typeof(GUI_TownB_AlertWindowEx.Contents).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.Select(f => f.Name).ToArray())).ToArray(),
 		["Tutorial/GUI_Tutorial_Prefab"] = new[] { "_userNameInputWindow", "_userNameErrorWindow", "_confirmDownloadWindow", "_settingPushAlertWindow",
 			"_settingBirthplaceWindow", "_settingCurrentplaceWindow", "_confirmStartTutorialWindow", "_reConfirmStartTutorialWindow", "_howStartTutorialWindow",
 			"_battleEndDecisionWindow", "_elementDiagramWindow", "_damageInfoWindow", "_rarityInfoWindow", "_spSkillInfoWindow", "_troopsTypeInfoWindow",
@@ -180,7 +199,7 @@ public class GameHost
 			foreach (string[] pair in nesting) ScenePath(pair[0])?.SetParent(ScenePath(pair[1]), false);
 		if (Children.TryGetValue(scene, out string[][] children))
 			foreach (string[] c in children)
-				foreach (string script in c.Skip(1)) Held(null, c[0]).gameObject.GetComponent(FindScript(script));
+				foreach (string script in c.Skip(1)) Holding(Held(null, c[0]), FindScript(script));
 		if (Values.TryGetValue(scene, out string[][] values))
 			foreach (string[] v in values) SetValue(ScenePath(v[0]), v[1], v[2], v[3]);
 		if (Buttons.TryGetValue(scene, out string[][] buttons))
@@ -196,7 +215,8 @@ public class GameHost
 		return parts.Length > 1 ? root?.Find(parts[1]) : root;
 	}
 
-	// the object at that path under the root (a scene's root when null), with blank objects made where the path has none
+	// the object at that path under the root (a scene's root when null), with objects made where the path has none: they
+	// hold what the tables say and nothing else
 	static Transform Held(Transform root, string path)
 	{
 		string[] parts = path.Split('/');
@@ -206,7 +226,7 @@ public class GameHost
 			Transform child = t.Find(part);
 			if (child == null)
 			{
-				child = EngineLoop.CreateSceneRoot(part).transform;
+				child = new GameObject(part).transform;
 				child.SetParent(t, false);
 			}
 			t = child;
@@ -214,25 +234,38 @@ public class GameHost
 		return t;
 	}
 
+	// the object's component of that type, else one added as a scene fills it
+	static Component Holding(Transform t, Type type) => t.GetComponent(type) ?? EngineLoop.AddSceneComponent(t.gameObject, type);
+
 	static void Wire(Transform button, string method, Transform target) =>
-		EventDelegate.Add(button.gameObject.GetComponent<UIButton>().onClick, () => (target ?? UIButton.current.transform.parent).SendMessage(method));
+		EventDelegate.Add(((UIButton)Holding(button, typeof(UIButton))).onClick, () => (target ?? UIButton.current.transform.parent).SendMessage(method));
 
 	static void SetValue(Transform t, string script, string field, string value)
 	{
-		Component c = t.gameObject.GetComponent(FindScript(script));
+		object c = Holding(t, FindScript(script));
 		System.Reflection.FieldInfo f = null;
-		for (Type type = c.GetType(); f == null; type = type.BaseType)
-			f = type.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+		foreach (string name in field.Split('.'))   // a field of a serialized class the script holds: "CLASSFIELD.FIELD"
+		{
+			if (f != null) c = f.GetValue(c);
+			f = null;
+			for (Type type = c.GetType(); f == null; type = type.BaseType)
+				f = type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+		}
 		Type ft = f.FieldType;
 		if (ft.IsArray)
 		{
-			string[] names = value.Split(',');
-			Array array = Array.CreateInstance(ft.GetElementType(), names.Length);
-			for (int i = 0; i < names.Length; i++) array.SetValue(Held(t, names[i]).gameObject.GetComponent(ft.GetElementType()), i);
+			string[] items = value.Split(',');
+			Array array = Array.CreateInstance(ft.GetElementType(), items.Length);
+			for (int i = 0; i < items.Length; i++) array.SetValue(Parse(t, ft.GetElementType(), items[i]), i);
 			f.SetValue(c, array);
 		}
-		else f.SetValue(c, ft.IsEnum ? Enum.Parse(ft, value) : Convert.ChangeType(value, ft, System.Globalization.CultureInfo.InvariantCulture));
+		else f.SetValue(c, Parse(t, ft, value));
 	}
+
+	static object Parse(Transform t, Type type, string value) =>
+		typeof(Component).IsAssignableFrom(type) ? Holding(Held(t, value), type)
+		: typeof(UnityEngine.Object).IsAssignableFrom(type) ? Resources.Load(value, type)
+		: type.IsEnum ? Enum.Parse(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
 
 	void BuildPrefab(string path, GameObject prefab)
 	{
@@ -240,13 +273,15 @@ public class GameHost
 		{
 			prefab.layer = LayerMask.NameToLayer(model.layer);
 			prefab.transform.localPosition = model.place;
-			prefab.AddComponent<BoxCollider>();
+			prefab.AddComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);   // standing on the ground
 		}
 		if (!Prefabs.TryGetValue(path, out string[] content)) return;
 		prefab.tag = content[0];
 		foreach (string script in content.Skip(1)) prefab.GetComponent(FindScript(script));
 		if (Buttons.TryGetValue(path, out string[][] buttons))
 			foreach (string[] b in buttons) Wire(Held(prefab.transform, b[0]), b[1], null);
+		if (Values.TryGetValue(path, out string[][] values))
+			foreach (string[] v in values) SetValue(v[0] == "" ? prefab.transform : prefab.transform.Find(v[0]), v[1], v[2], v[3]);
 		if (Hidden.TryGetValue(path, out string[] hidden))
 			foreach (string p in hidden) prefab.transform.Find(p)?.gameObject.SetActive(false);
 	}

@@ -69,7 +69,7 @@ namespace GameServer
 		private const int BONUS_NPC_HOURS = 6;
 
 		// the player's troops, guardians, items, parties ...: no API served here gives any, so each of these sections lists none
-		private static readonly string[] ListSections = { "troops", "guardian", "crystal", "weapon", "weaponMaterial", "evolutionMaterial", "ticket", "feed", "offenseParty", "defenseParty" };
+		private static readonly string[] ListSections = { "troops", "guardian", "crystal", "weapon", "weaponMaterial", "evolutionMaterial", "ticket", "offenseParty", "defenseParty" };
 
 		private readonly object sync = new object();
 
@@ -267,9 +267,9 @@ namespace GameServer
 			account.AccessToken = NewId();
 			byToken[account.AccessToken] = account;
 			DateTime today = DateTime.Now.Date;
-			account.IsLoginToday = account.LastLogin.Date != today;
-			if (account.IsLoginToday)
+			if (account.LastLogin.Date != today)
 			{
+				account.IsLoginToday = true;
 				account.ConsecutiveDays = (account.LastLogin.Date == today.AddDays(-1)) ? account.ConsecutiveDays + 1 : 1;
 				account.CumulativeDays++;
 				int[] bonus = TodaysLoginBonus(account);
@@ -470,17 +470,23 @@ namespace GameServer
 			case "profile":
 				return Obj("publicUserId", account.PublicUserId, "userName", account.UserName,
 					"homeTownArea", account.HomeTownAreaNo, "livingArea", account.LivingAreaNo);
+			case "feed":
+				// the town's headline: the account's own news
+				return Obj("listCnt", 1, "list", new List<object> { Obj("orderNo", 0, "info", account.UserName + "の王国 連続ログイン" + account.ConsecutiveDays + "日目") });
 			case "info":
 				// the notice page the client ships (Resources/HTML)
 				return Obj("url", "information.html");
 			case "loginBonus":
+				// the day's bonus is announced once, at the day's first entry to the town
+				bool announce = account.IsLoginToday;
+				account.IsLoginToday = false;
 				int[] today = TodaysLoginBonus(account);
 				List<object> days = new List<object>();
 				for (int i = 0; i < LoginBonus.Length; i++)
 				{
 					days.Add(Obj("days", i + 1, "jewel", LoginBonus[i][0], "friendPt", LoginBonus[i][1], "gold", 0));
 				}
-				return Obj("isLogin", account.IsLoginToday ? 1 : 0, "consecutiveDays", account.ConsecutiveDays, "cumulativeDays", account.CumulativeDays,
+				return Obj("isLogin", announce ? 1 : 0, "consecutiveDays", account.ConsecutiveDays, "cumulativeDays", account.CumulativeDays,
 					"consecutiveBonusFriendPt", today[1], "consecutiveBonusGold", 0, "consecutiveBonusJewel", today[0],
 					"cumulativeBonusFriendPt", 0, "cumulativeBonusGold", 0, "cumulativeBonusJewel", 0,
 					"consecutiveListCnt", days.Count, "consecutiveList", days);

@@ -173,7 +173,7 @@ namespace UnityEngine
 		static int fillDepth;
 
 		/// <summary>Creates an object as a scene holds it: as Unity fills serialized references from the scene, each null
-		/// serialized field of a Component or GameObject type gets a new child holding it (arrays and lists empty, materials blank), before Awake.</summary>
+		/// serialized field of a Component or GameObject type gets a new child holding it (arrays and lists empty, meshes and materials blank), before Awake.</summary>
 		public static T CreateSceneObject<T>(string name = null) where T : Component => (T)CreateSceneObject(typeof(T), name);
 		public static Component CreateSceneObject(Type type, string name = null) => AddSceneComponent(CreateSceneRoot(name ?? type.Name), type);
 		/// <summary>A blank root object of a scene: GetComponent on it adds the asked component, filled.</summary>
@@ -234,7 +234,7 @@ namespace UnityEngine
 		// script type serves the references of other owners (an owner's own fields of one type each get their own object).
 		internal static readonly Dictionary<Type, Component> sceneScripts = new Dictionary<Type, Component>();
 
-		/// <summary>Fields a scene binds to an object it holds under another name: "PARENT/FIELD", then that object's name.</summary>
+		/// <summary>Fields a scene binds to an object of their own it holds under that name: "PARENT/FIELD", then the object's name.</summary>
 		public static readonly Dictionary<string, string> sameObjects = new Dictionary<string, string>();
 
 		static void FillFields(object o, Transform parent)
@@ -247,19 +247,20 @@ namespace UnityEngine
 					Type ft = f.FieldType;
 					bool gameScript = typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly != typeof(MonoBehaviour).Assembly;
 					bool first = own.Add(ft);
-					if (gameScript && (first || filling.Contains(ft)) && sceneScripts.TryGetValue(ft, out Component shared) && !shared.destroyed)
+					string key = parent.name + "/" + f.Name;
+					if (gameScript && (first || filling.Contains(ft)) && !sameObjects.ContainsKey(key) && sceneScripts.TryGetValue(ft, out Component shared) && !shared.destroyed)
 						f.SetValue(o, shared);
 					else if (filling.Contains(ft)) continue;
 					else if (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract))
 					{
 						// a child the scene already holds under the field's name (or the name of the object the scene binds it to), else a new one
-						string name = sameObjects.TryGetValue(parent.name + "/" + f.Name, out string same) ? same : f.Name;
+						string name = sameObjects.TryGetValue(key, out string same) ? same : f.Name;
 						GameObject go = parent.Find(name)?.gameObject ?? new GameObject(name) { isPlaceholder = true };
 						go.transform.SetParent(parent, false);
 						Component c = ft == typeof(GameObject) ? null : ft == typeof(Transform) ? go.transform : go.GetComponent(ft) ?? go.AddComponent(ft);
 						f.SetValue(o, ft == typeof(GameObject) ? go : (object)c);
 					}
-					else if (ft == typeof(Material)) f.SetValue(o, new Material((Shader)null)); // blank art
+					else if (ft == typeof(Material) || ft == typeof(Mesh)) f.SetValue(o, ft == typeof(Mesh) ? new Mesh() : new Material((Shader)null)); // blank art
 					else if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
 					else if (ft.IsClass && ft.IsSerializable && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
@@ -275,7 +276,7 @@ namespace UnityEngine
 
 		internal static void Added(Component c)
 		{
-			if (!(c is MonoBehaviour mb)) return;
+			if (!(c is MonoBehaviour mb)) { if (fillDepth > 0) Fill(c); return; }
 			mb.state = new MonoBehaviourState();
 			behaviours.Add(mb);
 			if (fillDepth > 0 && mb.GetType().Assembly != typeof(MonoBehaviour).Assembly && !sceneScripts.ContainsKey(mb.GetType())) sceneScripts[mb.GetType()] = mb;

@@ -2,6 +2,8 @@ extern alias server;
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Text;
 using RS;
 using UnityEngine;
 using Xunit;
@@ -17,7 +19,8 @@ public class StartTests : IDisposable
 
 	public void Dispose() => srv.Stop();
 
-	// Starts the game on this device, types the commands, and returns what the screen and the log showed.
+	// Starts the game on this device, types the commands, and returns what the screen and the log showed. Two commands are
+	// the test's own: "until TEXT" waits until the screen has shown the text (the game runs only in its waits), "server stop" stops the server stand-in.
 	string Play(params string[] commands)
 	{
 		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + typeof(GameHost).Assembly.Location + "\" \"" + dir + "\"")
@@ -26,16 +29,24 @@ public class StartTests : IDisposable
 		};
 		start.Environment["GAME_SERVER_URL"] = srv.BaseUrl;
 		using Process game = Process.Start(start);
-		var screen = game.StandardOutput.ReadToEndAsync();
+		StringBuilder screen = new StringBuilder();
+		game.OutputDataReceived += (_, e) => { lock (screen) screen.AppendLine(e.Data); };
+		game.BeginOutputReadLine();
 		var log = game.StandardError.ReadToEndAsync();
-		game.StandardInput.Write(string.Join("\n", commands) + "\nquit\n");
+		foreach (string command in commands.Append("quit"))
+			if (command.StartsWith("until "))
+				for (int i = 0; i < 600 && !Shown(screen).Contains(command.Substring(6)); i++) System.Threading.Thread.Sleep(100);
+			else if (command == "server stop") srv.Stop();
+			else game.StandardInput.WriteLine(command);
 		game.StandardInput.Close();
 		bool quit = game.WaitForExit(60000);
 		if (!quit) game.Kill();
 		game.WaitForExit();
-		Assert.True(quit, "the game did not take its quit:\n" + screen.Result + log.Result);
-		return screen.Result + log.Result;
+		Assert.True(quit, "the game did not take its quit:\n" + Shown(screen) + log.Result);
+		return Shown(screen) + log.Result;
 	}
+
+	static string Shown(StringBuilder screen) { lock (screen) return screen.ToString(); }
 
 	// The title from a first start (terms) or a later one (caution) as far as the title screen.
 	static readonly string[] FirstTitle = { "wait 4", "tap _btAgree", "wait 8" }, LaterTitle = { "wait 10" };
@@ -81,8 +92,8 @@ public class StartTests : IDisposable
 		return mb;
 	}
 
-	[Fact]
-	public void AnAccountThatIsSetUpGoesToTheTown()
+	// A new game on this device whose account is then set up beside the game (name, areas, first setup).
+	void NewTownAccount()
 	{
 		MonoBehaviour mb = NewAccountLoggedInBeside();
 		foreach (Action setup in new Action[] { () => User.setName(mb, "Alice"), () => User.setHomeTown(mb, 1), () => User.setlivingArea(mb, 2), () => User.makeUserInit(mb) })
@@ -90,9 +101,65 @@ public class StartTests : IDisposable
 			setup();
 			Wait(User.isDone);
 		}
+	}
+
+	// A set-up account's next start: the data repair download, then the title again and on to the town, up to its notice.
+	static readonly string[] ToTheTown = Then(LaterTitle, "tap m_title", "wait 10", "tap m_buttonClose", "wait 30", "tap m_title", "wait 15", "until [mCloseButton]");
+
+	[Fact]
+	public void AnAccountThatIsSetUpGoesToTheTown()
+	{
+		NewTownAccount();
 
 		string shown = Play(Then(LaterTitle, "tap m_title", "wait 10", "tap m_buttonClose", "wait 20", "wait 10", "tap m_title", "wait 15"));
 		Assert.True(shown.Contains("Load scene City_RS"), shown);
+	}
+
+	// The day's first visit shows the notice, then the login bonus, each closed with its button; the headline ticker runs. A
+	// later visit that day shows the notice but no login bonus, which the account's state no longer asks for.
+	[Fact]
+	public void TheTownShowsTheDaysAnnouncementsInTurnAndTheHeadline()
+	{
+		NewTownAccount();
+
+		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2"));
+		Assert.Contains("フレンドポイント 50", shown);
+		Assert.True(shown.IndexOf("[mCloseButton]") < shown.IndexOf("フレンドポイント 50"), shown);
+		Assert.Contains("Aliceの王国 連続ログイン1日目", LastScreen(shown));
+		Assert.DoesNotContain("[closeBtn]", LastScreen(shown));
+		Assert.DoesNotContain("Exception", shown);
+
+		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 3"));
+		Assert.DoesNotContain("フレンドポイント", shown);
+		Assert.DoesNotContain("[mCloseButton]", LastScreen(shown));
+	}
+
+	// A touch on a building opens its menu, a footer button a content that back closes, a touch on the town's people makes them talk.
+	[Fact]
+	public void TapsInTheTownOpenAFacilityMenuAContentAndMakeAnNpcTalk()
+	{
+		NewTownAccount();
+
+		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap BG_TM_Brck_001_01", "wait 1",
+			"tap Shop", "wait 2", "tap back", "wait 2", "tap CityNPC_01", "wait 1", "tap CityNPC_02", "wait 1", "tap CityNPC_03", "wait 1"));
+		string[] screens = shown.Split("---- screen ----");
+		Assert.Contains(screens, s => s.Contains("兵舎") && s.Contains("[TroopsOrganize]"));
+		Assert.Contains(screens, s => s.Contains("[_jewelButton]") && s.Contains("[back]"));
+		Assert.DoesNotContain("[back]", LastScreen(shown));
+		Assert.Matches("今日もいい天気ですね。|妖精を見かけたら|行商人が来たら", shown);   // one of them may be a visitor, who gives its bonus instead
+		Assert.DoesNotContain("no button", shown);
+		Assert.DoesNotContain("Exception", shown);
+	}
+
+	// The server gone while the town shows its notice: the town's bonus-visitor check, sent once the announcements close,
+	// ends in the game's communication-error alert.
+	[Fact]
+	public void AServerErrorInTheTownShowsTheGamesAlert()
+	{
+		NewTownAccount();
+
+		string shown = Play(Then(ToTheTown, "server stop", "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 5"));
+		Assert.Contains("通信エラーが発生しました", LastScreen(shown));
 	}
 
 	// The app closed after the tutorial gacha, at tutorial step 8: the next start downloads the rest, takes both areas and founds the town.
