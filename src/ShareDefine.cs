@@ -89,6 +89,9 @@ namespace Share
 			get {
 				return _userID;
 			}
+			set {
+				_userID = value;
+			}
 		}
 
 		// 人口

@@ -101,13 +101,14 @@ public class TownDataTests : IDisposable
 	}
 
 	[Fact]
-	public void TheTownsCheckLeavesTheFacilitiesAsTheServerHasThem()
+	public void TheTownsCheckLeavesThePlayerAndTheFacilitiesAsTheServerHasThem()
 	{
 		LoggedIn(srv.BaseUrl);
 		Share.BarracksData barracks = ShareFactoryDB.Instance.GetBarracksData();
 		barracks.StartLevelUp(DateTime.Now.AddHours(1));
 		CheckIn();
 
+		Assert.InRange(SharePlayerDB.instance.GetPlayerData().ID, 100001, int.MaxValue);   // the public id the server gave
 		Assert.Equal(1, barracks.Level);
 		Assert.False(barracks.IsLevelUp);
 		Assert.Equal(1000, barracks.LevelUpCost);

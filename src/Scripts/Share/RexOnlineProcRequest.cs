@@ -146,6 +146,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         if (ShareTroopsDB.inst.GetDataSet() != null && ShareDefenseDB.ins.GetGuardianDataSet() != null) PreUpdateNewAll();
 
         SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
+        playerData.ID = Generic.Profile.PublicUserId;
         playerData.SetJewel(Generic.Jewel.castle_jewel);
         playerData.SetFriendPoint(Generic.Helper.FriendPt);
         playerData.SetMaxTroopsStoreNum(Generic.Slot.TroopsMax);
