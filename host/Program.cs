@@ -1,4 +1,4 @@
-// The host example's console: `tap NAME`, `type TEXT`, `wait SECONDS`, `quit`; the screen is printed whenever it changes.
+// The host example's console: `tap NAME`, `type TEXT`, `wait SECONDS`, `pause`, `resume`, `quit`; the screen is printed whenever it changes.
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -21,9 +21,10 @@ public static class Program
 				case "tap": if (!host.Tap(arg)) Console.WriteLine(host.InputEnabled ? "no button " + arg : "the screen takes no touch now"); break;
 				case "type": if (!host.Type(arg)) Console.WriteLine("no input field"); break;
 				case "wait": host.Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+				case "pause": case "resume": EngineLoop.ApplicationPause(parts[0] == "pause"); break;
 				case "quit": return;
 				case "": break;
-				default: Console.WriteLine("commands: tap NAME, type TEXT, wait SECONDS, quit"); break;
+				default: Console.WriteLine("commands: tap NAME, type TEXT, wait SECONDS, pause, resume, quit"); break;
 			}
 			Show(host);
 		}

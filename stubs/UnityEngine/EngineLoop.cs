@@ -74,6 +74,13 @@ namespace UnityEngine
 			for (int i = 0; i < frames; i++) Frame();
 		}
 
+		/// <summary>Sends OnApplicationPause to the active scripts, as Unity does when the app goes to the background and back.</summary>
+		public static void ApplicationPause(bool paused)
+		{
+			foreach (MonoBehaviour mb in behaviours.ToArray())
+				if (mb.isActiveAndEnabled && !mb.destroyed) mb.CallMessage("OnApplicationPause", paused);
+		}
+
 		/// <summary>Destroys every object and clears the loop, as a new start of the player.</summary>
 		public static void Reset()
 		{

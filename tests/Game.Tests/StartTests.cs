@@ -151,6 +151,19 @@ public class StartTests : IDisposable
 		Assert.DoesNotContain("Exception", shown);
 	}
 
+	// The app sent to the background in the town sets the local notifications, and back cancels them; on the title it sets none.
+	[Fact]
+	public void APauseInTheTownSetsTheLocalNotificationsAndAResumeCancelsThem()
+	{
+		NewTownAccount();
+
+		string shown = Play(Then(LaterTitle, "pause", "resume", "tap m_title", "wait 10", "tap m_buttonClose", "wait 30", "tap m_title", "wait 15", "pause", "resume"));
+		string town = shown.Substring(shown.IndexOf("Load scene City_RS"));
+		Assert.DoesNotContain("setLocalNotification", shown.Substring(0, shown.IndexOf("Load scene City_RS")));
+		Assert.Contains("setLocalNotification:", town);
+		Assert.True(town.IndexOf("cancelLocalNotification") > town.IndexOf("setLocalNotification:"), town);
+	}
+
 	// The server gone while the town shows its notice: the town's bonus-visitor check, sent once the announcements close,
 	// ends in the game's communication-error alert.
 	[Fact]
