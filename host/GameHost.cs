@@ -184,7 +184,7 @@ public class GameHost
 	void BuildScene(string scene)
 	{
 		if (!Scenes.TryGetValue(scene, out string[][] roots)) { Debug.LogError("No scene " + scene); return; }
-		CreateRoot("Main Camera", CameraScripts);
+		CreateRoot("Main Camera", CameraScripts).transform.position = new Vector3(0f, 0f, -20f);   // back from the world, looking along +z
 		foreach (string[] root in roots) CreateRoot(root[0], root.Skip(1).ToArray());
 		if (Empty.TryGetValue(scene, out string[][] empty))
 			foreach (string[] e in empty)
@@ -286,7 +286,7 @@ public class GameHost
 			foreach (string p in hidden) prefab.transform.Find(p)?.gameObject.SetActive(false);
 	}
 
-	void CreateRoot(string name, string[] scripts)
+	GameObject CreateRoot(string name, string[] scripts)
 	{
 		GameObject go = EngineLoop.CreateSceneRoot(name);
 		foreach (string script in scripts)
@@ -295,6 +295,7 @@ public class GameHost
 			if (type == null) { Debug.LogWarning("The referenced script (" + script + ") on " + name + " is missing!"); continue; }
 			go.GetComponent(type);
 		}
+		return go;
 	}
 
 	static Type FindScript(string name) =>
