@@ -53,7 +53,9 @@ public class GameHost
 			.Concat(TownButtons("factorySubMenu/GUI_TownB_DefenceMenu", "DefenseOrganize", "Guardians", "DefenseLevelUp"))
 			.Concat(TownButtons("battleMenu/ButtonLayout", "Quest", "Versus"))
 			.Concat(TownButtons("otherMenu/grid", OtherMenu))
-			.Select(b => new[] { b, "OnClickOpenContentButton", "GUI_Town" })).ToArray(),
+			.Select(b => new[] { b, "OnClickOpenContentButton", "GUI_Town" }))
+			.Concat(new[] { "_searchParent/searchButton:OnClickSearchButton", "copyButton:OnClickCopyButton", "_allDelete:OnClickAllDeleteButton" }.Select(b => b.Split(':'))
+				.Select(b => new[] { "GUI_Town/mainContentController/_friend/" + b[0], b[1], "GUI_Town/mainContentController/_friend" })).ToArray(),
 	};
 
 	static IEnumerable<string> TownButtons(string under, params string[] names) => names.Select(n => "GUI_Town/" + under + "/" + n);
@@ -70,6 +72,8 @@ public class GameHost
 			.Concat(new[] { new[] { "GUI_Town/battleMenu/tabInfo/tabButtonPrefab/selected", "UISprite" } })
 			.Concat(new[] { "m_RegistButton", "m_CancelButton" }.Select(b => new[] { "GUI_Town/otherMenu/dataMoveConfirm/" + b + "/label", "UILabel" }))
 			.Concat(new[] { "label0", "label1" }.Select(l => new[] { "GUI_Town/_info/" + l, "UILabel" }))
+			.Concat(new[] { new[] { "GUI_Town/mainContentController/_side/sortInfo/_button/label", "UILabel" } })
+			.Concat(new[] { "_acception", "_view", "_search" }.Select(b => new[] { "GUI_Town/mainContentController/_friend/" + b, "UIButton" }))
 			.Concat(TownButtons("otherMenu/grid", OtherMenu).Select(b => new[] { b, "GUI_TownB_OtherMenuInfo" })).ToArray(),
 	};
 
@@ -84,7 +88,8 @@ public class GameHost
 			new[] { "GUI_Town/otherMenu/grid/01_Message", "GUI_TownB_OtherMenuInfo", "m_type", "message" },
 			new[] { "GUI_Town/otherMenu/grid/02_JewelCheck", "GUI_TownB_OtherMenuInfo", "m_type", "jewel" },
 			new[] { "GUI_Town/otherMenu/grid/07_Campaign", "GUI_TownB_OtherMenuInfo", "m_type", "campain" },
-			new[] { "GUI_Town/otherMenu/grid/10_Option", "GUI_TownB_OtherMenuInfo", "m_type", "oprion" } },
+			new[] { "GUI_Town/otherMenu/grid/10_Option", "GUI_TownB_OtherMenuInfo", "m_type", "oprion" } }
+			.Concat(new[] { "_acception", "_view", "_search" }.Select(b => new[] { "GUI_Town/mainContentController/_friend", "GUI_TownB_Friend", "_buttons." + b + "._button", b })).ToArray(),
 	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[][]>("Models/2D/" + npc, new[] {   // a blank one-frame sprite
 		new[] { "", "SprAnimControlTown", "motionNameTable", "Action01" }, new[] { "", "SprAnimControlTown", "motionTotalTime", "1" },
 		new[] { "", "SprAnimControlTown", "spriteInfo", "Models/2D/NpcSpriteInfo" } })))
@@ -106,6 +111,10 @@ public class GameHost
 			new[] { "GUI_Town/factorySubMenu/Dismantle", "GUI_Town/factorySubMenu/GUI_TownB_PlantMenu" },
 			new[] { "GUI_Town/factorySubMenu/DefenseLevelUp", "GUI_Town/factorySubMenu/GUI_TownB_DefenceMenu" },
 			new[] { "GUI_Town/fullHtmlWindow/mCloseButton", "GUI_Town/fullHtmlWindow/mWindow" } })
+			.Concat(new[] { new[] { "ServerCommunicate/_loadingBar", "ServerCommunicate/_loading" } })
+			.Concat(new[] { "_itemIconSprite", "_itemIconCount" }.Select(c => new[] { "GUI_Town/alertWindowEx/alert_loginBonusitem/" + c, "GUI_Town/alertWindowEx/alert_loginBonusitem/_resourceView" }))
+			.Concat(new[] { "m_closeButton", "m_deleteButton", "m_receiveButton", "m_htmlView" }
+				.Select(c => new[] { "GUI_Town/mainContentController/_inbox/m_MsgBody/" + c, "GUI_Town/mainContentController/_inbox/m_MsgBody/m_window" }))
 			.Concat(new[] { "BarracksMenu:ProgressButton_Barracks", "PlantMenu:ProgressButton_Plant", "DefenceMenu:ProgressButton_Defence",
 				"PlantMenu:ProgressButton_PlantDismantle", "PlantMenu:ResearchCompletion_Plant" }.Select(n => n.Split(':'))
 				.Select(n => new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + n[1], "GUI_Town/factorySubMenu/GUI_TownB_" + n[0] }))
@@ -131,6 +140,7 @@ public class GameHost
 		["GUI_Town/worldMap"] = "worldMapClass", ["fullHtmlWindow/mWindow"] = "mWindow",
 		["factorySubMenu/GUI_TownB_LevelUpButton_Barracks"] = "BarracksLevelUp", ["factorySubMenu/GUI_TownB_LevelUpButton_Plant"] = "PlantLevelUp",
 		["factorySubMenu/GUI_TownB_LevelUpButton_Defence"] = "DefenseLevelUp", ["factorySubMenu/GUI_TownB_ResearchButton_Plant"] = "Dismantle",
+		["_inbox/m_Scroll"] = "m_Scroll", ["_friend/_ringScrollView"] = "_ringScrollView", ["m_MsgBody/m_htmlView"] = "m_htmlView",
 	};
 
 	/// <summary>Objects each scene or prefab saves hidden (paths from a root), shown by the game when their time comes.</summary>
@@ -146,6 +156,7 @@ public class GameHost
 			.Concat(Under("GUI_Town/factorySubMenu/GUI_TownB_BarracksMenu", "GUI_TownB_ProgressButton_Barracks"))
 			.Concat(Under("GUI_Town/factorySubMenu/GUI_TownB_PlantMenu", "GUI_TownB_ProgressButton_Plant", "GUI_TownB_ProgressButton_PlantDismantle", "GUI_TownB_ResearchCompletion_Plant"))
 			.Concat(Under("GUI_Town/factorySubMenu/GUI_TownB_DefenceMenu", "GUI_TownB_ProgressButton_Defence"))
+			.Concat(Under("GUI_Town/mainContentController/_inbox/m_MsgBody", "m_window", "m_backgorundWindow")).Concat(Under("GUI_Town/mainContentController/_side/sortInfo", "_panel"))
 			.Concat(Under("GUI_Town/alertWindowEx", typeof(GUI_TownB_AlertWindowEx.Contents).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 				.Select(f => f.Name).ToArray())).ToArray(),
 		["Tutorial/GUI_Tutorial_Prefab"] = new[] { "_userNameInputWindow", "_userNameErrorWindow", "_confirmDownloadWindow", "_settingPushAlertWindow",
@@ -312,6 +323,13 @@ public class GameHost
 	public bool Tap(string name)
 	{
 		GameObject go = Tappable().FirstOrDefault(g => g.name == name);
+		// a row of a list: the touch lands on the list's touch area, at the row's point
+		Transform row = go == null ? UnityEngine.Object.FindObjectsOfType<kgRingScrollView>().Select(l => l.wigetsContainer.transform.Find(name)).FirstOrDefault(r => r != null && r.gameObject.activeSelf) : null;
+		if (row != null)
+		{
+			UICamera.lastHit.point = row.position;
+			go = row.GetComponentInParent<kgRingScrollView>().touchRect.gameObject;
+		}
 		Collider model = go == null ? ActiveObjects().Where(g => g.name == name).SelectMany(g => g.GetComponentsInChildren<Collider>()).FirstOrDefault() : null;
 		if (model != null)
 		{

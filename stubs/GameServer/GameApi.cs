@@ -35,6 +35,23 @@ namespace GameServer
 		public int CumulativeDays;
 		// the bonus NPCs (resident, fairy) visiting the town today, each until its end time
 		public List<BonusNpc> BonusNpcs = new List<BonusNpc>();
+		// friends and the applicants waiting for this account's answer (publicUserIds), and the inbox
+		public List<int> Friends = new List<int>();
+		public List<int> FriendRequests = new List<int>();
+		public List<Mail> Inbox = new List<Mail>();
+	}
+
+	// a message of the inbox; AppendType is a RECEIVED_ITEM_TYPE (0: none, 7: jewel), 0 once received (AppendCnt kept)
+	public class Mail
+	{
+		public long No;
+		public string Title;
+		public string Text;
+		public bool IsNew = true;
+		public bool IsRead;
+		public long Date = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		public int AppendType;
+		public int AppendCnt;
 	}
 
 	// BONUS_NPC_TYPE 0: a resident with a BONUS_TYPE (0: gold), 2: the fairy with jewels
@@ -61,6 +78,20 @@ namespace GameServer
 		public const int ERR_TOKEN_NO_USER = 110502;
 		public const int ERR_CHARGE_NO_TRAN = 200302;
 		public const int ERR_NO_BONUS = 121302;
+		public const int ERR_NO_MESSAGE = 120501;
+		public const int ERR_NO_APPEND = 120502;
+		public const int ERR_APPEND_RECEIVED = 120506;
+		// SERVER_FRIEND_CODE
+		public const int ERR_DELETE_NO_FRIEND = 190205;
+		public const int ERR_ACCEPT_NOT_EXIST = 190301;
+		public const int ERR_ACCEPT_BAD_STATUS = 190303;
+		public const int ERR_REJECT_BAD_STATUS = 190403;
+		public const int ERR_SEARCH_NOT_EXIST = 190501;
+		public const int ERR_APPLY_NOT_EXIST = 190601;
+		public const int ERR_APPLY_SELF = 190602;
+		public const int ERR_APPLY_APPLIED = 190603;
+		public const int ERR_APPLY_APPLIED_BY = 190604;
+		public const int ERR_APPLY_ALREADY = 190607;
 
 		// the login bonus of each day of a five-day run: {jewel, friendPt}; the store keeps no gold, so none pays gold
 		private static readonly int[][] LoginBonus = { new[] { 0, 50 }, new[] { 0, 100 }, new[] { 1, 0 }, new[] { 0, 150 }, new[] { 5, 0 } };
@@ -90,6 +121,8 @@ namespace GameServer
 		private readonly Dictionary<string, Account> byToken = new Dictionary<string, Account>();
 
 		private int nextPublicUserId = 100001;
+
+		private long nextMessageNo = 1;
 
 		// the store's receipts of purchases paid, with the jewels each buys; none unless a test pays one
 		private readonly Random random = new Random();
@@ -161,6 +194,17 @@ namespace GameServer
 				case "turnGacha":
 				case "checkBonusNpc":
 				case "getBonusNpc":
+				case "getFriendList":
+				case "searchFriend":
+				case "applyFriend":
+				case "acceptFriend":
+				case "rejectFriend":
+				case "deleteFriend":
+				case "setStatusFriend":
+				case "getMessage":
+				case "setMessageRead":
+				case "getMessageAppendData":
+				case "deleteMessage":
 					break;
 				default:
 					return Answer(ERR_SYSTEM);
@@ -195,6 +239,34 @@ namespace GameServer
 					return CheckBonusNpc(account);
 				case "getBonusNpc":
 					return GetBonusNpc(account, p);
+				case "getFriendList":
+					return Answer(0, "friendList", account.Friends.ConvertAll(FriendItem), "requestList", account.FriendRequests.ConvertAll(FriendItem));
+				case "searchFriend":
+					Account found = ById(Num(p, "publicUserId"));
+					return found == null ? Answer(ERR_SEARCH_NOT_EXIST) : Answer(0, "friendList", new List<object> { FriendItem(found.PublicUserId) });
+				case "applyFriend":
+					return ApplyFriend(account, ById(Num(p, "publicUserId")));
+				case "acceptFriend":
+					return AcceptFriend(account, ById(Num(p, "publicUserId")));
+				case "rejectFriend":
+					return RejectFriend(account, Nums(p, "publicUserIdList"));
+				case "deleteFriend":
+					return DeleteFriend(account, ById(Num(p, "publicUserId")));
+				case "setStatusFriend":
+					// the new friends are seen: the store keeps no such mark, the client clears its count
+					return Answer(0);
+				case "getMessage":
+					return GetMessage(account);
+				case "setMessageRead":
+					List<long> readNos = Nums(p, "messageReadNoList");
+					account.Inbox.FindAll(m => readNos.Contains(m.No)).ForEach(m => m.IsRead = true);
+					return Answer(0);
+				case "getMessageAppendData":
+					return GetMessageAppendData(account, Num(p, "messageNo"));
+				case "deleteMessage":
+					List<long> deleteNos = Nums(p, "messageNoList");
+					account.Inbox.RemoveAll(m => deleteNos.Contains(m.No));
+					return Answer(0);
 				default:
 					return ChkGeneric(account, p);
 				}
@@ -400,6 +472,123 @@ namespace GameServer
 			return Answer(0);
 		}
 
+		// friends: the other account's line in a list; the store keeps no castle rank nor troop levels, so each is the first
+		private object FriendItem(int publicUserId)
+		{
+			Account other = ById(publicUserId);
+			return Obj("publicUserId", other.PublicUserId, "userName", other.UserName, "nationRank", 1, "lastPlayDate", new DateTimeOffset(other.LastLogin).ToUnixTimeSeconds(),
+				"troopsNo", other.GachaTroopsNo, "troopsLvl", 1, "limitBreakCnt", 0, "troopsWeaponNo", 0);
+		}
+
+		private Account ById(long? publicUserId)
+		{
+			foreach (Account account in byUuid.Values)
+			{
+				if (account.PublicUserId == publicUserId)
+				{
+					return account;
+				}
+			}
+			return null;
+		}
+
+		// the request waits in the other account's list
+		private static Dictionary<string, object> ApplyFriend(Account account, Account other)
+		{
+			int code = other == null ? ERR_APPLY_NOT_EXIST : other == account ? ERR_APPLY_SELF : account.Friends.Contains(other.PublicUserId) ? ERR_APPLY_ALREADY
+				: other.FriendRequests.Contains(account.PublicUserId) ? ERR_APPLY_APPLIED : account.FriendRequests.Contains(other.PublicUserId) ? ERR_APPLY_APPLIED_BY : 0;
+			if (code == 0)
+			{
+				other.FriendRequests.Add(account.PublicUserId);
+			}
+			return Answer(code);
+		}
+
+		// both become friends; the applicant hears of it in the inbox
+		private Dictionary<string, object> AcceptFriend(Account account, Account other)
+		{
+			if (other == null)
+			{
+				return Answer(ERR_ACCEPT_NOT_EXIST);
+			}
+			if (!account.FriendRequests.Remove(other.PublicUserId))
+			{
+				return Answer(ERR_ACCEPT_BAD_STATUS);
+			}
+			account.Friends.Add(other.PublicUserId);
+			other.Friends.Add(account.PublicUserId);
+			Post(other, "フレンド承認", account.UserName + "さんがフレンド申請を承認しました。", 0, 0);
+			return Answer(0);
+		}
+
+		private static Dictionary<string, object> RejectFriend(Account account, List<long> publicUserIds)
+		{
+			if (!publicUserIds.TrueForAll(id => account.FriendRequests.Contains((int)id)))
+			{
+				return Answer(ERR_REJECT_BAD_STATUS);
+			}
+			account.FriendRequests.RemoveAll(id => publicUserIds.Contains(id));
+			return Answer(0);
+		}
+
+		private static Dictionary<string, object> DeleteFriend(Account account, Account other)
+		{
+			if (other == null || !account.Friends.Remove(other.PublicUserId))
+			{
+				return Answer(ERR_DELETE_NO_FRIEND);
+			}
+			other.Friends.Remove(account.PublicUserId);
+			return Answer(0);
+		}
+
+		// the staff's post {publicUserId, title, textBody, jewel}: a message, with its jewels if any, reaches that account's inbox
+		public Dictionary<string, object> StaffPost(Dictionary<string, JsonElement> p)
+		{
+			lock (sync)
+			{
+				Account account = ById(Num(p, "publicUserId"));
+				long jewel = Num(p, "jewel") ?? 0;
+				if (account == null)
+				{
+					return Answer(ERR_VALIDATION);
+				}
+				Post(account, Str(p, "title") ?? string.Empty, Str(p, "textBody") ?? string.Empty, jewel > 0 ? 7 : 0, (int)jewel);
+				return Answer(0);
+			}
+		}
+
+		private void Post(Account account, string title, string text, int appendType, int appendCnt)
+		{
+			account.Inbox.Add(new Mail { No = nextMessageNo++, Title = title, Text = text, AppendType = appendType, AppendCnt = appendCnt });
+		}
+
+		// the inbox; what it lists is no longer new
+		private static Dictionary<string, object> GetMessage(Account account)
+		{
+			List<object> list = account.Inbox.ConvertAll(m => (object)Obj("messageNo", m.No, "title", m.Title, "textBody", m.Text, "isRead", Flag(m.IsRead),
+				"receiveDate", m.Date, "appendDataType", m.AppendType, "appendDataValue1", 0, "appendDataValue2", 0, "appendDataCnt", m.AppendCnt));
+			account.Inbox.ForEach(m => m.IsNew = false);
+			return Answer(0, "messageListCnt", list.Count, "messageList", list);
+		}
+
+		// the attachment is the account's, once: the stand-in's attachments are jewels
+		private static Dictionary<string, object> GetMessageAppendData(Account account, long? messageNo)
+		{
+			Mail mail = account.Inbox.Find(m => m.No == messageNo);
+			if (mail == null)
+			{
+				return Answer(ERR_NO_MESSAGE);
+			}
+			if (mail.AppendType == 0)
+			{
+				return Answer(mail.AppendCnt > 0 ? ERR_APPEND_RECEIVED : ERR_NO_APPEND);
+			}
+			account.Jewel += mail.AppendCnt;
+			mail.AppendType = 0;
+			mail.IsRead = true;
+			return Answer(0);
+		}
+
 		// the town is founded: facilities at level 1 and the first slot sizes
 		private static void MakeUserInit(Account account)
 		{
@@ -464,7 +653,7 @@ namespace GameServer
 			case "friend":
 				return Obj();
 			case "msg":
-				return Obj("newMessageCnt", 0, "notReadMessageCnt", 0);
+				return Obj("newMessageCnt", account.Inbox.FindAll(m => m.IsNew).Count, "notReadMessageCnt", account.Inbox.FindAll(m => !m.IsRead).Count);
 			case "helper":
 				return Obj("friendsUsedHelperNum", 0, "nonFriendsUsedHelperNum", 0, "friendPt", account.FriendPt);
 			case "profile":
@@ -532,6 +721,20 @@ namespace GameServer
 		{
 			JsonElement e;
 			return (p.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.String) ? e.GetString() : null;
+		}
+
+		private static List<long> Nums(Dictionary<string, JsonElement> p, string key)
+		{
+			JsonElement e;
+			List<long> list = new List<long>();
+			if (p.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.Array)
+			{
+				foreach (JsonElement n in e.EnumerateArray())
+				{
+					list.Add(n.GetInt64());
+				}
+			}
+			return list;
 		}
 
 		private static long? Num(Dictionary<string, JsonElement> p, string key)

@@ -105,6 +105,11 @@ namespace GameServer
 					Dictionary<string, JsonElement> param = Decode(body.ToArray());
 					Write(response, Encode(param == null ? GameApi.Answer(GameApi.ERR_BRIDGE) : api.CreateNativeSession(param)));
 				}
+				else if (path == "/staff/post")
+				{
+					// the staff's post to an account's inbox: plain JSON both ways
+					Write(response, Encode(api.StaffPost(Decode(body.ToArray()) ?? new Dictionary<string, JsonElement>())));
+				}
 				else
 				{
 					CryptLevel level = SslApis.Contains(name) ? CryptLevel.SSL : (Type1Apis.Contains(name) ? CryptLevel.TYPE1 : CryptLevel.TYPE2);

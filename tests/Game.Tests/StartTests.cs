@@ -3,6 +3,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Text;
 using RS;
 using UnityEngine;
@@ -160,6 +161,41 @@ public class StartTests : IDisposable
 
 		string shown = Play(Then(ToTheTown, "server stop", "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 5"));
 		Assert.Contains("通信エラーが発生しました", LastScreen(shown));
+	}
+
+	// The friend screen: no requests, no friends, a search for an ID no one has ends in the game's text for it, the own ID copied.
+	[Fact]
+	public void TheFriendScreenShowsItsListsSearchesAnIdAndCopiesTheOwn()
+	{
+		NewTownAccount();
+
+		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap Friend", "wait 3", "tap _view", "wait 1",
+			"tap _search", "wait 1", "type 100999", "tap searchButton", "wait 3", "tap m_buttonClose", "wait 2", "tap _btBG", "wait 1", "tap copyButton", "wait 1"));
+		Assert.Contains("フレンド申請はありません。", shown);
+		Assert.Contains("現在フレンドはいません。", shown);
+		Assert.Contains("000,100,001", shown);
+		Assert.Contains("有効なユーザーIDではありません。", shown);
+		Assert.Contains("ユーザーIDをコピーしました。", LastScreen(shown));
+		Assert.DoesNotContain("no button", shown);
+		Assert.DoesNotContain("Exception", shown);
+	}
+
+	// A message the staff post with jewels is announced at the town's first visit, the inbox opens, the message is read, its
+	// jewels received, then it is deleted.
+	[Fact]
+	public void AMessageIsAnnouncedReadItsJewelsReceivedAndItIsDeleted()
+	{
+		NewTownAccount();
+		new HttpClient().PostAsync(srv.BaseUrl + "staff/post", new StringContent("{\"publicUserId\":100001,\"title\":\"運営からのプレゼント\",\"jewel\":50}")).Result.EnsureSuccessStatusCode();
+
+		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 3", "tap _btBG", "wait 3", "tap _widget1", "wait 3",
+			"tap m_deleteButton", "wait 3", "tap btn_alertCross", "wait 2", "tap m_deleteButton", "wait 2", "tap _btCancel", "wait 3"));
+		Assert.Contains("1件のメッセージを受信しました。", shown);
+		Assert.Contains("運営からのプレゼント", shown);
+		Assert.Contains("聖霊石 50個", shown);
+		Assert.Contains("受信数： [ffffff]0[-] / 60", LastScreen(shown));
+		Assert.DoesNotContain("no button", shown);
+		Assert.DoesNotContain("Exception", shown);
 	}
 
 	// The app closed after the tutorial gacha, at tutorial step 8: the next start downloads the rest, takes both areas and founds the town.

@@ -363,6 +363,8 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		GUI_AlertBasic alert = GUI_AlertBasic.Object;
 		if( alert != null )
 		{
+			// 閉じるタップを受け付ける (通信中は止めている)
+			GUI_UserActionEventSetting.SetUseAction( true );
 			alert.showServerCommonError( errorCode, serverCode, () => closed = true );
 			while( wait && !closed )
 			{
@@ -1551,8 +1553,10 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 				MessageList[i] = new MessageData( GetRefIndex( item.messageNo, uIdxType.MESSAGE ), string.Empty, item.title, item.isRead != 0, false, UnixTimeToSystemDate( item.receiveDate ),
 					( item.appendDataType == ( int )RECEIVED_ITEM_TYPE.NONE ) ? MESSAGE_DATA_TYPE.TEXT_ONLY : MESSAGE_DATA_TYPE.ATTACHMENT,
 					( RECEIVED_ITEM_TYPE )item.appendDataType, item.appendDataValue1, item.appendDataValue2, item.appendDataCnt );
-				CreateMessageBoxHtmlFile( MakeMessageBoxHtmlFileName( item.messageNo.ToString() ), item.textBody );
+				MessageList[i].text = MakeMessageBoxHtmlFileName( item.messageNo.ToString() );
+				CreateMessageBoxHtmlFile( MessageList[i].text, item.textBody );
 			}
+			ShareMessageBox.instance.log = MessageList.ToList();
 			unReadMessageNum = MessageList.Count( x => !x.IsRead );
 		}
 

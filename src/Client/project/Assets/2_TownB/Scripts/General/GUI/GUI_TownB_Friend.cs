@@ -36,8 +36,8 @@ public partial class GUI_TownB_Friend : GUI_TownB_Contents
             public GUI_BasicButtonAnimation button { get { return _button; } }
             public bool selected
             {
-                get { return _button.gameObject.activeSelf; }
-                set { _button.gameObject.SetActive(value); }
+                get { return !_button.gameObject.activeSelf; }
+                set { _button.gameObject.SetActive(!value); }
             }
         }
         #endregion
