@@ -70,7 +70,7 @@ public class GameHost
 			.Concat(new[] { new[] { "GUI_Town/battleMenu/tabInfo/tabButtonPrefab/selected", "UISprite" } })
 			.Concat(new[] { "m_RegistButton", "m_CancelButton" }.Select(b => new[] { "GUI_Town/otherMenu/dataMoveConfirm/" + b + "/label", "UILabel" }))
 			.Concat(new[] { "label0", "label1" }.Select(l => new[] { "GUI_Town/_info/" + l, "UILabel" }))
-			.Concat(TownButtons("otherMenu/grid", OtherMenu).Select(b => new[] { b, "GUI_TownB_OtherMenuInfo" })).ToArray(),
+			.Concat(TownButtons("otherMenu/grid", OtherMenu).Select(b => new[] { b, "GUI_TownB_OtherMenuInfo" })).Concat(TroopsChildren).ToArray(),
 	};
 
 	/// <summary>Serialized values a scene or prefab sets (path from a root, empty for a prefab's root; script, field or
@@ -84,7 +84,7 @@ public class GameHost
 			new[] { "GUI_Town/otherMenu/grid/01_Message", "GUI_TownB_OtherMenuInfo", "m_type", "message" },
 			new[] { "GUI_Town/otherMenu/grid/02_JewelCheck", "GUI_TownB_OtherMenuInfo", "m_type", "jewel" },
 			new[] { "GUI_Town/otherMenu/grid/07_Campaign", "GUI_TownB_OtherMenuInfo", "m_type", "campain" },
-			new[] { "GUI_Town/otherMenu/grid/10_Option", "GUI_TownB_OtherMenuInfo", "m_type", "oprion" } },
+			new[] { "GUI_Town/otherMenu/grid/10_Option", "GUI_TownB_OtherMenuInfo", "m_type", "oprion" } }.Concat(TroopsValues).ToArray(),
 	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[][]>("Models/2D/" + npc, new[] {   // a blank one-frame sprite
 		new[] { "", "SprAnimControlTown", "motionNameTable", "Action01" }, new[] { "", "SprAnimControlTown", "motionTotalTime", "1" },
 		new[] { "", "SprAnimControlTown", "spriteInfo", "Models/2D/NpcSpriteInfo" } })))
@@ -112,7 +112,7 @@ public class GameHost
 			.Concat(new[] { "BarracksMenu:m_MaxLevel", "PlantMenu:m_MaxLevel2", "DefenceMenu:m_MaxLevel3" }.Select(n => n.Split(':'))
 				.Select(n => new[] { "GUI_Town/factorySubMenu/" + n[1], "GUI_Town/factorySubMenu/GUI_TownB_" + n[0] }))
 			.Concat(new[] { "m_dummy", "m_recieveLabel", "m_materialSprite", "m_materialLabel", "m_jewelLabel", "m_timeRemainLabel", "m_closeButton", "m_buyButton" }
-				.Select(c => new[] { "GUI_Town/peddlerWindow/" + c, "GUI_Town/peddlerWindow/m_window" })).ToArray(),
+				.Select(c => new[] { "GUI_Town/peddlerWindow/" + c, "GUI_Town/peddlerWindow/m_window" })).Concat(TroopsNesting).ToArray(),
 		["Title"] = AlertNesting.Concat(new[] {
 			new[] { "GameTitle/m_confirmAgree/_btOk", "GameTitle/m_confirmAgree/_root" }, new[] { "GameTitle/m_confirmAgree/_btCancel", "GameTitle/m_confirmAgree/_root" },
 			new[] { "GameTitle/m_confirmAgree/_btClose", "GameTitle/m_confirmAgree/_root" }, new[] { "GameTitle/m_confirmAgree/_emptyArea", "GameTitle/m_confirmAgree/_root" },
@@ -131,6 +131,8 @@ public class GameHost
 		["GUI_Town/worldMap"] = "worldMapClass", ["fullHtmlWindow/mWindow"] = "mWindow",
 		["factorySubMenu/GUI_TownB_LevelUpButton_Barracks"] = "BarracksLevelUp", ["factorySubMenu/GUI_TownB_LevelUpButton_Plant"] = "PlantLevelUp",
 		["factorySubMenu/GUI_TownB_LevelUpButton_Defence"] = "DefenseLevelUp", ["factorySubMenu/GUI_TownB_ResearchButton_Plant"] = "Dismantle",
+		["_troopsList/scrollView"] = "scrollView", ["_troopsList/smallUnitView"] = "smallUnitView", ["party0/unitSimpleViewPrefab"] = "unitSimpleViewPrefab",
+		["party1/unitSimpleViewPrefab"] = "unitSimpleViewPrefab", ["party1/skillInfosWindow"] = "skillInfosWindow",
 	};
 
 	/// <summary>Objects each scene or prefab saves hidden (paths from a root), shown by the game when their time comes.</summary>
@@ -147,7 +149,7 @@ public class GameHost
 			.Concat(Under("GUI_Town/factorySubMenu/GUI_TownB_PlantMenu", "GUI_TownB_ProgressButton_Plant", "GUI_TownB_ProgressButton_PlantDismantle", "GUI_TownB_ResearchCompletion_Plant"))
 			.Concat(Under("GUI_Town/factorySubMenu/GUI_TownB_DefenceMenu", "GUI_TownB_ProgressButton_Defence"))
 			.Concat(Under("GUI_Town/alertWindowEx", typeof(GUI_TownB_AlertWindowEx.Contents).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-				.Select(f => f.Name).ToArray())).ToArray(),
+				.Select(f => f.Name).ToArray())).Concat(TroopsHidden).ToArray(),
 		["Tutorial/GUI_Tutorial_Prefab"] = new[] { "_userNameInputWindow", "_userNameErrorWindow", "_confirmDownloadWindow", "_settingPushAlertWindow",
 			"_settingBirthplaceWindow", "_settingCurrentplaceWindow", "_confirmStartTutorialWindow", "_reConfirmStartTutorialWindow", "_howStartTutorialWindow",
 			"_battleEndDecisionWindow", "_elementDiagramWindow", "_damageInfoWindow", "_rarityInfoWindow", "_spSkillInfoWindow", "_troopsTypeInfoWindow",
@@ -155,6 +157,33 @@ public class GameHost
 	};
 
 	static IEnumerable<string> Under(string parent, params string[] children) => children.Select(c => parent + "/" + c);
+
+	// The troop and item screens (the main contents and their side panel): objects no field names, nesting and hidden objects
+	const string Side = "GUI_Town/mainContentController/_side/";
+
+
+	static IEnumerable<string[]> TroopsChildren => new[] { "sortInfo/_panel/_button/label", "sortInfo/button/label" }.Select(c => new[] { Side + c, "UILabel" })
+		.Concat(new[] { "rare", "type", "element" }.Select(c => new[] { Contents + "_troopsList/mainPanelConfirmationOfSale/smallUnitView/" + c, "UITexture" }))
+		.Concat(new[] { "party0", "party1" }.Select(c => new[] { Contents + "_editParty/" + c, "UIWidget" }))
+		.Concat(new[] { new[] { Contents + "_editParty/templates/_indicatorBotton/sprite", "UISprite" } });
+
+	static IEnumerable<string[]> TroopsNesting => new[] { "elementGrid", "mask", "closeButton", "_button" }.Select(c => new[] { Side + "sortInfo/" + c, Side + "sortInfo/_panel" })
+		.Concat(new[] { "leftButton", "rightButton", "input", "noLabel" }.Select(c => new[] { Contents + "_troopsStatus/" + c, Contents + "_troopsStatus/dbgRoot" }))
+		.Concat(new[] { "viewBackground", "view", "viewTache", "text", "cancel", "forward", "close", "smallUnitView" }
+			.Select(c => new[] { Contents + "_troopsList/" + c, Contents + "_troopsList/mainPanelConfirmationOfSale" }))
+		.Concat(new[] { "pageIndicator/_indicatorBotton", "party0/unitSimpleViewPrefab", "party1/unitSimpleViewPrefab" }   // templates, out of view
+			.Select(c => new[] { Contents + "_editParty/" + c, Contents + "_editParty/templates" }));
+
+	const string Contents = "GUI_Town/mainContentController/";
+
+	static IEnumerable<string[]> TroopsValues => new[] { new[] { Contents + "_troopsList/scrollView", "kgRingScrollView", "_longTapTime", "0.3" },
+		new[] { Contents + "_troopsStatus", "GUI_TownB_TroopsStatus", "_elements", "element0,element1" },
+		new[] { Contents + "_editParty", "GUI_TownB_EditParty", "partyProperties", "party0,party1" },
+		new[] { Contents + "_troopsStatus", "GUI_TownB_TroopsStatus", "_weaponInfo._conditionTags", "_conditionsRoot/conditionTag0,_conditionsRoot/conditionTag1" },
+		new[] { Contents + "_troopsStatus", "GUI_TownB_TroopsStatus", "_weaponInfo._conditions", "_conditionsRoot/condition0,_conditionsRoot/condition1" } };
+
+	static IEnumerable<string> TroopsHidden => new[] { Side + "sortInfo/_panel", Contents + "_troopsStatus/_silhouetteCloser", Contents + "_troopsList/mainPanelConfirmationOfSale",
+		Contents + "_editParty/templates", Contents + "_editParty/party0/skillInfosWindow", Contents + "_editParty/party1/skillInfosWindow" };
 
 	/// <summary>The scripts every scene's camera holds.</summary>
 	static readonly string[] CameraScripts = { "Camera", "UICamera", "Fade" };
@@ -195,17 +224,23 @@ public class GameHost
 				UnityEngine.Object.DestroyImmediate(v as GameObject ?? ((Component)v).gameObject);
 				f.SetValue(c, null);
 			}
-		if (Nesting.TryGetValue(scene, out string[][] nesting))
-			foreach (string[] pair in nesting) ScenePath(pair[0])?.SetParent(ScenePath(pair[1]), false);
+		Nesting.TryGetValue(scene, out string[][] nesting);
+		Nest(nesting);
 		if (Children.TryGetValue(scene, out string[][] children))
 			foreach (string[] c in children)
 				foreach (string script in c.Skip(1)) Holding(Held(null, c[0]), FindScript(script));
 		if (Values.TryGetValue(scene, out string[][] values))
 			foreach (string[] v in values) SetValue(ScenePath(v[0]), v[1], v[2], v[3]);
+		Nest(nesting);   // what the scripts the values add hold
 		if (Buttons.TryGetValue(scene, out string[][] buttons))
 			foreach (string[] b in buttons) Wire(Held(null, b[0]), b[1], b.Length > 2 ? ScenePath(b[2]) : null);
 		if (Hidden.TryGetValue(scene, out string[] hidden))
 			foreach (string path in hidden) ScenePath(path)?.gameObject.SetActive(false);
+	}
+
+	static void Nest(string[][] nesting)
+	{
+		foreach (string[] pair in nesting ?? new string[0][]) ScenePath(pair[0])?.SetParent(Held(null, pair[1]), false);
 	}
 
 	static Transform ScenePath(string path)
@@ -309,9 +344,19 @@ public class GameHost
 	/// <summary>A touch on the active button of that name: NGUI sends it OnPress and OnClick; or on the active 3D object of
 	/// that name: "Fire1" pressed for two frames at its place on the screen. False if there is none, or if touches don't
 	/// reach the UI now.</summary>
-	public bool Tap(string name)
+	public bool Tap(string name) => Hold(name, 0f);
+
+	/// <summary>A touch held for the given seconds (a long press), as <see cref="Tap"/>; a row of a scroll list (kgRingScrollView) is
+	/// touched on its list's touch area at the row's place, where the list finds it (UICamera.lastHit).</summary>
+	public bool Hold(string name, float seconds)
 	{
 		GameObject go = Tappable().FirstOrDefault(g => g.name == name);
+		GameObject row = Rows().FirstOrDefault(r => r.name == name);
+		if (row != null)
+		{
+			UICamera.lastHit.point = row.transform.position;
+			go = row.GetComponentInParent<kgRingScrollView>().touchRect.gameObject;
+		}
 		Collider model = go == null ? ActiveObjects().Where(g => g.name == name).SelectMany(g => g.GetComponentsInChildren<Collider>()).FirstOrDefault() : null;
 		if (model != null)
 		{
@@ -324,6 +369,7 @@ public class GameHost
 		}
 		if (go == null || !InputEnabled) return false;
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		EngineLoop.Run(seconds);
 		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		EngineLoop.Frame();
@@ -346,7 +392,10 @@ public class GameHost
 
 	static IEnumerable<GameObject> Tappable() => ActiveObjects().Where(g =>
 		g.GetComponents<UIButton>().Any(b => b.isEnabled) || g.GetComponents<UIEventListener>().Any(l => l.onClick != null)
-		|| g.GetComponents<UIEventTrigger>().Any(t => t.onClick.Count > 0));
+		|| g.GetComponents<UIEventTrigger>().Any(t => t.onClick.Count > 0) || g.GetComponents<kgUIEventListener>().Any(l => l.enabled)).Concat(Rows());
+
+	static IEnumerable<GameObject> Rows() => UnityEngine.Object.FindObjectsOfType<kgRingScrollView>()
+		.SelectMany(l => l.wigetsContainer.GetComponentsInChildren<Transform>().Where(t => t.parent == l.wigetsContainer.transform).Select(t => t.gameObject));
 
 	/// <summary>The screen as text: under each active root, the active labels' texts and the active buttons' names.</summary>
 	public string Screen()

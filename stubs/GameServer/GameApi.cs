@@ -5,7 +5,7 @@ using System.Text.Json;
 
 namespace GameServer
 {
-	public class Account
+	public partial class Account
 	{
 		public string Uuid;
 		public int PublicUserId;
@@ -46,7 +46,7 @@ namespace GameServer
 		public long EndTime;
 	}
 
-	public class GameApi
+	public partial class GameApi
 	{
 		// codes of WebAPI._ErrorMapping
 		public const int ERR_SYSTEM = 990101;
@@ -68,8 +68,8 @@ namespace GameServer
 		// a day's visitors stay six hours: a resident bringing 500 gold (the client adds it) and the fairy bringing 100 jewels
 		private const int BONUS_NPC_HOURS = 6;
 
-		// the player's troops, guardians, items, parties ...: no API served here gives any, so each of these sections lists none
-		private static readonly string[] ListSections = { "troops", "guardian", "crystal", "weapon", "weaponMaterial", "evolutionMaterial", "ticket", "offenseParty", "defenseParty" };
+		// the player's guardians, crystals, tickets and defense: no API served here gives any, so each of these sections lists none
+		private static readonly string[] ListSections = { "guardian", "crystal", "ticket", "defenseParty" };
 
 		private readonly object sync = new object();
 
@@ -161,6 +161,14 @@ namespace GameServer
 				case "turnGacha":
 				case "checkBonusNpc":
 				case "getBonusNpc":
+				case "sell":
+				case "protect":
+				case "setOffenseParty":
+				case "synthTroops":
+				case "evoTroops":
+				case "setWeapon":
+				case "unsetWeapon":
+				case "genWeapon":
 					break;
 				default:
 					return Answer(ERR_SYSTEM);
@@ -195,6 +203,22 @@ namespace GameServer
 					return CheckBonusNpc(account);
 				case "getBonusNpc":
 					return GetBonusNpc(account, p);
+				case "sell":
+					return Sell(account, p);
+				case "protect":
+					return Protect(account, p);
+				case "setOffenseParty":
+					return SetOffenseParty(account, p);
+				case "synthTroops":
+					return SynthTroops(account, p);
+				case "evoTroops":
+					return EvoTroops(account, p);
+				case "setWeapon":
+					return SetWeapon(account, p);
+				case "unsetWeapon":
+					return UnsetWeapon(account, p);
+				case "genWeapon":
+					return GenWeapon(account, p);
 				default:
 					return ChkGeneric(account, p);
 				}
@@ -339,10 +363,7 @@ namespace GameServer
 			return Answer(0, "jewel", jewel, "jewelTotal", account.Jewel);
 		}
 
-		// turnCnt troops drawn from troop numbers 1..TROOPS_DRAWN; the first draw is the one login reports. The draws are not kept in the
-		// troops section: the client has no troop data (ShareTroopsDB) to read them with
-		private const int TROOPS_DRAWN = 10;
-
+		// turnCnt draws; the first troop drawn is the one login reports
 		private Dictionary<string, object> TurnGacha(Account account, Dictionary<string, JsonElement> p)
 		{
 			long count = Num(p, "turnCnt") ?? 0;
@@ -350,17 +371,13 @@ namespace GameServer
 			{
 				return Answer(ERR_VALIDATION);
 			}
-			List<object> drawn = new List<object>();
-			for (int i = 0; i < count; i++)
-			{
-				drawn.Add(Obj("troopsNo", random.Next(1, TROOPS_DRAWN + 1), "rarity", 0, "isEquipWeapon", 0, "limitBreakCnt", 0));
-			}
+			Dictionary<string, object> drawn = Draw(account, count);
 			if (!account.IsTurnGacha)
 			{
 				account.IsTurnGacha = true;
-				account.GachaTroopsNo = (int)((Dictionary<string, object>)drawn[0])["troopsNo"];
+				account.GachaTroopsNo = (int)((Dictionary<string, object>)((List<object>)drawn["troopsList"])[0])["troopsNo"];
 			}
-			return Answer(0, "troopsList", drawn, "itemList", new List<object>());
+			return drawn;
 		}
 
 		private static int[] TodaysLoginBonus(Account account)
@@ -443,12 +460,7 @@ namespace GameServer
 		{
 			if (Array.IndexOf(ListSections, section) >= 0)
 			{
-				Dictionary<string, object> value = Obj("listCnt", 0, "list", new List<object>());
-				if (section == "offenseParty")
-				{
-					value["mainPartyNo"] = 0;
-				}
-				return value;
+				return Obj("listCnt", 0, "list", new List<object>());
 			}
 			switch (section)
 			{
@@ -495,7 +507,7 @@ namespace GameServer
 			case "setting":
 				return Obj("showPrivilegeUI", 0);
 			default:
-				return null;
+				return KeptSection(account, section);
 			}
 		}
 

@@ -36,10 +36,10 @@ public class ShareSkillDB
 	{
 	}
 
-	// パラメータ情報 (設定するデータは無く空のまま)
-	private SpecialAttackParameterInfomation[] m_SpecialParamInfos = new SpecialAttackParameterInfomation[0];
-	private OffenseSkillParameterInfomation[] m_OffenseParamInfos = new OffenseSkillParameterInfomation[0];
-	private DefenseSkillParameterInfomation[] m_DefenseParamInfos = new DefenseSkillParameterInfomation[0];
+	// パラメータ情報 (部隊のスキルは部隊のマスターデータから。ガーディアンのスキルは設定するデータは無く空のまま)
+	private SpecialAttackParameterInfomation[] m_SpecialParamInfos = TroopsInformationData.LoadAsset().SpecialAttackList;
+	private OffenseSkillParameterInfomation[] m_OffenseParamInfos = TroopsInformationData.LoadAsset().OffenseSkillList;
+	private DefenseSkillParameterInfomation[] m_DefenseParamInfos = TroopsInformationData.LoadAsset().DefenseSkillList;
 	private GuardianSkillParameterInformation[] m_GuardianParamInfos = new GuardianSkillParameterInformation[0];
 
 	public SpecialAttackParameterInfomation GetSpecialParamInfoByNo(int no)

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Share;
 using RS;
 using RS.SelvaTec;
@@ -191,6 +192,25 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             troops.Add(data);
         }
         ShareTroopsDB.inst.dataSets = troops.ToArray();
+
+        // サーバーの攻撃編成と防衛配置を手元の編成にする (空きは0)
+        Func<long, uIdxType, int> localIndex = (uIdx, type) => uIdx != 0 ? GetRefIndex(uIdx, type) : 0;
+        PartyList partyList = Barracks.getPartyList();
+        for (int i = 0; i < partyList.partyListCnt; i++)
+        {
+            PartyListItem party = partyList.partyList(i);
+            ShareTroopsDB.inst.GetParties()[party.partyId - 1] = new TroopsPartyInformation(party.partyId - 1, new[] { party.leaderUTroopsIdx,
+                party.subUTroopsIdx1, party.subUTroopsIdx2, party.subUTroopsIdx3, party.subUTroopsIdx4 }.Select(u => localIndex(u, uIdxType.TROOPS)).ToArray());
+        }
+        CastleWallInformation[] walls = new CastleWallInformation[DefenseInformation.CASTLEWALL_NUM];
+        for (int i = 0; i < walls.Length; i++)
+        {
+            GenericDefensePartyListItem wave = i < Generic.DefenseParty.ListCnt ? Generic.DefenseParty.list(i) : null;
+            walls[i] = wave == null ? new CastleWallInformation(i, 0, new int[0])
+                : wave.Type == (int)uIdxType.GUARDIAN ? new CastleWallInformation(i, localIndex(wave.UIdx1, uIdxType.GUARDIAN), new int[0])
+                : new CastleWallInformation(i, 0, new[] { wave.UIdx1, wave.UIdx2, wave.UIdx3, wave.UIdx4, wave.UIdx5 }.Select(u => localIndex(u, uIdxType.TROOPS)).ToArray());
+        }
+        ShareDefenseDB.ins.defenseInfo = new DefenseInformation(walls[0], walls[1], walls[2]);
 
         ShareDefenseDB defenseDB = ShareDefenseDB.ins;
         GuardianData[] oldGuardians = defenseDB.GetGuardianDataSet() ?? new GuardianData[0];

@@ -640,6 +640,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             Share.SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
             // ゴールド情報更新
             playerData.SetGold( Sell.getGoldResult() );
+            ShareTroopsDB.inst.DeleteTroopsData( datas );
         }
         
         callback( server_result, server_code );

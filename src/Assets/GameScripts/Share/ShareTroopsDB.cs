@@ -230,6 +230,10 @@ public class ShareTroopsDB
 		{
 			infos = mDummyData.troopsInformationAll;
 		}
+		else
+		{
+			infos = TroopsInformationData.LoadAsset().TroopsInformationList;
+		}
 		return infos;
 	}
 	
