@@ -132,7 +132,8 @@ public class GameHost
 		["factorySubMenu/GUI_TownB_LevelUpButton_Barracks"] = "BarracksLevelUp", ["factorySubMenu/GUI_TownB_LevelUpButton_Plant"] = "PlantLevelUp",
 		["factorySubMenu/GUI_TownB_LevelUpButton_Defence"] = "DefenseLevelUp", ["factorySubMenu/GUI_TownB_ResearchButton_Plant"] = "Dismantle",
 		["_troopsList/scrollView"] = "scrollView", ["_troopsList/smallUnitView"] = "smallUnitView", ["party0/unitSimpleViewPrefab"] = "unitSimpleViewPrefab",
-		["party1/unitSimpleViewPrefab"] = "unitSimpleViewPrefab", ["party1/skillInfosWindow"] = "skillInfosWindow",
+		["party1/unitSimpleViewPrefab"] = "unitSimpleViewPrefab", ["party1/skillInfosWindow"] = "skillInfosWindow", ["troopsAnimation/guiTroopsCombineFade"] = "guiTroopsCombineFade",
+		["gachaOpen/_fade"] = "_fade",
 	};
 
 	/// <summary>Objects each scene or prefab saves hidden (paths from a root), shown by the game when their time comes.</summary>
@@ -165,24 +166,33 @@ public class GameHost
 	static IEnumerable<string[]> TroopsChildren => new[] { "sortInfo/_panel/_button/label", "sortInfo/button/label" }.Select(c => new[] { Side + c, "UILabel" })
 		.Concat(new[] { "rare", "type", "element" }.Select(c => new[] { Contents + "_troopsList/mainPanelConfirmationOfSale/smallUnitView/" + c, "UITexture" }))
 		.Concat(new[] { "party0", "party1" }.Select(c => new[] { Contents + "_editParty/" + c, "UIWidget" }))
-		.Concat(new[] { new[] { Contents + "_editParty/templates/_indicatorBotton/sprite", "UISprite" } });
+		.Concat(new[] { new[] { Contents + "_editParty/templates/_indicatorBotton/sprite", "UISprite" } })
+		.Concat(Enumerable.Range(0, 5).Select(i => new[] { Anim + "panel/troopsAnimation/tranTroopsCombine/effect" + i, "UISprite" }))
+		.Concat(new[] { new[] { "GUI_Town/gachaOpen", "GachaOpen" } });
 
 	static IEnumerable<string[]> TroopsNesting => new[] { "elementGrid", "mask", "closeButton", "_button" }.Select(c => new[] { Side + "sortInfo/" + c, Side + "sortInfo/_panel" })
 		.Concat(new[] { "leftButton", "rightButton", "input", "noLabel" }.Select(c => new[] { Contents + "_troopsStatus/" + c, Contents + "_troopsStatus/dbgRoot" }))
 		.Concat(new[] { "viewBackground", "view", "viewTache", "text", "cancel", "forward", "close", "smallUnitView" }
 			.Select(c => new[] { Contents + "_troopsList/" + c, Contents + "_troopsList/mainPanelConfirmationOfSale" }))
 		.Concat(new[] { "pageIndicator/_indicatorBotton", "party0/unitSimpleViewPrefab", "party1/unitSimpleViewPrefab" }   // templates, out of view
-			.Select(c => new[] { Contents + "_editParty/" + c, Contents + "_editParty/templates" }));
+			.Select(c => new[] { Contents + "_editParty/" + c, Contents + "_editParty/templates" }))
+		.Concat(new[] { new[] { Anim + "weaponAnimation", Anim + "panel" }, new[] { Anim + "troopsAnimation", Anim + "panel" },
+			new[] { Anim + "panel/troopsAnimation/uiTroopsCombineResult/_nextTrigger", Anim + "panel/troopsAnimation/uiTroopsCombineResult/_nextObject" },
+			new[] { Anim + "panel/troopsAnimation/guiTroopsCombineFade", Anim } })
+		.Concat(new[] { "_illust", "_raritySprite", "_nameLabel" }.Select(c => new[] { "GUI_Town/gachaOpen/" + c, "GUI_Town/gachaOpen/_root" }));
 
-	const string Contents = "GUI_Town/mainContentController/";
+	const string Contents = "GUI_Town/mainContentController/", Anim = Contents + "createAnimation/";
 
 	static IEnumerable<string[]> TroopsValues => new[] { new[] { Contents + "_troopsList/scrollView", "kgRingScrollView", "_longTapTime", "0.3" },
 		new[] { Contents + "_troopsStatus", "GUI_TownB_TroopsStatus", "_elements", "element0,element1" },
 		new[] { Contents + "_editParty", "GUI_TownB_EditParty", "partyProperties", "party0,party1" },
+		new[] { Anim + "panel/troopsAnimation", "GUI_TownB_TroopsCombineAnimation", "arrTroopsCombineSlot", "tranTroopsCombine/slot0,tranTroopsCombine/slot1,tranTroopsCombine/slot2,tranTroopsCombine/slot3,tranTroopsCombine/slot4" },
+		new[] { Anim + "panel/troopsAnimation", "GUI_TownB_TroopsCombineAnimation", "arrTroopsCombineNewTroopsEffect", "tranTroopsCombine/effect0,tranTroopsCombine/effect1,tranTroopsCombine/effect2,tranTroopsCombine/effect3,tranTroopsCombine/effect4" },
+		new[] { Anim + "panel/troopsAnimation/uiTroopsCombineResult", "GUI_TownB_TroopsCombineResult", "_levelUpTransforms", "_levelUpWindowRoot/levelUp0" },
 		new[] { Contents + "_troopsStatus", "GUI_TownB_TroopsStatus", "_weaponInfo._conditionTags", "_conditionsRoot/conditionTag0,_conditionsRoot/conditionTag1" },
 		new[] { Contents + "_troopsStatus", "GUI_TownB_TroopsStatus", "_weaponInfo._conditions", "_conditionsRoot/condition0,_conditionsRoot/condition1" } };
 
-	static IEnumerable<string> TroopsHidden => new[] { Side + "sortInfo/_panel", Contents + "_troopsStatus/_silhouetteCloser", Contents + "_troopsList/mainPanelConfirmationOfSale",
+	static IEnumerable<string> TroopsHidden => new[] { Side + "sortInfo/_panel", Contents + "_troopsStatus/_silhouetteCloser", Contents + "_troopsList/mainPanelConfirmationOfSale", Anim + "panel", Anim + "panel/troopsAnimation/uiTroopsCombineResult", "GUI_Town/gachaOpen/_root",
 		Contents + "_editParty/templates", Contents + "_editParty/party0/skillInfosWindow", Contents + "_editParty/party1/skillInfosWindow" };
 
 	/// <summary>The scripts every scene's camera holds.</summary>

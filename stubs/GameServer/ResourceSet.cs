@@ -19,7 +19,8 @@ namespace GameServer
 
 		public string ListUrl { get; private set; }
 
-		// Each package (group) "A" and "B" holds the troop image list img_<x>.lst that RexOnlineProc.CheckExpandFile checks, and the file it lists.
+		// Each package (group) "A" and "B" holds the troop image list img_<x>.lst that RexOnlineProc.CheckExpandFile checks, and the file it lists;
+		// "A" holds the troops' images too.
 		public ResourceSet(string baseUrl)
 		{
 			ListUrl = baseUrl + "resList.xml";
@@ -34,6 +35,12 @@ namespace GameServer
 				XElement list = new XElement("list", new XElement("file", new XElement("FileName", imageName), new XElement("FileLengh", image.Length)));
 				AddFile(files, group + ".TroopsImages." + imageName, image, time);
 				AddFile(files, group + ".TroopsImages.img_" + suffix + ".lst", Encoding.UTF8.GetBytes(list.ToString()), time);
+			}
+			// each troop's image, the bundle and its picture GUI_AssetBundle.GetTroopsImg reads as TroopsImages/NO and NO.png
+			foreach (int no in GameApi.TroopNos)
+			{
+				AddFile(files, "A.TroopsImages." + no, MakeBytes(64), time);
+				AddFile(files, "A.TroopsImages." + no + ".png", MakeBytes(64), time);
 			}
 			XElement resList = new XElement("resList", new XAttribute("appversion", "1.0.0"), new XAttribute("resversion", RES_VERSION), new XAttribute("ostype", 2), files);
 			served[new Uri(ListUrl).AbsolutePath] = Encoding.UTF8.GetBytes(resList.ToString());

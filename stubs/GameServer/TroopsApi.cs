@@ -42,6 +42,8 @@ namespace GameServer
 		// the client's master data: troops by number, and the item data's weapons and materials by kind
 		private static readonly JsonElement[] TroopsInfo = Asset("TroopsInformationData").GetProperty("TroopsInformationList").EnumerateArray().ToArray();
 		private static readonly JsonElement ItemData = Asset("ItemData");
+		public static IEnumerable<int> TroopNos => TroopsInfo.Select(t => Int(t, "m_paramInfo", "m_no"));
+
 		private static readonly Dictionary<string, JsonElement[]> ItemTables = new Dictionary<string, JsonElement[]> {
 			["weapon"] = ItemData.GetProperty("equip_params").EnumerateArray().ToArray(),
 			["weaponMaterial"] = ItemData.GetProperty("weapon_materials").EnumerateArray().ToArray(),
@@ -139,8 +141,9 @@ namespace GameServer
 			}
 			else if (section == "offenseParty")
 			{
+				// the store keeps no castle rank, which sets the cost limit: no party is over it
 				list = account.OffenseParty.ConvertAll(party => (object)Obj("partyId", party[0], "leaderUTroopsIdx", party[1],
-					"subUTroopsIdx1", party[2], "subUTroopsIdx2", party[3], "subUTroopsIdx3", party[4], "subUTroopsIdx4", party[5]));
+					"subUTroopsIdx1", party[2], "subUTroopsIdx2", party[3], "subUTroopsIdx3", party[4], "subUTroopsIdx4", party[5], "isCostOver", 0));
 				return Obj("mainPartyNo", account.MainPartyNo, "listCnt", list.Count, "list", list);
 			}
 			else if (account.Items.ContainsKey(section))

@@ -53,7 +53,8 @@ public class UISprite : UIWidget
 	public float fillAmount = 1f;
 	public int spriteIndex;
 	public Material material => atlas != null ? atlas.material : null;
-	public UISpriteData GetAtlasSprite() => atlas != null ? atlas.spriteList.Find(s => s.name == spriteName) : null;
+	// the art is blank: an atlas that lists no sprite of that name holds it blank
+	public UISpriteData GetAtlasSprite() => atlas != null ? atlas.spriteList.Find(s => s.name == spriteName) ?? new UISpriteData { name = spriteName } : null;
 }
 
 public class UITexture : UIWidget

@@ -1055,7 +1055,29 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		//---------------------------------------------------
 		// 兵士の合成API（Troops_Combine.do）
 		//---------------------------------------------------
-		yield return null;
+		yield return Instance.StartCoroutine( Request<Barracks>( () => Barracks.synthTroops( Instance, GetuIdx( baseTroop.Uid, uIdxType.TROOPS ), materials.Select( m => GetuIdx( m.Uid, uIdxType.TROOPS ) ).ToList() ), ( code, result ) => {
+			exception_ReturnParam = code;
+			if( code == 0 )
+			{
+				// 費用を払って素材を手元から消し、強化の前と後のステータスを演出に渡す
+				SynthResult synth = Barracks.getSynthTroopsResult();
+				SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
+				playerData.SetGold( playerData.gold - ShareCombine.Instance.GetCombineRequireGold( baseTroop ) * materials.Count );
+				combineResult_CombineResult = materials.ToArray();
+				ShareTroopsDB.inst.DeleteTroopsData( combineResult_CombineResult );
+				GUI_TownB_TroopsCombineResult.TroopsLevelUpData before = CombineLevelUpData( baseTroop );
+				int skillLevel = baseTroop.SkillLevel, maxLevel = baseTroop.LimitExceedMaxLevel;
+				baseTroop.Level = synth.nowLvl;
+				baseTroop.SkillLevel = synth.spAttackLvl;
+				baseTroop.Exp = synth.exp;
+				baseTroop.LimitExceedCount = synth.limitBreakCnt;
+				combineResult_GrandeResult = synth.synthResult;
+				combineResult_DisRemaining = baseTroop.SkillLevel - skillLevel;
+				combineResult_levelUp = new[] { before, CombineLevelUpData( baseTroop ) };
+				combineResult_CombineLimitBreak = baseTroop.LimitExceedMaxLevel - maxLevel;
+			}
+			is_CombineTroops = false;
+		} ) );
 
 		//! データ更新してきました
 		while( is_CombineTroops )
@@ -1065,6 +1087,13 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 
 		if( doProc != null )
 			doProc( combineResult_CombineResult, ( SUCCESS_GRADE )combineResult_GrandeResult, combineResult_DisRemaining, combineResult_levelUp, combineResult_CombineLimitBreak, ( SERVER_BARRACKS_CODE )exception_ReturnParam, ( SERVER_CODE )exception_ReturnParam );
+	}
+
+	// 合成演出に渡す兵士のステータス
+	private static GUI_TownB_TroopsCombineResult.TroopsLevelUpData CombineLevelUpData( TroopsData troops )
+	{
+		return new GUI_TownB_TroopsCombineResult.TroopsLevelUpData( troops.Level.ToString(), troops.SkillLevel.ToString(), troops.AttackWithWeapon.ToString(),
+			troops.TownSortieGauge.ToString(), troops.Exp, troops.Exp, ShareTroopsDB.inst.GetTotalExpRequireNextLevelUp( troops.Level, troops.No, troops.LimitExceedCount ) );
 	}
 
 	// 兵士進化
