@@ -133,7 +133,9 @@ public class GameHost
 		["factorySubMenu/GUI_TownB_LevelUpButton_Defence"] = "DefenseLevelUp", ["factorySubMenu/GUI_TownB_ResearchButton_Plant"] = "Dismantle",
 		["_troopsList/scrollView"] = "scrollView", ["_troopsList/smallUnitView"] = "smallUnitView", ["party0/unitSimpleViewPrefab"] = "unitSimpleViewPrefab",
 		["party1/unitSimpleViewPrefab"] = "unitSimpleViewPrefab", ["party1/skillInfosWindow"] = "skillInfosWindow", ["troopsAnimation/guiTroopsCombineFade"] = "guiTroopsCombineFade",
-		["gachaOpen/_fade"] = "_fade",
+		["gachaOpen/_fade"] = "_fade", ["_itemList/ringScrollView"] = "ringScrollView", ["_itemList/sellNumPanel.root"] = "sellNumWindow",
+		["_itemList/sellConfirmPanel.root"] = "sellConfirmWindow", ["_itemList/sellNumPanel.btOk"] = "btSellNumOk", ["_itemList/sellNumPanel.btClose"] = "btSellNumClose",
+		["_itemList/sellNumPanel.infoPanelRoot"] = "sellNumInfoRoot", ["_equipmentWeapon/itemView"] = "itemView", ["weaponAnimation/_fade"] = "_fade", ["_side/tabInfo"] = "tabInfo",
 	};
 
 	/// <summary>Objects each scene or prefab saves hidden (paths from a root), shown by the game when their time comes.</summary>
@@ -168,7 +170,11 @@ public class GameHost
 		.Concat(new[] { "party0", "party1" }.Select(c => new[] { Contents + "_editParty/" + c, "UIWidget" }))
 		.Concat(new[] { new[] { Contents + "_editParty/templates/_indicatorBotton/sprite", "UISprite" } })
 		.Concat(Enumerable.Range(0, 5).Select(i => new[] { Anim + "panel/troopsAnimation/tranTroopsCombine/effect" + i, "UISprite" }))
-		.Concat(new[] { new[] { "GUI_Town/gachaOpen", "GachaOpen" } });
+		.Concat(new[] { new[] { "GUI_Town/gachaOpen", "GachaOpen" } })
+		.Concat(new[] { "EquipmentButton", "ProductionButton" }.Select(c => new[] { Contents + "_weaponCombine/" + c, "UIButton" }))
+		.Concat(new[] { new[] { Contents + "_itemList/templates/prefabInfoPanel/info", "GUI_TownB_ItemInfoViewS" } })
+		.Concat(new[] { "LeftAlignLabel:UILabel", "RightAlignLabel:UILabel", "selected:UISprite" }.Select(c => c.Split(':'))
+			.Select(c => new[] { Side + "tabInfo/templates/tabButtonPrefab/" + c[0], c[1] }));
 
 	static IEnumerable<string[]> TroopsNesting => new[] { "elementGrid", "mask", "closeButton", "_button" }.Select(c => new[] { Side + "sortInfo/" + c, Side + "sortInfo/_panel" })
 		.Concat(new[] { "leftButton", "rightButton", "input", "noLabel" }.Select(c => new[] { Contents + "_troopsStatus/" + c, Contents + "_troopsStatus/dbgRoot" }))
@@ -179,7 +185,15 @@ public class GameHost
 		.Concat(new[] { new[] { Anim + "weaponAnimation", Anim + "panel" }, new[] { Anim + "troopsAnimation", Anim + "panel" },
 			new[] { Anim + "panel/troopsAnimation/uiTroopsCombineResult/_nextTrigger", Anim + "panel/troopsAnimation/uiTroopsCombineResult/_nextObject" },
 			new[] { Anim + "panel/troopsAnimation/guiTroopsCombineFade", Anim } })
-		.Concat(new[] { "_illust", "_raritySprite", "_nameLabel" }.Select(c => new[] { "GUI_Town/gachaOpen/" + c, "GUI_Town/gachaOpen/_root" }));
+		.Concat(new[] { "_illust", "_raritySprite", "_nameLabel" }.Select(c => new[] { "GUI_Town/gachaOpen/" + c, "GUI_Town/gachaOpen/_root" }))
+		.Concat(new[] { "panel:emptyArea,btClose,btGuardian,btMaterial", "templates:prefabInfoPanel",
+			"sellNumWindow:numSlider,btDecreaseNum,btIncreaseNum,btSellNumClose,btCancel,btSellNumOk,sellNumLabel,numLabel,sellGoldLabel,sellNumInfoRoot",
+			"sellConfirmWindow:btBack,btOk,btSell,windowSprite_,msgLabel,infoPanelRoot" }.Select(n => n.Split(':'))
+			.SelectMany(n => n[1].Split(',').Select(c => new[] { Contents + "_itemList/" + c, Contents + "_itemList/" + n[0] })))
+		.Concat(new[] { new[] { Contents + "_itemList/ringScrollView/_widget", Contents + "_itemList/ringScrollView/templates" },
+			new[] { Contents + "_equipmentWeapon/itemView", Contents + "_equipmentWeapon/templates" },
+			new[] { Anim + "panel/weaponAnimation/_itemSimpleViewPrefab", Anim + "panel/weaponAnimation/templates" }, new[] { Anim + "panel/weaponAnimation/_fade", Anim },
+			new[] { Side + "tabInfo/tabButtonPrefab", Side + "tabInfo/templates" } });
 
 	const string Contents = "GUI_Town/mainContentController/", Anim = Contents + "createAnimation/";
 
@@ -189,10 +203,15 @@ public class GameHost
 		new[] { Anim + "panel/troopsAnimation", "GUI_TownB_TroopsCombineAnimation", "arrTroopsCombineSlot", "tranTroopsCombine/slot0,tranTroopsCombine/slot1,tranTroopsCombine/slot2,tranTroopsCombine/slot3,tranTroopsCombine/slot4" },
 		new[] { Anim + "panel/troopsAnimation", "GUI_TownB_TroopsCombineAnimation", "arrTroopsCombineNewTroopsEffect", "tranTroopsCombine/effect0,tranTroopsCombine/effect1,tranTroopsCombine/effect2,tranTroopsCombine/effect3,tranTroopsCombine/effect4" },
 		new[] { Anim + "panel/troopsAnimation/uiTroopsCombineResult", "GUI_TownB_TroopsCombineResult", "_levelUpTransforms", "_levelUpWindowRoot/levelUp0" },
+		new[] { Contents + "_itemList/ringScrollView/templates/_widget", "GUI_TownB_ItemSimpleView", "ࠒ", "ࡺ/condition0,ࡺ/condition1" },
+		new[] { Contents + "_equipmentWeapon/templates/itemView", "GUI_TownB_ItemSimpleView", "ࠒ", "ࡺ/condition0,ࡺ/condition1" },
+		new[] { Anim + "panel/weaponAnimation/templates/_itemSimpleViewPrefab", "GUI_TownB_ItemSimpleView", "ࠒ", "ࡺ/condition0,ࡺ/condition1" },
+		new[] { Anim + "panel/weaponAnimation", "GUI_TownB_WeaponCombineAnimation", "_matItemViews", string.Join(",", Enumerable.Range(0, 6).Select(i => "_animationParent/mat" + i)) },
 		new[] { Contents + "_troopsStatus", "GUI_TownB_TroopsStatus", "_weaponInfo._conditionTags", "_conditionsRoot/conditionTag0,_conditionsRoot/conditionTag1" },
 		new[] { Contents + "_troopsStatus", "GUI_TownB_TroopsStatus", "_weaponInfo._conditions", "_conditionsRoot/condition0,_conditionsRoot/condition1" } };
 
-	static IEnumerable<string> TroopsHidden => new[] { Side + "sortInfo/_panel", Contents + "_troopsStatus/_silhouetteCloser", Contents + "_troopsList/mainPanelConfirmationOfSale", Anim + "panel", Anim + "panel/troopsAnimation/uiTroopsCombineResult", "GUI_Town/gachaOpen/_root",
+	static IEnumerable<string> TroopsHidden => new[] { Side + "sortInfo/_panel", Contents + "_troopsStatus/_silhouetteCloser", Contents + "_troopsList/mainPanelConfirmationOfSale", Anim + "panel", Anim + "panel/troopsAnimation/uiTroopsCombineResult", "GUI_Town/gachaOpen/_root", Contents + "_itemList/templates", Contents + "_itemList/ringScrollView/templates", Contents + "_equipmentWeapon/templates", Anim + "panel/weaponAnimation/templates", Side + "tabInfo/templates",
+		Contents + "_itemList/sellNumWindow", Contents + "_itemList/sellConfirmWindow",
 		Contents + "_editParty/templates", Contents + "_editParty/party0/skillInfosWindow", Contents + "_editParty/party1/skillInfosWindow" };
 
 	/// <summary>The scripts every scene's camera holds.</summary>

@@ -349,7 +349,7 @@ namespace GameServer
 			int[] materials = weapon.Value.GetProperty("MaterialNos").EnumerateArray().Select(m => m.GetInt32()).Where(m => Item("weaponMaterial", m) != null).ToArray();
 			int level = Int(weapon.Value, "BarrackLevel"), gold = Int(weapon.Value, "ProductGold");
 			int code = level < 0 || level > account.BarracksLvl || Int(weapon.Value, "BaseWeaponNo") != 0 ? 130604
-				: materials.Any(m => Held(account, "weaponMaterial", m) == 0) ? 130603 : account.Gold < gold ? 130601 : 0;
+				: materials.GroupBy(m => m).Any(g => Held(account, "weaponMaterial", g.Key) < g.Count()) ? 130603 : account.Gold < gold ? 130601 : 0;
 			if (code != 0)
 			{
 				return Answer(code);

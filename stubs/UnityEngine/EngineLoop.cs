@@ -234,10 +234,11 @@ namespace UnityEngine
 		// script type serves the references of other owners (an owner's own fields of one type each get their own object).
 		internal static readonly Dictionary<Type, Component> sceneScripts = new Dictionary<Type, Component>();
 
-		/// <summary>Fields a scene binds to an object of their own it holds under that name: "PARENT/FIELD", then the object's name.</summary>
+		/// <summary>Fields a scene binds to an object of their own it holds under that name: "PARENT/FIELD" (a field of a serialized
+		/// class the script holds also "PARENT/CLASSFIELD.FIELD", which wins), then the object's name.</summary>
 		public static readonly Dictionary<string, string> sameObjects = new Dictionary<string, string>();
 
-		static void FillFields(object o, Transform parent)
+		static void FillFields(object o, Transform parent, string classField = null)
 		{
 			HashSet<Type> own = new HashSet<Type>();
 			for (Type t = o.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
@@ -248,6 +249,7 @@ namespace UnityEngine
 					bool gameScript = typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly != typeof(MonoBehaviour).Assembly;
 					bool first = own.Add(ft);
 					string key = parent.name + "/" + f.Name;
+					if (classField != null && sameObjects.ContainsKey(parent.name + "/" + classField + "." + f.Name)) key = parent.name + "/" + classField + "." + f.Name;
 					if (gameScript && (first || filling.Contains(ft)) && !sameObjects.ContainsKey(key) && sceneScripts.TryGetValue(ft, out Component shared) && !shared.destroyed)
 						f.SetValue(o, shared);
 					else if (filling.Contains(ft)) continue;
@@ -268,7 +270,7 @@ namespace UnityEngine
 						object v = Activator.CreateInstance(ft, true);
 						f.SetValue(o, v);
 						if (filling.Add(ft))
-							try { FillFields(v, parent); }
+							try { FillFields(v, parent, f.Name); }
 							finally { filling.Remove(ft); }
 					}
 				}

@@ -211,6 +211,12 @@ namespace UnityEngine
 					for (Type t = c.GetType(); t != typeof(Component); t = t.BaseType)
 						foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 							if (f.GetValue(c) is Object r && map.TryGetValue(r, out Object nr)) f.SetValue(c, nr);
+							else if (f.GetValue(c) is Object[] a && a.Any(e => e != null && map.ContainsKey(e)))   // an array of them too, as Unity serializes it
+							{
+								Array elements = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
+								for (int i = 0; i < a.Length; i++) elements.SetValue(a[i] != null && map.TryGetValue(a[i], out Object ne) ? ne : a[i], i);
+								f.SetValue(c, elements);
+							}
 			EngineLoop.Build(() =>
 			{
 				foreach (GameObject go in copy.SelfAndDescendants().ToArray())

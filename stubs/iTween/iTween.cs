@@ -1,5 +1,6 @@
 // Stand-in for the iTween animation plug-in: ValueTo, MoveTo and ScaleTo reach their end values over their time on the
-// frame loop (ShakePosition shakes by its amount and comes back), sending "onupdate" each frame and "oncomplete" at the end.
+// frame loop (ShakePosition shakes by its amount and comes back), sending "onupdate" each frame and "oncomplete" at the end (a
+// method's name, or an Action to call).
 using System.Collections;
 using UnityEngine;
 
@@ -83,6 +84,7 @@ public class iTween : MonoBehaviour
 
 	void Send(string key, string targetKey, object value)
 	{
+		if (args[key] is System.Action action) action();   // a callback given as an Action, as this project's iTween takes it
 		if (!(args[key] is string method)) return;
 		GameObject target = args[targetKey] as GameObject ?? gameObject;
 		target.SendMessage(method, value, SendMessageOptions.DontRequireReceiver);

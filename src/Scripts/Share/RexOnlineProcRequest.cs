@@ -464,12 +464,15 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             yield break;
         }
 
-        // 素材を使う
+        // 素材とゴールドを使い、できた武具を倉庫に入れる
         GenWeaponResult genResult = Barracks.getGenWeaponResult();
         SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
         ShareItemDB.Instance.useWeaponMaterialOfRecipe(recipeNo);
+        playerData.SetGold(playerData.gold - ShareItemDB.Instance.GetWeaponRecipeInfoByNo(recipeNo).getPoint);
+        WeaponParameterInformation weapon = ShareItemDB.Instance.GetWeaponParamInfoByNo(genResult.weaponNo);
+        ShareItemDB.Instance.IncrementWeaponStore(weapon);
 
-        callback(ShareItemDB.Instance.GetWeaponParamInfoByNo(genResult.weaponNo), (SUCCESS_GRADE)genResult.successType, SERVER_BARRACKS_CODE.OK, serverResult);
+        callback(weapon, (SUCCESS_GRADE)genResult.successType, SERVER_BARRACKS_CODE.OK, serverResult);
     }
 
     // 錬成した武具素材の受け取り
