@@ -10,7 +10,7 @@ using Xunit;
 using static WebApiTests;
 
 /// <summary>The game from its start, as a user drives it through the host example's commands, one device start a process.</summary>
-public class StartTests : IDisposable
+public partial class StartTests : IDisposable
 {
 	readonly server::GameServer.Server srv = new server::GameServer.Server();
 	readonly string dir = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
@@ -93,7 +93,7 @@ public class StartTests : IDisposable
 	}
 
 	// A new game on this device whose account is then set up beside the game (name, areas, first setup).
-	void NewTownAccount()
+	MonoBehaviour NewTownAccount()
 	{
 		MonoBehaviour mb = NewAccountLoggedInBeside();
 		foreach (Action setup in new Action[] { () => User.setName(mb, "Alice"), () => User.setHomeTown(mb, 1), () => User.setlivingArea(mb, 2), () => User.makeUserInit(mb) })
@@ -101,6 +101,7 @@ public class StartTests : IDisposable
 			setup();
 			Wait(User.isDone);
 		}
+		return mb;
 	}
 
 	// A set-up account's next start: the data repair download, then the title again and on to the town, up to its notice.

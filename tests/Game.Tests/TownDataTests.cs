@@ -17,7 +17,7 @@ public class TownDataTests : IDisposable
 	public void Dispose() => srv.Stop();
 
 	// A new account logged in with its town founded, and the object the town's requests run on.
-	static void LoggedIn(string baseUrl)
+	internal static void LoggedIn(string baseUrl)
 	{
 		MonoBehaviour mb = Start(baseUrl);
 		EngineLoop.CreateSceneObject<RexOnlineProc>();
@@ -29,7 +29,7 @@ public class TownDataTests : IDisposable
 	}
 
 	// The town's chkGeneric, as its first entry sends it
-	static void CheckIn()
+	internal static void CheckIn()
 	{
 		bool checkedIn = false;
 		RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.SetupPlayerProperties(code => checkedIn = code == Share.SERVER_CODE.OK));
