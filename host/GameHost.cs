@@ -74,7 +74,7 @@ public class GameHost
 			.Concat(new[] { "label0", "label1" }.Select(l => new[] { "GUI_Town/_info/" + l, "UILabel" }))
 			.Concat(new[] { new[] { "GUI_Town/mainContentController/_side/sortInfo/_button/label", "UILabel" } })
 			.Concat(new[] { "_acception", "_view", "_search" }.Select(b => new[] { "GUI_Town/mainContentController/_friend/" + b, "UIButton" }))
-			.Concat(TownButtons("otherMenu/grid", OtherMenu).Select(b => new[] { b, "GUI_TownB_OtherMenuInfo" })).ToArray(),
+			.Concat(TownButtons("otherMenu/grid", OtherMenu).Select(b => new[] { b, "GUI_TownB_OtherMenuInfo" })).Concat(TroopsChildren).ToArray(),
 	};
 
 	/// <summary>Serialized values a scene or prefab sets (path from a root, empty for a prefab's root; script, field or
@@ -89,7 +89,7 @@ public class GameHost
 			new[] { "GUI_Town/otherMenu/grid/02_JewelCheck", "GUI_TownB_OtherMenuInfo", "m_type", "jewel" },
 			new[] { "GUI_Town/otherMenu/grid/07_Campaign", "GUI_TownB_OtherMenuInfo", "m_type", "campain" },
 			new[] { "GUI_Town/otherMenu/grid/10_Option", "GUI_TownB_OtherMenuInfo", "m_type", "oprion" } }
-			.Concat(new[] { "_acception", "_view", "_search" }.Select(b => new[] { "GUI_Town/mainContentController/_friend", "GUI_TownB_Friend", "_buttons." + b + "._button", b })).ToArray(),
+			.Concat(new[] { "_acception", "_view", "_search" }.Select(b => new[] { "GUI_Town/mainContentController/_friend", "GUI_TownB_Friend", "_buttons." + b + "._button", b })).Concat(TroopsValues).ToArray(),
 	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[][]>("Models/2D/" + npc, new[] {   // a blank one-frame sprite
 		new[] { "", "SprAnimControlTown", "motionNameTable", "Action01" }, new[] { "", "SprAnimControlTown", "motionTotalTime", "1" },
 		new[] { "", "SprAnimControlTown", "spriteInfo", "Models/2D/NpcSpriteInfo" } })))
@@ -121,7 +121,7 @@ public class GameHost
 			.Concat(new[] { "BarracksMenu:m_MaxLevel", "PlantMenu:m_MaxLevel2", "DefenceMenu:m_MaxLevel3" }.Select(n => n.Split(':'))
 				.Select(n => new[] { "GUI_Town/factorySubMenu/" + n[1], "GUI_Town/factorySubMenu/GUI_TownB_" + n[0] }))
 			.Concat(new[] { "m_dummy", "m_recieveLabel", "m_materialSprite", "m_materialLabel", "m_jewelLabel", "m_timeRemainLabel", "m_closeButton", "m_buyButton" }
-				.Select(c => new[] { "GUI_Town/peddlerWindow/" + c, "GUI_Town/peddlerWindow/m_window" })).ToArray(),
+				.Select(c => new[] { "GUI_Town/peddlerWindow/" + c, "GUI_Town/peddlerWindow/m_window" })).Concat(TroopsNesting).ToArray(),
 		["Title"] = AlertNesting.Concat(new[] {
 			new[] { "GameTitle/m_confirmAgree/_btOk", "GameTitle/m_confirmAgree/_root" }, new[] { "GameTitle/m_confirmAgree/_btCancel", "GameTitle/m_confirmAgree/_root" },
 			new[] { "GameTitle/m_confirmAgree/_btClose", "GameTitle/m_confirmAgree/_root" }, new[] { "GameTitle/m_confirmAgree/_emptyArea", "GameTitle/m_confirmAgree/_root" },
@@ -141,6 +141,11 @@ public class GameHost
 		["factorySubMenu/GUI_TownB_LevelUpButton_Barracks"] = "BarracksLevelUp", ["factorySubMenu/GUI_TownB_LevelUpButton_Plant"] = "PlantLevelUp",
 		["factorySubMenu/GUI_TownB_LevelUpButton_Defence"] = "DefenseLevelUp", ["factorySubMenu/GUI_TownB_ResearchButton_Plant"] = "Dismantle",
 		["_inbox/m_Scroll"] = "m_Scroll", ["_friend/_ringScrollView"] = "_ringScrollView", ["m_MsgBody/m_htmlView"] = "m_htmlView",
+		["_troopsList/scrollView"] = "scrollView", ["_troopsList/smallUnitView"] = "smallUnitView", ["party0/unitSimpleViewPrefab"] = "unitSimpleViewPrefab",
+		["party1/unitSimpleViewPrefab"] = "unitSimpleViewPrefab", ["party1/skillInfosWindow"] = "skillInfosWindow", ["troopsAnimation/guiTroopsCombineFade"] = "guiTroopsCombineFade",
+		["gachaOpen/_fade"] = "_fade", ["_itemList/ringScrollView"] = "ringScrollView", ["_itemList/sellNumPanel.root"] = "sellNumWindow",
+		["_itemList/sellConfirmPanel.root"] = "sellConfirmWindow", ["_itemList/sellNumPanel.btOk"] = "btSellNumOk", ["_itemList/sellNumPanel.btClose"] = "btSellNumClose",
+		["_itemList/sellNumPanel.infoPanelRoot"] = "sellNumInfoRoot", ["_equipmentWeapon/itemView"] = "itemView", ["weaponAnimation/_fade"] = "_fade", ["_side/tabInfo"] = "tabInfo",
 	};
 
 	/// <summary>Objects each scene or prefab saves hidden (paths from a root), shown by the game when their time comes.</summary>
@@ -158,7 +163,7 @@ public class GameHost
 			.Concat(Under("GUI_Town/factorySubMenu/GUI_TownB_DefenceMenu", "GUI_TownB_ProgressButton_Defence"))
 			.Concat(Under("GUI_Town/mainContentController/_inbox/m_MsgBody", "m_window", "m_backgorundWindow")).Concat(Under("GUI_Town/mainContentController/_side/sortInfo", "_panel"))
 			.Concat(Under("GUI_Town/alertWindowEx", typeof(GUI_TownB_AlertWindowEx.Contents).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-				.Select(f => f.Name).ToArray())).ToArray(),
+				.Select(f => f.Name).ToArray())).Concat(TroopsHidden).ToArray(),
 		["Tutorial/GUI_Tutorial_Prefab"] = new[] { "_userNameInputWindow", "_userNameErrorWindow", "_confirmDownloadWindow", "_settingPushAlertWindow",
 			"_settingBirthplaceWindow", "_settingCurrentplaceWindow", "_confirmStartTutorialWindow", "_reConfirmStartTutorialWindow", "_howStartTutorialWindow",
 			"_battleEndDecisionWindow", "_elementDiagramWindow", "_damageInfoWindow", "_rarityInfoWindow", "_spSkillInfoWindow", "_troopsTypeInfoWindow",
@@ -166,6 +171,59 @@ public class GameHost
 	};
 
 	static IEnumerable<string> Under(string parent, params string[] children) => children.Select(c => parent + "/" + c);
+
+	// The troop and item screens (the main contents and their side panel): objects no field names, nesting and hidden objects
+	const string Side = "GUI_Town/mainContentController/_side/";
+
+
+	static IEnumerable<string[]> TroopsChildren => new[] { "sortInfo/_panel/_button/label", "sortInfo/button/label" }.Select(c => new[] { Side + c, "UILabel" })
+		.Concat(new[] { "rare", "type", "element" }.Select(c => new[] { Contents + "_troopsList/mainPanelConfirmationOfSale/smallUnitView/" + c, "UITexture" }))
+		.Concat(new[] { "party0", "party1" }.Select(c => new[] { Contents + "_editParty/" + c, "UIWidget" }))
+		.Concat(new[] { new[] { Contents + "_editParty/templates/_indicatorBotton/sprite", "UISprite" } })
+		.Concat(Enumerable.Range(0, 5).Select(i => new[] { Anim + "panel/troopsAnimation/tranTroopsCombine/effect" + i, "UISprite" }))
+		.Concat(new[] { new[] { "GUI_Town/gachaOpen", "GachaOpen" } })
+		.Concat(new[] { "EquipmentButton", "ProductionButton" }.Select(c => new[] { Contents + "_weaponCombine/" + c, "UIButton" }))
+		.Concat(new[] { new[] { Contents + "_itemList/templates/prefabInfoPanel/info", "GUI_TownB_ItemInfoViewS" } })
+		.Concat(new[] { "LeftAlignLabel:UILabel", "RightAlignLabel:UILabel", "selected:UISprite" }.Select(c => c.Split(':'))
+			.Select(c => new[] { Side + "tabInfo/templates/tabButtonPrefab/" + c[0], c[1] }));
+
+	static IEnumerable<string[]> TroopsNesting => new[] { "elementGrid", "mask", "closeButton", "_button" }.Select(c => new[] { Side + "sortInfo/" + c, Side + "sortInfo/_panel" })
+		.Concat(new[] { "leftButton", "rightButton", "input", "noLabel" }.Select(c => new[] { Contents + "_troopsStatus/" + c, Contents + "_troopsStatus/dbgRoot" }))
+		.Concat(new[] { "viewBackground", "view", "viewTache", "text", "cancel", "forward", "close", "smallUnitView" }
+			.Select(c => new[] { Contents + "_troopsList/" + c, Contents + "_troopsList/mainPanelConfirmationOfSale" }))
+		.Concat(new[] { "pageIndicator/_indicatorBotton", "party0/unitSimpleViewPrefab", "party1/unitSimpleViewPrefab" }   // templates, out of view
+			.Select(c => new[] { Contents + "_editParty/" + c, Contents + "_editParty/templates" }))
+		.Concat(new[] { new[] { Anim + "weaponAnimation", Anim + "panel" }, new[] { Anim + "troopsAnimation", Anim + "panel" },
+			new[] { Anim + "panel/troopsAnimation/uiTroopsCombineResult/_nextTrigger", Anim + "panel/troopsAnimation/uiTroopsCombineResult/_nextObject" },
+			new[] { Anim + "panel/troopsAnimation/guiTroopsCombineFade", Anim } })
+		.Concat(new[] { "_illust", "_raritySprite", "_nameLabel" }.Select(c => new[] { "GUI_Town/gachaOpen/" + c, "GUI_Town/gachaOpen/_root" }))
+		.Concat(new[] { "panel:emptyArea,btClose,btGuardian,btMaterial", "templates:prefabInfoPanel",
+			"sellNumWindow:numSlider,btDecreaseNum,btIncreaseNum,btSellNumClose,btCancel,btSellNumOk,sellNumLabel,numLabel,sellGoldLabel,sellNumInfoRoot",
+			"sellConfirmWindow:btBack,btOk,btSell,windowSprite_,msgLabel,infoPanelRoot" }.Select(n => n.Split(':'))
+			.SelectMany(n => n[1].Split(',').Select(c => new[] { Contents + "_itemList/" + c, Contents + "_itemList/" + n[0] })))
+		.Concat(new[] { new[] { Contents + "_itemList/ringScrollView/_widget", Contents + "_itemList/ringScrollView/templates" },
+			new[] { Contents + "_equipmentWeapon/itemView", Contents + "_equipmentWeapon/templates" },
+			new[] { Anim + "panel/weaponAnimation/_itemSimpleViewPrefab", Anim + "panel/weaponAnimation/templates" }, new[] { Anim + "panel/weaponAnimation/_fade", Anim },
+			new[] { Side + "tabInfo/tabButtonPrefab", Side + "tabInfo/templates" } });
+
+	const string Contents = "GUI_Town/mainContentController/", Anim = Contents + "createAnimation/";
+
+	static IEnumerable<string[]> TroopsValues => new[] { new[] { Contents + "_troopsList/scrollView", "kgRingScrollView", "_longTapTime", "0.3" },
+		new[] { Contents + "_troopsStatus", "GUI_TownB_TroopsStatus", "_elements", "element0,element1" },
+		new[] { Contents + "_editParty", "GUI_TownB_EditParty", "partyProperties", "party0,party1" },
+		new[] { Anim + "panel/troopsAnimation", "GUI_TownB_TroopsCombineAnimation", "arrTroopsCombineSlot", "tranTroopsCombine/slot0,tranTroopsCombine/slot1,tranTroopsCombine/slot2,tranTroopsCombine/slot3,tranTroopsCombine/slot4" },
+		new[] { Anim + "panel/troopsAnimation", "GUI_TownB_TroopsCombineAnimation", "arrTroopsCombineNewTroopsEffect", "tranTroopsCombine/effect0,tranTroopsCombine/effect1,tranTroopsCombine/effect2,tranTroopsCombine/effect3,tranTroopsCombine/effect4" },
+		new[] { Anim + "panel/troopsAnimation/uiTroopsCombineResult", "GUI_TownB_TroopsCombineResult", "_levelUpTransforms", "_levelUpWindowRoot/levelUp0" },
+		new[] { Contents + "_itemList/ringScrollView/templates/_widget", "GUI_TownB_ItemSimpleView", "ࠒ", "ࡺ/condition0,ࡺ/condition1" },
+		new[] { Contents + "_equipmentWeapon/templates/itemView", "GUI_TownB_ItemSimpleView", "ࠒ", "ࡺ/condition0,ࡺ/condition1" },
+		new[] { Anim + "panel/weaponAnimation/templates/_itemSimpleViewPrefab", "GUI_TownB_ItemSimpleView", "ࠒ", "ࡺ/condition0,ࡺ/condition1" },
+		new[] { Anim + "panel/weaponAnimation", "GUI_TownB_WeaponCombineAnimation", "_matItemViews", string.Join(",", Enumerable.Range(0, 6).Select(i => "_animationParent/mat" + i)) },
+		new[] { Contents + "_troopsStatus", "GUI_TownB_TroopsStatus", "_weaponInfo._conditionTags", "_conditionsRoot/conditionTag0,_conditionsRoot/conditionTag1" },
+		new[] { Contents + "_troopsStatus", "GUI_TownB_TroopsStatus", "_weaponInfo._conditions", "_conditionsRoot/condition0,_conditionsRoot/condition1" } };
+
+	static IEnumerable<string> TroopsHidden => new[] { Side + "sortInfo/_panel", Contents + "_troopsStatus/_silhouetteCloser", Contents + "_troopsList/mainPanelConfirmationOfSale", Anim + "panel", Anim + "panel/troopsAnimation/uiTroopsCombineResult", "GUI_Town/gachaOpen/_root", Contents + "_itemList/templates", Contents + "_itemList/ringScrollView/templates", Contents + "_equipmentWeapon/templates", Anim + "panel/weaponAnimation/templates", Side + "tabInfo/templates",
+		Contents + "_itemList/sellNumWindow", Contents + "_itemList/sellConfirmWindow",
+		Contents + "_editParty/templates", Contents + "_editParty/party0/skillInfosWindow", Contents + "_editParty/party1/skillInfosWindow" };
 
 	/// <summary>The scripts every scene's camera holds.</summary>
 	static readonly string[] CameraScripts = { "Camera", "UICamera", "Fade" };
@@ -206,17 +264,23 @@ public class GameHost
 				UnityEngine.Object.DestroyImmediate(v as GameObject ?? ((Component)v).gameObject);
 				f.SetValue(c, null);
 			}
-		if (Nesting.TryGetValue(scene, out string[][] nesting))
-			foreach (string[] pair in nesting) ScenePath(pair[0])?.SetParent(ScenePath(pair[1]), false);
+		Nesting.TryGetValue(scene, out string[][] nesting);
+		Nest(nesting);
 		if (Children.TryGetValue(scene, out string[][] children))
 			foreach (string[] c in children)
 				foreach (string script in c.Skip(1)) Holding(Held(null, c[0]), FindScript(script));
 		if (Values.TryGetValue(scene, out string[][] values))
 			foreach (string[] v in values) SetValue(ScenePath(v[0]), v[1], v[2], v[3]);
+		Nest(nesting);   // what the scripts the values add hold
 		if (Buttons.TryGetValue(scene, out string[][] buttons))
 			foreach (string[] b in buttons) Wire(Held(null, b[0]), b[1], b.Length > 2 ? ScenePath(b[2]) : null);
 		if (Hidden.TryGetValue(scene, out string[] hidden))
 			foreach (string path in hidden) ScenePath(path)?.gameObject.SetActive(false);
+	}
+
+	static void Nest(string[][] nesting)
+	{
+		foreach (string[] pair in nesting ?? new string[0][]) ScenePath(pair[0])?.SetParent(Held(null, pair[1]), false);
 	}
 
 	static Transform ScenePath(string path)
@@ -321,14 +385,17 @@ public class GameHost
 	/// <summary>A touch on the active button of that name: NGUI sends it OnPress and OnClick; or on the active 3D object of
 	/// that name: "Fire1" pressed for two frames at its place on the screen. False if there is none, or if touches don't
 	/// reach the UI now.</summary>
-	public bool Tap(string name)
+	public bool Tap(string name) => Hold(name, 0f);
+
+	/// <summary>A touch held for the given seconds (a long press), as <see cref="Tap"/>; a row of a scroll list (kgRingScrollView) is
+	/// touched on its list's touch area at the row's place, where the list finds it (UICamera.lastHit).</summary>
+	public bool Hold(string name, float seconds)
 	{
 		GameObject go = Tappable().FirstOrDefault(g => g.name == name);
-		// a row of a list: the touch lands on the list's touch area, at the row's point
-		Transform row = go == null ? UnityEngine.Object.FindObjectsOfType<kgRingScrollView>().Select(l => l.wigetsContainer.transform.Find(name)).FirstOrDefault(r => r != null && r.gameObject.activeSelf) : null;
+		GameObject row = Rows().FirstOrDefault(r => r.name == name);
 		if (row != null)
 		{
-			UICamera.lastHit.point = row.position;
+			UICamera.lastHit.point = row.transform.position;
 			go = row.GetComponentInParent<kgRingScrollView>().touchRect.gameObject;
 		}
 		Collider model = go == null ? ActiveObjects().Where(g => g.name == name).SelectMany(g => g.GetComponentsInChildren<Collider>()).FirstOrDefault() : null;
@@ -343,6 +410,7 @@ public class GameHost
 		}
 		if (go == null || !InputEnabled) return false;
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		EngineLoop.Run(seconds);
 		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		EngineLoop.Frame();
@@ -365,7 +433,10 @@ public class GameHost
 
 	static IEnumerable<GameObject> Tappable() => ActiveObjects().Where(g =>
 		g.GetComponents<UIButton>().Any(b => b.isEnabled) || g.GetComponents<UIEventListener>().Any(l => l.onClick != null)
-		|| g.GetComponents<UIEventTrigger>().Any(t => t.onClick.Count > 0));
+		|| g.GetComponents<UIEventTrigger>().Any(t => t.onClick.Count > 0) || g.GetComponents<kgUIEventListener>().Any(l => l.enabled)).Concat(Rows());
+
+	static IEnumerable<GameObject> Rows() => UnityEngine.Object.FindObjectsOfType<kgRingScrollView>()
+		.SelectMany(l => l.wigetsContainer.GetComponentsInChildren<Transform>().Where(t => t.parent == l.wigetsContainer.transform).Select(t => t.gameObject));
 
 	/// <summary>The screen as text: under each active root, the active labels' texts and the active buttons' names.</summary>
 	public string Screen()
