@@ -131,11 +131,12 @@ public class GameHost
 		["GUI_Town/worldMap"] = "worldMapClass", ["fullHtmlWindow/mWindow"] = "mWindow",
 		["factorySubMenu/GUI_TownB_LevelUpButton_Barracks"] = "BarracksLevelUp", ["factorySubMenu/GUI_TownB_LevelUpButton_Plant"] = "PlantLevelUp",
 		["factorySubMenu/GUI_TownB_LevelUpButton_Defence"] = "DefenseLevelUp", ["factorySubMenu/GUI_TownB_ResearchButton_Plant"] = "Dismantle",
-		["_troopsList/scrollView"] = "scrollView", ["_troopsList/smallUnitView"] = "smallUnitView", ["party0/unitSimpleViewPrefab"] = "unitSimpleViewPrefab",
-		["party1/unitSimpleViewPrefab"] = "unitSimpleViewPrefab", ["party1/skillInfosWindow"] = "skillInfosWindow", ["troopsAnimation/guiTroopsCombineFade"] = "guiTroopsCombineFade",
-		["gachaOpen/_fade"] = "_fade", ["_itemList/ringScrollView"] = "ringScrollView", ["_itemList/sellNumPanel.root"] = "sellNumWindow",
-		["_itemList/sellConfirmPanel.root"] = "sellConfirmWindow", ["_itemList/sellNumPanel.btOk"] = "btSellNumOk", ["_itemList/sellNumPanel.btClose"] = "btSellNumClose",
-		["_itemList/sellNumPanel.infoPanelRoot"] = "sellNumInfoRoot", ["_equipmentWeapon/itemView"] = "itemView", ["weaponAnimation/_fade"] = "_fade", ["_side/tabInfo"] = "tabInfo",
+		["_side/tabInfo"] = "tabInfo", ["_troopsList/scrollView"] = "scrollView", ["_troopsList/smallUnitView"] = "smallUnitView",
+		["party0/unitSimpleViewPrefab"] = "unitSimpleViewPrefab", ["party1/unitSimpleViewPrefab"] = "unitSimpleViewPrefab", ["party1/skillInfosWindow"] = "skillInfosWindow",
+		["_itemList/ringScrollView"] = "ringScrollView", ["_itemList/sellNumPanel.root"] = "sellNumWindow", ["_itemList/sellNumPanel.btOk"] = "btSellNumOk",
+		["_itemList/sellNumPanel.btClose"] = "btSellNumClose", ["_itemList/sellNumPanel.infoPanelRoot"] = "sellNumInfoRoot",
+		["_itemList/sellConfirmPanel.root"] = "sellConfirmWindow", ["_equipmentWeapon/itemView"] = "itemView", ["troopsAnimation/guiTroopsCombineFade"] = "guiTroopsCombineFade",
+		["weaponAnimation/_fade"] = "_fade", ["gachaOpen/_fade"] = "_fade",
 	};
 
 	/// <summary>Objects each scene or prefab saves hidden (paths from a root), shown by the game when their time comes.</summary>
@@ -161,58 +162,64 @@ public class GameHost
 
 	static IEnumerable<string> Under(string parent, params string[] children) => children.Select(c => parent + "/" + c);
 
-	// The troop and item screens (the main contents and their side panel): objects no field names, nesting and hidden objects
-	const string Side = "GUI_Town/mainContentController/_side/";
+	// City_RS's troop and item screens (main contents, their side panel, the create animations and the evolved troop's entrance):
+	// objects no field names, values, nesting (the templates a script clones kept in a hidden holder) and objects saved hidden
+	const string Contents = "GUI_Town/mainContentController/", Side = Contents + "_side/", Anim = Contents + "createAnimation/",
+		Combine = Anim + "panel/troopsAnimation/", Weapon = Anim + "panel/weaponAnimation/";
 
+	static IEnumerable<string[]> Scripted(string parent, string script, params string[] children) => children.Select(c => new[] { parent + c, script });
 
-	static IEnumerable<string[]> TroopsChildren => new[] { "sortInfo/_panel/_button/label", "sortInfo/button/label" }.Select(c => new[] { Side + c, "UILabel" })
-		.Concat(new[] { "rare", "type", "element" }.Select(c => new[] { Contents + "_troopsList/mainPanelConfirmationOfSale/smallUnitView/" + c, "UITexture" }))
-		.Concat(new[] { "party0", "party1" }.Select(c => new[] { Contents + "_editParty/" + c, "UIWidget" }))
-		.Concat(new[] { new[] { Contents + "_editParty/templates/_indicatorBotton/sprite", "UISprite" } })
-		.Concat(Enumerable.Range(0, 5).Select(i => new[] { Anim + "panel/troopsAnimation/tranTroopsCombine/effect" + i, "UISprite" }))
-		.Concat(new[] { new[] { "GUI_Town/gachaOpen", "GachaOpen" } })
-		.Concat(new[] { "EquipmentButton", "ProductionButton" }.Select(c => new[] { Contents + "_weaponCombine/" + c, "UIButton" }))
-		.Concat(new[] { new[] { Contents + "_itemList/templates/prefabInfoPanel/info", "GUI_TownB_ItemInfoViewS" } })
-		.Concat(new[] { "LeftAlignLabel:UILabel", "RightAlignLabel:UILabel", "selected:UISprite" }.Select(c => c.Split(':'))
-			.Select(c => new[] { Side + "tabInfo/templates/tabButtonPrefab/" + c[0], c[1] }));
+	static IEnumerable<string[]> Nested(string parent, string holder, params string[] children) => children.Select(c => new[] { parent + c, parent + holder });
 
-	static IEnumerable<string[]> TroopsNesting => new[] { "elementGrid", "mask", "closeButton", "_button" }.Select(c => new[] { Side + "sortInfo/" + c, Side + "sortInfo/_panel" })
-		.Concat(new[] { "leftButton", "rightButton", "input", "noLabel" }.Select(c => new[] { Contents + "_troopsStatus/" + c, Contents + "_troopsStatus/dbgRoot" }))
-		.Concat(new[] { "viewBackground", "view", "viewTache", "text", "cancel", "forward", "close", "smallUnitView" }
-			.Select(c => new[] { Contents + "_troopsList/" + c, Contents + "_troopsList/mainPanelConfirmationOfSale" }))
-		.Concat(new[] { "pageIndicator/_indicatorBotton", "party0/unitSimpleViewPrefab", "party1/unitSimpleViewPrefab" }   // templates, out of view
-			.Select(c => new[] { Contents + "_editParty/" + c, Contents + "_editParty/templates" }))
-		.Concat(new[] { new[] { Anim + "weaponAnimation", Anim + "panel" }, new[] { Anim + "troopsAnimation", Anim + "panel" },
-			new[] { Anim + "panel/troopsAnimation/uiTroopsCombineResult/_nextTrigger", Anim + "panel/troopsAnimation/uiTroopsCombineResult/_nextObject" },
-			new[] { Anim + "panel/troopsAnimation/guiTroopsCombineFade", Anim } })
-		.Concat(new[] { "_illust", "_raritySprite", "_nameLabel" }.Select(c => new[] { "GUI_Town/gachaOpen/" + c, "GUI_Town/gachaOpen/_root" }))
-		.Concat(new[] { "panel:emptyArea,btClose,btGuardian,btMaterial", "templates:prefabInfoPanel",
-			"sellNumWindow:numSlider,btDecreaseNum,btIncreaseNum,btSellNumClose,btCancel,btSellNumOk,sellNumLabel,numLabel,sellGoldLabel,sellNumInfoRoot",
-			"sellConfirmWindow:btBack,btOk,btSell,windowSprite_,msgLabel,infoPanelRoot" }.Select(n => n.Split(':'))
-			.SelectMany(n => n[1].Split(',').Select(c => new[] { Contents + "_itemList/" + c, Contents + "_itemList/" + n[0] })))
-		.Concat(new[] { new[] { Contents + "_itemList/ringScrollView/_widget", Contents + "_itemList/ringScrollView/templates" },
-			new[] { Contents + "_equipmentWeapon/itemView", Contents + "_equipmentWeapon/templates" },
-			new[] { Anim + "panel/weaponAnimation/_itemSimpleViewPrefab", Anim + "panel/weaponAnimation/templates" }, new[] { Anim + "panel/weaponAnimation/_fade", Anim },
-			new[] { Side + "tabInfo/tabButtonPrefab", Side + "tabInfo/templates" } });
+	static string[] Numbered(string name, int count) => Enumerable.Range(0, count).Select(i => name + i).ToArray();
 
-	const string Contents = "GUI_Town/mainContentController/", Anim = Contents + "createAnimation/";
+	static IEnumerable<string[]> TroopsChildren => Scripted(Side + "sortInfo/", "UILabel", "_panel/_button/label", "button/label")
+		.Concat(Scripted(Side + "tabInfo/templates/tabButtonPrefab/", "UILabel", "LeftAlignLabel", "RightAlignLabel"))
+		.Concat(Scripted(Side + "tabInfo/templates/tabButtonPrefab/", "UISprite", "selected"))
+		.Concat(Scripted(Contents + "_troopsList/mainPanelConfirmationOfSale/smallUnitView/", "UITexture", "rare", "type", "element"))
+		.Concat(Scripted(Contents + "_editParty/", "UIWidget", "party0", "party1"))
+		.Concat(Scripted(Contents + "_editParty/templates/_indicatorBotton/", "UISprite", "sprite"))
+		.Concat(Scripted(Contents + "_weaponCombine/", "UIButton", "EquipmentButton", "ProductionButton"))
+		.Concat(Scripted(Contents + "_itemList/templates/prefabInfoPanel/", "GUI_TownB_ItemInfoViewS", "info"))
+		.Concat(Scripted(Combine + "tranTroopsCombine/", "UISprite", Numbered("effect", 5)))
+		.Concat(Scripted("GUI_Town/", "GachaOpen", "gachaOpen"));
 
-	static IEnumerable<string[]> TroopsValues => new[] { new[] { Contents + "_troopsList/scrollView", "kgRingScrollView", "_longTapTime", "0.3" },
+	static IEnumerable<string[]> TroopsValues => new[] {
+		new[] { Contents + "_troopsList/scrollView", "kgRingScrollView", "_longTapTime", "0.3" },
 		new[] { Contents + "_troopsStatus", "GUI_TownB_TroopsStatus", "_elements", "element0,element1" },
-		new[] { Contents + "_editParty", "GUI_TownB_EditParty", "partyProperties", "party0,party1" },
-		new[] { Anim + "panel/troopsAnimation", "GUI_TownB_TroopsCombineAnimation", "arrTroopsCombineSlot", "tranTroopsCombine/slot0,tranTroopsCombine/slot1,tranTroopsCombine/slot2,tranTroopsCombine/slot3,tranTroopsCombine/slot4" },
-		new[] { Anim + "panel/troopsAnimation", "GUI_TownB_TroopsCombineAnimation", "arrTroopsCombineNewTroopsEffect", "tranTroopsCombine/effect0,tranTroopsCombine/effect1,tranTroopsCombine/effect2,tranTroopsCombine/effect3,tranTroopsCombine/effect4" },
-		new[] { Anim + "panel/troopsAnimation/uiTroopsCombineResult", "GUI_TownB_TroopsCombineResult", "_levelUpTransforms", "_levelUpWindowRoot/levelUp0" },
-		new[] { Contents + "_itemList/ringScrollView/templates/_widget", "GUI_TownB_ItemSimpleView", "ࠒ", "ࡺ/condition0,ࡺ/condition1" },
-		new[] { Contents + "_equipmentWeapon/templates/itemView", "GUI_TownB_ItemSimpleView", "ࠒ", "ࡺ/condition0,ࡺ/condition1" },
-		new[] { Anim + "panel/weaponAnimation/templates/_itemSimpleViewPrefab", "GUI_TownB_ItemSimpleView", "ࠒ", "ࡺ/condition0,ࡺ/condition1" },
-		new[] { Anim + "panel/weaponAnimation", "GUI_TownB_WeaponCombineAnimation", "_matItemViews", string.Join(",", Enumerable.Range(0, 6).Select(i => "_animationParent/mat" + i)) },
 		new[] { Contents + "_troopsStatus", "GUI_TownB_TroopsStatus", "_weaponInfo._conditionTags", "_conditionsRoot/conditionTag0,_conditionsRoot/conditionTag1" },
-		new[] { Contents + "_troopsStatus", "GUI_TownB_TroopsStatus", "_weaponInfo._conditions", "_conditionsRoot/condition0,_conditionsRoot/condition1" } };
+		new[] { Contents + "_troopsStatus", "GUI_TownB_TroopsStatus", "_weaponInfo._conditions", "_conditionsRoot/condition0,_conditionsRoot/condition1" },
+		new[] { Contents + "_editParty", "GUI_TownB_EditParty", "partyProperties", "party0,party1" },
+		new[] { Combine.TrimEnd('/'), "GUI_TownB_TroopsCombineAnimation", "arrTroopsCombineSlot", string.Join(",", Numbered("tranTroopsCombine/slot", 5)) },
+		new[] { Combine.TrimEnd('/'), "GUI_TownB_TroopsCombineAnimation", "arrTroopsCombineNewTroopsEffect", string.Join(",", Numbered("tranTroopsCombine/effect", 5)) },
+		new[] { Combine + "uiTroopsCombineResult", "GUI_TownB_TroopsCombineResult", "_levelUpTransforms", "_levelUpWindowRoot/levelUp0" },
+		new[] { Weapon.TrimEnd('/'), "GUI_TownB_WeaponCombineAnimation", "_matItemViews", string.Join(",", Numbered("_animationParent/mat", 6)) },
+	}.Concat(new[] { Contents + "_itemList/ringScrollView/templates/_widget", Contents + "_equipmentWeapon/templates/itemView", Weapon + "templates/_itemSimpleViewPrefab" }
+		.Select(view => new[] { view, "GUI_TownB_ItemSimpleView", "ࠒ", "ࡺ/condition0,ࡺ/condition1" }));   // a weapon's two equipment conditions
 
-	static IEnumerable<string> TroopsHidden => new[] { Side + "sortInfo/_panel", Contents + "_troopsStatus/_silhouetteCloser", Contents + "_troopsList/mainPanelConfirmationOfSale", Anim + "panel", Anim + "panel/troopsAnimation/uiTroopsCombineResult", "GUI_Town/gachaOpen/_root", Contents + "_itemList/templates", Contents + "_itemList/ringScrollView/templates", Contents + "_equipmentWeapon/templates", Anim + "panel/weaponAnimation/templates", Side + "tabInfo/templates",
-		Contents + "_itemList/sellNumWindow", Contents + "_itemList/sellConfirmWindow",
-		Contents + "_editParty/templates", Contents + "_editParty/party0/skillInfosWindow", Contents + "_editParty/party1/skillInfosWindow" };
+	static IEnumerable<string[]> TroopsNesting => Nested(Side + "sortInfo/", "_panel", "elementGrid", "mask", "closeButton", "_button")
+		.Concat(Nested(Side + "tabInfo/", "templates", "tabButtonPrefab"))
+		.Concat(Nested(Contents + "_troopsStatus/", "dbgRoot", "leftButton", "rightButton", "input", "noLabel"))
+		.Concat(Nested(Contents + "_troopsList/", "mainPanelConfirmationOfSale", "viewBackground", "view", "viewTache", "text", "cancel", "forward", "close", "smallUnitView"))
+		.Concat(Nested(Contents + "_editParty/", "templates", "pageIndicator/_indicatorBotton", "party0/unitSimpleViewPrefab", "party1/unitSimpleViewPrefab"))
+		.Concat(Nested(Contents + "_itemList/", "panel", "emptyArea", "btClose", "btGuardian", "btMaterial"))
+		.Concat(Nested(Contents + "_itemList/", "sellNumWindow", "numSlider", "btDecreaseNum", "btIncreaseNum", "btSellNumClose", "btCancel", "btSellNumOk",
+			"sellNumLabel", "numLabel", "sellGoldLabel", "sellNumInfoRoot"))
+		.Concat(Nested(Contents + "_itemList/", "sellConfirmWindow", "btBack", "btOk", "btSell", "windowSprite_", "msgLabel", "infoPanelRoot"))
+		.Concat(Nested(Contents + "_itemList/", "templates", "prefabInfoPanel"))
+		.Concat(Nested(Contents + "_itemList/ringScrollView/", "templates", "_widget"))
+		.Concat(Nested(Contents + "_equipmentWeapon/", "templates", "itemView"))
+		.Concat(Nested(Anim, "panel", "weaponAnimation", "troopsAnimation"))
+		.Concat(Nested(Weapon, "templates", "_itemSimpleViewPrefab"))
+		.Concat(Nested(Combine + "uiTroopsCombineResult/", "_nextObject", "_nextTrigger"))
+		.Concat(new[] { new[] { Combine + "guiTroopsCombineFade", Anim }, new[] { Weapon + "_fade", Anim } })   // the fades, outside the panel
+		.Concat(Nested("GUI_Town/gachaOpen/", "_root", "_illust", "_raritySprite", "_nameLabel"));
+
+	static IEnumerable<string> TroopsHidden => new[] { Side + "sortInfo/_panel", Side + "tabInfo/templates", Contents + "_troopsStatus/_silhouetteCloser",
+		Contents + "_troopsList/mainPanelConfirmationOfSale", Contents + "_editParty/templates", Contents + "_editParty/party0/skillInfosWindow",
+		Contents + "_editParty/party1/skillInfosWindow", Contents + "_itemList/templates", Contents + "_itemList/sellNumWindow", Contents + "_itemList/sellConfirmWindow",
+		Contents + "_itemList/ringScrollView/templates", Contents + "_equipmentWeapon/templates", Anim + "panel", Weapon + "templates", Combine + "uiTroopsCombineResult",
+		"GUI_Town/gachaOpen/_root" };
 
 	/// <summary>The scripts every scene's camera holds.</summary>
 	static readonly string[] CameraScripts = { "Camera", "UICamera", "Fade" };
@@ -419,12 +426,16 @@ public class GameHost
 	static IEnumerable<GameObject> ActiveObjects() =>
 		UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject);
 
+	// buttons, NGUI's listeners and triggers, the game's own listeners (kgUIEventListener, a scroll list's touch area aside) and the lists' rows
 	static IEnumerable<GameObject> Tappable() => ActiveObjects().Where(g =>
 		g.GetComponents<UIButton>().Any(b => b.isEnabled) || g.GetComponents<UIEventListener>().Any(l => l.onClick != null)
-		|| g.GetComponents<UIEventTrigger>().Any(t => t.onClick.Count > 0) || g.GetComponents<kgUIEventListener>().Any(l => l.enabled)).Concat(Rows());
+		|| g.GetComponents<UIEventTrigger>().Any(t => t.onClick.Count > 0)
+		|| (g.GetComponents<kgUIEventListener>().Any(l => l.enabled) && !Lists().Any(l => l.touchRect.gameObject == g))).Concat(Rows());
 
-	static IEnumerable<GameObject> Rows() => UnityEngine.Object.FindObjectsOfType<kgRingScrollView>()
-		.SelectMany(l => l.wigetsContainer.GetComponentsInChildren<Transform>().Where(t => t.parent == l.wigetsContainer.transform).Select(t => t.gameObject));
+	static kgRingScrollView[] Lists() => UnityEngine.Object.FindObjectsOfType<kgRingScrollView>();
+
+	static IEnumerable<GameObject> Rows() =>
+		Lists().SelectMany(l => l.wigetsContainer.GetComponentsInChildren<Transform>().Where(t => t.parent == l.wigetsContainer.transform).Select(t => t.gameObject));
 
 	/// <summary>The screen as text: under each active root, the active labels' texts and the active buttons' names.</summary>
 	public string Screen()
