@@ -337,7 +337,7 @@ namespace GameServer
 			return Answer(0);
 		}
 
-		// a weapon whose recipe the barracks' level has (BarrackLevel) is made from one of each of its materials for its ProductGold
+		// a base weapon whose recipe the barracks' level has (BarrackLevel) is made from its materials for its ProductGold
 		private static Dictionary<string, object> GenWeapon(Account account, Dictionary<string, JsonElement> p)
 		{
 			int no = (int)(Num(p, "weaponNo") ?? 0);
@@ -348,7 +348,7 @@ namespace GameServer
 			}
 			int[] materials = weapon.Value.GetProperty("MaterialNos").EnumerateArray().Select(m => m.GetInt32()).Where(m => Item("weaponMaterial", m) != null).ToArray();
 			int level = Int(weapon.Value, "BarrackLevel"), gold = Int(weapon.Value, "ProductGold");
-			int code = level < 0 || level > account.BarracksLvl || Int(weapon.Value, "BaseWeaponNo") != 0 ? 130604
+			int code = level < 0 || level > account.BarracksLvl || !new[] { 0, no }.Contains(Int(weapon.Value, "BaseWeaponNo")) ? 130604
 				: materials.GroupBy(m => m).Any(g => Held(account, "weaponMaterial", g.Key) < g.Count()) ? 130603 : account.Gold < gold ? 130601 : 0;
 			if (code != 0)
 			{
