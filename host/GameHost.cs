@@ -136,7 +136,7 @@ public class GameHost
 		["_itemList/ringScrollView"] = "ringScrollView", ["_itemList/sellNumPanel.root"] = "sellNumWindow", ["_itemList/sellNumPanel.btOk"] = "btSellNumOk",
 		["_itemList/sellNumPanel.btClose"] = "btSellNumClose", ["_itemList/sellNumPanel.infoPanelRoot"] = "sellNumInfoRoot",
 		["_itemList/sellConfirmPanel.root"] = "sellConfirmWindow", ["_equipmentWeapon/itemView"] = "itemView", ["troopsAnimation/guiTroopsCombineFade"] = "guiTroopsCombineFade",
-		["weaponAnimation/_fade"] = "_fade", ["gachaOpen/_fade"] = "_fade",
+		["weaponAnimation/_fade"] = "_fade", ["gachaOpen/_fade"] = "_fade", ["_widget/iax"] = "iax", ["itemView/iax"] = "iax", ["_itemSimpleViewPrefab/iax"] = "iax",
 	};
 
 	/// <summary>Objects each scene or prefab saves hidden (paths from a root), shown by the game when their time comes.</summary>
@@ -189,6 +189,7 @@ public class GameHost
 		new[] { Contents + "_troopsStatus", "GUI_TownB_TroopsStatus", "_elements", "element0,element1" },
 		new[] { Contents + "_troopsStatus", "GUI_TownB_TroopsStatus", "_weaponInfo._conditionTags", "_conditionsRoot/conditionTag0,_conditionsRoot/conditionTag1" },
 		new[] { Contents + "_troopsStatus", "GUI_TownB_TroopsStatus", "_weaponInfo._conditions", "_conditionsRoot/condition0,_conditionsRoot/condition1" },
+		new[] { Contents + "_troopsStatus/_lock", "GUI_TownB_Lock", "ࡂ.str", "保護を解除しました" },   // the guide when unlocked
 		new[] { Contents + "_editParty", "GUI_TownB_EditParty", "partyProperties", "party0,party1" },
 		new[] { Combine.TrimEnd('/'), "GUI_TownB_TroopsCombineAnimation", "arrTroopsCombineSlot", string.Join(",", Numbered("tranTroopsCombine/slot", 5)) },
 		new[] { Combine.TrimEnd('/'), "GUI_TownB_TroopsCombineAnimation", "arrTroopsCombineNewTroopsEffect", string.Join(",", Numbered("tranTroopsCombine/effect", 5)) },
