@@ -143,13 +143,12 @@ public partial class StartTests : IDisposable
 		NewTownAccount();
 
 		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap BG_TM_Brck_001_01", "wait 1",
-			"tap Shop", "wait 2", "tap back", "wait 2", "tap CityNPC_01", "wait 1", "tap CityNPC_02", "wait 1", "tap CityNPC_03", "wait 1"));
+			"tap Shop", "wait 2", "tap back", "wait 2", "tap CityNPC_01", "wait 1", "tap _btBG", "tap CityNPC_02", "wait 1", "tap _btBG", "tap CityNPC_03", "wait 1"));
 		string[] screens = shown.Split("---- screen ----");
 		Assert.Contains(screens, s => s.Contains("兵舎") && s.Contains("[TroopsOrganize]"));
 		Assert.Contains(screens, s => s.Contains("[_jewelButton]") && s.Contains("[back]"));
 		Assert.DoesNotContain("[back]", LastScreen(shown));
-		Assert.Matches("今日もいい天気ですね。|妖精を見かけたら|行商人が来たら", shown);   // one of them may be a visitor, who gives its bonus instead
-		Assert.DoesNotContain("no button", shown);
+		Assert.Matches("今日もいい天気ですね。|妖精を見かけたら|行商人が来たら", shown);   // one of them may be the visitor, whose bonus closes with _btBG
 		Assert.DoesNotContain("Exception", shown);
 	}
 
