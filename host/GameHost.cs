@@ -55,7 +55,9 @@ public class GameHost
 			.Concat(TownButtons("otherMenu/grid", OtherMenu))
 			.Select(b => new[] { b, "OnClickOpenContentButton", "GUI_Town" }))
 			.Concat(new[] { "_searchParent/searchButton:OnClickSearchButton", "copyButton:OnClickCopyButton", "_allDelete:OnClickAllDeleteButton" }.Select(b => b.Split(':'))
-				.Select(b => new[] { "GUI_Town/mainContentController/_friend/" + b[0], b[1], "GUI_Town/mainContentController/_friend" })).ToArray(),
+				.Select(b => new[] { "GUI_Town/mainContentController/_friend/" + b[0], b[1], "GUI_Town/mainContentController/_friend" }))
+			.Concat(new[] { "mButton:OnClickCancelButton", "rButton:OnClickAcceptButton" }.Select(b => b.Split(':'))
+				.Select(b => new[] { "GUI_Town/alertWindowEx/alert_FriendChara/" + b[0], b[1], "GUI_Town/alertWindowEx/alert_FriendChara" })).ToArray(),
 	};
 
 	static IEnumerable<string> TownButtons(string under, params string[] names) => names.Select(n => "GUI_Town/" + under + "/" + n);

@@ -493,8 +493,9 @@ namespace GameServer
 		private object FriendItem(int publicUserId)
 		{
 			Account other = ById(publicUserId);
+			Troop leader = Leader(other);
 			return Obj("publicUserId", other.PublicUserId, "userName", other.UserName, "nationRank", 1, "lastPlayDate", new DateTimeOffset(other.LastLogin).ToUnixTimeSeconds(),
-				"troopsNo", other.GachaTroopsNo, "troopsLvl", 1, "limitBreakCnt", 0, "troopsWeaponNo", 0);
+				"troopsNo", leader?.No ?? 0, "troopsLvl", leader?.Lvl ?? 1, "limitBreakCnt", 0, "troopsWeaponNo", leader?.WeaponNo ?? 0);
 		}
 
 		private Account ById(long? publicUserId)

@@ -55,6 +55,13 @@ namespace GameServer
 		private static readonly JsonElement[] GachaTroops = TroopsInfo.Where(t => Int(t, "m_paramInfo", "m_level1No") == 0).ToArray();
 		private static readonly int[][] GachaItems = Account.ItemKinds.SelectMany((kind, k) => ItemTables[kind].Select(i => new[] { k, ItemNo(kind, i) })).ToArray();
 
+		// the account as others see it: its main party's leader, else its first troop
+		private static Troop Leader(Account account)
+		{
+			long[] party = account.OffenseParty.Find(p => p[0] == account.MainPartyNo + 1) ?? account.OffenseParty.FirstOrDefault();
+			return account.Troops.Find(t => party != null && t.UIdx == party[1]) ?? account.Troops.FirstOrDefault();
+		}
+
 		private static JsonElement Asset(string name)
 		{
 			return JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "GameData", name + "Asset.asset"))).RootElement;

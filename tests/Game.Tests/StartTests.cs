@@ -14,7 +14,7 @@ using static WebApiTests;
 public partial class StartTests : IDisposable
 {
 	readonly server::GameServer.Server srv = new server::GameServer.Server();
-	readonly string dir = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
+	string dir = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());   // the device played on
 
 	public StartTests() => srv.Start(FreePort());
 
@@ -176,19 +176,31 @@ public partial class StartTests : IDisposable
 		Assert.Contains("通信エラーが発生しました", LastScreen(shown));
 	}
 
-	// The friend screen: no requests, no friends, a search for an ID no one has ends in the game's text for it, the own ID copied.
+	// Two devices: the second finds the first's ID and applies, the first accepts, and both count a friend; an ID no one
+	// has is refused with the game's text; the own ID is copied.
 	[Fact]
-	public void TheFriendScreenShowsItsListsSearchesAnIdAndCopiesTheOwn()
+	public void FriendsApplyAndAcceptAcrossTwoDevicesAndAnUnknownIdIsRefused()
 	{
-		NewTownAccount();
+		foreach (string device in new[] { dir, dir += "-b" })   // each account shows its main troop to the other
+		{
+			dir = device;
+			RS.SelvaTec.WebAPI.turnGacha(NewTownAccount(), 1, 1, 1);
+			Wait(RS.SelvaTec.WebAPI.isDone);
+		}
 
-		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap Friend", "wait 3", "tap _view", "wait 1",
-			"tap _search", "wait 1", "type 100999", "tap searchButton", "wait 3", "tap m_buttonClose", "wait 2", "tap _btBG", "wait 1", "tap copyButton", "wait 1"));
-		Assert.Contains("フレンド申請はありません。", shown);
-		Assert.Contains("現在フレンドはいません。", shown);
-		Assert.Contains("000,100,001", shown);
+		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap Friend", "wait 3", "tap _search", "wait 1",
+			"type 100999", "tap searchButton", "wait 3", "tap m_buttonClose", "wait 2", "tap _btBG", "wait 1",
+			"type 100001", "tap searchButton", "wait 3", "tap rButton", "wait 3", "tap _btBG", "wait 1", "tap copyButton", "wait 1"));
 		Assert.Contains("有効なユーザーIDではありません。", shown);
+		Assert.Contains("フレンド申請が完了しました。", shown);
 		Assert.Contains("ユーザーIDをコピーしました。", LastScreen(shown));
+		Assert.DoesNotContain("Exception", shown);
+
+		dir = dir.Substring(0, dir.Length - 2);
+		shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap Friend", "wait 3", "tap yApprovalButton", "wait 2",
+			"tap rButton", "wait 3", "tap _view", "wait 3"));
+		Assert.Contains("このユーザーからのフレンド申請を承認して", shown);
+		Assert.Contains("フレンド人数： [ffffff]1[-] / 100", LastScreen(shown));
 		Assert.DoesNotContain("no button", shown);
 		Assert.DoesNotContain("Exception", shown);
 	}
