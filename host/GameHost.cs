@@ -22,21 +22,23 @@ public class GameHost
 		["BattleBase"] = new[] { new[] { "SwipeBattle", "SwipeBattle" } },
 	};
 
-	/// <summary>What each prefab the game loads holds: its tag, then its scripts. Other prefabs load blank.</summary>
+	/// <summary>What each prefab the game loads holds: its tag, then its scripts, which are all its root holds. Other prefabs load blank.</summary>
 	public static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
 	{
 		["Sound/SoundPlayerPrefabTitle"] = new[] { "SoundPlayer", "SoundPlayer" },
 		["Sound/SoundPlayerPrefab"] = new[] { "SoundPlayer", "SoundPlayer" },
 		["Tutorial/GUI_Tutorial_Prefab"] = new[] { "Untagged", "GUI_Tutorial_Properties" },
-	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[]>("Models/2D/" + npc, new[] { "Untagged", "SprAnimControlTown" })))
+	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[]>("Models/2D/" + npc, new[] { "Untagged", "SprAnimControlTown", "NpcControl" })))
 	.ToDictionary(p => p.Key, p => p.Value);
 
 	/// <summary>The town's 3D models a touch reaches: each prefab's layer and place (the facilities' grades 1 to 3, side by side,
-	/// and the NPCs, placed where the game spawns them); each holds a collider standing on the ground.</summary>
+	/// the NPCs, the fairy and the peddler, placed where the game puts them); each holds a collider standing on the ground.</summary>
 	public static readonly Dictionary<string, (string layer, Vector3 place)> Models =
 		new[] { "Cstl", "Brck", "Fctr", "Dfns" }.SelectMany((kind, i) => Enumerable.Range(1, 3).Select(grade =>
 			("Maps/TM/BG_TM_" + kind + "_001_0" + grade, (layer: "CityObject", place: new Vector3(4f * i - 6f, 0f, 10f)))))
 		.Concat(TownNpcData.CreatePrefabNames().Select(npc => ("Models/2D/" + npc, (layer: "CityObject", place: Vector3.zero))))
+		.Concat(new[] { "E_TM_Fairy", "E_TM_Peddler" }.SelectMany(e => Enumerable.Range(1, 3).Select(n =>   // the fairy's (over the NPC it visits) and the peddler's looks, by their NpcStat
+			("Maps/Effects/" + e + n.ToString("D2"), (layer: "CityObject", place: e == "E_TM_Fairy" ? new Vector3(0f, 1.5f, 0f) : Vector3.zero)))))
 		.ToDictionary(m => m.Item1, m => m.Item2);
 
 	/// <summary>The buttons a scene or prefab wires in its inspector (paths from a root): the button, the method a click
@@ -62,7 +64,8 @@ public class GameHost
 	static string[] OtherMenu => new[] { "01_Message", "02_JewelCheck", "03_Agreement", "04_News", "05_Inquiry", "06_Credit", "07_Campaign", "08_Help",
 		"09_Copyright", "10_Option", "11_DataMove", "12_Recommend" };
 
-	/// <summary>Objects a scene holds that no serialized field names (paths from a root): the path, then its scripts.</summary>
+	/// <summary>Objects a scene holds that no serialized field names, or whose scripts it names (paths from a root): the path, then its
+	/// scripts, which are all it holds.</summary>
 	public static readonly Dictionary<string, string[][]> Children = new Dictionary<string, string[][]>
 	{
 		["City_RS"] = new[] { "factorySubMenu", "otherMenu", "battleMenu" }.Select(m => new[] { "GUI_Town/" + m + "/boxEventTrigger/sprite", "UISprite" })
@@ -70,7 +73,10 @@ public class GameHost
 			.Concat(new[] { new[] { "GUI_Town/battleMenu/tabInfo/tabButtonPrefab/selected", "UISprite" } })
 			.Concat(new[] { "m_RegistButton", "m_CancelButton" }.Select(b => new[] { "GUI_Town/otherMenu/dataMoveConfirm/" + b + "/label", "UILabel" }))
 			.Concat(new[] { "label0", "label1" }.Select(l => new[] { "GUI_Town/_info/" + l, "UILabel" }))
-			.Concat(TownButtons("otherMenu/grid", OtherMenu).Select(b => new[] { b, "GUI_TownB_OtherMenuInfo" })).ToArray(),
+			.Concat(TownButtons("otherMenu/grid", OtherMenu).Select(b => new[] { b, "GUI_TownB_OtherMenuInfo" }))
+			.Concat(new[] { "BarracksMenu/BarracksLevelUp", "PlantMenu/PlantLevelUp", "DefenceMenu/DefenseLevelUp" }   // the facility menus' level-up and research buttons
+				.Select(b => new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b, "UIButton", "GUI_BasicButtonAnimation" }))
+			.Concat(new[] { new[] { "GUI_Town/factorySubMenu/GUI_TownB_PlantMenu/Dismantle", "UIButton" } }).ToArray(),
 	};
 
 	/// <summary>Serialized values a scene or prefab sets (path from a root, empty for a prefab's root; script, field or
@@ -84,7 +90,12 @@ public class GameHost
 			new[] { "GUI_Town/otherMenu/grid/01_Message", "GUI_TownB_OtherMenuInfo", "m_type", "message" },
 			new[] { "GUI_Town/otherMenu/grid/02_JewelCheck", "GUI_TownB_OtherMenuInfo", "m_type", "jewel" },
 			new[] { "GUI_Town/otherMenu/grid/07_Campaign", "GUI_TownB_OtherMenuInfo", "m_type", "campain" },
-			new[] { "GUI_Town/otherMenu/grid/10_Option", "GUI_TownB_OtherMenuInfo", "m_type", "oprion" } },
+			new[] { "GUI_Town/otherMenu/grid/10_Option", "GUI_TownB_OtherMenuInfo", "m_type", "oprion" },
+			new[] { "GUI_Town/alertWindowEx/alert_ConfirmBuy/lackJewelMsgLabel", "UILabel", "text", "聖霊石が足りません。" } }
+			.Concat(new[] { "BarracksMenu:Barracks:BARRACKS", "PlantMenu:Plant:PLANT", "PlantMenu:PlantDismantle:PLANT", "DefenceMenu:Defence:DEFENSE" }   // what each progress button times
+				.Select(b => b.Split(':')).SelectMany(b => new[] {
+					new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b[0] + "/GUI_TownB_ProgressButton_" + b[1], "GUI_TownB_ProgressButton", "type", b[2] },
+					new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b[0] + "/GUI_TownB_ProgressButton_" + b[1], "GUI_TownB_ProgressButton", "progressType", b[1] == "PlantDismantle" ? "research" : "levelUp" } })).ToArray(),
 	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[][]>("Models/2D/" + npc, new[] {   // a blank one-frame sprite
 		new[] { "", "SprAnimControlTown", "motionNameTable", "Action01" }, new[] { "", "SprAnimControlTown", "motionTotalTime", "1" },
 		new[] { "", "SprAnimControlTown", "spriteInfo", "Models/2D/NpcSpriteInfo" } })))
@@ -199,7 +210,10 @@ public class GameHost
 			foreach (string[] pair in nesting) ScenePath(pair[0])?.SetParent(ScenePath(pair[1]), false);
 		if (Children.TryGetValue(scene, out string[][] children))
 			foreach (string[] c in children)
+			{
 				foreach (string script in c.Skip(1)) Holding(Held(null, c[0]), FindScript(script));
+				EngineLoop.Seal(Held(null, c[0]).gameObject);
+			}
 		if (Values.TryGetValue(scene, out string[][] values))
 			foreach (string[] v in values) SetValue(ScenePath(v[0]), v[1], v[2], v[3]);
 		if (Buttons.TryGetValue(scene, out string[][] buttons))
@@ -278,6 +292,7 @@ public class GameHost
 		if (!Prefabs.TryGetValue(path, out string[] content)) return;
 		prefab.tag = content[0];
 		foreach (string script in content.Skip(1)) prefab.GetComponent(FindScript(script));
+		EngineLoop.Seal(prefab);
 		if (Buttons.TryGetValue(path, out string[][] buttons))
 			foreach (string[] b in buttons) Wire(Held(prefab.transform, b[0]), b[1], null);
 		if (Values.TryGetValue(path, out string[][] values))

@@ -179,7 +179,7 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
                 {
                     var compTime = _data.LevelUpStartTime;
                     progressTime.setTimeInfo(compTime, _data.NecessareyLevelUpTime);
-                    _requireJewel = ShareShop.Instance.GetFactoryLevelUpRequireJewel(_data.Level);
+                    _requireJewel = ShareShop.Instance.GetFactoryLevelUpRequireJewel(_data.LevelUpEndTime);
                     break;
                 }
             case ProgressType.research:
@@ -198,7 +198,7 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
     {
         var shareFacility = ShareFactoryDB.Instance;
 
-        int requireJewelNum = ShareShop.Instance.GetFactoryLevelUpRequireJewel(_data.Level);
+        int requireJewelNum = ShareShop.Instance.GetFactoryLevelUpRequireJewel(_data.LevelUpEndTime);
 
         if (!checkJewel(requireJewelNum))
         {
@@ -220,7 +220,7 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
     {
         var factoryDB = ShareFactoryDB.Instance;
 
-        int requireJewelNum = ShareShop.Instance.GetFactoryLevelUpRequireJewel(_data.Level);
+        int requireJewelNum = ShareShop.Instance.GetFactoryLevelUpRequireJewel(_data.LevelUpEndTime);
 
         if (!checkJewel(requireJewelNum))
         {
@@ -242,7 +242,7 @@ public partial class GUI_TownB_ProgressButton : MonoBehaviour
     {
         var factoryDB = ShareFactoryDB.Instance;
 
-        int requireJewelNum = ShareShop.Instance.GetFactoryLevelUpRequireJewel(_data.Level);
+        int requireJewelNum = ShareShop.Instance.GetFactoryLevelUpRequireJewel(_data.LevelUpEndTime);
 
         if (!checkJewel(requireJewelNum))
         {

@@ -5,7 +5,7 @@ using System.Text.Json;
 
 namespace GameServer
 {
-	public class Account
+	public partial class Account
 	{
 		public string Uuid;
 		public int PublicUserId;
@@ -22,9 +22,6 @@ namespace GameServer
 		public int GachaTroopsNo;
 		public long Jewel;
 		public int FriendPt;
-		public int BarracksLvl;
-		public int PlantLvl;
-		public int DefenseLvl;
 		public int ItemMax;
 		public int TroopsMax;
 		public int GuardianMax;
@@ -46,7 +43,7 @@ namespace GameServer
 		public long EndTime;
 	}
 
-	public class GameApi
+	public partial class GameApi
 	{
 		// codes of WebAPI._ErrorMapping
 		public const int ERR_SYSTEM = 990101;
@@ -65,7 +62,7 @@ namespace GameServer
 		// the login bonus of each day of a five-day run: {jewel, friendPt}; the store keeps no gold, so none pays gold
 		private static readonly int[][] LoginBonus = { new[] { 0, 50 }, new[] { 0, 100 }, new[] { 1, 0 }, new[] { 0, 150 }, new[] { 5, 0 } };
 
-		// a day's visitors stay six hours: a resident bringing 500 gold (the client adds it) and the fairy bringing 100 jewels
+		// a day's visitors stay six hours: a resident bringing 2000 gold (two facilities' first level-ups) and the fairy bringing 100 jewels
 		private const int BONUS_NPC_HOURS = 6;
 
 		// the player's troops, guardians, items, parties ...: no API served here gives any, so each of these sections lists none
@@ -161,6 +158,12 @@ namespace GameServer
 				case "turnGacha":
 				case "checkBonusNpc":
 				case "getBonusNpc":
+				case "startLvlUpBarracks":
+				case "startLvlUpPlant":
+				case "startLvlUpDefense":
+				case "skipLvlUpBarracks":
+				case "skipLvlUpPlant":
+				case "skipLvlUpDefense":
 					break;
 				default:
 					return Answer(ERR_SYSTEM);
@@ -195,6 +198,14 @@ namespace GameServer
 					return CheckBonusNpc(account);
 				case "getBonusNpc":
 					return GetBonusNpc(account, p);
+				case "startLvlUpBarracks":
+				case "startLvlUpPlant":
+				case "startLvlUpDefense":
+					return StartLevelUp(account, Array.IndexOf(FacilityNames, name.Substring(10).ToLowerInvariant()));
+				case "skipLvlUpBarracks":
+				case "skipLvlUpPlant":
+				case "skipLvlUpDefense":
+					return SkipLevelUp(account, Array.IndexOf(FacilityNames, name.Substring(9).ToLowerInvariant()));
 				default:
 					return ChkGeneric(account, p);
 				}
@@ -276,7 +287,7 @@ namespace GameServer
 				account.Jewel += bonus[0];
 				account.FriendPt += bonus[1];
 				long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), end = now + BONUS_NPC_HOURS * 3600;
-				account.BonusNpcs = new List<BonusNpc> { new BonusNpc { Type = 0, Value = 500, StartTime = now, EndTime = end }, new BonusNpc { Type = 2, Value = 100, StartTime = now, EndTime = end } };
+				account.BonusNpcs = new List<BonusNpc> { new BonusNpc { Type = 0, Value = 2000, StartTime = now, EndTime = end }, new BonusNpc { Type = 2, Value = 100, StartTime = now, EndTime = end } };
 			}
 			account.LastLogin = DateTime.Now;
 		}
@@ -383,7 +394,7 @@ namespace GameServer
 			return Answer(0, "bonusNpcListCnt", list.Count, "bonusNpcList", list);
 		}
 
-		// the visitor of bonusNpcType leaves; the fairy's jewels are the account's
+		// the visitor of bonusNpcType leaves; its bonus is the account's (the client adds it on its side)
 		private static Dictionary<string, object> GetBonusNpc(Account account, Dictionary<string, JsonElement> p)
 		{
 			long type = Num(p, "bonusNpcType") ?? -1;
@@ -397,6 +408,10 @@ namespace GameServer
 			{
 				account.Jewel += npc.Value;
 			}
+			else
+			{
+				account.Gold += npc.Value;
+			}
 			return Answer(0);
 		}
 
@@ -408,9 +423,10 @@ namespace GameServer
 				return;
 			}
 			account.IsMakeUserInit = true;
-			account.BarracksLvl = 1;
-			account.PlantLvl = 1;
-			account.DefenseLvl = 1;
+			foreach (Facility facility in account.Facilities.Values)
+			{
+				facility.Lvl = 1;
+			}
 			account.ItemMax = 50;
 			account.TroopsMax = 50;
 			account.GuardianMax = 20;
@@ -453,10 +469,7 @@ namespace GameServer
 			switch (section)
 			{
 			case "basic":
-				// facility levels; no level-up or production is running (flags 0, end times 0)
-				return Obj("barracks", account.BarracksLvl, "barracksFlg", 0, "barracksLvCost", 0L,
-					"plant", account.PlantLvl, "plantFlg", 0, "plantLvcost", 0L, "defense", account.DefenseLvl, "defenseFlg", 0, "defenseLvCost", 0L,
-					"plantCrystal", 0, "plantCrystalFlg", 0L, "plantCoin", 0L, "plantCoinFlg", 0);
+				return Basic(account);
 			case "jewel":
 				return Obj("castle_jewel", account.Jewel);
 			case "pvp":

@@ -22,7 +22,8 @@ namespace UnityEngine
 		public float orthographicSize = 1f, fieldOfView = 60f, depth;
 		public Color backgroundColor;
 		public Vector3 ScreenToWorldPoint(Vector3 p) => transform.TransformPoint(new Vector3((p.x - Screen.width / 2f) / Screen.height * 2f * orthographicSize, (p.y - Screen.height / 2f) / Screen.height * 2f * orthographicSize, p.z));
-		public Ray ScreenPointToRay(Vector3 p) => new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0)), transform.forward);
+		// the ray starts far behind the camera's plane: the stand-in's camera stands where the scene would place it, so whatever lies under a screen point is in view
+		public Ray ScreenPointToRay(Vector3 p) => new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, -1000f)), transform.forward);
 		public Vector3 WorldToScreenPoint(Vector3 p) { Vector3 l = transform.InverseTransformPoint(p); return new Vector3(l.x / (2f * orthographicSize) * Screen.height + Screen.width / 2f, l.y / (2f * orthographicSize) * Screen.height + Screen.height / 2f, l.z); }
 	}
 

@@ -178,6 +178,8 @@ namespace UnityEngine
 		public static Component CreateSceneObject(Type type, string name = null) => AddSceneComponent(CreateSceneRoot(name ?? type.Name), type);
 		/// <summary>A blank root object of a scene: GetComponent on it adds the asked component, filled.</summary>
 		public static GameObject CreateSceneRoot(string name) => new GameObject(name) { isPlaceholder = true };
+		/// <summary>The object holds the components it has and no others: GetComponent on it adds none (a scene object whose scripts the host names).</summary>
+		public static void Seal(GameObject go) => go.isPlaceholder = false;
 		public static Component AddSceneComponent(GameObject go, Type type)
 		{
 			Component c = null;

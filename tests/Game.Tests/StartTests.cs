@@ -19,8 +19,9 @@ public class StartTests : IDisposable
 
 	public void Dispose() => srv.Stop();
 
-	// Starts the game on this device, types the commands, and returns what the screen and the log showed. Two commands are
-	// the test's own: "until TEXT" waits until the screen has shown the text (the game runs only in its waits), "server stop" stops the server stand-in.
+	// Starts the game on this device, types the commands, and returns what the screen and the log showed. Three commands are
+	// the test's own: "until TEXT" waits until the screen has shown the text (the game runs only in its waits), "sleep SECONDS"
+	// lets real time pass (a level-up's end is on the clock), "server stop" stops the server stand-in.
 	string Play(params string[] commands)
 	{
 		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + typeof(GameHost).Assembly.Location + "\" \"" + dir + "\"")
@@ -36,6 +37,7 @@ public class StartTests : IDisposable
 		foreach (string command in commands.Append("quit"))
 			if (command.StartsWith("until "))
 				for (int i = 0; i < 600 && !Shown(screen).Contains(command.Substring(6)); i++) System.Threading.Thread.Sleep(100);
+			else if (command.StartsWith("sleep ")) System.Threading.Thread.Sleep(int.Parse(command.Substring(6)) * 1000);
 			else if (command == "server stop") srv.Stop();
 			else game.StandardInput.WriteLine(command);
 		game.StandardInput.Close();
@@ -148,6 +150,33 @@ public class StartTests : IDisposable
 		Assert.DoesNotContain("[back]", LastScreen(shown));
 		Assert.Matches("今日もいい天気ですね。|妖精を見かけたら|行商人が来たら", shown);   // one of them may be a visitor, who gives its bonus instead
 		Assert.DoesNotContain("no button", shown);
+		Assert.DoesNotContain("Exception", shown);
+	}
+
+	// The day's visitors: the resident among the town's people brings gold (its window closed), the fairy jewels.
+	static readonly string[] Visitors = { "tap CityNPC_01", "wait 1", "tap CityNPC_02", "wait 1", "tap CityNPC_03", "wait 1", "tap btn_alertCross", "wait 1" };
+
+	// Too little gold is refused; the resident's gold starts the barracks' level-up, which ends when its time runs out. The plant's
+	// level-up is finished now with jewels: with none the confirmation offers only the shop, with the fairy's the level rises at once.
+	[Fact]
+	public void AFacilityLevelsUpWhenItsTimeRunsOutOrAtOnceForJewels()
+	{
+		NewTownAccount();
+
+		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2",
+			"tap BG_TM_Brck_001_01", "wait 1", "tap BarracksLevelUp", "wait 2", "tap yUpgradeButton", "wait 1", "tap btn_alertCross", "wait 1", "tap town", "wait 2"));
+		Assert.Contains("ゴールドが足りません", shown);
+
+		shown = Play(Then(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2"), Visitors)
+			.Concat(new[] { "tap BG_TM_Brck_001_01", "wait 1", "tap BarracksLevelUp", "wait 2", "tap yUpgradeButton", "wait 2", "tap town", "wait 2",
+				"tap BG_TM_Fctr_001_01", "wait 1", "tap PlantLevelUp", "wait 2", "tap yUpgradeButton", "wait 2", "tap _rush", "wait 1", "tap cancelButton", "wait 1",
+				"tap E_TM_Fairy01", "wait 2", "tap btn_alertCross", "wait 1", "tap _rush", "wait 1", "tap okButton", "wait 2", "tap town", "wait 1",
+				"until 研究所\n  レベル:2", "sleep 11", "wait 2", "tap BG_TM_Brck_001_01", "wait 1" }).ToArray());
+		string[] screens = shown.Split("---- screen ----");
+		Assert.Contains(screens, s => s.Contains("兵舎") && s.Contains("[_rush]"));   // the barracks' progress button
+		Assert.Contains(screens, s => s.Contains("聖霊石が足りません。") && s.Contains("[lackJewelButton]") && !s.Contains("[okButton]"));
+		Assert.Contains(screens, s => s.Contains("研究所\n  レベル:2"));
+		Assert.Contains("兵舎\n  レベル:2", LastScreen(shown));
 		Assert.DoesNotContain("Exception", shown);
 	}
 

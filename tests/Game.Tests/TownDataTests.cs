@@ -100,6 +100,52 @@ public class TownDataTests : IDisposable
 		Assert.Contains("おしらせ", File.ReadAllText(Path.Combine(Application.persistentDataPath, "HTML", RS.Generic.Info.URL)));
 	}
 
+	// The day's visitor of that kind gives its bonus (the resident its gold, the fairy its jewels).
+	static void VisitorGives(Share.BONUS_NPC_TYPE type)
+	{
+		bool listed = false, taken = false;
+		RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.Shop_GetBonusNPCList((castle, code) => listed = true));
+		Wait(() => listed);
+		Share.BonusNpcData visitor = ShareShop.Instance.GetBonusNpcInfos().Single(b => b.bonusType == type);
+		RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.Shop_GetBonusNpcBonus(visitor, (castle, code, next) => taken = true, null));
+		Wait(() => taken);
+	}
+
+	// A facility's level-up and its finish-now as the town sends them; the code the server answered.
+	static int Sent(Action<Action<int>> send)
+	{
+		int result = -1;
+		send(code => result = code);
+		Wait(() => result >= 0);
+		return result;
+	}
+
+	[Fact]
+	public void ALevelUpNeedsItsGoldAndFinishingItNowTakesTheJewelsQuoted()
+	{
+		LoggedIn(srv.BaseUrl);
+		ShareFactoryDB factories = ShareFactoryDB.Instance;
+		Share.SharePlayerData player = SharePlayerDB.instance.GetPlayerData();
+
+		Assert.Equal(130102, Sent(done => factories.StartLevelUpBarracksAsync((code, result) => done((int)code))));   // no gold yet
+		VisitorGives(Share.BONUS_NPC_TYPE.NORMAL);
+		Assert.Equal(0, Sent(done => factories.StartLevelUpBarracksAsync((code, result) => done((int)code))));
+		Share.BarracksData barracks = factories.GetBarracksData();
+		int quoted = ShareShop.Instance.GetFactoryLevelUpRequireJewel(barracks.LevelUpEndTime);
+		Assert.Equal(1, quoted);
+		Assert.Equal(130202, Sent(done => factories.LevelUpBaracksUsingJewelAsync((code, result) => done((int)code))));   // no jewels yet
+		VisitorGives(Share.BONUS_NPC_TYPE.FAIRY);
+		Assert.Equal(0, Sent(done => factories.LevelUpBaracksUsingJewelAsync((code, result) => done((int)code))));
+
+		Assert.Equal(2, barracks.Level);
+		Assert.Equal(100 - quoted, player.jewel);
+		Assert.Equal(1000, player.gold);
+		CheckIn();
+		Assert.Equal(100 - quoted, player.jewel);   // what the server took
+		Assert.Equal(1000, player.gold);
+		Assert.False(barracks.IsLevelUp);
+	}
+
 	[Fact]
 	public void TheTownsCheckLeavesThePlayerAndTheFacilitiesAsTheServerHasThem()
 	{

@@ -148,6 +148,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
         playerData.ID = Generic.Profile.PublicUserId;
         playerData.SetJewel(Generic.Jewel.castle_jewel);
+        playerData.SetGold((int)Generic.Basic.Gold);
         playerData.SetFriendPoint(Generic.Helper.FriendPt);
         playerData.SetMaxTroopsStoreNum(Generic.Slot.TroopsMax);
         playerData.SetMaxItemStoreNum(Generic.Slot.ItemMax);

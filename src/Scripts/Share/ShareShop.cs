@@ -85,13 +85,6 @@ public class ShareShop
 		return (int)Math.Ceiling(remaining.TotalMinutes / SHORTEN_MINUTES_PER_JEWEL);
 	}
 
-	/// <summary>兵舎をこのレベルから上げる時間すべてを短縮する必要数</summary>
-	public int GetFactoryLevelUpRequireJewel(int level)
-	{
-		BarracksLevelInformation info = ShareFactoryDB.Instance.GetBarracksLevelInfoByLevel(level);
-		return info != null ? GetFactoryLevelUpRequireJewel(info.NecessareyLevelUpTime.ToTimeSpan()) : 0;
-	}
-
 	/// <summary>生産の残り時間を短縮する必要数</summary>
 	public int GetProductCompleteRequireJewel(TimeSpan remaining)
 	{

@@ -751,12 +751,13 @@ public class CityFactoryBase : CityCharButton
             return true;
         }
 
+        // レベルアップの完了時刻 (進行ボタンと同じく LevelUpStartTime が持つ)
         var shareFactoryDB = ShareFactoryDB.Instance;
         switch (FactoryType)
         {
-            case Share.FACTORY_TYPE.BARRACKS: endlevelUpTime = Share.ShareTime.Now + shareFactoryDB.GetBarracksData().LevelUpEndTime; return true;
-            case Share.FACTORY_TYPE.PLANT: endlevelUpTime = Share.ShareTime.Now + shareFactoryDB.GetPlantData().LevelUpEndTime; return true;
-            case Share.FACTORY_TYPE.DEFENSE: endlevelUpTime = Share.ShareTime.Now + shareFactoryDB.GetDefenseData().LevelUpEndTime; return true;
+            case Share.FACTORY_TYPE.BARRACKS: endlevelUpTime = shareFactoryDB.GetBarracksData().LevelUpStartTime; return true;
+            case Share.FACTORY_TYPE.PLANT: endlevelUpTime = shareFactoryDB.GetPlantData().LevelUpStartTime; return true;
+            case Share.FACTORY_TYPE.DEFENSE: endlevelUpTime = shareFactoryDB.GetDefenseData().LevelUpStartTime; return true;
             default :
                 endlevelUpTime = Share.ShareTime.Now;
                 return false;

@@ -58,6 +58,15 @@ public class CityCharButton : CityCharBase
 	}
 
 	/// <summary>
+	/// 街に出ている様子（None なら出ていない）. その様子のボタンを表示する
+	/// </summary>
+	public CityNpcBonus.NpcStat NpcStatus
+	{
+		get { return (CityNpcBonus.NpcStat)AppearNo; }
+		set { AppearNo = (int)value; }
+	}
+
+	/// <summary>
 	/// 消える時にフェードするか
 	/// </summary>
 	public bool Fade { get; set; }

@@ -49,7 +49,7 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
     /// </summary>
     public bool IsFairyEnabled
     {
-        get { return CityFairy.Type != CityNpcBonus.NpcStat.None; }
+        get { return CityFairy.NpcStatus != CityNpcBonus.NpcStat.None; }
     }
 
     /// <summary>
@@ -350,8 +350,11 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
                 StatusUpdating = General;
             }
         }
-        CityPeddler.bonusNpcStat = PeddlerNpcStatus;
-        CityFairy.Type = FairyNpcStatus;
+        // 来ている者は、ボーナスを出してから現れる
+        if (PeddlerNpcStatus != CityNpcBonus.NpcStat.None) CityPeddler.bonusNpcStat = CityNpcBonus.NpcStat.None;
+        if (FairyNpcStatus != CityNpcBonus.NpcStat.None) CityFairy.Type = CityNpcBonus.NpcStat.None;
+        CityPeddler.NpcStatus = PeddlerNpcStatus;
+        CityFairy.NpcStatus = FairyNpcStatus;
     }
 
     public void CreateMovePointDummys()
@@ -860,17 +863,17 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
     {
         if (!CityPeddler.Fade)
         {
-            CityPeddler.bonusNpcStat = CityNpcBonus.NpcStat.Pleased;
+            CityPeddler.NpcStatus = CityNpcBonus.NpcStat.Pleased;
             yield return new WaitForSeconds(1.0f * 4);
         }
 
         //消去開始
-        CityPeddler.bonusNpcStat = CityNpcBonus.NpcStat.Disappear;
+        CityPeddler.NpcStatus = CityNpcBonus.NpcStat.Disappear;
         StartCoroutine("PeddlerDisAppear2Coroutine");
         yield return new WaitForSeconds(1.0f * 3); //フェード
-        if (CityPeddler.bonusNpcStat == CityNpcBonus.NpcStat.Disappear)
+        if (CityPeddler.NpcStatus == CityNpcBonus.NpcStat.Disappear)
         {
-            CityPeddler.bonusNpcStat = CityNpcBonus.NpcStat.None;
+            CityPeddler.NpcStatus = CityNpcBonus.NpcStat.None;
             StopCoroutine("PeddlerDisAppear2Coroutine");
         }
     }
@@ -883,9 +886,9 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
             yield return null;
         }
 
-        if (CityPeddler.bonusNpcStat == CityNpcBonus.NpcStat.Disappear)
+        if (CityPeddler.NpcStatus == CityNpcBonus.NpcStat.Disappear)
         {
-            CityPeddler.bonusNpcStat = CityNpcBonus.NpcStat.None;
+            CityPeddler.NpcStatus = CityNpcBonus.NpcStat.None;
             StopCoroutine("PeddlerDisAppearCoroutine");
         }
     }
@@ -912,7 +915,7 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
 
     public void StartFairyTimeCount()
     {
-        if (!StatusUpdating || CityFairy.Type != CityNpcBonus.NpcStat.None)
+        if (!StatusUpdating || CityFairy.NpcStatus != CityNpcBonus.NpcStat.None)
         {//開始中ならなにもしない
             return;
         }
@@ -983,12 +986,12 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
         }
 
         //消去開始
-        CityFairy.Type = CityNpcBonus.NpcStat.Disappear;
+        CityFairy.NpcStatus = CityNpcBonus.NpcStat.Disappear;
         StartCoroutine("FairyDisAppear2Coroutine");
         yield return new WaitForSeconds(1.0f * 3); //フェード
-        if (CityFairy.Type == CityNpcBonus.NpcStat.Disappear)
+        if (CityFairy.NpcStatus == CityNpcBonus.NpcStat.Disappear)
         {
-            CityFairy.Type = CityNpcBonus.NpcStat.None;
+            CityFairy.NpcStatus = CityNpcBonus.NpcStat.None;
             StopCoroutine("FairyDisAppear2Coroutine");
         }
     }
@@ -1001,9 +1004,9 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
             yield return null;
         }
 
-        if (CityFairy.Type == CityNpcBonus.NpcStat.Disappear)
+        if (CityFairy.NpcStatus == CityNpcBonus.NpcStat.Disappear)
         {
-            CityFairy.Type = CityNpcBonus.NpcStat.None;
+            CityFairy.NpcStatus = CityNpcBonus.NpcStat.None;
             StopCoroutine("FairyDisAppearCoroutine");
         }
     }
@@ -1189,14 +1192,14 @@ public class CityNpcManager : SingletonMonoBehaviour<CityNpcManager>
 
     public void DevelopuSetup()
     {
-        if (CityPeddler.bonusNpcStat == CityNpcBonus.NpcStat.None)
+        if (CityPeddler.NpcStatus == CityNpcBonus.NpcStat.None)
         {
-            CityPeddler.bonusNpcStat = CityNpcBonus.NpcStat.Normal;
+            CityPeddler.NpcStatus = CityNpcBonus.NpcStat.Normal;
         }
 
-        if (CityFairy.Type == CityNpcBonus.NpcStat.None)
+        if (CityFairy.NpcStatus == CityNpcBonus.NpcStat.None)
         {
-            CityFairy.Type = CityNpcBonus.NpcStat.Normal;
+            CityFairy.NpcStatus = CityNpcBonus.NpcStat.Normal;
         }
     }
 }

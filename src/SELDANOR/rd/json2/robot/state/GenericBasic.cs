@@ -127,5 +127,15 @@ namespace RS
       }
     }    
 
+
+    // the account's gold, which the server keeps (the client has no other way to learn it at login)
+    public long Gold
+    {
+      get
+      {
+        return getLong("gold");
+      }
+    }    
+
   }
 }
