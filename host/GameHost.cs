@@ -71,7 +71,8 @@ public class GameHost
 		["City_RS"] = new[] { "factorySubMenu", "otherMenu", "battleMenu" }.Select(m => new[] { "GUI_Town/" + m + "/boxEventTrigger/sprite", "UISprite" })
 			.Concat(new[] { "LeftAlignLabel", "RightAlignLabel" }.Select(l => new[] { "GUI_Town/battleMenu/tabInfo/tabButtonPrefab/" + l, "UILabel" }))
 			.Concat(new[] { new[] { "GUI_Town/battleMenu/tabInfo/tabButtonPrefab/selected", "UISprite" } })
-			.Concat(new[] { "m_RegistButton", "m_CancelButton" }.Select(b => new[] { "GUI_Town/otherMenu/dataMoveConfirm/" + b + "/label", "UILabel" }))
+			.Concat(new[] { "m_RegistButton", "m_CancelButton" }.Select(b => new[] { "GUI_Town/otherMenu/dataMoveConfirm/m_ConfirmWindow/" + b + "/label", "UILabel" }))
+			.Concat(new[] { new[] { "GUI_Town/otherMenu/btDataMove/label", "UILabel" } })
 			.Concat(new[] { "label0", "label1" }.Select(l => new[] { "GUI_Town/_info/" + l, "UILabel" }))
 			.Concat(TownButtons("otherMenu/grid", OtherMenu).Select(b => new[] { b, "GUI_TownB_OtherMenuInfo" }))
 			.Concat(new[] { "BarracksMenu/BarracksLevelUp", "PlantMenu/PlantLevelUp", "DefenceMenu/DefenseLevelUp" }   // the facility menus' level-up and research buttons
@@ -92,6 +93,10 @@ public class GameHost
 			new[] { "GUI_Town/otherMenu/grid/07_Campaign", "GUI_TownB_OtherMenuInfo", "m_type", "campain" },
 			new[] { "GUI_Town/otherMenu/grid/10_Option", "GUI_TownB_OtherMenuInfo", "m_type", "oprion" },
 			new[] { "GUI_Town/alertWindowEx/alert_ConfirmBuy/lackJewelMsgLabel", "UILabel", "text", "聖霊石が足りません。" } }
+			.Concat(new[] { "03_Agreement:利用規約:TermsOfUse.html:agreement", "04_News:お知らせ:information.html:", "05_Inquiry:お問い合わせ:help.html:inquiry",   // the other menu's pages:
+				"06_Credit:クレジット:credit.html:", "08_Help:ヘルプ:help.html:", "09_Copyright:権利表記:copyright.html:" }                                      // a category opens the browser
+				.Select(m => m.Split(':')).SelectMany(m => new[] { "m_labelName:" + m[1], "m_url:" + m[2], "m_category:" + m[3], "m_isExternalUri:" + (m[3] != "" ? "True" : "") }
+					.Select(v => v.Split(':')).Where(v => v[1] != "").Select(v => new[] { "GUI_Town/otherMenu/grid/" + m[0], "GUI_TownB_OtherMenuInfo", v[0], v[1] })))
 			.Concat(new[] { "BarracksMenu:Barracks:BARRACKS", "PlantMenu:Plant:PLANT", "PlantMenu:PlantDismantle:PLANT", "DefenceMenu:Defence:DEFENSE" }   // what each progress button times
 				.Select(b => b.Split(':')).SelectMany(b => new[] {
 					new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b[0] + "/GUI_TownB_ProgressButton_" + b[1], "GUI_TownB_ProgressButton", "type", b[2] },
@@ -117,6 +122,10 @@ public class GameHost
 			new[] { "GUI_Town/factorySubMenu/Dismantle", "GUI_Town/factorySubMenu/GUI_TownB_PlantMenu" },
 			new[] { "GUI_Town/factorySubMenu/DefenseLevelUp", "GUI_Town/factorySubMenu/GUI_TownB_DefenceMenu" },
 			new[] { "GUI_Town/fullHtmlWindow/mCloseButton", "GUI_Town/fullHtmlWindow/mWindow" } })
+			.Concat(new[] { "m_RegistButton:m_ConfirmWindow", "m_CancelButton:m_ConfirmWindow", "m_DataMoveCheckButton:m_DataMoveCheckArea" }   // the data move's confirm and check
+				.Select(n => n.Split(':')).Select(n => new[] { "GUI_Town/otherMenu/dataMoveConfirm/" + n[0], "GUI_Town/otherMenu/dataMoveConfirm/" + n[1] }))
+			.Concat(new[] { new[] { "GUI_Town/alertWindowEx/alert_ConfirmBasic/_tbYes", "GUI_Town/alertWindowEx/alert_ConfirmBasic/_btCancel" },   // the confirm's yes is the
+				new[] { "GUI_Town/alertWindowEx/alert_ConfirmBasic/_tbNo", "GUI_Town/alertWindowEx/alert_ConfirmBasic/_btOk" } })                       // button its code calls _btCancel
 			.Concat(new[] { "BarracksMenu:ProgressButton_Barracks", "PlantMenu:ProgressButton_Plant", "DefenceMenu:ProgressButton_Defence",
 				"PlantMenu:ProgressButton_PlantDismantle", "PlantMenu:ResearchCompletion_Plant" }.Select(n => n.Split(':'))
 				.Select(n => new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + n[1], "GUI_Town/factorySubMenu/GUI_TownB_" + n[0] }))
@@ -157,6 +166,7 @@ public class GameHost
 			.Concat(Under("GUI_Town/factorySubMenu/GUI_TownB_BarracksMenu", "GUI_TownB_ProgressButton_Barracks"))
 			.Concat(Under("GUI_Town/factorySubMenu/GUI_TownB_PlantMenu", "GUI_TownB_ProgressButton_Plant", "GUI_TownB_ProgressButton_PlantDismantle", "GUI_TownB_ResearchCompletion_Plant"))
 			.Concat(Under("GUI_Town/factorySubMenu/GUI_TownB_DefenceMenu", "GUI_TownB_ProgressButton_Defence"))
+			.Concat(Under("GUI_Town/otherMenu/dataMoveConfirm", "m_ConfirmWindow", "m_CloseButton", "m_DataMoveCheckArea"))
 			.Concat(Under("GUI_Town/alertWindowEx", typeof(GUI_TownB_AlertWindowEx.Contents).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 				.Select(f => f.Name).ToArray())).ToArray(),
 		["Tutorial/GUI_Tutorial_Prefab"] = new[] { "_userNameInputWindow", "_userNameErrorWindow", "_confirmDownloadWindow", "_settingPushAlertWindow",
@@ -374,7 +384,7 @@ public class GameHost
 			foreach (Transform t in root.GetComponentsInChildren<Transform>())
 			{
 				foreach (UILabel label in t.GetComponents<UILabel>())
-					if (label.enabled && label.text.Length > 0) lines.Add("  " + label.text.Replace("\n", "\n  "));
+					if (label.enabled && !string.IsNullOrEmpty(label.text)) lines.Add("  " + label.text.Replace("\n", "\n  "));
 				if (tappable.Contains(t.gameObject)) lines.Add("  [" + t.name + "]");
 			}
 			if (lines.Count > 0) sb.AppendLine(root.name).Append(string.Join(Environment.NewLine, lines)).AppendLine();

@@ -19,6 +19,8 @@ namespace GameServer
 		public bool IsSetHomeTownArea;
 		public bool IsSetLivingArea;
 		public bool IsMakeUserInit;
+		// the account is registered with the sign-in bridge (its data backed up)
+		public bool IsBridgeReg;
 		public int GachaTroopsNo;
 		public long Jewel;
 		public int FriendPt;
@@ -66,7 +68,7 @@ namespace GameServer
 		private const int BONUS_NPC_HOURS = 6;
 
 		// the player's troops, guardians, items, parties ...: no API served here gives any, so each of these sections lists none
-		private static readonly string[] ListSections = { "troops", "guardian", "crystal", "weapon", "weaponMaterial", "evolutionMaterial", "ticket", "offenseParty", "defenseParty" };
+		private static readonly string[] ListSections = { "troops", "weapon", "evolutionMaterial", "ticket", "offenseParty", "defenseParty" };
 
 		private readonly object sync = new object();
 
@@ -150,6 +152,7 @@ namespace GameServer
 					issuedUuids.Add(transferUuid);
 					return Answer(0, "uuid", transferUuid, "bridgeTransferUrl", baseUrl + "native/transfer?uuid=" + transferUuid);
 				case "getBridgeRegInfo":
+				case "getSupportInfo":
 				case "setUserProfile":
 				case "setTutorialStep":
 				case "makeUserInit":
@@ -164,6 +167,10 @@ namespace GameServer
 				case "skipLvlUpBarracks":
 				case "skipLvlUpPlant":
 				case "skipLvlUpDefense":
+				case "startProduct":
+				case "skipProduct":
+				case "getGuardianInfo":
+				case "getWeaponMaterialInfo":
 					break;
 				default:
 					return Answer(ERR_SYSTEM);
@@ -177,6 +184,9 @@ namespace GameServer
 				{
 				case "getBridgeRegInfo":
 					return Answer(0, "bridgeRegUrl", baseUrl + "native/regist?uuid={UUID}");
+				case "getSupportInfo":
+					// the web pages the game opens in the browser: the notices (PvP banners), the support page (the other menu's inquiry) and the terms
+					return Answer(0, "infoURL", baseUrl + "support/information", "helpURL", baseUrl + "support/", "ruleURL", baseUrl + "support/terms");
 				case "setUserProfile":
 					return SetUserProfile(account, p);
 				case "setTutorialStep":
@@ -206,6 +216,14 @@ namespace GameServer
 				case "skipLvlUpPlant":
 				case "skipLvlUpDefense":
 					return SkipLevelUp(account, Array.IndexOf(FacilityNames, name.Substring(9).ToLowerInvariant()));
+				case "startProduct":
+					return StartProduct(account, p);
+				case "skipProduct":
+					return SkipProduct(account);
+				case "getGuardianInfo":
+					return TakeProduct(account, p, PRODUCT_GUARDIAN);
+				case "getWeaponMaterialInfo":
+					return TakeProduct(account, p, PRODUCT_MATERIALS);
 				default:
 					return ChkGeneric(account, p);
 				}
@@ -247,7 +265,8 @@ namespace GameServer
 			return Answer(0, "accessToken", account.AccessToken,
 				"isSetUserName", Flag(account.IsSetUserName), "isTurnGacha", Flag(account.IsTurnGacha), "isSetHomeTownArea", Flag(account.IsSetHomeTownArea),
 				"isSetLivingArea", Flag(account.IsSetLivingArea), "isMakeUserInit", Flag(account.IsMakeUserInit), "userName", account.UserName,
-				"gachaTroopsNo", account.GachaTroopsNo, "homeTownAreaNo", account.HomeTownAreaNo, "livingAreaNo", account.LivingAreaNo);
+				"gachaTroopsNo", account.GachaTroopsNo, "homeTownAreaNo", account.HomeTownAreaNo, "livingAreaNo", account.LivingAreaNo,
+				"isBRIDGEReg", Flag(account.IsBridgeReg));
 		}
 
 		// the client reads a flag as a number, not zero for true (JSONSupport.getBool)
@@ -290,6 +309,21 @@ namespace GameServer
 				account.BonusNpcs = new List<BonusNpc> { new BonusNpc { Type = 0, Value = 2000, StartTime = now, EndTime = end }, new BonusNpc { Type = 2, Value = 100, StartTime = now, EndTime = end } };
 			}
 			account.LastLogin = DateTime.Now;
+		}
+
+		// the sign-in bridge's registration page, opened in the browser with the account's uuid: the account is registered (backed up)
+		public bool RegisterBridge(string uuid)
+		{
+			lock (sync)
+			{
+				Account account;
+				if (uuid == null || !byUuid.TryGetValue(uuid, out account))
+				{
+					return false;
+				}
+				account.IsBridgeReg = true;
+				return true;
+			}
 		}
 
 		// registType 1: name, 2: home town area, 3: living area, 4: all three (RS.User.setName/setHomeTown/setlivingArea/setProfile)
@@ -415,7 +449,7 @@ namespace GameServer
 			return Answer(0);
 		}
 
-		// the town is founded: facilities at level 1 and the first slot sizes
+		// the town is founded: facilities at level 1, the first slot sizes and a crystal
 		private static void MakeUserInit(Account account)
 		{
 			if (account.IsMakeUserInit)
@@ -427,6 +461,7 @@ namespace GameServer
 			{
 				facility.Lvl = 1;
 			}
+			GiveFirstCrystal(account);
 			account.ItemMax = 50;
 			account.TroopsMax = 50;
 			account.GuardianMax = 20;
@@ -508,7 +543,7 @@ namespace GameServer
 			case "setting":
 				return Obj("showPrivilegeUI", 0);
 			default:
-				return null;
+				return TownSection(account, section);
 			}
 		}
 

@@ -87,7 +87,14 @@ namespace GameServer
 				string name = path.Substring(path.LastIndexOf('/') + 1);
 				MemoryStream body = new MemoryStream();
 				request.InputStream.CopyTo(body);
-				if (request.HttpMethod == "GET")
+				if (request.HttpMethod == "GET" && path == "/native/regist")
+				{
+					// the bridge's registration page, as the browser opens it from the game's data move
+					bool registered = api.RegisterBridge(request.QueryString["uuid"]);
+					response.StatusCode = registered ? 200 : 404;
+					Write(response, Encoding.UTF8.GetBytes(registered ? "<html><body>BRIDGEに登録しました。</body></html>" : "<html><body>アカウントがありません。</body></html>"));
+				}
+				else if (request.HttpMethod == "GET")
 				{
 					byte[] file = resources.Get(path);
 					if (file == null)

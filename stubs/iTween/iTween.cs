@@ -56,6 +56,7 @@ public class iTween : MonoBehaviour
 
 	void Update()
 	{
+		if (args == null) return;   // added bare (GetComponent on a scene object), not launched: no tween
 		elapsed += Time.deltaTime;
 		if (elapsed < delay) return;
 		float p = time > 0 ? Mathf.Clamp01((elapsed - delay) / time) : 1f;

@@ -211,7 +211,7 @@ namespace RS {
 
 				NextCoroutine(()=> {
 						WebAPI._AccessToken	= WebAPI.getResponseKeyString("accessToken"); 
-						m_isBRIDGEReg 	= false;
+						m_isBRIDGEReg 	= WebAPI.getResponseKeyBool("isBRIDGEReg");
 						m_isSetUserName = WebAPI.getResponseKeyBool("isSetUserName");
 						m_isTurnGacha	= WebAPI.getResponseKeyBool("isTurnGacha");
 						m_isSetHomeTownAre = WebAPI.getResponseKeyBool("isSetHomeTownArea"); 

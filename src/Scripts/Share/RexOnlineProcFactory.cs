@@ -551,7 +551,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         var plantData = ShareFactoryDB.Instance.GetPlantData();
 
         // 生産開始は終了時間を取る
-        plantData.StartProduction(crystalParamInfo.guardian, crystalParamInfo.productCategory, true,
+        plantData.StartProduction(crystalParamInfo.guardian, crystalParamInfo.productCategory, false,
                                     RexOnlineProc.UnixTimeToSystemDate(Plant.getProductTime()) - ShareTime.Now,
                                     RexOnlineProc.UnixTimeToSystemDate(Plant.getProductTime()));
 
@@ -653,7 +653,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         var plantData = ShareFactoryDB.Instance.GetPlantData();
 
         // 生産開始は終了時間を取る
-        plantData.StartProduction(crystalParamInfo.guardian, crystalParamInfo.productCategory, false, 
+        plantData.StartProduction(crystalParamInfo.guardian, crystalParamInfo.productCategory, true, 
                                     RexOnlineProc.UnixTimeToSystemDate(Plant.getProductTime()) - ShareTime.Now,
                                     RexOnlineProc.UnixTimeToSystemDate(Plant.getProductTime()));
 

@@ -173,6 +173,16 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         if (Defense.isLevelUpWait())
             defenseData.StartLevelUp(UnixTimeToSystemDate(Defense.getLevelUpTime()));
 
+        // 研究所の生産 (1:生産中 2:完成して受け取り前)。ガーディアンの生産は特別生産
+        if (Plant.getProductStatus() != 0 && !plantData.IsProducing && !plantData.IsProductionCompleted)
+        {
+            DateTime productEnd = UnixTimeToSystemDate(Plant.getProductTime());
+            plantData.StartProduction(plantData.ProductionItemNo, plantData.ProductionCount, Plant.getProductType() == (int)EQUIP_ITEM_TYPE.GUARDIAN,
+                                      productEnd - ShareTime.Now, productEnd);
+        }
+        if (Plant.getProductStatus() == 2 && plantData.IsProducing)
+            plantData.CompleteProduction();
+
         List<TroopsData> troops = new List<TroopsData>();
         for (int i = 0; i < Generic.Troops.ListCnt; i++)
         {

@@ -782,6 +782,12 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		yield return Instance.StartCoroutine( Request<Generic>( () => Generic.check( Instance, GENERIC_ALL ), ( code, result ) => serverResult = result ) );
 		if( serverResult == SERVER_CODE.OK )
 			ApplyGeneric();
+
+		// その他メニューが開くページ (ヘルプ・利用規約、データ移行のBRIDGE登録)
+		if( serverResult == SERVER_CODE.OK )
+			yield return Instance.StartCoroutine( GetInfoURL() );
+		if( serverResult == SERVER_CODE.OK )
+			yield return Instance.StartCoroutine( Request<User>( () => User.getBridgeRegsterUrl( Instance ), ( code, result ) => serverResult = result ) );
 		if (doProc != null)
 			doProc (serverResult);
 	}
@@ -794,7 +800,26 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		yield return new WaitForEndOfFrame();
 
 		//リクエスト
+		while( busy )
+		{
+			yield return null;
+		}
+		busy = true;
 		WebAPI.getSupportInfo( Instance );
+		while( !WebAPI.isDone() )
+		{
+			yield return null;
+		}
+		busy = false;
+		exception_ReturnParam = (int)( WebAPI.isError() ? SERVER_CODE.PROC_ERROR : SERVER_CODE.OK );
+		if( !WebAPI.isError() )
+		{
+			// お知らせ・ヘルプ・利用規約のページ
+			infoURL = WebAPI.getResponseKeyString( "infoURL" );
+			helpURL = WebAPI.getResponseKeyString( "helpURL" );
+			ruleURL = WebAPI.getResponseKeyString( "ruleURL" );
+		}
+		isInfoURL_proc = false;
 
 		//レスポンス待ち
 		while( isInfoURL_proc )
@@ -1336,7 +1361,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		else
 		{
 			playerData.SetJewel( playerData.jewel - data.jewel );
-			ShareItemDB.Instance.IncrementItemMaterialStore( ShareItemDB.Instance.GetWeaponMaterialInfoByNo( data.paramItemNo ), data.num );
+			ShareItemDB.Instance.IncrementItemMaterialStore( ShareItemDB.Instance.GetEvolutionMaterialInfoByNo( data.paramItemNo ), data.num );
 			ShareShop.Instance.SetBonusNpcInfos( ShareShop.Instance.GetBonusNpcInfos().Where( a => a != data ).ToArray() );
 		}
 		yield return null;

@@ -100,7 +100,8 @@ public class ShareDefenseDB {
 
 		if (dummyData != null) { guardianInfoSet = dummyData.guardianInfoSet; }
 
-		return guardianInfoSet;
+		// オンラインで読み込んだガーディアン情報が無ければ空
+		return guardianInfoSet ?? new GuardianInformation[0];
 	}
 
 	public GuardianData[] GetGuardianDataSet() {
