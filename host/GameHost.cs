@@ -22,21 +22,23 @@ public class GameHost
 		["BattleBase"] = new[] { new[] { "SwipeBattle", "SwipeBattle" } },
 	};
 
-	/// <summary>What each prefab the game loads holds: its tag, then its scripts. Other prefabs load blank.</summary>
+	/// <summary>What each prefab the game loads holds: its tag, then its scripts, which are all its root holds. Other prefabs load blank.</summary>
 	public static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
 	{
 		["Sound/SoundPlayerPrefabTitle"] = new[] { "SoundPlayer", "SoundPlayer" },
 		["Sound/SoundPlayerPrefab"] = new[] { "SoundPlayer", "SoundPlayer" },
 		["Tutorial/GUI_Tutorial_Prefab"] = new[] { "Untagged", "GUI_Tutorial_Properties" },
-	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[]>("Models/2D/" + npc, new[] { "Untagged", "SprAnimControlTown" })))
+	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[]>("Models/2D/" + npc, new[] { "Untagged", "SprAnimControlTown", "NpcControl" })))
 	.ToDictionary(p => p.Key, p => p.Value);
 
 	/// <summary>The town's 3D models a touch reaches: each prefab's layer and place (the facilities' grades 1 to 3, side by side,
-	/// and the NPCs, placed where the game spawns them); each holds a collider standing on the ground.</summary>
+	/// the NPCs, the fairy and the peddler, placed where the game puts them); each holds a collider standing on the ground.</summary>
 	public static readonly Dictionary<string, (string layer, Vector3 place)> Models =
 		new[] { "Cstl", "Brck", "Fctr", "Dfns" }.SelectMany((kind, i) => Enumerable.Range(1, 3).Select(grade =>
 			("Maps/TM/BG_TM_" + kind + "_001_0" + grade, (layer: "CityObject", place: new Vector3(4f * i - 6f, 0f, 10f)))))
 		.Concat(TownNpcData.CreatePrefabNames().Select(npc => ("Models/2D/" + npc, (layer: "CityObject", place: Vector3.zero))))
+		.Concat(new[] { "E_TM_Fairy", "E_TM_Peddler" }.SelectMany(e => Enumerable.Range(1, 3).Select(n =>   // the fairy's (over the NPC it visits) and the peddler's looks, by their NpcStat
+			("Maps/Effects/" + e + n.ToString("D2"), (layer: "CityObject", place: e == "E_TM_Fairy" ? new Vector3(0f, 1.5f, 0f) : Vector3.zero)))))
 		.ToDictionary(m => m.Item1, m => m.Item2);
 
 	/// <summary>The buttons a scene or prefab wires in its inspector (paths from a root): the button, the method a click
@@ -66,17 +68,22 @@ public class GameHost
 	static string[] OtherMenu => new[] { "01_Message", "02_JewelCheck", "03_Agreement", "04_News", "05_Inquiry", "06_Credit", "07_Campaign", "08_Help",
 		"09_Copyright", "10_Option", "11_DataMove", "12_Recommend" };
 
-	/// <summary>Objects a scene holds that no serialized field names (paths from a root): the path, then its scripts.</summary>
+	/// <summary>Objects a scene holds that no serialized field names, or whose scripts it names (paths from a root): the path, then its
+	/// scripts, which are all it holds.</summary>
 	public static readonly Dictionary<string, string[][]> Children = new Dictionary<string, string[][]>
 	{
 		["City_RS"] = new[] { "factorySubMenu", "otherMenu", "battleMenu" }.Select(m => new[] { "GUI_Town/" + m + "/boxEventTrigger/sprite", "UISprite" })
 			.Concat(new[] { "LeftAlignLabel", "RightAlignLabel" }.Select(l => new[] { "GUI_Town/battleMenu/tabInfo/tabButtonPrefab/" + l, "UILabel" }))
 			.Concat(new[] { new[] { "GUI_Town/battleMenu/tabInfo/tabButtonPrefab/selected", "UISprite" } })
-			.Concat(new[] { "m_RegistButton", "m_CancelButton" }.Select(b => new[] { "GUI_Town/otherMenu/dataMoveConfirm/" + b + "/label", "UILabel" }))
+			.Concat(new[] { "m_RegistButton", "m_CancelButton" }.Select(b => new[] { "GUI_Town/otherMenu/dataMoveConfirm/m_ConfirmWindow/" + b + "/label", "UILabel" }))
+			.Concat(new[] { new[] { "GUI_Town/otherMenu/btDataMove/label", "UILabel" } })
 			.Concat(new[] { "label0", "label1" }.Select(l => new[] { "GUI_Town/_info/" + l, "UILabel" }))
 			.Concat(new[] { new[] { "GUI_Town/mainContentController/_side/sortInfo/_button/label", "UILabel" } })
 			.Concat(new[] { "_acception", "_view", "_search" }.Select(b => new[] { "GUI_Town/mainContentController/_friend/" + b, "UIButton" }))
-			.Concat(TownButtons("otherMenu/grid", OtherMenu).Select(b => new[] { b, "GUI_TownB_OtherMenuInfo" })).Concat(TroopsChildren).ToArray(),
+						.Concat(TownButtons("otherMenu/grid", OtherMenu).Select(b => new[] { b, "GUI_TownB_OtherMenuInfo" }))
+			.Concat(new[] { "BarracksMenu/BarracksLevelUp", "PlantMenu/PlantLevelUp", "DefenceMenu/DefenseLevelUp" }   // the facility menus' level-up and research buttons
+				.Select(b => new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b, "UIButton", "GUI_BasicButtonAnimation" }))
+			.Concat(new[] { new[] { "GUI_Town/factorySubMenu/GUI_TownB_PlantMenu/Dismantle", "UIButton" } }).Concat(TroopsChildren).ToArray(),
 	};
 
 	/// <summary>Serialized values a scene or prefab sets (path from a root, empty for a prefab's root; script, field or
@@ -90,8 +97,18 @@ public class GameHost
 			new[] { "GUI_Town/otherMenu/grid/01_Message", "GUI_TownB_OtherMenuInfo", "m_type", "message" },
 			new[] { "GUI_Town/otherMenu/grid/02_JewelCheck", "GUI_TownB_OtherMenuInfo", "m_type", "jewel" },
 			new[] { "GUI_Town/otherMenu/grid/07_Campaign", "GUI_TownB_OtherMenuInfo", "m_type", "campain" },
-			new[] { "GUI_Town/otherMenu/grid/10_Option", "GUI_TownB_OtherMenuInfo", "m_type", "oprion" } }
-			.Concat(new[] { "_acception", "_view", "_search" }.Select(b => new[] { "GUI_Town/mainContentController/_friend", "GUI_TownB_Friend", "_buttons." + b + "._button", b })).Concat(TroopsValues).ToArray(),
+			new[] { "GUI_Town/otherMenu/grid/10_Option", "GUI_TownB_OtherMenuInfo", "m_type", "oprion" },
+			new[] { "GUI_Town/alertWindowEx/alert_ConfirmBuy/lackJewelMsgLabel", "UILabel", "text", "聖霊石が足りません。" } }
+			.Concat(new[] { "03_Agreement:利用規約:TermsOfUse.html:agreement", "04_News:お知らせ:information.html:", "05_Inquiry:お問い合わせ:help.html:inquiry",   // the other menu's pages:
+				"06_Credit:クレジット:credit.html:", "08_Help:ヘルプ:help.html:", "09_Copyright:権利表記:copyright.html:" }                                      // a category opens the browser
+				.Select(m => m.Split(':')).SelectMany(m => new[] { "m_labelName:" + m[1], "m_url:" + m[2], "m_category:" + m[3], "m_isExternalUri:" + (m[3] != "" ? "True" : "") }
+					.Select(v => v.Split(':')).Where(v => v[1] != "").Select(v => new[] { "GUI_Town/otherMenu/grid/" + m[0], "GUI_TownB_OtherMenuInfo", v[0], v[1] })))
+			.Concat(new[] { "BarracksMenu:Barracks:BARRACKS", "PlantMenu:Plant:PLANT", "PlantMenu:PlantDismantle:PLANT", "DefenceMenu:Defence:DEFENSE" }   // what each progress button times
+				.Select(b => b.Split(':')).SelectMany(b => new[] {
+					new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b[0] + "/GUI_TownB_ProgressButton_" + b[1], "GUI_TownB_ProgressButton", "type", b[2] },
+					new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b[0] + "/GUI_TownB_ProgressButton_" + b[1], "GUI_TownB_ProgressButton", "progressType", b[1] == "PlantDismantle" ? "research" : "levelUp" } }))
+			.Concat(new[] { "_acception", "_view", "_search" }.Select(b => new[] { "GUI_Town/mainContentController/_friend", "GUI_TownB_Friend", "_buttons." + b + "._button", b }))
+			.Concat(TroopsValues).ToArray(),
 	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[][]>("Models/2D/" + npc, new[] {   // a blank one-frame sprite
 		new[] { "", "SprAnimControlTown", "motionNameTable", "Action01" }, new[] { "", "SprAnimControlTown", "motionTotalTime", "1" },
 		new[] { "", "SprAnimControlTown", "spriteInfo", "Models/2D/NpcSpriteInfo" } })))
@@ -117,6 +134,10 @@ public class GameHost
 			.Concat(new[] { "_itemIconSprite", "_itemIconCount" }.Select(c => new[] { "GUI_Town/alertWindowEx/alert_loginBonusitem/" + c, "GUI_Town/alertWindowEx/alert_loginBonusitem/_resourceView" }))
 			.Concat(new[] { "m_closeButton", "m_deleteButton", "m_receiveButton", "m_htmlView" }
 				.Select(c => new[] { "GUI_Town/mainContentController/_inbox/m_MsgBody/" + c, "GUI_Town/mainContentController/_inbox/m_MsgBody/m_window" }))
+			.Concat(new[] { "m_RegistButton:m_ConfirmWindow", "m_CancelButton:m_ConfirmWindow", "m_DataMoveCheckButton:m_DataMoveCheckArea" }   // the data move's confirm and check
+				.Select(n => n.Split(':')).Select(n => new[] { "GUI_Town/otherMenu/dataMoveConfirm/" + n[0], "GUI_Town/otherMenu/dataMoveConfirm/" + n[1] }))
+			.Concat(new[] { new[] { "GUI_Town/alertWindowEx/alert_ConfirmBasic/_tbYes", "GUI_Town/alertWindowEx/alert_ConfirmBasic/_btCancel" },   // the confirm's yes is the
+				new[] { "GUI_Town/alertWindowEx/alert_ConfirmBasic/_tbNo", "GUI_Town/alertWindowEx/alert_ConfirmBasic/_btOk" } })                       // button its code calls _btCancel
 			.Concat(new[] { "BarracksMenu:ProgressButton_Barracks", "PlantMenu:ProgressButton_Plant", "DefenceMenu:ProgressButton_Defence",
 				"PlantMenu:ProgressButton_PlantDismantle", "PlantMenu:ResearchCompletion_Plant" }.Select(n => n.Split(':'))
 				.Select(n => new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + n[1], "GUI_Town/factorySubMenu/GUI_TownB_" + n[0] }))
@@ -165,6 +186,7 @@ public class GameHost
 			.Concat(Under("GUI_Town/factorySubMenu/GUI_TownB_PlantMenu", "GUI_TownB_ProgressButton_Plant", "GUI_TownB_ProgressButton_PlantDismantle", "GUI_TownB_ResearchCompletion_Plant"))
 			.Concat(Under("GUI_Town/factorySubMenu/GUI_TownB_DefenceMenu", "GUI_TownB_ProgressButton_Defence"))
 			.Concat(Under("GUI_Town/mainContentController/_inbox/m_MsgBody", "m_window", "m_backgorundWindow")).Concat(Under("GUI_Town/mainContentController/_side/sortInfo", "_panel"))
+			.Concat(Under("GUI_Town/otherMenu/dataMoveConfirm", "m_ConfirmWindow", "m_CloseButton", "m_DataMoveCheckArea"))
 			.Concat(Under("GUI_Town/alertWindowEx", typeof(GUI_TownB_AlertWindowEx.Contents).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 				.Select(f => f.Name).ToArray())).Concat(TroopsHidden).ToArray(),
 		["Tutorial/GUI_Tutorial_Prefab"] = new[] { "_userNameInputWindow", "_userNameErrorWindow", "_confirmDownloadWindow", "_settingPushAlertWindow",
@@ -278,7 +300,10 @@ public class GameHost
 		Nest(nesting);
 		if (Children.TryGetValue(scene, out string[][] children))
 			foreach (string[] c in children)
+			{
 				foreach (string script in c.Skip(1)) Holding(Held(null, c[0]), FindScript(script));
+				EngineLoop.Seal(Held(null, c[0]).gameObject);
+			}
 		if (Values.TryGetValue(scene, out string[][] values))
 			foreach (string[] v in values) SetValue(ScenePath(v[0]), v[1], v[2], v[3]);
 		Nest(nesting);   // what the scripts the values add hold
@@ -363,6 +388,7 @@ public class GameHost
 		if (!Prefabs.TryGetValue(path, out string[] content)) return;
 		prefab.tag = content[0];
 		foreach (string script in content.Skip(1)) prefab.GetComponent(FindScript(script));
+		EngineLoop.Seal(prefab);
 		if (Buttons.TryGetValue(path, out string[][] buttons))
 			foreach (string[] b in buttons) Wire(Held(prefab.transform, b[0]), b[1], null);
 		if (Values.TryGetValue(path, out string[][] values))
@@ -463,7 +489,7 @@ public class GameHost
 			foreach (Transform t in root.GetComponentsInChildren<Transform>())
 			{
 				foreach (UILabel label in t.GetComponents<UILabel>())
-					if (label.enabled && label.text.Length > 0) lines.Add("  " + label.text.Replace("\n", "\n  "));
+					if (label.enabled && !string.IsNullOrEmpty(label.text)) lines.Add("  " + label.text.Replace("\n", "\n  "));
 				if (tappable.Contains(t.gameObject)) lines.Add("  [" + t.name + "]");
 			}
 			if (lines.Count > 0) sb.AppendLine(root.name).Append(string.Join(Environment.NewLine, lines)).AppendLine();

@@ -19,12 +19,11 @@ namespace GameServer
 		public bool IsSetHomeTownArea;
 		public bool IsSetLivingArea;
 		public bool IsMakeUserInit;
+		// the account is registered with the sign-in bridge (its data backed up)
+		public bool IsBridgeReg;
 		public int GachaTroopsNo;
 		public long Jewel;
 		public int FriendPt;
-		public int BarracksLvl;
-		public int PlantLvl;
-		public int DefenseLvl;
 		public int ItemMax;
 		public int TroopsMax;
 		public int GuardianMax;
@@ -96,11 +95,11 @@ namespace GameServer
 		// the login bonus of each day of a five-day run: {jewel, friendPt}; the store keeps no gold, so none pays gold
 		private static readonly int[][] LoginBonus = { new[] { 0, 50 }, new[] { 0, 100 }, new[] { 1, 0 }, new[] { 0, 150 }, new[] { 5, 0 } };
 
-		// a day's visitors stay six hours: a resident bringing 500 gold (the client adds it) and the fairy bringing 100 jewels
+		// a day's visitors stay six hours: a resident bringing 2000 gold (two facilities' first level-ups) and the fairy bringing 100 jewels
 		private const int BONUS_NPC_HOURS = 6;
 
-		// the player's guardians, crystals, tickets and defense: no API served here gives any, so each of these sections lists none
-		private static readonly string[] ListSections = { "guardian", "crystal", "ticket", "defenseParty" };
+		// the player's tickets and defense: no API served here gives any, so each of these sections lists none
+		private static readonly string[] ListSections = { "ticket", "defenseParty" };
 
 		private readonly object sync = new object();
 
@@ -186,6 +185,7 @@ namespace GameServer
 					issuedUuids.Add(transferUuid);
 					return Answer(0, "uuid", transferUuid, "bridgeTransferUrl", baseUrl + "native/transfer?uuid=" + transferUuid);
 				case "getBridgeRegInfo":
+				case "getSupportInfo":
 				case "setUserProfile":
 				case "setTutorialStep":
 				case "makeUserInit":
@@ -213,6 +213,16 @@ namespace GameServer
 				case "setWeapon":
 				case "unsetWeapon":
 				case "genWeapon":
+				case "startLvlUpBarracks":
+				case "startLvlUpPlant":
+				case "startLvlUpDefense":
+				case "skipLvlUpBarracks":
+				case "skipLvlUpPlant":
+				case "skipLvlUpDefense":
+				case "startProduct":
+				case "skipProduct":
+				case "getGuardianInfo":
+				case "getWeaponMaterialInfo":
 					break;
 				default:
 					return Answer(ERR_SYSTEM);
@@ -226,6 +236,9 @@ namespace GameServer
 				{
 				case "getBridgeRegInfo":
 					return Answer(0, "bridgeRegUrl", baseUrl + "native/regist?uuid={UUID}");
+				case "getSupportInfo":
+					// the web pages the game opens in the browser: the notices (PvP banners), the support page (the other menu's inquiry) and the terms
+					return Answer(0, "infoURL", baseUrl + "support/information", "helpURL", baseUrl + "support/", "ruleURL", baseUrl + "support/terms");
 				case "setUserProfile":
 					return SetUserProfile(account, p);
 				case "setTutorialStep":
@@ -291,6 +304,22 @@ namespace GameServer
 					return UnsetWeapon(account, p);
 				case "genWeapon":
 					return GenWeapon(account, p);
+				case "startLvlUpBarracks":
+				case "startLvlUpPlant":
+				case "startLvlUpDefense":
+					return StartLevelUp(account, Array.IndexOf(FacilityNames, name.Substring(10).ToLowerInvariant()));
+				case "skipLvlUpBarracks":
+				case "skipLvlUpPlant":
+				case "skipLvlUpDefense":
+					return SkipLevelUp(account, Array.IndexOf(FacilityNames, name.Substring(9).ToLowerInvariant()));
+				case "startProduct":
+					return StartProduct(account, p);
+				case "skipProduct":
+					return SkipProduct(account);
+				case "getGuardianInfo":
+					return TakeProduct(account, p, PRODUCT_GUARDIAN);
+				case "getWeaponMaterialInfo":
+					return TakeProduct(account, p, PRODUCT_MATERIALS);
 				default:
 					return ChkGeneric(account, p);
 				}
@@ -332,7 +361,8 @@ namespace GameServer
 			return Answer(0, "accessToken", account.AccessToken,
 				"isSetUserName", Flag(account.IsSetUserName), "isTurnGacha", Flag(account.IsTurnGacha), "isSetHomeTownArea", Flag(account.IsSetHomeTownArea),
 				"isSetLivingArea", Flag(account.IsSetLivingArea), "isMakeUserInit", Flag(account.IsMakeUserInit), "userName", account.UserName,
-				"gachaTroopsNo", account.GachaTroopsNo, "homeTownAreaNo", account.HomeTownAreaNo, "livingAreaNo", account.LivingAreaNo);
+				"gachaTroopsNo", account.GachaTroopsNo, "homeTownAreaNo", account.HomeTownAreaNo, "livingAreaNo", account.LivingAreaNo,
+				"isBRIDGEReg", Flag(account.IsBridgeReg));
 		}
 
 		// the client reads a flag as a number, not zero for true (JSONSupport.getBool)
@@ -372,9 +402,24 @@ namespace GameServer
 				account.Jewel += bonus[0];
 				account.FriendPt += bonus[1];
 				long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), end = now + BONUS_NPC_HOURS * 3600;
-				account.BonusNpcs = new List<BonusNpc> { new BonusNpc { Type = 0, Value = 500, StartTime = now, EndTime = end }, new BonusNpc { Type = 2, Value = 100, StartTime = now, EndTime = end } };
+				account.BonusNpcs = new List<BonusNpc> { new BonusNpc { Type = 0, Value = 2000, StartTime = now, EndTime = end }, new BonusNpc { Type = 2, Value = 100, StartTime = now, EndTime = end } };
 			}
 			account.LastLogin = DateTime.Now;
+		}
+
+		// the sign-in bridge's registration page, opened in the browser with the account's uuid: the account is registered (backed up)
+		public bool RegisterBridge(string uuid)
+		{
+			lock (sync)
+			{
+				Account account;
+				if (uuid == null || !byUuid.TryGetValue(uuid, out account))
+				{
+					return false;
+				}
+				account.IsBridgeReg = true;
+				return true;
+			}
 		}
 
 		// registType 1: name, 2: home town area, 3: living area, 4: all three (RS.User.setName/setHomeTown/setlivingArea/setProfile)
@@ -472,7 +517,7 @@ namespace GameServer
 			return Answer(0, "bonusNpcListCnt", list.Count, "bonusNpcList", list);
 		}
 
-		// the visitor of bonusNpcType leaves; the fairy's jewels are the account's
+		// the visitor of bonusNpcType leaves; its bonus is the account's (the client adds it on its side)
 		private static Dictionary<string, object> GetBonusNpc(Account account, Dictionary<string, JsonElement> p)
 		{
 			long type = Num(p, "bonusNpcType") ?? -1;
@@ -485,6 +530,10 @@ namespace GameServer
 			if (npc.Type == 2)
 			{
 				account.Jewel += npc.Value;
+			}
+			else
+			{
+				account.Gold += npc.Value;
 			}
 			return Answer(0);
 		}
@@ -608,6 +657,7 @@ namespace GameServer
 		}
 
 		// the town is founded: facilities at level 1 and the first slot sizes
+		// the town is founded: facilities at level 1, the first slot sizes and a crystal
 		private static void MakeUserInit(Account account)
 		{
 			if (account.IsMakeUserInit)
@@ -615,9 +665,11 @@ namespace GameServer
 				return;
 			}
 			account.IsMakeUserInit = true;
-			account.BarracksLvl = 1;
-			account.PlantLvl = 1;
-			account.DefenseLvl = 1;
+			foreach (Facility facility in account.Facilities.Values)
+			{
+				facility.Lvl = 1;
+			}
+			GiveFirstCrystal(account);
 			account.ItemMax = 50;
 			account.TroopsMax = 50;
 			account.GuardianMax = 20;
@@ -655,10 +707,7 @@ namespace GameServer
 			switch (section)
 			{
 			case "basic":
-				// facility levels; no level-up or production is running (flags 0, end times 0)
-				return Obj("barracks", account.BarracksLvl, "barracksFlg", 0, "barracksLvCost", 0L,
-					"plant", account.PlantLvl, "plantFlg", 0, "plantLvcost", 0L, "defense", account.DefenseLvl, "defenseFlg", 0, "defenseLvCost", 0L,
-					"plantCrystal", 0, "plantCrystalFlg", 0L, "plantCoin", 0L, "plantCoinFlg", 0);
+				return Basic(account);
 			case "jewel":
 				return Obj("castle_jewel", account.Jewel);
 			case "pvp":
@@ -697,7 +746,7 @@ namespace GameServer
 			case "setting":
 				return Obj("showPrivilegeUI", 0);
 			default:
-				return KeptSection(account, section);
+				return KeptSection(account, section) ?? TownSection(account, section);
 			}
 		}
 

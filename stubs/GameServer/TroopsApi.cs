@@ -355,7 +355,7 @@ namespace GameServer
 			}
 			int[] materials = weapon.Value.GetProperty("MaterialNos").EnumerateArray().Select(m => m.GetInt32()).Where(m => Item("weaponMaterial", m) != null).ToArray();
 			int level = Int(weapon.Value, "BarrackLevel"), gold = Int(weapon.Value, "ProductGold");
-			int code = level < 0 || level > account.BarracksLvl || !new[] { 0, no }.Contains(Int(weapon.Value, "BaseWeaponNo")) ? 130604
+			int code = level < 0 || level > account.Facilities["barracks"].Lvl || !new[] { 0, no }.Contains(Int(weapon.Value, "BaseWeaponNo")) ? 130604
 				: materials.GroupBy(m => m).Any(g => Held(account, "weaponMaterial", g.Key) < g.Count()) ? 130603 : account.Gold < gold ? 130601 : 0;
 			if (code != 0)
 			{
