@@ -18,7 +18,8 @@ public class GameHost
 		["DataDownload"] = new[] { new[] { "DataDownload", "DataDownload" }, new[] { "Alert", "GUI_AlertBasic" } },
 		["Prologue"] = new[] { new[] { "Prologue", "RexStory_Prologue" } },
 		["City_RS"] = new[] { new[] { "World" }, new[] { "GUI_Town", "UIRoot", "UIPanel", "GUI_TownB_Properties" }, new[] { "ServerCommunicate", "GUI_ServerCommunicate" },
-			new[] { "FactoryProperties", "GUI_TownB_FactoryProperties" }, new[] { "NpcManager", "CityNpcManager" }, new[] { "Alert", "GUI_AlertBasic" }, new[] { "CityMain", "CityMain" } },
+			new[] { "FactoryProperties", "GUI_TownB_FactoryProperties" }, new[] { "NpcManager", "CityNpcManager" }, new[] { "Alert", "GUI_AlertBasic" }, new[] { "CityMain", "CityMain" },
+			new[] { "GachaAnimation", "GachaAnimation" } },
 		["BattleBase"] = new[] { new[] { "SwipeBattle", "SwipeBattle" } },
 	};
 
@@ -55,7 +56,7 @@ public class GameHost
 			.Concat(TownButtons("otherMenu/grid", OtherMenu))
 			.Select(b => new[] { b, "OnClickOpenContentButton", "GUI_Town" }))
 			.Concat(new[] { "_searchParent/searchButton:OnClickSearchButton", "copyButton:OnClickCopyButton", "_allDelete:OnClickAllDeleteButton" }.Select(b => b.Split(':'))
-				.Select(b => new[] { "GUI_Town/mainContentController/_friend/" + b[0], b[1], "GUI_Town/mainContentController/_friend" })).ToArray(),
+				.Select(b => new[] { "GUI_Town/mainContentController/_friend/" + b[0], b[1], "GUI_Town/mainContentController/_friend" })).Concat(GachaButtons).ToArray(),
 	};
 
 	static IEnumerable<string> TownButtons(string under, params string[] names) => names.Select(n => "GUI_Town/" + under + "/" + n);
@@ -74,7 +75,7 @@ public class GameHost
 			.Concat(new[] { "label0", "label1" }.Select(l => new[] { "GUI_Town/_info/" + l, "UILabel" }))
 			.Concat(new[] { new[] { "GUI_Town/mainContentController/_side/sortInfo/_button/label", "UILabel" } })
 			.Concat(new[] { "_acception", "_view", "_search" }.Select(b => new[] { "GUI_Town/mainContentController/_friend/" + b, "UIButton" }))
-			.Concat(TownButtons("otherMenu/grid", OtherMenu).Select(b => new[] { b, "GUI_TownB_OtherMenuInfo" })).Concat(TroopsChildren).ToArray(),
+			.Concat(TownButtons("otherMenu/grid", OtherMenu).Select(b => new[] { b, "GUI_TownB_OtherMenuInfo" })).Concat(TroopsChildren).Concat(ShopChildren).ToArray(),
 	};
 
 	/// <summary>Serialized values a scene or prefab sets (path from a root, empty for a prefab's root; script, field or
@@ -89,7 +90,7 @@ public class GameHost
 			new[] { "GUI_Town/otherMenu/grid/02_JewelCheck", "GUI_TownB_OtherMenuInfo", "m_type", "jewel" },
 			new[] { "GUI_Town/otherMenu/grid/07_Campaign", "GUI_TownB_OtherMenuInfo", "m_type", "campain" },
 			new[] { "GUI_Town/otherMenu/grid/10_Option", "GUI_TownB_OtherMenuInfo", "m_type", "oprion" } }
-			.Concat(new[] { "_acception", "_view", "_search" }.Select(b => new[] { "GUI_Town/mainContentController/_friend", "GUI_TownB_Friend", "_buttons." + b + "._button", b })).Concat(TroopsValues).ToArray(),
+			.Concat(new[] { "_acception", "_view", "_search" }.Select(b => new[] { "GUI_Town/mainContentController/_friend", "GUI_TownB_Friend", "_buttons." + b + "._button", b })).Concat(TroopsValues).Concat(ShopValues).ToArray(),
 	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[][]>("Models/2D/" + npc, new[] {   // a blank one-frame sprite
 		new[] { "", "SprAnimControlTown", "motionNameTable", "Action01" }, new[] { "", "SprAnimControlTown", "motionTotalTime", "1" },
 		new[] { "", "SprAnimControlTown", "spriteInfo", "Models/2D/NpcSpriteInfo" } })))
@@ -121,7 +122,7 @@ public class GameHost
 			.Concat(new[] { "BarracksMenu:m_MaxLevel", "PlantMenu:m_MaxLevel2", "DefenceMenu:m_MaxLevel3" }.Select(n => n.Split(':'))
 				.Select(n => new[] { "GUI_Town/factorySubMenu/" + n[1], "GUI_Town/factorySubMenu/GUI_TownB_" + n[0] }))
 			.Concat(new[] { "m_dummy", "m_recieveLabel", "m_materialSprite", "m_materialLabel", "m_jewelLabel", "m_timeRemainLabel", "m_closeButton", "m_buyButton" }
-				.Select(c => new[] { "GUI_Town/peddlerWindow/" + c, "GUI_Town/peddlerWindow/m_window" })).Concat(TroopsNesting).ToArray(),
+				.Select(c => new[] { "GUI_Town/peddlerWindow/" + c, "GUI_Town/peddlerWindow/m_window" })).Concat(TroopsNesting).Concat(ShopNesting).ToArray(),
 		["Title"] = AlertNesting.Concat(new[] {
 			new[] { "GameTitle/m_confirmAgree/_btOk", "GameTitle/m_confirmAgree/_root" }, new[] { "GameTitle/m_confirmAgree/_btCancel", "GameTitle/m_confirmAgree/_root" },
 			new[] { "GameTitle/m_confirmAgree/_btClose", "GameTitle/m_confirmAgree/_root" }, new[] { "GameTitle/m_confirmAgree/_emptyArea", "GameTitle/m_confirmAgree/_root" },
@@ -146,6 +147,12 @@ public class GameHost
 		["gachaOpen/_fade"] = "_fade", ["_itemList/ringScrollView"] = "ringScrollView", ["_itemList/sellNumPanel.root"] = "sellNumWindow",
 		["_itemList/sellConfirmPanel.root"] = "sellConfirmWindow", ["_itemList/sellNumPanel.btOk"] = "btSellNumOk", ["_itemList/sellNumPanel.btClose"] = "btSellNumClose",
 		["_itemList/sellNumPanel.infoPanelRoot"] = "sellNumInfoRoot", ["_equipmentWeapon/itemView"] = "itemView", ["weaponAnimation/_fade"] = "_fade", ["_side/tabInfo"] = "tabInfo",
+		["_shopList/_recycleScrollView"] = "_recycleScrollView", ["_selectYear/_monthsListView"] = "yearList", ["_selectMonth/_monthsListView"] = "monthList",
+		["yearList/_widget"] = "year", ["monthList/_widget"] = "month", ["m_DraftInputCode/input"] = "codeInput", ["m_DraftInputCode/trigger"] = "codeInput",
+		["_gacha/_eventTab._button"] = "eventTab", ["_gacha/_rareTab._button"] = "rareTab", ["_gacha/_friendTab._button"] = "friendTab",
+		["_gacha/_eventTab._selected"] = "eventSelected", ["_gacha/_rareTab._selected"] = "rareSelected", ["_gacha/_friendTab._selected"] = "friendSelected",
+		["_gacha/_eventTab._back"] = "eventBack", ["_gacha/_rareTab._back"] = "rareBack", ["_gacha/_friendTab._back"] = "friendBack",
+		["gachaResult/mCloseButton"] = "acceptButton", ["m_InvitationInputCode/input"] = "inviteInput", ["m_InvitationInputCode/trigger"] = "inviteInput", ["m_InvitationInputCode/buttonSend"] = "inviteSend",
 	};
 
 	/// <summary>Objects each scene or prefab saves hidden (paths from a root), shown by the game when their time comes.</summary>
@@ -163,7 +170,7 @@ public class GameHost
 			.Concat(Under("GUI_Town/factorySubMenu/GUI_TownB_DefenceMenu", "GUI_TownB_ProgressButton_Defence"))
 			.Concat(Under("GUI_Town/mainContentController/_inbox/m_MsgBody", "m_window", "m_backgorundWindow")).Concat(Under("GUI_Town/mainContentController/_side/sortInfo", "_panel"))
 			.Concat(Under("GUI_Town/alertWindowEx", typeof(GUI_TownB_AlertWindowEx.Contents).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-				.Select(f => f.Name).ToArray())).Concat(TroopsHidden).ToArray(),
+				.Select(f => f.Name).ToArray())).Concat(TroopsHidden).Concat(ShopHidden).ToArray(),
 		["Tutorial/GUI_Tutorial_Prefab"] = new[] { "_userNameInputWindow", "_userNameErrorWindow", "_confirmDownloadWindow", "_settingPushAlertWindow",
 			"_settingBirthplaceWindow", "_settingCurrentplaceWindow", "_confirmStartTutorialWindow", "_reConfirmStartTutorialWindow", "_howStartTutorialWindow",
 			"_battleEndDecisionWindow", "_elementDiagramWindow", "_damageInfoWindow", "_rarityInfoWindow", "_spSkillInfoWindow", "_troopsTypeInfoWindow",
@@ -224,6 +231,48 @@ public class GameHost
 	static IEnumerable<string> TroopsHidden => new[] { Side + "sortInfo/_panel", Contents + "_troopsStatus/_silhouetteCloser", Contents + "_troopsList/mainPanelConfirmationOfSale", Anim + "panel", Anim + "panel/troopsAnimation/uiTroopsCombineResult", "GUI_Town/gachaOpen/_root", Contents + "_itemList/templates", Contents + "_itemList/ringScrollView/templates", Contents + "_equipmentWeapon/templates", Anim + "panel/weaponAnimation/templates", Side + "tabInfo/templates",
 		Contents + "_itemList/sellNumWindow", Contents + "_itemList/sellConfirmWindow",
 		Contents + "_editParty/templates", Contents + "_editParty/party0/skillInfosWindow", Contents + "_editParty/party1/skillInfosWindow" };
+
+	// The shop and its birth month registration: the lists' rows (a shop item; a date's label and its check), the year list from 2000
+	// to this year and the months, each touched on its own area and in one column, the law buttons in their panel, the list in its
+	// region; the code inputs' fields (which their deselect triggers watch) and the labels of their send buttons and of the other menu's
+	// data move button; the completion window's two areas and the friend's view it copies; the gacha's pool window, and the pull: eleven
+	// containers, the single's and eleven's sounds in one holder, a wrapper animation with its clips and the crystal pulled (a box
+	// collider) in the part shown while it runs
+	const string ShopList = Contents + "_shopList/", Birthday = ShopList + "_registBirthday/";
+
+	static IEnumerable<string[]> ShopChildren => new[] { new[] { ShopList + "_scrollRegion/_recycleScrollView/_widget", "UISprite", "GUI_TownB_ShopItemData" } }
+		.Concat(new[] { "_selectYear/yearList/year", "_selectMonth/monthList/month" }.SelectMany(d => new[] { new[] { Birthday + "_selectBirthday/" + d, "UILabel" }, new[] { Birthday + "_selectBirthday/" + d + "/check", "UISprite" } }))
+		.Concat(new[] { new[] { "GachaAnimation/enableSwitch/pull", "BoxCollider" } })
+		.Concat(new[] { Contents + "_privilege/m_DraftInputCode/buttonSend/label", Contents + "_privilege/m_InvitationInputCode/inviteSend/label", "GUI_Town/otherMenu/btDataMove/label" }.Select(l => new[] { l, "UILabel" }));
+
+	static IEnumerable<string[]> ShopValues => new[] { "_selectYear:2000:-1:30", "_selectMonth:1:12:12" }.Select(d => d.Split(':')).SelectMany(d => new[] {
+			new[] { Birthday + "_selectBirthday/" + d[0], "GUI_TownB_SelectDate", "minVal", d[1] }, new[] { Birthday + "_selectBirthday/" + d[0], "GUI_TownB_SelectDate", "maxVal", d[2] },
+			new[] { Birthday + "_selectBirthday/" + d[0], "GUI_TownB_SelectDate", "_monthsListView._touchRect", "" },
+			new[] { Birthday + "_selectBirthday/" + d[0], "GUI_TownB_SelectDate", "_monthsListView._maxPerLineOnX", d[3] } })
+		.Concat(new[] { "_containers_10:" + string.Join(",", Enumerable.Range(0, 11).Select(i => "ten/" + i)), "_sound_materials:sounds/one,sounds/ten", "_wrappers:wrapper", "_col:enableSwitch/pull" }
+			.Select(v => v.Split(':')).Select(v => new[] { "GachaAnimation", "GachaAnimation", v[0], v[1] }))
+		.Concat(new[] { new[] { "GachaAnimation/wrapper", "Animation", "m_Animations", "Standby01,PullUp01,PullUp02" } });
+
+	static IEnumerable<string[]> ShopNesting => new[] { "_back_BT", "_ok_BT" }.Select(b => new[] { Birthday + b, Birthday + "_connectTitle" })
+		.Concat(new[] { "_btShikinKessai", "_btTokuteiSyoTorihiki" }.Select(b => new[] { ShopList + b, ShopList + "_root" }))
+		.Concat(new[] { new[] { ShopList + "_recycleScrollView", ShopList + "_scrollRegion" } })
+		.Concat(new[] { "m_CloseButton:m_PrivilegeArea", "m_CloseButton2:m_InvitationArea", "m_CheckVillageButton:m_InvitationArea", "m_InvitationFriendInfoParent:m_InvitationArea",
+			"m_FriendInfoForInvitation:templates" }.Select(n => n.Split(':')).Select(n => new[] { Completion + n[0], Completion + n[1] }))
+		.Concat(new[] { "_back", "_title", "_view" }.Select(c => new[] { Gacha + "_provideWindow/" + c, Gacha + "_provideWindow/_jawaku" }))
+		.Concat(new[] { "mGachaTroopsRoot", "acceptButton", "mGachaNameLabel" }.Select(c => new[] { Anim + "gachaResult/" + c, Anim + "gachaResult/mGachaResultRoot" }))
+		.Concat(new[] { new[] { Anim + "gachaResult/mCacheTroop", Anim + "gachaResult/mGachaResultRoot/mGachaTroopsRoot" } });
+
+	const string Completion = Contents + "_privilege/m_CompletionWindow/", Gacha = Contents + "_gacha/";
+
+	// The gacha's buttons the inspector wires: its tabs, single and eleven draws, the jewel shop and the pool's contents; the result's accept
+	static IEnumerable<string[]> GachaButtons => new[] { "eventTab:OnClickEventGachaButton", "rareTab:OnClickRareGachaButton", "friendTab:OnClickFriendGachaButton",
+		"singleButton:OnClickSingleButton", "continuousButton:OnClickContinuousButton", "buyJewelButton:OnClickBuyJewelButton", "provideButton:OnClickProvideButton" }
+		.Select(b => b.Split(':')).Select(b => new[] { Gacha + b[0], b[1], Gacha.TrimEnd('/') })
+		.Concat(new[] { new[] { Anim + "gachaResult/mGachaResultRoot/acceptButton", "OnClickAcceptButton", Anim + "gachaResult" } });
+
+	static IEnumerable<string> ShopHidden => Under(Birthday.TrimEnd('/'), "_connectTitle", "_selectBirthday", "_birthdayConfirm", "_buyLimitInfo")
+		.Concat(new[] { Birthday.TrimEnd('/'), ShopList + "_confParAgree", Completion.TrimEnd('/') }).Concat(Under(Completion.TrimEnd('/'), "m_PrivilegeArea", "m_InvitationArea", "templates"))
+		.Concat(Under(Gacha + "_provideWindow", "_jawaku", "_bg_black")).Concat(Under("GachaAnimation", "enableSwitch", "sounds")).Concat(new[] { Anim + "gachaResult/mGachaResultRoot" });
 
 	/// <summary>The scripts every scene's camera holds.</summary>
 	static readonly string[] CameraScripts = { "Camera", "UICamera", "Fade" };
@@ -296,7 +345,7 @@ public class GameHost
 	{
 		string[] parts = path.Split('/');
 		Transform t = root ?? GameObject.Find(parts[0]).transform;
-		foreach (string part in parts.Skip(root == null ? 1 : 0))
+		foreach (string part in parts.Skip(root == null ? 1 : 0).Where(p => p.Length > 0))   // "" names the object itself
 		{
 			Transform child = t.Find(part);
 			if (child == null)
@@ -409,6 +458,7 @@ public class GameHost
 			return true;
 		}
 		if (go == null || !InputEnabled) return false;
+		go.SendMessage("OnSelect", true, SendMessageOptions.DontRequireReceiver);   // NGUI selects what is pressed (an input field takes the keyboard)
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		EngineLoop.Run(seconds);
 		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
@@ -417,13 +467,31 @@ public class GameHost
 		return true;
 	}
 
+	/// <summary>A drag on the active 3D object of that name (the gacha's pull): the mouse pressed at its point on the screen, moved that
+	/// many pixels down the screen a frame later, and released. False if there is none.</summary>
+	public bool Drag(string name, float pixels)
+	{
+		Collider model = ActiveObjects().Where(g => g.name == name).SelectMany(g => g.GetComponents<Collider>()).FirstOrDefault();
+		if (model == null) return false;
+		Input.mousePosition = Camera.main.WorldToScreenPoint(model.bounds.center);
+		Input.SetMouseButton(true);
+		EngineLoop.Frame();
+		Input.mousePosition -= new Vector3(0f, pixels, 0f);
+		EngineLoop.Frame();
+		Input.SetMouseButton(false);
+		EngineLoop.Frame();
+		return true;
+	}
+
 	/// <summary>Types text into the active input field and submits it. False if there is none.</summary>
 	public bool Type(string text)
 	{
-		UIInput input = ActiveObjects().SelectMany(g => g.GetComponents<UIInput>()).FirstOrDefault(i => i.enabled);
+		UIInput[] inputs = ActiveObjects().SelectMany(g => g.GetComponents<UIInput>()).Where(i => i.enabled).ToArray();
+		UIInput input = inputs.FirstOrDefault(i => i.isSelected) ?? inputs.FirstOrDefault();
 		if (input == null) return false;
 		input.value = text;
 		input.Submit();
+		input.gameObject.SendMessage("OnSelect", false, SendMessageOptions.DontRequireReceiver);   // the keyboard closes: the field is left
 		EngineLoop.Frame();
 		return true;
 	}
@@ -433,7 +501,8 @@ public class GameHost
 
 	static IEnumerable<GameObject> Tappable() => ActiveObjects().Where(g =>
 		g.GetComponents<UIButton>().Any(b => b.isEnabled) || g.GetComponents<UIEventListener>().Any(l => l.onClick != null)
-		|| g.GetComponents<UIEventTrigger>().Any(t => t.onClick.Count > 0) || g.GetComponents<kgUIEventListener>().Any(l => l.enabled)).Concat(Rows());
+		|| g.GetComponents<UIEventTrigger>().Any(t => t.onClick.Count > 0) || g.GetComponents<kgUIEventListener>().Any(l => l.enabled)
+		|| g.GetComponents<UIInput>().Any(i => i.enabled)).Concat(Rows());
 
 	static IEnumerable<GameObject> Rows() => UnityEngine.Object.FindObjectsOfType<kgRingScrollView>()
 		.SelectMany(l => l.wigetsContainer.GetComponentsInChildren<Transform>().Where(t => t.parent == l.wigetsContainer.transform).Select(t => t.gameObject));

@@ -1,4 +1,4 @@
-// The host example's console: `tap NAME`, `hold NAME SECONDS`, `type TEXT`, `wait SECONDS`, `pause`, `resume`, `quit`; the screen is printed whenever it changes.
+// The host example's console: `tap NAME`, `hold NAME SECONDS`, `drag NAME PIXELS`, `type TEXT`, `wait SECONDS`, `pause`, `resume`, `quit`; the screen is printed whenever it changes.
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -21,11 +21,12 @@ public static class Program
 				case "tap": if (!host.Tap(arg)) Console.WriteLine(host.InputEnabled ? "no button " + arg : "the screen takes no touch now"); break;
 				case "type": if (!host.Type(arg)) Console.WriteLine("no input field"); break;
 				case "hold": { int at = arg.LastIndexOf(' '); if (!host.Hold(arg.Substring(0, at), float.Parse(arg.Substring(at + 1), CultureInfo.InvariantCulture))) Console.WriteLine(host.InputEnabled ? "no button " + arg.Substring(0, at) : "the screen takes no touch now"); break; }
+				case "drag": { int at = arg.LastIndexOf(' '); if (!host.Drag(arg.Substring(0, at), float.Parse(arg.Substring(at + 1), CultureInfo.InvariantCulture))) Console.WriteLine("no object " + arg.Substring(0, at)); break; }
 				case "wait": host.Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
 				case "pause": case "resume": EngineLoop.ApplicationPause(parts[0] == "pause"); break;
 				case "quit": return;
 				case "": break;
-				default: Console.WriteLine("commands: tap NAME, hold NAME SECONDS, type TEXT, wait SECONDS, pause, resume, quit"); break;
+				default: Console.WriteLine("commands: tap NAME, hold NAME SECONDS, drag NAME PIXELS, type TEXT, wait SECONDS, pause, resume, quit"); break;
 			}
 			Show(host);
 		}

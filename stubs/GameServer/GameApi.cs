@@ -124,6 +124,8 @@ namespace GameServer
 
 		private long nextMessageNo = 1;
 
+		private long nextTranId = 1;
+
 		// the store's receipts of purchases paid, with the jewels each buys; none unless a test pays one
 		private readonly Random random = new Random();
 
@@ -213,6 +215,17 @@ namespace GameServer
 				case "setWeapon":
 				case "unsetWeapon":
 				case "genWeapon":
+				case "setChargeRatingInfo":
+				case "getProductList":
+				case "chargeBegin":
+				case "getPopulationProductList":
+				case "getVsMedalProductList":
+				case "getBoxProductList":
+				case "buyPopulation":
+				case "buyVsMedal":
+				case "buyBox":
+				case "getGachaList":
+				case "setCampaignCode":
 					break;
 				default:
 					return Answer(ERR_SYSTEM);
@@ -291,6 +304,28 @@ namespace GameServer
 					return UnsetWeapon(account, p);
 				case "genWeapon":
 					return GenWeapon(account, p);
+				case "setChargeRatingInfo":
+					return SetChargeRatingInfo(account, p);
+				case "getProductList":
+					return GetProductList(account);
+				case "chargeBegin":
+					return ChargeBegin(account, p);
+				case "getPopulationProductList":
+					return ProductList("ShopPopulationInfos");
+				case "getVsMedalProductList":
+					return ProductList("ShopVsMedalInfos");
+				case "getBoxProductList":
+					return ProductList("ShopExpansionStoreInfos");
+				case "buyPopulation":
+					return Buy(account, p, "ShopPopulationInfos", 180401);
+				case "buyVsMedal":
+					return Buy(account, p, "ShopVsMedalInfos", 180601);
+				case "buyBox":
+					return Buy(account, p, "ShopExpansionStoreInfos", 180801);
+				case "getGachaList":
+					return GetGachaList();
+				case "setCampaignCode":
+					return SetCampaignCode(account, p);
 				default:
 					return ChkGeneric(account, p);
 				}
@@ -421,7 +456,8 @@ namespace GameServer
 			return Answer(0);
 		}
 
-		// a receipt the store has not been paid for is unpaid: no transaction; a paid one is credited once
+		// a receipt the store has not been paid for is unpaid: no transaction; a paid one is credited once, and the price of the
+		// purchase begun (tranId) counts to the month's spending
 		private Dictionary<string, object> ChargeEnd(Account account, Dictionary<string, JsonElement> p)
 		{
 			string receipt = Str(p, "receiptData") ?? string.Empty;
@@ -432,18 +468,37 @@ namespace GameServer
 			}
 			paidReceipts.Remove(receipt);
 			account.Jewel += jewel;
+			if (account.Charges.Remove(Num(p, "tranId") ?? 0, out int productId))
+			{
+				account.Charged[DateTime.Now.ToString("yyyyMM")] = Charged(account) + Price(Array.Find(Products("ShopJewelInfos"), j => Int(j, "ProductId") == productId));
+			}
 			return Answer(0, "jewel", jewel, "jewelTotal", account.Jewel);
 		}
 
-		// turnCnt draws; the first troop drawn is the one login reports
+		// turnCnt draws (one, or eleven) of the gacha gachaNo from its pool for its points; the tutorial's first draw is free, and
+		// its first troop is the one login reports
 		private Dictionary<string, object> TurnGacha(Account account, Dictionary<string, JsonElement> p)
 		{
 			long count = Num(p, "turnCnt") ?? 0;
-			if (count <= 0)
+			int[] gacha = Array.Find(Gachas, g => g[1] == Num(p, "gachaNo"));
+			if (count != 1 && count != 11)
 			{
 				return Answer(ERR_VALIDATION);
 			}
-			Dictionary<string, object> drawn = Draw(account, count);
+			int cost = gacha == null ? 0 : count == 1 ? gacha[3] : gacha[4];
+			if (gacha == null || (account.IsTurnGacha && (gacha[2] == 0 ? account.FriendPt : account.Jewel) < cost))
+			{
+				return Answer(gacha == null ? 121103 : 121101);
+			}
+			if (account.IsTurnGacha && gacha[2] == 0)
+			{
+				account.FriendPt -= cost;
+			}
+			else if (account.IsTurnGacha)
+			{
+				account.Jewel -= cost;
+			}
+			Dictionary<string, object> drawn = Draw(account, count, gacha[5], gacha[6]);
 			if (!account.IsTurnGacha)
 			{
 				account.IsTurnGacha = true;
@@ -694,7 +749,8 @@ namespace GameServer
 			case "slot":
 				return Obj("itemMax", account.ItemMax, "troopsMax", account.TroopsMax, "guardianMax", account.GuardianMax, "offensePartyMax", account.OffensePartyMax);
 			case "setting":
-				return Obj("showPrivilegeUI", 0);
+				// the campaign menu shows while the store holds campaign codes
+				return Obj("showPrivilegeUI", Flag(CampaignCodes.Count > 0));
 			default:
 				return KeptSection(account, section);
 			}

@@ -114,18 +114,19 @@ namespace GameServer
 			return account.OffenseParty.Any(party => party.Skip(1).Contains(troop.UIdx));
 		}
 
-		// turnCnt draws, each of a troop and an item, kept by the account
-		private Dictionary<string, object> Draw(Account account, long count)
+		// turnCnt draws, each of a troop of those rarities and an item (its count in limitBreakCnt, as the client shows it), kept by the account
+		private Dictionary<string, object> Draw(Account account, long count, int minRarity, int maxRarity)
 		{
 			List<object> troops = new List<object>(), items = new List<object>();
+			JsonElement[] pool = GachaTroops.Where(t => minRarity <= Int(t, "m_paramInfo", "m_rarity") && Int(t, "m_paramInfo", "m_rarity") <= maxRarity).ToArray();
 			for (int i = 0; i < count; i++)
 			{
-				JsonElement troop = GachaTroops[random.Next(GachaTroops.Length)];
+				JsonElement troop = pool[random.Next(pool.Length)];
 				int[] item = GachaItems[random.Next(GachaItems.Length)];
 				account.Troops.Add(new Troop { UIdx = ++account.LastUIdx, No = Int(troop, "m_paramInfo", "m_no"), Date = DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
 				AddItem(account, Account.ItemKinds[item[0]], item[1], 1);
 				troops.Add(Obj("troopsNo", Int(troop, "m_paramInfo", "m_no"), "rarity", Int(troop, "m_paramInfo", "m_rarity"), "isEquipWeapon", 0, "limitBreakCnt", 0));
-				items.Add(Obj("itemType", ReceivedItemTypes[item[0]], "itemNo", item[1], "itemLvl", 1, "limitBreakCnt", 0));
+				items.Add(Obj("itemType", ReceivedItemTypes[item[0]], "itemNo", item[1], "itemLvl", 1, "limitBreakCnt", 1));
 			}
 			return Answer(0, "troopsList", troops, "itemList", items);
 		}

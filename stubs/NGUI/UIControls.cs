@@ -74,4 +74,5 @@ public class UIInput : MonoBehaviour
 	public bool isSelected;
 	/// <summary>What the keyboard's return key does: hands the text to the onSubmit list.</summary>
 	public void Submit() { current = this; EventDelegate.Execute(onSubmit); current = null; }
+	void OnSelect(bool selected) { isSelected = selected; }
 }

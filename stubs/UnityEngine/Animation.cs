@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's legacy Animation (its clips and their AnimationStates), AnimationClip, Animator and MeshRenderer: they keep the clip or state asked for and play no time, so a clip ends as soon as it starts.
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -13,14 +14,15 @@ namespace UnityEngine
 	{
 		public WrapMode wrapMode;
 		public AnimationClip clip;
-		readonly Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
+		// the clips the inspector gives it (Unity's serialized m_Animations), each with its state
+		[SerializeField] AnimationClip[] m_Animations = new AnimationClip[0];
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 
 		public bool isPlaying => false;
 		public bool IsPlaying(string name) => false;
-		public AnimationState this[string name] { get { AnimationState st; return states.TryGetValue(name, out st) ? st : null; } }
-		public IEnumerator GetEnumerator() => states.Values.GetEnumerator();
-		public AnimationClip GetClip(string name) { AnimationClip c; return clips.TryGetValue(name, out c) ? c : null; }
+		public AnimationState this[string name] { get { if (!states.ContainsKey(name) && GetClip(name) != null) states[name] = new AnimationState(name); AnimationState st; return states.TryGetValue(name, out st) ? st : null; } }
+		public IEnumerator GetEnumerator() => m_Animations.Select(c => this[c.name]).GetEnumerator();
+		public AnimationClip GetClip(string name) => System.Array.Find(m_Animations, c => c.name == name);
 		public bool Play() => clip != null;
 		public bool Play(string name) => GetClip(name) != null;
 		public void PlayQueued(string name) { Play(name); }

@@ -115,9 +115,12 @@ namespace UnityEngine
 		public static Vector3 mousePosition;
 		public static bool multiTouchEnabled = true;
 		public static Touch GetTouch(int i) => new Touch();
-		public static bool GetMouseButton(int b) => false;
-		public static bool GetMouseButtonDown(int b) => false;
-		public static bool GetMouseButtonUp(int b) => false;
+		// the left mouse button as the host presses it: down and up in the frame after the change
+		static int mouseChanged = -1;
+		public static void SetMouseButton(bool down) { SetButton("Mouse0", down); mouseChanged = Time.frameCount + 1; }
+		public static bool GetMouseButton(int b) => held.Contains("Mouse" + b);
+		public static bool GetMouseButtonDown(int b) => GetMouseButton(b) && mouseChanged == Time.frameCount;
+		public static bool GetMouseButtonUp(int b) => !GetMouseButton(b) && mouseChanged == Time.frameCount;
 		public static bool GetButton(string buttonName) => held.Contains(buttonName);
 		public static bool GetKeyDown(KeyCode k) => false;
 		public static bool GetKey(KeyCode k) => false;

@@ -8,7 +8,7 @@ public class iTween : MonoBehaviour
 {
 	public enum EaseType { linear, easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic, easeOutBack, easeInBack, easeOutBounce, spring, punch, easeOutElastic, easeOutQuint, easeOutSine }
 
-	Hashtable args;
+	Hashtable args = new Hashtable();   // none for a tween added bare (a placeholder's GetComponent), which ends at once
 	string kind;
 	float elapsed, time, delay;
 	object from, to;

@@ -949,15 +949,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                 turnGachaData[i] = new TurnGachaData(JSONSupport.getInt(item, "troopsNo"), (RARITY)JSONSupport.getInt(item, "rarity"),
                                                      JSONSupport.getInt(item, "isEquipWeapon") != 0, JSONSupport.getInt(item, "limitBreakCnt"));
             }
-            List<object> itemList = WebAPI.getResponseKeyList("itemList");
-            receivedItems = new ReceivedItemInformation[itemList.Count];
-            for (int i = 0; i < receivedItems.Length; i++)
-            {
-                Dictionary<string, object> item = (Dictionary<string, object>)itemList[i];
-                receivedItems[i] = new ReceivedItemInformation((RECEIVED_ITEM_TYPE)JSONSupport.getInt(item, "itemType"), JSONSupport.getInt(item, "itemNo"),
-                                                               JSONSupport.getInt(item, "itemLvl"), JSONSupport.getInt(item, "limitBreakCnt"));
-            }
-            receivedItems = ReceivedItemInformation.Sort(receivedItems);
+            receivedItems = ToReceivedItems();
         }));
 
         if (serverCode == 0 && serverResult == SERVER_CODE.OK)
@@ -966,6 +958,20 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         callback(turnGachaData, receivedItems, (SERVER_CASTLE_CODE)serverCode, serverResult);
     }
     #endregion
+
+    // 返答のアイテム一覧 (itemList) を受け取ったアイテムにする
+    private static ReceivedItemInformation[] ToReceivedItems()
+    {
+        List<object> itemList = WebAPI.getResponseKeyList("itemList");
+        ReceivedItemInformation[] receivedItems = new ReceivedItemInformation[itemList.Count];
+        for (int i = 0; i < receivedItems.Length; i++)
+        {
+            Dictionary<string, object> item = (Dictionary<string, object>)itemList[i];
+            receivedItems[i] = new ReceivedItemInformation((RECEIVED_ITEM_TYPE)JSONSupport.getInt(item, "itemType"), JSONSupport.getInt(item, "itemNo"),
+                                                           JSONSupport.getInt(item, "itemLvl"), JSONSupport.getInt(item, "limitBreakCnt"));
+        }
+        return ReceivedItemInformation.Sort(receivedItems);
+    }
 
     #region 錬成
     // 錬成した守護者の受け取り

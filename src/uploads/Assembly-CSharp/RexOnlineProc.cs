@@ -1738,18 +1738,19 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	{
 		SERVER_FRIEND_CODE campaignResult = SERVER_FRIEND_CODE.OK;
 		SERVER_CODE serverResult = SERVER_CODE.OK;
+		ReceivedItemInformation[] items = null;
 
 		//---------------------------------------------------
 		// キャンペーンコードの処理API（CampainCode.do）
 		//---------------------------------------------------
-		yield return Instance.StartCoroutine( Request<WebAPI>( () => WebAPI.setCampaignCode( Instance, code ), ( fcode, result ) => { campaignResult = ( SERVER_FRIEND_CODE )fcode; serverResult = result; } ) );
+		yield return Instance.StartCoroutine( Request<WebAPI>( () => WebAPI.setCampaignCode( Instance, code ), ( fcode, result ) => { campaignResult = ( SERVER_FRIEND_CODE )fcode; serverResult = CampaignResult( fcode, result ); if( fcode == 0 ) items = ToReceivedItems(); } ) );
 
 		// もらったアイテムは所持データ・受信箱の取り直しで届く
 		if( campaignResult == SERVER_FRIEND_CODE.OK && serverResult == SERVER_CODE.OK )
 			yield return Instance.StartCoroutine( SetupPlayerProperties( result => serverResult = result ) );
 
 		if( doProc != null )
-			doProc( new ReceivedItemInformation[0], campaignResult , serverResult );
+			doProc( items, campaignResult , serverResult );
 	}
 
 	/// <summary>
@@ -1765,7 +1766,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		//---------------------------------------------------
 		// 招待コードを通知する API (Invite_Friend.do)
 		//---------------------------------------------------
-		yield return Instance.StartCoroutine( Request<WebAPI>( () => WebAPI.setCampaignCode( Instance, uIdx.ToString() ), ( fcode, result ) => { inviteResult = ( SERVER_FRIEND_CODE )fcode; serverResult = result; } ) );
+		yield return Instance.StartCoroutine( Request<WebAPI>( () => WebAPI.setCampaignCode( Instance, uIdx.ToString() ), ( fcode, result ) => { inviteResult = ( SERVER_FRIEND_CODE )fcode; serverResult = CampaignResult( fcode, result ); } ) );
 
 		// 招待してくれたプレイヤー
 		if( inviteResult == SERVER_FRIEND_CODE.OK && serverResult == SERVER_CODE.OK )
@@ -1775,6 +1776,12 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 			doProc( resInviteFriend, ( Share.SERVER_FRIEND_CODE )inviteResult, serverResult );
 	}
 	#endregion
+
+	// コードを受け付けなかったサーバーの結果はコードの結果で、通信は成功している
+	private static SERVER_CODE CampaignResult( int fcode, SERVER_CODE result )
+	{
+		return ( fcode != 0 && result == SERVER_CODE.PROC_ERROR ) ? SERVER_CODE.OK : result;
+	}
 
 	// UNIX時間をローカル時刻に変換する
 	public static DateTime UnixTimeToSystemDate( long unixTime )
