@@ -93,8 +93,8 @@ public class StartTests : IDisposable
 		return mb;
 	}
 
-	// A new game on this device whose account is then set up beside the game (name, areas, first setup).
-	void NewTownAccount()
+	// A new game on this device whose account is then set up beside the game (name, areas, first setup); the game beside it.
+	MonoBehaviour NewTownAccount()
 	{
 		MonoBehaviour mb = NewAccountLoggedInBeside();
 		foreach (Action setup in new Action[] { () => User.setName(mb, "Alice"), () => User.setHomeTown(mb, 1), () => User.setlivingArea(mb, 2), () => User.makeUserInit(mb) })
@@ -102,6 +102,7 @@ public class StartTests : IDisposable
 			setup();
 			Wait(User.isDone);
 		}
+		return mb;
 	}
 
 	// A set-up account's next start: the data repair download, then the title again and on to the town, up to its notice.
@@ -231,6 +232,62 @@ public class StartTests : IDisposable
 		Wait(User.isDone);
 		Assert.True(User.isMakeUserInit());
 		Assert.Equal(new[] { 1, 13 }, new[] { User.HomeTownAreaNo(), User.LivingTownAreaNo() });
+	}
+
+	// The jewel shop takes the birth month first (a 13-year-old: 5,000 yen a month), lists the packs within it, and a purchase ends
+	// in the game's error for the unpaid store: the jewels stay as they were.
+	[Fact]
+	public void TheJewelShopTakesTheBirthMonthListsWithinItsLimitAndAPurchaseEndsUnpaid()
+	{
+		MonoBehaviour mb = NewTownAccount();
+		int year = DateTime.Today.Year - 13;
+
+		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap Shop", "wait 2", "tap _jewelButton", "wait 3", "tap _ok_BT",
+			"wait 1", "tap year" + (year - 1999), "tap month5", "tap _ok_BT", "wait 1", "tap _btRegist", "wait 3", "tap _widget2", "wait 1", "tap _btNext", "wait 5"));
+		Assert.Contains(year + "年　5月生まれ", shown);
+		Assert.Contains("聖霊石 50個＋おまけ5個", shown);
+		Assert.Contains("5,000円", shown);
+		Assert.DoesNotContain("￥9800", shown);
+		Assert.Contains("エラーコード：200302", LastScreen(shown));
+		Assert.DoesNotContain("Exception", shown);
+		User.Login(mb);
+		Wait(User.isDone);
+		Generic.check(mb, "jewel");
+		Wait(Generic.isDone);
+		Assert.Equal(0, Generic.Jewel.castle_jewel);
+	}
+
+	// The friend gacha: eleven draws want more than the day's 50 points; one draw is pulled up, its result and bonus shown, and the
+	// troop stands in the troop list.
+	[Fact]
+	public void TheGachaRefusesTooFewPointsAndADrawPulledUpJoinsTheTroopList()
+	{
+		NewTownAccount();
+
+		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap Gacha", "wait 3", "tap friendTab", "wait 1",
+			"tap continuousButton", "wait 1", "tap closeButton", "wait 1", "tap singleButton", "wait 1", "tap okButton", "wait 3", "drag pull 300", "wait 12",
+			"tap acceptButton", "wait 2", "tap btn_alertCross", "wait 2", "tap town", "wait 2", "tap BG_TM_Brck_001_01", "wait 1", "tap Troops", "wait 3"));
+		Assert.Contains("フレンドポイントが足りません。", shown);
+		Assert.Contains("フレンドガチャ結果", shown);
+		Assert.Contains("所持数： [ffffff]1[-] / 50", LastScreen(shown));
+		Assert.DoesNotContain("no button", shown);
+		Assert.DoesNotContain("no object", shown);
+		Assert.DoesNotContain("Exception", shown);
+	}
+
+	// A wrong campaign code ends in the game's text for it; the right one sends its jewels to the inbox.
+	[Fact]
+	public void AWrongCampaignCodeShowsTheGamesTextAndTheRightOneItsJewels()
+	{
+		NewTownAccount();
+
+		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap OtherButton", "wait 2", "tap 07_Campaign", "wait 2",
+			"type NOSUCHCODE", "tap buttonSend", "wait 3", "tap m_buttonClose", "wait 2", "tap btn_alertCross", "wait 1", "type WELCOME2015", "tap buttonSend", "wait 4"));
+		Assert.Contains("受付できませんでした。", shown);
+		Assert.Contains("× 500", LastScreen(shown));
+		Assert.Contains("あなたの受信ボックスに届いています！", LastScreen(shown));
+		Assert.DoesNotContain("no button", shown);
+		Assert.DoesNotContain("Exception", shown);
 	}
 
 	[Fact]
