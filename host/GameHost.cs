@@ -150,8 +150,6 @@ public class GameHost
 		["_shopList/_recycleScrollView"] = "_recycleScrollView", ["_selectYear/_monthsListView"] = "yearList", ["_selectMonth/_monthsListView"] = "monthList",
 		["yearList/_widget"] = "year", ["monthList/_widget"] = "month", ["m_DraftInputCode/input"] = "codeInput", ["m_DraftInputCode/trigger"] = "codeInput",
 		["_gacha/_eventTab._button"] = "eventTab", ["_gacha/_rareTab._button"] = "rareTab", ["_gacha/_friendTab._button"] = "friendTab",
-		["_gacha/_eventTab._selected"] = "eventSelected", ["_gacha/_rareTab._selected"] = "rareSelected", ["_gacha/_friendTab._selected"] = "friendSelected",
-		["_gacha/_eventTab._back"] = "eventBack", ["_gacha/_rareTab._back"] = "rareBack", ["_gacha/_friendTab._back"] = "friendBack",
 		["gachaResult/mCloseButton"] = "acceptButton", ["m_InvitationInputCode/input"] = "inviteInput", ["m_InvitationInputCode/trigger"] = "inviteInput", ["m_InvitationInputCode/buttonSend"] = "inviteSend",
 	};
 
@@ -483,7 +481,7 @@ public class GameHost
 		return true;
 	}
 
-	/// <summary>Types text into the active input field and submits it. False if there is none.</summary>
+	/// <summary>Types text into the input field last tapped (else the first active one), submits it and leaves the field. False if there is none.</summary>
 	public bool Type(string text)
 	{
 		UIInput[] inputs = ActiveObjects().SelectMany(g => g.GetComponents<UIInput>()).Where(i => i.enabled).ToArray();

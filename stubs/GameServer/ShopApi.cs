@@ -14,9 +14,9 @@ namespace GameServer
 		// yen spent on jewels by month ("yyyyMM"), and the purchases begun: tranId -> productId
 		public Dictionary<string, int> Charged = new Dictionary<string, int>();
 		public Dictionary<long, int> Charges = new Dictionary<long, int>();
-		// the town's population as purchases leave it (its growth runs on the client) and the VS medals, full at first as the client's
+		// the population and VS medals purchases brought (the town's growth and the medals' recovery run on the client)
 		public long Population;
-		public int VsMedal = 3;
+		public int VsMedal;
 		public HashSet<string> UsedCodes = new HashSet<string>();
 		public int InvitedBy;
 	}
