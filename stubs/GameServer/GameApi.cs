@@ -475,13 +475,13 @@ namespace GameServer
 			return Answer(0, "jewel", jewel, "jewelTotal", account.Jewel);
 		}
 
-		// turnCnt draws (one, or eleven) of the gacha gachaNo from its pool for its points; the tutorial's first draw is free, and
+		// turnCnt draws of the gacha gachaNo for its points (one draw's, or the multi draw's); the tutorial's first draw is free, and
 		// its first troop is the one login reports
 		private Dictionary<string, object> TurnGacha(Account account, Dictionary<string, JsonElement> p)
 		{
 			long count = Num(p, "turnCnt") ?? 0;
 			int[] gacha = Array.Find(Gachas, g => g[1] == Num(p, "gachaNo"));
-			if (count != 1 && count != 11)
+			if (count <= 0)
 			{
 				return Answer(ERR_VALIDATION);
 			}
@@ -498,7 +498,7 @@ namespace GameServer
 			{
 				account.Jewel -= cost;
 			}
-			Dictionary<string, object> drawn = Draw(account, count, gacha[5], gacha[6]);
+			Dictionary<string, object> drawn = Draw(account, count, gacha[5]);
 			if (!account.IsTurnGacha)
 			{
 				account.IsTurnGacha = true;

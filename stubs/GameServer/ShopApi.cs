@@ -34,8 +34,8 @@ namespace GameServer
 		private const int MAX_JEWEL = 999999;
 
 		// the gachas: gachaType (0 friend, 1 rare), gachaNo, consumePtType (0 friend points, 1 jewels), the points of one draw and of
-		// eleven, and the rarities their pools hold (the base troops from N to R, and from R to UR)
-		private static readonly int[][] Gachas = { new[] { 0, 1, 0, 50, 500, 0, 2 }, new[] { 1, 1001, 1, 50, 500, 2, 4 } };
+		// the multi draw (eleven), and the rarest of the base troops its pool holds (R; UR)
+		private static readonly int[][] Gachas = { new[] { 0, 1, 0, 50, 500, 2 }, new[] { 1, 1001, 1, 50, 500, 4 } };
 
 		// the campaign codes and the jewels each sends to the inbox
 		private static readonly Dictionary<string, int> CampaignCodes = new Dictionary<string, int> { ["WELCOME2015"] = 500 };

@@ -114,11 +114,11 @@ namespace GameServer
 			return account.OffenseParty.Any(party => party.Skip(1).Contains(troop.UIdx));
 		}
 
-		// turnCnt draws, each of a troop of those rarities and an item (its count in limitBreakCnt, as the client shows it), kept by the account
-		private Dictionary<string, object> Draw(Account account, long count, int minRarity, int maxRarity)
+		// turnCnt draws, each of a troop up to that rarity and an item (its count in limitBreakCnt, as the client shows it), kept by the account
+		private Dictionary<string, object> Draw(Account account, long count, int maxRarity)
 		{
 			List<object> troops = new List<object>(), items = new List<object>();
-			JsonElement[] pool = GachaTroops.Where(t => minRarity <= Int(t, "m_paramInfo", "m_rarity") && Int(t, "m_paramInfo", "m_rarity") <= maxRarity).ToArray();
+			JsonElement[] pool = GachaTroops.Where(t => Int(t, "m_paramInfo", "m_rarity") <= maxRarity).ToArray();
 			for (int i = 0; i < count; i++)
 			{
 				JsonElement troop = pool[random.Next(pool.Length)];
@@ -338,7 +338,7 @@ namespace GameServer
 			return Answer(0);
 		}
 
-		// a weapon whose recipe the barracks' level has (BarrackLevel) is made from one of each of its materials for its ProductGold
+		// a base weapon whose recipe the barracks' level has (BarrackLevel) is made from its materials for its ProductGold
 		private static Dictionary<string, object> GenWeapon(Account account, Dictionary<string, JsonElement> p)
 		{
 			int no = (int)(Num(p, "weaponNo") ?? 0);
@@ -349,7 +349,7 @@ namespace GameServer
 			}
 			int[] materials = weapon.Value.GetProperty("MaterialNos").EnumerateArray().Select(m => m.GetInt32()).Where(m => Item("weaponMaterial", m) != null).ToArray();
 			int level = Int(weapon.Value, "BarrackLevel"), gold = Int(weapon.Value, "ProductGold");
-			int code = level < 0 || level > account.BarracksLvl || Int(weapon.Value, "BaseWeaponNo") != 0 ? 130604
+			int code = level < 0 || level > account.BarracksLvl || !new[] { 0, no }.Contains(Int(weapon.Value, "BaseWeaponNo")) ? 130604
 				: materials.GroupBy(m => m).Any(g => Held(account, "weaponMaterial", g.Key) < g.Count()) ? 130603 : account.Gold < gold ? 130601 : 0;
 			if (code != 0)
 			{

@@ -11,7 +11,7 @@ using Xunit;
 using static WebApiTests;
 
 /// <summary>The game from its start, as a user drives it through the host example's commands, one device start a process.</summary>
-public class StartTests : IDisposable
+public partial class StartTests : IDisposable
 {
 	readonly server::GameServer.Server srv = new server::GameServer.Server();
 	readonly string dir = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
@@ -93,7 +93,7 @@ public class StartTests : IDisposable
 		return mb;
 	}
 
-	// A new game on this device whose account is then set up beside the game (name, areas, first setup); the game beside it.
+	// A new game on this device whose account is then set up beside the game (name, areas, first setup).
 	MonoBehaviour NewTownAccount()
 	{
 		MonoBehaviour mb = NewAccountLoggedInBeside();
