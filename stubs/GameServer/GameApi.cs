@@ -123,6 +123,8 @@ namespace GameServer
 
 		private long nextMessageNo = 1;
 
+		private long nextTranId = 1;
+
 		// the store's receipts of purchases paid, with the jewels each buys; none unless a test pays one
 		private readonly Random random = new Random();
 
@@ -223,6 +225,17 @@ namespace GameServer
 				case "skipProduct":
 				case "getGuardianInfo":
 				case "getWeaponMaterialInfo":
+				case "setChargeRatingInfo":
+				case "getProductList":
+				case "chargeBegin":
+				case "getPopulationProductList":
+				case "getVsMedalProductList":
+				case "getBoxProductList":
+				case "buyPopulation":
+				case "buyVsMedal":
+				case "buyBox":
+				case "getGachaList":
+				case "setCampaignCode":
 					break;
 				default:
 					return Answer(ERR_SYSTEM);
@@ -320,6 +333,28 @@ namespace GameServer
 					return TakeProduct(account, p, PRODUCT_GUARDIAN);
 				case "getWeaponMaterialInfo":
 					return TakeProduct(account, p, PRODUCT_MATERIALS);
+				case "setChargeRatingInfo":
+					return SetChargeRatingInfo(account, p);
+				case "getProductList":
+					return GetProductList(account);
+				case "chargeBegin":
+					return ChargeBegin(account, p);
+				case "getPopulationProductList":
+					return ProductList("ShopPopulationInfos");
+				case "getVsMedalProductList":
+					return ProductList("ShopVsMedalInfos");
+				case "getBoxProductList":
+					return ProductList("ShopExpansionStoreInfos");
+				case "buyPopulation":
+					return Buy(account, p, "ShopPopulationInfos", 180401);
+				case "buyVsMedal":
+					return Buy(account, p, "ShopVsMedalInfos", 180601);
+				case "buyBox":
+					return Buy(account, p, "ShopExpansionStoreInfos", 180801);
+				case "getGachaList":
+					return GetGachaList();
+				case "setCampaignCode":
+					return SetCampaignCode(account, p);
 				default:
 					return ChkGeneric(account, p);
 				}
@@ -466,7 +501,8 @@ namespace GameServer
 			return Answer(0);
 		}
 
-		// a receipt the store has not been paid for is unpaid: no transaction; a paid one is credited once
+		// a receipt the store has not been paid for is unpaid: no transaction; a paid one is credited once, and the price of the
+		// purchase begun (tranId) counts to the month's spending
 		private Dictionary<string, object> ChargeEnd(Account account, Dictionary<string, JsonElement> p)
 		{
 			string receipt = Str(p, "receiptData") ?? string.Empty;
@@ -477,18 +513,37 @@ namespace GameServer
 			}
 			paidReceipts.Remove(receipt);
 			account.Jewel += jewel;
+			if (account.Charges.Remove(Num(p, "tranId") ?? 0, out int productId))
+			{
+				account.Charged[DateTime.Now.ToString("yyyyMM")] = Charged(account) + Price(Array.Find(Products("ShopJewelInfos"), j => Int(j, "ProductId") == productId));
+			}
 			return Answer(0, "jewel", jewel, "jewelTotal", account.Jewel);
 		}
 
-		// turnCnt draws; the first troop drawn is the one login reports
+		// turnCnt draws of the gacha gachaNo for its points (one draw's, or the multi draw's); the tutorial's first draw is free, and
+		// its first troop is the one login reports
 		private Dictionary<string, object> TurnGacha(Account account, Dictionary<string, JsonElement> p)
 		{
 			long count = Num(p, "turnCnt") ?? 0;
+			int[] gacha = Array.Find(Gachas, g => g[1] == Num(p, "gachaNo"));
 			if (count <= 0)
 			{
 				return Answer(ERR_VALIDATION);
 			}
-			Dictionary<string, object> drawn = Draw(account, count);
+			int cost = gacha == null ? 0 : count == 1 ? gacha[3] : gacha[4];
+			if (gacha == null || (account.IsTurnGacha && (gacha[2] == 0 ? account.FriendPt : account.Jewel) < cost))
+			{
+				return Answer(gacha == null ? 121103 : 121101);
+			}
+			if (account.IsTurnGacha && gacha[2] == 0)
+			{
+				account.FriendPt -= cost;
+			}
+			else if (account.IsTurnGacha)
+			{
+				account.Jewel -= cost;
+			}
+			Dictionary<string, object> drawn = Draw(account, count, gacha[5]);
 			if (!account.IsTurnGacha)
 			{
 				account.IsTurnGacha = true;
@@ -744,7 +799,8 @@ namespace GameServer
 			case "slot":
 				return Obj("itemMax", account.ItemMax, "troopsMax", account.TroopsMax, "guardianMax", account.GuardianMax, "offensePartyMax", account.OffensePartyMax);
 			case "setting":
-				return Obj("showPrivilegeUI", 0);
+				// the campaign menu shows while the store holds campaign codes
+				return Obj("showPrivilegeUI", Flag(CampaignCodes.Count > 0));
 			default:
 				return KeptSection(account, section) ?? TownSection(account, section);
 			}

@@ -22,8 +22,7 @@ namespace UnityEngine
 		public float orthographicSize = 1f, fieldOfView = 60f, depth;
 		public Color backgroundColor;
 		public Vector3 ScreenToWorldPoint(Vector3 p) => transform.TransformPoint(new Vector3((p.x - Screen.width / 2f) / Screen.height * 2f * orthographicSize, (p.y - Screen.height / 2f) / Screen.height * 2f * orthographicSize, p.z));
-		// the ray starts far behind the camera's plane: the stand-in's camera stands where the scene would place it, so whatever lies under a screen point is in view
-		public Ray ScreenPointToRay(Vector3 p) => new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, -1000f)), transform.forward);
+		public Ray ScreenPointToRay(Vector3 p) => new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0)), transform.forward);
 		public Vector3 WorldToScreenPoint(Vector3 p) { Vector3 l = transform.InverseTransformPoint(p); return new Vector3(l.x / (2f * orthographicSize) * Screen.height + Screen.width / 2f, l.y / (2f * orthographicSize) * Screen.height + Screen.height / 2f, l.z); }
 	}
 
@@ -116,9 +115,12 @@ namespace UnityEngine
 		public static Vector3 mousePosition;
 		public static bool multiTouchEnabled = true;
 		public static Touch GetTouch(int i) => new Touch();
-		public static bool GetMouseButton(int b) => false;
-		public static bool GetMouseButtonDown(int b) => false;
-		public static bool GetMouseButtonUp(int b) => false;
+		// the left mouse button as the host presses it: down and up in the frame after the change
+		static int mouseChanged = -1;
+		public static void SetMouseButton(bool down) { SetButton("Mouse0", down); mouseChanged = Time.frameCount + 1; }
+		public static bool GetMouseButton(int b) => held.Contains("Mouse" + b);
+		public static bool GetMouseButtonDown(int b) => GetMouseButton(b) && mouseChanged == Time.frameCount;
+		public static bool GetMouseButtonUp(int b) => !GetMouseButton(b) && mouseChanged == Time.frameCount;
 		public static bool GetButton(string buttonName) => held.Contains(buttonName);
 		public static bool GetKeyDown(KeyCode k) => false;
 		public static bool GetKey(KeyCode k) => false;

@@ -2,6 +2,7 @@ extern alias server;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
 using RS;
 using RS.SelvaTec;
 using Share;
@@ -18,14 +19,23 @@ public class TroopsTests : IDisposable
 
 	public void Dispose() => srv.Stop();
 
-	// Turns the gacha beside the game, ten draws a time, until what was drawn (troop numbers; items as type and number) is enough.
+	// Turns the gacha beside the game, ten draws a time (for the jewels the staff post and the inbox gives), until what was drawn
+	// (troop numbers; items as type and number) is enough.
 	internal static void DrawUntil(MonoBehaviour mb, Func<List<int>, List<int[]>, bool> enough)
 	{
+		Generic.check(mb, "profile");
+		Wait(Generic.isDone);
+		new HttpClient().PostAsync(Environment.GetEnvironmentVariable("GAME_SERVER_URL") + "staff/post",
+			new StringContent("{\"publicUserId\":" + Generic.Profile.PublicUserId + ",\"jewel\":100000}")).Result.EnsureSuccessStatusCode();
+		Message.check(mb);
+		Wait(Message.isDone);
+		WebAPI.getMessageAppendData(mb, Message.message.messageList(0).messageNo);
+		Wait(WebAPI.isDone);
 		List<int> troops = new List<int>();
 		List<int[]> items = new List<int[]>();
 		while (!enough(troops, items))
 		{
-			WebAPI.turnGacha(mb, 1, 0, 10);
+			WebAPI.turnGacha(mb, 1001, 1, 10);
 			Wait(WebAPI.isDone);
 			troops.AddRange(WebAPI.getResponseKeyList("troopsList").Select(t => JSONSupport.getInt((Dictionary<string, object>)t, "troopsNo")));
 			items.AddRange(WebAPI.getResponseKeyList("itemList").Cast<Dictionary<string, object>>().Select(i => new[] { JSONSupport.getInt(i, "itemType"), JSONSupport.getInt(i, "itemNo") }));
