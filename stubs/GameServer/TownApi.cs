@@ -64,16 +64,11 @@ namespace GameServer
 		// ShareShop.SHORTEN_MINUTES_PER_JEWEL: a jewel for each started ten minutes left
 		private const int SHORTEN_MINUTES_PER_JEWEL = 10;
 
-		private static readonly JsonElement TownData = ClientData("TownParameterDataAsset");
-		private static readonly JsonElement CrystalData = ClientData("CrystalDataAsset");
+		private static readonly JsonElement TownData = Asset("TownParameterData");
+		private static readonly JsonElement CrystalData = Asset("CrystalData");
 
 		// EQUIP_ITEM_TYPE: what startProduct makes
 		private const int PRODUCT_MATERIALS = 1, PRODUCT_GUARDIAN = 2;
-
-		private static JsonElement ClientData(string asset)
-		{
-			return JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "GameData", asset + ".asset"))).RootElement;
-		}
 
 		private static long Now()
 		{
@@ -279,12 +274,10 @@ namespace GameServer
 				.Where(r => r.GetProperty("Key").GetInt32() == rarities[no]).Select(r => r.GetProperty("Value").GetInt64()).FirstOrDefault());
 		}
 
-		// the weapon materials of the client's item data (ItemDataAsset), number -> rarity; none while it ships none
+		// the weapon materials of the client's item data, number -> rarity
 		private static Dictionary<int, int> MaterialRarities()
 		{
-			string path = Path.Combine(AppContext.BaseDirectory, "Resources", "GameData", "ItemDataAsset.asset");
-			return !File.Exists(path) ? new Dictionary<int, int>() : ClientData("ItemDataAsset").GetProperty("weapon_materials").EnumerateArray()
-				.ToDictionary(m => m.GetProperty("MaterialNo").GetInt32(), m => m.GetProperty("Rarity").GetInt32());
+			return ItemTables["weaponMaterial"].ToDictionary(m => m.GetProperty("MaterialNo").GetInt32(), m => m.GetProperty("Rarity").GetInt32());
 		}
 
 		// skipProduct: the production is made now for a jewel per started ten minutes left
