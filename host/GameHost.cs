@@ -37,8 +37,8 @@ public class GameHost
 		new[] { "Cstl", "Brck", "Fctr", "Dfns" }.SelectMany((kind, i) => Enumerable.Range(1, 3).Select(grade =>
 			("Maps/TM/BG_TM_" + kind + "_001_0" + grade, (layer: "CityObject", place: new Vector3(4f * i - 6f, 0f, 10f)))))
 		.Concat(TownNpcData.CreatePrefabNames().Select(npc => ("Models/2D/" + npc, (layer: "CityObject", place: Vector3.zero))))
-		.Concat(new[] { "E_TM_Fairy", "E_TM_Peddler" }.SelectMany(e => Enumerable.Range(1, 3).Select(n =>   // the fairy's (over the NPC it visits) and the peddler's looks, by their NpcStat
-			("Maps/Effects/" + e + n.ToString("D2"), (layer: "CityObject", place: e == "E_TM_Fairy" ? new Vector3(0f, 1.5f, 0f) : Vector3.zero)))))
+		.Concat(new[] { "E_TM_Fairy", "E_TM_Peddler" }.SelectMany(e => Enumerable.Range(1, 3).Select(n =>   // the fairy's (over the people) and the peddler's (beside them) looks, by their NpcStat
+			("Maps/Effects/" + e + n.ToString("D2"), (layer: "CityObject", place: e == "E_TM_Fairy" ? new Vector3(0f, 1.5f, 0f) : new Vector3(8f, 0f, 0f))))))
 		.ToDictionary(m => m.Item1, m => m.Item2);
 
 	/// <summary>The buttons a scene or prefab wires in its inspector (paths from a root): the button, the method a click
@@ -77,7 +77,9 @@ public class GameHost
 			.Concat(TownButtons("otherMenu/grid", OtherMenu).Select(b => new[] { b, "GUI_TownB_OtherMenuInfo" }))
 			.Concat(new[] { "BarracksMenu/BarracksLevelUp", "PlantMenu/PlantLevelUp", "DefenceMenu/DefenseLevelUp" }   // the facility menus' level-up and research buttons
 				.Select(b => new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b, "UIButton", "GUI_BasicButtonAnimation" }))
-			.Concat(new[] { new[] { "GUI_Town/factorySubMenu/GUI_TownB_PlantMenu/Dismantle", "UIButton" } }).ToArray(),
+			.Concat(new[] { new[] { "GUI_Town/factorySubMenu/GUI_TownB_PlantMenu/Dismantle", "UIButton" } })
+			.Concat(new[] { "material:GUI_TownB_ItemInfoViewS", "count:UILabel" }.Select(c => c.Split(':'))   // a row of the plant's result: the material, its count
+				.Select(c => new[] { PlantResult + "templates/_widget/" + c[0], c[1] })).ToArray(),
 	};
 
 	/// <summary>Serialized values a scene or prefab sets (path from a root, empty for a prefab's root; script, field or
@@ -97,6 +99,7 @@ public class GameHost
 				"06_Credit:クレジット:credit.html:", "08_Help:ヘルプ:help.html:", "09_Copyright:権利表記:copyright.html:" }                                      // a category opens the browser
 				.Select(m => m.Split(':')).SelectMany(m => new[] { "m_labelName:" + m[1], "m_url:" + m[2], "m_category:" + m[3], "m_isExternalUri:" + (m[3] != "" ? "True" : "") }
 					.Select(v => v.Split(':')).Where(v => v[1] != "").Select(v => new[] { "GUI_Town/otherMenu/grid/" + m[0], "GUI_TownB_OtherMenuInfo", v[0], v[1] })))
+			.Concat(new[] { new[] { PlantResult.TrimEnd('/'), "kgRingScrollView", "_widget", "templates/_widget" } })
 			.Concat(new[] { "BarracksMenu:Barracks:BARRACKS", "PlantMenu:Plant:PLANT", "PlantMenu:PlantDismantle:PLANT", "DefenceMenu:Defence:DEFENSE" }   // what each progress button times
 				.Select(b => b.Split(':')).SelectMany(b => new[] {
 					new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b[0] + "/GUI_TownB_ProgressButton_" + b[1], "GUI_TownB_ProgressButton", "type", b[2] },
@@ -124,6 +127,7 @@ public class GameHost
 			new[] { "GUI_Town/fullHtmlWindow/mCloseButton", "GUI_Town/fullHtmlWindow/mWindow" } })
 			.Concat(new[] { "m_RegistButton:m_ConfirmWindow", "m_CancelButton:m_ConfirmWindow", "m_DataMoveCheckButton:m_DataMoveCheckArea" }   // the data move's confirm and check
 				.Select(n => n.Split(':')).Select(n => new[] { "GUI_Town/otherMenu/dataMoveConfirm/" + n[0], "GUI_Town/otherMenu/dataMoveConfirm/" + n[1] }))
+			.Concat(new[] { new[] { PlantResult + "templates/_widget/material/_numLabel", PlantResult + "templates/_widget/material/numHolder" } })   // its count hides its holder
 			.Concat(new[] { new[] { "GUI_Town/alertWindowEx/alert_ConfirmBasic/_tbYes", "GUI_Town/alertWindowEx/alert_ConfirmBasic/_btCancel" },   // the confirm's yes is the
 				new[] { "GUI_Town/alertWindowEx/alert_ConfirmBasic/_tbNo", "GUI_Town/alertWindowEx/alert_ConfirmBasic/_btOk" } })                       // button its code calls _btCancel
 			.Concat(new[] { "BarracksMenu:ProgressButton_Barracks", "PlantMenu:ProgressButton_Plant", "DefenceMenu:ProgressButton_Defence",
@@ -151,6 +155,7 @@ public class GameHost
 		["GUI_Town/worldMap"] = "worldMapClass", ["fullHtmlWindow/mWindow"] = "mWindow",
 		["factorySubMenu/GUI_TownB_LevelUpButton_Barracks"] = "BarracksLevelUp", ["factorySubMenu/GUI_TownB_LevelUpButton_Plant"] = "PlantLevelUp",
 		["factorySubMenu/GUI_TownB_LevelUpButton_Defence"] = "DefenseLevelUp", ["factorySubMenu/GUI_TownB_ResearchButton_Plant"] = "Dismantle",
+		["alert_loginBonusitem/_itemScrollViewMain"] = "_itemScrollViewMain",
 	};
 
 	/// <summary>Objects each scene or prefab saves hidden (paths from a root), shown by the game when their time comes.</summary>
@@ -167,6 +172,7 @@ public class GameHost
 			.Concat(Under("GUI_Town/factorySubMenu/GUI_TownB_PlantMenu", "GUI_TownB_ProgressButton_Plant", "GUI_TownB_ProgressButton_PlantDismantle", "GUI_TownB_ResearchCompletion_Plant"))
 			.Concat(Under("GUI_Town/factorySubMenu/GUI_TownB_DefenceMenu", "GUI_TownB_ProgressButton_Defence"))
 			.Concat(Under("GUI_Town/otherMenu/dataMoveConfirm", "m_ConfirmWindow", "m_CloseButton", "m_DataMoveCheckArea"))
+			.Concat(new[] { PlantResult + "templates" })
 			.Concat(Under("GUI_Town/alertWindowEx", typeof(GUI_TownB_AlertWindowEx.Contents).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 				.Select(f => f.Name).ToArray())).ToArray(),
 		["Tutorial/GUI_Tutorial_Prefab"] = new[] { "_userNameInputWindow", "_userNameErrorWindow", "_confirmDownloadWindow", "_settingPushAlertWindow",
@@ -176,6 +182,9 @@ public class GameHost
 	};
 
 	static IEnumerable<string> Under(string parent, params string[] children) => children.Select(c => parent + "/" + c);
+
+	// the list of what a plant's production made (the get-item window's), its row template kept in a hidden holder
+	const string PlantResult = "GUI_Town/alertWindowEx/alert_loginBonusitem/_itemScrollViewMain/";
 
 	/// <summary>The scripts every scene's camera holds.</summary>
 	static readonly string[] CameraScripts = { "Camera", "UICamera", "Fade" };
@@ -216,8 +225,8 @@ public class GameHost
 				UnityEngine.Object.DestroyImmediate(v as GameObject ?? ((Component)v).gameObject);
 				f.SetValue(c, null);
 			}
-		if (Nesting.TryGetValue(scene, out string[][] nesting))
-			foreach (string[] pair in nesting) ScenePath(pair[0])?.SetParent(ScenePath(pair[1]), false);
+		Nesting.TryGetValue(scene, out string[][] nesting);
+		Nest(nesting);
 		if (Children.TryGetValue(scene, out string[][] children))
 			foreach (string[] c in children)
 			{
@@ -226,10 +235,16 @@ public class GameHost
 			}
 		if (Values.TryGetValue(scene, out string[][] values))
 			foreach (string[] v in values) SetValue(ScenePath(v[0]), v[1], v[2], v[3]);
+		Nest(nesting);   // what the scripts the values add hold
 		if (Buttons.TryGetValue(scene, out string[][] buttons))
 			foreach (string[] b in buttons) Wire(Held(null, b[0]), b[1], b.Length > 2 ? ScenePath(b[2]) : null);
 		if (Hidden.TryGetValue(scene, out string[] hidden))
 			foreach (string path in hidden) ScenePath(path)?.gameObject.SetActive(false);
+	}
+
+	static void Nest(string[][] nesting)
+	{
+		foreach (string[] pair in nesting ?? new string[0][]) ScenePath(pair[0])?.SetParent(Held(null, pair[1]), false);
 	}
 
 	static Transform ScenePath(string path)

@@ -36,11 +36,14 @@ namespace GameServer
 		public List<BonusNpc> BonusNpcs = new List<BonusNpc>();
 	}
 
-	// BONUS_NPC_TYPE 0: a resident with a BONUS_TYPE (0: gold), 2: the fairy with jewels
+	// BONUS_NPC_TYPE 0: a resident with a BONUS_TYPE (0: gold), 1: the peddler selling Num of an evolution material (ItemNo) for Jewel, 2: the fairy with jewels
 	public class BonusNpc
 	{
 		public int Type;
 		public int Value;
+		public int ItemNo;
+		public int Num;
+		public int Jewel;
 		public long StartTime;
 		public long EndTime;
 	}
@@ -64,7 +67,8 @@ namespace GameServer
 		// the login bonus of each day of a five-day run: {jewel, friendPt}; the store keeps no gold, so none pays gold
 		private static readonly int[][] LoginBonus = { new[] { 0, 50 }, new[] { 0, 100 }, new[] { 1, 0 }, new[] { 0, 150 }, new[] { 5, 0 } };
 
-		// a day's visitors stay six hours: a resident bringing 2000 gold (two facilities' first level-ups) and the fairy bringing 100 jewels
+		// a day's visitors stay six hours: a resident bringing 2000 gold (two facilities' first level-ups), the fairy bringing 100 jewels and
+		// the peddler (Peddlers)
 		private const int BONUS_NPC_HOURS = 6;
 
 		// the player's troops, guardians, items, parties ...: no API served here gives any, so each of these sections lists none
@@ -307,6 +311,7 @@ namespace GameServer
 				account.FriendPt += bonus[1];
 				long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), end = now + BONUS_NPC_HOURS * 3600;
 				account.BonusNpcs = new List<BonusNpc> { new BonusNpc { Type = 0, Value = 2000, StartTime = now, EndTime = end }, new BonusNpc { Type = 2, Value = 100, StartTime = now, EndTime = end } };
+				account.BonusNpcs.AddRange(Peddlers(now, end));
 			}
 			account.LastLogin = DateTime.Now;
 		}
@@ -424,7 +429,7 @@ namespace GameServer
 		private static Dictionary<string, object> CheckBonusNpc(Account account)
 		{
 			List<object> list = Visiting(account).ConvertAll(npc => (object)Obj("bonusNpcType", npc.Type, "startTime", npc.StartTime, "endTime", npc.EndTime,
-				"value", npc.Value, "itemNo", 0, "num", 0, "jewel", 0, "bonusType", 0, "rate", 1.0m));
+				"value", npc.Value, "itemNo", npc.ItemNo, "num", npc.Num, "jewel", npc.Jewel, "bonusType", 0, "rate", 1.0m));
 			return Answer(0, "bonusNpcListCnt", list.Count, "bonusNpcList", list);
 		}
 

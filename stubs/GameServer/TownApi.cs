@@ -287,9 +287,24 @@ namespace GameServer
 		// the weapon materials of the client's item data (ItemDataAsset), number -> rarity; none while it ships none
 		private static Dictionary<int, int> MaterialRarities()
 		{
-			string path = Path.Combine(AppContext.BaseDirectory, "Resources", "GameData", "ItemDataAsset.asset");
-			return !File.Exists(path) ? new Dictionary<int, int>() : ClientData("ItemDataAsset").GetProperty("weapon_materials").EnumerateArray()
-				.ToDictionary(m => m.GetProperty("MaterialNo").GetInt32(), m => m.GetProperty("Rarity").GetInt32());
+			return ClientItems("weapon_materials").ToDictionary(m => m.GetProperty("MaterialNo").GetInt32(), m => m.GetProperty("Rarity").GetInt32());
+		}
+
+		// a table of the client's item data (another issue's asset): none while the client ships none
+		private static JsonElement[] ClientItems(string table)
+		{
+			bool shipped = File.Exists(Path.Combine(AppContext.BaseDirectory, "Resources", "GameData", "ItemDataAsset.asset"));
+			return shipped ? ClientData("ItemDataAsset").GetProperty(table).EnumerateArray().ToArray() : new JsonElement[0];
+		}
+
+		// the peddler comes with the first evolution material of the client's item data, three for ten jewels (the sale is the client's own:
+		// no request buys it); no peddler while the item data lists none
+		private static IEnumerable<BonusNpc> Peddlers(long start, long end)
+		{
+			foreach (JsonElement material in ClientItems("equip_evolutionmaterials").Take(1))
+			{
+				yield return new BonusNpc { Type = 1, ItemNo = material.GetProperty("MaterialNo").GetInt32(), Num = 3, Jewel = 10, StartTime = start, EndTime = end };
+			}
 		}
 
 		// skipProduct: the production is made now for a jewel per started ten minutes left

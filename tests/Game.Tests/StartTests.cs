@@ -180,6 +180,61 @@ public class StartTests : IDisposable
 		Assert.DoesNotContain("Exception", shown);
 	}
 
+	// The resident's gold and the fairy's jewels are the account's: the next start's header shows them.
+	[Fact]
+	public void TheTownsVisitorsGiveTheirBonusesWhichTheAccountKeeps()
+	{
+		NewTownAccount();
+
+		string shown = Play(Then(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2"), Visitors)
+			.Concat(new[] { "tap E_TM_Fairy01", "wait 2", "tap btn_alertCross", "wait 1" }).ToArray());
+		Assert.Contains("[0066ff]2,000[-]ゴールドを獲得しました。", shown);
+		Assert.Contains("聖霊石[0066ff]100[-]個を獲得しました。", shown);
+		Assert.DoesNotContain("Exception", shown);
+
+		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2"));
+		Assert.Contains("  2,000\n  100\n", LastScreen(shown));   // the header's gold and jewels
+	}
+
+	// The kingdom's info screen takes a name typed (an empty one is the game's default name instead) and keeps it as it closes.
+	[Fact]
+	public void TheKingdomsNameTypedIsKeptForTheNextStart()
+	{
+		NewTownAccount();
+
+		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap BG_TM_Cstl_001_03", "wait 1",
+			"tap KingdomInfo", "wait 2", "tap ibd", "type ", "wait 1", "tap ibd", "type Bob", "wait 1", "tap back", "wait 2"));
+		Assert.Contains("ムゲンナイツ", shown);
+		Assert.DoesNotContain("Exception", shown);
+
+		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2"));
+		Assert.Contains("Bobの王国", shown);
+	}
+
+	// The other menu's help page is written out and shown, the terms and the bridge's sign-up page open in the browser; once
+	// the account is registered there, the next start's data move shows it backed up.
+	[Fact]
+	public void TheOtherMenuOpensItsPagesAndTheDataMove()
+	{
+		NewTownAccount();
+
+		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap OtherButton", "wait 2",
+			"tap 08_Help", "wait 2", "tap mCloseButton", "wait 1", "tap 03_Agreement", "wait 2", "tap _btCancel", "wait 1",
+			"tap btDataMove", "wait 1", "tap m_RegistButton", "wait 1"));
+		Assert.Contains("ヘルプ", File.ReadAllText(Path.Combine(dir, "persistent", "HTML", "help.html")));
+		Assert.Contains("利用規約のページをブラウザで開きます。", shown);
+		Assert.Contains("OpenURL " + srv.BaseUrl + "support/terms", shown);
+		string signUp = System.Text.RegularExpressions.Regex.Match(shown, "OpenURL (" + System.Text.RegularExpressions.Regex.Escape(srv.BaseUrl) + "native/regist\\?uuid=[0-9a-f]+)").Groups[1].Value;
+		Assert.NotEmpty(signUp);
+		Assert.DoesNotContain("Exception", shown);
+
+		using (System.Net.Http.HttpClient browser = new System.Net.Http.HttpClient())
+			Assert.Contains("BRIDGEに登録しました", browser.GetStringAsync(signUp).Result);
+		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap OtherButton", "wait 2", "tap btDataMove", "wait 1"));
+		Assert.Contains("バックアップ済", shown);
+		Assert.Contains("BRIDGEに登録済みです。", LastScreen(shown));
+	}
+
 	// The server gone while the town shows its notice: the town's bonus-visitor check, sent once the announcements close,
 	// ends in the game's communication-error alert.
 	[Fact]

@@ -58,6 +58,7 @@ public class TownDataTests : IDisposable
 		Assert.Contains(npcs.NpcList[0].CheckTalkText(), NpcMessageData.GetNpcTextParams(1).Select(t => t.Text));
 	}
 
+	// The day's visitors as the server lists them, on a day the peddler stays away.
 	[Fact]
 	public void TheDaysVisitorsComeToTownWithoutAPeddler()
 	{
@@ -66,11 +67,12 @@ public class TownDataTests : IDisposable
 		bool listed = false;
 		RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.Shop_GetBonusNPCList((castle, code) => listed = true));
 		Wait(() => listed);
+		ShareShop.Instance.SetBonusNpcInfos(ShareShop.Instance.GetBonusNpcInfos().Where(b => b.bonusType != Share.BONUS_NPC_TYPE.PEDDLER).ToArray());
 		npcs.Setup(false);
 
 		Assert.Equal(100, ShareShop.Instance.GetBonusNpcInfos().Single(b => b.bonusType == Share.BONUS_NPC_TYPE.FAIRY).Value1);
 		Assert.True(npcs.IsFairyEnabled);
-		Assert.Equal(CityNpcBonus.NpcStat.None, npcs.CityPeddler.bonusNpcStat);
+		Assert.Equal(CityNpcBonus.NpcStat.None, npcs.CityPeddler.NpcStatus);
 	}
 
 	[Fact]
@@ -144,6 +146,57 @@ public class TownDataTests : IDisposable
 		Assert.Equal(100 - quoted, player.jewel);   // what the server took
 		Assert.Equal(1000, player.gold);
 		Assert.False(barracks.IsLevelUp);
+	}
+
+	// The founded town's crystal makes a guardian: the crystal is used up, finishing now takes the jewels the progress button quotes (none
+	// yet: refused), and the guardian made is the account's, its values from the crystal data's ranges.
+	[Fact]
+	public void TheCrystalMakesAGuardianFinishedForJewelsThatIsTheAccounts()
+	{
+		LoggedIn(srv.BaseUrl);
+		CheckIn();
+		Share.CrystalParameterInformation crystal = ShareItemDB.Instance.GetCrystalList().Single();
+		Assert.Equal("ミノタウロス", crystal.guardianInfo.Name);
+
+		Assert.Equal(0, Sent(done => RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.PlantProduction_Defence(crystal.getID, (code, result) => done((int)code)))));
+		Share.PlantData plant = ShareFactoryDB.Instance.GetPlantData();
+		Assert.True(plant.IsProducing && plant.IsSpecialProduction);
+		Assert.Empty(ShareItemDB.Instance.GetCrystalList());
+		int quoted = ShareShop.Instance.GetProductCompleteRequireJewel(plant.ProductionCount);
+		Assert.InRange(quoted, 1, 1);   // three to six minutes
+		Assert.Equal(140402, Sent(done => RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.PlantProductionSkip((code, result) => done((int)code)))));
+		VisitorGives(Share.BONUS_NPC_TYPE.FAIRY);
+		Assert.Equal(0, Sent(done => RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.PlantProductionSkip((code, result) => done((int)code)))));
+		Share.GuardianData made = null;
+		Assert.Equal(0, Sent(done => RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.Product_GetProductedGuardian((guardian, code, result) => { made = guardian; done((int)code); }))));
+
+		Assert.Equal(1, made.GuardianInfo.guardianNo);
+		Assert.InRange(made.ParamInfo.BaseHp, 800, 1200);
+		Assert.InRange(made.ParamInfo.BaseAtk, 80, 120);
+		CheckIn();
+		Assert.Equal(100 - quoted, SharePlayerDB.instance.GetPlayerData().jewel);
+		Assert.Equal(made.ParamInfo.BaseHp, ShareDefenseDB.ins.GetGuardianDataSet().Single().ParamInfo.BaseHp);
+		Assert.Empty(ShareItemDB.Instance.GetCrystalList());
+		Assert.False(plant.IsProducing);
+	}
+
+	// The kingdom's name and areas as its info screen closes with them (Factory_UpdateCastleData), kept for the next login.
+	[Fact]
+	public void TheKingdomsNameAndAreasAreKeptForTheNextLogin()
+	{
+		LoggedIn(srv.BaseUrl);
+		int code = -1;
+		ShareFactoryDB.Instance.UpdateCastleDataAsync("Bob", (Share.AREA)13, (Share.AREA)47, (title, result) => code = (int)title);
+		Wait(() => code >= 0);
+		ShareFactoryDB.Instance.UpdateCastleDataAsync("", (Share.AREA)13, (Share.AREA)47, (title, result) => code = (int)title);
+		Wait(() => code != 0);
+		Assert.Equal((int)Share.SERVER_TITLE_CODE.PROFILE_NOT_INPUT_USER_NAME, code);   // an empty name is refused
+
+		User.Login(RexOnlineProc.Instance);
+		Wait(User.isDone);
+		CheckIn();
+		Share.CastleData castle = ShareFactoryDB.Instance.GetCastleData();
+		Assert.Equal(new object[] { "Bob", (Share.AREA)13, (Share.AREA)47 }, new object[] { castle.UserName, castle.Area, castle.Area2 });
 	}
 
 	[Fact]

@@ -99,9 +99,9 @@ public class ShareDefenseDB {
 		if (guardianInfoSet != null) { return guardianInfoSet; }
 
 		if (dummyData != null) { guardianInfoSet = dummyData.guardianInfoSet; }
+		else { guardianInfoSet = GuardianInformationData.LoadAsset().GuardianInformationList; }
 
-		// オンラインで読み込んだガーディアン情報が無ければ空
-		return guardianInfoSet ?? new GuardianInformation[0];
+		return guardianInfoSet;
 	}
 
 	public GuardianData[] GetGuardianDataSet() {
