@@ -38,8 +38,8 @@ public class GameHost
 		new[] { "Cstl", "Brck", "Fctr", "Dfns" }.SelectMany((kind, i) => Enumerable.Range(1, 3).Select(grade =>
 			("Maps/TM/BG_TM_" + kind + "_001_0" + grade, (layer: "CityObject", place: new Vector3(4f * i - 6f, 0f, 10f)))))
 		.Concat(TownNpcData.CreatePrefabNames().Select(npc => ("Models/2D/" + npc, (layer: "CityObject", place: Vector3.zero))))
-		.Concat(new[] { "E_TM_Fairy", "E_TM_Peddler" }.SelectMany(e => Enumerable.Range(1, 3).Select(n =>   // the fairy's (over the NPC it visits) and the peddler's looks, by their NpcStat
-			("Maps/Effects/" + e + n.ToString("D2"), (layer: "CityObject", place: e == "E_TM_Fairy" ? new Vector3(0f, 1.5f, 0f) : Vector3.zero)))))
+		.Concat(new[] { "E_TM_Fairy", "E_TM_Peddler" }.SelectMany(e => Enumerable.Range(1, 3).Select(n =>   // the fairy's (over the people) and the peddler's (beside them) looks, by their NpcStat
+			("Maps/Effects/" + e + n.ToString("D2"), (layer: "CityObject", place: e == "E_TM_Fairy" ? new Vector3(0f, 1.5f, 0f) : new Vector3(8f, 0f, 0f))))))
 		.ToDictionary(m => m.Item1, m => m.Item2);
 
 	/// <summary>The buttons a scene or prefab wires in its inspector (paths from a root): the button, the method a click
@@ -84,7 +84,9 @@ public class GameHost
 						.Concat(TownButtons("otherMenu/grid", OtherMenu).Select(b => new[] { b, "GUI_TownB_OtherMenuInfo" }))
 			.Concat(new[] { "BarracksMenu/BarracksLevelUp", "PlantMenu/PlantLevelUp", "DefenceMenu/DefenseLevelUp" }   // the facility menus' level-up and research buttons
 				.Select(b => new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b, "UIButton", "GUI_BasicButtonAnimation" }))
-			.Concat(new[] { new[] { "GUI_Town/factorySubMenu/GUI_TownB_PlantMenu/Dismantle", "UIButton" } }).Concat(TroopsChildren).Concat(ShopChildren).ToArray(),
+			.Concat(new[] { new[] { "GUI_Town/factorySubMenu/GUI_TownB_PlantMenu/Dismantle", "UIButton" } })
+			.Concat(new[] { "material:GUI_TownB_ItemInfoViewS", "count:UILabel" }.Select(c => c.Split(':'))   // a row of the plant's result: the material, its count
+				.Select(c => new[] { PlantResult + "templates/_widget/" + c[0], c[1] })).Concat(TroopsChildren).Concat(ShopChildren).ToArray(),
 	};
 
 	/// <summary>Serialized values a scene or prefab sets (path from a root, empty for a prefab's root; script, field or
@@ -104,6 +106,7 @@ public class GameHost
 				"06_Credit:クレジット:credit.html:", "08_Help:ヘルプ:help.html:", "09_Copyright:権利表記:copyright.html:" }                                      // a category opens the browser
 				.Select(m => m.Split(':')).SelectMany(m => new[] { "m_labelName:" + m[1], "m_url:" + m[2], "m_category:" + m[3], "m_isExternalUri:" + (m[3] != "" ? "True" : "") }
 					.Select(v => v.Split(':')).Where(v => v[1] != "").Select(v => new[] { "GUI_Town/otherMenu/grid/" + m[0], "GUI_TownB_OtherMenuInfo", v[0], v[1] })))
+			.Concat(new[] { new[] { PlantResult.TrimEnd('/'), "kgRingScrollView", "_widget", "templates/_widget" } })
 			.Concat(new[] { "BarracksMenu:Barracks:BARRACKS", "PlantMenu:Plant:PLANT", "PlantMenu:PlantDismantle:PLANT", "DefenceMenu:Defence:DEFENSE" }   // what each progress button times
 				.Select(b => b.Split(':')).SelectMany(b => new[] {
 					new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b[0] + "/GUI_TownB_ProgressButton_" + b[1], "GUI_TownB_ProgressButton", "type", b[2] },
@@ -137,6 +140,7 @@ public class GameHost
 				.Select(c => new[] { "GUI_Town/mainContentController/_inbox/m_MsgBody/" + c, "GUI_Town/mainContentController/_inbox/m_MsgBody/m_window" }))
 			.Concat(new[] { "m_RegistButton:m_ConfirmWindow", "m_CancelButton:m_ConfirmWindow", "m_DataMoveCheckButton:m_DataMoveCheckArea" }   // the data move's confirm and check
 				.Select(n => n.Split(':')).Select(n => new[] { "GUI_Town/otherMenu/dataMoveConfirm/" + n[0], "GUI_Town/otherMenu/dataMoveConfirm/" + n[1] }))
+			.Concat(new[] { new[] { PlantResult + "templates/_widget/material/_numLabel", PlantResult + "templates/_widget/material/numHolder" } })   // its count hides its holder
 			.Concat(new[] { new[] { "GUI_Town/alertWindowEx/alert_ConfirmBasic/_tbYes", "GUI_Town/alertWindowEx/alert_ConfirmBasic/_btCancel" },   // the confirm's yes is the
 				new[] { "GUI_Town/alertWindowEx/alert_ConfirmBasic/_tbNo", "GUI_Town/alertWindowEx/alert_ConfirmBasic/_btOk" } })                       // button its code calls _btCancel
 			.Concat(new[] { "BarracksMenu:ProgressButton_Barracks", "PlantMenu:ProgressButton_Plant", "DefenceMenu:ProgressButton_Defence",
@@ -175,6 +179,7 @@ public class GameHost
 		["yearList/_widget"] = "year", ["monthList/_widget"] = "month", ["m_DraftInputCode/input"] = "codeInput", ["m_DraftInputCode/trigger"] = "codeInput",
 		["_gacha/_eventTab._button"] = "eventTab", ["_gacha/_rareTab._button"] = "rareTab", ["_gacha/_friendTab._button"] = "friendTab",
 		["gachaResult/mCloseButton"] = "acceptButton", ["m_InvitationInputCode/input"] = "inviteInput", ["m_InvitationInputCode/trigger"] = "inviteInput", ["m_InvitationInputCode/buttonSend"] = "inviteSend",
+		["alert_loginBonusitem/_itemScrollViewMain"] = "_itemScrollViewMain",
 	};
 
 	/// <summary>Objects each scene or prefab saves hidden (paths from a root), shown by the game when their time comes.</summary>
@@ -192,6 +197,7 @@ public class GameHost
 			.Concat(Under("GUI_Town/factorySubMenu/GUI_TownB_DefenceMenu", "GUI_TownB_ProgressButton_Defence"))
 			.Concat(Under("GUI_Town/mainContentController/_inbox/m_MsgBody", "m_window", "m_backgorundWindow")).Concat(Under("GUI_Town/mainContentController/_side/sortInfo", "_panel"))
 			.Concat(Under("GUI_Town/otherMenu/dataMoveConfirm", "m_ConfirmWindow", "m_CloseButton", "m_DataMoveCheckArea"))
+			.Concat(new[] { PlantResult + "templates" })
 			.Concat(Under("GUI_Town/alertWindowEx", typeof(GUI_TownB_AlertWindowEx.Contents).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 				.Select(f => f.Name).ToArray())).Concat(TroopsHidden).Concat(ShopHidden).ToArray(),
 		["Tutorial/GUI_Tutorial_Prefab"] = new[] { "_userNameInputWindow", "_userNameErrorWindow", "_confirmDownloadWindow", "_settingPushAlertWindow",
@@ -303,6 +309,8 @@ public class GameHost
 	static IEnumerable<string> ShopHidden => Under(Birthday.TrimEnd('/'), "_connectTitle", "_selectBirthday", "_birthdayConfirm", "_buyLimitInfo")
 		.Concat(new[] { Birthday.TrimEnd('/'), ShopList + "_confParAgree", Completion.TrimEnd('/') }).Concat(Under(Completion.TrimEnd('/'), "m_PrivilegeArea", "m_InvitationArea", "templates"))
 		.Concat(Under(Gacha + "_provideWindow", "_jawaku", "_bg_black")).Concat(Under("GachaAnimation", "enableSwitch", "sounds")).Concat(new[] { Anim + "gachaResult/mGachaResultRoot" });
+	// the list of what a plant's production made (the get-item window's), its row template kept in a hidden holder
+	const string PlantResult = "GUI_Town/alertWindowEx/alert_loginBonusitem/_itemScrollViewMain/";
 
 	/// <summary>The scripts every scene's camera holds.</summary>
 	static readonly string[] CameraScripts = { "Camera", "UICamera", "Fade" };

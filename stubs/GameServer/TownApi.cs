@@ -280,6 +280,16 @@ namespace GameServer
 			return ItemTables["weaponMaterial"].ToDictionary(m => m.GetProperty("MaterialNo").GetInt32(), m => m.GetProperty("Rarity").GetInt32());
 		}
 
+		// the peddler comes with the first evolution material of the client's item data, three for ten jewels (the sale is the client's own:
+		// no request buys it)
+		private static IEnumerable<BonusNpc> Peddlers(long start, long end)
+		{
+			foreach (JsonElement material in ItemTables["evolutionMaterial"].Take(1))
+			{
+				yield return new BonusNpc { Type = 1, ItemNo = material.GetProperty("MaterialNo").GetInt32(), Num = 3, Jewel = 10, StartTime = start, EndTime = end };
+			}
+		}
+
 		// skipProduct: the production is made now for a jewel per started ten minutes left
 		private static Dictionary<string, object> SkipProduct(Account account)
 		{
