@@ -19,7 +19,8 @@ public class GameHost
 		["Prologue"] = new[] { new[] { "Prologue", "RexStory_Prologue" } },
 		["City_RS"] = new[] { new[] { "World" }, new[] { "GUI_Town", "UIRoot", "UIPanel", "GUI_TownB_Properties" }, new[] { "ServerCommunicate", "GUI_ServerCommunicate" },
 			new[] { "FactoryProperties", "GUI_TownB_FactoryProperties" }, new[] { "NpcManager", "CityNpcManager" }, new[] { "Alert", "GUI_AlertBasic" }, new[] { "CityMain", "CityMain" } },
-		["BattleBase"] = new[] { new[] { "SwipeBattle", "SwipeBattle" } },
+		["BattleBase"] = new[] { new[] { "SwipeBattle", "SwipeBattle" }, new[] { "King", "SwipeKing" }, new[] { "Forbidden", "Forbidden" }, new[] { "Wave", "WaveManager" },
+			new[] { "Ground", "BoxCollider" } },
 	};
 
 	/// <summary>What each prefab the game loads holds: its tag, then its scripts. Other prefabs load blank.</summary>
@@ -53,7 +54,7 @@ public class GameHost
 			.Concat(TownButtons("factorySubMenu/GUI_TownB_DefenceMenu", "DefenseOrganize", "Guardians", "DefenseLevelUp"))
 			.Concat(TownButtons("battleMenu/ButtonLayout", "Quest", "Versus"))
 			.Concat(TownButtons("otherMenu/grid", OtherMenu))
-			.Select(b => new[] { b, "OnClickOpenContentButton", "GUI_Town" })).ToArray(),
+			.Select(b => new[] { b, "OnClickOpenContentButton", "GUI_Town" })).Concat(QuestButtons).ToArray(),
 	};
 
 	static IEnumerable<string> TownButtons(string under, params string[] names) => names.Select(n => "GUI_Town/" + under + "/" + n);
@@ -70,7 +71,8 @@ public class GameHost
 			.Concat(new[] { new[] { "GUI_Town/battleMenu/tabInfo/tabButtonPrefab/selected", "UISprite" } })
 			.Concat(new[] { "m_RegistButton", "m_CancelButton" }.Select(b => new[] { "GUI_Town/otherMenu/dataMoveConfirm/" + b + "/label", "UILabel" }))
 			.Concat(new[] { "label0", "label1" }.Select(l => new[] { "GUI_Town/_info/" + l, "UILabel" }))
-			.Concat(TownButtons("otherMenu/grid", OtherMenu).Select(b => new[] { b, "GUI_TownB_OtherMenuInfo" })).Concat(TroopsChildren).ToArray(),
+			.Concat(TownButtons("otherMenu/grid", OtherMenu).Select(b => new[] { b, "GUI_TownB_OtherMenuInfo" })).Concat(TroopsChildren).Concat(QuestChildren).ToArray(),
+		["BattleBase"] = new[] { new[] { "Wave/soldiers", "SwipeSpawnPoint" }, new[] { "Wave/archers", "SwipeSpawnPoint" } },
 	};
 
 	/// <summary>Serialized values a scene or prefab sets (path from a root, empty for a prefab's root; script, field or
@@ -84,7 +86,8 @@ public class GameHost
 			new[] { "GUI_Town/otherMenu/grid/01_Message", "GUI_TownB_OtherMenuInfo", "m_type", "message" },
 			new[] { "GUI_Town/otherMenu/grid/02_JewelCheck", "GUI_TownB_OtherMenuInfo", "m_type", "jewel" },
 			new[] { "GUI_Town/otherMenu/grid/07_Campaign", "GUI_TownB_OtherMenuInfo", "m_type", "campain" },
-			new[] { "GUI_Town/otherMenu/grid/10_Option", "GUI_TownB_OtherMenuInfo", "m_type", "oprion" } }.Concat(TroopsValues).ToArray(),
+			new[] { "GUI_Town/otherMenu/grid/10_Option", "GUI_TownB_OtherMenuInfo", "m_type", "oprion" } }.Concat(TroopsValues).Concat(QuestValues).ToArray(),
+		["BattleBase"] = BattleValues,
 	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[][]>("Models/2D/" + npc, new[] {   // a blank one-frame sprite
 		new[] { "", "SprAnimControlTown", "motionNameTable", "Action01" }, new[] { "", "SprAnimControlTown", "motionTotalTime", "1" },
 		new[] { "", "SprAnimControlTown", "spriteInfo", "Models/2D/NpcSpriteInfo" } })))
@@ -112,7 +115,7 @@ public class GameHost
 			.Concat(new[] { "BarracksMenu:m_MaxLevel", "PlantMenu:m_MaxLevel2", "DefenceMenu:m_MaxLevel3" }.Select(n => n.Split(':'))
 				.Select(n => new[] { "GUI_Town/factorySubMenu/" + n[1], "GUI_Town/factorySubMenu/GUI_TownB_" + n[0] }))
 			.Concat(new[] { "m_dummy", "m_recieveLabel", "m_materialSprite", "m_materialLabel", "m_jewelLabel", "m_timeRemainLabel", "m_closeButton", "m_buyButton" }
-				.Select(c => new[] { "GUI_Town/peddlerWindow/" + c, "GUI_Town/peddlerWindow/m_window" })).Concat(TroopsNesting).ToArray(),
+				.Select(c => new[] { "GUI_Town/peddlerWindow/" + c, "GUI_Town/peddlerWindow/m_window" })).Concat(TroopsNesting).Concat(new[] { new[] { WorldMap + "helperSelect/sortieConfirm", "GUI_Town/worldMapClass" } }).ToArray(),
 		["Title"] = AlertNesting.Concat(new[] {
 			new[] { "GameTitle/m_confirmAgree/_btOk", "GameTitle/m_confirmAgree/_root" }, new[] { "GameTitle/m_confirmAgree/_btCancel", "GameTitle/m_confirmAgree/_root" },
 			new[] { "GameTitle/m_confirmAgree/_btClose", "GameTitle/m_confirmAgree/_root" }, new[] { "GameTitle/m_confirmAgree/_emptyArea", "GameTitle/m_confirmAgree/_root" },
@@ -143,13 +146,14 @@ public class GameHost
 			"GameTitle/m_confirmLoginBridge", "GameTitle/m_newVesion", "GameTitle/m_navi", "Alert/TopPanel",
 			"GameTitle/m_loading/m_EventReceiver", "GameTitle/m_loading/m_basicParts", "GameTitle/m_loading/m_progressParts", "GameTitle/m_loading/m_tips" },
 		["DataDownload"] = new[] { "Alert/TopPanel" },
+		["BattleBase"] = BattleHidden,
 		["City_RS"] = new[] { "Alert/TopPanel" }.Concat(Under("GUI_Town", "mainContentController", "factorySubMenu", "otherMenu", "battleMenu", "effectSprite", "worldMapClass", "alertWindow",
 			"alertWindowEx", "peddlerWindow/m_window", "fullHtmlWindow/mWindow", "bonusInfo/_window", "factoryLevelUpWindow", "balloonIconObjectPool/_prefab", "balloonTextObjectPool/_prefab"))
 			.Concat(Under("GUI_Town/factorySubMenu/GUI_TownB_BarracksMenu", "GUI_TownB_ProgressButton_Barracks"))
 			.Concat(Under("GUI_Town/factorySubMenu/GUI_TownB_PlantMenu", "GUI_TownB_ProgressButton_Plant", "GUI_TownB_ProgressButton_PlantDismantle", "GUI_TownB_ResearchCompletion_Plant"))
 			.Concat(Under("GUI_Town/factorySubMenu/GUI_TownB_DefenceMenu", "GUI_TownB_ProgressButton_Defence"))
 			.Concat(Under("GUI_Town/alertWindowEx", typeof(GUI_TownB_AlertWindowEx.Contents).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-				.Select(f => f.Name).ToArray())).Concat(TroopsHidden).ToArray(),
+				.Select(f => f.Name).ToArray())).Concat(TroopsHidden).Concat(Under("GUI_Town/worldMapClass", "helperSelect", "sortieConfirm", "helperSelect/helperInfoPrefab")).ToArray(),
 		["Tutorial/GUI_Tutorial_Prefab"] = new[] { "_userNameInputWindow", "_userNameErrorWindow", "_confirmDownloadWindow", "_settingPushAlertWindow",
 			"_settingBirthplaceWindow", "_settingCurrentplaceWindow", "_confirmStartTutorialWindow", "_reConfirmStartTutorialWindow", "_howStartTutorialWindow",
 			"_battleEndDecisionWindow", "_elementDiagramWindow", "_damageInfoWindow", "_rarityInfoWindow", "_spSkillInfoWindow", "_troopsTypeInfoWindow",
@@ -184,6 +188,53 @@ public class GameHost
 
 	static IEnumerable<string> TroopsHidden => new[] { Side + "sortInfo/_panel", Contents + "_troopsStatus/_silhouetteCloser", Contents + "_troopsList/mainPanelConfirmationOfSale",
 		Contents + "_editParty/templates", Contents + "_editParty/party0/skillInfosWindow", Contents + "_editParty/party1/skillInfosWindow" };
+
+	// The world map: its quest and stage buttons and map points, the helper select's rows (copies of a hidden template) and the sortie confirm
+	const string WorldMap = "GUI_Town/worldMapClass/";
+
+	static IEnumerable<string[]> QuestButtons => new[] { "quest0", "quest1" }.Select(b => new[] { WorldMap + b, "OnClickQuestButton", "GUI_Town/worldMapClass" })
+		.Concat(new[] { "stage0", "stage1" }.Select(b => new[] { WorldMap + b, "OnClickStageButton", "GUI_Town/worldMapClass" }))
+		.Concat(new[] { new[] { WorldMap + "helperSelect/helperInfoPrefab/selectButton", "OnClickSelectButton" }, new[] { WorldMap + "sortieConfirm/sortieButton", "OnClickSortieButton" } });
+
+	static IEnumerable<string[]> QuestChildren => new[] { new[] { WorldMap + "helperSelect/sortInfoPrefab", "GUI_TownB_SortInfo" }, new[] { WorldMap + "helperSelect/sortInfoPrefab/_button/label", "UILabel" },
+		new[] { WorldMap + "point0", "UISprite" }, new[] { WorldMap + "point1", "UISprite" }, new[] { WorldMap + "questScrollView/bar", "UIScrollBar" }, new[] { WorldMap + "stageScrollView/bar", "UIScrollBar" } };
+
+	static IEnumerable<string[]> QuestValues => new[] { new[] { "questButtons", "quest0,quest1" }, new[] { "stageButtons", "stage0,stage1" }, new[] { "normalMapPoints", "point0,point1" },
+		new[] { "routeLines", "route0" } }.Select(v => new[] { "GUI_Town/worldMapClass", "GUI_TownB_WorldMap", v[0], v[1] })
+		.Concat(new[] { new[] { WorldMap + "sortieConfirm", "GUI_TownB_SortieConfirm", "partyMarkToggles", "mark0,mark1,mark2,mark3,mark4" },
+			new[] { WorldMap + "sortieConfirm/stageButton/uiButton", "UIButton", "_enabled", "false" },
+			new[] { WorldMap + "questScrollView", "UIScrollView", "verticalScrollBar", "bar" }, new[] { WorldMap + "stageScrollView", "UIScrollView", "verticalScrollBar", "bar" } });
+
+	/// <summary>The event lists a scene's scripts fill in their inspector: the object, its script, the list, then the object and method it calls.</summary>
+	public static readonly Dictionary<string, string[][]> Events = new Dictionary<string, string[][]>
+	{
+		["BattleBase"] = new[] { new[] { "eventSkillCutIn", "OnCompleteSkillCutIn" }, new[] { "eventBattleResult", "OnCompleteWinLoseAnim" }, new[] { "eventPauseButton", "OnPauseButton" },
+			new[] { "OnClickCompareUnitButton", "OnClickSkillButton" }, new[] { "eventBattleStartAnimation", "OnCompleteBattleStart" } }
+			.Select(e => new[] { "SwipeBattle/GUI_Battle", "GUI_BattleB_Properties", e[0], "SwipeBattle", e[1] }).ToArray(),
+	};
+
+	// The battle: the field's camera looks down on the ground (screen up is the enemy's side, +z), where the stage's king stands at the sortie
+	// exit and its wave manager's spawn points send two waves; the HUD's six unit slots, its windows hidden, its animations by their kind
+	const string Hud = "SwipeBattle/GUI_Battle/";
+
+	static string[][] BattleValues => new[] {
+		new[] { "SwipeBattle", "SwipeBattle", "BattleType", "TEAM" }, new[] { "SwipeBattle", "SwipeBattle", "MaxPopulation", "1000" },
+		new[] { "SwipeBattle", "SwipeBattle", "MaxSortie", "100" }, new[] { "SwipeBattle", "SwipeBattle", "HitEffect", "hit0,hit1,hit2,hit3,hit4,hit5" },
+		new[] { "SwipeBattle/mBattleCamera", "Transform", "localPosition", "{\"x\":0,\"y\":40,\"z\":20}" },
+		new[] { "SwipeBattle/mBattleCamera", "Transform", "localRotation", "{\"x\":0.7071068,\"y\":0,\"z\":0,\"w\":0.7071068}" },
+		new[] { "SwipeBattle/mBattleCamera", "Camera", "orthographicSize", "30" },
+		new[] { Hud.TrimEnd('/'), "GUI_BattleB_Properties", "unitSlots", "slot0,slot1,slot2,slot3,slot4,slot5" },
+		new[] { Hud + "skillCutInAnimation", "GUI_BattleB_Animation", "animType", "SKILL_CUT_IN" }, new[] { Hud + "WinLoseAnimation", "GUI_BattleB_Animation", "animType", "WIN_LOSE" },
+		new[] { Hud + "battleStartAnimation", "GUI_BattleB_Animation", "animType", "BATTLE_START" },
+		new[] { "Ground", "BoxCollider", "size", "{\"x\":100,\"y\":1,\"z\":300}" }, new[] { "Ground", "GameObject", "layer", "Ground" },
+		new[] { "Ground", "Transform", "localPosition", "{\"x\":0,\"y\":-0.5,\"z\":0}" },
+		new[] { "Wave", "WaveManager", "WaveParameters", "[{},{\"StartWaitTime\":2}]" },
+		new[] { "Wave/soldiers", "Transform", "localPosition", "{\"x\":0,\"y\":0,\"z\":40}" }, new[] { "Wave/archers", "Transform", "localPosition", "{\"x\":5,\"y\":0,\"z\":45}" },
+		new[] { "Wave/soldiers", "SwipeSpawnPoint", "SpawnParameters", "[{\"SpawnTiming\":1,\"ParameterNo\":101,\"Level\":1,\"SpawnInterval\":1,\"SpawnCount\":3},{\"SpawnTiming\":2,\"ParameterNo\":101,\"Level\":1,\"SpawnInterval\":1,\"SpawnCount\":2}]" },
+		new[] { "Wave/archers", "SwipeSpawnPoint", "SpawnParameters", "[{\"SpawnTiming\":2,\"ParameterNo\":102,\"Level\":1,\"SpawnInterval\":1,\"SpawnCount\":2}]" } };
+
+	static string[] BattleHidden => Under(Hud.TrimEnd('/'), "result", "registerFriendWindow", "pauseWindow", "escapeWindow", "continueWindow", "giveupWindow", "previewPauseWindow",
+		"tacticsConfirmWindow", "tacticsTipsConfirmWindow", "nextSearchWindow", "escapePvPWindow", "itemGetWindow", "alertWindow").ToArray();
 
 	/// <summary>The scripts every scene's camera holds.</summary>
 	static readonly string[] CameraScripts = { "Camera", "UICamera", "Fade" };
@@ -234,6 +285,12 @@ public class GameHost
 		Nest(nesting);   // what the scripts the values add hold
 		if (Buttons.TryGetValue(scene, out string[][] buttons))
 			foreach (string[] b in buttons) Wire(Held(null, b[0]), b[1], b.Length > 2 ? ScenePath(b[2]) : null);
+		if (Events.TryGetValue(scene, out string[][] events))
+			foreach (string[] e in events)
+			{
+				Transform target = ScenePath(e[3]);
+				EventDelegate.Add((List<EventDelegate>)FindScript(e[1]).GetField(e[2]).GetValue(Holding(ScenePath(e[0]), FindScript(e[1]))), () => target.SendMessage(e[4]));
+			}
 		if (Hidden.TryGetValue(scene, out string[] hidden))
 			foreach (string path in hidden) ScenePath(path)?.gameObject.SetActive(false);
 	}
@@ -275,8 +332,15 @@ public class GameHost
 	static void Wire(Transform button, string method, Transform target) =>
 		EventDelegate.Add(((UIButton)Holding(button, typeof(UIButton))).onClick, () => (target ?? UIButton.current.transform.parent).SendMessage(method));
 
+	static readonly System.Text.Json.JsonSerializerOptions JsonFields = new System.Text.Json.JsonSerializerOptions { IncludeFields = true };
+
 	static void SetValue(Transform t, string script, string field, string value)
 	{
+		if (field == "layer")
+		{
+			t.gameObject.layer = LayerMask.NameToLayer(value);
+			return;
+		}
 		object c = Holding(t, FindScript(script));
 		System.Reflection.FieldInfo f = null;
 		foreach (string name in field.Split('.'))   // a field of a serialized class the script holds: "CLASSFIELD.FIELD"
@@ -287,7 +351,8 @@ public class GameHost
 				f = type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
 		}
 		Type ft = f.FieldType;
-		if (ft.IsArray)
+		if (value.StartsWith("[") || value.StartsWith("{")) f.SetValue(c, System.Text.Json.JsonSerializer.Deserialize(value, ft, JsonFields));   // a serialized class, struct or array of them
+		else if (ft.IsArray)
 		{
 			string[] items = value.Split(',');
 			Array array = Array.CreateInstance(ft.GetElementType(), items.Length);
@@ -298,7 +363,7 @@ public class GameHost
 	}
 
 	static object Parse(Transform t, Type type, string value) =>
-		typeof(Component).IsAssignableFrom(type) ? Holding(Held(t, value), type)
+		typeof(Component).IsAssignableFrom(type) ? Holding(Held(t, value), type) : type == typeof(GameObject) ? Held(t, value).gameObject
 		: typeof(UnityEngine.Object).IsAssignableFrom(type) ? Resources.Load(value, type)
 		: type.IsEnum ? Enum.Parse(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
 
@@ -375,6 +440,16 @@ public class GameHost
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		EngineLoop.Frame();
 		return true;
+	}
+
+	/// <summary>A finger on the screen at (x, y) in pixels, held for the frames given (two for a tap), then lifted: "Fire1" at that point.</summary>
+	public void Touch(float x, float y, int frames)
+	{
+		Input.mousePosition = new Vector3(x, y, 0f);
+		Input.SetButton("Fire1", true);
+		EngineLoop.Run(frames * EngineLoop.step);
+		Input.SetButton("Fire1", false);
+		EngineLoop.Frame();
 	}
 
 	/// <summary>Types text into the active input field and submits it. False if there is none.</summary>

@@ -1,5 +1,6 @@
-// The host example's console: `tap NAME`, `hold NAME SECONDS`, `type TEXT`, `wait SECONDS`, `pause`, `resume`, `quit`; the screen is printed whenever it changes.
+// The host example's console: `tap NAME`, `hold NAME SECONDS`, `touch X Y [FRAMES]`, `type TEXT`, `wait SECONDS`, `pause`, `resume`, `quit`; the screen is printed whenever it changes.
 using System;
+using System.Linq;
 using System.Globalization;
 using UnityEngine;
 
@@ -19,13 +20,14 @@ public static class Program
 			switch (parts[0])
 			{
 				case "tap": if (!host.Tap(arg)) Console.WriteLine(host.InputEnabled ? "no button " + arg : "the screen takes no touch now"); break;
+				case "touch": { float[] n = arg.Split(' ').Select(a => float.Parse(a, CultureInfo.InvariantCulture)).ToArray(); host.Touch(n[0], n[1], n.Length > 2 ? (int)n[2] : 2); break; }
 				case "type": if (!host.Type(arg)) Console.WriteLine("no input field"); break;
 				case "hold": { int at = arg.LastIndexOf(' '); if (!host.Hold(arg.Substring(0, at), float.Parse(arg.Substring(at + 1), CultureInfo.InvariantCulture))) Console.WriteLine(host.InputEnabled ? "no button " + arg.Substring(0, at) : "the screen takes no touch now"); break; }
 				case "wait": host.Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
 				case "pause": case "resume": EngineLoop.ApplicationPause(parts[0] == "pause"); break;
 				case "quit": return;
 				case "": break;
-				default: Console.WriteLine("commands: tap NAME, hold NAME SECONDS, type TEXT, wait SECONDS, pause, resume, quit"); break;
+				default: Console.WriteLine("commands: tap NAME, hold NAME SECONDS, touch X Y [FRAMES], type TEXT, wait SECONDS, pause, resume, quit"); break;
 			}
 			Show(host);
 		}

@@ -169,6 +169,10 @@ namespace GameServer
 				case "setWeapon":
 				case "unsetWeapon":
 				case "genWeapon":
+				case "getQuestList":
+				case "getHelperList":
+				case "startBattle":
+				case "endBattle":
 					break;
 				default:
 					return Answer(ERR_SYSTEM);
@@ -219,6 +223,14 @@ namespace GameServer
 					return UnsetWeapon(account, p);
 				case "genWeapon":
 					return GenWeapon(account, p);
+				case "getQuestList":
+					return GetQuestList(account);
+				case "getHelperList":
+					return GetHelperList(account);
+				case "startBattle":
+					return StartBattle(account, p);
+				case "endBattle":
+					return EndBattle(account, p);
 				default:
 					return ChkGeneric(account, p);
 				}

@@ -47,6 +47,13 @@ namespace UnityEngine
 			Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).First(t => t != null);
 			json.AsObject().Remove("$type");
 			Object asset = (Object)json.Deserialize(type, AssetOptions);
+			if (asset is Component data)   // a prefab that holds one data component
+			{
+				GameObject prefab = Placeholder(name);
+				data.gameObject = prefab;
+				prefab.components.Add(data);
+				return prefab;
+			}
 			asset.name = name;
 			return asset;
 		}

@@ -7,7 +7,7 @@ public class iTween : MonoBehaviour
 {
 	public enum EaseType { linear, easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic, easeOutBack, easeInBack, easeOutBounce, spring, punch, easeOutElastic, easeOutQuint, easeOutSine }
 
-	Hashtable args;
+	Hashtable args = new Hashtable();
 	string kind;
 	float elapsed, time, delay;
 	object from, to;

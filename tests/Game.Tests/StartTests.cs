@@ -103,6 +103,43 @@ public class StartTests : IDisposable
 		}
 	}
 
+	// An account set up beside the game that draws five troops at the gacha and makes them its party
+	static void SetUpWithParty(MonoBehaviour mb, string name)
+	{
+		foreach (Action setup in new Action[] { () => User.setName(mb, name), () => User.setHomeTown(mb, 1), () => User.setlivingArea(mb, 2), () => User.makeUserInit(mb),
+			() => RS.SelvaTec.WebAPI.turnGacha(mb, 1, 1, 5), () => RS.SelvaTec.WebAPI.setOffenseParty(mb, new() { new PartyListItem(1, 1, 2, 3, 4, 5).getDictionary() }, 0) })
+		{
+			setup();
+			Wait(RS.SelvaTec.WebAPI.isDone);
+		}
+	}
+
+	// Job 26: another account's leader is the helper; the world map refuses a stage that needs more population than the town has, and
+	// sends the party with the helper into the battle of an open stage, whose HUD shows the time limit and the population
+	[Fact]
+	public void TheWorldMapSendsThePartyWithAHelperIntoAQuestBattle()
+	{
+		MonoBehaviour mb = WebApiTests.Start(srv.BaseUrl);
+		Application.persistentDataPath = Path.Combine(dir, "helper");
+		PlayerPrefs.Reload();
+		User.Login(mb);
+		Wait(User.isDone);
+		SetUpWithParty(mb, "Bob");
+		SetUpWithParty(NewAccountLoggedInBeside(), "Alice");
+
+		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap BattleButton", "wait 2", "tap Quest", "wait 5",
+			"tap quest0", "wait 2", "tap stage0", "wait 2", "tap cancelButton", "wait 1", "tap quest1", "wait 2", "tap stage0", "wait 2", "tap selectButton", "wait 2",
+			"tap sortieButton", "wait 10"));
+		Assert.Contains("人口を全回復しますか？", shown);
+		Assert.Contains("平原の入口", shown);
+		Assert.Contains("Bob", shown);
+		Assert.Contains("パーティー1", shown);
+		Assert.Contains("Load scene BattleBase", shown);
+		Assert.Contains("兵士を配置してバトルスタート！", LastScreen(shown));
+		Assert.Contains("180.00", LastScreen(shown));
+		Assert.DoesNotContain("no button", shown);
+	}
+
 	// A set-up account's next start: the data repair download, then the title again and on to the town, up to its notice.
 	static readonly string[] ToTheTown = Then(LaterTitle, "tap m_title", "wait 10", "tap m_buttonClose", "wait 30", "tap m_title", "wait 15", "until [mCloseButton]");
 

@@ -13,7 +13,6 @@ public partial class SwipeBattle : MonoBehaviour
 	private bool isPauseGUI = false;		// GUIのポーズ中
 	private bool isEnableEscapeButton = false;	// 脱出ウィンドウ表示中
 	private bool isEnableSoldierButton = true;	// 出撃分割ボタン有効
-	private bool isBattleEndRecieved = true;	// 戦闘終了の応答受信済み
 	private int battleTime_MAXMilliSecond;	// 前ウェーブ終了時の残り時間(ms)
 	private int wave_ClearTimeLong;			// コンティニュー前に経過した時間(ms)
 	private int crystalMAXHp;				// 前ウェーブ終了時のキングの体力
@@ -535,7 +534,7 @@ public partial class SwipeBattle : MonoBehaviour
 					m_PvPEndParam.fm_win_count++;
 				}
 				if( !GUI_Battle.isPlayingAutoBattle && RexOnlineProc.IsEnabled() && !StayBarrier.IsDevelopmentMode() ){	// サーバー接続するので
-					isBattleEndRecieved = false;
+					isServerResponded = false;
 					if( _result == 4 ){
 						m_PvPEndParam.fm_win_count = 0;
 						RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.PvP_CancelBattle( playerData, m_PvPEndParam, PvpEndResultCallback ));	// 戦闘中止送信
@@ -543,7 +542,7 @@ public partial class SwipeBattle : MonoBehaviour
 						RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.PvP_EndBattle( playerData, m_PvPEndParam, PvpEndResultCallback ));	// 戦闘終了送信
 					}
 				}else{
-					isBattleEndRecieved = true;
+					isServerResponded = true;
 				}
 			}else{
 				for( int i = 0; i < PlayerData.Count; i++ ){
@@ -574,10 +573,10 @@ public partial class SwipeBattle : MonoBehaviour
 				m_BattleEndParam.fm_result = _result;
 
 				if( RexOnlineProc.IsEnabled() ){							// サーバー接続するので
-					isBattleEndRecieved = false;
+					isServerResponded = false;
 					RexOnlineProc.Instance.StartCoroutine(RexOnlineProc.Battle_EndBattle( m_BattleEndParam, BattleEndResultCallback ));	// 戦闘終了送信
 				}else{
-					isBattleEndRecieved = true;
+					isServerResponded = true;
 				}
 			}
 		}	

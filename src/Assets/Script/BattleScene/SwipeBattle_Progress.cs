@@ -90,6 +90,152 @@ public partial class SwipeBattle : MonoBehaviour
 	}
 
 	/// <summary>
+	/// ゲーム進行 (状態ごとの処理とタイマー、バトル中のタッチ)
+	/// </summary>
+	void Update()
+	{
+		if (StatusGame == GameStat.BATTLE_INIT)
+		{
+			return;
+		}
+		UpdateHitEffectOrder();
+		UpdateScout();
+		UpdateSkillStatusIcon();
+		UpdateSpecialAttackEffect();
+		switch (StatusGame)
+		{
+		case GameStat.StartProduction:
+			startProductionTimer -= Time.deltaTime;
+			if (startProductionTimer <= 0f)
+			{
+				GameSet(GameStat.Start);
+				StartCoroutine(WaitBattleStart(WAIT_SECOND_SHORT));
+			}
+			break;
+
+		case GameStat.Battle:
+			UpdateTrap();
+			UpdateGeneralButton();
+			AddSortie(SortieRepair * Time.deltaTime);
+			GUI_Battle.comboCount = m_Combos;
+			if (IsTimeProgress())
+			{
+				if (remainingComboSecond > 0f)
+				{
+					remainingComboSecond -= Time.deltaTime;
+					if (remainingComboSecond <= 0f)
+					{
+						OnComboEnd(m_Combos);
+					}
+				}
+				remainingDeadLineSecond = Mathf.Max(remainingDeadLineSecond - Time.deltaTime, 0f);
+				GUI_Battle.battleTimeLimit = remainingDeadLineSecond;
+				GUI_Battle.battleTimeLimitColor = GetTimeLimitColor(remainingDeadLineSecond);
+				if (remainingDeadLineSecond <= 0f)
+				{
+					GameSet(GameStat.TimeOver);
+				}
+			}
+			if (GUI_Battle.lostPopulationLoseInfoHasEffect)
+			{
+				lostPopulationCountdown -= Time.deltaTime;
+				GUI_Battle.lostPopulationLoseCountValue = (int)System.Math.Ceiling(lostPopulationCountdown);
+				if (lostPopulationCountdown <= 0f)
+				{
+					GameSet(GameStat.Lose);
+				}
+			}
+			// タッチを離した地面に、選択中の武将の部隊を出撃させる
+			bool touching = IsTouching && !StandbyUnitTouching;
+			CheckTouching();
+			if (IsTouching && !StandbyUnitTouching)
+			{
+				StartCharge(PlayerData[GUI_Battle.sortieUnit]);
+				UpdateCharge();
+			}
+			else if (touching)
+			{
+				SortieTeam(LastTouchPos);
+			}
+			break;
+
+		case GameStat.WinSeq:
+			remainingWinTimeSecond += Time.deltaTime;
+			if (remainingWinTimeSecond >= WAIT_SECOND_LONG)
+			{
+				GameSet(GameStat.Win);
+			}
+			break;
+
+		case GameStat.Win:
+			if (!mIsWin)
+			{
+				mIsWin = true;
+				remainingWinTimeSecond = 0f;
+				GUI_Battle.StartWinAnim(GetElapsedTime().ToString("F2"), mSpentPopulation.ToString("#,0"), stageInfo.TargetTime.ToString(), stageInfo.Population.ToString("#,0"));
+			}
+			remainingWinTimeSecond += Time.deltaTime;
+			if (remainingWinTimeSecond >= WAIT_SECOND_LONG)
+			{
+				GameSet(GameStat.ClearTimeBonusCheck);
+			}
+			break;
+
+		case GameStat.Lose:
+		case GameStat.TimeOver:
+			mIsLose = true;
+			GUI_Battle.StartLoseAnim(GetElapsedTime().ToString("F2"), mSpentPopulation.ToString("#,0"), stageInfo.TargetTime.ToString(), stageInfo.Population.ToString("#,0"));
+			GameSet(GameStat.GameOver);
+			break;
+
+		case GameStat.GameOverShowed:
+			ShowContinueWindow();
+			GameSet(GameStat.End);
+			break;
+
+		case GameStat.ClearTimeBonusCheck:
+			if (CheckClearTimeBonus())
+			{
+				GameSet(GameStat.ClearTimeBonus);
+				ShowClearTimeBonus();
+			}
+			else
+			{
+				GameSet(GameStat.LostPopulationBonusCheck);
+			}
+			break;
+
+		case GameStat.LostPopulationBonusCheck:
+			if (CheckLostPopulationBonus())
+			{
+				GameSet(GameStat.LostPopulationBonus);
+				ShowLostPopulationBonus();
+			}
+			else
+			{
+				GameSet(GameStat.AllStageClearBonusCheck);
+			}
+			break;
+
+		case GameStat.AllStageClearBonusCheck:
+			ShowAllStageClearBonus();
+			break;
+
+		case GameStat.OpenTechnicalQuestCheck:
+			GameSet(GameStat.QuestClear);
+			break;
+
+		case GameStat.QuestClear:
+			if (isServerResponded)
+			{
+				StartCoroutine(ReturnToCity(WAIT_SECOND_SHORT));
+				GameSet(GameStat.End);
+			}
+			break;
+		}
+	}
+
+	/// <summary>
 	/// 次サーチボタン押下イベント
 	/// </summary>
 	public void OnClickNextSearchButton()
@@ -251,15 +397,36 @@ public partial class SwipeBattle : MonoBehaviour
 		TroopsPartyInformation party = ShareTroopsDB.inst.GetParties()[ShareFactoryDB.Instance.GetCastleData().SelectedTroopsPartyIndex];
 		List<GUI_BattleB_Properties.TroopsSetData> troopsSetData = new List<GUI_BattleB_Properties.TroopsSetData>();
 		PlayerData.Clear();
+		List<TroopsData> troops = new List<TroopsData>();
 		foreach (int uid in party.GetTroopsUids())
+		{
+			troops.Add(ShareTroopsDB.inst.GetTroopsDataByUid(uid));
+		}
+		// 助っ人は最後の枠
+		HelperTroopsData helper = IsPvP() ? null : GameDataHolder.Instance.SelectedFriend;
+		if (helper != null)
+		{
+			troops.Add(helper.HelperTrpData);
+		}
+		foreach (TroopsData troop in troops)
 		{
 			PlayerGeneralData data = new PlayerGeneralData();
 			data.Index = PlayerData.Count;
-			data.mTroopData = ShareTroopsDB.inst.GetTroopsDataByUid(uid);
+			data.mTroopData = troop;
 			if (data.mTroopData != null)
 			{
 				data.generalParameter = gameData.GetGeneralParameter(data.mTroopData.No);
 				gameData.GetGeneralLevelParameter(data.generalParameter.LevelType, data.mTroopData.Level, out data.generalLevelParameter, true);
+				data.soldierParameter = gameData.GetSoldierParameter(data.generalParameter.UnitType, PLAYER_TEAM, false, data.generalParameter.ModelType);
+				data.chargeSkillParameter = gameData.GetChargeSkillParameter(data.generalParameter.ChargeSkillNo);
+				data.offenseSkillParameter = gameData.GetOffenseSkillParameter(troop.TroopsInfo.OffenseSkillNo);
+				data.defenseSkillParameter = gameData.GetDefenseSkillParameter(data.generalParameter.DefenseSkillNo);
+				data.specialAttackParameter = gameData.GetSpecialAttackParameter(troop.TroopsInfo.SpecialAttackNo);
+			}
+			if (helper != null && troop == helper.HelperTrpData)
+			{
+				data.mHelperTroopData = helper;
+				data.helperPartyData.cvr = helper.HelperUid;
 			}
 			PlayerData.Add(data);
 			troopsSetData.Add(new GUI_BattleB_Properties.TroopsSetData(data.mTroopData));

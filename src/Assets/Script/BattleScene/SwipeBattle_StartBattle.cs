@@ -1,4 +1,6 @@
 using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
 using Share;
 
 /// <summary>
@@ -7,6 +9,129 @@ using Share;
 /// </summary>
 public partial class SwipeBattle : MonoBehaviour
 {
+	/// <summary>
+	/// バトルの準備 (ユニットの読み込み→パーティー→ウェーブ→カメラ→開始演出)
+	/// </summary>
+	IEnumerator Start()
+	{
+		GUI_Battle.isLoading = true;
+		StayBarrier = SingletonMonoBehaviour<RexStayProc>.Instance;
+		gameData = GameDataHolder.Instance.GameData;
+		bossData = GameDataHolder.Instance.BossData;
+		if (StayBarrier.IsTutorial)
+		{
+			Tutorial = new GameObject("BattleTutorial").AddComponent<BattleTutorial>();
+		}
+		if (!IsPvP())
+		{
+			stageInfo = ShareQuestDB.Instance.GetStageInfoByNo(GameDataHolder.Instance.SelectedStageIndex);
+			TimeLimit = stageInfo.LimitTime;
+		}
+
+		// 戦場のキング・城壁・出撃禁止区間・ウェーブ
+		foreach (UnitBase unit in FindObjectsOfType<UnitBase>())
+		{
+			if (unit is SwipeKing || unit is SwipeRampart)
+			{
+				AddUnit(unit);
+			}
+		}
+		swipeKing = FindObjectOfType<SwipeKing>();
+		Forbarrier = FindObjectOfType<Forbidden>();
+		waveManagers = FindObjectsOfType<WaveManager>();
+		foreach (WaveManager manager in waveManagers)
+		{
+			yield return StartCoroutine(manager.Init());
+		}
+		HitEffectDelayList = new List<HitEffectList>();
+
+		// パーティーと出撃ゲージ
+		baseMaxSortie = MaxSortie;
+		InitParty();
+		ShowIconList = new ShowSkillStatusIcon[PlayerData.Count];
+		for (int i = 0; i < ShowIconList.Length; i++)
+		{
+			ShowIconList[i] = new ShowSkillStatusIcon();
+		}
+		CheckPassiveSkill();
+		CheckDefenseSkill();
+		CalcMaxSortie();
+		CalcSortieRepair();
+		minSortieCost = MaxSortie;
+		foreach (PlayerGeneralData data in PlayerData)
+		{
+			if (data.mTroopData != null)
+			{
+				minSortieCost = Mathf.Min(minSortieCost, data.mTroopData.TownSortieGauge);
+				AddPreInstancedList(data.generalParameter, PLAYER_TEAM, false);
+			}
+		}
+		mStartPopulation = mPopulation = MaxPopulation;
+		SetLimitPopulation();
+		GUI_Battle.liveNum = (long)mPopulation;
+		SetSortie(0f);
+		ChangeSortieSplit();
+
+		// 敵の部隊・ボス・ドロップをスポーンポイントに用意する
+		List<DropItemData> drops = new List<DropItemData>(GameDataHolder.Instance.BattleDropItems ?? new List<DropItemData>());
+		GameDataHolder.Instance.ClearBattleResult();
+		foreach (WaveManager manager in waveManagers)
+		{
+			for (int wave = 1; wave <= manager.WaveParameters.Length; wave++)
+			{
+				foreach (SwipeSpawnPoint spawnPoint in manager.GetSpawnPointList(wave))
+				{
+					foreach (SwipeSpawnPoint.SpawnParameter parameter in spawnPoint.SpawnParameters)
+					{
+						if (parameter.SpawnTiming != wave)
+						{
+							continue;
+						}
+						if (parameter.UnitType == SwipeSpawnPoint.SPAWN_UNIT_TYPE.BOSS)
+						{
+							yield return StartCoroutine(spawnPoint.InitBoss(parameter));
+						}
+						else if (parameter.UnitType == SwipeSpawnPoint.SPAWN_UNIT_TYPE.SOLDIER || parameter.UnitType == SwipeSpawnPoint.SPAWN_UNIT_TYPE.MIDDLE_BOSS)
+						{
+							AddPreInstancedList(gameData.GetGeneralParameter(parameter.ParameterNo), ENEMY_TEAM, parameter.UnitType == SwipeSpawnPoint.SPAWN_UNIT_TYPE.MIDDLE_BOSS, parameter.SpawnCount);
+						}
+						DropItemData drop = drops.Find(item => item.dropPriority == wave && item.unitType == parameter.UnitType);
+						if (drop != null && spawnPoint.dropItemData == null)
+						{
+							spawnPoint.SetDropItemData(drop, wave, spawnPoint.rampartNo);
+							drops.Remove(drop);
+						}
+					}
+				}
+			}
+		}
+		yield return StartCoroutine(LoadUnitModels());
+		yield return StartCoroutine(CreatePreInstancedObjects(true));
+
+		// 制限時間と開始位置
+		remainingDeadLineSecond = (float)TimeLimit;
+		battleTime_MAXMilliSecond = (int)(TimeLimit * 1000d);
+		GUI_Battle.battleTimeLimit = remainingDeadLineSecond;
+		GUI_Battle.battleTimeLimitColor = GetTimeLimitColor(remainingDeadLineSecond);
+		GUI_Battle.isTimerVisible = true;
+		crystalMAXHp = (int)GetKing().GetVitality();
+		WaveNumber = 1;
+		Forbarrier.InitForbidden();
+		Forbarrier.ChangeForbiddenPosition(Forbarrier.m_sortieTgtObj.position, null, true);
+		GetKing().InitPosition();
+		ShowBossLifeGauge(false, () => { });
+		GUI_Battle.layoutMode = GUI_BattleB_Properties.LAYOUT_MODE.QUEST_READY;
+
+		SingletonMonoBehaviour<SoundPlayer>.Instance.Init(SoundPlayer.VOLUME_TYPE.BATTLE);
+		SingletonMonoBehaviour<SoundPlayer>.Instance.StopBGM();
+		SingletonMonoBehaviour<SoundPlayer>.Instance.PlaySE(GetEnvironmentalSoundName(), true, true);
+
+		startProductionTimer = StartProductionTime;
+		GameSet(GameStat.StartProduction);
+		isBattle = true;
+		LoadFinished = true;
+	}
+
 	public void OnCompleteBattleStart()
 	{
 	}

@@ -141,6 +141,31 @@ public partial class SwipeBattle : MonoBehaviour
 		return result;
 	}
 
+	/// <summary>
+	/// 選択中の武将の部隊を、タッチした地面に出撃させる
+	/// (地面の外・出撃禁止区間の先・出撃ゲージ不足・出撃制限中は出撃しない)
+	/// </summary>
+	/// <param name="pos">タッチ位置(スクリーン座標)</param>
+	private void SortieTeam(Vector3 pos)
+	{
+		PlayerGeneralData data = PlayerData[GUI_Battle.sortieUnit];
+		RaycastHit hitGround;
+		Vector3 spawnPos;
+		if (!calcSpawnPos(mBattleCamera.ScreenPointToRay(pos), out hitGround, out spawnPos) || spawnPos.z > Forbarrier.transform.position.z
+			|| spawnPos.x < SideForbiddenMin || spawnPos.x > SideForbiddenMax || data.mTroopData == null
+			|| Mathf.Ceil(sortieGauge) < data.mTroopData.TownSortieGauge || IsSortieLimit() || !CheckFreeTeamInstance(data.generalParameter, PLAYER_TEAM))
+		{
+			UpdateSwipeEffect(false, spawnPos, true);
+			EndCharge(0);
+			return;
+		}
+		SetSortie(sortieGauge - data.mTroopData.TownSortieGauge);
+		CreateTeam(PLAYER_TEAM, false, data, spawnPos);
+		EndCharge(1);
+		SortieCount++;
+		isFirstSwipe = true;
+	}
+
 	private bool CheckTouchGUI(Vector3 pos)
 	{
 		if(!GUI_Battle.mbMenuButtonEnable)

@@ -1508,6 +1508,14 @@ public partial class GameDataHolder
 	}
 
 	/// <summary>
+	/// 戦闘ドロップ (開始時はサーバーが決めたもの、戦闘後は拾ったもの)
+	/// </summary>
+	public List<DropItemData> BattleDropItems
+	{
+		get { return battleDropItems; }
+	}
+
+	/// <summary>
 	/// 戦闘ドロップを記録する
 	/// </summary>
 	public void AddDropItemDataList(DropItemData item)

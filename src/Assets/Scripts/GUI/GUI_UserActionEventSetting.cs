@@ -16,12 +16,12 @@ public class GUI_UserActionEventSetting : MonoBehaviour
 	public bool isNomal = true;
 
 	/// <summary>
-	/// ゲーム操作を止めているか (止めている間はタッチを受け付けない)
+	/// 街の操作を止めているか (ワールドマップ表示中など. UI のタッチは止めない)
 	/// </summary>
 	public bool lockControls
 	{
 		get { return m_lockControls; }
-		set { m_lockControls = value; SetUseAction(!value); }
+		set { m_lockControls = value; }
 	}
 	private bool m_lockControls;
 

@@ -1732,7 +1732,7 @@ public class CityMain : MonoBehaviour
 		GameDataHolder gd = GameDataHolder.Instance;
 
 		// 行くぜステージ
-		gd.SetSelectStage(GUI_Town.QuestType, GUI_Town.selectedQuestIndex, GUI_Town.selectedStageIndex, true);
+		gd.SetSelectStage(GUI_Town.QuestType, GUI_Town.selectedQuestIndex, ShareQuestDB.Instance.GetWorldMapData().GetStageData(GUI_Town.QuestType, GUI_Town.selectedQuestIndex, GUI_Town.selectedStageIndex).stageNo, true);
 		gd.IsFirstPushStartButton = GUI_Town.isAutomaticSortie;
 
 		Share.HelperTroopsData helper = GUI_Town.selectedHelperTroopsData;

@@ -159,6 +159,7 @@ public class GameData : MonoBehaviour
 		public float RangeAttack;
 		public int DefenseSkillNo;
 		public SkillType SkillType;			// 武将のスキルの種類 (攻撃/防衛)
+		public int ChargeSkillNo;			// チャージスキル (0 ならなし)
 	}
 
 	/// <summary>
@@ -244,6 +245,7 @@ public class GameData : MonoBehaviour
 	[Serializable]
 	public class ChargeSkillParameter
 	{
+		public int ChargeSkillNo;
 		public int SystemType;		// CHARGE_SKILL_SYSTEM_TYPE
 		public float[] StageTime = new float[0];	// 各段階に達するチャージ時間
 		public int[] EffectColor = new int[0];		// 各段階の CHARGE_COLOR_TYPE
@@ -310,6 +312,7 @@ public class GameData : MonoBehaviour
 	[Serializable]
 	public class OffenseSkillParameter
 	{
+		public int OffenseSkillNo;
 		public OffenseSkillEffectParameter[] EffectParameter = new OffenseSkillEffectParameter[0];
 	}
 
@@ -368,6 +371,7 @@ public class GameData : MonoBehaviour
 	[Serializable]
 	public class SpecialAttackParameter
 	{
+		public int SpecialAttackNo;
 		public float EffectTime;
 		public SpecialAttackEffectParameter[] EffectParameter = new SpecialAttackEffectParameter[0];
 	}
@@ -472,6 +476,9 @@ public class GameData : MonoBehaviour
 	public MineParameter[] mineParameters = new MineParameter[0];
 	public CaptureParameter[] captureParameters = new CaptureParameter[0];
 	public GeneralLevelParameter[] generalLevelParameters = new GeneralLevelParameter[0];
+	public ChargeSkillParameter[] chargeSkillParameters = new ChargeSkillParameter[0];
+	public OffenseSkillParameter[] offenseSkillParameters = new OffenseSkillParameter[0];
+	public SpecialAttackParameter[] specialAttackParameters = new SpecialAttackParameter[0];
 
 	#endregion
 
@@ -485,6 +492,21 @@ public class GameData : MonoBehaviour
 	public SoldierParameter GetSoldierParameter(Share.UNIT_TYPE unitType, int playerNumber, bool isMiddleBoss, Share.SOLDIER_MODEL_TYPE modelType)
 	{
 		return Array.Find(soldierParameters, p => p.UnitType == unitType && p.PlayerNumber == playerNumber && p.IsMiddleBoss == isMiddleBoss && p.ModelType == modelType);
+	}
+
+	public ChargeSkillParameter GetChargeSkillParameter(int chargeSkillNo)
+	{
+		return Array.Find(chargeSkillParameters, p => p.ChargeSkillNo == chargeSkillNo);
+	}
+
+	public OffenseSkillParameter GetOffenseSkillParameter(int offenseSkillNo)
+	{
+		return Array.Find(offenseSkillParameters, p => p.OffenseSkillNo == offenseSkillNo);
+	}
+
+	public SpecialAttackParameter GetSpecialAttackParameter(int specialAttackNo)
+	{
+		return Array.Find(specialAttackParameters, p => p.SpecialAttackNo == specialAttackNo);
 	}
 
 	public DefenseSkillParameter GetDefenseSkillParameter(int defenseSkillNo)

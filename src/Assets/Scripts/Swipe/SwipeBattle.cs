@@ -1151,6 +1151,7 @@ public partial class SwipeBattle : MonoBehaviour
         GUIResume();
 
         IsButtonActive = true;
+        StartCoroutine(WaitAfterSpecialAttack(WAIT_SECOND_SHORT));
     }
 
     /// <summary>
