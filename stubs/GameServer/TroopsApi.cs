@@ -42,6 +42,8 @@ namespace GameServer
 		// the client's master data: troops by number, and the item data's weapons and materials by kind
 		private static readonly JsonElement[] TroopsInfo = Asset("TroopsInformationData").GetProperty("TroopsInformationList").EnumerateArray().ToArray();
 		private static readonly JsonElement ItemData = Asset("ItemData");
+		public static IEnumerable<int> TroopNos => TroopsInfo.Select(t => Int(t, "m_paramInfo", "m_no"));
+
 		private static readonly Dictionary<string, JsonElement[]> ItemTables = new Dictionary<string, JsonElement[]> {
 			["weapon"] = ItemData.GetProperty("equip_params").EnumerateArray().ToArray(),
 			["weaponMaterial"] = ItemData.GetProperty("weapon_materials").EnumerateArray().ToArray(),
@@ -139,8 +141,9 @@ namespace GameServer
 			}
 			else if (section == "offenseParty")
 			{
+				// the store keeps no castle rank, which sets the cost limit: no party is over it
 				list = account.OffenseParty.ConvertAll(party => (object)Obj("partyId", party[0], "leaderUTroopsIdx", party[1],
-					"subUTroopsIdx1", party[2], "subUTroopsIdx2", party[3], "subUTroopsIdx3", party[4], "subUTroopsIdx4", party[5]));
+					"subUTroopsIdx1", party[2], "subUTroopsIdx2", party[3], "subUTroopsIdx3", party[4], "subUTroopsIdx4", party[5], "isCostOver", 0));
 				return Obj("mainPartyNo", account.MainPartyNo, "listCnt", list.Count, "list", list);
 			}
 			else if (account.Items.ContainsKey(section))
@@ -346,7 +349,7 @@ namespace GameServer
 			int[] materials = weapon.Value.GetProperty("MaterialNos").EnumerateArray().Select(m => m.GetInt32()).Where(m => Item("weaponMaterial", m) != null).ToArray();
 			int level = Int(weapon.Value, "BarrackLevel"), gold = Int(weapon.Value, "ProductGold");
 			int code = level < 0 || level > account.BarracksLvl || Int(weapon.Value, "BaseWeaponNo") != 0 ? 130604
-				: materials.Any(m => Held(account, "weaponMaterial", m) == 0) ? 130603 : account.Gold < gold ? 130601 : 0;
+				: materials.GroupBy(m => m).Any(g => Held(account, "weaponMaterial", g.Key) < g.Count()) ? 130603 : account.Gold < gold ? 130601 : 0;
 			if (code != 0)
 			{
 				return Answer(code);
