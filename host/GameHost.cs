@@ -30,6 +30,7 @@ public class GameHost
 		["Sound/SoundPlayerPrefab"] = new[] { "SoundPlayer", "SoundPlayer" },
 		["Tutorial/GUI_Tutorial_Prefab"] = new[] { "Untagged", "GUI_Tutorial_Properties" },
 	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[]>("Models/2D/" + npc, new[] { "Untagged", "SprAnimControlTown" })))
+	.Concat(UnitModels.Select(m => new KeyValuePair<string, string[]>(m, new[] { "Untagged", "SprAnimControl" })))
 	.ToDictionary(p => p.Key, p => p.Value);
 
 	/// <summary>The town's 3D models a touch reaches: each prefab's layer and place (the facilities' grades 1 to 3, side by side,
@@ -55,6 +56,8 @@ public class GameHost
 			.Concat(TownButtons("battleMenu/ButtonLayout", "Quest", "Versus"))
 			.Concat(TownButtons("otherMenu/grid", OtherMenu))
 			.Select(b => new[] { b, "OnClickOpenContentButton", "GUI_Town" })).Concat(QuestButtons).ToArray(),
+		["BattleBase"] = Enumerable.Range(0, 6).Select(i => new[] { Hud + "slot" + i + "/skill" + i, "OnClickSkillButton", Hud + "slot" + i })
+			.Append(new[] { Hud + "alertWindow/okButton", "OnClickOKButton", Hud + "alertWindow" }).ToArray(),
 	};
 
 	static IEnumerable<string> TownButtons(string under, params string[] names) => names.Select(n => "GUI_Town/" + under + "/" + n);
@@ -63,7 +66,7 @@ public class GameHost
 	static string[] OtherMenu => new[] { "01_Message", "02_JewelCheck", "03_Agreement", "04_News", "05_Inquiry", "06_Credit", "07_Campaign", "08_Help",
 		"09_Copyright", "10_Option", "11_DataMove", "12_Recommend" };
 
-	/// <summary>Objects a scene holds that no serialized field names (paths from a root): the path, then its scripts.</summary>
+	/// <summary>Objects a scene or prefab holds that no serialized field names (paths from a root): the path, then its scripts.</summary>
 	public static readonly Dictionary<string, string[][]> Children = new Dictionary<string, string[][]>
 	{
 		["City_RS"] = new[] { "factorySubMenu", "otherMenu", "battleMenu" }.Select(m => new[] { "GUI_Town/" + m + "/boxEventTrigger/sprite", "UISprite" })
@@ -72,8 +75,10 @@ public class GameHost
 			.Concat(new[] { "m_RegistButton", "m_CancelButton" }.Select(b => new[] { "GUI_Town/otherMenu/dataMoveConfirm/" + b + "/label", "UILabel" }))
 			.Concat(new[] { "label0", "label1" }.Select(l => new[] { "GUI_Town/_info/" + l, "UILabel" }))
 			.Concat(TownButtons("otherMenu/grid", OtherMenu).Select(b => new[] { b, "GUI_TownB_OtherMenuInfo" })).Concat(TroopsChildren).Concat(QuestChildren).ToArray(),
-		["BattleBase"] = new[] { new[] { "Wave/soldiers", "SwipeSpawnPoint" }, new[] { "Wave/archers", "SwipeSpawnPoint" } },
-	};
+		["BattleBase"] = new[] { new[] { "Wave/soldiers", "SwipeSpawnPoint" }, new[] { "Wave/archers", "SwipeSpawnPoint" } }
+			.Concat(Enumerable.Range(1, 8).Select(i => new[] { "King/kingSpriteAnime/BoneSet/Pos0" + i + "/Hips/E_Lose_Pig01", "Transform" })).ToArray(),
+	}.Concat(UnitModels.Select(m => new KeyValuePair<string, string[][]>(m, new[] { "BoneSet/Pos01/Hips/HipsBillboard", "BoneSet/Pos02", "BoneSet/Pos03" }.Select(c => new[] { c, "Transform" }).ToArray())))
+	.ToDictionary(p => p.Key, p => p.Value);
 
 	/// <summary>Serialized values a scene or prefab sets (path from a root, empty for a prefab's root; script, field or
 	/// CLASSFIELD.FIELD, value):
@@ -91,12 +96,16 @@ public class GameHost
 	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[][]>("Models/2D/" + npc, new[] {   // a blank one-frame sprite
 		new[] { "", "SprAnimControlTown", "motionNameTable", "Action01" }, new[] { "", "SprAnimControlTown", "motionTotalTime", "1" },
 		new[] { "", "SprAnimControlTown", "spriteInfo", "Models/2D/NpcSpriteInfo" } })))
+	.Concat(UnitModels.Select(m => new KeyValuePair<string, string[][]>(m, Sprite("", "Standby01,Run01,Attack01,Vanish01,Strip01", "Models/2D/UnitSpriteInfo")
+		.Append(new[] { "", "SprAnimControl", "motionDataList", "BoneSet/Pos01" }).ToArray())))
 	.ToDictionary(p => p.Key, p => p.Value);
 
 	/// <summary>Fields a scene leaves empty (root, script, field), though their type would have the stand-in fill them.</summary>
 	public static readonly Dictionary<string, string[][]> Empty = new Dictionary<string, string[][]>
 	{
 		["Title"] = new[] { new[] { "StayProc", "RexStayProc", "m_loadProgress" } },
+		["BattleBase"] = new[] { "Knight", "Archer", "Cavalry", "Tank", "HeavyTank", "Bomber", "Wizard", "Gunner" }.Select(u => new[] { "SwipeBattle", "SwipeBattle", "Debug" + u + "Pref" })
+			.Append(new[] { "King", "SwipeKing", "TargetScript" }).ToArray(),   // the debug models; the king's target, found in the battle
 	};
 
 	/// <summary>Where each scene nests objects under others (paths from a root): child, then its parent.</summary>
@@ -139,7 +148,9 @@ public class GameHost
 		["gachaOpen/_fade"] = "_fade", ["_itemList/ringScrollView"] = "ringScrollView", ["_itemList/sellNumPanel.root"] = "sellNumWindow",
 		["_itemList/sellConfirmPanel.root"] = "sellConfirmWindow", ["_itemList/sellNumPanel.btOk"] = "btSellNumOk", ["_itemList/sellNumPanel.btClose"] = "btSellNumClose",
 		["_itemList/sellNumPanel.infoPanelRoot"] = "sellNumInfoRoot", ["_equipmentWeapon/itemView"] = "itemView", ["weaponAnimation/_fade"] = "_fade", ["_side/tabInfo"] = "tabInfo",
-	};
+		["GUI_Battle/alertWindow"] = "alertWindow",
+	}.Concat(Enumerable.Range(0, 6).SelectMany(i => new[] { ("slot" + i + "/m_skillToggleButton", "unit" + i), ("slot" + i + "/m_useSkillButton", "skill" + i) })   // the battle's unit slots
+		.Select(p => new KeyValuePair<string, string>(p.Item1, p.Item2))).ToDictionary(p => p.Key, p => p.Value);
 
 	/// <summary>Objects each scene or prefab saves hidden (paths from a root), shown by the game when their time comes.</summary>
 	public static readonly Dictionary<string, string[]> Hidden = new Dictionary<string, string[]>
@@ -239,7 +250,8 @@ public class GameHost
 	{
 		["BattleBase"] = new[] { new[] { "eventSkillCutIn", "OnCompleteSkillCutIn" }, new[] { "eventBattleResult", "OnCompleteWinLoseAnim" }, new[] { "eventPauseButton", "OnPauseButton" },
 			new[] { "OnClickCompareUnitButton", "OnClickSkillButton" }, new[] { "eventBattleStartAnimation", "OnCompleteBattleStart" } }
-			.Select(e => new[] { "SwipeBattle/GUI_Battle", "GUI_BattleB_Properties", e[0], "SwipeBattle", e[1] }).ToArray(),
+			.Select(e => new[] { "SwipeBattle/GUI_Battle", "GUI_BattleB_Properties", e[0], "SwipeBattle", e[1] })
+			.Concat(Enumerable.Range(0, 6).Select(i => new[] { Hud + "slot" + i + "/unit" + i, "UIToggle", "onChange", Hud + "slot" + i, "OnValueChange" })).ToArray(),
 	};
 
 	// The battle: the field's camera looks down on the ground (screen up is the enemy's side, +z), where the stage's king stands at the sortie
@@ -249,18 +261,34 @@ public class GameHost
 	static string[][] BattleValues => new[] {
 		new[] { "SwipeBattle", "SwipeBattle", "BattleType", "TEAM" }, new[] { "SwipeBattle", "SwipeBattle", "MaxPopulation", "1000" },
 		new[] { "SwipeBattle", "SwipeBattle", "MaxSortie", "100" }, new[] { "SwipeBattle", "SwipeBattle", "HitEffect", "hit0,hit1,hit2,hit3,hit4,hit5" },
-		new[] { "SwipeBattle/mBattleCamera", "Transform", "localPosition", "{\"x\":0,\"y\":40,\"z\":20}" },
-		new[] { "SwipeBattle/mBattleCamera", "Transform", "localRotation", "{\"x\":0.7071068,\"y\":0,\"z\":0,\"w\":0.7071068}" },
+		new[] { "SwipeBattle/mBattleCamera", "Transform", "localPosition", "{\"x\":0,\"y\":40,\"z\":-5}" },
+		new[] { "SwipeBattle/mBattleCamera", "Transform", "localRotation", "{\"x\":0,\"y\":0.7071068,\"z\":-0.7071068,\"w\":0}" },
 		new[] { "SwipeBattle/mBattleCamera", "Camera", "orthographicSize", "30" },
 		new[] { Hud.TrimEnd('/'), "GUI_BattleB_Properties", "unitSlots", "slot0,slot1,slot2,slot3,slot4,slot5" },
 		new[] { Hud + "skillCutInAnimation", "GUI_BattleB_Animation", "animType", "SKILL_CUT_IN" }, new[] { Hud + "WinLoseAnimation", "GUI_BattleB_Animation", "animType", "WIN_LOSE" },
 		new[] { Hud + "battleStartAnimation", "GUI_BattleB_Animation", "animType", "BATTLE_START" },
+		new[] { Hud + "bulletIconPool/_prefab", "GUI_BattleB_BulletIcon", "_bulletIconList", string.Join(",", Enumerable.Range(0, 10).Select(i => "bullet" + i)) },
 		new[] { "Ground", "BoxCollider", "size", "{\"x\":100,\"y\":1,\"z\":300}" }, new[] { "Ground", "GameObject", "layer", "Ground" },
 		new[] { "Ground", "Transform", "localPosition", "{\"x\":0,\"y\":-0.5,\"z\":0}" },
 		new[] { "Wave", "WaveManager", "WaveParameters", "[{},{\"StartWaitTime\":2}]" },
-		new[] { "Wave/soldiers", "Transform", "localPosition", "{\"x\":0,\"y\":0,\"z\":40}" }, new[] { "Wave/archers", "Transform", "localPosition", "{\"x\":5,\"y\":0,\"z\":45}" },
+		new[] { "Wave/soldiers", "Transform", "localPosition", "{\"x\":0,\"y\":0,\"z\":-40}" }, new[] { "Wave/archers", "Transform", "localPosition", "{\"x\":5,\"y\":0,\"z\":-45}" },
+		new[] { "King", "SwipeKing", "MaxVitality", "1000" },
 		new[] { "Wave/soldiers", "SwipeSpawnPoint", "SpawnParameters", "[{\"SpawnTiming\":1,\"ParameterNo\":101,\"Level\":1,\"SpawnInterval\":1,\"SpawnCount\":3},{\"SpawnTiming\":2,\"ParameterNo\":101,\"Level\":1,\"SpawnInterval\":1,\"SpawnCount\":2}]" },
-		new[] { "Wave/archers", "SwipeSpawnPoint", "SpawnParameters", "[{\"SpawnTiming\":2,\"ParameterNo\":102,\"Level\":1,\"SpawnInterval\":1,\"SpawnCount\":2}]" } };
+		new[] { "Wave/archers", "SwipeSpawnPoint", "SpawnParameters", "[{\"SpawnTiming\":2,\"ParameterNo\":102,\"Level\":1,\"SpawnInterval\":1,\"SpawnCount\":2}]" } }
+		.Concat(Enumerable.Range(0, 6).SelectMany(i => new[] { new[] { Hud + "slot" + i, "GUI_BattleB_UnitSlot", "m_unitSlotIndex", i.ToString() },
+			new[] { Hud + "slot" + i + "/unit" + i, "UIToggle", "group", "1" } }))
+		.Concat(Sprite("King", King, "Models/2D/NpcSpriteInfo")).Concat(Sprite("King/kingSpriteAnime", King, "Models/2D/NpcSpriteInfo")).ToArray();
+
+	// the king's motions, and its bodyguards' lose effects under its sprite's BoneSet
+	const string King = "Action01,Action02,Action03,Action04,Action05,Action06";
+
+	// the units' models the battle data names (a soldier's model of its general's element): a blank one-frame sprite for the motions the
+	// code plays, its members under its BoneSet, the first with its animation and billboard
+	static IEnumerable<string> UnitModels => new[] { "0000_Knight", "0100_Archer", "0200_Cavalry", "0300_Gunner", "0400_Wizard", "0000_Bomber", "0200_HeavyTank",
+		"0101_Knight", "0201_Archer" }.Select(m => "Models/2D/" + m);
+
+	static string[][] Sprite(string path, string motions, string info) => new[] { new[] { path, "SprAnimControl", "motionNameTable", motions },
+		new[] { path, "SprAnimControl", "motionTotalTime", string.Join(",", motions.Split(',').Select(m => "1")) }, new[] { path, "SprAnimControl", "spriteInfo", info } };
 
 	static string[] BattleHidden => Under(Hud.TrimEnd('/'), "result", "registerFriendWindow", "pauseWindow", "escapeWindow", "continueWindow", "giveupWindow", "previewPauseWindow",
 		"tacticsConfirmWindow", "tacticsTipsConfirmWindow", "nextSearchWindow", "escapePvPWindow", "itemGetWindow", "alertWindow").ToArray();
@@ -407,6 +435,9 @@ public class GameHost
 		if (!Prefabs.TryGetValue(path, out string[] content)) return;
 		prefab.tag = content[0];
 		foreach (string script in content.Skip(1)) prefab.GetComponent(FindScript(script));
+		if (Children.TryGetValue(path, out string[][] children))
+			foreach (string[] c in children)
+				foreach (string script in c.Skip(1)) Holding(Held(prefab.transform, c[0]), FindScript(script));
 		if (Buttons.TryGetValue(path, out string[][] buttons))
 			foreach (string[] b in buttons) Wire(Held(prefab.transform, b[0]), b[1], null);
 		if (Values.TryGetValue(path, out string[][] values))
@@ -497,7 +528,7 @@ public class GameHost
 
 	static IEnumerable<GameObject> Tappable() => ActiveObjects().Where(g =>
 		g.GetComponents<UIButton>().Any(b => b.isEnabled) || g.GetComponents<UIEventListener>().Any(l => l.onClick != null)
-		|| g.GetComponents<UIEventTrigger>().Any(t => t.onClick.Count > 0) || g.GetComponents<kgUIEventListener>().Any(l => l.enabled)).Concat(Rows());
+		|| g.GetComponents<UIEventTrigger>().Any(t => t.onClick.Count > 0) || g.GetComponents<kgUIEventListener>().Any(l => l.enabled) || g.GetComponents<UIToggle>().Any(t => t.onChange.Count > 0)).Concat(Rows());
 
 	static IEnumerable<GameObject> Rows() => UnityEngine.Object.FindObjectsOfType<kgRingScrollView>()
 		.SelectMany(l => l.wigetsContainer.GetComponentsInChildren<Transform>().Where(t => t.parent == l.wigetsContainer.transform).Select(t => t.gameObject));

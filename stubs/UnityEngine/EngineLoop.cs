@@ -312,7 +312,7 @@ namespace UnityEngine
 				if (g.activeInHierarchy != active) continue;
 				foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToArray())
 				{
-					if (mb.state == null) continue;
+					if (mb.state == null || mb.destroyed) continue;
 					if (active) Activate(mb);
 					else { Deactivate(mb); StopCoroutines(mb, c => true); }
 				}

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// 出撃禁止区間.
 /// 出撃口から先頭の敵の手前(SwipeBattle.ForbiddenRange)までが投下可能で、この境界より先には自軍を投下できない.
+/// 自軍は +z 側にいて、敵は -z 側から来る.
 /// </summary>
 public class Forbidden : MonoBehaviour
 {
@@ -43,14 +44,14 @@ public class Forbidden : MonoBehaviour
 		UnitBase nearUnit = null;
 		foreach (UnitBase unit in enemyList)
 		{
-			if (nearUnit == null || nearUnit.baseTransform.position.z > unit.baseTransform.position.z)
+			if (nearUnit == null || nearUnit.baseTransform.position.z < unit.baseTransform.position.z)
 			{
 				nearUnit = unit;
 			}
 		}
 		if (nearUnit != null)
 		{
-			z = Mathf.Max(z, nearUnit.baseTransform.position.z - _battle.ForbiddenRange);
+			z = Mathf.Min(z, nearUnit.baseTransform.position.z + _battle.ForbiddenRange);
 		}
 
 		_targetPos = transform.position;

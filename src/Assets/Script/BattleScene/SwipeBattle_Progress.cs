@@ -120,6 +120,11 @@ public partial class SwipeBattle : MonoBehaviour
 			GUI_Battle.comboCount = m_Combos;
 			if (IsTimeProgress())
 			{
+				// 出現して待機している敵の部隊は、最初の出撃から動き出す
+				foreach (UnitBase unit in GetUnitList(unit => unit.PlayerNumber == ENEMY_TEAM && unit is SwipeTeam && ((SwipeTeam)unit).Stat == SwipeTeam.TeamStat.Spawned))
+				{
+					((SwipeTeam)unit).TeamActivated();
+				}
 				if (remainingComboSecond > 0f)
 				{
 					remainingComboSecond -= Time.deltaTime;

@@ -151,7 +151,7 @@ public partial class SwipeBattle : MonoBehaviour
 		PlayerGeneralData data = PlayerData[GUI_Battle.sortieUnit];
 		RaycastHit hitGround;
 		Vector3 spawnPos;
-		if (!calcSpawnPos(mBattleCamera.ScreenPointToRay(pos), out hitGround, out spawnPos) || spawnPos.z > Forbarrier.transform.position.z
+		if (!calcSpawnPos(mBattleCamera.ScreenPointToRay(pos), out hitGround, out spawnPos) || spawnPos.z < Forbarrier.transform.position.z
 			|| spawnPos.x < SideForbiddenMin || spawnPos.x > SideForbiddenMax || data.mTroopData == null
 			|| Mathf.Ceil(sortieGauge) < data.mTroopData.TownSortieGauge || IsSortieLimit() || !CheckFreeTeamInstance(data.generalParameter, PLAYER_TEAM))
 		{
@@ -160,9 +160,13 @@ public partial class SwipeBattle : MonoBehaviour
 			return;
 		}
 		SetSortie(sortieGauge - data.mTroopData.TownSortieGauge);
-		CreateTeam(PLAYER_TEAM, false, data, spawnPos);
+		CreateTeam(PLAYER_TEAM, false, data, spawnPos).GetComponent<SwipeTeam>().TeamActivated();
 		EndCharge(1);
 		SortieCount++;
+		if (GUI_Battle.layoutMode == GUI_BattleB_Properties.LAYOUT_MODE.QUEST_READY)
+		{
+			GUI_Battle.layoutMode = GUI_BattleB_Properties.LAYOUT_MODE.QUEST_BATTLE;	// 最初の出撃でバトル開始
+		}
 		isFirstSwipe = true;
 	}
 

@@ -233,9 +233,9 @@ public partial class GUI_BattleB_UnitSlot : MonoBehaviour
 		{
 			this.activeEffect.gameObject.SetActive(true);
 			this.m_buttonObject.localPosition = this.m_endUseSkillEffectPos;
-			if (this._proFab.selectedUnitInformation != this.m_unitSlotIndex)
+			if (this._proFab.sortieUnit != this.m_unitSlotIndex)
 			{
-				this._proFab.selectedUnitInformation = this.m_unitSlotIndex;
+				this._proFab.sortieUnit = this.m_unitSlotIndex;
 			}
 			ShareAction.Instance.GameAction(Share.ACTION.SELECT, null);
 		}

@@ -500,7 +500,7 @@ public partial class SwipeBattle : MonoBehaviour
 					continue;
 				}
 				PreInstancedObject preInstanced = default(PreInstancedObject);
-				preInstanced.isFree = false;
+				preInstanced.isFree = true;
 				preInstanced.instance = CreateTeamInstance(generalParameter, preInstancedList[teamIndex].Param, new Vector3(0f, 100000f, 0f), false);
 				SkinnedMeshRenderer[] skinnedRenderers = preInstanced.instance.GetComponentsInChildren<SkinnedMeshRenderer>();
 				for (int j = 0; j < skinnedRenderers.Length; j++)
