@@ -20,7 +20,8 @@ public class GameHost
 		["City_RS"] = new[] { new[] { "World" }, new[] { "GUI_Town", "UIRoot", "UIPanel", "GUI_TownB_Properties" }, new[] { "ServerCommunicate", "GUI_ServerCommunicate" },
 			new[] { "FactoryProperties", "GUI_TownB_FactoryProperties" }, new[] { "NpcManager", "CityNpcManager" }, new[] { "Alert", "GUI_AlertBasic" }, new[] { "CityMain", "CityMain" },
 			new[] { "GachaAnimation", "GachaAnimation" } },
-		["BattleBase"] = new[] { new[] { "SwipeBattle", "SwipeBattle" } },
+		["BattleBase"] = new[] { new[] { "SwipeBattle", "SwipeBattle" }, new[] { "King", "SwipeKing" }, new[] { "Forbidden", "Forbidden" }, new[] { "Wave", "WaveManager" },
+			new[] { "Ground", "BoxCollider" } },
 	};
 
 	/// <summary>What each prefab the game loads holds: its tag, then its scripts, which are all its root holds. Other prefabs load blank.</summary>
@@ -30,6 +31,7 @@ public class GameHost
 		["Sound/SoundPlayerPrefab"] = new[] { "SoundPlayer", "SoundPlayer" },
 		["Tutorial/GUI_Tutorial_Prefab"] = new[] { "Untagged", "GUI_Tutorial_Properties" },
 	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[]>("Models/2D/" + npc, new[] { "Untagged", "SprAnimControlTown", "NpcControl" })))
+	.Concat(UnitModels.Select(m => new KeyValuePair<string, string[]>(m, new[] { "Untagged", "SprAnimControl" })))
 	.ToDictionary(p => p.Key, p => p.Value);
 
 	/// <summary>The town's 3D models a touch reaches: each prefab's layer and place (the facilities' grades 1 to 3, side by side,
@@ -60,7 +62,9 @@ public class GameHost
 			.Concat(new[] { "_searchParent/searchButton:OnClickSearchButton", "copyButton:OnClickCopyButton", "_allDelete:OnClickAllDeleteButton" }.Select(b => b.Split(':'))
 				.Select(b => new[] { "GUI_Town/mainContentController/_friend/" + b[0], b[1], "GUI_Town/mainContentController/_friend" }))
 			.Concat(new[] { "mButton:OnClickCancelButton", "rButton:OnClickAcceptButton" }.Select(b => b.Split(':'))
-				.Select(b => new[] { "GUI_Town/alertWindowEx/alert_FriendChara/" + b[0], b[1], "GUI_Town/alertWindowEx/alert_FriendChara" })).Concat(GachaButtons).ToArray(),
+				.Select(b => new[] { "GUI_Town/alertWindowEx/alert_FriendChara/" + b[0], b[1], "GUI_Town/alertWindowEx/alert_FriendChara" })).Concat(GachaButtons).Concat(QuestButtons).ToArray(),
+		["BattleBase"] = Enumerable.Range(0, 6).Select(i => new[] { Hud + "slot" + i + "/skill" + i, "OnClickSkillButton", Hud + "slot" + i })
+			.Append(new[] { Hud + "alertWindow/okButton", "OnClickOKButton", Hud + "alertWindow" }).ToArray(),
 	};
 
 	static IEnumerable<string> TownButtons(string under, params string[] names) => names.Select(n => "GUI_Town/" + under + "/" + n);
@@ -86,8 +90,11 @@ public class GameHost
 				.Select(b => new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b, "UIButton", "GUI_BasicButtonAnimation" }))
 			.Concat(new[] { new[] { "GUI_Town/factorySubMenu/GUI_TownB_PlantMenu/Dismantle", "UIButton" } })
 			.Concat(new[] { "material:GUI_TownB_ItemInfoViewS", "count:UILabel" }.Select(c => c.Split(':'))   // a row of the plant's result: the material, its count
-				.Select(c => new[] { PlantResult + "templates/_widget/" + c[0], c[1] })).Concat(TroopsChildren).Concat(ShopChildren).ToArray(),
-	};
+				.Select(c => new[] { PlantResult + "templates/_widget/" + c[0], c[1] })).Concat(TroopsChildren).Concat(ShopChildren).Concat(QuestChildren).ToArray(),
+		["BattleBase"] = new[] { new[] { "Wave/soldiers", "SwipeSpawnPoint" }, new[] { "Wave/archers", "SwipeSpawnPoint" } }
+			.Concat(Enumerable.Range(1, 8).Select(i => new[] { "King/kingSpriteAnime/BoneSet/Pos0" + i + "/Hips/E_Lose_Pig01", "Transform" })).ToArray(),
+	}.Concat(UnitModels.Select(m => new KeyValuePair<string, string[][]>(m, new[] { "BoneSet/Pos01/Hips/HipsBillboard", "BoneSet/Pos02", "BoneSet/Pos03" }.Select(c => new[] { c, "Transform" }).ToArray())))
+	.ToDictionary(p => p.Key, p => p.Value);
 
 	/// <summary>Serialized values a scene or prefab sets (path from a root, empty for a prefab's root; script, field or
 	/// CLASSFIELD.FIELD, value):
@@ -112,16 +119,21 @@ public class GameHost
 					new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b[0] + "/GUI_TownB_ProgressButton_" + b[1], "GUI_TownB_ProgressButton", "type", b[2] },
 					new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b[0] + "/GUI_TownB_ProgressButton_" + b[1], "GUI_TownB_ProgressButton", "progressType", b[1] == "PlantDismantle" ? "research" : "levelUp" } }))
 			.Concat(new[] { "_acception", "_view", "_search" }.Select(b => new[] { "GUI_Town/mainContentController/_friend", "GUI_TownB_Friend", "_buttons." + b + "._button", b }))
-			.Concat(TroopsValues).Concat(ShopValues).ToArray(),
+			.Concat(TroopsValues).Concat(ShopValues).Concat(QuestValues).ToArray(),
+		["BattleBase"] = BattleValues,
 	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[][]>("Models/2D/" + npc, new[] {   // a blank one-frame sprite
 		new[] { "", "SprAnimControlTown", "motionNameTable", "Action01" }, new[] { "", "SprAnimControlTown", "motionTotalTime", "1" },
 		new[] { "", "SprAnimControlTown", "spriteInfo", "Models/2D/NpcSpriteInfo" } })))
+	.Concat(UnitModels.Select(m => new KeyValuePair<string, string[][]>(m, Sprite("", "Standby01,Run01,Attack01,Vanish01,Strip01", "Models/2D/UnitSpriteInfo")
+		.Append(new[] { "", "SprAnimControl", "motionDataList", "BoneSet/Pos01" }).ToArray())))
 	.ToDictionary(p => p.Key, p => p.Value);
 
 	/// <summary>Fields a scene leaves empty (root, script, field), though their type would have the stand-in fill them.</summary>
 	public static readonly Dictionary<string, string[][]> Empty = new Dictionary<string, string[][]>
 	{
 		["Title"] = new[] { new[] { "StayProc", "RexStayProc", "m_loadProgress" } },
+		["BattleBase"] = new[] { "Knight", "Archer", "Cavalry", "Tank", "HeavyTank", "Bomber", "Wizard", "Gunner" }.Select(u => new[] { "SwipeBattle", "SwipeBattle", "Debug" + u + "Pref" })
+			.Append(new[] { "King", "SwipeKing", "TargetScript" }).ToArray(),   // the debug models; the king's target, found in the battle
 	};
 
 	/// <summary>Where each scene nests objects under others (paths from a root): child, then its parent.</summary>
@@ -149,7 +161,7 @@ public class GameHost
 			.Concat(new[] { "BarracksMenu:m_MaxLevel", "PlantMenu:m_MaxLevel2", "DefenceMenu:m_MaxLevel3" }.Select(n => n.Split(':'))
 				.Select(n => new[] { "GUI_Town/factorySubMenu/" + n[1], "GUI_Town/factorySubMenu/GUI_TownB_" + n[0] }))
 			.Concat(new[] { "m_dummy", "m_recieveLabel", "m_materialSprite", "m_materialLabel", "m_jewelLabel", "m_timeRemainLabel", "m_closeButton", "m_buyButton" }
-				.Select(c => new[] { "GUI_Town/peddlerWindow/" + c, "GUI_Town/peddlerWindow/m_window" })).Concat(TroopsNesting).Concat(ShopNesting).ToArray(),
+				.Select(c => new[] { "GUI_Town/peddlerWindow/" + c, "GUI_Town/peddlerWindow/m_window" })).Concat(TroopsNesting).Concat(ShopNesting).Concat(new[] { new[] { WorldMap + "helperSelect/sortieConfirm", "GUI_Town/worldMapClass" } }).ToArray(),
 		["Title"] = AlertNesting.Concat(new[] {
 			new[] { "GameTitle/m_confirmAgree/_btOk", "GameTitle/m_confirmAgree/_root" }, new[] { "GameTitle/m_confirmAgree/_btCancel", "GameTitle/m_confirmAgree/_root" },
 			new[] { "GameTitle/m_confirmAgree/_btClose", "GameTitle/m_confirmAgree/_root" }, new[] { "GameTitle/m_confirmAgree/_emptyArea", "GameTitle/m_confirmAgree/_root" },
@@ -180,7 +192,9 @@ public class GameHost
 		["_gacha/_eventTab._button"] = "eventTab", ["_gacha/_rareTab._button"] = "rareTab", ["_gacha/_friendTab._button"] = "friendTab",
 		["gachaResult/mCloseButton"] = "acceptButton", ["m_InvitationInputCode/input"] = "inviteInput", ["m_InvitationInputCode/trigger"] = "inviteInput", ["m_InvitationInputCode/buttonSend"] = "inviteSend",
 		["alert_loginBonusitem/_itemScrollViewMain"] = "_itemScrollViewMain",
-	};
+		["GUI_Battle/alertWindow"] = "alertWindow",
+	}.Concat(Enumerable.Range(0, 6).SelectMany(i => new[] { ("slot" + i + "/m_skillToggleButton", "unit" + i), ("slot" + i + "/m_useSkillButton", "skill" + i) })   // the battle's unit slots
+		.Select(p => new KeyValuePair<string, string>(p.Item1, p.Item2))).ToDictionary(p => p.Key, p => p.Value);
 
 	/// <summary>Objects each scene or prefab saves hidden (paths from a root), shown by the game when their time comes.</summary>
 	public static readonly Dictionary<string, string[]> Hidden = new Dictionary<string, string[]>
@@ -190,6 +204,7 @@ public class GameHost
 			"GameTitle/m_confirmLoginBridge", "GameTitle/m_newVesion", "GameTitle/m_navi", "Alert/TopPanel",
 			"GameTitle/m_loading/m_EventReceiver", "GameTitle/m_loading/m_basicParts", "GameTitle/m_loading/m_progressParts", "GameTitle/m_loading/m_tips" },
 		["DataDownload"] = new[] { "Alert/TopPanel" },
+		["BattleBase"] = BattleHidden,
 		["City_RS"] = new[] { "Alert/TopPanel" }.Concat(Under("GUI_Town", "mainContentController", "factorySubMenu", "otherMenu", "battleMenu", "effectSprite", "worldMapClass", "alertWindow",
 			"alertWindowEx", "peddlerWindow/m_window", "fullHtmlWindow/mWindow", "bonusInfo/_window", "factoryLevelUpWindow", "balloonIconObjectPool/_prefab", "balloonTextObjectPool/_prefab"))
 			.Concat(Under("GUI_Town/factorySubMenu/GUI_TownB_BarracksMenu", "GUI_TownB_ProgressButton_Barracks"))
@@ -199,7 +214,7 @@ public class GameHost
 			.Concat(Under("GUI_Town/otherMenu/dataMoveConfirm", "m_ConfirmWindow", "m_CloseButton", "m_DataMoveCheckArea"))
 			.Concat(new[] { PlantResult + "templates" })
 			.Concat(Under("GUI_Town/alertWindowEx", typeof(GUI_TownB_AlertWindowEx.Contents).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-				.Select(f => f.Name).ToArray())).Concat(TroopsHidden).Concat(ShopHidden).ToArray(),
+				.Select(f => f.Name).ToArray())).Concat(TroopsHidden).Concat(ShopHidden).Concat(Under("GUI_Town/worldMapClass", "helperSelect", "sortieConfirm", "helperSelect/helperInfoPrefab")).ToArray(),
 		["Tutorial/GUI_Tutorial_Prefab"] = new[] { "_userNameInputWindow", "_userNameErrorWindow", "_confirmDownloadWindow", "_settingPushAlertWindow",
 			"_settingBirthplaceWindow", "_settingCurrentplaceWindow", "_confirmStartTutorialWindow", "_reConfirmStartTutorialWindow", "_howStartTutorialWindow",
 			"_battleEndDecisionWindow", "_elementDiagramWindow", "_damageInfoWindow", "_rarityInfoWindow", "_spSkillInfoWindow", "_troopsTypeInfoWindow",
@@ -312,6 +327,70 @@ public class GameHost
 	// the list of what a plant's production made (the get-item window's), its row template kept in a hidden holder
 	const string PlantResult = "GUI_Town/alertWindowEx/alert_loginBonusitem/_itemScrollViewMain/";
 
+	// The world map: its quest and stage buttons and map points, the helper select's rows (copies of a hidden template) and the sortie confirm
+	const string WorldMap = "GUI_Town/worldMapClass/";
+
+	static IEnumerable<string[]> QuestButtons => new[] { "quest0", "quest1" }.Select(b => new[] { WorldMap + b, "OnClickQuestButton", "GUI_Town/worldMapClass" })
+		.Concat(new[] { "stage0", "stage1" }.Select(b => new[] { WorldMap + b, "OnClickStageButton", "GUI_Town/worldMapClass" }))
+		.Concat(new[] { new[] { WorldMap + "helperSelect/helperInfoPrefab/selectButton", "OnClickSelectButton" }, new[] { WorldMap + "sortieConfirm/sortieButton", "OnClickSortieButton" } });
+
+	static IEnumerable<string[]> QuestChildren => new[] { new[] { WorldMap + "helperSelect/sortInfoPrefab", "GUI_TownB_SortInfo" }, new[] { WorldMap + "helperSelect/sortInfoPrefab/_button/label", "UILabel" },
+		new[] { WorldMap + "point0", "UISprite" }, new[] { WorldMap + "point1", "UISprite" }, new[] { WorldMap + "questScrollView/bar", "UIScrollBar" }, new[] { WorldMap + "stageScrollView/bar", "UIScrollBar" } };
+
+	static IEnumerable<string[]> QuestValues => new[] { new[] { "questButtons", "quest0,quest1" }, new[] { "stageButtons", "stage0,stage1" }, new[] { "normalMapPoints", "point0,point1" },
+		new[] { "routeLines", "route0" } }.Select(v => new[] { "GUI_Town/worldMapClass", "GUI_TownB_WorldMap", v[0], v[1] })
+		.Concat(new[] { new[] { WorldMap + "sortieConfirm", "GUI_TownB_SortieConfirm", "partyMarkToggles", "mark0,mark1,mark2,mark3,mark4" },
+			new[] { WorldMap + "sortieConfirm/stageButton/uiButton", "UIButton", "_enabled", "false" },
+			new[] { WorldMap + "questScrollView", "UIScrollView", "verticalScrollBar", "bar" }, new[] { WorldMap + "stageScrollView", "UIScrollView", "verticalScrollBar", "bar" } });
+
+	/// <summary>The event lists a scene's scripts fill in their inspector: the object, its script, the list, then the object and method it calls.</summary>
+	public static readonly Dictionary<string, string[][]> Events = new Dictionary<string, string[][]>
+	{
+		["BattleBase"] = new[] { new[] { "eventSkillCutIn", "OnCompleteSkillCutIn" }, new[] { "eventBattleResult", "OnCompleteWinLoseAnim" }, new[] { "eventPauseButton", "OnPauseButton" },
+			new[] { "OnClickCompareUnitButton", "OnClickSkillButton" }, new[] { "eventBattleStartAnimation", "OnCompleteBattleStart" } }
+			.Select(e => new[] { "SwipeBattle/GUI_Battle", "GUI_BattleB_Properties", e[0], "SwipeBattle", e[1] })
+			.Concat(Enumerable.Range(0, 6).Select(i => new[] { Hud + "slot" + i + "/unit" + i, "UIToggle", "onChange", Hud + "slot" + i, "OnValueChange" })).ToArray(),
+	};
+
+	// The battle: the field's camera looks down on the ground (screen up is the enemy's side, +z), where the stage's king stands at the sortie
+	// exit and its wave manager's spawn points send two waves; the HUD's six unit slots, its windows hidden, its animations by their kind
+	const string Hud = "SwipeBattle/GUI_Battle/";
+
+	static string[][] BattleValues => new[] {
+		new[] { "SwipeBattle", "SwipeBattle", "BattleType", "TEAM" }, new[] { "SwipeBattle", "SwipeBattle", "MaxPopulation", "1000" },
+		new[] { "SwipeBattle", "SwipeBattle", "MaxSortie", "100" }, new[] { "SwipeBattle", "SwipeBattle", "HitEffect", "hit0,hit1,hit2,hit3,hit4,hit5" },
+		new[] { "SwipeBattle/mBattleCamera", "Transform", "localPosition", "{\"x\":0,\"y\":40,\"z\":-5}" },
+		new[] { "SwipeBattle/mBattleCamera", "Transform", "localRotation", "{\"x\":0,\"y\":0.7071068,\"z\":-0.7071068,\"w\":0}" },
+		new[] { "SwipeBattle/mBattleCamera", "Camera", "orthographicSize", "30" },
+		new[] { Hud.TrimEnd('/'), "GUI_BattleB_Properties", "unitSlots", "slot0,slot1,slot2,slot3,slot4,slot5" },
+		new[] { Hud + "skillCutInAnimation", "GUI_BattleB_Animation", "animType", "SKILL_CUT_IN" }, new[] { Hud + "WinLoseAnimation", "GUI_BattleB_Animation", "animType", "WIN_LOSE" },
+		new[] { Hud + "battleStartAnimation", "GUI_BattleB_Animation", "animType", "BATTLE_START" },
+		new[] { Hud + "bulletIconPool/_prefab", "GUI_BattleB_BulletIcon", "_bulletIconList", string.Join(",", Enumerable.Range(0, 10).Select(i => "bullet" + i)) },
+		new[] { "Ground", "BoxCollider", "size", "{\"x\":100,\"y\":1,\"z\":300}" }, new[] { "Ground", "GameObject", "layer", "Ground" },
+		new[] { "Ground", "Transform", "localPosition", "{\"x\":0,\"y\":-0.5,\"z\":0}" },
+		new[] { "Wave", "WaveManager", "WaveParameters", "[{},{\"StartWaitTime\":2}]" },
+		new[] { "Wave/soldiers", "Transform", "localPosition", "{\"x\":0,\"y\":0,\"z\":-40}" }, new[] { "Wave/archers", "Transform", "localPosition", "{\"x\":5,\"y\":0,\"z\":-45}" },
+		new[] { "King", "SwipeKing", "MaxVitality", "1000" },
+		new[] { "Wave/soldiers", "SwipeSpawnPoint", "SpawnParameters", "[{\"SpawnTiming\":1,\"ParameterNo\":101,\"Level\":1,\"SpawnInterval\":1,\"SpawnCount\":3},{\"SpawnTiming\":2,\"ParameterNo\":101,\"Level\":1,\"SpawnInterval\":1,\"SpawnCount\":2}]" },
+		new[] { "Wave/archers", "SwipeSpawnPoint", "SpawnParameters", "[{\"SpawnTiming\":2,\"ParameterNo\":102,\"Level\":1,\"SpawnInterval\":1,\"SpawnCount\":2}]" } }
+		.Concat(Enumerable.Range(0, 6).SelectMany(i => new[] { new[] { Hud + "slot" + i, "GUI_BattleB_UnitSlot", "m_unitSlotIndex", i.ToString() },
+			new[] { Hud + "slot" + i + "/unit" + i, "UIToggle", "group", "1" } }))
+		.Concat(Sprite("King", King, "Models/2D/NpcSpriteInfo")).Concat(Sprite("King/kingSpriteAnime", King, "Models/2D/NpcSpriteInfo")).ToArray();
+
+	// the king's motions, and its bodyguards' lose effects under its sprite's BoneSet
+	const string King = "Action01,Action02,Action03,Action04,Action05,Action06";
+
+	// the units' models the battle data names (a soldier's model of its general's element): a blank one-frame sprite for the motions the
+	// code plays, its members under its BoneSet, the first with its animation and billboard
+	static IEnumerable<string> UnitModels => new[] { "0000_Knight", "0100_Archer", "0200_Cavalry", "0300_Gunner", "0400_Wizard", "0000_Bomber", "0200_HeavyTank",
+		"0101_Knight", "0201_Archer" }.Select(m => "Models/2D/" + m);
+
+	static string[][] Sprite(string path, string motions, string info) => new[] { new[] { path, "SprAnimControl", "motionNameTable", motions },
+		new[] { path, "SprAnimControl", "motionTotalTime", string.Join(",", motions.Split(',').Select(m => "1")) }, new[] { path, "SprAnimControl", "spriteInfo", info } };
+
+	static string[] BattleHidden => Under(Hud.TrimEnd('/'), "result", "registerFriendWindow", "pauseWindow", "escapeWindow", "continueWindow", "giveupWindow", "previewPauseWindow",
+		"tacticsConfirmWindow", "tacticsTipsConfirmWindow", "nextSearchWindow", "escapePvPWindow", "itemGetWindow", "alertWindow").ToArray();
+
 	/// <summary>The scripts every scene's camera holds.</summary>
 	static readonly string[] CameraScripts = { "Camera", "UICamera", "Fade" };
 
@@ -364,6 +443,12 @@ public class GameHost
 		Nest(nesting);   // what the scripts the values add hold
 		if (Buttons.TryGetValue(scene, out string[][] buttons))
 			foreach (string[] b in buttons) Wire(Held(null, b[0]), b[1], b.Length > 2 ? ScenePath(b[2]) : null);
+		if (Events.TryGetValue(scene, out string[][] events))
+			foreach (string[] e in events)
+			{
+				Transform target = ScenePath(e[3]);
+				EventDelegate.Add((List<EventDelegate>)FindScript(e[1]).GetField(e[2]).GetValue(Holding(ScenePath(e[0]), FindScript(e[1]))), () => target.SendMessage(e[4]));
+			}
 		if (Hidden.TryGetValue(scene, out string[] hidden))
 			foreach (string path in hidden) ScenePath(path)?.gameObject.SetActive(false);
 	}
@@ -405,8 +490,15 @@ public class GameHost
 	static void Wire(Transform button, string method, Transform target) =>
 		EventDelegate.Add(((UIButton)Holding(button, typeof(UIButton))).onClick, () => (target ?? UIButton.current.transform.parent).SendMessage(method));
 
+	static readonly System.Text.Json.JsonSerializerOptions JsonFields = new System.Text.Json.JsonSerializerOptions { IncludeFields = true };
+
 	static void SetValue(Transform t, string script, string field, string value)
 	{
+		if (field == "layer")
+		{
+			t.gameObject.layer = LayerMask.NameToLayer(value);
+			return;
+		}
 		object c = Holding(t, FindScript(script));
 		System.Reflection.FieldInfo f = null;
 		foreach (string name in field.Split('.'))   // a field of a serialized class the script holds: "CLASSFIELD.FIELD"
@@ -417,7 +509,8 @@ public class GameHost
 				f = type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
 		}
 		Type ft = f.FieldType;
-		if (ft.IsArray)
+		if (value.StartsWith("[") || value.StartsWith("{")) f.SetValue(c, System.Text.Json.JsonSerializer.Deserialize(value, ft, JsonFields));   // a serialized class, struct or array of them
+		else if (ft.IsArray)
 		{
 			string[] items = value.Split(',');
 			Array array = Array.CreateInstance(ft.GetElementType(), items.Length);
@@ -428,7 +521,7 @@ public class GameHost
 	}
 
 	static object Parse(Transform t, Type type, string value) =>
-		typeof(Component).IsAssignableFrom(type) ? Holding(Held(t, value), type)
+		typeof(Component).IsAssignableFrom(type) ? Holding(Held(t, value), type) : type == typeof(GameObject) ? Held(t, value).gameObject
 		: typeof(UnityEngine.Object).IsAssignableFrom(type) ? Resources.Load(value, type)
 		: type.IsEnum ? Enum.Parse(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
 
@@ -443,6 +536,9 @@ public class GameHost
 		if (!Prefabs.TryGetValue(path, out string[] content)) return;
 		prefab.tag = content[0];
 		foreach (string script in content.Skip(1)) prefab.GetComponent(FindScript(script));
+		if (Children.TryGetValue(path, out string[][] children))
+			foreach (string[] c in children)
+				foreach (string script in c.Skip(1)) Holding(Held(prefab.transform, c[0]), FindScript(script));
 		EngineLoop.Seal(prefab);
 		if (Buttons.TryGetValue(path, out string[][] buttons))
 			foreach (string[] b in buttons) Wire(Held(prefab.transform, b[0]), b[1], null);
@@ -509,6 +605,16 @@ public class GameHost
 		return true;
 	}
 
+	/// <summary>A finger on the screen at (x, y) in pixels, held for the frames given (two for a tap), then lifted: "Fire1" at that point.</summary>
+	public void Touch(float x, float y, int frames)
+	{
+		Input.mousePosition = new Vector3(x, y, 0f);
+		Input.SetButton("Fire1", true);
+		EngineLoop.Run(frames * EngineLoop.step);
+		Input.SetButton("Fire1", false);
+		EngineLoop.Frame();
+	}
+
 	/// <summary>A drag on the active 3D object of that name (the gacha's pull): the mouse pressed at its point on the screen, moved that
 	/// many pixels down the screen a frame later, and released. False if there is none.</summary>
 	public bool Drag(string name, float pixels)
@@ -544,7 +650,7 @@ public class GameHost
 	// buttons, NGUI's listeners and triggers, the game's own listeners (kgUIEventListener, a scroll list's touch area aside) and the lists' rows
 	static IEnumerable<GameObject> Tappable() => ActiveObjects().Where(g =>
 		g.GetComponents<UIButton>().Any(b => b.isEnabled) || g.GetComponents<UIEventListener>().Any(l => l.onClick != null)
-		|| g.GetComponents<UIEventTrigger>().Any(t => t.onClick.Count > 0) || g.GetComponents<UIInput>().Any(i => i.enabled)
+		|| g.GetComponents<UIEventTrigger>().Any(t => t.onClick.Count > 0) || g.GetComponents<UIInput>().Any(i => i.enabled) || g.GetComponents<UIToggle>().Any(t => t.onChange.Count > 0)
 		|| (g.GetComponents<kgUIEventListener>().Any(l => l.enabled) && !Lists().Any(l => l.touchRect.gameObject == g))).Concat(Rows());
 
 	static kgRingScrollView[] Lists() => UnityEngine.Object.FindObjectsOfType<kgRingScrollView>();

@@ -240,6 +240,10 @@ namespace GameServer
 				case "buyBox":
 				case "getGachaList":
 				case "setCampaignCode":
+				case "getQuestList":
+				case "getHelperList":
+				case "startBattle":
+				case "endBattle":
 					break;
 				default:
 					return Answer(ERR_SYSTEM);
@@ -359,6 +363,14 @@ namespace GameServer
 					return GetGachaList();
 				case "setCampaignCode":
 					return SetCampaignCode(account, p);
+				case "getQuestList":
+					return GetQuestList(account);
+				case "getHelperList":
+					return GetHelperList(account);
+				case "startBattle":
+					return StartBattle(account, p);
+				case "endBattle":
+					return EndBattle(account, p);
 				default:
 					return ChkGeneric(account, p);
 				}

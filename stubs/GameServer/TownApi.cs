@@ -12,6 +12,7 @@ namespace GameServer
 	{
 		// the barracks, plant and defense by their name in the basic section
 		public Dictionary<string, Facility> Facilities = GameApi.FacilityNames.ToDictionary(name => name, name => new Facility());
+		public long LastTownUIdx;
 		public List<Crystal> Crystals = new List<Crystal>();
 		// the plant's production, running or made and not yet taken; null when none
 		public Production Product;
@@ -171,7 +172,7 @@ namespace GameServer
 		private static void GiveFirstCrystal(Account account)
 		{
 			int no = CrystalData.GetProperty("crystallParams").EnumerateArray().Min(c => c.GetProperty("No").GetInt32());
-			account.Crystals.Add(new Crystal { UIdx = ++account.LastUIdx, No = no, Lvl = 1 });
+			account.Crystals.Add(new Crystal { UIdx = ++account.LastTownUIdx, No = no, Lvl = 1 });
 		}
 
 		// startProduct: the crystal of that number and level is used up; what it makes and the time it takes are drawn from the crystal data
@@ -325,7 +326,7 @@ namespace GameServer
 			if (type == PRODUCT_GUARDIAN)
 			{
 				Guardian g = product.Guardian;
-				g.UIdx = ++account.LastUIdx;
+				g.UIdx = ++account.LastTownUIdx;
 				g.Date = Now();
 				account.Guardians.Add(g);
 				return Answer(0, "bossNo", g.No, "attack", g.Attack, "hp", g.Hp, "speed", g.Speed, "skillListCnt", 0, "skillList", new List<object>());
