@@ -119,14 +119,7 @@ public class StartTests : IDisposable
 	[Fact]
 	public void TheWorldMapSendsThePartyWithAHelperIntoAQuestBattle()
 	{
-		MonoBehaviour mb = WebApiTests.Start(srv.BaseUrl);
-		Application.persistentDataPath = Path.Combine(dir, "helper");
-		PlayerPrefs.Reload();
-		User.Login(mb);
-		Wait(User.isDone);
-		SetUpWithParty(mb, "Bob");
-		SetUpWithParty(NewAccountLoggedInBeside(), "Alice");
-
+		SetUpTwoParties();
 		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap BattleButton", "wait 2", "tap Quest", "wait 5",
 			"tap quest0", "wait 2", "tap stage0", "wait 2", "tap cancelButton", "wait 1", "tap quest1", "wait 2", "tap stage0", "wait 2", "tap selectButton", "wait 2",
 			"tap sortieButton", "wait 10"));
@@ -138,6 +131,78 @@ public class StartTests : IDisposable
 		Assert.Contains("兵士を配置してバトルスタート！", LastScreen(shown));
 		Assert.Contains("180.00", LastScreen(shown));
 		Assert.DoesNotContain("no button", shown);
+	}
+
+	// Two accounts with their parties, the second on this device: the first's leader is the helper
+	void SetUpTwoParties()
+	{
+		MonoBehaviour mb = WebApiTests.Start(srv.BaseUrl);
+		Application.persistentDataPath = Path.Combine(dir, "helper");
+		PlayerPrefs.Reload();
+		User.Login(mb);
+		Wait(User.isDone);
+		SetUpWithParty(mb, "Bob");
+		SetUpWithParty(NewAccountLoggedInBeside(), "Alice");
+	}
+
+	// From the town's world map into the battle of the second quest's first stage, with the helper
+	static string[] ToTheBattle => Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap BattleButton", "wait 2", "tap Quest",
+		"wait 5", "tap quest1", "wait 2", "tap stage0", "wait 2", "tap selectButton", "wait 2", "tap sortieButton", "wait 15");
+
+	// Job 27: touches on the field send the chosen slots' units, which beat the two waves (drops fall as gold) in the time
+	// limit; the result's bonus is shown, endBattle answered, and the town's world map lists the cleared stage's next one
+	[Fact]
+	public void TouchesSendUnitsThatWinTheQuestBattleAndTheTownListsTheNextStage()
+	{
+		SetUpTwoParties();
+		string[] sorties = Enumerable.Range(0, 12).SelectMany(i => new[] { "tap unit" + i % 6, "touch " + (240 + 40 * (i % 4)) + " 700", "wait 4" }).ToArray();
+		string shown = Play(Then(Then(ToTheBattle, sorties), "until クリアタイムボーナス", "tap okButton", "wait 2", "tap okButton", "wait 2", "tap okButton", "wait 15"));
+		Assert.Contains("クリアタイムボーナス", shown);
+		Assert.True(shown.IndexOf("Load scene City_RS", shown.IndexOf("Load scene BattleBase")) > 0, shown);
+		Assert.Contains("[stage1]", LastScreen(shown));
+		Assert.DoesNotContain("Exception", shown);
+	}
+
+	// The rules of the battle, in this process's host: a touch beyond the drop line before the nearest enemy sends nothing and
+	// the clock waits for the first sortie; touches send units until the sortie gauge is short of a unit's cost, and the
+	// gauge recovers; the stage's time limit (here shortened to 8 s) ends the battle lost
+	[Fact]
+	public void ADropBeyondTheLineSendsNothingTheSortieGaugeLimitsSortiesAndTheTimeLimitLoses()
+	{
+		SetUpTwoParties();
+		System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", srv.BaseUrl);
+		GameHost host = new GameHost(dir);
+		foreach (string command in ToTheBattle)
+		{
+			string[] c = command.Split(' ', 2);
+			if (c[0] == "tap") host.Tap(c[1]);
+			else if (c[0] == "wait") host.Wait(float.Parse(c[1], System.Globalization.CultureInfo.InvariantCulture));
+			else for (int i = 0; i < 60 && !host.Screen().Contains(c[1]); i++) host.Wait(1f);
+			if (command == "tap selectButton")
+				foreach (Share.StageInformation stage in ShareQuestDB.Instance.GetStageInfos()) stage.LimitTime = 8;
+		}
+		SwipeBattle battle = UnityEngine.Object.FindObjectOfType<SwipeBattle>();
+		Func<int> units = () => battle.GetUnitList(unit => unit.PlayerNumber == SwipeBattle.PLAYER_TEAM && unit.IsSoldier()).Count;
+
+		host.Touch(320, 1100, 2);
+		host.Wait(1f);
+		Assert.Equal(0, units());
+		Assert.Equal(8f, battle.GUI_Battle.battleTimeLimit);
+
+		for (int i = 0; i < 30; i++)
+		{
+			host.Tap("unit" + i % 6);
+			host.Touch(320, 50, 2);   // behind the king, far from the enemies
+		}
+		int sent = units();
+		Assert.InRange(sent, 1, 29);
+		host.Wait(1.5f);
+		host.Touch(320, 50, 2);
+		Assert.Equal(sent + 1, units());
+
+		host.Wait(5f);
+		Assert.Equal(0f, battle.GUI_Battle.battleTimeLimit);
+		Assert.Contains(battle.GetGameStat(), new[] { SwipeBattle.GameStat.GameOver, SwipeBattle.GameStat.GameOverShowed, SwipeBattle.GameStat.End });
 	}
 
 	// A set-up account's next start: the data repair download, then the title again and on to the town, up to its notice.
