@@ -539,7 +539,6 @@ public class GameHost
 		if (Children.TryGetValue(path, out string[][] children))
 			foreach (string[] c in children)
 				foreach (string script in c.Skip(1)) Holding(Held(prefab.transform, c[0]), FindScript(script));
-		EngineLoop.Seal(prefab);
 		if (Buttons.TryGetValue(path, out string[][] buttons))
 			foreach (string[] b in buttons) Wire(Held(prefab.transform, b[0]), b[1], null);
 		if (Values.TryGetValue(path, out string[][] values))
