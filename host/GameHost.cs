@@ -251,7 +251,8 @@ public class GameHost
 		["BattleBase"] = new[] { new[] { "eventSkillCutIn", "OnCompleteSkillCutIn" }, new[] { "eventBattleResult", "OnCompleteWinLoseAnim" }, new[] { "eventPauseButton", "OnPauseButton" },
 			new[] { "OnClickCompareUnitButton", "OnClickSkillButton" }, new[] { "eventBattleStartAnimation", "OnCompleteBattleStart" } }
 			.Select(e => new[] { "SwipeBattle/GUI_Battle", "GUI_BattleB_Properties", e[0], "SwipeBattle", e[1] })
-			.Concat(Enumerable.Range(0, 6).Select(i => new[] { Hud + "slot" + i + "/unit" + i, "UIToggle", "onChange", Hud + "slot" + i, "OnValueChange" })).ToArray(),
+			.Concat(Enumerable.Range(0, 6).Select(i => new[] { Hud + "slot" + i + "/unit" + i, "UIToggle", "onChange", Hud + "slot" + i, "OnValueChange" }))
+			.Concat(new[] { 0, 5 }.Select(i => new[] { Hud + "slot" + i + "/m_tweenScale", "TweenScale", "onFinished", Hud + "slot" + i, "OnCompleteSkillUsingEffect" })).ToArray(),
 	};
 
 	// The battle: the field's camera looks down on the ground (screen up is the enemy's side, +z), where the stage's king stands at the sortie
@@ -267,6 +268,8 @@ public class GameHost
 		new[] { Hud.TrimEnd('/'), "GUI_BattleB_Properties", "unitSlots", "slot0,slot1,slot2,slot3,slot4,slot5" },
 		new[] { Hud + "skillCutInAnimation", "GUI_BattleB_Animation", "animType", "SKILL_CUT_IN" }, new[] { Hud + "WinLoseAnimation", "GUI_BattleB_Animation", "animType", "WIN_LOSE" },
 		new[] { Hud + "battleStartAnimation", "GUI_BattleB_Animation", "animType", "BATTLE_START" },
+		new[] { Hud.TrimEnd('/'), "GUI_BattleB_Properties", "_prefabSetting.skillBackgroundColor", "[" + string.Join(",", new[] { "1,0,0", "0,1,0", "0,0,1", "1,1,0", "1,0,1" }
+			.Select(c => c.Split(',')).Select(c => "{\"r\":" + c[0] + ",\"g\":" + c[1] + ",\"b\":" + c[2] + ",\"a\":1}")) + "]" },   // each element's cut-in colour
 		new[] { Hud + "bulletIconPool/_prefab", "GUI_BattleB_BulletIcon", "_bulletIconList", string.Join(",", Enumerable.Range(0, 10).Select(i => "bullet" + i)) },
 		new[] { "Ground", "BoxCollider", "size", "{\"x\":100,\"y\":1,\"z\":300}" }, new[] { "Ground", "GameObject", "layer", "Ground" },
 		new[] { "Ground", "Transform", "localPosition", "{\"x\":0,\"y\":-0.5,\"z\":0}" },
@@ -276,7 +279,7 @@ public class GameHost
 		new[] { "Wave/soldiers", "SwipeSpawnPoint", "SpawnParameters", "[{\"SpawnTiming\":1,\"ParameterNo\":101,\"Level\":1,\"SpawnInterval\":1,\"SpawnCount\":3},{\"SpawnTiming\":2,\"ParameterNo\":101,\"Level\":1,\"SpawnInterval\":1,\"SpawnCount\":2}]" },
 		new[] { "Wave/archers", "SwipeSpawnPoint", "SpawnParameters", "[{\"SpawnTiming\":2,\"ParameterNo\":102,\"Level\":1,\"SpawnInterval\":1,\"SpawnCount\":2}]" } }
 		.Concat(Enumerable.Range(0, 6).SelectMany(i => new[] { new[] { Hud + "slot" + i, "GUI_BattleB_UnitSlot", "m_unitSlotIndex", i.ToString() },
-			new[] { Hud + "slot" + i + "/unit" + i, "UIToggle", "group", "1" } }))
+			new[] { Hud + "slot" + i + "/unit" + i, "UIToggle", "group", "1" }, new[] { Hud + "slot" + i + "/m_tweenScale", "TweenScale", "_enabled", "false" } }))   // the skill's tween waits for the skill
 		.Concat(Sprite("King", King, "Models/2D/NpcSpriteInfo")).Concat(Sprite("King/kingSpriteAnime", King, "Models/2D/NpcSpriteInfo")).ToArray();
 
 	// the king's motions, and its bodyguards' lose effects under its sprite's BoneSet

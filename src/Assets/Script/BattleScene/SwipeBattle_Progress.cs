@@ -427,6 +427,9 @@ public partial class SwipeBattle : MonoBehaviour
 				data.offenseSkillParameter = gameData.GetOffenseSkillParameter(troop.TroopsInfo.OffenseSkillNo);
 				data.defenseSkillParameter = gameData.GetDefenseSkillParameter(data.generalParameter.DefenseSkillNo);
 				data.specialAttackParameter = gameData.GetSpecialAttackParameter(troop.TroopsInfo.SpecialAttackNo);
+				// 必殺技の効果ごとのパーティクル (なければ共通のエフェクト)
+				data.mParticle = new GameObject[data.specialAttackParameter != null ? data.specialAttackParameter.EffectParameter.Length : 0];
+				data.mBossParticle = new GameObject[data.mParticle.Length];
 			}
 			if (helper != null && troop == helper.HelperTrpData)
 			{
