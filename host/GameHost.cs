@@ -90,7 +90,7 @@ public class GameHost
 				.Select(b => new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b, "UIButton", "GUI_BasicButtonAnimation" }))
 			.Concat(new[] { new[] { "GUI_Town/factorySubMenu/GUI_TownB_PlantMenu/Dismantle", "UIButton" } })
 			.Concat(new[] { "material:GUI_TownB_ItemInfoViewS", "count:UILabel" }.Select(c => c.Split(':'))   // a row of the plant's result: the material, its count
-				.Select(c => new[] { PlantResult + "templates/_widget/" + c[0], c[1] })).Concat(TroopsChildren).Concat(ShopChildren).Concat(QuestChildren).ToArray(),
+				.Select(c => new[] { PlantResult + "templates/_widget/" + c[0], c[1] })).Concat(TroopsChildren).Concat(ShopChildren).Concat(QuestChildren).Concat(AreaChildren).ToArray(),
 		["BattleBase"] = new[] { new[] { "Wave/soldiers", "SwipeSpawnPoint" }, new[] { "Wave/archers", "SwipeSpawnPoint" } }
 			.Concat(Enumerable.Range(1, 8).Select(i => new[] { "King/kingSpriteAnime/BoneSet/Pos0" + i + "/Hips/E_Lose_Pig01", "Transform" })).ToArray(),
 	}.Concat(UnitModels.Select(m => new KeyValuePair<string, string[][]>(m, new[] { "BoneSet/Pos01/Hips/HipsBillboard", "BoneSet/Pos02", "BoneSet/Pos03" }.Select(c => new[] { c, "Transform" }).ToArray())))
@@ -119,7 +119,7 @@ public class GameHost
 					new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b[0] + "/GUI_TownB_ProgressButton_" + b[1], "GUI_TownB_ProgressButton", "type", b[2] },
 					new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b[0] + "/GUI_TownB_ProgressButton_" + b[1], "GUI_TownB_ProgressButton", "progressType", b[1] == "PlantDismantle" ? "research" : "levelUp" } }))
 			.Concat(new[] { "_acception", "_view", "_search" }.Select(b => new[] { "GUI_Town/mainContentController/_friend", "GUI_TownB_Friend", "_buttons." + b + "._button", b }))
-			.Concat(TroopsValues).Concat(ShopValues).Concat(QuestValues).ToArray(),
+			.Concat(TroopsValues).Concat(ShopValues).Concat(QuestValues).Concat(AreaValues).ToArray(),
 		["BattleBase"] = BattleValues,
 	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[][]>("Models/2D/" + npc, new[] {   // a blank one-frame sprite
 		new[] { "", "SprAnimControlTown", "motionNameTable", "Action01" }, new[] { "", "SprAnimControlTown", "motionTotalTime", "1" },
@@ -161,7 +161,8 @@ public class GameHost
 			.Concat(new[] { "BarracksMenu:m_MaxLevel", "PlantMenu:m_MaxLevel2", "DefenceMenu:m_MaxLevel3" }.Select(n => n.Split(':'))
 				.Select(n => new[] { "GUI_Town/factorySubMenu/" + n[1], "GUI_Town/factorySubMenu/GUI_TownB_" + n[0] }))
 			.Concat(new[] { "m_dummy", "m_recieveLabel", "m_materialSprite", "m_materialLabel", "m_jewelLabel", "m_timeRemainLabel", "m_closeButton", "m_buyButton" }
-				.Select(c => new[] { "GUI_Town/peddlerWindow/" + c, "GUI_Town/peddlerWindow/m_window" })).Concat(TroopsNesting).Concat(ShopNesting).Concat(new[] { new[] { WorldMap + "helperSelect/sortieConfirm", "GUI_Town/worldMapClass" } }).ToArray(),
+				.Select(c => new[] { "GUI_Town/peddlerWindow/" + c, "GUI_Town/peddlerWindow/m_window" })).Concat(TroopsNesting).Concat(ShopNesting).Concat(new[] { new[] { WorldMap + "helperSelect/sortieConfirm", "GUI_Town/worldMapClass" } })
+			.Concat(Areas.Select(a => new[] { a + "yScrollview", a + "yItemRoot" })).ToArray(),
 		["Title"] = AlertNesting.Concat(new[] {
 			new[] { "GameTitle/m_confirmAgree/_btOk", "GameTitle/m_confirmAgree/_root" }, new[] { "GameTitle/m_confirmAgree/_btCancel", "GameTitle/m_confirmAgree/_root" },
 			new[] { "GameTitle/m_confirmAgree/_btClose", "GameTitle/m_confirmAgree/_root" }, new[] { "GameTitle/m_confirmAgree/_emptyArea", "GameTitle/m_confirmAgree/_root" },
@@ -193,6 +194,8 @@ public class GameHost
 		["gachaResult/mCloseButton"] = "acceptButton", ["m_InvitationInputCode/input"] = "inviteInput", ["m_InvitationInputCode/trigger"] = "inviteInput", ["m_InvitationInputCode/buttonSend"] = "inviteSend",
 		["alert_loginBonusitem/_itemScrollViewMain"] = "_itemScrollViewMain",
 		["GUI_Battle/alertWindow"] = "alertWindow",
+		["ibe/yScrollview"] = "yScrollview", ["ibf/yScrollview"] = "yScrollview", ["ibe/ySelectedIcon"] = "livingArea", ["ibf/ySelectedIcon"] = "homeTownArea",
+		["yScrollview/_widget"] = "area",
 	}.Concat(Enumerable.Range(0, 6).SelectMany(i => new[] { ("slot" + i + "/m_skillToggleButton", "unit" + i), ("slot" + i + "/m_useSkillButton", "skill" + i) })   // the battle's unit slots
 		.Select(p => new KeyValuePair<string, string>(p.Item1, p.Item2))).ToDictionary(p => p.Key, p => p.Value);
 
@@ -214,7 +217,8 @@ public class GameHost
 			.Concat(Under("GUI_Town/otherMenu/dataMoveConfirm", "m_ConfirmWindow", "m_CloseButton", "m_DataMoveCheckArea"))
 			.Concat(new[] { PlantResult + "templates" })
 			.Concat(Under("GUI_Town/alertWindowEx", typeof(GUI_TownB_AlertWindowEx.Contents).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-				.Select(f => f.Name).ToArray())).Concat(TroopsHidden).Concat(ShopHidden).Concat(Under("GUI_Town/worldMapClass", "helperSelect", "sortieConfirm", "helperSelect/helperInfoPrefab")).ToArray(),
+				.Select(f => f.Name).ToArray())).Concat(TroopsHidden).Concat(ShopHidden).Concat(Under("GUI_Town/worldMapClass", "helperSelect", "sortieConfirm", "helperSelect/helperInfoPrefab"))
+			.Concat(Areas.SelectMany(a => new[] { a + "yItemRoot", a + "ySelectedArrow" })).ToArray(),
 		["Tutorial/GUI_Tutorial_Prefab"] = new[] { "_userNameInputWindow", "_userNameErrorWindow", "_confirmDownloadWindow", "_settingPushAlertWindow",
 			"_settingBirthplaceWindow", "_settingCurrentplaceWindow", "_confirmStartTutorialWindow", "_reConfirmStartTutorialWindow", "_howStartTutorialWindow",
 			"_battleEndDecisionWindow", "_elementDiagramWindow", "_damageInfoWindow", "_rarityInfoWindow", "_spSkillInfoWindow", "_troopsTypeInfoWindow",
@@ -326,6 +330,16 @@ public class GameHost
 		.Concat(Under(Gacha + "_provideWindow", "_jawaku", "_bg_black")).Concat(Under("GachaAnimation", "enableSwitch", "sounds")).Concat(new[] { Anim + "gachaResult/mGachaResultRoot" });
 	// the list of what a plant's production made (the get-item window's), its row template kept in a hidden holder
 	const string PlantResult = "GUI_Town/alertWindowEx/alert_loginBonusitem/_itemScrollViewMain/";
+
+	// The kingdom info's two area pickers (living area, home town), each with its own list in the drop-down it shows and hides (the
+	// list one column of rows, its tile size as the inspector gives it, five rows in view), a row an area's name and its check
+	static IEnumerable<string> Areas => new[] { "ibe/", "ibf/" }.Select(a => Contents + "_kingdomInfo/" + a);
+
+	static IEnumerable<string[]> AreaChildren => Areas.Select(a => new[] { a + "yItemRoot/yScrollview/area", "UIWidget", "GUI_TownB_AreaItem" });
+
+	static IEnumerable<string[]> AreaValues => Areas.Select(a => a + "yItemRoot/yScrollview").SelectMany(l => new[] {
+		new[] { l, "kgRingScrollView", "_movement", "Vertical" }, new[] { l, "kgRingScrollView", "_maxPerLineOnY", "1" },
+		new[] { l, "kgRingScrollView", "_tileSize", "{\"x\":400,\"y\":60}" }, new[] { l, "UIPanel", "baseClipRegion", "{\"x\":0,\"y\":0,\"z\":400,\"w\":300}" } });
 
 	// The world map: its quest and stage buttons and map points, the helper select's rows (copies of a hidden template) and the sortie confirm
 	const string WorldMap = "GUI_Town/worldMapClass/";
