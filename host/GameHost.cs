@@ -108,7 +108,8 @@ public class GameHost
 			new[] { "GUI_Town/otherMenu/grid/02_JewelCheck", "GUI_TownB_OtherMenuInfo", "m_type", "jewel" },
 			new[] { "GUI_Town/otherMenu/grid/07_Campaign", "GUI_TownB_OtherMenuInfo", "m_type", "campain" },
 			new[] { "GUI_Town/otherMenu/grid/10_Option", "GUI_TownB_OtherMenuInfo", "m_type", "oprion" },
-			new[] { "GUI_Town/alertWindowEx/alert_ConfirmBuy/lackJewelMsgLabel", "UILabel", "text", "聖霊石が足りません。" } }
+			new[] { "GUI_Town/alertWindowEx/alert_ConfirmBuy/lackJewelMsgLabel", "UILabel", "text", "聖霊石が足りません。" },
+			new[] { "CityMain", "CityMain", "AddPopulationPerSecond", "0" } }   // the town grows by the castle's soldier production a second
 			.Concat(new[] { "03_Agreement:利用規約:TermsOfUse.html:agreement", "04_News:お知らせ:information.html:", "05_Inquiry:お問い合わせ:help.html:inquiry",   // the other menu's pages:
 				"06_Credit:クレジット:credit.html:", "08_Help:ヘルプ:help.html:", "09_Copyright:権利表記:copyright.html:" }                                      // a category opens the browser
 				.Select(m => m.Split(':')).SelectMany(m => new[] { "m_labelName:" + m[1], "m_url:" + m[2], "m_category:" + m[3], "m_isExternalUri:" + (m[3] != "" ? "True" : "") }

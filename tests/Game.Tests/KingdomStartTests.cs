@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Text.RegularExpressions;
 using RS;
 using UnityEngine;
 using Xunit;
@@ -22,5 +24,16 @@ public partial class StartTests
 		User.Login(mb);
 		Wait(User.isDone);
 		Assert.Equal(new[] { 4, 3 }, new[] { User.HomeTownAreaNo(), User.LivingTownAreaNo() });   // 宮城県, 岩手県
+	}
+
+	// The header's population counts up by the castle's soldier production a second, to the castle rank's maximum population.
+	[Fact]
+	public void TheHeadersPopulationCountsUpToTheCastlesMaximum()
+	{
+		NewTownAccount();
+
+		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 3"));
+		int[] counts = Regex.Matches(shown, @"\n  ([\d,]+)/3,000\n").Select(m => int.Parse(m.Groups[1].Value.Replace(",", ""))).ToArray();
+		Assert.True(counts.Length > 1 && counts.Last() > counts.First() && counts.Last() < 3000, shown);
 	}
 }

@@ -757,6 +757,8 @@ namespace Share
 				airTroop = castleRankInfo.MaxSoldierOnArmyNursery;
 				//海軍兵舎の最大編成 (滞在兵数ではない)
 				navyTroop = castleRankInfo.SecondRankUpNeedFame;
+				//総人口
+				maxPopulation = castleRankInfo.maxPopulation;
 			}
 
 			//次ランクに必要な士道点を算出
@@ -790,6 +792,8 @@ namespace Share
 		int secondRankUpNeedFame;
 		[SerializeField]
 		public int storedOilMax;	// このランクの首都のグレード
+		[SerializeField]
+		public long maxPopulation;	// このランクの総人口
 		
 		long baseHpInfantry;
 		long baseHpBomber;
