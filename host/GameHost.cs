@@ -336,7 +336,8 @@ public class GameHost
 	// list one column of rows, its tile size as the inspector gives it, five rows in view), a row an area's name and its check
 	static IEnumerable<string> Areas => new[] { "ibe/", "ibf/" }.Select(a => Contents + "_kingdomInfo/" + a);
 
-	static IEnumerable<string[]> AreaChildren => Areas.Select(a => new[] { a + "yItemRoot/yScrollview/area", "UIWidget", "GUI_TownB_AreaItem" });
+	static IEnumerable<string[]> AreaChildren => Areas.Select(a => new[] { a + "yItemRoot/yScrollview/area", "UIWidget", "GUI_TownB_AreaItem" })
+		.Concat(new[] { "m_pushNotifyOnBt", "m_pushNotifyOffBt" }.Select(b => new[] { Contents + "_option/" + b + "/Active", "UISprite" }));   // the options' chosen mark
 
 	static IEnumerable<string[]> AreaValues => Areas.Select(a => a + "yItemRoot/yScrollview").SelectMany(l => new[] {
 		new[] { l, "kgRingScrollView", "_movement", "Vertical" }, new[] { l, "kgRingScrollView", "_maxPerLineOnY", "1" },
