@@ -64,7 +64,11 @@ public class GameHost
 			.Concat(new[] { "mButton:OnClickCancelButton", "rButton:OnClickAcceptButton" }.Select(b => b.Split(':'))
 				.Select(b => new[] { "GUI_Town/alertWindowEx/alert_FriendChara/" + b[0], b[1], "GUI_Town/alertWindowEx/alert_FriendChara" })).Concat(GachaButtons).Concat(QuestButtons).ToArray(),
 		["BattleBase"] = Enumerable.Range(0, 6).Select(i => new[] { Hud + "slot" + i + "/skill" + i, "OnClickSkillButton", Hud + "slot" + i })
-			.Append(new[] { Hud + "alertWindow/okButton", "OnClickOKButton", Hud + "alertWindow" }).ToArray(),
+			.Append(new[] { Hud + "alertWindow/okButton", "OnClickOKButton", Hud + "alertWindow" })
+			.Append(new[] { Hud + "pauseButton", "OnClickPauseButton", Hud.TrimEnd('/') })
+			.Concat(new[] { "pauseWindow/resumeButton:OnPauseWindowResumeButton", "pauseWindow/escapeButton:OnPauseWindowEscapeButton",
+				"escapeWindow/yesButton:OnEscapeWindowEscapeButton", "escapeWindow/noButton:OnEscapeWindowCloseButton", "continueWindow/continueButton:OnClickContinueButton",
+				"continueWindow/giveupButton:OnClickGiveupButton" }.Select(b => b.Split(':')).Select(b => new[] { Hud + b[0], b[1], "SwipeBattle" })).ToArray(),
 	};
 
 	static IEnumerable<string> TownButtons(string under, params string[] names) => names.Select(n => "GUI_Town/" + under + "/" + n);

@@ -244,6 +244,8 @@ namespace GameServer
 				case "getHelperList":
 				case "startBattle":
 				case "endBattle":
+				case "continueBattle":
+				case "buyStrategy":
 					break;
 				default:
 					return Answer(ERR_SYSTEM);
@@ -371,6 +373,10 @@ namespace GameServer
 					return StartBattle(account, p);
 				case "endBattle":
 					return EndBattle(account, p);
+				case "continueBattle":
+					return ContinueBattle(account, p);
+				case "buyStrategy":
+					return BuyStrategy(account, p);
 				default:
 					return ChkGeneric(account, p);
 				}

@@ -1,5 +1,6 @@
 // Stand-in for the game's server: the quests and their battles, from the client's own quest data (its QuestParameterDataAsset): the
-// quest list as the account has played it, the other accounts' leaders as helpers, a battle's drops at its start and its rewards at its end.
+// quest list as the account has played it, the other accounts' leaders as helpers, a battle's drops at its start, its continue for jewels
+// and its rewards at its end.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +15,8 @@ namespace GameServer
 		public HashSet<int> StagesCleared = new HashSet<int>();
 		public int BattleStage;
 		public Dictionary<long, int> TroopsExp = new Dictionary<long, int>();
+		// the drops drawn for the battle under way: their DropType and DropValue1
+		public List<int[]> BattleDrops = new List<int[]>();
 	}
 
 	public partial class GameApi
@@ -86,12 +89,14 @@ namespace GameServer
 			account.BattleStage = stageNo;
 			account.StagesPlayed.Add(stageNo);
 			List<object> drops = new List<object>();
+			account.BattleDrops.Clear();
 			foreach (JsonElement drop in QuestData.GetProperty("DropParams").EnumerateArray().Where(d => Int(d, "TableNo") == Int(stage.Value, "DropTableNo")))
 			{
 				int roll = random.Next(100);
 				JsonElement rate = drop.GetProperty("RateParams").EnumerateArray().FirstOrDefault(r => (roll -= Int(r, "Rate")) < 0);
 				if (rate.ValueKind != JsonValueKind.Undefined)
 				{
+					account.BattleDrops.Add(new[] { Int(rate, "DropType"), Int(rate, "DropValue1") });
 					drops.Add(Obj("wave", Int(drop, "WaveNo"), "unitType", Int(drop, "DropUnitType"), "dropType", Int(rate, "DropType"),
 						"dropValue1", Int(rate, "DropValue1"), "dropValue2", Int(rate, "DropValue2")));
 				}
@@ -99,7 +104,9 @@ namespace GameServer
 			return Answer(0, "dropItemListCnt", drops.Count, "dropItemList", drops, "continueJewel", CONTINUE_JEWEL);
 		}
 
-		// the battle under way ends: a win (endType 0) clears its stage and pays its gold, and each troop sent gets its experience
+		// the battle under way ends: a win (endType 0) clears its stage and pays its gold and experience (the kingdom's too) and its drops
+		// (DropItemData's types: 1 gold, 2 an evolution material, 3 a troop, 4 a weapon, 6 a weapon material), each troop sent gets its
+		// experience, and a helper brings its friend points
 		private static Dictionary<string, object> EndBattle(Account account, Dictionary<string, JsonElement> p)
 		{
 			JsonElement? stage = Stage(account.BattleStage);
@@ -111,19 +118,55 @@ namespace GameServer
 			bool win = (Num(p, "endType") ?? -1) == 0;
 			account.BattleStage = 0;
 			List<object> troops = new List<object>();
+			int gold = 0, friendPt = 0;
 			if (win)
 			{
 				account.StagesCleared.Add(Int(stage.Value, "No"));
-				account.Gold += Int(stage.Value, "GetGold");
+				gold = Int(stage.Value, "GetGold") + account.BattleDrops.Where(d => d[0] == 1).Sum(d => d[1]);
+				account.Gold += gold;
+				foreach (int[] drop in account.BattleDrops.Where(d => d[0] != 1))
+				{
+					if (drop[0] == 3)
+					{
+						account.Troops.Add(new Troop { UIdx = ++account.LastUIdx, No = drop[1], Date = DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
+					}
+					else if (drop[0] != 5)
+					{
+						AddItem(account, drop[0] == 2 ? "evolutionMaterial" : drop[0] == 4 ? "weapon" : "weaponMaterial", drop[1], 1);
+					}
+				}
+				friendPt = (Num(p, "helperPublicUserId") ?? 0) != 0 ? HELPER_FRIEND_PT : 0;
+				account.FriendPt += friendPt;
 				foreach (Troop troop in sent.EnumerateArray().Select(t => account.Troops.Find(a => a.UIdx == t.GetProperty("uTroopsIdx").GetInt64())).Where(t => t != null).Distinct())
 				{
 					int exp = account.TroopsExp.TryGetValue(troop.UIdx, out exp) ? exp : 0;
 					account.TroopsExp[troop.UIdx] = exp + Int(stage.Value, "GetExp");
 					troop.Lvl = Math.Min(Int(TroopInfo(troop.No).Value, "m_paramInfo", "m_levelMax"), troop.Lvl + account.TroopsExp[troop.UIdx] / EXP_PER_LEVEL - exp / EXP_PER_LEVEL);
-					troops.Add(Obj("uTroopsIdx", troop.UIdx, "expTotal", account.TroopsExp[troop.UIdx], "lvl", troop.Lvl));
+					troops.Add(Obj("uTroopsIdx", troop.UIdx, "troopsNo", troop.No, "exp", Int(stage.Value, "GetExp"), "expTotal", account.TroopsExp[troop.UIdx], "lvl", troop.Lvl));
 				}
 			}
-			return Answer(0, "goldTotal", account.Gold, "troopsListCnt", troops.Count, "troopsList", troops);
+			account.BattleDrops.Clear();
+			return Answer(0, "gold", gold, "goldTotal", account.Gold, "fameExp", win ? Int(stage.Value, "GetExp") : 0, "rank", 1, "friendPt", friendPt,
+				"troopsListCnt", troops.Count, "troopsList", troops);
+		}
+
+		// the lost battle under way goes on for CONTINUE_JEWEL jewels: refused with none under way (160702) or too few jewels (160701)
+		private static Dictionary<string, object> ContinueBattle(Account account, Dictionary<string, JsonElement> p)
+		{
+			if (account.BattleStage == 0 || account.Jewel < CONTINUE_JEWEL)
+			{
+				return Answer(account.BattleStage == 0 ? 160702 : 160701);
+			}
+			account.Jewel -= CONTINUE_JEWEL;
+			return Answer(0, "jewel", account.Jewel, "continueNum", (int)(Num(p, "continueNum") ?? 0) + 1);
+		}
+
+		// a battle's tactics (productType and productId its kind, 1-4): the client ships no price of them (the HUD's costs are never set), so
+		// the jewels stay as they are
+		private static Dictionary<string, object> BuyStrategy(Account account, Dictionary<string, JsonElement> p)
+		{
+			long kind = Num(p, "productType") ?? 0;
+			return account.BattleStage == 0 || kind < 1 || kind > 4 ? Answer(ERR_VALIDATION) : Answer(0, "jewel", account.Jewel);
 		}
 	}
 }

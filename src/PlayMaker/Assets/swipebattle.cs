@@ -775,6 +775,7 @@ public partial class SwipeBattle : MonoBehaviour
 	{
 		BattleRetPvP = result;
 		isServerResponded = true;
+		mIsReturnReady = true;
 	}
 
 	private bool _isBattle;

@@ -230,6 +230,7 @@ public partial class SwipeBattle : MonoBehaviour
 			GameSet(GameStat.QuestClear);
 			break;
 
+		case GameStat.Escape:
 		case GameStat.QuestClear:
 			if (isServerResponded)
 			{
@@ -345,7 +346,7 @@ public partial class SwipeBattle : MonoBehaviour
 	        yield return null;
 	    }
 		isServerResponded = false;
-		StartCoroutine("BattleEndSetEndTime");
+		StartCoroutine("WaitReturnToCity");
 	}
 
     #region 出撃部隊編成関係
@@ -1219,7 +1220,7 @@ public partial class SwipeBattle : MonoBehaviour
 	{
 		GUI_Battle.showSearchWaitWindow(false);
 		GUI_Battle.mbMenuButtonEnable = false;
-		StartCoroutine("ChangeSceneToCity", 0.3f);//演出中にタッチできるようにしたので遅らせる
+		StartCoroutine("ReturnToCity", 0.3f);//演出中にタッチできるようにしたので遅らせる
 	}
 
 	public void OnClickPreviewScoutCompleteButton()
@@ -1250,7 +1251,7 @@ public partial class SwipeBattle : MonoBehaviour
 		GUI_Battle.showSearchWaitWindow(false);
         GUI_Battle.isPauseWindowVisible = false;
 		GUI_Battle.mbMenuButtonEnable = false;
-		StartCoroutine("ChangeSceneToCity", 0.3f);//演出中にタッチできるようにしたので遅らせる
+		StartCoroutine("ReturnToCity", 0.3f);//演出中にタッチできるようにしたので遅らせる
 	}
 
 	/// <summary>

@@ -463,6 +463,7 @@ public partial class SwipeBattle : MonoBehaviour
     /// </summary>
     public void OnClickContinueButton()
     {
+        GUI_Battle.isContinueWindowVisible = false;
         // Jewelを消費する.
         ContinueAsync(GUI_Battle.coninueJewelCost, BattleContinue);
     }
@@ -527,7 +528,7 @@ public partial class SwipeBattle : MonoBehaviour
         if (isOK == true)
         {
             // コンティニューが完了したら、開始からロードして、ボスのHPを100%にしてバトルを開始する.
-            StartCoroutine("StartContinue", 1.0f);
+            StartCoroutine("ContinueBattle", 1.0f);
         }
         else
         {

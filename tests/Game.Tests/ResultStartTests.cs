@@ -1,0 +1,66 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+/// <summary>The quest battle's pause, escape, continue and give up, and its result (jobs 28, 29), from the town's sortie.</summary>
+public partial class StartTests
+{
+	// Job 28: the pause button stops the battle and the pause window resumes it; paused again, its escape asks first and then
+	// ends the battle (endBattle sent) and goes back to the town
+	[Fact]
+	public void ThePauseResumesTheBattleAndItsEscapeGoesBackToTheTown()
+	{
+		SetUpTwoParties();
+		string shown = Play(Then(ToTheBattle, "tap unit0", "touch 320 700", "wait 2", "tap pauseButton", "wait 1", "tap resumeButton", "wait 1",
+			"tap pauseButton", "wait 1", "tap escapeButton", "wait 1", "tap yesButton", "wait 15"));
+		string[] screens = shown.Split("---- screen ----");
+		Assert.Contains(screens, s => s.Contains("[resumeButton]") && s.Contains("[escapeButton]"));
+		Assert.Contains(screens, s => s.Contains("[yesButton]") && s.Contains("[noButton]"));
+		Assert.True(shown.IndexOf("Load scene City_RS", shown.IndexOf("Load scene BattleBase")) > 0, shown);
+		Assert.Contains("[BattleButton]", LastScreen(shown));
+		Assert.DoesNotContain("no button", shown);
+		Assert.DoesNotContain("Exception", shown);
+	}
+
+	// A battle lost by its time limit (here shortened to 5 s, in this process's host) offers a continue for jewels: with too few the game's
+	// alert says so and its OK brings the continue window back, whose give up ends the battle (endBattle lost) and goes back to the town
+	[Fact]
+	public void ALostBattlesContinueWithTooFewJewelsShowsTheAlertAndGiveUpGoesBackToTheTown()
+	{
+		GameHost host = LostBattle();
+		Assert.Contains("[continueButton]", host.Screen());
+		Assert.True(host.Tap("continueButton"));
+		host.Wait(1f);
+		Assert.Contains("聖霊石が足りないためコンティニューできません。", host.Screen());
+		Assert.DoesNotContain("[continueButton]", host.Screen());
+		Assert.True(host.Tap("okButton"));
+		host.Wait(1f);
+		Assert.Contains("[giveupButton]", host.Screen());
+		Assert.True(host.Tap("giveupButton"));
+		host.Wait(10f);
+		Assert.Contains("[BattleButton]", host.Screen());
+	}
+
+	// From the town's sortie into the battle in this process's host, its time limit shortened to 5 s, one unit sent behind the king
+	// and the time run out
+	GameHost LostBattle()
+	{
+		SetUpTwoParties();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", srv.BaseUrl);
+		GameHost host = new GameHost(dir);
+		foreach (string command in ToTheBattle)
+		{
+			string[] c = command.Split(' ', 2);
+			if (c[0] == "tap") host.Tap(c[1]);
+			else if (c[0] == "wait") host.Wait(float.Parse(c[1], System.Globalization.CultureInfo.InvariantCulture));
+			else for (int i = 0; i < 60 && !host.Screen().Contains(c[1]); i++) host.Wait(1f);
+			if (command == "tap selectButton")
+				foreach (Share.StageInformation stage in ShareQuestDB.Instance.GetStageInfos()) stage.LimitTime = 5;
+		}
+		host.Tap("unit0");
+		host.Touch(320, 50, 2);
+		host.Wait(8f);
+		return host;
+	}
+}
