@@ -90,7 +90,7 @@ public class GameHost
 				.Select(b => new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b, "UIButton", "GUI_BasicButtonAnimation" }))
 			.Concat(new[] { new[] { "GUI_Town/factorySubMenu/GUI_TownB_PlantMenu/Dismantle", "UIButton" } })
 			.Concat(new[] { "material:GUI_TownB_ItemInfoViewS", "count:UILabel" }.Select(c => c.Split(':'))   // a row of the plant's result: the material, its count
-				.Select(c => new[] { PlantResult + "templates/_widget/" + c[0], c[1] })).Concat(TroopsChildren).Concat(ShopChildren).Concat(QuestChildren).ToArray(),
+				.Select(c => new[] { PlantResult + "templates/_widget/" + c[0], c[1] })).Concat(TroopsChildren).Concat(ShopChildren).Concat(QuestChildren).Concat(DefenseChildren).ToArray(),
 		["BattleBase"] = new[] { new[] { "Wave/soldiers", "SwipeSpawnPoint" }, new[] { "Wave/archers", "SwipeSpawnPoint" } }
 			.Concat(Enumerable.Range(1, 8).Select(i => new[] { "King/kingSpriteAnime/BoneSet/Pos0" + i + "/Hips/E_Lose_Pig01", "Transform" })).ToArray(),
 	}.Concat(UnitModels.Select(m => new KeyValuePair<string, string[][]>(m, new[] { "BoneSet/Pos01/Hips/HipsBillboard", "BoneSet/Pos02", "BoneSet/Pos03" }.Select(c => new[] { c, "Transform" }).ToArray())))
@@ -119,7 +119,7 @@ public class GameHost
 					new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b[0] + "/GUI_TownB_ProgressButton_" + b[1], "GUI_TownB_ProgressButton", "type", b[2] },
 					new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b[0] + "/GUI_TownB_ProgressButton_" + b[1], "GUI_TownB_ProgressButton", "progressType", b[1] == "PlantDismantle" ? "research" : "levelUp" } }))
 			.Concat(new[] { "_acception", "_view", "_search" }.Select(b => new[] { "GUI_Town/mainContentController/_friend", "GUI_TownB_Friend", "_buttons." + b + "._button", b }))
-			.Concat(TroopsValues).Concat(ShopValues).Concat(QuestValues).ToArray(),
+			.Concat(TroopsValues).Concat(ShopValues).Concat(QuestValues).Concat(DefenseValues).ToArray(),
 		["BattleBase"] = BattleValues,
 	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[][]>("Models/2D/" + npc, new[] {   // a blank one-frame sprite
 		new[] { "", "SprAnimControlTown", "motionNameTable", "Action01" }, new[] { "", "SprAnimControlTown", "motionTotalTime", "1" },
@@ -342,6 +342,16 @@ public class GameHost
 		.Concat(new[] { new[] { WorldMap + "sortieConfirm", "GUI_TownB_SortieConfirm", "partyMarkToggles", "mark0,mark1,mark2,mark3,mark4" },
 			new[] { WorldMap + "sortieConfirm/stageButton/uiButton", "UIButton", "_enabled", "false" },
 			new[] { WorldMap + "questScrollView", "UIScrollView", "verticalScrollBar", "bar" }, new[] { WorldMap + "stageScrollView", "UIScrollView", "verticalScrollBar", "bar" } });
+
+	static IEnumerable<string[]> DefenseChildren => new[] { "line0", "line1" }.Select(l => new[] { Contents + "_editDefense/" + l, "GUI_TownB_EditDefenseProperties", "UIWidget" })
+		.Concat(Numbered(Contents + "_editDefense/mini", 3).SelectMany(m => Numbered(m + "/_defenseGroup/unit", 5)).SelectMany(u => new[] {   // each line's five troops, their number's
+			new[] { u, "UISprite" }, new[] { u + "/bg", "UISprite" }, new[] { u + "/bg/label", "UILabel" } }));                                  // background and label
+
+	// The defense lines' editor: the side's cost of each line and its underline, the editor's three mini-maps and its two views of a line
+	static IEnumerable<string[]> DefenseValues => new[] {
+		new[] { Side + "wallCostInfo", "GUI_TownB_WallCostInfo", "isi", "cost0,cost1,cost2" }, new[] { Side + "wallCostInfo", "GUI_TownB_WallCostInfo", "isj", "line0,line1,line2" },
+		new[] { Contents + "_editDefense", "GUI_TownB_EditDefense", "_miniViews", "mini0,mini1,mini2" }, new[] { Contents + "_editDefense", "GUI_TownB_EditDefense", "_props", "line0,line1" } }
+		.Concat(new[] { "line0", "line1" }.Select(l => new[] { Contents + "_editDefense/" + l, "GUI_TownB_EditDefenseProperties", "_setup.simpleViewsMergin", "{}" }));
 
 	/// <summary>The event lists a scene's scripts fill in their inspector: the object, its script, the list, then the object and method it calls.</summary>
 	public static readonly Dictionary<string, string[][]> Events = new Dictionary<string, string[][]>

@@ -244,6 +244,7 @@ namespace GameServer
 				case "getHelperList":
 				case "startBattle":
 				case "endBattle":
+				case "setDefenseParty":
 					break;
 				default:
 					return Answer(ERR_SYSTEM);
@@ -371,6 +372,8 @@ namespace GameServer
 					return StartBattle(account, p);
 				case "endBattle":
 					return EndBattle(account, p);
+				case "setDefenseParty":
+					return PvpCall(account, name, p);
 				default:
 					return ChkGeneric(account, p);
 				}

@@ -2624,7 +2624,7 @@ public class CityMain : MonoBehaviour
 				{
 					TipsIndex = 9;
 				}
-				else
+				else if (TipsIndex < 12)
 				{
 					TipsIndex = 11;
 				}

@@ -99,7 +99,7 @@ public class GUI_TownB_EditDefenseProperties : MonoBehaviour
     public void setWallinfo(Share.CastleWallInformation info)
     {
         _wallInfo = info;
-        wallNo = info.index;
+        wallNo = info.wallNo;
 
         // 出撃中防衛ラインの場合
         if (info.isGuardian)

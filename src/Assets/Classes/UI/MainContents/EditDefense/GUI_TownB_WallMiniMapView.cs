@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Linq;
 
 /// <summary>
 /// 防衛ラインの要約図を扱う
@@ -12,6 +13,12 @@ public partial class GUI_TownB_WallMiniMapView : MonoBehaviour {
     Transform _defenseGroup;
     [SerializeField]
     UISprite _guardianMarker;
+
+    // 防衛グループに並ぶ武将のスプライトから枠を組む
+    void Awake()
+    {
+        _units = System.Linq.Enumerable.Range(0, _defenseGroup.childCount).Select(i => new Unit(_defenseGroup.GetChild(i).GetComponent<UISprite>())).ToArray();
+    }
 
     public bool isActive
     {
