@@ -246,6 +246,7 @@ namespace GameServer
 				case "endBattle":
 				case "continueBattle":
 				case "buyStrategy":
+				case "setDefenseParty":
 					break;
 				default:
 					return Answer(ERR_SYSTEM);
@@ -377,6 +378,8 @@ namespace GameServer
 					return ContinueBattle(account, p);
 				case "buyStrategy":
 					return BuyStrategy(account, p);
+				case "setDefenseParty":
+					return PvpCall(account, name, p);
 				default:
 					return ChkGeneric(account, p);
 				}
