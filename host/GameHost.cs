@@ -15,8 +15,8 @@ public class GameHost
 	{
 		["Title"] = new[] { new[] { "StayProc", "RexStayProc", "RexDataHolder" }, new[] { "GameTitle", "GameTitle" }, new[] { "Alert", "GUI_AlertBasic" } },
 		["Default"] = new[] { new[] { "StayProc", "RexStayProc", "RexDataHolder" }, new[] { "GameTitle", "GameTitle" }, new[] { "Alert", "GUI_AlertBasic" } },
-		["DataDownload"] = new[] { new[] { "DataDownload", "DataDownload" }, new[] { "Alert", "GUI_AlertBasic" } },
-		["Prologue"] = new[] { new[] { "Prologue", "RexStory_Prologue" } },
+		["DataDownload"] = new[] { new[] { "DataDownload", "DataDownload" }, new[] { "Alert", "GUI_AlertBasic" }, new[] { "GUI_Novel", "GUI_Novel_Properties" } },
+		["Prologue"] = new[] { new[] { "Prologue", "RexStory_Prologue" }, new[] { "GUI_Novel", "GUI_Novel_Properties" } },
 		["City_RS"] = new[] { new[] { "World" }, new[] { "GUI_Town", "UIRoot", "UIPanel", "GUI_TownB_Properties" }, new[] { "ServerCommunicate", "GUI_ServerCommunicate" },
 			new[] { "FactoryProperties", "GUI_TownB_FactoryProperties" }, new[] { "NpcManager", "CityNpcManager" }, new[] { "Alert", "GUI_AlertBasic" }, new[] { "CityMain", "CityMain" },
 			new[] { "GachaAnimation", "GachaAnimation" } },
@@ -121,12 +121,19 @@ public class GameHost
 			.Concat(new[] { "_acception", "_view", "_search" }.Select(b => new[] { "GUI_Town/mainContentController/_friend", "GUI_TownB_Friend", "_buttons." + b + "._button", b }))
 			.Concat(TroopsValues).Concat(ShopValues).Concat(QuestValues).ToArray(),
 		["BattleBase"] = BattleValues,
+		["Prologue"] = NovelValues, ["DataDownload"] = NovelValues,
 	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[][]>("Models/2D/" + npc, new[] {   // a blank one-frame sprite
 		new[] { "", "SprAnimControlTown", "motionNameTable", "Action01" }, new[] { "", "SprAnimControlTown", "motionTotalTime", "1" },
 		new[] { "", "SprAnimControlTown", "spriteInfo", "Models/2D/NpcSpriteInfo" } })))
 	.Concat(UnitModels.Select(m => new KeyValuePair<string, string[][]>(m, Sprite("", "Standby01,Run01,Attack01,Vanish01,Strip01", "Models/2D/UnitSpriteInfo")
 		.Append(new[] { "", "SprAnimControl", "motionDataList", "BoneSet/Pos01" }).ToArray())))
 	.ToDictionary(p => p.Key, p => p.Value);
+
+	// the story's player: its background, a tap on which turns the page
+	static string[][] NovelValues => new[] { new[] { "GUI_Novel", "GUI_Novel_Properties", "_backgroundButton", "background" } };
+
+	// its page's text and the mark that the page is read, in its message window
+	static string[][] NovelNesting => new[] { new[] { "GUI_Novel/_textLabel", "GUI_Novel/_messageWindow" }, new[] { "GUI_Novel/_textStartBox", "GUI_Novel/_messageWindow" } };
 
 	/// <summary>Fields a scene leaves empty (root, script, field), though their type would have the stand-in fill them.</summary>
 	public static readonly Dictionary<string, string[][]> Empty = new Dictionary<string, string[][]>
@@ -139,7 +146,7 @@ public class GameHost
 	/// <summary>Where each scene nests objects under others (paths from a root): child, then its parent.</summary>
 	public static readonly Dictionary<string, string[][]> Nesting = new Dictionary<string, string[][]>
 	{
-		["DataDownload"] = AlertNesting,
+		["DataDownload"] = AlertNesting.Concat(NovelNesting).ToArray(), ["Prologue"] = NovelNesting,
 		["City_RS"] = AlertNesting.Concat(new[] { new[] { "GUI_Town/mainContentController/_info", "GUI_Town" }, new[] { "GUI_Town/mainContentController/_fade", "GUI_Town" },
 			new[] { "GUI_Town/factorySubMenu/BarracksLevelUp", "GUI_Town/factorySubMenu/GUI_TownB_BarracksMenu" },
 			new[] { "GUI_Town/factorySubMenu/PlantLevelUp", "GUI_Town/factorySubMenu/GUI_TownB_PlantMenu" },
@@ -203,7 +210,7 @@ public class GameHost
 			"GameTitle/m_caution", "GameTitle/m_title", "GameTitle/m_title/_window", "GameTitle/m_selectPlay", "GameTitle/m_agreement",
 			"GameTitle/m_confirmLoginBridge", "GameTitle/m_newVesion", "GameTitle/m_navi", "Alert/TopPanel",
 			"GameTitle/m_loading/m_EventReceiver", "GameTitle/m_loading/m_basicParts", "GameTitle/m_loading/m_progressParts", "GameTitle/m_loading/m_tips" },
-		["DataDownload"] = new[] { "Alert/TopPanel" },
+		["DataDownload"] = new[] { "Alert/TopPanel", "GUI_Novel/_skipButton" }, ["Prologue"] = new[] { "GUI_Novel/_skipButton" },
 		["BattleBase"] = BattleHidden,
 		["City_RS"] = new[] { "Alert/TopPanel" }.Concat(Under("GUI_Town", "mainContentController", "factorySubMenu", "otherMenu", "battleMenu", "effectSprite", "worldMapClass", "alertWindow",
 			"alertWindowEx", "peddlerWindow/m_window", "fullHtmlWindow/mWindow", "bonusInfo/_window", "factoryLevelUpWindow", "balloonIconObjectPool/_prefab", "balloonTextObjectPool/_prefab"))

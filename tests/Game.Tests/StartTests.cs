@@ -419,7 +419,7 @@ public partial class StartTests : IDisposable
 		PlayerPrefs.SetInt("TutorialStep", 8);
 		PlayerPrefs.Save();
 
-		string shown = Play(Then(LaterTitle, "tap m_title", "wait 10", "tap _btAccept", "wait 10", "tap 北海道", "wait 3", "tap 東京都", "wait 20"));
+		string shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap background", "wait 5", "tap _btAccept", "wait 10", "tap 北海道", "wait 3", "tap 東京都", "wait 5", "tap background", "wait 20"));
 		Assert.Contains("更新データのダウンロード中", shown);
 		Assert.Matches("できることが増えていきます。|さらに強くなります。|部隊を出撃させましょう。", shown);
 		Assert.Contains("[沖縄県]", shown);

@@ -127,6 +127,10 @@ public class ScenarioScene : MonoBehaviour
 		if (_callback != null)
 		{
 			_callback(stat);
+			if (stat == ScenarioStat.E_Skipped)
+			{
+				_callback(ScenarioStat.E_Finished);	// スキップしても読み終わりとして先へ進む
+			}
 		}
 	}
 }
