@@ -48,7 +48,7 @@ public class GameHost
 	/// sends, and the object that gets it (else the button's parent).</summary>
 	public static readonly Dictionary<string, string[][]> Buttons = new Dictionary<string, string[][]>
 	{
-		["Tutorial/GUI_Tutorial_Prefab"] = new[] { new[] { "_confirmDownloadWindow/_btAccept", "OnClickAccept" } },
+		["Tutorial/GUI_Tutorial_Prefab"] = new[] { new[] { "_confirmDownloadWindow/_btAccept", "OnClickAccept" }, new[] { "_touchCollider", "OnClickScreen" } },
 		["City_RS"] = TownButtons("menu", "BattleButton", "OtherButton").Select(b => new[] { b, "OnClickOpenMenuButton", "GUI_Town" })
 			.Concat(TownButtons("menu", "Gacha", "Shop", "Friend")
 			.Concat(TownButtons("header", "BuyPopulation", "BuyGold", "BuyJewel", "BuySoul"))

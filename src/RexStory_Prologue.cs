@@ -43,6 +43,7 @@ public class RexStory_Prologue : MonoBehaviour
 	private void PrologueEnd()
 	{
 		SingletonMonoBehaviour<RexStayProc>.Instance.SetBattleMode(RexStayProc.RexBattleMode.Quest);
+		SingletonMonoBehaviour<RexStayProc>.Instance.IsTutorial = true;
 		SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep++;
 		SingletonMonoBehaviour<RexStayProc>.Instance.ChangeScene(RexStayProc.SceneType.Battle, 1);
 		RexOnlineProc.SendTutorialCheckPoint(101);

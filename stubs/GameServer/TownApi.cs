@@ -49,7 +49,7 @@ namespace GameServer
 
 	public class Facility
 	{
-		public int Lvl;
+		public int Lvl = 1;   // a new account's facilities stand at level 1 (the tutorial's town runs before makeUserInit)
 		// the running level-up's end (unix seconds), 0 when none
 		public long LevelUpEnd;
 	}

@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using UnityEngine;
 using Xunit;
 
 /// <summary>A new account's story from New game: the prologue's pages, the tutorial battle, the town's tutorial to the town.</summary>
@@ -23,5 +25,26 @@ public partial class StartTests
 		string shown = Play(Then(ToThePrologue, "wait 1", "tap _skipButton", "wait 3", "tap _skipButton", "wait 5"));
 		Assert.DoesNotContain("どうか兵を率いて", shown);
 		Assert.True(shown.IndexOf("平原の入口に敵が来ました。") < shown.IndexOf("Load scene BattleBase"), shown);
+	}
+
+	// The prologue skipped, the tutorial battle explained (a tap on the screen starts it), its rental party's sorties win it and the
+	// tutorial goes on in the town
+	static readonly string[] ThroughTheTutorialBattle = Then(Then(ToThePrologue, "wait 1", "tap _skipButton", "wait 3", "tap _skipButton", "wait 18", "tap _touchCollider", "wait 3"),
+		Enumerable.Range(0, 12).SelectMany(i => new[] { "tap unit" + i % 5, "touch " + (240 + 40 * (i % 4)) + " 700", "wait 4" }).ToArray())
+		.Concat(new[] { "wait 10", "tap okButton", "wait 2", "tap okButton", "wait 2", "tap okButton", "wait 20" }).ToArray();
+
+	// Job 6: the tutorial battle explains the king's life before it starts, is won with the tutorial's party, and the town takes the
+	// tutorial on at its first rest point
+	[Fact]
+	public void TheTutorialBattleExplainsTheKingIsWonAndTheTownTakesTheTutorialOn()
+	{
+		string shown = Play(ThroughTheTutorialBattle);
+		Assert.Contains("キングのHPが0になると負けです。", shown);
+		Assert.Contains("クリアタイムボーナス", shown);
+		Assert.True(shown.IndexOf("Load scene City_RS") > shown.IndexOf("Load scene BattleBase"), shown);
+		Assert.DoesNotContain("Exception", shown);
+		Application.persistentDataPath = Path.Combine(dir, "persistent");
+		PlayerPrefs.Reload();
+		Assert.Equal(3, PlayerPrefs.GetInt("TutorialStep"));
 	}
 }

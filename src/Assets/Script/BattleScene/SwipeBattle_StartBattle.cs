@@ -20,6 +20,8 @@ public partial class SwipeBattle : MonoBehaviour
 		bossData = GameDataHolder.Instance.BossData;
 		if (StayBarrier.IsTutorial)
 		{
+			yield return StartCoroutine(SingletonMonoBehaviour<RexAssetBundle>.Instance.LoadAsset("Tutorial/GUI_Tutorial_Prefab", "Tutorial", null, null, false, false, false, false));
+			Instantiate(RexAssetBundle.Load("Tutorial/GUI_Tutorial_Prefab"));
 			Tutorial = new GameObject("BattleTutorial").AddComponent<BattleTutorial>();
 		}
 		if (!IsPvP())

@@ -1883,7 +1883,15 @@ public partial class GameDataHolder
 		int[] rentalUids = ShareTutorial.NowInstance.GetNewGameTutorialData().initTroopsGroup;
 		if (rentalUids == null)
 		{
-			return;
+			// 貸与部隊はマスターデータの基本の部隊(レベル1)から、編成の枠の数だけ
+			TroopsData[] rentals = ShareTroopsDB.GetInfos().Where(info => info.ParamInfo.Level1No == info.ParamInfo.No).Take(TroopsPartyInformation.MAX_PARTY_SIZE)
+				.Select(info => new TroopsData(info.ParamInfo.No)).ToArray();
+			for (int i = 0; i < rentals.Length; i++)
+			{
+				rentals[i].Uid = i + 1;
+			}
+			ShareTroopsDB.dataSets = rentals;
+			rentalUids = ShareTutorial.NowInstance.GetNewGameTutorialData().initTroopsGroup = rentals.Select(t => t.Uid).ToArray();
 		}
 
 		TroopsPartyInformation party = ShareTroopsDB.GetPartyByIndex(0);

@@ -471,7 +471,7 @@ public partial class SwipeBattle : MonoBehaviour
 		GUI_Battle.isBattleStart = true;
 		yield return new WaitForSeconds(waitTime);
 		SetEnableTacticsPowerUp(true);
-		GameSet(GameStat.Battle);
+		GameSet(Tutorial != null ? GameStat.TutorialExplain : GameStat.Battle);
 	}
 
 	private IEnumerator WaitAfterSpecialAttack(float waitTime)
