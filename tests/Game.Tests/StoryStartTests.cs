@@ -47,4 +47,16 @@ public partial class StartTests
 		PlayerPrefs.Reload();
 		Assert.Equal(3, PlayerPrefs.GetInt("TutorialStep"));
 	}
+
+	// The app closed in the tutorial battle, before the tutorial gacha: the next start's title tap goes back to the prologue's
+	// checkpoint, its first page, and the prologue skipped leads to the tutorial battle again
+	[Fact]
+	public void AnAppClosedInTheTutorialBattleResumesAtThePrologue()
+	{
+		Play(Then(ToThePrologue, "wait 1", "tap _skipButton", "wait 3", "tap _skipButton", "wait 18"));
+
+		string shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "until ようこそ、新しい王様。", "tap _skipButton", "wait 3", "tap _skipButton", "wait 18"));
+		Assert.True(shown.IndexOf("Load scene Prologue") > 0 && shown.IndexOf("Load scene BattleBase") > shown.IndexOf("ようこそ、新しい王様。"), shown);
+		Assert.Contains("キングのHPが0になると負けです。", LastScreen(shown));
+	}
 }
