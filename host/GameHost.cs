@@ -68,7 +68,9 @@ public class GameHost
 			.Append(new[] { Hud + "pauseButton", "OnClickPauseButton", Hud.TrimEnd('/') })
 			.Concat(new[] { "pauseWindow/resumeButton:OnPauseWindowResumeButton", "pauseWindow/escapeButton:OnPauseWindowEscapeButton",
 				"escapeWindow/yesButton:OnEscapeWindowEscapeButton", "escapeWindow/noButton:OnEscapeWindowCloseButton", "continueWindow/continueButton:OnClickContinueButton",
-				"continueWindow/giveupButton:OnClickGiveupButton" }.Select(b => b.Split(':')).Select(b => new[] { Hud + b[0], b[1], "SwipeBattle" })).ToArray(),
+				"continueWindow/giveupButton:OnClickGiveupButton" }.Select(b => b.Split(':')).Select(b => new[] { Hud + b[0], b[1], "SwipeBattle" }))
+			.Concat(new[] { "m_Register_Accept:OnClickRegisterAcceptButton", "m_Register_Cancel:OnClickRegisterCancelButton", "m_Non_Register:OnClickOKButton" }
+				.Select(b => b.Split(':')).Select(b => new[] { Hud + "registerFriendWindow/" + b[0], b[1], Hud + "registerFriendWindow" })).ToArray(),
 	};
 
 	static IEnumerable<string> TownButtons(string under, params string[] names) => names.Select(n => "GUI_Town/" + under + "/" + n);
@@ -95,7 +97,8 @@ public class GameHost
 			.Concat(new[] { new[] { "GUI_Town/factorySubMenu/GUI_TownB_PlantMenu/Dismantle", "UIButton" } })
 			.Concat(new[] { "material:GUI_TownB_ItemInfoViewS", "count:UILabel" }.Select(c => c.Split(':'))   // a row of the plant's result: the material, its count
 				.Select(c => new[] { PlantResult + "templates/_widget/" + c[0], c[1] })).Concat(TroopsChildren).Concat(ShopChildren).Concat(QuestChildren).ToArray(),
-		["BattleBase"] = new[] { new[] { "Wave/soldiers", "SwipeSpawnPoint" }, new[] { "Wave/archers", "SwipeSpawnPoint" } }
+		["BattleBase"] = new[] { new[] { "Wave/soldiers", "SwipeSpawnPoint" }, new[] { "Wave/archers", "SwipeSpawnPoint" },
+			new[] { Hud + "result/itemViewSPrefab/view", "GUI_TownB_ItemInfoViewS" } }   // the result's item view, each a row of its own
 			.Concat(Enumerable.Range(1, 8).Select(i => new[] { "King/kingSpriteAnime/BoneSet/Pos0" + i + "/Hips/E_Lose_Pig01", "Transform" })).ToArray(),
 	}.Concat(UnitModels.Select(m => new KeyValuePair<string, string[][]>(m, new[] { "BoneSet/Pos01/Hips/HipsBillboard", "BoneSet/Pos02", "BoneSet/Pos03" }.Select(c => new[] { c, "Transform" }).ToArray())))
 	.ToDictionary(p => p.Key, p => p.Value);
@@ -144,6 +147,8 @@ public class GameHost
 	public static readonly Dictionary<string, string[][]> Nesting = new Dictionary<string, string[][]>
 	{
 		["DataDownload"] = AlertNesting,
+		["BattleBase"] = new[] { "itemViewSsRoot:index0", "itemViewSsForMaterialRoot:index1", "newTroop0:index2", "newTroop1:index2", "itemViewSsForCrystalRoot:index3" }
+			.Select(n => n.Split(':')).Select(n => new[] { Hud + "result/" + n[0], Hud + "result/" + n[1] }).ToArray(),   // the result's sections: materials, weapons, troops, crystals
 		["City_RS"] = AlertNesting.Concat(new[] { new[] { "GUI_Town/mainContentController/_info", "GUI_Town" }, new[] { "GUI_Town/mainContentController/_fade", "GUI_Town" },
 			new[] { "GUI_Town/factorySubMenu/BarracksLevelUp", "GUI_Town/factorySubMenu/GUI_TownB_BarracksMenu" },
 			new[] { "GUI_Town/factorySubMenu/PlantLevelUp", "GUI_Town/factorySubMenu/GUI_TownB_PlantMenu" },
@@ -196,7 +201,7 @@ public class GameHost
 		["_gacha/_eventTab._button"] = "eventTab", ["_gacha/_rareTab._button"] = "rareTab", ["_gacha/_friendTab._button"] = "friendTab",
 		["gachaResult/mCloseButton"] = "acceptButton", ["m_InvitationInputCode/input"] = "inviteInput", ["m_InvitationInputCode/trigger"] = "inviteInput", ["m_InvitationInputCode/buttonSend"] = "inviteSend",
 		["alert_loginBonusitem/_itemScrollViewMain"] = "_itemScrollViewMain",
-		["GUI_Battle/alertWindow"] = "alertWindow",
+		["GUI_Battle/alertWindow"] = "alertWindow", ["result/tapToNextButton"] = "tapToNext",
 	}.Concat(Enumerable.Range(0, 6).SelectMany(i => new[] { ("slot" + i + "/m_skillToggleButton", "unit" + i), ("slot" + i + "/m_useSkillButton", "skill" + i) })   // the battle's unit slots
 		.Select(p => new KeyValuePair<string, string>(p.Item1, p.Item2))).ToDictionary(p => p.Key, p => p.Value);
 
@@ -351,7 +356,9 @@ public class GameHost
 	public static readonly Dictionary<string, string[][]> Events = new Dictionary<string, string[][]>
 	{
 		["BattleBase"] = new[] { new[] { "eventSkillCutIn", "OnCompleteSkillCutIn" }, new[] { "eventBattleResult", "OnCompleteWinLoseAnim" }, new[] { "eventPauseButton", "OnPauseButton" },
-			new[] { "OnClickCompareUnitButton", "OnClickSkillButton" }, new[] { "eventBattleStartAnimation", "OnCompleteBattleStart" } }
+			new[] { "OnClickCompareUnitButton", "OnClickSkillButton" }, new[] { "eventBattleStartAnimation", "OnCompleteBattleStart" }, new[] { "onNextState", "OnCompleteResult" },
+			new[] { "AlertNExclusion_OK_Button", "OnClickRegisteredFriendOKButton" }, new[] { "FriendNConvertible_AcceptButton", "OnClickRegisterFriendAcceptButton" },
+			new[] { "FriendNConvertible_RefuseButton", "OnClickRegisterFriendCancelButton" } }
 			.Select(e => new[] { "SwipeBattle/GUI_Battle", "GUI_BattleB_Properties", e[0], "SwipeBattle", e[1] })
 			.Concat(Enumerable.Range(0, 6).Select(i => new[] { Hud + "slot" + i + "/unit" + i, "UIToggle", "onChange", Hud + "slot" + i, "OnValueChange" }))
 			.Concat(new[] { 0, 5 }.Select(i => new[] { Hud + "slot" + i + "/m_tweenScale", "TweenScale", "onFinished", Hud + "slot" + i, "OnCompleteSkillUsingEffect" })).ToArray(),
@@ -380,6 +387,10 @@ public class GameHost
 		new[] { "King", "SwipeKing", "MaxVitality", "1000" },
 		new[] { "Wave/soldiers", "SwipeSpawnPoint", "SpawnParameters", "[{\"SpawnTiming\":1,\"ParameterNo\":101,\"Level\":1,\"SpawnInterval\":1,\"SpawnCount\":3},{\"SpawnTiming\":2,\"ParameterNo\":101,\"Level\":1,\"SpawnInterval\":1,\"SpawnCount\":2}]" },
 		new[] { "Wave/archers", "SwipeSpawnPoint", "SpawnParameters", "[{\"SpawnTiming\":2,\"ParameterNo\":102,\"Level\":1,\"SpawnInterval\":1,\"SpawnCount\":2}]" } }
+		.Concat(new[] { new[] { "resultPanel", "" }, new[] { "indexText", "index0,index1,index2,index3" }, new[] { "contentsInIndex", string.Join(",", Enumerable.Range(0, 7).Select(i => "contents" + i)) },
+			new[] { "slots", string.Join(",", Enumerable.Range(0, 6).Select(i => "troop" + i)) }, new[] { "getTroopsSlots", "newTroop0,newTroop1" } }
+			.Select(v => new[] { Hud + "result", "GUI_BattleB_Result", v[0], v[1] }))   // the result shows itself (its panel), its sections and each slot's troop
+		.Concat(Enumerable.Range(0, 6).Select(i => new[] { Hud + "result/troop" + i, "GUI_BattleB_TroopsExpSlot", "slotIndex", i.ToString() }))
 		.Concat(Enumerable.Range(0, 6).SelectMany(i => new[] { new[] { Hud + "slot" + i, "GUI_BattleB_UnitSlot", "m_unitSlotIndex", i.ToString() },
 			new[] { Hud + "slot" + i + "/unit" + i, "UIToggle", "group", "1" }, new[] { Hud + "slot" + i + "/m_tweenScale", "TweenScale", "_enabled", "false" } }))   // the skill's tween waits for the skill
 		.Concat(Sprite("King", King, "Models/2D/NpcSpriteInfo")).Concat(Sprite("King/kingSpriteAnime", King, "Models/2D/NpcSpriteInfo")).ToArray();

@@ -23,6 +23,34 @@ public partial class StartTests
 		Assert.DoesNotContain("Exception", shown);
 	}
 
+	// Job 29: a won battle's result shows the experience and levels of the party's troops, the kingdom's rank and the gold got, then
+	// the helper, not a friend yet, is offered for friend registration, which applies to it, and the game goes back to the town
+	[Fact]
+	public void AWonBattleShowsItsResultAndOffersTheHelperForFriendRegistration()
+	{
+		SetUpTwoParties();
+		string[] sorties = Enumerable.Range(0, 12).SelectMany(i => new[] { "tap unit" + i % 6, "touch " + (240 + 40 * (i % 4)) + " 700", "wait 4" }).ToArray();
+		string shown = Play(Then(Then(ToTheBattle, sorties), "wait 40", "until クリアタイムボーナス", "tap okButton", "wait 3",
+			"tap tapToNext", "wait 2", "tap tapToNext", "wait 3",
+			"tap m_Register_Accept", "wait 10"));
+		string[] screens = shown.Split("---- screen ----");
+		Assert.Contains(screens, s => s.Contains("平原の入口をクリアしました！") && s.Contains("[tapToNext]") && s.Contains("レベル:1\n  経験値:50"));
+		Assert.Contains(screens, s => s.Contains("今回協力してくれたユーザー") && s.Contains("[m_Register_Accept]") && s.Contains("フレンドポイント [0066FF]10[-]を獲得しました！"));
+		Assert.True(shown.IndexOf("Load scene City_RS", shown.IndexOf("Load scene BattleBase")) > 0, shown);
+		Assert.Contains("[BattleButton]", LastScreen(shown));
+		Assert.DoesNotContain("no button", shown);
+		Assert.DoesNotContain("Exception", shown);
+
+		UnityEngine.MonoBehaviour bob = WebApiTests.Start(srv.BaseUrl);   // the helper has Alice's request
+		UnityEngine.Application.persistentDataPath = Path.Combine(dir, "helper");
+		UnityEngine.PlayerPrefs.Reload();
+		RS.User.Login(bob);
+		WebApiTests.Wait(RS.User.isDone);
+		RS.SelvaTec.WebAPI.getFriendList(bob);
+		WebApiTests.Wait(RS.SelvaTec.WebAPI.isDone);
+		Assert.Single(RS.SelvaTec.WebAPI.getResponseKeyList("requestList"));
+	}
+
 	// A battle lost by its time limit (here shortened to 5 s, in this process's host) offers a continue for jewels: with too few the game's
 	// alert says so and its OK brings the continue window back, whose give up ends the battle (endBattle lost) and goes back to the town
 	[Fact]

@@ -777,10 +777,19 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             }
             // 獲得したゴールドと経験値を反映する
             BattleResult battleResult = Battle.getEndBattleResult();
+            SwipeBattle.BattleEndResult endResult = new SwipeBattle.BattleEndResult { gold = battleResult.gold, exp = battleResult.fameExp, rank = battleResult.rank, friendPt = battleResult.friendPt };
             SharePlayerDB.instance.GetPlayerData().SetGold(battleResult.goldTotal);
             for (int i = 0; i < battleResult.troopsListCnt; i++)
-                SetTroopsExp(battleResult.troopsList(i).uTroopsIdx, battleResult.troopsList(i).expTotal, battleResult.troopsList(i).lvl);
-            callback(new SwipeBattle.BattleEndResult(), SERVER_BATTLE_CODE.OK, result);
+            {
+                // リザルトに出す部隊の結果 (レベルアップしたら前のレベルつき)
+                BattleTroopsResultListItem item = battleResult.troopsList(i);
+                TroopsData data = ShareTroopsDB.inst.GetTroopsDataByUid(GetRefIndex(item.uTroopsIdx, uIdxType.TROOPS));
+                if (data != null)
+                    endResult.troops[data.Uid] = new ShareBattleResult.TroopsResult { troopsLevelUpResult = item.lvl, troopsExp = item.exp,
+                        levelUpTroopsInfo = item.lvl > data.Level ? new ShareBattleResult.LevelUpTroopsInfo { oldLv = data.Level, oldSLv = data.SkillLevel } : null };
+                SetTroopsExp(item.uTroopsIdx, item.expTotal, item.lvl);
+            }
+            callback(endResult, SERVER_BATTLE_CODE.OK, result);
         }));
     }
 

@@ -231,12 +231,24 @@ public partial class SwipeBattle : MonoBehaviour
 			break;
 
 		case GameStat.Escape:
-		case GameStat.QuestClear:
 			if (isServerResponded)
 			{
 				StartCoroutine(ReturnToCity(WAIT_SECOND_SHORT));
 				GameSet(GameStat.End);
 			}
+			break;
+
+		case GameStat.QuestClear:
+			if (isServerResponded)
+			{
+				ShowBattleResult(BattleRetBattle);
+				GameSet(GameStat.End);
+			}
+			break;
+
+		case GameStat.FriendPoint:
+			ShowFriendPoint();
+			GameSet(GameStat.End);
 			break;
 		}
 	}

@@ -365,6 +365,15 @@ public partial class SwipeBattle : MonoBehaviour
 	/// </summary>
 	public class BattleEndResult
 	{
+		public int gold;		// 獲得ゴールド
+
+		public int exp;			// 獲得した国家の経験値
+
+		public int rank;		// 国家ランク
+
+		public int friendPt;	// 獲得フレンドポイント
+
+		public Dictionary<int, ShareBattleResult.TroopsResult> troops = new Dictionary<int, ShareBattleResult.TroopsResult>();	// 部隊のUIDごとの経験値とレベル
 	}
 
 	/// <summary>
