@@ -70,14 +70,29 @@ public partial class StartTests
 		Assert.Contains("[BattleButton]", host.Screen());
 	}
 
+	// A lost battle continued for the fairy's jewels: the time limit and the king's life start again and the battle goes on
+	[Fact]
+	public void ALostBattleContinuesForJewels()
+	{
+		GameHost host = LostBattle("tap E_TM_Fairy01", "wait 2", "tap btn_alertCross", "wait 1");
+		SwipeBattle battle = UnityEngine.Object.FindObjectOfType<SwipeBattle>();
+		Assert.True(host.Tap("continueButton"));
+		host.Wait(3f);
+		Assert.Equal(SwipeBattle.GameStat.Battle, battle.GetGameStat());
+		Assert.InRange(battle.GUI_Battle.battleTimeLimit, 2f, 4.9f);   // the 5 s again, running since the fade (1 s)
+		Assert.Equal(90, SharePlayerDB.instance.GetPlayerData().jewel);
+		Assert.DoesNotContain("[continueButton]", host.Screen());
+	}
+
 	// From the town's sortie into the battle in this process's host, its time limit shortened to 5 s, one unit sent behind the king
 	// and the time run out
-	GameHost LostBattle()
+	GameHost LostBattle(params string[] inTheTown)
 	{
 		SetUpTwoParties();
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", srv.BaseUrl);
 		GameHost host = new GameHost(dir);
-		foreach (string command in ToTheBattle)
+		int battleButton = Array.IndexOf(ToTheBattle, "tap BattleButton");
+		foreach (string command in ToTheBattle.Take(battleButton).Concat(inTheTown).Concat(ToTheBattle.Skip(battleButton)))
 		{
 			string[] c = command.Split(' ', 2);
 			if (c[0] == "tap") host.Tap(c[1]);
