@@ -51,6 +51,34 @@ public partial class StartTests
 		Assert.Single(RS.SelvaTec.WebAPI.getResponseKeyList("requestList"));
 	}
 
+	// A helper who is a friend already (the friend list seen in the town) isn't offered for registration: its window only thanks the friend
+	[Fact]
+	public void AHelperWhoIsAFriendIsNotOfferedForRegistration()
+	{
+		SetUpTwoParties();
+		UnityEngine.MonoBehaviour mb = WebApiTests.Start(srv.BaseUrl);
+		foreach (string device in new[] { "persistent", "helper" })   // Alice applies, Bob (the helper) accepts
+		{
+			UnityEngine.Application.persistentDataPath = Path.Combine(dir, device);
+			UnityEngine.PlayerPrefs.Reload();
+			RS.User.Login(mb);
+			WebApiTests.Wait(RS.User.isDone);
+			if (device == "persistent") RS.SelvaTec.WebAPI.applyFriend(mb, 100001);
+			else RS.SelvaTec.WebAPI.acceptFriend(mb, 100002);
+			WebApiTests.Wait(RS.SelvaTec.WebAPI.isDone);
+		}
+		int battleButton = Array.IndexOf(ToTheBattle, "tap BattleButton");
+		string[] sorties = Enumerable.Range(0, 12).SelectMany(i => new[] { "tap unit" + i % 6, "touch " + (240 + 40 * (i % 4)) + " 700", "wait 4" }).ToArray();
+		string shown = Play(Then(ToTheBattle.Take(battleButton).Concat(new[] { "tap Friend", "wait 3", "tap back", "wait 2" }).Concat(ToTheBattle.Skip(battleButton)).ToArray(),
+			Then(sorties, "wait 40", "until クリアタイムボーナス", "tap okButton", "wait 3", "tap tapToNext", "wait 2", "tap tapToNext", "wait 3", "tap m_Non_Register", "wait 10")));
+		string[] screens = shown.Split("---- screen ----");
+		Assert.Contains(screens, s => s.Contains("今回協力してくれたフレンド") && s.Contains("[m_Non_Register]"));
+		Assert.DoesNotContain("[m_Register_Accept]", shown);
+		Assert.Contains("[BattleButton]", LastScreen(shown));
+		Assert.DoesNotContain("no button", shown);
+		Assert.DoesNotContain("Exception", shown);
+	}
+
 	// A battle lost by its time limit (here shortened to 5 s, in this process's host) offers a continue for jewels: with too few the game's
 	// alert says so and its OK brings the continue window back, whose give up ends the battle (endBattle lost) and goes back to the town
 	[Fact]
