@@ -23,6 +23,62 @@ public partial class StartTests
 		Assert.DoesNotContain("Exception", shown);
 	}
 
+	// Job 29: a won battle's result shows the experience and levels of the party's troops, the kingdom's rank and the gold got, then
+	// the helper, not a friend yet, is offered for friend registration, which applies to it, and the game goes back to the town
+	[Fact]
+	public void AWonBattleShowsItsResultAndOffersTheHelperForFriendRegistration()
+	{
+		SetUpTwoParties();
+		string[] sorties = Enumerable.Range(0, 12).SelectMany(i => new[] { "tap unit" + i % 6, "touch " + (240 + 40 * (i % 4)) + " 700", "wait 4" }).ToArray();
+		string shown = Play(Then(Then(ToTheBattle, sorties), "wait 40", "until クリアタイムボーナス", "tap okButton", "wait 3",
+			"tap tapToNext", "wait 2", "tap tapToNext", "wait 3",
+			"tap m_Register_Accept", "wait 10"));
+		string[] screens = shown.Split("---- screen ----");
+		Assert.Contains(screens, s => s.Contains("平原の入口をクリアしました！") && s.Contains("[tapToNext]") && s.Contains("レベル:1\n  経験値:50"));
+		Assert.Contains(screens, s => s.Contains("今回協力してくれたユーザー") && s.Contains("[m_Register_Accept]") && s.Contains("フレンドポイント [0066FF]10[-]を獲得しました！"));
+		Assert.True(shown.IndexOf("Load scene City_RS", shown.IndexOf("Load scene BattleBase")) > 0, shown);
+		Assert.Contains("[BattleButton]", LastScreen(shown));
+		Assert.DoesNotContain("no button", shown);
+		Assert.DoesNotContain("Exception", shown);
+
+		UnityEngine.MonoBehaviour bob = WebApiTests.Start(srv.BaseUrl);   // the helper has Alice's request
+		UnityEngine.Application.persistentDataPath = Path.Combine(dir, "helper");
+		UnityEngine.PlayerPrefs.Reload();
+		RS.User.Login(bob);
+		WebApiTests.Wait(RS.User.isDone);
+		RS.SelvaTec.WebAPI.getFriendList(bob);
+		WebApiTests.Wait(RS.SelvaTec.WebAPI.isDone);
+		Assert.Single(RS.SelvaTec.WebAPI.getResponseKeyList("requestList"));
+	}
+
+	// A helper who is a friend already (the friend list seen in the town) isn't offered for registration: its window only thanks the friend
+	[Fact]
+	public void AHelperWhoIsAFriendIsNotOfferedForRegistration()
+	{
+		SetUpTwoParties();
+		UnityEngine.MonoBehaviour mb = WebApiTests.Start(srv.BaseUrl);
+		foreach (string device in new[] { "persistent", "helper" })   // Alice applies, Bob (the helper) accepts
+		{
+			UnityEngine.Application.persistentDataPath = Path.Combine(dir, device);
+			UnityEngine.PlayerPrefs.Reload();
+			RS.User.Login(mb);
+			WebApiTests.Wait(RS.User.isDone);
+			if (device == "persistent") RS.SelvaTec.WebAPI.applyFriend(mb, 100001);
+			else RS.SelvaTec.WebAPI.acceptFriend(mb, 100002);
+			WebApiTests.Wait(RS.SelvaTec.WebAPI.isDone);
+		}
+		int battleButton = Array.IndexOf(ToTheBattle, "tap BattleButton");
+		string[] sorties = Enumerable.Range(0, 12).SelectMany(i => new[] { "tap unit" + i % 6, "touch " + (240 + 40 * (i % 4)) + " 700", "wait 4" }).ToArray();
+		string shown = Play(Then(ToTheBattle.Take(battleButton).Concat(new[] { "tap Friend", "wait 3", "tap back", "wait 2" }).Concat(ToTheBattle.Skip(battleButton)).ToArray(),
+			Then(sorties, "wait 40", "until クリアタイムボーナス", "tap okButton", "wait 3", "tap tapToNext", "wait 2", "tap tapToNext", "wait 3", "tap m_Non_Register", "wait 10")));
+		string[] screens = shown.Split("---- screen ----");
+		Assert.Contains(screens, s => s.Contains("今回協力してくれたフレンド") && s.Contains("[m_Non_Register]"));
+		Assert.DoesNotContain("[m_Register_Accept]", shown);
+		Assert.Contains("[BattleButton]", LastScreen(shown));
+		Assert.DoesNotContain("no button", shown);
+		Assert.DoesNotContain("Exception", shown);
+	}
+
 	// A battle lost by its time limit (here shortened to 5 s, in this process's host) offers a continue for jewels: with too few the game's
 	// alert says so and its OK brings the continue window back, whose give up ends the battle (endBattle lost) and goes back to the town
 	[Fact]
@@ -42,14 +98,29 @@ public partial class StartTests
 		Assert.Contains("[BattleButton]", host.Screen());
 	}
 
+	// A lost battle continued for the fairy's jewels: the time limit and the king's life start again and the battle goes on
+	[Fact]
+	public void ALostBattleContinuesForJewels()
+	{
+		GameHost host = LostBattle("tap E_TM_Fairy01", "wait 2", "tap btn_alertCross", "wait 1");
+		SwipeBattle battle = UnityEngine.Object.FindObjectOfType<SwipeBattle>();
+		Assert.True(host.Tap("continueButton"));
+		host.Wait(3f);
+		Assert.Equal(SwipeBattle.GameStat.Battle, battle.GetGameStat());
+		Assert.InRange(battle.GUI_Battle.battleTimeLimit, 2f, 4.9f);   // the 5 s again, running since the fade (1 s)
+		Assert.Equal(90, SharePlayerDB.instance.GetPlayerData().jewel);
+		Assert.DoesNotContain("[continueButton]", host.Screen());
+	}
+
 	// From the town's sortie into the battle in this process's host, its time limit shortened to 5 s, one unit sent behind the king
 	// and the time run out
-	GameHost LostBattle()
+	GameHost LostBattle(params string[] inTheTown)
 	{
 		SetUpTwoParties();
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", srv.BaseUrl);
 		GameHost host = new GameHost(dir);
-		foreach (string command in ToTheBattle)
+		int battleButton = Array.IndexOf(ToTheBattle, "tap BattleButton");
+		foreach (string command in ToTheBattle.Take(battleButton).Concat(inTheTown).Concat(ToTheBattle.Skip(battleButton)))
 		{
 			string[] c = command.Split(' ', 2);
 			if (c[0] == "tap") host.Tap(c[1]);
