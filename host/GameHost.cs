@@ -30,6 +30,7 @@ public class GameHost
 		["Sound/SoundPlayerPrefabTitle"] = new[] { "SoundPlayer", "SoundPlayer" },
 		["Sound/SoundPlayerPrefab"] = new[] { "SoundPlayer", "SoundPlayer" },
 		["Tutorial/GUI_Tutorial_Prefab"] = new[] { "Untagged", "GUI_Tutorial_Properties" },
+		["Models/3D/1001_Dragon"] = new[] { "Untagged", "SwipeBossDragon" },   // the boss the battle data names
 	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[]>("Models/2D/" + npc, new[] { "Untagged", "SprAnimControlTown", "NpcControl" })))
 	.Concat(UnitModels.Select(m => new KeyValuePair<string, string[]>(m, new[] { "Untagged", "SprAnimControl" })))
 	.ToDictionary(p => p.Key, p => p.Value);
@@ -91,7 +92,7 @@ public class GameHost
 			.Concat(new[] { new[] { "GUI_Town/factorySubMenu/GUI_TownB_PlantMenu/Dismantle", "UIButton" } })
 			.Concat(new[] { "material:GUI_TownB_ItemInfoViewS", "count:UILabel" }.Select(c => c.Split(':'))   // a row of the plant's result: the material, its count
 				.Select(c => new[] { PlantResult + "templates/_widget/" + c[0], c[1] })).Concat(TroopsChildren).Concat(ShopChildren).Concat(QuestChildren).ToArray(),
-		["BattleBase"] = new[] { new[] { "Wave/soldiers", "SwipeSpawnPoint" }, new[] { "Wave/archers", "SwipeSpawnPoint" } }
+		["BattleBase"] = new[] { new[] { "Wave/soldiers", "SwipeSpawnPoint" }, new[] { "Wave/archers", "SwipeSpawnPoint" }, new[] { "Wave/boss", "SwipeSpawnPoint" } }
 			.Concat(Enumerable.Range(1, 8).Select(i => new[] { "King/kingSpriteAnime/BoneSet/Pos0" + i + "/Hips/E_Lose_Pig01", "Transform" })).ToArray(),
 	}.Concat(UnitModels.Select(m => new KeyValuePair<string, string[][]>(m, new[] { "BoneSet/Pos01/Hips/HipsBillboard", "BoneSet/Pos02", "BoneSet/Pos03" }.Select(c => new[] { c, "Transform" }).ToArray())))
 	.ToDictionary(p => p.Key, p => p.Value);
@@ -134,6 +135,7 @@ public class GameHost
 		["Title"] = new[] { new[] { "StayProc", "RexStayProc", "m_loadProgress" } },
 		["BattleBase"] = new[] { "Knight", "Archer", "Cavalry", "Tank", "HeavyTank", "Bomber", "Wizard", "Gunner" }.Select(u => new[] { "SwipeBattle", "SwipeBattle", "Debug" + u + "Pref" })
 			.Append(new[] { "King", "SwipeKing", "TargetScript" }).ToArray(),   // the debug models; the king's target, found in the battle
+		["Models/3D/1001_Dragon"] = new[] { new[] { "", "SwipeBossDragon", "TargetScript" } },   // the boss's target
 	};
 
 	/// <summary>Where each scene nests objects under others (paths from a root): child, then its parent.</summary>
@@ -375,7 +377,9 @@ public class GameHost
 		new[] { "Wave/soldiers", "Transform", "localPosition", "{\"x\":0,\"y\":0,\"z\":-40}" }, new[] { "Wave/archers", "Transform", "localPosition", "{\"x\":5,\"y\":0,\"z\":-45}" },
 		new[] { "King", "SwipeKing", "MaxVitality", "1000" },
 		new[] { "Wave/soldiers", "SwipeSpawnPoint", "SpawnParameters", "[{\"SpawnTiming\":1,\"ParameterNo\":101,\"Level\":1,\"SpawnInterval\":1,\"SpawnCount\":3},{\"SpawnTiming\":2,\"ParameterNo\":101,\"Level\":1,\"SpawnInterval\":1,\"SpawnCount\":2}]" },
-		new[] { "Wave/archers", "SwipeSpawnPoint", "SpawnParameters", "[{\"SpawnTiming\":2,\"ParameterNo\":102,\"Level\":1,\"SpawnInterval\":1,\"SpawnCount\":2}]" } }
+		new[] { "Wave/archers", "SwipeSpawnPoint", "SpawnParameters", "[{\"SpawnTiming\":2,\"ParameterNo\":102,\"Level\":1,\"SpawnInterval\":1,\"SpawnCount\":2}]" },
+		new[] { "Wave/boss", "SwipeSpawnPoint", "SpawnParameters", "[{\"SpawnTiming\":2,\"UnitType\":1,\"ParameterNo\":101,\"Level\":1,\"SpawnCount\":1}]" },   // the boss in the second wave
+		new[] { "Wave/boss", "Transform", "localPosition", "{\"x\":-5,\"y\":0,\"z\":-45}" } }
 		.Concat(Enumerable.Range(0, 6).SelectMany(i => new[] { new[] { Hud + "slot" + i, "GUI_BattleB_UnitSlot", "m_unitSlotIndex", i.ToString() },
 			new[] { Hud + "slot" + i + "/unit" + i, "UIToggle", "group", "1" }, new[] { Hud + "slot" + i + "/m_tweenScale", "TweenScale", "_enabled", "false" } }))   // the skill's tween waits for the skill
 		.Concat(Sprite("King", King, "Models/2D/NpcSpriteInfo")).Concat(Sprite("King/kingSpriteAnime", King, "Models/2D/NpcSpriteInfo")).ToArray();
@@ -539,6 +543,14 @@ public class GameHost
 		if (!Prefabs.TryGetValue(path, out string[] content)) return;
 		prefab.tag = content[0];
 		foreach (string script in content.Skip(1)) prefab.GetComponent(FindScript(script));
+		if (Empty.TryGetValue(path, out string[][] empty))
+			foreach (string[] e in empty)
+			{
+				Component c = prefab.GetComponent(FindScript(e[1]));
+				System.Reflection.FieldInfo f = c.GetType().GetField(e[2]);
+				UnityEngine.Object.DestroyImmediate(((Component)f.GetValue(c)).gameObject);
+				f.SetValue(c, null);
+			}
 		if (Children.TryGetValue(path, out string[][] children))
 			foreach (string[] c in children)
 				foreach (string script in c.Skip(1)) Holding(Held(prefab.transform, c[0]), FindScript(script));

@@ -808,7 +808,7 @@ public class GUI_BattleB_Properties : SingletonMonoBehaviour<GUI_BattleB_Propert
             _sortieUnit = value;
 			
 			_prefabSetting.sortieUnitImage.spriteName = unitSlots[value].unitImage.spriteName;
-            unitSlots[value].isVisibleEffect = true;
+            unitSlots[value].isUIButtonActive = true;
 
             EventDelegate.Execute(eventAfterChangedParty);
         }

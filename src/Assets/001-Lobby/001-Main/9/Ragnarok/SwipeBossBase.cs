@@ -98,7 +98,7 @@ public class SwipeBossBase : SwipeCharBase
         if (bossParam == null) return;
 
         ElementType = bossParam.ElementType;
-        MaxVitality = bossParam.MaxVitality;
+        InitVitality(bossParam.MaxVitality);
         AttackRadius = bossParam.AttackRadius;
         UnitRadius = bossParam.UnitRadius;
         MoveSpeedPenalty = bossParam.MoveSpeedPenalty;
@@ -107,6 +107,46 @@ public class SwipeBossBase : SwipeCharBase
         actionIndex = 0;
         actionTimer = 0f;
         attackStat = EAttackStat.None;
+    }
+
+    protected override void ChildAwake()
+    {
+        base.ChildAwake();
+        UnitType = UNIT_TYPE.DRAGON;
+    }
+
+    protected override void StartAfter()
+    {
+        CharStart();
+    }
+
+    private void Update()
+    {
+        if (!IsDead())
+        {
+            CharUpdate();
+        }
+    }
+
+    /// <summary>
+    /// ダメージを受ける. 倒れたらウェーブと勝敗を判定し、ドロップを出す
+    /// </summary>
+    public override float AddDamage(UnitBase.DamageData data)
+    {
+        bool isDead = IsDead();
+        float rest = base.AddDamage(data);
+        if (!isDead && IsDead())
+        {
+            psbSwipeBattle.CheckRemoveAllTarget(this);
+            WaveManager wm = psbSwipeBattle.GetEnableWaveManager();
+            if (wm)
+            {
+                wm.DestructionEndCheck();
+            }
+            psbSwipeBattle.BattleEndCheck();
+            psbSwipeBattle.ShowDropItem(ItemData, baseTransform.position, this);
+        }
+        return rest;
     }
 
     /// <summary>

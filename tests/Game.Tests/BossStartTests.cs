@@ -1,0 +1,63 @@
+using System.Linq;
+using Xunit;
+
+public partial class StartTests
+{
+	// The game in this process's host, from the town's world map into the battle of the second quest's first stage
+	GameHost IntoTheBattle()
+	{
+		SetUpTwoParties();
+		System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", srv.BaseUrl);
+		GameHost host = new GameHost(dir);
+		foreach (string command in ToTheBattle)
+		{
+			string[] c = command.Split(' ', 2);
+			if (c[0] == "tap") host.Tap(c[1]);
+			else if (c[0] == "wait") host.Wait(float.Parse(c[1], System.Globalization.CultureInfo.InvariantCulture));
+			else for (int i = 0; i < 60 && !host.Screen().Contains(c[1]); i++) host.Wait(1f);
+		}
+		return host;
+	}
+
+	// Job 27, the boss: the first wave brings no boss, the second the boss of the boss data (its full life, carrying the server's drop of
+	// that wave); the units the touches send beat it, and its fall ends the last wave and wins the battle
+	[Fact]
+	public void TheSecondWaveBringsTheBossWhoseFallWinsTheBattle()
+	{
+		GameHost host = IntoTheBattle();
+		SwipeBattle battle = UnityEngine.Object.FindObjectOfType<SwipeBattle>();
+		Assert.Empty(battle.GetUnitList(unit => unit.IsBoss()));
+		UnitBase boss = null;
+		for (int i = 0; i < 40 && battle.GetGameStat() == SwipeBattle.GameStat.Battle; i++)
+		{
+			host.Tap("unit" + i % 6);
+			host.Touch(240 + 40 * (i % 4), 700, 2);
+			host.Wait(2f);
+			if (boss == null && (boss = battle.GetUnitList(unit => unit.IsBoss()).FirstOrDefault()) != null)
+			{
+				Assert.Equal(300f, boss.GetMaxVitality());
+				Assert.NotNull(boss.ItemData);
+			}
+		}
+		Assert.NotNull(boss);
+		Assert.True(boss.IsDead());
+		Assert.Contains(battle.GetGameStat(), new[] { SwipeBattle.GameStat.WinSeq, SwipeBattle.GameStat.Win });
+	}
+
+	// A slot's skill button fires only when its special attack is ready: a chosen sub troop's (which has none to fire) and the
+	// leader's before its combos fill it are ignored, the battle going on
+	[Fact]
+	public void ASkillButtonWithoutAReadySpecialAttackIsIgnored()
+	{
+		GameHost host = IntoTheBattle();
+		SwipeBattle battle = UnityEngine.Object.FindObjectOfType<SwipeBattle>();
+		host.Tap("unit1");
+		host.Tap("skill1");
+		host.Tap("skill0");
+		host.Wait(1f);
+		Assert.Equal(1, battle.GUI_Battle.sortieUnit);
+		Assert.True(battle.GUI_Battle.unitSlots[1].isUIButtonActive);
+		Assert.False(battle.GUI_Battle.unitSlots[1].isVisibleEffect);
+		Assert.Equal(SwipeBattle.GameStat.Battle, battle.GetGameStat());
+	}
+}
