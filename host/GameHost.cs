@@ -62,9 +62,12 @@ public class GameHost
 			.Concat(new[] { "_searchParent/searchButton:OnClickSearchButton", "copyButton:OnClickCopyButton", "_allDelete:OnClickAllDeleteButton" }.Select(b => b.Split(':'))
 				.Select(b => new[] { "GUI_Town/mainContentController/_friend/" + b[0], b[1], "GUI_Town/mainContentController/_friend" }))
 			.Concat(new[] { "mButton:OnClickCancelButton", "rButton:OnClickAcceptButton" }.Select(b => b.Split(':'))
-				.Select(b => new[] { "GUI_Town/alertWindowEx/alert_FriendChara/" + b[0], b[1], "GUI_Town/alertWindowEx/alert_FriendChara" })).Concat(GachaButtons).Concat(QuestButtons).ToArray(),
+				.Select(b => new[] { "GUI_Town/alertWindowEx/alert_FriendChara/" + b[0], b[1], "GUI_Town/alertWindowEx/alert_FriendChara" })).Concat(GachaButtons).Concat(QuestButtons).Append(new[] { Contents + "_versus/searchButton", "OnClickSearchButton", Contents + "_versus" }).ToArray(),
 		["BattleBase"] = Enumerable.Range(0, 6).Select(i => new[] { Hud + "slot" + i + "/skill" + i, "OnClickSkillButton", Hud + "slot" + i })
-			.Append(new[] { Hud + "alertWindow/okButton", "OnClickOKButton", Hud + "alertWindow" }).ToArray(),
+			.Append(new[] { Hud + "alertWindow/okButton", "OnClickOKButton", Hud + "alertWindow" })
+			.Concat(new[] { "searchButtons/m_goNextSearchButton:OnClickNextSearchButton", "searchButtons/m_goBattleCancelButton:OnClickBattleCancelButton",   // versus: next
+				"nextSearchWindow/searchAccept:OnClickAcceptButton", "escapePvPWindow/escapeAccept:OnClickAcceptButton" }.Select(b => b.Split(':'))      // search, escape
+				.Select(b => new[] { Hud + b[0], b[1], Hud + b[0].Split('/')[0] })).ToArray(),
 	};
 
 	static IEnumerable<string> TownButtons(string under, params string[] names) => names.Select(n => "GUI_Town/" + under + "/" + n);
@@ -356,8 +359,12 @@ public class GameHost
 	/// <summary>The event lists a scene's scripts fill in their inspector: the object, its script, the list, then the object and method it calls.</summary>
 	public static readonly Dictionary<string, string[][]> Events = new Dictionary<string, string[][]>
 	{
+		["City_RS"] = new[] { new[] { "VsBattleStartButton", "OnClickVersusBattleStartConfirmButton" }, new[] { "PreviewButton", "OnClickPreviewButton" } }   // the versus hub's search
+			.Select(e => new[] { "GUI_Town", "GUI_TownB_Properties", e[0], "CityMain", e[1] }).ToArray(),                                              // and the defense preview
 		["BattleBase"] = new[] { new[] { "eventSkillCutIn", "OnCompleteSkillCutIn" }, new[] { "eventBattleResult", "OnCompleteWinLoseAnim" }, new[] { "eventPauseButton", "OnPauseButton" },
-			new[] { "OnClickCompareUnitButton", "OnClickSkillButton" }, new[] { "eventBattleStartAnimation", "OnCompleteBattleStart" } }
+			new[] { "OnClickCompareUnitButton", "OnClickSkillButton" }, new[] { "eventBattleStartAnimation", "OnCompleteBattleStart" },
+			new[] { "OnClickNextSearchButton", "OnClickNextSearchButton" }, new[] { "eventTactisIconC", "OnClickAcceptNextSearchButton" },
+			new[] { "OnClickMenuBackButton", "OnClickBattleCancelButton" }, new[] { "eventEscapePvP", "OnClickAcceptEscapePvP" } }
 			.Select(e => new[] { "SwipeBattle/GUI_Battle", "GUI_BattleB_Properties", e[0], "SwipeBattle", e[1] })
 			.Concat(Enumerable.Range(0, 6).Select(i => new[] { Hud + "slot" + i + "/unit" + i, "UIToggle", "onChange", Hud + "slot" + i, "OnValueChange" }))
 			.Concat(new[] { 0, 5 }.Select(i => new[] { Hud + "slot" + i + "/m_tweenScale", "TweenScale", "onFinished", Hud + "slot" + i, "OnCompleteSkillUsingEffect" })).ToArray(),
@@ -396,7 +403,7 @@ public class GameHost
 	// the units' models the battle data names (a soldier's model of its general's element): a blank one-frame sprite for the motions the
 	// code plays, its members under its BoneSet, the first with its animation and billboard
 	static IEnumerable<string> UnitModels => new[] { "0000_Knight", "0100_Archer", "0200_Cavalry", "0300_Gunner", "0400_Wizard", "0000_Bomber", "0200_HeavyTank",
-		"0101_Knight", "0201_Archer" }.Select(m => "Models/2D/" + m);
+		"0101_Knight", "0201_Archer", "0001_Knight", "0101_Archer" }.Select(m => "Models/2D/" + m);
 
 	static string[][] Sprite(string path, string motions, string info) => new[] { new[] { path, "SprAnimControl", "motionNameTable", motions },
 		new[] { path, "SprAnimControl", "motionTotalTime", string.Join(",", motions.Split(',').Select(m => "1")) }, new[] { path, "SprAnimControl", "spriteInfo", info } };

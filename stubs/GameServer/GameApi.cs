@@ -245,6 +245,14 @@ namespace GameServer
 				case "startBattle":
 				case "endBattle":
 				case "setDefenseParty":
+				case "matchPvpPlayer":
+				case "matchPvpPlayerNext":
+				case "endPvpBattle":
+				case "getPvpHist":
+				case "setPvpStatus":
+				case "getPvpRanking":
+				case "getPvpRankingDetail":
+				case "buyStrategy":
 					break;
 				default:
 					return Answer(ERR_SYSTEM);
@@ -373,6 +381,13 @@ namespace GameServer
 				case "endBattle":
 					return EndBattle(account, p);
 				case "setDefenseParty":
+				case "matchPvpPlayer":
+				case "matchPvpPlayerNext":
+				case "endPvpBattle":
+				case "getPvpHist":
+				case "setPvpStatus":
+				case "getPvpRanking":
+				case "getPvpRankingDetail":
 					return PvpCall(account, name, p);
 				default:
 					return ChkGeneric(account, p);
@@ -786,7 +801,7 @@ namespace GameServer
 			case "jewel":
 				return Obj("castle_jewel", account.Jewel);
 			case "pvp":
-				return Obj("lastRankingURL", string.Empty, "defenseNewCnt", 0, "isTutorialDone", 0);
+				return PvpSection(account);
 			case "friend":
 				return Obj();
 			case "msg":

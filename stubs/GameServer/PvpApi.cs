@@ -1,5 +1,6 @@
 // Stand-in for the game's server: versus play. The account's defense lines (setDefenseParty) are what another account fights:
-// the matching picks another account of the store that set its lines, the battle's end pays and writes both sides' history.
+// matchPvpPlayer(Next) picks another account of the store that set its lines, endPvpBattle pays the attacker and writes both sides'
+// history (getPvpHist; setPvpStatus marks a side's as seen), whose ranking points make the ranking (getPvpRanking, getPvpRankingDetail).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,11 +12,24 @@ namespace GameServer
 	{
 		// the defense lines, each {type (0: troops, 1: a guardian), uIdx1 ... uIdx5}
 		public List<long[]> DefenseParty = new List<long[]>();
+		// the opponent of each battle matched (pvpId -> public ID), the ranking points, and the history of each side (PVP_TYPE 0: defense, 1: attack)
+		public Dictionary<long, int> PvpMatches = new Dictionary<long, int>();
+		public int RankingPt;
+		public List<Dictionary<string, object>>[] PvpHist = { new List<Dictionary<string, object>>(), new List<Dictionary<string, object>>() };
 	}
 
 	public partial class GameApi
 	{
-		private const int LINE_TROOPS = 0, LINE_GUARDIAN = 1;
+		private const int LINE_TROOPS = 0, LINE_GUARDIAN = 1, PVP_DEFENSE = 0, PVP_ATTACK = 1;
+		// SERVER_BATTLE_CODE.MATCH_PVP_NONE; the battle's time, as the client's own default (SwipeBattle.TimeLimit)
+		private const int ERR_MATCH_PVP_NONE = 170101, PVP_LIMIT_TIME = 180;
+		// a broken line pays PVP_GOLD_PER_LINE gold for each of the defense's levels and each troop sent PVP_EXP_PER_LINE experience;
+		// a win brings PVP_WIN_PT ranking points, which the defender loses; the store keeps no castle rank, every town is at NATION_RANK
+		private const int PVP_GOLD_PER_LINE = 100, PVP_EXP_PER_LINE = 50, PVP_WIN_PT = 10, NATION_RANK = 1;
+		// the ranking of the season under way, and its one type and filter (the whole country)
+		private const int RANKING_ID = 1, RANKING_TYPE = 1, RANKING_FILTER = 1;
+
+		private long nextPvpId = 1;
 
 		private Dictionary<string, object> PvpCall(Account account, string name, Dictionary<string, JsonElement> p)
 		{
@@ -23,9 +37,37 @@ namespace GameServer
 			{
 			case "setDefenseParty":
 				return SetDefenseParty(account, p);
+			case "matchPvpPlayer":
+				return MatchPvpPlayer(account, null);
+			case "matchPvpPlayerNext":
+				int last;
+				return MatchPvpPlayer(account, account.PvpMatches.TryGetValue(Num(p, "pvpId") ?? 0, out last) ? last : (int?)null);
+			case "endPvpBattle":
+				return EndPvpBattle(account, p);
+			case "getPvpHist":
+				return Answer(0, "offenseHistListCnt", account.PvpHist[PVP_ATTACK].Count, "offenseHistList", account.PvpHist[PVP_ATTACK],
+					"defenseHistListCnt", account.PvpHist[PVP_DEFENSE].Count, "defenseHistList", account.PvpHist[PVP_DEFENSE]);
+			case "setPvpStatus":
+				long type = Num(p, "pvpType") ?? -1;
+				if (type != PVP_DEFENSE && type != PVP_ATTACK)
+				{
+					return Answer(ERR_VALIDATION);
+				}
+				account.PvpHist[type].ForEach(h => h["isNew"] = 0);
+				return Answer(0);
+			case "getPvpRanking":
+				return GetPvpRanking(account);
+			case "getPvpRankingDetail":
+				return GetPvpRankingDetail(account, p);
 			default:
 				return Answer(ERR_SYSTEM);
 			}
+		}
+
+		// chkGeneric's pvp section: the defenses not yet seen
+		private static Dictionary<string, object> PvpSection(Account account)
+		{
+			return Obj("lastRankingURL", string.Empty, "defenseNewCnt", account.PvpHist[PVP_DEFENSE].Count(h => (int)h["isNew"] != 0), "isTutorialDone", 0);
 		}
 
 		// the lines are kept when each names the account's own troops (or guardian); the answer is the defense's level
@@ -44,6 +86,134 @@ namespace GameServer
 			}
 			account.DefenseParty = lines;
 			return Answer(0, "lvl", account.Facilities["defense"].Lvl);
+		}
+
+		// an account's defense line as the battle and the history read it: its troops' numbers, levels and weapons, its type 2 for troops
+		private static Dictionary<string, object> WaveItem(Account owner, long[] line)
+		{
+			Dictionary<string, object> wave = Obj("type", line[0] == LINE_GUARDIAN ? LINE_GUARDIAN : 2);
+			for (int i = 1; i <= 5; i++)
+			{
+				Troop troop = line[0] == LINE_GUARDIAN ? null : owner.Troops.Find(t => t.UIdx == line[i]);
+				foreach (var (key, value) in new[] { ("troopsNo", troop?.No ?? 0), ("troopsLvl", troop?.Lvl ?? 0), ("weaponNo", troop?.WeaponNo ?? 0),
+					("spAttackLvl", 0), ("troopsLimitBreakCnt", 0) })
+				{
+					wave[key + i] = value;
+				}
+			}
+			return wave;
+		}
+
+		// the first account after the last opponent (by public ID, round) that set lines holding a troop or a guardian; 170101 when none
+		private Dictionary<string, object> MatchPvpPlayer(Account account, int? last)
+		{
+			List<Account> defenders = byUuid.Values.Where(a => a != account && a.DefenseParty.Any(l => l.Skip(1).Any(u => u != 0))).OrderBy(a => a.PublicUserId).ToList();
+			if (defenders.Count == 0)
+			{
+				return Answer(ERR_MATCH_PVP_NONE);
+			}
+			Account enemy = defenders.FirstOrDefault(a => last != null && a.PublicUserId > last) ?? defenders[0];
+			long pvpId = nextPvpId++;
+			account.PvpMatches[pvpId] = enemy.PublicUserId;
+			long[] guardianLine = enemy.DefenseParty.Find(l => l[0] == LINE_GUARDIAN);
+			Guardian guardian = guardianLine == null ? null : enemy.Guardians.Find(g => g.UIdx == guardianLine[1]);
+			List<object> waves = enemy.DefenseParty.Select(l => (object)WaveItem(enemy, l)).ToList();
+			return Answer(0, "pvpId", pvpId, "limitTime", PVP_LIMIT_TIME, "publicUserId", enemy.PublicUserId, "userName", enemy.UserName, "rank", NATION_RANK,
+				"lastPlayDate", new DateTimeOffset(enemy.LastLogin).ToUnixTimeSeconds(), "defenseLvl", enemy.Facilities["defense"].Lvl, "waveListCnt", waves.Count, "waveList", waves,
+				"guardianBossNo", guardian?.No ?? 0, "guardianAttack", guardian?.Attack ?? 0, "guardianHp", guardian?.Hp ?? 0, "guardianSpeed", guardian?.Speed ?? 0.0m,
+				"guardianSkillListCnt", 0, "guardianSkillList", new List<object>(), "vsMedal", 0, "ranking", 0, "rankingSelf", 0, "planProductListCnt", 0, "planProductList", new List<object>());
+		}
+
+		// the matched battle ends: each line broken pays gold and experience to the troops sent, a win moves ranking points, and both
+		// accounts' history gets the battle (the attacker's party, the lines and how each went)
+		private Dictionary<string, object> EndPvpBattle(Account account, Dictionary<string, JsonElement> p)
+		{
+			int enemyId;
+			Account enemy;
+			JsonElement sent;
+			if (!account.PvpMatches.TryGetValue(Num(p, "pvpId") ?? 0, out enemyId) || (enemy = ById(enemyId)) == null
+				|| !p.TryGetValue("troopsList", out sent) || sent.ValueKind != JsonValueKind.Array)
+			{
+				return Answer(ERR_VALIDATION);
+			}
+			long pvpId = Num(p, "pvpId").Value;
+			account.PvpMatches.Remove(pvpId);
+			bool win = (Num(p, "pvpResult") ?? 0) == 1;
+			int broken = (int)Math.Min(Num(p, "destructWallCnt") ?? 0, enemy.DefenseParty.Count);
+			account.Gold += broken * PVP_GOLD_PER_LINE * Math.Max(1, enemy.Facilities["defense"].Lvl);
+			List<Troop> troops = sent.EnumerateArray().Select(t => account.Troops.Find(a => a.UIdx == t.GetProperty("uTroopsIdx").GetInt64())).Where(t => t != null).Distinct().ToList();
+			List<object> troopsList = new List<object>();
+			foreach (Troop troop in troops)
+			{
+				int exp = account.TroopsExp.TryGetValue(troop.UIdx, out exp) ? exp : 0;
+				account.TroopsExp[troop.UIdx] = exp + broken * PVP_EXP_PER_LINE;
+				troop.Lvl = Math.Min(Int(TroopInfo(troop.No).Value, "m_paramInfo", "m_levelMax"), troop.Lvl + account.TroopsExp[troop.UIdx] / EXP_PER_LEVEL - exp / EXP_PER_LEVEL);
+				troopsList.Add(Obj("uTroopsIdx", troop.UIdx, "expTotal", account.TroopsExp[troop.UIdx], "lvl", troop.Lvl));
+			}
+			int pt = win ? PVP_WIN_PT : 0;
+			account.RankingPt += pt;
+			enemy.RankingPt = Math.Max(0, enemy.RankingPt - pt);
+			List<object> waves = enemy.DefenseParty.Select((l, i) => { Dictionary<string, object> w = WaveItem(enemy, l); w["waveResult"] = Flag(i < broken); return (object)w; }).ToList();
+			long date = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			foreach (var (owner, other, side) in new[] { (account, enemy, PVP_ATTACK), (enemy, account, PVP_DEFENSE) })
+			{
+				Dictionary<string, object> hist = Obj("pvpId", pvpId, "publicUserId", other.PublicUserId, "userName", other.UserName, "offPvpResult", Flag(win), "offPvpResultDetail", 0,
+					"offNationRank", NATION_RANK, "offRankingRank", 0, "defPvpResult", Flag(!win), "defPvpResultDetail", 0, "defNationRank", NATION_RANK, "defRankingRank", 0,
+					"rankingId", RANKING_ID, "isExecRankingId", 1, "rankingPt", side == PVP_ATTACK ? pt : -pt, "date", date, "elapseTime", Num(p, "clearTime") ?? 0,
+					"population", Num(p, "consumePopulation") ?? 0, "kingHp", Num(p, "kingHpTotal") ?? 0, "isNew", 1, "waveListCnt", waves.Count, "waveList", waves,
+					"guardianSkillListCnt", 0, "guardianSkillList", new List<object>(), "usePlanListCnt", 0, "usePlanList", new List<object>());
+				for (int i = 0; i < 5; i++)
+				{
+					string key = i == 0 ? "leaderTroops" : "troops";
+					string n = i == 0 ? string.Empty : i.ToString();
+					hist[key + "No" + n] = i < troops.Count ? troops[i].No : 0;
+					hist[key + "Lvl" + n] = i < troops.Count ? troops[i].Lvl : 0;
+					hist[key + "WeaponNo" + n] = i < troops.Count ? troops[i].WeaponNo : 0;
+				}
+				owner.PvpHist[side].Insert(0, hist);
+			}
+			return Answer(0, "pvpResult", Flag(win), "fameExp", 0, "fameExpTotal", 0, "rank", NATION_RANK, "gold", broken * PVP_GOLD_PER_LINE, "goldTotal", account.Gold,
+				"rankingPtAchieve", pt, "rankingPt", pt, "rankingPtTotal", account.RankingPt, "troopsListCnt", troopsList.Count, "troopsList", troopsList);
+		}
+
+		// the season under way: the account's points and place, one ranking type over the whole country
+		private Dictionary<string, object> GetPvpRanking(Account account)
+		{
+			List<object> filters = new List<object> { Obj("type", 0, "id", RANKING_FILTER, "dispName", "全国") };
+			List<object> types = new List<object> { Obj("rankingType", RANKING_TYPE, "rankingTypeName", "VSポイント", "rank", Place(account), "defaultFilter", 0,
+				"defaultFilterId", RANKING_FILTER, "rankFilterListCnt", filters.Count, "rankFilterList", filters, "filterList1Cnt", 0, "filterList1", new List<object>(),
+				"filterList2Cnt", 0, "filterList2", new List<object>(), "filterList3Cnt", 0, "filterList3", new List<object>()) };
+			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			return Answer(0, "rankingId", RANKING_ID, "isExec", 1, "startDate", now - 86400, "endDate", now + 6 * 86400, "rankingPoint", account.RankingPt,
+				"lastResultUrl", string.Empty, "pointRewardListCnt", 0, "pointRewardList", new List<object>(), "rankingRewardUrl", string.Empty,
+				"rankingTypeListCnt", types.Count, "rankingTypeList", types, "defaultRankingType", RANKING_TYPE, "rank", Place(account));
+		}
+
+		// the accounts set up, by their points (then their public ID)
+		private List<Account> Ranked()
+		{
+			return byUuid.Values.Where(a => a.IsMakeUserInit).OrderByDescending(a => a.RankingPt).ThenBy(a => a.PublicUserId).ToList();
+		}
+
+		private int Place(Account account)
+		{
+			return Ranked().IndexOf(account) + 1;
+		}
+
+		// a page of the ranking: from startIdx (fetchType 1), or around the account itself (fetchType 0); each the leader of its main party
+		private Dictionary<string, object> GetPvpRankingDetail(Account account, Dictionary<string, JsonElement> p)
+		{
+			List<Account> ranked = Ranked();
+			int paging = (int)Math.Max(1, Num(p, "paging") ?? 100);
+			int start = (Num(p, "fetchType") ?? 0) == 0 ? Math.Max(0, ranked.IndexOf(account) - paging / 2) : (int)Math.Max(0, Num(p, "startIdx") ?? 0);
+			List<object> list = ranked.Skip(start).Take(paging).Select((a, i) =>
+			{
+				long[] party = a.OffenseParty.Find(o => o[0] == a.MainPartyNo + 1) ?? a.OffenseParty.FirstOrDefault();
+				Troop leader = party == null ? null : a.Troops.Find(t => t.UIdx == party[1]);
+				return (object)Obj("ranking", start + i + 1, "rankingPoint", a.RankingPt, "publicUserId", a.PublicUserId, "userName", a.UserName, "nationRank", NATION_RANK,
+					"leaderTroopsNo", leader?.No ?? 0, "isSelf", Flag(a == account));
+			}).ToList();
+			return Answer(0, "countedDate", DateTimeOffset.UtcNow.ToUnixTimeSeconds(), "rankingListCnt", list.Count, "rankingList", list, "startIdx", start);
 		}
 	}
 }

@@ -42,6 +42,8 @@ namespace GameServer
 				AddFile(files, "A.TroopsImages." + no, MakeBytes(64), time);
 				AddFile(files, "A.TroopsImages." + no + ".png", MakeBytes(64), time);
 			}
+			// the versus hub's banner, the bundle SharePvp.GetBannerAsync reads as VsBannerImages/vs_0001.unity3d
+			AddFile(files, "A.VsBannerImages.vs_0001.unity3d", MakeBytes(64), time);
 			XElement resList = new XElement("resList", new XAttribute("appversion", "1.0.0"), new XAttribute("resversion", RES_VERSION), new XAttribute("ostype", 2), files);
 			served[new Uri(ListUrl).AbsolutePath] = Encoding.UTF8.GetBytes(resList.ToString());
 		}

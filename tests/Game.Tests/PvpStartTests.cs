@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static WebApiTests;
 
 /// <summary>Versus, its history and ranking, the defense lines and the guardians, from the town, as a user drives them; two accounts set up beside the game.</summary>
 public partial class StartTests
@@ -9,6 +10,23 @@ public partial class StartTests
 	void SetUpTwoPartiesPastTheTutorials()
 	{
 		SetUpTwoParties();
+		PlayerPrefs.SetInt("TutorialStep", 12);
+		PlayerPrefs.Save();
+	}
+
+	// Bob's account on another device (beside the game) with its party and two defense lines of two troops each, then Alice's on this
+	// device, past both tutorials, with its party
+	void SetUpDefenderAndAttacker()
+	{
+		MonoBehaviour mb = WebApiTests.Start(srv.BaseUrl);
+		Application.persistentDataPath = System.IO.Path.Combine(dir, "defender");
+		PlayerPrefs.Reload();
+		RS.User.Login(mb);
+		Wait(RS.User.isDone);
+		SetUpWithParty(mb, "Bob");
+		RS.SelvaTec.WebAPI.setDefenseParty(mb, new() { new RS.PvPTutorialDoneWaveListParam(0, 1, 2, 0, 0, 0).getDictionary(), new RS.PvPTutorialDoneWaveListParam(0, 3, 4, 0, 0, 0).getDictionary() });
+		Wait(RS.SelvaTec.WebAPI.isDone);
+		SetUpWithParty(NewAccountLoggedInBeside(), "Alice");
 		PlayerPrefs.SetInt("TutorialStep", 12);
 		PlayerPrefs.Save();
 	}
@@ -38,6 +56,37 @@ public partial class StartTests
 		Assert.Matches("\\[ff0000\\]\\d+\\[-\\] / 14", shown);
 		Assert.Contains("コストオーバーです", LastScreen(shown));
 		Assert.Contains("[autoSetting]", LastScreen(shown));
+		NoFault(shown);
+	}
+
+	// The fairy's jewels buy a VS medal from the versus hub's search (its confirm opens the medal shop), then back to the hub
+	static string[] ToTheVersusHubWithAMedal => Then(Visitors, "tap E_TM_Fairy01", "wait 2", "tap btn_alertCross", "wait 1", "tap BattleButton", "wait 2",
+		"tap Versus", "wait 3", "tap searchButton", "wait 2", "tap _btCancel", "wait 3", "tap _widget1", "wait 2", "tap okButton", "wait 3", "tap back", "wait 3");
+
+	// Job 30: the search matches Bob, whose lines the versus battle fights; the next search matches again and the escape ends the
+	// battle, back to the town
+	[Fact]
+	public void TheVersusSearchMatchesAnotherAccountsLinesSearchesNextAndEscapes()
+	{
+		SetUpDefenderAndAttacker();
+		string shown = InTown(Then(ToTheVersusHubWithAMedal, "tap searchButton", "wait 20", "tap m_goNextSearchButton", "wait 1", "tap searchAccept", "wait 20",
+			"tap m_goBattleCancelButton", "wait 1", "tap escapeAccept", "wait 20"));
+		Assert.Contains("VSメダルを[0066ff]1[-]枚回復しますか？", shown);
+		Assert.Contains("兵士を配置して今すぐバトルスタート！", shown);
+		Assert.Equal(3, shown.Split("Load scene BattleBase").Length);
+		Assert.Contains("Load scene City_RS", shown.Substring(shown.LastIndexOf("Load scene BattleBase")));
+		NoFault(shown);
+	}
+
+	// With no other account's lines the search ends in the server error's alert (its code 170101), then the game's text
+	[Fact]
+	public void AVersusSearchWithNoOpponentShowsTheGamesText()
+	{
+		SetUpTwoPartiesPastTheTutorials();
+		string shown = InTown(Then(ToTheVersusHubWithAMedal, "tap searchButton", "wait 5", "tap m_buttonClose", "wait 3"));
+		Assert.Contains("エラーコード：170101", shown);
+		Assert.Contains("対戦相手が見つかりませんでした", LastScreen(shown));
+		Assert.DoesNotContain("Load scene BattleBase", shown);
 		NoFault(shown);
 	}
 }

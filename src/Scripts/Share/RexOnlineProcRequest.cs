@@ -819,6 +819,23 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             return;
         }
         lastMatchPvpPlayer = Battle.getMatchPvpPlayerResult();
+        // 相手の防衛ライン (種別と5枠の武将番号・レベル・武器) を対戦データにする
+        MachtPvPPlayer match = lastMatchPvpPlayer;
+        pvpMatchingData = new PvpMatchingData(match.pvpId, match.rank, match.publicUserId, match.userName, (int)match.lastPlayDate, DateTime.Now, match.rank, match.defenseLvl, match.defenseLvl,
+            match.guardianBossNo, match.guardianAttack, match.guardianHp, match.guardianSpeed, match.guardianSkillListCnt, 0);
+        for (int i = 0; i < 3; i++)
+        {
+            PvPWaveListItem wave = (i < match.waveListCnt) ? match.waveList(i) : null;
+            Func<Func<PvPWaveListItem, int>[], int[]> slots = f => Array.ConvertAll(f, get => (wave != null) ? get(wave) : 0);
+            pvpMatchingData.SetWallData(i, new PvpMatchingData.WallData((wave != null) ? wave.type : 0,
+                slots(new Func<PvPWaveListItem, int>[] { w => w.troopsNo1, w => w.troopsNo2, w => w.troopsNo3, w => w.troopsNo4, w => w.troopsNo5 }),
+                new int[] { 100, 100, 100, 100, 100 }, new int[] { 100, 100, 100, 100, 100 },
+                slots(new Func<PvPWaveListItem, int>[] { w => w.weaponNo1 > 0 ? w.weaponNo1 : -1, w => w.weaponNo2 > 0 ? w.weaponNo2 : -1, w => w.weaponNo3 > 0 ? w.weaponNo3 : -1,
+                    w => w.weaponNo4 > 0 ? w.weaponNo4 : -1, w => w.weaponNo5 > 0 ? w.weaponNo5 : -1 }),
+                slots(new Func<PvPWaveListItem, int>[] { w => w.troopsLvl1, w => w.troopsLvl2, w => w.troopsLvl3, w => w.troopsLvl4, w => w.troopsLvl5 })));
+        }
+        for (int i = 0; i < match.guardianSkillListCnt; i++)
+            pvpMatchingData.SetGuardianSkillData(i, new PvpMatchingData.GuardianSkill(match.guardianSkillList(i).skillNo));
         VersusDefenseTeamData team = new VersusDefenseTeamData(lastMatchPvpPlayer.pvpId, lastMatchPvpPlayer.userName, lastMatchPvpPlayer.rank, lastMatchPvpPlayer.defenseLvl);
         callback(team, SERVER_BATTLE_CODE.OK, result);
     }

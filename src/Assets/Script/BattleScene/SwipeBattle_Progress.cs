@@ -345,7 +345,7 @@ public partial class SwipeBattle : MonoBehaviour
 	        yield return null;
 	    }
 		isServerResponded = false;
-		StartCoroutine("BattleEndSetEndTime");
+		StartCoroutine(ReturnToCity(0f));
 	}
 
     #region 出撃部隊編成関係

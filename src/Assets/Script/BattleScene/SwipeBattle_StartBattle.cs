@@ -43,6 +43,23 @@ public partial class SwipeBattle : MonoBehaviour
 		{
 			yield return StartCoroutine(manager.Init());
 		}
+		if (IsPvP())
+		{
+			// 対戦相手の防衛ライン: ラインごとの武将 (防衛スキルのもと) が、ラインの番号のスポーンポイントからそのウェーブに出る
+			VersusDefenseTeamData enemy = RexOnlineProc.getVersusDefenseTeamData();
+			PvPEnemyUserName = enemy.PlayerName;
+			PvPEnemyParameters = System.Array.ConvertAll(enemy.WallData, wall => new PvPDefenseParameter { RampartGenerals = System.Array.ConvertAll(
+				System.Array.FindAll(wall.TroopsSet ?? new TroopsData[0], troop => troop.No > 0), troop => new ButtonParameter { GeneralNo = troop.No, Level = troop.Level }) });
+			SwipeSpawnPoint[] points = waveManagers[0].GetComponentsInChildren<SwipeSpawnPoint>();
+			for (int line = 0; line < points.Length; line++)
+			{
+				points[line].rampartNo = line + 1;
+				points[line].SpawnParameters = (line < PvPEnemyParameters.Length && line < waveManagers[0].WaveParameters.Length)
+					? System.Array.ConvertAll(PvPEnemyParameters[line].RampartGenerals, general => new SwipeSpawnPoint.SpawnParameter { SpawnTiming = line + 1,
+						UnitType = SwipeSpawnPoint.SPAWN_UNIT_TYPE.SOLDIER, ParameterNo = general.GeneralNo, Level = general.Level, SpawnInterval = 1f, SpawnCount = 1 })
+					: new SwipeSpawnPoint.SpawnParameter[0];
+			}
+		}
 		HitEffectDelayList = new List<HitEffectList>();
 
 		// パーティーと出撃ゲージ
@@ -120,7 +137,7 @@ public partial class SwipeBattle : MonoBehaviour
 		Forbarrier.ChangeForbiddenPosition(Forbarrier.m_sortieTgtObj.position, null, true);
 		GetKing().InitPosition();
 		ShowBossLifeGauge(false, () => { });
-		GUI_Battle.layoutMode = GUI_BattleB_Properties.LAYOUT_MODE.QUEST_READY;
+		GUI_Battle.layoutMode = IsPvP() ? GUI_BattleB_Properties.LAYOUT_MODE.PvP_READY : GUI_BattleB_Properties.LAYOUT_MODE.QUEST_READY;
 
 		SingletonMonoBehaviour<SoundPlayer>.Instance.Init(SoundPlayer.VOLUME_TYPE.BATTLE);
 		SingletonMonoBehaviour<SoundPlayer>.Instance.StopBGM();
