@@ -122,7 +122,7 @@ public class GameHost
 					new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b[0] + "/GUI_TownB_ProgressButton_" + b[1], "GUI_TownB_ProgressButton", "type", b[2] },
 					new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b[0] + "/GUI_TownB_ProgressButton_" + b[1], "GUI_TownB_ProgressButton", "progressType", b[1] == "PlantDismantle" ? "research" : "levelUp" } }))
 			.Concat(new[] { "_acception", "_view", "_search" }.Select(b => new[] { "GUI_Town/mainContentController/_friend", "GUI_TownB_Friend", "_buttons." + b + "._button", b }))
-			.Concat(TroopsValues).Concat(ShopValues).Concat(QuestValues).Concat(DefenseValues).ToArray(),
+			.Concat(TroopsValues).Concat(ShopValues).Concat(QuestValues).Concat(DefenseValues).Concat(HistoryValues).ToArray(),
 		["BattleBase"] = BattleValues,
 	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[][]>("Models/2D/" + npc, new[] {   // a blank one-frame sprite
 		new[] { "", "SprAnimControlTown", "motionNameTable", "Action01" }, new[] { "", "SprAnimControlTown", "motionTotalTime", "1" },
@@ -196,6 +196,10 @@ public class GameHost
 		["gachaResult/mCloseButton"] = "acceptButton", ["m_InvitationInputCode/input"] = "inviteInput", ["m_InvitationInputCode/trigger"] = "inviteInput", ["m_InvitationInputCode/buttonSend"] = "inviteSend",
 		["alert_loginBonusitem/_itemScrollViewMain"] = "_itemScrollViewMain",
 		["GUI_Battle/alertWindow"] = "alertWindow",
+		["_versus/人気度ボタン"] = "historyButton",   // the versus hub's history button, its own (its first field of that script type)
+		["_versusHistory/_ringScrollView"] = "historyList", ["_versusHistory/_defense._button"] = "defenseTab", ["_versusHistory/_attack._button"] = "attackTab",   // its tabs'
+		["_versusHistory/_defense.jji"] = "defenseCount", ["_versusHistory/_attack.jji"] = "attackCount",                                                           // buttons,
+		["_versusHistory/_defense.jjj"] = "defenseSelected", ["_versusHistory/_attack.jjj"] = "attackSelected",                                                     // counts, marks
 	}.Concat(Enumerable.Range(0, 6).SelectMany(i => new[] { ("slot" + i + "/m_skillToggleButton", "unit" + i), ("slot" + i + "/m_useSkillButton", "skill" + i) })   // the battle's unit slots
 		.Select(p => new KeyValuePair<string, string>(p.Item1, p.Item2))).ToDictionary(p => p.Key, p => p.Value);
 
@@ -215,7 +219,7 @@ public class GameHost
 			.Concat(Under("GUI_Town/factorySubMenu/GUI_TownB_DefenceMenu", "GUI_TownB_ProgressButton_Defence"))
 			.Concat(Under("GUI_Town/mainContentController/_inbox/m_MsgBody", "m_window", "m_backgorundWindow")).Concat(Under("GUI_Town/mainContentController/_side/sortInfo", "_panel"))
 			.Concat(Under("GUI_Town/otherMenu/dataMoveConfirm", "m_ConfirmWindow", "m_CloseButton", "m_DataMoveCheckArea"))
-			.Concat(new[] { PlantResult + "templates" })
+			.Concat(new[] { PlantResult + "templates", History + "historyList/templates" })
 			.Concat(Under("GUI_Town/alertWindowEx", typeof(GUI_TownB_AlertWindowEx.Contents).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 				.Select(f => f.Name).ToArray())).Concat(TroopsHidden).Concat(ShopHidden).Concat(Under("GUI_Town/worldMapClass", "helperSelect", "sortieConfirm", "helperSelect/helperInfoPrefab")).ToArray(),
 		["Tutorial/GUI_Tutorial_Prefab"] = new[] { "_userNameInputWindow", "_userNameErrorWindow", "_confirmDownloadWindow", "_settingPushAlertWindow",
@@ -346,7 +350,14 @@ public class GameHost
 			new[] { WorldMap + "sortieConfirm/stageButton/uiButton", "UIButton", "_enabled", "false" },
 			new[] { WorldMap + "questScrollView", "UIScrollView", "verticalScrollBar", "bar" }, new[] { WorldMap + "stageScrollView", "UIScrollView", "verticalScrollBar", "bar" } });
 
+	// The versus history: its list's row (a hidden template) and its tabs' labels
+	const string History = Contents + "_versusHistory/";
+
+	static IEnumerable<string[]> HistoryValues => new[] { new[] { History + "historyList", "kgRingScrollView", "_widget", "templates/_widget" },
+		new[] { History.TrimEnd('/'), "GUI_TownB_Versus_History", "_tab._defense._labelPrefix", "防衛" }, new[] { History.TrimEnd('/'), "GUI_TownB_Versus_History", "_tab._attack._labelPrefix", "攻撃" } };
+
 	static IEnumerable<string[]> DefenseChildren => new[] { "line0", "line1" }.Select(l => new[] { Contents + "_editDefense/" + l, "GUI_TownB_EditDefenseProperties", "UIWidget" })
+		.Append(new[] { History + "historyList/templates/_widget", "UIWidget", "GUI_TownB_PvpHistorySimpleView" })
 		.Concat(Numbered(Contents + "_editDefense/mini", 3).SelectMany(m => Numbered(m + "/_defenseGroup/unit", 5)).SelectMany(u => new[] {   // each line's five troops, their number's
 			new[] { u, "UISprite" }, new[] { u + "/bg", "UISprite" }, new[] { u + "/bg/label", "UILabel" } }));                                  // background and label
 

@@ -153,7 +153,8 @@ namespace GameServer
 			int pt = win ? PVP_WIN_PT : 0;
 			account.RankingPt += pt;
 			enemy.RankingPt = Math.Max(0, enemy.RankingPt - pt);
-			List<object> waves = enemy.DefenseParty.Select((l, i) => { Dictionary<string, object> w = WaveItem(enemy, l); w["waveResult"] = Flag(i < broken); return (object)w; }).ToList();
+			List<object> waves = enemy.DefenseParty.Select((l, i) => { Dictionary<string, object> w = WaveItem(enemy, l); w["waveResult"] = Flag(i < broken); w["wallBreakTime"] = 0; w["spSkillCnt"] = 0;
+				w["unitAttackRatioListCnt"] = 0; w["unitAttackRatioList"] = new List<object>(); return (object)w; }).ToList();
 			long date = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 			foreach (var (owner, other, side) in new[] { (account, enemy, PVP_ATTACK), (enemy, account, PVP_DEFENSE) })
 			{
@@ -164,6 +165,10 @@ namespace GameServer
 					"guardianSkillListCnt", 0, "guardianSkillList", new List<object>(), "usePlanListCnt", 0, "usePlanList", new List<object>());
 				for (int i = 0; i < 5; i++)
 				{
+					foreach (string part in new[] { "SpAttackLvl", "LimitBreakCnt" })
+					{
+						hist[(i == 0 ? "leaderTroops" : "troops") + part + (i == 0 ? string.Empty : i.ToString())] = 0;
+					}
 					string key = i == 0 ? "leaderTroops" : "troops";
 					string n = i == 0 ? string.Empty : i.ToString();
 					hist[key + "No" + n] = i < troops.Count ? troops[i].No : 0;

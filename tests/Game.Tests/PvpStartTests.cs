@@ -89,4 +89,32 @@ public partial class StartTests
 		Assert.DoesNotContain("Load scene BattleBase", shown);
 		NoFault(shown);
 	}
+
+	// Job 31 and both sides' history: after a versus battle left by escape, the attacker's history lists it (its tab seen, setPvpStatus),
+	// its detail shows the party and the defender's success; the defender's account has it among its defenses, not yet seen
+	[Fact]
+	public void AVersusBattleIsInBothAccountsHistoryAndItsDetailShowsTheParty()
+	{
+		SetUpDefenderAndAttacker();
+		string shown = InTown(Then(ToTheVersusHubWithAMedal, "tap searchButton", "wait 20", "tap m_goBattleCancelButton", "wait 1", "tap escapeAccept", "wait 20",
+			"tap historyButton", "wait 3", "tap attackTab", "wait 2", "tap _widget1", "wait 3"));
+		Assert.Contains("防衛 0", shown);
+		Assert.Contains("攻撃 1", shown);
+		Assert.Contains("[80ff00]敗北[-]", shown);
+		Assert.Contains("Aliceの攻城戦", LastScreen(shown));
+		Assert.Contains("防衛成功", LastScreen(shown));
+		NoFault(shown);
+
+		MonoBehaviour mb = WebApiTests.Start(srv.BaseUrl);
+		Application.persistentDataPath = System.IO.Path.Combine(dir, "defender");
+		PlayerPrefs.Reload();
+		RS.User.Login(mb);
+		Wait(RS.User.isDone);
+		RS.Battle.getPvpHist(mb);
+		Wait(RS.Battle.isDone);
+		RS.PvPHistory hist = RS.Battle.getPvpHistResult();
+		Assert.Equal(new[] { 1, 0 }, new[] { hist.defenseHistListCnt, hist.offenseHistListCnt });
+		Assert.Equal("Alice", hist.defenseHistList(0).userName);
+		Assert.Equal(1, hist.defenseHistList(0).isNew);
+	}
 }
