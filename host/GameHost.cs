@@ -63,7 +63,7 @@ public class GameHost
 			.Concat(new[] { "_searchParent/searchButton:OnClickSearchButton", "copyButton:OnClickCopyButton", "_allDelete:OnClickAllDeleteButton" }.Select(b => b.Split(':'))
 				.Select(b => new[] { "GUI_Town/mainContentController/_friend/" + b[0], b[1], "GUI_Town/mainContentController/_friend" }))
 			.Concat(new[] { "mButton:OnClickCancelButton", "rButton:OnClickAcceptButton" }.Select(b => b.Split(':'))
-				.Select(b => new[] { "GUI_Town/alertWindowEx/alert_FriendChara/" + b[0], b[1], "GUI_Town/alertWindowEx/alert_FriendChara" })).Concat(GachaButtons).Concat(QuestButtons).ToArray(),
+				.Select(b => new[] { "GUI_Town/alertWindowEx/alert_FriendChara/" + b[0], b[1], "GUI_Town/alertWindowEx/alert_FriendChara" })).Concat(GachaButtons).Concat(QuestButtons).Append(new[] { Contents + "_versus/searchButton", "OnClickSearchButton", Contents + "_versus" }).ToArray(),
 		["BattleBase"] = Enumerable.Range(0, 6).Select(i => new[] { Hud + "slot" + i + "/skill" + i, "OnClickSkillButton", Hud + "slot" + i })
 			.Append(new[] { Hud + "alertWindow/okButton", "OnClickOKButton", Hud + "alertWindow" })
 			.Append(new[] { Hud + "pauseButton", "OnClickPauseButton", Hud.TrimEnd('/') })
@@ -71,7 +71,10 @@ public class GameHost
 				"escapeWindow/yesButton:OnEscapeWindowEscapeButton", "escapeWindow/noButton:OnEscapeWindowCloseButton", "continueWindow/continueButton:OnClickContinueButton",
 				"continueWindow/giveupButton:OnClickGiveupButton" }.Select(b => b.Split(':')).Select(b => new[] { Hud + b[0], b[1], "SwipeBattle" }))
 			.Concat(new[] { "m_Register_Accept:OnClickRegisterAcceptButton", "m_Register_Cancel:OnClickRegisterCancelButton", "m_Non_Register:OnClickOKButton" }
-				.Select(b => b.Split(':')).Select(b => new[] { Hud + "registerFriendWindow/" + b[0], b[1], Hud + "registerFriendWindow" })).ToArray(),
+				.Select(b => b.Split(':')).Select(b => new[] { Hud + "registerFriendWindow/" + b[0], b[1], Hud + "registerFriendWindow" }))
+			.Concat(new[] { "searchButtons/m_goNextSearchButton:OnClickNextSearchButton", "searchButtons/m_goBattleCancelButton:OnClickBattleCancelButton",   // versus: next
+				"nextSearchWindow/searchAccept:OnClickAcceptButton", "escapePvPWindow/escapeAccept:OnClickAcceptButton" }.Select(b => b.Split(':'))      // search, escape
+				.Select(b => new[] { Hud + b[0], b[1], Hud + b[0].Split('/')[0] })).ToArray(),
 	};
 
 	static IEnumerable<string> TownButtons(string under, params string[] names) => names.Select(n => "GUI_Town/" + under + "/" + n);
@@ -128,7 +131,7 @@ public class GameHost
 					new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b[0] + "/GUI_TownB_ProgressButton_" + b[1], "GUI_TownB_ProgressButton", "type", b[2] },
 					new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b[0] + "/GUI_TownB_ProgressButton_" + b[1], "GUI_TownB_ProgressButton", "progressType", b[1] == "PlantDismantle" ? "research" : "levelUp" } }))
 			.Concat(new[] { "_acception", "_view", "_search" }.Select(b => new[] { "GUI_Town/mainContentController/_friend", "GUI_TownB_Friend", "_buttons." + b + "._button", b }))
-			.Concat(TroopsValues).Concat(ShopValues).Concat(QuestValues).Concat(AreaValues).Concat(DefenseValues).ToArray(),
+			.Concat(TroopsValues).Concat(ShopValues).Concat(QuestValues).Concat(AreaValues).Concat(DefenseValues).Concat(HistoryValues).ToArray(),
 		["BattleBase"] = BattleValues,
 		["Prologue"] = NovelValues, ["DataDownload"] = NovelValues,
 	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[][]>("Models/2D/" + npc, new[] {   // a blank one-frame sprite
@@ -215,6 +218,10 @@ public class GameHost
 		["GUI_Battle/alertWindow"] = "alertWindow", ["result/tapToNextButton"] = "tapToNext",
 		["ibe/yScrollview"] = "yScrollview", ["ibf/yScrollview"] = "yScrollview", ["ibe/ySelectedIcon"] = "livingArea", ["ibf/ySelectedIcon"] = "homeTownArea",
 		["yScrollview/_widget"] = "area",
+		["_versus/人気度ボタン"] = "historyButton",   // the versus hub's history button, its own (its first field of that script type)
+		["_versusHistory/_ringScrollView"] = "historyList", ["_versusHistory/_defense._button"] = "defenseTab", ["_versusHistory/_attack._button"] = "attackTab",   // its tabs'
+		["_versusHistory/_defense.jji"] = "defenseCount", ["_versusHistory/_attack.jji"] = "attackCount",                                                           // buttons,
+		["_versusHistory/_defense.jjj"] = "defenseSelected", ["_versusHistory/_attack.jjj"] = "attackSelected",                                                     // counts, marks
 	}.Concat(Enumerable.Range(0, 6).SelectMany(i => new[] { ("slot" + i + "/m_skillToggleButton", "unit" + i), ("slot" + i + "/m_useSkillButton", "skill" + i) })   // the battle's unit slots
 		.Select(p => new KeyValuePair<string, string>(p.Item1, p.Item2))).ToDictionary(p => p.Key, p => p.Value);
 
@@ -234,7 +241,7 @@ public class GameHost
 			.Concat(Under("GUI_Town/factorySubMenu/GUI_TownB_DefenceMenu", "GUI_TownB_ProgressButton_Defence"))
 			.Concat(Under("GUI_Town/mainContentController/_inbox/m_MsgBody", "m_window", "m_backgorundWindow")).Concat(Under("GUI_Town/mainContentController/_side/sortInfo", "_panel"))
 			.Concat(Under("GUI_Town/otherMenu/dataMoveConfirm", "m_ConfirmWindow", "m_CloseButton", "m_DataMoveCheckArea"))
-			.Concat(new[] { PlantResult + "templates" })
+			.Concat(new[] { PlantResult + "templates", History + "historyList/templates" })
 			.Concat(Under("GUI_Town/alertWindowEx", typeof(GUI_TownB_AlertWindowEx.Contents).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 				.Select(f => f.Name).ToArray())).Concat(TroopsHidden).Concat(ShopHidden).Concat(Under("GUI_Town/worldMapClass", "helperSelect", "sortieConfirm", "helperSelect/helperInfoPrefab"))
 			.Concat(Areas.SelectMany(a => new[] { a + "yItemRoot", a + "ySelectedArrow" })).ToArray(),
@@ -377,7 +384,14 @@ public class GameHost
 			new[] { WorldMap + "sortieConfirm/stageButton/uiButton", "UIButton", "_enabled", "false" },
 			new[] { WorldMap + "questScrollView", "UIScrollView", "verticalScrollBar", "bar" }, new[] { WorldMap + "stageScrollView", "UIScrollView", "verticalScrollBar", "bar" } });
 
+	// The versus history: its list's row (a hidden template) and its tabs' labels
+	const string History = Contents + "_versusHistory/";
+
+	static IEnumerable<string[]> HistoryValues => new[] { new[] { History + "historyList", "kgRingScrollView", "_widget", "templates/_widget" },
+		new[] { History.TrimEnd('/'), "GUI_TownB_Versus_History", "_tab._defense._labelPrefix", "防衛" }, new[] { History.TrimEnd('/'), "GUI_TownB_Versus_History", "_tab._attack._labelPrefix", "攻撃" } };
+
 	static IEnumerable<string[]> DefenseChildren => new[] { "line0", "line1" }.Select(l => new[] { Contents + "_editDefense/" + l, "GUI_TownB_EditDefenseProperties", "UIWidget" })
+		.Append(new[] { History + "historyList/templates/_widget", "UIWidget", "GUI_TownB_PvpHistorySimpleView" })
 		.Concat(Numbered(Contents + "_editDefense/mini", 3).SelectMany(m => Numbered(m + "/_defenseGroup/unit", 5)).SelectMany(u => new[] {   // each line's five troops, their number's
 			new[] { u, "UISprite" }, new[] { u + "/bg", "UISprite" }, new[] { u + "/bg/label", "UILabel" } }));                                  // background and label
 
@@ -390,10 +404,14 @@ public class GameHost
 	/// <summary>The event lists a scene's scripts fill in their inspector: the object, its script, the list, then the object and method it calls.</summary>
 	public static readonly Dictionary<string, string[][]> Events = new Dictionary<string, string[][]>
 	{
+		["City_RS"] = new[] { new[] { "VsBattleStartButton", "OnClickVersusBattleStartConfirmButton" }, new[] { "PreviewButton", "OnClickPreviewButton" } }   // the versus hub's search
+			.Select(e => new[] { "GUI_Town", "GUI_TownB_Properties", e[0], "CityMain", e[1] }).ToArray(),                                              // and the defense preview
 		["BattleBase"] = new[] { new[] { "eventSkillCutIn", "OnCompleteSkillCutIn" }, new[] { "eventBattleResult", "OnCompleteWinLoseAnim" }, new[] { "eventPauseButton", "OnPauseButton" },
 			new[] { "OnClickCompareUnitButton", "OnClickSkillButton" }, new[] { "eventBattleStartAnimation", "OnCompleteBattleStart" }, new[] { "onNextState", "OnCompleteResult" },
 			new[] { "AlertNExclusion_OK_Button", "OnClickRegisteredFriendOKButton" }, new[] { "FriendNConvertible_AcceptButton", "OnClickRegisterFriendAcceptButton" },
-			new[] { "FriendNConvertible_RefuseButton", "OnClickRegisterFriendCancelButton" } }
+			new[] { "FriendNConvertible_RefuseButton", "OnClickRegisterFriendCancelButton" },
+			new[] { "OnClickNextSearchButton", "OnClickNextSearchButton" }, new[] { "eventTactisIconC", "OnClickAcceptNextSearchButton" },
+			new[] { "OnClickMenuBackButton", "OnClickBattleCancelButton" }, new[] { "eventEscapePvP", "OnClickAcceptEscapePvP" } }
 			.Select(e => new[] { "SwipeBattle/GUI_Battle", "GUI_BattleB_Properties", e[0], "SwipeBattle", e[1] })
 			.Concat(Enumerable.Range(0, 6).Select(i => new[] { Hud + "slot" + i + "/unit" + i, "UIToggle", "onChange", Hud + "slot" + i, "OnValueChange" }))
 			.Concat(new[] { 0, 5 }.Select(i => new[] { Hud + "slot" + i + "/m_tweenScale", "TweenScale", "onFinished", Hud + "slot" + i, "OnCompleteSkillUsingEffect" })).ToArray(),
@@ -438,7 +456,7 @@ public class GameHost
 	// the units' models the battle data names (a soldier's model of its general's element): a blank one-frame sprite for the motions the
 	// code plays, its members under its BoneSet, the first with its animation and billboard
 	static IEnumerable<string> UnitModels => new[] { "0000_Knight", "0100_Archer", "0200_Cavalry", "0300_Gunner", "0400_Wizard", "0000_Bomber", "0200_HeavyTank",
-		"0101_Knight", "0201_Archer" }.Select(m => "Models/2D/" + m);
+		"0101_Knight", "0201_Archer", "0001_Knight", "0101_Archer" }.Select(m => "Models/2D/" + m);
 
 	static string[][] Sprite(string path, string motions, string info) => new[] { new[] { path, "SprAnimControl", "motionNameTable", motions },
 		new[] { path, "SprAnimControl", "motionTotalTime", string.Join(",", motions.Split(',').Select(m => "1")) }, new[] { path, "SprAnimControl", "spriteInfo", info } };

@@ -247,6 +247,13 @@ namespace GameServer
 				case "continueBattle":
 				case "buyStrategy":
 				case "setDefenseParty":
+				case "matchPvpPlayer":
+				case "matchPvpPlayerNext":
+				case "endPvpBattle":
+				case "getPvpHist":
+				case "setPvpStatus":
+				case "getPvpRanking":
+				case "getPvpRankingDetail":
 					break;
 				default:
 					return Answer(ERR_SYSTEM);
@@ -379,6 +386,13 @@ namespace GameServer
 				case "buyStrategy":
 					return BuyStrategy(account, p);
 				case "setDefenseParty":
+				case "matchPvpPlayer":
+				case "matchPvpPlayerNext":
+				case "endPvpBattle":
+				case "getPvpHist":
+				case "setPvpStatus":
+				case "getPvpRanking":
+				case "getPvpRankingDetail":
 					return PvpCall(account, name, p);
 				default:
 					return ChkGeneric(account, p);
@@ -792,7 +806,7 @@ namespace GameServer
 			case "jewel":
 				return Obj("castle_jewel", account.Jewel);
 			case "pvp":
-				return Obj("lastRankingURL", string.Empty, "defenseNewCnt", 0, "isTutorialDone", 0);
+				return PvpSection(account);
 			case "friend":
 				return Obj();
 			case "msg":
