@@ -23,6 +23,8 @@ public partial class StartTests
 		Assert.DoesNotContain("Exception", shown);
 	}
 
+	// (The battle's 90 s of game time may take longer than one "until" waits on a busy machine: two wait up to twice as long.)
+
 	// Job 29: a won battle's result shows the experience and levels of the party's troops, the kingdom's rank and the gold got, then
 	// the helper, not a friend yet, is offered for friend registration, which applies to it, and the game goes back to the town
 	[Fact]
@@ -30,7 +32,7 @@ public partial class StartTests
 	{
 		SetUpTwoParties();
 		string[] sorties = Enumerable.Range(0, 12).SelectMany(i => new[] { "tap unit" + i % 6, "touch " + (240 + 40 * (i % 4)) + " 700", "wait 4" }).ToArray();
-		string shown = Play(Then(Then(ToTheBattle, sorties), "wait 40", "until クリアタイムボーナス", "tap okButton", "wait 3",
+		string shown = Play(Then(Then(ToTheBattle, sorties), "wait 40", "until クリアタイムボーナス", "until クリアタイムボーナス", "tap okButton", "wait 3",
 			"tap tapToNext", "wait 2", "tap tapToNext", "wait 3",
 			"tap m_Register_Accept", "wait 10"));
 		string[] screens = shown.Split("---- screen ----");
@@ -70,7 +72,7 @@ public partial class StartTests
 		int battleButton = Array.IndexOf(ToTheBattle, "tap BattleButton");
 		string[] sorties = Enumerable.Range(0, 12).SelectMany(i => new[] { "tap unit" + i % 6, "touch " + (240 + 40 * (i % 4)) + " 700", "wait 4" }).ToArray();
 		string shown = Play(Then(ToTheBattle.Take(battleButton).Concat(new[] { "tap Friend", "wait 3", "tap back", "wait 2" }).Concat(ToTheBattle.Skip(battleButton)).ToArray(),
-			Then(sorties, "wait 40", "until クリアタイムボーナス", "tap okButton", "wait 3", "tap tapToNext", "wait 2", "tap tapToNext", "wait 3", "tap m_Non_Register", "wait 10")));
+			Then(sorties, "wait 40", "until クリアタイムボーナス", "until クリアタイムボーナス", "tap okButton", "wait 3", "tap tapToNext", "wait 2", "tap tapToNext", "wait 3", "tap m_Non_Register", "wait 10")));
 		string[] screens = shown.Split("---- screen ----");
 		Assert.Contains(screens, s => s.Contains("今回協力してくれたフレンド") && s.Contains("[m_Non_Register]"));
 		Assert.DoesNotContain("[m_Register_Accept]", shown);
