@@ -154,13 +154,14 @@ public partial class StartTests : IDisposable
 		"wait 5", "tap quest1", "wait 2", "tap stage0", "wait 2", "tap selectButton", "wait 2", "tap sortieButton", "wait 15");
 
 	// Job 27: touches on the field send the chosen slots' units, which beat the two waves (drops fall as gold) in the time
-	// limit; the result's bonus is shown, endBattle answered, and the town's world map lists the cleared stage's next one
+	// limit; the result's bonus and result screen are shown (the helper not registered), and the town's world map lists the cleared stage's next one
 	[Fact]
 	public void TouchesSendUnitsThatWinTheQuestBattleAndTheTownListsTheNextStage()
 	{
 		SetUpTwoParties();
 		string[] sorties = Enumerable.Range(0, 12).SelectMany(i => new[] { "tap unit" + i % 6, "touch " + (240 + 40 * (i % 4)) + " 700", "wait 4" }).ToArray();
-		string shown = Play(Then(Then(ToTheBattle, sorties), "until クリアタイムボーナス", "tap okButton", "wait 2", "tap okButton", "wait 2", "tap okButton", "wait 15"));
+		string shown = Play(Then(Then(ToTheBattle, sorties), "wait 40", "until クリアタイムボーナス", "until クリアタイムボーナス", "tap okButton", "wait 3",
+			"tap tapToNext", "wait 2", "tap tapToNext", "wait 3", "tap m_Register_Cancel", "wait 15"));
 		Assert.Contains("クリアタイムボーナス", shown);
 		Assert.True(shown.IndexOf("Load scene City_RS", shown.IndexOf("Load scene BattleBase")) > 0, shown);
 		Assert.Contains("[stage1]", LastScreen(shown));
