@@ -114,6 +114,8 @@ public class GameHost
 			new[] { "GUI_Town/otherMenu/grid/10_Option", "GUI_TownB_OtherMenuInfo", "m_type", "oprion" },
 			new[] { "GUI_Town/alertWindowEx/alert_ConfirmBuy/lackJewelMsgLabel", "UILabel", "text", "聖霊石が足りません。" },
 			new[] { "CityMain", "CityMain", "AddPopulationPerSecond", "0" } }   // the town grows by the castle's soldier production a second
+			.Concat(TutorialTargets.Select(t => t.Split(':')).SelectMany(t => new[] {
+				new[] { "CityMain", "CityMain", "_TutorialContentsProperty." + t[0], "/" + t[1] }, new[] { t[1], "BoxCollider", "center", "{}" } }))
 			.Concat(new[] { "03_Agreement:利用規約:TermsOfUse.html:agreement", "04_News:お知らせ:information.html:", "05_Inquiry:お問い合わせ:help.html:inquiry",   // the other menu's pages:
 				"06_Credit:クレジット:credit.html:", "08_Help:ヘルプ:help.html:", "09_Copyright:権利表記:copyright.html:" }                                      // a category opens the browser
 				.Select(m => m.Split(':')).SelectMany(m => new[] { "m_labelName:" + m[1], "m_url:" + m[2], "m_category:" + m[3], "m_isExternalUri:" + (m[3] != "" ? "True" : "") }
@@ -133,6 +135,10 @@ public class GameHost
 	.Concat(UnitModels.Select(m => new KeyValuePair<string, string[][]>(m, Sprite("", "Standby01,Run01,Attack01,Vanish01,Strip01", "Models/2D/UnitSpriteInfo")
 		.Append(new[] { "", "SprAnimControl", "motionDataList", "BoneSet/Pos01" }).ToArray())))
 	.ToDictionary(p => p.Key, p => p.Value);
+
+	// the town tutorial's targets (CityMain.TutorialContents), each on its collider: the gacha menu, the single draw, the draw's confirm
+	static string[] TutorialTargets => new[] { "_GachaMenu:GUI_Town/menu/Gacha", "_SingleGachaButton:" + Gacha + "singleButton",
+		"_ConfirmGacha_OkButton:GUI_Town/alertWindowEx/alert_ConfirmGacha/okButton" };
 
 	// the story's player: its background, a tap on which turns the page
 	static string[][] NovelValues => new[] { new[] { "GUI_Novel", "GUI_Novel_Properties", "_backgroundButton", "background" } };
@@ -560,8 +566,9 @@ public class GameHost
 		else f.SetValue(c, Parse(t, ft, value));
 	}
 
-	static object Parse(Transform t, Type type, string value) =>
-		typeof(Component).IsAssignableFrom(type) ? Holding(Held(t, value), type) : type == typeof(GameObject) ? Held(t, value).gameObject
+	static object Parse(Transform t, Type type, string value) =>   // an object's path from another root of the scene starts with "/"
+		typeof(Component).IsAssignableFrom(type) ? Holding(Held(value.StartsWith("/") ? null : t, value.TrimStart('/')), type)
+		: type == typeof(GameObject) ? Held(value.StartsWith("/") ? null : t, value.TrimStart('/')).gameObject
 		: typeof(UnityEngine.Object).IsAssignableFrom(type) ? Resources.Load(value, type)
 		: type.IsEnum ? Enum.Parse(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
 
@@ -624,7 +631,8 @@ public class GameHost
 			UICamera.lastHit.point = row.transform.position;
 			go = row.GetComponentInParent<kgRingScrollView>().touchRect.gameObject;
 		}
-		Collider model = go == null ? ActiveObjects().Where(g => g.name == name).SelectMany(g => g.GetComponentsInChildren<Collider>()).FirstOrDefault() : null;
+		Collider model = go == null ? ActiveObjects().Where(g => g.name == name).SelectMany(g => g.GetComponentsInChildren<Collider>()).FirstOrDefault()
+			: !InputEnabled ? go.GetComponents<Collider>().FirstOrDefault() : null;   // NGUI takes no touch: a finger on the button's collider
 		if (model != null)
 		{
 			Input.mousePosition = Camera.main.WorldToScreenPoint(model.bounds.center);

@@ -952,6 +952,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             serverResult = result;
             if (code != 0)
                 return;
+            gb_isTurnGacha = true;   // ガチャを引いたユーザー (タイトルではログインの isTurnGacha)
             List<object> troopsList = WebAPI.getResponseKeyList("troopsList");
             turnGachaData = new TurnGachaData[troopsList.Count];
             for (int i = 0; i < turnGachaData.Length; i++)

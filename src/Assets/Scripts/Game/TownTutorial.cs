@@ -184,15 +184,42 @@ public class TownTutorial : MonoBehaviour
 	/// </summary>
 	public void StartCheck_TownStart()
 	{
-		if (!_isTutorialMode || _TapParam != null)
+		if (_TapParam != null)
 		{
 			return;
 		}
+		SetTownTutorialMode(true, IsTutorialStartRest);
 		CityMain city = City;
-		if (city != null)
+		if (city == null)
 		{
-			city.EndTutorial(city.TipsIndex);
+			return;
 		}
+		if (city.TipsIndex == 3)
+		{
+			// 3:部隊編成 まずチュートリアルのガチャを引かせる
+			SetTap(TARGET_LIST.GACHA_MENU, city.TutorialContents._GachaMenu);
+			return;
+		}
+		EndTownTutorial(city);
+	}
+
+	/// <summary>
+	/// 案内する対象を決める
+	/// </summary>
+	void SetTap(TARGET_LIST target, GameObject obj, string method = "OnClick")
+	{
+		_TapParam = new TapParam { TapTarget = target, Obj = obj, MethodName = method };
+	}
+
+	/// <summary>
+	/// 街の案内を終え、チュートリアル終了時の休憩ポイント(7)から次のダウンロードへ進む
+	/// (部隊編成から素材確認までのクエストは案内するデータが無い)
+	/// </summary>
+	void EndTownTutorial(CityMain city)
+	{
+		_TapParam = null;
+		SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep = 7;
+		city.EndTutorial(7);
 	}
 
 	/// <summary>
@@ -213,22 +240,30 @@ public class TownTutorial : MonoBehaviour
 	/// </summary>
 	public void StartCheck_ClickContents()
 	{
+		TARGET_LIST tapped = _TapParam.TapTarget;
 		_TapParam = null;
+		if (tapped == TARGET_LIST.SINGLE_GAHA_BUTTON)
+		{
+			// ガチャの確認ウインドウのOK
+			SetTap(TARGET_LIST.GACHA_OK_BUTTON, City.TutorialContents._ConfirmGacha_OkButton);
+		}
 	}
 
 	public void StartCheck_OpenGacha()
 	{
-		_TapParam = null;
+		SetTap(TARGET_LIST.SINGLE_GAHA_BUTTON, City.TutorialContents._SingleGachaButton);
 	}
 
 	public void StartCheck_GachaStart()
 	{
+		// ガチャの演出と結果は案内せず、そのままタッチさせる
 		_TapParam = null;
+		GUI_UserActionEventSetting.SetUseAction(true);
 	}
 
 	public void StartCheck_GachaResultClose()
 	{
-		_TapParam = null;
+		EndTownTutorial(City);
 	}
 
 	public void StartCheck_TroopsCombineComplete()
