@@ -73,6 +73,25 @@ public partial class StartTests
 		Assert.True(User.isTurnGacha() && User.isMakeUserInit());
 	}
 
+	// The app closed after the tutorial gacha at a later rest point (5): the town takes the tutorial on there, has nothing left to guide
+	// and goes on to step 8, the rest's download with its page and confirm
+	[Fact]
+	public void AnAppClosedAfterTheTutorialGachaResumesInTheTownAndGoesOnToTheDownload()
+	{
+		MonoBehaviour mb = NewAccountLoggedInBeside();
+		RS.SelvaTec.WebAPI.turnGacha(mb, 1, 1, 1);
+		Wait(RS.SelvaTec.WebAPI.isDone);
+		PlayerPrefs.SetInt("TutorialStep", 5);
+		PlayerPrefs.Save();
+
+		string shown = Play(Then(LaterTitle, "tap m_title", "wait 20", "tap background", "wait 3"));
+		Assert.True(shown.IndexOf("Load scene DataDownload", shown.IndexOf("Load scene City_RS")) > 0, shown);
+		Assert.Contains("[_btAccept]", LastScreen(shown));
+		Application.persistentDataPath = Path.Combine(dir, "persistent");
+		PlayerPrefs.Reload();
+		Assert.Equal(8, PlayerPrefs.GetInt("TutorialStep"));
+	}
+
 	// The app closed in the tutorial battle, before the tutorial gacha: the next start's title tap goes back to the prologue's
 	// checkpoint, its first page, and the prologue skipped leads to the tutorial battle again
 	[Fact]
