@@ -198,9 +198,15 @@ public class TownTutorial : MonoBehaviour
 		{
 			// 3:部隊編成 まずチュートリアルのガチャを引かせる
 			SetTap(TARGET_LIST.GACHA_MENU, city.TutorialContents._GachaMenu);
-			return;
 		}
-		EndTownTutorial(city);
+		else if (city.TipsIndex < 9)
+		{
+			EndTownTutorial(city);
+		}
+		else
+		{
+			city.EndTutorial(city.TipsIndex);
+		}
 	}
 
 	/// <summary>
@@ -212,7 +218,7 @@ public class TownTutorial : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 街の案内を終え、チュートリアル終了時の休憩ポイント(7)から次のダウンロードへ進む
+	/// 最初のチュートリアル(9:VS説明 より前)の街の案内を終え、チュートリアル終了時の休憩ポイント(7)から次のダウンロードへ進む
 	/// (部隊編成から素材確認までのクエストは案内するデータが無い)
 	/// </summary>
 	void EndTownTutorial(CityMain city)
@@ -263,7 +269,11 @@ public class TownTutorial : MonoBehaviour
 
 	public void StartCheck_GachaResultClose()
 	{
-		EndTownTutorial(City);
+		_TapParam = null;
+		if (City.TipsIndex < 9)
+		{
+			EndTownTutorial(City);
+		}
 	}
 
 	public void StartCheck_TroopsCombineComplete()
