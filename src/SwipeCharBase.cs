@@ -196,7 +196,7 @@ public class SwipeCharBase : UnitBase
             AddDamagePop(data);
         }
 
-        if (PlayerNumber == 1 && data.isSpecialAttack == true)
+        if (PlayerNumber == 1 && data.isAcceptDamage == true)
         {
 			psbSwipeBattle.AddCombo(gameObject, oldVitality, oldVitality - data.addDamage <= 0, data.attaker);
         }

@@ -1063,7 +1063,7 @@ public class SwipeTeam : UnitBase
 				}
 
 				if(PlayerNumber == 1) {
-					if(damageData.isSpecialAttack) {
+					if(damageData.isAcceptDamage) {
 						psbSwipeBattle.AddCombo(gameObject, oldVitality, IsDead(), damageData.attaker);
 					}
 				}
