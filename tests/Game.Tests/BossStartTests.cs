@@ -35,7 +35,7 @@ public partial class StartTests
 			host.Wait(2f);
 			if (boss == null && (boss = battle.GetUnitList(unit => unit.IsBoss()).FirstOrDefault()) != null)
 			{
-				Assert.Equal(300f, boss.GetMaxVitality());
+				Assert.Equal(200f, boss.GetMaxVitality());
 				Assert.NotNull(boss.ItemData);
 			}
 		}

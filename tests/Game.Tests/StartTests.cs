@@ -159,8 +159,8 @@ public partial class StartTests : IDisposable
 	public void TouchesSendUnitsThatWinTheQuestBattleAndTheTownListsTheNextStage()
 	{
 		SetUpTwoParties();
-		string[] sorties = Enumerable.Range(0, 12).SelectMany(i => new[] { "tap unit" + i % 6, "touch " + (240 + 40 * (i % 4)) + " 700", "wait 4" }).ToArray();
-		string shown = Play(Then(Then(ToTheBattle, sorties), "wait 40", "until クリアタイムボーナス", "tap okButton", "wait 2", "tap okButton", "wait 2", "tap okButton", "wait 15"));
+		string[] sorties = Enumerable.Range(0, 18).SelectMany(i => new[] { "tap unit" + i % 6, "touch " + (240 + 40 * (i % 4)) + " 700", "wait 4" }).ToArray();
+		string shown = Play(Then(Then(ToTheBattle, sorties), "wait 20", "until クリアタイムボーナス", "tap okButton", "wait 2", "tap okButton", "wait 2", "tap okButton", "wait 15"));
 		Assert.Contains("クリアタイムボーナス", shown);
 		Assert.True(shown.IndexOf("Load scene City_RS", shown.IndexOf("Load scene BattleBase")) > 0, shown);
 		Assert.Contains("[stage1]", LastScreen(shown));
