@@ -117,4 +117,17 @@ public partial class StartTests
 		Assert.Equal("Alice", hist.defenseHistList(0).userName);
 		Assert.Equal(1, hist.defenseHistList(0).isNew);
 	}
+
+	// Job 32: the ranking of the season under way lists the accounts by their points, the own row marked; the rewards show the period
+	[Fact]
+	public void TheRankingListsTheAccountsAndTheRewardsTheSeason()
+	{
+		SetUpDefenderAndAttacker();
+		string shown = InTown(Then(ToTheVersusHubWithAMedal, "tap ランキングボタン", "wait 3", "tap back", "wait 2", "tap ボタン", "wait 3"));
+		string[] screens = shown.Split("---- screen ----");
+		Assert.Contains(screens, s => s.Contains("ランキング期間：") && s.Contains("VSポイント") && s.Contains("[_widget1]\n  0\n  Bob") && s.Contains("[_widget2]\n  0\n  Alice")
+			&& s.Contains("[_plusButton]"));
+		Assert.Matches("[0-9]+/[0-9]+～[0-9]+/[0-9]+まで\n  0\n  --\n  2\n", LastScreen(shown));
+		NoFault(shown);
+	}
 }
