@@ -201,6 +201,7 @@ public class GameHost
 		["_versusHistory/_defense.jji"] = "defenseCount", ["_versusHistory/_attack.jji"] = "attackCount",                                                           // buttons,
 		["_versusHistory/_defense.jjj"] = "defenseSelected", ["_versusHistory/_attack.jjj"] = "attackSelected",                                                     // counts, marks
 		["_ranking/_data._ringView"] = "rankingList",   // the ranking's list
+		["_guardianList/_scrollView"] = "guardianScroll",   // the guardians' list
 	}.Concat(Enumerable.Range(0, 6).SelectMany(i => new[] { ("slot" + i + "/m_skillToggleButton", "unit" + i), ("slot" + i + "/m_useSkillButton", "skill" + i) })   // the battle's unit slots
 		.Select(p => new KeyValuePair<string, string>(p.Item1, p.Item2))).ToDictionary(p => p.Key, p => p.Value);
 
@@ -220,7 +221,8 @@ public class GameHost
 			.Concat(Under("GUI_Town/factorySubMenu/GUI_TownB_DefenceMenu", "GUI_TownB_ProgressButton_Defence"))
 			.Concat(Under("GUI_Town/mainContentController/_inbox/m_MsgBody", "m_window", "m_backgorundWindow")).Concat(Under("GUI_Town/mainContentController/_side/sortInfo", "_panel"))
 			.Concat(Under("GUI_Town/otherMenu/dataMoveConfirm", "m_ConfirmWindow", "m_CloseButton", "m_DataMoveCheckArea"))
-			.Concat(new[] { PlantResult + "templates", History + "historyList/templates", Contents + "_ranking/rankingList/templates" })
+			.Concat(new[] { PlantResult + "templates", History + "historyList/templates", Contents + "_ranking/rankingList/templates",
+				Contents + "_guardianList/guardianScroll/templates" })
 			.Concat(Under("GUI_Town/alertWindowEx", typeof(GUI_TownB_AlertWindowEx.Contents).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 				.Select(f => f.Name).ToArray())).Concat(TroopsHidden).Concat(ShopHidden).Concat(Under("GUI_Town/worldMapClass", "helperSelect", "sortieConfirm", "helperSelect/helperInfoPrefab")).ToArray(),
 		["Tutorial/GUI_Tutorial_Prefab"] = new[] { "_userNameInputWindow", "_userNameErrorWindow", "_confirmDownloadWindow", "_settingPushAlertWindow",
@@ -357,11 +359,14 @@ public class GameHost
 	static IEnumerable<string[]> HistoryValues => new[] { new[] { History + "historyList", "kgRingScrollView", "_widget", "templates/_widget" },
 		new[] { History.TrimEnd('/'), "GUI_TownB_Versus_History", "_tab._defense._labelPrefix", "防衛" }, new[] { History.TrimEnd('/'), "GUI_TownB_Versus_History", "_tab._attack._labelPrefix", "攻撃" },
 		new[] { Contents + "_ranking/_selection/_filter", "GUI_TownB_PvpSelectionFilter", "_filterUI", "[{},{},{}]" },   // the ranking's three filters and its rows
-		new[] { Contents + "_ranking/rankingList", "kgRingScrollView", "_widget", "templates/_widget" } };
+		new[] { Contents + "_ranking/rankingList", "kgRingScrollView", "_widget", "templates/_widget" },
+		new[] { Contents + "_guardianList/guardianScroll", "kgRingScrollView", "_widget", "templates/_widget" },
+		new[] { Contents + "_guardianList/guardianScroll", "kgRingScrollView", "_longTapTime", "0.3" } };
 
 	static IEnumerable<string[]> DefenseChildren => new[] { "line0", "line1" }.Select(l => new[] { Contents + "_editDefense/" + l, "GUI_TownB_EditDefenseProperties", "UIWidget" })
 		.Append(new[] { History + "historyList/templates/_widget", "UIWidget", "GUI_TownB_PvpHistorySimpleView" })
 		.Append(new[] { Contents + "_ranking/rankingList/templates/_widget", "UISprite", "GUI_TownB_PvpRankingData" })
+		.Append(new[] { Contents + "_guardianList/guardianScroll/templates/_widget", "UISprite", "GUI_TownB_GuardianSimpleView" })
 		.Concat(Numbered(Contents + "_editDefense/mini", 3).SelectMany(m => Numbered(m + "/_defenseGroup/unit", 5)).SelectMany(u => new[] {   // each line's five troops, their number's
 			new[] { u, "UISprite" }, new[] { u + "/bg", "UISprite" }, new[] { u + "/bg/label", "UILabel" } }));                                  // background and label
 
