@@ -89,7 +89,7 @@ public class LoginTests : IDisposable
 		RS.Resource.getResList(mb);
 		Wait(RS.Resource.isDone);
 		Assert.False(RS.Resource.isError());
-		Assert.Equal(22, RS.Resource.ResourceFileList.Count);   // the image lists and files of two packages, and each troop's image and picture
+		Assert.Equal(23, RS.Resource.ResourceFileList.Count);   // the image lists and files of two packages, each troop's image and picture, the versus banner
 		RS.Resource.getResourceDownload(mb);
 		Wait(RS.Resource.isDone);
 		ResourceFile image = RS.Resource.ResourceFileList.Find(f => f.resourcePath.EndsWith("img_a_0001.dat"));
@@ -102,6 +102,6 @@ public class LoginTests : IDisposable
 		Assert.False(RS.Resource.isError());
 		Assert.Equal(image.hash, Encryption.MD5Encode(File.ReadAllBytes(path)));
 		Assert.Equal(image.revised_resourceStatus, RS.Resource.DownloadCount);
-		Assert.Equal(22, RS.Resource.Downloaded);
+		Assert.Equal(23, RS.Resource.Downloaded);
 	}
 }
