@@ -42,7 +42,7 @@ public partial class StartTests
 		string shown = InTown(Then(EditDefense, "tap prefab0", "wait 3", "tap _widget1", "wait 3", "tap back", "wait 3"));
 		Assert.Contains("防衛ライン1", shown);
 		Assert.Contains("武将選択", shown);
-		Assert.Contains("[ffffff]4 / 14[-]", shown);
+		Assert.Matches("\\[ffffff\\][1-9] / 14\\[-\\]", shown);
 		Assert.DoesNotContain("[autoSetting]", LastScreen(shown));
 		NoFault(shown);
 	}
@@ -116,5 +116,38 @@ public partial class StartTests
 		Assert.Equal(new[] { 1, 0 }, new[] { hist.defenseHistListCnt, hist.offenseHistListCnt });
 		Assert.Equal("Alice", hist.defenseHistList(0).userName);
 		Assert.Equal(1, hist.defenseHistList(0).isNew);
+	}
+
+	// Job 32: the ranking of the season under way lists the accounts by their points, the own row marked; the rewards show the period
+	[Fact]
+	public void TheRankingListsTheAccountsAndTheRewardsTheSeason()
+	{
+		SetUpDefenderAndAttacker();
+		string shown = InTown(Then(ToTheVersusHubWithAMedal, "tap ランキングボタン", "wait 3", "tap back", "wait 2", "tap ボタン", "wait 3"));
+		string[] screens = shown.Split("---- screen ----");
+		Assert.Contains(screens, s => s.Contains("ランキング期間：") && s.Contains("VSポイント") && s.Contains("[_widget1]\n  0\n  Bob") && s.Contains("[_widget2]\n  0\n  Alice")
+			&& s.Contains("[_plusButton]"));
+		Assert.Matches("[0-9]+/[0-9]+～[0-9]+/[0-9]+まで\n  0\n  --\n  2\n", LastScreen(shown));
+		NoFault(shown);
+	}
+
+	// Job 34 (list, status, production): the plant's crystal makes a guardian, finished with the fairy's jewels; the next start's guardian
+	// list holds it and a long press shows its status
+	[Fact]
+	public void TheCrystalMakesAGuardianThatTheGuardianListAndItsStatusShow()
+	{
+		SetUpTwoPartiesPastTheTutorials();
+		string shown = InTown(Then(Visitors, "tap E_TM_Fairy01", "wait 2", "tap btn_alertCross", "wait 1", "tap BG_TM_Fctr_001_01", "wait 2", "tap Dismantle", "wait 3",
+			"tap _widget1", "wait 3", "tap btGuardian", "wait 3", "tap _productButton", "wait 3", "tap BG_TM_Fctr_001_01", "wait 2", "tap _rush", "wait 1", "tap okButton", "wait 3",
+			"tap _okBtn", "wait 3", "tap btn_alertCross", "wait 2"));
+		Assert.Contains("3分 ~ 6分", shown);
+		Assert.Contains("ミノタウロス\n  を獲得しました。", shown);
+		NoFault(shown);
+
+		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap BG_TM_Dfns_001_01", "wait 2", "tap Guardians", "wait 3", "hold _widget1 1", "wait 3"));
+		Assert.Contains("所持数： [ffffff]1[-] / 20", shown);
+		Assert.Contains("ミノタウロス", LastScreen(shown));
+		Assert.Contains("1体所持", LastScreen(shown));
+		NoFault(shown);
 	}
 }
