@@ -154,10 +154,10 @@ public partial class StartTests : IDisposable
 		"wait 5", "tap quest1", "wait 2", "tap stage0", "wait 2", "tap selectButton", "wait 2", "tap sortieButton", "wait 15");
 
 	// Eighteen sorties of the slots in turn across the field, enough for the party to beat the two waves and the boss
-	static readonly string[] Sorties = Enumerable.Range(0, 18).SelectMany(i => new[] { "tap unit" + i % 6, "touch " + (240 + 40 * (i % 4)) + " 700", "wait 4" }).ToArray();
+	static string[] Sorties => Enumerable.Range(0, 18).SelectMany(i => new[] { "tap unit" + i % 6, "touch " + (240 + 40 * (i % 4)) + " 700", "wait 4" }).ToArray();
 
 	// The bonus window's OK, then the result's pages (more where something dropped) up to the helper's registration
-	static readonly string[] ThroughTheResult = Then(new[] { "tap okButton", "wait 3" }, Enumerable.Repeat(new[] { "tap tapToNext", "wait 3" }, 4).SelectMany(t => t).ToArray());
+	static string[] ThroughTheResult => Then(new[] { "tap okButton", "wait 3" }, Enumerable.Repeat(new[] { "tap tapToNext", "wait 3" }, 4).SelectMany(t => t).ToArray());
 
 	// Job 27: touches on the field send the chosen slots' units, which beat the two waves and the boss (drops fall as gold) in the time
 	// limit; the result's bonus and result screen are shown (the helper not registered), and the town's world map lists the cleared stage's next one
