@@ -457,9 +457,9 @@ public class GameHost
 		new[] { "Wave/archers", "SwipeSpawnPoint", "SpawnParameters", "[{\"SpawnTiming\":2,\"ParameterNo\":102,\"Level\":1,\"SpawnInterval\":1,\"SpawnCount\":2}]" },
 		new[] { "Wave/boss", "SwipeSpawnPoint", "SpawnParameters", "[{\"SpawnTiming\":2,\"UnitType\":1,\"ParameterNo\":101,\"Level\":1,\"SpawnCount\":1}]" },   // the boss in the second wave
 		new[] { "Wave/boss", "Transform", "localPosition", "{\"x\":-5,\"y\":0,\"z\":-45}" } }
-		.Concat(new[] { new[] { "resultPanel", "" }, new[] { "indexText", "index0,index1,index2,index3" }, new[] { "contentsInIndex", string.Join(",", Enumerable.Range(0, 7).Select(i => "contents" + i)) },
+		.Concat(new[] { new[] { "resultPanel", "" }, new[] { "indexText", "index0,index1,index2,index3" }, new[] { "contentsInIndex", "contents0,contents1,contents2,index0,index1,index2,index3" },
 			new[] { "slots", string.Join(",", Enumerable.Range(0, 6).Select(i => "troop" + i)) }, new[] { "getTroopsSlots", "newTroop0,newTroop1" } }
-			.Select(v => new[] { Hud + "result", "GUI_BattleB_Result", v[0], v[1] }))   // the result shows itself (its panel), its sections and each slot's troop
+			.Select(v => new[] { Hud + "result", "GUI_BattleB_Result", v[0], v[1] }))   // the result shows itself (its panel), its sections (the party's, then the got items' indexes sliding in) and each slot's troop
 		.Concat(Enumerable.Range(0, 6).Select(i => new[] { Hud + "result/troop" + i, "GUI_BattleB_TroopsExpSlot", "slotIndex", i.ToString() }))
 		.Concat(Enumerable.Range(0, 6).SelectMany(i => new[] { new[] { Hud + "slot" + i, "GUI_BattleB_UnitSlot", "m_unitSlotIndex", i.ToString() },
 			new[] { Hud + "slot" + i + "/unit" + i, "UIToggle", "group", "1" }, new[] { Hud + "slot" + i + "/m_tweenScale", "TweenScale", "_enabled", "false" } }))   // the skill's tween waits for the skill
