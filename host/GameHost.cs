@@ -230,6 +230,7 @@ public class GameHost
 		["_versusHistory/_defense.jjj"] = "defenseSelected", ["_versusHistory/_attack.jjj"] = "attackSelected",                                                     // counts, marks
 		["_ranking/_data._ringView"] = "rankingList",   // the ranking's list
 		["_guardianList/_scrollView"] = "guardianScroll",   // the guardians' list
+		["_guardianStatus/_lock"] = "_lock",   // the guardian status's own lock button
 	}.Concat(Enumerable.Range(0, 6).SelectMany(i => new[] { ("slot" + i + "/m_skillToggleButton", "unit" + i), ("slot" + i + "/m_useSkillButton", "skill" + i) })   // the battle's unit slots
 		.Select(p => new KeyValuePair<string, string>(p.Item1, p.Item2))).ToDictionary(p => p.Key, p => p.Value);
 
@@ -401,7 +402,8 @@ public class GameHost
 		new[] { Contents + "_ranking/_selection/_filter", "GUI_TownB_PvpSelectionFilter", "_filterUI", "[{},{},{}]" },   // the ranking's three filters and its rows
 		new[] { Contents + "_ranking/rankingList", "kgRingScrollView", "_widget", "templates/_widget" },
 		new[] { Contents + "_guardianList/guardianScroll", "kgRingScrollView", "_widget", "templates/_widget" },
-		new[] { Contents + "_guardianList/guardianScroll", "kgRingScrollView", "_longTapTime", "0.3" } };
+		new[] { Contents + "_guardianList/guardianScroll", "kgRingScrollView", "_longTapTime", "0.3" },
+		new[] { Contents + "_guardianStatus/_lock", "GUI_TownB_Lock", "ࡂ.str", "保護を解除しました" } };   // the guide when unlocked
 
 	static IEnumerable<string[]> DefenseChildren => new[] { "line0", "line1" }.Select(l => new[] { Contents + "_editDefense/" + l, "GUI_TownB_EditDefenseProperties", "UIWidget" })
 		.Append(new[] { History + "historyList/templates/_widget", "UIWidget", "GUI_TownB_PvpHistorySimpleView" })

@@ -35,6 +35,7 @@ namespace GameServer
 		// read as a real number: written with its decimal point
 		public decimal Speed;
 		public long Date;
+		public bool IsProtect;
 	}
 
 	// what a crystal makes: a guardian (productType 2) or weapon materials (1), ready at End
@@ -67,6 +68,7 @@ namespace GameServer
 
 		private static readonly JsonElement TownData = Asset("TownParameterData");
 		private static readonly JsonElement CrystalData = Asset("CrystalData");
+		private static readonly JsonElement[] GuardianInfo = Asset("GuardianInformationData").GetProperty("GuardianInformationList").EnumerateArray().ToArray();
 
 		// EQUIP_ITEM_TYPE: what startProduct makes
 		private const int PRODUCT_MATERIALS = 1, PRODUCT_GUARDIAN = 2;
@@ -340,6 +342,13 @@ namespace GameServer
 			return Answer(0, "listCnt", list.Count, "list", list);
 		}
 
+		// a guardian's sale price: its rarity's GuardianSellingPrice (CrystalData.GetGoldSellGuardian)
+		private static int GuardianPrice(int no)
+		{
+			int rarity = Int(GuardianInfo.FirstOrDefault(g => Int(g, "no") == no), "rarity");
+			return Int(CrystalData.GetProperty("CrystalSellParams").EnumerateArray().FirstOrDefault(c => Int(c, "Rarity") == rarity), "GuardianSellingPrice");
+		}
+
 		// chkGeneric's crystal and guardian sections from the account's
 		private static Dictionary<string, object> Listed(IEnumerable<object> items)
 		{
@@ -355,7 +364,7 @@ namespace GameServer
 				return Listed(account.Crystals.Select(c => Obj("uIdx", c.UIdx, "no", c.No, "lvl", c.Lvl)));
 			case "guardian":
 				return Listed(account.Guardians.Select(g => Obj("uIdx", g.UIdx, "no", g.No, "hp", g.Hp, "attack", g.Attack, "speed", g.Speed,
-					"skillListCnt", 0, "skillList", new List<object>(), "isProtect", 0, "date", g.Date)));
+					"skillListCnt", 0, "skillList", new List<object>(), "isProtect", Flag(g.IsProtect), "date", g.Date)));
 			default:
 				return null;
 			}

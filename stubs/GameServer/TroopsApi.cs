@@ -165,18 +165,19 @@ namespace GameServer
 			return Obj("listCnt", list.Count, "list", list);
 		}
 
-		// sellType 0: troops by uIdx; 2, 4, 5: weapons, weapon materials, evolution materials by number and sellCnt; all or nothing is sold.
+		// sellType 0: troops by uIdx; 1: guardians by uIdx, priced by their rarity (CrystalData's GuardianSellingPrice); 2, 4, 5: weapons, weapon materials, evolution materials by number and sellCnt; all or nothing is sold.
 		// Answers the new gold total
 		private static Dictionary<string, object> Sell(Account account, Dictionary<string, JsonElement> p)
 		{
 			long type = Num(p, "sellType") ?? -1;
 			string kind = type == 2 ? "weapon" : type == 4 ? "weaponMaterial" : type == 5 ? "evolutionMaterial" : null;
 			JsonElement list;
-			if ((type != 0 && kind == null) || !p.TryGetValue("sellList", out list) || list.ValueKind != JsonValueKind.Array)
+			if ((type > 1 && kind == null) || !p.TryGetValue("sellList", out list) || list.ValueKind != JsonValueKind.Array)
 			{
 				return Answer(ERR_VALIDATION);
 			}
 			List<Troop> troops = new List<Troop>();
+			List<Guardian> guardians = new List<Guardian>();
 			Dictionary<int, int> items = new Dictionary<int, int>();
 			long gold = 0;
 			foreach (JsonElement sold in list.EnumerateArray())
@@ -201,6 +202,21 @@ namespace GameServer
 					gold += troop.Lvl * SELL_GOLD_PER_TROOPS_LEVEL;
 					continue;
 				}
+				if (type == 1)
+				{
+					Guardian guardian = account.Guardians.Find(g => g.UIdx == no);
+					if (guardian == null || guardians.Contains(guardian))
+					{
+						return Answer(120102);
+					}
+					if (guardian.IsProtect)
+					{
+						return Answer(120105);
+					}
+					guardians.Add(guardian);
+					gold += GuardianPrice(guardian.No);
+					continue;
+				}
 				int count = sold.GetProperty("sellCnt").GetInt32();
 				JsonElement? item = Item(kind, (int)no);
 				if (item == null || Held(account, kind, (int)no) == 0)
@@ -215,6 +231,7 @@ namespace GameServer
 				gold += (long)Int(item.Value, "SellingPrice") * count;
 			}
 			account.Troops.RemoveAll(troops.Contains);
+			account.Guardians.RemoveAll(guardians.Contains);
 			foreach (KeyValuePair<int, int> item in items)
 			{
 				AddItem(account, kind, item.Key, -item.Value);
@@ -223,15 +240,24 @@ namespace GameServer
 			return Answer(0, "gold", account.Gold);
 		}
 
-		// protectType 0 (uIdxType.TROOPS): the troop's lock is turned over
+		// protectType 0 (uIdxType.TROOPS) or 1 (GUARDIAN): the troop's or guardian's lock is turned over
 		private static Dictionary<string, object> Protect(Account account, Dictionary<string, JsonElement> p)
 		{
-			Troop troop = (Num(p, "protectType") ?? -1) == 0 ? FindTroop(account, p, "protectNo") : null;
-			if (troop == null)
+			long type = Num(p, "protectType") ?? -1, uIdx = Num(p, "protectNo") ?? 0;
+			Troop troop = type == 0 ? FindTroop(account, p, "protectNo") : null;
+			Guardian guardian = type == 1 ? account.Guardians.Find(g => g.UIdx == uIdx) : null;
+			if (troop == null && guardian == null)
 			{
 				return Answer(120102);
 			}
-			troop.IsProtect = !troop.IsProtect;
+			if (troop != null)
+			{
+				troop.IsProtect = !troop.IsProtect;
+			}
+			else
+			{
+				guardian.IsProtect = !guardian.IsProtect;
+			}
 			return Answer(0);
 		}
 

@@ -131,15 +131,18 @@ public partial class StartTests
 		NoFault(shown);
 	}
 
+	// The plant's crystal makes a guardian, finished with the fairy's jewels
+	static string[] AGuardianMade => Then(Visitors, "tap E_TM_Fairy01", "wait 2", "tap btn_alertCross", "wait 1", "tap BG_TM_Fctr_001_01", "wait 2", "tap Dismantle", "wait 3",
+		"tap _widget1", "wait 3", "tap btGuardian", "wait 3", "tap _productButton", "wait 3", "tap BG_TM_Fctr_001_01", "wait 2", "tap _rush", "wait 1", "tap okButton", "wait 3",
+		"tap _okBtn", "wait 3", "tap btn_alertCross", "wait 2");
+
 	// Job 34 (list, status, production): the plant's crystal makes a guardian, finished with the fairy's jewels; the next start's guardian
 	// list holds it and a long press shows its status
 	[Fact]
 	public void TheCrystalMakesAGuardianThatTheGuardianListAndItsStatusShow()
 	{
 		SetUpTwoPartiesPastTheTutorials();
-		string shown = InTown(Then(Visitors, "tap E_TM_Fairy01", "wait 2", "tap btn_alertCross", "wait 1", "tap BG_TM_Fctr_001_01", "wait 2", "tap Dismantle", "wait 3",
-			"tap _widget1", "wait 3", "tap btGuardian", "wait 3", "tap _productButton", "wait 3", "tap BG_TM_Fctr_001_01", "wait 2", "tap _rush", "wait 1", "tap okButton", "wait 3",
-			"tap _okBtn", "wait 3", "tap btn_alertCross", "wait 2"));
+		string shown = InTown(AGuardianMade);
 		Assert.Contains("3分 ~ 6分", shown);
 		Assert.Contains("ミノタウロス\n  を獲得しました。", shown);
 		NoFault(shown);
@@ -148,6 +151,25 @@ public partial class StartTests
 		Assert.Contains("所持数： [ffffff]1[-] / 20", shown);
 		Assert.Contains("ミノタウロス", LastScreen(shown));
 		Assert.Contains("1体所持", LastScreen(shown));
+		NoFault(shown);
+	}
+
+	// Job 34 (lock, sale): in the castle's sale list the guardian's status locks it, and the list refuses the locked one; unlocked, it is sold
+	// for its rarity's price and the list no longer holds it
+	[Fact]
+	public void AGuardianLockedIsNotSoldAndUnlockedIsSold()
+	{
+		SetUpTwoPartiesPastTheTutorials();
+		NoFault(InTown(AGuardianMade));
+		string shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap BG_TM_Cstl_001_03", "wait 2", "tap Sale", "wait 3", "tap guardianButton", "wait 3",
+			"hold _widget1 1", "wait 2", "tap ibq", "wait 1", "tap back", "wait 3", "tap _widget1", "wait 1", "hold _widget1 1", "wait 2", "tap ibq", "wait 1", "tap back", "wait 3",
+			"tap _widget1", "wait 1", "tap _sellButton", "wait 2", "tap _decide", "wait 3"));
+		int locked = shown.IndexOf("保護しました"), unlocked = shown.IndexOf("保護を解除しました");
+		Assert.True(locked > 0 && unlocked > locked);
+		Assert.DoesNotContain("1 / 4", shown.Substring(locked, unlocked - locked));   // the locked guardian is not picked
+		Assert.Contains("200ゴールドでガーディアンを売却します。", shown);
+		Assert.Contains("所持数： [ffffff]0[-] / 20", LastScreen(shown));
+		Assert.Contains("2,200", LastScreen(shown));
 		NoFault(shown);
 	}
 }
