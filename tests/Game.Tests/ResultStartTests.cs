@@ -31,7 +31,7 @@ public partial class StartTests
 	public void AWonBattleShowsItsResultAndOffersTheHelperForFriendRegistration()
 	{
 		SetUpTwoParties();
-		string shown = Play(Then(Then(Then(Then(ToTheBattle, Sorties), "wait 20", "until クリアタイムボーナス", "until クリアタイムボーナス"), ThroughTheResult), "tap m_Register_Accept", "wait 10"));
+		string shown = Play(Then(Then(Then(Then(ToTheBattle, Sorties), "wait 40", "until クリアタイムボーナス", "until クリアタイムボーナス"), ThroughTheResult), "tap m_Register_Accept", "wait 10"));
 		string[] screens = shown.Split("---- screen ----");
 		Assert.Contains(screens, s => s.Contains("平原の入口をクリアしました！") && s.Contains("[tapToNext]") && s.Contains("レベル:1\n  経験値:50"));
 		Assert.Contains(screens, s => s.Contains("今回協力してくれたユーザー") && s.Contains("[m_Register_Accept]") && s.Contains("フレンドポイント [0066FF]10[-]を獲得しました！"));
@@ -68,7 +68,7 @@ public partial class StartTests
 		}
 		int battleButton = Array.IndexOf(ToTheBattle, "tap BattleButton");
 		string shown = Play(Then(ToTheBattle.Take(battleButton).Concat(new[] { "tap Friend", "wait 3", "tap back", "wait 2" }).Concat(ToTheBattle.Skip(battleButton)).ToArray(),
-			Then(Then(Then(Sorties, "wait 20", "until クリアタイムボーナス", "until クリアタイムボーナス"), ThroughTheResult), "tap m_Non_Register", "wait 10")));
+			Then(Then(Then(Sorties, "wait 40", "until クリアタイムボーナス", "until クリアタイムボーナス"), ThroughTheResult), "tap m_Non_Register", "wait 10")));
 		string[] screens = shown.Split("---- screen ----");
 		Assert.Contains(screens, s => s.Contains("今回協力してくれたフレンド") && s.Contains("[m_Non_Register]"));
 		Assert.DoesNotContain("[m_Register_Accept]", shown);

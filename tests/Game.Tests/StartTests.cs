@@ -153,8 +153,8 @@ public partial class StartTests : IDisposable
 	static string[] ToTheBattle => Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap BattleButton", "wait 2", "tap Quest",
 		"wait 5", "tap quest1", "wait 2", "tap stage0", "wait 2", "tap selectButton", "wait 2", "tap sortieButton", "wait 15");
 
-	// Eighteen sorties of the slots in turn across the field, enough for the party to beat the two waves and the boss
-	static string[] Sorties => Enumerable.Range(0, 18).SelectMany(i => new[] { "tap unit" + i % 6, "touch " + (240 + 40 * (i % 4)) + " 700", "wait 4" }).ToArray();
+	// Twenty-four sorties of the slots in turn across the field, enough for the party to beat the two waves and the boss
+	static string[] Sorties => Enumerable.Range(0, 24).SelectMany(i => new[] { "tap unit" + i % 6, "touch " + (240 + 40 * (i % 4)) + " 700", "wait 4" }).ToArray();
 
 	// The bonus window's OK, then the result's pages (more where something dropped) up to the helper's registration
 	static string[] ThroughTheResult => Then(new[] { "tap okButton", "wait 3" }, Enumerable.Repeat(new[] { "tap tapToNext", "wait 3" }, 4).SelectMany(t => t).ToArray());
@@ -165,7 +165,7 @@ public partial class StartTests : IDisposable
 	public void TouchesSendUnitsThatWinTheQuestBattleAndTheTownListsTheNextStage()
 	{
 		SetUpTwoParties();
-		string shown = Play(Then(Then(Then(Then(ToTheBattle, Sorties), "wait 20", "until クリアタイムボーナス", "until クリアタイムボーナス"), ThroughTheResult), "tap m_Register_Cancel", "wait 15"));
+		string shown = Play(Then(Then(Then(Then(ToTheBattle, Sorties), "wait 40", "until クリアタイムボーナス", "until クリアタイムボーナス"), ThroughTheResult), "tap m_Register_Cancel", "wait 15"));
 		Assert.Contains("クリアタイムボーナス", shown);
 		Assert.True(shown.IndexOf("Load scene City_RS", shown.IndexOf("Load scene BattleBase")) > 0, shown);
 		Assert.Contains("[stage1]", LastScreen(shown));

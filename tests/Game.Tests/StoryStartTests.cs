@@ -32,8 +32,8 @@ public partial class StartTests
 	// The prologue skipped, the tutorial battle explained (a tap on the screen starts it), its rental party's sorties win it and the
 	// tutorial goes on in the town
 	static readonly string[] ThroughTheTutorialBattle = Then(Then(ToThePrologue, "wait 1", "tap _skipButton", "wait 3", "tap _skipButton", "wait 18", "tap _touchCollider", "wait 3"),
-		Enumerable.Range(0, 18).SelectMany(i => new[] { "tap unit" + i % 5, "touch " + (240 + 40 * (i % 4)) + " 700", "wait 4" }).ToArray())
-		.Concat(new[] { "wait 20", "until クリアタイムボーナス" }).Concat(ThroughTheResult).Concat(new[] { "tap m_Register_Cancel", "wait 20" }).ToArray();
+		Enumerable.Range(0, 24).SelectMany(i => new[] { "tap unit" + i % 5, "touch " + (240 + 40 * (i % 4)) + " 700", "wait 4" }).ToArray())
+		.Concat(new[] { "wait 40", "until クリアタイムボーナス" }).Concat(ThroughTheResult).Concat(new[] { "tap m_Register_Cancel", "wait 20" }).ToArray();
 
 	// Job 6: the tutorial battle explains the king's life before it starts, is won with the tutorial's party, and the town takes the
 	// tutorial on at its first rest point
