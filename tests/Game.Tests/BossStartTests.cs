@@ -3,18 +3,22 @@ using Xunit;
 
 public partial class StartTests
 {
-	// The game in this process's host, from the town's world map into the battle of the second quest's first stage
-	GameHost IntoTheBattle()
+	// The game in this process's host, from the town's world map into the battle of the second quest's first stage, after the
+	// commands given in the town, with the stage's time limit shortened where one is given
+	GameHost IntoTheBattle(int limitTime = 0, params string[] inTheTown)
 	{
 		SetUpTwoParties();
 		System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", srv.BaseUrl);
 		GameHost host = new GameHost(dir);
-		foreach (string command in ToTheBattle)
+		int battleButton = System.Array.IndexOf(ToTheBattle, "tap BattleButton");
+		foreach (string command in ToTheBattle.Take(battleButton).Concat(inTheTown).Concat(ToTheBattle.Skip(battleButton)))
 		{
 			string[] c = command.Split(' ', 2);
 			if (c[0] == "tap") host.Tap(c[1]);
 			else if (c[0] == "wait") host.Wait(float.Parse(c[1], System.Globalization.CultureInfo.InvariantCulture));
 			else for (int i = 0; i < 60 && !host.Screen().Contains(c[1]); i++) host.Wait(1f);
+			if (limitTime > 0 && command == "tap selectButton")
+				foreach (Share.StageInformation stage in ShareQuestDB.Instance.GetStageInfos()) stage.LimitTime = limitTime;
 		}
 		return host;
 	}

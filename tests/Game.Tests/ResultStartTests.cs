@@ -114,19 +114,7 @@ public partial class StartTests
 	// and the time run out
 	GameHost LostBattle(params string[] inTheTown)
 	{
-		SetUpTwoParties();
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", srv.BaseUrl);
-		GameHost host = new GameHost(dir);
-		int battleButton = Array.IndexOf(ToTheBattle, "tap BattleButton");
-		foreach (string command in ToTheBattle.Take(battleButton).Concat(inTheTown).Concat(ToTheBattle.Skip(battleButton)))
-		{
-			string[] c = command.Split(' ', 2);
-			if (c[0] == "tap") host.Tap(c[1]);
-			else if (c[0] == "wait") host.Wait(float.Parse(c[1], System.Globalization.CultureInfo.InvariantCulture));
-			else for (int i = 0; i < 60 && !host.Screen().Contains(c[1]); i++) host.Wait(1f);
-			if (command == "tap selectButton")
-				foreach (Share.StageInformation stage in ShareQuestDB.Instance.GetStageInfos()) stage.LimitTime = 5;
-		}
+		GameHost host = IntoTheBattle(5, inTheTown);
 		host.Tap("unit0");
 		host.Touch(320, 50, 2);
 		host.Wait(8f);

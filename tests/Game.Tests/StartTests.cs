@@ -178,18 +178,7 @@ public partial class StartTests : IDisposable
 	[Fact]
 	public void ADropBeyondTheLineSendsNothingTheSortieGaugeLimitsSortiesAndTheTimeLimitLoses()
 	{
-		SetUpTwoParties();
-		System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", srv.BaseUrl);
-		GameHost host = new GameHost(dir);
-		foreach (string command in ToTheBattle)
-		{
-			string[] c = command.Split(' ', 2);
-			if (c[0] == "tap") host.Tap(c[1]);
-			else if (c[0] == "wait") host.Wait(float.Parse(c[1], System.Globalization.CultureInfo.InvariantCulture));
-			else for (int i = 0; i < 60 && !host.Screen().Contains(c[1]); i++) host.Wait(1f);
-			if (command == "tap selectButton")
-				foreach (Share.StageInformation stage in ShareQuestDB.Instance.GetStageInfos()) stage.LimitTime = 8;
-		}
+		GameHost host = IntoTheBattle(8);
 		SwipeBattle battle = UnityEngine.Object.FindObjectOfType<SwipeBattle>();
 		Func<int> units = () => battle.GetUnitList(unit => unit.PlayerNumber == SwipeBattle.PLAYER_TEAM && unit.IsSoldier()).Count;
 
