@@ -31,6 +31,7 @@ public class GameHost
 		["Sound/SoundPlayerPrefab"] = new[] { "SoundPlayer", "SoundPlayer" },
 		["Tutorial/GUI_Tutorial_Prefab"] = new[] { "Untagged", "GUI_Tutorial_Properties" },
 		["Models/3D/1001_Dragon"] = new[] { "Untagged", "SwipeBossDragon" },   // the boss the battle data names
+		["GamePrefab/Rampart_Obj"] = new[] { "Untagged", "SwipeRampart" },   // a versus line's wall
 	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[]>("Models/2D/" + npc, new[] { "Untagged", "SprAnimControlTown", "NpcControl" })))
 	.Concat(UnitModels.Select(m => new KeyValuePair<string, string[]>(m, new[] { "Untagged", "SprAnimControl" })))
 	.ToDictionary(p => p.Key, p => p.Value);
@@ -136,6 +137,7 @@ public class GameHost
 			.Concat(TroopsValues).Concat(ShopValues).Concat(QuestValues).Concat(AreaValues).Concat(DefenseValues).Concat(HistoryValues).ToArray(),
 		["BattleBase"] = BattleValues,
 		["Prologue"] = NovelValues, ["DataDownload"] = NovelValues,
+		["GamePrefab/Rampart_Obj"] = new[] { new[] { "", "SwipeRampart", "MaxVitality", "300" }, new[] { "", "SwipeRampart", "MoveSpeedMax", "0" } },   // a wall stands
 	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[][]>("Models/2D/" + npc, new[] {   // a blank one-frame sprite
 		new[] { "", "SprAnimControlTown", "motionNameTable", "Action01" }, new[] { "", "SprAnimControlTown", "motionTotalTime", "1" },
 		new[] { "", "SprAnimControlTown", "spriteInfo", "Models/2D/NpcSpriteInfo" } })))
@@ -160,6 +162,7 @@ public class GameHost
 		["BattleBase"] = new[] { "Knight", "Archer", "Cavalry", "Tank", "HeavyTank", "Bomber", "Wizard", "Gunner" }.Select(u => new[] { "SwipeBattle", "SwipeBattle", "Debug" + u + "Pref" })
 			.Append(new[] { "King", "SwipeKing", "TargetScript" }).ToArray(),   // the debug models; the king's target, found in the battle
 		["Models/3D/1001_Dragon"] = new[] { new[] { "", "SwipeBossDragon", "TargetScript" } },   // the boss's target
+		["GamePrefab/Rampart_Obj"] = new[] { new[] { "", "SwipeRampart", "TargetScript" } },
 	};
 
 	/// <summary>Where each scene nests objects under others (paths from a root): child, then its parent.</summary>

@@ -148,7 +148,7 @@ namespace GameServer
 				int exp = account.TroopsExp.TryGetValue(troop.UIdx, out exp) ? exp : 0;
 				account.TroopsExp[troop.UIdx] = exp + broken * PVP_EXP_PER_LINE;
 				troop.Lvl = Math.Min(Int(TroopInfo(troop.No).Value, "m_paramInfo", "m_levelMax"), troop.Lvl + account.TroopsExp[troop.UIdx] / EXP_PER_LEVEL - exp / EXP_PER_LEVEL);
-				troopsList.Add(Obj("uTroopsIdx", troop.UIdx, "expTotal", account.TroopsExp[troop.UIdx], "lvl", troop.Lvl));
+				troopsList.Add(Obj("uTroopsIdx", troop.UIdx, "exp", broken * PVP_EXP_PER_LINE, "expTotal", account.TroopsExp[troop.UIdx], "lvl", troop.Lvl));
 			}
 			int pt = win ? PVP_WIN_PT : 0;
 			account.RankingPt += pt;

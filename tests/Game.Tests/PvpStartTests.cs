@@ -78,6 +78,23 @@ public partial class StartTests
 		NoFault(shown);
 	}
 
+	// Job 30 to its end: the sorties (five slots, no helper in a versus battle) beat Bob's first line, its wall and his second line; the win sends endPvpBattle, whose answer the result
+	// shows with the versus points won, then back to the town with the gold
+	[Fact]
+	public void AVersusBattleWonShowsItsResultWithTheVersusPoints()
+	{
+		SetUpDefenderAndAttacker();
+		string shown = InTown(Then(Then(Then(ToTheVersusHubWithAMedal, "tap searchButton", "wait 20"), Sorties.Select(c => c == "tap unit5" ? "tap unit0" : c).ToArray()), "until 防衛ラインを突破しました！", "tap tapToNext", "wait 3",
+			"tap tapToNext", "wait 3", "tap tapToNext", "wait 3", "tap tapToNext", "wait 15"));
+		Assert.Contains("最終城壁", shown);
+		Assert.Contains("Bobの防衛ラインを突破しました！", shown);
+		Assert.Contains("対戦ポイント +10", shown);
+		Assert.Contains("経験値:50", shown);
+		Assert.Contains("Load scene City_RS", shown.Substring(shown.LastIndexOf("Load scene BattleBase")));
+		Assert.Contains("2,100", LastScreen(shown));
+		NoFault(shown);
+	}
+
 	// With no other account's lines the search ends in the server error's alert (its code 170101), then the game's text
 	[Fact]
 	public void AVersusSearchWithNoOpponentShowsTheGamesText()

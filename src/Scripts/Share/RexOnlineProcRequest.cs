@@ -734,11 +734,14 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
     }
 
     // 戦闘で得た経験値とレベルを部隊に反映する
-    private static void SetTroopsExp(long uTroopsIdx, int expTotal, int lvl)
+    // (リザルトに出す部隊の結果を、レベルアップしたら前のレベルつきで残す)
+    private static void SetTroopsExp(SwipeBattle.BattleEndResult endResult, long uTroopsIdx, int exp, int expTotal, int lvl)
     {
         TroopsData data = ShareTroopsDB.inst.GetTroopsDataByUid(GetRefIndex(uTroopsIdx, uIdxType.TROOPS));
         if (data == null)
             return;
+        endResult.troops[data.Uid] = new ShareBattleResult.TroopsResult { troopsLevelUpResult = lvl, troopsExp = exp,
+            levelUpTroopsInfo = lvl > data.Level ? new ShareBattleResult.LevelUpTroopsInfo { oldLv = data.Level, oldSLv = data.SkillLevel } : null };
         data.Exp = expTotal;
         data.Level = lvl;
     }
@@ -780,15 +783,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             SwipeBattle.BattleEndResult endResult = new SwipeBattle.BattleEndResult { gold = battleResult.gold, exp = battleResult.fameExp, rank = battleResult.rank, friendPt = battleResult.friendPt };
             SharePlayerDB.instance.GetPlayerData().SetGold(battleResult.goldTotal);
             for (int i = 0; i < battleResult.troopsListCnt; i++)
-            {
-                // リザルトに出す部隊の結果 (レベルアップしたら前のレベルつき)
-                BattleTroopsResultListItem item = battleResult.troopsList(i);
-                TroopsData data = ShareTroopsDB.inst.GetTroopsDataByUid(GetRefIndex(item.uTroopsIdx, uIdxType.TROOPS));
-                if (data != null)
-                    endResult.troops[data.Uid] = new ShareBattleResult.TroopsResult { troopsLevelUpResult = item.lvl, troopsExp = item.exp,
-                        levelUpTroopsInfo = item.lvl > data.Level ? new ShareBattleResult.LevelUpTroopsInfo { oldLv = data.Level, oldSLv = data.SkillLevel } : null };
-                SetTroopsExp(item.uTroopsIdx, item.expTotal, item.lvl);
-            }
+                SetTroopsExp(endResult, battleResult.troopsList(i).uTroopsIdx, battleResult.troopsList(i).exp, battleResult.troopsList(i).expTotal, battleResult.troopsList(i).lvl);
             callback(endResult, SERVER_BATTLE_CODE.OK, result);
         }));
     }
@@ -924,10 +919,12 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             }
             // 獲得したゴールドと経験値を反映する
             PvPBattleResult battleResult = Battle.getPvPBattleResult();
+            SwipeBattle.PvpEndResult endResult = new SwipeBattle.PvpEndResult { gold = battleResult.gold, exp = battleResult.fameExp, rank = battleResult.rank,
+                rankingPt = battleResult.rankingPt, rankingPtTotal = battleResult.rankingPtTotal };
             playerData.SetGold(battleResult.goldTotal);
             for (int i = 0; i < battleResult.troopsListCnt; i++)
-                SetTroopsExp(battleResult.troopsList(i).uTroopsIdx, battleResult.troopsList(i).expTotal, battleResult.troopsList(i).lvl);
-            callback(new SwipeBattle.PvpEndResult(), SERVER_BATTLE_CODE.OK, result);
+                SetTroopsExp(endResult, battleResult.troopsList(i).uTroopsIdx, battleResult.troopsList(i).exp, battleResult.troopsList(i).expTotal, battleResult.troopsList(i).lvl);
+            callback(endResult, SERVER_BATTLE_CODE.OK, result);
         }));
     }
 

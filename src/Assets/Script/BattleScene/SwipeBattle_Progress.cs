@@ -177,7 +177,7 @@ public partial class SwipeBattle : MonoBehaviour
 			{
 				mIsWin = true;
 				remainingWinTimeSecond = 0f;
-				GUI_Battle.StartWinAnim(GetElapsedTime().ToString("F2"), mSpentPopulation.ToString("#,0"), stageInfo.TargetTime.ToString(), stageInfo.Population.ToString("#,0"));
+				GUI_Battle.StartWinAnim(GetElapsedTime().ToString("F2"), mSpentPopulation.ToString("#,0"), GetWinLoseTargets()[0], GetWinLoseTargets()[1]);
 			}
 			remainingWinTimeSecond += Time.deltaTime;
 			if (remainingWinTimeSecond >= WAIT_SECOND_LONG)
@@ -189,7 +189,7 @@ public partial class SwipeBattle : MonoBehaviour
 		case GameStat.Lose:
 		case GameStat.TimeOver:
 			mIsLose = true;
-			GUI_Battle.StartLoseAnim(GetElapsedTime().ToString("F2"), mSpentPopulation.ToString("#,0"), stageInfo.TargetTime.ToString(), stageInfo.Population.ToString("#,0"));
+			GUI_Battle.StartLoseAnim(GetElapsedTime().ToString("F2"), mSpentPopulation.ToString("#,0"), GetWinLoseTargets()[0], GetWinLoseTargets()[1]);
 			GameSet(GameStat.GameOver);
 			break;
 
@@ -223,7 +223,14 @@ public partial class SwipeBattle : MonoBehaviour
 			break;
 
 		case GameStat.AllStageClearBonusCheck:
-			ShowAllStageClearBonus();
+			if (IsPvP())
+			{
+				GameSet(GameStat.QuestClear);	// 対人戦にクエストの報酬はない
+			}
+			else
+			{
+				ShowAllStageClearBonus();
+			}
 			break;
 
 		case GameStat.OpenTechnicalQuestCheck:
@@ -241,7 +248,7 @@ public partial class SwipeBattle : MonoBehaviour
 		case GameStat.QuestClear:
 			if (isServerResponded)
 			{
-				ShowBattleResult(BattleRetBattle);
+				ShowBattleResult(IsPvP() ? BattleRetPvP : BattleRetBattle);
 				GameSet(GameStat.End);
 			}
 			break;
@@ -251,6 +258,14 @@ public partial class SwipeBattle : MonoBehaviour
 			GameSet(GameStat.End);
 			break;
 		}
+	}
+
+	/// <summary>
+	/// 勝敗の演出に出す目標のクリアタイムと人口 (対人戦にはない)
+	/// </summary>
+	private string[] GetWinLoseTargets()
+	{
+		return IsPvP() ? new[] { "0", "0" } : new[] { stageInfo.TargetTime.ToString(), stageInfo.Population.ToString("#,0") };
 	}
 
 	/// <summary>

@@ -55,7 +55,15 @@ public partial class SwipeBattle
 		result.getWeapons = weapons.ToArray();
 		result.getTroops = newTroops.ToArray();
 
-		GUI_Battle.ShowResult(result, new string[] { stageInfo.StageName + "をクリアしました！", "手に入れたものを確かめましょう。" });
+		// 対人戦は対戦ポイントの増減も出す (名前は相手、部隊はリーダー)
+		PvpEndResult pvpResult = endResult as PvpEndResult;
+		if (pvpResult != null)
+		{
+			result.versusPointInfo = new ShareBattleResult.GetVersusPoint { name = PvPEnemyUserName, troopsData = PlayerData[0].mTroopData,
+				baseVersusPoint = pvpResult.rankingPtTotal - pvpResult.rankingPt, getVersusBattlePoint = pvpResult.rankingPt };
+		}
+
+		GUI_Battle.ShowResult(result, new string[] { (pvpResult != null ? PvPEnemyUserName + "の防衛ラインを突破しました！" : stageInfo.StageName + "をクリアしました！"), "手に入れたものを確かめましょう。" });
 	}
 
 	/// <summary>
@@ -71,7 +79,7 @@ public partial class SwipeBattle
 	/// </summary>
 	private void ShowFriendPoint()
 	{
-		HelperTroopsData helper = GameDataHolder.Instance.SelectedFriend;
+		HelperTroopsData helper = IsPvP() ? null : GameDataHolder.Instance.SelectedFriend;
 		if (helper == null)
 		{
 			StartCoroutine(ReturnToCity(WAIT_SECOND_SHORT));

@@ -60,6 +60,13 @@ public partial class SwipeBattle : MonoBehaviour
 					? System.Array.ConvertAll(PvPEnemyParameters[line].RampartGenerals, general => new SwipeSpawnPoint.SpawnParameter { SpawnTiming = line + 1,
 						UnitType = SwipeSpawnPoint.SPAWN_UNIT_TYPE.SOLDIER, ParameterNo = general.GeneralNo, Level = general.Level, SpawnInterval = 1f, SpawnCount = 1 })
 					: new SwipeSpawnPoint.SpawnParameter[0];
+				// ラインの城壁 (ステージの城壁のプレハブ) はラインのスポーンポイントに立ち、ラインの武将のあとに攻める
+				if (points[line].SpawnParameters.Length > 0)
+				{
+					SwipeRampart rampart = ((GameObject)Instantiate(RexAssetBundle.Load("GamePrefab/Rampart_Obj"), points[line].transform.position, Quaternion.identity)).GetComponent<SwipeRampart>();
+					rampart.RampartNo = line + 1;
+					AddUnit(rampart);
+				}
 			}
 		}
 		HitEffectDelayList = new List<HitEffectList>();

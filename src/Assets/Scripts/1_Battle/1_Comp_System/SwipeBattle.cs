@@ -379,8 +379,11 @@ public partial class SwipeBattle : MonoBehaviour
 	/// <summary>
 	/// 対人戦の終了時の応答
 	/// </summary>
-	public class PvpEndResult
+	public class PvpEndResult : BattleEndResult
 	{
+		public int rankingPt;		// 獲得した対戦ポイント
+
+		public int rankingPtTotal;	// 対戦ポイントの合計
 	}
 
 	/// <summary>
