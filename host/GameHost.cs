@@ -72,6 +72,10 @@ public class GameHost
 				"continueWindow/giveupButton:OnClickGiveupButton" }.Select(b => b.Split(':')).Select(b => new[] { Hud + b[0], b[1], "SwipeBattle" }))
 			.Concat(new[] { "m_Register_Accept:OnClickRegisterAcceptButton", "m_Register_Cancel:OnClickRegisterCancelButton", "m_Non_Register:OnClickOKButton" }
 				.Select(b => b.Split(':')).Select(b => new[] { Hud + "registerFriendWindow/" + b[0], b[1], Hud + "registerFriendWindow" }))
+			.Concat(new[] { "searchButtons/m_buttonTacticsAll:OnClickTacticsAllButton", "searchButtons/m_buttonTacticsScout:OnClickTacticsScoutButton",        // versus: the tactics
+				"searchButtons/m_buttonTacticsPowerUp:OnClickTacticsPowerUpButton", "searchButtons/m_buttonTacticsSPCharge:OnClickTacticsSPChargeButton",      // and their confirm
+				"tacticsConfirmWindow/m_buttonYes:OnClickAcceptButton", "tacticsConfirmWindow/m_buttonNo:OnClickCancelButton", "tacticsConfirmWindow/m_buttonOk:OnClickCancelButton" }
+				.Select(b => b.Split(':')).Select(b => new[] { Hud + b[0], b[1], Hud + b[0].Split('/')[0] }))
 			.Concat(new[] { "searchButtons/m_goNextSearchButton:OnClickNextSearchButton", "searchButtons/m_goBattleCancelButton:OnClickBattleCancelButton",   // versus: next
 				"nextSearchWindow/searchAccept:OnClickAcceptButton", "escapePvPWindow/escapeAccept:OnClickAcceptButton" }.Select(b => b.Split(':'))      // search, escape
 				.Select(b => new[] { Hud + b[0], b[1], Hud + b[0].Split('/')[0] })).ToArray(),
@@ -103,6 +107,7 @@ public class GameHost
 				.Select(c => new[] { PlantResult + "templates/_widget/" + c[0], c[1] })).Concat(TroopsChildren).Concat(ShopChildren).Concat(QuestChildren).Concat(AreaChildren).Concat(DefenseChildren).ToArray(),
 		["BattleBase"] = new[] { new[] { "Wave/soldiers", "SwipeSpawnPoint" }, new[] { "Wave/archers", "SwipeSpawnPoint" }, new[] { "Wave/boss", "SwipeSpawnPoint" },
 			new[] { Hud + "result/itemViewSPrefab/view", "GUI_TownB_ItemInfoViewS" } }   // the result's item view, each a row of its own
+			.Concat(new[] { new[] { Hud + "sendOrderWindow", "SendOrderWindow" } })   // the window a sent order (a tactic used) shows
 			.Concat(Enumerable.Range(1, 8).Select(i => new[] { "King/kingSpriteAnime/BoneSet/Pos0" + i + "/Hips/E_Lose_Pig01", "Transform" })).ToArray(),
 	}.Concat(UnitModels.Select(m => new KeyValuePair<string, string[][]>(m, new[] { "BoneSet/Pos01/Hips/HipsBillboard", "BoneSet/Pos02", "BoneSet/Pos03" }.Select(c => new[] { c, "Transform" }).ToArray())))
 	.ToDictionary(p => p.Key, p => p.Value);
@@ -427,6 +432,8 @@ public class GameHost
 			new[] { "OnClickCompareUnitButton", "OnClickSkillButton" }, new[] { "eventBattleStartAnimation", "OnCompleteBattleStart" }, new[] { "onNextState", "OnCompleteResult" },
 			new[] { "AlertNExclusion_OK_Button", "OnClickRegisteredFriendOKButton" }, new[] { "FriendNConvertible_AcceptButton", "OnClickRegisterFriendAcceptButton" },
 			new[] { "FriendNConvertible_RefuseButton", "OnClickRegisterFriendCancelButton" },
+			new[] { "eventTactisIconTotal", "OnClickTacticsAllButton" }, new[] { "eventTactisIconX", "OnClickTacticsScoutButton" },
+			new[] { "eventTactisIconY", "OnClickTacticsPowerUpButton" }, new[] { "eventTactisIconZ", "OnClickTacticsSPChargeButton" },
 			new[] { "OnClickNextSearchButton", "OnClickNextSearchButton" }, new[] { "eventTactisIconC", "OnClickAcceptNextSearchButton" },
 			new[] { "OnClickMenuBackButton", "OnClickBattleCancelButton" }, new[] { "eventEscapePvP", "OnClickAcceptEscapePvP" } }
 			.Select(e => new[] { "SwipeBattle/GUI_Battle", "GUI_BattleB_Properties", e[0], "SwipeBattle", e[1] })
@@ -459,6 +466,7 @@ public class GameHost
 		new[] { "Wave/archers", "SwipeSpawnPoint", "SpawnParameters", "[{\"SpawnTiming\":2,\"ParameterNo\":102,\"Level\":1,\"SpawnInterval\":1,\"SpawnCount\":2}]" },
 		new[] { "Wave/boss", "SwipeSpawnPoint", "SpawnParameters", "[{\"SpawnTiming\":2,\"UnitType\":1,\"ParameterNo\":101,\"Level\":1,\"SpawnCount\":1}]" },   // the boss in the second wave
 		new[] { "Wave/boss", "Transform", "localPosition", "{\"x\":-5,\"y\":0,\"z\":-45}" } }
+		.Concat(new[] { new[] { Hud + "tacticsConfirmWindow/m_labelTacticsNotEnoughAlerm", "UILabel", "text", "聖霊石が足りません。" } })   // a tactic's confirm with too few jewels
 		.Concat(new[] { new[] { "resultPanel", "" }, new[] { "indexText", "index0,index1,index2,index3" }, new[] { "contentsInIndex", "contents0,contents1,contents2,index0,index1,index2,index3" },
 			new[] { "slots", string.Join(",", Enumerable.Range(0, 6).Select(i => "troop" + i)) }, new[] { "getTroopsSlots", "newTroop0,newTroop1" } }
 			.Select(v => new[] { Hud + "result", "GUI_BattleB_Result", v[0], v[1] }))   // the result shows itself (its panel), its sections (the party's, then the got items' indexes sliding in) and each slot's troop

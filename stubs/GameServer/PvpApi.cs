@@ -121,7 +121,8 @@ namespace GameServer
 			return Answer(0, "pvpId", pvpId, "limitTime", PVP_LIMIT_TIME, "publicUserId", enemy.PublicUserId, "userName", enemy.UserName, "rank", NATION_RANK,
 				"lastPlayDate", new DateTimeOffset(enemy.LastLogin).ToUnixTimeSeconds(), "defenseLvl", enemy.Facilities["defense"].Lvl, "waveListCnt", waves.Count, "waveList", waves,
 				"guardianBossNo", guardian?.No ?? 0, "guardianAttack", guardian?.Attack ?? 0, "guardianHp", guardian?.Hp ?? 0, "guardianSpeed", guardian?.Speed ?? 0.0m,
-				"guardianSkillListCnt", 0, "guardianSkillList", new List<object>(), "vsMedal", 0, "ranking", 0, "rankingSelf", 0, "planProductListCnt", 0, "planProductList", new List<object>());
+				"guardianSkillListCnt", 0, "guardianSkillList", new List<object>(), "vsMedal", 0, "ranking", 0, "rankingSelf", 0, "planProductListCnt", Tactics.Length,
+				"planProductList", Tactics.Select((t, i) => (object)Obj("productType", i + 1, "productId", i + 1, "productName", t.name, "jewel", t.jewel)).ToList());
 		}
 
 		// the matched battle ends: each line broken pays gold and experience to the troops sent, a win moves ranking points, and both

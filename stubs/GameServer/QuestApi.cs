@@ -1,6 +1,6 @@
 // Stand-in for the game's server: the quests and their battles, from the client's own quest data (its QuestParameterDataAsset): the
-// quest list as the account has played it, the other accounts' leaders as helpers, a battle's drops at its start, its continue for jewels
-// and its rewards at its end.
+// quest list as the account has played it, the other accounts' leaders as helpers, a battle's drops at its start, its continue and
+// tactics for jewels and its rewards at its end.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -161,12 +161,25 @@ namespace GameServer
 			return Answer(0, "jewel", account.Jewel, "continueNum", (int)(Num(p, "continueNum") ?? 0) + 1);
 		}
 
-		// a battle's tactics (productType and productId its kind, 1-4): the client ships no price of them (the HUD's costs are never set), so
-		// the jewels stay as they are
+		// the battle's tactics, the products a versus match names (planProductList; productType and productId their kind: 1 all three, 2 scout,
+		// 3 power-up, 4 SP charge) with their jewels: the client names no price, so each takes the battle's other price, the continue's,
+		// and all three their sum
+		private static readonly (string name, int jewel)[] Tactics = { ("全ての軍略", 30), ("偵察", 10), ("自軍強化", 10), ("SPチャージ", 10) };
+
+		// a tactic bought in a battle under way (a quest's or a versus match's) takes its jewels: too few refused (181301)
 		private static Dictionary<string, object> BuyStrategy(Account account, Dictionary<string, JsonElement> p)
 		{
 			long kind = Num(p, "productType") ?? 0;
-			return account.BattleStage == 0 || kind < 1 || kind > 4 ? Answer(ERR_VALIDATION) : Answer(0, "jewel", account.Jewel);
+			if ((account.BattleStage == 0 && account.PvpMatches.Count == 0) || kind < 1 || kind > Tactics.Length)
+			{
+				return Answer(ERR_VALIDATION);
+			}
+			if (account.Jewel < Tactics[kind - 1].jewel)
+			{
+				return Answer(181301);
+			}
+			account.Jewel -= Tactics[kind - 1].jewel;
+			return Answer(0, "jewel", account.Jewel);
 		}
 	}
 }

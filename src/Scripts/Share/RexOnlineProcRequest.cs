@@ -831,7 +831,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         // 相手の防衛ライン (種別と5枠の武将番号・レベル・武器) を対戦データにする
         MachtPvPPlayer match = lastMatchPvpPlayer;
         pvpMatchingData = new PvpMatchingData(match.pvpId, match.rank, match.publicUserId, match.userName, (int)match.lastPlayDate, DateTime.Now, match.rank, match.defenseLvl, match.defenseLvl,
-            match.guardianBossNo, match.guardianAttack, match.guardianHp, match.guardianSpeed, match.guardianSkillListCnt, 0);
+            match.guardianBossNo, match.guardianAttack, match.guardianHp, match.guardianSpeed, match.guardianSkillListCnt, match.planProductListCnt);
         for (int i = 0; i < 3; i++)
         {
             PvPWaveListItem wave = (i < match.waveListCnt) ? match.waveList(i) : null;
@@ -845,6 +845,9 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         }
         for (int i = 0; i < match.guardianSkillListCnt; i++)
             pvpMatchingData.SetGuardianSkillData(i, new PvpMatchingData.GuardianSkill(match.guardianSkillList(i).skillNo));
+        // 作戦プロダクト (戦術の種別と必要な聖霊石)
+        for (int i = 0; i < match.planProductListCnt; i++)
+            pvpMatchingData.SetPlanProductData(i, new PvpMatchingData.PlanProduct(match.planProductList(i).productId, match.planProductList(i).jewel, match.planProductList(i).productName, 0));
         VersusDefenseTeamData team = new VersusDefenseTeamData(lastMatchPvpPlayer.pvpId, lastMatchPvpPlayer.userName, lastMatchPvpPlayer.rank, lastMatchPvpPlayer.defenseLvl);
         callback(team, SERVER_BATTLE_CODE.OK, result);
     }

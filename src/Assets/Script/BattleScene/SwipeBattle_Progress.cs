@@ -934,6 +934,17 @@ public partial class SwipeBattle : MonoBehaviour
 
 	#region 戦術関係
 	/// <summary>
+	/// 戦術ボタンの宝石数 (マッチングで届いた作戦プロダクト、番号は戦術種別)
+	/// </summary>
+	private void SetTacticsCost()
+	{
+		GUI_Battle.TotalTacticsCost = RexOnlineProc.getPvPPlanProduct(1).Num;
+		GUI_Battle.ScoutCost = RexOnlineProc.getPvPPlanProduct(2).Num;
+		GUI_Battle.PowerUpCost = RexOnlineProc.getPvPPlanProduct(3).Num;
+		GUI_Battle.SpChargeCost = RexOnlineProc.getPvPPlanProduct(4).Num;
+	}
+
+	/// <summary>
 	/// 一括戦術ボタン押下イベント
 	/// </summary>
 	public void OnClickTacticsAllButton()

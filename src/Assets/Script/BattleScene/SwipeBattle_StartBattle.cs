@@ -140,6 +140,10 @@ public partial class SwipeBattle : MonoBehaviour
 		GetKing().InitPosition();
 		ShowBossLifeGauge(false, () => { });
 		GUI_Battle.layoutMode = IsPvP() ? GUI_BattleB_Properties.LAYOUT_MODE.PvP_READY : GUI_BattleB_Properties.LAYOUT_MODE.QUEST_READY;
+		if (IsPvP())
+		{
+			SetTacticsCost();
+		}
 
 		SingletonMonoBehaviour<SoundPlayer>.Instance.Init(SoundPlayer.VOLUME_TYPE.BATTLE);
 		SingletonMonoBehaviour<SoundPlayer>.Instance.StopBGM();
