@@ -79,7 +79,11 @@ public class GameHost
 				.Select(b => b.Split(':')).Select(b => new[] { Hud + b[0], b[1], Hud + b[0].Split('/')[0] }))
 			.Concat(new[] { "searchButtons/m_goNextSearchButton:OnClickNextSearchButton", "searchButtons/m_goBattleCancelButton:OnClickBattleCancelButton",   // versus: next
 				"nextSearchWindow/searchAccept:OnClickAcceptButton", "escapePvPWindow/escapeAccept:OnClickAcceptButton" }.Select(b => b.Split(':'))      // search, escape
-				.Select(b => new[] { Hud + b[0], b[1], Hud + b[0].Split('/')[0] })).ToArray(),
+				.Select(b => new[] { Hud + b[0], b[1], Hud + b[0].Split('/')[0] }))
+			.Concat(new[] { "previewButtons/previewWallButton:OnClickPreviewWallButton", "previewButtons/previewPowerUpButton:OnClickPreviewPowerUpButton",       // the defense
+				"previewButtons/previewSPChargeButton:OnClickPreviewSPChargeButton", "previewButtons/previewEndButton:OnClickPreviewEndButton",                  // preview's
+				"previewPauseWindow/previewEndAccept:OnClickPreviewEndAcceptButton", "previewPauseWindow/previewEndCancel:OnClickPreviewEndCancelButton" }     // buttons
+				.Select(b => b.Split(':')).Select(b => new[] { Hud + b[0], b[1], "SwipeBattle" })).ToArray(),
 	};
 
 	static IEnumerable<string> TownButtons(string under, params string[] names) => names.Select(n => "GUI_Town/" + under + "/" + n);

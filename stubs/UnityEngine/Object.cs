@@ -20,14 +20,16 @@ namespace UnityEngine
 
 		public virtual string name { get => _name; set => _name = value; }
 
-		public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
+		// as in Unity, a destroyed object, or a component made with new (on no game object), is null
+		static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed || o is Component c && c.gameObject is null;
+		public static implicit operator bool(Object o) => !IsNull(o);
 		public static bool operator ==(Object a, Object b)
 		{
-			bool an = ReferenceEquals(a, null) || a.destroyed, bn = ReferenceEquals(b, null) || b.destroyed;
+			bool an = IsNull(a), bn = IsNull(b);
 			return an || bn ? an && bn : ReferenceEquals(a, b);
 		}
 		public static bool operator !=(Object a, Object b) => !(a == b);
-		public override bool Equals(object o) => o is Object u ? this == u : o == null && destroyed;
+		public override bool Equals(object o) => o is Object u ? this == u : o == null && IsNull(this);
 		public override int GetHashCode() => id;
 		public override string ToString() => name + " (" + GetType().Name + ")";
 

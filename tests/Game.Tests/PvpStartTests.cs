@@ -47,6 +47,21 @@ public partial class StartTests
 		NoFault(shown);
 	}
 
+	// Job 33's preview: the lines applied, the preview battle (no VS medal) fights them behind their wall; its won end offers the
+	// retry, which loads it again, and its end button goes back to the town
+	[Fact]
+	public void TheDefensePreviewFightsTheOwnLinesAndRetriesOrEnds()
+	{
+		SetUpTwoPartiesPastTheTutorials();
+		string shown = InTown(Then(Then(EditDefense, "tap prefab0", "wait 3", "tap _widget1", "wait 3", "tap preview", "wait 20"),
+			Sorties.Take(36).Select(c => c == "tap unit5" ? "tap unit0" : c).Concat(new[] { "until [previewEndCancel]", "tap previewEndCancel", "wait 20", "tap previewEndButton", "wait 20" }).ToArray()));
+		Assert.Contains("模擬戦ではＶＳメダルを消費しません", shown);
+		Assert.Contains("[previewEndAccept]", shown);
+		Assert.Equal(3, shown.Split("Load scene BattleBase").Length);
+		Assert.Contains("Load scene City_RS", shown.Substring(shown.LastIndexOf("Load scene BattleBase")));
+		NoFault(shown);
+	}
+
 	// The auto-setup fills the lines over the castle's cost: back is refused with the game's text, the editor stays
 	[Fact]
 	public void DefenseLinesOverTheirCostAreRefused()

@@ -182,7 +182,14 @@ public partial class SwipeBattle : MonoBehaviour
 			remainingWinTimeSecond += Time.deltaTime;
 			if (remainingWinTimeSecond >= WAIT_SECOND_LONG)
 			{
-				GameSet(GameStat.ClearTimeBonusCheck);
+				if (StayBarrier._IsSetDefenseTest)
+				{
+					ShowPreviewResult();
+				}
+				else
+				{
+					GameSet(GameStat.ClearTimeBonusCheck);
+				}
 			}
 			break;
 
@@ -194,6 +201,11 @@ public partial class SwipeBattle : MonoBehaviour
 			break;
 
 		case GameStat.GameOverShowed:
+			if (StayBarrier._IsSetDefenseTest)
+			{
+				ShowPreviewResult();
+				break;
+			}
 			ShowContinueWindow();
 			GameSet(GameStat.End);
 			break;
@@ -258,6 +270,15 @@ public partial class SwipeBattle : MonoBehaviour
 			GameSet(GameStat.End);
 			break;
 		}
+	}
+
+	/// <summary>
+	/// 防衛プレビューの終わり: プレビューのポーズ画面で、もう一度か町へ戻るかを選ぶ
+	/// </summary>
+	private void ShowPreviewResult()
+	{
+		GameSet(GameStat.PreviewResult);
+		GUI_Battle.isPauseWindowVisible = true;
 	}
 
 	/// <summary>

@@ -47,11 +47,15 @@ public partial class SwipeBattle : MonoBehaviour
 		}
 		if (IsPvP())
 		{
-			// 対戦相手の防衛ライン: ラインごとの武将 (防衛スキルのもと) が、ラインの番号のスポーンポイントからそのウェーブに出る
-			VersusDefenseTeamData enemy = RexOnlineProc.getVersusDefenseTeamData();
+			// 対戦相手の防衛ライン (防衛プレビューでは自分の防衛ライン): ラインごとの武将 (防衛スキルのもと) が、ラインの番号のスポーンポイントからそのウェーブに出る
+			VersusDefenseTeamData enemy = StayBarrier._IsSetDefenseTest ? new VersusDefenseTeamData() : RexOnlineProc.getVersusDefenseTeamData();
+			if (StayBarrier._IsSetDefenseTest)
+			{
+				enemy.SetMyData();
+			}
 			PvPEnemyUserName = enemy.PlayerName;
 			PvPEnemyParameters = System.Array.ConvertAll(enemy.WallData, wall => new PvPDefenseParameter { RampartGenerals = System.Array.ConvertAll(
-				System.Array.FindAll(wall.TroopsSet ?? new TroopsData[0], troop => troop.No > 0), troop => new ButtonParameter { GeneralNo = troop.No, Level = troop.Level }) });
+				System.Array.FindAll(wall.TroopsSet ?? new TroopsData[0], troop => troop != null && troop.No > 0), troop => new ButtonParameter { GeneralNo = troop.No, Level = troop.Level }) });
 			SwipeSpawnPoint[] points = waveManagers[0].GetComponentsInChildren<SwipeSpawnPoint>();
 			for (int line = 0; line < points.Length; line++)
 			{
@@ -146,8 +150,9 @@ public partial class SwipeBattle : MonoBehaviour
 		Forbarrier.ChangeForbiddenPosition(Forbarrier.m_sortieTgtObj.position, null, true);
 		GetKing().InitPosition();
 		ShowBossLifeGauge(false, () => { });
-		GUI_Battle.layoutMode = IsPvP() ? GUI_BattleB_Properties.LAYOUT_MODE.PvP_READY : GUI_BattleB_Properties.LAYOUT_MODE.QUEST_READY;
-		if (IsPvP())
+		GUI_Battle.layoutMode = !IsPvP() ? GUI_BattleB_Properties.LAYOUT_MODE.QUEST_READY
+			: StayBarrier._IsSetDefenseTest ? GUI_BattleB_Properties.LAYOUT_MODE.PREVIEW_READY : GUI_BattleB_Properties.LAYOUT_MODE.PvP_READY;
+		if (IsPvP() && !StayBarrier._IsSetDefenseTest)
 		{
 			SetTacticsCost();
 		}

@@ -163,9 +163,11 @@ public partial class SwipeBattle : MonoBehaviour
 		CreateTeam(PLAYER_TEAM, false, data, spawnPos).GetComponent<SwipeTeam>().TeamActivated();
 		EndCharge(1);
 		SortieCount++;
-		if (GUI_Battle.layoutMode == GUI_BattleB_Properties.LAYOUT_MODE.QUEST_READY || GUI_Battle.layoutMode == GUI_BattleB_Properties.LAYOUT_MODE.PvP_READY)
+		if (GUI_Battle.layoutMode == GUI_BattleB_Properties.LAYOUT_MODE.QUEST_READY || GUI_Battle.layoutMode == GUI_BattleB_Properties.LAYOUT_MODE.PvP_READY
+			|| GUI_Battle.layoutMode == GUI_BattleB_Properties.LAYOUT_MODE.PREVIEW_READY)
 		{
-			GUI_Battle.layoutMode = IsPvP() ? GUI_BattleB_Properties.LAYOUT_MODE.PvP_BATTLE : GUI_BattleB_Properties.LAYOUT_MODE.QUEST_BATTLE;	// 最初の出撃でバトル開始
+			GUI_Battle.layoutMode = !IsPvP() ? GUI_BattleB_Properties.LAYOUT_MODE.QUEST_BATTLE	// 最初の出撃でバトル開始
+				: StayBarrier._IsSetDefenseTest ? GUI_BattleB_Properties.LAYOUT_MODE.PREVIEW_BATTLE : GUI_BattleB_Properties.LAYOUT_MODE.PvP_BATTLE;
 		}
 		isFirstSwipe = true;
 	}

@@ -400,7 +400,7 @@ public partial class SwipeBattle : MonoBehaviour
             }
         }
 
-        if (StatusGame == GameStat.WinSeq || StatusGame == GameStat.Lose)
+        if ((StatusGame == GameStat.WinSeq || StatusGame == GameStat.Lose) && !StayBarrier._IsSetDefenseTest)   // 防衛プレビューは送らない
         {
             // 対人戦の場合
             if (IsPvP() == true)
