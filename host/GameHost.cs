@@ -83,7 +83,9 @@ public class GameHost
 			.Concat(new[] { "previewButtons/previewWallButton:OnClickPreviewWallButton", "previewButtons/previewPowerUpButton:OnClickPreviewPowerUpButton",       // the defense
 				"previewButtons/previewSPChargeButton:OnClickPreviewSPChargeButton", "previewButtons/previewEndButton:OnClickPreviewEndButton",                  // preview's
 				"previewPauseWindow/previewEndAccept:OnClickPreviewEndAcceptButton", "previewPauseWindow/previewEndCancel:OnClickPreviewEndCancelButton" }     // buttons
-				.Select(b => b.Split(':')).Select(b => new[] { Hud + b[0], b[1], "SwipeBattle" })).ToArray(),
+				.Select(b => b.Split(':')).Select(b => new[] { Hud + b[0], b[1], "SwipeBattle" }))
+			.Concat(new[] { "First", "Second", "Last" }.Select(l => new[] { Hud + "scoutMapInstance/scout" + l + "Line", "OnClickScout" + l + "Line", "SwipeBattle" }))   // the scout's lines
+			.Append(new[] { Hud + "scoutCompleteButton", "OnClickScoutCompleteButton", Hud.TrimEnd('/') }).ToArray(),                                          // and its end
 	};
 
 	static IEnumerable<string> TownButtons(string under, params string[] names) => names.Select(n => "GUI_Town/" + under + "/" + n);
@@ -442,7 +444,8 @@ public class GameHost
 			new[] { "eventTactisIconTotal", "OnClickTacticsAllButton" }, new[] { "eventTactisIconX", "OnClickTacticsScoutButton" },
 			new[] { "eventTactisIconY", "OnClickTacticsPowerUpButton" }, new[] { "eventTactisIconZ", "OnClickTacticsSPChargeButton" },
 			new[] { "OnClickNextSearchButton", "OnClickNextSearchButton" }, new[] { "eventTactisIconC", "OnClickAcceptNextSearchButton" },
-			new[] { "OnClickMenuBackButton", "OnClickBattleCancelButton" }, new[] { "eventEscapePvP", "OnClickAcceptEscapePvP" } }
+			new[] { "OnClickMenuBackButton", "OnClickBattleCancelButton" }, new[] { "eventEscapePvP", "OnClickAcceptEscapePvP" },
+			new[] { "eventScoutComplete", "OnClickScoutCompleteButton" }, new[] { "eventQuestScoutComplete", "OnClickPreviewScoutCompleteButton" } }
 			.Select(e => new[] { "SwipeBattle/GUI_Battle", "GUI_BattleB_Properties", e[0], "SwipeBattle", e[1] })
 			.Concat(Enumerable.Range(0, 6).Select(i => new[] { Hud + "slot" + i + "/unit" + i, "UIToggle", "onChange", Hud + "slot" + i, "OnValueChange" }))
 			.Concat(new[] { 0, 5 }.Select(i => new[] { Hud + "slot" + i + "/m_tweenScale", "TweenScale", "onFinished", Hud + "slot" + i, "OnCompleteSkillUsingEffect" })).ToArray(),

@@ -22,6 +22,18 @@ public partial class StartTests
 		NoFault(shown);
 	}
 
+	// The scout, bought, shows the opponent's lines (the first, then another picked on its map) until its end, back to the battle's start
+	[Fact]
+	public void TheScoutShowsTheOpponentsLinesUntilItsEnd()
+	{
+		SetUpDefenderAndAttacker();
+		string shown = InTown(Then(ToTheVersusBattle, "tap m_buttonTacticsScout", "wait 2", "tap m_buttonYes", "wait 5", "tap scoutSecondLine", "wait 2", "tap scoutCompleteButton", "wait 3"));
+		Assert.Contains("[scoutCompleteButton]\n  Lv.1\n  Lv.1\n", shown);
+		Assert.Contains("SwipeBattle\n  85\n", LastScreen(shown));
+		Assert.Contains("[m_goNextSearchButton]", LastScreen(shown));
+		NoFault(shown);
+	}
+
 	// Three battles (a next search after each) buy all the tactics, down to 5 jewels: the fourth's power-up is refused with the game's text
 	// and only an OK
 	[Fact]
