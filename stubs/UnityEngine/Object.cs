@@ -15,21 +15,19 @@ namespace UnityEngine
 		static int nextId;
 		readonly int id = ++nextId;
 		string _name;
-		internal bool destroyed;
+		internal bool destroyed, unplaced;   // as in Unity, a destroyed object, or a component made with new (on no game object), is null
 		public HideFlags hideFlags;
 
 		public virtual string name { get => _name; set => _name = value; }
 
-		// as in Unity, a destroyed object, or a component made with new (on no game object), is null
-		static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed || o is Component c && c.gameObject is null;
-		public static implicit operator bool(Object o) => !IsNull(o);
+		public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && !o.destroyed && !o.unplaced;
 		public static bool operator ==(Object a, Object b)
 		{
-			bool an = IsNull(a), bn = IsNull(b);
+			bool an = ReferenceEquals(a, null) || a.destroyed || a.unplaced, bn = ReferenceEquals(b, null) || b.destroyed || b.unplaced;
 			return an || bn ? an && bn : ReferenceEquals(a, b);
 		}
 		public static bool operator !=(Object a, Object b) => !(a == b);
-		public override bool Equals(object o) => o is Object u ? this == u : o == null && IsNull(this);
+		public override bool Equals(object o) => o is Object u ? this == u : o == null && (destroyed || unplaced);
 		public override int GetHashCode() => id;
 		public override string ToString() => name + " (" + GetType().Name + ")";
 
@@ -252,7 +250,9 @@ namespace UnityEngine
 
 	public class Component : Object
 	{
-		public GameObject gameObject { get; internal set; }
+		GameObject placed;
+		public Component() { unplaced = true; }
+		public GameObject gameObject { get => placed; internal set { placed = value; unplaced = value is null; } }
 		public Transform transform => gameObject.transform;
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
 		public string tag { get => gameObject.tag; set => gameObject.tag = value; }

@@ -54,7 +54,7 @@ public partial class StartTests
 	{
 		SetUpTwoPartiesPastTheTutorials();
 		string shown = InTown(Then(Then(EditDefense, "tap prefab0", "wait 3", "tap _widget1", "wait 3", "tap preview", "wait 20"),
-			Sorties.Take(36).Select(c => c == "tap unit5" ? "tap unit0" : c).Concat(new[] { "until [previewEndCancel]", "tap previewEndCancel", "wait 20", "tap previewEndButton", "wait 20" }).ToArray()));
+			Sorties.Select(c => c == "tap unit5" ? "tap unit0" : c).Concat(new[] { "until [previewEndCancel]", "tap previewEndCancel", "wait 20", "tap previewEndButton", "wait 20" }).ToArray()));
 		Assert.Contains("模擬戦ではＶＳメダルを消費しません", shown);
 		Assert.Contains("[previewEndAccept]", shown);
 		Assert.Equal(3, shown.Split("Load scene BattleBase").Length);

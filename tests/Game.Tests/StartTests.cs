@@ -37,12 +37,12 @@ public partial class StartTests : IDisposable
 		var log = game.StandardError.ReadToEndAsync();
 		foreach (string command in commands.Append("quit"))
 			if (command.StartsWith("until "))
-				for (int i = 0; i < 600 && !Shown(screen).Contains(command.Substring(6)); i++) System.Threading.Thread.Sleep(100);
+				for (int i = 0; i < 1800 && !Shown(screen).Contains(command.Substring(6)); i++) System.Threading.Thread.Sleep(100);
 			else if (command.StartsWith("sleep ")) System.Threading.Thread.Sleep(int.Parse(command.Substring(6)) * 1000);
 			else if (command == "server stop") srv.Stop();
 			else game.StandardInput.WriteLine(command);
 		game.StandardInput.Close();
-		bool quit = game.WaitForExit(60000);
+		bool quit = game.WaitForExit(180000);   // a won battle's commands run a few minutes of game time, slower than real time on a loaded machine
 		if (!quit) game.Kill();
 		game.WaitForExit();
 		Assert.True(quit, "the game did not take its quit:\n" + Shown(screen) + log.Result);

@@ -837,12 +837,12 @@ public partial class SwipeBattle : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 戦場にある城壁
+	/// 戦場に立っている城壁 (手前の城壁から)
 	/// </summary>
 	public List<SwipeRampart> GetRampartList()
 	{
 		swipeRampart.Clear();
-		foreach (UnitBase unit in GetUnitList(unit => unit is SwipeRampart))
+		foreach (UnitBase unit in GetUnitList(unit => unit is SwipeRampart && !unit.IsDead()))
 		{
 			swipeRampart.Add(unit as SwipeRampart);
 		}

@@ -54,6 +54,7 @@ public partial class SwipeBattle : MonoBehaviour
 				enemy.SetMyData();
 			}
 			PvPEnemyUserName = enemy.PlayerName;
+			isInvasion = true;	// 城壁を順に攻め落とす (最後の城壁が落ちたら勝ち)
 			PvPEnemyParameters = System.Array.ConvertAll(enemy.WallData, wall => new PvPDefenseParameter { RampartGenerals = System.Array.ConvertAll(
 				System.Array.FindAll(wall.TroopsSet ?? new TroopsData[0], troop => troop != null && troop.No > 0), troop => new ButtonParameter { GeneralNo = troop.No, Level = troop.Level }) });
 			SwipeSpawnPoint[] points = waveManagers[0].GetComponentsInChildren<SwipeSpawnPoint>();
