@@ -166,15 +166,11 @@ namespace GameServer
 					"guardianSkillListCnt", 0, "guardianSkillList", new List<object>(), "usePlanListCnt", 0, "usePlanList", new List<object>());
 				for (int i = 0; i < 5; i++)
 				{
-					foreach (string part in new[] { "SpAttackLvl", "LimitBreakCnt" })
+					Troop troop = i < troops.Count ? troops[i] : null;
+					foreach (var (part, value) in new[] { ("No", troop?.No ?? 0), ("Lvl", troop?.Lvl ?? 0), ("WeaponNo", troop?.WeaponNo ?? 0), ("SpAttackLvl", 0), ("LimitBreakCnt", 0) })
 					{
-						hist[(i == 0 ? "leaderTroops" : "troops") + part + (i == 0 ? string.Empty : i.ToString())] = 0;
+						hist[(i == 0 ? "leaderTroops" : "troops") + part + (i == 0 ? string.Empty : i.ToString())] = value;
 					}
-					string key = i == 0 ? "leaderTroops" : "troops";
-					string n = i == 0 ? string.Empty : i.ToString();
-					hist[key + "No" + n] = i < troops.Count ? troops[i].No : 0;
-					hist[key + "Lvl" + n] = i < troops.Count ? troops[i].Lvl : 0;
-					hist[key + "WeaponNo" + n] = i < troops.Count ? troops[i].WeaponNo : 0;
 				}
 				owner.PvpHist[side].Insert(0, hist);
 			}

@@ -827,7 +827,7 @@ public partial class SwipeBattle : MonoBehaviour
 			int rampartNo = 0;
 			foreach (SwipeRampart rampart in GetRampartList())
 			{
-				if (!rampart.IsDead() && (rampartNo == 0 || rampart.RampartNo < rampartNo))
+				if (rampartNo == 0 || rampart.RampartNo < rampartNo)
 				{
 					rampartNo = rampart.RampartNo;
 				}
