@@ -145,6 +145,7 @@ public class GameHost
 					new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b[0] + "/GUI_TownB_ProgressButton_" + b[1], "GUI_TownB_ProgressButton", "type", b[2] },
 					new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b[0] + "/GUI_TownB_ProgressButton_" + b[1], "GUI_TownB_ProgressButton", "progressType", b[1] == "PlantDismantle" ? "research" : "levelUp" } }))
 			.Concat(new[] { "_acception", "_view", "_search" }.Select(b => new[] { "GUI_Town/mainContentController/_friend", "GUI_TownB_Friend", "_buttons." + b + "._button", b }))
+			.Concat(new[] { "_friend/_inputFriendID", "_privilege/m_InvitationInputCode/inviteInput" }.Select(i => new[] { Contents + i, "UIInput", "validation", "Integer" }))   // ID fields take digits
 			.Concat(TroopsValues).Concat(ShopValues).Concat(QuestValues).Concat(AreaValues).Concat(DefenseValues).Concat(HistoryValues).ToArray(),
 		["BattleBase"] = BattleValues,
 		["Prologue"] = NovelValues, ["DataDownload"] = NovelValues,
@@ -528,11 +529,11 @@ public class GameHost
 	{
 		if (!Scenes.TryGetValue(scene, out string[][] roots)) { Debug.LogError("No scene " + scene); return; }
 		CreateRoot("Main Camera", CameraScripts).transform.position = new Vector3(0f, 0f, -20f);   // back from the world, looking along +z
-		foreach (string[] root in roots) CreateRoot(root[0], root.Skip(1).ToArray());
+		Dictionary<string, GameObject> made = roots.ToDictionary(root => root[0], root => CreateRoot(root[0], root.Skip(1).ToArray()));
 		if (Empty.TryGetValue(scene, out string[][] empty))
 			foreach (string[] e in empty)
 			{
-				Component c = GameObject.Find(e[0]).GetComponents<Component>().First(x => x.GetType().Name == e[1]);
+				Component c = made[e[0]].GetComponents<Component>().First(x => x.GetType().Name == e[1]);   // this build's root, not a kept one of that name
 				System.Reflection.FieldInfo f = c.GetType().GetField(e[2], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
 				object v = f.GetValue(c);
 				UnityEngine.Object.DestroyImmediate(v as GameObject ?? ((Component)v).gameObject);
@@ -763,7 +764,8 @@ public class GameHost
 		UIInput[] inputs = ActiveObjects().SelectMany(g => g.GetComponents<UIInput>()).Where(i => i.enabled).ToArray();
 		UIInput input = inputs.FirstOrDefault(i => i.isSelected) ?? inputs.FirstOrDefault();
 		if (input == null) return false;
-		input.value = text;
+		input.value = "";
+		input.Insert(text);
 		input.Submit();
 		input.gameObject.SendMessage("OnSelect", false, SendMessageOptions.DontRequireReceiver);   // the keyboard closes: the field is left
 		EngineLoop.Frame();

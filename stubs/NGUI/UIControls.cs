@@ -70,6 +70,26 @@ public class UIInput : MonoBehaviour
 	public string value = "";
 	public List<EventDelegate> onSubmit = new List<EventDelegate>(), onChange = new List<EventDelegate>();
 	public UILabel label;
+	public enum Validation { None, Integer, Float, Alphanumeric, Username, Name }
+	/// <summary>What the keyboard may type into the field: a character it refuses is dropped as it is typed.</summary>
+	public Validation validation = Validation.None;
+	/// <summary>Text typed on the keyboard, a character at a time, each checked against the validation.</summary>
+	public void Insert(string text)
+	{
+		foreach (char c in text)
+		{
+			bool digit = c >= '0' && c <= '9', letter = char.IsLetter(c), sign = c == '-' && value.Length == 0;
+			switch (validation)
+			{
+			case Validation.Integer: if (digit || sign) value += c; break;
+			case Validation.Float: if (digit || sign || c == '.' && !value.Contains(".")) value += c; break;
+			case Validation.Alphanumeric: if (digit || letter) value += c; break;
+			case Validation.Username: if (digit || letter) value += char.ToLowerInvariant(c); break;
+			case Validation.Name: if (letter || c == ' ' || c == '\'') value += c; break;
+			default: value += c; break;
+			}
+		}
+	}
 	/// <summary>Whether the field has the keyboard focus; setting it true opens the keyboard on a device.</summary>
 	public bool isSelected;
 	/// <summary>What the keyboard's return key does: hands the text to the onSubmit list.</summary>

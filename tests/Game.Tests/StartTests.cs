@@ -72,10 +72,25 @@ public partial class StartTests : IDisposable
 		Assert.DoesNotContain("[_btAgree]", shown);
 	}
 
+	// New game with no server to reach shows the communication-error alert, whose close reboots the app to the title; with the
+	// server stand-in started as README starts it, its own process, New game logs in, downloads the data and goes on to the prologue.
 	[Fact]
 	public void NewGameLogsInDownloadsTheDataAndGoesOnToThePrologue()
 	{
-		string shown = Play(Then(FirstTitle, "tap m_title", "wait 1", "tap _btNewGame", "wait 10", "tap m_buttonClose", "wait 20"));
+		srv.Stop();
+		string shown = Play(Then(FirstTitle, "tap m_title", "wait 1", "tap _btNewGame", "wait 25", "tap m_buttonClose", "wait 10"));
+		Assert.True(shown.IndexOf("Load scene Title", shown.IndexOf("通信エラーが発生しました")) > 0, shown);
+		Assert.Contains("[m_title]", LastScreen(shown));
+		Assert.DoesNotContain("Exception", shown);
+
+		using Process server = Process.Start(new ProcessStartInfo("dotnet", "run --project stubs/GameServer -- " + new Uri(srv.BaseUrl).Port)
+			{ WorkingDirectory = Path.Combine(AppContext.BaseDirectory, "../../../../.."), RedirectStandardOutput = true, UseShellExecute = false });
+		try
+		{
+			Assert.StartsWith("game server on", server.StandardOutput.ReadLine());
+			shown = Play(Then(LaterTitle, "tap m_title", "wait 1", "tap _btNewGame", "wait 10", "tap m_buttonClose", "wait 20"));
+		}
+		finally { server.Kill(true); }
 		Assert.Contains("ダウンロードの確認", shown);
 		Assert.Contains("データのダウンロード中", shown);
 		Assert.Contains("Load scene DataDownload", shown);
@@ -356,8 +371,8 @@ public partial class StartTests : IDisposable
 		Assert.Contains("通信エラーが発生しました", LastScreen(shown));
 	}
 
-	// Two devices: the second finds the first's ID and applies, the first accepts, and both count a friend; an ID no one
-	// has is refused with the game's text; the own ID is copied.
+	// Two devices: the second finds the first's ID and applies, the first accepts, and both count a friend; letters typed into
+	// the ID are dropped, and an ID no one has is refused, each with the game's text; the own ID is copied.
 	[Fact]
 	public void FriendsApplyAndAcceptAcrossTwoDevicesAndAnUnknownIdIsRefused()
 	{
@@ -369,8 +384,9 @@ public partial class StartTests : IDisposable
 		}
 
 		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap Friend", "wait 3", "tap _search", "wait 1",
-			"type 100999", "tap searchButton", "wait 3", "tap m_buttonClose", "wait 2", "tap _btBG", "wait 1",
+			"type abc", "tap searchButton", "wait 2", "tap m_buttonClose", "wait 1", "type 100999", "tap searchButton", "wait 3", "tap m_buttonClose", "wait 2", "tap _btBG", "wait 1",
 			"type 100001", "tap searchButton", "wait 3", "tap rButton", "wait 3", "tap _btBG", "wait 1", "tap copyButton", "wait 1"));
+		Assert.Contains("ユーザーIDが入力されていません。", shown);   // letters can't be typed into the ID
 		Assert.Contains("有効なユーザーIDではありません。", shown);
 		Assert.Contains("フレンド申請が完了しました。", shown);
 		Assert.Contains("ユーザーIDをコピーしました。", LastScreen(shown));
