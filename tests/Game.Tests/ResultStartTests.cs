@@ -7,18 +7,18 @@ using Xunit;
 public partial class StartTests
 {
 	// Job 28: the pause button stops the battle and the pause window resumes it; paused again, its escape asks first and then
-	// ends the battle (endBattle sent) and goes back to the town
+	// ends the battle (endBattle sent) and goes back to the town, which takes touches again
 	[Fact]
 	public void ThePauseResumesTheBattleAndItsEscapeGoesBackToTheTown()
 	{
 		SetUpTwoParties();
 		string shown = Play(Then(ToTheBattle, "tap unit0", "touch 320 700", "wait 2", "tap pauseButton", "wait 1", "tap resumeButton", "wait 1",
-			"tap pauseButton", "wait 1", "tap escapeButton", "wait 1", "tap yesButton", "wait 15"));
+			"tap pauseButton", "wait 1", "tap escapeButton", "wait 1", "tap yesButton", "wait 15", "tap Shop", "wait 2"));
 		string[] screens = shown.Split("---- screen ----");
 		Assert.Contains(screens, s => s.Contains("[resumeButton]") && s.Contains("[escapeButton]"));
 		Assert.Contains(screens, s => s.Contains("[yesButton]") && s.Contains("[noButton]"));
 		Assert.True(shown.IndexOf("Load scene City_RS", shown.IndexOf("Load scene BattleBase")) > 0, shown);
-		Assert.Contains("[BattleButton]", LastScreen(shown));
+		Assert.Contains("[_jewelButton]", LastScreen(shown));   // the town takes touches again: its shop opens
 		Assert.DoesNotContain("no button", shown);
 		Assert.DoesNotContain("Exception", shown);
 	}
@@ -26,17 +26,19 @@ public partial class StartTests
 	// (The battle's 90 s of game time may take longer than one "until" waits on a busy machine: two wait up to twice as long.)
 
 	// Job 29: a won battle's result shows the experience and levels of the party's troops, the kingdom's rank and the gold got, then
-	// the helper, not a friend yet, is offered for friend registration, which applies to it, and the game goes back to the town
+	// the helper, not a friend yet, is offered for friend registration, which applies to it, and the game goes back to the town, which takes
+	// touches again: its shop opens
 	[Fact]
 	public void AWonBattleShowsItsResultAndOffersTheHelperForFriendRegistration()
 	{
 		SetUpTwoParties();
-		string shown = Play(Then(Then(Then(Then(ToTheBattle, Sorties), "wait 40", "until クリアタイムボーナス", "until クリアタイムボーナス"), ThroughTheResult), "tap m_Register_Accept", "wait 10"));
+		string shown = Play(Then(Then(Then(Then(ToTheBattle, Sorties), "wait 40", "until クリアタイムボーナス", "until クリアタイムボーナス"), ThroughTheResult), "tap m_Register_Accept", "wait 10",
+			"tap Shop", "wait 2"));
 		string[] screens = shown.Split("---- screen ----");
 		Assert.Contains(screens, s => s.Contains("平原の入口をクリアしました！") && s.Contains("[tapToNext]") && s.Contains("レベル:1\n  経験値:50"));
 		Assert.Contains(screens, s => s.Contains("今回協力してくれたユーザー") && s.Contains("[m_Register_Accept]") && s.Contains("フレンドポイント [0066FF]10[-]を獲得しました！"));
 		Assert.True(shown.IndexOf("Load scene City_RS", shown.IndexOf("Load scene BattleBase")) > 0, shown);
-		Assert.Contains("[BattleButton]", LastScreen(shown));
+		Assert.Contains("[_jewelButton]", LastScreen(shown));
 		Assert.DoesNotContain("no button", shown);
 		Assert.DoesNotContain("Exception", shown);
 
@@ -78,7 +80,8 @@ public partial class StartTests
 	}
 
 	// A battle lost by its time limit (here shortened to 5 s, in this process's host) offers a continue for jewels: with too few the game's
-	// alert says so and its OK brings the continue window back, whose give up ends the battle (endBattle lost) and goes back to the town
+	// alert says so and its OK brings the continue window back, whose give up ends the battle (endBattle lost) and goes back to the town,
+	// which takes touches again
 	[Fact]
 	public void ALostBattlesContinueWithTooFewJewelsShowsTheAlertAndGiveUpGoesBackToTheTown()
 	{
@@ -93,7 +96,7 @@ public partial class StartTests
 		Assert.Contains("[giveupButton]", host.Screen());
 		Assert.True(host.Tap("giveupButton"));
 		host.Wait(10f);
-		Assert.Contains("[BattleButton]", host.Screen());
+		Assert.True(host.Tap("BattleButton"));   // the town takes touches again
 	}
 
 	// A lost battle continued for the fairy's jewels: the time limit and the king's life start again and the battle goes on

@@ -926,6 +926,7 @@ public class CityMain : MonoBehaviour
 			bool enableClearStageTalk = false;
 			if (this._CityStart == RestartPoints.QuestList)
 			{
+				GUI_UserActionEventSetting.SetUseAction(true);   // back from a quest: the load left touches off, a stage text's own fade takes them again
 				enableClearStageTalk = true;
 			}
 			else if (IsTutorial && !IsFinishFirstScenario)
