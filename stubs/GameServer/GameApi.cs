@@ -765,6 +765,7 @@ namespace GameServer
 				facility.Lvl = 1;
 			}
 			GiveFirstCrystal(account);
+			FormFirstParty(account);
 			account.ItemMax = 50;
 			account.TroopsMax = 50;
 			account.GuardianMax = 20;

@@ -121,6 +121,15 @@ namespace GameServer
 			return account.OffenseParty.Any(party => party.Skip(1).Contains(troop.UIdx));
 		}
 
+		// the town is founded with party 1 of the troops the first tutorial gave, the tutorial gacha's troop its leader (none where it gave none)
+		private static void FormFirstParty(Account account)
+		{
+			if (account.Troops.Count > 0)
+			{
+				account.OffenseParty.Add(new long[] { 1 }.Concat(account.Troops.Take(5).Select(t => t.UIdx)).Concat(new long[5]).Take(6).ToArray());
+			}
+		}
+
 		// turnCnt draws, each of a troop up to that rarity and an item (its count in limitBreakCnt, as the client shows it), kept by the account
 		private Dictionary<string, object> Draw(Account account, long count, int maxRarity)
 		{

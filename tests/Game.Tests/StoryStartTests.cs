@@ -52,19 +52,30 @@ public partial class StartTests
 
 	// Job 6: the town's tutorial guides the tutorial gacha (the menu, the single draw and its confirm, each touched where the town's own
 	// touch check finds it), whose draw and result take touches as the gacha's own; then step 8: the rest's download, the two areas,
-	// makeUserInit, and the ordinary town with its notice
+	// makeUserInit, and the ordinary town with its notice; job 26: the founded town's party 1, the tutorial gacha's troop its leader,
+	// sorties with another account's leader as the helper
 	[Fact]
-	public void TheTownTutorialGuidesTheGachaThenTheRestIsDownloadedAndTheTownFounded()
+	public void TheTownTutorialGuidesTheGachaThenTheRestIsDownloadedAndTheFoundedTownsPartySorties()
 	{
+		MonoBehaviour mb = WebApiTests.Start(srv.BaseUrl);   // the helper's account, on another device
+		Application.persistentDataPath = Path.Combine(dir, "helper");
+		PlayerPrefs.Reload();
+		User.Login(mb);
+		Wait(User.isDone);
+		SetUpWithParty(mb, "Bob");
 		string shown = Play(Then(ThroughTheTutorialBattle, "wait 3", "tap Gacha", "wait 3", "tap singleButton", "wait 2", "tap okButton", "wait 3", "drag pull 300", "wait 12",
 			"tap acceptButton", "wait 2", "tap btn_alertCross", "wait 2", "tap back", "wait 3", "tap acceptButton", "wait 2", "tap btn_alertCross",   // an SR first shows its status
-			"wait 15", "tap background", "wait 5", "tap _btAccept", "wait 10", "tap 北海道", "wait 3", "tap 東京都", "wait 5", "tap background", "wait 20"));
+			"wait 15", "tap background", "wait 5", "tap _btAccept", "wait 10", "tap 北海道", "wait 3", "tap 東京都", "wait 5", "tap background", "wait 20",
+			"until [mCloseButton]", "tap mCloseButton", "wait 2", "tap BattleButton", "wait 2", "tap Quest", "wait 5", "tap quest1", "wait 2", "tap stage0", "wait 2",
+			"tap selectButton", "wait 2", "tap sortieButton", "wait 15", "tap unit0", "touch 320 700", "wait 5"));
 		Assert.Contains("シングルガチャをまわしますか？", shown);
 		Assert.True(shown.IndexOf("更新データのダウンロード中") > shown.IndexOf("レアガチャ結果"), shown);
 		Assert.Contains("[沖縄県]", shown);
-		Assert.Contains("[mCloseButton]", LastScreen(shown));
+		Assert.Contains("パーティー1", shown);
+		Assert.True(shown.IndexOf("Load scene BattleBase", shown.LastIndexOf("Load scene City_RS")) > 0, shown);
+		Assert.Contains("兵士を配置してバトルスタート！", shown);
 		Assert.DoesNotContain("Exception", shown);
-		MonoBehaviour mb = WebApiTests.Start(srv.BaseUrl);
+		mb = WebApiTests.Start(srv.BaseUrl);
 		Application.persistentDataPath = Path.Combine(dir, "persistent");
 		PlayerPrefs.Reload();
 		Assert.Equal(9, PlayerPrefs.GetInt("TutorialStep"));
