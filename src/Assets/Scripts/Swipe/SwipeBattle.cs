@@ -872,7 +872,6 @@ public partial class SwipeBattle : MonoBehaviour
             GameData.SpecialAttackParameter sub8gou = this.PlayerData[sub].specialAttackParameter;
 
             int sub7gouCost = this.PlayerData[0].mTroopData.SpecialAttackRecastComboCount;
-            int sub8gouCost = this.PlayerData[sub].mTroopData.SpecialAttackRecastComboCount;
 
             // 7弾目コスト.
             if (sub7gou != null)
@@ -901,6 +900,7 @@ public partial class SwipeBattle : MonoBehaviour
             }
             if (GUI_BattleB_UnitSlots.Length > sub && sub8gou != null)
             {
+                int sub8gouCost = this.PlayerData[sub].mTroopData.SpecialAttackRecastComboCount;   // the last slot's, where it holds a troop
                 // まだ最大じゃない場合.
                 if (new_generalindex_spawn_recast_time < sub8gouCost)
                 {
