@@ -333,6 +333,7 @@ public partial class SwipeBattle : MonoBehaviour
 		GUI_Battle.isEscapeWindowVisible = false;
 		isEnableEscapeButton = false;
 		if( !IsBattleEnded() ){
+			CalcLostPopulation();
 			GameSet( GameStat.Escape );
 			if( IsPvP() ){
 				BattleEndSetEndParam( 3 );

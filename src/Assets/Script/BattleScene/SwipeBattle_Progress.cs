@@ -177,6 +177,7 @@ public partial class SwipeBattle : MonoBehaviour
 			{
 				mIsWin = true;
 				remainingWinTimeSecond = 0f;
+				CalcLostPopulation();
 				GUI_Battle.StartWinAnim(GetElapsedTime().ToString("F2"), mSpentPopulation.ToString("#,0"), GetWinLoseTargets()[0], GetWinLoseTargets()[1]);
 			}
 			remainingWinTimeSecond += Time.deltaTime;
@@ -196,7 +197,7 @@ public partial class SwipeBattle : MonoBehaviour
 		case GameStat.Lose:
 		case GameStat.TimeOver:
 			mIsLose = true;
-			GUI_Battle.StartLoseAnim(GetElapsedTime().ToString("F2"), mSpentPopulation.ToString("#,0"), GetWinLoseTargets()[0], GetWinLoseTargets()[1]);
+			GUI_Battle.StartLoseAnim(GetElapsedTime().ToString("F2"), (mSpentPopulation + mStartPopulation - mPopulation - sortieGauge).ToString("#,0"), GetWinLoseTargets()[0], GetWinLoseTargets()[1]);
 			GameSet(GameStat.GameOver);
 			break;
 

@@ -97,7 +97,8 @@ public partial class SwipeBattle : MonoBehaviour
 				AddPreInstancedList(data.generalParameter, PLAYER_TEAM, false);
 			}
 		}
-		mStartPopulation = mPopulation = MaxPopulation;
+		// 街の人口で戦う (街の人口がまだないチュートリアルと、防衛プレビューはシーンの人口)
+		mStartPopulation = mPopulation = StayBarrier.IsTutorial || StayBarrier._IsSetDefenseTest ? MaxPopulation : GameDataHolder.Instance.PopulationNum;
 		SetLimitPopulation();
 		GUI_Battle.liveNum = (long)mPopulation;
 		SetSortie(0f);

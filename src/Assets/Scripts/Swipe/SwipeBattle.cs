@@ -546,11 +546,15 @@ public partial class SwipeBattle : MonoBehaviour
     }
 
     /// <summary>
-    /// 戦闘を途中で終える時、残っていない人口(出撃して戻らない分も含む)を消費した人口に加える.
+    /// 戦闘を終える時、出撃で使った人口(残りの人口と出撃ゲージにない分)を消費した人口に加え、街の人口から引く.
     /// </summary>
     private void CalcLostPopulation()
     {
-        mSpentPopulation += mStartPopulation - (mPopulation + mSortiePopulation);
+        mSpentPopulation += mStartPopulation - (mPopulation + sortieGauge);
+        if (!StayBarrier._IsSetDefenseTest)
+        {
+            GameDataHolder.Instance.PopulationNum -= (long)System.Math.Round(mSpentPopulation);
+        }
     }
 
     /// <summary>
@@ -998,6 +1002,8 @@ public partial class SwipeBattle : MonoBehaviour
         {
             mSortiePopulation -= n;
             GUI_Battle.totalSortieNum = (long)System.Math.Round(mSortiePopulation);
+            mPopulation -= n;
+            GUI_Battle.liveNum = (long)mPopulation;
         }
 
         SetSortie(sortieGauge + n);

@@ -562,7 +562,7 @@ public partial class SwipeBattle : MonoBehaviour
 		SwipeKing king = GetKing();
 		king.SetHPGauge();
 		king.InitVitality(king.GetMaxVitality());
-		double previousPopulation = mPopulation + mSortiePopulation;
+		double previousPopulation = mPopulation + sortieGauge;
 		mPopulation = mStartPopulation;
 		SetLimitPopulation();
 		mSpentPopulation += mPopulation - previousPopulation;

@@ -1,0 +1,27 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The battle's population is the town's, bought back with jewels; the boss's hit (jobs 26, 27).</summary>
+public partial class StartTests
+{
+	// The battle takes the town's population (the scene's own is more), its sorties spend it; the lost battle's window shows
+	// what was spent, and its give up leaves the town the rest
+	[Fact]
+	public void TheBattleSpendsTheTownsPopulationAndTheTownKeepsTheRest()
+	{
+		GameHost host = IntoTheBattle(5);
+		SwipeBattle battle = Object.FindObjectOfType<SwipeBattle>();
+		long town = SharePlayerDB.instance.GetPlayerData().population;
+		Assert.InRange(battle.GUI_Battle.liveNum, town - battle.MaxSortie, town);
+		host.Tap("unit0");
+		host.Touch(320, 50, 2);
+		host.Wait(8f);
+		Assert.True(host.Tap("giveupButton"));
+		long spent = town - SharePlayerDB.instance.GetPlayerData().population;
+		Assert.InRange(spent, 1, town - 1);
+		Assert.Contains("\n  " + spent.ToString("#,0") + "\n", host.Screen());
+		host.Wait(10f);
+		Assert.Contains("/3,000", host.Screen());   // the town's header
+	}
+}
