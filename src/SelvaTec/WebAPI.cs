@@ -2561,6 +2561,14 @@ namespace RS.SelvaTec
 				{
 					"productId",
 					productId
+				},
+				{
+					"population",	// 街の人口と城の最大人口 (人口が増えるのは端末の上で、サーバーはこれに買った分を足す)
+					SharePlayerDB.instance.GetPlayerData().population
+				},
+				{
+					"maxPopulation",
+					ShareFactoryDB.Instance.GetCastleData().maxPopulation
 				}
 			};
 			parent.StartCoroutine(WebAPI.POST(_gameAPIPath + "buyPopulation", param, getHeaders()));

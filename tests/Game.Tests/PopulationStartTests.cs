@@ -24,4 +24,16 @@ public partial class StartTests
 		host.Wait(10f);
 		Assert.Contains("/3,000", host.Screen());   // the town's header
 	}
+
+	// Short of a stage's population, the world map's recovery for jewels fills the town's population to the castle's maximum
+	// (the town's before it and the share of the maximum the product brings)
+	[Fact]
+	public void ARecoveryBoughtOnTheWorldMapAddsToTheTownsPopulation()
+	{
+		NewTownAccount();
+		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap E_TM_Fairy01", "wait 2", "tap btn_alertCross",
+			"wait 1", "tap BattleButton", "wait 2", "tap Quest", "wait 5", "tap quest0", "wait 2", "tap stage0", "wait 2", "tap okButton", "wait 3"));
+		Assert.Contains("人口を全回復しますか？", shown);
+		Assert.Contains("3,000/3,000", LastScreen(shown));
+	}
 }
