@@ -106,7 +106,7 @@ namespace GameServer
 
 		// the battle under way ends: a win (endType 0) clears its stage and pays its gold and experience (the kingdom's too) and its drops
 		// (DropItemData's types: 1 gold, 2 an evolution material, 3 a troop, 4 a weapon, 6 a weapon material), each troop sent gets its
-		// experience, and a helper brings its friend points
+		// experience, a helper brings its friend points and a clear within the stage's target time its clear-time bonus
 		private static Dictionary<string, object> EndBattle(Account account, Dictionary<string, JsonElement> p)
 		{
 			JsonElement? stage = Stage(account.BattleStage);
@@ -137,6 +137,10 @@ namespace GameServer
 				}
 				friendPt = (Num(p, "helperPublicUserId") ?? 0) != 0 ? HELPER_FRIEND_PT : 0;
 				account.FriendPt += friendPt;
+				if ((Num(p, "clearTime") ?? long.MaxValue) <= Int(stage.Value, "TargetTime") * 1000L)   // cleared within the target time (ms): the clear-time bonus
+				{
+					account.FriendPt += Int(stage.Value, "CleraTimeBonus");
+				}
 				foreach (Troop troop in sent.EnumerateArray().Select(t => account.Troops.Find(a => a.UIdx == t.GetProperty("uTroopsIdx").GetInt64())).Where(t => t != null).Distinct())
 				{
 					int exp = account.TroopsExp.TryGetValue(troop.UIdx, out exp) ? exp : 0;
