@@ -149,11 +149,13 @@ public class GameHost
 		["BattleBase"] = BattleValues,
 		["Prologue"] = NovelValues, ["DataDownload"] = NovelValues,
 		["GamePrefab/Rampart_Obj"] = new[] { new[] { "", "SwipeRampart", "MaxVitality", "300" }, new[] { "", "SwipeRampart", "MoveSpeedMax", "0" } },   // a wall stands
+		["Models/3D/1001_Dragon"] = new[] { new[] { "", "SwipeBossDragon", "attackHitObject", "attackHit" }, new[] { "attackHit", "SphereCollider", "radius", "4" },
+			new[] { "attackHit", "SphereCollider", "isTrigger", "True" }, new[] { "attackHit", "SphereCollider", "enabled", "False" } },   // the boss's hit: a trigger of its attack radius, off until an attack's hit
 	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[][]>("Models/2D/" + npc, new[] {   // a blank one-frame sprite
 		new[] { "", "SprAnimControlTown", "motionNameTable", "Action01" }, new[] { "", "SprAnimControlTown", "motionTotalTime", "1" },
 		new[] { "", "SprAnimControlTown", "spriteInfo", "Models/2D/NpcSpriteInfo" } })))
 	.Concat(UnitModels.Select(m => new KeyValuePair<string, string[][]>(m, Sprite("", "Standby01,Run01,Attack01,Vanish01,Strip01", "Models/2D/UnitSpriteInfo")
-		.Append(new[] { "", "SprAnimControl", "motionDataList", "BoneSet/Pos01" }).ToArray())))
+		.Append(new[] { "", "SprAnimControl", "motionDataList", "BoneSet/Pos01" }).Append(new[] { "", "SphereCollider", "isTrigger", "True" }).ToArray())))   // a unit's sphere is a trigger (SwipeTeam.InitStat)
 	.ToDictionary(p => p.Key, p => p.Value);
 
 	// the town tutorial's targets (CityMain.TutorialContents), each on its collider: the gacha menu, the single draw, the draw's confirm
@@ -172,7 +174,7 @@ public class GameHost
 		["Title"] = new[] { new[] { "StayProc", "RexStayProc", "m_loadProgress" } },
 		["BattleBase"] = new[] { "Knight", "Archer", "Cavalry", "Tank", "HeavyTank", "Bomber", "Wizard", "Gunner" }.Select(u => new[] { "SwipeBattle", "SwipeBattle", "Debug" + u + "Pref" })
 			.Append(new[] { "King", "SwipeKing", "TargetScript" }).ToArray(),   // the debug models; the king's target, found in the battle
-		["Models/3D/1001_Dragon"] = new[] { new[] { "", "SwipeBossDragon", "TargetScript" } },   // the boss's target
+		["Models/3D/1001_Dragon"] = new[] { new[] { "", "SwipeBossDragon", "TargetScript" }, new[] { "", "SwipeBossDragon", "attackHitObject" } },   // the boss's target; its hit, set in Values
 		["GamePrefab/Rampart_Obj"] = new[] { new[] { "", "SwipeRampart", "TargetScript" } },
 	};
 

@@ -69,7 +69,8 @@ namespace UnityEngine
 
 	public class Collider : Component
 	{
-		public bool enabled = true;
+		public bool enabled = true, isTrigger;
+		public Rigidbody attachedRigidbody { get { for (Transform t = transform; t != null; t = t.parent) { Rigidbody[] r = t.gameObject.GetComponents<Rigidbody>(); if (r.Length > 0) return r[0]; } return null; } }
 		public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 		public virtual bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
 	}

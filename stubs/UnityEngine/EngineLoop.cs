@@ -57,6 +57,7 @@ namespace UnityEngine
 					mb.state.started = true;
 					Call(mb, "Start");
 				}
+			Physics.Triggers();
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 				if (mb.state.started && mb.isActiveAndEnabled && !mb.destroyed) Call(mb, "Update");
 			ResumeCoroutines(false);
@@ -287,6 +288,7 @@ namespace UnityEngine
 
 		internal static void Added(Component c)
 		{
+			if (c is Collider collider) Physics.colliders.Add(collider);
 			if (!(c is MonoBehaviour mb)) { if (fillDepth > 0) Fill(c); return; }
 			mb.state = new MonoBehaviourState();
 			behaviours.Add(mb);

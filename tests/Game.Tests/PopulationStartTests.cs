@@ -36,4 +36,23 @@ public partial class StartTests
 		Assert.Contains("人口を全回復しますか？", shown);
 		Assert.Contains("3,000/3,000", LastScreen(shown));
 	}
+
+	// The boss's hit reaches a unit its trigger touches while the hit is on: the unit takes the boss's attack power and is
+	// knocked back as far as the attack says
+	[Fact]
+	public void TheBossesHitReachesTheUnitItTouches()
+	{
+		GameHost host = IntoTheBattle();
+		SwipeBattle battle = Object.FindObjectOfType<SwipeBattle>();
+		host.Tap("unit0");
+		host.Touch(320, 50, 2);
+		UnitBase unit = battle.GetUnitList(u => u.PlayerNumber == SwipeBattle.PLAYER_TEAM && u.IsSoldier()).Single();
+		SwipeBossBase boss = battle.CreateBoss(101, Vector3.zero).GetComponent<SwipeBossBase>();   // the boss data's boss in the field's middle
+		Collider hit = boss.attackHitObject.GetComponent<Collider>();
+		for (int i = 0; i < 60 && !hit.enabled; i++) host.Wait(0.1f);
+		unit.transform.position = boss.transform.position + Vector3.forward;
+		host.Wait(0.2f);
+		Assert.Equal(unit.GetMaxVitality() - 50f, unit.GetVitality());
+		Assert.InRange(unit.transform.position.z, 5f, 7f);   // knocked back by the attack's 5
+	}
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// ボスの攻撃の当たり判定. 有効な間だけコライダーを有効にする.
+/// ボスの攻撃の当たり判定. 有効な間だけコライダーを有効にし、触れた味方のユニットにボスの攻撃を当てる.
 /// </summary>
 public class SwipeBossAttackHit : MonoBehaviour
 {
@@ -19,6 +19,15 @@ public class SwipeBossAttackHit : MonoBehaviour
         if (hitCollider != null)
         {
             hitCollider.enabled = isEnabled;
+        }
+    }
+
+    void OnTriggerEnter(Collider col)
+    {
+        UnitBase unit = col.gameObject.GetComponent<UnitBase>();
+        if (unit && unit.PlayerNumber == SwipeBattle.PLAYER_TEAM)
+        {
+            GetComponentInParent<SwipeBossBase>().AttackHit(unit);
         }
     }
 }

@@ -316,6 +316,16 @@ public class SwipeBossBase : SwipeCharBase
     }
 
     /// <summary>
+    /// 当たり判定に触れたユニットにボスの攻撃力のダメージを与え、今の段のノックバックの分だけボスから押し返す
+    /// </summary>
+    public void AttackHit(UnitBase unit)
+    {
+        Vector3 knockback = unit.transform.position - transform.position;
+        knockback.y = 0f;
+        unit.AddDamage(new DamageData(bossParam.AttackPower, 0f, knockback.normalized * currentAttack.Knockback, this, GetAttackElement(unit)));
+    }
+
+    /// <summary>
     /// 当たり判定の有効期間（HitStartTime～HitEndTime）を切り替える
     /// </summary>
     protected virtual void CheckHitEnabled()
