@@ -551,7 +551,7 @@ public partial class SwipeBattle : MonoBehaviour
     private void CalcLostPopulation()
     {
         mSpentPopulation += mStartPopulation - (mPopulation + sortieGauge);
-        if (!StayBarrier._IsSetDefenseTest)
+        if (!StayBarrier.IsTutorial && !StayBarrier._IsSetDefenseTest)   // 街の人口で戦った時
         {
             GameDataHolder.Instance.PopulationNum -= (long)System.Math.Round(mSpentPopulation);
         }
