@@ -143,7 +143,8 @@ public class GameHost
 			.Concat(new[] { "BarracksMenu:Barracks:BARRACKS", "PlantMenu:Plant:PLANT", "PlantMenu:PlantDismantle:PLANT", "DefenceMenu:Defence:DEFENSE" }   // what each progress button times
 				.Select(b => b.Split(':')).SelectMany(b => new[] {
 					new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b[0] + "/GUI_TownB_ProgressButton_" + b[1], "GUI_TownB_ProgressButton", "type", b[2] },
-					new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b[0] + "/GUI_TownB_ProgressButton_" + b[1], "GUI_TownB_ProgressButton", "progressType", b[1] == "PlantDismantle" ? "research" : "levelUp" } }))
+					new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b[0] + "/GUI_TownB_ProgressButton_" + b[1], "GUI_TownB_ProgressButton", "progressType", b[1] == "PlantDismantle" ? "research" : "levelUp" },
+					new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b[0] + "/GUI_TownB_ProgressButton_" + b[1], "GUI_TownB_ProgressButton", "progressTime", "progressTime" } }))   // each its own time
 			.Concat(new[] { "_acception", "_view", "_search" }.Select(b => new[] { "GUI_Town/mainContentController/_friend", "GUI_TownB_Friend", "_buttons." + b + "._button", b }))
 			.Concat(TroopsValues).Concat(ShopValues).Concat(QuestValues).Concat(AreaValues).Concat(DefenseValues).Concat(HistoryValues).ToArray(),
 		["BattleBase"] = BattleValues,
@@ -397,7 +398,8 @@ public class GameHost
 
 	static IEnumerable<string[]> QuestButtons => new[] { "quest0", "quest1" }.Select(b => new[] { WorldMap + b, "OnClickQuestButton", "GUI_Town/worldMapClass" })
 		.Concat(new[] { "stage0", "stage1" }.Select(b => new[] { WorldMap + b, "OnClickStageButton", "GUI_Town/worldMapClass" }))
-		.Concat(new[] { new[] { WorldMap + "helperSelect/helperInfoPrefab/selectButton", "OnClickSelectButton" }, new[] { WorldMap + "sortieConfirm/sortieButton", "OnClickSortieButton" } });
+		.Concat(new[] { new[] { WorldMap + "helperSelect/helperInfoPrefab/selectButton", "OnClickSelectButton" }, new[] { WorldMap + "sortieConfirm/sortieButton", "OnClickSortieButton" },
+			new[] { WorldMap + "closeButton", "OnClickCloseBox" } });
 
 	static IEnumerable<string[]> QuestChildren => new[] { new[] { WorldMap + "helperSelect/sortInfoPrefab", "GUI_TownB_SortInfo" }, new[] { WorldMap + "helperSelect/sortInfoPrefab/_button/label", "UILabel" },
 		new[] { WorldMap + "point0", "UISprite" }, new[] { WorldMap + "point1", "UISprite" }, new[] { WorldMap + "questScrollView/bar", "UIScrollBar" }, new[] { WorldMap + "stageScrollView/bar", "UIScrollBar" } };

@@ -92,7 +92,7 @@ public class ShareDummyData
 	{
 		return ItemData.GetWeaponParams().Select(x => new WeaponParameterInformation(
 			x.WeaponNo, x.WeaponName, x.InfomationText, x.WeaponType, x.Rarity,
-			x.AdvantageParam.Type1, SUCCESS_GRADE.NORMAL, 0, 0, x.baseWeaponNo,
+			x.AdvantageParam.Type1, SUCCESS_GRADE.NORMAL, x.AdvantageParam.Value1, 0, x.baseWeaponNo,
 			new WeaponEquipmentCondition[] { x.ConditionType, x.ConditionUnit, x.ConditionElement })).ToArray();
 	}
 

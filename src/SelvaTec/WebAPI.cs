@@ -1274,7 +1274,8 @@ namespace RS.SelvaTec
 							_PSession = string.Empty;
 							Common._PSession = string.Empty;
 						}
-						if (GUI_AlertBasic.Object != null)
+						// 機能別の結果は呼んだ側が知らせる: アラートはシステムの結果 (990xxx) だけ
+						if (GUI_AlertBasic.Object != null && _Result >= 990101)
 						GUI_AlertBasic.Object.show(string.Empty, WebAPI.getErrorString(_Result), delegate
 							{
 								if (_Result == 990103)

@@ -32,7 +32,7 @@ namespace GameServer
 		public bool IsLoginToday;
 		public int ConsecutiveDays;
 		public int CumulativeDays;
-		// the bonus NPCs (resident, fairy) visiting the town today, each until its end time
+		// the bonus NPCs (resident, fairy, peddler) visiting the town today, each until its end time
 		public List<BonusNpc> BonusNpcs = new List<BonusNpc>();
 		// friends and the applicants waiting for this account's answer (publicUserIds), and the inbox
 		public List<int> Friends = new List<int>();
@@ -79,6 +79,7 @@ namespace GameServer
 		public const int ERR_TOKEN_BRIDGE = 110501;
 		public const int ERR_TOKEN_NO_USER = 110502;
 		public const int ERR_CHARGE_NO_TRAN = 200302;
+		public const int ERR_BONUS_LACK_JEWEL = 121301;
 		public const int ERR_NO_BONUS = 121302;
 		public const int ERR_NO_MESSAGE = 120501;
 		public const int ERR_NO_APPEND = 120502;
@@ -612,19 +613,24 @@ namespace GameServer
 			return Answer(0, "bonusNpcListCnt", list.Count, "bonusNpcList", list);
 		}
 
-		// the visitor of bonusNpcType leaves; its bonus is the account's (the client adds it on its side)
+		// the visitor of bonusNpcType leaves; its bonus is the account's (the client adds it on its side), the peddler's goods for its jewels
 		private static Dictionary<string, object> GetBonusNpc(Account account, Dictionary<string, JsonElement> p)
 		{
 			long type = Num(p, "bonusNpcType") ?? -1;
 			BonusNpc npc = Visiting(account).Find(v => v.Type == type);
-			if (npc == null)
+			if (npc == null || (npc.Type == 1 && account.Jewel < npc.Jewel))
 			{
-				return Answer(ERR_NO_BONUS);
+				return Answer(npc == null ? ERR_NO_BONUS : ERR_BONUS_LACK_JEWEL);
 			}
 			account.BonusNpcs.Remove(npc);
 			if (npc.Type == 2)
 			{
 				account.Jewel += npc.Value;
+			}
+			else if (npc.Type == 1)
+			{
+				account.Jewel -= npc.Jewel;
+				AddItem(account, "evolutionMaterial", npc.ItemNo, npc.Num);
 			}
 			else
 			{
@@ -823,9 +829,9 @@ namespace GameServer
 				// the notice page the client ships (Resources/HTML)
 				return Obj("url", "information.html");
 			case "loginBonus":
-				// the day's bonus is announced once, at the day's first entry to the town
-				bool announce = account.IsLoginToday;
-				account.IsLoginToday = false;
+				// the day's bonus is announced once, at the day's first entry to the founded town (the tutorial's town comes before makeUserInit)
+				bool announce = account.IsLoginToday && account.IsMakeUserInit;
+				account.IsLoginToday &= !announce;
 				int[] today = TodaysLoginBonus(account);
 				List<object> days = new List<object>();
 				for (int i = 0; i < LoginBonus.Length; i++)

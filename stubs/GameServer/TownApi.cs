@@ -283,8 +283,7 @@ namespace GameServer
 			return ItemTables["weaponMaterial"].ToDictionary(m => m.GetProperty("MaterialNo").GetInt32(), m => m.GetProperty("Rarity").GetInt32());
 		}
 
-		// the peddler comes with the first evolution material of the client's item data, three for ten jewels (the sale is the client's own:
-		// no request buys it)
+		// the peddler comes with the first evolution material of the client's item data, three for ten jewels (getBonusNpc buys them)
 		private static IEnumerable<BonusNpc> Peddlers(long start, long end)
 		{
 			foreach (JsonElement material in ItemTables["evolutionMaterial"].Take(1))

@@ -67,7 +67,9 @@ public static class NGUITools
 public class UIInput : MonoBehaviour
 {
 	public static UIInput current;
-	public string value = "";
+	string mValue = "";
+	/// <summary>The field's text, shown in its label.</summary>
+	public string value { get { return mValue; } set { mValue = value ?? ""; if (label != null) label.text = mValue; } }
 	public List<EventDelegate> onSubmit = new List<EventDelegate>(), onChange = new List<EventDelegate>();
 	public UILabel label;
 	/// <summary>Whether the field has the keyboard focus; setting it true opens the keyboard on a device.</summary>

@@ -59,7 +59,7 @@ public class LoginTests : IDisposable
 	}
 
 	[Fact]
-	public void PurchaseLeftUnsentIsRefusedWithItsTextUntilTheStoreIsPaid()
+	public void PurchaseLeftUnsentIsRefusedUntilTheStoreIsPaid()
 	{
 		MonoBehaviour mb = Start(srv.BaseUrl);
 		GUI_AlertBasic alert = EngineLoop.CreateSceneObject<GUI_AlertBasic>();
@@ -70,7 +70,7 @@ public class LoginTests : IDisposable
 		Wait(Shop.isDone);
 		Assert.True(Shop.isError());
 		Assert.Equal(200302, Shop.getErrorCode());
-		Assert.Equal("トランザクションなしエラー", alert.transform.Find("labelMessage").GetComponent<UILabel>().text);
+		Assert.NotEqual("トランザクションなしエラー", alert.transform.Find("labelMessage").GetComponent<UILabel>().text);   // the caller shows the refusal: WebAPI's alert is for system results
 		Assert.True(Save.chkPurchasesInfo());
 
 		srv.SetPaid("receipt-1", 100);

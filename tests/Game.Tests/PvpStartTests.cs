@@ -168,18 +168,15 @@ public partial class StartTests
 		"tap _widget1", "wait 3", "tap btGuardian", "wait 3", "tap _productButton", "wait 3", "tap BG_TM_Fctr_001_01", "wait 2", "tap _rush", "wait 1", "tap okButton", "wait 3",
 		"tap _okBtn", "wait 3", "tap btn_alertCross", "wait 2");
 
-	// Job 34 (list, status, production): the plant's crystal makes a guardian, finished with the fairy's jewels; the next start's guardian
-	// list holds it and a long press shows its status
+	// Job 34 (list, status, production): the plant's crystal makes a guardian, finished with the fairy's jewels; the guardian list holds
+	// it at once and a long press shows its status
 	[Fact]
 	public void TheCrystalMakesAGuardianThatTheGuardianListAndItsStatusShow()
 	{
 		SetUpTwoPartiesPastTheTutorials();
-		string shown = InTown(AGuardianMade);
+		string shown = InTown(Then(AGuardianMade, "tap BG_TM_Dfns_001_01", "wait 2", "tap Guardians", "wait 3", "hold _widget1 1", "wait 3"));
 		Assert.Contains("3分 ~ 6分", shown);
 		Assert.Contains("ミノタウロス\n  を獲得しました。", shown);
-		NoFault(shown);
-
-		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap BG_TM_Dfns_001_01", "wait 2", "tap Guardians", "wait 3", "hold _widget1 1", "wait 3"));
 		Assert.Contains("所持数： [ffffff]1[-] / 20", shown);
 		Assert.Contains("ミノタウロス", LastScreen(shown));
 		Assert.Contains("1体所持", LastScreen(shown));

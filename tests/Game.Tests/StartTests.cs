@@ -285,6 +285,7 @@ public partial class StartTests : IDisposable
 		string[] screens = shown.Split("---- screen ----");
 		Assert.Contains(screens, s => s.Contains("兵舎") && s.Contains("[_rush]"));   // the barracks' progress button
 		Assert.Contains(screens, s => s.Contains("聖霊石が足りません。") && s.Contains("[lackJewelButton]") && !s.Contains("[okButton]"));
+		Assert.Contains(screens, s => s.Contains("研究所") && System.Text.RegularExpressions.Regex.IsMatch(s, @"\[_rush\]\n  ×\d+\n  \d+ (時間|分|秒)"));   // the plant's own time
 		Assert.Contains(screens, s => s.Contains("研究所\n  レベル:2"));
 		Assert.Contains("兵舎\n  レベル:2", LastScreen(shown));
 		Assert.DoesNotContain("Exception", shown);
@@ -306,7 +307,8 @@ public partial class StartTests : IDisposable
 		Assert.Contains("  2,000\n  100\n", LastScreen(shown));   // the header's gold and jewels
 	}
 
-	// The kingdom's info screen takes a name typed (an empty one is the game's default name instead) and keeps it as it closes.
+	// The kingdom's info screen takes a name typed (an empty one is the game's default name instead) and keeps it as it closes; the next
+	// start's screen, opened after the world map is closed, shows it in its field.
 	[Fact]
 	public void TheKingdomsNameTypedIsKeptForTheNextStart()
 	{
@@ -317,8 +319,11 @@ public partial class StartTests : IDisposable
 		Assert.Contains("ムゲンナイツ", shown);
 		Assert.DoesNotContain("Exception", shown);
 
-		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2"));
+		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap BattleButton", "wait 2", "tap Quest", "wait 5", "tap closeButton",
+			"wait 2", "tap BG_TM_Cstl_001_03", "wait 2", "tap KingdomInfo", "wait 2"));
 		Assert.Contains("Bobの王国", shown);
+		Assert.Contains("[ibc]\n  Bob\n", LastScreen(shown));   // after the world map's close, the name field holds the name
+		Assert.DoesNotContain("no button", shown);
 	}
 
 	// The other menu's help page is written out and shown, the terms and the bridge's sign-up page open in the browser; once
@@ -369,7 +374,7 @@ public partial class StartTests : IDisposable
 		}
 
 		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap Friend", "wait 3", "tap _search", "wait 1",
-			"type 100999", "tap searchButton", "wait 3", "tap m_buttonClose", "wait 2", "tap _btBG", "wait 1",
+			"type 100999", "tap searchButton", "wait 3", "tap _btBG", "wait 1",
 			"type 100001", "tap searchButton", "wait 3", "tap rButton", "wait 3", "tap _btBG", "wait 1", "tap copyButton", "wait 1"));
 		Assert.Contains("有効なユーザーIDではありません。", shown);
 		Assert.Contains("フレンド申請が完了しました。", shown);
@@ -386,7 +391,7 @@ public partial class StartTests : IDisposable
 	}
 
 	// A message the staff post with jewels is announced at the town's first visit, the inbox opens, the message is read, its
-	// jewels received, then it is deleted.
+	// jewels received (the header shows them), then it is deleted.
 	[Fact]
 	public void AMessageIsAnnouncedReadItsJewelsReceivedAndItIsDeleted()
 	{
@@ -398,6 +403,7 @@ public partial class StartTests : IDisposable
 		Assert.Contains("1件のメッセージを受信しました。", shown);
 		Assert.Contains("運営からのプレゼント", shown);
 		Assert.Contains("聖霊石 50個", shown);
+		Assert.Contains(shown.Split("---- screen ----"), s => s.Contains("聖霊石 50個") && s.Contains("\n  0\n  50\n"));   // the header's gold and jewels at once
 		Assert.Contains("受信数： [ffffff]0[-] / 60", LastScreen(shown));
 		Assert.DoesNotContain("no button", shown);
 		Assert.DoesNotContain("Exception", shown);
@@ -466,15 +472,16 @@ public partial class StartTests : IDisposable
 		Assert.DoesNotContain("Exception", shown);
 	}
 
-	// A wrong campaign code ends in the game's text for it; the right one sends its jewels to the inbox.
+	// A wrong campaign code ends in the game's text for it, with no communication alert; the right one sends its jewels to the inbox.
 	[Fact]
 	public void AWrongCampaignCodeShowsTheGamesTextAndTheRightOneItsJewels()
 	{
 		NewTownAccount();
 
 		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap OtherButton", "wait 2", "tap 07_Campaign", "wait 2",
-			"type NOSUCHCODE", "tap buttonSend", "wait 3", "tap m_buttonClose", "wait 2", "tap btn_alertCross", "wait 1", "type WELCOME2015", "tap buttonSend", "wait 4"));
+			"type NOSUCHCODE", "tap buttonSend", "wait 3", "tap btn_alertCross", "wait 1", "type WELCOME2015", "tap buttonSend", "wait 4"));
 		Assert.Contains("受付できませんでした。", shown);
+		Assert.DoesNotContain("通信エラー", shown);
 		Assert.Contains("× 500", LastScreen(shown));
 		Assert.Contains("あなたの受信ボックスに届いています！", LastScreen(shown));
 		Assert.DoesNotContain("no button", shown);

@@ -52,17 +52,20 @@ public partial class StartTests
 
 	// Job 6: the town's tutorial guides the tutorial gacha (the menu, the single draw and its confirm, each touched where the town's own
 	// touch check finds it), whose draw and result take touches as the gacha's own; then step 8: the rest's download, the two areas,
-	// makeUserInit, and the ordinary town with its notice
+	// makeUserInit, and the ordinary town with its notice and the first day's login bonus
 	[Fact]
 	public void TheTownTutorialGuidesTheGachaThenTheRestIsDownloadedAndTheTownFounded()
 	{
 		string shown = Play(Then(ThroughTheTutorialBattle, "wait 3", "tap Gacha", "wait 3", "tap singleButton", "wait 2", "tap okButton", "wait 3", "drag pull 300", "wait 12",
 			"tap acceptButton", "wait 2", "tap btn_alertCross", "wait 2", "tap back", "wait 3", "tap acceptButton", "wait 2", "tap btn_alertCross",   // an SR first shows its status
-			"wait 15", "tap background", "wait 5", "tap _btAccept", "wait 10", "tap 北海道", "wait 3", "tap 東京都", "wait 5", "tap background", "wait 20"));
+			"wait 15", "tap background", "wait 5", "tap _btAccept", "wait 10", "tap 北海道", "wait 3", "tap 東京都", "wait 5", "tap background", "wait 20",
+			"tap mCloseButton", "wait 3"));
 		Assert.Contains("シングルガチャをまわしますか？", shown);
 		Assert.True(shown.IndexOf("更新データのダウンロード中") > shown.IndexOf("レアガチャ結果"), shown);
 		Assert.Contains("[沖縄県]", shown);
-		Assert.Contains("[mCloseButton]", LastScreen(shown));
+		Assert.Contains("[mCloseButton]", shown);
+		Assert.Contains("フレンドポイント 50", LastScreen(shown));   // the first day's login bonus, after the notice
+		Assert.Contains("[closeBtn]", LastScreen(shown));
 		Assert.DoesNotContain("Exception", shown);
 		MonoBehaviour mb = WebApiTests.Start(srv.BaseUrl);
 		Application.persistentDataPath = Path.Combine(dir, "persistent");

@@ -74,6 +74,8 @@ public partial class StartTests
 		string shown = InTown(Then(SellTwo, "tap BG_TM_Brck_001_01", "wait 2", "tap WeaponCreate", "wait 3", "tap EquipmentButton", "wait 3", "tap _widget1", "wait 3",
 			"tap itemViewsRoot", "wait 3", "tap TabButton3", "wait 1", "tap _widget1", "wait 3", "tap buttonEquipWeapon", "wait 3",
 			"tap buttonUnEquipWeapon", "wait 2", "tap okButton", "wait 5"));
+		Match preview = Regex.Match(shown, @"\[ffffff\](\d+)　→　\[0066ff\](\d+)\[-\]");
+		Assert.Equal(int.Parse(preview.Groups[1].Value) + 5, int.Parse(preview.Groups[2].Value));   // 軍旗: the sortie gauge +5
 		Assert.Contains("レベル：1\n  軍旗", shown);
 		Assert.Contains("レベル：1\n  装備なし", LastScreen(shown));
 		NoFault(shown);

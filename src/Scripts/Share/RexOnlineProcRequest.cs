@@ -64,9 +64,10 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
     /// <summary>
     /// サーバー通信 (エラーはダイアログを出し、通信できない・メンテナンスならやり直す)
     /// doProc には機能別コード (成功時は0) と SERVER_CODE を返す
+    /// reported : 呼んだ画面が機能別コードを自ら知らせる (ダイアログは出さずに画面へ渡す)
     /// </summary>
     //-------------------------------------------------------------------------
-    private static IEnumerator Request<T>(Action request, Action<int, SERVER_CODE> doProc, Action waiting = null) where T : class, new()
+    private static IEnumerator Request<T>(Action request, Action<int, SERVER_CODE> doProc, Action waiting = null, bool reported = false) where T : class, new()
     {
         SERVER_CODE serverResult;
         int serverCode;
@@ -118,6 +119,8 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             {
                 serverCode      = ManagerBase<T>.getErrorCode();
                 serverResult    = SERVER_CODE.PROC_ERROR;
+                if (reported && !IsFatalError(serverCode))
+                    break;
             }
             yield return Instance.StartCoroutine(ShareErrorDialog(serverCode, serverResult, 2));
 
@@ -504,6 +507,8 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         {
             materials[i] = Pair.New(info.list(i).weaponMaterialNo, info.list(i).cnt);
         }
+        // 錬成したものはガチャと同じく所持データの取り直しで届く
+        yield return Instance.StartCoroutine(SetupPlayerProperties(result => serverResult = result));
         callback(materials, SERVER_PLANT_CODE.OK, serverResult);
     }
     #endregion
@@ -550,7 +555,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             if (code == 0)
                 dbo.Remove(data.FriendCode);
             callback((SERVER_FRIEND_CODE)code, result);
-        }));
+        }, null, true));
     }
 
     // フレンド申請の承認
@@ -560,14 +565,14 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             if (code == 0)
                 dbo.Add(data.FriendCode);
             callback((SERVER_FRIEND_CODE)code, result);
-        }));
+        }, null, true));
     }
 
     // フレンド申請の拒否
     public static IEnumerator Friend_RejectFriend(FriendData[] datas, Action<SERVER_FRIEND_CODE, SERVER_CODE> callback)
     {
         List<int> ids = new List<int>(Array.ConvertAll(datas, a => a.FriendCode));
-        yield return Instance.StartCoroutine(Request<WebAPI>(() => WebAPI.rejectFriend(Instance, ids), (code, result) => callback((SERVER_FRIEND_CODE)code, result)));
+        yield return Instance.StartCoroutine(Request<WebAPI>(() => WebAPI.rejectFriend(Instance, ids), (code, result) => callback((SERVER_FRIEND_CODE)code, result), null, true));
     }
 
     // フレンドの検索
@@ -576,13 +581,13 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         yield return Instance.StartCoroutine(Request<WebAPI>(() => WebAPI.searchFriend(Instance, friendCode), (code, result) => {
             FriendData[] found = (code == 0) ? ToFriendDatas("friendList", false) : new FriendData[0];
             callback(found.Length > 0 ? found[0] : null, (SERVER_FRIEND_CODE)code, result);
-        }));
+        }, null, true));
     }
 
     // フレンドの申請
     public static IEnumerator Friend_ApplyFriend(int friendCode, Action<SERVER_FRIEND_CODE, SERVER_CODE> callback, bool isHelper)
     {
-        yield return Instance.StartCoroutine(Request<WebAPI>(() => WebAPI.applyFriend(Instance, friendCode), (code, result) => callback((SERVER_FRIEND_CODE)code, result)));
+        yield return Instance.StartCoroutine(Request<WebAPI>(() => WebAPI.applyFriend(Instance, friendCode), (code, result) => callback((SERVER_FRIEND_CODE)code, result), null, true));
     }
 
     // フレンドのステータス (新着を確認済み) を設定
@@ -1033,6 +1038,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         }
         GuardianParameterInformation param = new GuardianParameterInformation(guardianInfo.element, info.hp, info.attack, (float)info.speed,
                                                                               guardianInfo.personarity, false, skills, GuardianAdjustmentInformation.NewRand(), guardianInfo.guardianType);
+        yield return Instance.StartCoroutine(SetupPlayerProperties(result => serverResult = result));
         callback(new GuardianData(0, info.bossNo, param), SERVER_PLANT_CODE.OK, serverResult);
     }
     #endregion

@@ -192,14 +192,14 @@ public class ShareShop
 	#region 商品リスト
 	public void GetJewelItemListAsync(Action<ShopItemData[], SERVER_CHARGE_CODE, SERVER_CODE> onComp)
 	{
-		if (!player.is_registed_birth)
-		{
-			onComp(null, SERVER_CHARGE_CODE.UNREGIST_BIRTH, SERVER_CODE.OK);
-			return;
-		}
 		if (RexOnlineProc.IsEnabled())
 		{
 			Run(RexOnlineProc.Shop_UpdateJewelInfos(onComp));
+			return;
+		}
+		if (!player.is_registed_birth)
+		{
+			onComp(null, SERVER_CHARGE_CODE.UNREGIST_BIRTH, SERVER_CODE.OK);
 			return;
 		}
 		onComp(ShopCatalogData.GetDummyShopJewelInfos(), SERVER_CHARGE_CODE.OK, SERVER_CODE.OK);

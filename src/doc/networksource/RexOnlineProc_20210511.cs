@@ -223,7 +223,9 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                     callback( SERVER_CHARGE_CODE.OK, SERVER_CODE.OK );
                     yield break;
                 }
-                yield return RexOnlineProc.Instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code, 2 ) );
+                // 購入の結果コードは画面が知らせる (ダイアログは通信・システムのエラーだけ)
+                if ( server_code != SERVER_CODE.PROC_ERROR || (int)server_result >= (int)SERVER_CODE.SYSTEM_ERROR )
+                    yield return RexOnlineProc.Instance.StartCoroutine( ShareErrorDialog( (int)server_result, server_code, 2 ) );
                 if ( server_result == SERVER_CHARGE_CODE.CONTACT_ERROR || server_result == SERVER_CHARGE_CODE.MAINTENANCE_ERROR )
                 {
                     server_result = SERVER_CHARGE_CODE.OK;

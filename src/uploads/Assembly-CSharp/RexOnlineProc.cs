@@ -1245,11 +1245,18 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		//---------------------------------------------------
 		// ジュエル・人口のショップリスト取得API（ProductList_Charge.do）
 		//---------------------------------------------------
-		yield return Instance.StartCoroutine( Request<WebAPI>( () => WebAPI.getProductList( Instance ), ( code, result ) => { serverCode = code; serverResult = result; } ) );
+		yield return Instance.StartCoroutine( Request<WebAPI>( () => WebAPI.getProductList( Instance ), ( code, result ) => { serverCode = code; serverResult = result; }, null, true ) );
 
+		// 生年月が未登録なら画面が登録を求める
+		if( serverCode == ( int )SERVER_CHARGE_CODE.UNREGIST_BIRTH )
+			serverResult = SERVER_CODE.OK;
 		if( serverCode == 0 && serverResult == SERVER_CODE.OK )
 		{
-			// 年齢別の購入上限を受け取り、値段(円)はストアの品目表から
+			// 登録した生年月と今月の購入額、年齢別の購入上限を受け取り、値段(円)はストアの品目表から
+			ProductList answer = Shop.getProductListResult();
+			SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
+			playerData.RegistBirth( answer.birthYear, answer.birthMonth );
+			playerData.SetPurchasedAmount( answer.chargeMoneyTotal );
 			SetRatingInfo( isMultiPlayVersion );
 			ShopItemData[] catalog = ShopCatalogData.GetDummyShopJewelInfos();
 			jewelInfos = ToShopItems( a => new ShopItemData( a.StringProductId, a.title, a.jewel + a.jewelFree,
@@ -1380,26 +1387,25 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	// 輸送品購入
 	public static IEnumerator Shop_BuyFromSpecialSell( BonusNpcData data, Action<SERVER_CASTLE_CODE, SERVER_CODE> doProc )
 	{
-		//---------------------------------------------------
-		// 輸送品の交換APIはサーバーに無いので、オフラインと同じく手元で交換する
-		//---------------------------------------------------
 		SERVER_CASTLE_CODE castleCode = SERVER_CASTLE_CODE.OK;
-		SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
-		if( playerData.IsLackJewel( data.jewel ) )
+		SERVER_CODE serverResult = SERVER_CODE.OK;
+
+		//---------------------------------------------------
+		// 輸送品の交換API（BonusNPCExchangeNPCItem.do）: 行商人のボーナス受け取りが聖霊石で輸送品と交換する (聖霊石不足は BONUS_LACK_JEWEL)
+		//---------------------------------------------------
+		yield return Instance.StartCoroutine( Request<WebAPI>( () => WebAPI.getBonusNpc( Instance, ( int )BONUS_NPC_TYPE.PEDDLER ), ( code, result ) => { castleCode = ( SERVER_CASTLE_CODE )code; serverResult = result; }, null, true ) );
+
+		if( castleCode == SERVER_CASTLE_CODE.OK && serverResult == SERVER_CODE.OK )
 		{
-			castleCode = SERVER_CASTLE_CODE.BONUS_LACK_JEWEL;
-		}
-		else
-		{
+			SharePlayerData playerData = SharePlayerDB.instance.GetPlayerData();
 			playerData.SetJewel( playerData.jewel - data.jewel );
 			ShareItemDB.Instance.IncrementItemMaterialStore( ShareItemDB.Instance.GetEvolutionMaterialInfoByNo( data.paramItemNo ), data.num );
 			ShareShop.Instance.SetBonusNpcInfos( ShareShop.Instance.GetBonusNpcInfos().Where( a => a != data ).ToArray() );
 		}
-		yield return null;
 
 		// 処理結果
 		if( doProc != null )
-			doProc( castleCode, SERVER_CODE.OK );
+			doProc( castleCode, serverResult );
 	}
 
 	// 輸送品ボーナス受け取り処理
@@ -1678,6 +1684,10 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		//---------------------------------------------------
 		yield return Instance.StartCoroutine( Request<Message>( () => Message.getAppendData( Instance, GetuIdx( message.id, uIdxType.MESSAGE ) ), ( code, result ) => { serverCode = ( SERVER_CASTLE_CODE )code; serverResult = result; } ) );
 
+		// 受け取ったものは所持データの取り直しで届く
+		if( serverCode == SERVER_CASTLE_CODE.OK && serverResult == SERVER_CODE.OK )
+			yield return Instance.StartCoroutine( SetupPlayerProperties( result => serverResult = result ) );
+
 		// 処理結果
 		if( doProc != null )
 			doProc( tab, serverCode, serverResult );
@@ -1768,7 +1778,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		//---------------------------------------------------
 		// キャンペーンコードの処理API（CampainCode.do）
 		//---------------------------------------------------
-		yield return Instance.StartCoroutine( Request<WebAPI>( () => WebAPI.setCampaignCode( Instance, code ), ( fcode, result ) => { campaignResult = ( SERVER_FRIEND_CODE )fcode; serverResult = CampaignResult( fcode, result ); if( fcode == 0 ) items = ToReceivedItems(); } ) );
+		yield return Instance.StartCoroutine( Request<WebAPI>( () => WebAPI.setCampaignCode( Instance, code ), ( fcode, result ) => { campaignResult = ( SERVER_FRIEND_CODE )fcode; serverResult = CampaignResult( fcode, result ); if( fcode == 0 ) items = ToReceivedItems(); }, null, true ) );
 
 		// もらったアイテムは所持データ・受信箱の取り直しで届く
 		if( campaignResult == SERVER_FRIEND_CODE.OK && serverResult == SERVER_CODE.OK )
@@ -1791,7 +1801,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		//---------------------------------------------------
 		// 招待コードを通知する API (Invite_Friend.do)
 		//---------------------------------------------------
-		yield return Instance.StartCoroutine( Request<WebAPI>( () => WebAPI.setCampaignCode( Instance, uIdx.ToString() ), ( fcode, result ) => { inviteResult = ( SERVER_FRIEND_CODE )fcode; serverResult = CampaignResult( fcode, result ); } ) );
+		yield return Instance.StartCoroutine( Request<WebAPI>( () => WebAPI.setCampaignCode( Instance, uIdx.ToString() ), ( fcode, result ) => { inviteResult = ( SERVER_FRIEND_CODE )fcode; serverResult = CampaignResult( fcode, result ); }, null, true ) );
 
 		// 招待してくれたプレイヤー
 		if( inviteResult == SERVER_FRIEND_CODE.OK && serverResult == SERVER_CODE.OK )

@@ -699,6 +699,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 	{
 		iTween.Stop(base.gameObject, true);
 		TownProperties.isButtonUse = true;
+		TownProperties.townMapRoot = true;	// 開くときに隠した街を戻す
 		base.gameObject.SetActive(false);
 		mapRoot.localScale = zoomOutScale;
 		mapRoot.localPosition = Vector3.zero;
