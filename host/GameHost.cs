@@ -50,7 +50,8 @@ public class GameHost
 	/// sends, and the object that gets it (else the button's parent).</summary>
 	public static readonly Dictionary<string, string[][]> Buttons = new Dictionary<string, string[][]>
 	{
-		["Tutorial/GUI_Tutorial_Prefab"] = new[] { new[] { "_confirmDownloadWindow/_btAccept", "OnClickAccept" }, new[] { "_touchCollider", "OnClickScreen" } },
+		["Tutorial/GUI_Tutorial_Prefab"] = new[] { new[] { "_confirmDownloadWindow/_btAccept", "OnClickAccept" }, new[] { "_touchCollider", "OnClickScreen" } }
+			.Concat(StartTutorialWindows.SelectMany(w => new[] { new[] { w + "/_btAccept", "OnClickAccept" }, new[] { w + "/_btCancel", "OnClickCancel" } }).SkipLast(1)).ToArray(),
 		["City_RS"] = TownButtons("menu", "BattleButton", "OtherButton").Select(b => new[] { b, "OnClickOpenMenuButton", "GUI_Town" })
 			.Concat(TownButtons("menu", "Gacha", "Shop", "Friend")
 			.Concat(TownButtons("header", "BuyPopulation", "BuyGold", "BuyJewel", "BuySoul"))
@@ -116,6 +117,7 @@ public class GameHost
 			new[] { Hud + "result/itemViewSPrefab/view", "GUI_TownB_ItemInfoViewS" } }   // the result's item view, each a row of its own
 			.Concat(new[] { new[] { Hud + "sendOrderWindow", "SendOrderWindow" } })   // the window a sent order (a tactic used) shows
 			.Concat(Enumerable.Range(1, 8).Select(i => new[] { "King/kingSpriteAnime/BoneSet/Pos0" + i + "/Hips/E_Lose_Pig01", "Transform" })).ToArray(),
+		["Tutorial/GUI_Tutorial_Prefab"] = StartTutorialWindows.Select(w => new[] { w + "/message", "UILabel" }).ToArray(),
 	}.Concat(UnitModels.Select(m => new KeyValuePair<string, string[][]>(m, new[] { "BoneSet/Pos01/Hips/HipsBillboard", "BoneSet/Pos02", "BoneSet/Pos03" }.Select(c => new[] { c, "Transform" }).ToArray())))
 	.ToDictionary(p => p.Key, p => p.Value);
 
@@ -149,6 +151,7 @@ public class GameHost
 		["BattleBase"] = BattleValues,
 		["Prologue"] = NovelValues, ["DataDownload"] = NovelValues,
 		["GamePrefab/Rampart_Obj"] = new[] { new[] { "", "SwipeRampart", "MaxVitality", "300" }, new[] { "", "SwipeRampart", "MoveSpeedMax", "0" } },   // a wall stands
+		["Tutorial/GUI_Tutorial_Prefab"] = StartTutorialWindows.Select((w, i) => new[] { w + "/message", "UILabel", "text", StartTutorialTexts[i] }).ToArray(),
 	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[][]>("Models/2D/" + npc, new[] {   // a blank one-frame sprite
 		new[] { "", "SprAnimControlTown", "motionNameTable", "Action01" }, new[] { "", "SprAnimControlTown", "motionTotalTime", "1" },
 		new[] { "", "SprAnimControlTown", "spriteInfo", "Models/2D/NpcSpriteInfo" } })))
@@ -183,7 +186,7 @@ public class GameHost
 		["BattleBase"] = new[] { "itemViewSsRoot:index0", "itemViewSsForMaterialRoot:index1", "newTroop0:index2", "newTroop1:index2", "itemViewSsForCrystalRoot:index3" }
 			.Select(n => n.Split(':')).Select(n => new[] { Hud + "result/" + n[0], Hud + "result/" + n[1] }).ToArray(),   // the result's sections: materials, weapons, troops, crystals
 		["City_RS"] = AlertNesting.Concat(new[] { new[] { "GUI_Town/mainContentController/_info", "GUI_Town" }, new[] { "GUI_Town/mainContentController/_fade", "GUI_Town" },
-			new[] { "GUI_Town/factorySubMenu/BarracksLevelUp", "GUI_Town/factorySubMenu/GUI_TownB_BarracksMenu" },
+			new[] { "GUI_Town/factorySubMenu/BarracksLevelUp", "GUI_Town/factorySubMenu/GUI_TownB_BarracksMenu" }, new[] { "GUI_Town/battleMenu/Versus", "GUI_Town/battleMenu/ButtonLayout" },
 			new[] { "GUI_Town/factorySubMenu/PlantLevelUp", "GUI_Town/factorySubMenu/GUI_TownB_PlantMenu" },
 			new[] { "GUI_Town/factorySubMenu/Dismantle", "GUI_Town/factorySubMenu/GUI_TownB_PlantMenu" },
 			new[] { "GUI_Town/factorySubMenu/DefenseLevelUp", "GUI_Town/factorySubMenu/GUI_TownB_DefenceMenu" },
@@ -245,6 +248,7 @@ public class GameHost
 		["_ranking/_data._ringView"] = "rankingList",   // the ranking's list
 		["_guardianList/_scrollView"] = "guardianScroll",   // the guardians' list
 		["_guardianStatus/_lock"] = "_lock",   // the guardian status's own lock button
+		["battleMenu/pvpBtnAni"] = "Versus",   // the battle menu's Versus button, greyed until the versus introduction ends
 	}.Concat(Enumerable.Range(0, 6).SelectMany(i => new[] { ("slot" + i + "/m_skillToggleButton", "unit" + i), ("slot" + i + "/m_useSkillButton", "skill" + i) })   // the battle's unit slots
 		.Select(p => new KeyValuePair<string, string>(p.Item1, p.Item2))).ToDictionary(p => p.Key, p => p.Value);
 
@@ -276,6 +280,11 @@ public class GameHost
 	};
 
 	static IEnumerable<string> Under(string parent, params string[] children) => children.Select(c => parent + "/" + c);
+
+	// the versus introduction's windows: start it, really skip it, how to start it later (its OK only); each with its text
+	static string[] StartTutorialWindows => new[] { "_confirmStartTutorialWindow", "_reConfirmStartTutorialWindow", "_howStartTutorialWindow" };
+	static string[] StartTutorialTexts => new[] { "VSバトルの準備を始めますか？\n防衛施設で防衛ラインを編成します。", "準備をせずに進めますか？\nVSバトルは準備が終わるまで遊べません。",
+		"準備は次に街に来た時に始められます。" };
 
 	// City_RS's troop and item screens (main contents, their side panel, the create animations and the evolved troop's entrance):
 	// objects no field names, values, nesting (the templates a script clones kept in a hidden holder) and objects saved hidden
@@ -774,10 +783,10 @@ public class GameHost
 		UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject);
 
 	// buttons, NGUI's listeners and triggers, the game's own listeners (kgUIEventListener, a scroll list's touch area aside) and the lists' rows
-	static IEnumerable<GameObject> Tappable() => ActiveObjects().Where(g =>
+	static IEnumerable<GameObject> Tappable() => ActiveObjects().Where(g => !g.GetComponents<UIButton>().Any(b => !b.isEnabled) && (   // a button switched off has no collider on
 		g.GetComponents<UIButton>().Any(b => b.isEnabled) || g.GetComponents<UIEventListener>().Any(l => l.onClick != null)
 		|| g.GetComponents<UIEventTrigger>().Any(t => t.onClick.Count > 0) || g.GetComponents<UIInput>().Any(i => i.enabled) || g.GetComponents<UIToggle>().Any(t => t.onChange.Count > 0)
-		|| (g.GetComponents<kgUIEventListener>().Any(l => l.enabled) && !Lists().Any(l => l.touchRect.gameObject == g))).Concat(Rows());
+		|| (g.GetComponents<kgUIEventListener>().Any(l => l.enabled) && !Lists().Any(l => l.touchRect.gameObject == g)))).Concat(Rows());
 
 	static kgRingScrollView[] Lists() => UnityEngine.Object.FindObjectsOfType<kgRingScrollView>();
 

@@ -102,9 +102,6 @@ namespace GameServer
 		// the peddler (Peddlers)
 		private const int BONUS_NPC_HOURS = 6;
 
-		// the player's tickets and defense: no API served here gives any, so each of these sections lists none
-		private static readonly string[] ListSections = { "ticket", "defenseParty" };
-
 		private readonly object sync = new object();
 
 		private readonly string baseUrl;
@@ -247,6 +244,7 @@ namespace GameServer
 				case "continueBattle":
 				case "buyStrategy":
 				case "setDefenseParty":
+				case "setPvpTutorialDone":
 				case "matchPvpPlayer":
 				case "matchPvpPlayerNext":
 				case "endPvpBattle":
@@ -386,6 +384,7 @@ namespace GameServer
 				case "buyStrategy":
 					return BuyStrategy(account, p);
 				case "setDefenseParty":
+				case "setPvpTutorialDone":
 				case "matchPvpPlayer":
 				case "matchPvpPlayerNext":
 				case "endPvpBattle":
@@ -795,10 +794,6 @@ namespace GameServer
 
 		private static Dictionary<string, object> Section(Account account, string section)
 		{
-			if (Array.IndexOf(ListSections, section) >= 0)
-			{
-				return Obj("listCnt", 0, "list", new List<object>());
-			}
 			switch (section)
 			{
 			case "basic":
@@ -807,6 +802,9 @@ namespace GameServer
 				return Obj("castle_jewel", account.Jewel);
 			case "pvp":
 				return PvpSection(account);
+			case "ticket":
+			case "defenseParty":
+				return PvpSection(account, section);
 			case "friend":
 				return Obj();
 			case "msg":

@@ -15,6 +15,8 @@ namespace GameServer
 		// the opponent of each battle matched (pvpId -> public ID), the ranking points, and the history of each side (PVP_TYPE 0: defense, 1: attack)
 		public Dictionary<long, int> PvpMatches = new Dictionary<long, int>();
 		public int RankingPt;
+		// the versus introduction ended (setPvpTutorialDone)
+		public bool IsPvpTutorialDone;
 		public List<Dictionary<string, object>>[] PvpHist = { new List<Dictionary<string, object>>(), new List<Dictionary<string, object>>() };
 	}
 
@@ -23,6 +25,8 @@ namespace GameServer
 		private const int LINE_TROOPS = 0, LINE_GUARDIAN = 1, PVP_DEFENSE = 0, PVP_ATTACK = 1;
 		// SERVER_BATTLE_CODE.MATCH_PVP_NONE; the battle's time, as the client's own default (SwipeBattle.TimeLimit)
 		private const int ERR_MATCH_PVP_NONE = 170101, PVP_LIMIT_TIME = 180;
+		// the VS medals' ticket number (the client's SHOP_TYPE.VS_MEDAL)
+		private const int TICKET_VS_MEDAL = 3;
 		// a broken line pays PVP_GOLD_PER_LINE gold for each of the defense's levels and each troop sent PVP_EXP_PER_LINE experience;
 		// a win brings PVP_WIN_PT ranking points, which the defender loses; the store keeps no castle rank, every town is at NATION_RANK
 		private const int PVP_GOLD_PER_LINE = 100, PVP_EXP_PER_LINE = 50, PVP_WIN_PT = 10, NATION_RANK = 1;
@@ -37,6 +41,10 @@ namespace GameServer
 			{
 			case "setDefenseParty":
 				return SetDefenseParty(account, p);
+			case "setPvpTutorialDone":
+				Dictionary<string, object> done = SetDefenseParty(account, p);
+				account.IsPvpTutorialDone |= (int)done["result"] == 0;
+				return done;
 			case "matchPvpPlayer":
 				return MatchPvpPlayer(account, null);
 			case "matchPvpPlayerNext":
@@ -64,10 +72,19 @@ namespace GameServer
 			}
 		}
 
-		// chkGeneric's pvp section: the defenses not yet seen
-		private static Dictionary<string, object> PvpSection(Account account)
+		// chkGeneric's pvp section: the defenses not yet seen and the introduction's end; its ticket section: the VS medals; its defenseParty: the lines kept
+		private static Dictionary<string, object> PvpSection(Account account, string section = "pvp")
 		{
-			return Obj("lastRankingURL", string.Empty, "defenseNewCnt", account.PvpHist[PVP_DEFENSE].Count(h => (int)h["isNew"] != 0), "isTutorialDone", 0);
+			if (section == "ticket")
+			{
+				return Obj("listCnt", 1, "list", new List<object> { Obj("no", TICKET_VS_MEDAL, "cnt", account.VsMedal) });
+			}
+			if (section == "defenseParty")
+			{
+				return Obj("listCnt", account.DefenseParty.Count, "list", account.DefenseParty.Select(l => (object)Obj("type", l[0], "uIdx1", l[1], "uIdx2", l[2],
+					"uIdx3", l[3], "uIdx4", l[4], "uIdx5", l[5])).ToList());
+			}
+			return Obj("lastRankingURL", string.Empty, "defenseNewCnt", account.PvpHist[PVP_DEFENSE].Count(h => (int)h["isNew"] != 0), "isTutorialDone", Flag(account.IsPvpTutorialDone));
 		}
 
 		// the lines are kept when each names the account's own troops (or guardian); the answer is the defense's level
@@ -113,6 +130,10 @@ namespace GameServer
 				return Answer(ERR_MATCH_PVP_NONE);
 			}
 			Account enemy = defenders.FirstOrDefault(a => last != null && a.PublicUserId > last) ?? defenders[0];
+			if (last == null)
+			{
+				account.VsMedal = Math.Max(0, account.VsMedal - 1);   // a search takes a VS medal, its next search none
+			}
 			long pvpId = nextPvpId++;
 			account.PvpMatches[pvpId] = enemy.PublicUserId;
 			long[] guardianLine = enemy.DefenseParty.Find(l => l[0] == LINE_GUARDIAN);
@@ -121,7 +142,7 @@ namespace GameServer
 			return Answer(0, "pvpId", pvpId, "limitTime", PVP_LIMIT_TIME, "publicUserId", enemy.PublicUserId, "userName", enemy.UserName, "rank", NATION_RANK,
 				"lastPlayDate", new DateTimeOffset(enemy.LastLogin).ToUnixTimeSeconds(), "defenseLvl", enemy.Facilities["defense"].Lvl, "waveListCnt", waves.Count, "waveList", waves,
 				"guardianBossNo", guardian?.No ?? 0, "guardianAttack", guardian?.Attack ?? 0, "guardianHp", guardian?.Hp ?? 0, "guardianSpeed", guardian?.Speed ?? 0.0m,
-				"guardianSkillListCnt", 0, "guardianSkillList", new List<object>(), "vsMedal", 0, "ranking", 0, "rankingSelf", 0, "planProductListCnt", Tactics.Length,
+				"guardianSkillListCnt", 0, "guardianSkillList", new List<object>(), "vsMedal", account.VsMedal, "ranking", 0, "rankingSelf", 0, "planProductListCnt", Tactics.Length,
 				"planProductList", Tactics.Select((t, i) => (object)Obj("productType", i + 1, "productId", i + 1, "productName", t.name, "jewel", t.jewel)).ToList());
 		}
 

@@ -84,7 +84,12 @@ public class UIButton : UIButtonColor
 	public virtual bool isEnabled
 	{
 		get => _isEnabled && enabled;
-		set { _isEnabled = value; state = value ? State.Normal : State.Disabled; }
+		set   // as NGUI, a button switched off switches its collider off: no touch reaches it
+		{
+			_isEnabled = value;
+			state = value ? State.Normal : State.Disabled;
+			foreach (Collider col in GetComponents<Collider>()) col.enabled = value;
+		}
 	}
 	void OnClick()
 	{

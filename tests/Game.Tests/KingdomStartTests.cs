@@ -33,7 +33,7 @@ public partial class StartTests
 		NewTownAccount();
 
 		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 3"));
-		int[] counts = Regex.Matches(shown, @"\n  ([\d,]+)/3,000\n").Select(m => int.Parse(m.Groups[1].Value.Replace(",", ""))).ToArray();
-		Assert.True(counts.Length > 1 && counts.Last() > counts.First() && counts.Last() < 3000, shown);
+		int[] counts = Regex.Matches(shown, @"\n  ([\d,]+)/10,000\n").Select(m => int.Parse(m.Groups[1].Value.Replace(",", ""))).ToArray();
+		Assert.True(counts.Length > 1 && counts.Last() > counts.First() && counts.Last() < 10000, shown);
 	}
 }

@@ -95,8 +95,9 @@ public partial class StartTests : IDisposable
 		return mb;
 	}
 
-	// A new game on this device whose account is then set up beside the game (name, areas, first setup).
-	MonoBehaviour NewTownAccount()
+	// A new game on this device whose account is then set up beside the game (name, areas, first setup), past the versus introduction
+	// on another device (unless asked), which its server knows
+	MonoBehaviour NewTownAccount(bool pastTheVersusIntroduction = true)
 	{
 		MonoBehaviour mb = NewAccountLoggedInBeside();
 		foreach (Action setup in new Action[] { () => User.setName(mb, "Alice"), () => User.setHomeTown(mb, 1), () => User.setlivingArea(mb, 2), () => User.makeUserInit(mb) })
@@ -104,14 +105,23 @@ public partial class StartTests : IDisposable
 			setup();
 			Wait(User.isDone);
 		}
+		if (pastTheVersusIntroduction)
+			PastTheVersusIntroduction(mb);
 		return mb;
+	}
+
+	static void PastTheVersusIntroduction(MonoBehaviour mb)
+	{
+		RS.SelvaTec.WebAPI.setPvpTutorialDone(mb, new() { ["waveList"] = new System.Collections.Generic.List<object>() });
+		Wait(RS.SelvaTec.WebAPI.isDone);
 	}
 
 	// An account set up beside the game that draws five troops at the gacha and makes them its party
 	static void SetUpWithParty(MonoBehaviour mb, string name)
 	{
 		foreach (Action setup in new Action[] { () => User.setName(mb, name), () => User.setHomeTown(mb, 1), () => User.setlivingArea(mb, 2), () => User.makeUserInit(mb),
-			() => RS.SelvaTec.WebAPI.turnGacha(mb, 1, 1, 5), () => RS.SelvaTec.WebAPI.setOffenseParty(mb, new() { new PartyListItem(1, 1, 2, 3, 4, 5).getDictionary() }, 0) })
+			() => RS.SelvaTec.WebAPI.turnGacha(mb, 1, 1, 5), () => RS.SelvaTec.WebAPI.setOffenseParty(mb, new() { new PartyListItem(1, 1, 2, 3, 4, 5).getDictionary() }, 0),
+			() => PastTheVersusIntroduction(mb) })
 		{
 			setup();
 			Wait(RS.SelvaTec.WebAPI.isDone);

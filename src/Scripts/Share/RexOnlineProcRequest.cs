@@ -154,6 +154,10 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         playerData.SetMaxTroopsStoreNum(Generic.Slot.TroopsMax);
         playerData.SetMaxItemStoreNum(Generic.Slot.ItemMax);
         playerData.SetMaxGuardianStoreNum(Generic.Slot.GuardianMax);
+        for (int i = 0; i < Generic.Ticket.ListCnt; i++)
+            if (Generic.Ticket.list(i).No == (int)SHOP_TYPE.VS_MEDAL)
+                playerData.SetVsMedal(Generic.Ticket.list(i).Cnt);
+        ShareTutorial.NowInstance.GetPvpTutorialData().IsFinished = Generic.PvP.IsTutorialDone != 0;
 
         CastleData castleData = ShareFactoryDB.Instance.GetCastleData();
         castleData.UserName = Generic.Profile.UserName;
@@ -823,6 +827,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             return;
         }
         lastMatchPvpPlayer = Battle.getMatchPvpPlayerResult();
+        SharePlayerDB.instance.GetPlayerData().SetVsMedal(lastMatchPvpPlayer.vsMedal);
         // 相手の防衛ライン (種別と5枠の武将番号・レベル・武器) を対戦データにする
         MachtPvPPlayer match = lastMatchPvpPlayer;
         pvpMatchingData = new PvpMatchingData(match.pvpId, match.rank, match.publicUserId, match.userName, (int)match.lastPlayDate, DateTime.Now, match.rank, match.defenseLvl, match.defenseLvl,

@@ -1225,11 +1225,20 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		//---------------------------------------------------
 		// 防衛配置更新API（Attribute_Defense.do）
 		//---------------------------------------------------
-		yield return Instance.StartCoroutine( Request<Defense>( () => Defense.setDefenseParty( Instance ), ( code, result ) => { serverCode = code; serverResult = result; } ) );
+		// VSチュートリアル中 (10) は、防衛ラインをチュートリアルの終了として送る
+		RexStayProc rex = SingletonMonoBehaviour<RexStayProc>.Instance;
+		TownTutorial tutorial = ( rex.IsTutorial && rex.TutorialStep == 10 ) ? UnityEngine.Object.FindObjectOfType<TownTutorial>() : null;
+		if( tutorial != null )
+			yield return Instance.StartCoroutine( Request<Battle>( () => Battle.setPvpTutorialDone( Instance, new PvPTutorialDoneParam( new Dictionary<string, object> { { "waveListCnt", ( long )waveList.Count }, { "waveList", waveList } } ) ),
+				( code, result ) => { serverCode = code; serverResult = result; } ) );
+		else
+			yield return Instance.StartCoroutine( Request<Defense>( () => Defense.setDefenseParty( Instance ), ( code, result ) => { serverCode = code; serverResult = result; } ) );
 
 		// パーティ情報
 		if( doProc != null )
 			doProc( ( SERVER_DEFENSE_CODE )serverCode, serverResult );
+		if( tutorial != null && serverCode == 0 && serverResult == SERVER_CODE.OK )
+			tutorial.StartCheck_ApplyDefense();
 	}
 	#endregion
 

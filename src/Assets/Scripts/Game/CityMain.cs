@@ -2617,7 +2617,11 @@ public class CityMain : MonoBehaviour
 				}
 			}
 
-			// VSチュートリアル
+			// VSチュートリアル (サーバーが終了済みとするアカウントは終えている)
+			if (!isTutorial && ShareTutorial.NowInstance.GetPvpTutorialData().IsFinished && TipsIndex < 12)
+			{
+				TipsIndex = 12;
+			}
 			if (!isTutorial && !IsFinishedPvpTutorial)
 			{
 				if (TipsIndex < 11)
@@ -2858,9 +2862,13 @@ public class CityMain : MonoBehaviour
 		// 11:VS終了
 		case 11:
 			{
+				UpdatePlayteDataInTutorial();
 				// チュートリアルモードが終了
 				_Rex.IsTutorial = false;
 				IsFinishedPvpTutorial = true;
+				ShareTutorial.NowInstance.GetPvpTutorialData().IsFinished = true;
+				TipsIndex = 12;
+				ChangeDefensStanbyMode(false);
 			}
 			break;
 		default:

@@ -203,10 +203,67 @@ public class TownTutorial : MonoBehaviour
 		{
 			EndTownTutorial(city);
 		}
+		else if (city.TipsIndex == 9)
+		{
+			// 9:VS説明 始めるか確かめる
+			StartCoroutine(ConfirmStartPvpTutorial(city));
+		}
 		else
 		{
-			city.EndTutorial(city.TipsIndex);
+			EndPvpTutorial(city);
 		}
+	}
+
+	/// <summary>
+	/// VSチュートリアルを始めるか確かめる. 始めれば防衛施設へ案内し、やめれば街をそのまま遊ばせる (次に街に来た時にまた確かめる)
+	/// </summary>
+	System.Collections.IEnumerator ConfirmStartPvpTutorial(CityMain city)
+	{
+		if (SingletonMonoBehaviour<GUI_Tutorial_Properties>.Instance == null)
+		{
+			// 街のチュートリアルのGUIはウインドウを出す時に作る
+			yield return StartCoroutine(SingletonMonoBehaviour<RexAssetBundle>.Instance.LoadAsset("Tutorial/GUI_Tutorial_Prefab", "Tutorial", null, null, false, false, false, false));
+			Instantiate(RexAssetBundle.Load("Tutorial/GUI_Tutorial_Prefab"));
+		}
+		GUI_Tutorial_Properties gui = SingletonMonoBehaviour<GUI_Tutorial_Properties>.Instance;
+		GUI_UserActionEventSetting.SetUseAction(true);
+		gui.ShowConfirmStartTutorialWindow(() => {
+			gui.HideConfirmStartTutorialWindow();
+			city.EndTutorial(9);
+			SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep = 10;
+			city.ChangeDefensStanbyMode(false);
+			_TapParam = new TapParam { TapTarget = TARGET_LIST.DEFENSE, IsFactory = true, TargetValue = (int)Share.FACTORY_TYPE.DEFENSE };
+		}, () => {
+			gui.HideConfirmStartTutorialWindow();
+			gui.ShowReConfirmStartTutorialWindow(() => {
+				gui.HideReConfirmStartTutorialWindow();
+				city.CancelTutorial();
+				SetTownTutorialMode(false, false);
+				gui.ShowHowStartTutorialWindow(gui.HideHowStartTutorialWindow);
+			}, () => {
+				gui.HideReConfirmStartTutorialWindow();
+				StartCoroutine(ConfirmStartPvpTutorial(city));
+			});
+		});
+	}
+
+	/// <summary>
+	/// 防衛ラインを送った (10 → 11:VS終了). VSチュートリアルを終え、進行ステップを12にする
+	/// </summary>
+	public void StartCheck_ApplyDefense()
+	{
+		CityMain city = City;
+		if (city != null && city.TipsIndex == 10)
+		{
+			SingletonMonoBehaviour<RexStayProc>.Instance.TutorialStep = 11;
+			EndPvpTutorial(city);
+		}
+	}
+
+	void EndPvpTutorial(CityMain city)
+	{
+		_TapParam = null;
+		city.EndTutorial(11);
 	}
 
 	/// <summary>
@@ -248,6 +305,11 @@ public class TownTutorial : MonoBehaviour
 	{
 		TARGET_LIST tapped = _TapParam.TapTarget;
 		_TapParam = null;
+		if (tapped == TARGET_LIST.DEFENSE)
+		{
+			// 防衛施設のメニューからは、防衛ラインの編成をそのまま触らせる
+			GUI_UserActionEventSetting.SetUseAction(true);
+		}
 		if (tapped == TARGET_LIST.SINGLE_GAHA_BUTTON)
 		{
 			// ガチャの確認ウインドウのOK
