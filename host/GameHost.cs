@@ -110,7 +110,7 @@ public class GameHost
 						.Concat(TownButtons("otherMenu/grid", OtherMenu).Select(b => new[] { b, "GUI_TownB_OtherMenuInfo" }))
 			.Concat(new[] { "BarracksMenu/BarracksLevelUp", "PlantMenu/PlantLevelUp", "DefenceMenu/DefenseLevelUp" }   // the facility menus' level-up and research buttons
 				.Select(b => new[] { "GUI_Town/factorySubMenu/GUI_TownB_" + b, "UIButton", "GUI_BasicButtonAnimation" }))
-			.Concat(new[] { new[] { "GUI_Town/factorySubMenu/GUI_TownB_PlantMenu/Dismantle", "UIButton" } })
+			.Concat(new[] { new[] { "GUI_Town/factorySubMenu/GUI_TownB_PlantMenu/Dismantle", "UIButton" }, new[] { "GUI_Town/battleMenu/ButtonLayout/Versus", "UIButton", "GUI_BasicButtonAnimation" } })
 			.Concat(new[] { "material:GUI_TownB_ItemInfoViewS", "count:UILabel" }.Select(c => c.Split(':'))   // a row of the plant's result: the material, its count
 				.Select(c => new[] { PlantResult + "templates/_widget/" + c[0], c[1] })).Concat(TroopsChildren).Concat(ShopChildren).Concat(QuestChildren).Concat(AreaChildren).Concat(DefenseChildren).ToArray(),
 		["BattleBase"] = new[] { new[] { "Wave/soldiers", "SwipeSpawnPoint" }, new[] { "Wave/archers", "SwipeSpawnPoint" }, new[] { "Wave/boss", "SwipeSpawnPoint" },
@@ -783,7 +783,7 @@ public class GameHost
 		UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject);
 
 	// buttons, NGUI's listeners and triggers, the game's own listeners (kgUIEventListener, a scroll list's touch area aside) and the lists' rows
-	static IEnumerable<GameObject> Tappable() => ActiveObjects().Where(g => !g.GetComponents<UIButton>().Any(b => !b.isEnabled) && (   // a button switched off has no collider on
+	static IEnumerable<GameObject> Tappable() => ActiveObjects().Where(g => !g.GetComponents<UIButton>().Any(b => b.state == UIButtonColor.State.Disabled) && (   // a button switched off: its collider is off
 		g.GetComponents<UIButton>().Any(b => b.isEnabled) || g.GetComponents<UIEventListener>().Any(l => l.onClick != null)
 		|| g.GetComponents<UIEventTrigger>().Any(t => t.onClick.Count > 0) || g.GetComponents<UIInput>().Any(i => i.enabled) || g.GetComponents<UIToggle>().Any(t => t.onChange.Count > 0)
 		|| (g.GetComponents<kgUIEventListener>().Any(l => l.enabled) && !Lists().Any(l => l.touchRect.gameObject == g)))).Concat(Rows());

@@ -15,6 +15,8 @@ namespace GameServer
 		// the opponent of each battle matched (pvpId -> public ID), the ranking points, and the history of each side (PVP_TYPE 0: defense, 1: attack)
 		public Dictionary<long, int> PvpMatches = new Dictionary<long, int>();
 		public int RankingPt;
+		// the tactics bought in the battle matched last (their productType)
+		public List<int> PvpPlans = new List<int>();
 		// the versus introduction ended (setPvpTutorialDone)
 		public bool IsPvpTutorialDone;
 		public List<Dictionary<string, object>>[] PvpHist = { new List<Dictionary<string, object>>(), new List<Dictionary<string, object>>() };
@@ -130,6 +132,7 @@ namespace GameServer
 				return Answer(ERR_MATCH_PVP_NONE);
 			}
 			Account enemy = defenders.FirstOrDefault(a => last != null && a.PublicUserId > last) ?? defenders[0];
+			account.PvpPlans.Clear();
 			if (last == null)
 			{
 				account.VsMedal = Math.Max(0, account.VsMedal - 1);   // a search takes a VS medal, its next search none
@@ -184,7 +187,8 @@ namespace GameServer
 					"offNationRank", NATION_RANK, "offRankingRank", 0, "defPvpResult", Flag(!win), "defPvpResultDetail", 0, "defNationRank", NATION_RANK, "defRankingRank", 0,
 					"rankingId", RANKING_ID, "isExecRankingId", 1, "rankingPt", side == PVP_ATTACK ? pt : -pt, "date", date, "elapseTime", Num(p, "clearTime") ?? 0,
 					"population", Num(p, "consumePopulation") ?? 0, "kingHp", Num(p, "kingHpTotal") ?? 0, "isNew", 1, "waveListCnt", waves.Count, "waveList", waves,
-					"guardianSkillListCnt", 0, "guardianSkillList", new List<object>(), "usePlanListCnt", 0, "usePlanList", new List<object>());
+					"guardianSkillListCnt", 0, "guardianSkillList", new List<object>(), "usePlanListCnt", account.PvpPlans.Count,
+					"usePlanList", account.PvpPlans.Select(k => (object)Obj("planNo", k)).ToList());
 				for (int i = 0; i < 5; i++)
 				{
 					Troop troop = i < troops.Count ? troops[i] : null;

@@ -179,6 +179,7 @@ namespace GameServer
 				return Answer(181301);
 			}
 			account.Jewel -= Tactics[kind - 1].jewel;
+			account.PvpPlans.Add((int)kind);
 			return Answer(0, "jewel", account.Jewel);
 		}
 	}

@@ -42,7 +42,7 @@ public partial class StartTests
 		string shown = InTown(Then(EditDefense, "tap prefab0", "wait 3", "tap _widget1", "wait 3", "tap back", "wait 3"));
 		Assert.Contains("防衛ライン1", shown);
 		Assert.Contains("武将選択", shown);
-		Assert.Matches("\\[ffffff\\][1-9] / 14\\[-\\]", shown);
+		Assert.Matches("\\[ffffff\\][1-9] / 28\\[-\\]", shown);
 		Assert.DoesNotContain("[autoSetting]", LastScreen(shown));
 		NoFault(shown);
 	}
@@ -68,7 +68,7 @@ public partial class StartTests
 	{
 		SetUpTwoPartiesPastTheTutorials();
 		string shown = InTown(Then(EditDefense, "tap autoSetting", "wait 2", "tap back", "wait 3"));
-		Assert.Matches("\\[ff0000\\]\\d+\\[-\\] / 14", shown);
+		Assert.Matches("\\[ff0000\\]\\d+\\[-\\] / 28", shown);
 		Assert.Contains("コストオーバーです", LastScreen(shown));
 		Assert.Contains("[autoSetting]", LastScreen(shown));
 		NoFault(shown);
@@ -93,20 +93,25 @@ public partial class StartTests
 		NoFault(shown);
 	}
 
-	// Job 30 to its end: the sorties (five slots, no helper in a versus battle) beat Bob's first line, its wall and his second line; the win sends endPvpBattle, whose answer the result
-	// shows with the versus points won, then back to the town with the gold
+	// Job 30 to its end: all the tactics bought, the sorties (five slots, no helper in a versus battle) beat Bob's first line, its wall and his
+	// second line and wall; the win sends endPvpBattle with both walls, whose answer the result shows (each troop's level up from both walls'
+	// experience, the versus points won), then back to the town with each wall's gold; the battle's detail in the history shows the walls
+	// broken, the king's life left and the tactics used
 	[Fact]
-	public void AVersusBattleWonShowsItsResultWithTheVersusPoints()
+	public void AVersusBattleWonPaysEachWallAndItsDetailShowsTheBattlesEnd()
 	{
 		SetUpDefenderAndAttacker();
-		string shown = InTown(Then(Then(Then(ToTheVersusHubWithAMedal, "tap searchButton", "wait 20"), Sorties.Select(c => c == "tap unit5" ? "tap unit0" : c).ToArray()), "until 防衛ラインを突破しました！", "tap tapToNext", "wait 3",
-			"tap tapToNext", "wait 3", "tap tapToNext", "wait 3", "tap tapToNext", "wait 15"));
+		string shown = InTown(Then(Then(Then(Then(Then(ToTheVersusHubWithAMedal, "tap searchButton", "wait 20", "tap m_buttonTacticsAll", "wait 2", "tap m_buttonYes", "wait 5"),
+			Sorties.Select(c => c == "tap unit5" ? "tap unit0" : c).ToArray()), "until 防衛ラインを突破しました！"), Enumerable.Repeat(new[] { "tap tapToNext", "wait 3" }, 9).SelectMany(t => t).ToArray()), "wait 15", "tap BattleButton", "wait 2", "tap Versus", "wait 3", "tap historyButton", "wait 3",
+			"tap attackTab", "wait 2", "tap _widget1", "wait 3"));
 		Assert.Contains("最終城壁", shown);
 		Assert.Contains("Bobの防衛ラインを突破しました！", shown);
 		Assert.Contains("対戦ポイント +10", shown);
-		Assert.Contains("経験値:50", shown);
+		Assert.Contains("経験値:100", shown);
 		Assert.Contains("Load scene City_RS", shown.Substring(shown.LastIndexOf("Load scene BattleBase")));
-		Assert.Contains("2,100", LastScreen(shown));
+		Assert.Contains("2,200", LastScreen(shown));
+		Assert.Contains("  ○\n  ○\n  ○\n", LastScreen(shown));
+		Assert.Contains("  100%\n", LastScreen(shown));
 		NoFault(shown);
 	}
 

@@ -52,7 +52,7 @@ public partial class StartTests
 
 	// Job 6: the town's tutorial guides the tutorial gacha (the menu, the single draw and its confirm, each touched where the town's own
 	// touch check finds it), whose draw and result take touches as the gacha's own; then step 8: the rest's download, the two areas,
-	// makeUserInit, and the ordinary town with its notice
+	// makeUserInit, and the town, which at its castle's rank offers the versus introduction
 	[Fact]
 	public void TheTownTutorialGuidesTheGachaThenTheRestIsDownloadedAndTheTownFounded()
 	{
@@ -62,7 +62,7 @@ public partial class StartTests
 		Assert.Contains("シングルガチャをまわしますか？", shown);
 		Assert.True(shown.IndexOf("更新データのダウンロード中") > shown.IndexOf("レアガチャ結果"), shown);
 		Assert.Contains("[沖縄県]", shown);
-		Assert.Contains("[mCloseButton]", LastScreen(shown));
+		Assert.Contains("VSバトルの準備を始めますか？", LastScreen(shown));
 		Assert.DoesNotContain("Exception", shown);
 		MonoBehaviour mb = WebApiTests.Start(srv.BaseUrl);
 		Application.persistentDataPath = Path.Combine(dir, "persistent");

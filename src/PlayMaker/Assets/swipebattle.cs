@@ -941,7 +941,7 @@ public partial class SwipeBattle : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 城壁が壊れた: 次の城壁のゲージに切り替える。残りがなければ勝敗判定
+	/// 城壁が壊れた: そのラインの結果を記録して、次の城壁のゲージに切り替える。残りがなければ勝敗判定
 	/// </summary>
 	public void CrashedRampart()
 	{
@@ -949,6 +949,13 @@ public partial class SwipeBattle : MonoBehaviour
 		SwipeRampart next = GetRampartList().Find(rampart => rampart.RampartNo == rampartNo);
 		if (next != null)
 		{
+			WaveResult wave = m_PvPEndParam.fWaveCharaHp[WaveNumber - 1];
+			wave.fm_castle_gauge = crystalMAXHp - (int)GetKing().GetVitality();
+			crystalMAXHp = (int)GetKing().GetVitality();
+			wave.fm_time = battleTime_MAXMilliSecond - (int)(remainingDeadLineSecond * 1000);
+			battleTime_MAXMilliSecond = (int)(remainingDeadLineSecond * 1000);
+			wave.fm_result = 1;
+			WaveNumber = rampartNo;
 			next.SetHPGauge();
 		}
 		else

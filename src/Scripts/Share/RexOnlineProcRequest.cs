@@ -916,8 +916,11 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                 enemy.guardianBossNo, enemy.guardianAttack, enemy.guardianHp, (int)enemy.guardianSpeed, wave.fm_rampart_vitality, waveResult,
                 consumeList, guardianSkills));
         }
+        // キングの残りHP率 (%)
+        SwipeKing king = UnityEngine.Object.FindObjectOfType<SwipeKing>();
+        int kingHpRate = (king != null) ? Mathf.RoundToInt(100f - param.fm_castle_damage * 100f / king.GetMaxVitality()) : 0;
         EndPvPBattleParam endParam = new EndPvPBattleParam(enemy.pvpId, enemy.publicUserId, Generic.OffenseParty.MainPartyNo, pvpResult, param.fm_clear_time,
-            param.fm_castle_damage, consumePopulation, destructWallCnt, waveList, troopsList);
+            kingHpRate, consumePopulation, destructWallCnt, waveList, troopsList);
 
         yield return Instance.StartCoroutine(Request<Battle>(() => Battle.endPvpBattle(Instance, endParam), (code, result) => {
             if (code != 0)
@@ -1093,8 +1096,15 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         PVP_ATTACK_RESULT attackResult = (item.offPvpResultDetail != 0) ? (PVP_ATTACK_RESULT)item.offPvpResultDetail : ((item.offPvpResult != 0) ? PVP_ATTACK_RESULT.WINNING : PVP_ATTACK_RESULT.LOSING);
         PVP_DEFENSE_RESULT defenseResult = (item.defPvpResultDetail != 0) ? (PVP_DEFENSE_RESULT)item.defPvpResultDetail : ((item.defPvpResult != 0) ? PVP_DEFENSE_RESULT.DEFENDER : PVP_DEFENSE_RESULT.ONE_STEP);
         bool isWin = (type == PVP_TYPE.DEFENSE) ? item.defPvpResult != 0 : item.offPvpResult != 0;
+        // 使った作戦 (1:全ての作戦 2:偵察 3:自軍強化 4:SPチャージ)
+        bool[] plans = new bool[3];
+        for (int i = 0; i < item.usePlanListCnt; i++)
+            for (int j = 0; j < plans.Length; j++)
+                plans[j] |= item.usePlanLis(i).planNo == 1 || item.usePlanLis(i).planNo == j + 2;
         PvpHistoryData data = new PvpHistoryData(type, item.isNew != 0, isWin, item.userName, defenseResult, attackResult, item.rankingPt, UnixTimeToSystemDate(item.date),
-                                                 0, 0, 0, item.rankingPt, false, false, false, 0, 0, 0, attackTroops, 0, defenses);
+                                                 0, 0, 0, item.rankingPt, plans[0], plans[1], plans[2], 0, 0, 0, attackTroops, 0, defenses);
+        data.destroyRate = (defenses.Length > 0) ? breakthroughCount * 100 / defenses.Length : 0;
+        data.hpRate = item.kingHp;
         data.attackRank = item.offNationRank;
         data.defenseRank = item.defNationRank;
         data.attackRanking = item.offRankingRank;

@@ -494,9 +494,9 @@ namespace Share
 		/// <summary> 戦闘時間 (ミリ秒) </summary>
 		public int battleTime { get { return m_battleTime; } set { m_battleTime = value; } }
 		/// <summary> 破壊率 (%) </summary>
-		public int destroyRate { get { return m_destroyRate; } }
+		public int destroyRate { get { return m_destroyRate; } set { m_destroyRate = value; } }
 		/// <summary> 残りHP率 (%) </summary>
-		public int hpRate { get { return m_hpRate; } }
+		public int hpRate { get { return m_hpRate; } set { m_hpRate = value; } }
 		public string GetResultString(bool isAttackResult)
 		{
 			if (isAttackResult)
