@@ -95,14 +95,14 @@ public partial class StartTests
 
 	// Job 30 to its end: all the tactics bought, the sorties (five slots, no helper in a versus battle) beat Bob's first line, its wall and his
 	// second line and wall; the win sends endPvpBattle with both walls, whose answer the result shows (each troop's level up from both walls'
-	// experience, the versus points won), then back to the town with each wall's gold; the battle's detail in the history shows the walls
+	// experience, the versus points won), then back to the town (its versus hub) with each wall's gold; the battle's detail in the history shows the walls
 	// broken, the king's life left and the tactics used
 	[Fact]
 	public void AVersusBattleWonPaysEachWallAndItsDetailShowsTheBattlesEnd()
 	{
 		SetUpDefenderAndAttacker();
 		string shown = InTown(Then(Then(Then(Then(Then(ToTheVersusHubWithAMedal, "tap searchButton", "wait 20", "tap m_buttonTacticsAll", "wait 2", "tap m_buttonYes", "wait 5"),
-			Sorties.Select(c => c == "tap unit5" ? "tap unit0" : c).ToArray()), "until 防衛ラインを突破しました！"), Enumerable.Repeat(new[] { "tap tapToNext", "wait 3" }, 9).SelectMany(t => t).ToArray()), "wait 15", "tap BattleButton", "wait 2", "tap Versus", "wait 3", "tap historyButton", "wait 3",
+			Sorties.Select(c => c == "tap unit5" ? "tap unit0" : c).ToArray()), "until 防衛ラインを突破しました！"), Enumerable.Repeat(new[] { "tap tapToNext", "wait 3" }, 9).SelectMany(t => t).ToArray()), "wait 15", "tap historyButton", "wait 3",
 			"tap attackTab", "wait 2", "tap _widget1", "wait 3"));
 		Assert.Contains("最終城壁", shown);
 		Assert.Contains("Bobの防衛ラインを突破しました！", shown);

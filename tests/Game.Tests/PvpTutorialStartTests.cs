@@ -22,4 +22,80 @@ public partial class StartTests
 		Assert.Contains("no button Versus", shown);
 		Assert.DoesNotContain("Exception", shown);
 	}
+
+	// A new account made the tutorial's way on another device (a data folder of that name): the tutorial battle, the tutorial gacha,
+	// the rest's download and the town founded, which at step 9 asks to start the versus introduction
+	string[] NewAccountToTheVersusIntroduction(string device)
+	{
+		dir = System.IO.Path.Combine(home, device);
+		return Then(ThroughTheTutorialBattle, "wait 3", "tap Gacha", "wait 3", "tap singleButton", "wait 2", "tap okButton", "wait 3", "drag pull 300", "wait 12",
+			"tap acceptButton", "wait 2", "tap btn_alertCross", "wait 2", "tap back", "wait 3", "tap acceptButton", "wait 2", "tap btn_alertCross",
+			"wait 15", "tap background", "wait 5", "tap _btAccept", "wait 10", "tap 北海道", "wait 3", "tap 東京都", "wait 5", "tap background", "wait 20",
+			"until VSバトルの準備を始めますか？");
+	}
+
+	// The versus introduction started: the defense facility, its editor, the first line's first slot given the list's first troop, applied
+	static readonly string[] TheIntroductionsLines = { "tap _btAccept", "wait 2", "tap BG_TM_Dfns_001_01", "wait 2", "tap DefenseOrganize", "wait 3", "tap prefab0", "wait 3",
+		"tap _widget1", "wait 3", "tap back", "wait 5" };
+
+	// Jobs 6, 30, 33 the whole way: two new accounts made the tutorial's way; the first goes through the versus introduction, whose
+	// lines end it (step 12, the defense facility open); the second too, then at its next start (the peddler's sale shown, the day's login
+	// bonus gone with the introduction's visit) makes its parties in the troop editor (five more troops drawn beside the game), buys a VS
+	// medal with the fairy's jewels, and its search matches the first's line and wins
+	string home;
+
+	[Fact]
+	public void TwoNewAccountsGoThroughTheVersusIntroductionAndOneBeatsTheOthersLine()
+	{
+		home = dir;
+		string shown = Play(Then(NewAccountToTheVersusIntroduction("bob"), TheIntroductionsLines));
+		Assert.Matches("\\[ffffff\\][1-9] / 28\\[-\\]", shown);   // the tutorial gacha's troop in the first line
+		Assert.Contains("[DefenseOrganize]", LastScreen(shown));
+		Assert.Contains("[Guardians]", LastScreen(shown));
+		NoFault(shown.Substring(shown.IndexOf("VSバトルの準備を始めますか？")));   // the tutorial's own way shows pages with fewer taps
+		Assert.DoesNotContain("Exception", shown);
+		Application.persistentDataPath = System.IO.Path.Combine(dir, "persistent");
+		PlayerPrefs.Reload();
+		Assert.Equal(12, PlayerPrefs.GetInt("TutorialStep"));
+
+		shown = Play(Then(NewAccountToTheVersusIntroduction("alice"), TheIntroductionsLines));
+		NoFault(shown.Substring(shown.IndexOf("VSバトルの準備を始めますか？")));
+		MonoBehaviour mb = WebApiTests.Start(srv.BaseUrl);   // five more troops drawn beside the game, for a whole party (a party of one troop
+		Application.persistentDataPath = System.IO.Path.Combine(dir, "persistent");   // with empty slots has the battle fail)
+		PlayerPrefs.Reload();
+		RS.User.Login(mb);
+		Wait(RS.User.isDone);
+		RS.SelvaTec.WebAPI.turnGacha(mb, 1, 1, 5);
+		Wait(RS.SelvaTec.WebAPI.isDone);
+		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap m_closeButton", "wait 2", "tap BG_TM_Brck_001_01", "wait 2",
+			"tap TroopsOrganize", "wait 3", "tap btRandom", "wait 1")
+			.Concat(Enumerable.Repeat(new[] { "tap btNext", "wait 1", "tap btRandom", "wait 1" }, 4).SelectMany(c => c)).Concat(new[] { "tap back", "wait 3" })
+			.Concat(Then(ToTheVersusHubWithAMedal, "tap searchButton", "wait 20")).Concat(Sorties.Select(c => c == "tap unit5" ? "tap unit0" : c))
+			.Concat(new[] { "until 防衛ラインを突破しました！", "tap tapToNext", "wait 3" }).ToArray());
+		Assert.Contains("防衛ラインを突破しました！", shown);
+		NoFault(shown);
+	}
+
+	// Job 30 (VS medals): three medals bought, each of two searches (the next start's the second) takes one on the server, and the next
+	// start reads the two left back at login: its search needs no purchase
+	[Fact]
+	public void ASearchSpendsAVsMedalThatTheNextStartReadsBack()
+	{
+		SetUpDefenderAndAttacker();
+		string escape = "tap m_goBattleCancelButton,wait 1,tap escapeAccept,wait 20";
+		string first = InTown(Then(ToTheVersusHubWithAMedal.Select(c => c == "tap _widget1" ? "tap _widget2" : c).ToArray(), Then(new[] { "tap searchButton", "wait 20" }, escape.Split(','))));
+		NoFault(first);
+		string shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap BattleButton", "wait 2", "tap Versus", "wait 3", "tap searchButton", "wait 20"));
+		Assert.DoesNotContain("VSメダルが足りません", shown);
+		Assert.Contains("Load scene BattleBase", shown);
+		NoFault(shown);
+		MonoBehaviour mb = WebApiTests.Start(srv.BaseUrl);
+		Application.persistentDataPath = System.IO.Path.Combine(dir, "persistent");
+		PlayerPrefs.Reload();
+		RS.User.Login(mb);
+		Wait(RS.User.isDone);
+		RS.Generic.check(mb, "ticket");
+		Wait(RS.Generic.isDone);
+		Assert.Equal(1, RS.Generic.Ticket.list(0).Cnt);
+	}
 }
