@@ -42,7 +42,7 @@ public partial class StartTests
 		string shown = InTown(Then(EditDefense, "tap prefab0", "wait 3", "tap _widget1", "wait 3", "tap back", "wait 3"));
 		Assert.Contains("防衛ライン1", shown);
 		Assert.Contains("武将選択", shown);
-		Assert.Matches("\\[ffffff\\][1-9] / 28\\[-\\]", shown);
+		Assert.Matches("\\[ffffff\\][1-9] / 14\\[-\\]", shown);
 		Assert.DoesNotContain("[autoSetting]", LastScreen(shown));
 		NoFault(shown);
 	}
@@ -68,7 +68,7 @@ public partial class StartTests
 	{
 		SetUpTwoPartiesPastTheTutorials();
 		string shown = InTown(Then(EditDefense, "tap autoSetting", "wait 2", "tap back", "wait 3"));
-		Assert.Matches("\\[ff0000\\]\\d+\\[-\\] / 28", shown);
+		Assert.Matches("\\[ff0000\\]\\d+\\[-\\] / 14", shown);
 		Assert.Contains("コストオーバーです", LastScreen(shown));
 		Assert.Contains("[autoSetting]", LastScreen(shown));
 		NoFault(shown);
