@@ -103,9 +103,6 @@ namespace GameServer
 		// the peddler (Peddlers)
 		private const int BONUS_NPC_HOURS = 6;
 
-		// the player's tickets and defense: no API served here gives any, so each of these sections lists none
-		private static readonly string[] ListSections = { "ticket", "defenseParty" };
-
 		private readonly object sync = new object();
 
 		private readonly string baseUrl;
@@ -248,6 +245,7 @@ namespace GameServer
 				case "continueBattle":
 				case "buyStrategy":
 				case "setDefenseParty":
+				case "setPvpTutorialDone":
 				case "matchPvpPlayer":
 				case "matchPvpPlayerNext":
 				case "endPvpBattle":
@@ -387,6 +385,7 @@ namespace GameServer
 				case "buyStrategy":
 					return BuyStrategy(account, p);
 				case "setDefenseParty":
+				case "setPvpTutorialDone":
 				case "matchPvpPlayer":
 				case "matchPvpPlayerNext":
 				case "endPvpBattle":
@@ -802,10 +801,6 @@ namespace GameServer
 
 		private static Dictionary<string, object> Section(Account account, string section)
 		{
-			if (Array.IndexOf(ListSections, section) >= 0)
-			{
-				return Obj("listCnt", 0, "list", new List<object>());
-			}
 			switch (section)
 			{
 			case "basic":
@@ -814,6 +809,9 @@ namespace GameServer
 				return Obj("castle_jewel", account.Jewel);
 			case "pvp":
 				return PvpSection(account);
+			case "ticket":
+			case "defenseParty":
+				return PvpSection(account, section);
 			case "friend":
 				return Obj();
 			case "msg":
@@ -830,8 +828,9 @@ namespace GameServer
 				// the notice page the client ships (Resources/HTML)
 				return Obj("url", "information.html");
 			case "loginBonus":
-				// the day's bonus is announced once, at the day's first entry to the founded town (the tutorial's town comes before makeUserInit)
-				bool announce = account.IsLoginToday && account.IsMakeUserInit;
+				// the day's bonus is announced once, at the day's first entry to the town past its tutorials (up to the versus introduction's
+				// end), where the client shows the announcements
+				bool announce = account.IsLoginToday && account.IsPvpTutorialDone;
 				account.IsLoginToday &= !announce;
 				int[] today = TodaysLoginBonus(account);
 				List<object> days = new List<object>();

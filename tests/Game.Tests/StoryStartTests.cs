@@ -52,8 +52,9 @@ public partial class StartTests
 
 	// Job 6: the town's tutorial guides the tutorial gacha (the menu, the single draw and its confirm, each touched where the town's own
 	// touch check finds it), whose draw and result take touches as the gacha's own; then step 8: the rest's download, the two areas,
-	// makeUserInit, and the ordinary town with its notice and the first day's login bonus; job 26: the founded town's party 1, the
-	// tutorial gacha's troop its leader, sorties with another account's leader as the helper
+	// makeUserInit, and the town, which at its castle's rank offers the versus introduction; skipped, the town is played as usual but
+	// the battle menu's Versus button stays grey and takes no tap; job 26: the founded town's party 1, the tutorial gacha's troop its
+	// leader, sorties with another account's leader as the helper
 	[Fact]
 	public void TheTownTutorialGuidesTheGachaThenTheRestIsDownloadedAndTheFoundedTownsPartySorties()
 	{
@@ -66,12 +67,15 @@ public partial class StartTests
 		string shown = Play(Then(ThroughTheTutorialBattle, "wait 3", "tap Gacha", "wait 3", "tap singleButton", "wait 2", "tap okButton", "wait 3", "drag pull 300", "wait 12",
 			"tap acceptButton", "wait 2", "tap btn_alertCross", "wait 2", "tap back", "wait 3", "tap acceptButton", "wait 2", "tap btn_alertCross",   // an SR first shows its status
 			"wait 15", "tap background", "wait 5", "tap _btAccept", "wait 10", "tap 北海道", "wait 3", "tap 東京都", "wait 5", "tap background", "wait 20",
-			"until [mCloseButton]", "tap mCloseButton", "wait 3", "tap closeBtn", "wait 2", "tap BattleButton", "wait 2", "tap Quest", "wait 5", "tap quest1", "wait 2",
-			"tap stage0", "wait 2", "tap selectButton", "wait 2", "tap sortieButton", "wait 15", "tap unit0", "touch 320 700", "wait 5"));
+			"until VSバトルの準備を始めますか？", "tap _btCancel", "wait 1", "tap _btAccept", "wait 1", "tap _btAccept", "wait 1", "tap BattleButton", "wait 2", "tap Versus", "wait 2",
+			"tap Quest", "wait 5", "tap quest1", "wait 2", "tap stage0", "wait 2", "tap selectButton", "wait 2", "tap sortieButton", "wait 15", "tap unit0", "touch 320 700", "wait 5"));
 		Assert.Contains("シングルガチャをまわしますか？", shown);
 		Assert.True(shown.IndexOf("更新データのダウンロード中") > shown.IndexOf("レアガチャ結果"), shown);
 		Assert.Contains("[沖縄県]", shown);
-		Assert.True(shown.IndexOf("フレンドポイント 50") > shown.IndexOf("[mCloseButton]"), shown);   // the first day's login bonus, after the notice
+		Assert.Contains("VSバトルの準備を始めますか？", shown);
+		Assert.Contains("準備をせずに進めますか？", shown);
+		Assert.Contains("準備は次に街に来た時に始められます。", shown);
+		Assert.Contains("no button Versus", shown);
 		Assert.Contains("パーティー1", shown);
 		Assert.True(shown.IndexOf("Load scene BattleBase", shown.LastIndexOf("Load scene City_RS")) > 0, shown);
 		Assert.Contains("兵士を配置してバトルスタート！", shown);

@@ -157,6 +157,10 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         playerData.SetMaxTroopsStoreNum(Generic.Slot.TroopsMax);
         playerData.SetMaxItemStoreNum(Generic.Slot.ItemMax);
         playerData.SetMaxGuardianStoreNum(Generic.Slot.GuardianMax);
+        for (int i = 0; i < Generic.Ticket.ListCnt; i++)
+            if (Generic.Ticket.list(i).No == (int)SHOP_TYPE.VS_MEDAL)
+                playerData.SetVsMedal(Generic.Ticket.list(i).Cnt);
+        ShareTutorial.NowInstance.GetPvpTutorialData().IsFinished = Generic.PvP.IsTutorialDone != 0;
 
         CastleData castleData = ShareFactoryDB.Instance.GetCastleData();
         castleData.UserName = Generic.Profile.UserName;
@@ -828,6 +832,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             return;
         }
         lastMatchPvpPlayer = Battle.getMatchPvpPlayerResult();
+        SharePlayerDB.instance.GetPlayerData().SetVsMedal(lastMatchPvpPlayer.vsMedal);
         // 相手の防衛ライン (種別と5枠の武将番号・レベル・武器) を対戦データにする
         MachtPvPPlayer match = lastMatchPvpPlayer;
         pvpMatchingData = new PvpMatchingData(match.pvpId, match.rank, match.publicUserId, match.userName, (int)match.lastPlayDate, DateTime.Now, match.rank, match.defenseLvl, match.defenseLvl,
@@ -916,8 +921,11 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                 enemy.guardianBossNo, enemy.guardianAttack, enemy.guardianHp, (int)enemy.guardianSpeed, wave.fm_rampart_vitality, waveResult,
                 consumeList, guardianSkills));
         }
+        // キングの残りHP率 (%)
+        SwipeKing king = UnityEngine.Object.FindObjectOfType<SwipeKing>();
+        int kingHpRate = (king != null) ? Mathf.RoundToInt(100f - param.fm_castle_damage * 100f / king.GetMaxVitality()) : 0;
         EndPvPBattleParam endParam = new EndPvPBattleParam(enemy.pvpId, enemy.publicUserId, Generic.OffenseParty.MainPartyNo, pvpResult, param.fm_clear_time,
-            param.fm_castle_damage, consumePopulation, destructWallCnt, waveList, troopsList);
+            kingHpRate, consumePopulation, destructWallCnt, waveList, troopsList);
 
         yield return Instance.StartCoroutine(Request<Battle>(() => Battle.endPvpBattle(Instance, endParam), (code, result) => {
             if (code != 0)
@@ -1094,8 +1102,15 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         PVP_ATTACK_RESULT attackResult = (item.offPvpResultDetail != 0) ? (PVP_ATTACK_RESULT)item.offPvpResultDetail : ((item.offPvpResult != 0) ? PVP_ATTACK_RESULT.WINNING : PVP_ATTACK_RESULT.LOSING);
         PVP_DEFENSE_RESULT defenseResult = (item.defPvpResultDetail != 0) ? (PVP_DEFENSE_RESULT)item.defPvpResultDetail : ((item.defPvpResult != 0) ? PVP_DEFENSE_RESULT.DEFENDER : PVP_DEFENSE_RESULT.ONE_STEP);
         bool isWin = (type == PVP_TYPE.DEFENSE) ? item.defPvpResult != 0 : item.offPvpResult != 0;
+        // 使った作戦 (1:全ての作戦 2:偵察 3:自軍強化 4:SPチャージ)
+        bool[] plans = new bool[3];
+        for (int i = 0; i < item.usePlanListCnt; i++)
+            for (int j = 0; j < plans.Length; j++)
+                plans[j] |= item.usePlanLis(i).planNo == 1 || item.usePlanLis(i).planNo == j + 2;
         PvpHistoryData data = new PvpHistoryData(type, item.isNew != 0, isWin, item.userName, defenseResult, attackResult, item.rankingPt, UnixTimeToSystemDate(item.date),
-                                                 0, 0, 0, item.rankingPt, false, false, false, 0, 0, 0, attackTroops, 0, defenses);
+                                                 0, 0, 0, item.rankingPt, plans[0], plans[1], plans[2], 0, 0, 0, attackTroops, 0, defenses);
+        data.destroyRate = (defenses.Length > 0) ? breakthroughCount * 100 / defenses.Length : 0;
+        data.hpRate = item.kingHp;
         data.attackRank = item.offNationRank;
         data.defenseRank = item.defNationRank;
         data.attackRanking = item.offRankingRank;
