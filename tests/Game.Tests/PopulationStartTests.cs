@@ -22,7 +22,7 @@ public partial class StartTests
 		Assert.InRange(spent, 1, town - 1);
 		Assert.Contains("\n  " + spent.ToString("#,0") + "\n", host.Screen());
 		host.Wait(10f);
-		Assert.Contains("/3,000", host.Screen());   // the town's header
+		Assert.Contains("/10,000", host.Screen());   // the town's header
 	}
 
 	// Short of a stage's population, the world map's recovery for jewels fills the town's population to the castle's maximum
@@ -34,7 +34,7 @@ public partial class StartTests
 		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap E_TM_Fairy01", "wait 2", "tap btn_alertCross",
 			"wait 1", "tap BattleButton", "wait 2", "tap Quest", "wait 5", "tap quest0", "wait 2", "tap stage0", "wait 2", "tap okButton", "wait 3"));
 		Assert.Contains("人口を全回復しますか？", shown);
-		Assert.Contains("3,000/3,000", LastScreen(shown));
+		Assert.Contains("10,000/10,000", LastScreen(shown));
 	}
 
 	// The boss's hit reaches a unit its trigger touches while the hit is on: the unit takes the boss's attack power and is

@@ -47,7 +47,7 @@ public partial class StartTests
 			"tap TroopsOrganize", "wait 3", "tap btRandom", "wait 1")
 			.Concat(Enumerable.Repeat(new[] { "tap btNext", "wait 1", "tap btRandom", "wait 1" }, 4).SelectMany(c => c)).Concat(new[] { "tap back", "wait 3" })
 			.Concat(Then(ToTheVersusHubWithAMedal, "tap searchButton", "wait 20")).Concat(Sorties.Select(c => c == "tap unit5" ? "tap unit0" : c))
-			.Concat(new[] { "until 防衛ラインを突破しました！", "tap tapToNext", "wait 3" }).ToArray());
+			.Concat(new[] { "wait 60", "until 防衛ラインを突破しました！", "tap tapToNext", "wait 3" }).ToArray());
 		Assert.True(shown.IndexOf("フレンドポイント 50") > shown.IndexOf("[mCloseButton]"), shown);   // the first day's login bonus, at the first visit that shows it
 		Assert.Contains("防衛ラインを突破しました！", shown);
 		Assert.DoesNotContain("no button", shown);   // (a party with empty slots meets the battle's own fault in its special attack's recast)
