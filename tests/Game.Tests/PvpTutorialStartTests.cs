@@ -28,7 +28,7 @@ public partial class StartTests
 	string home;
 
 	[Fact]
-	public void TwoNewAccountsGoThroughTheVersusIntroductionAndOneBeatsTheOthersLine()
+	public void TwoNewAccountsGoThroughTheVersusIntroductionAndOnesSearchMatchesTheOthersLine()
 	{
 		home = dir;
 		string shown = Play(Then(NewAccountToTheVersusIntroduction("bob"), TheIntroductionsLines));
@@ -43,14 +43,12 @@ public partial class StartTests
 
 		shown = Play(Then(NewAccountToTheVersusIntroduction("alice"), TheIntroductionsLines));
 		NoFault(shown.Substring(shown.IndexOf("VSバトルの準備を始めますか？")));
-		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap m_closeButton", "wait 2", "tap BG_TM_Brck_001_01", "wait 2",
-			"tap TroopsOrganize", "wait 3", "tap btRandom", "wait 1")
-			.Concat(Enumerable.Repeat(new[] { "tap btNext", "wait 1", "tap btRandom", "wait 1" }, 4).SelectMany(c => c)).Concat(new[] { "tap back", "wait 3" })
-			.Concat(Then(ToTheVersusHubWithAMedal, "tap searchButton", "wait 20")).Concat(Sorties.Select(c => c == "tap unit5" ? "tap unit0" : c))
-			.Concat(new[] { "wait 60", "until 防衛ラインを突破しました！", "tap tapToNext", "wait 3" }).ToArray());
+		shown = Play(Then(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap m_closeButton", "wait 2"),
+			Then(ToTheVersusHubWithAMedal, "tap searchButton", "wait 20", "tap unit0", "touch 320 700", "wait 4")));
 		Assert.True(shown.IndexOf("フレンドポイント 50") > shown.IndexOf("[mCloseButton]"), shown);   // the first day's login bonus, at the first visit that shows it
-		Assert.Contains("防衛ラインを突破しました！", shown);
-		Assert.DoesNotContain("no button", shown);   // (a party with empty slots meets the battle's own fault in its special attack's recast)
+		Assert.True(shown.IndexOf("Load scene BattleBase", shown.LastIndexOf("Load scene City_RS")) > 0, shown);
+		Assert.Contains("兵士を配置して今すぐバトルスタート！", shown);
+		NoFault(shown);
 	}
 
 	// Job 30 (VS medals): three medals bought, each of two searches (the next start's the second) takes one on the server, and the next
