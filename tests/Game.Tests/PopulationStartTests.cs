@@ -13,7 +13,7 @@ public partial class StartTests
 		GameHost host = IntoTheBattle(5);
 		SwipeBattle battle = Object.FindObjectOfType<SwipeBattle>();
 		long town = SharePlayerDB.instance.GetPlayerData().population;
-		Assert.InRange(battle.GUI_Battle.liveNum, town - battle.MaxSortie, town);
+		Assert.InRange(battle.GUI_Battle.liveNum, town - battle.MaxSortie - 1, town);   // (the HUD shows the population cut to a whole number)
 		host.Tap("unit0");
 		host.Touch(320, 50, 2);
 		host.Wait(8f);
