@@ -94,11 +94,12 @@ public partial class StartTests
 		NoFault(shown);
 	}
 
-	// Job 19
+	// Job 19: a weapon drawn too, as the sale opens on the weapons, whose rows the materials' list then takes over (an empty list drops its rows,
+	// and the rows made again are named on from the last)
 	[Fact]
 	public void ItemsAreListedByKindAndSold()
 	{
-		TroopsTests.DrawUntil(NewTownAccount(), (troops, items) => items.Any(i => i[0] == 5));
+		TroopsTests.DrawUntil(NewTownAccount(), (troops, items) => items.Any(i => i[0] == 3) && items.Any(i => i[0] == 5));
 		string shown = InTown("tap BG_TM_Cstl_001_03", "wait 2", "tap Items", "wait 3", "tap TabButton2", "wait 2", "tap town", "wait 3",
 			"tap BG_TM_Cstl_001_03", "wait 2", "tap Sale", "wait 3", "tap itemButton", "wait 3", "tap TabButton2", "wait 2", "tap _widget1", "wait 2",
 			"tap btSellNumOk", "wait 2", "tap btSell", "wait 3");
