@@ -115,13 +115,13 @@ public partial class StartTests
 		NoFault(shown);
 	}
 
-	// With no other account's lines the search ends in the server error's alert (its code 170101), then the game's text
+	// With no other account's lines the search (its code 170101) ends in the game's own text, with no communication alert
 	[Fact]
 	public void AVersusSearchWithNoOpponentShowsTheGamesText()
 	{
 		SetUpTwoPartiesPastTheTutorials();
-		string shown = InTown(Then(ToTheVersusHubWithAMedal, "tap searchButton", "wait 5", "tap m_buttonClose", "wait 3"));
-		Assert.Contains("エラーコード：170101", shown);
+		string shown = InTown(Then(ToTheVersusHubWithAMedal, "tap searchButton", "wait 5"));
+		Assert.DoesNotContain("エラーコード：170101", shown);
 		Assert.Contains("対戦相手が見つかりませんでした", LastScreen(shown));
 		Assert.DoesNotContain("Load scene BattleBase", shown);
 		NoFault(shown);

@@ -119,7 +119,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             {
                 serverCode      = ManagerBase<T>.getErrorCode();
                 serverResult    = SERVER_CODE.PROC_ERROR;
-                if (reported && !IsFatalError(serverCode))
+                if ((reported || serverCode == (int)SERVER_BATTLE_CODE.MATCH_PVP_NONE) && !IsFatalError(serverCode))   // 対戦相手なしは街が知らせる
                     break;
             }
             yield return Instance.StartCoroutine(ShareErrorDialog(serverCode, serverResult, 2));
