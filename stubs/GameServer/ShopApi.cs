@@ -14,8 +14,7 @@ namespace GameServer
 		// yen spent on jewels by month ("yyyyMM"), and the purchases begun: tranId -> productId
 		public Dictionary<string, int> Charged = new Dictionary<string, int>();
 		public Dictionary<long, int> Charges = new Dictionary<long, int>();
-		// the town's population after its last purchase and the VS medals purchases brought (the town's growth and the medals' recovery run on the client)
-		public long Population;
+		// the VS medals purchases brought (the medals' recovery runs on the client)
 		public int VsMedal;
 		public HashSet<string> UsedCodes = new HashSet<string>();
 		public int InvitedBy;
@@ -142,8 +141,7 @@ namespace GameServer
 				// the town's population the client sends and the product's share (%) of the castle's maximum it sends, up to that maximum
 				// (ShareShop.PopulationRateToJewel)
 				long max = Num(p, "maxPopulation") ?? 0;
-				account.Population = Math.Min(max, (Num(p, "population") ?? 0) + max * value / 100);
-				return Answer(0, "jewelTotal", account.Jewel, "populationTotal", account.Population);
+				return Answer(0, "jewelTotal", account.Jewel, "populationTotal", Math.Min(max, (Num(p, "population") ?? 0) + max * value / 100));
 			case "ShopVsMedalInfos":
 				account.VsMedal += value;
 				return Answer(0, "jewelTotal", account.Jewel, "vsMedalTotal", account.VsMedal);

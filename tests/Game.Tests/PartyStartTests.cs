@@ -13,11 +13,7 @@ public partial class StartTests
 	public void APartyUnderFivesHitsCountWithItsLastSlotEmpty()
 	{
 		SetUpTwoPartiesPastTheTutorials();
-		MonoBehaviour mb = WebApiTests.Start(srv.BaseUrl);   // Alice keeps two troops in party 1
-		Application.persistentDataPath = Path.Combine(dir, "persistent");
-		PlayerPrefs.Reload();
-		User.Login(mb);
-		Wait(User.isDone);
+		MonoBehaviour mb = LoggedInBeside("persistent");   // Alice keeps two troops in party 1
 		RS.SelvaTec.WebAPI.setOffenseParty(mb, new() { new PartyListItem(1, 1, 2, 0, 0, 0).getDictionary() }, 0);
 		Wait(RS.SelvaTec.WebAPI.isDone);
 		GameHost host = new GameHost(dir);

@@ -18,11 +18,7 @@ public partial class StartTests
 	// device, past both tutorials, with its party
 	void SetUpDefenderAndAttacker()
 	{
-		MonoBehaviour mb = WebApiTests.Start(srv.BaseUrl);
-		Application.persistentDataPath = System.IO.Path.Combine(dir, "defender");
-		PlayerPrefs.Reload();
-		RS.User.Login(mb);
-		Wait(RS.User.isDone);
+		MonoBehaviour mb = LoggedInBeside("defender");
 		SetUpWithParty(mb, "Bob");
 		RS.SelvaTec.WebAPI.setDefenseParty(mb, new() { new RS.PvPTutorialDoneWaveListParam(0, 1, 2, 0, 0, 0).getDictionary(), new RS.PvPTutorialDoneWaveListParam(0, 3, 4, 0, 0, 0).getDictionary() });
 		Wait(RS.SelvaTec.WebAPI.isDone);
@@ -142,11 +138,7 @@ public partial class StartTests
 		Assert.Contains("防衛成功", LastScreen(shown));
 		NoFault(shown);
 
-		MonoBehaviour mb = WebApiTests.Start(srv.BaseUrl);
-		Application.persistentDataPath = System.IO.Path.Combine(dir, "defender");
-		PlayerPrefs.Reload();
-		RS.User.Login(mb);
-		Wait(RS.User.isDone);
+		MonoBehaviour mb = LoggedInBeside("defender");
 		RS.Battle.getPvpHist(mb);
 		Wait(RS.Battle.isDone);
 		RS.PvPHistory hist = RS.Battle.getPvpHistResult();

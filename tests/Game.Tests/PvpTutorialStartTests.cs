@@ -64,11 +64,7 @@ public partial class StartTests
 		Assert.DoesNotContain("VSメダルが足りません", shown);
 		Assert.Contains("Load scene BattleBase", shown);
 		NoFault(shown);
-		MonoBehaviour mb = WebApiTests.Start(srv.BaseUrl);
-		Application.persistentDataPath = System.IO.Path.Combine(dir, "persistent");
-		PlayerPrefs.Reload();
-		RS.User.Login(mb);
-		Wait(RS.User.isDone);
+		MonoBehaviour mb = LoggedInBeside("persistent");
 		RS.Generic.check(mb, "ticket");
 		Wait(RS.Generic.isDone);
 		Assert.Equal(1, RS.Generic.Ticket.list(0).Cnt);

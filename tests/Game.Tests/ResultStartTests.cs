@@ -42,11 +42,7 @@ public partial class StartTests
 		Assert.DoesNotContain("no button", shown);
 		Assert.DoesNotContain("Exception", shown);
 
-		UnityEngine.MonoBehaviour bob = WebApiTests.Start(srv.BaseUrl);   // the helper has Alice's request
-		UnityEngine.Application.persistentDataPath = Path.Combine(dir, "helper");
-		UnityEngine.PlayerPrefs.Reload();
-		RS.User.Login(bob);
-		WebApiTests.Wait(RS.User.isDone);
+		UnityEngine.MonoBehaviour bob = LoggedInBeside("helper");   // the helper has Alice's request
 		RS.SelvaTec.WebAPI.getFriendList(bob);
 		WebApiTests.Wait(RS.SelvaTec.WebAPI.isDone);
 		Assert.Single(RS.SelvaTec.WebAPI.getResponseKeyList("requestList"));

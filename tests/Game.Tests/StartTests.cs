@@ -102,8 +102,14 @@ public partial class StartTests : IDisposable
 	MonoBehaviour NewAccountLoggedInBeside()
 	{
 		Play(Then(FirstTitle, "tap m_title", "wait 1", "tap _btNewGame", "wait 10", "tap m_buttonClose", "wait 20"));
+		return LoggedInBeside("persistent");
+	}
+
+	// The game's client in this process, logged in with the account of this test's device of that name (its data folder)
+	MonoBehaviour LoggedInBeside(string device)
+	{
 		MonoBehaviour mb = WebApiTests.Start(srv.BaseUrl);
-		Application.persistentDataPath = Path.Combine(dir, "persistent");
+		Application.persistentDataPath = Path.Combine(dir, device);
 		PlayerPrefs.Reload();
 		User.Login(mb);
 		Wait(User.isDone);
@@ -165,12 +171,7 @@ public partial class StartTests : IDisposable
 	// Two accounts with their parties, the second on this device: the first's leader is the helper
 	void SetUpTwoParties()
 	{
-		MonoBehaviour mb = WebApiTests.Start(srv.BaseUrl);
-		Application.persistentDataPath = Path.Combine(dir, "helper");
-		PlayerPrefs.Reload();
-		User.Login(mb);
-		Wait(User.isDone);
-		SetUpWithParty(mb, "Bob");
+		SetUpWithParty(LoggedInBeside("helper"), "Bob");
 		SetUpWithParty(NewAccountLoggedInBeside(), "Alice");
 	}
 
