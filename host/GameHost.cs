@@ -51,7 +51,8 @@ public class GameHost
 	public static readonly Dictionary<string, string[][]> Buttons = new Dictionary<string, string[][]>
 	{
 		["Tutorial/GUI_Tutorial_Prefab"] = new[] { new[] { "_confirmDownloadWindow/_btAccept", "OnClickAccept" }, new[] { "_touchCollider", "OnClickScreen" } }
-			.Concat(StartTutorialWindows.SelectMany(w => new[] { new[] { w + "/_btAccept", "OnClickAccept" }, new[] { w + "/_btCancel", "OnClickCancel" } }).SkipLast(1)).ToArray(),
+			.Concat(StartTutorialWindows.SelectMany(w => new[] { new[] { w + "/_btAccept", "OnClickAccept" }, new[] { w + "/_btCancel", "OnClickCancel" } }).SkipLast(1))
+			.Concat(NameWindows.Select(w => new[] { w + "/_btAccept", "OnClickAccept" })).ToArray(),
 		["City_RS"] = TownButtons("menu", "BattleButton", "OtherButton").Select(b => new[] { b, "OnClickOpenMenuButton", "GUI_Town" })
 			.Concat(TownButtons("menu", "Gacha", "Shop", "Friend")
 			.Concat(TownButtons("header", "BuyPopulation", "BuyGold", "BuyJewel", "BuySoul"))
@@ -117,7 +118,7 @@ public class GameHost
 			new[] { Hud + "result/itemViewSPrefab/view", "GUI_TownB_ItemInfoViewS" } }   // the result's item view, each a row of its own
 			.Concat(new[] { new[] { Hud + "sendOrderWindow", "SendOrderWindow" } })   // the window a sent order (a tactic used) shows
 			.Concat(Enumerable.Range(1, 8).Select(i => new[] { "King/kingSpriteAnime/BoneSet/Pos0" + i + "/Hips/E_Lose_Pig01", "Transform" })).ToArray(),
-		["Tutorial/GUI_Tutorial_Prefab"] = StartTutorialWindows.Select(w => new[] { w + "/message", "UILabel" }).ToArray(),
+		["Tutorial/GUI_Tutorial_Prefab"] = StartTutorialWindows.Concat(NameWindows).Select(w => new[] { w + "/message", "UILabel" }).ToArray(),
 	}.Concat(UnitModels.Select(m => new KeyValuePair<string, string[][]>(m, new[] { "BoneSet/Pos01/Hips/HipsBillboard", "BoneSet/Pos02", "BoneSet/Pos03" }.Select(c => new[] { c, "Transform" }).ToArray())))
 	.ToDictionary(p => p.Key, p => p.Value);
 
@@ -155,7 +156,7 @@ public class GameHost
 		["GamePrefab/Rampart_Obj"] = new[] { new[] { "", "SwipeRampart", "MaxVitality", "300" }, new[] { "", "SwipeRampart", "MoveSpeedMax", "0" } },   // a wall stands
 		["Models/3D/1001_Dragon"] = new[] { new[] { "", "SwipeBossDragon", "attackHitObject", "attackHit" }, new[] { "attackHit", "SphereCollider", "radius", "4" },
 			new[] { "attackHit", "SphereCollider", "isTrigger", "True" }, new[] { "attackHit", "SphereCollider", "enabled", "False" } },   // the boss's hit: a trigger of its attack radius, off until an attack's hit
-		["Tutorial/GUI_Tutorial_Prefab"] = StartTutorialWindows.Select((w, i) => new[] { w + "/message", "UILabel", "text", StartTutorialTexts[i] }).ToArray(),
+		["Tutorial/GUI_Tutorial_Prefab"] = StartTutorialWindows.Concat(NameWindows).Zip(StartTutorialTexts.Concat(NameTexts), (w, t) => new[] { w + "/message", "UILabel", "text", t }).ToArray(),
 	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[][]>("Models/2D/" + npc, new[] {   // a blank one-frame sprite
 		new[] { "", "SprAnimControlTown", "motionNameTable", "Action01" }, new[] { "", "SprAnimControlTown", "motionTotalTime", "1" },
 		new[] { "", "SprAnimControlTown", "spriteInfo", "Models/2D/NpcSpriteInfo" } })))
@@ -253,6 +254,7 @@ public class GameHost
 		["_guardianList/_scrollView"] = "guardianScroll",   // the guardians' list
 		["_guardianStatus/_lock"] = "_lock",   // the guardian status's own lock button
 		["battleMenu/pvpBtnAni"] = "Versus",   // the battle menu's Versus button, greyed until the versus introduction ends
+		["GUI_Tutorial_Prefab/_userNameInputWindow"] = "_userNameInputWindow", ["GUI_Tutorial_Prefab/_userNameErrorWindow"] = "_userNameErrorWindow",   // the name's windows, its own
 	}.Concat(Enumerable.Range(0, 6).SelectMany(i => new[] { ("slot" + i + "/m_skillToggleButton", "unit" + i), ("slot" + i + "/m_useSkillButton", "skill" + i) })   // the battle's unit slots
 		.Select(p => new KeyValuePair<string, string>(p.Item1, p.Item2))).ToDictionary(p => p.Key, p => p.Value);
 
@@ -289,6 +291,10 @@ public class GameHost
 	static string[] StartTutorialWindows => new[] { "_confirmStartTutorialWindow", "_reConfirmStartTutorialWindow", "_howStartTutorialWindow" };
 	static string[] StartTutorialTexts => new[] { "VSバトルの準備を始めますか？\n防衛施設で防衛ラインを編成します。", "準備をせずに進めますか？\nVSバトルは準備が終わるまで遊べません。",
 		"準備は次に街に来た時に始められます。" };
+
+	// the town tutorial's windows that ask the kingdom's name (its field, `_input`) and refuse one, each with its text and OK
+	static string[] NameWindows => new[] { "_userNameInputWindow", "_userNameErrorWindow" };
+	static string[] NameTexts => new[] { "王国の名前を決めてください。", "その名前は使えません。\nもう一度入力しなおしてください。" };
 
 	// City_RS's troop and item screens (main contents, their side panel, the create animations and the evolved troop's entrance):
 	// objects no field names, values, nesting (the templates a script clones kept in a hidden holder) and objects saved hidden

@@ -191,6 +191,7 @@ namespace GameServer
 				case "getBridgeRegInfo":
 				case "getSupportInfo":
 				case "setUserProfile":
+				case "chkNGWord":
 				case "setTutorialStep":
 				case "makeUserInit":
 				case "chkGeneric":
@@ -271,6 +272,10 @@ namespace GameServer
 					return Answer(0, "infoURL", baseUrl + "support/information", "helpURL", baseUrl + "support/", "ruleURL", baseUrl + "support/terms");
 				case "setUserProfile":
 					return SetUserProfile(account, p);
+				case "chkNGWord":
+					// a name's check: empty (110701) or holding the stand-in's one NG word, 運営 (the staff), refused (110705)
+					string word = (Str(p, "chkWord") ?? string.Empty).Trim();
+					return Answer(word.Length == 0 ? 110701 : word.Contains("運営") ? 110705 : 0);
 				case "setTutorialStep":
 					long? step = Num(p, "tutorialStepNo");
 					if (step == null)

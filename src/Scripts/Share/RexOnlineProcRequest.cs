@@ -318,6 +318,24 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
     #endregion
 
     #region チュートリアル
+    // 名前の設定 (使えない言葉が無いか確かめてから. 使えない名前は機能別コードで画面に渡す)
+    public static IEnumerator Tutorial_SetUserName(string name, Action<SERVER_TITLE_CODE, SERVER_CODE> doProc)
+    {
+        int serverCode = 0;
+        SERVER_CODE serverResult = SERVER_CODE.OK;
+        yield return Instance.StartCoroutine(Request<WebAPI>(() => WebAPI.chkNGWord(Instance, 1, name), (code, result) => { serverCode = code; serverResult = result; }, null, true));
+        if (serverCode == 0)
+        {
+            yield return Instance.StartCoroutine(Request<User>(() => User.setName(Instance, name), (code, result) => {
+                serverCode = code;
+                serverResult = result;
+                if (gb_isSetUserName = code == 0)
+                    gp_userName = name;
+            }, null, true));
+        }
+        doProc((SERVER_TITLE_CODE)serverCode, serverResult);
+    }
+
     // 本拠地の設定
     public static IEnumerator Tutorial_SetHomeArea(int areaNo, Action<SERVER_TITLE_CODE, SERVER_CODE> doProc)
     {

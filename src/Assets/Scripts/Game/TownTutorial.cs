@@ -194,10 +194,10 @@ public class TownTutorial : MonoBehaviour
 		{
 			return;
 		}
-		if (city.TipsIndex == 3)
+		if (city.TipsIndex == 3 && !RexOnlineProc.gb_isTurnGacha)
 		{
-			// 3:部隊編成 まずチュートリアルのガチャを引かせる
-			SetTap(TARGET_LIST.GACHA_MENU, city.TutorialContents._GachaMenu);
+			// 3:部隊編成 まず王国の名前を決めさせ (ログインで決まっていれば聞かない)、チュートリアルのガチャを引かせる (引いていれば引いた後と同じく進める)
+			StartCoroutine(InputUserName(city, RexOnlineProc.gb_isSetUserName));
 		}
 		else if (city.TipsIndex < 9)
 		{
@@ -219,12 +219,7 @@ public class TownTutorial : MonoBehaviour
 	/// </summary>
 	System.Collections.IEnumerator ConfirmStartPvpTutorial(CityMain city)
 	{
-		if (SingletonMonoBehaviour<GUI_Tutorial_Properties>.Instance == null)
-		{
-			// 街のチュートリアルのGUIはウインドウを出す時に作る
-			yield return StartCoroutine(SingletonMonoBehaviour<RexAssetBundle>.Instance.LoadAsset("Tutorial/GUI_Tutorial_Prefab", "Tutorial", null, null, false, false, false, false));
-			Instantiate(RexAssetBundle.Load("Tutorial/GUI_Tutorial_Prefab"));
-		}
+		yield return StartCoroutine(LoadTutorialGUI());
 		GUI_Tutorial_Properties gui = SingletonMonoBehaviour<GUI_Tutorial_Properties>.Instance;
 		GUI_UserActionEventSetting.SetUseAction(true);
 		gui.ShowConfirmStartTutorialWindow(() => {
@@ -239,12 +234,56 @@ public class TownTutorial : MonoBehaviour
 				gui.HideReConfirmStartTutorialWindow();
 				city.CancelTutorial();
 				SetTownTutorialMode(false, false);
+				city.GUI_Town.townMapRoot = true;	// チュートリアルのGUIで始めた時に隠した街を戻す
 				gui.ShowHowStartTutorialWindow(gui.HideHowStartTutorialWindow);
 			}, () => {
 				gui.HideReConfirmStartTutorialWindow();
 				StartCoroutine(ConfirmStartPvpTutorial(city));
 			});
 		});
+	}
+
+	System.Collections.IEnumerator LoadTutorialGUI()
+	{
+		if (SingletonMonoBehaviour<GUI_Tutorial_Properties>.Instance == null)
+		{
+			// 街のチュートリアルのGUIはウインドウを出す時に作る
+			yield return StartCoroutine(SingletonMonoBehaviour<RexAssetBundle>.Instance.LoadAsset("Tutorial/GUI_Tutorial_Prefab", "Tutorial", null, null, false, false, false, false));
+			Instantiate(RexAssetBundle.Load("Tutorial/GUI_Tutorial_Prefab"));
+		}
+	}
+
+	/// <summary>
+	/// 王国の名前を入力させ、使えない言葉が無ければ名前にする (使えなければ知らせて入力し直させる). 決まったらガチャへ案内する
+	/// </summary>
+	System.Collections.IEnumerator InputUserName(CityMain city, bool isSet)
+	{
+		yield return StartCoroutine(LoadTutorialGUI());
+		GUI_Tutorial_Properties gui = SingletonMonoBehaviour<GUI_Tutorial_Properties>.Instance;
+		GUI_UserActionEventSetting.SetUseAction(true);
+		while (!isSet)
+		{
+			string userName = null;
+			gui.ShowUserNameInputWindow(name => userName = name);
+			while (userName == null)
+			{
+				yield return null;
+			}
+			gui.HideUserNameInputWindow();
+			yield return StartCoroutine(RexOnlineProc.Tutorial_SetUserName(userName, (titleCode, serverCode) => isSet = titleCode == Share.SERVER_TITLE_CODE.OK));
+			if (!isSet)
+			{
+				bool accepted = false;
+				gui.ShowUserNameErrorWindow(() => accepted = true);
+				while (!accepted)
+				{
+					yield return null;
+				}
+				gui.HideUserNameErrorWindow();
+			}
+		}
+		GUI_UserActionEventSetting.SetUseAction(false);
+		SetTap(TARGET_LIST.GACHA_MENU, city.TutorialContents._GachaMenu);
 	}
 
 	/// <summary>
@@ -264,6 +303,7 @@ public class TownTutorial : MonoBehaviour
 	{
 		_TapParam = null;
 		city.EndTutorial(11);
+		city.GUI_Town.townMapRoot = true;
 	}
 
 	/// <summary>
