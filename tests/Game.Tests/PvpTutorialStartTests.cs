@@ -6,12 +6,12 @@ using static WebApiTests;
 /// <summary>The versus introduction from the town at tutorial step 9: its start windows, the defense lines it asks for, and versus play after it.</summary>
 public partial class StartTests
 {
-	// A new account made the tutorial's way on another device (a data folder of that name): the tutorial battle, the tutorial gacha,
-	// the rest's download and the town founded, which at step 9 asks to start the versus introduction
+	// A new account made the tutorial's way on another device (a data folder of that name, the kingdom's name too): the tutorial battle,
+	// the kingdom's name, the tutorial gacha, the rest's download and the town founded, which at step 9 asks to start the versus introduction
 	string[] NewAccountToTheVersusIntroduction(string device)
 	{
 		dir = System.IO.Path.Combine(home, device);
-		return Then(ThroughTheTutorialBattle, "wait 3", "tap Gacha", "wait 3", "tap singleButton", "wait 2", "tap okButton", "wait 3", "drag pull 300", "wait 12",
+		return Then(Then(ThroughTheTutorialBattle, TheName(device)), "tap Gacha", "wait 3", "tap singleButton", "wait 2", "tap okButton", "wait 3", "drag pull 300", "wait 12",
 			"tap acceptButton", "wait 2", "tap btn_alertCross", "wait 2", "tap back", "wait 3", "tap acceptButton", "wait 2", "tap btn_alertCross",
 			"wait 15", "tap background", "wait 5", "tap _btAccept", "wait 10", "tap 北海道", "wait 3", "tap 東京都", "wait 5", "tap background", "wait 20",
 			"until VSバトルの準備を始めますか？");
@@ -24,7 +24,7 @@ public partial class StartTests
 	// Jobs 6, 30, 33 the whole way: two new accounts made the tutorial's way; the first goes through the versus introduction, whose
 	// lines end it (step 12, the defense facility open); the second too, then at its next start (the peddler's sale shown, the day's login
 	// bonus gone with the introduction's visit) makes its parties of its one troop in the troop editor, buys a VS medal with the fairy's
-	// jewels, and its search matches the first's line and wins
+	// jewels, and its search matches the first's line and wins; its ticker names its kingdom
 	string home;
 
 	[Fact]
@@ -46,8 +46,25 @@ public partial class StartTests
 		shown = Play(Then(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap m_closeButton", "wait 2"),
 			Then(ToTheVersusHubWithAMedal, "tap searchButton", "wait 20", "tap unit0", "touch 320 700", "wait 4")));
 		Assert.True(shown.IndexOf("フレンドポイント 50") > shown.IndexOf("[mCloseButton]"), shown);   // the first day's login bonus, at the first visit that shows it
+		Assert.Contains("aliceの王国", shown);
 		Assert.True(shown.IndexOf("Load scene BattleBase", shown.LastIndexOf("Load scene City_RS")) > 0, shown);
 		Assert.Contains("兵士を配置して今すぐバトルスタート！", shown);
+		NoFault(shown);
+	}
+
+	// Job 8 after the versus introduction, skipped, or ended at the next start with its lines applied: the first tap on a building opens its menu
+	[Fact]
+	public void AfterTheVersusIntroductionSkippedOrEndedABuildingsFirstTapOpensItsMenu()
+	{
+		RS.SelvaTec.WebAPI.turnGacha(NewTownAccount(false), 1, 1, 1);   // a troop for the lines
+		Wait(RS.SelvaTec.WebAPI.isDone);
+		string shown = Play(Then(LaterTitle, "tap m_title", "wait 10", "tap m_buttonClose", "wait 30", "tap m_title", "wait 15", "until VSバトルの準備を始めますか？",
+			"tap _btCancel", "wait 1", "tap _btAccept", "wait 1", "tap _btAccept", "wait 1", "tap BG_TM_Brck_001_01", "wait 1"));
+		Assert.Contains("[TroopsOrganize]", LastScreen(shown));
+		NoFault(shown);
+
+		shown = Play(Then(Then(LaterTitle, "tap m_title", "wait 15", "until VSバトルの準備を始めますか？"), Then(TheIntroductionsLines, "tap BG_TM_Brck_001_01", "wait 1")));
+		Assert.Contains("[TroopsOrganize]", LastScreen(shown));
 		NoFault(shown);
 	}
 

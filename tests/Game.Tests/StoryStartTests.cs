@@ -35,19 +35,27 @@ public partial class StartTests
 		Enumerable.Range(0, 24).SelectMany(i => new[] { "tap unit" + i % 5, "touch " + (240 + 40 * (i % 4)) + " 700", "wait 4" }).ToArray())
 		.Concat(new[] { "wait 40", "until クリアタイムボーナス" }).Concat(ThroughTheResult).Concat(new[] { "tap m_Register_Cancel", "wait 20" }).ToArray();
 
+	// The kingdom's name the town's tutorial asks before the tutorial gacha
+	static string[] TheName(string name) => new[] { "until 王国の名前を決めてください。", "type " + name, "tap _btAccept", "wait 3" };
+
 	// Job 6: the tutorial battle explains the king's life before it starts, is won with the tutorial's party, and the town takes the
-	// tutorial on at its first rest point
+	// tutorial on at its first rest point, where it asks the kingdom's name: an empty one and one the server's check refuses are
+	// refused with the tutorial's text and asked again, the next is the account's
 	[Fact]
-	public void TheTutorialBattleExplainsTheKingIsWonAndTheTownTakesTheTutorialOn()
+	public void TheTutorialBattleExplainsTheKingIsWonAndTheTownTakesTheTutorialOnWithTheKingdomsName()
 	{
-		string shown = Play(ThroughTheTutorialBattle);
+		string shown = Play(Then(Then(ThroughTheTutorialBattle, "until 王国の名前を決めてください。", "type ", "tap _btAccept", "wait 2", "tap _btAccept", "wait 1",
+			"type 運営の国", "tap _btAccept", "wait 2", "tap _btAccept", "wait 1"), TheName("Carol")));
 		Assert.Contains("キングのHPが0になると負けです。", shown);
 		Assert.Contains("クリアタイムボーナス", shown);
 		Assert.True(shown.IndexOf("Load scene City_RS") > shown.IndexOf("Load scene BattleBase"), shown);
+		Assert.Contains("その名前は使えません。", shown);
+		Assert.DoesNotContain("王国の名前を決めてください。", LastScreen(shown));
 		Assert.DoesNotContain("Exception", shown);
-		Application.persistentDataPath = Path.Combine(dir, "persistent");
-		PlayerPrefs.Reload();
+		LoggedInBeside("persistent");
 		Assert.Equal(3, PlayerPrefs.GetInt("TutorialStep"));
+		Assert.True(User.isSetUserName());
+		Assert.Equal("Carol", User.UserName());
 	}
 
 	// Job 6: the town's tutorial guides the tutorial gacha (the menu, the single draw and its confirm, each touched where the town's own
@@ -64,7 +72,7 @@ public partial class StartTests
 		User.Login(mb);
 		Wait(User.isDone);
 		SetUpWithParty(mb, "Bob");
-		string shown = Play(Then(ThroughTheTutorialBattle, "wait 3", "tap Gacha", "wait 3", "tap singleButton", "wait 2", "tap okButton", "wait 3", "drag pull 300", "wait 12",
+		string shown = Play(Then(Then(ThroughTheTutorialBattle, TheName("Alice")), "tap Gacha", "wait 3", "tap singleButton", "wait 2", "tap okButton", "wait 3", "drag pull 300", "wait 12",
 			"tap acceptButton", "wait 2", "tap btn_alertCross", "wait 2", "tap back", "wait 3", "tap acceptButton", "wait 2", "tap btn_alertCross",   // an SR first shows its status
 			"wait 15", "tap background", "wait 5", "tap _btAccept", "wait 10", "tap 北海道", "wait 3", "tap 東京都", "wait 5", "tap background", "wait 20",
 			"until VSバトルの準備を始めますか？", "tap _btCancel", "wait 1", "tap _btAccept", "wait 1", "tap _btAccept", "wait 1", "tap BattleButton", "wait 2", "tap Versus", "wait 2",
@@ -89,15 +97,17 @@ public partial class StartTests
 		Assert.True(User.isTurnGacha() && User.isMakeUserInit());
 	}
 
-	// The app closed after the tutorial gacha at a later rest point (5): the town takes the tutorial on there, has nothing left to guide
-	// and goes on to step 8, the rest's download with its page and confirm
-	[Fact]
-	public void AnAppClosedAfterTheTutorialGachaResumesInTheTownAndGoesOnToTheDownload()
+	// The app closed after the tutorial gacha, on its draw's result (3) or at a later rest point (5): the town takes the tutorial on there,
+	// has nothing left to guide (the login says the gacha is drawn) and goes on to step 8, the rest's download with its page and confirm
+	[Theory]
+	[InlineData(3)]
+	[InlineData(5)]
+	public void AnAppClosedAfterTheTutorialGachaResumesInTheTownAndGoesOnToTheDownload(int step)
 	{
 		MonoBehaviour mb = NewAccountLoggedInBeside();
 		RS.SelvaTec.WebAPI.turnGacha(mb, 1, 1, 1);
 		Wait(RS.SelvaTec.WebAPI.isDone);
-		PlayerPrefs.SetInt("TutorialStep", 5);
+		PlayerPrefs.SetInt("TutorialStep", step);
 		PlayerPrefs.Save();
 
 		string shown = Play(Then(LaterTitle, "tap m_title", "wait 20", "tap background", "wait 3"));
