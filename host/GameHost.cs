@@ -154,12 +154,14 @@ public class GameHost
 		["Prologue"] = NovelValues, ["DataDownload"] = NovelValues,
 		["GamePrefab/Rampart_Obj"] = new[] { new[] { "", "SwipeRampart", "MaxVitality", "300" }, new[] { "", "SwipeRampart", "MoveSpeedMax", "0" } },   // a wall stands
 		["Models/3D/1001_Dragon"] = new[] { new[] { "", "SwipeBossDragon", "attackHitObject", "attackHit" }, new[] { "attackHit", "SphereCollider", "radius", "4" },
-			new[] { "attackHit", "SphereCollider", "isTrigger", "True" }, new[] { "attackHit", "SphereCollider", "enabled", "False" } },   // the boss's hit: a trigger of its attack radius, off until an attack's hit
+			new[] { "attackHit", "SphereCollider", "isTrigger", "True" }, new[] { "attackHit", "SphereCollider", "enabled", "False" },   // the boss's hit: a trigger of its attack radius, off until an attack's hit
+			new[] { "", "BoxCollider", "size", "{\"x\":4,\"y\":4,\"z\":4}" } },   // its body, across its unit radius (2), which a shell's blast reaches
 		["Tutorial/GUI_Tutorial_Prefab"] = StartTutorialWindows.Select((w, i) => new[] { w + "/message", "UILabel", "text", StartTutorialTexts[i] }).ToArray(),
 	}.Concat(TownNpcData.CreatePrefabNames().Select(npc => new KeyValuePair<string, string[][]>("Models/2D/" + npc, new[] {   // a blank one-frame sprite
 		new[] { "", "SprAnimControlTown", "motionNameTable", "Action01" }, new[] { "", "SprAnimControlTown", "motionTotalTime", "1" },
 		new[] { "", "SprAnimControlTown", "spriteInfo", "Models/2D/NpcSpriteInfo" } })))
 	.Concat(UnitModels.Select(m => new KeyValuePair<string, string[][]>(m, Sprite("", "Standby01,Run01,Attack01,Vanish01,Strip01", "Models/2D/UnitSpriteInfo")
+		.Append(new[] { "", "SprAnimControl", "RandomDelay", "True" })   // its motions start after a random delay, drawn again by PlayAnimAgain to replay an attack
 		.Append(new[] { "", "SprAnimControl", "motionDataList", "BoneSet/Pos01" }).Append(new[] { "", "SphereCollider", "isTrigger", "True" }).ToArray())))   // a unit's sphere is a trigger (SwipeTeam.InitStat)
 	.ToDictionary(p => p.Key, p => p.Value);
 

@@ -48,6 +48,23 @@ public partial class StartTests
 		Assert.Contains(battle.GetGameStat(), new[] { SwipeBattle.GameStat.WinSeq, SwipeBattle.GameStat.Win });
 	}
 
+	// Job 27: units in reach of their target keep dealing damage, each shot fired from an attack motion played again (a heavy tank's
+	// blast reaching the boss's body): the party's leader alone, sent again and again, ends the battle, won or lost, before the clock
+	[Fact]
+	public void ThePartysLeaderAloneEndsTheBattleBeforeTheClock()
+	{
+		GameHost host = IntoTheBattle();
+		SwipeBattle battle = UnityEngine.Object.FindObjectOfType<SwipeBattle>();
+		for (int i = 0; i < 60 && battle.GetGameStat() == SwipeBattle.GameStat.Battle; i++)
+		{
+			host.Tap("unit0");
+			host.Touch(320, 700, 2);
+			host.Wait(3f);
+		}
+		Assert.NotEqual(SwipeBattle.GameStat.Battle, battle.GetGameStat());
+		Assert.True(battle.GUI_Battle.battleTimeLimit > 0f);
+	}
+
 	// A slot's skill button fires only when its special attack is ready: a chosen sub troop's (which has none to fire) and the
 	// leader's before its combos fill it are ignored, the battle going on
 	[Fact]
