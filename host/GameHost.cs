@@ -411,6 +411,7 @@ public class GameHost
 	static IEnumerable<string[]> QuestButtons => new[] { "quest0", "quest1" }.Select(b => new[] { WorldMap + b, "OnClickQuestButton", "GUI_Town/worldMapClass" })
 		.Concat(new[] { "stage0", "stage1" }.Select(b => new[] { WorldMap + b, "OnClickStageButton", "GUI_Town/worldMapClass" }))
 		.Concat(new[] { new[] { WorldMap + "helperSelect/helperInfoPrefab/selectButton", "OnClickSelectButton" }, new[] { WorldMap + "sortieConfirm/sortieButton", "OnClickSortieButton" },
+			new[] { WorldMap + "sortieConfirm/nextPartyButton", "OnClickNextButton" }, new[] { WorldMap + "sortieConfirm/prevPartyButton", "OnClickPrevButton" },
 			new[] { WorldMap + "closeButton", "OnClickCloseBox" } });
 
 	static IEnumerable<string[]> QuestChildren => new[] { new[] { WorldMap + "helperSelect/sortInfoPrefab", "GUI_TownB_SortInfo" }, new[] { WorldMap + "helperSelect/sortInfoPrefab/_button/label", "UILabel" },

@@ -139,7 +139,7 @@ public partial class GUI_TownB_Properties : SingletonMonoBehaviour<GUI_TownB_Pro
 	//キャラクター画像の読み込みを始めてよいか
 	public bool isCreating { get; set; } = true;
 	//出撃する部隊
-	public int SelectedTroopsPartyIndex { get; set; }
+	public int SelectedTroopsPartyIndex { get { return ShareFactoryDB.Instance.GetCastleData().SelectedTroopsPartyIndex; } set { ShareFactoryDB.Instance.GetCastleData().SelectedTroopsPartyIndex = value; } }
 	//出撃ボタンで呼ぶ処理
 	public System.Collections.Generic.List<EventDelegate> sortieStartButton = new System.Collections.Generic.List<EventDelegate>();
 	//ステージ情報をセット中か

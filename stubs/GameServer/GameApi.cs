@@ -53,10 +53,13 @@ namespace GameServer
 		public int AppendCnt;
 	}
 
-	// BONUS_NPC_TYPE 0: a resident with a BONUS_TYPE (0: gold), 1: the peddler selling Num of an evolution material (ItemNo) for Jewel, 2: the fairy with jewels
+	// BONUS_NPC_TYPE 0: a resident with a BONUS_TYPE Kind (0: Value gold, 4: the weapons' production grade rate times Rate, 6: the plant's time
+	// cut by Value %), 1: the peddler selling Num of an evolution material (ItemNo) for Jewel, 2: the fairy with jewels
 	public class BonusNpc
 	{
 		public int Type;
+		public int Kind;
+		public decimal Rate = 1.0m;
 		public int Value;
 		public int ItemNo;
 		public int Num;
@@ -99,9 +102,15 @@ namespace GameServer
 		// the login bonus of each day of a five-day run: {jewel, friendPt}; the store keeps no gold, so none pays gold
 		private static readonly int[][] LoginBonus = { new[] { 0, 50 }, new[] { 0, 100 }, new[] { 1, 0 }, new[] { 0, 150 }, new[] { 5, 0 } };
 
-		// a day's visitors stay six hours: a resident bringing 2000 gold (two facilities' first level-ups), the fairy bringing 100 jewels and
-		// the peddler (Peddlers)
+		// a day's visitors stay six hours: a resident, the fairy bringing 100 jewels and the peddler (Peddlers)
 		private const int BONUS_NPC_HOURS = 6;
+
+		// the resident of each day of a three-day run, each bonus kind the client handles: {BONUS_TYPE, value, rate x10}, 2000 gold (two
+		// facilities' first level-ups), the production grade rate 1.2 times, the plant's time cut by 10 % (CityNpcManager.GenDummyBonus's kinds)
+		private static readonly int[][] Residents = { new[] { 0, 2000, 10 }, new[] { 4, 0, 12 }, new[] { 6, 10, 10 } };
+
+		// the days the server's clock is moved on by (a test's own call, Server.PassDay)
+		private int daysPassed;
 
 		private readonly object sync = new object();
 
@@ -466,7 +475,7 @@ namespace GameServer
 			}
 			account.AccessToken = NewId();
 			byToken[account.AccessToken] = account;
-			DateTime today = DateTime.Now.Date;
+			DateTime today = DateTime.Now.AddDays(daysPassed).Date;
 			if (account.LastLogin.Date != today)
 			{
 				account.IsLoginToday = true;
@@ -476,10 +485,20 @@ namespace GameServer
 				account.Jewel += bonus[0];
 				account.FriendPt += bonus[1];
 				long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), end = now + BONUS_NPC_HOURS * 3600;
-				account.BonusNpcs = new List<BonusNpc> { new BonusNpc { Type = 0, Value = 2000, StartTime = now, EndTime = end }, new BonusNpc { Type = 2, Value = 100, StartTime = now, EndTime = end } };
+				int[] resident = Residents[(account.CumulativeDays - 1) % Residents.Length];
+				account.BonusNpcs = new List<BonusNpc> { new BonusNpc { Type = 0, Kind = resident[0], Value = resident[1], Rate = resident[2] * 0.1m, StartTime = now, EndTime = end },
+					new BonusNpc { Type = 2, Value = 100, StartTime = now, EndTime = end } };
 				account.BonusNpcs.AddRange(Peddlers(now, end));
 			}
-			account.LastLogin = DateTime.Now;
+			account.LastLogin = DateTime.Now.AddDays(daysPassed);
+		}
+
+		public void PassDay()
+		{
+			lock (sync)
+			{
+				daysPassed++;
+			}
 		}
 
 		// the sign-in bridge's registration page, opened in the browser with the account's uuid: the account is registered (backed up)
@@ -604,15 +623,16 @@ namespace GameServer
 			return account.BonusNpcs.FindAll(npc => npc.StartTime <= now && now < npc.EndTime);
 		}
 
-		// rate (a resident's production grade rate) is read as a real number, so it is written with its decimal point (1.0m)
+		// rate (a resident's production grade rate) is read as a real number, so it is written with its decimal point
 		private static Dictionary<string, object> CheckBonusNpc(Account account)
 		{
 			List<object> list = Visiting(account).ConvertAll(npc => (object)Obj("bonusNpcType", npc.Type, "startTime", npc.StartTime, "endTime", npc.EndTime,
-				"value", npc.Value, "itemNo", npc.ItemNo, "num", npc.Num, "jewel", npc.Jewel, "bonusType", 0, "rate", 1.0m));
+				"value", npc.Value, "itemNo", npc.ItemNo, "num", npc.Num, "jewel", npc.Jewel, "bonusType", npc.Kind, "rate", npc.Rate));
 			return Answer(0, "bonusNpcListCnt", list.Count, "bonusNpcList", list);
 		}
 
-		// the visitor of bonusNpcType leaves; its bonus is the account's (the client adds it on its side), the peddler's goods for its jewels
+		// the visitor of bonusNpcType leaves; its bonus is the account's (the client adds it on its side), the peddler's goods for its jewels; the
+		// plant's time cut holds for the client's hour (CommonData.NPC_PLANT_BONUS_TIME); the grade rate has no success draw here to raise
 		private static Dictionary<string, object> GetBonusNpc(Account account, Dictionary<string, JsonElement> p)
 		{
 			long type = Num(p, "bonusNpcType") ?? -1;
@@ -631,7 +651,12 @@ namespace GameServer
 				account.Jewel -= npc.Jewel;
 				AddItem(account, "evolutionMaterial", npc.ItemNo, npc.Num);
 			}
-			else
+			else if (npc.Kind == 6)
+			{
+				account.PlantTimeCut = npc.Value;
+				account.PlantTimeCutEnd = Now() + 60 * 60;
+			}
+			else if (npc.Kind == 0)
 			{
 				account.Gold += npc.Value;
 			}

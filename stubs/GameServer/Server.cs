@@ -54,6 +54,12 @@ namespace GameServer
 			api.SetPaid(receiptData, jewel);
 		}
 
+		// the server's clock moved on by a day: each account's next login is the next day's (a test's own call)
+		public void PassDay()
+		{
+			api.PassDay();
+		}
+
 		public void Stop()
 		{
 			listener.Close();

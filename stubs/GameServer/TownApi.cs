@@ -17,6 +17,9 @@ namespace GameServer
 		// the plant's production, running or made and not yet taken; null when none
 		public Production Product;
 		public List<Guardian> Guardians = new List<Guardian>();
+		// the resident's cut of the plant's time (%) for a production started before PlantTimeCutEnd
+		public int PlantTimeCut;
+		public long PlantTimeCutEnd;
 	}
 
 	public class Crystal
@@ -198,7 +201,7 @@ namespace GameServer
 			Production product = new Production { CrystalUIdx = crystal.UIdx, Type = type };
 			long minutes = type == PRODUCT_GUARDIAN ? MakeGuardian(product, no, lvl, param.GetProperty("GuardianParameterId").GetInt32())
 				: MakeMaterials(product, lvl, param.GetProperty("MaterialDropId").GetInt32());
-			product.End = Now() + minutes * 60;
+			product.End = Now() + minutes * 60 * (100 - (Now() < account.PlantTimeCutEnd ? account.PlantTimeCut : 0)) / 100;
 			account.Crystals.Remove(crystal);
 			account.Product = product;
 			return Answer(0, "compTime", product.End, "uCrystalIdx", crystal.UIdx);

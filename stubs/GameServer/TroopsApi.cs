@@ -121,12 +121,14 @@ namespace GameServer
 			return account.OffenseParty.Any(party => party.Skip(1).Contains(troop.UIdx));
 		}
 
-		// the town is founded with party 1 of the troops the first tutorial gave, the tutorial gacha's troop its leader (none where it gave none)
+		// the town is founded with party 1 of the troops the first tutorial gave, the tutorial gacha's troop its leader, and each of the other
+		// parties up to the client's five (CommonData.MaxPartyNum) led by that troop, as the account set-up gives them (none where it gave none)
 		private static void FormFirstParty(Account account)
 		{
 			if (account.Troops.Count > 0)
 			{
 				account.OffenseParty.Add(new long[] { 1 }.Concat(account.Troops.Take(5).Select(t => t.UIdx)).Concat(new long[5]).Take(6).ToArray());
+				account.OffenseParty.AddRange(Enumerable.Range(2, 4).Select(n => new long[] { n, account.Troops[0].UIdx, 0, 0, 0, 0 }));
 			}
 		}
 

@@ -333,6 +333,27 @@ public partial class StartTests : IDisposable
 		Assert.Contains("  2,000\n  100\n", LastScreen(shown));   // the header's gold and jewels
 	}
 
+	// The resident's bonus is the day's kind: the next day the weapons' production grade rate, the day after a cut of the plant's time, each
+	// shown in the town's bonus information; the crystal's guardian (3 to 6 whole minutes) started then takes a tenth less
+	[Fact]
+	public void TheResidentsBonusIsTheDaysKindWhoseInformationAndEffectShow()
+	{
+		NewTownAccount();
+		srv.PassDay();
+		string shown = Play(Then(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2"), Visitors));
+		Assert.Contains("大成功、超成功の確率が[0066ff]1.2[-]倍", shown);
+		Assert.Contains("生産成功率 1.2倍\n  残り時間 30:00", LastScreen(shown));   // the information's time shown up to the client's 30 minutes
+
+		srv.PassDay();
+		shown = Play(Then(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2"), Visitors)
+			.Concat(new[] { "tap BG_TM_Fctr_001_01", "wait 2", "tap Dismantle", "wait 3", "tap _widget1", "wait 3", "tap btGuardian", "wait 3", "tap _productButton", "wait 3",
+				"tap BG_TM_Fctr_001_01", "wait 2" }).ToArray());
+		Assert.Contains("錬成時間が[0066ff]10[-]％短くなります。", shown);
+		Assert.Contains("錬成時間 - 10%", LastScreen(shown));
+		Assert.Matches(@"\[_rush\]\n  ×1\n  [2-5] 分 [2-4]\d 秒", LastScreen(shown));   // 2:42, 3:36, 4:30 or 5:24, not whole minutes
+		NoFault(shown);
+	}
+
 	// The kingdom's info screen takes a name typed (an empty one is the game's default name instead) and keeps it as it closes; the next
 	// start's screen, opened after the world map is closed, shows it in its field.
 	[Fact]
