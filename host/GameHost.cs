@@ -106,6 +106,7 @@ public class GameHost
 			.Concat(new[] { new[] { "GUI_Town/otherMenu/btDataMove/label", "UILabel" } })
 			.Concat(new[] { "label0", "label1" }.Select(l => new[] { "GUI_Town/_info/" + l, "UILabel" }))
 			.Concat(new[] { new[] { "GUI_Town/mainContentController/_side/sortInfo/_button/label", "UILabel" } })
+			.Concat(new[] { new[] { "GUI_Town/mainContentController/_inbox/m_Scroll/_widget", "UISprite", "GUI_TownB_MsgItem" } })   // the inbox's row
 			.Concat(new[] { "_acception", "_view", "_search" }.Select(b => new[] { "GUI_Town/mainContentController/_friend/" + b, "UIButton" }))
 						.Concat(TownButtons("otherMenu/grid", OtherMenu).Select(b => new[] { b, "GUI_TownB_OtherMenuInfo" }))
 			.Concat(new[] { "BarracksMenu/BarracksLevelUp", "PlantMenu/PlantLevelUp", "DefenceMenu/DefenseLevelUp" }   // the facility menus' level-up and research buttons

@@ -452,6 +452,7 @@ public partial class StartTests : IDisposable
 		Assert.Contains("運営からのプレゼント", shown);
 		Assert.Contains("聖霊石 50個", shown);
 		Assert.Contains(shown.Split("---- screen ----"), s => s.Contains("聖霊石 50個") && s.Contains("\n  0\n  50\n"));   // the header's gold and jewels at once
+		Assert.Contains(shown.Split("---- screen ----"), s => s.Contains("[_widget1]\n  運営からのプレゼント\n") && s.Contains("削除する"));   // the list redrawn after the receive
 		Assert.Contains("受信数： [ffffff]0[-] / 60", LastScreen(shown));
 		Assert.DoesNotContain("no button", shown);
 		Assert.DoesNotContain("Exception", shown);
