@@ -107,6 +107,7 @@ public class GameHost
 			.Concat(new[] { new[] { "GUI_Town/otherMenu/btDataMove/label", "UILabel" } })
 			.Concat(new[] { "label0", "label1" }.Select(l => new[] { "GUI_Town/_info/" + l, "UILabel" }))
 			.Concat(new[] { new[] { "GUI_Town/mainContentController/_side/sortInfo/_button/label", "UILabel" } })
+			.Concat(new[] { new[] { "GUI_Town/mainContentController/_inbox/m_Scroll/_widget", "UISprite", "GUI_TownB_MsgItem" } })   // the inbox's row
 			.Concat(new[] { "_acception", "_view", "_search" }.Select(b => new[] { "GUI_Town/mainContentController/_friend/" + b, "UIButton" }))
 						.Concat(TownButtons("otherMenu/grid", OtherMenu).Select(b => new[] { b, "GUI_TownB_OtherMenuInfo" }))
 			.Concat(new[] { "BarracksMenu/BarracksLevelUp", "PlantMenu/PlantLevelUp", "DefenceMenu/DefenseLevelUp" }   // the facility menus' level-up and research buttons
@@ -419,6 +420,7 @@ public class GameHost
 	static IEnumerable<string[]> QuestButtons => new[] { "quest0", "quest1" }.Select(b => new[] { WorldMap + b, "OnClickQuestButton", "GUI_Town/worldMapClass" })
 		.Concat(new[] { "stage0", "stage1" }.Select(b => new[] { WorldMap + b, "OnClickStageButton", "GUI_Town/worldMapClass" }))
 		.Concat(new[] { new[] { WorldMap + "helperSelect/helperInfoPrefab/selectButton", "OnClickSelectButton" }, new[] { WorldMap + "sortieConfirm/sortieButton", "OnClickSortieButton" },
+			new[] { WorldMap + "sortieConfirm/nextPartyButton", "OnClickNextButton" }, new[] { WorldMap + "sortieConfirm/prevPartyButton", "OnClickPrevButton" },
 			new[] { WorldMap + "closeButton", "OnClickCloseBox" } });
 
 	static IEnumerable<string[]> QuestChildren => new[] { new[] { WorldMap + "helperSelect/sortInfoPrefab", "GUI_TownB_SortInfo" }, new[] { WorldMap + "helperSelect/sortInfoPrefab/_button/label", "UILabel" },
