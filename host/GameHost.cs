@@ -216,6 +216,7 @@ public class GameHost
 			new[] { "GameTitle/m_confirmAgree/_btOk", "GameTitle/m_confirmAgree/_root" }, new[] { "GameTitle/m_confirmAgree/_btCancel", "GameTitle/m_confirmAgree/_root" },
 			new[] { "GameTitle/m_confirmAgree/_btClose", "GameTitle/m_confirmAgree/_root" }, new[] { "GameTitle/m_confirmAgree/_emptyArea", "GameTitle/m_confirmAgree/_root" },
 			new[] { "GameTitle/m_title/_btCancel", "GameTitle/m_title/_window" }, new[] { "GameTitle/m_title/_btRepair", "GameTitle/m_title/_window" },
+			new[] { "GameTitle/m_dataRepairGroupObj", "GameTitle/m_title" }, new[] { "GameTitle/m_title/_btDataRepair", "GameTitle/m_title/m_dataRepairGroupObj" },   // the repair group
 		}).ToArray(),
 	};
 

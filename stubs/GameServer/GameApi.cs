@@ -497,6 +497,24 @@ namespace GameServer
 			}
 		}
 
+		// the sign-in bridge's transfer page, opened in the browser with the uuid the new device was given and the player ID of an account
+		// registered there: that account moves to the uuid, whose next login is that account's
+		public bool TransferBridge(string uuid, string publicUserId)
+		{
+			lock (sync)
+			{
+				Account account = long.TryParse(publicUserId, out long id) ? ById(id) : null;
+				if (uuid == null || !issuedUuids.Contains(uuid) || account == null || !account.IsBridgeReg)
+				{
+					return false;
+				}
+				byUuid.Remove(account.Uuid);
+				account.Uuid = uuid;
+				byUuid[uuid] = account;
+				return true;
+			}
+		}
+
 		// registType 1: name, 2: home town area, 3: living area, 4: all three (RS.User.setName/setHomeTown/setlivingArea/setProfile)
 		private Dictionary<string, object> SetUserProfile(Account account, Dictionary<string, JsonElement> p)
 		{

@@ -94,6 +94,13 @@ namespace GameServer
 					response.StatusCode = registered ? 200 : 404;
 					Write(response, Encoding.UTF8.GetBytes(registered ? "<html><body>BRIDGEに登録しました。</body></html>" : "<html><body>アカウントがありません。</body></html>"));
 				}
+				else if (request.HttpMethod == "GET" && path == "/native/transfer")
+				{
+					// the bridge's transfer page, as the browser opens it from the title's Continue, with the registered account's player ID
+					bool moved = api.TransferBridge(request.QueryString["uuid"], request.QueryString["id"]);
+					response.StatusCode = moved ? 200 : 404;
+					Write(response, Encoding.UTF8.GetBytes(moved ? "<html><body>データを引き継ぎました。</body></html>" : "<html><body>BRIDGEに登録されたアカウントがありません。</body></html>"));
+				}
 				else if (request.HttpMethod == "GET")
 				{
 					byte[] file = resources.Get(path);

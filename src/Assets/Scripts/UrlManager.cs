@@ -120,6 +120,7 @@ public class HTMLView : WebViewObject
 
 		// baseURLをローカルでホストに保存する
 		actualPath = SharePathManager.instance.BasePath + "/HTML/" + baseUrl;
+		Directory.CreateDirectory(Path.GetDirectoryName(actualPath));
 		StreamWriter writer = new StreamWriter(actualPath, false, Encoding.UTF8);
 		writer.Write(txt);
 		writer.Close();

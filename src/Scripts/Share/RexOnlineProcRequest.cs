@@ -397,8 +397,8 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                 castleData.Area = area;
                 castleData.Area2 = area2;
             }
-            callback((SERVER_TITLE_CODE)code, result);
-        }));
+            callback((SERVER_TITLE_CODE)code, CampaignResult(code, result));   // 入力の誤りは画面が知らせる
+        }, null, true));
     }
 
     // 街の新着数を表示に反映する
