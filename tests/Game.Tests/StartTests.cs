@@ -59,17 +59,22 @@ public partial class StartTests : IDisposable
 	// The screen after the last command: the text below the last "---- screen ----" line.
 	static string LastScreen(string shown) => shown.Substring(shown.LastIndexOf("---- screen ----"));
 
+	// The terms page is written out on a first start too; a later start with no account shows the caution, then a title with no repair
 	[Fact]
 	public void TermsOnAFirstStartAreAgreedOnceAndALaterStartShowsTheCaution()
 	{
 		string shown = Play("wait 4", "tap _btAgreement", "wait 1", "tap _btClose", "wait 1", "tap _btAgree", "wait 2");
 		Assert.Contains("[_btAgree]", shown);
 		Assert.DoesNotContain("no button", shown);
+		Assert.DoesNotContain("Exception", shown);
+		Assert.Contains("利用規約", File.ReadAllText(Path.Combine(dir, "persistent", "HTML", "TermsOfUse")));   // the terms page, shown from the device's copy
 		Assert.Contains("[_btSkip]", LastScreen(shown.Split("Load scene")[0]));
 
-		shown = Play("wait 4");
+		shown = Play("wait 4", "wait 6");
 		Assert.Contains("[_btSkip]", shown);
 		Assert.DoesNotContain("[_btAgree]", shown);
+		Assert.Contains("[m_title]", LastScreen(shown));
+		Assert.DoesNotContain("[_btDataRepair]", shown);   // a device with no data is offered no repair
 	}
 
 	// New game with no server to reach shows the communication-error alert, whose close reboots the app to the title; with the
@@ -117,11 +122,11 @@ public partial class StartTests : IDisposable
 	}
 
 	// A new game on this device whose account is then set up beside the game (name, areas, first setup), past the versus introduction
-	// on another device (unless asked), which its server knows
-	MonoBehaviour NewTownAccount(bool pastTheVersusIntroduction = true)
+	// on another device (unless asked), which its server knows; an empty name is refused, the kingdom left nameless
+	MonoBehaviour NewTownAccount(bool pastTheVersusIntroduction = true, string name = "Alice")
 	{
 		MonoBehaviour mb = NewAccountLoggedInBeside();
-		foreach (Action setup in new Action[] { () => User.setName(mb, "Alice"), () => User.setHomeTown(mb, 1), () => User.setlivingArea(mb, 2), () => User.makeUserInit(mb) })
+		foreach (Action setup in new Action[] { () => User.setName(mb, name), () => User.setHomeTown(mb, 1), () => User.setlivingArea(mb, 2), () => User.makeUserInit(mb) })
 		{
 			setup();
 			Wait(User.isDone);
@@ -333,15 +338,17 @@ public partial class StartTests : IDisposable
 		Assert.Contains("  2,000\n  100\n", LastScreen(shown));   // the header's gold and jewels
 	}
 
-	// The kingdom's info screen takes a name typed (an empty one is the game's default name instead) and keeps it as it closes; the next
-	// start's screen, opened after the world map is closed, shows it in its field.
+	// The kingdom's info screen of a nameless kingdom refuses to close with its own text; it takes a name typed (an empty one is the
+	// game's default name instead) and keeps it as it closes; the next start's screen, opened after the world map is closed, shows it in its field.
 	[Fact]
 	public void TheKingdomsNameTypedIsKeptForTheNextStart()
 	{
-		NewTownAccount();
+		NewTownAccount(name: "");
 
 		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap BG_TM_Cstl_001_03", "wait 1",
-			"tap KingdomInfo", "wait 2", "tap ibd", "type ", "wait 1", "tap ibd", "type Bob", "wait 1", "tap back", "wait 2"));
+			"tap KingdomInfo", "wait 2", "tap back", "wait 2", "tap btn_alertCross", "wait 1", "tap ibd", "type ", "wait 1", "tap ibd", "type Bob", "wait 1", "tap back", "wait 2"));
+		Assert.Contains("名前が入力されていません。", shown);
+		Assert.DoesNotContain("通信エラー", shown);
 		Assert.Contains("ムゲンナイツ", shown);
 		Assert.DoesNotContain("Exception", shown);
 
@@ -353,11 +360,12 @@ public partial class StartTests : IDisposable
 	}
 
 	// The other menu's help page is written out and shown, the terms and the bridge's sign-up page open in the browser; once
-	// the account is registered there, the next start's data move shows it backed up.
+	// the account is registered there, the next start's data move shows it backed up, and a second device's Continue opens the
+	// bridge's transfer page, which moves the account there: that device's next start goes to its town, with its name and troops.
 	[Fact]
-	public void TheOtherMenuOpensItsPagesAndTheDataMove()
+	public void TheOtherMenuOpensItsPagesAndTheDataMoveWhoseAccountContinuesOnASecondDevice()
 	{
-		NewTownAccount();
+		SetUpWithParty(NewAccountLoggedInBeside(), "Alice");
 
 		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap OtherButton", "wait 2",
 			"tap 08_Help", "wait 2", "tap mCloseButton", "wait 1", "tap 03_Agreement", "wait 2", "tap _btCancel", "wait 1",
@@ -374,6 +382,16 @@ public partial class StartTests : IDisposable
 		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap OtherButton", "wait 2", "tap btDataMove", "wait 1"));
 		Assert.Contains("バックアップ済", shown);
 		Assert.Contains("BRIDGEに登録済みです。", LastScreen(shown));
+
+		dir = Path.Combine(dir, "second");
+		shown = Play(Then(FirstTitle, "tap m_title", "wait 1", "tap _btContinue", "wait 1", "tap _btLogin", "wait 5"));
+		string transfer = System.Text.RegularExpressions.Regex.Match(shown, "OpenURL (" + System.Text.RegularExpressions.Regex.Escape(srv.BaseUrl) + "native/transfer\\?uuid=[0-9a-f]+)").Groups[1].Value;
+		using (System.Net.Http.HttpClient browser = new System.Net.Http.HttpClient())
+			Assert.Contains("データを引き継ぎました", browser.GetStringAsync(transfer + "&id=100001").Result);
+		shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap BG_TM_Brck_001_01", "wait 1", "tap Troops", "wait 3"));
+		Assert.Contains("Aliceの王国", shown);
+		Assert.Contains("所持数： [ffffff]5[-] / 50", LastScreen(shown));
+		Assert.DoesNotContain("データの引き継ぎが完了しておりません", shown);
 	}
 
 	// The server gone while the town shows its notice: the town's bonus-visitor check, sent once the announcements close,
