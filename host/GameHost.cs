@@ -427,6 +427,7 @@ public class GameHost
 
 	static IEnumerable<string[]> HistoryValues => new[] { new[] { History + "historyList", "kgRingScrollView", "_widget", "templates/_widget" },
 		new[] { History.TrimEnd('/'), "GUI_TownB_Versus_History", "_tab._defense._labelPrefix", "防衛" }, new[] { History.TrimEnd('/'), "GUI_TownB_Versus_History", "_tab._attack._labelPrefix", "攻撃" },
+		new[] { Contents + "_versusHistoryDetail", "GUI_TownB_VersusHistoryDetail", "_defenseInfo._defenseViews", "line0,line1,line2" },   // the detail's three lines
 		new[] { Contents + "_ranking/_selection/_filter", "GUI_TownB_PvpSelectionFilter", "_filterUI", "[{},{},{}]" },   // the ranking's three filters and its rows
 		new[] { Contents + "_ranking/rankingList", "kgRingScrollView", "_widget", "templates/_widget" },
 		new[] { Contents + "_guardianList/guardianScroll", "kgRingScrollView", "_widget", "templates/_widget" },

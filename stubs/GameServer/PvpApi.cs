@@ -178,13 +178,17 @@ namespace GameServer
 			int pt = win ? PVP_WIN_PT : 0;
 			account.RankingPt += pt;
 			enemy.RankingPt = Math.Max(0, enemy.RankingPt - pt);
-			List<object> waves = enemy.DefenseParty.Select((l, i) => { Dictionary<string, object> w = WaveItem(enemy, l); w["waveResult"] = Flag(i < broken); w["wallBreakTime"] = 0; w["spSkillCnt"] = 0;
+			// each line's time and the special attacks it took, as the battle sent them (wavePlayDataList, one a line fought)
+			JsonElement played = p.TryGetValue("wavePlayDataList", out played) && played.ValueKind == JsonValueKind.Array ? played : default;
+			Func<int, string, long> play = (i, key) => played.ValueKind == JsonValueKind.Array && i < played.GetArrayLength() && played[i].TryGetProperty(key, out JsonElement v) ? v.GetInt64() : 0;
+			List<object> waves = enemy.DefenseParty.Select((l, i) => { Dictionary<string, object> w = WaveItem(enemy, l); w["waveResult"] = Flag(i < broken);
+				w["wallBreakTime"] = play(i, "waveTime"); w["spSkillCnt"] = play(i, "spAttackCnt");
 				w["unitAttackRatioListCnt"] = 0; w["unitAttackRatioList"] = new List<object>(); return (object)w; }).ToList();
 			long date = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 			foreach (var (owner, other, side) in new[] { (account, enemy, PVP_ATTACK), (enemy, account, PVP_DEFENSE) })
 			{
 				Dictionary<string, object> hist = Obj("pvpId", pvpId, "publicUserId", other.PublicUserId, "userName", other.UserName, "offPvpResult", Flag(win), "offPvpResultDetail", 0,
-					"offNationRank", NATION_RANK, "offRankingRank", 0, "defPvpResult", Flag(!win), "defPvpResultDetail", 0, "defNationRank", NATION_RANK, "defRankingRank", 0,
+					"offNationRank", NATION_RANK, "offRankingRank", Place(account), "defPvpResult", Flag(!win), "defPvpResultDetail", 0, "defNationRank", NATION_RANK, "defRankingRank", Place(enemy),
 					"rankingId", RANKING_ID, "isExecRankingId", 1, "rankingPt", side == PVP_ATTACK ? pt : -pt, "date", date, "elapseTime", Num(p, "clearTime") ?? 0,
 					"population", Num(p, "consumePopulation") ?? 0, "kingHp", Num(p, "kingHpTotal") ?? 0, "isNew", 1, "waveListCnt", waves.Count, "waveList", waves,
 					"guardianSkillListCnt", 0, "guardianSkillList", new List<object>(), "usePlanListCnt", account.PvpPlans.Count,

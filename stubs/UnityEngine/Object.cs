@@ -206,17 +206,27 @@ namespace UnityEngine
 		{
 			var map = new Dictionary<Object, Object>();
 			GameObject copy = CloneInto(map);
+			void Repoint(object c, Type end, int depth)
+			{
+				for (Type t = c.GetType(); t != end && t != typeof(object); t = t.BaseType)
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (f.GetValue(c) is Object r && map.TryGetValue(r, out Object nr)) f.SetValue(c, nr);
+						else if (f.GetValue(c) is Object[] a && a.Any(e => e != null && map.ContainsKey(e)))   // an array of them too, as Unity serializes it
+						{
+							Array elements = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
+							for (int i = 0; i < a.Length; i++) elements.SetValue(a[i] != null && map.TryGetValue(a[i], out Object ne) ? ne : a[i], i);
+							f.SetValue(c, elements);
+						}
+						else if (f.GetValue(c) is object v && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized && v.GetType().IsClass && v.GetType().IsSerializable
+							&& !(v is Object) && !(v is Delegate) && v.GetType().Assembly != typeof(object).Assembly && depth < 10)   // a serialized class (to Unity's depth of 10): its own copy, its fields re-pointed
+						{
+							object copied = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
+							Repoint(copied, typeof(object), depth + 1);
+							f.SetValue(c, copied);
+						}
+			}
 			foreach (Object o in map.Values.ToArray())
-				if (o is Component c && !(c is Transform))
-					for (Type t = c.GetType(); t != typeof(Component); t = t.BaseType)
-						foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-							if (f.GetValue(c) is Object r && map.TryGetValue(r, out Object nr)) f.SetValue(c, nr);
-							else if (f.GetValue(c) is Object[] a && a.Any(e => e != null && map.ContainsKey(e)))   // an array of them too, as Unity serializes it
-							{
-								Array elements = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
-								for (int i = 0; i < a.Length; i++) elements.SetValue(a[i] != null && map.TryGetValue(a[i], out Object ne) ? ne : a[i], i);
-								f.SetValue(c, elements);
-							}
+				if (o is Component c && !(c is Transform)) Repoint(c, typeof(Component), 0);
 			EngineLoop.Build(() =>
 			{
 				foreach (GameObject go in copy.SelfAndDescendants().ToArray())

@@ -14,13 +14,15 @@ public partial class StartTests
 		PlayerPrefs.Save();
 	}
 
-	// Bob's account on another device (beside the game) with its party and two defense lines of two troops each, then Alice's on this
+	// Bob's account on another device (beside the game) with its party and two defense lines of two troops each (the third empty, as the
+	// editor sends the three), then Alice's on this
 	// device, past both tutorials, with its party
 	void SetUpDefenderAndAttacker()
 	{
 		MonoBehaviour mb = LoggedInBeside("defender");
 		SetUpWithParty(mb, "Bob");
-		RS.SelvaTec.WebAPI.setDefenseParty(mb, new() { new RS.PvPTutorialDoneWaveListParam(0, 1, 2, 0, 0, 0).getDictionary(), new RS.PvPTutorialDoneWaveListParam(0, 3, 4, 0, 0, 0).getDictionary() });
+		RS.SelvaTec.WebAPI.setDefenseParty(mb, new() { new RS.PvPTutorialDoneWaveListParam(0, 1, 2, 0, 0, 0).getDictionary(), new RS.PvPTutorialDoneWaveListParam(0, 3, 4, 0, 0, 0).getDictionary(),
+			new RS.PvPTutorialDoneWaveListParam(0, 0, 0, 0, 0, 0).getDictionary() });
 		Wait(RS.SelvaTec.WebAPI.isDone);
 		SetUpWithParty(NewAccountLoggedInBeside(), "Alice");
 		PlayerPrefs.SetInt("TutorialStep", 12);
@@ -58,6 +60,18 @@ public partial class StartTests
 		NoFault(shown);
 	}
 
+	// Job 33's preview from the last line: its end button before the first sortie goes back to the editor on that line
+	[Fact]
+	public void TheDefensePreviewReturnsToTheLineItStartedFrom()
+	{
+		SetUpTwoPartiesPastTheTutorials();
+		string shown = InTown(Then(EditDefense, "tap next", "wait 2", "tap next", "wait 2", "tap prefab0", "wait 3", "tap _widget1", "wait 3", "tap preview", "wait 20",
+			"tap previewEndButton", "wait 20"));
+		Assert.Contains("Load scene City_RS", shown.Substring(shown.LastIndexOf("Load scene BattleBase")));
+		Assert.Contains("最終防衛ライン", LastScreen(shown));
+		NoFault(shown);
+	}
+
 	// The auto-setup fills the lines over the castle's cost: back is refused with the game's text, the editor stays
 	[Fact]
 	public void DefenseLinesOverTheirCostAreRefused()
@@ -92,12 +106,13 @@ public partial class StartTests
 	// Job 30 to its end: all the tactics bought, the sorties (five slots, no helper in a versus battle) beat Bob's first line, its wall and his
 	// second line and wall; the win sends endPvpBattle with both walls, whose answer the result shows (each troop's level up from both walls'
 	// experience, the versus points won), then back to the town (its versus hub) with each wall's gold; the battle's detail in the history shows the walls
-	// broken, the king's life left and the tactics used
+	// broken of the lines that stood, the king's life left, the tactics used, both sides' results and places and each line's time; the ranking
+	// read before the battle keeps the rewards button in the hub after it
 	[Fact]
 	public void AVersusBattleWonPaysEachWallAndItsDetailShowsTheBattlesEnd()
 	{
 		SetUpDefenderAndAttacker();
-		string shown = InTown(Then(Then(Then(Then(Then(ToTheVersusHubWithAMedal, "tap searchButton", "wait 20", "tap m_buttonTacticsAll", "wait 2", "tap m_buttonYes", "wait 5"),
+		string shown = InTown(Then(Then(Then(Then(Then(ToTheVersusHubWithAMedal, "tap ランキングボタン", "wait 3", "tap back", "wait 2", "tap searchButton", "wait 20", "tap m_buttonTacticsAll", "wait 2", "tap m_buttonYes", "wait 5"),
 			Sorties.Select(c => c == "tap unit5" ? "tap unit0" : c).ToArray()), "until 防衛ラインを突破しました！"), Enumerable.Repeat(new[] { "tap tapToNext", "wait 3" }, 9).SelectMany(t => t).ToArray()), "wait 15", "tap historyButton", "wait 3",
 			"tap attackTab", "wait 2", "tap _widget1", "wait 3"));
 		Assert.Contains("最終城壁", shown);
@@ -107,7 +122,10 @@ public partial class StartTests
 		Assert.Contains("Load scene City_RS", shown.Substring(shown.LastIndexOf("Load scene BattleBase")));
 		Assert.Contains("2,200", LastScreen(shown));
 		Assert.Contains("  ○\n  ○\n  ○\n", LastScreen(shown));
-		Assert.Contains("  100%\n", LastScreen(shown));
+		Assert.Matches("秒\n  100%\n  [0-9]+%\n", LastScreen(shown));   // both walls broken of the two lines that stood
+		Assert.Contains("[ffff00]勝利[-]\n  Alice\n  1\n  1位\n  [80ff00]あと一歩[-]\n  Bob\n  1\n  2位\n", LastScreen(shown));
+		Assert.Matches("[1-9][0-9]*秒\n  0回\n  第1防衛ライン\n  防衛失敗\n(.|\n)*[1-9][0-9]*秒\n  0回\n  第2防衛ライン\n  防衛失敗\n", LastScreen(shown));
+		Assert.Contains("[ボタン]", shown.Substring(shown.LastIndexOf("対戦ポイント +10")));   // the rewards, the ranking read before the battle
 		NoFault(shown);
 	}
 
@@ -147,14 +165,14 @@ public partial class StartTests
 		Assert.Equal(1, hist.defenseHistList(0).isNew);
 	}
 
-	// Job 32: the ranking of the season under way lists the accounts by their points, the own row marked; the rewards show the period
+	// Job 32: the ranking of the season under way lists the accounts by their points, each row its place, the own row marked; the rewards show the period
 	[Fact]
 	public void TheRankingListsTheAccountsAndTheRewardsTheSeason()
 	{
 		SetUpDefenderAndAttacker();
 		string shown = InTown(Then(ToTheVersusHubWithAMedal, "tap ランキングボタン", "wait 3", "tap back", "wait 2", "tap ボタン", "wait 3"));
 		string[] screens = shown.Split("---- screen ----");
-		Assert.Contains(screens, s => s.Contains("ランキング期間：") && s.Contains("VSポイント") && s.Contains("[_widget1]\n  0\n  Bob") && s.Contains("[_widget2]\n  0\n  Alice")
+		Assert.Contains(screens, s => s.Contains("ランキング期間：") && s.Contains("VSポイント") && s.Contains("[_widget1]\n  1位\n  0\n  Bob") && s.Contains("[_widget2]\n  2位\n  0\n  Alice")
 			&& s.Contains("[_plusButton]"));
 		Assert.Matches("[0-9]+/[0-9]+～[0-9]+/[0-9]+まで\n  0\n  --\n  2\n", LastScreen(shown));
 		NoFault(shown);

@@ -1904,7 +1904,7 @@ public class CityMain : MonoBehaviour
 					
 					var uiMain = GUI_TownB_MainContentController.instance;
 					var versus = uiMain.getContents<GUI_TownB_EditDefense>();
-					GameDataHolder.Instance.DefenseFocusIndex = versus.pageNo;
+					GameDataHolder.Instance.DefenseFocusIndex = versus.pageNo - 1;
 				}
 				sceneId = 3;
 				GameDataHolder.Instance.SegmentId = 0;
