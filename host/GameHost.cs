@@ -235,6 +235,9 @@ public class GameHost
 		["party0/unitSimpleViewPrefab"] = "unitSimpleViewPrefab", ["party1/unitSimpleViewPrefab"] = "unitSimpleViewPrefab", ["party1/skillInfosWindow"] = "skillInfosWindow",
 		["_itemList/ringScrollView"] = "ringScrollView", ["_itemList/sellNumPanel.root"] = "sellNumWindow", ["_itemList/sellNumPanel.btOk"] = "btSellNumOk",
 		["_itemList/sellNumPanel.btClose"] = "btSellNumClose", ["_itemList/sellNumPanel.infoPanelRoot"] = "sellNumInfoRoot",
+		["_versusHistoryDetail/_defenseInfo._you"] = "defenseYou", ["_versusHistoryDetail/_defenseInfo._resultLabel"] = "defenseResult",   // the defender's side, beside the attacker's
+		["_versusHistoryDetail/_defenseInfo._nameLabel"] = "defenseName", ["_versusHistoryDetail/_defenseInfo._rankLabel"] = "defenseRank",
+		["_versusHistoryDetail/_defenseInfo._rankingLabel"] = "defenseRanking",
 		["_itemList/sellConfirmPanel.root"] = "sellConfirmWindow", ["_equipmentWeapon/itemView"] = "itemView", ["troopsAnimation/guiTroopsCombineFade"] = "guiTroopsCombineFade",
 		["weaponAnimation/_fade"] = "_fade", ["gachaOpen/_fade"] = "_fade", ["_widget/iax"] = "iax", ["itemView/iax"] = "iax", ["_itemSimpleViewPrefab/iax"] = "iax",
 		["_shopList/_recycleScrollView"] = "_recycleScrollView", ["_selectYear/_monthsListView"] = "yearList", ["_selectMonth/_monthsListView"] = "monthList",

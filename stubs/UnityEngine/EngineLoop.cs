@@ -248,9 +248,6 @@ namespace UnityEngine
 		/// class the script holds also "PARENT/CLASSFIELD.FIELD", which wins), then the object's name.</summary>
 		public static readonly Dictionary<string, string> sameObjects = new Dictionary<string, string>();
 
-		// the objects made for a serialized class's field, by that class's field name
-		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, string> classFieldObjects = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, string>();
-
 		static void FillFields(object o, Transform parent, string classField = null)
 		{
 			HashSet<Type> own = new HashSet<Type>();
@@ -269,14 +266,8 @@ namespace UnityEngine
 					else if (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract))
 					{
 						// a child the scene already holds under the field's name (or the name of the object the scene binds it to), else a new one
-						// (one made for a field of another serialized class is not shared: each class's field has its own, as in Unity)
 						string name = sameObjects.TryGetValue(key, out string same) ? same : f.Name;
-						GameObject go = parent.Find(name)?.gameObject;
-						if (go == null || (same == null && classField != null && classFieldObjects.TryGetValue(go, out string owner) && owner != classField))
-						{
-							go = new GameObject(name) { isPlaceholder = true };
-							if (classField != null) classFieldObjects.Add(go, classField);
-						}
+						GameObject go = parent.Find(name)?.gameObject ?? new GameObject(name) { isPlaceholder = true };
 						go.transform.SetParent(parent, false);
 						Component c = ft == typeof(GameObject) ? null : ft == typeof(Transform) ? go.transform : go.GetComponent(ft) ?? go.AddComponent(ft);
 						f.SetValue(o, ft == typeof(GameObject) ? go : (object)c);
