@@ -240,6 +240,9 @@ public class GameHost
 		["party0/unitSimpleViewPrefab"] = "unitSimpleViewPrefab", ["party1/unitSimpleViewPrefab"] = "unitSimpleViewPrefab", ["party1/skillInfosWindow"] = "skillInfosWindow",
 		["_itemList/ringScrollView"] = "ringScrollView", ["_itemList/sellNumPanel.root"] = "sellNumWindow", ["_itemList/sellNumPanel.btOk"] = "btSellNumOk",
 		["_itemList/sellNumPanel.btClose"] = "btSellNumClose", ["_itemList/sellNumPanel.infoPanelRoot"] = "sellNumInfoRoot",
+		["_versusHistoryDetail/_defenseInfo._you"] = "defenseYou", ["_versusHistoryDetail/_defenseInfo._resultLabel"] = "defenseResult",   // the defender's side, beside the attacker's
+		["_versusHistoryDetail/_defenseInfo._nameLabel"] = "defenseName", ["_versusHistoryDetail/_defenseInfo._rankLabel"] = "defenseRank",
+		["_versusHistoryDetail/_defenseInfo._rankingLabel"] = "defenseRanking",
 		["_itemList/sellConfirmPanel.root"] = "sellConfirmWindow", ["_equipmentWeapon/itemView"] = "itemView", ["troopsAnimation/guiTroopsCombineFade"] = "guiTroopsCombineFade",
 		["weaponAnimation/_fade"] = "_fade", ["gachaOpen/_fade"] = "_fade", ["_widget/iax"] = "iax", ["itemView/iax"] = "iax", ["_itemSimpleViewPrefab/iax"] = "iax",
 		["_shopList/_recycleScrollView"] = "_recycleScrollView", ["_selectYear/_monthsListView"] = "yearList", ["_selectMonth/_monthsListView"] = "monthList",
@@ -438,6 +441,7 @@ public class GameHost
 
 	static IEnumerable<string[]> HistoryValues => new[] { new[] { History + "historyList", "kgRingScrollView", "_widget", "templates/_widget" },
 		new[] { History.TrimEnd('/'), "GUI_TownB_Versus_History", "_tab._defense._labelPrefix", "防衛" }, new[] { History.TrimEnd('/'), "GUI_TownB_Versus_History", "_tab._attack._labelPrefix", "攻撃" },
+		new[] { Contents + "_versusHistoryDetail", "GUI_TownB_VersusHistoryDetail", "_defenseInfo._defenseViews", "line0,line1,line2" },   // the detail's three lines
 		new[] { Contents + "_ranking/_selection/_filter", "GUI_TownB_PvpSelectionFilter", "_filterUI", "[{},{},{}]" },   // the ranking's three filters and its rows
 		new[] { Contents + "_ranking/rankingList", "kgRingScrollView", "_widget", "templates/_widget" },
 		new[] { Contents + "_guardianList/guardianScroll", "kgRingScrollView", "_widget", "templates/_widget" },
