@@ -105,7 +105,7 @@ public class GameHost
 			.Concat(new[] { new[] { "GUI_Town/battleMenu/tabInfo/tabButtonPrefab/selected", "UISprite" } })
 			.Concat(new[] { "m_RegistButton", "m_CancelButton" }.Select(b => new[] { "GUI_Town/otherMenu/dataMoveConfirm/m_ConfirmWindow/" + b + "/label", "UILabel" }))
 			.Concat(new[] { new[] { "GUI_Town/otherMenu/btDataMove/label", "UILabel" } })
-			.Concat(new[] { "label0", "label1" }.Select(l => new[] { "GUI_Town/_info/" + l, "UILabel" }))
+			.Concat(new[] { "_info", "headline" }.SelectMany(i => new[] { "label0", "label1" }.Select(l => new[] { "GUI_Town/" + i + "/" + l, "UILabel" })))
 			.Concat(new[] { new[] { "GUI_Town/mainContentController/_side/sortInfo/_button/label", "UILabel" } })
 			.Concat(new[] { new[] { "GUI_Town/mainContentController/_inbox/m_Scroll/_widget", "UISprite", "GUI_TownB_MsgItem" } })   // the inbox's row
 			.Concat(new[] { "_acception", "_view", "_search" }.Select(b => new[] { "GUI_Town/mainContentController/_friend/" + b, "UIButton" }))
@@ -129,7 +129,7 @@ public class GameHost
 	public static readonly Dictionary<string, string[][]> Values = new Dictionary<string, string[][]>
 	{
 		["City_RS"] = new[] {
-			new[] { "GUI_Town/_info", "GUI_TownB_Info", "labels", "label0,label1" },
+			new[] { "GUI_Town/_info", "GUI_TownB_Info", "labels", "label0,label1" }, new[] { "GUI_Town/headline", "GUI_TownB_Info", "labels", "label0,label1" },
 			new[] { "GUI_Town/mainContentController/_side/playerDataInfo", "GUI_TownB_SidePlayerDataInfo", "_val.vsMedals", "medal0,medal1,medal2" },
 			new[] { "GUI_Town/otherMenu/grid/01_Message", "GUI_TownB_OtherMenuInfo", "m_type", "message" },
 			new[] { "GUI_Town/otherMenu/grid/02_JewelCheck", "GUI_TownB_OtherMenuInfo", "m_type", "jewel" },
@@ -232,7 +232,7 @@ public class GameHost
 	/// <summary>Serialized fields a scene binds to an object of their own it holds under that name ("PARENT/FIELD"), then the name.</summary>
 	public static readonly Dictionary<string, string> Same = new Dictionary<string, string>
 	{
-		["GUI_Town/worldMap"] = "worldMapClass", ["fullHtmlWindow/mWindow"] = "mWindow",
+		["GUI_Town/worldMap"] = "worldMapClass", ["fullHtmlWindow/mWindow"] = "mWindow", ["GUI_Town/prefabSettingProperties.headline"] = "headline",   // the ticker, beside the contents' info
 		["factorySubMenu/GUI_TownB_LevelUpButton_Barracks"] = "BarracksLevelUp", ["factorySubMenu/GUI_TownB_LevelUpButton_Plant"] = "PlantLevelUp",
 		["factorySubMenu/GUI_TownB_LevelUpButton_Defence"] = "DefenseLevelUp", ["factorySubMenu/GUI_TownB_ResearchButton_Plant"] = "Dismantle",
 		["_inbox/m_Scroll"] = "m_Scroll", ["_friend/_ringScrollView"] = "_ringScrollView", ["m_MsgBody/m_htmlView"] = "m_htmlView",
@@ -364,7 +364,7 @@ public class GameHost
 		"GUI_Town/gachaOpen/_root" };
 
 	// The shop and its birth month registration: the lists' rows (a shop item; a date's label and its check), the year list from 2000
-	// to this year and the months, each touched on its own area and in one column, the law buttons in their panel, the list in its
+	// to this year and the months, each touched on its own area and in one column of tiles the size the inspector gives, the law buttons in their panel, the list in its
 	// region; the code inputs' fields (which their deselect triggers watch) and the labels of their send buttons and of the other menu's
 	// data move button; the completion window's two areas and the friend's view it copies; the gacha's pool window, and the pull: eleven
 	// containers, the single's and eleven's sounds in one holder, a wrapper animation with its clips and the crystal pulled (a box
@@ -379,7 +379,8 @@ public class GameHost
 	static IEnumerable<string[]> ShopValues => new[] { "_selectYear:2000:-1:30", "_selectMonth:1:12:12" }.Select(d => d.Split(':')).SelectMany(d => new[] {
 			new[] { Birthday + "_selectBirthday/" + d[0], "GUI_TownB_SelectDate", "minVal", d[1] }, new[] { Birthday + "_selectBirthday/" + d[0], "GUI_TownB_SelectDate", "maxVal", d[2] },
 			new[] { Birthday + "_selectBirthday/" + d[0], "GUI_TownB_SelectDate", "_monthsListView._touchRect", "" },
-			new[] { Birthday + "_selectBirthday/" + d[0], "GUI_TownB_SelectDate", "_monthsListView._maxPerLineOnX", d[3] } })
+			new[] { Birthday + "_selectBirthday/" + d[0], "GUI_TownB_SelectDate", "_monthsListView._maxPerLineOnX", d[3] },
+			new[] { Birthday + "_selectBirthday/" + d[0], "GUI_TownB_SelectDate", "_monthsListView._tileSize", "{\"x\":100,\"y\":100}" } })
 		.Concat(new[] { "_containers_10:" + string.Join(",", Enumerable.Range(0, 11).Select(i => "ten/" + i)), "_sound_materials:sounds/one,sounds/ten", "_wrappers:wrapper", "_col:enableSwitch/pull" }
 			.Select(v => v.Split(':')).Select(v => new[] { "GachaAnimation", "GachaAnimation", v[0], v[1] }))
 		.Concat(new[] { new[] { "GachaAnimation/wrapper", "Animation", "m_Animations", "Standby01,PullUp01,PullUp02" } });

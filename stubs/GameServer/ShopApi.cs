@@ -173,7 +173,7 @@ namespace GameServer
 		private static Dictionary<string, object> GetGachaList()
 		{
 			return Answer(0, "gachaList", Gachas.Select(g => (object)Obj("gachaType", g[0], "gachaNo", g[1], "consumePtType", g[2], "pt1Draw", g[3], "pt10Draw", g[4],
-				"linkName", string.Empty, "poolName", string.Empty)).ToList());
+				"linkName", "testGachaRate.html", "poolName", string.Empty)).ToList());
 		}
 
 		// a campaign code sends its jewels to the inbox once (its itemList names them: RECEIVED_ITEM_TYPE 7, the count in limitBreakCnt as

@@ -265,18 +265,22 @@ public partial class StartTests : IDisposable
 		Assert.DoesNotContain("[mCloseButton]", LastScreen(shown));
 	}
 
-	// A touch on a building opens its menu, a footer button a content that back closes, a touch on the town's people makes them talk.
+	// A touch on a building opens its menu, a footer button a content that back closes (the headline ticker runs on), a touch on the
+	// town's people makes them talk.
 	[Fact]
 	public void TapsInTheTownOpenAFacilityMenuAContentAndMakeAnNpcTalk()
 	{
 		NewTownAccount();
 
 		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap BG_TM_Brck_001_01", "wait 1",
-			"tap Shop", "wait 2", "tap back", "wait 2", "tap CityNPC_01", "wait 1", "tap _btBG", "tap CityNPC_02", "wait 1", "tap _btBG", "tap CityNPC_03", "wait 1"));
+			"tap Shop", "wait 2", "tap back", "wait 2", "tap collision", "wait 1", "tap CityNPC_01", "wait 1", "tap _btBG", "tap CityNPC_02", "wait 1", "tap _btBG",
+			"tap CityNPC_03", "wait 1"));
 		string[] screens = shown.Split("---- screen ----");
 		Assert.Contains(screens, s => s.Contains("兵舎") && s.Contains("[TroopsOrganize]"));
 		Assert.Contains(screens, s => s.Contains("[_jewelButton]") && s.Contains("[back]"));
 		Assert.DoesNotContain("[back]", LastScreen(shown));
+		Assert.DoesNotContain("no button collision", shown);
+		Assert.Contains("Aliceの王国 連続ログイン1日目", LastScreen(shown));
 		Assert.Matches("今日もいい天気ですね。|妖精を見かけたら|行商人が来たら", shown);   // one of them may be the visitor, whose bonus closes with _btBG
 		Assert.DoesNotContain("Exception", shown);
 	}
@@ -498,16 +502,17 @@ public partial class StartTests : IDisposable
 		Assert.Equal(new[] { 1, 13 }, new[] { User.HomeTownAreaNo(), User.LivingTownAreaNo() });
 	}
 
-	// The jewel shop takes the birth month first (a 13-year-old: 5,000 yen a month), lists the packs within it, and a purchase ends
-	// in the game's error for the unpaid store: the jewels stay as they were.
+	// The jewel shop takes the birth month first (a 13-year-old: 5,000 yen a month; the month tapped after a first あとで), lists the
+	// packs within it, and a purchase ends in the game's error for the unpaid store: the jewels stay as they were.
 	[Fact]
 	public void TheJewelShopTakesTheBirthMonthListsWithinItsLimitAndAPurchaseEndsUnpaid()
 	{
 		MonoBehaviour mb = NewTownAccount();
 		int year = DateTime.Today.Year - 13;
 
-		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap Shop", "wait 2", "tap _jewelButton", "wait 3", "tap _ok_BT",
-			"wait 1", "tap year" + (year - 1999), "tap month5", "tap _ok_BT", "wait 1", "tap _btRegist", "wait 3", "tap _widget2", "wait 1", "tap _btNext", "wait 5"));
+		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap Shop", "wait 2", "tap _jewelButton", "wait 3", "tap _back_BT",
+			"wait 3", "tap _jewelButton", "wait 3", "tap _ok_BT", "wait 1", "tap year" + (year - 1999), "tap month5", "tap _ok_BT", "wait 1", "tap _btRegist", "wait 3",
+			"tap _widget2", "wait 1", "tap _btNext", "wait 5"));
 		Assert.Contains(year + "年　5月生まれ", shown);
 		Assert.Contains("聖霊石 50個＋おまけ5個", shown);
 		Assert.Contains("5,000円", shown);
@@ -521,16 +526,20 @@ public partial class StartTests : IDisposable
 		Assert.Equal(0, Generic.Jewel.castle_jewel);
 	}
 
-	// The friend gacha: eleven draws want more than the day's 50 points; one draw is pulled up, its result and bonus shown, and the
-	// troop stands in the troop list.
+	// The rare gacha's contents page is shown and closed; the friend gacha: eleven draws want more than the day's 50 points; one draw
+	// is pulled up, its result and bonus shown, and the troop stands in the troop list.
 	[Fact]
 	public void TheGachaRefusesTooFewPointsAndADrawPulledUpJoinsTheTroopList()
 	{
 		NewTownAccount();
 
-		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap Gacha", "wait 3", "tap friendTab", "wait 1",
-			"tap continuousButton", "wait 1", "tap closeButton", "wait 1", "tap singleButton", "wait 1", "tap okButton", "wait 3", "drag pull 300", "wait 12",
+		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap Gacha", "wait 3",
+			"tap provideButton", "wait 3", "tap _back", "wait 1", "tap friendTab", "wait 1", "tap continuousButton", "wait 1", "tap closeButton", "wait 1",
+			"tap singleButton", "wait 1", "tap okButton", "wait 3", "drag pull 300", "wait 12",
 			"tap acceptButton", "wait 2", "tap btn_alertCross", "wait 2", "tap town", "wait 2", "tap BG_TM_Brck_001_01", "wait 1", "tap Troops", "wait 3"));
+		Assert.Contains("レアガチャの内容", shown);
+		Assert.Contains("レアガチャ", File.ReadAllText(Path.Combine(dir, "persistent", "HTML", "testGachaRate.html")));   // the page, shown from the device's copy
+		Assert.DoesNotContain("レアガチャの内容", shown.Substring(shown.IndexOf("フレンドポイントが足りません。")));   // closed with _back
 		Assert.Contains("フレンドポイントが足りません。", shown);
 		Assert.Contains("フレンドガチャ結果", shown);
 		Assert.Contains("所持数： [ffffff]1[-] / 50", LastScreen(shown));
