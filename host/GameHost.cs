@@ -201,6 +201,7 @@ public class GameHost
 			new[] { "GUI_Town/fullHtmlWindow/mCloseButton", "GUI_Town/fullHtmlWindow/mWindow" } })
 			.Concat(new[] { new[] { "ServerCommunicate/_loadingBar", "ServerCommunicate/_loading" } })
 			.Concat(new[] { "_itemIconSprite", "_itemIconCount" }.Select(c => new[] { "GUI_Town/alertWindowEx/alert_loginBonusitem/" + c, "GUI_Town/alertWindowEx/alert_loginBonusitem/_resourceView" }))
+			.Concat(new[] { "_tbBonus", "_tbNum" }.Select(c => new[] { "GUI_Town/alertWindowEx/alert_Bonus/" + c, "GUI_Town/alertWindowEx/alert_Bonus/_bonusTBTrans" }))   // its icon and count
 			.Concat(new[] { "m_closeButton", "m_deleteButton", "m_receiveButton", "m_htmlView" }
 				.Select(c => new[] { "GUI_Town/mainContentController/_inbox/m_MsgBody/" + c, "GUI_Town/mainContentController/_inbox/m_MsgBody/m_window" }))
 			.Concat(new[] { "m_RegistButton:m_ConfirmWindow", "m_CancelButton:m_ConfirmWindow", "m_DataMoveCheckButton:m_DataMoveCheckArea" }   // the data move's confirm and check

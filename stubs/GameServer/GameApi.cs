@@ -66,6 +66,8 @@ namespace GameServer
 		public int Jewel;
 		public long StartTime;
 		public long EndTime;
+		// BONUS_STATUS 0: untaken, 1: a resident's taken bonus in effect, its EndTime the effect's end
+		public int Status;
 	}
 
 	public partial class GameApi
@@ -650,21 +652,30 @@ namespace GameServer
 		private static Dictionary<string, object> CheckBonusNpc(Account account)
 		{
 			List<object> list = Visiting(account).ConvertAll(npc => (object)Obj("bonusNpcType", npc.Type, "startTime", npc.StartTime, "endTime", npc.EndTime,
-				"value", npc.Value, "itemNo", npc.ItemNo, "num", npc.Num, "jewel", npc.Jewel, "bonusType", npc.Kind, "rate", npc.Rate));
+				"value", npc.Value, "itemNo", npc.ItemNo, "num", npc.Num, "jewel", npc.Jewel, "bonusType", npc.Kind, "rate", npc.Rate, "bonusStatus", npc.Status));
 			return Answer(0, "bonusNpcListCnt", list.Count, "bonusNpcList", list);
 		}
 
-		// the visitor of bonusNpcType leaves; its bonus is the account's (the client adds it on its side), the peddler's goods for its jewels; the
-		// plant's time cut holds for the client's hour (CommonData.NPC_PLANT_BONUS_TIME); the grade rate has no success draw here to raise
+		// the visitor of bonusNpcType leaves (a resident's grade rate or time cut stays listed as in effect for its hour); its bonus is the account's
+		// (the client adds it on its side), the peddler's goods for its jewels; the plant's time cut holds for the client's hour
+		// (CommonData.NPC_PLANT_BONUS_TIME); the grade rate has no success draw here to raise
 		private static Dictionary<string, object> GetBonusNpc(Account account, Dictionary<string, JsonElement> p)
 		{
 			long type = Num(p, "bonusNpcType") ?? -1;
-			BonusNpc npc = Visiting(account).Find(v => v.Type == type);
+			BonusNpc npc = Visiting(account).Find(v => v.Type == type && v.Status == 0);
 			if (npc == null || (npc.Type == 1 && account.Jewel < npc.Jewel))
 			{
 				return Answer(npc == null ? ERR_NO_BONUS : ERR_BONUS_LACK_JEWEL);
 			}
-			account.BonusNpcs.Remove(npc);
+			if (npc.Type == 0 && npc.Kind != 0)
+			{
+				npc.Status = 1;
+				npc.EndTime = Now() + 60 * 60;
+			}
+			else
+			{
+				account.BonusNpcs.Remove(npc);
+			}
 			if (npc.Type == 2)
 			{
 				account.Jewel += npc.Value;

@@ -339,15 +339,19 @@ public partial class StartTests : IDisposable
 	}
 
 	// The resident's bonus is the day's kind: the next day the weapons' production grade rate, the day after a cut of the plant's time, each
-	// shown in the town's bonus information; the crystal's guardian (3 to 6 whole minutes) started then takes a tenth less
+	// shown in the town's bonus information, counting down from its hour and shown again after a restart, its window without the fairy's
+	// count; the crystal's guardian (3 to 6 whole minutes) started then takes a tenth less
 	[Fact]
 	public void TheResidentsBonusIsTheDaysKindWhoseInformationAndEffectShow()
 	{
 		NewTownAccount();
 		srv.PassDay();
-		string shown = Play(Then(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2"), Visitors));
+		string shown = Play(Then(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap E_TM_Fairy01", "wait 2", "tap btn_alertCross", "wait 1"), Visitors));
 		Assert.Contains("大成功、超成功の確率が[0066ff]1.2[-]倍", shown);
-		Assert.Contains("生産成功率 1.2倍\n  残り時間 30:00", LastScreen(shown));   // the information's time shown up to the client's 30 minutes
+		Assert.DoesNotContain(shown.Split("---- screen ----"), s => s.Contains("×100") && s.Contains("確率が"));   // the fairy's count not in the resident's window
+		Assert.Matches(@"生産成功率 1.2倍\n  残り時間 59:[0-5]\d", LastScreen(shown));
+		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2"));
+		Assert.Matches(@"生産成功率 1.2倍\n  残り時間 5\d:[0-5]\d", LastScreen(shown));
 
 		srv.PassDay();
 		shown = Play(Then(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2"), Visitors)

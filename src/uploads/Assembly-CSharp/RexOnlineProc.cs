@@ -1383,6 +1383,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 						break;
 				}
 				info.IsSet = true;
+				info.BonusStatus = ( BONUS_STATUS )JSONSupport.getInt( item, "bonusStatus" );
 				infos.Add( info );
 			}
 			ShareShop.Instance.SetBonusNpcInfos( infos.ToArray() );

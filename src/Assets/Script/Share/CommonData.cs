@@ -45,7 +45,7 @@ public class CommonData : ScriptableObject {
 	/// <summary>
 	/// ボーナスNPCのボーナスを受け取れるまでの時間（分）
 	/// </summary>
-	public int NPC_BONUS_TIME		= 30;
+	public int NPC_BONUS_TIME		= 60;
 	/// <summary>
 	/// 妖精が消えるまでの残り時間から差し引く時間（分）
 	/// </summary>
