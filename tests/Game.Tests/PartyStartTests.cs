@@ -9,7 +9,8 @@ using static WebApiTests;
 public partial class StartTests
 {
 	// Jobs 15, 26: a town founded with the tutorial gacha's troops holds five parties, each with its leader: party 1's new leader applies at
-	// once and is kept for the next start, whose sortie confirm turns to パーティー2 and sends its troops into the battle
+	// once and is kept for the next start, as is party 2 made the main one, on which the editor and the sortie confirm open; the confirm
+	// turns to パーティー3 and back, and sends party 2's troops into the battle
 	[Fact]
 	public void ANewTownsPartyEditIsKeptAndItsSecondPartySorties()
 	{
@@ -23,15 +24,16 @@ public partial class StartTests
 		}
 		string[] leaderList = { "tap BG_TM_Brck_001_01", "wait 2", "tap TroopsOrganize", "wait 3", "tap unitSimpleViewPrefab", "wait 3" };
 		string other = InTown(leaderList).Contains("[_widget1]\n  選択中") ? "_widget2" : "_widget1";   // a troop other than the leader
-		string shown = Play(Then(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2"), Then(leaderList, "tap " + other, "wait 3", "tap back", "wait 3")));
+		string shown = Play(Then(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2"), Then(leaderList, "tap " + other, "wait 3", "tap btNext", "wait 2", "tap btLeader", "wait 2", "tap back", "wait 3")));
 		Assert.DoesNotContain("リーダー武将がいません", shown);
 		Assert.Contains("[TroopsOrganize]", LastScreen(shown));   // applied: back at the barracks' menu
 
-		shown = Play(Then(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2"), Then(leaderList, "tap town", "wait 3", "tap BattleButton", "wait 2",
-			"tap Quest", "wait 5", "tap quest1", "wait 2", "tap stage0", "wait 2", "tap selectButton", "wait 2", "tap nextPartyButton", "wait 2", "tap sortieButton", "wait 15",
+		shown = Play(Then(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2"), Then(leaderList.Take(4).ToArray(), "tap btPrevious", "wait 2", "tap unitSimpleViewPrefab", "wait 3", "tap town", "wait 3", "tap BattleButton", "wait 2",
+			"tap Quest", "wait 5", "tap quest1", "wait 2", "tap stage0", "wait 2", "tap selectButton", "wait 2", "tap nextPartyButton", "wait 2", "tap prevPartyButton", "wait 2", "tap sortieButton", "wait 15",
 			"tap unit0", "touch 320 700", "wait 3", "tap unit1", "touch 320 700", "wait 3")));
 		Assert.Contains("[" + other + "]\n  選択中", shown);
-		Assert.Contains(shown.Split("---- screen ----"), s => s.Contains("パーティー2\n  [sortieButton]") && s.Contains("[prevPartyButton]"));
+		Assert.Contains("2/5", shown.Split("---- screen ----").First(s => s.Contains("[btNext]")));
+		Assert.Contains(shown.Split("---- screen ----"), s => s.Contains("パーティー3\n  [sortieButton]") && s.Contains("[prevPartyButton]"));
 		int[] population = System.Text.RegularExpressions.Regex.Matches(shown, @"SwipeBattle\n  \d+\n  [\d.]+\n  (\d+)\n").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
 		Assert.Equal(2, population.Distinct().Count());   // party 2's one troop sent, its empty second slot sends none
 		NoFault(shown);

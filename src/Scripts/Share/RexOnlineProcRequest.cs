@@ -220,6 +220,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             ShareTroopsDB.inst.GetParties()[party.partyId - 1] = new TroopsPartyInformation(party.partyId - 1, new[] { party.leaderUTroopsIdx,
                 party.subUTroopsIdx1, party.subUTroopsIdx2, party.subUTroopsIdx3, party.subUTroopsIdx4 }.Select(u => localIndex(u, uIdxType.TROOPS)).ToArray());
         }
+        castleData.SelectedTroopsPartyIndex = partyList.mainPartyNo;
         CastleWallInformation[] walls = new CastleWallInformation[DefenseInformation.CASTLEWALL_NUM];
         for (int i = 0; i < walls.Length; i++)
         {

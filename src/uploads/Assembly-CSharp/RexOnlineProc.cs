@@ -1062,6 +1062,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 				GetuIdx( party.GetSubTroopsUid( 0 ), uIdxType.TROOPS ), GetuIdx( party.GetSubTroopsUid( 1 ), uIdxType.TROOPS ),
 				GetuIdx( party.GetSubTroopsUid( 2 ), uIdxType.TROOPS ), GetuIdx( party.GetSubTroopsUid( 3 ), uIdxType.TROOPS ) ) );
 		}
+		partyList.setMainPartyNo( ShareFactoryDB.Instance.GetCastleData().SelectedTroopsPartyIndex );
 
 		//---------------------------------------------------
 		// 攻撃部隊編成更新API（Attribute_Sortie.do）
