@@ -50,16 +50,19 @@ public partial class StartTests
 		NoFault(shown);
 	}
 
-	// Job 16: the power-up; the evolution in TroopsTests
+	// Job 16: the power-up; the evolution in TroopsTests. Then with no material, and with too little gold for the next, its own alerts
 	[Fact]
 	public void ATroopIsPoweredUpWithAnotherAndTheResultShown()
 	{
 		TroopsTests.DrawUntil(NewTownAccount(), (troops, items) => troops.Count > 0);
 		string shown = InTown(Then(SellTwo, "tap BG_TM_Brck_001_01", "wait 2", "tap TroopsMix", "wait 3", "tap bt_powerup", "wait 3", "tap _widget1", "wait 3",
 			"tap selectMaterialButton", "wait 3", "tap _widget1", "wait 1", "tap _backButton", "wait 3", "tap combineButton", "wait 10",
-			"tap _nextTrigger", "wait 3", "tap _nextTrigger", "wait 3", "tap _nextTrigger", "wait 3"));
+			"tap _nextTrigger", "wait 3", "tap _nextTrigger", "wait 3", "tap _nextTrigger", "wait 3", "tap combineButton", "wait 3", "tap btn_alertCross", "wait 1",
+			"tap selectMaterialButton", "wait 3", "tap _widget1", "wait 1", "tap _backButton", "wait 3", "tap combineButton", "wait 3"));
 		Assert.Contains("[504020]1→[0066FF]2[-]", shown);
-		Assert.Contains("[combineButton]", LastScreen(shown));
+		Assert.Contains("素材が足りません", shown);
+		Assert.Contains("ゴールドが足りません", LastScreen(shown));   // 200 gold for the troop at level 2, 100 left
+		Assert.DoesNotContain("通信エラー", shown);
 		NoFault(shown);
 	}
 

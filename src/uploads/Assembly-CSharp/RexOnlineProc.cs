@@ -1105,7 +1105,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 				combineResult_CombineLimitBreak = baseTroop.LimitExceedMaxLevel - maxLevel;
 			}
 			is_CombineTroops = false;
-		} ) );
+		}, null, true ) );
 
 		//! データ更新してきました
 		while( is_CombineTroops )
