@@ -335,6 +335,7 @@ public class GameHost
 		new[] { Combine.TrimEnd('/'), "GUI_TownB_TroopsCombineAnimation", "arrTroopsCombineSlot", string.Join(",", Numbered("tranTroopsCombine/slot", 5)) },
 		new[] { Combine.TrimEnd('/'), "GUI_TownB_TroopsCombineAnimation", "arrTroopsCombineNewTroopsEffect", string.Join(",", Numbered("tranTroopsCombine/effect", 5)) },
 		new[] { Combine + "uiTroopsCombineResult", "GUI_TownB_TroopsCombineResult", "_levelUpTransforms", "_levelUpWindowRoot/levelUp0" },
+		new[] { Combine + "uiTroopsCombineResult", "GUI_TownB_TroopsCombineResult", "_skillLevelUpTransforms", "_skillLevelUpWindowRoot/skillLevelUp0" },
 		new[] { Weapon.TrimEnd('/'), "GUI_TownB_WeaponCombineAnimation", "_matItemViews", string.Join(",", Numbered("_animationParent/mat", 6)) },
 	}.Concat(new[] { Contents + "_itemList/ringScrollView/templates/_widget", Contents + "_equipmentWeapon/templates/itemView", Weapon + "templates/_itemSimpleViewPrefab" }
 		.Select(view => new[] { view, "GUI_TownB_ItemSimpleView", "ࠒ", "ࡺ/condition0,ࡺ/condition1" }));   // a weapon's two equipment conditions

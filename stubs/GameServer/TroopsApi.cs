@@ -28,6 +28,7 @@ namespace GameServer
 		public long UIdx;
 		public int No;
 		public int Lvl = 1;
+		public int SpAttackLvl;
 		public int WeaponNo;
 		public bool IsProtect;
 		public long Date;
@@ -41,6 +42,7 @@ namespace GameServer
 
 		// the client's master data: troops by number, and the item data's weapons and materials by kind
 		private static readonly JsonElement[] TroopsInfo = Asset("TroopsInformationData").GetProperty("TroopsInformationList").EnumerateArray().ToArray();
+		private static readonly JsonElement[] SpecialAttacks = Asset("TroopsInformationData").GetProperty("SpecialAttackList").EnumerateArray().ToArray();
 		private static readonly JsonElement ItemData = Asset("ItemData");
 		public static IEnumerable<int> TroopNos => TroopsInfo.Select(t => Int(t, "m_paramInfo", "m_no"));
 
@@ -83,6 +85,12 @@ namespace GameServer
 		private static JsonElement? TroopInfo(int no)
 		{
 			return TroopsInfo.Where(t => Int(t, "m_paramInfo", "m_no") == no).Cast<JsonElement?>().FirstOrDefault();
+		}
+
+		// the troop's special attack of the master data, none (Undefined) where it has none
+		private static JsonElement SpecialAttack(int no)
+		{
+			return SpecialAttacks.FirstOrDefault(s => Int(s, "m_no") == Int(TroopInfo(no).Value, "m_detailInfo", "m_specialAttackNo"));
 		}
 
 		private static int ItemNo(string kind, JsonElement item)
@@ -155,7 +163,7 @@ namespace GameServer
 			List<object> list;
 			if (section == "troops")
 			{
-				list = account.Troops.ConvertAll(t => (object)Obj("uIdx", t.UIdx, "no", t.No, "lvl", t.Lvl, "spAttackLvl", 0, "weaponNo", t.WeaponNo,
+				list = account.Troops.ConvertAll(t => (object)Obj("uIdx", t.UIdx, "no", t.No, "lvl", t.Lvl, "spAttackLvl", t.SpAttackLvl, "weaponNo", t.WeaponNo,
 					"isProtect", Flag(t.IsProtect), "exp", 0, "date", t.Date, "limitBreakCnt", 0));
 			}
 			else if (section == "offenseParty")
@@ -313,7 +321,13 @@ namespace GameServer
 			account.Gold -= gold;
 			account.Troops.RemoveAll(materials.Contains);
 			target.Lvl = Math.Min(levelMax, target.Lvl + materials.Sum(m => m.Lvl));
-			return Answer(0, "synthResult", 0, "troopsLvl", target.Lvl, "spAttackLvl", 0, "exp", 0, "expTotal", 0, "limitBreakCnt", 0, "limitBreakCntTotal", 0);
+			// each material of the same special attack (its number, or one of the same kind) raises its level by one, up to its recast table's
+			// length, as TroopsData.CanSkillLevelUp marks the row SPアップ
+			JsonElement special = SpecialAttack(target.No);
+			int no = Int(special, "m_no"), kind = Int(special, "m_specialType");
+			target.SpAttackLvl = Math.Min(no != 0 ? special.GetProperty("m_recastComboCount").GetArrayLength() : 0, target.SpAttackLvl
+				+ materials.Count(m => no != 0 && (no == Int(SpecialAttack(m.No), "m_no") || kind != 0 && kind == Int(SpecialAttack(m.No), "m_specialType"))));
+			return Answer(0, "synthResult", 0, "troopsLvl", target.Lvl, "spAttackLvl", target.SpAttackLvl, "exp", 0, "expTotal", 0, "limitBreakCnt", 0, "limitBreakCntTotal", 0);
 		}
 
 		// the target at its maximum level becomes the troop whose level-1 form it is, at level 1, using that troop's evolution
@@ -345,7 +359,7 @@ namespace GameServer
 			}
 			target.No = Int(evolution, "m_paramInfo", "m_no");
 			target.Lvl = 1;
-			return Answer(0, "troopsNo", target.No, "uTroopsIdx", target.UIdx, "troopsLvl", target.Lvl, "spAttackLvl", 0, "limitBreakCnt", 0, "isDefenseCostOver", 0);
+			return Answer(0, "troopsNo", target.No, "uTroopsIdx", target.UIdx, "troopsLvl", target.Lvl, "spAttackLvl", target.SpAttackLvl, "limitBreakCnt", 0, "isDefenseCostOver", 0);
 		}
 
 		// a held weapon is equipped for its RequireGoldEquip gold; the weapon the troop had is lost

@@ -120,22 +120,26 @@ public class TroopsTests : IDisposable
 	}
 
 	// Job 16: a troop powered up to its maximum level with four others evolves into the troop whose level-1 form it is,
-	// paying its materials and gold (the gold from selling seven others)
+	// paying its materials and gold (the gold from selling seven others); the materials marked SPアップ raise its special attack's level
 	[Fact]
 	public void APowerUpToTheMaximumLevelThenTheEvolutionMakeTheEvolvedTroop()
 	{
-		TownWith((troops, items) => troops.Contains(1) && troops.Count >= 12 && new[] { 1, 2 }.All(no => items.Any(i => i[0] == 6 && i[1] == no)));
+		TownWith((troops, items) => troops.Count(no => no == 1 || no == 6) >= 2 && troops.Count >= 12 && new[] { 1, 2 }.All(no => items.Any(i => i[0] == 6 && i[1] == no)));
 		TroopsData troop = Troops.First(t => t.No == 1);
-		Assert.Equal(SERVER_CASTLE_CODE.OK, Sell(Troops.Where(t => t != troop).Take(7).ToArray()));
-		Assert.Equal(SERVER_BARRACKS_CODE.OK, Run<object>(done => RexOnlineProc.Troops_PowerUp(troop, Troops.Where(t => t != troop).Take(4).ToList(),
+		Assert.Equal(SERVER_CASTLE_CODE.OK, Sell(Troops.Where(t => t != troop).OrderBy(t => troop.CanSkillLevelUp(t.TroopsInfo)).Take(7).ToArray()));
+		List<TroopsData> used = Troops.Where(t => t != troop).OrderBy(t => !troop.CanSkillLevelUp(t.TroopsInfo)).Take(4).ToList();
+		int spUp = Math.Min(3, used.Count(t => troop.CanSkillLevelUp(t.TroopsInfo)));   // 鬨の声's three levels
+		Assert.Equal(SERVER_BARRACKS_CODE.OK, Run<object>(done => RexOnlineProc.Troops_PowerUp(troop, used,
 			(materials, grade, skill, levelUp, limit, barracks, code) => done(barracks))));
 		Assert.True(troop.IsLevelMax);
+		Assert.True(spUp > 0);
+		Assert.Equal(spUp, troop.SkillLevel);
 		int evolutionMaterials = ShareItemDB.Instance.GetEvolutionMaterialStoreByNo(1).holdCount;
 
 		TroopsData evolved = Run<TroopsData>(done => RexOnlineProc.Troops_Evolution(troop, ShareTroopsDB.inst.GetEvolutionTroopsInfo(1), (result, barracks, code) => done(result)));
 		Assert.Equal(8, evolved.No);
 		Assert.Equal(evolutionMaterials - 1, ShareItemDB.Instance.GetEvolutionMaterialStoreByNo(1).holdCount);
 		TownDataTests.CheckIn();
-		Assert.Equal(new[] { 8, 1 }, Troops.Where(t => t.Uid == troop.Uid).Select(t => new[] { t.No, t.Level }).Single());
+		Assert.Equal(new[] { 8, 1, spUp }, Troops.Where(t => t.Uid == troop.Uid).Select(t => new[] { t.No, t.Level, t.SkillLevel }).Single());
 	}
 }
