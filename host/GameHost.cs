@@ -215,6 +215,7 @@ public class GameHost
 				.Select(n => new[] { "GUI_Town/factorySubMenu/" + n[1], "GUI_Town/factorySubMenu/GUI_TownB_" + n[0] }))
 			.Concat(new[] { "m_dummy", "m_recieveLabel", "m_materialSprite", "m_materialLabel", "m_jewelLabel", "m_timeRemainLabel", "m_closeButton", "m_buyButton" }
 				.Select(c => new[] { "GUI_Town/peddlerWindow/" + c, "GUI_Town/peddlerWindow/m_window" })).Concat(TroopsNesting).Concat(ShopNesting).Concat(new[] { new[] { WorldMap + "helperSelect/sortieConfirm", "GUI_Town/worldMapClass" } })
+			.Concat(Nested(WorldMap + "helperSelect/sortInfoPrefab/", "_panel", "elementGrid", "mask", "closeButton", "_button"))
 			.Concat(Areas.Select(a => new[] { a + "yScrollview", a + "yItemRoot" })).ToArray(),
 		["Title"] = AlertNesting.Concat(new[] {
 			new[] { "GameTitle/m_confirmAgree/_btOk", "GameTitle/m_confirmAgree/_root" }, new[] { "GameTitle/m_confirmAgree/_btCancel", "GameTitle/m_confirmAgree/_root" },
@@ -284,7 +285,8 @@ public class GameHost
 			.Concat(new[] { PlantResult + "templates", History + "historyList/templates", Contents + "_ranking/rankingList/templates",
 				Contents + "_guardianList/guardianScroll/templates" })
 			.Concat(Under("GUI_Town/alertWindowEx", typeof(GUI_TownB_AlertWindowEx.Contents).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-				.Select(f => f.Name).ToArray())).Concat(TroopsHidden).Concat(ShopHidden).Concat(Under("GUI_Town/worldMapClass", "helperSelect", "sortieConfirm", "helperSelect/helperInfoPrefab"))
+				.Select(f => f.Name).ToArray())).Concat(TroopsHidden).Concat(ShopHidden).Concat(Under("GUI_Town/worldMapClass", "helperSelect", "sortieConfirm", "helperSelect/helperInfoPrefab",
+				"helperSelect/sortInfoPrefab", "helperSelect/sortInfoPrefab/_panel"))
 			.Concat(Areas.SelectMany(a => new[] { a + "yItemRoot", a + "ySelectedArrow" })).ToArray(),
 		["Tutorial/GUI_Tutorial_Prefab"] = new[] { "_userNameInputWindow", "_userNameErrorWindow", "_confirmDownloadWindow", "_settingPushAlertWindow",
 			"_settingBirthplaceWindow", "_settingCurrentplaceWindow", "_confirmStartTutorialWindow", "_reConfirmStartTutorialWindow", "_howStartTutorialWindow",
@@ -425,7 +427,8 @@ public class GameHost
 		.Concat(new[] { "stage0", "stage1" }.Select(b => new[] { WorldMap + b, "OnClickStageButton", "GUI_Town/worldMapClass" }))
 		.Concat(new[] { new[] { WorldMap + "helperSelect/helperInfoPrefab/selectButton", "OnClickSelectButton" }, new[] { WorldMap + "sortieConfirm/sortieButton", "OnClickSortieButton" },
 			new[] { WorldMap + "sortieConfirm/nextPartyButton", "OnClickNextButton" }, new[] { WorldMap + "sortieConfirm/prevPartyButton", "OnClickPrevButton" },
-			new[] { WorldMap + "closeButton", "OnClickCloseBox" } });
+			new[] { WorldMap + "closeButton", "OnClickCloseBox" }, new[] { WorldMap + "helperSelect/cancelButton", "OnClickCancelButton" },
+			new[] { WorldMap + "sortieConfirm/cancelButton", "OnClickCancelButton" } });
 
 	static IEnumerable<string[]> QuestChildren => new[] { new[] { WorldMap + "helperSelect/sortInfoPrefab", "GUI_TownB_SortInfo" }, new[] { WorldMap + "helperSelect/sortInfoPrefab/_button/label", "UILabel" },
 		new[] { WorldMap + "point0", "UISprite" }, new[] { WorldMap + "point1", "UISprite" }, new[] { WorldMap + "questScrollView/bar", "UIScrollBar" }, new[] { WorldMap + "stageScrollView/bar", "UIScrollBar" } };

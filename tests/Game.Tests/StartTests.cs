@@ -155,14 +155,19 @@ public partial class StartTests : IDisposable
 	}
 
 	// Job 26: another account's leader is the helper; the world map refuses a stage that needs more population than the town has, and
-	// sends the party with the helper into the battle of an open stage, whose HUD shows the time limit and the population
+	// sends the party with the helper into the battle of an open stage, whose HUD shows the time limit and the population; the helper
+	// list and the sortie confirm each go back, and the map's close closes the map from the list
 	[Fact]
 	public void TheWorldMapSendsThePartyWithAHelperIntoAQuestBattle()
 	{
 		SetUpTwoParties();
 		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap BattleButton", "wait 2", "tap Quest", "wait 5",
-			"tap quest0", "wait 2", "tap stage0", "wait 2", "tap cancelButton", "wait 1", "tap quest1", "wait 2", "tap stage0", "wait 2", "tap selectButton", "wait 2",
-			"tap sortieButton", "wait 10"));
+			"tap quest0", "wait 2", "tap stage0", "wait 2", "tap cancelButton", "wait 1", "tap quest1", "wait 2", "tap stage0", "wait 2", "tap cancelButton", "wait 1",
+			"tap stage0", "wait 2", "tap selectButton", "wait 2", "tap cancelButton", "wait 1", "tap closeButton", "wait 2", "tap BG_TM_Brck_001_01", "wait 2",
+			"tap BattleButton", "wait 2", "tap Quest", "wait 5", "tap stage0", "wait 2", "tap selectButton", "wait 2", "tap sortieButton", "wait 10"));
+		string[] screens = shown.Split("---- screen ----");   // back from the confirm and the helper list, the map closed: the barracks' menu, and the map again with no list
+		Assert.Contains(screens, s => s.Contains("[sortieButton]") && s.Contains("[cancelButton]"));
+		Assert.Contains(screens, s => s.Contains("[BarracksLevelUp]") && s.Contains("[quest0]") && !s.Contains("[selectButton]"));
 		Assert.Contains("人口を全回復しますか？", shown);
 		Assert.Contains("平原の入口", shown);
 		Assert.Contains("Bob", shown);
