@@ -24,7 +24,7 @@ public partial class StartTests
 	}
 
 	// Job 27, the boss: the first wave brings no boss, the second the boss of the boss data (its full life, carrying the server's drop of
-	// that wave); the units the touches send beat it, and its fall ends the last wave and wins the battle
+	// that wave); the units the touches send beat it, and its fall ends the last wave and wins the battle; the HUD's gold counts each drop once
 	[Fact]
 	public void TheSecondWaveBringsTheBossWhoseFallWinsTheBattle()
 	{
@@ -32,6 +32,7 @@ public partial class StartTests
 		SwipeBattle battle = UnityEngine.Object.FindObjectOfType<SwipeBattle>();
 		Assert.Empty(battle.GetUnitList(unit => unit.IsBoss()));
 		UnitBase boss = null;
+		Share.DropItemData drop = null;
 		for (int i = 0; i < 40 && battle.GetGameStat() == SwipeBattle.GameStat.Battle; i++)
 		{
 			host.Tap("unit" + i % 6);
@@ -40,12 +41,14 @@ public partial class StartTests
 			if (boss == null && (boss = battle.GetUnitList(unit => unit.IsBoss()).FirstOrDefault()) != null)
 			{
 				Assert.Equal(200f, boss.GetMaxVitality());
-				Assert.NotNull(boss.ItemData);
+				Assert.NotNull(drop = boss.ItemData);
 			}
 		}
 		Assert.NotNull(boss);
 		Assert.True(boss.IsDead());
 		Assert.Contains(battle.GetGameStat(), new[] { SwipeBattle.GameStat.WinSeq, SwipeBattle.GameStat.Win });
+		host.Wait(3f);
+		Assert.Equal(100 + drop.dropGold, battle.GUI_Battle.getGold);   // the HUD's gold: the first wave's drop, which one soldier carries, and the boss's
 	}
 
 	// Job 27: units in reach of their target keep dealing damage, each shot fired from an attack motion played again (a heavy tank's

@@ -130,7 +130,7 @@ public partial class SwipeBattle : MonoBehaviour
 						DropItemData drop = drops.Find(item => item.dropPriority == wave && item.unitType == parameter.UnitType);
 						if (drop != null && spawnPoint.dropItemData == null)
 						{
-							spawnPoint.SetDropItemData(drop, wave, spawnPoint.rampartNo);
+							spawnPoint.SetDropItemData(drop, wave, 1);   // the first unit the point sends in that wave carries it
 							drops.Remove(drop);
 						}
 					}

@@ -389,7 +389,7 @@ public class SwipeSpawnPoint : MonoBehaviour
 			_count++;
 			_timer += parameter.SpawnInterval;
 
-			if (dropItemData != null && dropItemSpawnTiming == parameter.SpawnTiming && dropItemSpawnRampartNo == rampartNo)
+			if (dropItemData != null && dropItemSpawnTiming == parameter.SpawnTiming && dropItemSpawnRampartNo == _count)
 			{
 				unit.ItemData = dropItemData;
 			}
