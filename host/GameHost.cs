@@ -69,7 +69,7 @@ public class GameHost
 				.Select(b => new[] { "GUI_Town/alertWindowEx/alert_FriendChara/" + b[0], b[1], "GUI_Town/alertWindowEx/alert_FriendChara" })).Concat(GachaButtons).Concat(QuestButtons).Append(new[] { Contents + "_versus/searchButton", "OnClickSearchButton", Contents + "_versus" }).ToArray(),
 		["BattleBase"] = Enumerable.Range(0, 6).Select(i => new[] { Hud + "slot" + i + "/skill" + i, "OnClickSkillButton", Hud + "slot" + i })
 			.Append(new[] { Hud + "alertWindow/okButton", "OnClickOKButton", Hud + "alertWindow" })
-			.Append(new[] { Hud + "pauseButton", "OnClickPauseButton", Hud.TrimEnd('/') })
+			.Append(new[] { Hud + PauseButton, "OnClickPauseButton", Hud.TrimEnd('/') })
 			.Concat(new[] { "pauseWindow/resumeButton:OnPauseWindowResumeButton", "pauseWindow/escapeButton:OnPauseWindowEscapeButton",
 				"escapeWindow/yesButton:OnEscapeWindowEscapeButton", "escapeWindow/noButton:OnEscapeWindowCloseButton", "continueWindow/continueButton:OnClickContinueButton",
 				"continueWindow/giveupButton:OnClickGiveupButton" }.Select(b => b.Split(':')).Select(b => new[] { Hud + b[0], b[1], "SwipeBattle" }))
@@ -192,7 +192,8 @@ public class GameHost
 	{
 		["DataDownload"] = AlertNesting.Concat(NovelNesting).ToArray(), ["Prologue"] = NovelNesting,
 		["BattleBase"] = new[] { "itemViewSsRoot:index0", "itemViewSsForMaterialRoot:index1", "newTroop0:index2", "newTroop1:index2", "itemViewSsForCrystalRoot:index3" }
-			.Select(n => n.Split(':')).Select(n => new[] { Hud + "result/" + n[0], Hud + "result/" + n[1] }).ToArray(),   // the result's sections: materials, weapons, troops, crystals
+			.Select(n => n.Split(':')).Select(n => new[] { Hud + "result/" + n[0], Hud + "result/" + n[1] })   // the result's sections: materials, weapons, troops, crystals
+			.Append(new[] { Hud + "PauseButton", Hud + PauseButton.Substring(0, PauseButton.LastIndexOf('/')) }).ToArray(),
 		["City_RS"] = AlertNesting.Concat(new[] { new[] { "GUI_Town/mainContentController/_info", "GUI_Town" }, new[] { "GUI_Town/mainContentController/_fade", "GUI_Town" },
 			new[] { "GUI_Town/factorySubMenu/BarracksLevelUp", "GUI_Town/factorySubMenu/GUI_TownB_BarracksMenu" }, new[] { "GUI_Town/battleMenu/Versus", "GUI_Town/battleMenu/ButtonLayout" },
 			new[] { "GUI_Town/factorySubMenu/PlantLevelUp", "GUI_Town/factorySubMenu/GUI_TownB_PlantMenu" },
@@ -251,7 +252,7 @@ public class GameHost
 		["_gacha/_eventTab._button"] = "eventTab", ["_gacha/_rareTab._button"] = "rareTab", ["_gacha/_friendTab._button"] = "friendTab",
 		["gachaResult/mCloseButton"] = "acceptButton", ["m_InvitationInputCode/input"] = "inviteInput", ["m_InvitationInputCode/trigger"] = "inviteInput", ["m_InvitationInputCode/buttonSend"] = "inviteSend",
 		["alert_loginBonusitem/_itemScrollViewMain"] = "_itemScrollViewMain",
-		["GUI_Battle/alertWindow"] = "alertWindow", ["result/tapToNextButton"] = "tapToNext",
+		["GUI_Battle/alertWindow"] = "alertWindow", ["GUI_Battle/_prefabSetting.pauseButton"] = "PauseButton", ["result/tapToNextButton"] = "tapToNext",
 		["ibe/yScrollview"] = "yScrollview", ["ibf/yScrollview"] = "yScrollview", ["ibe/ySelectedIcon"] = "livingArea", ["ibf/ySelectedIcon"] = "homeTownArea",
 		["yScrollview/_widget"] = "area",
 		["_versus/人気度ボタン"] = "historyButton",   // the versus hub's history button, its own (its first field of that script type)
@@ -485,11 +486,11 @@ public class GameHost
 
 	// The battle: the field's camera looks down on the ground (screen up is the enemy's side, +z), where the stage's king stands at the sortie
 	// exit and its wave manager's spawn points send two waves; the HUD's six unit slots, its windows hidden, its animations by their kind
-	const string Hud = "SwipeBattle/GUI_Battle/";
+	const string Hud = "SwipeBattle/GUI_Battle/", PauseButton = "Camera/Panel200/AnchorTopLeft/PauseButton";   // the pause button, where the app's pause clicks it
 
 	static string[][] BattleValues => new[] {
 		new[] { "SwipeBattle", "SwipeBattle", "BattleType", "TEAM" }, new[] { "SwipeBattle", "SwipeBattle", "MaxPopulation", "1000" },
-		new[] { "SwipeBattle", "SwipeBattle", "MaxSortie", "100" }, new[] { "SwipeBattle", "SwipeBattle", "HitEffect", "hit0,hit1,hit2,hit3,hit4,hit5" },
+		new[] { "SwipeBattle", "SwipeBattle", "MaxSortie", "100" }, new[] { "SwipeBattle", "SwipeBattle", "IsSetPauseWindow", "true" }, new[] { "SwipeBattle", "SwipeBattle", "HitEffect", "hit0,hit1,hit2,hit3,hit4,hit5" },
 		new[] { "SwipeBattle/mBattleCamera", "Transform", "localPosition", "{\"x\":0,\"y\":40,\"z\":-5}" },
 		new[] { "SwipeBattle/mBattleCamera", "Transform", "localRotation", "{\"x\":0,\"y\":0.7071068,\"z\":-0.7071068,\"w\":0}" },
 		new[] { "SwipeBattle/mBattleCamera", "Camera", "orthographicSize", "30" },

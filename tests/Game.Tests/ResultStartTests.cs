@@ -6,14 +6,14 @@ using Xunit;
 /// <summary>The quest battle's pause, escape, continue and give up, and its result (jobs 28, 29), from the town's sortie.</summary>
 public partial class StartTests
 {
-	// Job 28: the pause button stops the battle and the pause window resumes it; paused again, its escape asks first and then
-	// ends the battle (endBattle sent) and goes back to the town, which takes touches again
+	// Job 28: the app's pause stops the battle, whose pause window shows as the app comes back and resumes it; paused again by the pause
+	// button, its escape asks first and then ends the battle (endBattle sent) and goes back to the town, which takes touches again
 	[Fact]
 	public void ThePauseResumesTheBattleAndItsEscapeGoesBackToTheTown()
 	{
 		SetUpTwoParties();
-		string shown = Play(Then(ToTheBattle, "tap unit0", "touch 320 700", "wait 2", "tap pauseButton", "wait 1", "tap resumeButton", "wait 1",
-			"tap pauseButton", "wait 1", "tap escapeButton", "wait 1", "tap yesButton", "wait 15", "tap Shop", "wait 2"));
+		string shown = Play(Then(ToTheBattle, "tap unit0", "touch 320 700", "wait 2", "pause", "resume", "wait 1", "tap resumeButton", "wait 1",
+			"tap PauseButton", "wait 1", "tap escapeButton", "wait 1", "tap yesButton", "wait 15", "tap Shop", "wait 2"));
 		string[] screens = shown.Split("---- screen ----");
 		Assert.Contains(screens, s => s.Contains("[resumeButton]") && s.Contains("[escapeButton]"));
 		Assert.Contains(screens, s => s.Contains("[yesButton]") && s.Contains("[noButton]"));
