@@ -136,6 +136,8 @@ public class GameHost
 			new[] { "GUI_Town/otherMenu/grid/07_Campaign", "GUI_TownB_OtherMenuInfo", "m_type", "campain" },
 			new[] { "GUI_Town/otherMenu/grid/10_Option", "GUI_TownB_OtherMenuInfo", "m_type", "oprion" },
 			new[] { "GUI_Town/alertWindowEx/alert_ConfirmBuy/lackJewelMsgLabel", "UILabel", "text", "聖霊石が足りません。" },
+			new[] { "GUI_Town/alertWindowEx/backgroundCollider", "GameObject", "layer", "GUI" },   // an open window's background, on the UI's layer, takes
+			new[] { "GUI_Town/alertWindowEx/backgroundCollider", "BoxCollider", "size", "{\"x\":100,\"y\":100,\"z\":1}" },   // the touches of the town it covers
 			new[] { "CityMain", "CityMain", "AddPopulationPerSecond", "0" } }   // the town grows by the castle's soldier production a second
 			.Concat(TutorialTargets.Select(t => t.Split(':')).SelectMany(t => new[] {
 				new[] { "CityMain", "CityMain", "_TutorialContentsProperty." + t[0], "/" + t[1] }, new[] { t[1], "BoxCollider", "center", "{}" } }))
@@ -198,7 +200,8 @@ public class GameHost
 			new[] { "GUI_Town/factorySubMenu/PlantLevelUp", "GUI_Town/factorySubMenu/GUI_TownB_PlantMenu" },
 			new[] { "GUI_Town/factorySubMenu/Dismantle", "GUI_Town/factorySubMenu/GUI_TownB_PlantMenu" },
 			new[] { "GUI_Town/factorySubMenu/DefenseLevelUp", "GUI_Town/factorySubMenu/GUI_TownB_DefenceMenu" },
-			new[] { "GUI_Town/fullHtmlWindow/mCloseButton", "GUI_Town/fullHtmlWindow/mWindow" } })
+			new[] { "GUI_Town/fullHtmlWindow/mCloseButton", "GUI_Town/fullHtmlWindow/mWindow" },
+			new[] { Contents + "_factoryLevelUp/yPlantInfo", Contents + "_factoryLevelUp/yPlant" } })   // the plant's and defense's row, hidden as the window closes
 			.Concat(new[] { new[] { "ServerCommunicate/_loadingBar", "ServerCommunicate/_loading" } })
 			.Concat(new[] { "_itemIconSprite", "_itemIconCount" }.Select(c => new[] { "GUI_Town/alertWindowEx/alert_loginBonusitem/" + c, "GUI_Town/alertWindowEx/alert_loginBonusitem/_resourceView" }))
 			.Concat(new[] { "m_closeButton", "m_deleteButton", "m_receiveButton", "m_htmlView" }

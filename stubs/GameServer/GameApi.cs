@@ -282,9 +282,7 @@ namespace GameServer
 				case "setUserProfile":
 					return SetUserProfile(account, p);
 				case "chkNGWord":
-					// a name's check: empty (110701) or holding the stand-in's one NG word, 運営 (the staff), refused (110705)
-					string word = (Str(p, "chkWord") ?? string.Empty).Trim();
-					return Answer(word.Length == 0 ? 110701 : word.Contains("運営") ? 110705 : 0);
+					return Answer(NameRefusal(Str(p, "chkWord") ?? string.Empty));
 				case "setTutorialStep":
 					long? step = Num(p, "tutorialStepNo");
 					if (step == null)
@@ -539,6 +537,9 @@ namespace GameServer
 			}
 		}
 
+		// a name's check: empty (110701) or holding the stand-in's one NG word, 運営 (the staff), refused (110705)
+		private static int NameRefusal(string name) => name.Trim().Length == 0 ? 110701 : name.Contains("運営") ? 110705 : 0;
+
 		// registType 1: name, 2: home town area, 3: living area, 4: all three (RS.User.setName/setHomeTown/setlivingArea/setProfile)
 		private Dictionary<string, object> SetUserProfile(Account account, Dictionary<string, JsonElement> p)
 		{
@@ -553,9 +554,9 @@ namespace GameServer
 			{
 				return Answer(ERR_VALIDATION);
 			}
-			if (setName && userName.Trim().Length == 0)
+			if (setName && NameRefusal(userName) != 0)
 			{
-				return Answer(110701);
+				return Answer(NameRefusal(userName));
 			}
 			if (setHome && home <= 0)
 			{

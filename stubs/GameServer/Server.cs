@@ -109,7 +109,7 @@ namespace GameServer
 				}
 				else if (request.HttpMethod == "GET")
 				{
-					byte[] file = resources.Get(path);
+					byte[] file = resources.Get(path) ?? Page(path);
 					if (file == null)
 					{
 						response.StatusCode = 404;
@@ -141,6 +141,13 @@ namespace GameServer
 				response.Close();
 			}
 		}
+
+		// the web pages getSupportInfo names, the client's own (its Resources/HTML): the notices, the support page (its help) and the terms
+		private static readonly Dictionary<string, string> Pages = new Dictionary<string, string>
+			{ ["/support/information"] = "information.html", ["/support/"] = "help.html", ["/support/terms"] = "TermsOfUse.html" };
+
+		private static byte[] Page(string path) =>
+			Pages.TryGetValue(path, out string page) ? File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "Resources", "HTML", page)) : null;
 
 		private Dictionary<string, object> Call(string name, CryptLevel level, HttpListenerRequest request, byte[] body)
 		{

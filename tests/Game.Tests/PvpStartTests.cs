@@ -196,6 +196,9 @@ public partial class StartTests
 		Assert.Contains("ミノタウロス", LastScreen(shown));
 		Assert.Contains("1体所持", LastScreen(shown));
 		NoFault(shown);
+		string values = System.Text.RegularExpressions.Regex.Matches(shown, @"\[_widget1\]\n  \d+\n  \d+\n").Last().Value;   // its row's life and attack
+		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap BG_TM_Dfns_001_01", "wait 2", "tap Guardians", "wait 3"));
+		Assert.Contains(values, LastScreen(shown));   // the same after a restart
 	}
 
 	// Job 34 (lock, sale): in the castle's sale list the guardian's status locks it, and the list refuses the locked one; unlocked, it is sold

@@ -312,13 +312,14 @@ public partial class StartTests : IDisposable
 			.Concat(new[] { "tap BG_TM_Brck_001_01", "wait 1", "tap BarracksLevelUp", "wait 2", "tap yUpgradeButton", "wait 2", "tap town", "wait 2",
 				"tap BG_TM_Fctr_001_01", "wait 1", "tap PlantLevelUp", "wait 2", "tap yUpgradeButton", "wait 2", "tap _rush", "wait 1", "tap cancelButton", "wait 1",
 				"tap E_TM_Fairy01", "wait 2", "tap btn_alertCross", "wait 1", "tap _rush", "wait 1", "tap okButton", "wait 2", "tap town", "wait 1",
-				"until 研究所\n  レベル:2", "sleep 11", "wait 2", "tap BG_TM_Brck_001_01", "wait 1" }).ToArray());
+				"until 研究所\n  レベル:2", "sleep 11", "wait 2", "tap BG_TM_Brck_001_01", "wait 1", "tap BarracksLevelUp", "wait 2" }).ToArray());
 		string[] screens = shown.Split("---- screen ----");
 		Assert.Contains(screens, s => s.Contains("兵舎") && s.Contains("[_rush]"));   // the barracks' progress button
 		Assert.Contains(screens, s => s.Contains("聖霊石が足りません。") && s.Contains("[lackJewelButton]") && !s.Contains("[okButton]"));
 		Assert.Contains(screens, s => s.Contains("研究所") && System.Text.RegularExpressions.Regex.IsMatch(s, @"\[_rush\]\n  ×\d+\n  \d+ (時間|分|秒)"));   // the plant's own time
 		Assert.Contains(screens, s => s.Contains("研究所\n  レベル:2"));
 		Assert.Contains("兵舎\n  レベル:2", LastScreen(shown));
+		Assert.DoesNotContain("錬成できる結晶のレベル", LastScreen(shown));   // the barracks' level-up shows its own rows, not the plant's
 		Assert.DoesNotContain("Exception", shown);
 	}
 
@@ -329,8 +330,9 @@ public partial class StartTests : IDisposable
 		NewTownAccount();
 
 		string shown = Play(Then(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2"), Visitors)
-			.Concat(new[] { "tap E_TM_Fairy01", "wait 2", "tap btn_alertCross", "wait 1" }).ToArray());
+			.Concat(new[] { "tap E_TM_Fairy01", "wait 2", "tap BG_TM_Cstl_001_03", "wait 1", "tap btn_alertCross", "wait 1" }).ToArray());
 		Assert.Contains("[0066ff]2,000[-]ゴールドを獲得しました。", shown);
+		Assert.DoesNotContain("[KingdomInfo]", shown);   // the open window takes the tap on the castle under it
 		Assert.Contains("聖霊石[0066ff]100[-]個を獲得しました。", shown);
 		Assert.DoesNotContain("Exception", shown);
 
@@ -367,8 +369,10 @@ public partial class StartTests : IDisposable
 		NewTownAccount(name: "");
 
 		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap BG_TM_Cstl_001_03", "wait 1",
-			"tap KingdomInfo", "wait 2", "tap back", "wait 2", "tap btn_alertCross", "wait 1", "tap ibd", "type ", "wait 1", "tap ibd", "type Bob", "wait 1", "tap back", "wait 2"));
+			"tap KingdomInfo", "wait 2", "tap back", "wait 2", "tap btn_alertCross", "wait 1", "tap ibd", "type 運営の国", "wait 1", "tap back", "wait 2", "tap btn_alertCross", "wait 1",
+			"tap ibd", "type ", "wait 1", "tap ibd", "type Bob", "wait 1", "tap back", "wait 2"));
 		Assert.Contains("名前が入力されていません。", shown);
+		Assert.Contains("使えない文字がありました", shown);   // a name the game's check refuses
 		Assert.DoesNotContain("通信エラー", shown);
 		Assert.Contains("ムゲンナイツ", shown);
 		Assert.DoesNotContain("Exception", shown);
@@ -389,17 +393,22 @@ public partial class StartTests : IDisposable
 		SetUpWithParty(NewAccountLoggedInBeside(), "Alice");
 
 		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap OtherButton", "wait 2",
-			"tap 08_Help", "wait 2", "tap mCloseButton", "wait 1", "tap 03_Agreement", "wait 2", "tap _btCancel", "wait 1",
+			"tap 08_Help", "wait 2", "tap mCloseButton", "wait 1", "tap 03_Agreement", "wait 2", "tap _btCancel", "wait 1", "tap 05_Inquiry", "wait 2", "tap _btCancel", "wait 1",
 			"tap btDataMove", "wait 1", "tap m_RegistButton", "wait 1"));
 		Assert.Contains("ヘルプ", File.ReadAllText(Path.Combine(dir, "persistent", "HTML", "help.html")));
 		Assert.Contains("利用規約のページをブラウザで開きます。", shown);
 		Assert.Contains("OpenURL " + srv.BaseUrl + "support/terms", shown);
+		Assert.Contains("OpenURL " + srv.BaseUrl + "support/\n", shown);
 		string signUp = System.Text.RegularExpressions.Regex.Match(shown, "OpenURL (" + System.Text.RegularExpressions.Regex.Escape(srv.BaseUrl) + "native/regist\\?uuid=[0-9a-f]+)").Groups[1].Value;
 		Assert.NotEmpty(signUp);
 		Assert.DoesNotContain("Exception", shown);
 
 		using (System.Net.Http.HttpClient browser = new System.Net.Http.HttpClient())
+		{
 			Assert.Contains("BRIDGEに登録しました", browser.GetStringAsync(signUp).Result);
+			Assert.Contains("利用規約", browser.GetStringAsync(srv.BaseUrl + "support/terms").Result);   // the terms and the support page are served where they open
+			Assert.Contains("ヘルプ", browser.GetStringAsync(srv.BaseUrl + "support/").Result);
+		}
 		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap OtherButton", "wait 2", "tap btDataMove", "wait 1"));
 		Assert.Contains("バックアップ済", shown);
 		Assert.Contains("BRIDGEに登録済みです。", LastScreen(shown));

@@ -231,7 +231,6 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         ShareDefenseDB.ins.defenseInfo = new DefenseInformation(walls[0], walls[1], walls[2]);
 
         ShareDefenseDB defenseDB = ShareDefenseDB.ins;
-        GuardianData[] oldGuardians = defenseDB.GetGuardianDataSet() ?? new GuardianData[0];
         List<GuardianData> guardians = new List<GuardianData>();
         for (int i = 0; i < Generic.Guardian.ListCnt; i++)
         {
@@ -245,10 +244,8 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             {
                 skills[j] = item.skillList(j).SkillNo;
             }
-            // 補正値はサーバーが持たないので、手元にある守護者のものを引き継ぐ
-            GuardianData old = Array.Find(oldGuardians, a => a != null && a.UniqNo == uid);
             GuardianParameterInformation param = new GuardianParameterInformation(info.element, item.Hp, item.Attack, (float)item.Speed, info.personarity, false, skills,
-                                                                                  old != null ? old.ParamInfo.Adjustment : GuardianAdjustmentInformation.NewRand(), info.guardianType);
+                                                                                  GameDataHolder.Instance.BossData.GetGuardianAdjustmentInfoFromSkills(skills), info.guardianType);
             GuardianData data = new GuardianData(uid, item.No, param);
             data.IsLocked = item.IsProtect != 0;
             guardians.Add(data);
@@ -1063,7 +1060,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             skills[i] = info.skillList(i).skillNo;
         }
         GuardianParameterInformation param = new GuardianParameterInformation(guardianInfo.element, info.hp, info.attack, (float)info.speed,
-                                                                              guardianInfo.personarity, false, skills, GuardianAdjustmentInformation.NewRand(), guardianInfo.guardianType);
+                                                                              guardianInfo.personarity, false, skills, GameDataHolder.Instance.BossData.GetGuardianAdjustmentInfoFromSkills(skills), guardianInfo.guardianType);
         yield return Instance.StartCoroutine(SetupPlayerProperties(result => serverResult = result));
         callback(new GuardianData(0, info.bossNo, param), SERVER_PLANT_CODE.OK, serverResult);
     }
