@@ -66,6 +66,11 @@ public partial class StartTests
 		shown = Play(Then(Then(LaterTitle, "tap m_title", "wait 15", "until VSバトルの準備を始めますか？"), Then(TheIntroductionsLines, "tap BG_TM_Brck_001_01", "wait 1")));
 		Assert.Contains("[TroopsOrganize]", LastScreen(shown));
 		NoFault(shown);
+
+		// accepted at this restart, the introduction kept the account's one troop, whose line the next start shows
+		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap BG_TM_Dfns_001_01", "wait 2", "tap DefenseOrganize", "wait 3"));
+		Assert.Matches("\\[ffffff\\][1-9] / 14\\[-\\]", shown);
+		NoFault(shown);
 	}
 
 	// Job 30 (VS medals): three medals bought, each of two searches (the next start's the second) takes one on the server, and the next

@@ -1881,7 +1881,7 @@ public partial class GameDataHolder
 	{
 		ResetTroopsPartyInfos();
 		int[] rentalUids = ShareTutorial.NowInstance.GetNewGameTutorialData().initTroopsGroup;
-		if (rentalUids == null)
+		if (rentalUids == null && !blRecovery)
 		{
 			// 貸与部隊はマスターデータの基本の部隊(レベル1)から、編成の枠の数だけ
 			TroopsData[] rentals = ShareTroopsDB.GetInfos().Where(info => info.ParamInfo.Level1No == info.ParamInfo.No).Take(TroopsPartyInformation.MAX_PARTY_SIZE)
@@ -1895,7 +1895,7 @@ public partial class GameDataHolder
 		}
 
 		TroopsPartyInformation party = ShareTroopsDB.GetPartyByIndex(0);
-		for (int i = 0; i < TroopsPartyInformation.MAX_PARTY_SIZE && i < rentalUids.Length; i++)
+		for (int i = 0; rentalUids != null && i < TroopsPartyInformation.MAX_PARTY_SIZE && i < rentalUids.Length; i++)
 		{
 			party.SetTroopsUid(i, rentalUids[i]);
 		}
