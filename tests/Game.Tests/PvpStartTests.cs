@@ -106,13 +106,13 @@ public partial class StartTests
 	// Job 30 to its end: all the tactics bought, the sorties (five slots, no helper in a versus battle) beat Bob's first line, its wall and his
 	// second line and wall; the win sends endPvpBattle with both walls, whose answer the result shows (each troop's level up from both walls'
 	// experience, the versus points won), then back to the town (its versus hub) with each wall's gold; the battle's detail in the history shows the walls
-	// broken of the lines that stood, the king's life left, the tactics used, both sides' results and places and each line's time; the ranking
-	// read before the battle keeps the rewards button in the hub after it
+	// broken of the lines that stood, the king's life left, the tactics used, both sides' results and places and each line's time; the hub
+	// after the start's first battle shows the rewards button
 	[Fact]
 	public void AVersusBattleWonPaysEachWallAndItsDetailShowsTheBattlesEnd()
 	{
 		SetUpDefenderAndAttacker();
-		string shown = InTown(Then(Then(Then(Then(Then(ToTheVersusHubWithAMedal, "tap ランキングボタン", "wait 3", "tap back", "wait 2", "tap searchButton", "wait 20", "tap m_buttonTacticsAll", "wait 2", "tap m_buttonYes", "wait 5"),
+		string shown = InTown(Then(Then(Then(Then(Then(ToTheVersusHubWithAMedal, "tap searchButton", "wait 20", "tap m_buttonTacticsAll", "wait 2", "tap m_buttonYes", "wait 5"),
 			Sorties.Select(c => c == "tap unit5" ? "tap unit0" : c).ToArray()), "until 防衛ラインを突破しました！"), Enumerable.Repeat(new[] { "tap tapToNext", "wait 3" }, 9).SelectMany(t => t).ToArray()), "wait 15", "tap historyButton", "wait 3",
 			"tap attackTab", "wait 2", "tap _widget1", "wait 3"));
 		Assert.Contains("最終城壁", shown);
@@ -125,7 +125,7 @@ public partial class StartTests
 		Assert.Matches("秒\n  100%\n  [0-9]+%\n", LastScreen(shown));   // both walls broken of the two lines that stood
 		Assert.Contains("[ffff00]勝利[-]\n  Alice\n  1\n  1位\n  [80ff00]あと一歩[-]\n  Bob\n  1\n  2位\n", LastScreen(shown));
 		Assert.Matches("[1-9][0-9]*秒\n  0回\n  第1防衛ライン\n  防衛失敗\n(.|\n)*[1-9][0-9]*秒\n  0回\n  第2防衛ライン\n  防衛失敗\n", LastScreen(shown));
-		Assert.Contains("[ボタン]", shown.Substring(shown.LastIndexOf("対戦ポイント +10")));   // the rewards, the ranking read before the battle
+		Assert.Contains("[ボタン]", shown.Substring(shown.LastIndexOf("対戦ポイント +10")));   // the rewards, the ranking not read before the battle
 		NoFault(shown);
 	}
 

@@ -2436,7 +2436,9 @@ public class CityMain : MonoBehaviour
 		bool isVersusAnimation = false;
 		if (RexOnlineProc.IsEnabled())
 		{
-			isVersusAnimation = RexOnlineProc.IsPvpRankingOpen();
+			// 開催中かはランキング情報の答えで分かる
+			SharePvp.Instance.GetPvpRankingInfoAsync((info, list, self, code, result) => GUI_Town.ShowVersusContent(RexOnlineProc.IsPvpRankingOpen()));
+			return;
 		}
 		GUI_Town.ShowVersusContent(isVersusAnimation);
 	}
