@@ -258,6 +258,7 @@ public class GameHost
 		["_versusHistory/_defense.jji"] = "defenseCount", ["_versusHistory/_attack.jji"] = "attackCount",                                                           // buttons,
 		["_versusHistory/_defense.jjj"] = "defenseSelected", ["_versusHistory/_attack.jjj"] = "attackSelected",                                                     // counts, marks
 		["_ranking/_data._ringView"] = "rankingList",   // the ranking's list
+		["_guerdon/mListView"] = "rewardList",   // the rewards' list
 		["_guardianList/_scrollView"] = "guardianScroll",   // the guardians' list
 		["_guardianStatus/_lock"] = "_lock",   // the guardian status's own lock button
 		["battleMenu/pvpBtnAni"] = "Versus",   // the battle menu's Versus button, greyed until the versus introduction ends
@@ -282,7 +283,7 @@ public class GameHost
 			.Concat(Under("GUI_Town/mainContentController/_inbox/m_MsgBody", "m_window", "m_backgorundWindow")).Concat(Under("GUI_Town/mainContentController/_side/sortInfo", "_panel"))
 			.Concat(Under("GUI_Town/otherMenu/dataMoveConfirm", "m_ConfirmWindow", "m_CloseButton", "m_DataMoveCheckArea"))
 			.Concat(new[] { PlantResult + "templates", History + "historyList/templates", Contents + "_ranking/rankingList/templates",
-				Contents + "_guardianList/guardianScroll/templates" })
+				Contents + "_guardianList/guardianScroll/templates", Contents + "_guerdon/rewardList/templates" })
 			.Concat(Under("GUI_Town/alertWindowEx", typeof(GUI_TownB_AlertWindowEx.Contents).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 				.Select(f => f.Name).ToArray())).Concat(TroopsHidden).Concat(ShopHidden).Concat(Under("GUI_Town/worldMapClass", "helperSelect", "sortieConfirm", "helperSelect/helperInfoPrefab"))
 			.Concat(Areas.SelectMany(a => new[] { a + "yItemRoot", a + "ySelectedArrow" })).ToArray(),
@@ -444,6 +445,7 @@ public class GameHost
 		new[] { Contents + "_versusHistoryDetail", "GUI_TownB_VersusHistoryDetail", "_defenseInfo._defenseViews", "line0,line1,line2" },   // the detail's three lines
 		new[] { Contents + "_ranking/_selection/_filter", "GUI_TownB_PvpSelectionFilter", "_filterUI", "[{},{},{}]" },   // the ranking's three filters and its rows
 		new[] { Contents + "_ranking/rankingList", "kgRingScrollView", "_widget", "templates/_widget" },
+		new[] { Contents + "_guerdon/rewardList", "kgRingScrollView", "_widget", "templates/_widget" },
 		new[] { Contents + "_guardianList/guardianScroll", "kgRingScrollView", "_widget", "templates/_widget" },
 		new[] { Contents + "_guardianList/guardianScroll", "kgRingScrollView", "_longTapTime", "0.3" },
 		new[] { Contents + "_guardianStatus/_lock", "GUI_TownB_Lock", "ࡂ.str", "保護を解除しました" } };   // the guide when unlocked
@@ -451,6 +453,7 @@ public class GameHost
 	static IEnumerable<string[]> DefenseChildren => new[] { "line0", "line1" }.Select(l => new[] { Contents + "_editDefense/" + l, "GUI_TownB_EditDefenseProperties", "UIWidget" })
 		.Append(new[] { History + "historyList/templates/_widget", "UIWidget", "GUI_TownB_PvpHistorySimpleView" })
 		.Append(new[] { Contents + "_ranking/rankingList/templates/_widget", "UISprite", "GUI_TownB_PvpRankingData" })
+		.Append(new[] { Contents + "_guerdon/rewardList/templates/_widget", "UIWidget", "GUI_TownB_RewardListView" })
 		.Append(new[] { Contents + "_guardianList/guardianScroll/templates/_widget", "UISprite", "GUI_TownB_GuardianSimpleView" })
 		.Concat(Numbered(Contents + "_editDefense/mini", 3).SelectMany(m => Numbered(m + "/_defenseGroup/unit", 5)).SelectMany(u => new[] {   // each line's five troops, their number's
 			new[] { u, "UISprite" }, new[] { u + "/bg", "UISprite" }, new[] { u + "/bg/label", "UILabel" } }));                                  // background and label

@@ -36,6 +36,10 @@ namespace GameServer
 		private const int RANKING_ID = 1, RANKING_TYPE = 1, RANKING_FILTER = 1;
 
 		private long nextPvpId = 1;
+		// the ranking's point rewards, its own table as the client names none: the points, and each reward's kind (PVP_REWARD_TYPE: 1 a troop,
+		// 2 a crystal, 3 a weapon, 4 gold, 5 friend points, 7 jewels), number, count and a crystal's level
+		private static readonly (int Point, int[][] Rewards)[] PointRewards = { (10, new[] { new[] { 4, 0, 1000, 0 }, new[] { 5, 0, 50, 0 } }),
+			(50, new[] { new[] { 7, 0, 30, 0 }, new[] { 3, 101, 1, 0 } }), (100, new[] { new[] { 1, 1, 1, 0 }, new[] { 2, 1, 1, 1 } }) };
 
 		private Dictionary<string, object> PvpCall(Account account, string name, Dictionary<string, JsonElement> p)
 		{
@@ -216,7 +220,9 @@ namespace GameServer
 				"filterList2Cnt", 0, "filterList2", new List<object>(), "filterList3Cnt", 0, "filterList3", new List<object>()) };
 			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 			return Answer(0, "rankingId", RANKING_ID, "isExec", 1, "startDate", now - 86400, "endDate", now + 6 * 86400, "rankingPoint", account.RankingPt,
-				"lastResultUrl", string.Empty, "pointRewardListCnt", 0, "pointRewardList", new List<object>(), "rankingRewardUrl", string.Empty,
+				"lastResultUrl", string.Empty, "pointRewardListCnt", PointRewards.Length,
+				"pointRewardList", PointRewards.Select(r => (object)Obj("point", r.Point, "rewardListCnt", r.Rewards.Length,
+					"rewardList", r.Rewards.Select(i => (object)Obj("type", i[0], "no", i[1], "cnt", i[2], "lvl", i[3])).ToList())).ToList(), "rankingRewardUrl", string.Empty,
 				"rankingTypeListCnt", types.Count, "rankingTypeList", types, "defaultRankingType", RANKING_TYPE, "rank", Place(account));
 		}
 

@@ -165,7 +165,8 @@ public partial class StartTests
 		Assert.Equal(1, hist.defenseHistList(0).isNew);
 	}
 
-	// Job 32: the ranking of the season under way lists the accounts by their points, each row its place, the own row marked; the rewards show the period
+	// Job 32: the ranking of the season under way lists the accounts by their points, each row its place, the own row marked; the rewards show the period,
+	// the points to the next reward and its rows
 	[Fact]
 	public void TheRankingListsTheAccountsAndTheRewardsTheSeason()
 	{
@@ -174,7 +175,9 @@ public partial class StartTests
 		string[] screens = shown.Split("---- screen ----");
 		Assert.Contains(screens, s => s.Contains("ランキング期間：") && s.Contains("VSポイント") && s.Contains("[_widget1]\n  1位\n  0\n  Bob") && s.Contains("[_widget2]\n  2位\n  0\n  Alice")
 			&& s.Contains("[_plusButton]"));
-		Assert.Matches("[0-9]+/[0-9]+～[0-9]+/[0-9]+まで\n  0\n  --\n  2\n", LastScreen(shown));
+		Assert.Matches("[0-9]+/[0-9]+～[0-9]+/[0-9]+まで\n  0\n  10\n  2\n", LastScreen(shown));
+		Assert.Contains("[_widget1]\n  ×1,000\n  ×50\n  10～\n", LastScreen(shown));   // the point rewards' rows: gold and friend points at 10 points, ...
+		Assert.Contains("Lv1\n  100～\n", LastScreen(shown));
 		NoFault(shown);
 	}
 
