@@ -34,6 +34,8 @@ public class UIScrollView : MonoBehaviour
 	public Movement movement = Movement.Horizontal;
 	public UIProgressBar horizontalScrollBar, verticalScrollBar;
 	public void UpdatePosition() { }
+	// the view starts at its top (or left), where NGUI's view sets its bars as it lays its contents out
+	void Awake() => ResetPosition();
 	public void ResetPosition() { if (horizontalScrollBar != null) horizontalScrollBar.value = 0f; if (verticalScrollBar != null) verticalScrollBar.value = 0f; }
 	public delegate void OnDragNotification();
 	public OnDragNotification onDragFinished;

@@ -165,6 +165,27 @@ public partial class StartTests
 		Assert.Equal(1, hist.defenseHistList(0).isNew);
 	}
 
+	// Five battles beside the game: the history's attack tab, switched to, lists them, whose first row opens its detail with each of Bob's lines' power
+	[Fact]
+	public void TheHistorysAttackTabSwitchedToListsItsBattles()
+	{
+		SetUpDefenderAndAttacker();
+		MonoBehaviour mb = LoggedInBeside("persistent");
+		for (int i = 0; i < 5; i++)
+		{
+			RS.SelvaTec.WebAPI.matchPvpPlayer(mb);
+			Wait(RS.SelvaTec.WebAPI.isDone);
+			RS.SelvaTec.WebAPI.endPvpBattle(mb, new() { ["pvpId"] = RS.SelvaTec.WebAPI.ResponseData["pvpId"], ["pvpResult"] = 0,
+				["troopsList"] = new System.Collections.Generic.List<object> { new System.Collections.Generic.Dictionary<string, object> { ["uTroopsIdx"] = 1 } } });
+			Wait(RS.SelvaTec.WebAPI.isDone);
+		}
+		string shown = InTown("tap BattleButton", "wait 2", "tap Versus", "wait 3", "tap historyButton", "wait 3", "tap attackTab", "wait 2", "tap _widget1", "wait 3");
+		Assert.Contains("[_widget5]", shown.Substring(shown.LastIndexOf("攻撃 5")));
+		Assert.Contains("Aliceの攻城戦", LastScreen(shown));
+		Assert.Matches("第1防衛ライン\n  防衛成功\n  [1-9][0-9]*\n(.|\n)*第2防衛ライン\n  防衛成功\n  [1-9][0-9]*\n", LastScreen(shown));   // each line's power
+		NoFault(shown);
+	}
+
 	// Job 32: the ranking of the season under way lists the accounts by their points, each row its place, the own row marked; the rewards show the period,
 	// the points to the next reward and its rows
 	[Fact]
