@@ -1110,7 +1110,8 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                 if (0 <= ratio.unitType && ratio.unitType < rate.typeRates.Length)
                     rate.typeRates[ratio.unitType] = ratio.attackRatio / 100f;
             }
-            defenses[i] = new PvpHistoryData.DefenseData(troops, null, wave.type, 0, 0, 0, rate);
+            // ラインの戦力は部隊の武器込みの攻撃力の合計 (フレンド・助っ人の一覧が部隊の戦力として示す値)
+            defenses[i] = new PvpHistoryData.DefenseData(troops, null, wave.type, 0, troops.Where(t => t != null).Sum(t => t.AttackWithWeapon), 0, rate);
             defenses[i].obliterationTime = wave.wallBreakTime;
             defenses[i].spGuardCount = wave.spSkillCnt;
             // 部隊かガーディアン (種別 1) のいたライン
