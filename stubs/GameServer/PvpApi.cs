@@ -50,6 +50,12 @@ namespace GameServer
 			case "setPvpTutorialDone":
 				Dictionary<string, object> done = SetDefenseParty(account, p);
 				account.IsPvpTutorialDone |= (int)done["result"] == 0;
+				// the introduction's guardian (GameDataHolder.AddTutorialGetGaurdian): the first of the guardian data at its base values, while the account has none
+				if (account.IsPvpTutorialDone && account.Guardians.Count == 0)
+				{
+					account.Guardians.Add(new Guardian { UIdx = ++account.LastTownUIdx, No = Int(GuardianInfo[0], "no"), Hp = Int(GuardianInfo[0], "baseHp"),
+						Attack = Int(GuardianInfo[0], "baseAtk"), Speed = GuardianInfo[0].GetProperty("baseRun").GetDecimal(), Date = Now() });
+				}
 				return done;
 			case "matchPvpPlayer":
 				return MatchPvpPlayer(account, null);

@@ -216,9 +216,9 @@ public partial class StartTests
 		string shown = InTown(Then(AGuardianMade, "tap BG_TM_Dfns_001_01", "wait 2", "tap Guardians", "wait 3", "hold _widget1 1", "wait 3"));
 		Assert.Contains("3分 ~ 6分", shown);
 		Assert.Contains("ミノタウロス\n  を獲得しました。", shown);
-		Assert.Contains("所持数： [ffffff]1[-] / 20", shown);
+		Assert.Contains("所持数： [ffffff]2[-] / 20", shown);   // beside the versus introduction's
 		Assert.Contains("ミノタウロス", LastScreen(shown));
-		Assert.Contains("1体所持", LastScreen(shown));
+		Assert.Contains("2体所持", LastScreen(shown));
 		NoFault(shown);
 	}
 
@@ -236,7 +236,7 @@ public partial class StartTests
 		Assert.True(locked > 0 && unlocked > locked);
 		Assert.DoesNotContain("1 / 4", shown.Substring(locked, unlocked - locked));   // the locked guardian is not picked
 		Assert.Contains("200ゴールドでガーディアンを売却します。", shown);
-		Assert.Contains("所持数： [ffffff]0[-] / 20", LastScreen(shown));
+		Assert.Contains("所持数： [ffffff]1[-] / 20", LastScreen(shown));   // the versus introduction's left
 		Assert.Contains("2,200", LastScreen(shown));
 		NoFault(shown);
 	}
