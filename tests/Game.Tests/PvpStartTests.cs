@@ -106,13 +106,13 @@ public partial class StartTests
 	// Job 30 to its end: all the tactics bought, the sorties (five slots, no helper in a versus battle) beat Bob's first line, its wall and his
 	// second line and wall; the win sends endPvpBattle with both walls, whose answer the result shows (each troop's level up from both walls'
 	// experience, the versus points won), then back to the town (its versus hub) with each wall's gold; the battle's detail in the history shows the walls
-	// broken of the lines that stood, the king's life left, the tactics used, both sides' results and places and each line's time; the ranking
-	// read before the battle keeps the rewards button in the hub after it
+	// broken of the lines that stood, the king's life left, the tactics used, both sides' results and places and each line's time; the hub
+	// after the start's first battle shows the rewards button
 	[Fact]
 	public void AVersusBattleWonPaysEachWallAndItsDetailShowsTheBattlesEnd()
 	{
 		SetUpDefenderAndAttacker();
-		string shown = InTown(Then(Then(Then(Then(Then(ToTheVersusHubWithAMedal, "tap ランキングボタン", "wait 3", "tap back", "wait 2", "tap searchButton", "wait 20", "tap m_buttonTacticsAll", "wait 2", "tap m_buttonYes", "wait 5"),
+		string shown = InTown(Then(Then(Then(Then(Then(ToTheVersusHubWithAMedal, "tap searchButton", "wait 20", "tap m_buttonTacticsAll", "wait 2", "tap m_buttonYes", "wait 5"),
 			Sorties.Select(c => c == "tap unit5" ? "tap unit0" : c).ToArray()), "until 防衛ラインを突破しました！"), Enumerable.Repeat(new[] { "tap tapToNext", "wait 3" }, 9).SelectMany(t => t).ToArray()), "wait 15", "tap historyButton", "wait 3",
 			"tap attackTab", "wait 2", "tap _widget1", "wait 3"));
 		Assert.Contains("最終城壁", shown);
@@ -125,7 +125,7 @@ public partial class StartTests
 		Assert.Matches("秒\n  100%\n  [0-9]+%\n", LastScreen(shown));   // both walls broken of the two lines that stood
 		Assert.Contains("[ffff00]勝利[-]\n  Alice\n  1\n  1位\n  [80ff00]あと一歩[-]\n  Bob\n  1\n  2位\n", LastScreen(shown));
 		Assert.Matches("[1-9][0-9]*秒\n  0回\n  第1防衛ライン\n  防衛失敗\n(.|\n)*[1-9][0-9]*秒\n  0回\n  第2防衛ライン\n  防衛失敗\n", LastScreen(shown));
-		Assert.Contains("[ボタン]", shown.Substring(shown.LastIndexOf("対戦ポイント +10")));   // the rewards, the ranking read before the battle
+		Assert.Contains("[ボタン]", shown.Substring(shown.LastIndexOf("対戦ポイント +10")));   // the rewards, the ranking not read before the battle
 		NoFault(shown);
 	}
 
@@ -165,7 +165,29 @@ public partial class StartTests
 		Assert.Equal(1, hist.defenseHistList(0).isNew);
 	}
 
-	// Job 32: the ranking of the season under way lists the accounts by their points, each row its place, the own row marked; the rewards show the period
+	// Five battles beside the game: the history's attack tab, switched to, lists them, whose first row opens its detail with each of Bob's lines' power
+	[Fact]
+	public void TheHistorysAttackTabSwitchedToListsItsBattles()
+	{
+		SetUpDefenderAndAttacker();
+		MonoBehaviour mb = LoggedInBeside("persistent");
+		for (int i = 0; i < 5; i++)
+		{
+			RS.SelvaTec.WebAPI.matchPvpPlayer(mb);
+			Wait(RS.SelvaTec.WebAPI.isDone);
+			RS.SelvaTec.WebAPI.endPvpBattle(mb, new() { ["pvpId"] = RS.SelvaTec.WebAPI.ResponseData["pvpId"], ["pvpResult"] = 0,
+				["troopsList"] = new System.Collections.Generic.List<object> { new System.Collections.Generic.Dictionary<string, object> { ["uTroopsIdx"] = 1 } } });
+			Wait(RS.SelvaTec.WebAPI.isDone);
+		}
+		string shown = InTown("tap BattleButton", "wait 2", "tap Versus", "wait 3", "tap historyButton", "wait 3", "tap attackTab", "wait 2", "tap _widget1", "wait 3");
+		Assert.Contains("[_widget5]", shown.Substring(shown.LastIndexOf("攻撃 5")));
+		Assert.Contains("Aliceの攻城戦", LastScreen(shown));
+		Assert.Matches("第1防衛ライン\n  防衛成功\n  [1-9][0-9]*\n(.|\n)*第2防衛ライン\n  防衛成功\n  [1-9][0-9]*\n", LastScreen(shown));   // each line's power
+		NoFault(shown);
+	}
+
+	// Job 32: the ranking of the season under way lists the accounts by their points, each row its place, the own row marked; the rewards show the period,
+	// the points to the next reward and its rows
 	[Fact]
 	public void TheRankingListsTheAccountsAndTheRewardsTheSeason()
 	{
@@ -174,7 +196,9 @@ public partial class StartTests
 		string[] screens = shown.Split("---- screen ----");
 		Assert.Contains(screens, s => s.Contains("ランキング期間：") && s.Contains("VSポイント") && s.Contains("[_widget1]\n  1位\n  0\n  Bob") && s.Contains("[_widget2]\n  2位\n  0\n  Alice")
 			&& s.Contains("[_plusButton]"));
-		Assert.Matches("[0-9]+/[0-9]+～[0-9]+/[0-9]+まで\n  0\n  --\n  2\n", LastScreen(shown));
+		Assert.Matches("[0-9]+/[0-9]+～[0-9]+/[0-9]+まで\n  0\n  10\n  2\n", LastScreen(shown));
+		Assert.Contains("[_widget1]\n  ×1,000\n  ×50\n  10～\n", LastScreen(shown));   // the point rewards' rows: gold and friend points at 10 points, ...
+		Assert.Contains("Lv1\n  100～\n", LastScreen(shown));
 		NoFault(shown);
 	}
 
@@ -192,9 +216,9 @@ public partial class StartTests
 		string shown = InTown(Then(AGuardianMade, "tap BG_TM_Dfns_001_01", "wait 2", "tap Guardians", "wait 3", "hold _widget1 1", "wait 3"));
 		Assert.Contains("3分 ~ 6分", shown);
 		Assert.Contains("ミノタウロス\n  を獲得しました。", shown);
-		Assert.Contains("所持数： [ffffff]1[-] / 20", shown);
+		Assert.Contains("所持数： [ffffff]2[-] / 20", shown);   // beside the versus introduction's
 		Assert.Contains("ミノタウロス", LastScreen(shown));
-		Assert.Contains("1体所持", LastScreen(shown));
+		Assert.Contains("2体所持", LastScreen(shown));
 		NoFault(shown);
 		string values = System.Text.RegularExpressions.Regex.Matches(shown, @"\[_widget1\]\n  \d+\n  \d+\n").Last().Value;   // its row's life and attack
 		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap BG_TM_Dfns_001_01", "wait 2", "tap Guardians", "wait 3"));
@@ -215,7 +239,7 @@ public partial class StartTests
 		Assert.True(locked > 0 && unlocked > locked);
 		Assert.DoesNotContain("1 / 4", shown.Substring(locked, unlocked - locked));   // the locked guardian is not picked
 		Assert.Contains("200ゴールドでガーディアンを売却します。", shown);
-		Assert.Contains("所持数： [ffffff]0[-] / 20", LastScreen(shown));
+		Assert.Contains("所持数： [ffffff]1[-] / 20", LastScreen(shown));   // the versus introduction's left
 		Assert.Contains("2,200", LastScreen(shown));
 		NoFault(shown);
 	}
