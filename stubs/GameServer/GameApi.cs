@@ -556,9 +556,10 @@ namespace GameServer
 			{
 				return Answer(ERR_VALIDATION);
 			}
-			if (setName && NameRefusal(userName) != 0)
+			int refusal = setName ? NameRefusal(userName) : 0;
+			if (refusal != 0)
 			{
-				return Answer(NameRefusal(userName));
+				return Answer(refusal);
 			}
 			if (setHome && home <= 0)
 			{

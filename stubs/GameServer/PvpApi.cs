@@ -53,8 +53,9 @@ namespace GameServer
 				// the introduction's guardian (GameDataHolder.AddTutorialGetGaurdian): the first of the guardian data at its base values, while the account has none
 				if (account.IsPvpTutorialDone && account.Guardians.Count == 0)
 				{
-					account.Guardians.Add(new Guardian { UIdx = ++account.LastTownUIdx, No = Int(GuardianInfo[0], "no"), Hp = Int(GuardianInfo[0], "baseHp"),
-						Attack = Int(GuardianInfo[0], "baseAtk"), Speed = GuardianInfo[0].GetProperty("baseRun").GetDecimal(), Date = Now() });
+					JsonElement first = GuardianInfo[0];
+					account.Guardians.Add(new Guardian { UIdx = ++account.LastTownUIdx, No = Int(first, "no"), Hp = Int(first, "baseHp"),
+						Attack = Int(first, "baseAtk"), Speed = first.GetProperty("baseRun").GetDecimal(), Date = Now() });
 				}
 				return done;
 			case "matchPvpPlayer":
