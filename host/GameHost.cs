@@ -736,7 +736,7 @@ public class GameHost
 	/// <summary>Whether touches reach the UI: the game turns its UI cameras off while a fade or a load runs.</summary>
 	public bool InputEnabled => UnityEngine.Object.FindObjectsOfType<UICamera>().Any(c => c.enabled);
 
-	/// <summary>A touch on the active button of that name: NGUI sends it OnPress and OnClick; or on the active 3D object of
+	/// <summary>A touch on the active button of that name (or PARENT/NAME, its parent's and its own): NGUI sends it OnPress and OnClick; or on the active 3D object of
 	/// that name: "Fire1" pressed for two frames at its place on the screen. False if there is none, or if touches don't
 	/// reach the UI now.</summary>
 	public bool Tap(string name) => Hold(name, 0f);
@@ -745,7 +745,7 @@ public class GameHost
 	/// touched on its list's touch area at the row's place, where the list finds it (UICamera.lastHit).</summary>
 	public bool Hold(string name, float seconds)
 	{
-		GameObject go = Tappable().FirstOrDefault(g => g.name == name);
+		GameObject go = Tappable().FirstOrDefault(g => g.name == name || g.transform.parent?.name + "/" + g.name == name);
 		GameObject row = Rows().FirstOrDefault(r => r.name == name);
 		if (row != null)
 		{

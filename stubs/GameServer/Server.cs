@@ -98,14 +98,14 @@ namespace GameServer
 					// the bridge's registration page, as the browser opens it from the game's data move
 					bool registered = api.RegisterBridge(request.QueryString["uuid"]);
 					response.StatusCode = registered ? 200 : 404;
-					Write(response, Encoding.UTF8.GetBytes(registered ? "<html><body>BRIDGEに登録しました。</body></html>" : "<html><body>アカウントがありません。</body></html>"));
+					Write(response, Encoding.UTF8.GetBytes(registered ? "<html><body>BRIDGEに登録しました。</body></html>" : "<html><body>アカウントがありません。</body></html>"), true);
 				}
 				else if (request.HttpMethod == "GET" && path == "/native/transfer")
 				{
 					// the bridge's transfer page, as the browser opens it from the title's Continue, with the registered account's player ID
 					bool moved = api.TransferBridge(request.QueryString["uuid"], request.QueryString["id"]);
 					response.StatusCode = moved ? 200 : 404;
-					Write(response, Encoding.UTF8.GetBytes(moved ? "<html><body>データを引き継ぎました。</body></html>" : "<html><body>BRIDGEに登録されたアカウントがありません。</body></html>"));
+					Write(response, Encoding.UTF8.GetBytes(moved ? "<html><body>データを引き継ぎました。</body></html>" : "<html><body>BRIDGEに登録されたアカウントがありません。</body></html>"), true);
 				}
 				else if (request.HttpMethod == "GET")
 				{
@@ -116,7 +116,7 @@ namespace GameServer
 					}
 					else
 					{
-						Write(response, file);
+						Write(response, file, Pages.ContainsKey(path));
 					}
 				}
 				else if (name == "gateway.native.session.create")
@@ -193,9 +193,9 @@ namespace GameServer
 			return encrypt ? Encryption.AES256EncryptByte(bytes, Encryption.GetIV(), Encryption.GetKey()) : bytes;
 		}
 
-		private static void Write(HttpListenerResponse response, byte[] bytes)
+		private static void Write(HttpListenerResponse response, byte[] bytes, bool page = false)
 		{
-			response.ContentType = "application/octet-stream";
+			response.ContentType = page ? "text/html; charset=utf-8" : "application/octet-stream";
 			response.ContentLength64 = bytes.Length;
 			response.OutputStream.Write(bytes, 0, bytes.Length);
 		}

@@ -397,15 +397,17 @@ public partial class StartTests : IDisposable
 		Assert.DoesNotContain("no button", shown);
 	}
 
-	// The other menu's help page is written out and shown, the terms and the bridge's sign-up page open in the browser; once
-	// the account is registered there, the next start's data move shows it backed up, and a second device's Continue opens the
-	// bridge's transfer page, which moves the account there: that device's next start goes to its town, with its name and troops.
+	// The other menu's options set the SE volume, kept at the next start; its help page is written out and shown, the terms and the
+	// bridge's sign-up page open in the browser, which is sent them as pages; once the account is registered there, the next
+	// start's data move shows it backed up, and a second device's Continue opens the bridge's transfer page, which moves the account
+	// there: that device's next start downloads the data at the first title tap and goes to its town, with its name and troops, at the second.
 	[Fact]
 	public void TheOtherMenuOpensItsPagesAndTheDataMoveWhoseAccountContinuesOnASecondDevice()
 	{
 		SetUpWithParty(NewAccountLoggedInBeside(), "Alice");
 
 		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap OtherButton", "wait 2",
+			"tap 10_Option", "wait 2", "tap m_seVol/bakUp", "wait 1", "tap back", "wait 1",   // the SE slider's, not the BGM's of the same name
 			"tap 08_Help", "wait 2", "tap mCloseButton", "wait 1", "tap 03_Agreement", "wait 2", "tap _btCancel", "wait 1", "tap 05_Inquiry", "wait 2", "tap _btCancel", "wait 1",
 			"tap btDataMove", "wait 1", "tap m_RegistButton", "wait 1"));
 		Assert.Contains("ヘルプ", File.ReadAllText(Path.Combine(dir, "persistent", "HTML", "help.html")));
@@ -421,10 +423,13 @@ public partial class StartTests : IDisposable
 			Assert.Contains("BRIDGEに登録しました", browser.GetStringAsync(signUp).Result);
 			Assert.Contains("利用規約", browser.GetStringAsync(srv.BaseUrl + "support/terms").Result);   // the terms and the support page are served where they open
 			Assert.Contains("ヘルプ", browser.GetStringAsync(srv.BaseUrl + "support/").Result);
+			Assert.Equal("text/html", browser.GetAsync(srv.BaseUrl + "support/terms").Result.Content.Headers.ContentType.MediaType);   // shown, not saved
 		}
 		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap OtherButton", "wait 2", "tap btDataMove", "wait 1"));
 		Assert.Contains("バックアップ済", shown);
 		Assert.Contains("BRIDGEに登録済みです。", LastScreen(shown));
+		PlayerPrefs.Reload();
+		Assert.Equal(0.6f, PlayerPrefs.GetFloat("SEVol"), 3);   // kept after the restart
 
 		dir = Path.Combine(dir, "second");
 		shown = Play(Then(FirstTitle, "tap m_title", "wait 1", "tap _btContinue", "wait 1", "tap _btLogin", "wait 5"));
