@@ -362,6 +362,7 @@ public class GameHost
 		.Concat(Nested(Contents + "_equipmentWeapon/", "templates", "itemView"))
 		.Concat(Nested(Anim, "panel", "weaponAnimation", "troopsAnimation"))
 		.Concat(Nested(Weapon, "templates", "_itemSimpleViewPrefab"))
+		.Concat(Nested(Weapon, "_animationParent", "_itemSimpleViewParent", "_evtTrigger"))   // hidden with the animation as it ends
 		.Concat(Nested(Combine + "uiTroopsCombineResult/", "_nextObject", "_nextTrigger"))
 		.Concat(new[] { new[] { Combine + "guiTroopsCombineFade", Anim }, new[] { Weapon + "_fade", Anim } })   // the fades, outside the panel
 		.Concat(Nested("GUI_Town/gachaOpen/", "_root", "_illust", "_raritySprite", "_nameLabel"));
@@ -370,7 +371,7 @@ public class GameHost
 		Contents + "_troopsList/mainPanelConfirmationOfSale", Contents + "_editParty/templates", Contents + "_editParty/party0/skillInfosWindow",
 		Contents + "_editParty/party1/skillInfosWindow", Contents + "_itemList/templates", Contents + "_itemList/sellNumWindow", Contents + "_itemList/sellConfirmWindow",
 		Contents + "_itemList/ringScrollView/templates", Contents + "_equipmentWeapon/templates", Anim + "panel", Weapon + "templates", Combine + "uiTroopsCombineResult",
-		"GUI_Town/gachaOpen/_root" };
+		Weapon + "_animationParent", "GUI_Town/gachaOpen/_root" };
 
 	// The shop and its birth month registration: the lists' rows (a shop item; a date's label and its check), the year list from 2000
 	// to this year and the months, each touched on its own area and in one column of tiles the size the inspector gives, the law buttons in their panel, the list in its

@@ -60,6 +60,7 @@ public partial class StartTests
 			"tap _nextTrigger", "wait 3", "tap _nextTrigger", "wait 3", "tap _nextTrigger", "wait 3", "tap combineButton", "wait 3", "tap btn_alertCross", "wait 1",
 			"tap selectMaterialButton", "wait 3", "tap _widget1", "wait 1", "tap _backButton", "wait 3", "tap combineButton", "wait 3"));
 		Assert.Contains("[504020]1→[0066FF]2[-]", shown);
+		Assert.DoesNotContain("[_itemSimpleViewPrefab]", shown);   // no weapon production's view on the result
 		Assert.Contains("素材が足りません", shown);
 		Assert.Contains("ゴールドが足りません", LastScreen(shown));   // 200 gold for the troop at level 2, 100 left
 		Assert.DoesNotContain("通信エラー", shown);
@@ -84,16 +85,19 @@ public partial class StartTests
 		NoFault(shown);
 	}
 
-	// Job 18
+	// Job 18: a third troop sold for the gold of a later power-up, whose result shows none of the production's
 	[Fact]
 	public void AWeaponIsProducedFromItsRecipesMaterials()
 	{
 		TroopsTests.DrawUntil(NewTownAccount(), (troops, items) => new[] { 201, 202 }.All(no => items.Any(i => i[0] == 5 && i[1] == no)));
-		string shown = InTown(Then(SellTwo, "tap BG_TM_Brck_001_01", "wait 2", "tap WeaponCreate", "wait 3", "tap ProductionButton", "wait 3", "tap _widget1", "wait 3",
-			"tap produceButton", "wait 5", "tap _evtTrigger", "wait 3"));
+		string shown = InTown(Then([.. SellTwo.Take(10), "tap _widget3", "wait 1", .. SellTwo.Skip(10)], "tap BG_TM_Brck_001_01", "wait 2", "tap WeaponCreate", "wait 3",
+			"tap ProductionButton", "wait 3", "tap _widget1", "wait 3", "tap produceButton", "wait 5", "tap _evtTrigger", "wait 3", "tap TroopsMix", "wait 3",
+			"tap bt_powerup", "wait 3", "tap _widget1", "wait 3", "tap selectMaterialButton", "wait 3", "tap _widget1", "wait 1", "tap _backButton", "wait 3", "tap combineButton", "wait 10"));
 		int[] ore = Regex.Matches(shown, "鉄鉱石\n  (\\d+)").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
 		Assert.Equal(ore.First() - 1, ore.Last());
-		Assert.Contains("[produceButton]", LastScreen(shown));
+		Assert.Contains("[produceButton]", shown.Split("---- screen ----").TakeWhile(s => !s.Contains("[bt_powerup]")).Last());
+		Assert.Contains("[_nextTrigger]", LastScreen(shown));
+		Assert.DoesNotContain("[_evtTrigger]", LastScreen(shown));
 		NoFault(shown);
 	}
 
