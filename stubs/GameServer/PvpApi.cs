@@ -14,6 +14,8 @@ namespace GameServer
 		public List<long[]> DefenseParty = new List<long[]>();
 		// the opponent of each battle matched (pvpId -> public ID), the ranking points, and the history of each side (PVP_TYPE 0: defense, 1: attack)
 		public Dictionary<long, int> PvpMatches = new Dictionary<long, int>();
+		// the answer of each battle ended (pvpId -> endPvpBattle's answer), which its end sent again gets
+		public Dictionary<long, Dictionary<string, object>> PvpEnded = new Dictionary<long, Dictionary<string, object>>();
 		public int RankingPt;
 		// the tactics bought in the battle matched last (their productType)
 		public List<int> PvpPlans = new List<int>();
@@ -167,6 +169,11 @@ namespace GameServer
 			int enemyId;
 			Account enemy;
 			JsonElement sent;
+			Dictionary<string, object> ended;
+			if (account.PvpEnded.TryGetValue(Num(p, "pvpId") ?? 0, out ended))
+			{
+				return ended;   // the end sent again (a lost battle's give-up after the king's fall): the battle's result, nothing paid again
+			}
 			if (!account.PvpMatches.TryGetValue(Num(p, "pvpId") ?? 0, out enemyId) || (enemy = ById(enemyId)) == null
 				|| !p.TryGetValue("troopsList", out sent) || sent.ValueKind != JsonValueKind.Array)
 			{
@@ -214,7 +221,7 @@ namespace GameServer
 				}
 				owner.PvpHist[side].Insert(0, hist);
 			}
-			return Answer(0, "pvpResult", Flag(win), "fameExp", 0, "fameExpTotal", 0, "rank", NATION_RANK, "gold", broken * PVP_GOLD_PER_LINE, "goldTotal", account.Gold,
+			return account.PvpEnded[pvpId] = Answer(0, "pvpResult", Flag(win), "fameExp", 0, "fameExpTotal", 0, "rank", NATION_RANK, "gold", broken * PVP_GOLD_PER_LINE, "goldTotal", account.Gold,
 				"rankingPtAchieve", pt, "rankingPt", pt, "rankingPtTotal", account.RankingPt, "troopsListCnt", troopsList.Count, "troopsList", troopsList);
 		}
 

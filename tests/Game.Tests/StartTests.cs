@@ -566,18 +566,21 @@ public partial class StartTests : IDisposable
 		Assert.DoesNotContain("Exception", shown);
 	}
 
-	// A wrong campaign code ends in the game's text for it, with no communication alert; the right one sends its jewels to the inbox.
+	// A wrong campaign code ends in the game's text for it, with no communication alert; the right one sends its jewels to the inbox,
+	// and sent again it is refused with the game's text for a code taken.
 	[Fact]
 	public void AWrongCampaignCodeShowsTheGamesTextAndTheRightOneItsJewels()
 	{
 		NewTownAccount();
 
 		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap OtherButton", "wait 2", "tap 07_Campaign", "wait 2",
-			"type NOSUCHCODE", "tap buttonSend", "wait 3", "tap btn_alertCross", "wait 1", "type WELCOME2015", "tap buttonSend", "wait 4"));
-		Assert.Contains("受付できませんでした。", shown);
+			"type NOSUCHCODE", "tap buttonSend", "wait 3", "tap btn_alertCross", "wait 1", "type WELCOME2015", "tap buttonSend", "wait 4", "tap btn_alertCross", "wait 1",
+			"type WELCOME2015", "tap buttonSend", "wait 3"));
+		Assert.Contains("受付できないコードです。", shown);
 		Assert.DoesNotContain("通信エラー", shown);
-		Assert.Contains("× 500", LastScreen(shown));
-		Assert.Contains("あなたの受信ボックスに届いています！", LastScreen(shown));
+		Assert.Contains("× 500", shown);
+		Assert.Contains("あなたの受信ボックスに届いています！", shown);
+		Assert.Contains("このコードはすでに受付済みです。", LastScreen(shown));
 		Assert.DoesNotContain("no button", shown);
 		Assert.DoesNotContain("Exception", shown);
 	}
