@@ -136,9 +136,10 @@ public class GameHost
 			new[] { "GUI_Town/otherMenu/grid/07_Campaign", "GUI_TownB_OtherMenuInfo", "m_type", "campain" },
 			new[] { "GUI_Town/otherMenu/grid/10_Option", "GUI_TownB_OtherMenuInfo", "m_type", "oprion" },
 			new[] { "GUI_Town/alertWindowEx/alert_ConfirmBuy/lackJewelMsgLabel", "UILabel", "text", "聖霊石が足りません。" },
-			new[] { "GUI_Town/alertWindowEx/backgroundCollider", "GameObject", "layer", "GUI" },   // an open window's background, on the UI's layer, takes
-			new[] { "GUI_Town/alertWindowEx/backgroundCollider", "BoxCollider", "size", "{\"x\":100,\"y\":100,\"z\":1}" },   // the touches of the town it covers
 			new[] { "CityMain", "CityMain", "AddPopulationPerSecond", "0" } }   // the town grows by the castle's soldier production a second
+			.Concat(new[] { "alertWindowEx/backgroundCollider", "mainContentController/_factoryLevelUp", "peddlerWindow/m_window/m_dummy" }.SelectMany(w => new[] {
+				new[] { "GUI_Town/" + w, "GameObject", "layer", "GUI" },   // an open window's background, on the UI's layer, takes
+				new[] { "GUI_Town/" + w, "BoxCollider", "size", "{\"x\":100,\"y\":100,\"z\":1}" } }))   // the touches of the town it covers
 			.Concat(TutorialTargets.Select(t => t.Split(':')).SelectMany(t => new[] {
 				new[] { "CityMain", "CityMain", "_TutorialContentsProperty." + t[0], "/" + t[1] }, new[] { t[1], "BoxCollider", "center", "{}" } }))
 			.Concat(new[] { "03_Agreement:利用規約:TermsOfUse.html:agreement", "04_News:お知らせ:information.html:", "05_Inquiry:お問い合わせ:help.html:inquiry",   // the other menu's pages:

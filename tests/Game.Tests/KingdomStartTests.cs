@@ -14,7 +14,7 @@ public partial class StartTests
 	{
 		MonoBehaviour mb = NewTownAccount();
 
-		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap BG_TM_Cstl_001_03", "wait 1",
+		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap m_dummy", "wait 1", "tap BG_TM_Cstl_001_03", "wait 1",
 			"tap KingdomInfo", "wait 2", "tap livingArea", "wait 1", "tap area3", "wait 1", "tap btn_alertCross", "wait 1",
 			"tap homeTownArea", "wait 1", "tap area5", "wait 1", "tap btn_alertCross", "wait 1", "tap back", "wait 2"));
 		Assert.Contains("地域の設定を変更しました", shown);

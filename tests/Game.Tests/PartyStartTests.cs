@@ -24,11 +24,11 @@ public partial class StartTests
 		}
 		string[] leaderList = { "tap BG_TM_Brck_001_01", "wait 2", "tap TroopsOrganize", "wait 3", "tap unitSimpleViewPrefab", "wait 3" };
 		string other = InTown(leaderList).Contains("[_widget1]\n  選択中") ? "_widget2" : "_widget1";   // a troop other than the leader
-		string shown = Play(Then(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2"), Then(leaderList, "tap " + other, "wait 3", "tap btNext", "wait 2", "tap btLeader", "wait 2", "tap back", "wait 3")));
+		string shown = Play(Then(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap m_dummy", "wait 1"), Then(leaderList, "tap " + other, "wait 3", "tap btNext", "wait 2", "tap btLeader", "wait 2", "tap back", "wait 3")));
 		Assert.DoesNotContain("リーダー武将がいません", shown);
 		Assert.Contains("[TroopsOrganize]", LastScreen(shown));   // applied: back at the barracks' menu
 
-		shown = Play(Then(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2"), Then(leaderList.Take(4).ToArray(), "tap btPrevious", "wait 2", "tap unitSimpleViewPrefab", "wait 3", "tap town", "wait 3", "tap BattleButton", "wait 2",
+		shown = Play(Then(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap m_dummy", "wait 1"), Then(leaderList.Take(4).ToArray(), "tap btPrevious", "wait 2", "tap unitSimpleViewPrefab", "wait 3", "tap town", "wait 3", "tap BattleButton", "wait 2",
 			"tap Quest", "wait 5", "tap quest1", "wait 2", "tap stage0", "wait 2", "tap selectButton", "wait 2", "tap nextPartyButton", "wait 2", "tap prevPartyButton", "wait 2", "tap sortieButton", "wait 15",
 			"tap unit0", "touch 320 700", "wait 3", "tap unit1", "touch 320 700", "wait 3")));
 		Assert.Contains("[" + other + "]\n  選択中", shown);
@@ -49,7 +49,7 @@ public partial class StartTests
 		RS.SelvaTec.WebAPI.setOffenseParty(mb, new() { new PartyListItem(1, 1, 2, 0, 0, 0).getDictionary() }, 0);
 		Wait(RS.SelvaTec.WebAPI.isDone);
 		GameHost host = new GameHost(dir);
-		foreach (string command in Then(Then(ToTheTown, "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2"), Then(EditDefense, "tap prefab0", "wait 3", "tap _widget1", "wait 3", "tap preview", "wait 20")))
+		foreach (string command in Then(Then(ToTheTown, "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap m_dummy", "wait 1"), Then(EditDefense, "tap prefab0", "wait 3", "tap _widget1", "wait 3", "tap preview", "wait 20")))
 		{
 			string[] c = command.Split(' ', 2);
 			if (c[0] == "tap") host.Tap(c[1]);

@@ -31,7 +31,7 @@ public partial class StartTests
 	public void ARecoveryBoughtOnTheWorldMapAddsToTheTownsPopulation()
 	{
 		NewTownAccount();
-		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap E_TM_Fairy01", "wait 2", "tap btn_alertCross",
+		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap m_dummy", "wait 1", "tap E_TM_Fairy01", "wait 2", "tap btn_alertCross",
 			"wait 1", "tap BattleButton", "wait 2", "tap Quest", "wait 5", "tap quest0", "wait 2", "tap stage0", "wait 2", "tap okButton", "wait 3"));
 		Assert.Contains("人口を全回復しますか？", shown);
 		Assert.Contains("10,000/10,000", LastScreen(shown));

@@ -221,7 +221,7 @@ public partial class StartTests
 		Assert.Contains("2体所持", LastScreen(shown));
 		NoFault(shown);
 		string values = System.Text.RegularExpressions.Regex.Matches(shown, @"\[_widget1\]\n  \d+\n  \d+\n").Last().Value;   // its row's life and attack
-		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap BG_TM_Dfns_001_01", "wait 2", "tap Guardians", "wait 3"));
+		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap m_dummy", "wait 1", "tap BG_TM_Dfns_001_01", "wait 2", "tap Guardians", "wait 3"));
 		Assert.Contains(values, LastScreen(shown));   // the same after a restart
 	}
 
@@ -232,7 +232,7 @@ public partial class StartTests
 	{
 		SetUpTwoPartiesPastTheTutorials();
 		NoFault(InTown(AGuardianMade));
-		string shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap BG_TM_Cstl_001_03", "wait 2", "tap Sale", "wait 3", "tap guardianButton", "wait 3",
+		string shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap m_dummy", "wait 1", "tap BG_TM_Cstl_001_03", "wait 2", "tap Sale", "wait 3", "tap guardianButton", "wait 3",
 			"hold _widget1 1", "wait 2", "tap ibq", "wait 1", "tap back", "wait 3", "tap _widget1", "wait 1", "hold _widget1 1", "wait 2", "tap ibq", "wait 1", "tap back", "wait 3",
 			"tap _widget1", "wait 1", "tap _sellButton", "wait 2", "tap _decide", "wait 3"));
 		int locked = shown.IndexOf("保護しました"), unlocked = shown.IndexOf("保護を解除しました");

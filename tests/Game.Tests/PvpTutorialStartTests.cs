@@ -68,7 +68,7 @@ public partial class StartTests
 		NoFault(shown);
 
 		// accepted at this restart, the introduction kept the account's one troop, whose line the next start shows, and its guardian
-		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap BG_TM_Dfns_001_01", "wait 2", "tap DefenseOrganize", "wait 3",
+		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap m_dummy", "wait 1", "tap BG_TM_Dfns_001_01", "wait 2", "tap DefenseOrganize", "wait 3",
 			"tap back", "wait 3", "tap BG_TM_Dfns_001_01", "wait 2", "tap Guardians", "wait 3"));
 		Assert.Matches("\\[ffffff\\][1-9] / 14\\[-\\]", shown);
 		Assert.Contains("所持数： [ffffff]1[-] / 20", LastScreen(shown));   // the introduction's guardian, which the server gave

@@ -99,7 +99,7 @@ public partial class StartTests
 	[Fact]
 	public void ALostBattleContinuesForJewels()
 	{
-		GameHost host = LostBattle("tap E_TM_Fairy01", "wait 2", "tap btn_alertCross", "wait 1");
+		GameHost host = LostBattle("tap m_dummy", "wait 1", "tap E_TM_Fairy01", "wait 2", "tap btn_alertCross", "wait 1");
 		SwipeBattle battle = UnityEngine.Object.FindObjectOfType<SwipeBattle>();
 		Assert.True(host.Tap("continueButton"));
 		host.Wait(3f);

@@ -161,7 +161,7 @@ public partial class StartTests : IDisposable
 	public void TheWorldMapSendsThePartyWithAHelperIntoAQuestBattle()
 	{
 		SetUpTwoParties();
-		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap BattleButton", "wait 2", "tap Quest", "wait 5",
+		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap m_dummy", "wait 1", "tap BattleButton", "wait 2", "tap Quest", "wait 5",
 			"tap quest0", "wait 2", "tap stage0", "wait 2", "tap cancelButton", "wait 1", "tap quest1", "wait 2", "tap stage0", "wait 2", "tap cancelButton", "wait 1",
 			"tap stage0", "wait 2", "tap selectButton", "wait 2", "tap cancelButton", "wait 1", "tap closeButton", "wait 2", "tap BG_TM_Brck_001_01", "wait 2",
 			"tap BattleButton", "wait 2", "tap Quest", "wait 5", "tap stage0", "wait 2", "tap selectButton", "wait 2", "tap sortieButton", "wait 10"));
@@ -277,7 +277,7 @@ public partial class StartTests : IDisposable
 	{
 		NewTownAccount();
 
-		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap BG_TM_Brck_001_01", "wait 1",
+		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap m_dummy", "wait 1", "tap BG_TM_Brck_001_01", "wait 1",
 			"tap Shop", "wait 2", "tap back", "wait 2", "tap collision", "wait 1", "tap CityNPC_01", "wait 1", "tap _btBG", "tap CityNPC_02", "wait 1", "tap _btBG",
 			"tap CityNPC_03", "wait 1"));
 		string[] screens = shown.Split("---- screen ----");
@@ -308,20 +308,24 @@ public partial class StartTests : IDisposable
 
 	// Too little gold is refused; the resident's gold starts the barracks' level-up, which ends when its time runs out. The plant's
 	// level-up is finished now with jewels: with none the confirmation offers only the shop, with the fairy's the level rises at once.
+	// The peddler's sale shown at the start and the level-up window take a tap on the town under them.
 	[Fact]
 	public void AFacilityLevelsUpWhenItsTimeRunsOutOrAtOnceForJewels()
 	{
 		NewTownAccount();
 
-		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2",
+		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap BG_TM_Brck_001_01", "wait 1", "tap m_dummy", "wait 1",
 			"tap BG_TM_Brck_001_01", "wait 1", "tap BarracksLevelUp", "wait 2", "tap yUpgradeButton", "wait 1", "tap btn_alertCross", "wait 1", "tap town", "wait 2"));
 		Assert.Contains("ゴールドが足りません", shown);
+		Assert.Contains("[m_dummy]", shown);   // the peddler's sale takes the tap on the barracks under it, and its background closes it
+		Assert.DoesNotContain(shown.Split("---- screen ----"), s => s.Contains("[m_dummy]") && s.Contains("[BarracksLevelUp]"));
 
-		shown = Play(Then(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2"), Visitors)
+		shown = Play(Then(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap m_dummy", "wait 1"), Visitors)
 			.Concat(new[] { "tap BG_TM_Brck_001_01", "wait 1", "tap BarracksLevelUp", "wait 2", "tap yUpgradeButton", "wait 2", "tap town", "wait 2",
 				"tap BG_TM_Fctr_001_01", "wait 1", "tap PlantLevelUp", "wait 2", "tap yUpgradeButton", "wait 2", "tap _rush", "wait 1", "tap cancelButton", "wait 1",
 				"tap E_TM_Fairy01", "wait 2", "tap btn_alertCross", "wait 1", "tap _rush", "wait 1", "tap okButton", "wait 2", "tap town", "wait 1",
-				"until 研究所\n  レベル:2", "sleep 11", "wait 2", "tap BG_TM_Brck_001_01", "wait 1", "tap BarracksLevelUp", "wait 2" }).ToArray());
+				"until 研究所\n  レベル:2", "sleep 11", "wait 2", "tap BG_TM_Brck_001_01", "wait 1", "tap BarracksLevelUp", "wait 2",
+				"tap CityNPC_01", "wait 1", "tap BG_TM_Cstl_001_03", "wait 1" }).ToArray());
 		string[] screens = shown.Split("---- screen ----");
 		Assert.Contains(screens, s => s.Contains("兵舎") && s.Contains("[_rush]"));   // the barracks' progress button
 		Assert.Contains(screens, s => s.Contains("聖霊石が足りません。") && s.Contains("[lackJewelButton]") && !s.Contains("[okButton]"));
@@ -329,6 +333,8 @@ public partial class StartTests : IDisposable
 		Assert.Contains(screens, s => s.Contains("研究所\n  レベル:2"));
 		Assert.Contains("兵舎\n  レベル:2", LastScreen(shown));
 		Assert.DoesNotContain("錬成できる結晶のレベル", LastScreen(shown));   // the barracks' level-up shows its own rows, not the plant's
+		Assert.DoesNotContain("[KingdomInfo]", LastScreen(shown));   // the level-up window takes the taps on the town's people and the castle under it
+		Assert.DoesNotMatch("今日もいい天気ですね。|妖精を見かけたら|行商人が来たら", LastScreen(shown));
 		Assert.DoesNotContain("Exception", shown);
 	}
 
@@ -338,7 +344,7 @@ public partial class StartTests : IDisposable
 	{
 		NewTownAccount();
 
-		string shown = Play(Then(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2"), Visitors)
+		string shown = Play(Then(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap m_dummy", "wait 1"), Visitors)
 			.Concat(new[] { "tap E_TM_Fairy01", "wait 2", "tap BG_TM_Cstl_001_03", "wait 1", "tap btn_alertCross", "wait 1" }).ToArray());
 		Assert.Contains("[0066ff]2,000[-]ゴールドを獲得しました。", shown);
 		Assert.DoesNotContain("[KingdomInfo]", shown);   // the open window takes the tap on the castle under it
@@ -357,7 +363,7 @@ public partial class StartTests : IDisposable
 	{
 		NewTownAccount();
 		srv.PassDay();
-		string shown = Play(Then(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap E_TM_Fairy01", "wait 2", "tap btn_alertCross", "wait 1"), Visitors));
+		string shown = Play(Then(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap m_dummy", "wait 1", "tap E_TM_Fairy01", "wait 2", "tap btn_alertCross", "wait 1"), Visitors));
 		Assert.Contains("大成功、超成功の確率が[0066ff]1.2[-]倍", shown);
 		Assert.DoesNotContain(shown.Split("---- screen ----"), s => s.Contains("×100") && s.Contains("確率が"));   // the fairy's count not in the resident's window
 		Assert.Matches(@"生産成功率 1.2倍\n  残り時間 59:[0-5]\d", LastScreen(shown));
@@ -365,7 +371,7 @@ public partial class StartTests : IDisposable
 		Assert.Matches(@"生産成功率 1.2倍\n  残り時間 5\d:[0-5]\d", LastScreen(shown));
 
 		srv.PassDay();
-		shown = Play(Then(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2"), Visitors)
+		shown = Play(Then(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap m_dummy", "wait 1"), Visitors)
 			.Concat(new[] { "tap BG_TM_Fctr_001_01", "wait 2", "tap Dismantle", "wait 3", "tap _widget1", "wait 3", "tap btGuardian", "wait 3", "tap _productButton", "wait 3",
 				"tap BG_TM_Fctr_001_01", "wait 2" }).ToArray());
 		Assert.Contains("錬成時間が[0066ff]10[-]％短くなります。", shown);
@@ -381,7 +387,7 @@ public partial class StartTests : IDisposable
 	{
 		NewTownAccount(name: "");
 
-		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap BG_TM_Cstl_001_03", "wait 1",
+		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap m_dummy", "wait 1", "tap BG_TM_Cstl_001_03", "wait 1",
 			"tap KingdomInfo", "wait 2", "tap back", "wait 2", "tap btn_alertCross", "wait 1", "tap ibd", "type 運営の国", "wait 1", "tap back", "wait 2", "tap btn_alertCross", "wait 1",
 			"tap ibd", "type ", "wait 1", "tap ibd", "type Bob", "wait 1", "tap back", "wait 2"));
 		Assert.Contains("名前が入力されていません。", shown);
@@ -391,7 +397,7 @@ public partial class StartTests : IDisposable
 		Assert.DoesNotContain("Exception", shown);
 
 		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap BattleButton", "wait 2", "tap Quest", "wait 5", "tap closeButton",
-			"wait 2", "tap BG_TM_Cstl_001_03", "wait 2", "tap KingdomInfo", "wait 2"));
+			"wait 2", "tap m_dummy", "wait 1", "tap BG_TM_Cstl_001_03", "wait 2", "tap KingdomInfo", "wait 2"));
 		Assert.Contains("Bobの王国", shown);
 		Assert.Contains("[ibc]\n  Bob\n", LastScreen(shown));   // after the world map's close, the name field holds the name
 		Assert.DoesNotContain("no button", shown);
@@ -431,7 +437,7 @@ public partial class StartTests : IDisposable
 		string transfer = System.Text.RegularExpressions.Regex.Match(shown, "OpenURL (" + System.Text.RegularExpressions.Regex.Escape(srv.BaseUrl) + "native/transfer\\?uuid=[0-9a-f]+)").Groups[1].Value;
 		using (System.Net.Http.HttpClient browser = new System.Net.Http.HttpClient())
 			Assert.Contains("データを引き継ぎました", browser.GetStringAsync(transfer + "&id=100001").Result);
-		shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap BG_TM_Brck_001_01", "wait 1", "tap Troops", "wait 3"));
+		shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap m_dummy", "wait 1", "tap BG_TM_Brck_001_01", "wait 1", "tap Troops", "wait 3"));
 		Assert.Contains("Aliceの王国", shown);
 		Assert.Contains("所持数： [ffffff]5[-] / 50", LastScreen(shown));
 		Assert.DoesNotContain("データの引き継ぎが完了しておりません", shown);
@@ -551,7 +557,7 @@ public partial class StartTests : IDisposable
 	{
 		NewTownAccount();
 
-		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap Gacha", "wait 3",
+		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap m_dummy", "wait 1", "tap Gacha", "wait 3",
 			"tap provideButton", "wait 3", "tap _back", "wait 1", "tap friendTab", "wait 1", "tap continuousButton", "wait 1", "tap closeButton", "wait 1",
 			"tap singleButton", "wait 1", "tap okButton", "wait 3", "drag pull 300", "wait 12",
 			"tap acceptButton", "wait 2", "tap btn_alertCross", "wait 2", "tap town", "wait 2", "tap BG_TM_Brck_001_01", "wait 1", "tap Troops", "wait 3"));

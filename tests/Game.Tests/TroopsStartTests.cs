@@ -8,7 +8,7 @@ using Xunit;
 public partial class StartTests
 {
 	// The town after the day's notice and login bonus, then the commands.
-	string InTown(params string[] commands) => Play(Then(Then(ToTheTown, "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2"), commands));
+	string InTown(params string[] commands) => Play(Then(Then(ToTheTown, "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap m_dummy", "wait 1"), commands));
 
 	// The first two rows of the troops' sale, sold for the gold a test spends.
 	static readonly string[] SellTwo = { "tap BG_TM_Cstl_001_03", "wait 2", "tap Sale", "wait 3", "tap troopsButton", "wait 3", "tap _widget1", "wait 1", "tap _widget2",
