@@ -63,15 +63,18 @@ public partial class StartTests
 		Assert.Contains("[TroopsOrganize]", LastScreen(shown));
 		NoFault(shown);
 
-		shown = Play(Then(Then(LaterTitle, "tap m_title", "wait 15", "until VSバトルの準備を始めますか？"), Then(TheIntroductionsLines, "tap BG_TM_Brck_001_01", "wait 1")));
+		shown = Play(Then(Then(LaterTitle, "tap m_title", "wait 15", "until VSバトルの準備を始めますか？"), Then(TheIntroductionsLines, "tap Guardians", "wait 3", "tap back", "wait 3",
+			"tap BG_TM_Brck_001_01", "wait 1")));
 		Assert.Contains("[TroopsOrganize]", LastScreen(shown));
 		NoFault(shown);
+		string values = System.Text.RegularExpressions.Regex.Matches(shown, @"\[_widget1\]\n  \d+\n  \d+\n").Last().Value;   // the introduction's guardian's life and attack
 
 		// accepted at this restart, the introduction kept the account's one troop, whose line the next start shows, and its guardian
 		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap BG_TM_Dfns_001_01", "wait 2", "tap DefenseOrganize", "wait 3",
 			"tap back", "wait 3", "tap BG_TM_Dfns_001_01", "wait 2", "tap Guardians", "wait 3"));
 		Assert.Matches("\\[ffffff\\][1-9] / 14\\[-\\]", shown);
 		Assert.Contains("所持数： [ffffff]1[-] / 20", LastScreen(shown));   // the introduction's guardian, which the server gave
+		Assert.Contains(values, LastScreen(shown));   // the same after a restart
 		NoFault(shown);
 	}
 

@@ -2058,7 +2058,8 @@ public partial class GameDataHolder
 			return;
 		}
 		GuardianInformation info = infos[0];
-		GuardianParameterInformation param = new GuardianParameterInformation(info.element, info.baseHP, info.baseATK, info.baseRUN, info.personarity, false, new int[4], GuardianAdjustmentInformation.NewRand(), info.guardianType);
+		int[] skills = new int[4];
+		GuardianParameterInformation param = new GuardianParameterInformation(info.element, info.baseHP, info.baseATK, info.baseRUN, info.personarity, false, skills, BossData.GetGuardianAdjustmentInfoFromSkills(skills), info.guardianType);
 		defenseDB.guardianDataSet = new GuardianData[] { new GuardianData(1, info.guardianNo, param) };
 	}
 
