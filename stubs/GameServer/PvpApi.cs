@@ -170,16 +170,16 @@ namespace GameServer
 			Account enemy;
 			JsonElement sent;
 			Dictionary<string, object> ended;
-			if (account.PvpEnded.TryGetValue(Num(p, "pvpId") ?? 0, out ended))
+			long pvpId = Num(p, "pvpId") ?? 0;
+			if (account.PvpEnded.TryGetValue(pvpId, out ended))
 			{
 				return ended;   // the end sent again (a lost battle's give-up after the king's fall): the battle's result, nothing paid again
 			}
-			if (!account.PvpMatches.TryGetValue(Num(p, "pvpId") ?? 0, out enemyId) || (enemy = ById(enemyId)) == null
+			if (!account.PvpMatches.TryGetValue(pvpId, out enemyId) || (enemy = ById(enemyId)) == null
 				|| !p.TryGetValue("troopsList", out sent) || sent.ValueKind != JsonValueKind.Array)
 			{
 				return Answer(ERR_VALIDATION);
 			}
-			long pvpId = Num(p, "pvpId").Value;
 			account.PvpMatches.Remove(pvpId);
 			bool win = (Num(p, "pvpResult") ?? 0) == 1;
 			int broken = (int)Math.Min(Num(p, "destructWallCnt") ?? 0, enemy.DefenseParty.Count);
