@@ -103,10 +103,11 @@ public class ShareShop
 		return gold <= 0 ? 0 : (gold + GOLD_PER_JEWEL - 1) / GOLD_PER_JEWEL;
 	}
 
-	/// <summary>最大人口の rate% の人数</summary>
+	/// <summary>最大人口の rate% の人数(100% は最大までの人数)</summary>
 	public long GetPopulationNumByRate(int rate)
 	{
-		return ShareFactoryDB.Instance.GetCastleData().maxPopulation * rate / 100;
+		long max = ShareFactoryDB.Instance.GetCastleData().maxPopulation;
+		return rate < 100 ? max * rate / 100 : max - player.population;
 	}
 
 	/// <summary>人口 rate% 回復の値段(人口ショップの同じ割合の品の値段)と、実際に増える人数(空きまで)</summary>
