@@ -1,4 +1,5 @@
-// Stand-in for the unity-webview plug-in's WebViewObject: a native web view, which has no window here; it shows nothing.
+// Stand-in for the unity-webview plug-in's WebViewObject: a native web view, which has no window here; it names the page it loads
+// in the log, as Application.OpenURL names the page it sends to the browser.
 using System;
 using UnityEngine;
 
@@ -6,7 +7,7 @@ public class WebViewObject : MonoBehaviour
 {
 	public void Init(Action<string> cb) { }
 
-	public void LoadURL(string url) { }
+	public void LoadURL(string url) { Debug.Log("LoadURL " + url); }
 
 	public void SetMargins(int left, int top, int right, int bottom) { }
 

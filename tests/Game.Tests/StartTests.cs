@@ -68,6 +68,7 @@ public partial class StartTests : IDisposable
 		Assert.DoesNotContain("no button", shown);
 		Assert.DoesNotContain("Exception", shown);
 		Assert.Contains("利用規約", File.ReadAllText(Path.Combine(dir, "persistent", "HTML", "TermsOfUse")));   // the terms page, shown from the device's copy
+		Assert.Contains("LoadURL file://" + Path.Combine(dir, "persistent", "HTML", "TermsOfUse"), shown);
 		Assert.Contains("[_btSkip]", LastScreen(shown.Split("Load scene")[0]));
 
 		shown = Play("wait 4", "wait 6");
@@ -77,13 +78,17 @@ public partial class StartTests : IDisposable
 		Assert.DoesNotContain("[_btDataRepair]", shown);   // a device with no data is offered no repair
 	}
 
-	// New game with no server to reach shows the communication-error alert, whose close reboots the app to the title; with the
-	// server stand-in started as README starts it, its own process, New game logs in, downloads the data and goes on to the prologue.
+	// The terms confirm sends the browser to the device's terms page, written out on a first start; New game with no server to reach
+	// shows the communication-error alert, whose close reboots the app to the title; with the server stand-in started as README starts
+	// it, its own process, New game logs in, downloads the data and goes on to the prologue.
 	[Fact]
 	public void NewGameLogsInDownloadsTheDataAndGoesOnToThePrologue()
 	{
 		srv.Stop();
-		string shown = Play(Then(FirstTitle, "tap m_title", "wait 1", "tap _btNewGame", "wait 25", "tap m_buttonClose", "wait 10"));
+		string shown = Play(Then(new[] { "wait 4", "tap _btConfirm", "tap _btOk" }, Then(FirstTitle, "tap m_title", "wait 1", "tap _btNewGame", "wait 25", "tap m_buttonClose", "wait 10")));
+		string terms = Path.Combine(dir, "persistent", "HTML", "TermsOfUse");
+		Assert.Contains("OpenURL file://" + terms, shown);
+		Assert.Contains("利用規約", File.ReadAllText(terms));
 		Assert.True(shown.IndexOf("Load scene Title", shown.IndexOf("通信エラーが発生しました")) > 0, shown);
 		Assert.Contains("[m_title]", LastScreen(shown));
 		Assert.DoesNotContain("Exception", shown);

@@ -49,7 +49,7 @@ public class GameTitle : MonoBehaviour
 			this.m_fade.delayFadeOut(2.0f, m_fadeTime_Normal, Color.white, () => {
 				this.m_signature.hide();
 				int terms = PlayerPrefs.GetInt("Terms");
-				if (terms == 0) this.m_confirmAgree.show("file://" + SharePathManager.instance.GetHTMLFilePath() + "TermsOfUse");
+				if (terms == 0) this.m_confirmAgree.show(TermsOfUseUrl());
 				else this.m_caution.show();
 				this.m_fade.fadeIn(m_fadeTime_Normal, null);
 			});
@@ -137,7 +137,19 @@ public class GameTitle : MonoBehaviour
 	private void Agreement_onTappedBtClose()
 	{
 		this.m_agreement.hide();
-		this.m_confirmAgree.show("file://" + SharePathManager.instance.GetHTMLFilePath() + "TermsOfUse");
+		this.m_confirmAgree.show(TermsOfUseUrl());
+	}
+	
+	// 利用規約のページの端末上のアドレス(アプリ内の表示が書き出すのと同じファイル、まだ無ければResourcesから書き出す)
+	private string TermsOfUseUrl()
+	{
+		string path = SharePathManager.instance.GetHTMLFilePath() + "TermsOfUse";
+		if (!System.IO.File.Exists(path))
+		{
+			System.IO.Directory.CreateDirectory(SharePathManager.instance.GetHTMLFilePath());
+			System.IO.File.WriteAllBytes(path, (Resources.Load("HTML/TermsOfUse") as TextAsset).bytes);
+		}
+		return "file://" + path;
 	}
 	
 	private void Coution_onSkip()
