@@ -59,7 +59,7 @@ namespace GameServer
 				"specialQuestListCnt", 0, "specialQuestList", new List<object>());
 		}
 
-		// the other accounts' main party leaders
+		// the other accounts' main party leaders, each marked if it is the account's friend
 		private Dictionary<string, object> GetHelperList(Account account)
 		{
 			List<object> helpers = new List<object>();
@@ -71,7 +71,7 @@ namespace GameServer
 				{
 					helpers.Add(Obj("publicUserId", other.PublicUserId, "uTroopsIdx", leader.UIdx, "troopsNo", leader.No, "troopsLvl", leader.Lvl, "troopsSpSkillLvl", 0,
 						"troopsWeaponNo", leader.WeaponNo, "limitBreakCnt", 0, "userName", other.UserName, "nationRank", 1, "friendPt", HELPER_FRIEND_PT,
-						"lastPlayDate", new DateTimeOffset(other.LastLogin).ToUnixTimeSeconds()));
+						"isFriend", Flag(account.Friends.Contains(other.PublicUserId)), "lastPlayDate", new DateTimeOffset(other.LastLogin).ToUnixTimeSeconds()));
 				}
 			}
 			return Answer(0, "helperListCnt", helpers.Count, "helperList", helpers);

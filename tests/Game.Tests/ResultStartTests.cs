@@ -48,7 +48,8 @@ public partial class StartTests
 		Assert.Single(RS.SelvaTec.WebAPI.getResponseKeyList("requestList"));
 	}
 
-	// A helper who is a friend already (the friend list seen in the town) isn't offered for registration: its window only thanks the friend
+	// A helper who is a friend already (as the helper list marks it, the friend screen not opened since the start) isn't offered for
+	// registration: its window only thanks the friend
 	[Fact]
 	public void AHelperWhoIsAFriendIsNotOfferedForRegistration()
 	{
@@ -64,9 +65,7 @@ public partial class StartTests
 			else RS.SelvaTec.WebAPI.acceptFriend(mb, 100002);
 			WebApiTests.Wait(RS.SelvaTec.WebAPI.isDone);
 		}
-		int battleButton = Array.IndexOf(ToTheBattle, "tap BattleButton");
-		string shown = Play(Then(ToTheBattle.Take(battleButton).Concat(new[] { "tap Friend", "wait 3", "tap back", "wait 2" }).Concat(ToTheBattle.Skip(battleButton)).ToArray(),
-			Then(Then(Then(Sorties, "wait 40", "until クリアタイムボーナス", "until クリアタイムボーナス"), ThroughTheResult), "tap m_Non_Register", "wait 10")));
+		string shown = Play(Then(ToTheBattle, Then(Then(Then(Sorties, "wait 40", "until クリアタイムボーナス", "until クリアタイムボーナス"), ThroughTheResult), "tap m_Non_Register", "wait 10")));
 		string[] screens = shown.Split("---- screen ----");
 		Assert.Contains(screens, s => s.Contains("今回協力してくれたフレンド") && s.Contains("[m_Non_Register]"));
 		Assert.DoesNotContain("[m_Register_Accept]", shown);

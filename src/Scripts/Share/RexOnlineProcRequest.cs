@@ -696,6 +696,9 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         for (int i = 0; i < helpers.Length; i++)
         {
             HelperListItem helper = list.helperList(i);
+            dbo.Remove(helper.publicUserId);
+            if (helper.isFriend != 0)
+                dbo.Add(helper.publicUserId);
             helpers[i] = new HelperTroopsData(helper.publicUserId, (int)helper.uTroopsIdx, helper.troopsNo, helper.troopsLvl,
                                               helper.limitBreakCnt, helper.troopsSpSkillLvl, helper.troopsWeaponNo, helper.troopsWeaponNo != 0, helper.userName,
                                               helper.nationRank, helper.friendPt, UnixTimeToSystemDate(helper.lastPlayDate));
