@@ -21,7 +21,7 @@ public class GameHost
 			new[] { "FactoryProperties", "GUI_TownB_FactoryProperties" }, new[] { "NpcManager", "CityNpcManager" }, new[] { "Alert", "GUI_AlertBasic" }, new[] { "CityMain", "CityMain" },
 			new[] { "GachaAnimation", "GachaAnimation" } },
 		["BattleBase"] = new[] { new[] { "SwipeBattle", "SwipeBattle" }, new[] { "King", "SwipeKing" }, new[] { "Forbidden", "Forbidden" }, new[] { "Wave", "WaveManager" },
-			new[] { "Ground", "BoxCollider" } },
+			new[] { "Line1", "WaveManager" }, new[] { "Line2", "WaveManager" }, new[] { "Line3", "WaveManager" }, new[] { "Ground", "BoxCollider" } },   // a versus battle's line each
 	};
 
 	/// <summary>What each prefab the game loads holds: its tag, then its scripts, which are all its root holds. Other prefabs load blank.</summary>
@@ -520,6 +520,8 @@ public class GameHost
 		new[] { "Wave/archers", "SwipeSpawnPoint", "SpawnParameters", "[{\"SpawnTiming\":2,\"ParameterNo\":102,\"Level\":1,\"SpawnInterval\":1,\"SpawnCount\":2}]" },
 		new[] { "Wave/boss", "SwipeSpawnPoint", "SpawnParameters", "[{\"SpawnTiming\":2,\"UnitType\":1,\"ParameterNo\":101,\"Level\":1,\"SpawnCount\":1}]" },   // the boss in the second wave
 		new[] { "Wave/boss", "Transform", "localPosition", "{\"x\":-5,\"y\":0,\"z\":-45}" } }
+		.Concat(new[] { "0,-40", "5,-45", "-5,-45" }.Select(p => p.Split(',')).SelectMany((p, i) => new[] { new[] { "Line" + (i + 1), "WaveManager", "RampartNo", (i + 1).ToString() },
+			new[] { "Line" + (i + 1), "WaveManager", "WaveParameters", "[{}]" }, new[] { "Line" + (i + 1), "Transform", "localPosition", "{\"x\":" + p[0] + ",\"y\":0,\"z\":" + p[1] + "}" } }))   // a versus line's wall stands there, its troops one wave
 		.Concat(new[] { new[] { Hud + "tacticsConfirmWindow/m_labelTacticsNotEnoughAlerm", "UILabel", "text", "聖霊石が足りません。" } })   // a tactic's confirm with too few jewels
 		.Concat(new[] { new[] { "resultPanel", "" }, new[] { "indexText", "index0,index1,index2,index3" }, new[] { "contentsInIndex", "contents0,contents1,contents2,index0,index1,index2,index3" },
 			new[] { "slots", string.Join(",", Enumerable.Range(0, 6).Select(i => "troop" + i)) }, new[] { "getTroopsSlots", "newTroop0,newTroop1" } }

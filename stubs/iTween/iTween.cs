@@ -16,7 +16,7 @@ public class iTween : MonoBehaviour
 	public static Hashtable Hash(params object[] args)
 	{
 		Hashtable h = new Hashtable();
-		for (int i = 0; i + 1 < args.Length; i += 2) h[args[i]] = args[i + 1];
+		for (int i = 0; i + 1 < args.Length; i += 2) h[((string)args[i]).ToLower()] = args[i + 1];   // a parameter's name in any case, as iTween unifies them
 		return h;
 	}
 

@@ -104,10 +104,10 @@ public partial class StartTests
 		NoFault(shown);
 	}
 
-	// Job 30 to its end: all the tactics bought, the sorties (five slots, no helper in a versus battle) beat Bob's first line, its wall and his
-	// second line and wall; the win sends endPvpBattle with both walls, whose answer the result shows (each troop's level up from both walls'
+	// Job 30 to its end: all the tactics bought, the sorties (five slots, no helper in a versus battle) beat Bob's first line, its wall, his
+	// second line and wall, and the wall of his empty last line, the last to fall; the win sends endPvpBattle with the three walls, whose answer the result shows (each troop's level up from the walls'
 	// experience, the versus points won), then back to the town (its versus hub) with each wall's gold; the battle's detail in the history shows the walls
-	// broken of the lines that stood, the king's life left, the tactics used, both sides' results and places and each line's time; the hub
+	// broken of the three lines, the king's life left, the tactics used, both sides' results and places and each line's time; the hub
 	// after the start's first battle shows the rewards button
 	[Fact]
 	public void AVersusBattleWonPaysEachWallAndItsDetailShowsTheBattlesEnd()
@@ -116,16 +116,16 @@ public partial class StartTests
 		string shown = InTown(Then(Then(Then(Then(Then(ToTheVersusHubWithAMedal, "tap searchButton", "wait 20", "tap m_buttonTacticsAll", "wait 2", "tap m_buttonYes", "wait 5"),
 			Sorties.Select(c => c == "tap unit5" ? "tap unit0" : c).ToArray()), "until 防衛ラインを突破しました！"), Enumerable.Repeat(new[] { "tap tapToNext", "wait 3" }, 9).SelectMany(t => t).ToArray()), "wait 15", "tap historyButton", "wait 3",
 			"tap attackTab", "wait 2", "tap _widget1", "wait 3"));
-		Assert.Contains("最終城壁", shown);
+		Assert.True(shown.IndexOf("最終城壁") > shown.IndexOf("第2城壁") && shown.IndexOf("第2城壁") > 0, shown);   // the second wall's gauge, then the last's
 		Assert.Contains("Bobの防衛ラインを突破しました！", shown);
 		Assert.Contains("対戦ポイント +10", shown);
-		Assert.Contains("経験値:100", shown);
+		Assert.Contains("経験値:150", shown);
 		Assert.Contains("Load scene City_RS", shown.Substring(shown.LastIndexOf("Load scene BattleBase")));
-		Assert.Contains("2,200", LastScreen(shown));
+		Assert.Contains("2,300", LastScreen(shown));
 		Assert.Contains("  ○\n  ○\n  ○\n", LastScreen(shown));
-		Assert.Matches("秒\n  100%\n  [0-9]+%\n", LastScreen(shown));   // both walls broken of the two lines that stood
+		Assert.Matches("秒\n  100%\n  [0-9]+%\n", LastScreen(shown));   // the three walls broken
 		Assert.Contains("[ffff00]勝利[-]\n  Alice\n  1\n  1位\n  [80ff00]あと一歩[-]\n  Bob\n  1\n  2位\n", LastScreen(shown));
-		Assert.Matches("[1-9][0-9]*秒\n  0回\n  第1防衛ライン\n  防衛失敗\n(.|\n)*[1-9][0-9]*秒\n  0回\n  第2防衛ライン\n  防衛失敗\n", LastScreen(shown));
+		Assert.Matches("[1-9][0-9]*秒\n  0回\n  第1防衛ライン\n  防衛失敗\n(.|\n)*[1-9][0-9]*秒\n  0回\n  第2防衛ライン\n  防衛失敗\n(.|\n)*秒\n  0回\n  最終防衛ライン\n  防衛失敗\n", LastScreen(shown));
 		Assert.Contains("[ボタン]", shown.Substring(shown.LastIndexOf("対戦ポイント +10")));   // the rewards, the ranking not read before the battle
 		NoFault(shown);
 	}

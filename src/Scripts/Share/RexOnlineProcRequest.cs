@@ -1090,7 +1090,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             ToPvpTroopsData(item.troopsNo2, item.troopsLvl2, item.troopsSpAttackLvl2, item.troopsWeaponNo2, item.troopsLimitBreakCnt2),
             ToPvpTroopsData(item.troopsNo3, item.troopsLvl3, item.troopsSpAttackLvl3, item.troopsWeaponNo3, item.troopsLimitBreakCnt3),
             ToPvpTroopsData(item.troopsNo4, item.troopsLvl4, item.troopsSpAttackLvl4, item.troopsWeaponNo4, item.troopsLimitBreakCnt4) };
-        int breakthroughCount = 0, stood = 0;
+        int breakthroughCount = 0;
         PvpHistoryData.DefenseData[] defenses = new PvpHistoryData.DefenseData[item.waveListCnt];
         for (int i = 0; i < defenses.Length; i++)
         {
@@ -1112,9 +1112,6 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             defenses[i] = new PvpHistoryData.DefenseData(troops, null, wave.type, 0, troops.Where(t => t != null).Sum(t => t.AttackWithWeapon), 0, rate);
             defenses[i].obliterationTime = wave.wallBreakTime;
             defenses[i].spGuardCount = wave.spSkillCnt;
-            // 部隊かガーディアン (種別 1) のいたライン
-            if (wave.type == 1 || Array.Exists(troops, t => t != null))
-                stood++;
             // 攻撃側がウェーブに勝った = 防衛ラインを突破された
             if (wave.waveResult != 0)
                 breakthroughCount++;
@@ -1129,7 +1126,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                 plans[j] |= item.usePlanLis(i).planNo == 1 || item.usePlanLis(i).planNo == j + 2;
         PvpHistoryData data = new PvpHistoryData(type, item.isNew != 0, isWin, item.userName, defenseResult, attackResult, item.rankingPt, UnixTimeToSystemDate(item.date),
                                                  0, 0, 0, item.rankingPt, plans[0], plans[1], plans[2], 0, 0, 0, attackTroops, 0, defenses);
-        data.destroyRate = (stood > 0) ? breakthroughCount * 100 / stood : 0;
+        data.destroyRate = (defenses.Length > 0) ? breakthroughCount * 100 / defenses.Length : 0;
         data.hpRate = item.kingHp;
         data.attackRank = item.offNationRank;
         data.defenseRank = item.defNationRank;

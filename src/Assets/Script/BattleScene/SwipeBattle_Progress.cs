@@ -724,7 +724,7 @@ public partial class SwipeBattle : MonoBehaviour
 		List<UnitBase> spawnedUnits = new List<UnitBase>(GetUnitList());
 		foreach (WaveManager manager in waveManagers)
 		{
-			if (manager.RampartNo != rampartNo)
+			if (manager.RampartNo != rampartNo || manager == GetEnableWaveManager())	// 攻め中のラインの最初のウェーブは、もう出て待機している
 			{
 				continue;
 			}

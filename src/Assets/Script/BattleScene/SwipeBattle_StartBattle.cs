@@ -40,14 +40,14 @@ public partial class SwipeBattle : MonoBehaviour
 		}
 		swipeKing = FindObjectOfType<SwipeKing>();
 		Forbarrier = FindObjectOfType<Forbidden>();
-		waveManagers = FindObjectsOfType<WaveManager>();
+		waveManagers = System.Array.FindAll(FindObjectsOfType<WaveManager>(), manager => manager.RampartNo > 0 == IsPvP());	// 対戦では防衛ラインごとの (城壁の番号の) ウェーブ管理
 		foreach (WaveManager manager in waveManagers)
 		{
 			yield return StartCoroutine(manager.Init());
 		}
 		if (IsPvP())
 		{
-			// 対戦相手の防衛ライン (防衛プレビューでは自分の防衛ライン): ラインごとの武将 (防衛スキルのもと) が、ラインの番号のスポーンポイントからそのウェーブに出る
+			// 対戦相手の防衛ライン (防衛プレビューでは自分の防衛ライン): ラインごとの武将 (防衛スキルのもと) が、ラインの番号のウェーブ管理から出る
 			VersusDefenseTeamData enemy = StayBarrier._IsSetDefenseTest ? new VersusDefenseTeamData() : RexOnlineProc.getVersusDefenseTeamData();
 			if (StayBarrier._IsSetDefenseTest)
 			{
@@ -57,20 +57,17 @@ public partial class SwipeBattle : MonoBehaviour
 			isInvasion = true;	// 城壁を順に攻め落とす (最後の城壁が落ちたら勝ち)
 			PvPEnemyParameters = System.Array.ConvertAll(enemy.WallData, wall => new PvPDefenseParameter { RampartGenerals = System.Array.ConvertAll(
 				System.Array.FindAll(wall.TroopsSet ?? new TroopsData[0], troop => troop != null && troop.No > 0), troop => new ButtonParameter { GeneralNo = troop.No, Level = troop.Level }) });
-			SwipeSpawnPoint[] points = waveManagers[0].GetComponentsInChildren<SwipeSpawnPoint>();
-			for (int line = 0; line < points.Length; line++)
+			foreach (WaveManager manager in waveManagers)
 			{
-				points[line].rampartNo = line + 1;
-				points[line].SpawnParameters = (line < PvPEnemyParameters.Length && line < waveManagers[0].WaveParameters.Length)
-					? System.Array.ConvertAll(PvPEnemyParameters[line].RampartGenerals, general => new SwipeSpawnPoint.SpawnParameter { SpawnTiming = line + 1,
-						UnitType = SwipeSpawnPoint.SPAWN_UNIT_TYPE.SOLDIER, ParameterNo = general.GeneralNo, Level = general.Level, SpawnInterval = 1f, SpawnCount = 1 })
-					: new SwipeSpawnPoint.SpawnParameter[0];
-				// ラインの城壁 (ステージの城壁のプレハブ) はラインのスポーンポイントに立ち、ラインの武将のあとに攻める
-				if (points[line].SpawnParameters.Length > 0)
+				// ラインの城壁 (ステージの城壁のプレハブ) はラインのウェーブ管理の位置に立ち、ウェーブ管理がラインの武将をひとりずつ出す
+				SwipeRampart rampart = ((GameObject)Instantiate(RexAssetBundle.Load("GamePrefab/Rampart_Obj"), manager.transform.position, Quaternion.identity)).GetComponent<SwipeRampart>();
+				rampart.RampartNo = manager.RampartNo;
+				AddUnit(rampart);
+				foreach (ButtonParameter general in PvPEnemyParameters[manager.RampartNo - 1].RampartGenerals)
 				{
-					SwipeRampart rampart = ((GameObject)Instantiate(RexAssetBundle.Load("GamePrefab/Rampart_Obj"), points[line].transform.position, Quaternion.identity)).GetComponent<SwipeRampart>();
-					rampart.RampartNo = line + 1;
-					AddUnit(rampart);
+					SwipeSpawnPoint sp = CreateSpawnPoint(manager.transform.position, manager);
+					manager.AddSpawnPointList(sp);
+					sp.StationInit(1, SwipeSpawnPoint.SPAWN_UNIT_TYPE.SOLDIER, general.GeneralNo, general.Level);
 				}
 			}
 		}
