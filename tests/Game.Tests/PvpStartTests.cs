@@ -15,15 +15,15 @@ public partial class StartTests
 		PlayerPrefs.Save();
 	}
 
-	// Bob's account on another device (beside the game) with its party and two defense lines of two troops each (the third empty, as the
-	// editor sends the three), then Alice's on this
+	// Bob's account on another device (beside the game) with its party and its three defense lines (two troops on the first, one on each
+	// of the others, as the editor sends the three), then Alice's on this
 	// device, past both tutorials, with its party
 	void SetUpDefenderAndAttacker()
 	{
 		MonoBehaviour mb = LoggedInBeside("defender");
 		SetUpWithParty(mb, "Bob");
-		RS.SelvaTec.WebAPI.setDefenseParty(mb, new() { new RS.PvPTutorialDoneWaveListParam(0, 1, 2, 0, 0, 0).getDictionary(), new RS.PvPTutorialDoneWaveListParam(0, 3, 4, 0, 0, 0).getDictionary(),
-			new RS.PvPTutorialDoneWaveListParam(0, 0, 0, 0, 0, 0).getDictionary() });
+		RS.SelvaTec.WebAPI.setDefenseParty(mb, new() { new RS.PvPTutorialDoneWaveListParam(0, 1, 2, 0, 0, 0).getDictionary(), new RS.PvPTutorialDoneWaveListParam(0, 3, 0, 0, 0, 0).getDictionary(),
+			new RS.PvPTutorialDoneWaveListParam(0, 4, 0, 0, 0, 0).getDictionary() });
 		Wait(RS.SelvaTec.WebAPI.isDone);
 		SetUpWithParty(NewAccountLoggedInBeside(), "Alice");
 		PlayerPrefs.SetInt("TutorialStep", 12);
@@ -105,7 +105,7 @@ public partial class StartTests
 	}
 
 	// Job 30 to its end: all the tactics bought, the sorties (five slots, no helper in a versus battle) beat Bob's first line, its wall, his
-	// second line and wall, and the wall of his empty last line, the last to fall; the win sends endPvpBattle with the three walls, whose answer the result shows (each troop's level up from the walls'
+	// second line and wall, and his last line and its wall, the last to fall, each line's troops fought behind their wall; the win sends endPvpBattle with the three walls, whose answer the result shows (each troop's level up from the walls'
 	// experience, the versus points won), then back to the town (its versus hub) with each wall's gold; the battle's detail in the history shows the walls
 	// broken of the three lines, the king's life left, the tactics used, both sides' results and places and each line's time; the hub
 	// after the start's first battle shows the rewards button
@@ -117,6 +117,10 @@ public partial class StartTests
 			Sorties.Select(c => c == "tap unit5" ? "tap unit0" : c).ToArray()), "until 防衛ラインを突破しました！"), Enumerable.Repeat(new[] { "tap tapToNext", "wait 3" }, 9).SelectMany(t => t).ToArray()), "wait 15", "tap historyButton", "wait 3",
 			"tap attackTab", "wait 2", "tap _widget1", "wait 3"));
 		Assert.True(shown.IndexOf("最終城壁") > shown.IndexOf("第2城壁") && shown.IndexOf("第2城壁") > 0, shown);   // the second wall's gauge, then the last's
+		foreach (string wall in new[] { "第2城壁", "最終城壁" })
+		{
+			Assert.Matches(wall + "\n  [0-9.]+\n  [0-9,]+\n  0\n(.|\n)*" + wall + "\n  [0-9.]+\n  [0-9,]+\n  [1-9]", shown);   // the line's troop hit (the combo counts) while its wall stands
+		}
 		Assert.Contains("Bobの防衛ラインを突破しました！", shown);
 		Assert.Contains("対戦ポイント +10", shown);
 		Assert.Contains("経験値:150", shown);

@@ -22,7 +22,7 @@ public partial class StartTests
 		NoFault(shown);
 	}
 
-	// The scout, bought, shows the opponent's lines (the first, then each picked on its map: the second, the first, the empty last, the first
+	// The scout, bought, shows the opponent's lines (the first, then each picked on its map: the second, the first, the last, the first
 	// again) until its end, back to the battle's start
 	[Fact]
 	public void TheScoutShowsTheOpponentsLinesUntilItsEnd()
@@ -30,7 +30,7 @@ public partial class StartTests
 		SetUpDefenderAndAttacker();
 		string shown = InTown(Then(ToTheVersusBattle, "tap m_buttonTacticsScout", "wait 2", "tap m_buttonYes", "wait 5", "tap scoutSecondLine", "wait 2", "tap scoutFirstLine", "wait 2",
 			"tap scoutLastLine", "wait 2", "tap scoutFirstLine", "wait 2", "tap scoutCompleteButton", "wait 3"));
-		Assert.Equal(2, shown.Split("[scoutCompleteButton]\n  Lv.1\n  Lv.1\n").Length - 1);   // the first line's, then after the last line's none, again
+		Assert.Equal(3, shown.Split("[scoutCompleteButton]\n  Lv.1\n  Lv.1\n").Length - 1);   // the first line's two troops, each time after the one of another line
 		Assert.Contains("SwipeBattle\n  85\n", LastScreen(shown));
 		Assert.Contains("[m_goNextSearchButton]", LastScreen(shown));
 		NoFault(shown);

@@ -878,11 +878,11 @@ public partial class SwipeBattle : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 稼働中のウェーブ管理(全ウェーブを終えていない最初のもの)
+	/// 稼働中のウェーブ管理(全ウェーブを終えていない最初のもの。迎撃戦では攻略中の城壁のライン)
 	/// </summary>
 	public WaveManager GetEnableWaveManager()
 	{
-		if (waveManager != null && !waveManager.IsWaveEnd())
+		if (waveManager != null && (IsInvasionBattle() ? waveManager.RampartNo == ActiveRampartNo : !waveManager.IsWaveEnd()))
 		{
 			return waveManager;
 		}
@@ -890,7 +890,7 @@ public partial class SwipeBattle : MonoBehaviour
 		{
 			foreach (WaveManager manager in waveManagers)
 			{
-				if (!manager.IsWaveEnd())
+				if (IsInvasionBattle() ? manager.RampartNo == ActiveRampartNo : !manager.IsWaveEnd())
 				{
 					waveManager = manager;
 					break;
