@@ -502,6 +502,8 @@ public class GameHost
 	static string[][] BattleValues => new[] {
 		new[] { "SwipeBattle", "SwipeBattle", "BattleType", "TEAM" }, new[] { "SwipeBattle", "SwipeBattle", "MaxPopulation", "1000" },
 		new[] { "SwipeBattle", "SwipeBattle", "MaxSortie", "100" }, new[] { "SwipeBattle", "SwipeBattle", "IsSetPauseWindow", "true" }, new[] { "SwipeBattle", "SwipeBattle", "HitEffect", "hit0,hit1,hit2,hit3,hit4,hit5" },
+		new[] { "SwipeBattle", "SwipeBattle", "mcPreviewDefenceGeneral", "previewDefence0,previewDefence1,previewDefence2,previewDefence3,previewDefence4" },   // the defense preview's scout: each line's marks
+		new[] { "SwipeBattle", "SwipeBattle", "mcPreviewWallGeneral", "previewWall0,previewWall1,previewWall2,previewWall3,previewWall4" },                   // of its defending and trap generals
 		new[] { "SwipeBattle/mBattleCamera", "Transform", "localPosition", "{\"x\":0,\"y\":40,\"z\":-5}" },
 		new[] { "SwipeBattle/mBattleCamera", "Transform", "localRotation", "{\"x\":0,\"y\":0.7071068,\"z\":-0.7071068,\"w\":0}" },
 		new[] { "SwipeBattle/mBattleCamera", "Camera", "orthographicSize", "30" },

@@ -61,13 +61,15 @@ public partial class StartTests
 		NoFault(shown);
 	}
 
-	// Job 33's preview from the last line: its end button before the first sortie goes back to the editor on that line
+	// Job 33's preview from the last line: its wall button before the first sortie scouts the lines as the versus scout does, and its end
+	// button goes back to the editor on that line
 	[Fact]
 	public void TheDefensePreviewReturnsToTheLineItStartedFrom()
 	{
 		SetUpTwoPartiesPastTheTutorials();
 		string shown = InTown(Then(EditDefense, "tap next", "wait 2", "tap next", "wait 2", "tap prefab0", "wait 3", "tap _widget1", "wait 3", "tap preview", "wait 20",
-			"tap previewEndButton", "wait 20"));
+			"tap previewWallButton", "wait 3", "tap scoutLastLine", "wait 2", "tap scoutCompleteButton", "wait 2", "tap previewEndButton", "wait 20"));
+		Assert.Contains("[scoutCompleteButton]\n  Lv.1\n", shown);   // the scout on the last line, its troop in the first slot
 		Assert.Contains("Load scene City_RS", shown.Substring(shown.LastIndexOf("Load scene BattleBase")));
 		Assert.Contains("最終防衛ライン", LastScreen(shown));
 		NoFault(shown);
