@@ -30,6 +30,7 @@ namespace GameServer
 		public int OffensePartyMax;
 		public DateTime LastLogin;
 		public bool IsLoginToday;
+		public bool IsLoginBonusRead;
 		public int ConsecutiveDays;
 		public int CumulativeDays;
 		// the bonus NPCs (resident, fairy, peddler) visiting the town today, each until its end time
@@ -480,6 +481,7 @@ namespace GameServer
 			}
 			account.AccessToken = NewId();
 			byToken[account.AccessToken] = account;
+			account.IsLoginBonusRead = false;
 			DateTime today = DateTime.Now.AddDays(daysPassed).Date;
 			if (account.LastLogin.Date != today)
 			{
@@ -889,10 +891,11 @@ namespace GameServer
 				// the notice page the client ships (Resources/HTML)
 				return Obj("url", "information.html");
 			case "loginBonus":
-				// the day's bonus is announced once, at the day's first entry to the town past its tutorials (up to the versus introduction's
-				// end), where the client shows the announcements
-				bool announce = account.IsLoginToday && account.IsPvpTutorialDone;
+				// the day's bonus is announced once, at the first entry to the town of a start (its first read after the login) past its
+				// tutorials (up to the versus introduction's end), where the client shows the announcements
+				bool announce = account.IsLoginToday && account.IsPvpTutorialDone && !account.IsLoginBonusRead;
 				account.IsLoginToday &= !announce;
+				account.IsLoginBonusRead = true;
 				int[] today = TodaysLoginBonus(account);
 				List<object> days = new List<object>();
 				for (int i = 0; i < LoginBonus.Length; i++)

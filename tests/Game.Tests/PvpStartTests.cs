@@ -217,21 +217,25 @@ public partial class StartTests
 		"tap _widget1", "wait 3", "tap btGuardian", "wait 3", "tap _productButton", "wait 3", "tap BG_TM_Fctr_001_01", "wait 2", "tap _rush", "wait 1", "tap okButton", "wait 3",
 		"tap _okBtn", "wait 3", "tap btn_alertCross", "wait 2");
 
-	// Job 34 (list, status, production): the plant's crystal makes a guardian, finished with the fairy's jewels; the guardian list holds
-	// it at once and a long press shows its status
+	// Job 34 (list, status, production): the plant's crystal makes a guardian, finished with the fairy's jewels, whose result shows it
+	// alone after the campaign code's window; the guardian list holds it at once and a long press shows its status
 	[Fact]
 	public void TheCrystalMakesAGuardianThatTheGuardianListAndItsStatusShow()
 	{
 		SetUpTwoPartiesPastTheTutorials();
-		string shown = InTown(Then(AGuardianMade, "tap BG_TM_Dfns_001_01", "wait 2", "tap Guardians", "wait 3", "hold _widget1 1", "wait 3"));
+		string shown = InTown(Then(Then(new[] { "tap OtherButton", "wait 2", "tap 07_Campaign", "wait 2", "type WELCOME2015", "tap buttonSend", "wait 4", "tap btn_alertCross", "wait 1",
+			"tap town", "wait 2" }, AGuardianMade), "tap BG_TM_Dfns_001_01", "wait 2", "tap Guardians", "wait 3", "hold _widget1 1", "wait 3"));
 		Assert.Contains("3分 ~ 6分", shown);
 		Assert.Contains("ミノタウロス\n  を獲得しました。", shown);
+		Assert.Contains("× 500", shown);
+		Assert.DoesNotContain(shown.Split("---- screen ----"), s => s.Contains("を獲得しました。") && s.Contains("× 500"));   // not the code's row
 		Assert.Contains("所持数： [ffffff]2[-] / 20", shown);   // beside the versus introduction's
 		Assert.Contains("ミノタウロス", LastScreen(shown));
 		Assert.Contains("2体所持", LastScreen(shown));
 		NoFault(shown);
 		string values = System.Text.RegularExpressions.Regex.Matches(shown, @"\[_widget1\]\n  \d+\n  \d+\n").Last().Value;   // its row's life and attack
-		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap m_dummy", "wait 1", "tap BG_TM_Dfns_001_01", "wait 2", "tap Guardians", "wait 3"));
+		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap btn_alertCross", "wait 2", "tap town", "wait 2", "tap m_dummy", "wait 1",
+			"tap BG_TM_Dfns_001_01", "wait 2", "tap Guardians", "wait 3"));   // the code's message announced first, its close opening the inbox
 		Assert.Contains(values, LastScreen(shown));   // the same after a restart
 	}
 

@@ -22,9 +22,9 @@ public partial class StartTests
 		"tap _widget1", "wait 3", "tap back", "wait 5" };
 
 	// Jobs 6, 30, 33 the whole way: two new accounts made the tutorial's way; the first goes through the versus introduction, whose
-	// lines end it (step 12, the defense facility open); the second too, then at its next start (the peddler's sale shown, the day's login
-	// bonus gone with the introduction's visit) makes its parties of its one troop in the troop editor, buys a VS medal with the fairy's
-	// jewels, and its search matches the first's line and wins; its ticker names its kingdom
+	// lines end it (step 12, the defense facility open); the second too, and sends a campaign code, then at its next start (the day's
+	// login bonus, the code's message and its inbox, then the peddler's sale shown) makes its parties of its one troop in the troop
+	// editor, buys a VS medal with the fairy's jewels, and its search matches the first's line and wins; its ticker names its kingdom
 	string home;
 
 	[Fact]
@@ -41,10 +41,10 @@ public partial class StartTests
 		PlayerPrefs.Reload();
 		Assert.Equal(12, PlayerPrefs.GetInt("TutorialStep"));
 
-		shown = Play(Then(NewAccountToTheVersusIntroduction("alice"), TheIntroductionsLines));
+		shown = Play(Then(Then(NewAccountToTheVersusIntroduction("alice"), TheIntroductionsLines), "tap OtherButton", "wait 2", "tap 07_Campaign", "wait 2", "type WELCOME2015", "tap buttonSend", "wait 4"));
 		NoFault(shown.Substring(shown.IndexOf("VSバトルの準備を始めますか？")));
-		shown = Play(Then(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap m_closeButton", "wait 2"),
-			Then(ToTheVersusHubWithAMedal, "tap searchButton", "wait 20", "tap unit0", "touch 320 700", "wait 4")));
+		shown = Play(Then(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap btn_alertCross", "wait 2",
+			"tap town", "wait 2", "tap m_closeButton", "wait 2"), Then(ToTheVersusHubWithAMedal, "tap searchButton", "wait 20", "tap unit0", "touch 320 700", "wait 4")));
 		Assert.True(shown.IndexOf("フレンドポイント 50") > shown.IndexOf("[mCloseButton]"), shown);   // the first day's login bonus, at the first visit that shows it
 		Assert.Contains("aliceの王国", shown);
 		Assert.True(shown.IndexOf("Load scene BattleBase", shown.LastIndexOf("Load scene City_RS")) > 0, shown);

@@ -495,8 +495,8 @@ public partial class StartTests : IDisposable
 	}
 
 	// A message the staff post with jewels is announced at the town's first visit, the inbox opens, the message is read, its
-	// jewels received (the header shows them), then it is deleted; the shop's 100% population pack bought with them fills the
-	// town to the castle's maximum.
+	// jewels received (the header shows them), then it is deleted; the shop's 50% population pack bought with them shows its own share
+	// once it would pass the castle's maximum, and the 100% pack fills the town to that maximum.
 	[Fact]
 	public void AMessageIsAnnouncedReadItsJewelsReceivedAndItIsDeleted()
 	{
@@ -505,13 +505,14 @@ public partial class StartTests : IDisposable
 
 		string shown = Play(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 3", "tap _btBG", "wait 3", "tap _widget1", "wait 3",
 			"tap m_deleteButton", "wait 3", "tap btn_alertCross", "wait 2", "tap m_deleteButton", "wait 2", "tap _btCancel", "wait 3",
-			"tap Shop", "wait 2", "tap _populationButton", "wait 3", "tap _widget3", "wait 2", "tap okButton", "wait 3"));
+			"tap Shop", "wait 2", "tap _populationButton", "wait 3", "tap _widget2", "wait 2", "tap okButton", "wait 3", "tap _widget3", "wait 2", "tap okButton", "wait 3"));
 		Assert.Contains("1件のメッセージを受信しました。", shown);
 		Assert.Contains("運営からのプレゼント", shown);
 		Assert.Contains("聖霊石 50個", shown);
 		Assert.Contains(shown.Split("---- screen ----"), s => s.Contains("聖霊石 50個") && s.Contains("\n  0\n  50\n"));   // the header's gold and jewels at once
 		Assert.Contains(shown.Split("---- screen ----"), s => s.Contains("[_widget1]\n  運営からのプレゼント\n") && s.Contains("削除する"));   // the list redrawn after the receive
 		Assert.Contains("受信数： [ffffff]0[-] / 60", shown);
+		Assert.Matches("人口50%　5,000\n  ×8個\n  \\[_widget3\\]\n  100%\n  人口100%　[1-4],", shown);   // past the maximum, not its room left
 		Assert.Contains("10,000/10,000", LastScreen(shown));
 		Assert.DoesNotContain("no button", shown);
 		Assert.DoesNotContain("Exception", shown);

@@ -110,13 +110,12 @@ public class ShareShop
 		return rate < 100 ? max * rate / 100 : max - player.population;
 	}
 
-	/// <summary>人口 rate% 回復の値段(人口ショップの同じ割合の品の値段)と、実際に増える人数(空きまで)</summary>
+	/// <summary>人口 rate% 回復の値段(人口ショップの同じ割合の品の値段)と、増える人数(100% は空きまで)</summary>
 	public void PopulationRateToJewel(int rate, out int jewel, out long value)
 	{
 		ShopItemData item = ShopCatalogData.GetDummyShopPopulationInfos().FirstOrDefault(a => a.addAmount == rate);
 		jewel = item != null ? item.price : 0;
-		long space = ShareFactoryDB.Instance.GetCastleData().maxPopulation - player.population;
-		value = Math.Max(0, Math.Min(GetPopulationNumByRate(rate), space));
+		value = Math.Max(0, GetPopulationNumByRate(rate));
 	}
 
 	/// <summary>人口全回復の値段</summary>
