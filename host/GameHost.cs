@@ -206,8 +206,8 @@ public class GameHost
 			new[] { Contents + "_factoryLevelUp/yPlantInfo", Contents + "_factoryLevelUp/yPlant" } })   // the plant's and defense's row, hidden as the window closes
 			.Concat(new[] { new[] { "ServerCommunicate/_loadingBar", "ServerCommunicate/_loading" } })
 			.Concat(new[] { "_itemIconSprite", "_itemIconCount" }.Select(c => new[] { "GUI_Town/alertWindowEx/alert_loginBonusitem/" + c, "GUI_Town/alertWindowEx/alert_loginBonusitem/_resourceView" }))
-			.Concat(new[] { "_itemListScrollViewGrid:_itemListScrollView", "_itemListScrollView:_itemListViewRevice" }.Select(n => n.Split(':'))   // the list's rows in its view
-				.Select(n => new[] { "GUI_Town/alertWindowEx/alert_loginBonusitem/" + n[0], "GUI_Town/alertWindowEx/alert_loginBonusitem/" + n[1] }))
+			.Concat(new[] { new[] { "_itemListScrollViewGrid", "_itemListScrollView" }, new[] { "_itemListScrollView", "_itemListViewRevice" } }   // the list's rows in its view
+				.Select(n => n.Select(c => "GUI_Town/alertWindowEx/alert_loginBonusitem/" + c).ToArray()))
 			.Concat(new[] { "_tbBonus", "_tbNum" }.Select(c => new[] { "GUI_Town/alertWindowEx/alert_Bonus/" + c, "GUI_Town/alertWindowEx/alert_Bonus/_bonusTBTrans" }))   // its icon and count
 			.Concat(new[] { "m_closeButton", "m_deleteButton", "m_receiveButton", "m_htmlView" }
 				.Select(c => new[] { "GUI_Town/mainContentController/_inbox/m_MsgBody/" + c, "GUI_Town/mainContentController/_inbox/m_MsgBody/m_window" }))
