@@ -106,8 +106,8 @@ public partial class StartTests
 		NoFault(shown);
 	}
 
-	// Job 30 to its end: all the tactics bought, the sorties (five slots, no helper in a versus battle) beat Bob's first line, its wall, his
-	// second line and wall, and his last line and its wall, the last to fall, each line's troops fought behind their wall; the win sends endPvpBattle with the three walls, whose answer the result shows (each troop's level up from the walls'
+	// Job 30 to its end: all the tactics and the scout bought (the scout looking at the second and last lines), the sorties (five slots, no
+	// helper in a versus battle) beat Bob's first line, its wall, his second line and wall, and his last line and its wall, the last to fall, each line's troops fought behind their wall; the win sends endPvpBattle with the three walls, whose answer the result shows (each troop's level up from the walls'
 	// experience, the versus points won), then back to the town (its versus hub) with each wall's gold; the battle's detail in the history shows the walls
 	// broken of the three lines, the king's life left, the tactics used, both sides' results and places and each line's time; the hub
 	// after the start's first battle shows the rewards button
@@ -115,7 +115,8 @@ public partial class StartTests
 	public void AVersusBattleWonPaysEachWallAndItsDetailShowsTheBattlesEnd()
 	{
 		SetUpDefenderAndAttacker();
-		string shown = InTown(Then(Then(Then(Then(Then(ToTheVersusHubWithAMedal, "tap searchButton", "wait 20", "tap m_buttonTacticsAll", "wait 2", "tap m_buttonYes", "wait 5"),
+		string shown = InTown(Then(Then(Then(Then(Then(ToTheVersusHubWithAMedal, "tap searchButton", "wait 20", "tap m_buttonTacticsAll", "wait 2", "tap m_buttonYes", "wait 5",
+			"tap m_buttonTacticsScout", "wait 2", "tap m_buttonYes", "wait 5", "tap scoutSecondLine", "wait 2", "tap scoutLastLine", "wait 2", "tap scoutCompleteButton", "wait 3"),
 			Sorties.Select(c => c == "tap unit5" ? "tap unit0" : c).ToArray()), "until 防衛ラインを突破しました！"), Enumerable.Repeat(new[] { "tap tapToNext", "wait 3" }, 9).SelectMany(t => t).ToArray()), "wait 15", "tap historyButton", "wait 3",
 			"tap attackTab", "wait 2", "tap _widget1", "wait 3"));
 		Assert.True(shown.IndexOf("最終城壁") > shown.IndexOf("第2城壁") && shown.IndexOf("第2城壁") > 0, shown);   // the second wall's gauge, then the last's

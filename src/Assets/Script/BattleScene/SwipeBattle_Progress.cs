@@ -745,7 +745,7 @@ public partial class SwipeBattle : MonoBehaviour
 		{
 			if (unit != null)
 			{
-				DestroyUnit(unit);
+				DestroyTeam(unit);	// 作り置きに戻し、そのラインのウェーブで出せるようにする
 			}
 		}
 		mStandbyUnits.Clear();
