@@ -157,7 +157,7 @@ public class GameHost
 			.Concat(TroopsValues).Concat(ShopValues).Concat(QuestValues).Concat(AreaValues).Concat(DefenseValues).Concat(HistoryValues).ToArray(),
 		["BattleBase"] = BattleValues,
 		["Prologue"] = NovelValues, ["DataDownload"] = NovelValues,
-		["GamePrefab/Rampart_Obj"] = new[] { new[] { "", "SwipeRampart", "MaxVitality", "300" }, new[] { "", "SwipeRampart", "MoveSpeedMax", "0" } },   // a wall stands
+		["GamePrefab/Rampart_Obj"] = new[] { new[] { "", "SwipeRampart", "MaxVitality", "300" }, new[] { "", "SwipeRampart", "MoveSpeedMax", "0" }, new[] { "", "SwipeRampart", "PlayerNumber", "1" } },   // a wall stands, the defender's
 		["Models/3D/1001_Dragon"] = new[] { new[] { "", "SwipeBossDragon", "attackHitObject", "attackHit" }, new[] { "attackHit", "SphereCollider", "radius", "4" },
 			new[] { "attackHit", "SphereCollider", "isTrigger", "True" }, new[] { "attackHit", "SphereCollider", "enabled", "False" },   // the boss's hit: a trigger of its attack radius, off until an attack's hit
 			new[] { "", "BoxCollider", "size", "{\"x\":4,\"y\":4,\"z\":4}" } },   // its body, across its unit radius (2), which a shell's blast reaches
