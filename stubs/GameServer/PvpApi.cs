@@ -52,12 +52,17 @@ namespace GameServer
 			case "setPvpTutorialDone":
 				Dictionary<string, object> done = SetDefenseParty(account, p);
 				account.IsPvpTutorialDone |= (int)done["result"] == 0;
-				// the introduction's guardian (GameDataHolder.AddTutorialGetGaurdian): the first of the guardian data at its base values, while the account has none
+				// the introduction's guardian (GameDataHolder.AddTutorialGetGaurdian): the first of the guardian data at its base values, while the account has none,
+				// standing on the last of the lines sent (最終防衛ライン)
 				if (account.IsPvpTutorialDone && account.Guardians.Count == 0)
 				{
 					JsonElement first = GuardianInfo[0];
 					account.Guardians.Add(new Guardian { UIdx = ++account.LastTownUIdx, No = Int(first, "no"), Hp = Int(first, "baseHp"),
 						Attack = Int(first, "baseAtk"), Speed = first.GetProperty("baseRun").GetDecimal(), Date = Now() });
+					if (account.DefenseParty.Count > 0)
+					{
+						account.DefenseParty[^1] = new long[] { LINE_GUARDIAN, account.LastTownUIdx, 0, 0, 0, 0 };
+					}
 				}
 				return done;
 			case "matchPvpPlayer":

@@ -22,7 +22,8 @@ public partial class StartTests
 		"tap _widget1", "wait 3", "tap back", "wait 5" };
 
 	// Jobs 6, 30, 33 the whole way: two new accounts made the tutorial's way; the first goes through the versus introduction, whose
-	// lines end it (step 12, the defense facility open); the second too, and sends a campaign code, then at its next start (the day's
+	// lines end it (step 12, the defense facility open), its guardian on the last line, whose slot opens the guardian list, the
+	// auto-setup kept with it and applied; the second too, and sends a campaign code, then at its next start (the day's
 	// login bonus, the code's message and its inbox, then the peddler's sale shown) makes its parties of its one troop in the troop
 	// editor, buys a VS medal with the fairy's jewels, and its search matches the first's line and wins; its ticker names its kingdom
 	string home;
@@ -31,8 +32,12 @@ public partial class StartTests
 	public void TwoNewAccountsGoThroughTheVersusIntroductionAndOnesSearchMatchesTheOthersLine()
 	{
 		home = dir;
-		string shown = Play(Then(NewAccountToTheVersusIntroduction("bob"), TheIntroductionsLines));
+		string shown = Play(Then(Then(NewAccountToTheVersusIntroduction("bob"), TheIntroductionsLines), "tap DefenseOrganize", "wait 3", "tap next", "wait 2", "tap next", "wait 2",
+			"tap troopInfo", "wait 3", "tap back", "wait 3", "tap autoSetting", "wait 2", "tap back", "wait 5"));
 		Assert.Matches("\\[ffffff\\][1-9] / 14\\[-\\]", shown);   // the tutorial gacha's troop in the first line
+		Assert.Contains("最終防衛ライン\n  100+", shown);   // the guardian's slot, its life added to the wall's
+		Assert.Contains("ガーディアン選択", shown);
+		Assert.DoesNotContain("コストオーバーです", shown);
 		Assert.Contains("[DefenseOrganize]", LastScreen(shown));
 		Assert.Contains("[Guardians]", LastScreen(shown));
 		NoFault(shown.Substring(shown.IndexOf("VSバトルの準備を始めますか？")));   // the tutorial's own way shows pages with fewer taps
@@ -69,10 +74,12 @@ public partial class StartTests
 		NoFault(shown);
 		string values = System.Text.RegularExpressions.Regex.Matches(shown, @"\[_widget1\]\n  \d+\n  \d+\n").Last().Value;   // the introduction's guardian's life and attack
 
-		// accepted at this restart, the introduction kept the account's one troop, whose line the next start shows, and its guardian
+		// accepted at this restart, the introduction kept the account's one troop, whose line the next start shows, and its guardian on the last line
 		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap m_dummy", "wait 1", "tap BG_TM_Dfns_001_01", "wait 2", "tap DefenseOrganize", "wait 3",
-			"tap back", "wait 3", "tap BG_TM_Dfns_001_01", "wait 2", "tap Guardians", "wait 3"));
+			"tap next", "wait 2", "tap next", "wait 2", "tap back", "wait 3", "tap BG_TM_Dfns_001_01", "wait 2", "tap Guardians", "wait 3"));
 		Assert.Matches("\\[ffffff\\][1-9] / 14\\[-\\]", shown);
+		Assert.Contains("[troopInfo]", shown);   // the guardian's slot on the last line
+		Assert.Contains("最終防衛ライン\n  100+", shown);
 		Assert.Contains("所持数： [ffffff]1[-] / 20", LastScreen(shown));   // the introduction's guardian, which the server gave
 		Assert.Contains(values, LastScreen(shown));   // the same after a restart
 		NoFault(shown);

@@ -1234,6 +1234,9 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 				( code, result ) => { serverCode = code; serverResult = result; } ) );
 		else
 			yield return Instance.StartCoroutine( Request<Defense>( () => Defense.setDefenseParty( Instance ), ( code, result ) => { serverCode = code; serverResult = result; } ) );
+		// VSチュートリアルの褒美のガーディアンと、それを置いた最終防衛ラインは所持データの取り直しで届く
+		if( tutorial != null && serverCode == 0 && serverResult == SERVER_CODE.OK )
+			yield return Instance.StartCoroutine( SetupPlayerProperties( result => serverResult = result ) );
 
 		// パーティ情報
 		if( doProc != null )
