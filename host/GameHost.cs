@@ -292,7 +292,7 @@ public class GameHost
 			.Concat(Under("GUI_Town/mainContentController/_inbox/m_MsgBody", "m_window", "m_backgorundWindow")).Concat(Under("GUI_Town/mainContentController/_side/sortInfo", "_panel"))
 			.Concat(Under("GUI_Town/otherMenu/dataMoveConfirm", "m_ConfirmWindow", "m_CloseButton", "m_DataMoveCheckArea"))
 			.Concat(new[] { PlantResult + "templates", History + "historyList/templates", Contents + "_ranking/rankingList/templates",
-				Contents + "_guardianList/guardianScroll/templates", Contents + "_guerdon/rewardList/templates" })
+				Contents + "_guardianList/guardianScroll/templates", Contents + "_guerdon/rewardList/templates", Contents + "_editDefense/templates" })
 			.Concat(Under("GUI_Town/alertWindowEx", typeof(GUI_TownB_AlertWindowEx.Contents).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 				.Select(f => f.Name).ToArray())).Concat(TroopsHidden).Concat(ShopHidden).Concat(Under("GUI_Town/worldMapClass", "helperSelect", "sortieConfirm", "helperSelect/helperInfoPrefab",
 				"helperSelect/sortInfoPrefab", "helperSelect/sortInfoPrefab/_panel"))
@@ -469,6 +469,7 @@ public class GameHost
 		.Append(new[] { Contents + "_ranking/rankingList/templates/_widget", "UISprite", "GUI_TownB_PvpRankingData" })
 		.Append(new[] { Contents + "_guerdon/rewardList/templates/_widget", "UIWidget", "GUI_TownB_RewardListView" })
 		.Append(new[] { Contents + "_guardianList/guardianScroll/templates/_widget", "UISprite", "GUI_TownB_GuardianSimpleView" })
+		.Append(new[] { Contents + "_editDefense/templates/guardianSimpleViewPrefab", "UISprite", "GUI_TownB_GuardianSimpleView" })   // a guardian's line's slot
 		.Concat(Numbered(Contents + "_editDefense/mini", 3).SelectMany(m => Numbered(m + "/_defenseGroup/unit", 5)).SelectMany(u => new[] {   // each line's five troops, their number's
 			new[] { u, "UISprite" }, new[] { u + "/bg", "UISprite" }, new[] { u + "/bg/label", "UILabel" } }));                                  // background and label
 
@@ -476,7 +477,8 @@ public class GameHost
 	static IEnumerable<string[]> DefenseValues => new[] {
 		new[] { Side + "wallCostInfo", "GUI_TownB_WallCostInfo", "isi", "cost0,cost1,cost2" }, new[] { Side + "wallCostInfo", "GUI_TownB_WallCostInfo", "isj", "line0,line1,line2" },
 		new[] { Contents + "_editDefense", "GUI_TownB_EditDefense", "_miniViews", "mini0,mini1,mini2" }, new[] { Contents + "_editDefense", "GUI_TownB_EditDefense", "_props", "line0,line1" } }
-		.Concat(new[] { "line0", "line1" }.Select(l => new[] { Contents + "_editDefense/" + l, "GUI_TownB_EditDefenseProperties", "_setup.simpleViewsMergin", "{}" }));
+		.Concat(new[] { "line0", "line1" }.SelectMany(l => new[] { new[] { Contents + "_editDefense/" + l, "GUI_TownB_EditDefenseProperties", "_setup.simpleViewsMergin", "{}" },
+			new[] { Contents + "_editDefense/" + l, "GUI_TownB_EditDefenseProperties", "_setup.guardianSimpleViewPrefab", "/" + Contents + "_editDefense/templates/guardianSimpleViewPrefab" } }));
 
 	/// <summary>The event lists a scene's scripts fill in their inspector: the object, its script, the list, then the object and method it calls.</summary>
 	public static readonly Dictionary<string, string[][]> Events = new Dictionary<string, string[][]>

@@ -33,7 +33,7 @@ public partial class StartTests
 	{
 		home = dir;
 		string shown = Play(Then(Then(NewAccountToTheVersusIntroduction("bob"), TheIntroductionsLines), "tap DefenseOrganize", "wait 3", "tap next", "wait 2", "tap next", "wait 2",
-			"tap troopInfo", "wait 3", "tap back", "wait 3", "tap autoSetting", "wait 2", "tap back", "wait 5"));
+			"tap guardianSimpleViewPrefab", "wait 3", "tap back", "wait 3", "tap autoSetting", "wait 2", "tap back", "wait 5"));
 		Assert.Matches("\\[ffffff\\][1-9] / 14\\[-\\]", shown);   // the tutorial gacha's troop in the first line
 		Assert.Contains("最終防衛ライン\n  100+", shown);   // the guardian's slot, its life added to the wall's
 		Assert.Contains("ガーディアン選択", shown);
@@ -78,7 +78,7 @@ public partial class StartTests
 		shown = Play(Then(LaterTitle, "tap m_title", "wait 15", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap m_dummy", "wait 1", "tap BG_TM_Dfns_001_01", "wait 2", "tap DefenseOrganize", "wait 3",
 			"tap next", "wait 2", "tap next", "wait 2", "tap back", "wait 3", "tap BG_TM_Dfns_001_01", "wait 2", "tap Guardians", "wait 3"));
 		Assert.Matches("\\[ffffff\\][1-9] / 14\\[-\\]", shown);
-		Assert.Contains("[troopInfo]", shown);   // the guardian's slot on the last line
+		Assert.Contains("[guardianSimpleViewPrefab]", shown);   // the guardian's slot on the last line
 		Assert.Contains("最終防衛ライン\n  100+", shown);
 		Assert.Contains("所持数： [ffffff]1[-] / 20", LastScreen(shown));   // the introduction's guardian, which the server gave
 		Assert.Contains(values, LastScreen(shown));   // the same after a restart
