@@ -2046,7 +2046,7 @@ public partial class GameDataHolder
 	}
 
 	/// <summary>
-	/// VSチュートリアルを終えた褒美のガーディアンを、まだ一体も持っていなければ付与し、最終防衛ラインに置く
+	/// VSチュートリアルを終えた褒美のガーディアンを、まだ一体も持っていなければ付与する
 	/// </summary>
 	public void AddTutorialGetGaurdian()
 	{
@@ -2061,7 +2061,6 @@ public partial class GameDataHolder
 		int[] skills = new int[4];
 		GuardianParameterInformation param = new GuardianParameterInformation(info.element, info.baseHP, info.baseATK, info.baseRUN, info.personarity, false, skills, BossData.GetGuardianAdjustmentInfoFromSkills(skills), info.guardianType);
 		defenseDB.guardianDataSet = new GuardianData[] { new GuardianData(1, info.guardianNo, param) };
-		defenseDB.GetDefenseInfo().GetCastelWallInfo(DefenseInformation.CASTLEWALL_NUM - 1).guardianUid = 1;
 	}
 
 	/// <summary>
