@@ -42,6 +42,8 @@ namespace GameServer
 		// 2 a crystal, 3 a weapon, 4 gold, 5 friend points, 7 jewels), number, count and a crystal's level
 		private static readonly (int Point, int[][] Rewards)[] PointRewards = { (10, new[] { new[] { 4, 0, 1000, 0 }, new[] { 5, 0, 50, 0 } }),
 			(50, new[] { new[] { 7, 0, 30, 0 }, new[] { 3, 101, 1, 0 } }), (100, new[] { new[] { 1, 1, 1, 0 }, new[] { 2, 1, 1, 1 } }) };
+		// the places' rewards at the season's end, the page of getPvpRanking's rankingRewardUrl: the last place of each row and what it earns
+		private static readonly (int Place, string Reward)[] PlaceRewards = { (1, "聖霊石 100個"), (10, "聖霊石 50個"), (100, "聖霊石 10個") };
 
 		private Dictionary<string, object> PvpCall(Account account, string name, Dictionary<string, JsonElement> p)
 		{
@@ -125,14 +127,15 @@ namespace GameServer
 			return Answer(0, "lvl", account.Facilities["defense"].Lvl);
 		}
 
-		// an account's defense line as the battle and the history read it: its troops' numbers, levels and weapons, its type 2 for troops
+		// an account's defense line as the battle and the history read it: its troops' numbers, levels and weapons, its type 2 for troops;
+		// a guardian's line its first slot as it was set, the guardian's uIdx
 		private static Dictionary<string, object> WaveItem(Account owner, long[] line)
 		{
 			Dictionary<string, object> wave = Obj("type", line[0] == LINE_GUARDIAN ? LINE_GUARDIAN : 2);
 			for (int i = 1; i <= 5; i++)
 			{
 				Troop troop = line[0] == LINE_GUARDIAN ? null : owner.Troops.Find(t => t.UIdx == line[i]);
-				foreach (var (key, value) in new[] { ("troopsNo", troop?.No ?? 0), ("troopsLvl", troop?.Lvl ?? 0), ("weaponNo", troop?.WeaponNo ?? 0),
+				foreach (var (key, value) in new[] { ("troopsNo", troop?.No ?? (line[0] == LINE_GUARDIAN && i == 1 ? (int)line[1] : 0)), ("troopsLvl", troop?.Lvl ?? 0), ("weaponNo", troop?.WeaponNo ?? 0),
 					("spAttackLvl", 0), ("troopsLimitBreakCnt", 0) })
 				{
 					wave[key + i] = value;
@@ -157,14 +160,25 @@ namespace GameServer
 			}
 			long pvpId = nextPvpId++;
 			account.PvpMatches[pvpId] = enemy.PublicUserId;
-			long[] guardianLine = enemy.DefenseParty.Find(l => l[0] == LINE_GUARDIAN);
-			Guardian guardian = guardianLine == null ? null : enemy.Guardians.Find(g => g.UIdx == guardianLine[1]);
 			List<object> waves = enemy.DefenseParty.Select(l => (object)WaveItem(enemy, l)).ToList();
-			return Answer(0, "pvpId", pvpId, "limitTime", PVP_LIMIT_TIME, "publicUserId", enemy.PublicUserId, "userName", enemy.UserName, "rank", NATION_RANK,
+			Dictionary<string, object> answer = Answer(0, "pvpId", pvpId, "limitTime", PVP_LIMIT_TIME, "publicUserId", enemy.PublicUserId, "userName", enemy.UserName, "rank", NATION_RANK,
 				"lastPlayDate", new DateTimeOffset(enemy.LastLogin).ToUnixTimeSeconds(), "defenseLvl", enemy.Facilities["defense"].Lvl, "waveListCnt", waves.Count, "waveList", waves,
-				"guardianBossNo", guardian?.No ?? 0, "guardianAttack", guardian?.Attack ?? 0, "guardianHp", guardian?.Hp ?? 0, "guardianSpeed", guardian?.Speed ?? 0.0m,
-				"guardianSkillListCnt", 0, "guardianSkillList", new List<object>(), "vsMedal", account.VsMedal, "ranking", 0, "rankingSelf", 0, "planProductListCnt", Tactics.Length,
+				"vsMedal", account.VsMedal, "ranking", 0, "rankingSelf", 0, "planProductListCnt", Tactics.Length,
 				"planProductList", Tactics.Select((t, i) => (object)Obj("productType", i + 1, "productId", i + 1, "productName", t.name, "jewel", t.jewel)).ToList());
+			return AddGuardian(answer, enemy);
+		}
+
+		// the guardian on the defender's guardian line (its kind and values), as the matching and the history carry it; 0s when it has none
+		private static Dictionary<string, object> AddGuardian(Dictionary<string, object> item, Account defender)
+		{
+			long[] guardianLine = defender.DefenseParty.Find(l => l[0] == LINE_GUARDIAN);
+			Guardian guardian = guardianLine == null ? null : defender.Guardians.Find(g => g.UIdx == guardianLine[1]);
+			foreach (var (key, value) in new (string, object)[] { ("guardianBossNo", guardian?.No ?? 0), ("guardianAttack", guardian?.Attack ?? 0), ("guardianHp", guardian?.Hp ?? 0),
+				("guardianSpeed", guardian?.Speed ?? 0.0m), ("guardianSkillListCnt", 0), ("guardianSkillList", new List<object>()) })
+			{
+				item[key] = value;
+			}
+			return item;
 		}
 
 		// the matched battle ends: each line broken pays gold and experience to the troops sent, a win moves ranking points, and both
@@ -214,8 +228,8 @@ namespace GameServer
 					"offNationRank", NATION_RANK, "offRankingRank", Place(account), "defPvpResult", Flag(!win), "defPvpResultDetail", 0, "defNationRank", NATION_RANK, "defRankingRank", Place(enemy),
 					"rankingId", RANKING_ID, "isExecRankingId", 1, "rankingPt", side == PVP_ATTACK ? pt : -pt, "date", date, "elapseTime", Num(p, "clearTime") ?? 0,
 					"population", Num(p, "consumePopulation") ?? 0, "kingHp", Num(p, "kingHpTotal") ?? 0, "isNew", 1, "waveListCnt", waves.Count, "waveList", waves,
-					"guardianSkillListCnt", 0, "guardianSkillList", new List<object>(), "usePlanListCnt", account.PvpPlans.Count,
-					"usePlanList", account.PvpPlans.Select(k => (object)Obj("planNo", k)).ToList());
+					"usePlanListCnt", account.PvpPlans.Count, "usePlanList", account.PvpPlans.Select(k => (object)Obj("planNo", k)).ToList());
+				AddGuardian(hist, enemy);
 				for (int i = 0; i < 5; i++)
 				{
 					Troop troop = i < troops.Count ? troops[i] : null;
@@ -241,8 +255,23 @@ namespace GameServer
 			return Answer(0, "rankingId", RANKING_ID, "isExec", 1, "startDate", now - 86400, "endDate", now + 6 * 86400, "rankingPoint", account.RankingPt,
 				"lastResultUrl", string.Empty, "pointRewardListCnt", PointRewards.Length,
 				"pointRewardList", PointRewards.Select(r => (object)Obj("point", r.Point, "rewardListCnt", r.Rewards.Length,
-					"rewardList", r.Rewards.Select(i => (object)Obj("type", i[0], "no", i[1], "cnt", i[2], "lvl", i[3])).ToList())).ToList(), "rankingRewardUrl", string.Empty,
+					"rewardList", r.Rewards.Select(i => (object)Obj("type", i[0], "no", i[1], "cnt", i[2], "lvl", i[3])).ToList())).ToList(), "rankingRewardUrl", baseUrl + "pvp/rankingReward?id=" + account.PublicUserId,
 				"rankingTypeListCnt", types.Count, "rankingTypeList", types, "defaultRankingType", RANKING_TYPE, "rank", Place(account));
+		}
+
+		// the ranking rewards' page, opened with the account's public ID: what the places earn, and the account's own place and points
+		public string RankingRewardPage(string id)
+		{
+			lock (sync)
+			{
+				Account account = int.TryParse(id, out int publicUserId) ? ById(publicUserId) : null;
+				if (account == null)
+				{
+					return null;
+				}
+				IEnumerable<string> rows = PlaceRewards.Select((r, i) => (i == 0 ? 1 : PlaceRewards[i - 1].Place + 1) + (i == 0 ? "" : "～" + r.Place) + "位: " + r.Reward);
+				return "<html><body><h1>ランキング報酬</h1><p>" + string.Join("</p><p>", rows) + "</p><p>あなたの順位: " + Place(account) + "位 (" + account.RankingPt + "pt)</p></body></html>";
+			}
 		}
 
 		// the accounts set up, by their points (then their public ID)

@@ -107,6 +107,13 @@ namespace GameServer
 					response.StatusCode = moved ? 200 : 404;
 					Write(response, Encoding.UTF8.GetBytes(moved ? "<html><body>データを引き継ぎました。</body></html>" : "<html><body>BRIDGEに登録されたアカウントがありません。</body></html>"), true);
 				}
+				else if (request.HttpMethod == "GET" && path == "/pvp/rankingReward")
+				{
+					// the ranking rewards' page, as the game's web view opens it from the ranking
+					string page = api.RankingRewardPage(request.QueryString["id"]);
+					response.StatusCode = page != null ? 200 : 404;
+					Write(response, Encoding.UTF8.GetBytes(page ?? "<html><body>アカウントがありません。</body></html>"), true);
+				}
 				else if (request.HttpMethod == "GET")
 				{
 					byte[] file = resources.Get(path) ?? Page(path);

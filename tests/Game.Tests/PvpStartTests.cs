@@ -182,12 +182,19 @@ public partial class StartTests
 		Assert.Equal(1, hist.defenseHistList(0).isNew);
 	}
 
-	// Five battles beside the game: the history's attack tab, switched to, lists them, whose first row opens its detail with each of Bob's lines' power
+	// Five battles beside the game against Bob's lines, the last his introduction's guardian: the history's attack tab, switched to, lists them,
+	// whose first row opens its detail with each of Bob's troop lines' power and the guardian's slot on his last line
 	[Fact]
 	public void TheHistorysAttackTabSwitchedToListsItsBattles()
 	{
 		SetUpDefenderAndAttacker();
-		MonoBehaviour mb = LoggedInBeside("persistent");
+		MonoBehaviour mb = LoggedInBeside("defender");
+		RS.Generic.check(mb, "guardian");
+		Wait(RS.Generic.isDone);
+		RS.SelvaTec.WebAPI.setDefenseParty(mb, new() { new RS.PvPTutorialDoneWaveListParam(0, 1, 2, 0, 0, 0).getDictionary(), new RS.PvPTutorialDoneWaveListParam(0, 3, 0, 0, 0, 0).getDictionary(),
+			new RS.PvPTutorialDoneWaveListParam(1, RS.Generic.Guardian.list(0).UIdx, 0, 0, 0, 0).getDictionary() });
+		Wait(RS.SelvaTec.WebAPI.isDone);
+		mb = LoggedInBeside("persistent");
 		for (int i = 0; i < 5; i++)
 		{
 			RS.SelvaTec.WebAPI.matchPvpPlayer(mb);
@@ -200,22 +207,26 @@ public partial class StartTests
 		Assert.Contains("[_widget5]", shown.Substring(shown.LastIndexOf("攻撃 5")));
 		Assert.Contains("Aliceの攻城戦", LastScreen(shown));
 		Assert.Matches("第1防衛ライン\n  防衛成功\n  [1-9][0-9]*\n(.|\n)*第2防衛ライン\n  防衛成功\n  [1-9][0-9]*\n", LastScreen(shown));   // each line's power
+		Assert.Contains("最終防衛ライン\n  防衛成功\n  100\n  [troopInfo]\n  1000\n  100\n  120\n", LastScreen(shown));
 		NoFault(shown);
 	}
 
 	// Job 32: the ranking of the season under way lists the accounts by their points, each row its place, the own row marked; the rewards show the period,
-	// the points to the next reward and its rows
+	// the points to the next reward and its rows; the ranking's rewards button shows the places' rewards, the server's page with the account's place
 	[Fact]
 	public void TheRankingListsTheAccountsAndTheRewardsTheSeason()
 	{
 		SetUpDefenderAndAttacker();
-		string shown = InTown(Then(ToTheVersusHubWithAMedal, "tap ランキングボタン", "wait 3", "tap back", "wait 2", "tap ボタン", "wait 3"));
+		string shown = InTown(Then(ToTheVersusHubWithAMedal, "tap ランキングボタン", "wait 3", "tap back", "wait 2", "tap ボタン", "wait 3", "tap back", "wait 2",
+			"tap ランキングボタン", "wait 3", "tap _btReward", "wait 3"));
 		string[] screens = shown.Split("---- screen ----");
 		Assert.Contains(screens, s => s.Contains("ランキング期間：") && s.Contains("VSポイント") && s.Contains("[_widget1]\n  1位\n  0\n  Bob") && s.Contains("[_widget2]\n  2位\n  0\n  Alice")
 			&& s.Contains("[_plusButton]"));
-		Assert.Matches("[0-9]+/[0-9]+～[0-9]+/[0-9]+まで\n  0\n  10\n  2\n", LastScreen(shown));
-		Assert.Contains("[_widget1]\n  ×1,000\n  ×50\n  10～\n", LastScreen(shown));   // the point rewards' rows: gold and friend points at 10 points, ...
-		Assert.Contains("Lv1\n  100～\n", LastScreen(shown));
+		Assert.Contains(screens, s => Regex.IsMatch(s, "[0-9]+/[0-9]+～[0-9]+/[0-9]+まで\n  0\n  10\n  2\n")
+			&& s.Contains("[_widget1]\n  ×1,000\n  ×50\n  10～\n") && s.Contains("Lv1\n  100～\n"));   // the point rewards' rows: gold and friend points at 10 points, ...
+		Assert.Matches("まで\n  0\n  10\n  2\n", LastScreen(shown));
+		Assert.DoesNotContain("10～", LastScreen(shown));
+		Assert.Contains("あなたの順位: 2位 (0pt)", new System.Net.Http.HttpClient().GetStringAsync(Regex.Match(shown, "LoadURL (http://[^\n]*)").Groups[1].Value).Result);
 		NoFault(shown);
 	}
 

@@ -236,18 +236,14 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         for (int i = 0; i < Generic.Guardian.ListCnt; i++)
         {
             GenericGuardianListItem item = Generic.Guardian.list(i);
-            GuardianInformation info = defenseDB.GetGuardianInfoByNo(item.No);
-            if (info == null)
+            if (defenseDB.GetGuardianInfoByNo(item.No) == null)
                 continue;
-            int uid = GetRefIndex(item.UIdx, uIdxType.GUARDIAN);
             int[] skills = new int[item.SkillListCnt];
             for (int j = 0; j < skills.Length; j++)
             {
                 skills[j] = item.skillList(j).SkillNo;
             }
-            GuardianParameterInformation param = new GuardianParameterInformation(info.element, item.Hp, item.Attack, (float)item.Speed, info.personarity, false, skills,
-                                                                                  GameDataHolder.Instance.BossData.GetGuardianAdjustmentInfoFromSkills(skills), info.guardianType);
-            GuardianData data = new GuardianData(uid, item.No, param);
+            GuardianData data = ToGuardianData(GetRefIndex(item.UIdx, uIdxType.GUARDIAN), item.No, item.Hp, item.Attack, item.Speed, skills);
             data.IsLocked = item.IsProtect != 0;
             guardians.Add(data);
         }
@@ -1057,16 +1053,22 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         }
 
         GuardianInfo info = Plant.getGuardianInfoResult();
-        GuardianInformation guardianInfo = ShareDefenseDB.ins.GetGuardianInfoByNo(info.bossNo);
         int[] skills = new int[info.skillListCnt];
         for (int i = 0; i < skills.Length; i++)
         {
             skills[i] = info.skillList(i).skillNo;
         }
-        GuardianParameterInformation param = new GuardianParameterInformation(guardianInfo.element, info.hp, info.attack, (float)info.speed,
-                                                                              guardianInfo.personarity, false, skills, GameDataHolder.Instance.BossData.GetGuardianAdjustmentInfoFromSkills(skills), guardianInfo.guardianType);
         yield return Instance.StartCoroutine(SetupPlayerProperties(result => serverResult = result));
-        callback(new GuardianData(0, info.bossNo, param), SERVER_PLANT_CODE.OK, serverResult);
+        callback(ToGuardianData(0, info.bossNo, info.hp, info.attack, info.speed, skills), SERVER_PLANT_CODE.OK, serverResult);
+    }
+
+    // サーバーのガーディアンの値 (種類の番号・HP・攻撃・速さ・スキル) をガーディアンデータにする
+    private static GuardianData ToGuardianData(int uid, int no, int hp, int attack, double speed, int[] skills)
+    {
+        GuardianInformation info = ShareDefenseDB.ins.GetGuardianInfoByNo(no);
+        GuardianParameterInformation param = new GuardianParameterInformation(info.element, hp, attack, (float)speed, info.personarity, false, skills,
+                                                                              GameDataHolder.Instance.BossData.GetGuardianAdjustmentInfoFromSkills(skills), info.guardianType);
+        return new GuardianData(uid, no, param);
     }
     #endregion
 
@@ -1094,11 +1096,16 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             ToPvpTroopsData(item.troopsNo3, item.troopsLvl3, item.troopsSpAttackLvl3, item.troopsWeaponNo3, item.troopsLimitBreakCnt3),
             ToPvpTroopsData(item.troopsNo4, item.troopsLvl4, item.troopsSpAttackLvl4, item.troopsWeaponNo4, item.troopsLimitBreakCnt4) };
         int breakthroughCount = 0;
+        int[] guardianSkills = new int[item.guardianSkillListCnt];
+        for (int i = 0; i < guardianSkills.Length; i++)
+            guardianSkills[i] = item.guardianSkillList(i).skillNo;
         PvpHistoryData.DefenseData[] defenses = new PvpHistoryData.DefenseData[item.waveListCnt];
         for (int i = 0; i < defenses.Length; i++)
         {
             PvPWaveListItem wave = item.waveList(i);
-            TroopsData[] troops = new TroopsData[] {
+            // ガーディアンのライン (種別 1) は、1枠目のガーディアンを履歴のガーディアンの値で示す
+            GuardianData guardian = (wave.type == 1 && item.guardianBossNo != 0) ? ToGuardianData(wave.troopsNo1, item.guardianBossNo, item.guardianHp, item.guardianAttack, item.guardianSpeed, guardianSkills) : null;
+            TroopsData[] troops = (guardian != null) ? new TroopsData[5] : new TroopsData[] {
                 ToPvpTroopsData(wave.troopsNo1, wave.troopsLvl1, wave.spAttackLvl1, wave.weaponNo1, wave.troopsLimitBreakCnt1),
                 ToPvpTroopsData(wave.troopsNo2, wave.troopsLvl2, wave.spAttackLvl2, wave.weaponNo2, wave.troopsLimitBreakCnt2),
                 ToPvpTroopsData(wave.troopsNo3, wave.troopsLvl3, wave.spAttackLvl3, wave.weaponNo3, wave.troopsLimitBreakCnt3),
@@ -1112,7 +1119,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                     rate.typeRates[ratio.unitType] = ratio.attackRatio / 100f;
             }
             // ラインの戦力は部隊の武器込みの攻撃力の合計 (フレンド・助っ人の一覧が部隊の戦力として示す値)
-            defenses[i] = new PvpHistoryData.DefenseData(troops, null, wave.type, 0, troops.Where(t => t != null).Sum(t => t.AttackWithWeapon), 0, rate);
+            defenses[i] = new PvpHistoryData.DefenseData(troops, guardian, wave.type, 0, (guardian != null) ? guardian.ParamInfo.ParamFixedAtk : troops.Where(t => t != null).Sum(t => t.AttackWithWeapon), 0, rate);
             defenses[i].obliterationTime = wave.wallBreakTime;
             defenses[i].spGuardCount = wave.spSkillCnt;
             // 攻撃側がウェーブに勝った = 防衛ラインを突破された
