@@ -370,7 +370,7 @@ public class GameHost
 		.Concat(new[] { new[] { Combine + "guiTroopsCombineFade", Anim }, new[] { Weapon + "_fade", Anim } })   // the fades, outside the panel
 		.Concat(Nested("GUI_Town/gachaOpen/", "_root", "_illust", "_raritySprite", "_nameLabel"));
 
-	static IEnumerable<string> TroopsHidden => new[] { Side + "sortInfo/_panel", Side + "tabInfo/templates", Contents + "_troopsStatus/_silhouetteCloser",
+	static IEnumerable<string> TroopsHidden => new[] { Side + "sortInfo/_panel", Side + "tabInfo/templates", Side + "sellInfo", Side + "combineInfo", Contents + "_troopsStatus/_silhouetteCloser",
 		Contents + "_troopsList/mainPanelConfirmationOfSale", Contents + "_editParty/templates", Contents + "_editParty/party0/skillInfosWindow",
 		Contents + "_editParty/party1/skillInfosWindow", Contents + "_itemList/templates", Contents + "_itemList/sellNumWindow", Contents + "_itemList/sellConfirmWindow",
 		Contents + "_itemList/ringScrollView/templates", Contents + "_equipmentWeapon/templates", Anim + "panel", Weapon + "templates", Combine + "uiTroopsCombineResult",

@@ -29,6 +29,9 @@ public partial class StartTests
 			"tap BG_TM_Cstl_001_03", "wait 2", "tap Sale", "wait 3", "tap troopsButton", "wait 3", "hold _widget1 1", "wait 2", "tap ibq", "wait 1", "tap back", "wait 3",
 			"tap _widget1", "wait 1", "tap _widget2", "wait 1", "tap _sellButton", "wait 2", "tap close", "wait 3");
 		Assert.Contains("所持数： [ffffff]10[-] / 50", shown);
+		Assert.DoesNotContain("[_sellButton]", shown.Split("[troopsButton]")[0]);   // the side panel's sale and combine parts only in their modes
+		Assert.DoesNotContain("[_backButton]", shown.Split("[troopsButton]")[0]);
+		Assert.Contains("1 / 10", shown);
 		Assert.Matches("No\\.000[1-7]", shown);
 		Assert.Contains("保護しました", shown);
 		Assert.Contains("100ゴールドで", shown);   // the second troop only
