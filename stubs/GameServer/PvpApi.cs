@@ -42,8 +42,8 @@ namespace GameServer
 		// 2 a crystal, 3 a weapon, 4 gold, 5 friend points, 7 jewels), number, count and a crystal's level
 		private static readonly (int Point, int[][] Rewards)[] PointRewards = { (10, new[] { new[] { 4, 0, 1000, 0 }, new[] { 5, 0, 50, 0 } }),
 			(50, new[] { new[] { 7, 0, 30, 0 }, new[] { 3, 101, 1, 0 } }), (100, new[] { new[] { 1, 1, 1, 0 }, new[] { 2, 1, 1, 1 } }) };
-		// the places' rewards at the season's end, the page of getPvpRanking's rankingRewardUrl: the last place of each row and what it earns
-		private static readonly (int Place, string Reward)[] PlaceRewards = { (1, "聖霊石 100個"), (10, "聖霊石 50個"), (100, "聖霊石 10個") };
+		// the places' rewards at the season's end, the page of getPvpRanking's rankingRewardUrl: each row's places and what they earn
+		private static readonly string[] PlaceRewards = { "1位: 聖霊石 100個", "2～10位: 聖霊石 50個", "11～100位: 聖霊石 10個" };
 
 		private Dictionary<string, object> PvpCall(Account account, string name, Dictionary<string, JsonElement> p)
 		{
@@ -128,14 +128,14 @@ namespace GameServer
 		}
 
 		// an account's defense line as the battle and the history read it: its troops' numbers, levels and weapons, its type 2 for troops;
-		// a guardian's line its first slot as it was set, the guardian's uIdx
+		// a guardian's line its slots as they were set, the guardian's uIdx first
 		private static Dictionary<string, object> WaveItem(Account owner, long[] line)
 		{
 			Dictionary<string, object> wave = Obj("type", line[0] == LINE_GUARDIAN ? LINE_GUARDIAN : 2);
 			for (int i = 1; i <= 5; i++)
 			{
 				Troop troop = line[0] == LINE_GUARDIAN ? null : owner.Troops.Find(t => t.UIdx == line[i]);
-				foreach (var (key, value) in new[] { ("troopsNo", troop?.No ?? (line[0] == LINE_GUARDIAN && i == 1 ? (int)line[1] : 0)), ("troopsLvl", troop?.Lvl ?? 0), ("weaponNo", troop?.WeaponNo ?? 0),
+				foreach (var (key, value) in new[] { ("troopsNo", troop?.No ?? (line[0] == LINE_GUARDIAN ? (int)line[i] : 0)), ("troopsLvl", troop?.Lvl ?? 0), ("weaponNo", troop?.WeaponNo ?? 0),
 					("spAttackLvl", 0), ("troopsLimitBreakCnt", 0) })
 				{
 					wave[key + i] = value;
@@ -269,8 +269,7 @@ namespace GameServer
 				{
 					return null;
 				}
-				IEnumerable<string> rows = PlaceRewards.Select((r, i) => (i == 0 ? 1 : PlaceRewards[i - 1].Place + 1) + (i == 0 ? "" : "～" + r.Place) + "位: " + r.Reward);
-				return "<html><body><h1>ランキング報酬</h1><p>" + string.Join("</p><p>", rows) + "</p><p>あなたの順位: " + Place(account) + "位 (" + account.RankingPt + "pt)</p></body></html>";
+				return "<html><body><h1>ランキング報酬</h1><p>" + string.Join("</p><p>", PlaceRewards) + "</p><p>あなたの順位: " + Place(account) + "位 (" + account.RankingPt + "pt)</p></body></html>";
 			}
 		}
 
