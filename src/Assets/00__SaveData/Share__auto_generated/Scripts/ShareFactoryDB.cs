@@ -753,8 +753,8 @@ namespace Share
 				BomberHp = castleRankInfo.BaseHpBomber;
 				//兵士生産力 (これ以上の兵数を編成できない) (滞在兵数ではない)
 				soldierProduction = castleRankInfo.SoldierMultiplier;
-				//陸兵兵舎の最大編成 (滞在兵数ではない)
-				airTroop = castleRankInfo.MaxSoldierOnArmyNursery;
+				//空兵の最大編成 (滞在兵数ではない)
+				airTroop = castleRankInfo.MaxSoldierOnShipyard;
 				//海軍兵舎の最大編成 (滞在兵数ではない)
 				navyTroop = castleRankInfo.SecondRankUpNeedFame;
 				//総人口
