@@ -87,6 +87,7 @@ public class GUI_AssetBundle
 						
 						// Loading Atlas Data
 						fileContents = assetbundle.Load("atlasdef", typeof(TextAsset)) as TextAsset;
+						assetbundle.Unload(false);
 						if(fileContents == null)
 						{
 							if(error != null)
@@ -194,6 +195,7 @@ public class GUI_AssetBundle
 						
 						t = assetbundle.Load("troops_" + troopId,typeof(Texture2D)) as Texture2D as Texture2D;
 						small_t = assetbundle.Load("troops_" + troopId + "_a",typeof(Texture2D)) as Texture2D as Texture2D;
+						assetbundle.Unload(false);
 						
 						if(complete != null)
 						{
