@@ -210,10 +210,10 @@ public partial class GUI_BasicButtonAnimation : MonoBehaviour
 	{
 		if(enableClickAnimation)
 		{
-			_transform.localScale = Vector3.one * 1.1f;
+			_transform.localScale = _defaultScale * 1.1f;
 			iTween.ScaleTo(
 						   gameObject,
-						   iTween.Hash("scale", Vector3.one, "time", 0.15f, "easetype", iTween.EaseType.easeOutBack)
+						   iTween.Hash("scale", _defaultScale, "time", 0.15f, "easetype", iTween.EaseType.easeOutBack)
 						   );
 		}
 		if(enableActionRun)
