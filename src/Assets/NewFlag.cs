@@ -119,7 +119,11 @@ public class NewFlag
                 }
                 catch (XmlException e)
                 {
-                    ;
+                    Debug.LogWarning("newflag load failed : " + e.Message);
+                }
+                catch (System.InvalidOperationException e)
+                {
+                    Debug.LogWarning("newflag load failed : " + e.Message);
                 }
                 finally
                 {
