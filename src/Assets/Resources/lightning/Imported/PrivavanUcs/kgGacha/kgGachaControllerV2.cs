@@ -75,7 +75,7 @@ public class kgGachaControllerV2 : MonoBehaviour
 				// 引っ張ってるとき
 				this.dragging();
 			}
-			else
+			else if ( Input.GetMouseButtonUp( 0 ) )
 			{
 				// 離すと元に戻る
 				StartCoroutine( this.revert() );
