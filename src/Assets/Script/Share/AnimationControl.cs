@@ -81,9 +81,14 @@ public class AnimationControl : MonoBehaviour {
 		}
 		for (int i = 0; i < bakeControlBillList.Count; ++i) {
 			for(int c= 0; c< SKMeshRenderer.Length;++c){
-				HipsSKMeshSide = UnityEngine.Object.Instantiate(SKMeshRenderer[c].sharedMesh) as UnityEngine.Mesh;
-				HipsSKMeshFront = UnityEngine.Object.Instantiate(SKMeshRenderer[c].sharedMesh) as UnityEngine.Mesh;
-				SKMeshRenderer[c].sharedMesh = HipsSKMeshSide;
+				if(i == 0){
+					UnityEngine.Mesh sideMesh = UnityEngine.Object.Instantiate(SKMeshRenderer[c].sharedMesh) as UnityEngine.Mesh;
+					if(c == 0){
+						HipsSKMeshSide = sideMesh;
+						HipsSKMeshFront = UnityEngine.Object.Instantiate(SKMeshRenderer[c].sharedMesh) as UnityEngine.Mesh;
+					}
+					SKMeshRenderer[c].sharedMesh = sideMesh;
+				}
 				bakeControlBillList[i].SetBillboardMesh(c,SKMeshRenderer[c]);
 			}
 		}
@@ -170,7 +175,10 @@ public class AnimationControl : MonoBehaviour {
 		//テクスチャ表示
 		for( int i=0; i <SKMeshRenderer.Length; ++i){
 			if(SKMeshRenderer[i].name.IndexOf( meshName ) != -1 ){
-				bakeControlBillList[index].ChangeBillboardPattern(i);
+				AnimationControlBill bill = ControlBones[index].GetComponent<AnimationControlBill>();
+				if(bill != null){
+					bill.ChangeBillboardPattern(i);
+				}
 				break;
 			}
 		}
