@@ -28,7 +28,7 @@ namespace evrovel.unity {
 				return false;
 			}
 
-			float delay = (float)enumerator.Current;
+			float delay = System.Convert.ToSingle(enumerator.Current);
 			if (elapsed >= delay) {
 				elapsed = 0f;
 				return true;
