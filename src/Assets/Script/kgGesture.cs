@@ -119,7 +119,9 @@ public class kgGesture : MonoBehaviour {
 	
 	void OnEnable () {
 		gestures = new List<Direction>();
-		listGestureListener = new List<Pair<Direction[], System.Action>>();
+		if (null == listGestureListener) {
+			listGestureListener = new List<Pair<Direction[], System.Action>>();
+		}
 	}
 	
 	
