@@ -199,7 +199,7 @@ public partial class kgSlider : MonoBehaviour {
 			
 			Vector3 pos = slider.InverseTransformPoint(vec);
 			
-			var nearestPos = (int)getNearestVal(pos.x, currentPosList);
+			var nearestPos = getNearestVal(pos.x, currentPosList);
 			
 			// 最も近い値
 			var nearestVal = valList[ currentPosList.IndexOf(nearestPos) ];
@@ -209,7 +209,7 @@ public partial class kgSlider : MonoBehaviour {
 			
 			// カーソル移動
 			Vector3 currentPos = bar.localPosition;
-			bar.localPosition = new Vector3(nearestPos, currentPos.y, currentPos.z);
+			bar.localPosition = new Vector3((int)nearestPos, currentPos.y, currentPos.z);
 		};
 		
 		// ドラッグを離したら
@@ -224,7 +224,7 @@ public partial class kgSlider : MonoBehaviour {
 
 			isDrag = false;	
 
-			value = valList[ currentPosList.IndexOf(bar.localPosition.x) ];
+			value = valList[ currentPosList.IndexOf(getNearestVal(bar.localPosition.x, currentPosList)) ];
 		};
 	}
 
