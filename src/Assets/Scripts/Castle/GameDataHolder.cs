@@ -506,7 +506,7 @@ public partial class GameDataHolder
 		{
 			if (totalNextExp == 0)
 			{
-				totalNextExp = CalcTotalNextExp(MaxCastleRank, 1);
+				totalNextExp = CalcTotalNextExp(CastleRank, 1);
 			}
 
 			return totalNextExp;
@@ -768,7 +768,7 @@ public partial class GameDataHolder
 		set
 		{
 			developValues.treasure = ClampMaxCost(value);
-			if(developValues.treasure > 0)
+			if(developValues.treasure >= 0)
 			{
 				ShareFactoryDB.GetCastleData().bindTreasure = developValues.treasure;
 			}
@@ -841,7 +841,7 @@ public partial class GameDataHolder
 		set
 		{
 			developValues.possessionTreasure = ClampMaxCost(value);
-			if(developValues.possessionTreasure > 0)
+			if(developValues.possessionTreasure >= 0)
 			{
 				ShareFactoryDB.GetCastleData().treasure = developValues.possessionTreasure;
 			}
