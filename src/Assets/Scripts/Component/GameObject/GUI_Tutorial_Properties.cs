@@ -215,6 +215,16 @@ public partial class GUI_Tutorial_Properties : SingletonMonoBehaviour<GUI_Tutori
 		Vector3 localPosition = screenPosition * _uiroot.pixelSizeAdjustment;
 		_windowHashTable["position"] = localPosition;
 		iTween.MoveTo(_textWindow.gameObject, _windowHashTable);
+		if (action != null)
+		{
+			StartCoroutine(MoveTextWindowCoroutine((float)_windowHashTable["time"], action));
+		}
+	}
+
+	private IEnumerator MoveTextWindowCoroutine(float time, Action completeAction)
+	{
+		yield return new WaitForSeconds(time);
+		completeAction();
 	}
 
 	public void PlayText(string text = null, Action endAction = null)
