@@ -100,8 +100,9 @@ public partial class GUI_AlertBasic : MonoBehaviour
 
         if (m_closeCallback != null)
         {
-            m_closeCallback();
+            var callback = m_closeCallback;
             m_closeCallback = null;
+            callback();
         }
     }
 
