@@ -77,7 +77,7 @@ public class GUI_TownB_TabInfoSingleLabel : GUI_TownB_SideContents {
   }
 
   public void setActive (int index) {
-    m_buttons[m_activeIndex].IsActive = false;
+    if (m_activeIndex < m_buttons.Length) m_buttons[m_activeIndex].IsActive = false;
     m_activeIndex = index;
     m_buttons[m_activeIndex].IsActive = true;
   }
