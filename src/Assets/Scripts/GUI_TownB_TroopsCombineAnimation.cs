@@ -108,6 +108,12 @@ public partial class GUI_TownB_TroopsCombineAnimation : MonoBehaviour
 			}, delegate(string message)
 			{
 				Debug.Log(message);
+				tranTroopsCombine.gameObject.SetActive(false);
+				guiTroopsCombineFade.fadeIn(0.2f, null);
+				if (PlayEnd != null)
+				{
+					PlayEnd();
+				}
 			}));
 		});
 
