@@ -94,6 +94,7 @@ public class GachaAnimation : SingletonMonoBehaviour<GachaAnimation>
 	private float _touch_high_diff;
 	private Share.TurnGachaData[] _data;
 	private Action _onComplete;
+	private bool _isReverting;
 	
 	[ SerializeField ]
 	private bool __isMultiple;
@@ -171,8 +172,9 @@ public class GachaAnimation : SingletonMonoBehaviour<GachaAnimation>
 				{
 					dragging();
 				}
-				else
+				else if (!_isReverting)
 				{
+					_isReverting = true;
 					StartCoroutine(revert());
 				}
 				break;
@@ -218,6 +220,7 @@ public class GachaAnimation : SingletonMonoBehaviour<GachaAnimation>
 		Action onStartEffect2 = onStartEffect;
 		_selectedGacha = selectedGacha;
 		_state = AnimState.Standby01;
+		_isReverting = false;
 		animFn((anim) => {
 					anim.wrapMode = WrapMode.Loop;
 					});
@@ -349,6 +352,7 @@ public class GachaAnimation : SingletonMonoBehaviour<GachaAnimation>
 				_state = AnimState.Standby01;
 				_guide.Play("A_Yajirusi01");
 				_guide.speed = 1;
+				_isReverting = false;
 			}
 			else
 			{
