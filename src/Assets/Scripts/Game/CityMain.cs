@@ -68,6 +68,7 @@ public class CityMain : MonoBehaviour
 	private bool _reloadStageData;					///< 全ステージを開放したか
 	private bool _isNotHit;							///< 対戦相手のマッチングが完了したか
 	private bool _setupCompleteFlag;
+	private bool _isMatchFailed;					///< 対戦相手のマッチングが失敗したか
 	
 	[UnityEngine.SerializeField] GUI_Novel_Properties _ScenarioSceneObject;						///< シナリオ制御オブジェクト
 	
@@ -1826,15 +1827,20 @@ public class CityMain : MonoBehaviour
 			GUI_TownB_MainContentController.instance.getContents<GUI_TownB_Versus>().showSearchWaitWindow(true);
 			
 			this._isNotHit = false;
+			this._isMatchFailed = false;
 			RexOnlineProc._HasNotHit = false;
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = true;
 			SingletonMonoBehaviour<RexOnlineProc>.Instance.StartCoroutine(RexOnlineProc.PvP_Matching(this.PvpMatchingDataCallback));
-			while (!this._isNotHit)
+			while (!this._isNotHit && !this._isMatchFailed)
 			{
 				yield return null;
 			}
 			GUI_TownB_MainContentController.instance.getContents<GUI_TownB_Versus>().showSearchWaitWindow(false);
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
+			if (this._isMatchFailed)
+			{
+				yield break;
+			}
 		}
 		
 		//----------------------------------------------------- 対戦開始の演出
@@ -1856,6 +1862,7 @@ public class CityMain : MonoBehaviour
 		}
 		else
 		{
+			this._isMatchFailed = true;
 			SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 			if (code == SERVER_BATTLE_CODE.MATCH_PVP_NONE)
 			{
@@ -1869,6 +1876,7 @@ public class CityMain : MonoBehaviour
 			{
 				GUI_TownB_MainContentController.instance.fade.fadeout(0.1f);
 				GUI_TownB_MainContentController.instance.getContents<GUI_TownB_Versus>().disposeBanner();
+				this._CityStat = CityStat.Start;
 			}
 		}
 	}
@@ -1973,7 +1981,7 @@ public class CityMain : MonoBehaviour
 
 			if (this._PopulationBuffer > 0)
 			{
-				TownScore += this._PopulationBuffer;
+				GameDataHolder.Instance.PopulationNum += this._PopulationBuffer;
 				this._PopulationBuffer = 0;
 			}
 
@@ -1992,7 +2000,7 @@ public class CityMain : MonoBehaviour
 
 			if (this._PopulationBuffer > 0)
 			{
-				TownScore += this._PopulationBuffer;
+				GameDataHolder.Instance.PopulationNum += this._PopulationBuffer;
 				this._PopulationBuffer = 0;
 			}
 			ShowAfterBattleAddPopuraionAnnounce(true);
