@@ -19,6 +19,8 @@ public partial class GUI_LoadB : MonoBehaviour
 	private int m_progressTotal;
 	private Transform m_target;
 	private Vector3 m_basePosition;
+	private Vector3 m_updateInfoBasePosition;
+	private Vector3 m_noteBasePosition;
 	private bool m_isDisableUserAction;
 	
 	[SerializeField] private float m_tipsTopPositionY = 35.0f;
@@ -50,6 +52,11 @@ public partial class GUI_LoadB : MonoBehaviour
 	{
 		m_target = m_progressParts.transform;
 		m_basePosition = m_target.localPosition;
+		if( m_bgNoteParts != null )
+		{
+			m_updateInfoBasePosition = m_updateInfo.transform.localPosition;
+			m_noteBasePosition = m_note.transform.localPosition;
+		}
 		
 		// イベント登録
 		observeEvt();
@@ -159,6 +166,8 @@ public partial class GUI_LoadB : MonoBehaviour
         if( m_bgNoteParts != null )
         {
 			m_bgNoteParts.SetActive( m_isVisibleNote );
+			m_updateInfo.transform.localPosition = m_updateInfoBasePosition;
+			m_note.transform.localPosition = m_noteBasePosition;
 			if( m_isVisibleNote == false )
 			{
 				Vector3 pos = m_updateInfo.transform.localPosition;
