@@ -23,6 +23,7 @@ public partial class GUI_LoadB_ChangeText : MonoBehaviour
 	public void show(string title, string[] texts, bool isRandom = true)
 	{
 		m_TextArray = texts;
+		if (m_selectedIndex >= texts.Length) m_selectedIndex = 0;
 		m_isRandom = isRandom;
 		if (labelTitle != null)
 			labelTitle.text = title;
