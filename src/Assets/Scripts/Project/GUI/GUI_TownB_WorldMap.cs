@@ -298,7 +298,7 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 			"from",
 			0f,
 			"to",
-			1.0,
+			1f,
 			"time",
 			time,
 			"easetype",
