@@ -572,7 +572,7 @@ public class SprAnimControl : MonoBehaviour
 		if(isPaused != pause)
 		{
 			isPaused = pause;
-			if(!isPaused && isPausedAnim)
+			if(!isPaused)
 			{
 				isPausedAnim = false;
 				SetPauseAnim(false);
