@@ -53,6 +53,7 @@ public partial class GUI_TitleB_Title : GUI_TitleB_ContentBase {
 	public void hideDataRepairButton()
 	{
 		_btDataRepair.enabled = false;
+		_btDataRepair.gameObject.SetActive( false );
 	}
 
 	public void hideDataRepairConfirmWindow()
