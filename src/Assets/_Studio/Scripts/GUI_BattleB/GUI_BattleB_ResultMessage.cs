@@ -8,6 +8,7 @@ public partial class GUI_BattleB_ResultMessage : MonoBehaviour
 
     private string[] _Texts;
     private int _TextCount;
+    private Coroutine _NextCoroutine;
     public string[] Texts
     {
         get { return _Texts; }
@@ -17,7 +18,10 @@ public partial class GUI_BattleB_ResultMessage : MonoBehaviour
     public void Next()
     {
         if(_TextCount < Texts.Length)
-            StartCoroutine(NextCoroutine());
+        {
+            if(_NextCoroutine != null) StopCoroutine(_NextCoroutine);
+            _NextCoroutine = StartCoroutine(NextCoroutine());
+        }
     }
     
     private IEnumerator NextCoroutine()
