@@ -40,7 +40,7 @@ public class GUI_TownB_AlertWindow : GUI_TownB_BaseWindow
 
 	protected override void Closing()
 	{
-		if (this.mOriginalPanelDepth > 0)
+		if (this.mOriginalPanelDepth >= 0)
 		{
 			UIPanel component = base.transform.parent.GetComponent<UIPanel>();
 			component.depth = this.mOriginalPanelDepth;
