@@ -252,6 +252,7 @@ public class SoundPlayer : SingletonMonoBehaviour<SoundPlayer>
                         se.audioSource.clip = info.Clip;
                         se.audioSource.Play();
                         se.pause = false;
+                        se.time = 0f;
                         return se.audioSource;
                     }
                 }
@@ -348,14 +349,25 @@ public class SoundPlayer : SingletonMonoBehaviour<SoundPlayer>
     {
         float time = 0f;
         float source = se.audioSource.volume;
+        float duration = se.time;
 
         // 指定した時間をかけて、音を小さくする
-        while (se.time > time)
+        while (duration > time)
         {
+            if (se.time != duration)
+            {
+                yield break;
+            }
+
             se.audioSource.volume = Mathf.Lerp(source, 0f, time / se.time);
             time += Time.deltaTime;
 
             yield return new WaitForSeconds(Time.deltaTime);
+        }
+
+        if (se.time != duration)
+        {
+            yield break;
         }
 
         se.time = 0;
@@ -382,6 +394,7 @@ public class SoundPlayer : SingletonMonoBehaviour<SoundPlayer>
                     return null;
                 }
 
+                StopCoroutine("FadeOut");
                 mBGMPlayer.Stop();
                 mBGMPlayer.clip = info.Clip;
                 mBGMPlayer.volume = BGM_Volume * BGMMasterVolume;
