@@ -86,6 +86,7 @@ public partial class GUI_TownB_Versus : GUI_TownB_Contents {
 	Share.BannerData[] banners;
 	int					currentBanner;
 	kgCoroutineDelay	changeBannerCor;
+	bool				bannerTweening;
 
 	GUI_TownB_SearchWaitWindow searchWindow;
 
@@ -333,6 +334,9 @@ public partial class GUI_TownB_Versus : GUI_TownB_Contents {
 	}
 
 	void changeBanner(Direction dir, float time = 0.15f) {
+		if (bannerTweening) {
+			return;
+		}
 		float initValue = dir == Direction.left ? -1f : 1f;
 		int targetIndex = currentBanner + (dir == Direction.left ? 1 : -1);
 		if (targetIndex < 0) {
@@ -345,6 +349,7 @@ public partial class GUI_TownB_Versus : GUI_TownB_Contents {
 		ࠑ.atlas.spriteMaterial.mainTexture = banners[currentBanner].texture;
 
 		changeBannerCor = null;
+		bannerTweening = true;
 		iTween.ValueTo(gameObject, iTween.Hash("from", 0f, "to", initValue, "time", time, 
 		                                       "onupdate", "updateTween", "oncomplete", "completeTween", "easeType", iTween.EaseType.easeOutQuad));
 	}
@@ -364,6 +369,7 @@ public partial class GUI_TownB_Versus : GUI_TownB_Contents {
 		var tmp = irp;
 		irp = ࠑ;
 		ࠑ = tmp;
+		bannerTweening = false;
 
 		changeBannerCor = new kgCoroutineDelay(autoCahgeBannerCoroutine, false);
 	}
