@@ -87,7 +87,12 @@ public partial class GUI_TownB_InputCode : MonoBehaviour
 			id = id.Substring(0, 9);
 		}
 
-		string code = string.Format("{0:D9}", int.Parse(id, System.Globalization.NumberStyles.AllowThousands));
+		int number;
+		if (!int.TryParse(id, System.Globalization.NumberStyles.AllowThousands, System.Globalization.NumberFormatInfo.CurrentInfo, out number)) {
+			return id;
+		}
+
+		string code = string.Format("{0:D9}", number);
 		return code.Substring(0, 3) + "," + code.Substring(3, 3) + "," + code.Substring(6, 3);
 	}
 
