@@ -25,6 +25,8 @@ public partial class GUI_TownB_PageIndicator : MonoBehaviour
 
     private UIGrid _grid;
 
+    private bool _started;
+
     private Action<int> _onClick = delegate
     {
     };
@@ -134,6 +136,7 @@ public partial class GUI_TownB_PageIndicator : MonoBehaviour
 
     private void Start()
     {
+        _started = true;
         if (indicator != null)
         {
             for (int i = 0; i < indicator.Length; i++)
@@ -177,6 +180,17 @@ public partial class GUI_TownB_PageIndicator : MonoBehaviour
             var pageComponent = new Indicator(cloneObj);
             pageComponent.depth = _depth;
             indicator[i] = pageComponent;
+
+            if (_started)
+            {
+                int pageNumber = i;
+
+                pageComponent._button.onClick.Add(new EventDelegate(
+                    () => 
+                    {
+                        _onClick(pageNumber + 1);
+                    }));
+            }
         }
 
         _activePageNumber = 0;
