@@ -74,7 +74,10 @@ public class CityNpcBonus : MonoBehaviour
 		{
 			if (this._Balloon != null)
 			{
-				this.StopTimeCount();
+				if (this._NpcInfo != null && this._NpcInfo.bonusType == Share.BONUS_NPC_TYPE.PEDDLER)
+				{
+					this.StopTimeCount();
+				}
 				if (this.onChlickBallon != null)
 				{
 					this._Balloon.onClick -= this.onChlickBallon;
