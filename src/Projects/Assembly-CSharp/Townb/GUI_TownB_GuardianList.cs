@@ -261,17 +261,25 @@ public partial class GUI_TownB_GuardianList : GUI_TownB_Contents
 	public override void onShow()
 	{
 		if(_listType == ListType.selectCashout){
-			UIEventListener.Get(side.SellInfo.shortButton.gameObject).onClick += (go)=>{ // 全部ボタン.
-				side.SellInfo.setSellGaurdians(null);
-				_sell.Clear();
-				_scrollView.notifyUpdate();
-			};
-			UIEventListener.Get(side.SellInfo.sellButton.gameObject).onClick += (go)=>{ // 売却ボタン.
-				_confirmSellView.setupView(_sell.ToArray(), side.SellInfo.idPrice);
-			};
+			UIEventListener.Get(side.SellInfo.shortButton.gameObject).onClick -= onClickSellAll;
+			UIEventListener.Get(side.SellInfo.shortButton.gameObject).onClick += onClickSellAll; // 全部ボタン.
+			UIEventListener.Get(side.SellInfo.sellButton.gameObject).onClick -= onClickSell;
+			UIEventListener.Get(side.SellInfo.sellButton.gameObject).onClick += onClickSell; // 売却ボタン.
 		}
 
 		_scrollView.notifyUpdate();
+	}
+
+	private void onClickSellAll(GameObject go)
+	{
+		side.SellInfo.setSellGaurdians(null);
+		_sell.Clear();
+		_scrollView.notifyUpdate();
+	}
+
+	private void onClickSell(GameObject go)
+	{
+		_confirmSellView.setupView(_sell.ToArray(), side.SellInfo.idPrice);
 	}
 	#endregion
 
