@@ -67,7 +67,7 @@ namespace RS {
 			if (chkKey(dict, key) == false) {
 				return 0;
 			}
-			return (double)dict[key];
+			return System.Convert.ToDouble(dict[key]);
 		}
 		public static float getFloat(Dictionary<string, object> dict, string key) { 
 			return (float)getDouble(dict, key);
