@@ -124,7 +124,7 @@ public class RexAssetBundle : SingletonMonoBehaviour<RexAssetBundle>
         string file = Directory.Exists(dir) ? Directory.GetFiles(dir, name + ".*").FirstOrDefault() : null;
         if (file != null)
         {
-            return new TextAsset { bytes = File.ReadAllBytes(file), name = name };
+            return new TextAsset(File.ReadAllText(file)) { name = name };
         }
         return Resources.Load(path);
     }

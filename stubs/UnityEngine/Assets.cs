@@ -9,6 +9,8 @@ namespace UnityEngine
 	{
 		public byte[] bytes = new byte[0];
 		public string text => Encoding.UTF8.GetString(bytes);
+		public TextAsset() { }
+		public TextAsset(string text) { bytes = Encoding.UTF8.GetBytes(text); }
 	}
 
 	public class ScriptableObject : Object
