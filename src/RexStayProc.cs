@@ -722,6 +722,8 @@ public class RexStayProc : SingletonMonoBehaviour<RexStayProc>
         if (code != Share.SERVER_CODE.OK)
         {
             Debug.Log("city chk generic err " + code);
+            m_bServerCommDone = true;
+            PopStat();
 
             GUI_BattleB_Properties gbp = FindObjectOfType<GUI_BattleB_Properties>();
             if (gbp != null)
