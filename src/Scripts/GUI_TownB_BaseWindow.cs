@@ -30,7 +30,7 @@ public partial class GUI_TownB_BaseWindow : MonoBehaviour
 		// アニメーションを実行する
 		this.tfInWindow.localScale	= Vector3.one * 0.9f;
 		
-		iTween.ScaleTo( gameObject, iTween.Hash(
+		iTween.ScaleTo( this.tfInWindow.gameObject, iTween.Hash(
 			"scale"					, Vector3.one,
 			"islocal"				, true,
 			"time"					, 0.2f,
