@@ -132,6 +132,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             else
             if (IsFatalError(serverCode))
             {
+                doProc(serverCode, serverResult);
                 yield break;
             }
             break;
