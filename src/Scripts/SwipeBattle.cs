@@ -179,6 +179,7 @@ public partial class SwipeBattle : MonoBehaviour
 					if(ub.isEditorOnly)
 					{
 						Destroy(ub.gameObject);
+						continue;
 					}
 
 					SwipeKing	king	= ub.GetComponent<SwipeKing>();
