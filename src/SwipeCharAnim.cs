@@ -36,6 +36,7 @@ public class SwipeCharAnim : MonoBehaviour
     CharStat statPrev = CharStat.None;  //前回状態
     CharStat statPushed;            //スタック用状態
     CharStat statPrevAnim;          //バッファ
+    CharStat statPrevPause;         //ポーズ前の前回状態
     //ポーズ用
     Animation anim;                 //アニメーション
     float pauseAnimTime;            //アニメーションを停止した時の時間
@@ -220,6 +221,7 @@ public class SwipeCharAnim : MonoBehaviour
             if (Stat != CharStat.Pause)
             {
                 statPrevAnim = Stat;    //getback state no animation.
+                statPrevPause = statPrev;
                 pauseAnimAddTimeDef = pauseAnimAddTime;
                 pauseAnimClipPlayIndex = playAnimClipIndex;
                 ChangeStat(CharStat.Pause);
@@ -429,6 +431,7 @@ public class SwipeCharAnim : MonoBehaviour
                         AnimPlay(temp, true);
                     }
                     Stat = statPrevAnim;
+                    statPrev = statPrevPause;
                     break;
                 //-----------------------------------------
                 //寝る
