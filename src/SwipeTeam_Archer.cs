@@ -126,7 +126,7 @@ public class SwipeTeam_Archer : SwipeTeam
 	//
 	private void AttackDamage()
 	{
-		if ( attack_target != TargetScript ) {
+		if ( attack_target != TargetScript || TargetScript == null ) {
 			return;
 		}
 
