@@ -142,7 +142,7 @@ public class SwipeTeam_Gunner : SwipeTeam
 	//
 	private void AttackDamage()
 	{
-		if ( attack_target != TargetScript ) {
+		if ( attack_target != TargetScript || TargetScript == null ) {
 			return;
 		}
 
