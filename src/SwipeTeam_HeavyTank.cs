@@ -157,7 +157,7 @@ public class SwipeTeam_HeavyTank : SwipeTeam
 
 				EmitBullet( per_start_pos, target_position );
 			}
-		} else if ( IsDefenseSoldier == true ) {
+		} else if ( targetUnit == null && IsDefenseSoldier == true ) {
 			Vector3 per_start_pos = pos;
 			per_start_pos.y += this.GetShotPosOffset();
 			Vector3 target_position = ThrowPos;
