@@ -338,7 +338,7 @@ namespace Share
 		public SUCCESS_GRADE MissileGrade {
 			get { 
 					SUCCESS_GRADE missileGrade = SUCCESS_GRADE.NORMAL;
-					if ( m_weaponParam != null )
+					if ( TownWeaponParam != null )
 					{
 						missileGrade = m_weaponParam.successGrade;
 					}
