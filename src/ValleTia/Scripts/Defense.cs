@@ -85,7 +85,7 @@ namespace RS {
 			PostCoroutine(
 				() => {
 					level = SelvaTec.WebAPI.getResponseKeyInt("lvl");
-					levelUpWait = true;					
+					levelUpWait = false;					
 				}
 			);
 
