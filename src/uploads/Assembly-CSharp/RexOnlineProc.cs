@@ -508,7 +508,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 
 		long GetServerTimeHash	=	WebAPI.GetServerTime( Instance ).result.hash;
 
-		if( BackupGetServerTimeHash == GetServerTimeHash )
+		if( BackupGetServerTimeHash != GetServerTimeHash )
 		{
 			SetTimeDifference( WebAPI.GetServerTime( Instance ).result.current_date.date );
 		}
@@ -590,7 +590,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		// リフレッシュトークンの状態を取得
 		WebAPI.Reflash( Instance );
 		yield return null;
-		while( isNewDeviceLogin )
+		while( !WebAPI.isDone() )
 		{
 			yield return null;
 		}
@@ -1085,7 +1085,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 		//---------------------------------------------------
 		yield return Instance.StartCoroutine( Request<Barracks>( () => Barracks.synthTroops( Instance, GetuIdx( baseTroop.Uid, uIdxType.TROOPS ), materials.Select( m => GetuIdx( m.Uid, uIdxType.TROOPS ) ).ToList() ), ( code, result ) => {
 			exception_ReturnParam = code;
-			if( code == 0 )
+			if( code == 0 && result == SERVER_CODE.OK )
 			{
 				// 費用を払って素材を手元から消し、強化の前と後のステータスを演出に渡す
 				SynthResult synth = Barracks.getSynthTroopsResult();
