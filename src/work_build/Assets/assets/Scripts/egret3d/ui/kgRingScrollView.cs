@@ -727,12 +727,14 @@ public partial class kgRingScrollView : MonoBehaviour
     void OnEnable()
     {
         //OnEnableするとonPressを呼ぶ
-        this._touchRect.gameObject.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+        if (this._touchRect != null)
+            this._touchRect.gameObject.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
     }
 
     void Update()
     {
-        this._touchRect.size = new Vector3(this._panel.width, this._panel.height, 1);
+        if (this._touchRect != null)
+            this._touchRect.size = new Vector3(this._panel.width, this._panel.height, 1);
 
         if (this._preMovement != this._movement)
         {
@@ -1171,13 +1173,13 @@ public partial class kgRingScrollView : MonoBehaviour
         // 長押しイベント
         if (0 < this._longTapTime)
         {
-            if (!this.isTouch)
-            {
-                return;
-            }
-
             listener.addLongPressedEvt(this._longTapTime, (_go, _isStart) =>
             {
+                if (!this.isTouch)
+                {
+                    return;
+                }
+
                 if (_isStart)
                 {
                     var tapedWiget = this.getWidgetOnLastHit(out _widgetOnLastHitIndex);
