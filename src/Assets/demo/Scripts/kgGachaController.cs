@@ -55,7 +55,7 @@ public class kgGachaController : MonoBehaviour
 		case AnimState.PullUp01:
 			if ( pressing ) {
 				dragging();
-			} else {
+			} else if ( Input.GetMouseButtonUp(0) ) {
 				StartCoroutine(revert());
 			}
 			break;
