@@ -142,4 +142,19 @@ public class TroopsTests : IDisposable
 		TownDataTests.CheckIn();
 		Assert.Equal(new[] { 8, 1, spUp }, Troops.Where(t => t.Uid == troop.Uid).Select(t => new[] { t.No, t.Level, t.SkillLevel }).Single());
 	}
+
+	// Job 16: a combine whose troop has no image on the device (not downloaded, none in the app) still ends, and gives the frame rate back
+	[Fact]
+	public void ACombineWhoseTroopImageIsMissingEndsAndGivesTheFrameRateBack()
+	{
+		Device.NewStart();
+		GUI_TownB_TroopsCombineAnimation anim = EngineLoop.CreateSceneObject<GUI_TownB_TroopsCombineAnimation>();
+		EngineLoop.Frame();
+		Application.targetFrameRate = 30;
+		bool ended = false;
+		anim.Play(new TroopsData[0], new TroopsData(1), SUCCESS_GRADE.NORMAL, 1, new GUI_TownB_TroopsCombineResult.TroopsLevelUpData[0], 0, null, () => ended = true);
+		EngineLoop.Run(3f);
+		Assert.True(ended);
+		Assert.Equal(30, Application.targetFrameRate);
+	}
 }
