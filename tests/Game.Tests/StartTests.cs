@@ -350,8 +350,10 @@ public partial class StartTests : IDisposable
 		NewTownAccount();
 
 		string shown = Play(Then(Then(ToTheTown, "wait 2", "tap mCloseButton", "wait 2", "tap closeBtn", "wait 2", "tap m_dummy", "wait 1"), Visitors)
-			.Concat(new[] { "tap E_TM_Fairy01", "wait 2", "tap BG_TM_Cstl_001_03", "wait 1", "tap btn_alertCross", "wait 1" }).ToArray());
+			.Concat(new[] { "tap E_TM_Fairy01", "wait 2", "tap BG_TM_Cstl_001_03", "wait 1", "tap btn_alertCross", "wait 1", "sleep 2", "wait 1" }).ToArray());
 		Assert.Contains("[0066ff]2,000[-]ゴールドを獲得しました。", shown);
+		string Countdown(string screen) => System.Text.RegularExpressions.Regex.Match(screen, @"あと \d+:\d\d").Value;
+		Assert.NotEqual(Countdown(shown.Split("---- screen ----").First(s => s.Contains("ゴールドを獲得しました"))), Countdown(LastScreen(shown)));   // the peddler's count goes on when the others' balloons close
 		Assert.DoesNotContain("[KingdomInfo]", shown);   // the open window takes the tap on the castle under it
 		Assert.Contains("聖霊石[0066ff]100[-]個を獲得しました。", shown);
 		Assert.DoesNotContain("Exception", shown);
