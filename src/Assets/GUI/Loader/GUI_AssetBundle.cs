@@ -82,7 +82,7 @@ public class GUI_AssetBundle
 					{
 						assetbundle = download.assetBundle;
 						
-						t = assetbundle.Load("atlas", typeof(Texture2D)) as Texture2D as Texture2D;
+						t = assetbundle.Load("atlas", typeof(Texture2D)) as Texture2D;
 						collectiontexture = textureDownload.texture;
 						
 						// Loading Atlas Data
@@ -193,8 +193,8 @@ public class GUI_AssetBundle
 						AssetBundle assetbundle = download.assetBundle;
 						UnityEngine.Object t,small_t;
 						
-						t = assetbundle.Load("troops_" + troopId,typeof(Texture2D)) as Texture2D as Texture2D;
-						small_t = assetbundle.Load("troops_" + troopId + "_a",typeof(Texture2D)) as Texture2D as Texture2D;
+						t = assetbundle.Load("troops_" + troopId,typeof(Texture2D)) as Texture2D;
+						small_t = assetbundle.Load("troops_" + troopId + "_a",typeof(Texture2D)) as Texture2D;
 						assetbundle.Unload(false);
 						
 						if(complete != null)
