@@ -465,7 +465,7 @@ public partial class SwipeBattle : MonoBehaviour
 	// 戦闘終了時の引数をチェック
 	public void BattleEndSetEndParam( int _result )
 	{
-		// bugfix #6792 手動開始時は戦闘終了時専用データ更新を無効にしてチート対策する。
+		// 手動開始時は戦闘終了時専用データ更新を無効にしてチート対策する。
 		if( StayBarrier && !StayBarrier.IsDevelopmentMode() )
 		{
 			// 味方隊数分回す
@@ -499,11 +499,11 @@ public partial class SwipeBattle : MonoBehaviour
 				if( PlayerData[PlayerData.Count-1].mHelperTroopData != null ){
 					Share.HelperTroopsData helperData = GameDataHolder.Instance.SelectedFriend;
 					m_BattleEndParam.helpid = helperData.HelperUid;
-			        // bugfix #6976 助っ人が最初から元気な（HPが100%以上な）時にハイスコアの更新判定が行われないことへの対処
+			        // 助っ人が最初から元気な（HPが100%以上な）時にハイスコアの更新判定が行われないことへの対処
 					m_BattleEndParam.rest = PlayerData[PlayerData.Count-1].helperPartyData.cvr;
 					m_BattleEndParam.vir = PlayerData[PlayerData.Count-1].partyData.virId;
 			        m_BattleEndParam.vm = PlayerData[PlayerData.Count-1].partyData.vir;
-					// bugfix #6838 素材加護武器を助っ人に装備させた場合正しくログが送信されていなかった対処
+					// 素材加護武器を助っ人に装備させた場合正しくログが送信されていなかった対処
 					m_BattleEndParam.gdgId = PlayerData[PlayerData.Count-1].helperPartyData.GdgId;
                     m_BattleEndParam.lastHpRate = (PlayerData[PlayerData.Count-1].partyData.helperData == null ? (int)0 : PlayerData[PlayerData.Count-1].partyData.helperData.lastHpRate);
 
@@ -689,7 +689,7 @@ public partial class SwipeBattle : MonoBehaviour
 				spawnTeam.SetMemberCount( inGeneralLevel.SoldierCount );
 				spawnTeam.TargetType = inGeneral.TargetType;
 				spawnTeam.ElementType = inGeneral.ElementType;
-                if (IsPvP() && _nPlayerNo == 1) {   // bugfix #6987 マルチバトル攻めのとき防衛側の武将一人で兵士が居るときに、兵士も珠璣も体力増引き継ぎでＨＰが増えてしまっていた
+                if (IsPvP() && _nPlayerNo == 1) {   // マルチバトル攻めのとき防衛側の武将一人で兵士が居るときに、兵士も珠璣も体力増引き継ぎでＨＰが増えてしまっていた
                     spawnTeam.MaxVitality += inGeneralLevel.DefenseMaxVitalityAdd;
                 }
 			}
