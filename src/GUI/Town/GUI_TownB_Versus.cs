@@ -42,7 +42,7 @@ public partial class GUI_TownB_Versus : GUI_TownB_Contents {
 	UIButton								実行ボタン;
 
 	bool vsChallengeClosed = false;
-	public bool lvh {
+	public bool isVsChallengeClosed {
 		get { return vsChallengeClosed; }
 		set {
 			vsChallengeClosed = value;
@@ -166,7 +166,7 @@ public partial class GUI_TownB_Versus : GUI_TownB_Contents {
 	/// </summary>
 	/// <param name="closed"><c>true</c> if closed; otherwise, <c>false</c>.</param>
 	public void showVs(bool closed) {
-		lvh = closed;
+		isVsChallengeClosed = closed;
 		controller.Open(GUIEnum.MainContents.Versus);
 	}
 

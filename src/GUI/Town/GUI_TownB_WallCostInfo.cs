@@ -16,7 +16,7 @@ public partial class GUI_TownB_WallCostInfo : GUI_TownB_SideContents {
 	UILabel isk;
 
 	bool _isOverCastleLime = false;
-	public bool lvi
+	public bool isOverCastleLimit
 	{
 		get { return _isOverCastleLime; }
 		private set { _isOverCastleLime = value; }
@@ -52,9 +52,9 @@ public partial class GUI_TownB_WallCostInfo : GUI_TownB_SideContents {
 		}
 		var sumcost = costinfomation.GetCost(poseid,crystalid);
 		var info = ShareFactoryDB.Instance.GetCastleData();
-		lvi = costinfomation.castleCost < sumcost;
+		isOverCastleLimit = costinfomation.castleCost < sumcost;
 		var costtext = sumcost.ToString();
-		if(lvi) costtext = string.Format("{0}{1}[-]",Utils.UILabelColorText(Color.red),sumcost);
+		if(isOverCastleLimit) costtext = string.Format("{0}{1}[-]",Utils.UILabelColorText(Color.red),sumcost);
 		isk.text = string.Format("{0}{1} / {2}[-]",Utils.UILabelColorText(_originalcolor), costtext, costinfomation.castleCost);
 		showUnderLine(poseid);
 	}

@@ -181,7 +181,7 @@ public partial class GUI_TownB_EditDefense : GUI_TownB_Contents
         title = string.Empty;
         content = string.Empty;
 
-        if (side.WallCostInfo.lvi)
+        if (side.WallCostInfo.isOverCastleLimit)
         {
             title = "コストオーバーです";
             content = "城壁コストが上限コスト以下になるように\n武将を入れ替えてください。";
