@@ -74,11 +74,11 @@ public class GUI_TownB_ItemSimpleView : GUI_TownB_SimpleView
 	{
 		data = recipe;
 
-		var _outChronoReel = recipe.recipeCrystal;
+		var crystal = recipe.recipeCrystal;
 		iax.setRecipe(recipe, flag);
-		iav.text = _outChronoReel.name;
+		iav.text = crystal.name;
 
-		setCondition(_outChronoReel);
+		setCondition(crystal);
 	}
 
 	public void setCondition( WeaponParameterInformation weapon )
@@ -87,39 +87,39 @@ public class GUI_TownB_ItemSimpleView : GUI_TownB_SimpleView
 
 		// 装備条件無しの場合
 		if( weapon.isNoCondition() ) {
-			for (var _outChronoReel = 0; _outChronoReel < 2; ++_outChronoReel) {
-				var _out = ࠒ[_outChronoReel];
-				if( _outChronoReel == 0 ) {
-					_out.gameObject.SetActive(true);
-					_out.text = "装備条件：無し";
+			for (var i = 0; i < 2; ++i) {
+				var label = ࠒ[i];
+				if( i == 0 ) {
+					label.gameObject.SetActive(true);
+					label.text = "装備条件：無し";
 				}
 				else {
-					_out.gameObject.SetActive(false);
+					label.gameObject.SetActive(false);
 				}
 			}
 		}
 		else {
-			for (var _outChronoReel = 0; _outChronoReel < 2; ++_outChronoReel) {
-				var _out = weapon.conditionEx[_outChronoReel];
-				var _in = ࠒ[_outChronoReel];
+			for (var i = 0; i < 2; ++i) {
+				var condition = weapon.conditionEx[i];
+				var label = ࠒ[i];
 
-				if (_out.type == WEAPON_CONDITION_TYPE.NONE) {
-					_in.gameObject.SetActive(false);
+				if (condition.type == WEAPON_CONDITION_TYPE.NONE) {
+					label.gameObject.SetActive(false);
 				}
 				else {
-					_in.gameObject.SetActive(true);
+					label.gameObject.SetActive(true);
 					var builder = new StringBuilder();
-					builder.AppendFormat("装備条件{0}：", _outChronoReel+1);
+					builder.AppendFormat("装備条件{0}：", i+1);
 					var outs = ShareTroopsDB.inst;
 
-					switch (_out.type)
+					switch (condition.type)
 					{
-						case WEAPON_CONDITION_TYPE.ELEMENT		: builder.Append(outs.ElementStr((ELEMENT_TYPE)_out.no)); break;
-						case WEAPON_CONDITION_TYPE.ATTACK_TYPE	: builder.Append(outs.AttackIconStr((ATTACK_ICON_TYPE)_out.no)); break;
-						case WEAPON_CONDITION_TYPE.TROOPS_TYPE	: builder.Append(outs.TroopsTypeStr((TROOPS_TYPE)_out.no)); break;
+						case WEAPON_CONDITION_TYPE.ELEMENT		: builder.Append(outs.ElementStr((ELEMENT_TYPE)condition.no)); break;
+						case WEAPON_CONDITION_TYPE.ATTACK_TYPE	: builder.Append(outs.AttackIconStr((ATTACK_ICON_TYPE)condition.no)); break;
+						case WEAPON_CONDITION_TYPE.TROOPS_TYPE	: builder.Append(outs.TroopsTypeStr((TROOPS_TYPE)condition.no)); break;
 					}
 
-					_in.text = builder.ToString();
+					label.text = builder.ToString();
 				}
 			}
 		}

@@ -95,8 +95,6 @@ public partial class GUI_TownB_KingdomInfo : GUI_TownB_Contents
 	//------------------------------------------------------------
 	public override bool checkCloseAsync( System.Action<bool> onClosed )
 	{
-		var _out = onClosed;
-		
 		// ローディング画面を表示する
 		GUI_ServerCommunicate.Instance.communicating = true;
 
@@ -110,38 +108,38 @@ public partial class GUI_TownB_KingdomInfo : GUI_TownB_Contents
 				// ローディング画面を非表示にする
 				GUI_ServerCommunicate.Instance.communicating = false;
 
-				GUI_TownB_AlertBasic _outChronoReel = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
-				_outChronoReel.thisWindow.panelDepth = 650;
+				GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+				alert.thisWindow.panelDepth = 650;
 
 				// サーバー側のエラー
 				if (serverCode != SERVER_CODE.OK || titleCode != SERVER_TITLE_CODE.OK) {
 					if( serverCode != SERVER_CODE.OK ) {
-						_outChronoReel.showServerCommonError(( int )titleCode, serverCode, null);
+						alert.showServerCommonError(( int )titleCode, serverCode, null);
 
 						// 表示を戻す
 						Start();
 
 						// クローズ処理終了
-						_out( false );
+						onClosed( false );
 					}
 					else if( titleCode != SERVER_TITLE_CODE.OK ) {
 						// 使用不可文字がある場合
 						switch( titleCode ){
 							case SERVER_TITLE_CODE.PROFILE_INCLUDE_NG_LETTER_IN_USER_NAME:
 							case SERVER_TITLE_CODE.PROFILE_INCLUDE_NG_WORD_IN_USER_NAME:
-								_outChronoReel.show(
+								alert.show(
 									"使えない文字がありました",
 									"使えない文字が含まれています。\nもう一度入力しなおしてください。"
 								);
 								break;
 							case SERVER_TITLE_CODE.PROFILE_NOT_INPUT_USER_NAME:
-								_outChronoReel.show(
+								alert.show(
 									"入力エラー",
 									"名前が入力されていません。\n入力しなおしてください。"
 								);
 								break;
 							default:
-								_outChronoReel.showServerCommonError( ( int )titleCode, serverCode, null );
+								alert.showServerCommonError( ( int )titleCode, serverCode, null );
 								break;
 						}
 						
@@ -149,7 +147,7 @@ public partial class GUI_TownB_KingdomInfo : GUI_TownB_Contents
 						Start();
 						
 						// クローズ処理終了
-						_out( false );
+						onClosed( false );
 					}
 				}
 				else {
@@ -157,7 +155,7 @@ public partial class GUI_TownB_KingdomInfo : GUI_TownB_Contents
 					Start();
 					
 					// クローズ処理終了
-					_out( true );
+					onClosed( true );
 				}
 			}
 		);
@@ -213,9 +211,9 @@ public partial class GUI_TownB_KingdomInfo : GUI_TownB_Contents
 	//------------------------------------------------------------
 	private void showChangeAreaAlert()
 	{
-		var _outChronoReel = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
-		_outChronoReel.thisWindow.panelDepth = 650;
-		_outChronoReel.show("地域の設定を変更しました", "地域の設定は\n次回ランキング開始時に有効になります。");
+		var alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+		alert.thisWindow.panelDepth = 650;
+		alert.show("地域の設定を変更しました", "地域の設定は\n次回ランキング開始時に有効になります。");
 	}
 
 	#region player name
