@@ -467,14 +467,14 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         case 4:
             foreach (ItemStoreData data in ShareItemDB.Instance.GetWeaponMaterialStoreList())
             {
-                if (!dby.Exists(a => a.no == data.no))
+                if (!weaponMaterialStoreDataList.Exists(a => a.no == data.no))
                     flagDB.AddNewWeaponMaterialNo(data.no);
             }
             break;
         case 5:
             foreach (ItemStoreData data in ShareItemDB.Instance.GetEvolutionMaterialStoreList())
             {
-                if (!dbz.Exists(a => a.no == data.no))
+                if (!evolutionMaterialStoreDataList.Exists(a => a.no == data.no))
                     flagDB.AddNewEvolutionMaterialNo(data.no);
             }
             break;
@@ -559,7 +559,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
             }
             FriendData[] friends = ToFriendDatas("friendList", true);
             FriendData[] requests = ToFriendDatas("requestList", false);
-            dbo = new List<int>(Array.ConvertAll(friends, a => a.FriendCode));
+            friendCodeList = new List<int>(Array.ConvertAll(friends, a => a.FriendCode));
             FriendRequestCount = requests.Length;
             callback(friends, requests, result);
         }));
@@ -570,7 +570,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
     {
         yield return Instance.StartCoroutine(Request<WebAPI>(() => WebAPI.deleteFriend(Instance, data.FriendCode), (code, result) => {
             if (code == 0)
-                dbo.Remove(data.FriendCode);
+                friendCodeList.Remove(data.FriendCode);
             callback((SERVER_FRIEND_CODE)code, result);
         }, null, true));
     }
@@ -580,7 +580,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
     {
         yield return Instance.StartCoroutine(Request<WebAPI>(() => WebAPI.acceptFriend(Instance, data.FriendCode), (code, result) => {
             if (code == 0)
-                dbo.Add(data.FriendCode);
+                friendCodeList.Add(data.FriendCode);
             callback((SERVER_FRIEND_CODE)code, result);
         }, null, true));
     }
@@ -693,9 +693,9 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
         for (int i = 0; i < helpers.Length; i++)
         {
             HelperListItem helper = list.helperList(i);
-            dbo.Remove(helper.publicUserId);
+            friendCodeList.Remove(helper.publicUserId);
             if (helper.isFriend != 0)
-                dbo.Add(helper.publicUserId);
+                friendCodeList.Add(helper.publicUserId);
             helpers[i] = new HelperTroopsData(helper.publicUserId, (int)helper.uTroopsIdx, helper.troopsNo, helper.troopsLvl,
                                               helper.limitBreakCnt, helper.troopsSpSkillLvl, helper.troopsWeaponNo, helper.troopsWeaponNo != 0, helper.userName,
                                               helper.nationRank, helper.friendPt, UnixTimeToSystemDate(helper.lastPlayDate));
@@ -1216,8 +1216,8 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
                                                                new PvpRewardInformation(ranking.rankingRewardUrl, rewards), types, ranking.rankingPoint, 0, ranking.defaultRankingType);
         info.lastResultUrl = ranking.lastResultUrl;
         info.rank = ranking.rank;
-        dbi = info.isActive;
-        dbj = info.rankingEndTime;
+        pvpRankingActive = info.isActive;
+        pvpRankingEndTime = info.rankingEndTime;
         return info;
     }
 

@@ -7,17 +7,17 @@ using UnityEngine;
 
 public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 {
-	private static List<int> dbo = new List<int>();
+	private static List<int> friendCodeList = new List<int>();
 
-	private static bool dbi;
+	private static bool pvpRankingActive;
 
-	private static DateTime dbj;
+	private static DateTime pvpRankingEndTime;
 
-	private static bool dca;
+	private static bool isPreUpdatedNewAll;
 
-	private static List<ItemStoreData> dby;
+	private static List<ItemStoreData> weaponMaterialStoreDataList;
 
-	private static List<ItemStoreData> dbz;
+	private static List<ItemStoreData> evolutionMaterialStoreDataList;
 
 	public static DateTime GetLastTime(DateTime clientTime)
 	{
@@ -31,7 +31,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 	public static bool IsFriend(int userKey)
 	{
 		int findKey = userKey;
-		return dbo.Exists(delegate(int value)
+		return friendCodeList.Exists(delegate(int value)
 		{
 			return value == findKey;
 		});
@@ -53,7 +53,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 
 	public static bool IsPvpRankingOpen()
 	{
-		if (dbi && dbj >= ShareTime.Now)
+		if (pvpRankingActive && pvpRankingEndTime >= ShareTime.Now)
 		{
 			return true;
 		}
@@ -126,7 +126,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 
 	public static void PreUpdateNewAll()
 	{
-		dca = true;
+		isPreUpdatedNewAll = true;
 		PreUpdateNewFlags(0);
 		PreUpdateNewFlags(1);
 		PreUpdateNewFlags(2);
@@ -137,7 +137,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 
 	public static void PostUpdateNewAll()
 	{
-		if (dca)
+		if (isPreUpdatedNewAll)
 		{
 			PostUpdateNewFlags(0);
 			PostUpdateNewFlags(1);
@@ -146,7 +146,7 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 			PostUpdateNewFlags(4);
 			PostUpdateNewFlags(5);
 		}
-		dca = false;
+		isPreUpdatedNewAll = false;
 	}
 
 	private static void PreUpdateNewFlags(int flagNum)
@@ -181,12 +181,12 @@ public partial class RexOnlineProc : SingletonMonoBehaviour<RexOnlineProc>
 			weaponStoreDataList.AddRange(ShareItemDB.Instance.GetWeaponStoreList());
 			break;
 		case 4:
-			dby = new List<ItemStoreData>();
-			dby.AddRange(ShareItemDB.Instance.GetWeaponMaterialStoreList());
+			weaponMaterialStoreDataList = new List<ItemStoreData>();
+			weaponMaterialStoreDataList.AddRange(ShareItemDB.Instance.GetWeaponMaterialStoreList());
 			break;
 		case 5:
-			dbz = new List<ItemStoreData>();
-			dbz.AddRange(ShareItemDB.Instance.GetEvolutionMaterialStoreList());
+			evolutionMaterialStoreDataList = new List<ItemStoreData>();
+			evolutionMaterialStoreDataList.AddRange(ShareItemDB.Instance.GetEvolutionMaterialStoreList());
 			break;
 		}
 	}
