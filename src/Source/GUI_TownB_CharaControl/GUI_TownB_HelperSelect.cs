@@ -162,10 +162,10 @@ public class GUI_TownB_HelperSelect : MonoBehaviour {
 		return string.Empty;
 	}
 
-	private	ShareUtils.OrderInfo<HelperTroopsData>	OrderInfo ( SORT_HELPER_TYPE hoge ) {
+	private	ShareUtils.OrderInfo<HelperTroopsData>	OrderInfo ( SORT_HELPER_TYPE sortType ) {
 		Func<HelperTroopsData, System.Object> keySelector = null;
 		bool	ascending = true;
-		switch ( hoge ) {
+		switch ( sortType ) {
 			case SORT_HELPER_TYPE.RARE:
 				keySelector = ( (a) => { return a.HelperTrpData.TroopsParam.Rarity; } );
 			break;

@@ -8,8 +8,8 @@ public class ClipBoard {
 	public static void Copy(string strText)
 	{
 		string str = strText;
-		AndroidJavaClass jpu = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject currentactivity = jpu.GetStatic<AndroidJavaObject>("currentActivity");
+		AndroidJavaClass unityPlayer = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
+		AndroidJavaObject currentactivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 
 		currentactivity.Call ("runOnUiThread", new AndroidJavaRunnable (() => {
 			AndroidJavaObject clipBoardManager = currentactivity.Call<AndroidJavaObject>("getSystemService", "clipboard");

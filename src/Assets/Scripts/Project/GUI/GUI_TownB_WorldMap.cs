@@ -742,9 +742,9 @@ public partial class GUI_TownB_WorldMap : MonoBehaviour
 					SingletonMonoBehaviour<GUI_ServerCommunicate>.Instance.communicating = false;
 					if (serverCode != Share.SERVER_CODE.OK)
 					{
-						GUI_TownB_AlertBasic lqf = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
-						lqf.thisWindow.panelDepth = 1000;
-						lqf.showServerCommonError(0, serverCode, new Action(OnClickCloseBox));
+						GUI_TownB_AlertBasic alert = GUI_TownB_AlertWindowEx.Instance.contents.alertBasic;
+						alert.thisWindow.panelDepth = 1000;
+						alert.showServerCommonError(0, serverCode, new Action(OnClickCloseBox));
 					}
 					else
 					{

@@ -61,8 +61,8 @@ public partial class GUI_TownB_Infomation : GUI_TownB_Contents
     {
         side.TabInfoSingleLabel.onSelected += onSelected;
 
-        var ktl = Enum.GetValues(typeof(InformationType)).Cast<InformationType>().Select(type => type2Jp(type)).ToArray();
-        side.TabInfoSingleLabel.setTabText(ktl, (int)m_activeMenu);
+        var tabTexts = Enum.GetValues(typeof(InformationType)).Cast<InformationType>().Select(type => type2Jp(type)).ToArray();
+        side.TabInfoSingleLabel.setTabText(tabTexts, (int)m_activeMenu);
         side.TabInfoSingleLabel.show(true);
         side.TabInfoSingleLabel.setActive((int)m_activeMenu);
 
