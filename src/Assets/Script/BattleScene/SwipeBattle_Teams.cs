@@ -477,14 +477,14 @@ public partial class SwipeBattle : MonoBehaviour
 												PlayerData[i].partyData.virId,
 												PlayerData[i].partyData.vir,
                                                 PlayerData[i].partyData.unitCost,
-		                                        (PlayerData[i].partyData.helperData == null ? (int)0 : PlayerData[i].partyData.helperData.lastHpRate),
+		                                        (PlayerData[i].partyData.helperData == null ? 0 : PlayerData[i].partyData.helperData.lastHpRate),
                                             PlayerData[i].partyData.removeCnt );
 					}else{
 						m_BattleEndParam.SetTroops( i, PlayerData[i].mTroopData.Uid,
 												PlayerData[i].partyData.virId,
 												PlayerData[i].partyData.vir,
                                             PlayerData[i].partyData.unitCost,
-		                                        (PlayerData[i].partyData.helperData == null ? (int)0 : PlayerData[i].partyData.helperData.lastHpRate),
+		                                        (PlayerData[i].partyData.helperData == null ? 0 : PlayerData[i].partyData.helperData.lastHpRate),
                                             PlayerData[i].partyData.removeCnt );
 					}
 				}
@@ -505,7 +505,7 @@ public partial class SwipeBattle : MonoBehaviour
 			        m_BattleEndParam.vm = PlayerData[PlayerData.Count-1].partyData.vir;
 					// 素材加護武器を助っ人に装備させた場合正しくログが送信されていなかった対処
 					m_BattleEndParam.gdgId = PlayerData[PlayerData.Count-1].helperPartyData.GdgId;
-                    m_BattleEndParam.lastHpRate = (PlayerData[PlayerData.Count-1].partyData.helperData == null ? (int)0 : PlayerData[PlayerData.Count-1].partyData.helperData.lastHpRate);
+                    m_BattleEndParam.lastHpRate = (PlayerData[PlayerData.Count-1].partyData.helperData == null ? 0 : PlayerData[PlayerData.Count-1].partyData.helperData.lastHpRate);
 
 					if( m_BattleEndParam.lastHpRate == 0 ){
 						m_BattleEndParam.lastHpRate = -1;
