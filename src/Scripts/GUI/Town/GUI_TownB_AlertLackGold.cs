@@ -71,7 +71,7 @@ public partial class GUI_TownB_AlertLackGold : GUI_TownB_AlertContentBase
 
 	protected override void show()
 	{
-		this.show(800, 450);
+		this.show(lblMaxW, lblMaxH);
 	}
 
 	private void setMsg()

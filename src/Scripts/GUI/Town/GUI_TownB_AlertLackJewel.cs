@@ -26,7 +26,7 @@ public class GUI_TownB_AlertLackJewel : GUI_TownB_AlertContentBase
 		this.titleText = "聖霊石が足りません";
 		this.onClose = _onClose;
 		this.onShowed = _onShowed;
-		this.show(720, 450);
+		this.show(lblMaxW, lblMaxH);
 	}
 
 	private void Start()

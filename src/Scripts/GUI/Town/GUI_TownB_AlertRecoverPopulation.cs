@@ -58,7 +58,7 @@ public partial class GUI_TownB_AlertRecoverPopulation : GUI_TownB_AlertContentBa
 
 	protected override void show()
 	{
-		this.show(800, 450);
+		this.show(lblMaxW, lblMaxH);
 	}
 
 	private void setRequireJewelLabel()

@@ -616,10 +616,10 @@ public class GUI_TownB_MainContentController : MonoBehaviour
 	{
 		if (playEffect)
 		{
-			_fade.fadeout(0.1f, delegate
+			_fade.fadeout(FADE_TIME, delegate
 			{
 				CloseComplete();
-				_fade.fadeIn(0.1f);
+				_fade.fadeIn(FADE_TIME);
 			});
 		}
 		else
@@ -726,7 +726,7 @@ public class GUI_TownB_MainContentController : MonoBehaviour
 			isOpening = false;
 			throw new Exception("存在しないコンテンツが指定されました。");
 		}
-		_fade.fadeout(0.1f, delegate
+		_fade.fadeout(FADE_TIME, delegate
 		{
 			gameObject.SetActive(true);
 			properties.IsUpdateDisplay = false;
@@ -755,7 +755,7 @@ public class GUI_TownB_MainContentController : MonoBehaviour
 			}
 			_currentContents.onShow();
 			_info.texts = ShareInfoTextSet.Instance[_currentContents.currentType];
-			_fade.fadeIn(0.1f);
+			_fade.fadeIn(FADE_TIME);
 			isOpening = false;
 		});
 	}
