@@ -149,19 +149,20 @@ public partial class StartTests
 		NoFault(shown);
 	}
 
-	// Job 31 and both sides' history: after a versus battle lost (one unit sent behind the king, who falls) and given up, the game goes
+	// Job 31 and both sides' history: after a versus battle lost (one unit sent behind the king, who falls; or its time runs out, where the
+	// unit and the line's last troop fall together) and given up, the game goes
 	// straight to the town, its population kept less what the battle spent, its rewards' rows with their counts; the attacker's history lists the battle once (its tab seen,
 	// setPvpStatus), its detail shows the party and the defender's success; the defender's account has it among its defenses, not yet seen
 	[Fact]
 	public void AVersusBattleIsInBothAccountsHistoryAndItsDetailShowsTheParty()
 	{
 		SetUpDefenderAndAttacker();
-		string shown = InTown(Then(ToTheVersusHubWithAMedal, "tap searchButton", "wait 20", "tap unit0", "touch 320 50", "wait 170", "until [giveupButton]", "tap giveupButton", "wait 20",
+		string shown = InTown(Then(ToTheVersusHubWithAMedal, "tap searchButton", "wait 20", "tap unit0", "touch 320 50", "wait 190", "until [giveupButton]", "tap giveupButton", "wait 20",
 			"tap ボタン", "wait 3", "tap back", "wait 2", "tap historyButton", "wait 3", "tap attackTab", "wait 2", "tap _widget1", "wait 3"));
 		int lost = shown.IndexOf("[giveupButton]");
 		static int Population(string text) => int.Parse(text.Replace(",", ""));
 		Match window = Regex.Match(shown.Substring(lost), @"\[giveupButton\]\n  ([0-9.]+)\n  ([0-9,]+)\n");   // the battle's time and the population it spent
-		Assert.InRange(float.Parse(window.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture), 1f, 179f);   // the king fell within the time limit
+		Assert.InRange(float.Parse(window.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture), 1f, 180f);   // lost within the time limit, or at its end
 		Assert.InRange(Population(Regex.Match(shown.Substring(lost), @"\n  ([0-9,]+)/10,000\n").Groups[1].Value),
 			Population(Regex.Matches(shown.Substring(0, lost), @"\n  ([0-9,]+)/10,000\n").Last().Groups[1].Value) - Population(window.Groups[2].Value), int.MaxValue);
 		Assert.DoesNotContain("Load scene Title", shown.Substring(shown.LastIndexOf("Load scene BattleBase")));
