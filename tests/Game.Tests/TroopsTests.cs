@@ -124,7 +124,7 @@ public class TroopsTests : IDisposable
 	[Fact]
 	public void APowerUpToTheMaximumLevelThenTheEvolutionMakeTheEvolvedTroop()
 	{
-		TownWith((troops, items) => troops.Count(no => no == 1 || no == 6) >= 2 && troops.Count >= 12 && new[] { 1, 2 }.All(no => items.Any(i => i[0] == 6 && i[1] == no)));
+		TownWith((troops, items) => troops.Contains(1) && troops.Count(no => no == 1 || no == 6) >= 2 && troops.Count >= 12 && new[] { 1, 2 }.All(no => items.Any(i => i[0] == 6 && i[1] == no)));
 		TroopsData troop = Troops.First(t => t.No == 1);
 		Assert.Equal(SERVER_CASTLE_CODE.OK, Sell(Troops.Where(t => t != troop).OrderBy(t => troop.CanSkillLevelUp(t.TroopsInfo)).Take(7).ToArray()));
 		List<TroopsData> used = Troops.Where(t => t != troop).OrderBy(t => !troop.CanSkillLevelUp(t.TroopsInfo)).Take(4).ToList();
