@@ -106,6 +106,19 @@ public partial class StartTests
 		NoFault(shown);
 	}
 
+	// Job 30's next search answered with no opponent (Bob's lines taken off meanwhile, its code 170101) ends the battle in the town
+	[Fact]
+	public void AVersusNextSearchWithNoOpponentLeftGoesBackToTheTown()
+	{
+		SetUpDefenderAndAttacker();
+		beside = () => { RS.SelvaTec.WebAPI.setDefenseParty(LoggedInBeside("defender"), new()); Wait(RS.SelvaTec.WebAPI.isDone); };
+		string shown = InTown(Then(ToTheVersusHubWithAMedal, "tap searchButton", "wait 20", "until 兵士を配置して今すぐバトルスタート！", "beside",
+			"tap m_goNextSearchButton", "wait 1", "tap searchAccept", "wait 20"));
+		Assert.Equal(2, shown.Split("Load scene BattleBase").Length);
+		Assert.Contains("Load scene City_RS", shown.Substring(shown.LastIndexOf("Load scene BattleBase")));
+		NoFault(shown);
+	}
+
 	// Job 30 to its end: all the tactics and the scout bought (the scout looking at the second and last lines), the sorties (five slots, no
 	// helper in a versus battle) beat Bob's first line, its wall, his second line and wall, and his last line and its wall, the last to fall, each line's troops fought behind their wall; the win sends endPvpBattle with the three walls, whose answer the result shows (each troop's level up from the walls'
 	// experience, the versus points won), then back to the town (its versus hub) with each wall's gold; the battle's detail in the history shows the walls

@@ -22,7 +22,8 @@ public partial class StartTests : IDisposable
 
 	// Starts the game on this device, types the commands, and returns what the screen and the log showed. Three commands are
 	// the test's own: "until TEXT" waits until the screen has shown the text (the game runs only in its waits), "sleep SECONDS"
-	// lets real time pass (a level-up's end is on the clock), "server stop" stops the server stand-in.
+	// lets real time pass (a level-up's end is on the clock), "server stop" stops the server stand-in, "beside" runs the test's
+	// step beside the game (another device's) while the game waits.
 	string Play(params string[] commands)
 	{
 		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + typeof(GameHost).Assembly.Location + "\" \"" + dir + "\"")
@@ -40,6 +41,7 @@ public partial class StartTests : IDisposable
 				for (int i = 0; i < 1800 && !Shown(screen).Contains(command.Substring(6)); i++) System.Threading.Thread.Sleep(100);
 			else if (command.StartsWith("sleep ")) System.Threading.Thread.Sleep(int.Parse(command.Substring(6)) * 1000);
 			else if (command == "server stop") srv.Stop();
+			else if (command == "beside") beside();
 			else game.StandardInput.WriteLine(command);
 		game.StandardInput.Close();
 		bool quit = game.WaitForExit(180000);   // a won battle's commands run a few minutes of game time, slower than real time on a loaded machine
@@ -48,6 +50,8 @@ public partial class StartTests : IDisposable
 		Assert.True(quit, "the game did not take its quit:\n" + Shown(screen) + log.Result);
 		return Shown(screen) + log.Result;
 	}
+
+	Action beside;
 
 	static string Shown(StringBuilder screen) { lock (screen) return screen.ToString(); }
 

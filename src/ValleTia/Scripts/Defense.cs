@@ -102,7 +102,6 @@ namespace RS {
 			PostCoroutine(
 				() => {
 					level = SelvaTec.WebAPI.getResponseKeyInt("lvl");
-					levelUpWait = true;					
 				}
 			);
 

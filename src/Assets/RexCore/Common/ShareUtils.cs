@@ -145,9 +145,9 @@ public class ShareUtils
 	/// </summary>
 	public static bool GetRandomBool(int count = 1, int enable = 1) {
 		if (count == 0) {
-			return true;
-		} else if (enable == 0) {
 			return false;
+		} else if (enable == 0) {
+			return true;
 		} else
 		{
 			return UnityEngine.Random.Range(0, count+enable) < count;

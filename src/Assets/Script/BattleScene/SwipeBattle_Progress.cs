@@ -352,6 +352,10 @@ public partial class SwipeBattle : MonoBehaviour
 		{
 			mbMatchingReturn = true;
 		}
+		else if (!RexOnlineProc.IsFatalError((int)battleCode))	// 致命的なエラーはダイアログがタイトルへ戻す
+		{
+			StartCoroutine(ReturnToCity(0f));	// 相手なし・サーバーエラーは街へ戻る
+		}
 	}
 
     /// <summary>

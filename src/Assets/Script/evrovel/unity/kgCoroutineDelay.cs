@@ -24,8 +24,7 @@ namespace evrovel.unity {
 
 		protected override bool condition () {
 			if (null == enumerator.Current) {
-				enumerator.MoveNext();
-				return false;
+				return true;
 			}
 
 			float delay = System.Convert.ToSingle(enumerator.Current);
