@@ -20,7 +20,7 @@ public partial class StartTests : IDisposable
 
 	public void Dispose() => srv.Stop();
 
-	// Starts the game on this device, types the commands, and returns what the screen and the log showed. Three commands are
+	// Starts the game on this device, types the commands, and returns what the screen and the log showed. Four commands are
 	// the test's own: "until TEXT" waits until the screen has shown the text (the game runs only in its waits), "sleep SECONDS"
 	// lets real time pass (a level-up's end is on the clock), "server stop" stops the server stand-in, "beside" runs the test's
 	// step beside the game (another device's) while the game waits.
